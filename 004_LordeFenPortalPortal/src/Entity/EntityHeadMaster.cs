@@ -1,0 +1,10 @@
+namespace LordeFen.Portal.Portal.Entity
+{
+    /// <summary>
+    /// Request model carrying only the organisation id.
+    /// </summary>
+    public class EntityHeadMaster
+    {
+        public int OrgId { get; set; }
+    }
+}

@@ -1,0 +1,6 @@
+namespace LordeFen.Infrastructure.Business.Support.ClaimIntimationDA
+{
+    public partial class HospitalzationSearchDB
+    {
+    }
+}

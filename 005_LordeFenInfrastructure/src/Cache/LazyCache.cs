@@ -1,0 +1,24 @@
+using LordeFen.Core.Framework.BaseFrameworkBE;
+using LazyCache;
+
+namespace LordeFen.Infrastructure.Cache
+{
+    public class LazyCache : ICacheService
+    {
+        /// <summary>
+        /// This CachingService belongs to this instance, so the cached entries last only as long as
+        /// the instance does.
+        /// </summary>
+        private readonly global::LazyCache.IAppCache cache = new CachingService();
+        public async Task<T> GetOrAddAsync<T>(string key, Func<Task<T>> value, double expireMinutes) where T : class
+        {
+            // The expireMinutes argument is not passed on, so LazyCache's default expiry applies.
+            return await (cache.GetOrAddAsync(key, value));
+        }
+        public void Remove(string key)
+        {
+            cache.Remove(key);
+        }
+
+    }
+}

@@ -1,0 +1,166 @@
+using Microsoft.AspNetCore.Mvc.RazorPages;
+using LordeFen.Portal.Helper.Framework;
+using System;
+using LordeFen.Infrastructure.Helper;
+using LordeFen.Business.Framework;
+using LordeFen.Portal;
+using LordeFen.Portal.Model.Common.Master.Program;
+using System.Collections.Generic;
+using LordeFen.Infrastructure.Business.Support.OtherDA;
+using Microsoft.AspNetCore.Mvc;
+using LordeFen.Portal.Pages.Support.OtherSupport;
+using LordeFen.Portal.Pages.Common.Reports.Criteria;
+using LordeFen.Portal.Pages.Common.Master.AllocationPanelRule;
+using LordeFen.Portal.Pages.Resources.IconResource;
+using LordeFen.Portal.Pages.Common.DashboardWidget.ListingDashboard;
+using System.IO;
+using LordeFen.Portal.Pages.Common.Reports.ListingReport;
+using LordeFen.Portal.Pages.Common.Reports.DataChecker;
+using LordeFen.Portal.Pages.Common.ReportDumpLogin;
+using Microsoft.Data.SqlClient;
+using Microsoft.AspNetCore.Http;
+using LordeFen.Infrastructure.Helper.Framework;
+using LordeFen.Portal.Pages.Common.Master.UOMMaster;
+using LordeFen.Portal.Pages.Common.Master.WellnessBeneficiaryTypeMaster;
+using Microsoft.Extensions.Configuration;
+using System.ComponentModel.DataAnnotations;
+using System.Threading.Tasks;
+
+using log = Serilog.Log;
+using Microsoft.Extensions.Options;
+using LordeFen.SessionHelper;
+using SessionHelper = LordeFen.SessionHelper;
+using LordeFen.Core.Business.Support.OtherBE;
+using LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.Core;
+using LordeFen.Infrastructure.Business.Support.ClaimDA;
+using LordeFen.Infrastructure.Business.Support.MaintenanceDA;
+using LordeFen.Core.Business.Support.ClaimBE;
+using LordeFen.Core.Business.Support.RuleBE;
+using LordeFen.Core.Business.Support.WaitingListBE;
+using LordeFen.Core.Business.Common.MasterBE;
+using LordeFen.Core.Business.Common.PortalBE;
+using LordeFen.Infrastructure.Business.Support.WaitingListDA;
+using LordeFen.Core.Common;
+using LordeFen.Core.Business.Common.SearchBE;
+using LordeFen.Core.Business.Common.ClaimBE;
+using LordeFen.Core.Business.Support.MaintenanceBE;
+using LordeFen.Core.Policy;
+using LordeFen.Core.Business.Support.UOM;
+using LordeFen.Core.Business.Support.IconBE;
+using System.Collections;
+
+namespace LordeFen.Web.Pages.Pages.Common.Master.WellnessBeneficiaryTypeMaster
+{
+    using WellnessBeneficiaryTypeMaster = LordeFen.Core.Business.Support.OtherBE.WellnessBeneficiaryTypeMaster;
+
+    public class CreateModel : MasterPageModel
+    {
+        private readonly IOptions<ConnectionStrings> strConnectionString;
+        public string ScreenName { get; set; }
+        public bool AllowCreate { get; set; }
+
+        [BindProperty]
+        public int? hdnNavId { get; set; }
+
+
+
+        [Required]
+        [BindProperty]
+        public string WellnessBeneficiaryTypeCode { get; set; }
+
+
+        [Required]
+        [BindProperty]
+        public string WellnessBeneficiaryTypeTitle { get; set; }
+        [Required]
+        [BindProperty]
+        public int Id { get; set; }
+
+        [BindProperty]
+        public bool IsObsolete { get; set; }
+
+        public WellnessBeneficiaryTypeMasterCommon _Common { get { return new WellnessBeneficiaryTypeMasterCommon(strConnectionString); } }
+
+
+        public CreateModel(IOptions<ConnectionStrings> _strConnectionString, IHttpContextAccessor httpContextAccessor, IConfiguration configuration) : base(httpContextAccessor, _strConnectionString)
+        {
+            try
+            {
+                strConnectionString = getconnectionstring(configuration);
+                ScreenName = SetScreenTitle(SupportScreenId.Other.WellnessBeneficiaryTypeMaster, strConnectionString);
+                hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
+                GetPermission();
+            }
+            catch (Exception ex)
+            {
+                log.Error(ex, ex.Message);
+            }
+        }
+        private void GetPermission()
+        {
+            try
+            {
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support.WellnessBeneficiaryTypeMaster, PermissionType.Create);
+            }
+            catch (Exception ex)
+            {
+                log.Error(ex, ex.Message);
+            }
+        }
+
+        public void OnGet()
+        { }
+
+        public async Task<IActionResult> OnPost()
+        {
+
+            if (!ModelState.IsValid)
+            {
+
+                TempData["ErrorMessage"] = "Please Fill all Required Field";
+                return Page();
+            }
+            try
+            {
+                WellnessBeneficiaryTypeMaster WellnessBeneficiaryTypeMasterData = new WellnessBeneficiaryTypeMaster();
+                if (ModelState.IsValid)
+                {
+
+
+                    WellnessBeneficiaryTypeMasterData.OrgId = short.Parse(SecuritySession.UserProfile.OrgId.ToString());
+                    WellnessBeneficiaryTypeMasterData.Code = WellnessBeneficiaryTypeCode;
+                    WellnessBeneficiaryTypeMasterData.Title = WellnessBeneficiaryTypeTitle;
+                    WellnessBeneficiaryTypeMasterData.CreatedUserId = SecuritySession.UserProfile.UserId;
+                    WellnessBeneficiaryTypeMasterData.IsObsolete = IsObsolete;
+                    WellnessBeneficiaryTypeMasterData.Id = 0;
+                    IDictionary<string, string> dictVal = await _Common.CreateOrUpdateWellnessBeneficiaryType(WellnessBeneficiaryTypeMasterData);
+                    if (dictVal != null)
+                    {
+                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SupportScreenId.Other.WellnessBeneficiaryTypeMaster, "Create", 0, "", (int)AuditActivityScenario.Support, (int)ReferenceType.ColleagueSupport);
+                        if (dictVal["Id"].ToString() == "1")
+                        {
+                            TempData["Message"] = dictVal["Tempvalue"].ToString();
+                            return RedirectToPage("./Create", new
+                            {
+                                hdnNavId
+                            });
+                        }
+                        else if (dictVal["Id"].ToString() == "2")
+                        {
+                            TempData["ErrorMessage"] = dictVal["Tempvalue"].ToString();
+                        }
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                log.Error(ex, ex.Message);
+                TempData["ErrorMessage"] = "Error On Creation";
+            }
+            return Page();
+        }
+
+
+    }
+}

@@ -1,0 +1,76 @@
+using System.Data;
+using Microsoft.AspNetCore.Mvc;
+using Microsoft.AspNetCore.Mvc.Rendering;
+using Microsoft.AspNetCore.Mvc.RazorPages;
+using LordeFen.Core.DataDictionary.Modules.Employee;
+using LordeFen.Core.EntityClasses.Entity;
+using LordeFen.Core.Common.Constant;
+using LordeFen.Core.EntityClasses.CustomEntity;
+using LordeFen.Core.Common;
+using LordeFen.Core.Utilities;
+using LordeFen.Infrastructure.Services.KendoGridBuilder.Interface;
+using static LordeFen.Infrastructure.Services.KendoGridBuilder.Enums.DataSourceRequestEnums;
+using LordeFen.Infrastructure.Services.KendoGridBuilder;
+using Microsoft.Data.SqlClient;
+using LordeFen.Core.Common.TypeSafeEnums;
+using System.Linq.Expressions;
+using mr = LordeFen.Core.Common.StoredProc.OC.Doctor;
+using LordeFen.SessionHelper;
+using LordeFen.Portal.SessionHelper;
+using System.Runtime.ConstrainedExecution;
+using LordeFen.Core.Utilities.Kendo;
+
+namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.PulmonaryReportCriteria
+{
+    public class IndexModel : MasterPageModel
+    {
+        #region ddlDoctor
+        public async Task<JsonResult> OnPostDDLDoctorAsync([FromBody] object Obj)
+        {
+            try
+            {
+
+                // The body arrives as an untyped object, so it is re-parsed as JSON and read
+                // dynamically; a missing field is only found when it is read.
+                dynamic response = Newtonsoft.Json.Linq.JObject.Parse(Obj.ToString());
+
+                // An employee type above zero narrows the list to that type; zero or less lists
+                // every active doctor of the user's organisation.
+                if (response.EmployeeType > 0)
+                {
+                    string sSql = mr.spProSel_DoctorIHC;
+
+                    var result = await clConnObj.ExecuteSQLAsync<SelectListItem>(sSql, CommandType.Text,
+                        clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.Bit, false.ToString()),
+                        clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, SecuritySession.UserProfile.OrgId.ToString()),
+                        clConnObj.GetSqlParam("@rEmployeeTypeId", SqlDbType.Int, response.EmployeeType.ToString())
+                    );
+
+                    return new JsonResult(result);
+                }
+                else
+                {
+                    string sSql = mr.spProSel_Doctor;
+
+                    var result = await clConnObj.ExecuteSQLAsync<SelectListItem>(sSql,
+                        sqlParams: new[] {
+                        clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.Bit, false.ToString()),
+                        clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, SecuritySession.UserProfile.OrgId.ToString())
+                        }
+                    );
+
+                    return new JsonResult(result);
+                }
+
+            }
+            catch (Exception ex)
+            {
+                Serilog.Log.Error(ex, ex.Message);
+                // Failure yields a JSON empty string rather than an empty list, so the page
+                // receives a string on error.
+                return new JsonResult("");
+            }
+        }
+        #endregion
+    }
+}

@@ -1,0 +1,249 @@
+using Joonasw.AspNetCore.SecurityHeaders;
+using Microsoft.AspNetCore.Http;
+using Microsoft.AspNetCore.Mvc;
+using Microsoft.AspNetCore.Mvc.Rendering;
+using Microsoft.Extensions.Configuration;
+using Microsoft.Extensions.Options;
+using LordeFen.Core;
+using LordeFen.Core.Common;
+using LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.Infrastructure.Business.Support.OtherDA;
+using LordeFen.Infrastructure.Helper;
+using LordeFen.SessionHelper;
+using Serilog;
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
+using System.Text;
+using System.Threading.Tasks;
+
+namespace LordeFen.Web.Pages.Pages.Support.Other.VehicleMaintenance
+{
+    using LordeFen.Core.Business.Support.OtherBE;
+
+    [SecurityHeaders(ContentSecurityPolicy = ContentSecurityPolicy.AspNetCoreDefault)]
+    public class CreateModel : MasterPageModel
+    {
+        #region Declaration
+        readonly IOptions<ConnectionStrings> strConnectionString;
+        private readonly IConfiguration configuration;
+
+        #endregion
+
+        #region Constructor
+        public CreateModel(IOptions<ConnectionStrings> _strConnectionString, IHttpContextAccessor httpContextAccessor, IConfiguration configuration) : base(httpContextAccessor, _strConnectionString)
+        {
+            this.configuration = configuration;
+            this.strConnectionString = getconnectionstring(configuration);
+            ScreenName = SetScreenTitle((int)TaskId.Support.VehicleMaintenancce, strConnectionString);
+            hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
+            GetPermission();
+        }
+        #endregion
+
+        #region Properties
+
+        public string ScreenName { get; set; }
+        public bool AllowEdit { get; set; }
+        public bool AllowDelete { get; set; }
+        public bool AllowCreate { get; set; }
+
+        [BindProperty]
+        public int? hdnNavId { get; set; }
+
+        //------ Tbl Vehicle Maintenance
+        [BindProperty]
+        [DataType(DataType.DateTime)]
+        [DisplayFormat(ApplyFormatInEditMode = true, DataFormatString = "{0:dd/MM/yyyy}")]
+        public DateTime? MaintenanceDate { get; set; }
+
+        [BindProperty]
+        public List<VehicleMaintenance> VehicleMaintenanceList { get; set; }
+
+
+        [BindProperty]
+        public VehicleMaintenance VehicleMaintenance { get; set; }
+
+        //---- DropDown
+
+        /// <summary>
+        /// Last Selected Item
+        /// </summary>
+        [BindProperty]
+        public int ddlVehicleId { get; set; }
+
+        [BindProperty]
+        public IEnumerable<SelectListItem> ddlVehicleList { get; set; }
+
+        #endregion
+
+        #region Common Function
+
+        VehicleMaintenanceDB _VehicleMaintenanceDB => new(strConnectionString);
+        public CommonVehicleMaintenance _CommonVehicleMaintenance => new(strConnectionString, this.configuration);
+
+        #endregion
+
+        #region Methods
+        [BindProperty]
+        public int KMReading { get; set; }
+
+        [BindProperty]
+        public string Remark { get; set; }
+
+        [BindProperty]
+        public float VehicleMaintenanceAmount { get; set; }
+
+        [BindProperty]
+        public string VehicleMaintenanceRemark { get; set; }
+
+        [BindProperty]
+        public int hdnDetailHiddenField { get; set; }
+        private void GetPermission()
+        {
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support.VehicleMaintenancce, PermissionType.Add);
+        }
+        public async Task OnGet()
+        {
+            ddlVehicleList = await _CommonVehicleMaintenance.LoadDropDownList();
+            await BindTblVehicleMaintenance();
+        }
+        public async Task<IActionResult> OnPost()
+        {
+            try
+            {
+                if (Validate())
+                {
+                    if (ModelState.IsValid)
+                    {
+                        //table header
+                        VehicleMaintenance VehicleMaintenanceH = new VehicleMaintenance();
+
+                        if (hdnDetailHiddenField <= 0)
+                        {
+                            VehicleMaintenanceH.VehicleMaintenanceId = 0;
+                        }
+                        else
+                        {
+                            VehicleMaintenanceH.VehicleMaintenanceId = hdnDetailHiddenField;
+                        }
+                        if (ddlVehicleId > 0)
+                        {
+                            VehicleMaintenanceH.VehicleId = ddlVehicleId;
+                        }
+                        VehicleMaintenanceH.MaintenanceDate = MaintenanceDate == null ? Convert.ToDateTime("1900-01-01") : Convert.ToDateTime(MaintenanceDate);
+                        VehicleMaintenanceH.VMRemark = Remark;
+                        VehicleMaintenanceH.KmReading = KMReading;
+                        VehicleMaintenanceH.CreatedUserId = SecuritySession.UserProfile.UserId;
+                        VehicleMaintenanceH.OrgId = SecuritySession.UserProfile.OrgId;
+                        VehicleMaintenanceH.StoreLocationId = SecuritySession.UserProfile.StoreLocationId;
+
+                        //table Detail
+                        List<VehicleMaintenance> VehicleMaintenanceD = new List<VehicleMaintenance>();
+                        StringBuilder sb = new StringBuilder();
+                        sb.Append("<Table>\r\n");
+
+                        VehicleMaintenance VehicleMaintenanceDetails = new VehicleMaintenance();
+
+                        foreach (VehicleMaintenance VehicleMaintenance in this.VehicleMaintenanceList)
+                        {
+                            if ((this.VehicleMaintenanceAmount > 0))
+                            {
+                                string tblName = "VehicleMaintenanceDetail";
+                                sb.Append("<" + tblName + " ");
+
+                                sb.Append("ExpenseTypeId = '" + VehicleMaintenance.ExpenseTypeId.ToString() + "' ");
+                                sb.Append("Amount='" + VehicleMaintenance.Amount.ToString() + "' ");
+                                sb.Append("Remark = '" + System.Security.SecurityElement.Escape(VehicleMaintenance.VMDRemark) + "' ");
+                                sb.Append("/>" + "\r\n");
+                            }
+                        }
+                        sb.Append("</Table>");
+                        if (hdnDetailHiddenField <= 0)
+                        {
+                            VehicleMaintenanceDetails.VehicleMaintenanceId = hdnDetailHiddenField;
+                        }
+                        else
+                        {
+                            VehicleMaintenanceDetails.VehicleMaintenanceId = 0;
+                        }
+
+                        VehicleMaintenanceDetails.VehicleMaintenanceDetailImpXml = sb.ToString();
+                        VehicleMaintenanceD.Add(VehicleMaintenanceDetails);
+
+                        int iRetValue = await _VehicleMaintenanceDB.CreateVehicleMaintenance(VehicleMaintenanceH, VehicleMaintenanceD);
+
+                        if (iRetValue > 0)
+                        {
+                            TempData["Message"] = "Saved Successfully";
+                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId,
+                              SecuritySession.UserProfile.UserId,
+                              SecuritySession.UserProfile.SessionId,
+                              20304,
+                              CRUDEnum.Save.ToString(),
+                              0,
+                              "VehicleMaintenanceId =" + iRetValue.ToString(),
+                              3,
+                              (int)ReferenceModuleEnum.Support,
+                              false, false, null);
+
+
+                            return RedirectToPage("./Create", new { hdnNavId = hdnNavId });
+                        }
+                        else
+                        {
+                            TempData["ErrorMessage"] = "Error On Saving Data";
+                        }
+                    }
+                    else
+                    {
+                        TempData["ErrorMessage"] = "Please Fill all Required Field";
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                Log.Error(ex, ex.Message);
+                TempData["ErrorMessage"] = "Error On Saving Data";
+            }
+
+            ddlVehicleList = await _CommonVehicleMaintenance.LoadDropDownList();
+            await BindTblVehicleMaintenance();
+            return Page();
+        }
+
+        #endregion
+
+        #region Bind Table
+        public async Task BindTblVehicleMaintenance()
+        {
+            VehicleMaintenanceList = await _CommonVehicleMaintenance.BindTblVehicleMaintenance();
+        }
+        #endregion
+
+        #region Validation
+        public bool Validate()
+        {
+            if (ddlVehicleId < 0)
+            {
+                TempData["ErrorMessage"] = "Select Vehicle";
+                return false;
+            }
+            else if (MaintenanceDate == null)
+            {
+                TempData["ErrorMessage"] = "Enter Maintenance Date";
+                return false;
+            }
+            else if ((this.VehicleMaintenanceAmount <= 0))
+            {
+                TempData["ErrorMessage"] = "Please Enter at least one amount";
+                return false;
+            }
+            else
+            {
+                return true;
+            }
+        }
+        #endregion
+    }
+}

@@ -1,0 +1,10 @@
+namespace LordeFen.Core.Business.ClinicalInformationBE;
+
+/// <summary>
+/// New is 0, the default.
+/// </summary>
+public enum TaperingMode
+{
+    New,
+    Edit
+}

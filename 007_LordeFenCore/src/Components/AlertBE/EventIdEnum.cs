@@ -1,0 +1,10 @@
+namespace LordeFen.Core.Components.AlertBE
+{
+    /// <summary>
+    /// Its only member has the same value as AttachmentTypeEnum.HealthReportToEmployee.
+    /// </summary>
+    public enum EventIdEnum
+    {
+        Send_HealthReportToEmployee = 1,
+    }
+}

@@ -1,0 +1,88 @@
+using LordeFen.Core.Framework.SecurityBE;
+
+namespace LordeFen.Core.Framework.UtilityBE
+{
+    /// <summary>
+    /// Describes one master-table screen: the table, its id, code and remark columns, their labels,
+    /// and limits on content size.
+    /// </summary>
+    public class CommonMaster
+    {
+    
+        public string ScreenTitle { get; set; }
+
+        public int OrgId { get; set; } 
+      
+        public string TableTitle { get; set; }
+
+        public string IdField { get; set; }
+
+        public string CodeField { get; set; }
+
+        public string RemarkField { get; set; }
+
+        public string CodeFieldLabel { get; set; }
+
+        public string RemarkFieldLabel { get; set; }
+
+        public bool IsObsolete { get; set; }
+
+        /// <summary>
+        /// IsStatic1to100 and IsRemarkNumeric change how a row is validated, so set them along with
+        /// the precision and length fields.
+        /// </summary>
+        public bool IsStatic1to100 { get; set; }
+
+        public bool IsShow { get; set; }
+
+        public int MenuID { get; set; }
+
+        /// <summary>
+        /// CodeContentPrecision and CodeContentScale describe a numeric code column, while
+        /// RemarkContentLength limits the remark text.
+        /// </summary>
+        public int CodeContentPrecision { get; set; }
+
+        public int RemarkContentLength { get; set; }
+
+        public int CodeContentScale { get; set; }
+
+        public int MasterID { get; set; }
+
+        public string Result { get; set; }
+
+        public string MasterCode { get; set; }
+
+        public string MasterDescription { get; set; }
+
+        public decimal MasterValue { get; set; }
+
+        public long UserId { get; set; }
+
+        public int CodeFieldResourceKeyId { get; set; }
+
+        public int  RemarkFieldResourceKeyId { get; set; }
+
+        public int  ScreenTitleResourceKeyId { get; set; }
+
+        public string IsDeletedText { get; set; }
+
+        public int TaskId { get; set; }
+
+        public int Id { get; set; }
+
+        public string Title { get; set; }
+
+        public string ResultCode { get; set; }
+
+        public  bool IsRemarkNumeric { get; set; }
+
+        public int StaticId { get; set; }
+
+        public int StoreLocationId { get; set; }
+
+        public string PagePath { get; set; }
+
+        public string VisibilityField { get; set; }
+    }
+}
