@@ -5,7 +5,6 @@ using Microsoft.Data.SqlClient;
 using Microsoft.Extensions.Options;
 using Newtonsoft.Json;
 using LordeFen.Core.Application.MasterBE;
-using LordeFen.Core.Business.TenantBE.OrgBE;
 using System;
 using System.Collections.Generic;
 using System.Data;

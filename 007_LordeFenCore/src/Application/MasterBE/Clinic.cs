@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using LordeFen.Core.Infrastructure.Common;
 
 namespace LordeFen.Core.Application.MasterBE
 {

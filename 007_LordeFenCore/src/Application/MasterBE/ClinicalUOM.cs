@@ -1,4 +1,3 @@
-using LordeFen.Core.Infrastructure.Common;
 
 namespace LordeFen.Core.Application.MasterBE
 {    

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using LordeFen.Core.Application.GeneralBE;
 
 namespace LordeFen.Core.Application.SearchBE
 {

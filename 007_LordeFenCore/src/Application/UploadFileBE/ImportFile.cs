@@ -1,5 +1,3 @@
-using LordeFen.Core.Business.HealthCheckBE;
-using LordeFen.Core.Infrastructure.Common;
 
 namespace LordeFen.Core.Application.UploadFileBE
 {

@@ -1,5 +1,4 @@
 using Newtonsoft.Json;
-using LordeFen.Core.Framework.AbstractBE;
 using System.Collections.Generic;
 
 namespace LordeFen.Core.Business.AIBE

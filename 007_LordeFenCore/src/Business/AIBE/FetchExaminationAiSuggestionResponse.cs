@@ -1,5 +1,4 @@
 using Newtonsoft.Json.Linq;
-using LordeFen.Core.Framework.AbstractBE;
 using System;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;

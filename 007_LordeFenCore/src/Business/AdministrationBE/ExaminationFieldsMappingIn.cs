@@ -1,4 +1,3 @@
-using LordeFen.Core.Framework.AbstractBE;
 using System.ComponentModel.DataAnnotations;
 
 namespace LordeFen.Core.Business.AdministrationBE

@@ -1,8 +1,6 @@
 using System;
 using System.ComponentModel.DataAnnotations.Schema;
-using LordeFen.Core.Framework.AbstractBE;
 using System.ComponentModel.DataAnnotations;
-using LordeFen.Core.Framework.Enums;
 
 namespace LordeFen.Core.Business.AdministrationBE
 {

@@ -1,4 +1,3 @@
-using LordeFen.Core.Business.SetupBE;
 using LordeFen.Core.Business.FrontOfficeBE;
 
 namespace LordeFen.Core.Business.ClinicalInformationBE

@@ -1,7 +1,4 @@
 using System;
-using LordeFen.Core.Business.Common;
-using LordeFen.Core.Data;
-using LordeFen.Core.BusinessEntities;
 
 
 namespace LordeFen.Core.Business.ClinicalInformationBE

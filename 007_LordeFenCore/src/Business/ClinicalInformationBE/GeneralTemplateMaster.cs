@@ -1,5 +1,3 @@
-using LordeFen.Core.Business.Common;
-using LordeFen.Core.Data;
 
 namespace LordeFen.Core.Business.ClinicalInformationBE
 {

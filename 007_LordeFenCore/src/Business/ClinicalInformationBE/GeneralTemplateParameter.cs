@@ -1,4 +1,3 @@
-using LordeFen.Core.Business.Common;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using System;
 using System.Collections.Generic;

@@ -1,6 +1,4 @@
 using System;
-using LordeFen.Core.Business.Common;
-using LordeFen.Core.Data;
 
 namespace LordeFen.Core.Business.ClinicalInformationBE
 {

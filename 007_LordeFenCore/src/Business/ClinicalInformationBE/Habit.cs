@@ -1,5 +1,3 @@
-using LordeFen.Core.Business.Common;
-using LordeFen.Core.Business.Data;
 using System;
 
 namespace LordeFen.Core.Business.ClinicalInformationBE

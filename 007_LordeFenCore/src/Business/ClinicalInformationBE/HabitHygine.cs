@@ -1,7 +1,4 @@
 using System;
-using LordeFen.Core.Business.Data;
-using LordeFen.Core.Data;
-using LordeFen.Core.Extensions;
 
 namespace LordeFen.Core.Business.ClinicalInformationBE
 {

@@ -1,5 +1,3 @@
-using LordeFen.Core.Constants;
-using LordeFen.Core.Business.Entity;
 
 namespace LordeFen.Core.Business.ClinicalInformationBE
 {

@@ -1,4 +1,3 @@
-using LordeFen.Core.Constants;
 
 namespace LordeFen.Core.Business.ClinicalInformationBE
 {

@@ -1,4 +1,3 @@
-using LordeFen.Business.Menu;
 using System;
 using System.Text.Json.Serialization;
 

@@ -1,4 +1,3 @@
-using LordeFen.Core.Framework.SecurityBE;
 
 namespace LordeFen.Core.Framework.UtilityBE
 {

@@ -1,5 +1,4 @@
 using LordeFen.Core.Framework.DatabaseBE;
-using LordeFen.Core.Framework.SecurityBE;
 
 namespace LordeFen.Core.Framework.UtilityBE
 {

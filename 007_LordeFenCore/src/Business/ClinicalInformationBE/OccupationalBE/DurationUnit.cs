@@ -1,5 +1,4 @@
 using System;
-using LordeFen.Core.Framework.AbstractBE;
 
 namespace LordeFen.Core.Business.ClinicalInformationBE.OccupationalBE
 {

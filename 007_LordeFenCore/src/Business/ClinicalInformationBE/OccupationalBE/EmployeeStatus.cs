@@ -1,4 +1,3 @@
-using LordeFen.Core.Framework.AbstractBE;
 using System;
 
 

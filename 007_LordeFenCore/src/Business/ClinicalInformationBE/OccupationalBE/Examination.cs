@@ -1,4 +1,4 @@
-using LordeFen.Core.Framework.BaseFrameworkBE.ClinicalInformationScreenId;
+using static LordeFen.Core.Framework.BaseFrameworkBE.ClinicalInformationScreenId;
 using System;
 using System.Collections.Generic;
 

@@ -1,4 +1,3 @@
-using LordeFen.Core.Framework.AbstractBE;
 using System;
 
 namespace LordeFen.Core.Business.ClinicalInformationBE.OccupationalBE

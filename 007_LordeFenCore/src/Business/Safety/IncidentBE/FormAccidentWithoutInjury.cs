@@ -1,5 +1,3 @@
-using LordeFen.Core.Framework.Data;
-using LordeFen.Core.Framework.Exceptions;
 using System;
 
 namespace LordeFen.Core.Business.Safety.IncidentBE

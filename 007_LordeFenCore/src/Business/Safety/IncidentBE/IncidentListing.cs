@@ -1,8 +1,6 @@
 using Microsoft.AspNetCore.Mvc.Rendering;
 using System;
 using System.Collections.Generic;
-using LordeFen.Core.Framework.Data;
-using LordeFen.Core.Framework.Exceptions;
 using System.ComponentModel.DataAnnotations;
 
 namespace LordeFen.Core.Business.Safety.IncidentBE

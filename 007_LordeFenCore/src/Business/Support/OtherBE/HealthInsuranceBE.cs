@@ -1,6 +1,5 @@
 using System;
 using Newtonsoft.Json;
-using LordeFen.Core.Business.Support.Generic;
 
 namespace LordeFen.Core.Business.Support.OtherBE {
     /// <summary>
