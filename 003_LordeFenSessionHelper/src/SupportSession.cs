@@ -1,13 +1,6 @@
 using Microsoft.AspNetCore.Http;
-using LordeFen.Core.Business.Support.NUTR.AlertBE;
-using LordeFen.Core.Business.Support.OHC.SalesBE;
 using LordeFen.Core.Business.Support.OtherBE;
-using LordeFen.Core.Business.Support.PDS.HealthCheckBE;
-using LordeFen.Core.Business.Support.PDS.IssuanceBE;
-using LordeFen.Core.Business.Support.PDS.IssuanceReturnBE;
-using LordeFen.Core.Business.Support.SessionBE;
 using LordeFen.Core.Business.Support.UtilityBE;
-using LordeFen.Core.CommonBE;
 using System.Collections.Generic;
 using Newtonsoft.Json;
 using System.Resources;

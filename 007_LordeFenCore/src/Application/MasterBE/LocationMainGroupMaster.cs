@@ -1,0 +1,12 @@
+namespace LordeFen.Core.Application.MasterBE
+{
+    public class LocationMainGroupMaster
+    {
+        public int Id { get; set; }
+        public int OrgId { get; set; }
+        public string Code { get; set; }
+        public string Title { get; set; }
+        public bool IsObsolete { get; set; }
+        public long CreatedUserId { get; set; }
+    }
+}
