@@ -6,7 +6,6 @@ using System;
 using System.Collections.Generic;
 using LordeFen.Core.Business.MaterialManagementBE;
 using LordeFen.Infrastructure;
-using LordeFen.Infrastructure.Services.SharePoint;
 using Microsoft.Extensions.Configuration;
 
 namespace LordeFen.Portal.Portal.Entity

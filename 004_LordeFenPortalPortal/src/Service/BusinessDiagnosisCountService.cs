@@ -1,6 +1,5 @@
 using Microsoft.Extensions.Options;
 using LordeFen.Core;
-using LordeFen.Core.Entity;
 using LordeFen.Portal.Portal.Entity;
 using Serilog;
 using System.Data;

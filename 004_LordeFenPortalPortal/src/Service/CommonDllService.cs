@@ -12,18 +12,16 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using LordeFen.Core;
 using LordeFen.Core.Common;
-using LordeFen.Portal.Portal.Entity.CommonDllDetail;
+using static LordeFen.Portal.Portal.Entity.CommonDllDetail;
 using LordeFen.SessionHelper;
 using QRCoder;
 using Serilog;
 using System;
 using System.Collections.Generic;
 using System.Data;
-using System.DirectoryServices;
 using System.IO;
 using System.Threading.Tasks;
 using System.Web;
-using static LordeFen.Core.Common.Constant;
 using static System.Net.Mime.MediaTypeNames;
 
 namespace LordeFen.Portal.Portal.Service

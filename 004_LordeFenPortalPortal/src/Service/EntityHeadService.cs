@@ -1,6 +1,5 @@
 using LordeFen.Core;
 using LordeFen.Core.Common;
-using LordeFen.Infrastructure.Base;
 using LordeFen.Portal.Portal.Entity;
 using System;
 using System.Data;

@@ -1,7 +1,6 @@
 using LordeFen.Core;
 using LordeFen.Core.Common;
 using LordeFen.Infrastructure;
-using LordeFen.Infrastructure.Base;
 using LordeFen.Portal.Portal.Entity;
 using System;
 using System.Data;

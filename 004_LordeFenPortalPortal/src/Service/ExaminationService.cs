@@ -1,6 +1,5 @@
 using LordeFen.Core;
 using LordeFen.Core.Common;
-using LordeFen.Infrastructure.Base;
 using LordeFen.Portal.Portal.Entity;
 using System;
 using System.Data;
@@ -13,7 +12,6 @@ using Microsoft.Data.SqlClient;
 using System.Net.Http;
 using Microsoft.AspNetCore.Http.Extensions;
 using Microsoft.AspNetCore.Http;
-using LordeFen.Infrastructure.LogManager;
 
 namespace LordeFen.Portal.Portal.Service
 {

@@ -9,14 +9,7 @@ using Microsoft.Data.SqlClient;
 using Microsoft.Extensions.Options;
 using Serilog;
 using LordeFen.Core;
-using LordeFen.Infrastructure.ApiAccess.Request;
-using LordeFen.Infrastructure.ApiAccess.Response;
-using LordeFen.Infrastructure.Screening.Entity.Response;
-using LordeFen.Infrastructure.Screening.Entity.Request;
-using LordeFen.Infrastructure.Screening.ApiAccess.Response;
 using LordeFen.Portal.Portal.Entity;
-using LordeFen.Portal.Infrastructure.ExaminationSetup.Entity.Response;
-using System.DirectoryServices;
 using Microsoft.IdentityModel.Tokens;
 using System.IdentityModel.Tokens.Jwt;
 using System.Security.Claims;
@@ -24,7 +17,6 @@ using System.Text.Json;
 using Newtonsoft.Json;
 using Microsoft.AspNetCore.Http;
 using LordeFen.Core.Framework.UtilityBE;
-using LordeFen.Infrastructure.Common.Service;
 
 namespace LordeFen.Portal.Portal.Service
 {

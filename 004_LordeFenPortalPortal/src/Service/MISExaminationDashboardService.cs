@@ -1,15 +1,7 @@
 using Microsoft.Extensions.Options;
 using LordeFen.Core;
 using LordeFen.Core.Common;
-using LordeFen.Portal.Master.Entity;
-using LordeFen.Portal.Medcare.Models;
 using LordeFen.Portal.Portal.Entity;
-using LordeFen.Portal.Portal.Entity.Step0;
-using LordeFen.Portal.Portal.Models.Medcare;
-using LordeFen.Portal.Portal.ViewModels.Medcare;
-using LordeFen.Portal.Portal.ViewModels.Medcare.Dashboard;
-using LordeFen.Portal.Service.Medcare.Algorithms;
-using LordeFen.Portal.Service.Medcare.Entity.Step2;
 using Serilog;
 using System;
 using System.Collections.Generic;

@@ -14,8 +14,6 @@ using LordeFen.Core.Common;
 using LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA;
 using LordeFen.Portal.Portal.Entity;
 using LordeFen.Core.Business.FrontOfficeBE.ExaminationBE;
-using LordeFen.Core.Business.Infrastructure.Organization;
-using LordeFen.Infrastructure.Business.Infrastructure.Organization;
 
 namespace LordeFen.Portal.Portal.Service
 {

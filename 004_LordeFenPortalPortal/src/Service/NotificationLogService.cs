@@ -2,7 +2,6 @@ using Microsoft.Extensions.Options;
 using LordeFen.Core;
 using LordeFen.Core.Common;
 using LordeFen.Portal.Portal.Entity;
-using LordeFen.Portal.Portal.Utility;
 using LordeFen.SessionHelper;
 using Serilog;
 using System;

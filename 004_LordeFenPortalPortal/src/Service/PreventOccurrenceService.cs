@@ -1,16 +1,11 @@
 using Microsoft.AspNetCore.Http;
 using LordeFen.Core;
 using LordeFen.Core.Common;
-using LordeFen.Infrastructure.Authentication;
-using LordeFen.Infrastructure.Authentication.Services;
-using LordeFen.Infrastructure.Business.Legal;
 using LordeFen.Infrastructure.Business.Safety;
-using LordeFen.Infrastructure.Common;
 using Serilog;
 using System;
 using System.Data;
 using System.Threading.Tasks;
-using static LordeFen.Infrastructure.Business.Legal.Employee;
 using Microsoft.Extensions.Options;
 using Microsoft.AspNetCore.Hosting;
 using System.IO;

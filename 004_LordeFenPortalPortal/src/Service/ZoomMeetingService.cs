@@ -6,7 +6,6 @@ using Microsoft.IdentityModel.Tokens;
 using Newtonsoft.Json;
 using LordeFen.Core.Common;
 using LordeFen.Portal.Portal.Entity;
-using LordeFen.Portal.Utility;
 using LordeFen.SessionHelper;
 using Serilog;
 using System;

@@ -1,0 +1,13 @@
+using LordeFen.Portal.Portal.Entity;
+using System;
+using System.Threading.Tasks;
+
+namespace LordeFen.Portal.Portal.Service
+{
+    public interface IUserManagementService
+    {
+        Task<Tuple<bool, string, string, string>> IsValidUser(int orgid, string username, string password, string hostAddress, string sessionId, bool IsLDAP, string lanip);
+        Task<Tuple<bool, string, string, string, string>> IsValidUserSso(int orgid, string username);
+        Task<int> DeviceTokenAdd(LoginUserSsoOut LoginUserObj, int OrgId, string DeviceToken, int OSTypeId);
+    }
+}
