@@ -1,6 +1,5 @@
 using System.Text;
 using Newtonsoft.Json.Linq;
-using LordeFen.Core.Business.RuleValidation;
 using LordeFen.Infrastructure.Business.RuleValidation;
 
 public class RuleManagementDB

@@ -8,13 +8,8 @@ using LordeFen.Core.Common;
 using LordeFen.Core.Application;
 using LordeFen.Core.Business;
 using LordeFen.Core.Business.Hrm;
-using LordeFen.Core.Infrastructure;
-using LordeFen.Core.ViewModels.Hrothers;
 using LordeFen.SessionHelper;
-using LordeFen.Core.Business.Documents;
-using LordeFen.Core.Business.Configuration;
-using LordeFen.Core.Business.Organization;
-using static LordeFen.Core.Business.Hrm.EmployeeBE;
+using LordeFen.Core.Business.Hrm.EmployeeBE;
 
 namespace LordeFen.Infrastructure.Application.SearchDA
 {

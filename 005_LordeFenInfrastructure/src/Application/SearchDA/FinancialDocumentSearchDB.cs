@@ -7,7 +7,6 @@ using LordeFen.Core;
 using LordeFen.Core.Common;
 using LordeFen.Core.Application;
 using LordeFen.Core.Business;
-using LordeFen.Core.Infrastructure;
 using LordeFen.SessionHelper;
 using LordeFen.Core.Application.SearchBE;
 using Serilog;

@@ -4,7 +4,7 @@ using Microsoft.AspNetCore.Mvc.Rendering;
 using Microsoft.Extensions.Options;
 using LordeFen.Core;
 using LordeFen.Core.Common;
-using LordeFen.Core.Business.WellnessBE.ProgramBE.AssignTaskCoach;
+using static LordeFen.Core.Business.WellnessBE.ProgramBE.AssignTaskCoach;
 using Serilog;
 using System;
 using System.Collections.Generic;

@@ -3,8 +3,6 @@ using Microsoft.Extensions.Options;
 using LordeFen.Core.Business.AdministrationBE;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.Report.Datasets.ClinicalInformation.Examination;
-using LordeFen.Report.Pages;
 using System.Data;
 using static LordeFen.Core.Framework.BaseFrameworkBE.BaseFramework;
 
@@ -31,10 +29,6 @@ namespace LordeFen.Infrastructure.Component.Alert
         private Core.Common.clConn clConnObj
         {
             get { return new Core.Common.clConn(strConnectionString); }
-        }
-        private DefaultReport clConnObj1
-        {
-            get { return new DefaultReport(); }
         }
         /// <summary>
         /// Returns "" in four cases: the examination row is missing, the resolved email is empty,

@@ -4,7 +4,6 @@ using Microsoft.Extensions.Options;
 using LordeFen.Core;
 using LordeFen.Core.Common;
 using LordeFen.Core.Components.AlertBE;
-using LordeFen.Core.Utility;
 using System.Data;
 
 namespace LordeFen.Infrastructure.Component.AlertDA

@@ -1,14 +1,11 @@
 using LordeFen.Core;
 using LordeFen.Core.Common;
 using LordeFen.Core.Components.AlertBE;
-using LordeFen.Core.Components.OrganizationBE;
 using LordeFen.Infrastructure.Framework;
 using Microsoft.Data.SqlClient;
 using Microsoft.Extensions.Options;
 using System.Data;
 using System.Reflection;
-using LordeFen.Core.Components.MasterReferenceBE;
-using LordeFen.Infrastructure.Component.OrganizationDA;
 
 namespace LordeFen.Infrastructure.Component.AlertDA
 {

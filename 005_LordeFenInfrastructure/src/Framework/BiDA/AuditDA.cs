@@ -4,10 +4,6 @@ using Microsoft.Extensions.Options;
 using LordeFen.Core;
 using LordeFen.Core.Framework.BIBE;
 using LordeFen.Core.Framework.UtilityBE;
-using LordeFen.Core.Masters;
-using LordeFen.Core.Setup;
-using LordeFen.Infrastructure.BA.Configuration;
-using LordeFen.Infrastructure.BA.Masters;
 using Serilog;
 using Action = LordeFen.Core.Framework.BIBE.Action;
 

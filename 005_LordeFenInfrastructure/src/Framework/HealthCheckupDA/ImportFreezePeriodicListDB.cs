@@ -8,23 +8,17 @@ using Microsoft.AspNetCore.Http;
 using LordeFen.SessionHelper;
 using RestSharp;
 using LordeFen.Core;
-using LordeFen.Core.Business.FrontofficeDL;
 using LordeFen.Core.Business.FrontOfficeBE;
-using LordeFen.Core.Business.SecurityDL;
-using LordeFen.SessionHelper.Model;
-using LordeFen.Core.Business.SecurityBE;
 using Microsoft.AspNetCore.Mvc.ViewFeatures;
 using LordeFen.Core.Business.ClinicalInformationBE;
 using LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA;
 
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using LordeFen.Core.Business.ClinicalInformationDL;
 using System.IO;
 using System.Reflection.PortableExecutable;
 using System.Xml.XPath;
 using LordeFen.Infrastructure.Helper;
-using ClosedXML.Excel;
 using System.Data.Common;
 using LazyCache;
 

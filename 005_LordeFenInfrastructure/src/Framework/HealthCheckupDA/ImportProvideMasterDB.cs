@@ -11,7 +11,6 @@ using LordeFen.SessionHelper;
 using Microsoft.AspNetCore.Http;
 using Microsoft.Extensions.Configuration;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.Infrastructure.EmailTemplate;
 using System.Linq;
 using LordeFen.Infrastructure.Business.Support.HealthCheckupDA;
 using Microsoft.Data.SqlClient;

@@ -1,11 +1,8 @@
 using Microsoft.Data.SqlClient;
 using LordeFen.Core;
-using LordeFen.Core.Business.CommonBE;
 using LordeFen.Core.Business.ClinicalInformationBE;
-using LordeFen.Core.Business.Support.DataDumpBE;
 using LordeFen.Core.Business.Support.HealthCheckupBE;
 using LordeFen.Core.Common;
-using LordeFen.Core.Tenant;
 using LordeFen.SessionHelper;
 using Microsoft.Extensions.Options;
 using Serilog;

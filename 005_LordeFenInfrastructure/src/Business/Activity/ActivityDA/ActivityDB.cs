@@ -1,8 +1,6 @@
 using Microsoft.Extensions.Options;
 using LordeFen.Core;
 using LordeFen.Core.Business.ActivityBE;
-using LordeFen.Core.Business.Support.TaskItemBE;
-using LordeFen.Core.Business.Support.TaskItemDE;
 using LordeFen.Core.Common;
 using Microsoft.Data.SqlClient;
 using System;

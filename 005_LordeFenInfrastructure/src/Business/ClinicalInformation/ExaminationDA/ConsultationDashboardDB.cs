@@ -10,8 +10,6 @@ using Microsoft.Data.SqlClient;
 using Microsoft.Extensions.Options;
 using System.Collections.Generic;
 using System.Linq;
-using LordeFen.Core.Business.CommonBE;
-using LordeFen.Report;
 
 namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
 {

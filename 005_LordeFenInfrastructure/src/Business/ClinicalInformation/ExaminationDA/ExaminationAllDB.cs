@@ -1,6 +1,5 @@
 using LordeFen.Core.Business.ClinicalInformationBE;
 using LordeFen.Core.Common;
-using LordeFen.Core.EmailService.DataAccess;
 using Microsoft.Data.SqlClient;
 using System.Data;
 using Microsoft.Extensions.Options;

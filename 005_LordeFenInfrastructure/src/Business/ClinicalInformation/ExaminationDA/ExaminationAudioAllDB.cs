@@ -1,6 +1,5 @@
 using LordeFen.Core;
 using LordeFen.Core.Business.ClinicalInformationBE;
-using LordeFen.Infrastructure.Calculations;
 using LordeFen.Core.Common;
 using Microsoft.Data.SqlClient;
 using System.Data;

@@ -4,12 +4,9 @@ using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Options;
 using LordeFen.Core;
 using LordeFen.Core.Business.ClinicalInformationBE;
-using LordeFen.Core.Business.ESSBE;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.UtilityBE;
-using LordeFen.Infrastructure.Business.ESS.ESSDA;
 using LordeFen.SessionHelper;
-using Quartz;
 using System.Data;
 using System.Net.Mail;
 

@@ -2,8 +2,6 @@ using Microsoft.Data.SqlClient;
 using Newtonsoft.Json;
 using LordeFen.Core.Business.ClinicalInformationBE;
 using LordeFen.Core.Common;
-using LordeFen.Core.Constants;
-using LordeFen.Core.Resources;
 using System.Data;
 
 namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA

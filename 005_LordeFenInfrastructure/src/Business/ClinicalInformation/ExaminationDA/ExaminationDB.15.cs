@@ -1,7 +1,6 @@
 using Microsoft.Data.SqlClient;
 using LordeFen.Core.Business.ClinicalInformationBE;
 using LordeFen.Core.Common;
-using LordeFen.Core.Helper;
 using Serilog;
 using System;
 using System.Collections.Generic;
@@ -17,14 +16,8 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
     /// sExamination schema. Failures are logged and swallowed, so each method returns its fallback
     /// value: an empty list, null, 0 or DateTime.MinValue.
     /// </summary>
-    public class ExaminationDB
+    public partial class ExaminationDB
     {
-        /// <summary>
-        /// This connection is shared by all methods. Column mappings registered on it by
-        /// customMapper are keyed by result type, so a mapping set here can affect later reads of
-        /// the same type.
-        /// </summary>
-        private clConn clConnObj { get; }
 
 
        public async Task<List<Disease>> GetHistory_ExamiantionAll(Disease ExistingDiseaseDataObject)

@@ -1,7 +1,5 @@
-using LordeFen.Core.Business.Administration;
 using LordeFen.Core.Business.ClinicalInformationBE;
 using LordeFen.Core.Common;
-using LordeFen.Core.Entities;
 using System;
 using System.Collections.Generic;
 using System.Data;

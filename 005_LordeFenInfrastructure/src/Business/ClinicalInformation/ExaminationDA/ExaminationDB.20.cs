@@ -1,9 +1,7 @@
 using Microsoft.Data.SqlClient;
 using LordeFen.Core.Business.ClinicalInformationBE;
 using LordeFen.Core.Common;
-using LordeFen.Report.HelperClass;
 using LordeFen.SessionHelper;
-using LordeFen.SessionHelper.Library;
 using System.Data;
 
 namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA

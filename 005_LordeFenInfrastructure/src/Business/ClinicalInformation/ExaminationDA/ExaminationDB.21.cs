@@ -10,13 +10,10 @@ using LordeFen.Core;
 using Serilog;
 using System.Linq;
 using Microsoft.Extensions.Configuration;
-using LordeFen.Core.Options;
 using Microsoft.Extensions.Options;
 using System.Transactions;
 using Microsoft.AspNetCore.Mvc;
-using LordeFen.Core.Json.Result;
 using Microsoft.AspNetCore.Http;
-using LordeFen.Core.Business.CommonBE;
 namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
 {
     public partial class ExaminationDB

@@ -13,10 +13,8 @@ using Serilog;
 
 namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
 {
-    public class ExaminationDB
+    public partial class ExaminationDB
     {
-        private clConn clConnObj { get; }
-        private readonly IOptions<AppSettings> appSetting;
 
         public async Task CreateTestResults(long ExaminationId,int SourceTypeId,int OrgId,string str)
         {

@@ -3,7 +3,6 @@ using System.Data;
 using System.Threading.Tasks;
 using Microsoft.Data.SqlClient;
 using LordeFen.Core.Business.ClinicalInformationBE;
-using LordeFen.Infrastructure.DataAccess;  
 using Serilog;
 using LordeFen.Core.Common;
 using Microsoft.Extensions.Options;

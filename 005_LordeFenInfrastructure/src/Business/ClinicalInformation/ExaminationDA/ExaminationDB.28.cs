@@ -4,30 +4,9 @@ using Microsoft.VisualBasic.FileIO;
 using Microsoft.Win32;
 using LordeFen.Core;
 using LordeFen.Core.Business;
-using LordeFen.Core.Business.ADSABE;
-using LordeFen.Core.Business.AccountARBE;
 using LordeFen.Core.Business.ClinicalInformationBE;
-using LordeFen.Core.Business.ClinicalInformationBE.GeneralTemplateParameter;
-using LordeFen.Core.Business.ClinicalInformationBE.PTH;
-using LordeFen.Core.Business.ClinicalInformationBE.Veterinary;
-using LordeFen.Core.Business.ClinicalInformationBusinessEntity;
-using LordeFen.Core.Business.Common;
-using LordeFen.Core.Business.EmployeeBE;
-using LordeFen.Core.Business.HIS;
-using LordeFen.Core.Business.InsuranceBE;
-using LordeFen.Core.Business.ManageBusinessBE;
-using LordeFen.Core.Business.ManageStoreBE;
-using LordeFen.Core.Business.OccupationalHealthBE;
-using LordeFen.Core.Business.PrinterManagerBE;
-using LordeFen.Core.Business.ReportBE;
-using LordeFen.Core.Business.SetupBE;
+using static LordeFen.Core.Business.ClinicalInformationBE.GeneralTemplateParameter;
 using LordeFen.Core.Common;
-using LordeFen.Core.DAL;
-using LordeFen.Core.Linq;
-using LordeFen.Core.Security;
-using LordeFen.Core.Sessions;
-using LordeFen.Core.Users.BusinessEntities;
-using LordeFen.SessionHelper.BusinessEntities.Users;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -36,10 +15,8 @@ using System.Threading.Tasks;
 
 namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
 {
-    public class ExaminationDB
+    public partial class ExaminationDB
     {
-        private readonly IOptions<AppSettings> appSetting;
-        private clConn clConnObj { get; }
         //Get Vitals
         public async Task<DataSet> GetVitalsAll()
         {

@@ -1,7 +1,7 @@
 using System.Data.Common;
 using System.Data;
 using Microsoft.Data.SqlClient;
-using LordeFen.Core.Business.ClinicalInformationBE.GeneralTemplateParameter;
+using static LordeFen.Core.Business.ClinicalInformationBE.GeneralTemplateParameter;
 using Serilog;
 
 namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA

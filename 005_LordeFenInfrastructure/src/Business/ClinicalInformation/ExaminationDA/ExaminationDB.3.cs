@@ -9,7 +9,6 @@ using LordeFen.Core;
 using LordeFen.SessionHelper;
 using LordeFen.Core.Business.ClinicalInformationBE;
 using System.Data;
-using LordeFen.Core.Business.Base;
 
 namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
 {

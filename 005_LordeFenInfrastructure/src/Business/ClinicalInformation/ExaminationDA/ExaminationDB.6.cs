@@ -9,7 +9,6 @@ using Microsoft.AspNetCore.Http;
 using LordeFen.Core;
 using LordeFen.Core.Common;
 using LordeFen.Core.Business.ClinicalInformationBE;
-using LordeFen.Core.Business.ProcessExamination;
 using Microsoft.Data.SqlClient;
 
 namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA

@@ -5,7 +5,6 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using LordeFen.Core.Business.ClinicalInformationBE;
 using LordeFen.Core.Common;
-using LordeFen.Core.Common.Enum;
 using Serilog;
 using System;
 using System.Collections.Generic;

@@ -13,7 +13,7 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
     /// Data access for examinations. Every public method catches and logs exceptions and returns a
     /// default value: 0, an empty string or list, null, or an empty object.
     /// </summary>
-    public class ExaminationDB
+    public partial class ExaminationDB
     {
 
         /// <summary>

@@ -3,7 +3,6 @@ using LordeFen.Core;
 using LordeFen.Core.Business.FrontOfficeBE;
 using LordeFen.Core.Business.ClinicalInformationBE;
 using LordeFen.Core.Common;
-using LordeFen.Infrastructure.Interface.ClinicalInformation.ExaminationIService;
 using Serilog;
 using System;
 using System.Collections.Generic;

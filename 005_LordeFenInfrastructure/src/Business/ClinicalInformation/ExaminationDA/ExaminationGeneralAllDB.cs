@@ -1,7 +1,6 @@
 using Microsoft.Extensions.Options;
 using LordeFen.Core;
 using LordeFen.Core.Common;
-using LordeFen.Infrastructure.Interface.ClinicalInformation.ExaminationIService;
 using Serilog;
 using System;
 using System.Threading.Tasks;

@@ -5,7 +5,6 @@ using LordeFen.Core.Business.FrontOfficeBE;
 using LordeFen.Core.Business.ClinicalInformationBE;
 using LordeFen.Core.Common;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.Infrastructure.Interface.ClinicalInformation.ExaminationIService;
 using Serilog;
 using System;
 using System.Data;

@@ -11,11 +11,9 @@ using LordeFen.Core.Common;
 using LordeFen.SessionHelper;
 using Newtonsoft.Json;
 using RestSharp;
-using LordeFen.Report.ReportGenerate;
 using LordeFen.Core;
 using LordeFen.Core.Business.FrontOfficeBE;
 using System.Text.Json;
-using LordeFen.Core.Business.InventoryBE;
 
 namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
 {

@@ -1,10 +1,8 @@
 using Microsoft.Data.SqlClient;
-using LordeFen.Core.Business.ClinicalInformationBE.OPD;
+using static LordeFen.Core.Business.ClinicalInformationBE.OPD;
 using LordeFen.Core.Business.FrontOfficeBE;
-using LordeFen.Core.Business.Support.MyDashboardBE.MyDashboard;
+using static LordeFen.Core.Business.Support.MyDashboardBE.MyDashboard;
 using LordeFen.Core.Common;
-using LordeFen.Core.Models;
-using LordeFen.Core.Repository.ClinicalInformation.ExaminationRepository;
 using LordeFen.SessionHelper;
 using Serilog;
 using System;

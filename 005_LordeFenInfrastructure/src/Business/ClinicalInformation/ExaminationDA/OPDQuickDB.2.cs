@@ -1,16 +1,12 @@
 using Microsoft.Data.SqlClient;
 using Microsoft.Extensions.Primitives;
 using Microsoft.Identity.Client;
-using LordeFen.Core.Business.AuditAndActivityBE;
 using LordeFen.Core.Business.CommunicationBE;
 using LordeFen.Core.Business.MaterialManagementBE;
 using LordeFen.Core.Business.ClinicalInformationBE;
-using LordeFen.Core.Business.HumanResourceBE;
 using LordeFen.Core.Common;
-using LordeFen.Core.Interface.HumanResourceInterface;
 using LordeFen.Infrastructure.Business.Communication.CommunicationDA;
 using LordeFen.Infrastructure.Business.MaterialManagement.PharmacyDA;
-using LordeFen.Infrastructure.Common;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
 using RestSharp;

@@ -6,19 +6,12 @@ using System.Threading.Tasks;
 using LordeFen.Core.Common;
 using System.Collections;
 using System.Collections.Generic;
-using LordeFen.Receptionist;
 using LordeFen.Core.Business.ClinicalInformationBE;
 using LordeFen.Infrastructure.Component.Alert;
-using NCalc;
-using LordeFen.Core.Common.Extensions;
 using Newtonsoft.Json;
-using LordeFen.Core.Business.HRMBE;
-using LordeFen.Core.Business.CommonBE;
-using LordeFen.Infrastructure.Components;
 using LordeFen.Infrastructure.Helper;
 using Serilog;
 using Microsoft.AspNetCore.Http;
-using LordeFen.Infrastructure.Component.Alert.MobileNotification.MobileNotificationModelView;
 using LordeFen.SessionHelper;
 
 namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA

@@ -1,9 +1,7 @@
 using LordeFen.Core.Application.SearchBE;
 using LordeFen.Core.Business.ClinicalInformationBE;
-using LordeFen.Core.Business.EDM_FileMasterBE;
 using LordeFen.Core.Business.FrontOfficeBE;
 using LordeFen.Core.Common;
-using LordeFen.Core.DropDownBE;
 using LordeFen.Infrastructure.Business.FrontOffice.AppointmentDA;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;

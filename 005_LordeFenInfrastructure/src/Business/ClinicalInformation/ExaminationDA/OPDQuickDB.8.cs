@@ -8,24 +8,15 @@ using Microsoft.Data.SqlClient;
 using System.Linq;
 using Serilog;
 using System.Threading.Tasks;
-using LordeFen.Infrastructure.Component.Alert.AlertNotification;
-using LordeFen.Core.Common.interfaces;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using Microsoft.Extensions.Options;
 using LordeFen.Core.Application.MasterBE;
 using LordeFen.Core.Business.Support.MyDashboardBE;
 using System.Collections;
-using LordeFen.Report.HTMLToPDFConvert.ViewToPdfConverter;
-using LordeFen.Core.ViewModels.VitalsAndAssessmentViewModels;
 using System.Linq.Expressions;
 using LordeFen.SessionHelper;
 using System.Net.Http;
-using LordeFen.Core.Business.QueryEngineBE;
-using LordeFen.Core.Business.ReportParameterBE;
-using LordeFen.Report.Reporting.interfaces;
-using LordeFen.Core.ViewModels.Examination.ExaminationSummaryViewModels;
 using LordeFen.Core.Framework.UtilityBE;
-using LordeFen.Core.ViewModels.VitalsAndAssessmentViewModels.DataprtManagerViewModels;
 
 namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
 {

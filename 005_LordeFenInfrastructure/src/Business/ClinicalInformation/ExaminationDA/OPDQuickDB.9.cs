@@ -1,16 +1,12 @@
-using ClosedXML.Excel;
 using Microsoft.Data.SqlClient;
 using Microsoft.Extensions.Options;
 using Newtonsoft.Json;
 using LordeFen.Core.Business.ClinicalInformationBE;
-using LordeFen.Core.Business.ClinicalInformationBE.OPD;
+using static LordeFen.Core.Business.ClinicalInformationBE.OPD;
 using LordeFen.Core.Business.FrontOfficeBE;
 using LordeFen.Core.Common;
-using LordeFen.Core.Utilities.Cryptography;
-using LordeFen.Report;
 using LordeFen.SessionHelper;
 using LordeFen.Core.Application.SearchBE;
-using LordeFen.Core.Business.LookUp;
 using LordeFen.Core.Business.MaterialManagementBE;
 using Serilog;
 using System;

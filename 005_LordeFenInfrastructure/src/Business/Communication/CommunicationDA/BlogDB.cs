@@ -4,7 +4,6 @@ using Microsoft.Extensions.Options;
 using LordeFen.Core;
 using LordeFen.Core.Business.CommunicationBE;
 using LordeFen.Core.Common;
-using LordeFen.Core.Controllers;
 using Serilog;
 using System;
 using System.Collections.Generic;

@@ -7,7 +7,6 @@ using System.Data;
 using Microsoft.Extensions.Options;
 using LordeFen.Core;
 using LordeFen.Core.Common;
-using LordeFen.Core.Business.AdminModuleBE;
 using LordeFen.Core.Business.FinancialManagementBE;
 using System.Xml;
 

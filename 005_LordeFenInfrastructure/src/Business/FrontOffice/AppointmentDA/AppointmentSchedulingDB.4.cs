@@ -1,7 +1,5 @@
 using LordeFen.Core.Business.FrontOfficeBE;
 using LordeFen.Core.Common;
-using LordeFen.Infrastructure.Utils;
-using LordeFen.Report;
 using LordeFen.SessionHelper;
 using Serilog;
 using System;

@@ -1,7 +1,5 @@
 using LordeFen.Core.Business.FrontOfficeBE;
 using LordeFen.Core.Business.Hrm.EmployeeBE;
-using LordeFen.Core.Business.Transaction.AppointmentDE;
-using LordeFen.Core.Business.Transaction.AppointmentDE.ScheduledAppointmentBE;
 using LordeFen.Core.Common;
 using Microsoft.Data.SqlClient;
 using Newtonsoft.Json;

@@ -1,9 +1,6 @@
 using Microsoft.Data.SqlClient;
 using LordeFen.Core.Business.FrontOfficeBE;
 using LordeFen.Core.Common;
-using LordeFen.Core.Core;
-using LordeFen.Core.Interfaces;
-using LordeFen.Infrastructure.Common;
 using RestSharp;
 using Serilog;
 using static LordeFen.Core.Common.Enums;

@@ -2,7 +2,6 @@ using Microsoft.Extensions.Options;
 using Microsoft.Data.SqlClient;
 using LordeFen.Core;
 using LordeFen.Core.Business.FrontOfficeBE;
-using LordeFen.Core.BusinessEntities;
 using LordeFen.Core.Common;
 using System.Data;
 using System;

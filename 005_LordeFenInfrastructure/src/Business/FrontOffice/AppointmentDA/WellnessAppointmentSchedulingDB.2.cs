@@ -8,7 +8,6 @@ using System.Threading.Tasks;
 using LordeFen.Core.Common;
 using static LordeFen.Core.Common.CommonLists;
 using Serilog;
-using LordeFen.Core.Business.SeniorCitizenWellnessBE;
 
 
 namespace LordeFen.Infrastructure.Business.FrontOffice.AppointmentDA

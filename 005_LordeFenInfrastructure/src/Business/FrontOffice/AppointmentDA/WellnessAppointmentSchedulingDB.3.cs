@@ -1,7 +1,6 @@
 using LordeFen.Core.Business.FrontOfficeBE;
 using LordeFen.Core.Business.Hrm.EmployeeBE;
 using LordeFen.Core.Common;
-using LordeFen.Infrastructure.Common;
 using Microsoft.Data.SqlClient;
 using System;
 using System.Collections.Generic;

@@ -2,7 +2,6 @@ using Microsoft.Data.SqlClient;
 using Newtonsoft.Json;
 using LordeFen.Core.Business.FrontOfficeBE;
 using LordeFen.Core.Common;
-using LordeFen.Infrastructure.Common;
 using LordeFen.SessionHelper;
 using Serilog;
 using System;

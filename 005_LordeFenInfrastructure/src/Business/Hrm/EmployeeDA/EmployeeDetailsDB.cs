@@ -2,7 +2,6 @@ using Microsoft.Data.SqlClient;
 using LordeFen.Core;
 using LordeFen.Core.Business.Hrm.EmployeeBE;
 using LordeFen.Core.Common;
-using LordeFen.Report;
 using LordeFen.SessionHelper;
 using LordeFen.Infrastructure.Helper;
 using Microsoft.Extensions.Options;

@@ -4,7 +4,6 @@ using LordeFen.Core;
 using LordeFen.Core.Application.MasterBE;
 using LordeFen.Core.Business.MaterialManagementBE;
 using LordeFen.Core.Common;
-using LordeFen.Core.Constants;
 using Serilog;
 using System.Data;
 

@@ -4,7 +4,6 @@ using LordeFen.Core;
 using LordeFen.Core.Business;
 using LordeFen.Core.Business.MaterialManagementBE;
 using LordeFen.Core.Common;
-using LordeFen.Core.Infrastructure.Business.MaterialManagementBL;
 using Serilog;
 using System.Data;
 

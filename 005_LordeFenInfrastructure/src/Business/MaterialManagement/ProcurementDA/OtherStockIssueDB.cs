@@ -1,9 +1,7 @@
 using LordeFen.Core;
 using LordeFen.Core.Business.ClinicalInformationBE;
-using LordeFen.Core.Business.EMR;
 using LordeFen.Core.Business.MaterialManagementBE;
 using LordeFen.Core.Common;
-using LordeFen.Core.Master;
 using Microsoft.Data.SqlClient;
 using Microsoft.Extensions.Options;
 using LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA;

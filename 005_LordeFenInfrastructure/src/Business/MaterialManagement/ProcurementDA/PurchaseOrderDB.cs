@@ -5,7 +5,6 @@ using System.Data;
 using System.Threading.Tasks;
 using Microsoft.Extensions.Options;
 using Microsoft.Data.SqlClient;
-using Mapper;
 
 namespace LordeFen.Infrastructure.Business.MaterialManagement.ProcurementDA
 {

@@ -5,7 +5,6 @@ using LordeFen.Core.Business.FrontOfficeBE;
 using LordeFen.Core.Business.MaterialManagementBE;
 using LordeFen.Core.Common;
 using LordeFen.SessionHelper;
-using LordeFen.Report;
 using Microsoft.Data.SqlClient;
 using Serilog;
 using System;

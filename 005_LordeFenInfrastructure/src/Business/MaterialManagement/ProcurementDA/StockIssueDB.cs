@@ -5,7 +5,6 @@ using LordeFen.Core;
 using LordeFen.Core.Business.MaterialManagementBE;
 using LordeFen.Core.Business.RevenueCycleManagementBE;
 using LordeFen.Core.Common;
-using LordeFen.Core.DomainEntities;
 using LordeFen.SessionHelper;
 using Serilog;
 using System;

@@ -13,7 +13,6 @@ using System.Xml;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Security.Cryptography;
-using LordeFen.SessionHelper.Business.CommonClass;
 
 namespace LordeFen.Infrastructure.Business.MaterialManagement.ProcurementDA
 {

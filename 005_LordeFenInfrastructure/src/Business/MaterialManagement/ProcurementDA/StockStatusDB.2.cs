@@ -1,17 +1,7 @@
-using LordeFen.Core.Business.ClinicalInformationBE.FreezeEmployeeList;
+using static LordeFen.Core.Business.ClinicalInformationBE.FreezeEmployeeList;
 using LordeFen.Core.Business.MaterialManagementBE;
-using LordeFen.Infrastructure.Business.GeneralConfigurationDA;
-using LordeFen.Infrastructure.Business.GeneralConfigurationDA.TypeConversion;
-using LordeFen.Infrastructure.Business.MaterialManagement.InventoryDA;
-using LordeFen.Infrastructure.Business.MaterialManagement.SetupDA;
-using LordeFen.Infrastructure.Business.NotificationHubDA;
 using LordeFen.Infrastructure.Framework.BaseFrameworkDA;
-using LordeFen.Infrastructure.Framework.BaseFrameworkDA.BusinessBase;
-using LordeFen.Infrastructure.Framework.BaseFrameworkDA.Constant;
-using LordeFen.Infrastructure.Framework.BaseFrameworkDA.DAContext;
 using LordeFen.Infrastructure.Framework.BaseFrameworkDA.Utilities;
-using LordeFen.Report.Business.MaterialManagementRA.ProcurementRA;
-using LordeFen.Report.Reporting.Handler;
 using LordeFen.SessionHelper;
 using System;
 using System.Collections.Generic;

@@ -1,12 +1,8 @@
 namespace LordeFen.Infrastructure.Business.MaterialManagement.ProcurementDA
 {
 	using LordeFen.Core;
-	using LordeFen.Core.Business.MaterialManagement.ProcurementBE.StockStatusBE;
-	using LordeFen.Core.Business.SecurityBE;
 	using LordeFen.Core.Common;
-	using LordeFen.Infrastructure.Business.Reception.FrontOfficeDA;
-	using LordeFen.Core.Business.ClinicalInformationBE.FreezeEmployeeList;
-	using LordeFen.Infrastructure.Business.Reception.FrontOfficeDA.LabInvoice;
+	using static LordeFen.Core.Business.ClinicalInformationBE.FreezeEmployeeList;
 	using LordeFen.SessionHelper;
 	using Microsoft.AspNetCore.Mvc;
 	using Microsoft.Extensions.Configuration;
@@ -21,22 +17,6 @@ namespace LordeFen.Infrastructure.Business.MaterialManagement.ProcurementDA
 	using System.Data.Common;
 	using Newtonsoft.Json;
 	using CorePush.Apple;
-	using LordeFen.Core.Business.MaterialManagement.InventoryBE.StockTransferBE;
-	using LordeFen.Core.Business.MaterialManagement.ProcurementBE.VendorMasterBE;
-	using LordeFen.Core.Business.MaterialManagement.ProcurementBE.StockInward;
-	using LordeFen.Core.Business.MaterialManagement.ProcurementBE.StockInwardRequestBE;
-	using LordeFen.Core.Business.MaterialManagement.ProcurementBE.VendorCategoryMasterBE;
-	using LordeFen.Core.Business.MaterialManagement.ProcurementBE.StockInwardReturn;
-	using LordeFen.Core.Business.MaterialManagement.ProcurementBE.StockIssue;
-	using LordeFen.Core.Business.MaterialManagement.ProcurementBE.StockIssueReturnBE;
-	using LordeFen.Core.Business.MaterialManagement.ProcurementBE.StockReset;
-	using LordeFen.Core.Business.MaterialManagement.ProcurementBE.StockIssueRequestBE;
-	using LordeFen.Core.Business.MaterialManagement.ProcurementBE.StockTransferRequest;
-	using LordeFen.Core.Business.MaterialManagement.ProcurementBE.StockAdjustmentBE;
-	using LordeFen.Core.Business.Reception.FrontOfficeBE;
-	using LordeFen.Core.Business.OrderEntry.OrderEntryBE;
-	using LordeFen.Core.Business.MaterialManagement.InventoryBE.StockDiscardBE;
-	using LordeFen.Core.Business.SocialDevelopmentInfoBE;
 
 	public partial class StockStatusDB
 	{

@@ -1,8 +1,7 @@
 using Microsoft.Data.SqlClient;
-using LordeFen.Core.Business.ClinicalInformationBE.FreezeEmployeeList;
+using static LordeFen.Core.Business.ClinicalInformationBE.FreezeEmployeeList;
 using LordeFen.Core.Business.MaterialManagementBE;
 using LordeFen.Core.Common;
-using LordeFen.Report;
 using LordeFen.SessionHelper;
 using System;
 using System.Collections.Generic;

@@ -4,7 +4,7 @@ using System.Data;
 using System.Linq;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Mvc;
-using LordeFen.Core.Business.ClinicalInformationBE.FreezeEmployeeList;
+using static LordeFen.Core.Business.ClinicalInformationBE.FreezeEmployeeList;
 using LordeFen.Core.Business.MaterialManagementBE;
 using LordeFen.SessionHelper;
 using Serilog;

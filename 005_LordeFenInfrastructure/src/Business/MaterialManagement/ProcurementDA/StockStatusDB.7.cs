@@ -1,9 +1,8 @@
 #region References
 using LordeFen.Core;
-using LordeFen.Core.Business.ClinicalInformationBE.FreezeEmployeeList;
+using static LordeFen.Core.Business.ClinicalInformationBE.FreezeEmployeeList;
 using LordeFen.Core.Business.MaterialManagementBE;
 using LordeFen.Core.Common;
-using LordeFen.Core.Data;
 using Serilog;
 using System;
 using System.Collections.Generic;

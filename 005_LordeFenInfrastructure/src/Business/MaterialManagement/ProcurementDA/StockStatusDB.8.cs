@@ -1,8 +1,6 @@
 using System.Data;
 using Microsoft.Extensions.Options;
-using DataAccess.DALHelper;
-using DataAccess.Commons.HelperClass;
-using LordeFen.Core.Business.ClinicalInformationBE.FreezeEmployeeList;
+using static LordeFen.Core.Business.ClinicalInformationBE.FreezeEmployeeList;
 using LordeFen.Core;
 
 

@@ -1,8 +1,6 @@
 using System.Data;
 using Microsoft.Extensions.Options;
 using Microsoft.Data.SqlClient;
-using DataAccess.DALHelper;
-using DataAccess.Commons.HelperClass;
 using LordeFen.Core.Business.MaterialManagementBE;
 using LordeFen.Core;
 using LordeFen.SessionHelper;

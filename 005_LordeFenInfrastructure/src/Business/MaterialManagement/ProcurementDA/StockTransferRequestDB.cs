@@ -9,7 +9,6 @@ using System.Data;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Xml;
-using LordeFen.Infrastructure.BaseDA;
 using LordeFen.Core.Business.FrontOfficeBE;
 using Microsoft.Data.SqlClient;
 using Serilog;

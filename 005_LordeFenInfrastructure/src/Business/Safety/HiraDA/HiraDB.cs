@@ -6,11 +6,9 @@ using LordeFen.Core.Business.Safety.HiraBE;
 using LordeFen.Core.Common;
 using LordeFen.Infrastructure.Helper;
 using System.Data;
-using LordeFen.Core.Framework.HelperBE;
 using LordeFen.SessionHelper;
 using LazyCache;
 using LazyCache.Providers;
-using NCalc;
 
 namespace LordeFen.Infrastructure.Business.Safety.HiraDA
 {

@@ -3,7 +3,6 @@ using Microsoft.Extensions.Options;
 using LordeFen.Core;
 using LordeFen.Core.Business.Safety.IncidentBE;
 using LordeFen.Core.Common;
-using LordeFen.Core.Interface;
 using LordeFen.SessionHelper;
 using LordeFen.Infrastructure;
 using System;

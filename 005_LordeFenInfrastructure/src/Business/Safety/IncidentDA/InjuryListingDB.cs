@@ -3,8 +3,6 @@ using Microsoft.Extensions.Options;
 using LordeFen.Core;
 using LordeFen.Core.Business.Safety.IncidentBE;
 using LordeFen.Core.Common;
-using LordeFen.Core.IncidentsBE;
-using LordeFen.Core.Interface;
 using System;
 using System.Collections.Generic;
 using System.Data;

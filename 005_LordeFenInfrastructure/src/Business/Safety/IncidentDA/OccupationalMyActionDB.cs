@@ -3,7 +3,6 @@ using Microsoft.Extensions.Options;
 using LordeFen.Core;
 using LordeFen.Core.Business.Safety.IncidentBE;
 using LordeFen.Core.Common;
-using LordeFen.Report.Common;
 using Serilog;
 using LordeFen.SessionHelper;
 using System.Data;

@@ -1,7 +1,4 @@
 using LordeFen.Core.Business.Hrm.EmployeeBE;
-using LordeFen.Core.Business.Medical.CaseManagementBE;
-using LordeFen.Core.Business.Safety.ContractorandVisitorReportBE;
-using LordeFen.Core.Business.Safety.CPARBE;
 using LordeFen.Core.Business.Safety.InitialIncidentReportBE;
 using LordeFen.Core;
 using LordeFen.Core.Common;
@@ -9,11 +6,9 @@ using Microsoft.Data.SqlClient;
 using Microsoft.Extensions.Options;
 using System.Data;
 using Microsoft.Azure;
-using LordeFen.Infrastructure.Business.Medical.CaseManagementDA;
 using LordeFen.Infrastructure.Business.Hrm.EmployeeDA;
 using Serilog;
 using LordeFen.SessionHelper;
-using LordeFen.Core.Business.Safety.Common;
 
 namespace LordeFen.Infrastructure.Business.Safety.InitialIncidentReportDA
 {

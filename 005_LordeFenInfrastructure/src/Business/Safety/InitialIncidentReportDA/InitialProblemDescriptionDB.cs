@@ -1,10 +1,6 @@
 using LordeFen.Core;
-using LordeFen.Core.Business.BISConfigAndMasters.ProvidersBE;
-using LordeFen.Core.Business.MassCommunication;
-using LordeFen.Core.Business.Safety.FormsBE;
 using LordeFen.Core.Business.Safety.InitialIncidentReportBE;
 using LordeFen.Core.Common;
-using LordeFen.Core.DTO;
 using LordeFen.SessionHelper;
 using Serilog;
 using System;
@@ -13,8 +9,6 @@ using Microsoft.Data.SqlClient;
 using Microsoft.Extensions.Options;
 using System.Linq;
 using System.Threading.Tasks;
-using LordeFen.Core.Business.Safety.SafetyBE;
-using LordeFen.Core.Business.Safety.AttachmentsBE;
 using System.Data;
 
 namespace LordeFen.Infrastructure.Business.Safety.InitialIncidentReportDA

@@ -4,7 +4,7 @@ using Microsoft.Data.SqlClient;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Options;
 using LordeFen.Core;
-using LordeFen.Core.Business.Safety.InitialIncidentReportBE.RootCauseValidationBE;
+using static LordeFen.Core.Business.Safety.InitialIncidentReportBE.RootCauseValidationBE;
 using LordeFen.Core.Common;
 using LordeFen.SessionHelper;
 using Serilog;

@@ -11,7 +11,6 @@ using Microsoft.Extensions.Options;
 using LordeFen.Core;
 using LordeFen.Core.Business.Support.CalenderEventTypeBE;
 using LordeFen.Core.Common;
-using LordeFen.Core.Models;
 using LazyCache;
 using LordeFen.SessionHelper;
 using Serilog;

@@ -12,7 +12,6 @@ using LordeFen.Core;
 using LordeFen.Core.Business.Safety.InjuryTypeBE;
 using LordeFen.Core.Business.Support.CalenderEventTypeBE;
 using LordeFen.Core.Common;
-using LordeFen.Core.Models;
 using LazyCache;
 using LordeFen.SessionHelper;
 using Serilog;

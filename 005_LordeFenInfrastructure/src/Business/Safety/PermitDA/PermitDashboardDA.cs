@@ -3,7 +3,7 @@ using System.Data;
 using Microsoft.Extensions.Options;
 using LordeFen.Core.Common;
 using LordeFen.Core;
-using LordeFen.Core.Business.Safety.PermitBE.PermitDashboard;
+using static LordeFen.Core.Business.Safety.PermitBE.PermitDashboard;
 using System.Linq;
 using System;
 using System.Threading.Tasks;

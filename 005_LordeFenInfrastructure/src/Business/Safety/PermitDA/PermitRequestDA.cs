@@ -4,7 +4,6 @@ using Microsoft.Extensions.Options;
 using LordeFen.Core;
 using LordeFen.Core.Business.Safety.PermitBE;
 using LordeFen.Core.Common;
-using LordeFen.Core.Common.Constants;
 using LordeFen.Infrastructure.Business.Safety.InitialIncidentReportDA;
 using Serilog;
 

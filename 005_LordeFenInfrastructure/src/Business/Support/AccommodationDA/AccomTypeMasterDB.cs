@@ -1,10 +1,8 @@
 using Microsoft.Data.SqlClient;
 using Microsoft.Extensions.Options;
 using LordeFen.Core;
-using LordeFen.Core.Business.Business.Masters.MasterBE;
 using LordeFen.Core.Business.Support.AccommodationBE;
 using LordeFen.Core.Common;
-using LordeFen.Core.Infrastructure.BE;
 using System;
 using System.Collections.Generic;
 using System.Data;

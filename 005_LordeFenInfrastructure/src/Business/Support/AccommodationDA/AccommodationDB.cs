@@ -4,7 +4,6 @@ using Newtonsoft.Json;
 using LordeFen.Core;
 using LordeFen.Core.Business.Support.AccommodationBE;
 using LordeFen.Core.Common;
-using LordeFen.Core.Service.Communications;
 using LordeFen.SessionHelper;
 using System;
 using System.Collections.Generic;

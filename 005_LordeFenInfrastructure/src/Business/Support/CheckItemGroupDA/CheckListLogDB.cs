@@ -5,7 +5,6 @@ using LordeFen.Core;
 using LordeFen.Core.Business.FrontOfficeBE;
 using LordeFen.Core.Business.Support.CheckItemGroup;
 using LordeFen.Core.Common;
-using LordeFen.Core.HttpService;
 using Serilog;
 using System;
 using System.Collections.Generic;

@@ -4,16 +4,10 @@ using Microsoft.Extensions.Options;
 using Microsoft.Graph;
 using MimeKit;
 using LordeFen.Core;
-using LordeFen.Core.Business.Support.AppointmentBE;
-using LordeFen.Core.Business.Support.APORBE;
 using LordeFen.Core.Business.Support.ClaimIntimationBE;
-using LordeFen.Core.Business.Support.CommonBE;
 using LordeFen.Core.Business.Support.HealthCheckupBE;
-using LordeFen.Core.Business.Support.InsuranceBE;
-using LordeFen.Core.Business.Support.PatientBE;
 using LordeFen.Core.Common;
 using LordeFen.SessionHelper;
-using LordeFen.Core.Business.Support.Session;
 using RestSharp;
 using Serilog;
 using System.Data;
@@ -23,7 +17,6 @@ using System.Threading.Tasks;
 using System.Collections.Generic;
 using Microsoft.Identity.Client;
 using System.Linq;
-using LordeFen.Core.Business.Support.CaseSheetBE;
 
 namespace LordeFen.Infrastructure.Business.Support.ClaimIntimationDA
 {

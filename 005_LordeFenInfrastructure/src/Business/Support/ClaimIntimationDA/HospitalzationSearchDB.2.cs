@@ -1,16 +1,7 @@
-using ClosedXML.Excel;
-using CorePush;
 using Microsoft.Data.SqlClient;
-using NCalc;
 using Newtonsoft.Json;
 using LordeFen.Core.Business;
-using LordeFen.Core.Business.Admin;
-using LordeFen.Core.Business.Config;
 using LordeFen.Core.Business.Support.ClaimIntimationBE;
-using LordeFen.Infrastructure.AzureHelper;
-using LordeFen.Infrastructure.General;
-using LordeFen.Infrastructure.Masters;
-using LordeFen.Report;
 using LordeFen.SessionHelper;
 using RulesEngine.Models;
 using RulesEngine.Models.ReSettingsSchemas;

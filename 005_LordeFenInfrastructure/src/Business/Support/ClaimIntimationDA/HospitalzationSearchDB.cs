@@ -9,7 +9,7 @@ using Serilog;
 namespace LordeFen.Infrastructure.Business.Support.ClaimIntimationDA
 {
     using Microsoft.Extensions.Configuration;
-    public class HospitalzationSearchDB
+    public partial class HospitalzationSearchDB
     {
         private readonly IOptions<ConnectionStrings> _strConnectionString;
         public readonly IConfiguration _Configuration;

@@ -1,10 +1,8 @@
 using Microsoft.Data.SqlClient;
 using Microsoft.Extensions.Options;
 using LordeFen.Core;
-using LordeFen.Core.Business.Support.Lookup;
 using LordeFen.Core.Business.Support.ErgonomicsBE;
 using LordeFen.Core.Common;
-using LordeFen.Infrastructure.Business.Support.LookupDA;
 using Serilog;
 using System;
 using System.Collections.Generic;

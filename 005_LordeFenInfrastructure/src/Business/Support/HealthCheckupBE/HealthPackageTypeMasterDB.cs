@@ -5,7 +5,6 @@ using LordeFen.Core.Common;
 using LordeFen.Core.Framework.DatabaseBE;
 using LordeFen.Core.Framework.UtilityBE;
 using LordeFen.Infrastructure.Framework.UtilityDA;
-using LordeFen.Report;
 using LordeFen.SessionHelper;
 using Serilog;
 using System;

@@ -3,7 +3,6 @@ using Microsoft.Extensions.Options;
 using LordeFen.Core;
 using LordeFen.Core.Business.Support.HealthCheckupBE;
 using LordeFen.Core.Common;
-using LordeFen.Infrastructure.Business.CommonDA;
 using LordeFen.SessionHelper;
 using Serilog;
 using System;

@@ -1,7 +1,6 @@
 using Microsoft.Data.SqlClient;
 using Microsoft.Extensions.Options;
 using LordeFen.Core;
-using LordeFen.Core.Business.Common;
 using LordeFen.Core.Business.Support.HealthCheckupBE;
 using LordeFen.Core.Common;
 using Serilog;

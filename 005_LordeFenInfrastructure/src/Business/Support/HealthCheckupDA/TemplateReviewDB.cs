@@ -6,7 +6,6 @@ using Microsoft.Extensions.Options;
 using LordeFen.Core;
 using LordeFen.Core.Business.Support.HealthCheckupBE;
 using LordeFen.Core.Common;
-using LordeFen.Report;
 using LordeFen.SessionHelper;
 using Serilog;
 using System;

@@ -5,7 +5,7 @@ using System.Data;
 using Microsoft.Data.SqlClient;
 using System.Linq;
 using System.Threading.Tasks;
-using static LordeFen.Core.Business.Support.HealthSurveyBE;
+using LordeFen.Core.Business.Support.HealthSurveyBE;
 using Microsoft.Extensions.Options;
 using LordeFen.Core;
 using LordeFen.SessionHelper;

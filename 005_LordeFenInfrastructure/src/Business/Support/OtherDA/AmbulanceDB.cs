@@ -10,7 +10,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using Microsoft.Data.SqlClient;
 using Serilog;
-using LordeFen.Core.Business.DoctorBE;
 
 namespace LordeFen.Infrastructure.Business.Support.OtherDA
 {

@@ -11,7 +11,6 @@ using System.Threading.Tasks;
 using Microsoft.Data.SqlClient;
 using System.Security.Cryptography;
 using LordeFen.Core.Application.MasterBE;
-using LordeFen.Infrastructure.Common;
 
 namespace LordeFen.Infrastructure.Business.Support.OtherDA
 {

@@ -4,7 +4,6 @@ using LordeFen.Core.Business.ClinicalInformationBE;
 using LordeFen.Core.Business.Support.OtherBE;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.Infrastructure.Business.Clinical;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
 using System;

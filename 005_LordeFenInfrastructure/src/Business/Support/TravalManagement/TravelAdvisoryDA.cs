@@ -4,7 +4,6 @@ using Microsoft.AspNetCore.Mvc.Rendering;
 using Microsoft.Data.SqlClient;
 using Microsoft.Extensions.Options;
 using LordeFen.Core;
-using LordeFen.Core.Business.Support.TravelManagement;
 using LordeFen.Core.Common;
 using LordeFen.SessionHelper;
 using System;

@@ -1,6 +1,5 @@
 using Microsoft.Extensions.Options;
 using LordeFen.Core;
-using LordeFen.Core.Business.Support.TravelManagement;
 using LordeFen.Core.Common;
 using Serilog;
 using System;

@@ -1,15 +1,4 @@
-using LordeFen.Core.Framework.DataConstants;
 using LordeFen.Core.Framework.UtilityBE;
-using LordeFen.Core.ViewModels.Alert;
-using LordeFen.Core.ViewModels.Whs;
-using LordeFen.CoreServices.Interface;
-using LordeFen.CoreServices.Repository;
-using LordeFen.DataServices.Repository;
-using LordeFen.Enumeration.Alert;
-using LordeFen.Infrastructure.ExceptionHandling;
-using LordeFen.Infrastructure.Util;
-using LordeFen.Infrastructure.Workflow.Processor;
-using LordeFen.Report.ViewModels.Alert;
 using System;
 using System.Collections.Generic;
 using System.Data;

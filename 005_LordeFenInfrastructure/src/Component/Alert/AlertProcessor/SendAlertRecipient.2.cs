@@ -1,16 +1,5 @@
 using LordeFen.Core;
-using LordeFen.Core.Common.FunctionBE;
-using LordeFen.Core.Contract.Service.AlertService;
-using LordeFen.Core.Framework.ResponseBE;
 using LordeFen.Core.Framework.UtilityBE;
-using LordeFen.Core.Model;
-using LordeFen.Core.Model.HealthRecord;
-using LordeFen.Core.Type;
-using LordeFen.Domain;
-using LordeFen.Domain.Model;
-using LordeFen.Infrastructure.BusinessEntity;
-using LordeFen.Infrastructure.BusinessEntity.Rules;
-using LordeFen.Report.CommonBE;
 using System;
 using System.Collections.Concurrent;
 using System.Data;

@@ -33,7 +33,6 @@ using Microsoft.AspNetCore.Hosting;
 
 using System.IO;
 using System.Linq;
-using Quartz;
 using SendGrid;
 
 

@@ -10,8 +10,6 @@ using Microsoft.AspNetCore.Http;
 using Microsoft.Data.SqlClient;
 using Microsoft.Extensions.Options;
 using Serilog;
-using LordeFen.Infrastructure.Constants;
-using ClosedXML.Excel;
 using LordeFen.SessionHelper;
 using LordeFen.Infrastructure.Helper;
 
