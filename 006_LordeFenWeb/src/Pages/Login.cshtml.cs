@@ -40,6 +40,7 @@ using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Portal.Portal.Service;
 using System.Security.Policy;
 using Microsoft.IdentityModel.Tokens;
+using LordeFen.Web;
 using LordeFen.Web.Middleware;
 using LordeFen.Core.Business.AdministrationBE;
 using LordeFen.Portal.Portal.Entity;
