@@ -2,18 +2,10 @@ namespace LordeFen.Report.Datasets.ClinicalInformation.Examination {
     /// <summary>
     ///Represents a strongly typed in-memory cache of data.
     ///</summary>
-    [global::System.Serializable()]
-    [global::System.ComponentModel.DesignerCategoryAttribute("code")]
-    [global::System.ComponentModel.ToolboxItem(true)]
-    [global::System.Xml.Serialization.XmlSchemaProviderAttribute("GetTypedDataSetSchema")]
-    [global::System.Xml.Serialization.XmlRootAttribute("PreEmployeementFormWithDetails")]
-    [global::System.ComponentModel.Design.HelpKeywordAttribute("vs.data.DataSet")]
     public partial class PreEmployeementFormWithDetails : global::System.Data.DataSet {
         /// <summary>
         ///Represents the strongly named DataTable class.
         ///</summary>
-        [global::System.Serializable()]
-        [global::System.Xml.Serialization.XmlSchemaProviderAttribute("GetTypedTableSchema")]
         public partial class pRptPreEmployeementFormWithDetailsDataTable : global::System.Data.TypedTableBase<pRptPreEmployeementFormWithDetailsRow> {
             
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
