@@ -337,7 +337,7 @@ namespace LordeFen.Report.Pages
                             ddd.Attachments.Add(attachment);
 
 
-                            smtp.Host = "smtp.zoho.com";
+                            smtp.Host = System.Configuration.ConfigurationManager.AppSettings["TestMailHost"];
                             smtp.Port = 587;
                             smtp.UseDefaultCredentials = false;
                             smtp.Credentials = new System.Net.NetworkCredential("reports@clinic.example", "<SMTP_PASSWORD>");
