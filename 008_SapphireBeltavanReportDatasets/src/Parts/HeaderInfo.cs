@@ -104,88 +104,6 @@ namespace LordeFen.Report.ReportDatasets.Common {
             public global::System.Data.DataColumn TitleColumn { get { return this.columnTitle; } }
             public global::System.Data.DataColumn ParentCompanyNameColumn { get { return this.columnParentCompanyName; } }
             public global::System.Data.DataColumn StreetOneColumn { get { return this.columnStreetOne; } }
-            public global::System.Data.DataColumn StreetTwoColumn { get { return this.columnStreetTwo; } }
-            public global::System.Data.DataColumn StreetThreeColumn { get { return this.columnStreetThree; } }
-            public global::System.Data.DataColumn StreetFourColumn { get { return this.columnStreetFour; } }
-            public global::System.Data.DataColumn CityNameColumn { get { return this.columnCityName; } }
-            public global::System.Data.DataColumn StateNameColumn { get { return this.columnStateName; } }
-            public global::System.Data.DataColumn CountryNameColumn { get { return this.columnCountryName; } }
-            public global::System.Data.DataColumn ZipCodeColumn { get { return this.columnZipCode; } }
-            public global::System.Data.DataColumn ContactPersonColumn { get { return this.columnContactPerson; } }
-            public global::System.Data.DataColumn PhoneNumberHomeColumn { get { return this.columnPhoneNumberHome; } }
-            public global::System.Data.DataColumn PhoneNumberOfficeColumn { get { return this.columnPhoneNumberOffice; } }
-            public global::System.Data.DataColumn PhoneNumberMobileColumn { get { return this.columnPhoneNumberMobile; } }
-            public global::System.Data.DataColumn EmailPrimaryColumn { get { return this.columnEmailPrimary; } }
-            public global::System.Data.DataColumn EmailAlternativeColumn { get { return this.columnEmailAlternative; } }
-            public global::System.Data.DataColumn HomePageColumn { get { return this.columnHomePage; } }
-            public global::System.Data.DataColumn BaseCalendarIdColumn { get { return this.columnBaseCalendarId; } }
-            public global::System.Data.DataColumn BankNameColumn { get { return this.columnBankName; } }
-            public global::System.Data.DataColumn BankAccountNumberColumn { get { return this.columnBankAccountNumber; } }
-            public global::System.Data.DataColumn BankGlAccountNumberColumn { get { return this.columnBankGlAccountNumber; } }
-            public global::System.Data.DataColumn RbiCodeColumn { get { return this.columnRbiCode; } }
-            public global::System.Data.DataColumn PaymentRoutingNumberColumn { get { return this.columnPaymentRoutingNumber; } }
-            public global::System.Data.DataColumn SwiftCodeColumn { get { return this.columnSwiftCode; } }
-            public global::System.Data.DataColumn BankStreetOneColumn { get { return this.columnBankStreetOne; } }
-            public global::System.Data.DataColumn BankStreetTwoColumn { get { return this.columnBankStreetTwo; } }
-            public global::System.Data.DataColumn BankStreetThreeColumn { get { return this.columnBankStreetThree; } }
-            public global::System.Data.DataColumn BankStreetFourColumn { get { return this.columnBankStreetFour; } }
-            public global::System.Data.DataColumn BankCityNameColumn { get { return this.columnBankCityName; } }
-            public global::System.Data.DataColumn BankStateNameColumn { get { return this.columnBankStateName; } }
-            public global::System.Data.DataColumn BankCountryNameColumn { get { return this.columnBankCountryName; } }
-            public global::System.Data.DataColumn BankZipCodeColumn { get { return this.columnBankZipCode; } }
-            public global::System.Data.DataColumn BankContactPersonColumn { get { return this.columnBankContactPerson; } }
-            public global::System.Data.DataColumn BankPhoneNumberHomeColumn { get { return this.columnBankPhoneNumberHome; } }
-            public global::System.Data.DataColumn BankPhoneNumberOfficeColumn { get { return this.columnBankPhoneNumberOffice; } }
-            public global::System.Data.DataColumn BankPhoneNumberMobileColumn { get { return this.columnBankPhoneNumberMobile; } }
-            public global::System.Data.DataColumn BankEmailPrimaryColumn { get { return this.columnBankEmailPrimary; } }
-            public global::System.Data.DataColumn BankEmailAlternativeColumn { get { return this.columnBankEmailAlternative; } }
-            public global::System.Data.DataColumn CustomsPermitNumberColumn { get { return this.columnCustomsPermitNumber; } }
-            public global::System.Data.DataColumn CustomsPermitDateColumn { get { return this.columnCustomsPermitDate; } }
-            public global::System.Data.DataColumn RegistrationNumberColumn { get { return this.columnRegistrationNumber; } }
-            public global::System.Data.DataColumn RegistrationExpiryDateColumn { get { return this.columnRegistrationExpiryDate; } }
-            public global::System.Data.DataColumn TinNumberColumn { get { return this.columnTinNumber; } }
-            public global::System.Data.DataColumn TinExpiryDateColumn { get { return this.columnTinExpiryDate; } }
-            public global::System.Data.DataColumn ExciseRegistrationNumberColumn { get { return this.columnExciseRegistrationNumber; } }
-            public global::System.Data.DataColumn ExicseExpiryDateColumn { get { return this.columnExicseExpiryDate; } }
-            public global::System.Data.DataColumn LstNumberColumn { get { return this.columnLstNumber; } }
-            public global::System.Data.DataColumn LstExpiryDateColumn { get { return this.columnLstExpiryDate; } }
-            public global::System.Data.DataColumn CstNumberColumn { get { return this.columnCstNumber; } }
-            public global::System.Data.DataColumn CstExpiryDateColumn { get { return this.columnCstExpiryDate; } }
-            public global::System.Data.DataColumn PanNumberColumn { get { return this.columnPanNumber; } }
-            public global::System.Data.DataColumn LtegNumberColumn { get { return this.columnLtegNumber; } }
-            public global::System.Data.DataColumn EccNumberColumn { get { return this.columnEccNumber; } }
-            public global::System.Data.DataColumn TanNumberColumn { get { return this.columnTanNumber; } }
-            public global::System.Data.DataColumn CeRegdNumberColumn { get { return this.columnCeRegdNumber; } }
-            public global::System.Data.DataColumn CeRangeColumn { get { return this.columnCeRange; } }
-            public global::System.Data.DataColumn CeCommissioneRateColumn { get { return this.columnCeCommissioneRate; } }
-            public global::System.Data.DataColumn IecCodeColumn { get { return this.columnIecCode; } }
-            public global::System.Data.DataColumn EsiColumn { get { return this.columnEsi; } }
-            public global::System.Data.DataColumn EProvIdentFundColumn { get { return this.columnEProvIdentFund; } }
-            public global::System.Data.DataColumn CeDivisionColumn { get { return this.columnCeDivision; } }
-            public global::System.Data.DataColumn DrugLicenceNumberColumn { get { return this.columnDrugLicenceNumber; } }
-            public global::System.Data.DataColumn DrugLicenceExpiryDateColumn { get { return this.columnDrugLicenceExpiryDate; } }
-            public global::System.Data.DataColumn BloodBankRegistrationNumberColumn { get { return this.columnBloodBankRegistrationNumber; } }
-            public global::System.Data.DataColumn BloodBankRegistrationExpiryDateColumn { get { return this.columnBloodBankRegistrationExpiryDate; } }
-            public global::System.Data.DataColumn CreatedDateTimeColumn { get { return this.columnCreatedDateTime; } }
-            public global::System.Data.DataColumn DrugLicenceNumberOneColumn { get { return this.columnDrugLicenceNumberOne; } }
-            public global::System.Data.DataColumn DrugLicenceExpiryDateOneColumn { get { return this.columnDrugLicenceExpiryDateOne; } }
-            public global::System.Data.DataColumn DrugLicenceNumberTwoColumn { get { return this.columnDrugLicenceNumberTwo; } }
-            public global::System.Data.DataColumn DrugLicenceExpiryDateTwoColumn { get { return this.columnDrugLicenceExpiryDateTwo; } }
-            public global::System.Data.DataColumn DrugLicenceNumberThreeColumn { get { return this.columnDrugLicenceNumberThree; } }
-            public global::System.Data.DataColumn DrugLicenceExpiryDateThreeColumn { get { return this.columnDrugLicenceExpiryDateThree; } }
-            public global::System.Data.DataColumn DrugLicenceNumberFourColumn { get { return this.columnDrugLicenceNumberFour; } }
-            public global::System.Data.DataColumn DrugLicenceExpiryDateFourColumn { get { return this.columnDrugLicenceExpiryDateFour; } }
-            public global::System.Data.DataColumn DrugLicenceNumberFiveColumn { get { return this.columnDrugLicenceNumberFive; } }
-            public global::System.Data.DataColumn DrugLicenceExpiryDateFiveColumn { get { return this.columnDrugLicenceExpiryDateFive; } }
-            public global::System.Data.DataColumn AccountYearStartDateColumn { get { return this.columnAccountYearStartDate; } }
-            public global::System.Data.DataColumn TdsYearStartDateColumn { get { return this.columnTdsYearStartDate; } }
-            public global::System.Data.DataColumn TdsCircleColumn { get { return this.columnTdsCircle; } }
-            public global::System.Data.DataColumn TdsAuthorisedSignatoryNameColumn { get { return this.columnTdsAuthorisedSignatoryName; } }
-            public global::System.Data.DataColumn DesignationColumn { get { return this.columnDesignation; } }
-            public global::System.Data.DataColumn TaxDepreciationMinimumMonthsColumn { get { return this.columnTaxDepreciationMinimumMonths; } }
-            public global::System.Data.DataColumn TaxDepreciationMinimumPercentageColumn { get { return this.columnTaxDepreciationMinimumPercentage; } }
-            public global::System.Data.DataColumn CityStateColumn { get { return this.columnCityState; } }
-            public global::System.Data.DataColumn CountryZipColumn { get { return this.columnCountryZip; } }
             public pCompanyInformationGetDataTable() { this.TableName = "pCompanyInformationGet"; this.BeginInit(); this.InitClass(); this.EndInit(); }
             internal pCompanyInformationGetDataTable(global::System.Data.DataTable table) { this.TableName = table.TableName; this.InitVars(); }
             internal void InitVars() {
@@ -277,8 +195,6 @@ namespace LordeFen.Report.ReportDatasets.Common {
                 this.columnCityState = base.Columns["CityState"];
                 this.columnCountryZip = base.Columns["CountryZip"];
             }
-            public int Count { get { return this.Rows.Count; } }
-            public pCompanyInformationGetRow this[int index] { get { return ((pCompanyInformationGetRow)(this.Rows[index])); } }
             public event pCompanyInformationGetRowChangeEventHandler pCompanyInformationGetRowChanging;
             public event pCompanyInformationGetRowChangeEventHandler pCompanyInformationGetRowChanged;
             public event pCompanyInformationGetRowChangeEventHandler pCompanyInformationGetRowDeleting;

@@ -103,97 +103,6 @@ namespace LordeFen.Report.Datasets.ClinicalInformation.Examination {
             private global::System.Data.DataColumn columnContractor;
             private global::System.Data.DataColumn columnFieldVision;
             private global::System.Data.DataColumn columnAddressOfFactory;
-            public global::System.Data.DataColumn NOColumn { get { return this.columnNO; } }
-            public global::System.Data.DataColumn SexColumn { get { return this.columnSex; } }
-            public global::System.Data.DataColumn AgeColumn { get { return this.columnAge; } }
-            public global::System.Data.DataColumn BirthDateColumn { get { return this.columnBirthDate; } }
-            public global::System.Data.DataColumn NameColumn { get { return this.columnName; } }
-            public global::System.Data.DataColumn DoctorNameColumn { get { return this.columnDoctorName; } }
-            public global::System.Data.DataColumn JoiningDateColumn { get { return this.columnJoiningDate; } }
-            public global::System.Data.DataColumn YearsColumn { get { return this.columnYears; } }
-            public global::System.Data.DataColumn MonthsColumn { get { return this.columnMonths; } }
-            public global::System.Data.DataColumn JobyearsColumn { get { return this.columnJobyears; } }
-            public global::System.Data.DataColumn HazardousProcessColumn { get { return this.columnHazardousProcess; } }
-            public global::System.Data.DataColumn DangerousOperationColumn { get { return this.columnDangerousOperation; } }
-            public global::System.Data.DataColumn DateofLeavingColumn { get { return this.columnDateofLeaving; } }
-            public global::System.Data.DataColumn RowMaterialUsedColumn { get { return this.columnRowMaterialUsed; } }
-            public global::System.Data.DataColumn ByProductColumn { get { return this.columnByProduct; } }
-            public global::System.Data.DataColumn DepartmentColumn { get { return this.columnDepartment; } }
-            public global::System.Data.DataColumn OccuptionColumn { get { return this.columnOccuption; } }
-            public global::System.Data.DataColumn NatureOfTestColumn { get { return this.columnNatureOfTest; } }
-            public global::System.Data.DataColumn SignAndSymptomsColumn { get { return this.columnSignAndSymptoms; } }
-            public global::System.Data.DataColumn DateOfTransferColumn { get { return this.columnDateOfTransfer; } }
-            public global::System.Data.DataColumn ReasonForTransferColumn { get { return this.columnReasonForTransfer; } }
-            public global::System.Data.DataColumn FitUnfitColumn { get { return this.columnFitUnfit; } }
-            public global::System.Data.DataColumn FitUnfitTitleColumn { get { return this.columnFitUnfitTitle; } }
-            public global::System.Data.DataColumn TempWithdrawDurationColumn { get { return this.columnTempWithdrawDuration; } }
-            public global::System.Data.DataColumn ReasonColumn { get { return this.columnReason; } }
-            public global::System.Data.DataColumn DateOfDeclaringUnfitColumn { get { return this.columnDateOfDeclaringUnfit; } }
-            public global::System.Data.DataColumn DateofissuefitnesscertiColumn { get { return this.columnDateofissuefitnesscerti; } }
-            public global::System.Data.DataColumn ResultColumn { get { return this.columnResult; } }
-            public global::System.Data.DataColumn ExaminationDateColumn { get { return this.columnExaminationDate; } }
-            public global::System.Data.DataColumn ExaminationIdColumn { get { return this.columnExaminationId; } }
-            public global::System.Data.DataColumn ProcessTypeTitleColumn { get { return this.columnProcessTypeTitle; } }
-            public global::System.Data.DataColumn WithdrawDurationColumn { get { return this.columnWithdrawDuration; } }
-            public global::System.Data.DataColumn SkillTitleColumn { get { return this.columnSkillTitle; } }
-            public global::System.Data.DataColumn OrganizationNameColumn { get { return this.columnOrganizationName; } }
-            public global::System.Data.DataColumn NatureOfTestNonHazardousColumn { get { return this.columnNatureOfTestNonHazardous; } }
-            public global::System.Data.DataColumn CompanyNameColumn { get { return this.columnCompanyName; } }
-            public global::System.Data.DataColumn FormNoColumn { get { return this.columnFormNo; } }
-            public global::System.Data.DataColumn FormTitleColumn { get { return this.columnFormTitle; } }
-            public global::System.Data.DataColumn FormDetailColumn { get { return this.columnFormDetail; } }
-            public global::System.Data.DataColumn ComprehensiveFormNoColumn { get { return this.columnComprehensiveFormNo; } }
-            public global::System.Data.DataColumn ComprehensiveFormTitleColumn { get { return this.columnComprehensiveFormTitle; } }
-            public global::System.Data.DataColumn ComprehensiveFormDetailColumn { get { return this.columnComprehensiveFormDetail; } }
-            public global::System.Data.DataColumn PreComprehensiveFormNoColumn { get { return this.columnPreComprehensiveFormNo; } }
-            public global::System.Data.DataColumn PreComprehensiveFormTitleColumn { get { return this.columnPreComprehensiveFormTitle; } }
-            public global::System.Data.DataColumn PreComprehensiveFormDetailColumn { get { return this.columnPreComprehensiveFormDetail; } }
-            public global::System.Data.DataColumn EmployeePermanentAddressColumn { get { return this.columnEmployeePermanentAddress; } }
-            public global::System.Data.DataColumn EmployeeTemporaryAddressColumn { get { return this.columnEmployeeTemporaryAddress; } }
-            public global::System.Data.DataColumn FatherNameColumn { get { return this.columnFatherName; } }
-            public global::System.Data.DataColumn IdentificationMark1Column { get { return this.columnIdentificationMark1; } }
-            public global::System.Data.DataColumn IdentificationMark2Column { get { return this.columnIdentificationMark2; } }
-            public global::System.Data.DataColumn LastExaminationDateColumn { get { return this.columnLastExaminationDate; } }
-            public global::System.Data.DataColumn CompanyAddressColumn { get { return this.columnCompanyAddress; } }
-            public global::System.Data.DataColumn EyesightResultColumn { get { return this.columnEyesightResult; } }
-            public global::System.Data.DataColumn NatureoftestsresultsColumn { get { return this.columnNatureoftestsresults; } }
-            public global::System.Data.DataColumn DoctorSignatureColumn { get { return this.columnDoctorSignature; } }
-            public global::System.Data.DataColumn DiagnosisColumn { get { return this.columnDiagnosis; } }
-            public global::System.Data.DataColumn TorrivoHazardousProcessColumn { get { return this.columnTorrivoHazardousProcess; } }
-            public global::System.Data.DataColumn DangerousProcessOperationColumn { get { return this.columnDangerousProcessOperation; } }
-            public global::System.Data.DataColumn NatureofjobOccupationColumn { get { return this.columnNatureofjobOccupation; } }
-            public global::System.Data.DataColumn TorrivoNatureoftestsandResultsColumn { get { return this.columnTorrivoNatureoftestsandResults; } }
-            public global::System.Data.DataColumn TorrivoSignAndSymptomsColumn { get { return this.columnTorrivoSignAndSymptoms; } }
-            public global::System.Data.DataColumn TorrivoFitReasonColumn { get { return this.columnTorrivoFitReason; } }
-            public global::System.Data.DataColumn TorrivoFitDateOfDeclaringUnfitColumn { get { return this.columnTorrivoFitDateOfDeclaringUnfit; } }
-            public global::System.Data.DataColumn TorrivoUnFitReasonColumn { get { return this.columnTorrivoUnFitReason; } }
-            public global::System.Data.DataColumn TorrivoUnFitDateOfDeclaringUnfitColumn { get { return this.columnTorrivoUnFitDateOfDeclaringUnfit; } }
-            public global::System.Data.DataColumn TorrivowithdrawlDurationColumn { get { return this.columnTorrivowithdrawlDuration; } }
-            public global::System.Data.DataColumn TorrivoRowMaterialUsedColumn { get { return this.columnTorrivoRowMaterialUsed; } }
-            public global::System.Data.DataColumn TorrivoOccuptionColumn { get { return this.columnTorrivoOccuption; } }
-            public global::System.Data.DataColumn ContractorOrRegularColumn { get { return this.columnContractorOrRegular; } }
-            public global::System.Data.DataColumn SetupFromDateColumn { get { return this.columnSetupFromDate; } }
-            public global::System.Data.DataColumn CodeColumn { get { return this.columnCode; } }
-            public global::System.Data.DataColumn LeftNearVisionColumn { get { return this.columnLeftNearVision; } }
-            public global::System.Data.DataColumn RightNearVisionColumn { get { return this.columnRightNearVision; } }
-            public global::System.Data.DataColumn LeftDistantVisionColumn { get { return this.columnLeftDistantVision; } }
-            public global::System.Data.DataColumn RightDistantVisionColumn { get { return this.columnRightDistantVision; } }
-            public global::System.Data.DataColumn LeftVesselsColumn { get { return this.columnLeftVessels; } }
-            public global::System.Data.DataColumn LeftOpticDiscColumn { get { return this.columnLeftOpticDisc; } }
-            public global::System.Data.DataColumn LeftPeripheralColumn { get { return this.columnLeftPeripheral; } }
-            public global::System.Data.DataColumn LeftMaculaColumn { get { return this.columnLeftMacula; } }
-            public global::System.Data.DataColumn LeftColorVisionColumn { get { return this.columnLeftColorVision; } }
-            public global::System.Data.DataColumn RightVesselsColumn { get { return this.columnRightVessels; } }
-            public global::System.Data.DataColumn RightOpticDiscColumn { get { return this.columnRightOpticDisc; } }
-            public global::System.Data.DataColumn RightPeripheralColumn { get { return this.columnRightPeripheral; } }
-            public global::System.Data.DataColumn RightMaculaColumn { get { return this.columnRightMacula; } }
-            public global::System.Data.DataColumn RightColorVisionColumn { get { return this.columnRightColorVision; } }
-            public global::System.Data.DataColumn VisualAcuityColumn { get { return this.columnVisualAcuity; } }
-            public global::System.Data.DataColumn ColorVisionColumn { get { return this.columnColorVision; } }
-            public global::System.Data.DataColumn DepthPerceptionColumn { get { return this.columnDepthPerception; } }
-            public global::System.Data.DataColumn ContractorColumn { get { return this.columnContractor; } }
-            public global::System.Data.DataColumn FieldVisionColumn { get { return this.columnFieldVision; } }
-            public global::System.Data.DataColumn AddressOfFactoryColumn { get { return this.columnAddressOfFactory; } }
             public pRptPeriodicFormDataTable() { this.TableName = "pRptPeriodicForm"; this.BeginInit(); this.InitClass(); this.EndInit(); }
             internal pRptPeriodicFormDataTable(global::System.Data.DataTable table) { this.TableName = table.TableName; this.InitVars(); }
             internal void InitVars() {
@@ -289,8 +198,6 @@ namespace LordeFen.Report.Datasets.ClinicalInformation.Examination {
                 this.columnFieldVision = base.Columns["FieldVision"];
                 this.columnAddressOfFactory = base.Columns["AddressOfFactory"];
             }
-            public int Count { get { return this.Rows.Count; } }
-            public pRptPeriodicFormRow this[int index] { get { return ((pRptPeriodicFormRow)(this.Rows[index])); } }
             public event pRptPeriodicFormRowChangeEventHandler pRptPeriodicFormRowChanging;
             public event pRptPeriodicFormRowChangeEventHandler pRptPeriodicFormRowChanged;
             public event pRptPeriodicFormRowChangeEventHandler pRptPeriodicFormRowDeleting;
