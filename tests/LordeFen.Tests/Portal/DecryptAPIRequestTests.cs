@@ -1,0 +1,55 @@
+using System.Text;
+using LordeFen.Core.Common;
+using LordeFen.Portal.Portal.Entity;
+using Microsoft.AspNetCore.Http;
+using Microsoft.AspNetCore.Mvc;
+using Microsoft.AspNetCore.Mvc.Abstractions;
+using Microsoft.AspNetCore.Mvc.Filters;
+using Microsoft.AspNetCore.Routing;
+using Newtonsoft.Json;
+using Xunit;
+
+namespace LordeFen.Tests.Portal
+{
+    public class DecryptAPIRequestTests
+    {
+        private static AuthorizationFilterContext Context(string body, string orgId = "9", string roleId = null)
+        {
+            var http = new DefaultHttpContext();
+            http.Request.ContentType = "application/json";
+            http.Request.Body = new MemoryStream(Encoding.UTF8.GetBytes(body));
+            if (orgId != null) http.Request.Headers["OrgId"] = orgId;
+            if (roleId != null) http.Request.Headers["RoleId"] = roleId;
+            return new AuthorizationFilterContext(new ActionContext(http, new RouteData(), new ActionDescriptor()), new List<IFilterMetadata>());
+        }
+
+        [Fact]
+        public void An_encrypted_body_reaches_the_action_as_plain_json()
+        {
+            string json = "{\"EmployeeId\":12}";
+            var context = Context(JsonConvert.SerializeObject(Common.EncryptAPIData_unicode(json)));
+
+            new DecryptAPIRequest().OnAuthorization(context);
+
+            Assert.Null(context.Result);
+            Assert.Equal(json, new StreamReader(context.HttpContext.Request.Body).ReadToEnd());
+        }
+
+        [Theory]
+        [InlineData(false, null, null, 401, 22, "OrgId not Found")]
+        [InlineData(true, "9", null, 401, 22, "RoleId not Found")]
+        [InlineData(true, "9", "4", 405, 405, "Access denied")]
+        public void A_request_without_its_headers_or_role_is_refused(bool roles, string orgId, string roleId, int httpStatus, int code, string message)
+        {
+            var context = Context("", orgId, roleId);
+
+            (roles ? new DecryptAPIRequest(4, 5) : new DecryptAPIRequest()).OnAuthorization(context);
+
+            var result = Assert.IsType<DecryptAPIRequest.CustomUnauthorizedResult>(context.Result);
+            Assert.Equal(httpStatus, result.StatusCode);
+            var error = Assert.IsType<DecryptAPIRequest.CustomError>(result.Value);
+            Assert.Equal(code, error.StatusCode);
+            Assert.Equal(message, error.StatusMessage);
+        }
+    }
+}
