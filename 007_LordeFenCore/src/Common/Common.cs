@@ -372,5 +372,26 @@ namespace LordeFen.Core.Common
                 conn.GetSqlParam("@rMailTypeId", SqlDbType.Int, mailTypeId));
         }
         #endregion
+        #region Master records
+        /// <summary>
+        /// Status turns false when a row of another table refers to the item (Id in TableName)
+        /// through a foreign key, so that the item must not be retired.
+        /// </summary>
+        public async Task<LordeFen.Core.Framework.UtilityBE.ObsoleteItem> CanObsolete(LordeFen.Core.Framework.UtilityBE.ObsoleteItem item)
+        {
+            const string query = @"DECLARE @q nvarchar(max) = N'';
+SELECT @q = @q + N' UNION ALL SELECT 1 FROM ' + QUOTENAME(OBJECT_SCHEMA_NAME(fc.parent_object_id)) + N'.' + QUOTENAME(OBJECT_NAME(fc.parent_object_id))
+    + N' WHERE ' + QUOTENAME(COL_NAME(fc.parent_object_id, fc.parent_column_id)) + N' = @rId'
+FROM sys.foreign_key_columns fc WHERE fc.referenced_object_id = OBJECT_ID(@rTableName);
+IF @q = N'' SELECT 0;
+ELSE BEGIN SET @q = N'SELECT COUNT(*) FROM (' + STUFF(@q, 1, 11, N'') + N') r'; EXEC sp_executesql @q, N'@rId bigint', @rId; END";
+            clConn conn = new clConn(strConnectionString);
+            object count = await conn.ExecuteSQLScalarAsync(query, CommandType.Text,
+                conn.GetSqlParam("@rTableName", SqlDbType.NVarChar, item.TableName),
+                conn.GetSqlParam("@rId", SqlDbType.BigInt, item.Id.ToString()));
+            item.Status = CheckNullInt(count) == 0;
+            return item;
+        }
+        #endregion
     }
 }

@@ -49,6 +49,10 @@ namespace LordeFen.Core.Common
         {
             return new SqlParameter(Name, Type) { Value = Value };
         }
+        public SqlParameter GetSqlParam(string Name, SqlDbType Type, long Value)
+        {
+            return new SqlParameter(Name, Type) { Value = Value };
+        }
 
         public List<T> ExecuteSQL<T>(string ProcedureName, params SqlParameter[] sqlParamList)
         {

@@ -28,6 +28,25 @@ namespace LordeFen.Core.Framework.UtilityBE
         EmployeeTypeMaster = 449,
         StockItemCategoryMaster = 3001,
         FACategoryMaster = 228,
-        FunctionMaster = 470
+        FunctionMaster = 470,
+        // The menu ids of these screens are not in this repository: values below 0 match no menu.
+        HealthHazardList_ListItem = -1,
+        HealthHazardsList = -2,
+        ListOfOccupationalActivities = -3,
+        ListOfOccupationalActivities_ListItem = -4,
+        OrderItemMapping = -5,
+        OrderItemMapping_ListItem = -6,
+        OrderTypeAndService = -7,
+        OrderTypeAndService_ListItem = -8,
+        ParameterList = -9,
+        ParameterGroup = -10,
+        ParameterGroup_ParameterList = -11,
+        ParameterList_ListItem = -12,
+        ParameterList_Reference_RangeandUnit = -13,
+        ParameterGroup_ListItem = -14,
+        ScreeningType = -15,
+        ScreeningType_MappingListItem = -16,
+        ServiceList_List = -17,
+        ServiceList_ListItem = -18
     }
 }
