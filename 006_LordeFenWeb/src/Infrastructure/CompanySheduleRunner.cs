@@ -1,4 +1,3 @@
-using LordeFen.Core.Model;
 using LordeFen.Portal;
 using LordeFen.SessionHelper;
 

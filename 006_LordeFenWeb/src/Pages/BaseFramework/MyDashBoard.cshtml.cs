@@ -16,7 +16,6 @@ using BaseFrameworkBE = LordeFen.Core.Framework.BaseFrameworkBE;
 using FrontOfficeBE = LordeFen.Core.Business.FrontOfficeBE;
 using SupportBE = LordeFen.Core.Business.Support;
 using SupportMyDashboardBE = LordeFen.Core.Business.Support.MyDashboardBE;
-using MaterialManagementBE = LordeFen.Core.Business.MaterialManagement;
 
 using LordeFen.Core;
 using LordeFen.Infrastructure.Business.FrontOffice.AppointmentDA;
@@ -29,10 +28,8 @@ using LordeFen.SessionHelper;
 using LordeFen.Web.Pages.Pages.Common;
 using LordeFen.Infrastructure.Helper;
 using Microsoft.Extensions.Options;
-using LordeFen.Web.Pages.Maintenance.FrontOffice;
 using LordeFen.Core.Business.FrontOfficeBE;
 using System.Data;
-using LordeFen.Core.Business.MaterialManagement;
 using LordeFen.Infrastructure.Business.MaterialManagement.InventoryPlanningDA;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -225,11 +222,11 @@ namespace LordeFen.Web.Pages.BaseFramework
                 return new clConn(strConnectionString);
             }
         }
-        public Pages.Pages.Common.CommonFunction commonFunction
+        public LordeFen.Web.Pages.Pages.Common.CommonFunction commonFunction
         {
             get
             {
-                return new Pages.Pages.Common.CommonFunction(strConnectionString, _Configuration, _context);
+                return new LordeFen.Web.Pages.Pages.Common.CommonFunction(strConnectionString, _Configuration, _context);
             }
         }
         public AppointmentSchedulingDB ASDBObject

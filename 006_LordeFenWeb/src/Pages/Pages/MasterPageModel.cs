@@ -13,7 +13,6 @@ using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Framework.BaseFrameworkDA.Security;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.Portal.Framework.Resources;
 using LordeFen.SessionHelper;
 using Serilog;
 using System;

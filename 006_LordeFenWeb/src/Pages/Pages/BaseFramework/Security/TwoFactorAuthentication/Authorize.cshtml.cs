@@ -1,7 +1,3 @@
-using Alert;
-using Alert.Helper;
-using AuthenicationTranslation;
-using AuthenticationTranslation;
 using Google.Authenticator;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
@@ -17,20 +13,11 @@ using LordeFen.Core.Business.ClinicalInformationBE;
 using LordeFen.Core.Components.AlertBE;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Core.Framework.UtilityBE;
-using LordeFen.Core.Support.WorkflowBE.ContentBE;
-using LordeFen.Core.Support.WorkflowBE.SurveyBE;
-using LordeFen.Core.Support.WorkflowBE.WorkItemBE;
 using LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA;
 using LordeFen.Infrastructure.Component.Alert.AlertNotification;
 using LordeFen.Infrastructure.Component.Alert.AlertProcessor;
 using LordeFen.Infrastructure.Framework.BaseFrameworkDA.Security;
-using LordeFen.Infrastructure.Framework.UtilityDA.Master;
-using LordeFen.Infrastructure.Framework.UtilityDA.Security;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.Infrastructure.Support.WorkflowDA.ContentDA;
-using LordeFen.Infrastructure.Support.WorkflowDA.SurveyDA;
-using LordeFen.Infrastructure.Support.WorkflowDA.TaskDA;
-using LordeFen.Infrastructure.Support.WorkflowDA.WorkItemDA;
 using LordeFen.SessionHelper;
 using Serilog;
 using System;
@@ -51,7 +38,6 @@ using Microsoft.Extensions.Options;
 using Microsoft.AspNetCore.Mvc.RazorPages;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Hosting;
-using static LordeFen.Core.Framework.BaseFrameworkBE.Security;
 using LordeFen.Web.Pages.Pages.Common;
 namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.TwoFactorAuthentication
 {
@@ -169,7 +155,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.TwoFactorAuthenticatio
 			}
 		}
 		public AuthorizeModel(IOptions<AppSettings> _appSettingsProperties,
-			IHttpContextAccessor httpContextAccessor, IOptions<AppSettings> options, IHttpContextAccessor context, IConfiguration configuration, IHostingEnvironment hostingEnvironment, IOptions<ConnectionStrings> _strConnectionString, IWebHostEnvironment env)
+			IHttpContextAccessor httpContextAccessor, IOptions<AppSettings> options, IHttpContextAccessor context, IConfiguration configuration, Microsoft.AspNetCore.Hosting.IHostingEnvironment hostingEnvironment, IOptions<ConnectionStrings> _strConnectionString, IWebHostEnvironment env)
 		{
 			Configuration = configuration;
 			strConnectionString = _strConnectionString;
