@@ -4,6 +4,7 @@ using System.Text.RegularExpressions;
 using LordeFen.Core.Common;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Mvc.Testing;
+using Xunit;
 
 namespace LordeFen.Tests.Web
 {
@@ -92,7 +93,7 @@ namespace LordeFen.Tests.Web
         }
 
         [Theory]
-        [InlineData("{\"Name\":\"<b>bold</b>\"}", "HTML Tag are not allowed")]
+        [InlineData("{\"Name\":\"text <b>bold</b>\"}", "HTML Tag are not allowed")]
         [InlineData("{\"Name\":\"=SUM(A1:A9)\"}", "Formula characters are not allowed")]
         [InlineData("{\"Name\":\"plain text\"}", null)]
         public async Task Input_validation_refuses_tags_and_formulas_in_json(string json, string reason)

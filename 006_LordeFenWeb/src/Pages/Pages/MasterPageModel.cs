@@ -158,7 +158,7 @@ namespace LordeFen.Web.Pages.Pages
             if (!AllowMoreSessions)
             {
                 var SecurityCommonFunctionsDB = new SecurityCommonFunctionsDB(strConnString, _httpContextAccessor);
-                LoggedInUser? loggedInUser = await SecurityCommonFunctionsDB.GetLoggedInUser(OrgId: SecuritySession.UserProfile.OrgId, UserId: SecuritySession.UserProfile.UserId, StoreLocationId: SecuritySession.UserProfile.StoreLocationId);
+                LoggedInUser? loggedInUser = await SecurityCommonFunctionsDB.GetLoggedInUser(orgId: SecuritySession.UserProfile.OrgId, userID: SecuritySession.UserProfile.UserId, storeLocationId: SecuritySession.UserProfile.StoreLocationId);
                 if (loggedInUser?.SessionId != null && !loggedInUser.SessionId.ToString().Equals(sessionId))
                 {
                     currentContext.Session.Remove("SessionID");
@@ -278,7 +278,7 @@ namespace LordeFen.Web.Pages.Pages
                                 // Two-factor applies only when the user is not yet verified, the
                                 // setting is on, the title is not "Admin", the source type is 95
                                 // or 1, and the role is neither of the two org-specific IDs.
-                                if (SecuritySession.UserProfile.RoleId != IdHelper.GetIntIdForOrg(orgId: SecuritySession.UserProfile.OrgId, moduleId: 2) && SecuritySession.UserProfile.RoleId != IdHelper.GetIntIdForOrg(orgId: SecuritySession.UserProfile.OrgId, moduleId: 1))
+                                if (SecuritySession.UserProfile.RoleId != IdHelper.GetIntIdForOrg(orgId: SecuritySession.UserProfile.OrgId, id: 2) && SecuritySession.UserProfile.RoleId != IdHelper.GetIntIdForOrg(orgId: SecuritySession.UserProfile.OrgId, id: 1))
                                 {
                                     // The mode comparison ignores case. In authenticator-app mode,
                                     // a user who has not enabled it is sent to Enable, and one who
@@ -346,13 +346,13 @@ namespace LordeFen.Web.Pages.Pages
                     {
                         bool isreadallow = true;
                         bool iscreateallow = true;
-                        isreadallow = SecurityHelper.IsTaskPermissionAllowed(HttpContext.Session.GetInt32("Current_TaskId"), PermissionType.ViewTask);
+                        isreadallow = SecurityHelper.IsTaskPermissionAllowed(HttpContext.Session.GetInt32("Current_TaskId"), PermissionType.Read);
 
                         // Add/edit permission is checked only when the last URL segment is
                         // "create", in any case. View permission is checked for every page.
                         if (Request.GetDisplayUrl().Split('/').Last().ToUpper() == "CREATE")
                         {
-                            iscreateallow = SecurityHelper.IsTaskPermissionAllowed(HttpContext.Session.GetInt32("Current_TaskId"), PermissionType.AddEditTask);
+                            iscreateallow = SecurityHelper.IsTaskPermissionAllowed(HttpContext.Session.GetInt32("Current_TaskId"), PermissionType.Create);
                         }
                         if (!isreadallow || !iscreateallow)
                         {
@@ -360,7 +360,7 @@ namespace LordeFen.Web.Pages.Pages
                             // back to the dashboard.
                             if (Request.GetDisplayUrl().IndexOf("MyDashBoard") != -1)
                             {
-                                Common.errorlog("4: Read");
+                                LordeFen.Core.Common.Common.errorlog("4: Read");
                                 if (IsSSOLoginOn)
                                 {
                                     context.Result = new RedirectResult(Url.Content("~/Pages/Baseframework/Security/SSOLogin"), false);
@@ -403,7 +403,7 @@ namespace LordeFen.Web.Pages.Pages
                 {
                     // No user profile means no signed-in user, so the request goes to the login
                     // page.
-                    Common.errorlog("5: status == 0");
+                    LordeFen.Core.Common.Common.errorlog("5: status == 0");
                     if (IsSSOLoginOn)
                     {
                         context.Result = new RedirectResult(Url.Content("~/Pages/Baseframework/Security/SSOLogin"), false);
@@ -443,7 +443,7 @@ namespace LordeFen.Web.Pages.Pages
                             // The value checked is the text between the first and second '='. For
                             // example, "?id=abc&x=1" yields "abc&x". A query with no '=' throws
                             // and is sent to MyDashboard.
-                            bool IsValidId = Common.DecryptId((context.HttpContext.Request.QueryString.Value.Replace("&handler=Delete", "").Split("=")[1]));
+                            bool IsValidId = LordeFen.Core.Common.Common.DecryptId((context.HttpContext.Request.QueryString.Value.Replace("&handler=Delete", "").Split("=")[1]));
                             if (!IsValidId)
 
                                 context.Result = new RedirectResult("/main/baseframework/MyDashboard", false);
