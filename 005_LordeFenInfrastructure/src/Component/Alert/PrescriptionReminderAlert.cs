@@ -4,7 +4,6 @@ using LordeFen.Core.Business.AdministrationBE;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using System.Data;
-using static LordeFen.Core.Framework.BaseFrameworkBE.BaseFramework;
 
 namespace LordeFen.Infrastructure.Component.Alert
 {

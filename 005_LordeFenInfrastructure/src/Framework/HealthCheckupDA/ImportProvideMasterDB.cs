@@ -14,7 +14,6 @@ using LordeFen.Infrastructure.Helper;
 using System.Linq;
 using LordeFen.Infrastructure.Business.Support.HealthCheckupDA;
 using Microsoft.Data.SqlClient;
-using static LordeFen.Infrastructure.EmailTemplate.EmailTemplateJson;
 using System.Text.RegularExpressions;
 using System.Net.Http;
 

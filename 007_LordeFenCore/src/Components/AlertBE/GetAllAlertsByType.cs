@@ -6,6 +6,8 @@ namespace LordeFen.Core.Components.AlertBE
     public enum GetAllAlertsByType
     {
         Module = 1,
-        Event = 2
+        Event = 2,
+        GetByModule = Module,
+        GetByEvent = Event
     }
 }

@@ -5,6 +5,7 @@ using LordeFen.Core;
 using LordeFen.Core.Business;
 using LordeFen.Core.Business.ClinicalInformationBE;
 using LordeFen.Core.Business.ClinicalInformationBE.OccupationalBE;
+using Examination = LordeFen.Core.Business.ClinicalInformationBE.Examination;
 using LordeFen.Core.Common;
 using LordeFen.SessionHelper;
 using Serilog;

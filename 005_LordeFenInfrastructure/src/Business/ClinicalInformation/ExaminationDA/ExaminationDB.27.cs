@@ -9,7 +9,6 @@ using LordeFen.Core.Business.ClinicalInformationBE;
 using LordeFen.Core.Business.FrontOfficeBE;
 using LordeFen.Core.Common;
 using LordeFen.SessionHelper;
-using NotifyHubCache = LordeFen.Core.Common.NotifyHubCache;
 using Serilog;
 using Microsoft.Extensions.Options;
 

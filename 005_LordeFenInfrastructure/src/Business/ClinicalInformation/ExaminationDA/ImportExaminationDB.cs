@@ -4,7 +4,6 @@ using System.Data;
 using LordeFen.SessionHelper;
 using Serilog;
 using LordeFen.Core.Common;
-using static LordeFen.Core.Business.ClinicalInformationBE.ClinicalInformationBaseBE;
 using LordeFen.Core.Business.ClinicalInformationBE;
 using Microsoft.Data.SqlClient;
 

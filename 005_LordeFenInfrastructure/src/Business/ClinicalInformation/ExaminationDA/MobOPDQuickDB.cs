@@ -60,9 +60,9 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
         /// <summary>
         /// Helper and connection objects are created anew on every access; none of them is cached.
         /// </summary>
-        private Helper helperObj
+        private Core.Helper helperObj
         {
-            get { return new Helper(strConnectionString); }
+            get { return new Core.Helper(strConnectionString); }
         }
 
         public EmployeeDetailsDB _employeeDetailsDB

@@ -8,6 +8,7 @@ using Microsoft.Extensions.Options;
 using LordeFen.Core;
 using LordeFen.Core.Business.ClinicalInformationBE;
 using LordeFen.Core.Business.ClinicalInformationBE.OccupationalBE;
+using Examination = LordeFen.Core.Business.ClinicalInformationBE.Examination;
 using LordeFen.Core.Common;
 using LordeFen.Infrastructure.Framework.BaseFrameworkDA.Utilities;
 using Serilog;

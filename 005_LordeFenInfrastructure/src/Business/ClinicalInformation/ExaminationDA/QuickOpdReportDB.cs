@@ -9,7 +9,6 @@ using Serilog;
 using System;
 using System.Data;
 using System.Threading.Tasks;
-using static LordeFen.SessionHelper.SessionSetupHelper;
 
 namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
 {

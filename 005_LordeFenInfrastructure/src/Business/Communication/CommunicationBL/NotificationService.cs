@@ -59,9 +59,9 @@ namespace LordeFen.Infrastructure.Business.Communication.CommunicationBL
         /// <summary>
         /// Helper Class 
         /// </summary>
-        Helper helperObj
+        Core.Helper helperObj
         {
-            get { return new Helper(strConnectionString); }
+            get { return new Core.Helper(strConnectionString); }
         }
 
 

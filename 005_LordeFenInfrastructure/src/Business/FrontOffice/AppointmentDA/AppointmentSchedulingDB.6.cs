@@ -3,7 +3,6 @@ using LordeFen.Core.Business.FrontOfficeBE;
 using LordeFen.Core.Common;
 using RestSharp;
 using Serilog;
-using static LordeFen.Core.Common.Enums;
 using LordeFen.SessionHelper;
 
 namespace LordeFen.Infrastructure.Business.FrontOffice.AppointmentDA

@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Threading.Tasks;
 using LordeFen.Core.Common;
-using static LordeFen.Core.Common.CommonLists;
 using Serilog;
 
 

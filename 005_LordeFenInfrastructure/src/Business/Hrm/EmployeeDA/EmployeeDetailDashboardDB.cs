@@ -15,7 +15,6 @@ namespace LordeFen.Infrastructure.Business.Hrm.EmployeeDA
 	using System.Text;
 	using System.Data;
 	using Core.Business.Hrm.EmployeeBE;
-	using Core.Business.Support.InboundEnquiry;
 	using Microsoft.AspNetCore.Mvc.Rendering;
 
 	/// <summary>

@@ -10,7 +10,6 @@ using System.Threading.Tasks;
 using LordeFen.Infrastructure.Framework.BaseFrameworkDA.Utilities;
 using LordeFen.SessionHelper;
 using Serilog;
-using static LordeFen.SessionHelper.CommonSP;
 using System.Xml;
 using System.Text;
 

@@ -6,7 +6,6 @@ using LordeFen.Core.Common;
 using System.Data;
 using System.Reflection.Emit;
 using System.Security.Cryptography;
-using static LordeFen.Core.Business.ClinicalInformationBE.FreezeEmployeeList.GenericResponseModel;
 
 namespace LordeFen.Infrastructure.Business.MaterialManagement.ProcurementDA
 {

@@ -16,7 +16,6 @@ using System.Text;
 using System.Threading.Tasks;
 using Microsoft.Data.SqlClient;
 using Microsoft.Extensions.Options;
-using static LordeFen.Core.Common.Constants.Constants.Sequence;
 using System.Text.Json.Nodes;
 using System.Xml.Serialization;
 using System.Xml;

@@ -1,7 +1,6 @@
 using Microsoft.Data.SqlClient;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Options;
-using Microsoft.Graph;
 using MimeKit.Encodings;
 using Newtonsoft.Json;
 using LordeFen.Core;

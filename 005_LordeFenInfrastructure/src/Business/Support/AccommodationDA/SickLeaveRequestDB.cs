@@ -58,11 +58,11 @@ namespace LordeFen.Infrastructure.Business.Support.AccommodationDA
         /// <summary>
         /// Like clConnObj, this returns a new Helper on every access.
         /// </summary>
-        private Helper helperObj
+        private Core.Helper helperObj
         {
             get
             {
-                return new Helper(_strConnectionString);
+                return new Core.Helper(_strConnectionString);
             }
         }
 

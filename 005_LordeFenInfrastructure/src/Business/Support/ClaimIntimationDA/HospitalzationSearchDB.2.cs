@@ -4,7 +4,6 @@ using LordeFen.Core.Business;
 using LordeFen.Core.Business.Support.ClaimIntimationBE;
 using LordeFen.SessionHelper;
 using RulesEngine.Models;
-using RulesEngine.Models.ReSettingsSchemas;
 using Serilog;
 using System;
 using System.Collections.Generic;
@@ -17,10 +16,6 @@ using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using System.Xml.Linq;
 using System.Xml.XPath;
-using static LordeFen.Core.Business.Support.ClaimIntimationBE.RediffInvoiceVM;
-using static LordeFen.Core.Business.Support.ClaimIntimationBE.TPAESignatureLinkDetails;
-using static LordeFen.Core.Business.Support.ClaimIntimationBE.TPAESignatureLinkDetailsUR;
-using static LordeFen.Infrastructure.Business.Support.ClaimIntimationDA.HospitalzationSearchAdd;
 using static RulesEngine.Extensions.ListofRuleResultTreeExtension;
 using static System.Net.Mime.MediaTypeNames;
 

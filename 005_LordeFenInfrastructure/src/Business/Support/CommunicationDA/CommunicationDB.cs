@@ -175,7 +175,7 @@ namespace LordeFen.Infrastructure.Business.Support.CommunicationDA
         /// The dates are passed as strings produced by Common.ConvertDateToString and declared as
         /// Date parameters.
         /// </summary>
-        public async Task<DataSet> GetCommunicationGet(Communication communication)
+        public async Task<DataSet> GetCommunicationGet(Core.Business.Support.CommunicationBE.Communication communication)
         {
             try
             {                
@@ -192,7 +192,7 @@ namespace LordeFen.Infrastructure.Business.Support.CommunicationDA
             }
             catch (Exception ex) { Log.Error(ex.ToString()); throw; }
         }
-        public async Task<DataSet> GetCommunicationDetail(Communication communication)
+        public async Task<DataSet> GetCommunicationDetail(Core.Business.Support.CommunicationBE.Communication communication)
         {
             try
             {
@@ -272,7 +272,7 @@ namespace LordeFen.Infrastructure.Business.Support.CommunicationDA
         /// Builds a one-element XML document from the notice fields. The dates use yyyy-MM-dd; the
         /// times use their default ToString form.
         /// </summary>
-        private string getCommunicationXml(Communication communication)
+        private string getCommunicationXml(Core.Business.Support.CommunicationBE.Communication communication)
         {
             string xml = "<Communications>";
             xml += "<Communication Id='" + communication.Id.ToString() + "'";

@@ -35,7 +35,7 @@ namespace LordeFen.Infrastructure.Business.Support.CommunicationDA
         private clConn clConnObj { get { return new clConn(_strConnectionString); } }        
         public AlertNotification SMSHelperObject { get { return new AlertNotification(_strConnectionString, Configuration, appSettingsProperties); } }
         private AlertNotification AlertNotificationClient { get { return new AlertNotification(_strConnectionString, Configuration, appSettingsProperties); } }
-        private Helper helperObj { get { return new Helper(_strConnectionString); } }
+        private Core.Helper helperObj { get { return new Core.Helper(_strConnectionString); } }
         public GroupEmployeeMasterDB(IOptions<ConnectionStrings> strConnectionString, IOptions<AppSettings> _appSettingsProperties, IOptions<AppSettings> options, IConfiguration configuration)
         {
             Configuration = configuration;

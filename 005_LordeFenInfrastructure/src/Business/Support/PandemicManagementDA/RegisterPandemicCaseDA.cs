@@ -62,11 +62,11 @@ namespace LordeFen.Infrastructure.Business.Support.PandemicManagementDA
             }
         }
 
-        private Helper helperObj
+        private Core.Helper helperObj
         {
             get
             {
-                return new Helper(_strConnectionString);
+                return new Core.Helper(_strConnectionString);
             }
         }
         /// <summary>

@@ -51,9 +51,9 @@ namespace LordeFen.Infrastructure.Business.Support.TravalManagement
             get { return new clConn(_strConnectionString); }
         }
 
-        private Helper helperObj
+        private Core.Helper helperObj
         {
-            get { return new Helper(_strConnectionString); }
+            get { return new Core.Helper(_strConnectionString); }
         }
 
         /// <summary>

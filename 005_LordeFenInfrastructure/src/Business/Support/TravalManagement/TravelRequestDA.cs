@@ -38,11 +38,11 @@ namespace LordeFen.Infrastructure.Business.Support.TravalManagement
             }
         }
 
-        private Helper helperObj
+        private Core.Helper helperObj
         {
             get
             {
-                return new Helper(_strConnectionString);
+                return new Core.Helper(_strConnectionString);
             }
         }
 

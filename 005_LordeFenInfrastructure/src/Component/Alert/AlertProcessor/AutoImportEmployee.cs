@@ -30,7 +30,7 @@ namespace LordeFen.Infrastructure.Component.Alert.AlertProcessor
         /// settings. Nothing is cached between queries.
         /// </summary>
         clConn clConnObj => new (strConnectionString);
-        Helper helperObj => new(strConnectionString);
+        Core.Helper helperObj => new(strConnectionString);
         /// <summary>
         /// Set to the number of rows that passed the blank-row stop in GetEmployeesDatas. It is
         /// public, so callers can read the count after an import.

@@ -50,8 +50,8 @@ namespace LordeFen.Infrastructure.Component.Alert.AlertProcessor
 
                     SchedulesCalendarFilter schedulesCalendarFilter = new SchedulesCalendarFilter();
                     schedulesCalendarFilter.OrgId = AlertOrgId;
-                    schedulesCalendarFilter.FromDate = FromDate.ToString(Helper.GetAppDateFormat());
-                    schedulesCalendarFilter.ToDate = ToDate.ToString(Helper.GetAppDateFormat());
+                    schedulesCalendarFilter.FromDate = FromDate.ToString(Core.Helper.GetAppDateFormat());
+                    schedulesCalendarFilter.ToDate = ToDate.ToString(Core.Helper.GetAppDateFormat());
 
                     List<Types.DateEvent> ScheduleCalendar = await _dataProvider.ScheduleCalendar(UserId, schedulesCalendarFilter);
                     // A week with no schedule entries sends no email.
@@ -68,13 +68,13 @@ namespace LordeFen.Infrastructure.Component.Alert.AlertProcessor
                     {
                         for (int j = 0; j < dsUsers.Tables[0].Rows.Count; j++)
                         {
-                            var UserRefId = Helper.GetLong(dsUsers.Tables[0].Rows[j]["UserRefId"].ToString(), 1);
+                            var UserRefId = Core.Helper.GetLong(dsUsers.Tables[0].Rows[j]["UserRefId"].ToString(), 1);
                             var UserSourceType = Enumerations.GetEnum<Enumerations.OrgUserSourceType>(dsUsers.Tables[0].Rows[j]["UserSourceTypeId"].ToString());
 
                             SchedulesCalendarFilter schedulesCalendarFilter = new SchedulesCalendarFilter();
                             schedulesCalendarFilter.OrgId = AlertOrgId;
-                            schedulesCalendarFilter.FromDate = FromDate.ToString(Helper.GetAppDateFormat());
-                            schedulesCalendarFilter.ToDate = ToDate.ToString(Helper.GetAppDateFormat());
+                            schedulesCalendarFilter.FromDate = FromDate.ToString(Core.Helper.GetAppDateFormat());
+                            schedulesCalendarFilter.ToDate = ToDate.ToString(Core.Helper.GetAppDateFormat());
 
                             // Each row's lookup passes the method's UserId, not the row's
                             // UserRefId, so every subscribed user is sent only after checking the

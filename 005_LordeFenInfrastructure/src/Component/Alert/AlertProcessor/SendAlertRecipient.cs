@@ -55,7 +55,7 @@ namespace LordeFen.Infrastructure.Component.Alert.AlertProcessor
         }
 
         private clConn clConnObj => new clConn(strConnectionString);
-        private Helper helperObj => new Helper(strConnectionString);
+        private Core.Helper helperObj => new Core.Helper(strConnectionString);
         private SMSConfigurationDB SMSConfigurationServiceClient => new SMSConfigurationDB(strConnectionString);
         private SMSLogDB SMSLogServiceClient => new SMSLogDB(strConnectionString);
         private EmailConfigurationDB EmailConfigurationServiceClient => new EmailConfigurationDB(strConnectionString);
