@@ -49,6 +49,11 @@ namespace LordeFen.Infrastructure.Component.Alert.AlertScheduler
             OrgId = Convert.ToInt32(appSettings.Value.DefaultOrgId);
         }
 
+        public SendAlertRequest(IOptions<ConnectionStrings> _strConnectionString, IOptions<AppSettings> _appSettings, int orgId) : this(_strConnectionString, _appSettings)
+        {
+            OrgId = orgId;
+        }
+
         #endregion
 
         #region Objects

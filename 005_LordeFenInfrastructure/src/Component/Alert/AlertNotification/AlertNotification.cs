@@ -1,0 +1,47 @@
+using System.Data;
+using LordeFen.Core;
+using LordeFen.Core.Components.AlertBE;
+using LordeFen.Core.Framework.UtilityBE;
+using LordeFen.Infrastructure.Component.Alert.AlertScheduler;
+using Microsoft.Extensions.Configuration;
+using Microsoft.Extensions.Options;
+
+namespace LordeFen.Infrastructure.Component.Alert.AlertNotification
+{
+    /// <summary>
+    /// Sends the alerts of one organisation: an event's templates (SendAlert) or prepared
+    /// recipient rows (MobileNo, EmailId, MsgText, Subject) by SMS or e-mail.
+    /// </summary>
+    public class AlertNotification
+    {
+        private readonly IOptions<ConnectionStrings> strConnectionString;
+        private readonly IConfiguration configuration;
+        private readonly IOptions<AppSettings> appSettings;
+
+        public AlertNotification(IOptions<ConnectionStrings> strConnectionString, IConfiguration configuration, IOptions<AppSettings> appSettings)
+        {
+            this.strConnectionString = strConnectionString;
+            this.configuration = configuration;
+            this.appSettings = appSettings;
+        }
+
+        private SendAlertRequest AlertRequest(int orgId) => new SendAlertRequest(strConnectionString, appSettings, orgId);
+
+        public Task SendAlert(short EventId, SMSPredefine SMSPredefineData, int OrgId, long UserId)
+        {
+            SMSPredefineData.OrgId = OrgId;
+            SMSPredefineData.UserId = UserId;
+            return AlertRequest(OrgId).SendAlert(EventId, SMSPredefineData);
+        }
+
+        public Task<StatusInfo> SendSMS(DataSet ds, string SourceEvent, int EventId, int OrgId, long UserId)
+        {
+            return AlertRequest(OrgId).SendSMS(ds, SourceEvent, EventId);
+        }
+
+        public Task<StatusInfo> SendEmail(DataSet ds, string SourceEvent, int EventId, int OrgId, long UserId)
+        {
+            return AlertRequest(OrgId).SendEmail(ds, SourceEvent, EventId);
+        }
+    }
+}
