@@ -193,7 +193,7 @@ namespace LordeFen.Web.Pages.BaseFramework
                 // options go only to the base constructor.
                 strConnectionString = getconnectionstring(configuration);
                 _Configuration = configuration;
-                ScreenName = SetScreenTitle(BaseFrameworkBE.BaseframeworkScreenId.Security, _strConnectionString);
+                ScreenName = SetScreenTitle(BaseFrameworkBE.BaseframeworkScreenId.Security.MyDashBoard, _strConnectionString);
                 AppSetting = _AppSetting;
                 _context = httpContextAccessor;
                 if (SecuritySession.UserProfile.UserSourceId > 0)
@@ -254,7 +254,7 @@ namespace LordeFen.Web.Pages.BaseFramework
         private void GetPermission()
         {
             // Only AllowCreate is set from permissions; AllowEdit and AllowDelete stay false.
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Security, BaseFrameworkBE.PermissionType.CanAdd);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Security.MyDashBoard, BaseFrameworkBE.PermissionType.Create);
         }
         public async Task OnGet(int? btn)
         {
@@ -307,7 +307,7 @@ namespace LordeFen.Web.Pages.BaseFramework
             this.AlertList = _getALertlist;
 
             // Every load of the alert list writes an audit entry under the Security screen id.
-            await AuditHelper.CreateAuditActivityLog(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId, LordeFen.SessionHelper.SecuritySession.UserProfile.UserId, LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId, (int)Framework.BaseFrameworkBE.BaseframeworkScreenId.Security, "Alert Recipient", 0, "", 3, 2023);
+            await AuditHelper.CreateAuditActivityLog(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId, LordeFen.SessionHelper.SecuritySession.UserProfile.UserId, LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId, (int)Framework.BaseFrameworkBE.BaseframeworkScreenId.Security.MyDashBoard, "Alert Recipient", 0, "", 3, 2023);
         }
         public async Task GetOPDList()
         {
