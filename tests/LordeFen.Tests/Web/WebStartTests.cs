@@ -87,7 +87,7 @@ namespace LordeFen.Tests.Web
         {
             var client = factory.CreateClient(new WebApplicationFactoryClientOptions { BaseAddress = new Uri(baseAddress), AllowAutoRedirect = false });
 
-            var response = await client.GetAsync("/Pages/BaseFramework/Security/ResetPassword");
+            var response = await client.GetAsync("/Pages/Common/Default");
 
             Assert.Equal(refused, response.StatusCode == HttpStatusCode.BadRequest);
         }
