@@ -504,7 +504,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.TwoFactorAuthenticatio
                             string randomSixDigit = random.ToString("D6");
 
                             // The new code is written for the user before the message is built.
-                            await clConnObj.ExecuteNonQueryAsync(
+                            await clConnObj.ExecuteDMLSQLAsync(
                                          BaseFrameworkSQL.OTPUpdateSQL,
                                          CommandType.Text,
                                          new SqlParameter[]
@@ -698,7 +698,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.TwoFactorAuthenticatio
 							random = random % 1000000;
 							string randomSixDigit = random.ToString("D6");
 
-							await clConnObj.ExecuteNonQueryAsync(
+							await clConnObj.ExecuteDMLSQLAsync(
 									 BaseFrameworkSQL.OTPUpdateSQL,
 									 CommandType.Text,
 									 new SqlParameter[]
@@ -1134,7 +1134,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.TwoFactorAuthenticatio
 
                     string sqlUpdate = BaseFrameworkSQL.UpdateResetPasswordTokenAndClearOTP;
 
-                    await clConnObj.ExecuteNonQueryAsync(
+                    await clConnObj.ExecuteDMLSQLAsync(
 			sqlUpdate,
 			CommandType.Text,
 			new SqlParameter[]
@@ -1323,7 +1323,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.TwoFactorAuthenticatio
 				// code cannot pass a second time.
 				string sqlUpdateInactive = "UPDATE [sSecurity].[tUser] SET OTPExpiryDate = NULL,     TempPasswordCode = NULL WHERE Id = @rUserId";
 
-				await clConnObj.ExecuteNonQueryAsync(
+				await clConnObj.ExecuteDMLSQLAsync(
 					sqlUpdateInactive,
 					CommandType.Text,
 					new SqlParameter[]
