@@ -8,5 +8,6 @@ public enum TestDetailStatus
     Unchanged,
     Insert,
     Update,
-    Delete
+    Delete,
+    Modify = Update
 }

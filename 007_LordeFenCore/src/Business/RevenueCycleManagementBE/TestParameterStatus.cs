@@ -8,5 +8,7 @@ public enum TestParameterStatus
     Unchanged,
     Insert,
     Update,
-    Delete
+    Delete,
+    Added = Insert,
+    Modified = Update
 }

@@ -403,7 +403,29 @@ namespace LordeFen.Core.Framework.DatabaseBE
          sWellness_tWellnessActivityTaskMaster = 24036,
          sWellness_tWellnessActivityMaster = 24037,
          sWellness_tWellnessVisitPurposeMaster = 24038,
-        
+        // Names under which 005 reads tables listed above.
+        AmbulaceAssetCategory = sSupport_tAmbulanceAssetCategory,
+        CheckItemMaster = sSupport_tCheckItemMaster,
+        tCheckItemMaster = sSupport_tCheckItemMaster,
+        DriverMaster = sSupport_tDriverMaster,
+        HealthPackageTypeMaster = sSupport_tHealthPackageTypeMaster,
+        IncidentSubTypeMasterId = sSafety_tIncidentSubTypeMaster,
+        Med_FeedbackMaster = sSupport_tFeedbackMaster,
+        ProviderTypeMaster = sSupport_tProviderTypeMaster,
+        TProviderMaster = sSupport_tProviderMaster,
+        Truck = sSupport_tTripType,
+        ValidationRequestTypeMaster = sSupport_tValidationRequestTypeMaster,
+        mstWellnessVisitPurpose = sWellness_tWellnessVisitPurposeMaster,
+        tWellnessVisitPurposeMaster = sWellness_tWellnessVisitPurposeMaster,
+        tClassificationMaster = sSafety_tHiraClassificationsMaster,
+        tCsrBenifitSubGroupMaster = sHrm_tCsrBenefiterSubGroupMaster,
+        tGroupEmployeeMaster = sSupport_tGroupEmployeeMaster,
+        tNationalityMaster = sHrm_tNationalityMaster,
+        tTrainingTypeMaster = sHrm_tTrainingTypeMaster,
+        thiraSubClassification = sSafety_tHiraSubClassificationsMaster,
+        // The ids of these tables are not in this repository: values below 0 match no table.
+        mstWellnessVisitSubPurpose = -1,
+        sLordeFen_Daily = -2
     }
 
     /// <summary>

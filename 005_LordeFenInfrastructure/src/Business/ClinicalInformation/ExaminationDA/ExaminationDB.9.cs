@@ -296,7 +296,7 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
                         clConnObj.GetSqlParam("@rIsOtitisMedia", SqlDbType.Bit, ear.IsOtitisMedia.ToString()),
                         clConnObj.GetSqlParam("@rIsCSOM", SqlDbType.Bit, ear.IsCSOM.ToString()),
                         clConnObj.GetSqlParam("@rIsNeoplasia", SqlDbType.Bit, ear.IsNeoplasia.ToString()),
-                        clConnObj.GetSqlParam("@rOtherRemark", SqlDbType.NVarChar, ear.OtherRemark),
+                        clConnObj.GetSqlParam("@rOtherRemark", SqlDbType.NVarChar, ear.OtherRemark.ToString()),
                         clConnObj.GetSqlParam("@rIsTympanicMembraneAbnormal", SqlDbType.Bit, ear.IsTympanicMembraneAbnormal.ToString()),
                         clConnObj.GetSqlParam("@rTympanicMembraneAbnormalRemark", SqlDbType.NVarChar, ear.TympanicMembraneAbnormalRemark),
                         clConnObj.GetSqlParam("@rIsTinnitusAbnormal", SqlDbType.Bit, ear.IsTinnitusAbnormal.ToString()),

@@ -18,6 +18,7 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
     using LordeFen.Core.Business.ClinicalInformationBE.OcrBE;
     using LordeFen.Core.Business.OcrBE;
     using LordeFen.Core.Business.RevenueCycleManagementBE;
+    using TestParameter = LordeFen.Core.Business.RevenueCycleManagementBE.TestParameter;
     using LordeFen.Core.Common;
     using LordeFen.SessionHelper;
     using Serilog;

@@ -59,10 +59,10 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
             code = code.Replace("?", "\\");
 
             //For Security Parameter
-            bool rights = SecurityHelper.IsTaskPermissionAllowed(TaskId.Examination, PermissionType.Read);
+            bool rights = SecurityHelper.IsTaskPermissionAllowed(TaskId.Examination.OPDQuick, PermissionType.Read);
             // Both rights are checked once up front and passed to the procedure as bits, so the
             // rows and actions returned follow the current user's Examination permissions.
-            bool deleteRights = SecurityHelper.IsTaskPermissionAllowed(TaskId.Examination, PermissionType.Delete);
+            bool deleteRights = SecurityHelper.IsTaskPermissionAllowed(TaskId.Examination.OPDQuick, PermissionType.Delete);
 
             DataSet ds;
             // The upload storage setting picks the procedure: null or "Local Drive" use the same

@@ -93,8 +93,8 @@ namespace LordeFen.Infrastructure.Business.Hrm.EmployeeDA
                 // perform the ORM data mapping. Right side is View Model naming and left is DB Model naming
                 clConnObj.customMapper<CsrBenefiterTypeMaster>(mappings);
 
-                var CsrBenefiterTypeMasterRows = await clConnObj.ExecuteSQLAsync<CsrBenefiterTypeMaster>(query: query,
-                    commandType: CommandType.StoredProcedure,
+                var CsrBenefiterTypeMasterRows = await clConnObj.ExecuteSQLAsync<CsrBenefiterTypeMaster>(query,
+                    CommandType.StoredProcedure,
                     clConnObj.GetSqlParam("@rOrgId", SqlDbType.SmallInt, CsrBenefiterTypeMasterData.OrgId.ToString()),
                     clConnObj.GetSqlParam("@rId", SqlDbType.Int, CsrBenefiterTypeMasterData.Id.ToString()),
                     clConnObj.GetSqlParam("@rTitle", SqlDbType.NVarChar, CsrBenefiterTypeMasterData.Title.ToString()),

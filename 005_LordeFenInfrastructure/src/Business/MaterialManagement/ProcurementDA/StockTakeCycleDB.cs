@@ -47,14 +47,14 @@ namespace LordeFen.Infrastructure.Business.MaterialManagement.ProcurementDA
             {
                 // @rStatus is both an input seeded with "50" and the output parameter the scalar
                 // is read from.
-                Result = await clConnObj.ExecuteSQLScalarAsyncWithOutputParameter("[sProcurement].[pStockLocationFreeze]", CommandType.StoredProcedure,
+                Result = Convert.ToInt32(await clConnObj.ExecuteSQLScalarAsyncWithOutputParameter("[sProcurement].[pStockLocationFreeze]", CommandType.StoredProcedure,
                 "@rStatus",
 
                 clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, orgId.ToString()),
                 clConnObj.GetSqlParam("@rStoreLocationId", SqlDbType.Int, StoreLocationId.ToString()),
                 clConnObj.GetSqlParam("@rStatus", SqlDbType.Int, "50")
 
-                );
+                ));
 
 
                 // Overwrites whatever the procedure returned, so on success this method always

@@ -78,13 +78,13 @@ namespace LordeFen.Infrastructure.Business.RevenueCycleManagement.OrderEntryDA
                 // Registers the mapping on the clConn instance returned here. Each clConnObj
                 // access builds a new instance, so the next line's call runs on a different one.
                 clConnObj.customMapper<ServiceCategory>(testar);
-                _item1 = await clConnObj.ExecuteSQLAsync<ServiceCategory>(_ServiceCategoryMasterGet, CommandType.StoredProcedure,
+                _item1 = (await clConnObj.ExecuteSQLAsync<ServiceCategory>(_ServiceCategoryMasterGet, CommandType.StoredProcedure,
                     new SqlParameter[] {
                         clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, serviceCategoryEntity.OrgId.ToString()),
                         clConnObj.GetSqlParam("@rId", SqlDbType.Int, Convert.ToInt32(serviceCategoryEntity.Id.ToString())),
                         clConnObj.GetSqlParam("@rCode", SqlDbType.VarChar, serviceCategoryEntity.Code),
                         clConnObj.GetSqlParam("@rTitle", SqlDbType.VarChar, serviceCategoryEntity.Title),
-                });
+                })).ToList();
             }
             catch (Exception ex)
             {

@@ -798,8 +798,8 @@ namespace LordeFen.Infrastructure.Business.Support.OtherDA
             {
 
                 string configVal = ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration").ToString();
-                bool canRead = SecurityHelper.IsTaskPermissionAllowed(TaskId.HealthLibrary,PermissionType.Read);
-                bool canDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.HealthLibrary,PermissionType.Update);
+                bool canRead = SecurityHelper.IsTaskPermissionAllowed(TaskId.HealthLibrary.HealthDocumentUpload,PermissionType.Read);
+                bool canDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.HealthLibrary.HealthDocumentUpload,PermissionType.Update);
                 string configurationValue;
                 // The storage setting is matched by exact, case-sensitive text. Any value other
                 // than the two named ones, including a changed spelling, falls through to "3".

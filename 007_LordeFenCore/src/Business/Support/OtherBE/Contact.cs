@@ -23,7 +23,7 @@ namespace LordeFen.Core.Business.Support.OtherBE
         public string PhoneNumberMobile { get; set; }
         public string FaxNumber { get; set; }
         public string WebUrl { get; set; }
-        public DateTime? BirthDate { get; set; }
+        public DateTime BirthDate { get; set; }
         public string Remark { get; set; }
         public bool IsObsolete { get; set; }
         public long CreatedUserId { get; set; }
