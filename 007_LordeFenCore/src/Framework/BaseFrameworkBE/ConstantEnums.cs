@@ -470,7 +470,17 @@ public enum PermissionType
     Delete = 4,
     Print = 6,
     Execute = 7,
-    Alert = 8
+    Alert = 8,
+    // Names under which 005 asks for the permissions above.
+    Add = Create,
+    READ = Read,
+    CanRead = Read,
+    ReadAllowed = Read,
+    ReadPermission = Read,
+    DELETE = Delete,
+    CanDelete = Delete,
+    DeleteAllowed = Delete,
+    DeletePermission = Delete
 }
 public enum LLMEnum
 {

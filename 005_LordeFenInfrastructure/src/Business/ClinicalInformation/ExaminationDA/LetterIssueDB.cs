@@ -180,8 +180,8 @@ public class LetterIssueDB
 
         DataSet gridReportCollection;
         // Read and delete rights for the Examination task are sent to the procedure as bits.
-        var readPermission = SecurityHelper.IsTaskPermissionAllowed(TaskId.Examination, PermissionType.ReadPermission);
-        var deletePermission = SecurityHelper.IsTaskPermissionAllowed(TaskId.Examination, PermissionType.DeletePermission);
+        var readPermission = SecurityHelper.IsTaskPermissionAllowed(TaskId.Examination.LetterIssue, PermissionType.ReadPermission);
+        var deletePermission = SecurityHelper.IsTaskPermissionAllowed(TaskId.Examination.LetterIssue, PermissionType.DeletePermission);
 
 
         // The upload configuration decides which document procedure runs; the null and "Local

@@ -65,8 +65,8 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.MRODA
 
                 // Read and delete rights for case management belong to the current user and are
                 // sent to the procedure as bits.
-                bool readpermission = SecurityHelper.IsTaskPermissionAllowed(TaskId.MRO.CASE_MANAGEMENT, PermissionType.READ);
-                bool deletepermission = SecurityHelper.IsTaskPermissionAllowed(TaskId.MRO.CASE_MANAGEMENT, PermissionType.DELETE);
+                bool readpermission = SecurityHelper.IsTaskPermissionAllowed(TaskId.MRO.DocumentSearchEmployee, PermissionType.READ);
+                bool deletepermission = SecurityHelper.IsTaskPermissionAllowed(TaskId.MRO.DocumentSearchEmployee, PermissionType.DELETE);
                 string sprName = "";
                 // A missing setting or "Local Drive" picks the local procedure. Any value other
                 // than the two named ones, including a misspelling, falls through to the Azure

@@ -320,8 +320,8 @@ namespace LordeFen.Infrastructure.Business.Safety.HiraDA
             {
                 int? OrgId = SecuritySession.UserProfile == null ? cOrgId : SecuritySession.UserProfile.OrgId;
                 string ConfVal = ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration").ToString();
-                bool rPermission = SecurityHelper.IsTaskPermissionAllowed(Core.Framework.BaseFrameworkBE.TaskId.Incident.IncidentReport, Core.Framework.BaseFrameworkBE.PermissionType.CanRead);
-                bool dPermission = SecurityHelper.IsTaskPermissionAllowed(Core.Framework.BaseFrameworkBE.TaskId.Incident.IncidentReport, Core.Framework.BaseFrameworkBE.PermissionType.CanDelete);
+                bool rPermission = SecurityHelper.IsTaskPermissionAllowed(Core.Framework.BaseFrameworkBE.TaskId.Incident.Hira, Core.Framework.BaseFrameworkBE.PermissionType.CanRead);
+                bool dPermission = SecurityHelper.IsTaskPermissionAllowed(Core.Framework.BaseFrameworkBE.TaskId.Incident.Hira, Core.Framework.BaseFrameworkBE.PermissionType.CanDelete);
                 string AttachmentSource;
                 if (ConfVal == "Local Drive")
                 {
