@@ -9,6 +9,7 @@ using LordeFen.Core.Common;
 using LordeFen.Core.Framework.UtilityBE;
 using LordeFen.Infrastructure.Business.Communication.CommunicationBL;
 using LordeFen.Infrastructure.Business.Communication.CommunicationDA;
+using LordeFen.Infrastructure.Component.Alert.AlertNotification;
 using LordeFen.Infrastructure.Component.Alert.AlertProcessor;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;

@@ -18,6 +18,7 @@ using LordeFen.Infrastructure.Business.Communication.CommunicationDA;
 using LordeFen.Infrastructure.Business.FrontOffice.AppointmentDA;
 using LordeFen.Infrastructure.Business.Hrm.EmployeeDA;
 using LordeFen.Infrastructure.Business.MaterialManagement.PharmacyDA;
+using LordeFen.Infrastructure.Component.Alert.AlertNotification;
 using LordeFen.Infrastructure.Component.Alert.AlertProcessor;
 using Serilog;
 using System;

@@ -8,6 +8,7 @@ using Microsoft.Data.SqlClient;
 using System.Linq;
 using Serilog;
 using System.Threading.Tasks;
+using LordeFen.Infrastructure.Component.Alert.AlertNotification;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using Microsoft.Extensions.Options;
 using LordeFen.Core.Application.MasterBE;

@@ -8,6 +8,7 @@ using LordeFen.Core.Business.ClinicalInformationBE;
 using LordeFen.Core.Business.FrontOfficeBE;
 using LordeFen.Core.Common;
 using LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA;
+using LordeFen.Infrastructure.Component.Alert.AlertNotification;
 using LordeFen.Infrastructure.Component.Alert.AlertProcessor;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
@@ -46,7 +47,7 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
 
         clConn clConnObj { get { return new clConn(strConnectionString); } }
         public ExaminationDB examinationDB { get { return new ExaminationDB(strConnectionString, options); } }
-        public AlertProcessor.SendAlertRecipient _sendAlertRecipient { get { return new AlertProcessor.SendAlertRecipient(strConnectionString, options); } }
+        public Component.Alert.AlertProcessor.SendAlertRecipient _sendAlertRecipient { get { return new Component.Alert.AlertProcessor.SendAlertRecipient(strConnectionString, options); } }
         public AlertNotification _AlertNotification { get { return new AlertNotification(strConnectionString, configuration, options); } }
 
         //For Drop Down

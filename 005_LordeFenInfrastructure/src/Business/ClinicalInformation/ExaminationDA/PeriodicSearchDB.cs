@@ -6,6 +6,7 @@ using LordeFen.Core;
 using LordeFen.Core.Business.ClinicalInformationBE;
 using LordeFen.Core.Business.FrontOfficeBE;
 using LordeFen.Core.Common;
+using LordeFen.Infrastructure.Component.Alert.AlertNotification;
 using LordeFen.Infrastructure.Component.Alert.AlertProcessor;
 using LordeFen.Infrastructure.Helper;
 using Serilog;

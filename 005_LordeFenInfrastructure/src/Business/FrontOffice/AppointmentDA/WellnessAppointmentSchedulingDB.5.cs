@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Threading.Tasks;
+using LordeFen.Infrastructure.Component.Alert.AlertNotification;
 using LordeFen.Core.Application.SearchBE;
 using LordeFen.Core.Business.FrontOfficeBE;
 using LordeFen.SessionHelper;

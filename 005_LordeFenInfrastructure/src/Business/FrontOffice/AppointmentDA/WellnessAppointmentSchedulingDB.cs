@@ -6,6 +6,7 @@ using Microsoft.Extensions.Options;
 using LordeFen.Core;
 using LordeFen.Core.Business.FrontOfficeBE;
 using LordeFen.Core.Common;
+using LordeFen.Infrastructure.Component.Alert.AlertNotification;
 using Serilog;
 using System;
 using System.Collections.Generic;

@@ -14,6 +14,7 @@ using LordeFen.Core.Framework.UtilityBE;
 using Microsoft.Extensions.Configuration;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using System.Collections;
+using LordeFen.Infrastructure.Component.Alert.AlertNotification;
 using LordeFen.Core.Framework.DatabaseBE;
 using LordeFen.Infrastructure.Framework.UtilityDA;
 using System.Data.SqlTypes; 

@@ -6,6 +6,7 @@ using LordeFen.Core.Business.Support.CommunicationBE;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.DatabaseBE;
 using LordeFen.Core.Framework.UtilityBE;
+using LordeFen.Infrastructure.Component.Alert.AlertNotification;
 using LordeFen.Infrastructure.Component.Alert.AlertProcessor;
 using LordeFen.Infrastructure.Framework.UtilityDA;
 using Serilog;

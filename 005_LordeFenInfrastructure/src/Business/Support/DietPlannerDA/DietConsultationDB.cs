@@ -7,6 +7,7 @@ using LordeFen.Core.Business.Support.DietPlannerBE;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.UtilityBE;
 using LordeFen.Infrastructure.Business.Hrm.EmployeeDA;
+using LordeFen.Infrastructure.Component.Alert.AlertNotification;
 using System;
 using System.Collections.Generic;
 using System.Data;

@@ -34,10 +34,10 @@ namespace LordeFen.Infrastructure.Business.Support.HealthCheckupDA
         {
             get { return new clConn(strConnectionString); }
         }
-        public AlertProcessor.SendAlertRecipient _sendAlertRecipient
+        public Component.Alert.AlertProcessor.SendAlertRecipient _sendAlertRecipient
         {
             // Builds a new SendAlertRecipient on every read, passing the current value of Options.
-            get { return new AlertProcessor.SendAlertRecipient(strConnectionString, Options); }
+            get { return new Component.Alert.AlertProcessor.SendAlertRecipient(strConnectionString, Options); }
         }
 
         public async Task<DataSet> GetFeedbackList(EmployeeFeedback EmployeeFeedback)

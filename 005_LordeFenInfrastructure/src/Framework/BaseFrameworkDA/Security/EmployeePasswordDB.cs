@@ -6,6 +6,7 @@ using LordeFen.Core.Common;
 using LordeFen.Core.Components;
 using LordeFen.Core.Components.AlertBE;
 using LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.Infrastructure.Component.Alert.AlertNotification;
 using LordeFen.Infrastructure.Component.Alert.AlertScheduler;
 using LordeFen.SessionHelper;
 using System;
