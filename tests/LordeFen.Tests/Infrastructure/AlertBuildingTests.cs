@@ -1,0 +1,40 @@
+using System.Data;
+using LordeFen.Infrastructure.Component.Alert.AlertScheduler;
+using Xunit;
+
+namespace LordeFen.Tests.Infrastructure
+{
+    public class AlertBuildingTests
+    {
+        private static DataSet Recipients(params (string Mobile, string Text)[] rows)
+        {
+            var table = new DataTable();
+            table.Columns.Add("MobileNo");
+            table.Columns.Add("MsgText");
+            foreach (var row in rows)
+                table.Rows.Add(row.Mobile, row.Text);
+            var ds = new DataSet();
+            ds.Tables.Add(table);
+            return ds;
+        }
+
+        [Fact]
+        public void ConvertDataSetToHTML_writes_a_header_of_column_names_and_a_row_per_record()
+        {
+            string html = SendAlertRequest.ConvertDataSetToHTML(Recipients(("9800000001", "Reminder"), ("9800000002", "Due")));
+
+            Assert.StartsWith("<html>", html);
+            Assert.Contains("<b>MobileNo</b>", html);
+            Assert.Contains("<b>MsgText</b>", html);
+            Assert.Contains("<td align='left' valign='top'>9800000002</td>", html);
+            Assert.Equal(3, html.Split("<tr ").Length - 1);
+            Assert.EndsWith("</html>", html);
+        }
+
+        [Fact]
+        public void ConvertDataSetToHTML_of_an_empty_table_is_empty()
+        {
+            Assert.Equal(string.Empty, SendAlertRequest.ConvertDataSetToHTML(Recipients()));
+        }
+    }
+}
