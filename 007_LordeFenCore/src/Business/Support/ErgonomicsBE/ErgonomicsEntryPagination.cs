@@ -1,0 +1,9 @@
+namespace LordeFen.Core.Business.Support.ErgonomicsBE
+{
+    /// <summary>
+    /// A row of the ergonomics entry listing.
+    /// </summary>
+    public class ErgonomicsEntryPagination : ErgonomicsEntry
+    {
+    }
+}
