@@ -40,6 +40,8 @@ namespace LordeFen.Core.Business.MaterialManagementBE
     public long CreatedUserId { get; set; }
     public Dictionary<int, StockIssueRequestDetail> StockIssueRequestDetailDictionary { get; set; }
     public List<StockIssueRequestDetail> StockIssueRequestDetail { get; set; }
+    public short SourceTypeId { get; set; }
+    public int SourceId { get; set; }
 
   }
 }

@@ -15,7 +15,13 @@ public enum SortOrder
     SortByFieldNameDescending = 4,
     SortNotRequired = 5,
     SortCustomAscending = 6,
-    SortCustomDescending = 7
+    SortCustomDescending = 7,
+    // Names under which 005 asks for the orders above.
+    DisplayOrder_ASC = SortByFieldNameAscending,
+    DisplayOrder_DESC = SortByFieldNameDescending,
+    ID_ASC = SortByKeyFeildNameAscending,
+    ID_DESC = SortByKeyFieldNameDescending,
+    None = SortNotRequired
 }
 
 /// <summary>

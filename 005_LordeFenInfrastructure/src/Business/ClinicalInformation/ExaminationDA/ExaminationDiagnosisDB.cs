@@ -5,7 +5,7 @@ using Microsoft.Extensions.Primitives;
 using LordeFen.Core;
 using LordeFen.Core.Business.ClinicalInformationBE;
 using LordeFen.Core.Business.ClinicalInformationBE.OccupationalBE;
-using Examination = LordeFen.Core.Business.ClinicalInformationBE.Examination;
+using Examination = LordeFen.Core.Business.ClinicalInformationBE.OccupationalBE.Examination;
 using LordeFen.Core.Business.FrontOfficeBE;
 using LordeFen.Core.Common;
 using System;

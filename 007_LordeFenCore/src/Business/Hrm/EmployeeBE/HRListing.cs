@@ -170,5 +170,13 @@ namespace LordeFen.Core.Business.Hrm.EmployeeBE
         public bool IsTemporaryRegistration { get; set; }
         public int EmployeeStoreLocationId { get; set; }
         public string Reason { get; set; }
+        // Result column names that HRListingDB maps onto the Participant*, Department, Designation and Process properties.
+        public string EmployeeName { get; set; }
+        public string StatusName { get; set; }
+        public int OrganizationDepartmentId { get; set; }
+        public string OrganizationDepartment { get; set; }
+        public int EmployeeDesignationId { get; set; }
+        public string EmployeeDesignation { get; set; }
+        public int ProcessTypeId { get; set; }
     }
 }
