@@ -19,6 +19,7 @@ namespace LordeFen.Portal.Portal.Entity
         public int StoreLocationId { get; set; }
         public int RoundListId { get; set; }
         public int VisitPurposeId { get; set; }
+        public int VisitTypeId { get; set; }
         public string AppointmentRemark { get; set; }
         public string FollowupRemark { get; set; }
         /// <summary>

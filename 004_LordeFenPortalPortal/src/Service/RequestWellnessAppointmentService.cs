@@ -425,7 +425,7 @@ public class RequestWellnessAppointmentService
             queryString =
                 "Update [sWellness].[tAppointment] set ApprovalStatusId=@rStatusId,CancelReason=@rCancelReason,MeetingId=@rMeetingId,MeetingPassword=@rMeetingPassword,IsMeetingCreated=@rIsMeetingCreated where Id=@rAppointmentId and DoctorEmployeeId=@rDoctorId and OrgId=@rOrgId";
 
-            short Result = await clOnnObj.ExecuteDMLSQLAsync(queryString,
+            int Result = await clOnnObj.ExecuteDMLSQLAsync(queryString,
                 CommandType.Text,
                 new SqlParameter[]
                 {
