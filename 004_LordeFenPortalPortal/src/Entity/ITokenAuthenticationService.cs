@@ -1,8 +1,7 @@
-using LordeFen.Portal.Portal.Entity;
 using System;
 using System.Threading.Tasks;
 
-namespace LordeFen.Portal.Portal.Service
+namespace LordeFen.Portal.Portal.Entity
 {
     public interface ITokenAuthenticationService
     {
