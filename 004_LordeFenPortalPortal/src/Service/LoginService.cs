@@ -174,7 +174,7 @@ namespace LordeFen.Portal.Portal.Service
             try
             {
                 var ds = await clOnnObj.getDataSetAsync("exec dbo.cfspMinimumPasswordCharactersConfigration @rSourceId", CommandType.Text,
-                    clOnnObj.GetSqlParam("@rSourceId", SqlDbType.BigInt, _context.HttpContext.Request.Headers["OrgId"].ToString()));
+                    clOnnObj.GetSqlParam("@rSourceId", SqlDbType.BigInt, strConnectionString.Value.OrgId.ToString()));
                 if (Common.CheckDsIsNull(ds))
                 {
                     minimumCharacter = Convert.ToInt32(ds.Tables[0].Rows[0][0]);
