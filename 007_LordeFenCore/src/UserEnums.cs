@@ -1,13 +1,15 @@
 namespace LordeFen.Core
 {
     /// <summary>
-    /// Source of a user account (UserSourceTypeId): 95 for an employee, 1 for any other user.
+    /// Source of a user account (UserSourceTypeId). Employees are 95, as CreateUser stores them
+    /// and the appointment service sends for its system users; the other source that the
+    /// two-factor rule names beside 95 is 1.
     /// </summary>
     public enum UserSourceType
     {
-        SystemUsers = 1,
         Employee_Portal = 1,
-        Employee = 95
+        Employee = 95,
+        SystemUsers = 95
     }
 
     /// <summary>
