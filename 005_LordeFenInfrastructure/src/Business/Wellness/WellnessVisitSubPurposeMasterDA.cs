@@ -58,9 +58,9 @@ namespace LordeFen.Infrastructure.Business.Wellness
             try
             {
                 object execResult = await ClConnObj.ExecuteSQLScalarAsync(
-                    commandText: _pVisitSubPurposeMasterAddUpdate,
-                    commandType: CommandType.StoredProcedure,
-                    parameters: new SqlParameter[]
+                    _pVisitSubPurposeMasterAddUpdate,
+                    CommandType.StoredProcedure,
+                    new SqlParameter[]
                     {
                         ClConnObj.GetSqlParam("@rId", SqlDbType.Int, wellnessVisitSubPurposeMaster.Id.ToString()),
                         ClConnObj.GetSqlParam("@rVisitPurposeId", SqlDbType.Int, wellnessVisitSubPurposeMaster.VisitPurposeId.ToString()),
@@ -108,9 +108,9 @@ namespace LordeFen.Infrastructure.Business.Wellness
             try
             {
                 object deleteResult = await ClConnObj.ExecuteSQLScalarAsync(
-                    commandText: _pVisitSubPurposeMasterDelete,
-                    commandType: CommandType.StoredProcedure,
-                    parameters: new SqlParameter[]
+                    _pVisitSubPurposeMasterDelete,
+                    CommandType.StoredProcedure,
+                    new SqlParameter[]
                     {
                         ClConnObj.GetSqlParam("@rId", SqlDbType.Int, Id)
                     });
@@ -186,7 +186,7 @@ namespace LordeFen.Infrastructure.Business.Wellness
             try
             {
                 lstVisitPurposeMaster = (await ClConnObj.ExecuteSQLAsync<WellnessVisitSubPurposeMaster>(
-                    commandText: _pVisitSubPurposeMasterGetList, commandType: CommandType.StoredProcedure,
+                    _pVisitSubPurposeMasterGetList, CommandType.StoredProcedure,
                     new SqlParameter[]
                     {
                         ClConnObj.GetSqlParam("@rVisitPurposeId",SqlDbType.Int,wellnessVisitSubPurposeMaster.VisitPurposeId.ToString()),
@@ -212,7 +212,7 @@ namespace LordeFen.Infrastructure.Business.Wellness
             try
             {
                 lstPuroposeList = (await ClConnObj.ExecuteSQLAsync<SelectListItem>(
-                    commandText: _pGetWellnessVisitPurposeDropdown, commandType: CommandType.StoredProcedure,
+                    _pGetWellnessVisitPurposeDropdown, CommandType.StoredProcedure,
                     new SqlParameter[]
                     {
                         ClConnObj.GetSqlParam("@rStatusId",SqlDbType.SmallInt,wellnessVisitSubPurposeMaster.SearchStatusId.ToString()),
@@ -237,7 +237,7 @@ namespace LordeFen.Infrastructure.Business.Wellness
             try
             {
                 lstPuroposeList = (await ClConnObj.ExecuteSQLAsync<SelectListItem>(
-                    commandText: _pGetWellnessVisitSubPurposeDropdown, commandType: CommandType.StoredProcedure,
+                    _pGetWellnessVisitSubPurposeDropdown, CommandType.StoredProcedure,
                     new SqlParameter[]
                     {
                         ClConnObj.GetSqlParam("@rVisitPurposeId",SqlDbType.Int,wellnessVisitSubPurposeMaster.VisitPurposeId.ToString()),

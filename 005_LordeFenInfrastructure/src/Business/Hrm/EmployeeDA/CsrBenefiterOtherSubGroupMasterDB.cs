@@ -199,13 +199,13 @@ namespace LordeFen.Infrastructure.Business.Hrm.EmployeeDA
         public async Task<bool> IsReffered(CsrBenefiterOtherSubGroupMaster OtherSubGroupMaster)
         {
             var result = false;
-            var commonUtilityDB = new Framework.UtilityDA.CommonUtilityDB(strConnectionString: this._strConnectionString);
+            var commonUtilityDB = new Framework.UtilityDA.CommonUtilityDB(this._strConnectionString);
             var utilityBE = new Core.Framework.UtilityBE.CommonUtility();
             utilityBE.TableEnumValue = Core.Framework.DatabaseBE.TableEnum.tCsrBenifitSubGroupMaster;
             utilityBE.IsScreenNameReturn = true;
             utilityBE.OrgId = (int)OtherSubGroupMaster.OrgId;
             utilityBE.TableRowId = Convert.ToInt32(OtherSubGroupMaster.Id);
-            result = await commonUtilityDB.CheckForReferalIntigrity(obj: utilityBE);
+            result = await commonUtilityDB.CheckForReferalIntigrity(utilityBE);
             return result;
         }
         /// <summary>

@@ -90,7 +90,7 @@ namespace LordeFen.Infrastructure.Business.Hrm.EmployeeDA
                 };
 
                 // perform the ORM data mapping. Right side is View Model naming and left is DB Model naming
-                clConnObj.customMapper<EmployeeChangeLocation>(_mappings: mappings);
+                clConnObj.customMapper<EmployeeChangeLocation>(mappings);
 
                 // Get details from the DB
                 var EmployeeChangeLocationDataTable = await clConnObj.ExecuteSQLAsync<EmployeeChangeLocation>(_ChangeLocationGet, CommandType.StoredProcedure

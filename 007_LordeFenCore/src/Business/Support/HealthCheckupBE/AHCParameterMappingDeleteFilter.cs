@@ -1,0 +1,7 @@
+namespace LordeFen.Core.Business.Support.HealthCheckupBE
+{
+    public class AHCParameterMappingDeleteFilter
+    {
+        public long Id { get; set; }
+    }
+}

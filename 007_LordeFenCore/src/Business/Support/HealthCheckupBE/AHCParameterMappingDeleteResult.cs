@@ -1,0 +1,8 @@
+namespace LordeFen.Core.Business.Support.HealthCheckupBE
+{
+    public class AHCParameterMappingDeleteResult
+    {
+        public int StatusCode { get; set; }
+        public string StatusMessage { get; set; }
+    }
+}
