@@ -259,6 +259,26 @@ namespace LordeFen.Core.Common
             await ssl.AuthenticateAsClientAsync(host);
             return Convert.ToHexString(SHA256.HashData(ssl.RemoteCertificate.GetRawCertData()));
         }
+        /// <summary>
+        /// An access token for the SAP HR service from the Microsoft identity platform (resource
+        /// owner password grant of the service's app registration).
+        /// </summary>
+        public static async Task<string> GetTokenFornormefen(string tenantId, string clientId, string clientSecret, string userName, string password)
+        {
+            using HttpClient client = new HttpClient();
+            var form = new FormUrlEncodedContent(new Dictionary<string, string>
+            {
+                { "grant_type", "password" },
+                { "client_id", clientId },
+                { "client_secret", clientSecret },
+                { "username", userName },
+                { "password", password },
+                { "scope", clientId + "/.default" }
+            });
+            HttpResponseMessage response = await client.PostAsync("https://login.microsoftonline.com/" + tenantId + "/oauth2/v2.0/token", form);
+            response.EnsureSuccessStatusCode();
+            return JObject.Parse(await response.Content.ReadAsStringAsync())["access_token"]?.ToString();
+        }
         #endregion
 
         #region Tenants
