@@ -102,15 +102,15 @@ namespace LordeFen.Infrastructure.Business.FrontOffice.AppointmentDA
                 // the map items above. Result sets come back positionally, so inserting, removing
                 // or reordering a select shifts every later list into the wrong property. A new
                 // list needs both a select here and a MapItem at the matching position.
-                var resultSet = await base.clConnObj.ExecuteQueryMultipleAsync(
+                var resultSet = await clConnObj.ExecuteQueryMultipleAsync(
                 proc,
                 System.Data.CommandType.Text,
                 lstEnvoyMapItem,
                 new SqlParameter[] {
-                base.clConnObj.GetSqlParam("@rIsObsolete", System.Data.SqlDbType.Bit, false.ToString()),
-                base.clConnObj.GetSqlParam("@rOrgId", System.Data.SqlDbType.Int, SecuritySession.UserProfile.OrgId.ToString()),
-                base.clConnObj.GetSqlParam("@rOrg1Id", System.Data.SqlDbType.Int, "1"),
-                base.clConnObj.GetSqlParam("@rStatusTypeId", System.Data.SqlDbType.Int, ((int)CommonTypes.EnumStatusType.Slot).ToString())
+                clConnObj.GetSqlParam("@rIsObsolete", System.Data.SqlDbType.Bit, false.ToString()),
+                clConnObj.GetSqlParam("@rOrgId", System.Data.SqlDbType.Int, SecuritySession.UserProfile.OrgId.ToString()),
+                clConnObj.GetSqlParam("@rOrg1Id", System.Data.SqlDbType.Int, "1"),
+                clConnObj.GetSqlParam("@rStatusTypeId", System.Data.SqlDbType.Int, ((int)CommonTypes.EnumStatusType.Slot).ToString())
                        });
 
 
