@@ -11,11 +11,9 @@ using LordeFen.SessionHelper;
 using Microsoft.AspNetCore.Http;
 using Microsoft.Extensions.Configuration;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.Infrastructure.EmailTemplate;
 using System.Linq;
 using LordeFen.Infrastructure.Business.Support.HealthCheckupDA;
 using Microsoft.Data.SqlClient;
-using static LordeFen.Infrastructure.EmailTemplate.EmailTemplateJson;
 using System.Text.RegularExpressions;
 using System.Net.Http;
 

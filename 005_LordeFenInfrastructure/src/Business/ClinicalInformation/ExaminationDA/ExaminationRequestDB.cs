@@ -7,7 +7,6 @@ using LordeFen.Core.Common;
 using LordeFen.Infrastructure.Component.Alert.AlertNotification;
 using LordeFen.Infrastructure.Component.Alert.AlertProcessor;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.Infrastructure.Interface.ClinicalInformation.ExaminationIService;
 using LordeFen.SessionHelper;
 using Serilog;
 using System;

@@ -15,18 +15,11 @@ using LordeFen.Core.Framework.UtilityBE;
 using LordeFen.Infrastructure.Application.SearchDA;
 using LordeFen.Infrastructure.Business.Communication.CommunicationBL;
 using LordeFen.Infrastructure.Business.Communication.CommunicationDA;
-using LordeFen.Infrastructure.Business.FrontOffice.AppointmentBL;
 using LordeFen.Infrastructure.Business.FrontOffice.AppointmentDA;
-using LordeFen.Infrastructure.Business.Hrm.EmployeeBL;
 using LordeFen.Infrastructure.Business.Hrm.EmployeeDA;
-using LordeFen.Infrastructure.Business.MaterialManagement.PharmacyBl;
 using LordeFen.Infrastructure.Business.MaterialManagement.PharmacyDA;
-using LordeFen.Infrastructure.Business.MaterialManagement.StockItemBL;
-using LordeFen.Infrastructure.Business.RevenueCycleManagement.TestMasterBL;
 using LordeFen.Infrastructure.Component.Alert.AlertNotification;
 using LordeFen.Infrastructure.Component.Alert.AlertProcessor;
-using LordeFen.Infrastructure.Master.OrganisationParentdetailsBL;
-using LordeFen.Infrastructure.Report.ReportBL;
 using Serilog;
 using System;
 using System.Collections;
@@ -68,9 +61,9 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
         /// <summary>
         /// Helper and connection objects are created anew on every access; none of them is cached.
         /// </summary>
-        private Helper helperObj
+        private Core.Helper helperObj
         {
-            get { return new Helper(strConnectionString); }
+            get { return new Core.Helper(strConnectionString); }
         }
 
         public EmployeeDetailsDB _employeeDetailsDB

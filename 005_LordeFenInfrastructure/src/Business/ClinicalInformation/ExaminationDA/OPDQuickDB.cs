@@ -1,14 +1,10 @@
 using Microsoft.Data.SqlClient;
-using LordeFen.Application.Business.FrontOfficeBE;
-using LordeFen.Application.Component;
-using LordeFen.Application.Resources.ClinicalInformation.ExaminationDA;
 using LordeFen.Core;
 using LordeFen.Core.Application.SearchBE;
 using LordeFen.Core.Business;
 using LordeFen.Core.Business.ClinicalInformationBE;
 using LordeFen.Core.Business.FrontOfficeBE;
 using LordeFen.Core.Common;
-using LordeFen.Core.DataContracts;
 using LordeFen.Infrastructure.Business.Communication.CommunicationDA;
 using LordeFen.Infrastructure.Business.FrontOffice.AppointmentDA;
 using LordeFen.Infrastructure.Business.Hrm.EmployeeDA;

@@ -6,9 +6,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Threading.Tasks;
 using LordeFen.Core.Common;
-using static LordeFen.Core.Common.CommonLists;
 using Serilog;
-using LordeFen.Core.Business.SeniorCitizenWellnessBE;
 
 
 namespace LordeFen.Infrastructure.Business.FrontOffice.AppointmentDA

@@ -10,7 +10,6 @@ using LordeFen.Infrastructure.Component.Alert.AlertNotification;
 using LordeFen.Core.Application.SearchBE;
 using LordeFen.Core.Business.FrontOfficeBE;
 using LordeFen.SessionHelper;
-using LordeFen.Core.Infrastructure;
 
 namespace LordeFen.Infrastructure.Business.FrontOffice.AppointmentDA
 {

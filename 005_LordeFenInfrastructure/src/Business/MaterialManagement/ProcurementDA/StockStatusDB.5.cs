@@ -1,24 +1,11 @@
 using Microsoft.AspNetCore.Mvc.Rendering;
 using Microsoft.Data.SqlClient;
-using LordeFen.Core.Business.ClinicalInformationBE.FreezeEmployeeList;
+using static LordeFen.Core.Business.ClinicalInformationBE.FreezeEmployeeList;
 using LordeFen.Core.Business.MaterialManagementBE;
 using LordeFen.Core.Common;
-using LordeFen.Core.Common.CommonDTOs;
-using LordeFen.Core.Common.CommonEmailSender;
-using LordeFen.Core.Common.CommonMessageHandler;
-using LordeFen.Core.Common.CommonRequest;
-using LordeFen.Core.Common.CommonSessionHandler;
-using LordeFen.Core.Common.EmailHandler;
-using LordeFen.Core.Common.ImailConfig;
-using LordeFen.Core.ConfigurationModel;
-using LordeFen.Core.Constants;
-using LordeFen.Core.Entities;
-using LordeFen.Core.Entities.LookUpEntities;
-using LordeFen.Core.Infrastructure.IDomainAdapter;
 using System.Data;
 using System.Reflection.Emit;
 using System.Security.Cryptography;
-using static LordeFen.Core.Business.ClinicalInformationBE.FreezeEmployeeList.GenericResponseModel;
 
 namespace LordeFen.Infrastructure.Business.MaterialManagement.ProcurementDA
 {

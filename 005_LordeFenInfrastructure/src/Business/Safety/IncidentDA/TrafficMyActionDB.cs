@@ -1,16 +1,11 @@
 using Microsoft.Data.SqlClient;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Options;
-using Microsoft.Graph;
 using MimeKit.Encodings;
-using NCalc;
 using Newtonsoft.Json;
 using LordeFen.Core;
-using LordeFen.Core.Business.Masters;
 using LordeFen.Core.Business.Safety.IncidentBE;
-using LordeFen.Core.Business.Safety.SafetyMaster;
 using LordeFen.Core.Common;
-using LordeFen.Core.Enums;
 using LordeFen.SessionHelper;
 using System;
 using System.Collections.Generic;

@@ -4,7 +4,6 @@ using Microsoft.AspNetCore.Mvc.Rendering;
 using Microsoft.Data.SqlClient;
 using Microsoft.Extensions.Options;
 using LordeFen.Core;
-using LordeFen.Core.Business.Support.TravelManagement;
 using LordeFen.Core.Common;
 using LordeFen.SessionHelper;
 using System;
@@ -52,9 +51,9 @@ namespace LordeFen.Infrastructure.Business.Support.TravalManagement
             get { return new clConn(_strConnectionString); }
         }
 
-        private Helper helperObj
+        private Core.Helper helperObj
         {
-            get { return new Helper(_strConnectionString); }
+            get { return new Core.Helper(_strConnectionString); }
         }
 
         /// <summary>

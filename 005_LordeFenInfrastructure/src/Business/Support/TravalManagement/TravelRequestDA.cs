@@ -1,6 +1,5 @@
 using Microsoft.Extensions.Options;
 using LordeFen.Core;
-using LordeFen.Core.Business.Support.TravelManagement;
 using LordeFen.Core.Common;
 using Serilog;
 using System;
@@ -39,11 +38,11 @@ namespace LordeFen.Infrastructure.Business.Support.TravalManagement
             }
         }
 
-        private Helper helperObj
+        private Core.Helper helperObj
         {
             get
             {
-                return new Helper(_strConnectionString);
+                return new Core.Helper(_strConnectionString);
             }
         }
 
