@@ -16,7 +16,6 @@ using BaseFrameworkBE = LordeFen.Core.Framework.BaseFrameworkBE;
 using FrontOfficeBE = LordeFen.Core.Business.FrontOfficeBE;
 using SupportBE = LordeFen.Core.Business.Support;
 using SupportMyDashboardBE = LordeFen.Core.Business.Support.MyDashboardBE;
-using MaterialManagementBE = LordeFen.Core.Business.MaterialManagement;
 
 using LordeFen.Core;
 using LordeFen.Infrastructure.Business.FrontOffice.AppointmentDA;
@@ -29,10 +28,8 @@ using LordeFen.SessionHelper;
 using LordeFen.Web.Pages.Pages.Common;
 using LordeFen.Infrastructure.Helper;
 using Microsoft.Extensions.Options;
-using LordeFen.Web.Pages.Maintenance.FrontOffice;
 using LordeFen.Core.Business.FrontOfficeBE;
 using System.Data;
-using LordeFen.Core.Business.MaterialManagement;
 using LordeFen.Infrastructure.Business.MaterialManagement.InventoryPlanningDA;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -196,7 +193,7 @@ namespace LordeFen.Web.Pages.BaseFramework
                 // options go only to the base constructor.
                 strConnectionString = getconnectionstring(configuration);
                 _Configuration = configuration;
-                ScreenName = SetScreenTitle(BaseFrameworkBE.BaseframeworkScreenId.Security, _strConnectionString);
+                ScreenName = SetScreenTitle(BaseFrameworkBE.BaseframeworkScreenId.Security.MyDashBoard, _strConnectionString);
                 AppSetting = _AppSetting;
                 _context = httpContextAccessor;
                 if (SecuritySession.UserProfile.UserSourceId > 0)
@@ -225,11 +222,11 @@ namespace LordeFen.Web.Pages.BaseFramework
                 return new clConn(strConnectionString);
             }
         }
-        public Pages.Pages.Common.CommonFunction commonFunction
+        public LordeFen.Web.Pages.Pages.Common.CommonFunction commonFunction
         {
             get
             {
-                return new Pages.Pages.Common.CommonFunction(strConnectionString, _Configuration, _context);
+                return new LordeFen.Web.Pages.Pages.Common.CommonFunction(strConnectionString, _Configuration, _context);
             }
         }
         public AppointmentSchedulingDB ASDBObject
@@ -257,7 +254,7 @@ namespace LordeFen.Web.Pages.BaseFramework
         private void GetPermission()
         {
             // Only AllowCreate is set from permissions; AllowEdit and AllowDelete stay false.
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Security, BaseFrameworkBE.PermissionType.CanAdd);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Security.MyDashBoard, BaseFrameworkBE.PermissionType.Create);
         }
         public async Task OnGet(int? btn)
         {
@@ -310,7 +307,7 @@ namespace LordeFen.Web.Pages.BaseFramework
             this.AlertList = _getALertlist;
 
             // Every load of the alert list writes an audit entry under the Security screen id.
-            await AuditHelper.CreateAuditActivityLog(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId, LordeFen.SessionHelper.SecuritySession.UserProfile.UserId, LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId, (int)Framework.BaseFrameworkBE.BaseframeworkScreenId.Security, "Alert Recipient", 0, "", 3, 2023);
+            await AuditHelper.CreateAuditActivityLog(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId, LordeFen.SessionHelper.SecuritySession.UserProfile.UserId, LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId, (int)Framework.BaseFrameworkBE.BaseframeworkScreenId.Security.MyDashBoard, "Alert Recipient", 0, "", 3, 2023);
         }
         public async Task GetOPDList()
         {
