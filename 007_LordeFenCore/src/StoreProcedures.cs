@@ -2,11 +2,11 @@ namespace LordeFen.Core
 {
     /// <summary>
     /// Named SQL texts of the shared look-ups. Their text is not in this repository, so each holds
-    /// none.
+    /// none, but for the report hand-off, which writes the row that the report program reads.
     /// </summary>
     public static class StoreProcedures
     {
-        public static readonly string UP_INSERT_REPORT_DETAIL_DATA = string.Empty;
+        public static readonly string UP_INSERT_REPORT_DETAIL_DATA = "insert into sCommon.tReportDetail (ReportDetail, ReportId, CreatedUserId) values (@rReportDetail, @rReportId, @rCreatedUserId); select cast(scope_identity() as bigint)";
         public static readonly string UP_GET_DEPARTMENT_DROPDOWN_LIST = string.Empty;
         public static readonly string UP_GET_VEHICLE_DROPDOWN = string.Empty;
         public static readonly string UP_GET_GROUP_DISIPLENE_MASTER_DROPDOWNS = string.Empty;
