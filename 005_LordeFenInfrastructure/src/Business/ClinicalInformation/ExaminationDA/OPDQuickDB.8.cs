@@ -760,7 +760,7 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
             CommonDataOut CommonDataOutObj = new CommonDataOut();
             try
             {
-                string uri = "http://203.0.113.52:5002/textprocess";
+                string uri = configuration.GetSection("appSettings:TextProcessUrl").Value;
                 var content = new FormUrlEncodedContent(keyValuePairs);
                 HttpClient client = new HttpClient();
                 using (var response = await client.PostAsync(uri, content))
