@@ -30,7 +30,22 @@ namespace LordeFen.Core.Framework.UtilityBE
         VarCharDataType = 22,
         VariantDataType = 23,
         BlobDataType = 24,
-        XmlDataType = 25
+        XmlDataType = 25,
+        // Data type names that CommonSearchDB writes into search definitions.
+        STRING_DATETIME = 26,
+        STRING_CURRENCYIMPLICIT = 27,
+        STRING_VARCHAR = 28,
+        STRING_INT32 = 29,
+        STRING_FLOAT = 30,
+        STRING_BOOLEAN = 31,
+        STRING_CURRENCYEXPLICIT = 32,
+        STRING_TIME = 33,
+        STRING_INT16 = 34,
+        STRING_XML = 35,
+        STRING_INT8 = 36,
+        STRING_BLOB = 37,
+        STRING_STR255 = 38,
+        STRING_TEXT = 39
     }
 
     /// <summary>
