@@ -355,6 +355,14 @@ namespace LordeFen.Core.Common
         }
 
         /// <summary>
+        /// Runs a query text without parameters.
+        /// </summary>
+        public Task<IEnumerable<T>> ExecuteSQLAsync<T>(string query)
+        {
+            return ExecuteSQLAsync<T>(query, CommandType.Text);
+        }
+
+        /// <summary>
         /// The command type comes from the caller, so one method covers both procedures and text.
         /// Null entries in sqlParamList are skipped.
         /// </summary>

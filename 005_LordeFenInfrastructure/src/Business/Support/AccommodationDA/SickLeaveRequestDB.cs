@@ -161,8 +161,8 @@ namespace LordeFen.Infrastructure.Business.Support.AccommodationDA
         clConnObj.GetSqlParam("@rEmployeeName", SqlDbType.NVarChar, sickLeaveRequest.EmployeeName ?? ""),
         clConnObj.GetSqlParam("@rDepartmentId", SqlDbType.Int, sickLeaveRequest.DepartmentId.ToString()),
         clConnObj.GetSqlParam("@rSickLeaveRequestId", SqlDbType.Int, sickLeaveRequest.SickLeaveRequestId.ToString()),
-        clConnObj.GetSqlParam("@rActionFromDate", SqlDbType.DateTime, Common.Common.ConvertDateToString(sickLeaveRequest.ActionFromDate)),
-        clConnObj.GetSqlParam("@rActionToDate", SqlDbType.DateTime, Common.Common.ConvertDateToString(sickLeaveRequest.ActionToDate)),
+        clConnObj.GetSqlParam("@rActionFromDate", SqlDbType.DateTime, Core.Common.Common.ConvertDateToString(sickLeaveRequest.ActionFromDate)),
+        clConnObj.GetSqlParam("@rActionToDate", SqlDbType.DateTime, Core.Common.Common.ConvertDateToString(sickLeaveRequest.ActionToDate)),
         clConnObj.GetSqlParam("@rUserId", SqlDbType.BigInt, sickLeaveRequest.UserId.ToString()),
         clConnObj.GetSqlParam("@rSourceType", SqlDbType.SmallInt, sickLeaveRequest.SourceType.ToString()),
         clConnObj.GetSqlParam("@rLoginEmployeeId", SqlDbType.BigInt, sickLeaveRequest.EmployeeId.ToString()),
@@ -282,8 +282,8 @@ namespace LordeFen.Infrastructure.Business.Support.AccommodationDA
                 ds = await clConnObj.getDataSetAsync("sSupport.pSickLeaveRequestAddUpdate", CommandType.StoredProcedure,
         clConnObj.GetSqlParam("@rId", SqlDbType.Int, sickLeaveRequest.Id.ToString()),
         clConnObj.GetSqlParam("@rDoctorId", SqlDbType.Int, sickLeaveRequest.DoctorId.ToString()),
-        clConnObj.GetSqlParam("@rRequestFromDate", SqlDbType.DateTime, Common.Common.ConvertDateToString(sickLeaveRequest.RequestFromDate)),
-        clConnObj.GetSqlParam("@rRequestToDate", SqlDbType.DateTime, Common.Common.ConvertDateToString(sickLeaveRequest.RequestToDate)),
+        clConnObj.GetSqlParam("@rRequestFromDate", SqlDbType.DateTime, Core.Common.Common.ConvertDateToString(sickLeaveRequest.RequestFromDate)),
+        clConnObj.GetSqlParam("@rRequestToDate", SqlDbType.DateTime, Core.Common.Common.ConvertDateToString(sickLeaveRequest.RequestToDate)),
         clConnObj.GetSqlParam("@rRequestDescription", SqlDbType.NVarChar, sickLeaveRequest.RequestDescription ?? ""),
         clConnObj.GetSqlParam("@rRequestRemark", SqlDbType.NVarChar, sickLeaveRequest.RequestRemark ?? ""),
         clConnObj.GetSqlParam("@rEmployeeId", SqlDbType.BigInt, sickLeaveRequest.EmployeeId.ToString()),
@@ -323,8 +323,8 @@ namespace LordeFen.Infrastructure.Business.Support.AccommodationDA
                 var result = await clConnObj.ExecuteSQLScalarAsync("sSupport.pSickLeaveRequestChangeStatus", CommandType.StoredProcedure,
        clConnObj.GetSqlParam("@rId", SqlDbType.Int, sickLeaveRequest.Id.ToString()),
        clConnObj.GetSqlParam("@rActionId", SqlDbType.SmallInt, sickLeaveRequest.ActionId.ToString()),
-       clConnObj.GetSqlParam("@rApproveFromDate", SqlDbType.DateTime, Common.Common.ConvertDateToString(sickLeaveRequest.FromDate)),
-       clConnObj.GetSqlParam("@rApproveToDate", SqlDbType.DateTime, Common.Common.ConvertDateToString(sickLeaveRequest.ToDate)),
+       clConnObj.GetSqlParam("@rApproveFromDate", SqlDbType.DateTime, Core.Common.Common.ConvertDateToString(sickLeaveRequest.FromDate)),
+       clConnObj.GetSqlParam("@rApproveToDate", SqlDbType.DateTime, Core.Common.Common.ConvertDateToString(sickLeaveRequest.ToDate)),
        clConnObj.GetSqlParam("@rEmployeeId", SqlDbType.BigInt, sickLeaveRequest.EmployeeId.ToString()),
        clConnObj.GetSqlParam("@rDoctorId", SqlDbType.BigInt, sickLeaveRequest.DoctorId.ToString()),
        clConnObj.GetSqlParam("@rOrgId", SqlDbType.SmallInt, sickLeaveRequest.OrgId.ToString()),
@@ -374,8 +374,8 @@ namespace LordeFen.Infrastructure.Business.Support.AccommodationDA
             await clConnObj.ExecuteDMLSQLAsync("sSupport.pSickLeaveRequestLogAdd", CommandType.StoredProcedure,
  clConnObj.GetSqlParam("@rSickLeaveReqId", SqlDbType.Int, SickLeaveData.SickLeaveRequestId),
 clConnObj.GetSqlParam("@rActionId", SqlDbType.Int, (int)SickLeaveData.ActionId),
-clConnObj.GetSqlParam("@rLeaveFrom", SqlDbType.DateTime, Common.Common.ConvertDateToString(SickLeaveData.FromDate)),
- clConnObj.GetSqlParam("@rLeaveTo", SqlDbType.DateTime, Common.Common.ConvertDateToString(SickLeaveData.ToDate)),
+clConnObj.GetSqlParam("@rLeaveFrom", SqlDbType.DateTime, Core.Common.Common.ConvertDateToString(SickLeaveData.FromDate)),
+ clConnObj.GetSqlParam("@rLeaveTo", SqlDbType.DateTime, Core.Common.Common.ConvertDateToString(SickLeaveData.ToDate)),
  clConnObj.GetSqlParam("@rRemark", SqlDbType.NVarChar, SickLeaveData.RequestRemark),
  clConnObj.GetSqlParam("@rEmployeeId", SqlDbType.BigInt, SickLeaveData.EmployeeId.ToString()),
  clConnObj.GetSqlParam("@rDoctorId", SqlDbType.BigInt, SickLeaveData.DoctorId.ToString()),
@@ -526,8 +526,8 @@ clConnObj.GetSqlParam("@rLeaveFrom", SqlDbType.DateTime, Common.Common.ConvertDa
                 ds = await clConnObj.getDataSetAsync("sSupport.pSickLeaveRequestRegistrationAddUpdate", CommandType.StoredProcedure,
         clConnObj.GetSqlParam("@rId", SqlDbType.Int, sickLeaveRequest.Id.ToString()),
         clConnObj.GetSqlParam("@rDoctorId", SqlDbType.Int, sickLeaveRequest.DoctorId.ToString()),
-        clConnObj.GetSqlParam("@rRequestFromDate", SqlDbType.DateTime, Common.Common.ConvertDateToString(sickLeaveRequest.RequestFromDate)),
-        clConnObj.GetSqlParam("@rRequestToDate", SqlDbType.DateTime, Common.Common.ConvertDateToString(sickLeaveRequest.RequestToDate)),
+        clConnObj.GetSqlParam("@rRequestFromDate", SqlDbType.DateTime, Core.Common.Common.ConvertDateToString(sickLeaveRequest.RequestFromDate)),
+        clConnObj.GetSqlParam("@rRequestToDate", SqlDbType.DateTime, Core.Common.Common.ConvertDateToString(sickLeaveRequest.RequestToDate)),
         clConnObj.GetSqlParam("@rRequestDescription", SqlDbType.NVarChar, sickLeaveRequest.RequestDescription ?? ""),
         clConnObj.GetSqlParam("@rRequestRemark", SqlDbType.NVarChar, sickLeaveRequest.RequestRemark ?? ""),
         clConnObj.GetSqlParam("@rEmployeeId", SqlDbType.BigInt, sickLeaveRequest.EmployeeId.ToString()),
@@ -562,7 +562,7 @@ clConnObj.GetSqlParam("@rLeaveFrom", SqlDbType.DateTime, Common.Common.ConvertDa
             List<SickLeaveRequest> autoScheduleTipsDetailList = new List<SickLeaveRequest>();
             try
             {
-                Common.Common _Commonobj = new(_strConnectionString, null);
+                Core.Common.Common _Commonobj = new(_strConnectionString, null);
                 int OrgId = int.Parse(configuration.GetSection("appSettings:DefaultOrgId").Value);
                 autoScheduleTipsDetailList = await GetScheduleTipsDetail(OrgId);
 
@@ -592,7 +592,7 @@ clConnObj.GetSqlParam("@rLeaveFrom", SqlDbType.DateTime, Common.Common.ConvertDa
                         }
                         // Mail is attempted only when CheckDsIsNull returns true for the
                         // configuration set. Only the first row of the first table is used.
-                        if (Common.Common.CheckDsIsNull(MailConfigurationdata))
+                        if (Core.Common.Common.CheckDsIsNull(MailConfigurationdata))
                         {
                             int SMTPPort = int.Parse(MailConfigurationdata.Tables[0].Rows[0]["SMTPPort"].ToString());
                             string FromMail = MailConfigurationdata.Tables[0].Rows[0]["FromMail"].ToString();
@@ -808,7 +808,7 @@ clConnObj.GetSqlParam("@rLeaveFrom", SqlDbType.DateTime, Common.Common.ConvertDa
                 DataSet ds = await clConnObj.getDataSetAsync(sqlSP, CommandType.Text,
                              clConnObj.GetSqlParam("@rStoreLocationId", SqlDbType.Int, Storelocationid.ToString()));
 
-                if (Common.Common.CheckDsIsNull(ds))
+                if (Core.Common.Common.CheckDsIsNull(ds))
                 {
                     // Field<int> requires SubLocationId to come back as a non-null int. Any other
                     // type or a null value throws, and that error is rethrown to the caller.

@@ -18,6 +18,27 @@ namespace LordeFen.Infrastructure.Component.Alert.AlertProcessor
             return SendEmailGraph(ToEmail, FromEmail, MaiBody, Flag, SMTPServer, SMTPPort, strCC, strBcc, Subject, Attachment, isFolder, SendPassword, IsEnable, APIKey, SecretKey, SendUserName);
         }
 
+        /// <summary>
+        /// Sends one mail with several attachments: the files are gathered in a folder of their own
+        /// that the chosen route attaches whole.
+        /// </summary>
+        public async Task SendExternalEmailattchments(int Flag, string ToEmail, string FromEmail, string Subject, string MaiBody, string _emailCcCommon, string _emailBccCommon, List<string> attachmentPaths,
+            string APIKey, string SecretKey, int SMTPPort, string SMTPServer, string SendPassword, bool isFolder, bool IsEnable, string SendUserName)
+        {
+            string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            try
+            {
+                foreach (string path in attachmentPaths.Where(File.Exists))
+                    File.Copy(path, Path.Combine(folder, Path.GetFileName(path)), true);
+                await SendEmailGraph(ToEmail, FromEmail, MaiBody, Flag, SMTPServer, SMTPPort, _emailCcCommon, _emailBccCommon, Subject, folder, true, SendPassword, IsEnable, APIKey, SecretKey, SendUserName);
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
+            }
+        }
+
         public Task<StatusInfo> SendEmail(DataSet ds1, string SourceEvent, int EventId)
         {
             return new SendAlertRequest(strConnectionString, appSetting).SendEmail(ds1, SourceEvent, EventId);
