@@ -108,5 +108,12 @@ namespace LordeFen.Core.Business.ClinicalInformationBE
         public long Companyid { get; set; }
 
         public bool IsProviderHealthCheckup { get; set; }
+        // Result column names that ExaminationSetupDB maps onto the properties above.
+        public string SetupGroup { get; set; }
+        public bool IsPublishSetup { get; set; }
+        public int ParticipantTypeId { get; set; }
+        public string ParticipantName { get; set; }
+        public bool IsClosed { get; set; }
+        public int Uid { get; set; }
     }
 }

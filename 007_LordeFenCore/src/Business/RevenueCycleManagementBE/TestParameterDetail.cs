@@ -55,5 +55,12 @@ namespace LordeFen.Core.Business.RevenueCycleManagementBE
                 _TestParameterStatus = value;
             }
         }
+        // Result column names that ExaminationSetupDB maps onto Gender, the remarks, GenderId and the parameter.
+        public string GenderName { get; set; }
+        public string Diagnosis { get; set; }
+        public string Recommendation { get; set; }
+        public int GenederId { get; set; }
+        public long TestParameterDetailId { get; set; }
+        public string Title { get; set; }
     }
 }

@@ -39,5 +39,8 @@ namespace LordeFen.Core.Business.ClinicalInformationBE.OccupationalBE
         public int DepartmentId { get; set; }
         public int EmployeeStoreLocationId { get; set; }
         public Int64 RequestId { get; set; }
+        // Result column names that ExaminationSetupDB maps onto RequestId and close.
+        public long Id { get; set; }
+        public bool Closed { get; set; }
     }
 }
