@@ -53,6 +53,10 @@ namespace LordeFen.Core.Common
         {
             return new SqlParameter(Name, Type) { Value = Value };
         }
+        public SqlParameter GetSqlParam(string Name, SqlDbType Type, object Value)
+        {
+            return new SqlParameter(Name, Type) { Value = Value ?? DBNull.Value };
+        }
 
         public List<T> ExecuteSQL<T>(string ProcedureName, params SqlParameter[] sqlParamList)
         {

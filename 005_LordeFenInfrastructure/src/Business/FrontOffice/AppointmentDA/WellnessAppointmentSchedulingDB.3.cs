@@ -65,7 +65,7 @@ namespace LordeFen.Infrastructure.Business.FrontOffice.AppointmentDA
             {
                 // The date goes out as yyyy-MM-dd, so the DateTime parameter always carries
                 // midnight. The times go out as 24-hour HH:mm:ss.
-                Id = (await this.clConnObj.ExecuteSQLAsync<long>("[sWellness].[pAppointmentWellnessSchedulingAdd]", CommandType.StoredProcedure, new SqlParameter[23]
+                Id = (await this.clConnObj.ExecuteSQLAsync<long>("[sWellness].[pAppointmentWellnessSchedulingAdd]", CommandType.StoredProcedure, new SqlParameter[]
                 {  this.clConnObj.GetSqlParam("@rId", SqlDbType.BigInt, (object) AppointmentSchedulingData.Id.ToString()),
                 this.clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, (object) AppointmentSchedulingData.OrgId.ToString()),
                 this.clConnObj.GetSqlParam("@rPatientSourceId", SqlDbType.BigInt, (object) AppointmentSchedulingData.PatientSourceId.ToString()),
