@@ -225,13 +225,15 @@ namespace LordeFen.Core.Common
         #region Tokens and permissions
         /// <summary>
         /// Reads one claim of a JWT without validating it; "" when the token or claim is missing.
+        /// The token service writes the RoleId claim encrypted, so its value is decrypted.
         /// </summary>
         public static string ReadClaims(string token, string claimType)
         {
             try
             {
                 JwtSecurityToken jwt = new JwtSecurityTokenHandler().ReadJwtToken(token);
-                return jwt.Claims.FirstOrDefault(c => c.Type == claimType)?.Value ?? "";
+                string value = jwt.Claims.FirstOrDefault(c => c.Type == claimType)?.Value ?? "";
+                return claimType.Equals("RoleId", StringComparison.OrdinalIgnoreCase) && value != "" ? DecryptAPIString_unicode(value) : value;
             }
             catch (Exception ex)
             {
