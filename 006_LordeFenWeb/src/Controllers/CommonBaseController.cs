@@ -15,6 +15,8 @@ namespace LordeFen.Web.Controllers
         protected readonly IConfiguration _configuration;
         public string StorageConnection;
         public string DocumentPath;
+        protected IHttpContextAccessor httpContextAccessorObj => _context;
+        protected IConfiguration Configuration => _configuration;
         public CommonBaseController(IOptions<ConnectionStrings> strConnectionString, IHttpContextAccessor httpContextAccessor, IConfiguration configuration)
         {
             try

@@ -11,8 +11,6 @@ using Newtonsoft.Json.Linq;
 
 namespace LordeFen.Web.Controllers
 {
-    [ApiExplorerSettings(IgnoreApi = true)]
-    [Route("[controller]/[action]")]
     public partial class CommonController : CommonBaseController
     {
 

@@ -31,7 +31,7 @@ namespace LordeFen.Web.Controllers
 {
     [Route("[controller]/[action]")]
     [ApiExplorerSettings(IgnoreApi = true)]
-    public class CommonController : CommonBaseController
+    public partial class CommonController : CommonBaseController
     {
         IWebHostEnvironment _env;
         private readonly clConn clConnObj;

@@ -421,6 +421,7 @@ namespace LordeFen.Web.Controllers
         }
 
         [HttpPost]
+        [ActionName("CommonPopupObject")]
         public async Task<CommonDataOut> CommonPopup(object obj)
         {
             try

@@ -44,7 +44,7 @@ namespace LordeFen.Web.Controllers
     [ApiController]
     [DecryptAPIRequest]
     [Route("api/v{version:apiVersion}/[controller]/[action]")]
-    public class DocumentSearchController : ControllerBase
+    public partial class DocumentSearchController : ControllerBase
     {
         private readonly clConn clConnObj;
         public readonly string UploadConfiguration;

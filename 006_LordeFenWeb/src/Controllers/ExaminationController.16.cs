@@ -63,7 +63,6 @@ namespace LordeFen.Web.Controllers
         }
 
         [HttpPost]
-        [ActionName("GetOPDSearchHistoryList")]
         public async Task<CommonDataOut> GetOPDSearchHistoryListData()
         {
             CommonDataOut commonDataOut;
@@ -143,7 +142,6 @@ namespace LordeFen.Web.Controllers
         }
 
         [HttpPost]
-        [ActionName("BindRound")]
         public async Task<CommonDataOut> BindRoundData()
         {
             CommonDataOut commonDataOut;

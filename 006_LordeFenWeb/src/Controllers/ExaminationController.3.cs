@@ -558,7 +558,6 @@ namespace LordeFen.Web.Controllers
         }
 
         [HttpPost()]
-        [ActionName("getNextAreaScreen")]
         public async Task<CommonDataOut> GetPersonal()
         {
             CommonDataOut objCommonDataOut;

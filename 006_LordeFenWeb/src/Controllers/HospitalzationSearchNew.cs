@@ -28,7 +28,7 @@ namespace LordeFen.Web.Controllers
     [ApiController]
     [ApiVersion("1.0")]
     [Authorize(AuthenticationSchemes = "Bearer")]
-    [DecryptAPIRequest(RequestKeys: new object[] { 2, 4, 5 })]
+    [DecryptAPIRequest(2, 4, 5)]
     [Route("api/v{version:apiVersion}/[controller]/[action]")]
     public class HospitalzationSearchNew : Controller
     {

@@ -29,7 +29,7 @@ namespace LordeFen.Web.Controllers
     [ApiController]
     [ApiVersion("1.0")]
     [Authorize(AuthenticationSchemes = "Bearer")]
-    [Portal.Entity.DecryptAPIRequest(2, 5, 4, 10)]
+    [DecryptAPIRequest(2, 5, 4, 10)]
     [Route("api/v{version:apiVersion}/[controller]/[action]")]
 
     public class ImportTrainingLogMasterController : ControllerBase

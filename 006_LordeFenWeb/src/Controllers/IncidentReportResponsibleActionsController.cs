@@ -24,7 +24,7 @@ namespace LordeFen.Web.Controllers
     [ApiController]
     [ApiVersion("1.0")]
     [Authorize(AuthenticationSchemes = "Bearer")]
-    [Portal.Entity.DecryptAPIRequest(2, 5, 4)]
+    [DecryptAPIRequest(2, 5, 4)]
     [Route("api/v{version:apiVersion}/[controller]/[action]")]
 
     public class IncidentReportResponsibleActionsController : ControllerBase

@@ -22,7 +22,7 @@ namespace LordeFen.Web.Controllers
     [ApiController]
     [ApiVersion("1.0")]
     [Authorize(AuthenticationSchemes = "Bearer")]
-    [Portal.Entity.DecryptAPIRequest(2, 4, 5, 10)]
+    [DecryptAPIRequest(2, 4, 5, 10)]
     [Route("api/v{version:apiVersion}/[controller]/[action]")]
     public class IncidentSubTypeController : ControllerBase
     {

@@ -25,7 +25,7 @@ using Asp.Versioning;
 namespace LordeFen.Web.Controllers
 {
     [ApiController]
-    [DecryptAPIRequest(propertyPosition: new int[] { 2, 5, 4, 10 })]
+    [DecryptAPIRequest(2, 5, 4, 10)]
     [ApiVersion("1.0")]
     [Route("api/v{version:apiVersion}/[controller]/[action]")]
     [Authorize(AuthenticationSchemes = "Bearer")]

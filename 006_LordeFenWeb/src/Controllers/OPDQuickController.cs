@@ -37,7 +37,7 @@ namespace LordeFen.Web.Controllers
     [Authorize(AuthenticationSchemes = "Bearer")]
     [ApiController]
     [ApiVersion("1.0")]
-    [DecryptAPIRequest([2, 4, 5, 10])]
+    [DecryptAPIRequest(2, 4, 5, 10)]
     [Route("api/v{version:apiVersion}/[controller]/[action]")]
     public partial class OPDQuickController : ControllerBase
     {

@@ -38,7 +38,7 @@ namespace LordeFen.Web.Controllers
     [ApiController]
     [ApiVersion("1.0")]
     [Authorize(AuthenticationSchemes = "Bearer")]
-    [DecryptAPIRequestAttribute(2, 5, 4)]
+    [DecryptAPIRequest(2, 5, 4)]
     [Route("api/v{version:apiVersion}/[controller]/[action]")]
     public class PharmacyQueueListingController : ControllerBase
     {
