@@ -23,6 +23,7 @@ using LordeFen.Infrastructure.Business.Support.HealthCheckupDA;
 using LordeFen.Infrastructure.Component.Alert.AlertProcessor;
 using LordeFen.Infrastructure.Helper;
 using Microsoft.Data.SqlClient;
+using CommonDataOut = LordeFen.Core.Business.ClinicalInformationBE.CommonDataOut;
 
 namespace LordeFen.Web.Controllers
 {

@@ -9,7 +9,6 @@ using Newtonsoft.Json;
 using LordeFen.Core;
 using LordeFen.Core.Business.ClinicalInformationBE;
 using LordeFen.Core.Common;
-using LordeFen.Core.Entity;
 using LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA;
 using LordeFen.Portal.Portal.Entity;
 using LordeFen.Web.Pages.Pages.Common;
@@ -17,6 +16,7 @@ using Serilog;
 using System.IO;
 using System.Threading.Tasks;
 using static LordeFen.Web.Pages.Pages.Common.CommonEnum;
+using CommonDataOut = LordeFen.Core.Business.ClinicalInformationBE.CommonDataOut;
 
 namespace LordeFen.Web.Controllers
 {

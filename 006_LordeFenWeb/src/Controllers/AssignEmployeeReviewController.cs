@@ -20,21 +20,14 @@ using Newtonsoft.Json.Linq;
 using LordeFen.Core;
 using LordeFen.Core.Business.ClinicalInformationBE;
 using LordeFen.Core.Common;
-using LordeFen.Core.Common.ClaimsManagement;
 using LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA;
-using LordeFen.Infrastructure.Business.MedicalStandardsDA.MasterDB;
 using LordeFen.Infrastructure.Business.RuleValidation;
 using Serilog;
-using LordeFen.Infrastructure.Business.ClinicalInformationBE.ExaminationDataBE;
-using LordeFen.Infrastructure.Business.HrmDA;
-using LordeFen.Infrastructure.Business.Master;
-using LordeFen.Infrastructure.Business.PreOccupational;
-using LordeFen.Infrastructure.Business.SupportDA;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.Portal.Portal.Entity;
-using LordeFen.Web.Pages.Pages.Common.ClinicalInformation;
 using LordeFen.Web.Pages.Pages.Common.Master;
 using static LordeFen.Web.Pages.Pages.Common.ClinicalInformation.ExaminationProviderValidation;
+using CommonDataOut = LordeFen.Core.Business.ClinicalInformationBE.CommonDataOut;
 
 namespace LordeFen.Web.Controllers
 {

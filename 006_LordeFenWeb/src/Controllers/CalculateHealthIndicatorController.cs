@@ -6,7 +6,6 @@ using LordeFen.Core.Components.AlertBE;
 using LordeFen.Infrastructure;
 using LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA;
 using LordeFen.Infrastructure.Business.RuleValidation;
-using LordeFen.Infrastructure.Component.Alert.AlertNotification;
 using LordeFen.Portal.Portal.Entity;
 using Asp.Versioning;
 using Microsoft.AspNetCore.Authorization;

@@ -13,7 +13,6 @@ using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Business.Support.CheckItemGroupDA;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.Portal.Portal.Entity;
-using LordeFen.Report.Datasets.Support.Checklist;
 using LordeFen.SessionHelper;
 using LordeFen.Web.Pages.Pages.Common;
 using Serilog;

@@ -1,7 +1,6 @@
 using System.Data;
 using Microsoft.AspNetCore.Mvc;
 using Newtonsoft.Json.Linq;
-using LordeFen.Infrastructure.Services;
 using LordeFen.SessionHelper;
 using Microsoft.Data.SqlClient;
 using LordeFen.Core.Common;

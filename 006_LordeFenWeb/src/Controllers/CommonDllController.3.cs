@@ -1,4 +1,3 @@
-using LordeFen.Core.Business.AdministrativeBE;
 using LordeFen.Core.Business.ClinicalInformationBE;
 using LordeFen.Core.Business.FrontOfficeBE;
 using LordeFen.Core.Common;
@@ -11,9 +10,9 @@ using Microsoft.AspNetCore.Mvc.Rendering;
 using System.Threading.Tasks;
 using Microsoft.Extensions.Localization;
 using Newtonsoft.Json;
-using LordeFen.Core.Resources;
 using Serilog;
 using LordeFen.Portal.Portal.Entity;
+using CommonDataOut = LordeFen.Core.Business.ClinicalInformationBE.CommonDataOut;
 
 
 

@@ -2,21 +2,13 @@ using Asp.Versioning;
 using Microsoft.AspNetCore.Mvc;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using LordeFen.Core.Application.DataProtection;
 using LordeFen.Core.Application.SearchBE;
 using LordeFen.Core.Business.ClinicalInformationBE;
 using LordeFen.Core.Business.FrontOfficeBE;
 using LordeFen.Core.Business.Hrm.EmployeeBE;
-using LordeFen.Core.Business.Hrm.FamilyDetailBe;
 using LordeFen.Core.Common;
-using LordeFen.Core.Portal;
 using LordeFen.Infrastructure.Application.SearchDA;
-using LordeFen.Infrastructure.Application.WorkflowDA;
-using LordeFen.Infrastructure.Data;
-using LordeFen.Infrastructure.Hrm.EmployeeDA;
-using LordeFen.Infrastructure.Portal;
 using LordeFen.Portal;
-using LordeFen.Portal.Pages.Common;
 using LordeFen.Portal.Portal.Entity;
 using LordeFen.Portal.Portal.Service;
 using LordeFen.Web.Pages.Pages.Common;
@@ -27,6 +19,7 @@ using System.Data;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
+using CommonDataOut = LordeFen.Core.Business.ClinicalInformationBE.CommonDataOut;
 
 namespace LordeFen.Web.Controllers
 {

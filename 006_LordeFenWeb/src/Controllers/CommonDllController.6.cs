@@ -28,21 +28,16 @@ using PdfSharp.Drawing;
 using LordeFen.Core.Business.ClinicalInformationBE;
 using LordeFen.Core.Business.Support.HealthCheckupBE;
 using LordeFen.Infrastructure.Business.Hrm.EmployeeDA;
-using LordeFen.Core.Business.HrmBE.Employee;
-using LordeFen.Infrastructure.Business.HealthCheckupDA;
-using LordeFen.Portal.Portal.BE;
 using Asp.Versioning;
 using static Com.CompuMaster.Highcharts.DataSeries;
-using LordeFen.Portal.Portal.DB;
 using LordeFen.Core.Business.FrontOfficeBE;
 using LordeFen.Core.Components.AlertBE;
-using LordeFen.Portal.Portal.Component;
 using static LordeFen.Core.Common.Common;
 using static LordeFen.Web.Pages.Pages.Helpers.FrontOfficeControllers.FrontOfficeDBController;
 using LordeFen.Infrastructure.Application.SearchDA;
-using LordeFen.Infrastructure.Component.Alert.AlertNotification;
 using static LordeFen.Core.Common.Constant;
 using Microsoft.AspNetCore.Authorization;
+using CommonDataOut = LordeFen.Core.Business.ClinicalInformationBE.CommonDataOut;
 
 namespace LordeFen.Web.Controllers
 {

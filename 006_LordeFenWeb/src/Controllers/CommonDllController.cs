@@ -1,16 +1,12 @@
 using Microsoft.AspNetCore.Mvc;
 using LordeFen.Core.Business.ClinicalInformationBE;
 using LordeFen.Core.Common;
-using LordeFen.Core.Helpers;
 using LordeFen.Core.Business.FrontOfficeBE;
-using LordeFen.Infrastructure.Application.ClinicalInformationDA;
 using LordeFen.Infrastructure.Application;
 using LordeFen.Portal.Portal.Entity;
 using LordeFen.SessionHelper;
 using Serilog;
 using System.Data;
-using LordeFen.Infrastructure.Application.MergeFileDA;
-using LordeFen.Core.Business.Explorer;
 using Microsoft.Extensions.Options;
 using LordeFen.Core;
 using Microsoft.Extensions.Configuration;
@@ -19,24 +15,21 @@ using LordeFen.Web.Pages.Pages.Common;
 using LordeFen.Infrastructure.Application.SearchDA;
 using LordeFen.Infrastructure.Framework.BaseFrameworkDA.Security;
 using Microsoft.AspNetCore.Mvc.Rendering;
-using LordeFen.Infrastructure.Framework.BaseFrameworkDA.Entity;
 using System.Collections.Generic;
 using Microsoft.Azure.Storage.Blob;
 using Microsoft.Azure.Storage;
 
 using LordeFen.Portal.Portal.Service;
 using LordeFen.Infrastructure.Business;
-using LordeFen.Infrastructure.Business.Support.CorporateWellness;
-using LordeFen.Web.Pages.DynamicReregression;
 using Quartz.Impl;
 using LordeFen.Infrastructure.Business.Support.HealthCheckupDA;
-using LordeFen.Core.Business.HealthCheckupBE;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Http.HttpResults;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Authentication.JwtBearer;
 using Asp.Versioning;
 using Newtonsoft.Json;
+using CommonDataOut = LordeFen.Core.Business.ClinicalInformationBE.CommonDataOut;
 
 namespace LordeFen.Web.Controllers
 {

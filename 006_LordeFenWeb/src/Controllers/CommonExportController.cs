@@ -9,19 +9,9 @@ using Microsoft.Data.SqlClient;
 using Microsoft.Extensions.Localization;
 using Microsoft.Extensions.Options;
 using LordeFen.Core;
-using LordeFen.Infrastructure.Framework.AppConfigDA;
-using LordeFen.Infrastructure.Framework.DocumentDA;
-using LordeFen.Resources;
-using LordeFen.Infrastructure.Component.WorkFlow.Subscriber;
-using LordeFen.Infrastructure.Component.Alert.AlertNotification;
-using LordeFen.Infrastructure.Component.Workflow;
-using LordeFen.Infrastructure.Framework.DocumentRegistry;
-using LordeFen.Infrastructure.Framework.SecureDocument;
-using LordeFen.Infrastructure.Framework.SecureDocument.Model;
 using LordeFen.Infrastructure.Framework.BiDA;
 using ClosedXML.Excel;
 using LordeFen.Web.Hubs;
-using LordeFen.Infrastructure.Component.PdfExtraction;
 using Microsoft.AspNetCore.SignalR;
 
 

@@ -17,7 +17,6 @@ using Microsoft.AspNetCore.Http;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Microsoft.Data.SqlClient;
-using LordeFen.Core.BO;
 using System.ComponentModel.DataAnnotations;
 using System.Security.AccessControl;
 

@@ -21,17 +21,15 @@ using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.Infrastructure.Services;
 using LordeFen.Portal.Portal.Entity;
 using LordeFen.SessionHelper;
 using LordeFen.Web.Pages.Pages.Common;
 using LordeFen.Report.Datasets.ClinicalInformation.Examination;
-using LordeFen.Report.Datasets.Safety.Incident;
 using Serilog;
 using LordeFen.Core.Business.ClinicalInformationBE;
 using LordeFen.Core.Business.AdministrationBE;
-using LordeFen.Core.Business.Administration;
 using ReportDataset = LordeFen.Report.Datasets;
+using CommonDataOut = LordeFen.Core.Business.ClinicalInformationBE.CommonDataOut;
 
 namespace LordeFen.Web.Controllers
 {

@@ -5,9 +5,7 @@ using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Options;
 using Newtonsoft.Json;
 using LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.Infrastructure.Business.Portal.SecurityDA;
 using LordeFen.Infrastructure.Business.Safety.InitialIncidentReportDA;
-using LordeFen.Portal.Framework.Entity;
 using LordeFen.Portal.Portal.Entity;
 using LordeFen.SessionHelper;
 using Serilog;
@@ -16,16 +14,12 @@ using System.Collections.Generic;
 using System.IO;
 using System.Text.Json;
 using System.Threading.Tasks;
-using LordeFen.Infrastructure.Business.Safety.IncidentReportDA;
-using LordeFen.Infrastructure.Business.Safety.ComplainceRiskManagementDA;
 using LordeFen.Core.Business.Safety.InitialIncidentReportBE;
 
 
 using BusinessModule = LordeFen.Core.Business.Safety.InitialIncidentReportBE;
 using ModuleCommonEntity = LordeFen.Core.Business.Safety.InitialIncidentReportBE;
 using Asp.Versioning;
-using LordeFen.Infrastructure.Business.Pacs;
-using LordeFen.Web.Controllers.Adp;
 using Microsoft.AspNetCore.Authorization;
 
 namespace LordeFen.Web.Controllers

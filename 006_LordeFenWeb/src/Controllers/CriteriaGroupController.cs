@@ -24,6 +24,7 @@ using LordeFen.Portal.Portal.Entity;
 using LordeFen.SessionHelper;
 using Serilog;
 using static LordeFen.Core.Business.ClinicalInformationBE.CriteriaGroup;
+using CommonDataOut = LordeFen.Core.Business.ClinicalInformationBE.CommonDataOut;
 
 namespace LordeFen.Web.Controllers
 {

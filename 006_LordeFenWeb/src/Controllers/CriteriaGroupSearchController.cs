@@ -14,17 +14,10 @@ using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Core.Framework.UtilityBE;
 using LordeFen.Infrastructure.Business.ClinicalInformation;
 using LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA;
-using LordeFen.Infrastructure.Business.UnitSetup;
-using LordeFen.Infrastructure.Component.Alert.AlertNotification;
 using LordeFen.Infrastructure.Component.Alert.AlertProcessor;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
-using LordeFen.SessionHelper.BO;
-using LordeFen.Web.Middleware.Middleware.CookieAuthentication;
 using LordeFen.Web.Pages.Pages.Common;
-using LordeFen.Web.Pages.Pages.Masters.Language;
-using LordeFen.Web.Pages.Pages.Login;
-using LordeFen.Web.Pages.Pages.PlanSetup;
 using Serilog;
 using System;
 using System.Collections.Generic;
@@ -36,6 +29,7 @@ using System.Net.Http;
 using System.Text.Json;
 using System.Threading.Tasks;
 using LordeFen.Portal.Portal.Entity;
+using CommonDataOut = LordeFen.Core.Business.ClinicalInformationBE.CommonDataOut;
 
 namespace LordeFen.Web.Controllers
 {

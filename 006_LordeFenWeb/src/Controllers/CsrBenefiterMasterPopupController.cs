@@ -8,7 +8,6 @@ using LordeFen.Core.Business.Hrm.EmployeeBE;
 using LordeFen.Infrastructure.Business.Hrm.EmployeeDA;
 using LordeFen.Portal.Portal.Entity;
 using LordeFen.SessionHelper;
-using LordeFen.Web.API;
 using LordeFen.Web.Pages.Pages.Common;
 using Serilog;
 using System.Net;

@@ -11,6 +11,7 @@ using Microsoft.AspNetCore.Hosting;
 using LordeFen.Core;
 using LordeFen.Core.Business.ClinicalInformationBE;
 using LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA;
+using Asp.Versioning;
 namespace LordeFen.Web.Controllers
 {
     [ApiController]

@@ -12,7 +12,6 @@ using LordeFen.Core.Business.ClinicalInformationBE;
 using LordeFen.Web.Pages.Pages.Common.Master.ExportToExcel;
 using LordeFen.Web.Pages.Pages.Common;
 using Serilog;
-using LordeFen.Infrastructure.Business.EmailProcessor;
 using System.Net.Http.Headers;
 using System.IO;
 using Microsoft.Extensions.Options;
@@ -27,6 +26,7 @@ using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
 using SkiaSharp;
 using Newtonsoft.Json.Linq;
+using CommonDataOut = LordeFen.Core.Business.ClinicalInformationBE.CommonDataOut;
 
 namespace LordeFen.Web.Controllers
 {

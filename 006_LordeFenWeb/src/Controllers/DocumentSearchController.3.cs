@@ -8,10 +8,7 @@ using Microsoft.AspNetCore.Mvc;
 using Newtonsoft.Json;
 using LordeFen.Core.Business.ClinicalInformationBE;
 using LordeFen.Core.Common;
-using LordeFen.Core.HelperModels;
 using LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA;
-using LordeFen.Infrastructure.Config;
-using LordeFen.Infrastructure.Logging;
 using Microsoft.AspNetCore.Http;
 using System.Linq;
 using LordeFen.Core.Business.Hrm.EmployeeBE;
@@ -19,14 +16,13 @@ using System.IO;
 using System.Security;
 using static LordeFen.Core.Common.Common;
 using System.Threading.Tasks;
-using LordeFen.Core.Business.Angular;
 using Path = System.IO.Path;
 using Serilog;
 using Microsoft.AspNetCore.Authorization;
 using LordeFen.SessionHelper;
-using LordeFen.Infrastructure.Business.Occupational.PeriodicHealthDA;
 using LordeFen.Portal.Portal.Entity;
 using LordeFen;
+using CommonDataOut = LordeFen.Core.Business.ClinicalInformationBE.CommonDataOut;
 
 namespace LordeFen.Web.Controllers
 {

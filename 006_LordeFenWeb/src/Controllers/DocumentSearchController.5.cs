@@ -7,10 +7,8 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using LordeFen.Core;
 using LordeFen.Core.Business.ClinicalInformationBE;
-using LordeFen.Core.ClinicalInformationBE.Common;
 using LordeFen.Core.Common;
 using LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA;
-using LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationHD.Common;
 using LordeFen.Portal.Portal.Entity;
 using LordeFen.Web.Pages.Pages.Common.Master.ExportToExcel;
 using Serilog;
@@ -18,6 +16,7 @@ using System.Data;
 using System.Net.Http.Headers;
 using System.Text;
 using static LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA.CommonExaminationValidation;
+using CommonDataOut = LordeFen.Core.Business.ClinicalInformationBE.CommonDataOut;
 
 namespace LordeFen.Web.Controllers
 {

@@ -3,14 +3,8 @@ using LordeFen.Core.Business.ClinicalInformationBE;
 using LordeFen.Core.Business.Hrm.EmployeeBE;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.Infrastructure.Business.AuditTrail;
 using LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA;
-using LordeFen.Infrastructure.Business.HRM.EmployeeDA;
-using LordeFen.Infrastructure.Business.Hrm.Config;
-using LordeFen.Infrastructure.Business.MRO.Examination;
 using LordeFen.Infrastructure.Business.RuleValidation;
-using LordeFen.Infrastructure.Business.Session;
-using LordeFen.Infrastructure.Business.Utility.FileUploadDA;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.Portal;
 using LordeFen.Portal.Portal.Entity;
@@ -29,12 +23,8 @@ using Serilog;
 using System.Net;
 using System.IO;
 using LordeFen.Infrastructure.Business.ClinicalInformation;
-using LordeFen.Infrastructure.Business.Administration.IntegrationscpDA;
-using LordeFen.Core.Business.Administration.IntegrationscpBE;
 using LordeFen.Infrastructure.Business.Administration;
-using LordeFen.Core.Business.Administration.DepartmentBE;
-using LordeFen.Core.Business.Administration.RosterBE;
-using LordeFen.Infrastructure.Business.HRM.EmployeeDA.Services;
+using CommonDataOut = LordeFen.Core.Business.ClinicalInformationBE.CommonDataOut;
 
 
 namespace LordeFen.Web.Controllers

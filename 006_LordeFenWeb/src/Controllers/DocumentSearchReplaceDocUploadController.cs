@@ -11,7 +11,7 @@ using LordeFen.Core;
 using LordeFen.Core.Common;
 using System.Data;
 using System.Linq;
-using static LordeFen.Core.Framework.DatabaseBE;
+using LordeFen.Core.Framework.DatabaseBE;
 
 namespace LordeFen.Web.Controllers
 {

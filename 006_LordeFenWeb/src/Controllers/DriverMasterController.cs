@@ -11,7 +11,7 @@ using LordeFen.Infrastructure.Business.Support.DriverDA;
 using LordeFen.Portal.Portal.Entity;
 using LordeFen.Web.Pages.Pages.Common;
 using Serilog;
-using static LordeFen.Core.Framework.DatabaseBE;
+using LordeFen.Core.Framework.DatabaseBE;
 
 namespace LordeFen.Web.Controllers
 {

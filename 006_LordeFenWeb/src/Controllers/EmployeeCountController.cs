@@ -8,7 +8,6 @@ using LordeFen.Core.Common;
 using LordeFen.Portal.Portal.Entity;
 using LordeFen.Portal.Portal.Service;
 using LordeFen.SessionHelper;
-using SessionHandler;
 using Serilog;
 using System;
 using System.IO;

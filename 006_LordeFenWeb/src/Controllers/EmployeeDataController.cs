@@ -22,6 +22,7 @@ using LordeFen.Core.Business.Support.OtherBE;
 using LordeFen.Core.Common;
 using Asp.Versioning;    
 using Microsoft.AspNetCore.Authorization;
+using CommonDataOut = LordeFen.Core.Business.ClinicalInformationBE.CommonDataOut;
 
 namespace LordeFen.Web.Controllers
 {

@@ -5,7 +5,6 @@ using LordeFen.Core.Business.ClinicalInformationBE;
 using LordeFen.Core.Common;
 using LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA;
 using LordeFen.Infrastructure.Business.Hrm.EmployeeDA;
-using LordeFen.Infrastructure.Business.SafetyDA;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
@@ -13,8 +12,6 @@ using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Options;
 using Newtonsoft.Json;
 using LordeFen.Core.Business.Hrm.EmployeeBE;
-using LordeFen.Core.Business.Hse.DashboardBE;
-using LordeFen.Core.Business.Hse.FireWardenBE;
 using LordeFen.Core.Business.Support.MyDashboardBE;
 using LordeFen.Core.Business.Support.VaccinationBE;
 using LordeFen.Infrastructure.Business.Safety.IncidentDA;
@@ -29,6 +26,7 @@ using System.Data;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
+using CommonDataOut = LordeFen.Core.Business.ClinicalInformationBE.CommonDataOut;
 
 namespace LordeFen.Web.Controllers
 {

@@ -11,7 +11,6 @@ using Newtonsoft.Json;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.Extensions.Configuration;
-using LordeFen.Infrastructure.Initial.DAModule;
 
 namespace LordeFen.Web.Controllers
 {

@@ -17,6 +17,7 @@ using System;
 using System.Data;
 using System.IO;
 using System.Threading.Tasks;
+using CommonDataOut = LordeFen.Core.Business.ClinicalInformationBE.CommonDataOut;
 
 namespace LordeFen.Web.Controllers
 {

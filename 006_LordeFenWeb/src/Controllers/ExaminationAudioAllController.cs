@@ -6,12 +6,7 @@ using LordeFen.Core;
 using LordeFen.Core.Business.ClinicalInformationBE;
 using LordeFen.Core.Common;
 
-using LordeFen.Infrastructure.Asp;
 using LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA;
-using LordeFen.Infrastructure.Business.Organization.Client;
-using LordeFen.Portal.Business.Administration.Administration.General;
-using LordeFen.Portal.Business.Registration.Registration.Examinee;
-using LordeFen.Portal.Business.Report.Report.WebSys;
 
 using LordeFen.Portal.Portal.Entity;
 using LordeFen.SessionHelper;
@@ -32,6 +27,7 @@ using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Serilog;
+using CommonDataOut = LordeFen.Core.Business.ClinicalInformationBE.CommonDataOut;
 
 #endregion
 

@@ -8,12 +8,9 @@ using LordeFen.Core;
 using LordeFen.Core.Business;
 using LordeFen.Core.Business.ClinicalInformationBE;
 using LordeFen.Core.Business.FrontOfficeBE;
-using LordeFen.Core.Business.MasterBE;
 using LordeFen.Core.Common;
-using LordeFen.Core.Data;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA;
-using LordeFen.Infrastructure.Framework.DataServices;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.Portal.Portal.Entity;
 using LordeFen.SessionHelper;
@@ -21,6 +18,7 @@ using LordeFen.Web.Pages.Pages.Common;
 using Serilog;
 using System.Data;
 using System.Net;
+using CommonDataOut = LordeFen.Core.Business.ClinicalInformationBE.CommonDataOut;
 
 namespace LordeFen.Web.Controllers
 {

@@ -7,10 +7,8 @@ using LordeFen.Core.Business.RevenueCycleManagementBE;
 using LordeFen.Core.Common;
 using LordeFen.Infrastructure.Business.ClinicalInformation;
 using LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA;
-using LordeFen.Infrastructure.Business.ClinicalInformation.TemplateDA;
 using LordeFen.Infrastructure.Business.RevenueCycleManagement;
 using Newtonsoft.Json;
-using LordeFen.Portal.Common;
 using LordeFen.Portal.Portal.Entity;
 using Serilog;
 using System;
@@ -26,35 +24,12 @@ using Microsoft.Extensions.Configuration;
 using EVO.Core.Extensions;
 using EVO.WCCP.Helper;
 using EVO.WCCP.Models;
-using LordeFen.Core.Business.AppointmentCoordinationBE;
-using LordeFen.Web.Extensions;
-using LordeFen.Infrastructure.Business.PatientAdministration;
-using LordeFen.Core.Business.PatientAdministrationBE;
-using LordeFen.Core.Business.Globalize;
-using LordeFen.Infrastructure.Business.Globalize;
 using DataSet = System.Data.DataSet;
-using LordeFen.SessionHelper.Service;
 using Microsoft.Extensions.DependencyInjection;
-using LordeFen.Infrastructure.Business.AppointmentCoordination;
-using LordeFen.Core.Business.PatientServiceBE;
-using LordeFen.SessionHelper.Model;
-using LordeFen.Core.Business.ConfigurationBE;
-using LordeFen.Core.Business.PatientAccountManagementBE;
-using LordeFen.Core.Business.ReportingBE;
-using LordeFen.Infrastructure.Business.Reporting.ReportCoreDA;
-using LordeFen.Infrastructure.Business.Configuration.UserDA;
-using LordeFen.Web.Models;
-using LordeFen.Core.Business.ThreadManagementBE;
-using LordeFen.Infrastructure.Business.PatientAccountManagement;
-using LordeFen.Infrastructure.Business.ThreadManagement;
-using LordeFen.Infrastructure.Business.PatientService;
-using LordeFen.Infrastructure.Business.DataTransferManagement;
-using LordeFen.Core.Business.Reporting;
 
 using DrawingColor = System.Drawing.Color;
 using static Dapper.SqlMapper;
-using LordeFen.Infrastructure.Business.Configuration;
-using LordeFen.Infrastructure.Business.ThreadManagement.WreqHistoryDA;
+using CommonDataOut = LordeFen.Core.Business.ClinicalInformationBE.CommonDataOut;
 
 namespace LordeFen.Web.Controllers
 {

@@ -7,6 +7,7 @@ using Microsoft.AspNetCore.Authorization;
 using LordeFen.Portal.Portal.Entity;
 using Serilog;
 using Newtonsoft.Json;
+using CommonDataOut = LordeFen.Core.Business.ClinicalInformationBE.CommonDataOut;
 
 namespace LordeFen.Web.Controllers
 {

@@ -6,9 +6,8 @@ using LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA;
 using Newtonsoft.Json;
 using Microsoft.Extensions.Configuration;
 using System.Data;
-using LordeFen.Infrastructure.Portal.Portal.Bussiness.ContextProvider;
 using LordeFen.Portal.Portal.Entity;
-using LordeFen.Infrastructure.KM.KM.CommonDA;
+using CommonDataOut = LordeFen.Core.Business.ClinicalInformationBE.CommonDataOut;
 
 namespace LordeFen.Web.Controllers
 {

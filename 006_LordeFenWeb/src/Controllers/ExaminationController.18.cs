@@ -1,6 +1,5 @@
 using Asp.Versioning;
 using Newtonsoft.Json;
-using LordeFen.Core.Business.CException;
 using LordeFen.Core.Business.ClinicalInformationBE;
 using LordeFen.Core.Common;
 using LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA;
@@ -15,6 +14,7 @@ using System.IO;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
+using CommonDataOut = LordeFen.Core.Business.ClinicalInformationBE.CommonDataOut;
 
 namespace LordeFen.Web.Controllers {
     public partial class ExaminationController : ControllerBase {

@@ -5,16 +5,15 @@ using Microsoft.Azure.Storage.Blob;
 using Newtonsoft.Json;
 using LordeFen.Core.Business.ClinicalInformationBE;
 using LordeFen.Core.Common;
-using LordeFen.Core.Repository.ClinicalInformation;
 using LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.Portal.Portal.DAL;
 using LordeFen.Portal.Portal.Entity;
 using Serilog;
 using System;
 using System.Data;
 using System.IO;
 using System.Threading.Tasks;
+using CommonDataOut = LordeFen.Core.Business.ClinicalInformationBE.CommonDataOut;
 
 namespace LordeFen.Web.Controllers
 {

@@ -6,7 +6,6 @@ using LordeFen.Core.Business.ClinicalInformationBE;
 using LordeFen.Core.Business.Hrm.EmployeeBE;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.Infrastructure.Business.Administration.CommonDA;
 using LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA;
 using LordeFen.Infrastructure.Business.Hrm.EmployeeDA;
 using LordeFen.Infrastructure.Helper;
@@ -16,6 +15,7 @@ using LordeFen.Web.Pages.Pages;
 using LordeFen.Web.Pages.Pages.Common;
 using System.Collections.Generic;
 using System.Data;
+using CommonDataOut = LordeFen.Core.Business.ClinicalInformationBE.CommonDataOut;
 
 namespace LordeFen.Web.Controllers
 {

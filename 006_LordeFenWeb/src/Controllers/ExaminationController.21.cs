@@ -13,7 +13,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Threading.Tasks;
-using LordeFen.Core.Business.NewReqComponents.ResultModels;
 using System.Net.Http;
 using System.Net.Http.Headers;
 using Newtonsoft.Json.Linq;
@@ -21,26 +20,17 @@ using Microsoft.Azure.Storage.Blob;
 using Microsoft.Azure.Storage;
 using Newtonsoft.Json;
 using Microsoft.Azure.Storage.Blob.Protocol;
-using LordeFen.Core.Business.Common;
-using LordeFen.Core.Business.NewReqComponents.Requests;
 using System.Text.Json;
 using SkiaSharp;
 using Microsoft.AspNetCore.Mvc;
 using Asp.Versioning;
 using System.ComponentModel.Design;
 using System.ComponentModel.DataAnnotations;
-using LordeFen.Portal.LordeFenEnt;
-using LordeFen.Core.Business.OrderBE.Request;
-using LordeFen.Core.Business.OrderBE.Response;
 using static LordeFen.Core.Business.ExaminationBE.Request.DocumentRequest;
 using System.Threading.RateLimiting;
-using LordeFen.Portal.Entity;
-using LordeFen.Core.Business.Encryption;
 using System.Security.Cryptography;
-using LordeFen.Core.Business.ExaminationBE.Request;
-using LordeFen.Core.Business.ExaminationBE.Response;
-using LordeFen.Core.Business.PhysicianSignOff.Response;
 using System.IO.Compression;
+using CommonDataOut = LordeFen.Core.Business.ClinicalInformationBE.CommonDataOut;
 
 
 #region ExaminationController API controller

@@ -3,23 +3,13 @@ using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
 using Newtonsoft.Json;
 using LordeFen.Core.Business;
-using LordeFen.Core.Business.APIEntityBE.PatientMgt;
-using LordeFen.Core.Business.AppointmentModelBE;
-using LordeFen.Core.Business.AppointmentModelBE.ClinicianCalendar;
-using LordeFen.Core.Business.CaseStudyBE;
-using LordeFen.Core.Business.CaseTracker;
 using LordeFen.Core.Business.ClinicalInformationBE;
-using LordeFen.Core.Business.ClinicalManagementBE;
-using LordeFen.Core.Business.DocumentScanner;
-using LordeFen.Core.Business.HealthSurveillance;
-using LordeFen.Core.Business.HealthSurveillance.Spirometry;
-using LordeFen.Core.Business.PatientPortal;
 using LordeFen.Core.Common;
-using LordeFen.Infrastructure.Business.Appointment;
 using LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA;
 using LordeFen.Portal.Portal.Entity;
 using Serilog;
 using System.Security.Principal;
+using CommonDataOut = LordeFen.Core.Business.ClinicalInformationBE.CommonDataOut;
 
 namespace LordeFen.Web.Controllers;
 

@@ -5,18 +5,13 @@ using LordeFen.Core.Business.ClinicalInformationBE;
 using LordeFen.Core.Common;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using LordeFen.Portal.OccuPortal.Business.Validation;
-using LordeFen.Portal.OccuPortal.Entity;
 using LordeFen.Portal.Portal.Entity;
 using Serilog;
-using LordeFen.Portal.OccuPortal.Interface;
-using LordeFen.Core.Business.Common;
 using EarModel = LordeFen.Core.Business.ClinicalInformationBE.Ear;
-using LordeFen.Infrastructure.Business.Common.Validation;
 using LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA;
 using System.Data;
 using System.Threading.Tasks;
-using LordeFen.Core.Entity.ClinicalInformation.ExaminationDA;
+using CommonDataOut = LordeFen.Core.Business.ClinicalInformationBE.CommonDataOut;
 
 namespace LordeFen.Web.Controllers
 {

@@ -4,8 +4,6 @@ using LordeFen.Core;
 using Quartz;
 using Microsoft.AspNetCore.Authorization;
 using Newtonsoft.Json;
-using LordeFen.Core.Business.CentreBE;
-using LordeFen.Core.Business.DataCaptureBE;
 using LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA;
 using LordeFen.Core.Business.ClinicalInformationBE;
 using static LordeFen.Core.Common.Common;
@@ -22,8 +20,8 @@ using System.Security.Cryptography;
 using Microsoft.AspNetCore.Mvc;
 using System.Net.Http;
 using RestSharp;
-using LordeFen.Core.Business.CaseFileBE;
 using LordeFen.Portal.Portal.Entity;
+using CommonDataOut = LordeFen.Core.Business.ClinicalInformationBE.CommonDataOut;
 
 
 namespace LordeFen.Web.Controllers

@@ -9,12 +9,11 @@ using System.Threading.Tasks;
 using Microsoft.Extensions.Options;
 
 using Newtonsoft.Json;
-using static LordeFen.Core.Business.ClinicalInformationBE;
+using LordeFen.Core.Business.ClinicalInformationBE;
 using System.Reflection.Metadata;
 using Microsoft.AspNetCore.Authorization;
 using System.Net.Http.Headers;
 using System.Net.Http;
-using LordeFen.Infrastructure.Class._Api;
 using LordeFen.Core;
 using Microsoft.Extensions.Configuration;
 using Microsoft.AspNetCore.Hosting;
@@ -24,8 +23,9 @@ using LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA;
 using LordeFen.Infrastructure.Business.Hrm.EmployeeDA;
 using LordeFen.Web.Pages.Pages.Common;
 using static LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA.ExaminationDB;
-using LordeFen.Web.Pages.Pages.Common_hrm;
 using LordeFen.Portal.Portal.Entity;
+using CommonDataOut = LordeFen.Core.Business.ClinicalInformationBE.CommonDataOut;
+using Asp.Versioning;
 
 
 namespace LordeFen.Web.Controllers

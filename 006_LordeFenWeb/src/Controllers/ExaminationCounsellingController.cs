@@ -25,6 +25,7 @@ using System.Data;
 using System.IO;
 using System.Threading.Tasks;
 using Common = LordeFen.Core.Common;
+using CommonDataOut = LordeFen.Core.Business.ClinicalInformationBE.CommonDataOut;
 
 namespace LordeFen.Web.Controllers
 {
@@ -32,7 +33,7 @@ namespace LordeFen.Web.Controllers
     [ApiController]
     [ApiVersion("1.0")]
     [Route("api/v{version:apiVersion}/[controller]/[action]")]
-    [DecryptAPIRequest((int)EncryptConstValue.Apikey, (int)EncryptConstValue.Iv, (int)EncryptConstValue.Key)]
+    [DecryptAPIRequest(2, 5, 4)]
     public class ExaminationCounsellingController : ControllerBase
     {
         readonly IOptions<ConnectionStrings> strConnectionString;

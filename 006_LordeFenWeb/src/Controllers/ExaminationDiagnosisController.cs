@@ -14,13 +14,8 @@ using Microsoft.AspNetCore.Mvc;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Options;
 using LordeFen.Core;
-using LordeFen.Core.Business.Administration;
-using LordeFen.Core.Business.Clinical;
 using LordeFen.Core.Business.ClinicalInformationBE;
-using LordeFen.Core.Business.ClinicalInformationBE.AMSBE;
 using LordeFen.Core.Business.ClinicalInformationBE.OccupationalBE;
-using LordeFen.Core.Business.ClinicalInformationBE.TopBar;
-using LordeFen.Core.Business.ClinicalInformationBE.WorkRelatedTestBE;
 using LordeFen.Core.Business.FrontOfficeBE;
 using LordeFen.Core.Common;
 using static LordeFen.Core.Common.Common;
@@ -31,6 +26,7 @@ using LordeFen.Web.Pages.Pages;
 using LordeFen.Web.Pages.Pages.Common.Master.ExportToExcel;
 using Serilog;
 using LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA;
+using CommonDataOut = LordeFen.Core.Business.ClinicalInformationBE.CommonDataOut;
 
 namespace LordeFen.Web.Controllers
 {

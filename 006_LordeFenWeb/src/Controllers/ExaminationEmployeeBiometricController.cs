@@ -6,7 +6,6 @@ using System.Threading.Tasks;
 using LordeFen.Core;
 using LordeFen.Core.Common;
 using LordeFen.Core.Business.FrontOfficeBE;
-using LordeFen.Core.Business.ProcessMonitoringBE;
 using Serilog;
 using LordeFen.Portal.Portal.Service;
 using LordeFen.Portal.Portal.Entity;

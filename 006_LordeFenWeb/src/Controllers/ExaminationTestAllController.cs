@@ -15,7 +15,6 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using LordeFen.Core.Business.ClinicalInformationBE;
-using LordeFen.Core.Business.RuleValidation;
 using LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA;
 using Serilog;
 using CommonDataOut = LordeFen.Core.Business.ClinicalInformationBE.CommonDataOut;

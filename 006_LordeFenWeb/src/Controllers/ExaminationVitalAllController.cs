@@ -17,20 +17,16 @@ using Microsoft.AspNetCore.Hosting;
 using LordeFen.Core.Business.ClinicalInformationBE;
 using LordeFen.Core.Common;
 using LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA;
-using LordeFen.Core.Business.ClinicalInformationBE.ExaminationBE.ExaminationBE;
-using LordeFen.Core.Business.ClinicalInformationBE.EmployeeBE.EmployeeBE;
 using SkiaSharp;
 using LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.Infrastructure.Business.Options.OptionsDA;
-using LordeFen.Core.Business.OptionsBE;
 using LordeFen.Core.Components.AlertBE;
 using Newtonsoft.Json;
-using LordeFen.Infrastructure.Component.Alert.AlertNotification;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.Core;
 using LordeFen.SessionHelper;
 using Asp.Versioning;
 using LordeFen.Portal.Portal.Entity;
+using CommonDataOut = LordeFen.Core.Business.ClinicalInformationBE.CommonDataOut;
 namespace LordeFen.Web.Controllers
 {
     [ApiController]

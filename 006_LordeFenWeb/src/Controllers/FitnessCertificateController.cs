@@ -23,8 +23,6 @@ using Microsoft.AspNetCore.Authorization;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.Web.Pages.Pages.Common;
 using LordeFen.Core.Business.Hrm.EmployeeBE;
-using LordeFen.Core.Common.APIService;
-using LordeFen.Infrastructure.Component.Alert.AlertNotification;
 using System.Data;
 #endregion
 

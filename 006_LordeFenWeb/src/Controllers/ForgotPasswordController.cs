@@ -4,7 +4,6 @@ using Newtonsoft.Json;
 using LordeFen.Core;
 using LordeFen.Core.Common;
 using LordeFen.Core.Components.AlertBE;
-using LordeFen.Infrastructure.Component.Alert.AlertNotification;
 using LordeFen.Portal.Portal.Entity;
 using LordeFen.Portal.Portal.Service;
 using Serilog;

@@ -11,30 +11,17 @@ using Newtonsoft.Json;
 using LordeFen.Core;
 using LordeFen.Core.Business.FrontOfficeBE;
 using LordeFen.Core.Common;
-using LordeFen.Core.Data;
 using Microsoft.Data.SqlClient;
 using LordeFen.Infrastructure.Business.FrontOffice.FrontOfficeDashboardDA;
-using LordeFen.Infrastructure.Business.UserSecurity;
-using LordeFen.Infrastructure.Repositories;
-using LordeFen.Portal.Common.Utility;
 using LordeFen.Portal.Portal.Entity;
-using LordeFen.Portal.Portal.Entity.UserSecurity;
-using LordeFen.Infrastructure.Repository.AccountSettings;
 using LordeFen.Portal.Portal.Service;
-using LordeFen.Infrastructure.Providers;
-using LordeFen.Infrastructure.Business.Masters;
-using LordeFen.Portal.Common;
-using LordeFen.Portal.Portal.Service.GenericWorker;
-using LordeFen.Portal.Portal.Service.Masters;
-using LordeFen.Portal.Portal.Service.UserSecurity;
 using Serilog;
 using System.Data;
 using System.Net;
 using System.Text;
 using LordeFen.Core.Business;
 using LordeFen.Core.Business.ClinicalInformationBE;
-using LordeFen.Portal.Portal.Service.DoctorsPortal;
-using LordeFen.Portal.Portal.Entity.DoctorsPortal;
+using CommonDataOut = LordeFen.Core.Business.ClinicalInformationBE.CommonDataOut;
 
 namespace LordeFen.Web.Controllers
 {

@@ -19,6 +19,7 @@ using LordeFen.SessionHelper;
 using LordeFen.Web.Pages.Pages.Common.Master.ExportToExcel;
 using Common = LordeFen.Core.Common.Common;
 using System.Data;
+using CommonDataOut = LordeFen.Core.Business.ClinicalInformationBE.CommonDataOut;
 
 namespace LordeFen.Web.Controllers
 {

@@ -11,7 +11,6 @@ using LordeFen.Core.Business.MaterialManagementBE;
 using LordeFen.Core.Common;
 using LordeFen.Infrastructure;
 using LordeFen.Infrastructure.Business.MaterialManagement.ProcurementDA;
-using LordeFen.Infrastructure.Business.ReservationDA;
 using LordeFen.Portal.Portal.Entity;
 using LordeFen.SessionHelper;
 using LordeFen.Web;

@@ -2,7 +2,6 @@ using Asp.Versioning;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
-using LordeFen.APIAuthentication.Controllers;
 using LordeFen.Core;
 using LordeFen.Core.Business.Support.OtherBE;
 using LordeFen.Core.Common;

@@ -18,16 +18,13 @@ using System.Threading.Tasks;
 using System.Web;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Hosting;
-using LordeFen.Core.Interface.Support.Other;
-using LordeFen.Core.Business.SettingsBE;
-using LordeFen.Core.Interface.Settings;
 
 using Newtonsoft.Json;
 using Microsoft.Extensions.Configuration;
 
 namespace LordeFen.Web.Controllers
 {
-    [DecryptAPIRequest(RequestSeq.Seq2, RequestSeq.Seq4, RequestSeq.Seq5)]
+    [DecryptAPIRequest(2, 4, 5)]
     [ApiController]
     [Route("api/v{version:apiVersion}/[controller]/[action]")]
     [ApiVersion("1.0")]

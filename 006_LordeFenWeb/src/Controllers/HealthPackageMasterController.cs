@@ -10,7 +10,6 @@ using LordeFen.Core;
 using LordeFen.Core.Business.Support.HealthCheckupBE;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.DatabaseBE;
-using LordeFen.Core.Framework.FrameworkBE;
 using LordeFen.Infrastructure.Business.Support.HealthCheckupBE;
 using LordeFen.Portal.Portal.Entity;
 using Serilog;

@@ -12,7 +12,6 @@ using LordeFen.Core;
 using LordeFen.Core.Business.Support.HealthCheckupBE;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.DatabaseBE;
-using LordeFen.Core.Framework.FrameworkBE;
 using LordeFen.Infrastructure.Business.Support.HealthCheckupBE;
 using LordeFen.Portal.Portal.Entity;
 using Serilog;
@@ -22,7 +21,6 @@ using System.IO;
 using System.Security.Cryptography;
 using System.Threading.Tasks;
 using LordeFen.Web.Pages.Pages.Common;
-using LordeFen.Core.Business.PortalWebBE;
 
 
 

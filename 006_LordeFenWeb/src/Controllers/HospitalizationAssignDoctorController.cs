@@ -18,6 +18,7 @@ using System.Data.Common;
 using System.Reflection;
 using HospitalizationAssignDoctor = LordeFen.Core.Business.Support.ClaimIntimationBE.HospitalzationAssignDoctor;
 using LordeFen.SessionHelper;
+using CommonDataOut = LordeFen.Core.Business.ClinicalInformationBE.CommonDataOut;
 
 namespace LordeFen.Web.Controllers
 {

@@ -13,20 +13,18 @@ using LordeFen.Infrastructure.Component.Alert.AlertProcessor;
 using LordeFen.Portal.Portal.Entity;
 using Serilog;
 using System.Data;
-using static LordeFen.Core.Components.AlertBE;
+using LordeFen.Core.Components.AlertBE;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.Core.Components;
-using LordeFen.Infrastructure.Component.Alert.AlertNotification;
 using Microsoft.AspNetCore.Authorization;
 using Asp.Versioning;
 using static LordeFen.Core.Business.Support.ClaimIntimationBE.IntimationRequest;
-using LordeFen.Infrastructure.Business.Support.PreAuth;
-using LordeFen.Core.Business.Support.PreAuthBE;
 using Microsoft.Azure.Storage.Blob;
 using Microsoft.Azure.Storage;
 using LordeFen.Core.Business.ClinicalInformationBE;
 using Microsoft.Data.SqlClient;
 using LordeFen.SessionHelper;
+using CommonDataOut = LordeFen.Core.Business.ClinicalInformationBE.CommonDataOut;
 
 namespace LordeFen.Web.Controllers
 {

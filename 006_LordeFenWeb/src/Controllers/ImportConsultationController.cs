@@ -1,17 +1,9 @@
 using LordeFen.Core;
 using LordeFen.Core.Business;
 using LordeFen.Core.Business.ClinicalInformationBE;
-using LordeFen.Core.Business.ClinicalInformationBE.Examination;
-using LordeFen.Core.Business.ClinicalInformationBE.ExaminationBE;
-using LordeFen.Core.Business.ClinicalInformationBE.ExaminationModel;
+using static LordeFen.Core.Business.ClinicalInformationBE.Examination;
 using LordeFen.Core.Common;
-using LordeFen.Core.Common.Transaction;
-using LordeFen.Core.ErrorHandler;
-using LordeFen.Core.Generics;
-using LordeFen.Core.ReportModel.ExaminationBE;
 using LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA;
-using LordeFen.Infrastructure.Business.HRM.Client.VisitPurposeDA;
-using LordeFen.Portal.CacheUseage;
 using System;
 using System.Data;
 using System.Globalization;
@@ -21,7 +13,6 @@ using System.Text;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.Data.SqlClient;
 using LordeFen.Portal.Portal.Entity;
-using LordeFen.Application;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Authorization;
@@ -34,9 +25,9 @@ using Microsoft.Extensions.Options;
 using System.IO;
 using Newtonsoft.Json;
 using Microsoft.Extensions.Configuration;
-using LordeFen.Portal.Generics;
 using LordeFen.SessionHelper;
 using LordeFen.Web.Pages.Pages.Common.Master.ExportToExcel;
+using CommonDataOut = LordeFen.Core.Business.ClinicalInformationBE.CommonDataOut;
 
 namespace LordeFen.Web.Controllers
 {

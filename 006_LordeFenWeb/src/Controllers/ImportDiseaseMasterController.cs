@@ -11,7 +11,6 @@ using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Framework.BaseFrameworkDA.Utilities;
 using LordeFen.Portal.Portal.Entity;
 using LordeFen.Web.Pages.Pages.Common;
-using LordeFen.Web.Pages.Pages.Common.APIFilters;
 using LordeFen.Web.Pages.Pages.Common.Master.ExportToExcel;
 using LordeFen.SessionHelper;
 using Serilog;

@@ -22,6 +22,7 @@ using System.Data.Common;
 using System.Globalization;
 using System.Net.Http.Headers;
 using System.Text;
+using CommonDataOut = LordeFen.Core.Business.ClinicalInformationBE.CommonDataOut;
 
 namespace LordeFen.Web.Controllers
 {

@@ -20,13 +20,14 @@ using Serilog;
 using LordeFen.Web.Pages.Pages.Common;
 using static LordeFen.Infrastructure.Framework.BaseFrameworkDA.Utilities.ImportStockItemResticateDB;
 using Microsoft.AspNetCore.Hosting;
+using LordeFen.Core;
 
 namespace LordeFen.Web.Controllers
 {
 
     [ApiVersion("1.0")]
     [Authorize(AuthenticationSchemes = "Bearer")]
-    [DecryptAPIRequest(new object[] { Portal.Portal.Entity.HttpRequestProperties.CheckQueryStringParameters, Portal.Portal.Entity.HttpRequestProperties.CheckHeader, Portal.Portal.Entity.HttpRequestProperties.CheckBodyProperties })]
+    [DecryptAPIRequest(2, 4, 5)]
     [ApiController]
     [Route("api/v{version:apiVersion}/[controller]/[action]")]
     public class ImportStockItemResticateController : ControllerBase

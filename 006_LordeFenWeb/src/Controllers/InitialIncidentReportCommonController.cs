@@ -7,14 +7,12 @@ using LordeFen.Core.Business.Safety.InitialIncidentReportBE;
 using LordeFen.Core.Business;
 using LordeFen.Core;
 using LordeFen.Infrastructure.Business.Safety.InitialIncidentReportDA;
-using LordeFen.Infrastructure.Core;
 using LordeFen.Portal.Portal.Entity;
 using Serilog;
 using System.Net;
 using LordeFen.SessionHelper;
 using LordeFen.Core.Common;
 using LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.IncidentTeamFormation;
-using LordeFen.Core.Business.Common;
 using Microsoft.AspNetCore.Authorization;
 using Newtonsoft.Json;
 

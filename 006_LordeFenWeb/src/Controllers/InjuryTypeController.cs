@@ -7,8 +7,6 @@ using LordeFen.Core;
 using LordeFen.Core.Business.Safety.InjuryTypeBE;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.DatabaseBE;
-using LordeFen.Core.Framework.DatabaseBE.CommonAttribute;
-using LordeFen.Core.Framework.Extensions;
 using LordeFen.Infrastructure.Business.Safety.InjuryTypeDA;
 using LordeFen.Portal.Portal.Entity;
 using LordeFen.Web.Pages.Pages.Common;
@@ -19,7 +17,7 @@ namespace LordeFen.Web.Controllers
     [ApiController]
     [Microsoft.AspNetCore.Authorization.Authorize(AuthenticationSchemes = Microsoft.AspNetCore.Authentication.JwtBearer.JwtBearerDefaults.AuthenticationScheme)]
     [Route("api/v{version:apiVersion}/[controller]/[action]")]
-    [DecryptAPIRequest((int)RequestEncryptionType.Public, (int)RequestEncryptionType.BasicAes, (int)RequestEncryptionType.Academic, (int)RequestEncryptionType.StandardAes)]
+    [DecryptAPIRequest(2, 4, 5, 10)]
     public class InjuryTypeController : ControllerBase
     {
 

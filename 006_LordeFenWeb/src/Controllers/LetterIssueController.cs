@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.IO;
 using LordeFen.Core.Common;
-using LordeFen.Report.Common;
 using LordeFen.SessionHelper;
 using LordeFen.Web.Pages.Pages.Common;
 using LordeFen.Core.Application.UploadFileBE;
@@ -17,16 +16,15 @@ using Microsoft.AspNetCore.Mvc;
 using Microsoft.Extensions.Configuration;
 using System.Threading.Tasks;
 using Microsoft.Extensions.Options;
-using LordeFen.Infrastructure.Bases;
 using Microsoft.Data.SqlClient;
 using System.Net;
-using LordeFen.Core.Report.CommonReports;
 using LordeFen.Core.Business.ClinicalInformationBE;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using UploadConsoleApp.AzureHelper;
 using LordeFen.Infrastructure.Application.UploadFileDA;
 using LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA;
 using LordeFen.Infrastructure.Helper;
+using CommonDataOut = LordeFen.Core.Business.ClinicalInformationBE.CommonDataOut;
 #endregion
 
 namespace LordeFen.Web.Controllers

@@ -2,20 +2,20 @@ using Asp.Versioning;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
 using Newtonsoft.Json;
-using LordeFen.Core.Applicationlog;
 using LordeFen.Core.Business.ClinicalInformationBE;
 using LordeFen.Core.Common;
 using LordeFen.Portal.Portal.Entity;
 using CoreCommon = LordeFen.Core.Common.Common;
 using Serilog;
 using LordeFen.SessionHelper;
+using CommonDataOut = LordeFen.Core.Business.ClinicalInformationBE.CommonDataOut;
 
 namespace LordeFen.Web.Controllers
 {
     [ApiController]
     [ApiVersion("1.0")]
     [Authorize(AuthenticationSchemes = "Bearer")]
-    [DecryptAPIRequest(EncryptDecryptTargetColumns.Input)]
+    [DecryptAPIRequest(2)]
     [Route("api/v{version:apiVersion}/[controller]/[action]")]
     public class MRODocumentSearchEmployeeController : Controller
     {

@@ -7,7 +7,6 @@ using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Options;   
 using Newtonsoft.Json;
 using LordeFen.Core;
-using LordeFen.Core.Business.Support.CMRCaseRegistryBE;
 using LordeFen.Core.Business.Support.HealthCheckupBE;
 using LordeFen.Core.Common;
 using LordeFen.Infrastructure.Business.Support.HealthCheckupDA;
@@ -16,9 +15,7 @@ using System;
 using System.IO;
 using System.Threading.Tasks;
 using LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.Infrastructure.Business.Support.GeneralSettingsDA;
 using LordeFen.Core.Components.AlertBE;
-using LordeFen.Infrastructure.Component.Alert.AlertNotification;
 using LordeFen.Core.Business.Safety.InitialIncidentReportBE;
 using System.Data;
 

@@ -14,7 +14,6 @@ using LordeFen.Core.Business.Support.AccommodationBE;
 using LordeFen.Core.Common;
 using LordeFen.Core.Components.AlertBE;
 using LordeFen.Infrastructure.Business.Support.AccommodationDA;
-using LordeFen.Infrastructure.Component.Alert.AlertNotification;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.Portal.Portal.Entity;
 using LordeFen.SessionHelper;

@@ -12,7 +12,6 @@ using Microsoft.SqlServer.Server;
 using Newtonsoft.Json;
 using LordeFen.Core;
 using LordeFen.Core.Common;
-using LordeFen.Core.Common.Security;
 using LordeFen.Portal.Portal.Entity;
 using LordeFen.Portal.Portal.Service;
 using Serilog;
@@ -23,7 +22,7 @@ namespace LordeFen.Web.Controllers
     [ApiController]
     [ApiVersion("1.0")]
     [Authorize(AuthenticationSchemes = "Bearer")]
-    [DecryptAPIRequest(OperationId.Insert, OperationId.Update, OperationId.View)]
+    [DecryptAPIRequest(2, 4, 5)]
     [Route("api/v{version:apiVersion}/[controller]/[action]")]
     public class ManageWellnessAppointmentRequestController : ControllerBase
     {

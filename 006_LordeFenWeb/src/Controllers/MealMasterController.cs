@@ -2,16 +2,12 @@ using Newtonsoft.Json;
 using LordeFen.Core;
 using LordeFen.Core.Business.Support.DietPlannerBE;
 using LordeFen.Core.Common;
-using LordeFen.Core.Common.Security;
 using LordeFen.Core.Framework.UtilityBE;
 using LordeFen.Infrastructure.Business.Support.DietPlannerDA;
-using LordeFen.Infrastructure.Exception;
 using LordeFen.Infrastructure.Framework.UtilityDA;
 using LordeFen.Portal.Portal.Entity;
 using Serilog;
 using Microsoft.AspNetCore.Authorization;
-using LordeFen.Web.Filters;
-using LordeFen.Web.Security;
 using System.ComponentModel.DataAnnotations;
 using Microsoft.Extensions.Options;
 using Asp.Versioning;
@@ -23,7 +19,7 @@ namespace LordeFen.Web.Controllers
     [ApiController]
     [ApiVersion("1.0")]
     [Authorize(AuthenticationSchemes = "Bearer")]
-    [DecryptAPIRequest(OperationId.Insert, OperationId.Update, OperationId.View)]
+    [DecryptAPIRequest(2, 4, 5)]
     [Route("api/v{version:apiVersion}/[controller]/[action]")]
     public class MealMasterController : ControllerBase
     {

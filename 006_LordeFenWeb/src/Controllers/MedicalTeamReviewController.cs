@@ -21,6 +21,7 @@ using LordeFen.SessionHelper;
 using Microsoft.Azure.Storage;
 using Microsoft.Azure.Storage.Blob;
 using Asp.Versioning;
+using CommonDataOut = LordeFen.Core.Business.ClinicalInformationBE.CommonDataOut;
 
 namespace LordeFen.Web.Controllers
 {

@@ -21,7 +21,6 @@ using LordeFen.Core.Common;
 using System.Collections.Generic;
 using LordeFen.Core.Business.RevenueCycleManagementBE;
 using Microsoft.AspNetCore.Http;
-using LordeFen.Infrastructure.Business.MasterEntryDA;
 using static LordeFen.Core.Business.RevenueCycleManagementBE.BillingTransaction;
 using LordeFen.Portal.Portal.Entity;
 using Microsoft.AspNetCore.Authorization;
@@ -30,9 +29,9 @@ using LordeFen.Web.Pages.Pages.Safety.Incident.InjuryForm;
 using static LordeFen.Web.Pages.Pages.Safety.Incident.InjuryForm.InjuryFormCommon;
 using System.Xml;
 using System.Xml.Linq;
-using LordeFen.Infrastructure.Component.Alert.AlertNotification;
 using SessionHelper = LordeFen.SessionHelper;
 using Microsoft.Extensions.Configuration;
+using CommonDataOut = LordeFen.Core.Business.ClinicalInformationBE.CommonDataOut;
 
 namespace LordeFen.Web.Controllers
 {

@@ -6,7 +6,6 @@ using Microsoft.Extensions.Options;
 using Newtonsoft.Json;
 using LordeFen.Core;
 using LordeFen.Core.Business.Support.CheckItemGroup;
-using LordeFen.Core.Business.Support.FollowUpItem;
 using LordeFen.Core.Common;
 using LordeFen.Infrastructure.Business.Support.CheckItemGroupDA;
 using LordeFen.Portal.Portal.Entity;

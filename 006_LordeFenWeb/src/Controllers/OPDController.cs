@@ -7,49 +7,30 @@ using Microsoft.Data.SqlClient;
 using Microsoft.Extensions.Options;
 using Newtonsoft.Json;
 using LordeFen.Core;
-using LordeFen.Core.Business.CoreDataStructureBE;
-using LordeFen.Core.Business.FormDataStructureBE;
-using LordeFen.Core.Business.BusinessRuleBE;
 
-using LordeFen.Core.Business.DataStructureBE;
 
 using LordeFen.Core.Business.ClinicalInformationBE;
 using LordeFen.Core.Common;
 using LordeFen.Infrastructure.Business.ClinicalInformation;
-using LordeFen.Infrastructure.Business.ClinicalInformation.CommonDA;
 using LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA;
 
-using LordeFen.Infrastructure.Business.Core;
 using LordeFen.Portal.Portal.Entity;
 using ILogger = Serilog.ILogger;
-using LordeFen.Core.Framework.UtilitiesBE;
 using LordeFen.Infrastructure.Framework.BaseFrameworkDA.Utilities;
 using static LordeFen.Core.Common.Common;
-using LordeFen.Core.Framework.WorkflowManagement;
-using LordeFen.Core.Framework.WorkflowManagementBE;
-using LordeFen.Core.Framework.ConfigureSchedulerBE;
-using LordeFen.Core.Framework.LMSSetupBE;
-using LordeFen.Core.Framework.PatientSetupBE;
 using WorkflowManagementDA = LordeFen.Infrastructure.Framework.BaseFrameworkDA.WorkflowManagement.WorkflowManagementDA;
-using LordeFen.Core.Framework.ConfigureEmailNotificationBE;
-using LordeFen.Infrastructure.Framework.BaseFrameworkDA.Email;
-using LordeFen.Core.Framework.Masters;
 using Quartz.Logging;
-using LordeFen.Infrastructure.Framework.BaseFrameworkDA.ClinicalInformation;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using Newtonsoft.Json.Linq;
-using LordeFen.Infrastructure.Framework.BaseFrameworkDA.Masters;
 using static LordeFen.Core.ExceptionHandler;
 using LordeFen.Infrastructure.Framework;
 using Microsoft.Azure.Storage.Blob;
-using LordeFen.Infrastructure.Business.Help;
 using LordeFen.Infrastructure.Helper;
 
 using LordeFen.SessionHelper;
 using System.Data;
-using LordeFen.Core.Business.AdminBE;
-using LordeFen.SessionHelper.Session;
 using Microsoft.AspNetCore.Http;
+using CommonDataOut = LordeFen.Core.Business.ClinicalInformationBE.CommonDataOut;
 
 namespace LordeFen.Web.Controllers
 {

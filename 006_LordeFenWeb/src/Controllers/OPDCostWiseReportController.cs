@@ -8,9 +8,9 @@ using LordeFen.Core.Business.ClinicalInformationBE;
 using LordeFen.Core.Business.FrontOfficeBE;
 using Microsoft.Extensions.Options;
 using LordeFen.Core;
-using LordeFen.Core.Framework.Exceptions;
 using LordeFen.Core.Common;
 using Newtonsoft.Json;
+using CommonDataOut = LordeFen.Core.Business.ClinicalInformationBE.CommonDataOut;
 
 namespace LordeFen.Web.Controllers
 {

@@ -3,13 +3,9 @@ using Microsoft.AspNetCore.Mvc;
 using Microsoft.Extensions.Localization;
 using Newtonsoft.Json;
 using LordeFen.Core.Business.ClinicalInformationBE;
-using LordeFen.Core.Business.OperationalSettingsBE;
-using LordeFen.Core.Business.SharedBE;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA;
-using LordeFen.Infrastructure.Business.OperationalSettings.SharedDA;
-using LordeFen.Infrastructure.Business.SharedDA;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.Portal.Portal.Entity;
 using LordeFen.Report.Datasets.ClinicalInformation.Examination;
@@ -17,6 +13,7 @@ using LordeFen.SessionHelper;
 using LordeFen.Web.Pages.Pages.Common;
 using Serilog;
 using System.Data;
+using CommonDataOut = LordeFen.Core.Business.ClinicalInformationBE.CommonDataOut;
 
 namespace LordeFen.Web.Controllers
 {

@@ -2,10 +2,8 @@ using Microsoft.AspNetCore.Mvc;
 using Asp.Versioning;
 using Serilog;
 using Microsoft.AspNetCore.Authorization;
-using LordeFen.Infrastructure.Services.LordeFen;
 using LordeFen.Core.Common;
 using LordeFen.Core.Business.ClinicalInformationBE;
-using LordeFen.Core.Business.ServiceHttpClientBE;
 using LordeFen.Portal.Portal.Entity;
 using Newtonsoft.Json;
 using LordeFen.Core.Business.AdministrationBE;
@@ -14,12 +12,10 @@ using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Web.Pages.Pages.Common;
 using System.Data;
 using LordeFen.SessionHelper;
-using LordeFen.Report.Layout.ClinicalInformation.Examination;
-using LordeFen.Report.Datasets.Administration;
 using LordeFen.Report.Datasets.ClinicalInformation.Examination;
 using LordeFen.Core.Business.FrontOfficeBE;
-using LordeFen.Web.Models;
 using Microsoft.AspNetCore.Mvc.Rendering;
+using CommonDataOut = LordeFen.Core.Business.ClinicalInformationBE.CommonDataOut;
 
 namespace LordeFen.Web.Controllers
 {

@@ -17,6 +17,7 @@ using Microsoft.Extensions.Hosting;
 using LordeFen.Core.Application.MasterBE;
 using LordeFen.Infrastructure.Application.MasterBL;
 using System.Linq;
+using CommonDataOut = LordeFen.Core.Business.ClinicalInformationBE.CommonDataOut;
 
 namespace LordeFen.Web.Controllers
 {

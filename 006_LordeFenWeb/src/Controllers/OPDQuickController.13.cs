@@ -4,8 +4,8 @@ using Microsoft.AspNetCore.Mvc;
 using Newtonsoft.Json;
 using LordeFen.Core.Application.SearchBE;
 using LordeFen.Core.Business.ClinicalInformationBE;
-using LordeFen.Core.Business.ClinicalInformationBE.Examination;
-using LordeFen.Core.Business.ClinicalInformationBE.OPD;
+using static LordeFen.Core.Business.ClinicalInformationBE.Examination;
+using static LordeFen.Core.Business.ClinicalInformationBE.OPD;
 using LordeFen.Core.Business.FrontOfficeBE;
 using LordeFen.Core.Business.MaterialManagementBE;
 using LordeFen.Core.Common;
@@ -19,6 +19,7 @@ namespace LordeFen.Web.Controllers
     #region Namespaces
 
     using CM = LordeFen.Core.Common.Common;
+    using CommonDataOut = LordeFen.Core.Business.ClinicalInformationBE.CommonDataOut;
 
     #endregion Namespaces
 

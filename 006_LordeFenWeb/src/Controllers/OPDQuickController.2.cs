@@ -1,33 +1,22 @@
 using Asp.Versioning;
 using Microsoft.AspNetCore.Mvc;
-using LordeFen.Web.Controllers.Portal;
 using Microsoft.Extensions.Options;
-using LordeFen.Infrastructure.Business.PortalDA;
 using System.Web;
 using LordeFen.Portal.Portal.Entity;
-using LordeFen.Infrastructure.Business.StockKeoaperDA;
 using LordeFen.Core.Common;
 using LordeFen.Core.Business.ClinicalInformationBE;
 using LordeFen.Core.Business.FrontOfficeBE;
 using Newtonsoft.Json;
 using PatientAdapterServer.Controllers.Security;
-using LordeFen.Core.Business.SuperAdminBE;
-using LordeFen.Core.Business.SystemAdmin;
-using LordeFen.Infrastructure.Business.SystemAdminDA;
 using Microsoft.Extensions.Primitives;
 using System.Security.Claims;
-using LordeFen.Core.Business.PortalBE;
-using LordeFen.Core.ViewModel;
-using LordeFen.Core.ApplicationData;
 using LordeFen.SessionHelper;
 using Serilog;
 using System.Data;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.DataProtection.KeyManagement.Internal;
-using LordeFen.Infrastructure.Business.FrontOfficeDA;
-using LordeFen.Infrastructure.Business.ClinicalInformationDA;
-using LordeFen.Core.Business.StockKeeperBE;
 using LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA;
+using CommonDataOut = LordeFen.Core.Business.ClinicalInformationBE.CommonDataOut;
 
 namespace LordeFen.Web.Controllers
 {

@@ -12,6 +12,7 @@ using System.Data;
 using System.Threading.Tasks;
 using Serilog;
 using LordeFen.Core.Common;
+using CommonDataOut = LordeFen.Core.Business.ClinicalInformationBE.CommonDataOut;
 
 namespace LordeFen.Web.Controllers
 {

@@ -19,6 +19,7 @@ using LordeFen.SessionHelper;
 using Serilog;
 using System.Configuration;
 using System.Data;
+using CommonDataOut = LordeFen.Core.Business.ClinicalInformationBE.CommonDataOut;
 namespace LordeFen.Web.Controllers
 {
     public partial class OPDQuickController : ControllerBase

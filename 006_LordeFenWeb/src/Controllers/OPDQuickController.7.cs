@@ -13,15 +13,14 @@ using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA;
 using LordeFen.Portal.Portal.Entity;
-using LordeFen.Portal.Service;
 using LordeFen.SessionHelper;
-using LordeFen.Web.Areas.ClinicalInformation.Models.Examination.OPDQuick;
 using LordeFen.Web.Pages.Pages.Common;
 using LordeFen.Web.Pages.Pages.Safety.Incident.InjuryForm;
 using Serilog;
 using System.Data;
 using static LordeFen.Core.Business.ClinicalInformationBE.FinalOPdReport;
 using static LordeFen.Core.Business.ClinicalInformationBE.OPD;
+using CommonDataOut = LordeFen.Core.Business.ClinicalInformationBE.CommonDataOut;
 
 namespace LordeFen.Web.Controllers
 {

@@ -1,14 +1,9 @@
 using LordeFen.Core.Business.AdministrationBE;
 using LordeFen.Core.Business.ClinicalInformationBE;
-using LordeFen.Core.Business.FinanceInventoryBE;
-using LordeFen.Core.Business.InventoryAdministrationBE;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.Core.Framework.DBQueryFramework;
-using LordeFen.Core.Portal.BusinessCommon;
 using LordeFen.Infrastructure;
 using LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA;
-using LordeFen.Infrastructure.Business.InventoryDA;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.Portal.Portal;
 using LordeFen.Portal.Portal.Entity;
@@ -31,6 +26,7 @@ using System.Threading.Tasks;
 using Asp.Versioning;
 using Microsoft.AspNetCore.Authorization;
 using LordeFen.Web.Pages.Pages.Common;
+using CommonDataOut = LordeFen.Core.Business.ClinicalInformationBE.CommonDataOut;
 
 namespace LordeFen.Web.Controllers
 {

@@ -15,22 +15,18 @@ using LordeFen.Core.Common;
 using LordeFen.Core.Framework.UtilityBE;
 using LordeFen.SessionHelper;
 using LordeFen.Infrastructure.Framework.UtilityDA;
-using LordeFen.Registration.Helper;
 using LordeFen.Infrastructure.Application.MasterBL;
 using LordeFen.Portal.Portal.Service;
 using LordeFen.Web.Pages.Pages.Common;
 using LordeFen.Core.Business.ClinicalInformationBE;
-using LordeFen.Infrastructure.Component.Temp;
 using LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA;
-using LordeFen.Infrastructure.Component.Alert.AlertNotification;
 using LordeFen.Core;
 using LordeFen.Core.Business.FrontOfficeBE;
 using LordeFen.Portal.Portal.Entity;
-using LordeFen.Core.Business.NotificationBE;
 using LordeFen.Web.Pages.Pages.Safety.Incident.InjuryForm;
-using LordeFen.Core.Safety.IncidentBE;
 using LordeFen.Infrastructure.Business.RevenueCycleManagement.OrderEntryDA;
 using LordeFen.Core.Business.RevenueCycleManagementBE;
+using CommonDataOut = LordeFen.Core.Business.ClinicalInformationBE.CommonDataOut;
 
 namespace LordeFen.Web.Controllers
 {

@@ -11,12 +11,14 @@ using LordeFen.SessionHelper;
 using System.Net;
 using AppSettings = LordeFen.Core.AppSettings;
 using ConnectionStrings = LordeFen.Core.ConnectionStrings;
-using LordeFen.Core.CommonModal;
 using System.IO;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.Extensions.Configuration;
-using LordeFen.Core.Business.ClinicalInformationBE.FreezeEmployeeList;
+using static LordeFen.Core.Business.ClinicalInformationBE.FreezeEmployeeList;
 using static LordeFen.Core.Business.ClinicalInformationBE.CommonDataOut;
+using CommonDataOut = LordeFen.Core.Business.ClinicalInformationBE.CommonDataOut;
+using StockEnquiryDetailList = LordeFen.Core.Business.ClinicalInformationBE.StockEnquiryDetailList;
+using StockStatusQueryString = LordeFen.Core.Business.ClinicalInformationBE.FreezeEmployeeList.StockStatusQueryString;
 namespace LordeFen.Web.Controllers
 {
     [ApiController, Asp.Versioning.ApiVersion("1.0"), Microsoft.AspNetCore.Authorization.Authorize(AuthenticationSchemes = "Bearer")]

@@ -11,6 +11,7 @@ using LordeFen.Infrastructure.Business.MaterialManagement.ProcurementDA;
 using LordeFen.Portal.Portal.Entity;
 using Serilog;
 using System.Data;
+using CommonDataOut = LordeFen.Core.Business.ClinicalInformationBE.CommonDataOut;
 
 namespace LordeFen.Web.Controllers
 {

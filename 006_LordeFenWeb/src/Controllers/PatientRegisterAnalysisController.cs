@@ -5,16 +5,13 @@ using Microsoft.Extensions.Localization;
 using Microsoft.Extensions.Options;
 using LordeFen.Core;
 using LordeFen.Core.Application.MasterBE;
-using LordeFen.Core.Business.CommonX;
 using LordeFen.Core.Business.FrontOfficeBE;
 using LordeFen.Core.Common;
 using LordeFen.Infrastructure.Web.PageController;
-using LordeFen.Portal.Portal.Configure;
 using LordeFen.Portal.Portal.Entity;
 using LordeFen.SessionHelper;
 using Microsoft.AspNetCore.Authorization;
 using Asp.Versioning;
-using LordeFen.Core.CommonX.Business;
 using System.Data;
 using System.Net;
 using Microsoft.Extensions.Configuration;
@@ -25,7 +22,7 @@ namespace LordeFen.Web.Controllers
     [ApiController]
     [ApiVersion("1.0")]
     [Authorize(AuthenticationSchemes = "Bearer")]
-    [DecryptAPIRequest((int)CryptSerial.Run_State_of_The_Art_Business_Solution_By_Nortator_Solmerio_Gracious, (int)CryptSerial.Fusion_HMIS_A_Complete_Healthcare_Solution_Model_For_Hospital_and_Healthcare_Providers, (int)CryptSerial.Visit_Websites_Like__www_nortatormano_com__www_zalretra_com_and_www_selsaria_com)]
+    [DecryptAPIRequest(2, 5, 4)]
     [Route("api/v{version:apiVersion}/[controller]/[action]")]
     public class PatientRegisterAnalysisController : ControllerBase
     {

@@ -20,9 +20,7 @@ using LordeFen.Core.Framework.UtilityBE;
 using LordeFen.Infrastructure;
 using LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA;
 using LordeFen.Infrastructure.Business.FrontOffice.AppointmentDA;
-using LordeFen.Infrastructure.Component.Alert.AlertNotification;
 using LordeFen.Infrastructure.Component.AlertDA;
-using LordeFen.Infrastructure.FrontOffice.MedicalEventDA;
 using LordeFen.SessionHelper;
 using LordeFen.Web.Hubs;
 using LordeFen.Web.Pages.Pages.Common;
@@ -43,8 +41,8 @@ using Microsoft.IdentityModel.Tokens;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.SignalR;
 using Microsoft.AspNetCore.Http;
-using LordeFen.Core.Framework.BaseFramework.JWT;
 using LordeFen.Portal.Portal.Entity;
+using CommonDataOut = LordeFen.Core.Business.ClinicalInformationBE.CommonDataOut;
 
 namespace LordeFen.Web.Controllers
 {

@@ -22,12 +22,10 @@ using System.ComponentModel.DataAnnotations;
 using LordeFen.Infrastructure.Framework.BaseFrameworkDA.Security;
 using LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA;
 using LordeFen.Core.Business.ClinicalInformationBE;
-using LordeFen.Core.Business.Tracking;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Business.FrontOffice.AppointmentDA;
 using LordeFen.Core;
-using LordeFen.Infrastructure.Component.Alert.AlertNotification;
-using LordeFen.Infrastructure.Business.FrontOffice.RegistrationDA;
+using CommonDataOut = LordeFen.Core.Business.ClinicalInformationBE.CommonDataOut;
 
 namespace LordeFen.Web.Controllers
 {

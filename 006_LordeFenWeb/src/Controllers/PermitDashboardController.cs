@@ -4,7 +4,7 @@ using Microsoft.AspNetCore.Mvc;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Options;
 using Newtonsoft.Json;
-using LordeFen.Core.Business.Safety.PermitBE.PermitDashboard;
+using static LordeFen.Core.Business.Safety.PermitBE.PermitDashboard;
 using LordeFen.Core;
 using LordeFen.Core.Common;
 using LordeFen.Infrastructure.Business.Safety.PermitDA;

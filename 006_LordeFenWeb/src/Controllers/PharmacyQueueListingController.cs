@@ -2,7 +2,6 @@ using Asp.Versioning;
 using LordeFen.Core;
 using LordeFen.Core.Business.AdministrationBE;
 using LordeFen.Core.Business.ClinicalInformationBE;
-using LordeFen.Core.Business.FrameworkBE;
 using LordeFen.Core.Business.MaterialManagementBE;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework;
@@ -30,6 +29,7 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using LordeFen.Infrastructure.Business.MaterialManagement.ProcurementDA;
 using LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA;
+using CommonDataOut = LordeFen.Core.Business.ClinicalInformationBE.CommonDataOut;
 
 
 

@@ -17,6 +17,7 @@ using Microsoft.Extensions.Options;
 using LordeFen.Core.Business.Hrm.EmployeeBE;
 using LordeFen.SessionHelper;
 using Newtonsoft.Json;
+using CommonDataOut = LordeFen.Core.Business.ClinicalInformationBE.CommonDataOut;
 
 
 namespace LordeFen.Web.Controllers

@@ -21,7 +21,7 @@ using LordeFen.Portal.Portal.Entity;
 using LordeFen.Portal.Portal.Service;
 using LordeFen.Core;
 using Asp.Versioning;
-using LordeFen.Portal.Portal.Entity.CommonDllDetail;
+using static LordeFen.Portal.Portal.Entity.CommonDllDetail;
 using LordeFen.Core.Business.Safety.InitialIncidentReportBE;
 using LordeFen.Infrastructure.Business.Safety.InitialIncidentReportDA;
 

@@ -27,10 +27,6 @@ using System.IO;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Authentication.JwtBearer;
 using LordeFen.Web.Pages.Pages.Common;
-using LordeFen.Portal.Portal.Entity.AccessManager.Core.Security;
-using LordeFen.Portal.Portal.Entity.ClinicalInformation;
-using LordeFen.Infrastructure.Framework.BaseFrameworkDA.NotificationEngines;
-using LordeFen.Portal.Portal.Entity.Base.Notification;
 using CommonDataOut = LordeFen.Core.Business.ClinicalInformationBE.CommonDataOut;
 
 namespace LordeFen.Web.Controllers
@@ -38,7 +34,7 @@ namespace LordeFen.Web.Controllers
     [ApiVersion("1.0")]
     [ApiController]
     [Authorize(AuthenticationSchemes = JwtBearerDefaults.AuthenticationScheme)]
-    [DecryptAPIRequest(APIRequestType.JSON, StringCaseBehaviorType.None)]
+    [DecryptAPIRequest(2, 10)]
     [Route("api/v{version:apiVersion}/[controller]/[action]")]
     public class PrivilegeHealthServiceController : ControllerBase
     {

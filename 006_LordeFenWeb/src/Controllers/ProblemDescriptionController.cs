@@ -18,7 +18,7 @@ using LordeFen.Core.Business.Safety.InitialIncidentReportBE;
 using LordeFen.Core.Common;
 using LordeFen.Infrastructure.Business.Safety.InitialIncidentReportDA;
 using LordeFen.Portal.Portal.Entity;
-using LordeFen.Portal.Portal.Entity.CommonDllDetail;
+using static LordeFen.Portal.Portal.Entity.CommonDllDetail;
 using LordeFen.Portal.Portal.Service;
 using LordeFen.SessionHelper;
 using Serilog;
@@ -39,7 +39,7 @@ namespace LordeFen.Web.Controllers
     [ApiVersion("1.0")]
     [ApiController]
     [Authorize(AuthenticationSchemes = JwtBearerDefaults.AuthenticationScheme)]
-    [DecryptAPIRequest(APIRequestType.JSON, StringCaseBehaviorType.Trim, StringCaseBehaviorType.LowerCase)]
+    [DecryptAPIRequest(2, 4, 5)]
     [Route("api/v{version:apiVersion}/[controller]/[action]")]
     public class ProblemDescriptionController : Controller
     {

@@ -8,7 +8,6 @@ using LordeFen.Core;
 using LordeFen.Core.Business.Support.HealthCheckupBE;
 using LordeFen.Core.Common;
 using LordeFen.Infrastructure.Framework;
-using LordeFen.Infrastructure.Framework.ClinicalInformationDataModel;
 using SkiaSharp;
 using Microsoft.AspNetCore.Authorization;
 using LordeFen.Portal.Portal.Entity;

@@ -14,7 +14,6 @@ using Microsoft.Extensions.Options;
 using Microsoft.IdentityModel.Tokens;
 using Newtonsoft.Json;
 using LordeFen.Core.Business.AdministrationBE;
-using LordeFen.Core.Business.CommonBE;
 using LordeFen.Core;
 using LordeFen.Portal.Portal.Entity;
 using Serilog;
@@ -24,7 +23,6 @@ using LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA;
 using LordeFen.Core.Business.Support.DietPlannerBE;
 using LordeFen.SessionHelper;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.Report.Datasets.Administration.Common;
 using static LordeFen.Web.AppConstant;
 using LordeFen.Web.Pages.Pages.Common;
 

@@ -7,7 +7,6 @@ using Newtonsoft.Json;
 using LordeFen.Core;
 using LordeFen.Core.Business.ClinicalInformationBE;
 using LordeFen.Core.Common;
-using LordeFen.Core.Component.EmployeeImport;
 using LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA;
 using LordeFen.Infrastructure.Component.EmployeeImport;
 using LordeFen.Portal.Portal.Entity;

@@ -9,7 +9,6 @@ using LordeFen.Core;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Framework.BaseFrameworkDA.Security;
-using LordeFen.Infrastructure.Framework.NGDA;
 using LordeFen.Portal.Portal.Entity;
 using Serilog;
 using System;

@@ -12,7 +12,6 @@ using LordeFen.Core;
 using LordeFen.Core.Common;
 using LordeFen.Portal.Portal.Entity;
 using LordeFen.Portal.Portal.Service;
-using LordeFen.Portal.Portal.ServiceAPI;
 using Serilog;
 
 namespace LordeFen.Web.Controllers

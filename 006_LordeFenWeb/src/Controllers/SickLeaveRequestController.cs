@@ -23,15 +23,12 @@ using Newtonsoft.Json.Linq;
 using LordeFen.Core;
 using LordeFen.Core.Business.FrontOfficeBE;
 using LordeFen.Core.Business.Support.AccommodationBE;
-using LordeFen.Core.Business.Support.DoctorSchedulerBE;
 using LordeFen.Core.Common;
 using LordeFen.Infrastructure.Business.Support.AccommodationDA;
-using LordeFen.Infrastructure.Business.Support.DoctorDA;
 using LordeFen.Infrastructure.Component;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.Portal.Portal.Entity;
 using LordeFen.SessionHelper;
-using LordeFen.Web.Models;
 using Serilog;
 
 namespace LordeFen.Web.Controllers

@@ -14,7 +14,6 @@ using System.Data;
 using Microsoft.AspNetCore.Hosting;
 using LordeFen.Infrastructure.Business.MaterialManagement.ProcurementDA;
 using static LordeFen.Core.Common.Common;
-using LordeFen.Infrastructure.Business.Financial.InvoicePayment;
 using Serilog;
 using Asp.Versioning;
 namespace LordeFen.Web.Controllers

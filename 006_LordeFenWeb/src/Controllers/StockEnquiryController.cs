@@ -11,7 +11,6 @@ using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Business.MaterialManagement.ProcurementDA;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.Infrastructure.Report;
 using LordeFen.SessionHelper;
 using Serilog;
 using System;

@@ -12,7 +12,7 @@ using Microsoft.AspNetCore.Authentication.JwtBearer;
 using Asp.Versioning;
 using LordeFen.Core;
 using LordeFen.Core.Common;
-using LordeFen.Core.Business.Hrm.EmployeeBE.StockInwardentity;
+using static LordeFen.Core.Business.Hrm.EmployeeBE.StockInwardentity;
 using LordeFen.Infrastructure.Business.MaterialManagement.ProcurementDA;
 using System.IO;
 using Newtonsoft.Json;
@@ -27,19 +27,17 @@ using System.Collections.Generic;
 using Serilog;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.Web.Pages.Pages.Common.Master.ExportToExcel;
-using LordeFen.Core.Business.Hrm.EmployeeBE.EmployeeMasterentity;
-using LordeFen.Core.Business.Hrm.EmployeeBE.ContractorentityEntities;
 using LordeFen.SessionHelper;
 using Microsoft.AspNetCore.Http;
 using LordeFen.Web.Pages.Pages.Common;
-using LordeFen.Report.Datasets.MaterialManagement.Procurement;
 using LordeFen.Core.Business.MaterialManagementBE;
 using static LordeFen.Core.Common.Common;
 using Microsoft.Data.SqlClient;
 using Microsoft.Extensions.Options;
 using LordeFen.Portal.Portal.Entity;
 using System.Globalization;
-using LordeFen.Core.Business.ClinicalInformationBE.FreezeEmployeeList;
+using static LordeFen.Core.Business.ClinicalInformationBE.FreezeEmployeeList;
+using CommonDataOut = LordeFen.Core.Business.ClinicalInformationBE.CommonDataOut;
 
 namespace LordeFen.Web.Controllers
 {

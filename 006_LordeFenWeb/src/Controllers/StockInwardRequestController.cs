@@ -11,18 +11,14 @@ namespace LordeFen.Web.Controllers
     using Newtonsoft.Json;
     using LordeFen.Core;
     using LordeFen.Core.Business.ClinicalInformationBE;
-    using LordeFen.Core.Business.ClinicalInformationBE.FreezeEmployeeList;
-    using LordeFen.Core.Business.Hrm.EmployeeBE.StockInwardentity;
+    using static LordeFen.Core.Business.ClinicalInformationBE.FreezeEmployeeList;
+    using static LordeFen.Core.Business.Hrm.EmployeeBE.StockInwardentity;
     using LordeFen.Core.Business.MaterialManagementBE;
     using LordeFen.Core.Common;
     using LordeFen.Core.Framework.BaseFrameworkBE;
-    using LordeFen.Infrastructure.Business.HRM.MedicalServiceDA;
     using LordeFen.Infrastructure.Business.MaterialManagement.ProcurementDA;
-    using LordeFen.Infrastructure.Component.LookupDA;
     using LordeFen.Infrastructure.Helper;
-    using LordeFen.Portal.Portal.Common;
     using LordeFen.Portal.Portal.Entity;
-    using LordeFen.Report.Reports.MaterialManagement;
     using LordeFen.SessionHelper;
     using LordeFen.Web.Pages.Pages.Common;
     using Serilog;
@@ -32,6 +28,9 @@ namespace LordeFen.Web.Controllers
     using System.IO;
     using System.Threading.Tasks;
     using LordeFen.Infrastructure.Component.AlertDA;
+    using CommonDataOut = LordeFen.Core.Business.ClinicalInformationBE.CommonDataOut;
+    using StockInwardRequestList = LordeFen.Core.Business.ClinicalInformationBE.FreezeEmployeeList.StockInwardRequestList;
+    using StockInwardQueryString = LordeFen.Core.Business.Hrm.EmployeeBE.StockInwardentity.StockInwardQueryString;
 
     [ApiController]
     [ApiVersion("1.0")]

@@ -18,6 +18,7 @@ using LordeFen.Web.Pages.Pages.Common;
 using Serilog;
 using System.Data;
 using StockInwardReturnReport = LordeFen.Report.Datasets.MaterialManagement.Procurement.StockInwardReturn;
+using CommonDataOut = LordeFen.Core.Business.ClinicalInformationBE.CommonDataOut;
 
 namespace LordeFen.Web.Controllers
 {

@@ -15,6 +15,7 @@ using LordeFen.Portal.Portal.Entity;
 using LordeFen.SessionHelper;
 using Serilog;
 using System.Data;
+using CommonDataOut = LordeFen.Core.Business.ClinicalInformationBE.CommonDataOut;
 
 
 namespace LordeFen.Web.Controllers

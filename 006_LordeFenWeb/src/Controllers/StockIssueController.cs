@@ -27,6 +27,7 @@ using System.Linq;
 using System.Net.Http.Headers;
 using System.Threading.Tasks;
 using static LordeFen.Core.Common.Common;
+using LordeFen.Core;
 
 namespace LordeFen.Web.Controllers
 {

@@ -22,7 +22,7 @@ namespace LordeFen.Web.Controllers
 {
     [ApiVersion("1.0")]
     [ApiController]
-    [DecryptAPIRequest(Constants.UserManagement, Constants.MyProfile, Constants.EnumPromis)]
+    [DecryptAPIRequest(2, 4, 5)]
     [Authorize(AuthenticationSchemes = "Bearer")]
     [Route("api/v{version:apiVersion}/[controller]/[action]")]
     public class StockItemController : ControllerBase

@@ -23,6 +23,7 @@ using LordeFen.Core.Business.Hrm.EmployeeBE;
 using LordeFen.Infrastructure.Helper;
 using System.Collections.Generic;
 using LordeFen.Core.Business.MaterialManagementBE;
+using CommonDataOut = LordeFen.Core.Business.ClinicalInformationBE.CommonDataOut;
 namespace LordeFen.Web.Controllers
 {
     [ApiController]

@@ -11,16 +11,11 @@ using Microsoft.AspNetCore.Mvc.Rendering;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Options;
 using Newtonsoft.Json;
-using LordeFen.Core.Business.CSSDBE;
-using LordeFen.Core.Business.DoctorWorkBenchBE;
-using LordeFen.Core.Business.NursingBE;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Core;
-using LordeFen.Infrastructure.Business.MaterialManagement.MasterDA;
 using LordeFen.Infrastructure.Business.MaterialManagement.ProcurementDA;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.Portal.Pages.Controllers;
 using LordeFen.Portal.Portal.Entity;
 using LordeFen.SessionHelper;
 using LordeFen.Web.Pages.Pages.Common;
@@ -35,7 +30,6 @@ using System.Threading.Tasks;
 using System.Web;
 using System.Xml.Linq;
 using LordeFen.Core.Application.MasterBE;
-using LordeFen.Report.Datasets.MaterialManagement.Procurement;
 #endregion
 namespace LordeFen.Web.Controllers
 {

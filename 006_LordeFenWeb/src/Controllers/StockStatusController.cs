@@ -12,7 +12,7 @@ using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Options;
 using Newtonsoft.Json;
 using LordeFen.Core.Business.ClinicalInformationBE;
-using LordeFen.Core.Business.ClinicalInformationBE.FreezeEmployeeList;
+using static LordeFen.Core.Business.ClinicalInformationBE.FreezeEmployeeList;
 
 using LordeFen.Core.Business.Hrm.EmployeeBE;
 using LordeFen.Core.Common;
@@ -20,14 +20,16 @@ using LordeFen.Core.Components.AlertBE;
 using LordeFen.Core;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Business.MaterialManagement.ProcurementDA;
-using LordeFen.Infrastructure.Component.Alert.AlertNotification;
 using LordeFen.Portal.Portal.Entity;
 using Serilog;
 using LordeFen.Web.Pages.Pages.Common;
-using LordeFen.Core.Business.Hrm.EmployeeBE.StockInwardentity;
+using static LordeFen.Core.Business.Hrm.EmployeeBE.StockInwardentity;
 using LordeFen.SessionHelper;
 using LordeFen.Core.Business.MaterialManagementBE;
 using System.Linq;
+using CommonDataOut = LordeFen.Core.Business.ClinicalInformationBE.CommonDataOut;
+using StockInwardRequestList = LordeFen.Core.Business.ClinicalInformationBE.FreezeEmployeeList.StockInwardRequestList;
+using StockInwardQueryString = LordeFen.Core.Business.Hrm.EmployeeBE.StockInwardentity.StockInwardQueryString;
 
 namespace LordeFen.Web.Controllers
 {

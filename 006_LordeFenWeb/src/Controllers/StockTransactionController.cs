@@ -4,7 +4,6 @@ using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Business.MaterialManagement.ProcurementDA;
 using LordeFen.Portal.Portal.Entity;
-using LordeFen.Report.Datasets.MaterialManagement.Procurement;
 using System;
 using System.Data;
 using System.IO;

@@ -14,7 +14,6 @@ using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Business.MaterialManagement.ProcurementDA;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.Portal.Portal.Entity;
-using LordeFen.Report.Datasets.MaterialManagement.Procurement;
 using LordeFen.SessionHelper;
 using LordeFen.Web.Pages.Pages.Common;
 using LordeFen.Web.Pages.Pages.Common.Master.ExportToExcel;
@@ -26,6 +25,7 @@ using System.IO;
 using System.Net.Http.Headers;
 using System.Threading.Tasks;
 using static LordeFen.Web.Pages.Pages.Common.Master.ExportToExcel.ExportToExcelCommon;
+using CommonDataOut = LordeFen.Core.Business.ClinicalInformationBE.CommonDataOut;
 
 namespace LordeFen.Web.Controllers
 {

@@ -22,7 +22,7 @@ namespace LordeFen.Web.Controllers
     [ApiController]
     [ApiVersion("1.0")]
     [Authorize(AuthenticationSchemes = "Bearer")]
-    [DecryptAPIRequest(ApplicationIdentifier.Reporting_Revamp, ApplicationIdentifier.UmbrellaPortal, ApplicationIdentifier.IncidentControl)]
+    [DecryptAPIRequest(2, 4, 5)]
     [Route("api/v{version:apiVersion}/[controller]/[action]")]
     public class TeamRecognitionController : Controller
     {

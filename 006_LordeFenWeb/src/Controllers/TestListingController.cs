@@ -14,12 +14,9 @@ using Microsoft.Extensions.Options;
 using Newtonsoft.Json;
 using LordeFen.Core;
 using LordeFen.Core.Business.AdministrationBE;
-using LordeFen.Core.Business.AuthenticationBE;
 using LordeFen.Core.Business.ClinicalInformationBE;
 using LordeFen.Core.Business.FrontOfficeBE;
-using LordeFen.Core.Business.InstitutionalInformationBE;
 using LordeFen.Core.Common;
-using LordeFen.Core.Data;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA;
 using LordeFen.Infrastructure.Business.FrontOffice.AppointmentDA;
@@ -29,6 +26,7 @@ using LordeFen.Report.Datasets.ClinicalInformation.Examination;
 using LordeFen.SessionHelper;
 using LordeFen.Web.Pages.Pages.Common;
 using Serilog;
+using CommonDataOut = LordeFen.Core.Business.ClinicalInformationBE.CommonDataOut;
 
 
 

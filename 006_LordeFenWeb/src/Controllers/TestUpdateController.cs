@@ -17,6 +17,7 @@ using System.Data;
 using System.Net.Http.Headers;
 using System.Text;
 using static LordeFen.Core.Common.Common;
+using CommonDataOut = LordeFen.Core.Business.ClinicalInformationBE.CommonDataOut;
 
 namespace LordeFen.Web.Controllers
 {

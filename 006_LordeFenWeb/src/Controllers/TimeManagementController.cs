@@ -1,5 +1,4 @@
 using LordeFen.Core;
-using LordeFen.Core.Business.Common;
 using LordeFen.Core.Common;
 using LordeFen.Portal.Portal.Entity;
 using LordeFen.Portal.Portal.Service;

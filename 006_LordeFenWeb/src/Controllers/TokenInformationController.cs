@@ -3,7 +3,6 @@ using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.Extensions.Options;
-using LordeFen.Core.Business.FrontOffice.QueueManagement;
 using LordeFen.Core.Common;
 using LordeFen.Infrastructure.Business.FrontOffice.AppointmentDA;
 using LordeFen.Portal.Portal.Entity;

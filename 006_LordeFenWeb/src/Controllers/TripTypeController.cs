@@ -10,7 +10,6 @@ using LordeFen.Core.Business.Support.HealthCheckupBE;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.DatabaseBE;
 using LordeFen.Infrastructure.Business.Support.HealthCheckupBE;
-using LordeFen.Infrastructure.Utility;
 using LordeFen.Portal.Portal.Entity;
 using LordeFen.Web.Pages.Pages.Common;
 using Serilog;

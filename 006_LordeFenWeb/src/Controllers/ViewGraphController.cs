@@ -11,7 +11,6 @@ using LordeFen.Core.Common;
 using LordeFen.Core;
 using LordeFen.Core.Business.RevenueCycleManagementBE;
 using LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA;
-using LordeFen.Core.Business.Common;
 
 
 namespace LordeFen.Web.Controllers

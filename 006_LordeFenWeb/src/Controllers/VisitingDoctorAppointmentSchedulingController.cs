@@ -18,7 +18,7 @@ using LordeFen.Core.Business.FrontOfficeBE;
 using LordeFen.Core.Business.ClinicalInformationBE;
 using LordeFen.Infrastructure.Business.FrontOffice.AppointmentDA;
 using LordeFen.Infrastructure.Framework.UtilityDA;
-using LordeFen.Core.Business.ClinicalInformationBE.FreezeEmployeeList;
+using static LordeFen.Core.Business.ClinicalInformationBE.FreezeEmployeeList;
 using Microsoft.AspNetCore.Http;
 using LordeFen.Portal.Portal.Entity;
 using CommonDataOut = LordeFen.Core.Business.ClinicalInformationBE.CommonDataOut;

@@ -9,7 +9,6 @@ using Newtonsoft.Json;
 using LordeFen.Core;
 using LordeFen.Core.Business.FrontOfficeBE;
 using LordeFen.Core.Business.Hrm.EmployeeBE;
-using LordeFen.Infrastructure.Business.FrontOffice.FrontOfficeDA;
 using LordeFen.Infrastructure.Business.Hrm.EmployeeDA;
 using LordeFen.Portal.Portal.Entity;
 using Serilog;

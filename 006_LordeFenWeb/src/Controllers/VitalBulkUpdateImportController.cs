@@ -12,13 +12,10 @@ using System.IO;
 using System.Net.Http.Headers;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Hosting;
-using LordeFen.Portal.Portal.Controllers.APIController;
 using LordeFen.Core.Common;
-using LordeFen.Web.Pages.PortalForms.Reception.Transaction;
 using LordeFen.Web.Pages.Pages.Common.Master.ExportToExcel;
 using System.Data;
 
-using LordeFen.Portal.Portal.Framework;
 using LordeFen.Portal.Portal.Entity;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Authentication.JwtBearer;

@@ -1,26 +1,16 @@
 #region Directives
 using LordeFen.Core;
 using LordeFen.Core.Business.ClinicalInformationBE;
-using LordeFen.Core.Business.DataEntryBE;
-using LordeFen.Core.Business.ExaminationSetupBE;
-using LordeFen.Core.Business.FileUploadFrameWorkBE;
 using LordeFen.Core.Business.FrontOfficeBE;
-using LordeFen.Core.Business.HrmBE;
-using LordeFen.Core.Business.InvestigationSetupBE;
-using LordeFen.Core.Business.PatientBE;
 using LordeFen.Core.Business.RevenueCycleManagementBE;
-using LordeFen.Core.Business.UtilityBE;
 using LordeFen.Core.Common;
 
-using LordeFen.Infrastructure.Business.ClinicalInformationDA;
 using LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA;
-using LordeFen.Infrastructure.Business.PatientDA;
 using LordeFen.Infrastructure.Business.RevenueCycleManagement.OrderEntryDA;
 using LordeFen.Infrastructure.Framework.UtilityDA;
 using LordeFen.Infrastructure.Helper;
 
 using LordeFen.Portal.Portal.Entity;
-using LordeFen.Web.Pages.Pages.Clinical.Examination;
 using LordeFen.Web.Pages.Pages.Common;
 using LordeFen.Web.Pages.Pages.Safety.Incident.InjuryForm;
 
@@ -37,7 +27,6 @@ using Microsoft.Data.SqlClient;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Options;
 
-using LordeFen.Infrastructure.Business.MasterBL;
 using LordeFen.Infrastructure.Application.MasterBL;
 using LordeFen.SessionHelper;
 using System;
@@ -47,6 +36,7 @@ using System.IO;
 
 using Asp.Versioning;
 using Microsoft.AspNetCore.Authorization;
+using CommonDataOut = LordeFen.Core.Business.ClinicalInformationBE.CommonDataOut;
 
 #endregion Directives
 

@@ -1,12 +1,7 @@
 using Asp.Versioning;
 using LordeFen.Core.Business.FeedbackBE;
-using LordeFen.Core.Business.Common;
 using LordeFen.Core;
 using LordeFen.Core.Common;
-using LordeFen.Core.Models;
-using LordeFen.Core.ViewModels;
-using LordeFen.Infrastructure.Business.Common;
-using LordeFen.Infrastructure.Business.Feedback;
 using LordeFen.Portal.Portal.Entity;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Http;
@@ -19,7 +14,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Hosting;
-using LordeFen.Infrastructure.Portal.Business;
 
 namespace LordeFen.Web.Controllers.Feedback
 {

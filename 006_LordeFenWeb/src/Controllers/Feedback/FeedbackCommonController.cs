@@ -1,10 +1,6 @@
 using Asp.Versioning;
 using LordeFen.Core.Business.FeedbackBE;
 using LordeFen.Core.Common;
-using LordeFen.Core.Models;
-using LordeFen.Infrastructure.Business.Common;
-using LordeFen.Infrastructure.Business.Feedback;
-using LordeFen.Infrastructure.Common;
 using LordeFen.Portal.Portal.Entity;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Http;
@@ -17,11 +13,9 @@ using System.Collections.Generic;
 using System.IO;
 using System.Threading.Tasks;
 using System.Transactions;
-using LordeFen.Core.Setting_BE;
-using LordeFen.Infrastructure.Portal.Business;
 using Microsoft.AspNetCore.Hosting;
 using File = System.IO.File;
-using LordeFen.Core.Business.NotificationBE;
+using LordeFen.Core;
 
 namespace LordeFen.Web.Controllers.Feedback
 {

@@ -7,7 +7,6 @@ using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Options;
 using Newtonsoft.Json;
 using LordeFen.Core.Business.FrontOfficeBE;
-using LordeFen.Core.Business.Support.PandemicManagement;
 using LordeFen.Core;
 using LordeFen.Core.Common;
 using LordeFen.Infrastructure.Business.Support.PandemicManagementDA;

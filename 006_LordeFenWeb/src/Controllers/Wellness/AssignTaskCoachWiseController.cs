@@ -6,7 +6,7 @@ using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Options;
 using Newtonsoft.Json;
 using LordeFen.Core;
-using LordeFen.Core.Business.WellnessBE.ProgramBE.AssignTaskCoach;
+using static LordeFen.Core.Business.WellnessBE.ProgramBE.AssignTaskCoach;
 using LordeFen.Core.Common;
 using LordeFen.Infrastructure.Business.Wellness;
 using LordeFen.Portal.Portal.Entity;

@@ -15,6 +15,7 @@ using LordeFen.Infrastructure.Business.Wellness;
 using LordeFen.Portal.Portal.Entity;
 using LordeFen.Portal.Portal.Service;
 using LordeFen.Web.Pages.Pages.Common.Master.ExportToExcel;
+using CommonDataOut = LordeFen.Core.Business.ClinicalInformationBE.CommonDataOut;
 
 namespace LordeFen.Web.Controllers.Wellness
 {

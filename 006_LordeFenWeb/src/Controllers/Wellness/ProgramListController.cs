@@ -13,7 +13,6 @@ using LordeFen.Core.Framework.DatabaseBE;
 using LordeFen.Infrastructure.Business.Wellness;
 using LordeFen.Portal.Portal.Entity;
 using LordeFen.Web.Pages.Pages.Common;
-using LordeFen.Web.Pages.Pages.Wellness.Program.ProgramList;
 using Serilog;
 using CommonDataOut = LordeFen.Core.Business.ClinicalInformationBE.CommonDataOut;
 

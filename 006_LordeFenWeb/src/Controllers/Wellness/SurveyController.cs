@@ -8,13 +8,12 @@ using Newtonsoft.Json;
 using LordeFen.Core;
 using LordeFen.Core.Business.ClinicalInformationBE;
 using LordeFen.Core.Business.WellnessBE.ProgramBE;
-using LordeFen.Core.Business.WellnessBE.ProgramBE.Survey;
+using static LordeFen.Core.Business.WellnessBE.ProgramBE.Survey;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.DatabaseBE;
 using LordeFen.Infrastructure.Business.Wellness;
 using LordeFen.Portal.Portal.Entity;
 using LordeFen.Web.Pages.Pages.Common;
-using LordeFen.Web.Pages.Pages.Wellness.Program.ProgramList;
 using Serilog;
 using CommonDataOut = LordeFen.Core.Business.ClinicalInformationBE.CommonDataOut;
 

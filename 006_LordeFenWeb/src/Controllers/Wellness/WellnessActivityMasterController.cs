@@ -4,12 +4,9 @@ using LordeFen.Core.Business.ClinicalInformationBE;
 using LordeFen.Core.Business.WellnessBE.ProgramBE;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.DatabaseBE;
-using LordeFen.Core.Resource;
 using LordeFen.Infrastructure.Business.Wellness;
 using LordeFen.Portal.Portal.Entity;
 using LordeFen.Web.Pages.Pages.Common;
-using LordeFen.Web.Pages.Pages.Security;
-using LordeFen.Web.Pages.PageUtility;
 using Newtonsoft.Json;
 using Serilog;
 using Microsoft.AspNetCore.Authorization;
@@ -20,10 +17,10 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Threading.Tasks;
-using LordeFen.Core.Business.ClinicalBE;
 using Microsoft.Azure.Storage.Blob;
 using Microsoft.Azure.Storage;
 using Microsoft.Azure.Storage.Auth;
+using CommonDataOut = LordeFen.Core.Business.ClinicalInformationBE.CommonDataOut;
 
 namespace LordeFen.Web.Controllers.Wellness
 {

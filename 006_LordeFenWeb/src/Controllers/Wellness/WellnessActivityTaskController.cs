@@ -2,26 +2,13 @@ using Asp.Versioning;
 using ITfoxtec.Identity.Saml2.Schemas.Metadata;
 using ITfoxtec.Identity.Saml2.Util;
 using LordeFen.Core;
-using LordeFen.Core.Business.Administration.AdminCommon;
-using LordeFen.Core.Business.Administration.Administrator;
-using LordeFen.Core.Business.Administration.UserManagement;
 using LordeFen.Core.Business.ClinicalInformationBE;
-using LordeFen.Core.Business.ClinicalInformationBE.Questionnaire;
-using LordeFen.Core.Business.Common;
-using LordeFen.Core.Business.EmailBE;
 using LordeFen.Core.Business.WellnessBE.ProgramBE;
-using LordeFen.Core.Compliance;
 using LordeFen.Core.Framework.DatabaseBE;
 using LordeFen.Core.Framework.UtilityBE;
-using LordeFen.Core.Resource;
 using LordeFen.Core.Common;
-using LordeFen.Infrastructure.Business.Administrator;
-using LordeFen.Infrastructure.Business.Administrator.AdminCommon;
 using LordeFen.Infrastructure.Business.ClinicalInformation;
-using LordeFen.Infrastructure.Business.Clinicals;
-using LordeFen.Infrastructure.Business.Common;
 using LordeFen.Infrastructure.Business.Wellness;
-using LordeFen.Infrastructure.Framework.Services;
 using LordeFen.Portal.Portal.Entity;
 using LordeFen.Web.Pages.Pages.Common;
 using Newtonsoft.Json;
@@ -36,6 +23,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Threading.Tasks;
+using CommonDataOut = LordeFen.Core.Business.ClinicalInformationBE.CommonDataOut;
 
 namespace LordeFen.Web.Controllers.Wellness
 {

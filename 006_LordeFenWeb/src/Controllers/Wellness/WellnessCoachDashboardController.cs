@@ -18,6 +18,7 @@ using Microsoft.Extensions.Options;
 using LordeFen.Web.Pages.Pages.Common;
 using Asp.Versioning;
 using Newtonsoft.Json;
+using CommonDataOut = LordeFen.Core.Business.ClinicalInformationBE.CommonDataOut;
 
 namespace LordeFen.Web.Controllers.Wellness
 {

@@ -18,6 +18,7 @@ using Asp.Versioning;
 using LordeFen.Portal.Portal.Entity;
 using LordeFen.Infrastructure.Business.Wellness;
 using LordeFen.Core.Business.WellnessBE.MHIBE;
+using CommonDataOut = LordeFen.Core.Business.ClinicalInformationBE.CommonDataOut;
 
 namespace LordeFen.Web.Controllers.Wellness
 {
