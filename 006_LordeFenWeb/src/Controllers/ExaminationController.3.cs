@@ -6,6 +6,7 @@ using LordeFen.Core.Common;
 using LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA;
 using Serilog;
 using static LordeFen.Core.Common.Common;
+using Examination = LordeFen.Core.Business.ClinicalInformationBE.Examination;
 
 namespace LordeFen.Web.Controllers
 {

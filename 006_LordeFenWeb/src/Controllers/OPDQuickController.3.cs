@@ -15,6 +15,7 @@ using Newtonsoft.Json;
 using System.Data;
 using LordeFen.SessionHelper;
 using CommonDataOut = LordeFen.Core.Business.ClinicalInformationBE.CommonDataOut;
+using Common = LordeFen.Core.Common;
 
 namespace LordeFen.Web.Controllers
 {
