@@ -15,7 +15,6 @@ using LordeFen.Web.Pages.Pages.Common;
 using Serilog;
 using System.IO;
 using System.Threading.Tasks;
-using static LordeFen.Web.Pages.Pages.Common.CommonEnum;
 using CommonDataOut = LordeFen.Core.Business.ClinicalInformationBE.CommonDataOut;
 
 namespace LordeFen.Web.Controllers

@@ -26,7 +26,6 @@ using Serilog;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.Portal.Portal.Entity;
 using LordeFen.Web.Pages.Pages.Common.Master;
-using static LordeFen.Web.Pages.Pages.Common.ClinicalInformation.ExaminationProviderValidation;
 using CommonDataOut = LordeFen.Core.Business.ClinicalInformationBE.CommonDataOut;
 
 namespace LordeFen.Web.Controllers

@@ -19,7 +19,6 @@ using System.ComponentModel.Design;
 using System.Net.Http;
 using System.Net.NetworkInformation;
 using System.Threading.Tasks;
-using static LordeFen.Portal.Portal.Entity.Enumeration;
 
 
 namespace LordeFen.Web.Controllers

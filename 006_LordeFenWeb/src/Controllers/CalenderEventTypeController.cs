@@ -11,7 +11,6 @@ using LordeFen.Core.Framework.DatabaseBE;
 using LordeFen.Infrastructure.Business.Safety.InjuryTypeDA;
 using LordeFen.Portal.Portal.Entity;
 using LordeFen.Web.Pages.Pages.Common;
-using static LordeFen.Core.Framework.DatabaseBE.CommonType;
 
 namespace LordeFen.Web.Controllers
 {

@@ -8,7 +8,6 @@ using LordeFen.Portal;
 using LordeFen.SessionHelper;
 using System.Data;
 using System.Security.Cryptography;
-using static LordeFen.Core.Common.InputSanitizer;
 using Newtonsoft.Json;
 
 namespace LordeFen.Web.Controllers

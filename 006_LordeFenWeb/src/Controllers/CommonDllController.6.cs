@@ -33,9 +33,7 @@ using static Com.CompuMaster.Highcharts.DataSeries;
 using LordeFen.Core.Business.FrontOfficeBE;
 using LordeFen.Core.Components.AlertBE;
 using static LordeFen.Core.Common.Common;
-using static LordeFen.Web.Pages.Pages.Helpers.FrontOfficeControllers.FrontOfficeDBController;
 using LordeFen.Infrastructure.Application.SearchDA;
-using static LordeFen.Core.Common.Constant;
 using Microsoft.AspNetCore.Authorization;
 using CommonDataOut = LordeFen.Core.Business.ClinicalInformationBE.CommonDataOut;
 

@@ -419,7 +419,7 @@ namespace LordeFen.Web.Controllers
                 // =============================
                 // STEP 2 : Call Infrastructure
                 // =============================
-                var db = new Infrastructure.Framework.UtilityDA.CommonUtilityDB(strConnectionString);
+                var db = new LordeFen.Infrastructure.Framework.UtilityDA.CommonUtilityDB(strConnectionString);
 
                 List<Core.Framework.BaseFrameworkBE.GetDashletList> data = await db.GetUserDashlets(request.UserId, request.DashletTypeMasterId);
 
@@ -491,7 +491,7 @@ namespace LordeFen.Web.Controllers
                 // ============================
                 // STEP 2 : Validation
                 // ============================
-                var db = new Infrastructure.Framework.UtilityDA.CommonUtilityDB(strConnectionString);
+                var db = new LordeFen.Infrastructure.Framework.UtilityDA.CommonUtilityDB(strConnectionString);
 
                 var availableDashletList = await db.GetUserDashlets(request.UserId, request.DashletTypeMasterId);
 

@@ -10,7 +10,6 @@ using System.Net.Http.Headers;
 using LordeFen.Core;
 using Microsoft.AspNetCore.Identity;
 using Microsoft.Azure;
-using ErrorHandler = LordeFen.Core.Common.ErrorHandler;
 using LordeFen.Core.Common;
 using System.Security.Cryptography;
 using Microsoft.AspNetCore.Authentication;

@@ -13,7 +13,6 @@ using Serilog;
 using System.Net;
 using System.Net.Http.Headers;
 using static LordeFen.Core.Common.Common;
-using static LordeFen.Portal.Portal.Entity.ValidateDecryptionAttribute;
 using static System.Runtime.InteropServices.JavaScript.JSType;
 
 namespace LordeFen.Web.Controllers

@@ -10,7 +10,6 @@ using LordeFen.Portal.Portal.Entity;
 using LordeFen.Infrastructure.Business.Hrm.EmployeeDA;
 using LordeFen.Web.Pages.Pages.Common;
 using Serilog;
-using static LordeFen.Portal.Portal.Entity.ValidateDecryptionAttribute;
 
 
 namespace LordeFen.Web.Controllers

@@ -13,7 +13,6 @@ using System.Net;
 using Microsoft.AspNetCore.Hosting;
 using System.Net.Http;
 using LordeFen.Core.Common;
-using static LordeFen.Portal.Portal.Entity.ValidateDecryptionAttribute;
 
 namespace LordeFen.Web.Controllers
 {

@@ -15,7 +15,6 @@ using Serilog;
 using System.Data;
 using System.Net.Http.Headers;
 using System.Text;
-using static LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA.CommonExaminationValidation;
 using CommonDataOut = LordeFen.Core.Business.ClinicalInformationBE.CommonDataOut;
 
 namespace LordeFen.Web.Controllers

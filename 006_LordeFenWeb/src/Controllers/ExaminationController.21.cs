@@ -26,7 +26,6 @@ using Microsoft.AspNetCore.Mvc;
 using Asp.Versioning;
 using System.ComponentModel.Design;
 using System.ComponentModel.DataAnnotations;
-using static LordeFen.Core.Business.ExaminationBE.Request.DocumentRequest;
 using System.Threading.RateLimiting;
 using System.Security.Cryptography;
 using System.IO.Compression;

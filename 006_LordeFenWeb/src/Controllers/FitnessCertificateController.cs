@@ -65,9 +65,9 @@ namespace LordeFen.Web.Controllers
         #region FitnessCertificate
         // Each access builds a new data-access object over the per-organisation connection
         // strings. Nothing is cached between calls.
-        public Infrastructure.Business.ClinicalInformation.ExaminationDA.FitnessCertificateDB FitnessCertificateDB
+        public LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA.FitnessCertificateDB FitnessCertificateDB
         {
-            get { return new Infrastructure.Business.ClinicalInformation.ExaminationDA.FitnessCertificateDB(strConnectionString); }
+            get { return new LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA.FitnessCertificateDB(strConnectionString); }
         }
         private Pages.Pages.Common.CommonFunction commonFunction
         {

@@ -18,7 +18,6 @@ using LordeFen.Infrastructure.Helper;
 using LordeFen.Core.Components;
 using Microsoft.AspNetCore.Authorization;
 using Asp.Versioning;
-using static LordeFen.Core.Business.Support.ClaimIntimationBE.IntimationRequest;
 using Microsoft.Azure.Storage.Blob;
 using Microsoft.Azure.Storage;
 using LordeFen.Core.Business.ClinicalInformationBE;

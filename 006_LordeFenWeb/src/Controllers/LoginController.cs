@@ -20,7 +20,6 @@ using LordeFen.Portal.Portal.Entity;
 using LordeFen.SessionHelper;
 using Newtonsoft.Json;
 using System.Security.Cryptography;
-using static LordeFen.Core.Common.WorkflowHelper;
 using Microsoft.AspNetCore.Authorization;
 using System.Net.Http;
 using System.Net.Http.Headers;

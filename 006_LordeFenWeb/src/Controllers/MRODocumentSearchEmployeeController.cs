@@ -43,9 +43,9 @@ namespace LordeFen.Web.Controllers
             }
         }
 
-        private Infrastructure.Business.ClinicalInformation.MRODA.MRODocumentSearchEmployeeDB _MRODSEObj
+        private LordeFen.Infrastructure.Business.ClinicalInformation.MRODA.MRODocumentSearchEmployeeDB _MRODSEObj
         {
-            get { return new Infrastructure.Business.ClinicalInformation.MRODA.MRODocumentSearchEmployeeDB(strConnectionString, _Configuration); }
+            get { return new LordeFen.Infrastructure.Business.ClinicalInformation.MRODA.MRODocumentSearchEmployeeDB(strConnectionString, _Configuration); }
         }
 
         [HttpPost]

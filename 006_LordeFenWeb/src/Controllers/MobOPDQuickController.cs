@@ -21,7 +21,6 @@ using LordeFen.Core.Common;
 using System.Collections.Generic;
 using LordeFen.Core.Business.RevenueCycleManagementBE;
 using Microsoft.AspNetCore.Http;
-using static LordeFen.Core.Business.RevenueCycleManagementBE.BillingTransaction;
 using LordeFen.Portal.Portal.Entity;
 using Microsoft.AspNetCore.Authorization;
 using LordeFen.Infrastructure.Business.RevenueCycleManagement.OrderEntryDA;

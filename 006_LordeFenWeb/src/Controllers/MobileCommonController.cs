@@ -54,11 +54,11 @@ namespace LordeFen.Web.Controllers
             }
         }
 
-        public Infrastructure.Framework.BaseFrameworkDA.Security.SecurityCommonFunctionsDB _SecurityCommonFunctionsDB
+        public LordeFen.Infrastructure.Framework.BaseFrameworkDA.Security.SecurityCommonFunctionsDB _SecurityCommonFunctionsDB
         {
             get
             {
-                return new Infrastructure.Framework.BaseFrameworkDA.Security.SecurityCommonFunctionsDB(strConnectionString, _context);
+                return new LordeFen.Infrastructure.Framework.BaseFrameworkDA.Security.SecurityCommonFunctionsDB(strConnectionString, _context);
             }
         }
         #region Common

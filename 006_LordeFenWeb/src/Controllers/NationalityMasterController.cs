@@ -15,7 +15,6 @@ using LordeFen.Portal.Portal.Entity;
 using LordeFen.Portal.Portal.Service;
 using LordeFen.Web.Pages.Pages;
 using LordeFen.Web.Pages.Pages.Common;
-using static LordeFen.Core.Common.CustomEnum;
 using CommonDataOut = LordeFen.Core.Business.ClinicalInformationBE.CommonDataOut;
 
 namespace LordeFen.Web.Controllers

@@ -18,7 +18,6 @@ using LordeFen.Web.Pages.Pages.Common;
 using LordeFen.Web.Pages.Pages.Safety.Incident.InjuryForm;
 using Serilog;
 using System.Data;
-using static LordeFen.Core.Business.ClinicalInformationBE.FinalOPdReport;
 using static LordeFen.Core.Business.ClinicalInformationBE.OPD;
 using CommonDataOut = LordeFen.Core.Business.ClinicalInformationBE.CommonDataOut;
 

@@ -28,7 +28,6 @@ using System.ComponentModel.DataAnnotations;
 using System.IO;
 using System.Text.Encodings.Web;
 using System.Xml.XPath;
-using static LordeFen.Web.Models.UserProfiles;
 using System.Threading.Tasks;
 using System.Net.Http;
 using System.Collections.Generic;

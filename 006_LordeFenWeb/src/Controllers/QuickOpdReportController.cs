@@ -23,7 +23,6 @@ using LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA;
 using LordeFen.Core.Business.Support.DietPlannerBE;
 using LordeFen.SessionHelper;
 using LordeFen.Infrastructure.Helper;
-using static LordeFen.Web.AppConstant;
 using LordeFen.Web.Pages.Pages.Common;
 
 namespace LordeFen.Web.Controllers

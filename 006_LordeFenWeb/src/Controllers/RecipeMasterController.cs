@@ -17,7 +17,6 @@ using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Business.Support.DietPlannerDA;
 using LordeFen.Portal.Portal.Entity;
 using Serilog;
-using static LordeFen.Web.AppConstant;
 
 namespace LordeFen.Web.Controllers
 {

@@ -23,7 +23,6 @@ using System.Threading.Tasks;
 using LordeFen.Core;
 using LordeFen.Core.Business.FrontOfficeBE;
 using Microsoft.Data.SqlClient;
-using static LordeFen.Core.Common.WebConstants;
 using static LordeFen.Core.Common.Common;
 using LordeFen.SessionHelper;
 using Microsoft.Extensions.Configuration;

@@ -1,4 +1,3 @@
-using Joonasw.AspNetCore.SecurityHeaders;
 using Asp.Versioning;
 using Microsoft.AspNetCore.Antiforgery;
 using Microsoft.AspNetCore.Authorization;

@@ -43,11 +43,11 @@ namespace LordeFen.Web.Controllers
             }
         }
 
-        private Infrastructure.Component.Alert.AlertNotification.AlertNotification AlertNotificationClient
+        private LordeFen.Infrastructure.Component.Alert.AlertNotification.AlertNotification AlertNotificationClient
         {
             get
             {
-                return new Infrastructure.Component.Alert.AlertNotification.AlertNotification(strConnectionString, configuration, appSettings);
+                return new LordeFen.Infrastructure.Component.Alert.AlertNotification.AlertNotification(strConnectionString, configuration, appSettings);
             }
         }
 
@@ -60,11 +60,11 @@ namespace LordeFen.Web.Controllers
 
         }
 
-        private Infrastructure.Component.AlertDA.AlertDB AlertServiceClient
+        private LordeFen.Infrastructure.Component.AlertDA.AlertDB AlertServiceClient
         {
             get
             {
-                return new Infrastructure.Component.AlertDA.AlertDB(strConnectionString);
+                return new LordeFen.Infrastructure.Component.AlertDA.AlertDB(strConnectionString);
             }
         }
 

@@ -34,11 +34,11 @@ namespace LordeFen.Web.Controllers
     public class VitalBulkUpdateController : ControllerBase
     {
         #region Declarations and Objects
-        public Infrastructure.Business.ClinicalInformation.ExaminationDA.ExaminationDB examinationDB
+        public LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA.ExaminationDB examinationDB
         {
             get
             {
-                return new Infrastructure.Business.ClinicalInformation.ExaminationDA.ExaminationDB(strConnectionString, appSettingsProperties);
+                return new LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA.ExaminationDB(strConnectionString, appSettingsProperties);
             }
         }
         private readonly IOptions<ConnectionStrings> strConnectionString;

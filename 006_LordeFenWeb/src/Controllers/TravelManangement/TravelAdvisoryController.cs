@@ -19,7 +19,6 @@ using Microsoft.Data.SqlClient;
 using LordeFen.SessionHelper;
 using Microsoft.Extensions.Configuration;
 using System.Collections.Generic;
-using static LordeFen.Core.Entity.CommandCenter;
 
 namespace LordeFen.Web.Controllers.TravelManangement
 {
