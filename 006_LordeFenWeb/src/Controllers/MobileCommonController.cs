@@ -14,6 +14,7 @@ using LordeFen.Infrastructure.Framework.BaseFrameworkDA;
 using LordeFen.Portal.Portal.Entity;
 using LordeFen.Portal.Portal.Service;
 using Serilog;
+using Configuration = LordeFen.Portal.Portal.Entity.Configuration;
 namespace LordeFen.Web.Controllers
 {
     [ApiController]

@@ -30,7 +30,7 @@ namespace LordeFen.Web.Controllers
         /// </summary>
         private TwoFactorAuthenticationService ActivityServiceClient
         {
-            get { return new TwoFactorAuthenticationService(appSettingsProperties, _strConnectionString, _Configuration, _context); }
+            get { return new TwoFactorAuthenticationService(appSettingsProperties, _strConnectionString, _context, _configuration); }
         }
 
 
