@@ -14,6 +14,7 @@ using Newtonsoft.Json;
 using Serilog;
 using Serilog.Core;
 using Serilog.Events;
+using Xunit;
 
 namespace LordeFen.Tests.Controllers
 {
@@ -63,14 +64,14 @@ namespace LordeFen.Tests.Controllers
 
             var unmapped = ControllersInTheBuild().Distinct()
                 .SelectMany(t => t.GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly))
-                .Where(m => !m.IsSpecialName && !m.IsDefined(typeof(NonActionAttribute)) && !mapped.Contains(m))
-                .Select(m => m.DeclaringType.Name + "." + m.Name);
+                .Where(m => !m.IsSpecialName && !m.IsGenericMethodDefinition && !m.IsDefined(typeof(NonActionAttribute)) && !mapped.Contains(m))
+                .Select(m => m.DeclaringType.Name + "." + m.Name).ToList();
             var clashes = endpoints
                 .GroupBy(e => e.Endpoint.RoutePattern.RawText.ToLowerInvariant() + " " + string.Join(",", e.Endpoint.Metadata.GetMetadata<IHttpMethodMetadata>()?.HttpMethods ?? new List<string>()))
-                .Where(g => g.Count() > 1).Select(g => g.Key);
+                .Where(g => g.Count() > 1).Select(g => g.Key).ToList();
 
-            Assert.Empty(unmapped);
-            Assert.Empty(clashes);
+            Assert.True(unmapped.Count == 0, "Without an endpoint: " + string.Join(", ", unmapped));
+            Assert.True(clashes.Count == 0, "More than one action at: " + string.Join(", ", clashes));
         }
 
         [Fact]
