@@ -27,6 +27,7 @@ using LordeFen.SessionHelper;
 using Asp.Versioning;
 using LordeFen.Portal.Portal.Entity;
 using CommonDataOut = LordeFen.Core.Business.ClinicalInformationBE.CommonDataOut;
+using ConfigurationManager = System.Configuration.ConfigurationManager;
 namespace LordeFen.Web.Controllers
 {
     [ApiController]

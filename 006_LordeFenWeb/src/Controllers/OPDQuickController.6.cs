@@ -20,6 +20,7 @@ using Serilog;
 using System.Configuration;
 using System.Data;
 using CommonDataOut = LordeFen.Core.Business.ClinicalInformationBE.CommonDataOut;
+using ConfigurationManager = System.Configuration.ConfigurationManager;
 namespace LordeFen.Web.Controllers
 {
     public partial class OPDQuickController : ControllerBase
