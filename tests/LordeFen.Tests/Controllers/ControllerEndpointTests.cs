@@ -67,7 +67,7 @@ namespace LordeFen.Tests.Controllers
                 .Where(m => !m.IsSpecialName && !m.IsGenericMethodDefinition && !m.IsDefined(typeof(NonActionAttribute)) && !mapped.Contains(m))
                 .Select(m => m.DeclaringType.Name + "." + m.Name).ToList();
             var clashes = endpoints
-                .GroupBy(e => e.Endpoint.RoutePattern.RawText.ToLowerInvariant() + " " + string.Join(",", e.Endpoint.Metadata.GetMetadata<IHttpMethodMetadata>()?.HttpMethods ?? new List<string>()))
+                .GroupBy(e => (e.Endpoint.RoutePattern.RawText + " " + string.Join("/", e.Endpoint.RoutePattern.RequiredValues.Values)).ToLowerInvariant() + " " + string.Join(",", e.Endpoint.Metadata.GetMetadata<IHttpMethodMetadata>()?.HttpMethods ?? new List<string>()))
                 .Where(g => g.Count() > 1).Select(g => g.Key).ToList();
 
             Assert.True(unmapped.Count == 0, "Without an endpoint: " + string.Join(", ", unmapped));
