@@ -16,6 +16,7 @@ using System.Data;
 using System.Net;
 using Microsoft.Extensions.Configuration;
 using Newtonsoft.Json;
+using SetupMaster = LordeFen.Core.Application.MasterBE.SetupMaster;
 
 namespace LordeFen.Web.Controllers
 {

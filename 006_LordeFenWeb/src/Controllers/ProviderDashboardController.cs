@@ -34,6 +34,7 @@ using System.Collections.Generic;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Serilog;
+using SectorList = LordeFen.Core.Business.Support.HealthCheckupBE.SectorList;
 
 namespace LordeFen.Web.Controllers
 {

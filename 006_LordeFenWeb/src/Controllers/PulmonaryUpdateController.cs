@@ -22,6 +22,7 @@ using LordeFen.Infrastructure.Application.UploadFileDA;
 using LordeFen.SessionHelper;
 using Asp.Versioning;
 using Newtonsoft.Json;
+using ImportExaminationDB = LordeFen.Infrastructure.Application.UploadFileDA.ImportExaminationDB;
 
 namespace LordeFen.Web.Controllers
 {
