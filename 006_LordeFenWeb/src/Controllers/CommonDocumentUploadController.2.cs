@@ -20,6 +20,7 @@ using System.Data;
 using Microsoft.Extensions.Options;
 using LordeFen.SessionHelper;
 using Microsoft.Data.SqlClient;
+using HiraBE = LordeFen.Core.Business.Safety.HiraBE;
 
 namespace LordeFen.Web.Controllers
 {
@@ -83,7 +84,7 @@ namespace LordeFen.Web.Controllers
                 {
                     ContentLength += file[i].Length;
                 }
-                if (ContentLength > Convert.ToInt64(this.ContentLength) && letter != "importdocument")
+                if (ContentLength > Convert.ToInt64(CommonDocumentUploadController.ContentLength) && letter != "importdocument")
                 {
                     StatusCode = 413;
                 }
@@ -571,7 +572,7 @@ namespace LordeFen.Web.Controllers
                             if (StatusCode == 200)
                             {
                                 await AzureStorageProvider.UploadFile(file[i], filePath);
-                                clConnObj.ExecuteNonQuerySQL("[sSafety].[pInitialProblemDescriptionFileAdd]", clConnObj.GetSqlParam("@rProblemDescriptionId", SqlDbType.BigInt, _IdVal.ToString()), clConnObj.GetSqlParam("@rFileName", SqlDbType.VarChar, fileName1), clConnObj.GetSqlParam("@rTypeId", SqlDbType.Int, 3), clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, OrgId.ToString()), clConnObj.GetSqlParam("@rStoreLocationId", SqlDbType.Int, StoreLocationId), clConnObj.GetSqlParam("@rCreatedUserId", SqlDbType.BigInt, UserId), clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.Bit, IsObsolete));
+                                clConnObj.ExecuteNonQuerySQL("[sSafety].[pInitialProblemDescriptionFileAdd]", clConnObj.GetSqlParam("@rProblemDescriptionId", SqlDbType.BigInt, _IdVal.ToString()), clConnObj.GetSqlParam("@rFileName", SqlDbType.VarChar, fileName1), clConnObj.GetSqlParam("@rTypeId", SqlDbType.Int, 3), clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, OrgId.ToString()), clConnObj.GetSqlParam("@rStoreLocationId", SqlDbType.Int, StoreLocationId), clConnObj.GetSqlParam("@rCreatedUserId", SqlDbType.BigInt, UserId), clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.Bit, IsObsolete.ToString()));
                             }
                             else
                             {
