@@ -23,6 +23,7 @@ using System.Threading.Tasks;
 using System.IO;
 using LordeFen.SessionHelper;
 using CommonDataOut = LordeFen.Core.Business.ClinicalInformationBE.CommonDataOut;
+using LordeFen.Infrastructure.Component.Alert.AlertNotification;
 
 namespace LordeFen.Web.Controllers
 {

@@ -20,6 +20,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Threading.Tasks;
 using LordeFen.Core.Business.FrontOfficeBE;
+using LordeFen.Report.Datasets.Support.Checklist;
 
 namespace LordeFen.Web.Controllers
 {

@@ -36,6 +36,7 @@ using static LordeFen.Core.Common.Common;
 using LordeFen.Infrastructure.Application.SearchDA;
 using Microsoft.AspNetCore.Authorization;
 using CommonDataOut = LordeFen.Core.Business.ClinicalInformationBE.CommonDataOut;
+using LordeFen.Infrastructure.Component.Alert.AlertNotification;
 
 namespace LordeFen.Web.Controllers
 {

@@ -13,6 +13,7 @@ using LordeFen.Infrastructure.Framework.BiDA;
 using ClosedXML.Excel;
 using LordeFen.Web.Hubs;
 using Microsoft.AspNetCore.SignalR;
+using LordeFen.Infrastructure.Component.Alert.AlertNotification;
 
 
 namespace LordeFen.Web.Controllers

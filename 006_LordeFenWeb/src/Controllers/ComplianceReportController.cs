@@ -30,6 +30,7 @@ using LordeFen.Core.Business.ClinicalInformationBE;
 using LordeFen.Core.Business.AdministrationBE;
 using ReportDataset = LordeFen.Report.Datasets;
 using CommonDataOut = LordeFen.Core.Business.ClinicalInformationBE.CommonDataOut;
+using LordeFen.Report.Datasets.Safety.Incident;
 
 namespace LordeFen.Web.Controllers
 {

@@ -30,6 +30,7 @@ using System.Text.Json;
 using System.Threading.Tasks;
 using LordeFen.Portal.Portal.Entity;
 using CommonDataOut = LordeFen.Core.Business.ClinicalInformationBE.CommonDataOut;
+using LordeFen.Infrastructure.Component.Alert.AlertNotification;
 
 namespace LordeFen.Web.Controllers
 {

@@ -28,6 +28,7 @@ using Asp.Versioning;
 using LordeFen.Portal.Portal.Entity;
 using CommonDataOut = LordeFen.Core.Business.ClinicalInformationBE.CommonDataOut;
 using ConfigurationManager = System.Configuration.ConfigurationManager;
+using LordeFen.Infrastructure.Component.Alert.AlertNotification;
 namespace LordeFen.Web.Controllers
 {
     [ApiController]

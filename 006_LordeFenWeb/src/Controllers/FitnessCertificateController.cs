@@ -24,6 +24,7 @@ using LordeFen.Infrastructure.Helper;
 using LordeFen.Web.Pages.Pages.Common;
 using LordeFen.Core.Business.Hrm.EmployeeBE;
 using System.Data;
+using LordeFen.Infrastructure.Component.Alert.AlertNotification;
 #endregion
 
 namespace LordeFen.Web.Controllers

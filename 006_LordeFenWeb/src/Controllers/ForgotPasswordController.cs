@@ -10,6 +10,7 @@ using Serilog;
 using System;
 using System.IO;
 using System.Threading.Tasks;
+using LordeFen.Infrastructure.Component.Alert.AlertNotification;
 #endregion
 
 namespace LordeFen.Web.Controllers

@@ -24,6 +24,7 @@ using LordeFen.Core.Business.ClinicalInformationBE;
 using Microsoft.Data.SqlClient;
 using LordeFen.SessionHelper;
 using CommonDataOut = LordeFen.Core.Business.ClinicalInformationBE.CommonDataOut;
+using LordeFen.Infrastructure.Component.Alert.AlertNotification;
 
 namespace LordeFen.Web.Controllers
 {

@@ -18,6 +18,7 @@ using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Core.Components.AlertBE;
 using LordeFen.Core.Business.Safety.InitialIncidentReportBE;
 using System.Data;
+using LordeFen.Infrastructure.Component.Alert.AlertNotification;
 
 namespace LordeFen.Web.Controllers
 {

@@ -31,6 +31,7 @@ using System.Xml.Linq;
 using SessionHelper = LordeFen.SessionHelper;
 using Microsoft.Extensions.Configuration;
 using CommonDataOut = LordeFen.Core.Business.ClinicalInformationBE.CommonDataOut;
+using LordeFen.Infrastructure.Component.Alert.AlertNotification;
 
 namespace LordeFen.Web.Controllers
 {

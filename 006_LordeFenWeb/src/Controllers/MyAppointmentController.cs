@@ -21,6 +21,7 @@ using LordeFen.Core.Business.Support.HealthCheckupBE;
 using LordeFen.Infrastructure.Framework.HealthCheckupDA;
 using System.Threading.Tasks;
 using Serilog;
+using LordeFen.Infrastructure.Component.Alert.AlertNotification;
 
 namespace LordeFen.Web.Controllers
 {

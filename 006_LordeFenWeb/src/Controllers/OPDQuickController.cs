@@ -27,6 +27,7 @@ using LordeFen.Web.Pages.Pages.Safety.Incident.InjuryForm;
 using LordeFen.Infrastructure.Business.RevenueCycleManagement.OrderEntryDA;
 using LordeFen.Core.Business.RevenueCycleManagementBE;
 using CommonDataOut = LordeFen.Core.Business.ClinicalInformationBE.CommonDataOut;
+using LordeFen.Infrastructure.Component.Alert.AlertNotification;
 
 namespace LordeFen.Web.Controllers
 {

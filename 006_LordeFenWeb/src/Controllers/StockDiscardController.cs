@@ -20,6 +20,7 @@ using Microsoft.AspNetCore.Authorization;
 using LordeFen.Portal.Portal.Entity;
 using LordeFen.Web.Pages.Pages.Common;
 using LordeFen.Core;
+using LordeFen.Report.Datasets.MaterialManagement.Procurement;
  
 namespace LordeFen.Web.Controllers
 {

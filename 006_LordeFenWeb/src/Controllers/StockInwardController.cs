@@ -38,6 +38,7 @@ using LordeFen.Portal.Portal.Entity;
 using System.Globalization;
 using static LordeFen.Core.Business.ClinicalInformationBE.FreezeEmployeeList;
 using CommonDataOut = LordeFen.Core.Business.ClinicalInformationBE.CommonDataOut;
+using LordeFen.Report.Datasets.MaterialManagement.Procurement;
 
 namespace LordeFen.Web.Controllers
 {

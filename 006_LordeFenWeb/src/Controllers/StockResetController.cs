@@ -30,6 +30,7 @@ using System.Threading.Tasks;
 using System.Web;
 using System.Xml.Linq;
 using LordeFen.Core.Application.MasterBE;
+using LordeFen.Report.Datasets.MaterialManagement.Procurement;
 #endregion
 namespace LordeFen.Web.Controllers
 {

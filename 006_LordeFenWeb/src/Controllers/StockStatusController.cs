@@ -30,6 +30,7 @@ using System.Linq;
 using CommonDataOut = LordeFen.Core.Business.ClinicalInformationBE.CommonDataOut;
 using StockInwardRequestList = LordeFen.Core.Business.ClinicalInformationBE.FreezeEmployeeList.StockInwardRequestList;
 using StockInwardQueryString = LordeFen.Core.Business.Hrm.EmployeeBE.StockInwardentity.StockInwardQueryString;
+using LordeFen.Infrastructure.Component.Alert.AlertNotification;
 
 namespace LordeFen.Web.Controllers
 {

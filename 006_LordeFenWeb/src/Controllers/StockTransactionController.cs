@@ -24,6 +24,7 @@ using Serilog;
 using System.Collections.Generic;
 using System.Linq;
 using ReportOrientation = LordeFen.Core.Framework.BaseFrameworkBE.ReportOrientation;
+using LordeFen.Report.Datasets.MaterialManagement.Procurement;
 namespace LordeFen.Web.Controllers;
 [ApiController]
 [ApiVersion("1.0")]

@@ -26,6 +26,7 @@ using System.Net.Http.Headers;
 using System.Threading.Tasks;
 using static LordeFen.Web.Pages.Pages.Common.Master.ExportToExcel.ExportToExcelCommon;
 using CommonDataOut = LordeFen.Core.Business.ClinicalInformationBE.CommonDataOut;
+using LordeFen.Report.Datasets.MaterialManagement.Procurement;
 
 namespace LordeFen.Web.Controllers
 {

@@ -33,6 +33,7 @@ using System.Reflection;
 using System.Threading.Tasks;
 using System.Transactions;
 using CommonDataOut = LordeFen.Core.Business.ClinicalInformationBE.CommonDataOut;
+using LordeFen.Infrastructure.Component.Alert.AlertNotification;
 
 namespace LordeFen.Web.Controllers
 {
