@@ -118,7 +118,7 @@ namespace LordeFen.Web.Controllers
                 if (jsonResult.Id > 0 && jsonResult.IsObsolete)
                 {
                     //Check whether the group is referred in any transaction or not
-                    isobs = await commonFunction.IsReferedInTransaction(jsonResult.Id, TableEnum.CheckItemGroupMaster, true);
+                    isobs = await commonFunction.IsReferedInTransaction(jsonResult.Id, TableEnum.sSupport_tCheckItemGroupMaster, true);
                     if (isobs)
                     {
                         return new CommonDataOut

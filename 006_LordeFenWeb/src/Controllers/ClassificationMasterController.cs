@@ -95,7 +95,7 @@ namespace LordeFen.Web.Controllers
                 bool IsReferred = false;
                 if (ClassificationMaster.Id > 0 && ClassificationMaster.IsObsolete)
                 {
-                    IsReferred = await CommonFunction.IsReferedInTransaction(ClassificationMaster.Id, TableEnum.safClassificationMaster, true);
+                    IsReferred = await CommonFunction.IsReferedInTransaction(ClassificationMaster.Id, TableEnum.sSafety_tHiraClassificationsMaster, true);
                     if (IsReferred)
                     {
                         return new CommonDataOut { Data = Common.EncryptAPIData_unicode(Newtonsoft.Json.JsonConvert.SerializeObject(-104)), StatusCode = -104, StatusMessage = "Record referred cannot be InActive" };

@@ -27,6 +27,7 @@ using LordeFen.Web.Pages.Pages.Common.Master.ExportToExcel;
 using Serilog;
 using LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA;
 using CommonDataOut = LordeFen.Core.Business.ClinicalInformationBE.CommonDataOut;
+using Examination = LordeFen.Core.Business.ClinicalInformationBE.OccupationalBE.Examination;
 
 namespace LordeFen.Web.Controllers
 {

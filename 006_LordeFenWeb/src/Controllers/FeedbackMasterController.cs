@@ -128,7 +128,7 @@ namespace LordeFen.Web.Controllers
                 {
                     if (FeedbackMaster.IsObsolete)
                     {
-                        isReferedInTransaction = await commonFunction.IsReferedInTransaction(FeedbackMaster.Id, Core.Framework.DatabaseBE.TableEnum.FBTM1, true);
+                        isReferedInTransaction = await commonFunction.IsReferedInTransaction(FeedbackMaster.Id, Core.Framework.DatabaseBE.TableEnum.sSupport_tFeedbackMaster, true);
                         if (isReferedInTransaction)
                         {
                             return new CommonDataOut

@@ -87,7 +87,7 @@ namespace LordeFen.Web.Controllers
 
                 if (GroupEmployeeMasterObj.Id > 0 && GroupEmployeeMasterObj.IsObsolete == true)
                 {
-                    Reff = await CommonFunction.IsReferedInTransaction(GroupEmployeeMasterObj.Id, Core.Framework.DatabaseBE.TableEnum.M_GroupEmployeeMaster, true);
+                    Reff = await CommonFunction.IsReferedInTransaction(GroupEmployeeMasterObj.Id, Core.Framework.DatabaseBE.TableEnum.sSupport_tGroupEmployeeMaster, true);
                     if (Reff)
                     {
                         return new CommonDataOut

@@ -151,7 +151,7 @@ namespace LordeFen.Web.Controllers
                 //Check isReferedInTransaction If StatusObsolete is true
                 if (HealthPackageTypeMaster.Id > 0 && HealthPackageTypeMaster.IsObsolete)
                 {
-                    status = await commonFunction.IsReferedInTransaction(HealthPackageTypeMaster.Id, TableEnum.t_htlth_package_type, true);
+                    status = await commonFunction.IsReferedInTransaction(HealthPackageTypeMaster.Id, TableEnum.sSupport_tHealthPackageTypeMaster, true);
                     if (status)
                     {
                         dataOut = new CommonDataOut

@@ -141,7 +141,7 @@ namespace LordeFen.Web.Controllers
                 bool isRecordReferred = false;
                 if (IncidentSubTypeMaster.Id > 0 && IncidentSubTypeMaster.IsObsolete == true)
                 {
-                    isRecordReferred = await CommonFunction.IsReferedInTransaction(IncidentSubTypeMaster.Id, TableEnum.EP_IncidentSubTypeMaster, true);
+                    isRecordReferred = await CommonFunction.IsReferedInTransaction(IncidentSubTypeMaster.Id, TableEnum.sSafety_tIncidentSubTypeMaster, true);
 
                     if (isRecordReferred)
                     {
@@ -170,7 +170,7 @@ namespace LordeFen.Web.Controllers
                     var body = await sr.ReadToEndAsync();
                     IncidentSubTypeMaster _IncidentSubTypeMaster = JsonConvert.DeserializeObject<IncidentSubTypeMaster>(body.ToString());
 
-                    bool isRecordReferred = await CommonFunction.IsReferedInTransaction(_IncidentSubTypeMaster.Id, TableEnum.EP_IncidentSubTypeMaster, true);
+                    bool isRecordReferred = await CommonFunction.IsReferedInTransaction(_IncidentSubTypeMaster.Id, TableEnum.sSafety_tIncidentSubTypeMaster, true);
 
                     if (!isRecordReferred)
                     {

@@ -187,7 +187,7 @@ namespace LordeFen.Web.Controllers
         {
             bool isRefference = false;
             CommonUtility commonUtilityObj = new CommonUtility();
-            commonUtilityObj.TableEnumValue = Core.Framework.DatabaseBE.TableEnum.mstDietMeal;
+            commonUtilityObj.TableEnumValue = Core.Framework.DatabaseBE.TableEnum.sSupport_tMealMaster;
             commonUtilityObj.IsScreenNameReturn = true;
             commonUtilityObj.OrgId = (int)MealMasterString.OrgId;
             commonUtilityObj.TableRowId = Convert.ToInt32(MealMasterString.Id);

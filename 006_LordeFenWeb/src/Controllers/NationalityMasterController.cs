@@ -134,7 +134,7 @@ namespace LordeFen.Web.Controllers
                     if (NationalityMaster.IsObsolete)
                     {
                         // to check same record already present in transaction table ot not 
-                        IsReferred = await CommonFunction.IsReferedInTransaction(NationalityMaster.Id, TableEnum.HrmNationalityMaster, true);
+                        IsReferred = await CommonFunction.IsReferedInTransaction(NationalityMaster.Id, TableEnum.sHrm_tNationalityMaster, true);
                         if (IsReferred)
                         {
                             return new CommonDataOut

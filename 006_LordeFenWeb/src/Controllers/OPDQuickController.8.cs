@@ -30,7 +30,6 @@ using LordeFen.Infrastructure;
 using ConfigurationManager = System.Configuration.ConfigurationManager;
 using MimeTypes = System.Net.Mime.MediaTypeNames;
 using System.Configuration;
-using ConfigurationManager = System.Configuration.ConfigurationManager;
 
 
 namespace LordeFen.Web.Controllers

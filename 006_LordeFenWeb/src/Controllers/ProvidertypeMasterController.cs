@@ -138,7 +138,7 @@ namespace LordeFen.Web.Controllers
                 var isReferedInTransaction = false;
                 if (ProvidertypeMaster.Id > 0 && ProvidertypeMaster.IsObsolete == true)
                 {
-                    isReferedInTransaction = await commonFunction.IsReferedInTransaction(ProvidertypeMaster.Id, TableEnum.ProvidertypeMaster, true);
+                    isReferedInTransaction = await commonFunction.IsReferedInTransaction(ProvidertypeMaster.Id, TableEnum.sSupport_tProviderTypeMaster, true);
 
                     if (isReferedInTransaction == true)
                     {

@@ -23,6 +23,7 @@ using LordeFen.SessionHelper;
 using Asp.Versioning;
 using Newtonsoft.Json;
 using ImportExaminationDB = LordeFen.Infrastructure.Application.UploadFileDA.ImportExaminationDB;
+using Examination = LordeFen.Core.Business.ClinicalInformationBE.OccupationalBE.Examination;
 
 namespace LordeFen.Web.Controllers
 {

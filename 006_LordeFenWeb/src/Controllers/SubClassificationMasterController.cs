@@ -138,7 +138,7 @@ namespace LordeFen.Web.Controllers
                 isReferred = false;
                 if (SubClassificationMaster.Id > 0 && SubClassificationMaster.IsObsolete == true)
                 {
-                    isReferred = await CommonFunction.IsReferedInTransaction(SubClassificationMaster.Id, TableEnum.SubclassificationTran, true);
+                    isReferred = await CommonFunction.IsReferedInTransaction(SubClassificationMaster.Id, TableEnum.sSafety_tHiraSubClassificationsMaster, true);
                 }
                 if (isReferred)
                 {

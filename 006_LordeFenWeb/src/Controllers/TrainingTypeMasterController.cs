@@ -148,7 +148,7 @@ namespace LordeFen.Web.Controllers
                 {
                     if (TrainingTypeMaster.IsObsolete)
                     {
-                        IsReferred = await CommonFunction.IsReferedInTransaction(TrainingTypeMaster.Id, TableEnum.trTrainingType, true);
+                        IsReferred = await CommonFunction.IsReferedInTransaction(TrainingTypeMaster.Id, TableEnum.sHrm_tTrainingTypeMaster, true);
                         if (IsReferred)
                         {
                             return new CommonDataOut

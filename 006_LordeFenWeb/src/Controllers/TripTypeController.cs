@@ -139,7 +139,7 @@ namespace LordeFen.Web.Controllers
                 {
                     if (TripType.IsObsolete)
                     {
-                        IsReferred = await commonFunction.IsReferedInTransaction(TripType.Id, TableEnum.trTripType, true);
+                        IsReferred = await commonFunction.IsReferedInTransaction(TripType.Id, TableEnum.sSupport_tTripType, true);
                         if (IsReferred)
                         {
                             return new CommonDataOut

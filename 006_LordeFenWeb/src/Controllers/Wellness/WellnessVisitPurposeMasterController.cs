@@ -129,7 +129,7 @@ namespace LordeFen.Web.Controllers.Wellness
                 // updates that keep it active go straight to save.
                 if (_WellnessVisitPurposeMaster.Id > 0 && _WellnessVisitPurposeMaster.IsObsolete)
                 {
-                    bool result = await CommonFunction.IsReferedInTransaction(_WellnessVisitPurposeMaster.Id, TableEnum.WellnessVisitPurposeMaster, true);
+                    bool result = await CommonFunction.IsReferedInTransaction(_WellnessVisitPurposeMaster.Id, TableEnum.sWellness_tWellnessVisitPurposeMaster, true);
 
                     ReferedExists = result;
                     if (ReferedExists)
