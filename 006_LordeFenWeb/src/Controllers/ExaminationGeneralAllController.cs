@@ -74,7 +74,7 @@ namespace LordeFen.Web.Controllers
                 GeneralTemplateExamination generalTemplateExaminationIn = new GeneralTemplateExamination();
                 GeneralTemplateExaminationDB generalTemplateExaminationDB = new GeneralTemplateExaminationDB(strConnectionString);
                 generalTemplateExaminationIn.GeneralTemplateId = serviceId;
-                generalTemplateExaminationIn.SourceTypeId = Convert.ToInt32(SourceTypeMasterEnums.Examination);
+                generalTemplateExaminationIn.SourceTypeId = Convert.ToInt32(SourceTypeMasterEnums.sExamination_tExamination);
                 generalTemplateExaminationIn.SourceId = examinationId;
                 generalTemplateExaminationIn.Age = 0;
                 generalTemplateExaminationIn.GenderId = 0;
