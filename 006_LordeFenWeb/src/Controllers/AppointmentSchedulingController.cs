@@ -53,7 +53,7 @@ namespace LordeFen.Web.Controllers
                     appointmentSearch = JsonConvert.DeserializeObject<Core.Business.FrontOfficeBE.AppointmentSchedulingNew>(requestBody.ToString());
                     appointmentSearch.OrgId = SessionHelper.SecuritySession.UserProfile.OrgId;
                     appointmentSearch.StoreLocationId = SessionHelper.SecuritySession.UserProfile.StoreLocationId;
-                    if (Convert.ToBoolean(Infrastructure.Helper.ConfigurationHelper.GetUserConfigurationValue("Hrm.IsFilterEmployeeSubLocationWise")))
+                    if (Convert.ToBoolean(LordeFen.Infrastructure.Helper.ConfigurationHelper.GetUserConfigurationValue("Hrm.IsFilterEmployeeSubLocationWise")))
                     {
                         appointmentSearch.EmployeeStoreLocationId = SessionHelper.SecuritySession.UserProfile.StoreLocationId;
                     }
@@ -144,7 +144,7 @@ namespace LordeFen.Web.Controllers
                         Core.Business.FrontOfficeBE.CommonIDTitle<long, string> dep = new Core.Business.FrontOfficeBE.CommonIDTitle<long, string>();
                         if (detail.EmployeeId <= 0)
                         {
-                            if((requestData.MainTypeId != 0) && ((requestData.MainTypeId == 8) || (requestData.MainTypeId == 7)) && Convert.ToBoolean(Infrastructure.Helper.ConfigurationHelper.GetUserConfigurationValue("sHrm.IsShowDependent")))
+                            if((requestData.MainTypeId != 0) && ((requestData.MainTypeId == 8) || (requestData.MainTypeId == 7)) && Convert.ToBoolean(LordeFen.Infrastructure.Helper.ConfigurationHelper.GetUserConfigurationValue("sHrm.IsShowDependent")))
                             {
                                 
                             }
@@ -158,7 +158,7 @@ namespace LordeFen.Web.Controllers
                                 {
                                     continue;
                                 }
-                                if ((long.Parse(requestData.Id.ToString()) <= 0) || Convert.ToBoolean(Infrastructure.Helper.ConfigurationHelper.GetUserConfigurationValue("sHrm.IsShowDependent")))
+                                if ((long.Parse(requestData.Id.ToString()) <= 0) || Convert.ToBoolean(LordeFen.Infrastructure.Helper.ConfigurationHelper.GetUserConfigurationValue("sHrm.IsShowDependent")))
                                 {
                                     continue;
                                 }
@@ -226,7 +226,7 @@ namespace LordeFen.Web.Controllers
                 List<Core.Business.FrontOfficeBE.CommonIDTitle<string, string>> keyValues = data.Select(x => new Core.Business.FrontOfficeBE.CommonIDTitle<string, string>
                 {
                     Id = x,
-                    Title = Infrastructure.Helper.ConfigurationHelper.GetUserConfigurationValue(x)
+                    Title = LordeFen.Infrastructure.Helper.ConfigurationHelper.GetUserConfigurationValue(x)
                 }).ToList();
                 return new CommonDataOut { Data = Common.EncryptAPIData_unicode(JsonConvert.SerializeObject(keyValues)), StatusCode = 1, StatusMessage = "Success" };
             }
@@ -275,7 +275,7 @@ namespace LordeFen.Web.Controllers
                     appointmentSearch = JsonConvert.DeserializeObject<Core.Business.FrontOfficeBE.AppointmentScheduling>(requestBody.ToString());
                     appointmentSearch.OrgId = SessionHelper.SecuritySession.UserProfile.OrgId;
                     appointmentSearch.StoreLocationId = SessionHelper.SecuritySession.UserProfile.StoreLocationId;
-                    if (Convert.ToBoolean(Infrastructure.Helper.ConfigurationHelper.GetUserConfigurationValue("Hrm.IsFilterEmployeeSubLocationWise")))
+                    if (Convert.ToBoolean(LordeFen.Infrastructure.Helper.ConfigurationHelper.GetUserConfigurationValue("Hrm.IsFilterEmployeeSubLocationWise")))
                     {
                         appointmentSearch.EmployeeStoreLocationId = SessionHelper.SecuritySession.UserProfile.StoreLocationId;
                     }

@@ -55,7 +55,7 @@ namespace LordeFen.Web.Controllers
             {
                 IEnumerable<string> str;
                 IAppCache cachingService = new CachingService();
-                if (Convert.ToBoolean(Infrastructure.Helper.ConfigurationHelper.GetUserConfigurationValue("Security.IsAllowLoginWithMultiRole")) == false &&
+                if (Convert.ToBoolean(LordeFen.Infrastructure.Helper.ConfigurationHelper.GetUserConfigurationValue("Security.IsAllowLoginWithMultiRole")) == false &&
                 SecuritySession.UserProfile.UserPermission.ToString() == "N")
                 {
                     str = await cachingService.GetOrAddAsync($"GetPagelistForSuggestionRoleWiseNg_{SecuritySession.UserProfile.RoleId}", async () =>
@@ -295,7 +295,7 @@ namespace LordeFen.Web.Controllers
             {
                 if (!Startup.AllowMoreSessions && SecuritySession.UserProfile != null)
                 {
-                    LordeFen.Infrastructure.Framework.BaseFrameworkDA.Security.SecurityCommonFunctionsDB objSec = new Infrastructure.Framework.BaseFrameworkDA.Security.SecurityCommonFunctionsDB(_strConnectionString, _httpContextAccessor);
+                    LordeFen.Infrastructure.Framework.BaseFrameworkDA.Security.SecurityCommonFunctionsDB objSec = new LordeFen.Infrastructure.Framework.BaseFrameworkDA.Security.SecurityCommonFunctionsDB(_strConnectionString, _httpContextAccessor);
                     var objResult = await objSec.GetLoggedInUser(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.StoreLocationId);
                     if (objResult.SessionId != null && !objResult.SessionId.ToString().Equals(_httpContextAccessor.HttpContext.Session.GetString("SessionID")))
                     {

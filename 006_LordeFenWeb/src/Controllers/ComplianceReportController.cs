@@ -325,7 +325,7 @@ namespace LordeFen.Web.Controllers
                 // The shared helper turns the assembled definition into the report output for this
                 // format group.
                 string Result = await commonFunction.GetReportDetail(reportDetailData, Report);
-                await Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, 1106, "View Report", 0,"View Report", 3, 2023);
+                await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, 1106, "View Report", 0,"View Report", 3, 2023);
                 // StatusCode 1 marks success. The serialized result is encrypted before it is
                 // returned.
                 var returnResult = new CommonDataOut { Data = Common.EncryptAPIData_unicode(JsonConvert.SerializeObject(Result)), StatusCode = 1, StatusMessage = "Success" };

@@ -69,7 +69,7 @@ namespace LordeFen.Web.Controllers
 
                 ReportDetail ReportDetailData = new ReportDetail();
                 await GetShowActivityCertificate(ReportDetailData, ExaminationId);
-                var ReportStatus = Convert.ToBoolean(Infrastructure.Helper.ConfigurationHelper.GetUserConfigurationValue("sCommon.IsShowReportInPDF"));
+                var ReportStatus = Convert.ToBoolean(LordeFen.Infrastructure.Helper.ConfigurationHelper.GetUserConfigurationValue("sCommon.IsShowReportInPDF"));
                 if (ReportStatus)
                 {
                     ReportDetailData.ViewMode = "PDF";

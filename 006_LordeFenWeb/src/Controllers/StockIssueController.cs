@@ -319,7 +319,7 @@ namespace LordeFen.Web.Controllers
                     jObject = JsonConvert.DeserializeObject<StockStatus>(json);
                 }
 
-                var _StockEnquiryDB = new Infrastructure.Business.MaterialManagement.ProcurementDA.StockEnquiryDB(strConnectionString);
+                var _StockEnquiryDB = new LordeFen.Infrastructure.Business.MaterialManagement.ProcurementDA.StockEnquiryDB(strConnectionString);
                 var dsChanged = await _StockEnquiryDB.GetStockStatusSearchData(SecuritySession.UserProfile.OrgId, jObject);
 
 

@@ -157,7 +157,7 @@ namespace LordeFen.Web.Controllers
                         else
                         {
                             if (requestData.MainTypeId != 0 && (requestData.MainTypeId == 8 || requestData.MainTypeId == 7)
-                                 && Convert.ToBoolean(Infrastructure.Helper.ConfigurationHelper.GetUserConfigurationValue("sHrm.IsShowDependent")))
+                                 && Convert.ToBoolean(LordeFen.Infrastructure.Helper.ConfigurationHelper.GetUserConfigurationValue("sHrm.IsShowDependent")))
                             {
                                 relation.Title = item.Name;
                                 relation.Id = item.Id;
@@ -167,7 +167,7 @@ namespace LordeFen.Web.Controllers
                             {
                                 if (!string.IsNullOrEmpty(requestData.Id.ToString()))
                                 {
-                                    if ((Convert.ToInt64(requestData.Id.ToString()) > 0) && !(Convert.ToBoolean(Infrastructure.Helper.ConfigurationHelper.GetUserConfigurationValue("sHrm.IsShowDependent"))))
+                                    if ((Convert.ToInt64(requestData.Id.ToString()) > 0) && !(Convert.ToBoolean(LordeFen.Infrastructure.Helper.ConfigurationHelper.GetUserConfigurationValue("sHrm.IsShowDependent"))))
                                     {
                                         if (((requestData.DependentId.ToString() == item.Id.ToString())))
                                         {
@@ -277,7 +277,7 @@ namespace LordeFen.Web.Controllers
 
                 this.GetReportDetail(reportDetailData, stockissuereturn);
 
-                var isShowReportInPDF = Convert.ToBoolean(Infrastructure.Helper.ConfigurationHelper.GetUserConfigurationValue("sCommon.IsShowReportInPDF"));
+                var isShowReportInPDF = Convert.ToBoolean(LordeFen.Infrastructure.Helper.ConfigurationHelper.GetUserConfigurationValue("sCommon.IsShowReportInPDF"));
 
                 if (isShowReportInPDF)
                 {
