@@ -264,7 +264,7 @@ namespace LordeFen.Web.Controllers
                 bool value = false;
                 if (CalenderEventMasterObj.Id > 0 && CalenderEventMasterObj.IsObsolete == true)
                 {
-                    value = await CommonFunction.IsReferedInTransaction(CalenderEventMasterObj.Id, TableEnum.CalenderEvent, true);
+                    value = await CommonFunction.IsReferedInTransaction(CalenderEventMasterObj.Id, TableEnum.sSupport_tCalenderEventMaster, true);
                     if (value == true)
                     {
                         return new CommonDataOut

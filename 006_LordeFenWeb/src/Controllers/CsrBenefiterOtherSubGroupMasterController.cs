@@ -142,7 +142,7 @@ namespace LordeFen.Web.Controllers
                 var ReferedInTransaction = false;
                 if (OtherSubGroupMaster.Id > 0 && OtherSubGroupMaster.IsObsolete == true)
                 {
-                    var referenceData = await commonFunction.IsReferedInTransaction(OtherSubGroupMaster.Id, TableEnum.CsrBenefiterGroup, true);
+                    var referenceData = await commonFunction.IsReferedInTransaction(OtherSubGroupMaster.Id, TableEnum.sHrm_tCsrBenefiterSubGroupMaster, true);
                     ReferedInTransaction = referenceData;
                     if (ReferedInTransaction)
                     {

@@ -360,7 +360,7 @@ namespace LordeFen.Web.Controllers
             bool flag = false;
             CommonUtility commonUtility = new CommonUtility()
             {
-                TableEnumValue = TableEnum.DietPlan,
+                TableEnumValue = TableEnum.sSupport_tDietPlannerMaster,
                 IsScreenNameReturn = true,
                 OrgId = (int)DietPlan.OrgId,
                 TableRowId = Convert.ToInt32(DietPlan.Id)
