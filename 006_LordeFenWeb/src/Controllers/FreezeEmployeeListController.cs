@@ -15,6 +15,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Threading.Tasks;
 using CommonDataOut = LordeFen.Core.Business.ClinicalInformationBE.CommonDataOut;
+using ExaminationEntities = LordeFen.Core.Business.ClinicalInformationBE.ExaminationEntities;
 #endregion
 
 namespace LordeFen.Web.Controllers

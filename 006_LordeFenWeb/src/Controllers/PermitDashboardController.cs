@@ -17,7 +17,6 @@ using System.Data;
 using System.IO;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Authorization;
-using static LordeFen.Core.Business.Safety.PermitBE.PermitDashboard.PermitDashboard;
 
 namespace LordeFen.Web.Controllers
 {

@@ -22,6 +22,7 @@ using static LordeFen.Core.Business.ClinicalInformationBE.FreezeEmployeeList;
 using Microsoft.AspNetCore.Http;
 using LordeFen.Portal.Portal.Entity;
 using CommonDataOut = LordeFen.Core.Business.ClinicalInformationBE.CommonDataOut;
+using ItemMasterList = LordeFen.Core.Business.ClinicalInformationBE.FreezeEmployeeList.ItemMasterList;
 
 namespace LordeFen.Web.Controllers
 {
