@@ -16,6 +16,7 @@ namespace LordeFen.Web.Controllers
         public string StorageConnection;
         public string DocumentPath;
         protected IHttpContextAccessor httpContextAccessorObj => _context;
+        protected IHttpContextAccessor _httpContextAccessor => _context;
         protected IConfiguration Configuration => _configuration;
         public CommonBaseController(IOptions<ConnectionStrings> strConnectionString, IHttpContextAccessor httpContextAccessor, IConfiguration configuration)
         {
