@@ -50,6 +50,7 @@ using System.Threading.Tasks;
 using System.Xml.Linq;
 using DateTime = System.DateTime;
 using CommonDataOut = LordeFen.Core.Business.ClinicalInformationBE.CommonDataOut;
+using Configuration = LordeFen.Portal.Portal.Entity.Configuration;
 
 namespace LordeFen.Web.Controllers
 {
