@@ -136,7 +136,7 @@ namespace LordeFen.Web.Controllers
                 bool isreference = false;
                 if (CalenderEventType.Id > 0 && CalenderEventType.IsObsolete)
                 {
-                    isreference = await CommonFunction.IsReferedInTransaction(CalenderEventType.Id, TableEnum.sSupport_tCalenderEventTypeMaster, isreferred: true);
+                    isreference = await CommonFunction.IsReferedInTransaction(CalenderEventType.Id, TableEnum.sSupport_tCalenderEventTypeMaster, true);
                     if (isreference)
                     {
                         _commonDataOut.Data = JsonConvert.SerializeObject(-104).EncryptAPIData_unicode(); _commonDataOut.StatusCode = -104; _commonDataOut.StatusMessage = "Record referred cannot be InActive";
@@ -172,7 +172,7 @@ namespace LordeFen.Web.Controllers
 
                     CalenderEventType _CalenderEventType = JsonConvert.DeserializeObject<CalenderEventType>(objJson.ToString());
 
-                    var isreference = await CommonFunction.IsReferedInTransaction(_CalenderEventType.Id, TableEnum.sSupport_tCalenderEventTypeMaster, isreferred: true);
+                    var isreference = await CommonFunction.IsReferedInTransaction(_CalenderEventType.Id, TableEnum.sSupport_tCalenderEventTypeMaster, true);
                     if (!isreference)
                     {
                         var result = await CalenderEventTypeDB.DeleteCalenderEventType(_CalenderEventType.Id, (int)_CalenderEventType.OrgId);

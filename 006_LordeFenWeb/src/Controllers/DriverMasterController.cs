@@ -121,7 +121,7 @@ namespace LordeFen.Web.Controllers
                 bool isReferedInTransaction = false;
                 if (DriverMaster.Id > 0 && DriverMaster.IsObsolete) //Vaiadate For IsReferedInTransaction When IsObsolete = true
                 {
-                    isReferedInTransaction = await CommonFunction.IsReferedInTransaction(DriverMaster.Id, TableEnum.sSupport_tDriverMaster);
+                    isReferedInTransaction = await CommonFunction.IsReferedInTransaction(DriverMaster.Id, TableEnum.sSupport_tDriverMaster, true);
                     if (isReferedInTransaction)
                     {
                         return new CommonDataOut

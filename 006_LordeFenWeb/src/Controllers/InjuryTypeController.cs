@@ -135,7 +135,7 @@ namespace LordeFen.Web.Controllers
                 bool isreference = false;
                 if (InjuryType.Id > 0 && InjuryType.IsObsolete)
                 {
-                    isreference = await CommonFunction.IsReferedInTransaction(InjuryType.Id, TableEnum.sSafety_tHiraInjuryType, isreferred: true);
+                    isreference = await CommonFunction.IsReferedInTransaction(InjuryType.Id, TableEnum.sSafety_tHiraInjuryType, true);
                     if (isreference)
                     {
                         _commonDataOut.Data = JsonConvert.SerializeObject(-104).EncryptAPIData_unicode(); _commonDataOut.StatusCode = -104; _commonDataOut.StatusMessage = "Record referred cannot be InActive";
@@ -171,7 +171,7 @@ namespace LordeFen.Web.Controllers
 
                     InjuryType _InjuryType = JsonConvert.DeserializeObject<InjuryType>(objJson.ToString());
 
-                    var isreference = await CommonFunction.IsReferedInTransaction(_InjuryType.Id, TableEnum.sSafety_tHiraInjuryType, isreferred: true);
+                    var isreference = await CommonFunction.IsReferedInTransaction(_InjuryType.Id, TableEnum.sSafety_tHiraInjuryType, true);
                     if (!isreference)
                     {
                         var result = await InjuryTypeDB.DeleteInjuryType(_InjuryType.Id, (int)_InjuryType.OrgId);

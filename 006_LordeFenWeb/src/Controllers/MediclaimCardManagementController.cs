@@ -135,7 +135,7 @@ namespace LordeFen.Web.Controllers
                 bool isreference = false;
                 if (MediclaimCardManagementBE.Id > 0 && MediclaimCardManagementBE.IsObsolete)
                 {
-                    isreference = await CommonFunction.IsReferedInTransaction(MediclaimCardManagementBE.Id, TableEnum.sHealth_tMediclaimCardManagement, isreferred: true);
+                    isreference = await CommonFunction.IsReferedInTransaction(MediclaimCardManagementBE.Id, TableEnum.sHealth_tMediclaimCardManagement, true);
                     if (isreference)
                     {
                         _commonDataOut.Data = JsonConvert.SerializeObject(-104).EncryptAPIData_unicode(); _commonDataOut.StatusCode = -104; _commonDataOut.StatusMessage = "Record referred cannot be InActive";
@@ -171,7 +171,7 @@ namespace LordeFen.Web.Controllers
 
                     MediclaimCardManagementBE _MediclaimCardManagement = JsonConvert.DeserializeObject<MediclaimCardManagementBE>(objJson.ToString());
 
-                    var isreference = await CommonFunction.IsReferedInTransaction(_MediclaimCardManagement.Id, TableEnum.sHealth_tMediclaimCardManagement, isreferred: true);
+                    var isreference = await CommonFunction.IsReferedInTransaction(_MediclaimCardManagement.Id, TableEnum.sHealth_tMediclaimCardManagement, true);
                     if (!isreference)
                     {
                         var result = await MediclaimCardManagementDB.DeleteMediclaimCardManagement(_MediclaimCardManagement.Id, (int)_MediclaimCardManagement.OrgId);
