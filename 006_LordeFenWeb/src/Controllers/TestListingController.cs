@@ -119,7 +119,7 @@ namespace LordeFen.Web.Controllers
                 }
                 var requestContent = JsonConvert.DeserializeObject<Examination>(CurrentContent.ToString());
                 DataSet ds;
-                ds = await _TestListingDB.GetTestListingDatas(requetData: requestContent);
+                ds = await _TestListingDB.GetTestListingDatas(requestContent);
                 CommonDataOut listDataOut = new CommonDataOut
                 {
                     Data = Common.EncryptAPIData_unicode(JsonConvert.SerializeObject(ds)),
@@ -272,7 +272,7 @@ namespace LordeFen.Web.Controllers
                 }
                 var strParam = JsonConvert.DeserializeObject<TestRequest>(CurrentContent.ToString());
 
-                List<TestRequest> examinationList = await _TestRequetDB.GetTestResultAllParameterList(request: strParam, intCommandTimeOut: options.Value.LongCommandTimeOut);
+                List<TestRequest> examinationList = await _TestRequetDB.GetTestResultAllParameterList(strParam, options.Value.LongCommandTimeOut);
                 if (examinationList != null && examinationList.Count > 0)
                 {
                     commonDataOut.Data = Common.EncryptAPIData_unicode(JsonConvert.SerializeObject(examinationList));
