@@ -53,6 +53,10 @@ namespace LordeFen.Core.Common
         {
             return new SqlParameter(Name, Type) { Value = Value };
         }
+        public SqlParameter GetSqlParam(string Name, SqlDbType Type, object Value)
+        {
+            return new SqlParameter(Name, Type) { Value = Value ?? DBNull.Value };
+        }
 
         public List<T> ExecuteSQL<T>(string ProcedureName, params SqlParameter[] sqlParamList)
         {
@@ -352,6 +356,14 @@ namespace LordeFen.Core.Common
             }
             html += "</table></div>";
             return html;
+        }
+
+        /// <summary>
+        /// Runs a query text without parameters.
+        /// </summary>
+        public Task<IEnumerable<T>> ExecuteSQLAsync<T>(string query)
+        {
+            return ExecuteSQLAsync<T>(query, CommandType.Text);
         }
 
         /// <summary>
