@@ -9,9 +9,6 @@ using LordeFen.Core;
 using LordeFen.Core.Business.FrontOfficeBE;
 using LordeFen.Core.Business.Support.OtherBE;
 using LordeFen.Core.Common;
-using LordeFen.Core.Common.IPortal;
-using LordeFen.Core.Functional.Common.IRepository;
-using LordeFen.Infrastructure.Business.FrontOffice.HealthSurveillance.HealthSurveillanceDA;
 using LordeFen.Infrastructure.Business.Support.OtherDA;
 using LordeFen.Portal.Portal.Entity;
 using LordeFen.Portal.Portal.Service;
@@ -22,7 +19,6 @@ using System.ComponentModel.Design;
 using System.Net.Http;
 using System.Net.NetworkInformation;
 using System.Threading.Tasks;
-using static LordeFen.Portal.Portal.Entity.Enumeration;
 
 
 namespace LordeFen.Web.Controllers

@@ -6,7 +6,6 @@ using LordeFen.Core.Components.AlertBE;
 using LordeFen.Infrastructure;
 using LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA;
 using LordeFen.Infrastructure.Business.RuleValidation;
-using LordeFen.Infrastructure.Component.Alert.AlertNotification;
 using LordeFen.Portal.Portal.Entity;
 using Asp.Versioning;
 using Microsoft.AspNetCore.Authorization;
@@ -24,6 +23,7 @@ using System.Threading.Tasks;
 using System.IO;
 using LordeFen.SessionHelper;
 using CommonDataOut = LordeFen.Core.Business.ClinicalInformationBE.CommonDataOut;
+using LordeFen.Infrastructure.Component.Alert.AlertNotification;
 
 namespace LordeFen.Web.Controllers
 {

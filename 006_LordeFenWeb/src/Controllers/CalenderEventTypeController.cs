@@ -8,12 +8,9 @@ using LordeFen.Core;
 using LordeFen.Core.Business.Support.CalenderEventTypeBE;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.DatabaseBE;
-using LordeFen.Core.Framework.DatabaseBE.CommonAttribute;
-using LordeFen.Core.Framework.Extensions;
 using LordeFen.Infrastructure.Business.Safety.InjuryTypeDA;
 using LordeFen.Portal.Portal.Entity;
 using LordeFen.Web.Pages.Pages.Common;
-using static LordeFen.Core.Framework.DatabaseBE.CommonType;
 
 namespace LordeFen.Web.Controllers
 {
@@ -21,7 +18,7 @@ namespace LordeFen.Web.Controllers
     [ApiController]
     [Microsoft.AspNetCore.Authorization.Authorize(AuthenticationSchemes = Microsoft.AspNetCore.Authentication.JwtBearer.JwtBearerDefaults.AuthenticationScheme)]
     [Route("api/v{version:apiVersion}/[controller]/[action]")]
-    [DecryptAPIRequest((int)RequestEncryptionType.Public, (int)RequestEncryptionType.BasicAes, (int)RequestEncryptionType.Academic, (int)RequestEncryptionType.StandardAes)]
+    [DecryptAPIRequest(2, 4, 5, 10)]
     public class CalenderEventTypeController : ControllerBase
     {
 
@@ -139,7 +136,7 @@ namespace LordeFen.Web.Controllers
                 bool isreference = false;
                 if (CalenderEventType.Id > 0 && CalenderEventType.IsObsolete)
                 {
-                    isreference = await CommonFunction.IsReferedInTransaction(CalenderEventType.Id, TableEnum.CalenderEventType, isreferred: true);
+                    isreference = await CommonFunction.IsReferedInTransaction(CalenderEventType.Id, TableEnum.sSupport_tCalenderEventTypeMaster, true);
                     if (isreference)
                     {
                         _commonDataOut.Data = JsonConvert.SerializeObject(-104).EncryptAPIData_unicode(); _commonDataOut.StatusCode = -104; _commonDataOut.StatusMessage = "Record referred cannot be InActive";
@@ -175,7 +172,7 @@ namespace LordeFen.Web.Controllers
 
                     CalenderEventType _CalenderEventType = JsonConvert.DeserializeObject<CalenderEventType>(objJson.ToString());
 
-                    var isreference = await CommonFunction.IsReferedInTransaction(_CalenderEventType.Id, TableEnum.CalenderEventType, isreferred: true);
+                    var isreference = await CommonFunction.IsReferedInTransaction(_CalenderEventType.Id, TableEnum.sSupport_tCalenderEventTypeMaster, true);
                     if (!isreference)
                     {
                         var result = await CalenderEventTypeDB.DeleteCalenderEventType(_CalenderEventType.Id, (int)_CalenderEventType.OrgId);

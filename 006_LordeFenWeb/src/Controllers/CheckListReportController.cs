@@ -13,7 +13,6 @@ using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Business.Support.CheckItemGroupDA;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.Portal.Portal.Entity;
-using LordeFen.Report.Datasets.Support.Checklist;
 using LordeFen.SessionHelper;
 using LordeFen.Web.Pages.Pages.Common;
 using Serilog;
@@ -21,6 +20,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Threading.Tasks;
 using LordeFen.Core.Business.FrontOfficeBE;
+using LordeFen.Report.Datasets.Support.Checklist;
 
 namespace LordeFen.Web.Controllers
 {

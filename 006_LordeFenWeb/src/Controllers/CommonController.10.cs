@@ -3,15 +3,11 @@ using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Formatters;
 using Microsoft.Data.SqlClient;
 using Newtonsoft.Json.Linq;
-using LordeFen.Authorization;
-using LordeFen.Core.AccessControl;
 using LordeFen.Core.Common;
 using LordeFen.Portal;
 using LordeFen.SessionHelper;
-using LordeFen.Web.Filters;
 using System.Data;
 using System.Security.Cryptography;
-using static LordeFen.Core.Common.InputSanitizer;
 using Newtonsoft.Json;
 
 namespace LordeFen.Web.Controllers

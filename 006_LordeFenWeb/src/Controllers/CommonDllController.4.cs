@@ -2,16 +2,12 @@ using Asp.Versioning;
 using LordeFen.Core;
 using LordeFen.Core.Business.ClinicalInformationBE;
 using LordeFen.Core.Business.FrontOfficeBE;
-using LordeFen.Core.Business.Home;
 using LordeFen.Core.Business.Safety.InitialIncidentReportBE;
 using LordeFen.Core.Business.Support.HealthCheckupBE;
-using LordeFen.Core.Business.Support.SupportDBBE;
 using LordeFen.Core.Common;
 using LordeFen.Core.Components.AlertBE;
 using LordeFen.Infrastructure;
-using LordeFen.Infrastructure.Component.Alert.AlertNotification;
 using LordeFen.Infrastructure.Framework.BaseFrameworkDA.Security;
-using LordeFen.Infrastructure.Framework.Contracts;
 using LordeFen.Infrastructure.Framework.UtilityDA;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
@@ -28,6 +24,7 @@ using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using db = LordeFen.Core.Query;
+using LordeFen.Infrastructure.Component.Alert.AlertNotification;
 
 namespace LordeFen.Web.Controllers
 {
@@ -421,6 +418,7 @@ namespace LordeFen.Web.Controllers
         }
 
         [HttpPost]
+        [ActionName("CommonPopupObject")]
         public async Task<CommonDataOut> CommonPopup(object obj)
         {
             try

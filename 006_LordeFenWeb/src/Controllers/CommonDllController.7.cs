@@ -1,50 +1,11 @@
 using Microsoft.AspNetCore.Mvc;
 using LordeFen.Core;
-using LordeFen.Core.Business.Masters.AdministrativeModule.ScheduleMonitor;
-using LordeFen.Core.Business.Masters.ClaimModule.ManageClaims;
-using LordeFen.Core.Business.Masters.ClaimModule.Reports;
-using LordeFen.Core.Business.Masters.HealthCheckupModule.HealthCheckupModuleReports;
-using LordeFen.Core.Business.Masters.HealthCheckupModule.HealthCheckupReports;
-using LordeFen.Core.Business.Masters.IPOPCombinedReports;
-using LordeFen.Core.Business.Masters.MRDModule.CommonMRDModule;
-using LordeFen.Core.Business.Masters.ReportModule.CensusandInvoicingReport.ClinicalAreaFeedbackReport;
-using LordeFen.Core.Business.Masters.ReportModule.ClaimReport;
-using LordeFen.Core.Business.Masters.ReportModule.ClinicalAreaFeedback;
-using LordeFen.Core.Business.Masters.ReportModule.HealthCheckupReport;
-using LordeFen.Core.Business.Masters.ReportModule.Pharmacy;
-using LordeFen.Core.Business.Masters.ReportModule.Pharmacy.NarcoticsReports;
-using LordeFen.Core.Business.Masters.ReportModule.PopulationHealthReport;
-using LordeFen.Core.Business.Support.AdministrativeBE;
-using LordeFen.Core.Business.Support.BillingModule.BillingGenerationBE;
 using LordeFen.Core.Business.Support.ClaimIntimationBE;
-using LordeFen.Core.Business.Support.ClaimModule.ClaimClosureCriteria;
-using LordeFen.Core.Business.Support.CommonReport.HealthCountRegisters;
 using LordeFen.Core.Business.Support.HealthCheckupBE;
-using LordeFen.Core.Business.Support.InsuLineMgmt;
-using LordeFen.Core.Business.Support.IPModule.IPMPatientSummaryReport;
-using LordeFen.Core.Business.Support.IPModuleBE.DischargeMemoCommon;
-using LordeFen.Core.Business.Support.IPModuleBE.IPGenerateBill;
-using LordeFen.Core.Business.Support.IPModuleBE.IPMPatientSummary;
-using LordeFen.Core.Business.Support.LoginAudit;
-using LordeFen.Core.Business.Support.LookAheadModule;
-using LordeFen.Core.Business.Support.ManageComplaints;
-using LordeFen.Core.Business.Support.MobileMaster;
-using LordeFen.Core.Business.Support.ONDCSetup;
-using LordeFen.Core.Business.Support.OPBE;
-using LordeFen.Core.Business.Support.OPBE.OPComments;
-using LordeFen.Core.Business.Support.OPBE.OPModule_New;
-using LordeFen.Core.Business.Support.OPModuleBE;
 using LordeFen.Core.Business.Support.OtherBE;
-using LordeFen.Core.Business.Support.PharmacyBE;
-using LordeFen.Core.Business.Support.PharmacyBE.Vaccination;
-using LordeFen.Core.Business.Support.ReportBE.DynamicReportGenerationBE;
-using LordeFen.Core.Entity.Support;
 using LordeFen.Infrastructure.Framework.UtilityDA;
 using LordeFen.Portal.Portal.Entity;
-using LordeFen.Web.Controller;
 using LordeFen.Web.Pages.Pages.Common;
-using LordeFen.Web.Pages.Pages.PharmacyModule.MR;
-using LordeFen.Web.Pages.Pages.Util;
 using RestSharp;
 using Serilog;
 using System.Data;
@@ -458,7 +419,7 @@ namespace LordeFen.Web.Controllers
                 // =============================
                 // STEP 2 : Call Infrastructure
                 // =============================
-                var db = new Infrastructure.Framework.UtilityDA.CommonUtilityDB(strConnectionString);
+                var db = new LordeFen.Infrastructure.Framework.UtilityDA.CommonUtilityDB(strConnectionString);
 
                 List<Core.Framework.BaseFrameworkBE.GetDashletList> data = await db.GetUserDashlets(request.UserId, request.DashletTypeMasterId);
 
@@ -530,7 +491,7 @@ namespace LordeFen.Web.Controllers
                 // ============================
                 // STEP 2 : Validation
                 // ============================
-                var db = new Infrastructure.Framework.UtilityDA.CommonUtilityDB(strConnectionString);
+                var db = new LordeFen.Infrastructure.Framework.UtilityDA.CommonUtilityDB(strConnectionString);
 
                 var availableDashletList = await db.GetUserDashlets(request.UserId, request.DashletTypeMasterId);
 

@@ -8,13 +8,11 @@ using LordeFen.Core.Business.Hrm.EmployeeBE;
 using LordeFen.Infrastructure.Business.Hrm.EmployeeDA;
 using LordeFen.Portal.Portal.Entity;
 using LordeFen.SessionHelper;
-using LordeFen.Web.API;
 using LordeFen.Web.Pages.Pages.Common;
 using Serilog;
 using System.Net;
 using System.Net.Http.Headers;
 using static LordeFen.Core.Common.Common;
-using static LordeFen.Portal.Portal.Entity.ValidateDecryptionAttribute;
 using static System.Runtime.InteropServices.JavaScript.JSType;
 
 namespace LordeFen.Web.Controllers

@@ -10,7 +10,6 @@ using LordeFen.Portal.Portal.Entity;
 using LordeFen.Infrastructure.Business.Hrm.EmployeeDA;
 using LordeFen.Web.Pages.Pages.Common;
 using Serilog;
-using static LordeFen.Portal.Portal.Entity.ValidateDecryptionAttribute;
 
 
 namespace LordeFen.Web.Controllers
@@ -143,7 +142,7 @@ namespace LordeFen.Web.Controllers
                 var ReferedInTransaction = false;
                 if (OtherSubGroupMaster.Id > 0 && OtherSubGroupMaster.IsObsolete == true)
                 {
-                    var referenceData = await commonFunction.IsReferedInTransaction(OtherSubGroupMaster.Id, TableEnum.CsrBenefiterGroup, true);
+                    var referenceData = await commonFunction.IsReferedInTransaction(OtherSubGroupMaster.Id, TableEnum.sHrm_tCsrBenefiterSubGroupMaster, true);
                     ReferedInTransaction = referenceData;
                     if (ReferedInTransaction)
                     {

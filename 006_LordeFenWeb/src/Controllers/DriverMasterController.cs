@@ -11,7 +11,7 @@ using LordeFen.Infrastructure.Business.Support.DriverDA;
 using LordeFen.Portal.Portal.Entity;
 using LordeFen.Web.Pages.Pages.Common;
 using Serilog;
-using static LordeFen.Core.Framework.DatabaseBE;
+using LordeFen.Core.Framework.DatabaseBE;
 
 namespace LordeFen.Web.Controllers
 {
@@ -121,7 +121,7 @@ namespace LordeFen.Web.Controllers
                 bool isReferedInTransaction = false;
                 if (DriverMaster.Id > 0 && DriverMaster.IsObsolete) //Vaiadate For IsReferedInTransaction When IsObsolete = true
                 {
-                    isReferedInTransaction = await CommonFunction.IsReferedInTransaction(DriverMaster.Id, TableEnum.TDriverMaster);
+                    isReferedInTransaction = await CommonFunction.IsReferedInTransaction(DriverMaster.Id, TableEnum.sSupport_tDriverMaster, true);
                     if (isReferedInTransaction)
                     {
                         return new CommonDataOut

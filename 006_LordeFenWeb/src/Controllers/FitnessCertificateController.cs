@@ -23,9 +23,8 @@ using Microsoft.AspNetCore.Authorization;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.Web.Pages.Pages.Common;
 using LordeFen.Core.Business.Hrm.EmployeeBE;
-using LordeFen.Core.Common.APIService;
-using LordeFen.Infrastructure.Component.Alert.AlertNotification;
 using System.Data;
+using LordeFen.Infrastructure.Component.Alert.AlertNotification;
 #endregion
 
 namespace LordeFen.Web.Controllers
@@ -67,9 +66,9 @@ namespace LordeFen.Web.Controllers
         #region FitnessCertificate
         // Each access builds a new data-access object over the per-organisation connection
         // strings. Nothing is cached between calls.
-        public Infrastructure.Business.ClinicalInformation.ExaminationDA.FitnessCertificateDB FitnessCertificateDB
+        public LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA.FitnessCertificateDB FitnessCertificateDB
         {
-            get { return new Infrastructure.Business.ClinicalInformation.ExaminationDA.FitnessCertificateDB(strConnectionString); }
+            get { return new LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA.FitnessCertificateDB(strConnectionString); }
         }
         private Pages.Pages.Common.CommonFunction commonFunction
         {

@@ -4,13 +4,13 @@ using Newtonsoft.Json;
 using LordeFen.Core;
 using LordeFen.Core.Common;
 using LordeFen.Core.Components.AlertBE;
-using LordeFen.Infrastructure.Component.Alert.AlertNotification;
 using LordeFen.Portal.Portal.Entity;
 using LordeFen.Portal.Portal.Service;
 using Serilog;
 using System;
 using System.IO;
 using System.Threading.Tasks;
+using LordeFen.Infrastructure.Component.Alert.AlertNotification;
 #endregion
 
 namespace LordeFen.Web.Controllers

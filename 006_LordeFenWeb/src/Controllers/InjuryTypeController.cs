@@ -7,8 +7,6 @@ using LordeFen.Core;
 using LordeFen.Core.Business.Safety.InjuryTypeBE;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.DatabaseBE;
-using LordeFen.Core.Framework.DatabaseBE.CommonAttribute;
-using LordeFen.Core.Framework.Extensions;
 using LordeFen.Infrastructure.Business.Safety.InjuryTypeDA;
 using LordeFen.Portal.Portal.Entity;
 using LordeFen.Web.Pages.Pages.Common;
@@ -19,7 +17,7 @@ namespace LordeFen.Web.Controllers
     [ApiController]
     [Microsoft.AspNetCore.Authorization.Authorize(AuthenticationSchemes = Microsoft.AspNetCore.Authentication.JwtBearer.JwtBearerDefaults.AuthenticationScheme)]
     [Route("api/v{version:apiVersion}/[controller]/[action]")]
-    [DecryptAPIRequest((int)RequestEncryptionType.Public, (int)RequestEncryptionType.BasicAes, (int)RequestEncryptionType.Academic, (int)RequestEncryptionType.StandardAes)]
+    [DecryptAPIRequest(2, 4, 5, 10)]
     public class InjuryTypeController : ControllerBase
     {
 
@@ -137,7 +135,7 @@ namespace LordeFen.Web.Controllers
                 bool isreference = false;
                 if (InjuryType.Id > 0 && InjuryType.IsObsolete)
                 {
-                    isreference = await CommonFunction.IsReferedInTransaction(InjuryType.Id, TableEnum.InjuryType, isreferred: true);
+                    isreference = await CommonFunction.IsReferedInTransaction(InjuryType.Id, TableEnum.sSafety_tHiraInjuryType, true);
                     if (isreference)
                     {
                         _commonDataOut.Data = JsonConvert.SerializeObject(-104).EncryptAPIData_unicode(); _commonDataOut.StatusCode = -104; _commonDataOut.StatusMessage = "Record referred cannot be InActive";
@@ -173,7 +171,7 @@ namespace LordeFen.Web.Controllers
 
                     InjuryType _InjuryType = JsonConvert.DeserializeObject<InjuryType>(objJson.ToString());
 
-                    var isreference = await CommonFunction.IsReferedInTransaction(_InjuryType.Id, TableEnum.InjuryType, isreferred: true);
+                    var isreference = await CommonFunction.IsReferedInTransaction(_InjuryType.Id, TableEnum.sSafety_tHiraInjuryType, true);
                     if (!isreference)
                     {
                         var result = await InjuryTypeDB.DeleteInjuryType(_InjuryType.Id, (int)_InjuryType.OrgId);

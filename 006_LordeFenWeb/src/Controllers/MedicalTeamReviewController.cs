@@ -21,11 +21,12 @@ using LordeFen.SessionHelper;
 using Microsoft.Azure.Storage;
 using Microsoft.Azure.Storage.Blob;
 using Asp.Versioning;
+using CommonDataOut = LordeFen.Core.Business.ClinicalInformationBE.CommonDataOut;
 
 namespace LordeFen.Web.Controllers
 {
     [ApiController]
-    [DecryptAPIRequest(propertyPosition: new int[] { 2, 5, 4, 10 })]
+    [DecryptAPIRequest(2, 5, 4, 10)]
     [ApiVersion("1.0")]
     [Route("api/v{version:apiVersion}/[controller]/[action]")]
     [Authorize(AuthenticationSchemes = "Bearer")]

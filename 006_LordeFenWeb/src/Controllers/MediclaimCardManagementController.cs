@@ -7,8 +7,6 @@ using LordeFen.Core;
 using LordeFen.Core.Business.AdministrationBE;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.DatabaseBE;
-using LordeFen.Core.Framework.DatabaseBE.CommonAttribute;
-using LordeFen.Core.Framework.Extensions;
 using LordeFen.Infrastructure.Business.Administration.MediclaimCardManagementDA;
 using LordeFen.Portal.Portal.Entity;
 using LordeFen.Web.Pages.Pages.Common;
@@ -19,7 +17,7 @@ namespace LordeFen.Web.Controllers
     [ApiController]
     [Microsoft.AspNetCore.Authorization.Authorize(AuthenticationSchemes = Microsoft.AspNetCore.Authentication.JwtBearer.JwtBearerDefaults.AuthenticationScheme)]
     [Route("api/v{version:apiVersion}/[controller]/[action]")]
-    [DecryptAPIRequest((int)RequestEncryptionType.Public, (int)RequestEncryptionType.BasicAes, (int)RequestEncryptionType.Academic, (int)RequestEncryptionType.StandardAes)]
+    [DecryptAPIRequest(2, 4, 5, 10)]
     public class MediclaimCardManagementController : ControllerBase
     {
 
@@ -137,7 +135,7 @@ namespace LordeFen.Web.Controllers
                 bool isreference = false;
                 if (MediclaimCardManagementBE.Id > 0 && MediclaimCardManagementBE.IsObsolete)
                 {
-                    isreference = await CommonFunction.IsReferedInTransaction(MediclaimCardManagementBE.Id, TableEnum.MediclaimCardManagement, isreferred: true);
+                    isreference = await CommonFunction.IsReferedInTransaction(MediclaimCardManagementBE.Id, TableEnum.sHealth_tMediclaimCardManagement, true);
                     if (isreference)
                     {
                         _commonDataOut.Data = JsonConvert.SerializeObject(-104).EncryptAPIData_unicode(); _commonDataOut.StatusCode = -104; _commonDataOut.StatusMessage = "Record referred cannot be InActive";
@@ -173,7 +171,7 @@ namespace LordeFen.Web.Controllers
 
                     MediclaimCardManagementBE _MediclaimCardManagement = JsonConvert.DeserializeObject<MediclaimCardManagementBE>(objJson.ToString());
 
-                    var isreference = await CommonFunction.IsReferedInTransaction(_MediclaimCardManagement.Id, TableEnum.MediclaimCardManagement, isreferred: true);
+                    var isreference = await CommonFunction.IsReferedInTransaction(_MediclaimCardManagement.Id, TableEnum.sHealth_tMediclaimCardManagement, true);
                     if (!isreference)
                     {
                         var result = await MediclaimCardManagementDB.DeleteMediclaimCardManagement(_MediclaimCardManagement.Id, (int)_MediclaimCardManagement.OrgId);

@@ -14,6 +14,7 @@ using LordeFen.Infrastructure.Framework.BaseFrameworkDA;
 using LordeFen.Portal.Portal.Entity;
 using LordeFen.Portal.Portal.Service;
 using Serilog;
+using Configuration = LordeFen.Portal.Portal.Entity.Configuration;
 namespace LordeFen.Web.Controllers
 {
     [ApiController]
@@ -54,11 +55,11 @@ namespace LordeFen.Web.Controllers
             }
         }
 
-        public Infrastructure.Framework.BaseFrameworkDA.Security.SecurityCommonFunctionsDB _SecurityCommonFunctionsDB
+        public LordeFen.Infrastructure.Framework.BaseFrameworkDA.Security.SecurityCommonFunctionsDB _SecurityCommonFunctionsDB
         {
             get
             {
-                return new Infrastructure.Framework.BaseFrameworkDA.Security.SecurityCommonFunctionsDB(strConnectionString, _context);
+                return new LordeFen.Infrastructure.Framework.BaseFrameworkDA.Security.SecurityCommonFunctionsDB(strConnectionString, _context);
             }
         }
         #region Common

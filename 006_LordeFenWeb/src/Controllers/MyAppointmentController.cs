@@ -4,7 +4,6 @@ using Microsoft.Data.SqlClient;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Options;
 using Newtonsoft.Json;
-using LordeFen.Infrastructure.Component.Alert.AlertNotification;
 using LordeFen.SessionHelper;
 using LordeFen.Portal.Portal.Entity;
 using LordeFen.Core.Application.SearchBE;
@@ -15,18 +14,14 @@ using System.IO;
 using System.Net;
 using LordeFen.Core;
 using LordeFen.Core.Business.Safety.InitialIncidentReportBE;
-using LordeFen.Core.Business.Safety.NearMissBE;
-using LordeFen.Core.Business.Safety.UnsafeConditionBE;
-using LordeFen.Core.Business.Safety.UnsafeObservationBE;
-using LordeFen.Core.Business.Search.WorkRelatedInjuryReportBE;
 using LordeFen.Core.Common;
 using LordeFen.Core.Components.AlertBE;
-using LordeFen.Core.Components.CommonBE;
 using LordeFen.Core.Business.FrontOfficeBE;
 using LordeFen.Core.Business.Support.HealthCheckupBE;
 using LordeFen.Infrastructure.Framework.HealthCheckupDA;
 using System.Threading.Tasks;
 using Serilog;
+using LordeFen.Infrastructure.Component.Alert.AlertNotification;
 
 namespace LordeFen.Web.Controllers
 {

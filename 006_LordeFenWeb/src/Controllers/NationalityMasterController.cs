@@ -15,7 +15,6 @@ using LordeFen.Portal.Portal.Entity;
 using LordeFen.Portal.Portal.Service;
 using LordeFen.Web.Pages.Pages;
 using LordeFen.Web.Pages.Pages.Common;
-using static LordeFen.Core.Common.CustomEnum;
 using CommonDataOut = LordeFen.Core.Business.ClinicalInformationBE.CommonDataOut;
 
 namespace LordeFen.Web.Controllers
@@ -135,7 +134,7 @@ namespace LordeFen.Web.Controllers
                     if (NationalityMaster.IsObsolete)
                     {
                         // to check same record already present in transaction table ot not 
-                        IsReferred = await CommonFunction.IsReferedInTransaction(NationalityMaster.Id, TableEnum.HrmNationalityMaster, true);
+                        IsReferred = await CommonFunction.IsReferedInTransaction(NationalityMaster.Id, TableEnum.sHrm_tNationalityMaster, true);
                         if (IsReferred)
                         {
                             return new CommonDataOut

@@ -14,6 +14,8 @@ using Microsoft.AspNetCore.Http;
 using Newtonsoft.Json;
 using System.Data;
 using LordeFen.SessionHelper;
+using CommonDataOut = LordeFen.Core.Business.ClinicalInformationBE.CommonDataOut;
+using Common = LordeFen.Core.Common;
 
 namespace LordeFen.Web.Controllers
 {

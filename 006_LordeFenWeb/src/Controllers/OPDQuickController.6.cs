@@ -19,6 +19,8 @@ using LordeFen.SessionHelper;
 using Serilog;
 using System.Configuration;
 using System.Data;
+using CommonDataOut = LordeFen.Core.Business.ClinicalInformationBE.CommonDataOut;
+using ConfigurationManager = System.Configuration.ConfigurationManager;
 namespace LordeFen.Web.Controllers
 {
     public partial class OPDQuickController : ControllerBase

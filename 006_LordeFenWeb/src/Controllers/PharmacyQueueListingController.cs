@@ -2,7 +2,6 @@ using Asp.Versioning;
 using LordeFen.Core;
 using LordeFen.Core.Business.AdministrationBE;
 using LordeFen.Core.Business.ClinicalInformationBE;
-using LordeFen.Core.Business.FrameworkBE;
 using LordeFen.Core.Business.MaterialManagementBE;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework;
@@ -30,6 +29,7 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using LordeFen.Infrastructure.Business.MaterialManagement.ProcurementDA;
 using LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA;
+using CommonDataOut = LordeFen.Core.Business.ClinicalInformationBE.CommonDataOut;
 
 
 
@@ -38,7 +38,7 @@ namespace LordeFen.Web.Controllers
     [ApiController]
     [ApiVersion("1.0")]
     [Authorize(AuthenticationSchemes = "Bearer")]
-    [DecryptAPIRequestAttribute(2, 5, 4)]
+    [DecryptAPIRequest(2, 5, 4)]
     [Route("api/v{version:apiVersion}/[controller]/[action]")]
     public class PharmacyQueueListingController : ControllerBase
     {

@@ -22,6 +22,8 @@ using LordeFen.Infrastructure.Application.UploadFileDA;
 using LordeFen.SessionHelper;
 using Asp.Versioning;
 using Newtonsoft.Json;
+using ImportExaminationDB = LordeFen.Infrastructure.Application.UploadFileDA.ImportExaminationDB;
+using Examination = LordeFen.Core.Business.ClinicalInformationBE.OccupationalBE.Examination;
 
 namespace LordeFen.Web.Controllers
 {

@@ -15,13 +15,12 @@ using Microsoft.AspNetCore.Http;
 using Microsoft.Extensions.Options;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
-using LordeFen.Infrastructure.Report;
 using LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.Report.Datasets.MaterialManagement.Procurement;
 using Microsoft.AspNetCore.Authorization;
 using LordeFen.Portal.Portal.Entity;
 using LordeFen.Web.Pages.Pages.Common;
 using LordeFen.Core;
+using LordeFen.Report.Datasets.MaterialManagement.Procurement;
  
 namespace LordeFen.Web.Controllers
 {

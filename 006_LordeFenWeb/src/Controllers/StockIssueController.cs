@@ -27,6 +27,7 @@ using System.Linq;
 using System.Net.Http.Headers;
 using System.Threading.Tasks;
 using static LordeFen.Core.Common.Common;
+using LordeFen.Core;
 
 namespace LordeFen.Web.Controllers
 {
@@ -318,7 +319,7 @@ namespace LordeFen.Web.Controllers
                     jObject = JsonConvert.DeserializeObject<StockStatus>(json);
                 }
 
-                var _StockEnquiryDB = new Infrastructure.Business.MaterialManagement.ProcurementDA.StockEnquiryDB(strConnectionString);
+                var _StockEnquiryDB = new LordeFen.Infrastructure.Business.MaterialManagement.ProcurementDA.StockEnquiryDB(strConnectionString);
                 var dsChanged = await _StockEnquiryDB.GetStockStatusSearchData(SecuritySession.UserProfile.OrgId, jObject);
 
 

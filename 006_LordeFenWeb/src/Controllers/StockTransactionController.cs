@@ -4,7 +4,6 @@ using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Business.MaterialManagement.ProcurementDA;
 using LordeFen.Portal.Portal.Entity;
-using LordeFen.Report.Datasets.MaterialManagement.Procurement;
 using System;
 using System.Data;
 using System.IO;
@@ -25,6 +24,7 @@ using Serilog;
 using System.Collections.Generic;
 using System.Linq;
 using ReportOrientation = LordeFen.Core.Framework.BaseFrameworkBE.ReportOrientation;
+using LordeFen.Report.Datasets.MaterialManagement.Procurement;
 namespace LordeFen.Web.Controllers;
 [ApiController]
 [ApiVersion("1.0")]

@@ -14,12 +14,9 @@ using Microsoft.Extensions.Options;
 using Newtonsoft.Json;
 using LordeFen.Core;
 using LordeFen.Core.Business.AdministrationBE;
-using LordeFen.Core.Business.AuthenticationBE;
 using LordeFen.Core.Business.ClinicalInformationBE;
 using LordeFen.Core.Business.FrontOfficeBE;
-using LordeFen.Core.Business.InstitutionalInformationBE;
 using LordeFen.Core.Common;
-using LordeFen.Core.Data;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA;
 using LordeFen.Infrastructure.Business.FrontOffice.AppointmentDA;
@@ -29,6 +26,7 @@ using LordeFen.Report.Datasets.ClinicalInformation.Examination;
 using LordeFen.SessionHelper;
 using LordeFen.Web.Pages.Pages.Common;
 using Serilog;
+using CommonDataOut = LordeFen.Core.Business.ClinicalInformationBE.CommonDataOut;
 
 
 
@@ -121,7 +119,7 @@ namespace LordeFen.Web.Controllers
                 }
                 var requestContent = JsonConvert.DeserializeObject<Examination>(CurrentContent.ToString());
                 DataSet ds;
-                ds = await _TestListingDB.GetTestListingDatas(requetData: requestContent);
+                ds = await _TestListingDB.GetTestListingDatas(requestContent);
                 CommonDataOut listDataOut = new CommonDataOut
                 {
                     Data = Common.EncryptAPIData_unicode(JsonConvert.SerializeObject(ds)),
@@ -274,7 +272,7 @@ namespace LordeFen.Web.Controllers
                 }
                 var strParam = JsonConvert.DeserializeObject<TestRequest>(CurrentContent.ToString());
 
-                List<TestRequest> examinationList = await _TestRequetDB.GetTestResultAllParameterList(request: strParam, intCommandTimeOut: options.Value.LongCommandTimeOut);
+                List<TestRequest> examinationList = await _TestRequetDB.GetTestResultAllParameterList(strParam, options.Value.LongCommandTimeOut);
                 if (examinationList != null && examinationList.Count > 0)
                 {
                     commonDataOut.Data = Common.EncryptAPIData_unicode(JsonConvert.SerializeObject(examinationList));

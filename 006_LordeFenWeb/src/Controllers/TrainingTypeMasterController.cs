@@ -13,11 +13,9 @@ using LordeFen.Core.Business.Hrm.EmployeeBE;
 using LordeFen.Core.Business.Support.HealthCheckupBE;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.DatabaseBE;
-using LordeFen.Infrastructure.Business.ClinicalInformationDA;
 using LordeFen.Infrastructure.Business.FrontOffice.AppointmentDA;
 using LordeFen.Infrastructure.Business.Hrm.EmployeeDA;
 using LordeFen.Infrastructure.Business.Support.HealthCheckupBE;
-using LordeFen.Infrastructure.Utility;
 using LordeFen.Portal.Portal.Entity;
 using LordeFen.Web.Pages.Pages.Common;
 using Serilog;
@@ -150,7 +148,7 @@ namespace LordeFen.Web.Controllers
                 {
                     if (TrainingTypeMaster.IsObsolete)
                     {
-                        IsReferred = await CommonFunction.IsReferedInTransaction(TrainingTypeMaster.Id, TableEnum.trTrainingType, true);
+                        IsReferred = await CommonFunction.IsReferedInTransaction(TrainingTypeMaster.Id, TableEnum.sHrm_tTrainingTypeMaster, true);
                         if (IsReferred)
                         {
                             return new CommonDataOut

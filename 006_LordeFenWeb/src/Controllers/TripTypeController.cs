@@ -10,7 +10,6 @@ using LordeFen.Core.Business.Support.HealthCheckupBE;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.DatabaseBE;
 using LordeFen.Infrastructure.Business.Support.HealthCheckupBE;
-using LordeFen.Infrastructure.Utility;
 using LordeFen.Portal.Portal.Entity;
 using LordeFen.Web.Pages.Pages.Common;
 using Serilog;
@@ -140,7 +139,7 @@ namespace LordeFen.Web.Controllers
                 {
                     if (TripType.IsObsolete)
                     {
-                        IsReferred = await commonFunction.IsReferedInTransaction(TripType.Id, TableEnum.trTripType, true);
+                        IsReferred = await commonFunction.IsReferedInTransaction(TripType.Id, TableEnum.sSupport_tTripType, true);
                         if (IsReferred)
                         {
                             return new CommonDataOut

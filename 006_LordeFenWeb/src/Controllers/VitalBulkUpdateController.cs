@@ -11,15 +11,10 @@ using LordeFen.Core;
 using LordeFen.Core.Business.ClinicalInformationBE;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.Infrastructure.Business.ClinicalInformation.ImmunisationDA;
-using LordeFen.Infrastructure.Framework.BaseFrameworkDA.Communication;
 using LordeFen.Infrastructure.Framework.BaseFrameworkDA.Security;
-using LordeFen.Portal.Portal.Controllers.APIController;
 using LordeFen.Portal.Portal.Entity;
-using LordeFen.Portal.Portal.Framework;
 using LordeFen.SessionHelper;
 using LordeFen.Web.Pages.Pages.Common.Master.ExportToExcel;
-using LordeFen.Web.Pages.PortalForms.Reception.Transaction;
 using Serilog;
 using System;
 using System.Collections.Generic;
@@ -39,11 +34,11 @@ namespace LordeFen.Web.Controllers
     public class VitalBulkUpdateController : ControllerBase
     {
         #region Declarations and Objects
-        public Infrastructure.Business.ClinicalInformation.ExaminationDA.ExaminationDB examinationDB
+        public LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA.ExaminationDB examinationDB
         {
             get
             {
-                return new Infrastructure.Business.ClinicalInformation.ExaminationDA.ExaminationDB(strConnectionString, appSettingsProperties);
+                return new LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA.ExaminationDB(strConnectionString, appSettingsProperties);
             }
         }
         private readonly IOptions<ConnectionStrings> strConnectionString;

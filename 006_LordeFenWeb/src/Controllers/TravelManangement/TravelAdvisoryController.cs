@@ -4,9 +4,7 @@ using Microsoft.AspNetCore.Mvc;
 using Asp.Versioning;
 using Microsoft.AspNetCore.Authorization;
 using LordeFen.Core;
-using LordeFen.Core.Business.Support.TravelManagement;
 using LordeFen.Core.Common;
-using LordeFen.Core.Entity;
 using LordeFen.Infrastructure.Business.Support.TravalManagement;
 using Microsoft.Extensions.Options;
 using LordeFen.Portal.Portal.Entity;
@@ -21,7 +19,6 @@ using Microsoft.Data.SqlClient;
 using LordeFen.SessionHelper;
 using Microsoft.Extensions.Configuration;
 using System.Collections.Generic;
-using static LordeFen.Core.Entity.CommandCenter;
 
 namespace LordeFen.Web.Controllers.TravelManangement
 {
