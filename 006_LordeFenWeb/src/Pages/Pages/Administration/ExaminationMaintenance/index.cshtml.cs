@@ -27,7 +27,7 @@ using System.Xml.Linq;
 
 namespace LordeFen.Web.Pages.Pages.Administration.ExaminationMaintenance
 {
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
         private readonly IOptions<ConnectionStrings> strConnectionString;
         private readonly IOptions<AppSettings> appSetting;

@@ -22,8 +22,6 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
 {
     public partial class AssignPermissionsModel : MasterPageModel
     {
-        private readonly IOptions<ConnectionStrings> strConnectionString;
-        private clConn clConnObj { get { return new clConn(strConnectionString); } }
         public IConfiguration _configuration;
         private CommonFunction commonFunction
         {
@@ -34,25 +32,8 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
         }
         [BindProperty]
         public List<LordeFen.Core.Framework.BaseFrameworkBE.ComboBoxList> cboUserTypeList { get; set; }
-        public string ScreenName { get; set; }
-        public bool AllowEdit { get; set; }
         public bool AllowDelete { get; set; }
         public bool AllowCreate { get; set; }
-        public AssignPermissionsModel(IOptions<ConnectionStrings> _strConnectionString, IHttpContextAccessor httpContextAccessor, IConfiguration configuration) : base(httpContextAccessor,_strConnectionString)
-        {
-            _configuration = configuration;
-            _httpContextAccessor = httpContextAccessor;
-            strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(BaseframeworkScreenId.Security.AssignPermissions, strConnectionString);
-            GetPermission();
-        }
-        private void GetPermission()
-        {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Security.AssignPermissions, PermissionType.AddNew);
-        }
-        public void OnGet()
-        {
-        }
         public async Task<JsonResult> OnPostLoadUserRoles([FromBody]SecurityBE securityBE)
         {
             try

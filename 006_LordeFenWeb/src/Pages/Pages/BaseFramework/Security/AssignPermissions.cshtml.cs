@@ -75,6 +75,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
         {
             try
             {
+                _configuration = configuration;
                 strConnectionString = getconnectionstring(configuration);
                 ScreenName = SetScreenTitle(BaseframeworkScreenId.Security.AssignPermissions, strConnectionString);
                 GetPermission();
@@ -89,6 +90,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
 
         private void GetPermission()
         {
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Security.AssignPermissions, PermissionType.AddNew);
             AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Security.AssignPermissions, PermissionType.Edit);
             AllowManageDashlet = SecurityHelper.IsTaskPermissionAllowed(TaskId.Security.ManageDashlet, PermissionType.View);
             AllowOPDManageDashlet = SecurityHelper.IsTaskPermissionAllowed(TaskId.Security.OPDManageDashlet, PermissionType.View);

@@ -41,7 +41,7 @@ using Microsoft.Extensions.Configuration.UserSecrets;
 
 namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
 {
-    public class EmployeePasswordModel : MasterPageModel
+    public partial class EmployeePasswordModel : MasterPageModel
     {
         readonly IOptions<ConnectionStrings> strConnectionString;
         private readonly IConfiguration _configuration;

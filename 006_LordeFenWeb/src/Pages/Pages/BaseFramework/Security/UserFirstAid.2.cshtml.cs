@@ -20,7 +20,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
     /// Page model for users' first-aid records. Every result of OnPostRetrieveData carries success
     /// and responseText, so the client can branch on one shape.
     /// </summary>
-    public class UserFirstAidModel : MasterPageModel
+    public partial class UserFirstAidModel : MasterPageModel
     {
         /// <summary>
         /// Shows the session-invalid modal when no session exists; otherwise it returns the browser

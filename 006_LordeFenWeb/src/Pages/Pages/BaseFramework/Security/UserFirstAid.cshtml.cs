@@ -28,7 +28,7 @@ using LordeFen.Core.AppConfig;
 
 namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
 {
-    public class UserFirstAidModel : MasterPageModel
+    public partial class UserFirstAidModel : MasterPageModel
     {
         public IOptions<ConnectionStrings> strConnectionStrings;
         private readonly IConfiguration configuration;   

@@ -14,9 +14,8 @@ using Newtonsoft.Json;
 
 namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
 {
-    public class UserFirstAidModel : MasterPageModel
+    public partial class UserFirstAidModel : MasterPageModel
     {
-        public clConn clConnObj { get; }
         #region Event
 
         /// <summary>

@@ -12,7 +12,7 @@ using LordeFen.SessionHelper;
 using LordeFen.Portal;
 namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
 {
-    public class UserLocationModel : MasterPageModel
+    public partial class UserLocationModel : MasterPageModel
     {
         public async Task<IActionResult> OnGetUserLocation([FromQuery] object Obj)
         {

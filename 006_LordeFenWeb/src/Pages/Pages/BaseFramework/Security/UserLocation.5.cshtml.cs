@@ -7,7 +7,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
     using LordeFen.Web;
     using Portal.Core;
 
-    public class UserLocationModel : MasterPageModel
+    public partial class UserLocationModel : MasterPageModel
     {
         /// <summary>
         /// Razor Pages routes POST requests with handler=GetAction to this method.

@@ -9,7 +9,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
     /// <summary>
     /// Security Page Model: User Location
     /// </summary>
-    public class UserLocationModel : MasterPageModel
+    public partial class UserLocationModel : MasterPageModel
     {
         /// <summary>
         /// Load Security: User Location

@@ -21,7 +21,7 @@ using static LordeFen.Core.IdHelper;
 
 namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
 {
-    public class UserLocationModel : MasterPageModel
+    public partial class UserLocationModel : MasterPageModel
     {
         public IOptions<ConnectionStrings> strConnectionStrings;
         

@@ -17,7 +17,7 @@ using Serilog;
 
 namespace LordeFen.Web.Pages.Pages.Examination.MisExaminationDashboard
 {
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
         /// <summary>
         /// Runs the examination diagnosis tracker report for the filters posted as JSON and returns

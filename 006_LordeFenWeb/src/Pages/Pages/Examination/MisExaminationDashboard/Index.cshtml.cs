@@ -6,7 +6,7 @@ using Microsoft.Data.SqlClient;
 
 namespace LordeFen.Web.Pages.Pages.Examination.MisExaminationDashboard
 {
-    public partial class IndexModel : LordeFen.Web.Pages.MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
         /// <summary>
         /// The page model behind the examination dashboard filters. OnGet fills the filter lists in

@@ -13,7 +13,7 @@ using static LordeFen.Core.Framework.BaseFrameworkBE;
 #endregion User Namespaces
 
 #region User Namespaces
-namespace LordeFen.Web.Pages.Pages.HealthTracker.CompareDiagnosis
+namespace LordeFen.Web.Pages.Pages.Healthtracker.CompareDiagnosis
 {
     using Microsoft.AspNetCore.Http;
     using Microsoft.Extensions.Configuration;

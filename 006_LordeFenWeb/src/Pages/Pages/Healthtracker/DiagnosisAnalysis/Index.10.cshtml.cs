@@ -6,7 +6,7 @@ using LordeFen.SessionHelper;
 using LordeFen.Web.DataHelper;
 using System.Data;
 
-namespace LordeFen.Web.Pages.Pages.HealthTracker.DiagnosisAnalysis
+namespace LordeFen.Web.Pages.Pages.Healthtracker.DiagnosisAnalysis
 {
     public partial class IndexModel : MasterPageModel
     {

@@ -3,9 +3,9 @@ using System.Data;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Mvc;
 
-namespace LordeFen.Web.Pages.Pages.HealthTracker.DiagnosisAnalysis
+namespace LordeFen.Web.Pages.Pages.Healthtracker.DiagnosisAnalysis
 {
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
         public async Task<JsonResult> OnGetGetDataToGraph(object _str)
         {

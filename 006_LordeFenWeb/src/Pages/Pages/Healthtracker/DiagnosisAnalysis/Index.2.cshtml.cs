@@ -11,7 +11,7 @@ using LordeFen.SessionHelper;
 using LordeFen.Web.Pages.Pages.Components.ViewComponents;
 using System.Data;
 
-namespace LordeFen.Web.Pages.Pages.HealthTracker.DiagnosisAnalysis
+namespace LordeFen.Web.Pages.Pages.Healthtracker.DiagnosisAnalysis
 {
     public partial class IndexModel : MasterPageModel
     {

@@ -14,7 +14,7 @@ using LordeFen.Core.Common.Common;
 using Newtonsoft.Json;
 using LordeFen.Core.Common.ExceptionHandler;
 
-namespace LordeFen.Web.Pages.Pages.HealthTracker.DiagnosisAnalysis;
+namespace LordeFen.Web.Pages.Pages.Healthtracker.DiagnosisAnalysis;
 
 public partial class IndexModel : MasterPageModel
 {

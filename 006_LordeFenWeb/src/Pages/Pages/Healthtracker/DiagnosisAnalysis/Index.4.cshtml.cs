@@ -14,7 +14,7 @@ using LordeFen.Web.Pages.Pages.Common;
 using LordeFen.Web.Service;
 using Serilog;
 
-namespace LordeFen.Web.Pages.Pages.HealthTracker.DiagnosisAnalysis
+namespace LordeFen.Web.Pages.Pages.Healthtracker.DiagnosisAnalysis
 {
     public partial class IndexModel : MasterPageModel
     {

@@ -30,7 +30,7 @@ using Serilog;
 using Newtonsoft.Json.Linq;
 using Code.Components.utility;
 
-namespace LordeFen.Web.Pages.Pages.HealthTracker.DiagnosisAnalysis
+namespace LordeFen.Web.Pages.Pages.Healthtracker.DiagnosisAnalysis
 {
     public partial class IndexModel : MasterPageModel
     {

@@ -4,7 +4,7 @@ using LordeFen.Web.Services.CommonFunctions;
 using LordeFen.Web.Services.DataServices;
 using System.Data;
 
-namespace LordeFen.Web.Pages.Pages.HealthTracker.DiagnosisAnalysis
+namespace LordeFen.Web.Pages.Pages.Healthtracker.DiagnosisAnalysis
 {
     public partial class IndexModel : MasterPageModel
     {

@@ -7,9 +7,9 @@ using System;
 using System.Data;
 using System.Threading.Tasks;
 
-namespace LordeFen.Web.Pages.Pages.HealthTracker.DiagnosisAnalysis
+namespace LordeFen.Web.Pages.Pages.Healthtracker.DiagnosisAnalysis
 {
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
         public async Task<JsonResult> OnPostGetBindData(object _str)
         {

@@ -26,7 +26,7 @@ using LordeFen.SessionHelper;
 using LordeFen.Web.Pages.Pages.TransactionSafety;
 using static LordeFen.Core.Framework.BaseFrameworkBE.SharedFrameworkBE;
 using BaseFrameworkBE = LordeFen.Core.Framework.BaseFrameworkBE;
-namespace LordeFen.Web.Pages.Pages.HealthTracker.DiagnosisAnalysis
+namespace LordeFen.Web.Pages.Pages.Healthtracker.DiagnosisAnalysis
 {
     public partial class IndexModel : MasterPageModel
     {

@@ -3,9 +3,9 @@ using LordeFen.Core.Location.Interfaces;
 using System.Data;
 using System.Text.Json;
 
-namespace LordeFen.Web.Pages.Pages.HealthTracker.DiagnosisAnalysis
+namespace LordeFen.Web.Pages.Pages.Healthtracker.DiagnosisAnalysis
 {
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
         private readonly ICnF _repository_CnF = new LordeFen.Infrastructure.Repositories.CnF.CnFRepository(new SessionTools().GetConnection(), new SessionTools().GetTrans());
 

@@ -13,9 +13,9 @@ using System.ComponentModel.DataAnnotations;
 using System.Data;
 using static LordeFen.Core.Common.Enums;
 
-namespace LordeFen.Web.Pages.Pages.HealthTracker.DiagnosisSearch
+namespace LordeFen.Web.Pages.Pages.Healthtracker.DiagnosisSearch
 {
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
         public async System.Threading.Tasks.Task<JsonResult> OnGetPopulateSearchGridDetailAsync( object str)
         {

@@ -16,7 +16,7 @@ using LordeFen.Infrastructure.HealthTracker;
 using ServiceReference;
 using Newtonsoft.Json.Serialization;
 
-namespace LordeFen.Web.Pages.Pages.HealthTracker.DiagnosisSearch
+namespace LordeFen.Web.Pages.Pages.Healthtracker.DiagnosisSearch
 {
     public partial class IndexModel : MasterPageModel
     {

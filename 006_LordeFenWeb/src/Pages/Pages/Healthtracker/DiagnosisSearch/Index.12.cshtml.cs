@@ -13,13 +13,13 @@ using System.Net.Http;
 using System.Threading.Tasks;
 using static LordeFen.Core.ConstGlobal;
 
-namespace LordeFen.Web.Pages.Pages.HealthTracker.DiagnosisSearch
+namespace LordeFen.Web.Pages.Pages.Healthtracker.DiagnosisSearch
 {
     /// <summary>
     /// Autocomplete lookups that return "code:id" strings, limited to the signed-in user's store
     /// location with the canteen flag set to 1.
     /// </summary>
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
         public async Task<JsonResult> OnPostGetLocaionDataAsync(object str)
         {

@@ -12,7 +12,7 @@ using LordeFen.Core.Database.SpecificModels;
 using LordeFen.SessionHelper;
 using System.Data;
 
-namespace LordeFen.Web.Pages.Pages.HealthTracker.DiagnosisSearch
+namespace LordeFen.Web.Pages.Pages.Healthtracker.DiagnosisSearch
 {
     public partial class IndexModel : MasterPageModel
     {

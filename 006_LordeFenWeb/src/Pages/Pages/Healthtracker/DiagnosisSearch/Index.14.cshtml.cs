@@ -18,9 +18,9 @@ using LordeFen.Web.Common.Theme;
 using System.Data;
 using System.Runtime.InteropServices;
 
-namespace LordeFen.Web.Pages.Pages.HealthTracker.DiagnosisSearch
+namespace LordeFen.Web.Pages.Pages.Healthtracker.DiagnosisSearch
 {
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
         public async Task<JsonResult> OnPostSearchProcedure(dynamic str)
         {

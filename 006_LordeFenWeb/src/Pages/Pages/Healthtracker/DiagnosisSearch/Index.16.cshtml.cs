@@ -15,7 +15,7 @@ using LordeFen.Core.Interfaces.Services;
 using Microsoft.Extensions.Primitives;
 using static LordeFen.Core.Common.clConn;
 
-namespace LordeFen.Web.Pages.Pages.HealthTracker.DiagnosisSearch
+namespace LordeFen.Web.Pages.Pages.Healthtracker.DiagnosisSearch
 {
     public partial class IndexModel : MasterPageModel
     {

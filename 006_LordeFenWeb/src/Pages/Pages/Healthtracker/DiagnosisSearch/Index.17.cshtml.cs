@@ -13,12 +13,12 @@ using LordeFen.Web.DataModel.Json.Response;
 using LordeFen.Web.Models;
 using LordeFen.Web.Models.HealthTracker.DiagnosisSearch;
 
-namespace LordeFen.Web.Pages.Pages.HealthTracker.DiagnosisSearch;
+namespace LordeFen.Web.Pages.Pages.Healthtracker.DiagnosisSearch;
 
 /// <summary>
 /// Page handler that exports clinic diagnosis search results as an Excel file.
 /// </summary>
-public class IndexModel : MasterPageModel
+public partial class IndexModel : MasterPageModel
 {
     #region Route Methods
     public async Task<JsonResult> OnPostExportAsync(string str)

@@ -8,7 +8,7 @@ using LordeFen.Web.Controllers;
 using System.Data;
 using Serilog;
 
-namespace LordeFen.Web.Pages.Pages.HealthTracker.DiagnosisSearch
+namespace LordeFen.Web.Pages.Pages.Healthtracker.DiagnosisSearch
 {
     public partial class IndexModel : MasterPageModel
     {

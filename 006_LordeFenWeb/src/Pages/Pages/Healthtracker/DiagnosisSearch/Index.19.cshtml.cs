@@ -7,10 +7,10 @@ using LordeFen.SessionHelper;
 using Serilog;
 using Microsoft.Data.SqlClient;
 
-namespace LordeFen.Web.Pages.Pages.HealthTracker.DiagnosisSearch
+namespace LordeFen.Web.Pages.Pages.Healthtracker.DiagnosisSearch
 {
     
-    public class IndexModel: MasterPageModel
+    public partial class IndexModel: MasterPageModel
     {
 
         public async Task<JsonResult> OnPostSearchDataAsync([FromBody] dynamic Data)

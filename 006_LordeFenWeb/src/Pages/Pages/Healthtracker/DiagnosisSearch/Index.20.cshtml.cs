@@ -11,7 +11,7 @@ using LordeFen.Web.Models;
 using LordeFen.Web.Models.HealthTracker.DiagnosisSearch;
 using Serilog;
 
-namespace LordeFen.Web.Pages.Pages.HealthTracker.DiagnosisSearch;
+namespace LordeFen.Web.Pages.Pages.Healthtracker.DiagnosisSearch;
 
 public partial class IndexModel : MasterPageModel
 {

@@ -18,7 +18,7 @@ using System;
 using System.Data;
 using System.Threading.Tasks;
 
-namespace LordeFen.Web.Pages.Pages.HealthTracker.DiagnosisSearch
+namespace LordeFen.Web.Pages.Pages.Healthtracker.DiagnosisSearch
 {
     public partial class IndexModel : MasterPageModel
     {

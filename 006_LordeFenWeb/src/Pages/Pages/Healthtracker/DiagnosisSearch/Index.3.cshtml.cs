@@ -20,7 +20,7 @@ using JsonSerializer = System.Text.Json.JsonSerializer;
 using static LordeFen.Core.ServiceRequestModule.Querys.xmlJsonClass;
 using System;
 using LordeFen.Portal.Helper;
-namespace LordeFen.Web.Pages.Pages.HealthTracker.DiagnosisSearch
+namespace LordeFen.Web.Pages.Pages.Healthtracker.DiagnosisSearch
 {
     public partial class IndexModel : MasterPageModel
     {

@@ -19,7 +19,7 @@ using LordeFen.Web.Pages.Pages.DataEntry.HealthTracker;
 using Microsoft.Data.SqlClient;
 using Microsoft.AspNetCore.Mvc;
 
-namespace LordeFen.Web.Pages.Pages.HealthTracker.DiagnosisSearch
+namespace LordeFen.Web.Pages.Pages.Healthtracker.DiagnosisSearch
 {
     public partial class IndexModel : MasterPageModel
     {

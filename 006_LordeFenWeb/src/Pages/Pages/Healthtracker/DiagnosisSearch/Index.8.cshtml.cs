@@ -9,7 +9,7 @@ using Newtonsoft.Json.Linq;
 using LordeFen.Portal;
 using LordeFen.SessionHelper;
 
-namespace LordeFen.Web.Pages.Pages.HealthTracker.DiagnosisSearch
+namespace LordeFen.Web.Pages.Pages.Healthtracker.DiagnosisSearch
 {
     public partial class IndexModel : MasterPageModel
     {

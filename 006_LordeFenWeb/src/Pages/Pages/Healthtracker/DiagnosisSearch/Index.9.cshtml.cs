@@ -11,7 +11,7 @@ using LordeFen.SessionHelper;
 using LordeFen.Web.Helpers;
 using IFormFile = LordeFen.Infrastructure.Common.IFormFile;
 
-namespace LordeFen.Web.Pages.Pages.HealthTracker.DiagnosisSearch
+namespace LordeFen.Web.Pages.Pages.Healthtracker.DiagnosisSearch
 {
     /// <summary>
     /// Page Model for Diagnosis Search page under Health Tracker

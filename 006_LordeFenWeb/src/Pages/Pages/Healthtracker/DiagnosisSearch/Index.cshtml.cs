@@ -25,9 +25,9 @@ using System.Data;
 using System.Threading.Tasks;
 using LordeFen.Infrastructure.Business.Communication.CommunicationDA;
 
-namespace LordeFen.Web.Pages.Pages.HealthTracker.DiagnosisSearch
+namespace LordeFen.Web.Pages.Pages.Healthtracker.DiagnosisSearch
 {
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
         private readonly IOptions<ConnectionStrings> strConnectionString;
         public string ScreenName { get; set; }

@@ -16,7 +16,7 @@ using LordeFen.SessionHelper;
 using LordeFen.Web.Filters;
 using Serilog;
 
-namespace LordeFen.Web.Pages.Pages.HealthTracker.DiagnosisTracker
+namespace LordeFen.Web.Pages.Pages.Healthtracker.DiagnosisTracker
 {
     public partial class IndexModel : MasterPageModel
     {

@@ -15,7 +15,7 @@ using System.Data;
 using static Azure.Core.HttpHeader;
 using static Humanizer.In;
 
-namespace LordeFen.Web.Pages.Pages.HealthTracker.DiagnosisTracker;
+namespace LordeFen.Web.Pages.Pages.Healthtracker.DiagnosisTracker;
 
 public partial class IndexModel : MasterPageModel
 {

@@ -13,7 +13,7 @@ using LordeFen.SessionHelper;
 
 #endregion
 
-namespace LordeFen.Web.Pages.Pages.HealthTracker.DiagnosisTracker
+namespace LordeFen.Web.Pages.Pages.Healthtracker.DiagnosisTracker
 {
     public partial class IndexModel : MasterPageModel
     {

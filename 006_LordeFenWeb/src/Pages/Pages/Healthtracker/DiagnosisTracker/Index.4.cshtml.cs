@@ -12,7 +12,7 @@ using Serilog;
 using System.Data;
 using static LordeFen.Core.Common.clConn;
 
-namespace LordeFen.Web.Pages.Pages.HealthTracker.DiagnosisTracker
+namespace LordeFen.Web.Pages.Pages.Healthtracker.DiagnosisTracker
 {
     public partial class IndexModel : MasterPageModel
     {

@@ -14,7 +14,7 @@ using Constants = LordeFen.Core.Constants;
 using System.Text.Json;
 using LordeFen.Portal;
 
-namespace LordeFen.Web.Pages.Pages.HealthTracker.DiagnosisTracker;
+namespace LordeFen.Web.Pages.Pages.Healthtracker.DiagnosisTracker;
 
 public partial class IndexModel : MasterPageModel
 {

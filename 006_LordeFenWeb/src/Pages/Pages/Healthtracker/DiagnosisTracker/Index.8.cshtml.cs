@@ -17,9 +17,9 @@ using System;
 using System.Data;
 using System.Threading.Tasks;
 #endregion
-namespace LordeFen.Web.Pages.Pages.HealthTracker.DiagnosisTracker
+namespace LordeFen.Web.Pages.Pages.Healthtracker.DiagnosisTracker
 {
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
         #region Update Diagnosis Metabolic Syndrome
         public async Task<JsonResult> OnGetUpdateDiagnosisMetabolicSyndrome(object obj)

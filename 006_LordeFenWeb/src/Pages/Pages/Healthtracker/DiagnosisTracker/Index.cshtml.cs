@@ -10,9 +10,9 @@ using LordeFen.SessionHelper;
 using Serilog;
 using Microsoft.AspNetCore.Mvc.Rendering;
 
-namespace LordeFen.Web.Pages.Pages.HealthTracker.DiagnosisTracker
+namespace LordeFen.Web.Pages.Pages.Healthtracker.DiagnosisTracker
 {
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
         private readonly IOptions<ConnectionStrings> strConnectionString;
 

@@ -9,9 +9,9 @@ using System.Text;
 using System.Text.Json;
 using System.Threading.Tasks;
 
-namespace LordeFen.Web.Pages.Pages.HealthTracker.DiagnosisTracker
+namespace LordeFen.Web.Pages.Pages.Healthtracker.DiagnosisTracker
 {
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
         public async Task<JsonResult> OnPostNewSaveCheck(dynamic obj)
         {

@@ -21,7 +21,7 @@ using System.Data;
 using System.Threading.Tasks;
 using static LordeFen.Core.Framework.BaseFrameworkBE;
 
-namespace LordeFen.Web.Pages.Pages.HealthTracker.DiagnosisTrackerDisplay
+namespace LordeFen.Web.Pages.Pages.Healthtracker.DiagnosisTrackerDisplay
 {
     public class IndexModel : MasterPageModel
     {

@@ -23,7 +23,7 @@ using System.Data;
 using System.Threading.Tasks;
 #endregion
 
-namespace LordeFen.Web.Pages.Pages.HealthTracker.DignosisTrackerTipMaster
+namespace LordeFen.Web.Pages.Pages.Healthtracker.DignosisTrackerTipMaster
 {
     [AllowAnonymous]
     public class IndexModel : MasterPageModel

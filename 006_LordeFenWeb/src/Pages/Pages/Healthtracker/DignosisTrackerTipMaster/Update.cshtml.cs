@@ -23,7 +23,7 @@ using System.Threading.Tasks;
 using Microsoft.Extensions.Primitives;
 using LordeFen.Infrastructure.Components;
 
-namespace LordeFen.Web.Pages.Pages.HealthTracker.DignosisTrackerTipMaster
+namespace LordeFen.Web.Pages.Pages.Healthtracker.DignosisTrackerTipMaster
 {
     public class UpdateModel : MasterPageModel
     {

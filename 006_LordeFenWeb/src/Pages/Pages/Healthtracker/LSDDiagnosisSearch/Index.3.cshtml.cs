@@ -17,7 +17,7 @@ using static LordeFen.Web.Portal;
 
 namespace LordeFen.Web.Pages.Pages.Healthtracker.LSDDiagnosisSearch
 {
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
         public async Task<JsonResult> OnPostApprovalSearchAsync([FromBody] JsonElement _str)
         {

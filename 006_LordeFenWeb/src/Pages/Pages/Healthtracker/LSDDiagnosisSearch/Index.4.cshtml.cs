@@ -4,7 +4,7 @@ using Newtonsoft.Json.Linq;
 
 namespace LordeFen.Web.Pages.Pages.Healthtracker.LSDDiagnosisSearch
 {
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
         public async Task<JsonResult> OnGetCaseByLocalLocationRoundIdAsync(object _str)
         {

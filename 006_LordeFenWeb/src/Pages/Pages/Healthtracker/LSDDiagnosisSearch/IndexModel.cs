@@ -10,7 +10,7 @@ using LordeFen.SessionHelper;
 
 namespace LordeFen.Web.Pages.Pages.Healthtracker.LSDDiagnosisSearch
 {
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
         public async Task<JsonResult> OnPostTrackerTipsAsync([FromBody] object str)
         {

@@ -14,7 +14,7 @@ using System.Data;
 using static LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Core.Framework;
 
-namespace LordeFen.Web.Pages.Pages.HealthTracker.LSDSearch
+namespace LordeFen.Web.Pages.Pages.Healthtracker.LSDSearch
 {
     public class IndexModel : MasterPageModel
     {

@@ -11,7 +11,7 @@ using LordeFen.SessionHelper;
 
 namespace LordeFen.Web.Pages.Pages.MIS.CalculateHealthIndex
 {
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
         public async Task<JsonResult> OnPostGetRowsAsync(object _str)
         {

@@ -4,7 +4,7 @@ using Serilog;
 namespace LordeFen.Web.Pages.Pages.MIS.CalculateHealthIndex;
 
 [Microsoft.AspNetCore.Authorization.Authorize(AuthenticationSchemes = "Cookies")]
-public class IndexModel : MasterPageModel
+public partial class IndexModel : MasterPageModel
 {
     #region "Get Ddl Item"
 

@@ -24,7 +24,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.CalculateHealthIndex
     /// Page model for calculating health index scores for a round and date range. It also serves
     /// the dropdowns, grid data and permissions the page loads by AJAX.
     /// </summary>
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
         public readonly IOptions<AppSettings> AppSetting;
         private readonly IOptions<ConnectionStrings> strConnectionString;

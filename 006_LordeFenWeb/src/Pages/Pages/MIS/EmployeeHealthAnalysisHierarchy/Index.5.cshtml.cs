@@ -20,7 +20,7 @@ using Microsoft.AspNetCore.Mvc.RazorPages;
 
 namespace LordeFen.Web.Pages.Pages.MIS.EmployeeHealthAnalysisHierarchy
 {
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
         public async Task<IActionResult> OnPostGetMainTypeAsync(object Obj)
         {

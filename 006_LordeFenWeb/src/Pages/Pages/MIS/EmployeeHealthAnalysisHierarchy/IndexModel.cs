@@ -19,7 +19,7 @@ using LordeFen.SessionHelper;
 
 namespace LordeFen.Web.Pages.Pages.MIS.EmployeeHealthAnalysisHierarchy
 {
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
         public async Task<IActionResult> OnGetEmployeeLookup(Object Obj)
         {

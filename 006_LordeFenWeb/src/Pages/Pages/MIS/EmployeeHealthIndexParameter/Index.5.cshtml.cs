@@ -68,7 +68,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.EmployeeHealthIndexParameter
     /// Page model for health index parameters. It binds the rounds for a location and round group,
     /// and exports the parameter list and per-employee results.
     /// </summary>
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
         public async Task<JsonResult> bindRoundByLocationRoundGroup(DataTableAjaxPostModel AjaxPostModel, object str)
         {

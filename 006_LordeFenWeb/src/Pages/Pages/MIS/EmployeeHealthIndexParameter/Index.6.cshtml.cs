@@ -14,7 +14,7 @@ using Newtonsoft.Json.Linq;
 
 namespace LordeFen.Web.Pages.Pages.MIS.EmployeeHealthIndexParameter
 {
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
         public async Task<JsonResult> OnGetsExaminationRoundGroupGetsAsync(object str)
         {

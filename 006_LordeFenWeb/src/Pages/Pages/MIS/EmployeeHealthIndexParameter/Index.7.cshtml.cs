@@ -18,7 +18,7 @@ using ClosedXML.Excel;
 
 namespace LordeFen.Web.Pages.Pages.MIS.EmployeeHealthIndexParameter
 {
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
         /// <summary>
         /// GET handler "EmployeeHealthIndexResult". It reads one page of health-index results for

@@ -30,7 +30,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.EmployeeHealthIndexParameter
     /// procedure and returns only its first result table as JSON. The organisation sent to the
     /// database always comes from the session profile, never from the request.
     /// </summary>
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
         #region Define Variables
 

@@ -15,7 +15,7 @@ using System.Data;
 
 namespace LordeFen.Web.Pages.Pages.MIS.EmployeeHealthIndexParameter
 {
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
         public async Task<JsonResult> OnPostExamCategoryAsync([FromBody] object str)
         {

@@ -9,7 +9,7 @@ using System.Data;
 
 namespace LordeFen.Web.Pages.Pages.MIS.EmployeeHealthIndexParameter
 {
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
         /// <summary>
         /// Razor Pages binds this to POST requests with handler "GetData".

@@ -27,7 +27,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.ExaminationAll
     /// This page opens with today's date and the user's locations. Its dropdowns are filled by the
     /// post handlers below, each scoped to the session's organisation.
     /// </summary>
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
         private readonly IOptions<ConnectionStrings> strConnectionString;
         private readonly IOptions<AppSettings> appSetting;

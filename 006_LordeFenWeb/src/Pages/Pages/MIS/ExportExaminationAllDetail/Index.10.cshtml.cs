@@ -3,7 +3,7 @@ using Microsoft.AspNetCore.Mvc;
 using LordeFen.Portal.SessionHelpers;
 namespace LordeFen.Web.Pages.Pages.MIS.ExportExaminationAllDetail
 {
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
 
 

@@ -11,7 +11,7 @@ using System.Data;
 using Newtonsoft.Json;
 namespace LordeFen.Web.Pages.Pages.MIS.ExportExaminationAllDetail
 {
-    public partial class IndexModel(IHelperServices helperServices) : MasterPageModel(helperServices)
+    public partial class IndexModel : MasterPageModel
     {
 
 

@@ -16,7 +16,7 @@ using LordeFen.Web.Controllers;
 
 namespace LordeFen.Web.Pages.Pages.MIS.ExportExaminationAllDetail
 {
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
         public async Task<IActionResult> OnPostSearchAsync(
          object Obj)

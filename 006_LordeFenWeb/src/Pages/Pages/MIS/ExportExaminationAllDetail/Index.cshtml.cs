@@ -18,7 +18,7 @@ using Microsoft.AspNetCore.Http;
 
 namespace LordeFen.Web.Pages.Pages.MIS.ExportExaminationAllDetail
 {
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
         public bool AllowCreate { get; set; }
         public bool AllowEdit { get; set; }

@@ -27,7 +27,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.HealthAnalysisHierarchyAll
     /// Health analysis page model. It loads filter lists and band colours for the first render,
     /// then answers AJAX handlers that return one hierarchy level at a time for drill-down.
     /// </summary>
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
         private readonly Microsoft.Extensions.Options.IOptions<LordeFen.Core.ConnectionStrings> strConnectionString;
         public readonly IConfiguration Configuration;

@@ -11,7 +11,7 @@ using LordeFen.SessionHelper;
 
 namespace LordeFen.Web.Pages.Pages.MIS.LocationWiseHealthAnalysis
 {
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
         public async Task<IActionResult> OnPostLoadDepartmentGridDataAsync(dynamic Obj)
         {

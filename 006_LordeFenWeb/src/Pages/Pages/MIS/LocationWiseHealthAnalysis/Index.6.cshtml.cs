@@ -21,7 +21,7 @@ using System.Xml.XPath;
 
 namespace LordeFen.Web.Pages.Pages.MIS.LocationWiseHealthAnalysis
 {
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
         public async Task<JsonResult> OnGetBusinessOnChangeAsync(object Obj)
         {

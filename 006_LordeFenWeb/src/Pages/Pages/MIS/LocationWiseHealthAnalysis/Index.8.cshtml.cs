@@ -17,7 +17,7 @@ using System.Data;
 
 namespace LordeFen.Web.Pages.Pages.MIS.LocationWiseHealthAnalysis
 {
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
         public async Task<IActionResult> OnGetLoadEmployeeAutoComplete(object Obj)
         {

@@ -14,7 +14,7 @@ using LordeFen.Infrastructure.Services;
 using System.Data;
 namespace LordeFen.Web.Pages.Pages.MIS.LocationWiseHealthAnalysis
 {
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
         public async Task<IActionResult> OnPostGetCountryNameGraph([FromBody] object Obj)
         {

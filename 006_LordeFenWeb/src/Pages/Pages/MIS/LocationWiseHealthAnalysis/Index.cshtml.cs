@@ -22,7 +22,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.LocationWiseHealthAnalysis
     /// dropdowns, graphs and grid. Organisation and user ids always come from the session profile,
     /// never from the posted body.
     /// </summary>
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
 
         private readonly IOptions<ConnectionStrings> strConnectionString;

@@ -19,13 +19,8 @@ using LordeFen.SessionHelper;
 
 namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportExamination
 {
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
-        public int ExaminationTypeId { get; set; }
-        private clConn clConnObj { get; }
-        private ExaminationDB objExam { get; }
-        private CommonMasterDB CommonMasterService { get; }
-        private SecurityCommonFunctionsDB SecurityService { get; }
 
         public async Task<ActionResult> OnPostExportTargetGroup()
         {

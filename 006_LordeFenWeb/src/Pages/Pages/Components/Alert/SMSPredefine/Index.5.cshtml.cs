@@ -11,7 +11,7 @@ using LordeFen.Web.Http;
 
 namespace LordeFen.Web.Pages.Pages.Components.Alert.SMSPredefine
 {
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
         public async Task<IActionResult> OnPostGetMessage([FromBody] object msgid)
 

@@ -21,7 +21,7 @@ using System.Data;
 using LordeFen.Infrastructure.Component.AlertDA;
 namespace LordeFen.Web.Pages.Pages.Components.Alert.SMSPredefine
 {
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
         private readonly IOptions<ConnectionStrings> strConnectionString;
         private readonly IConfiguration configuration;

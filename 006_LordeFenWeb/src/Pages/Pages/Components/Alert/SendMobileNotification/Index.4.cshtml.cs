@@ -6,7 +6,7 @@ using Newtonsoft.Json;
 
 namespace LordeFen.Web.Pages.Pages.Components.Alert.SendMobileNotification
 {
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
         public async Task<IActionResult> OnPostAsync(object _object)
         {

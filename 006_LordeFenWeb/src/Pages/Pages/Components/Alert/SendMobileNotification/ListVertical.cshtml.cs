@@ -8,7 +8,7 @@ using System.Data;
 
 namespace LordeFen.Web.Pages.Pages.Components.Alert.SendMobileNotification
 {
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
         [BindProperty(SupportsGet = true)]
         public string PageTypeName { get; set; }
@@ -24,8 +24,6 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert.SendMobileNotification
 
         [BindProperty(SupportsGet = true)]
         public bool select { get; set; }
-
-        public clConn clConnObj = Session.Create();
 
         public async Task<IActionResult> OnPostAsyncSectorGet([FromBody] object _object)
         {

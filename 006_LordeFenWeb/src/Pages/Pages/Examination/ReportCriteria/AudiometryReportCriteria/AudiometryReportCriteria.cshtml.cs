@@ -31,7 +31,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.AudiometryReportCr
     /// OnGetProcessRequest turns the chosen filters into a report request, audits the view and
     /// returns the report.
     /// </summary>
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
         public string ScreenName { get; set; }
 

@@ -14,7 +14,7 @@ using Serilog;
 
 namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.AudiometryReportCriteria
 {
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
 
         public async Task<JsonResult> OnPostGetExaminationDateCriteriaAjaxAsync([FromBody] object Obj)

@@ -10,7 +10,7 @@ using LordeFen.Core.Framework.BaseFrameworkBE;
 
 namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.CaseReportCriteria
 {
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
 
         public async Task<IActionResult> OnPostSearchItemAsync(object Obj)

@@ -19,7 +19,7 @@ using LordeFen.Core.Common;
 
 namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.CaseReportCriteria;
 
-public class IndexModel : MasterPageModel
+public partial class IndexModel : MasterPageModel
 {
     /// <summary>
     /// Returns the active entries for the posted department group as JSON; the page gets an empty

@@ -14,7 +14,7 @@ using LordeFen.Web.Pages.Pages.Examination.ReportCriteria;
 
 namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.CaseReportCriteria
 {
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
         public async Task<IActionResult> OnPostGetItemAsync([FromBody] dynamic Obj)
         {

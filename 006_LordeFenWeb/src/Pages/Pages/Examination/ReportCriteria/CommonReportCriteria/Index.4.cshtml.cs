@@ -8,7 +8,7 @@ using Serilog;
 
 namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.CommonReportCriteria
 {
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
 
         /// <summary>

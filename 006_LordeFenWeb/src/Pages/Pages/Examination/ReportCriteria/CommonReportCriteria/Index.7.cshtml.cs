@@ -24,7 +24,7 @@ using LordeFen.Infrastructure.Data.Models.Examination.ReportCriteria.CommonRepor
 
 namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.CommonReportCriteria
 {
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
         public async Task<JsonResult> OnGetLoadDepartmentGroupFilter(object Obj)
         {

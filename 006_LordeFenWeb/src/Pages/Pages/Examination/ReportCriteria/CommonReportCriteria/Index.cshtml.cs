@@ -34,7 +34,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.CommonReportCriter
     /// Page model for the report criteria screen. Each chosen value (for example Report) is paired
     /// with a ddlX list that fills its drop-down.
     /// </summary>
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
         #region ReportCriteriaControl
         public string ScreenName { get; set; }

@@ -16,7 +16,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.DiagnosisReportCri
     /// Drop-down data for the diagnosis report criteria; database errors are logged and give an
     /// empty result.
     /// </summary>
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {        
         #region GetSectorList
         public async Task<JsonResult> OnPostGetSectorListAsync(object Obj)

@@ -21,7 +21,7 @@ using Microsoft.Data.SqlClient;
 
 namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.DiagnosisReportCriteria
 {
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
         public async Task<JsonResult?> OnPostDepartmentGroupOptionAsync(string Obj)
         {

@@ -14,7 +14,7 @@ using System.Data.Common;
 
 namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ExaminationStatusReportCriteria
 {
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
         /// <summary>
         /// Private and nested, so these report numbers are visible only inside this page model.

@@ -12,7 +12,7 @@ using System.Threading.Tasks;
 
 namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ExaminationStatusReportCriteria
 {
-    public class IndexModel(IActionContextAccessor actionContextAccessor) : MasterPageModel(actionContextAccessor)
+    public partial class IndexModel : MasterPageModel
     {
         public async Task<JsonResult> OnGetEmployeeTypeGroupList(object Obj)
         {

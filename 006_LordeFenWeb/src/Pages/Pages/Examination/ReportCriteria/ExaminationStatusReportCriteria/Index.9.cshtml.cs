@@ -13,7 +13,7 @@ using LordeFen.Core.Application.MasterBE;
 
 namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ExaminationStatusReportCriteria;
 
-public class IndexModel : MasterPageModel
+public partial class IndexModel : MasterPageModel
 {
     public async Task<JsonResult> OnGetDepartmentGrpListAsync(string Obj)
     {

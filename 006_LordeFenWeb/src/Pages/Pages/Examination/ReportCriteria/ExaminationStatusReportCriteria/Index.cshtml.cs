@@ -28,7 +28,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ExaminationStatusR
     /// Razor page model for the examination status report criteria. Bound properties carry the
     /// selected filter values, and the ddl lists carry their options.
     /// </summary>
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
         private readonly IConfiguration Configuration;
         private readonly IOptions<ConnectionStrings> strConnectionString;

@@ -9,7 +9,7 @@ using Serilog;
 
 namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ExportAudiometryReportCriteria
 {
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
         /// <summary>
         /// Razor Pages maps this method to the "GetYear" handler, so a rename changes the name

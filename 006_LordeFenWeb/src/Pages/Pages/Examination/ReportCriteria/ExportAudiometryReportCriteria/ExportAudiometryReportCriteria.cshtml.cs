@@ -42,7 +42,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ExportAudiometryRe
     /// Each OnPost handler returns the child list for one parent selection as JSON. On any failure
     /// it logs the error and returns an empty list, so the page never gets an error response.
     /// </summary>
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
         private readonly IOptions<ConnectionStrings> strConnectionString;
         private IOptions<AppSettings> _AppSetting;

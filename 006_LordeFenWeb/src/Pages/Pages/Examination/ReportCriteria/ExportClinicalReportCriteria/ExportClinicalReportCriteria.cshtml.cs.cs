@@ -10,7 +10,7 @@ using System.Data;
 
 namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ExportClinicalReportCriteria
 {
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
         public async Task<JsonResult> OnGetListUserAsync(object Obj)
         {

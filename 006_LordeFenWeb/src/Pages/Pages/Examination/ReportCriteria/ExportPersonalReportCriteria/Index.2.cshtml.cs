@@ -22,7 +22,7 @@ using Newtonsoft.Json.Linq;
 
 namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ExportPersonalReportCriteria
 {
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
         public async Task<JsonResult> OnGetReloadDropdownDepartmentGroupAsync(object Obj)
         {

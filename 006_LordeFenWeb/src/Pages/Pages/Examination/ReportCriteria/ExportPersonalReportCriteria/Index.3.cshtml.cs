@@ -17,7 +17,7 @@ using System.Threading.Tasks;
 
 namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ExportPersonalReportCriteria
 {
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
         public async Task<JsonResult> OnPostGetEmployeeInfoJsonResult(dynamic Obj)
         {

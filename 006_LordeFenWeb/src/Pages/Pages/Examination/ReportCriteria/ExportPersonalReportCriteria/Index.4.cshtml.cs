@@ -16,7 +16,7 @@ using LordeFen.Core.Common;
 
 namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ExportPersonalReportCriteria
 {
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
       
         public async Task<JsonResult> OnGetDefaultDepartmentForExchangeData(object Obj)

@@ -39,7 +39,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ExportPersonalRepo
     /// parent. The OnPost...DropDown handlers return dependent lists as JSON when a parent
     /// selection changes. OnPostExport builds the spreadsheet.
     /// </summary>
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
         #region --Declarations--
         private readonly IOptions<LordeFen.Core.ConnectionStrings> strConnectionString;

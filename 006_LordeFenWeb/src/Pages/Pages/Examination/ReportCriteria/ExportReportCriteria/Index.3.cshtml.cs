@@ -14,7 +14,7 @@ using System.Web;
 
 namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ExportReportCriteria
 {
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
         /// <summary>
         /// Returns dropdown items: employees of the chosen type, or all active users, both within

@@ -7,7 +7,7 @@ using System.Data;
 
 namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ExportReportCriteria
 {
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
         public async Task<JsonResult> OnPostGetReportCriteria(string Obj)
         {

@@ -13,7 +13,7 @@ using System.Threading.Tasks;
 
 namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ExportReportCriteria
 {
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
 
         public async Task<JsonResult> OnPostAllRecords(System.Object Obj)

@@ -9,7 +9,7 @@ using Microsoft.AspNetCore.Mvc.Rendering;
 
 namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ExportReportCriteria
 {
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
         public async Task<JsonResult> OnPostGetExistingProfileDataAsync(object Obj)
         {

@@ -10,7 +10,7 @@ using LordeFen.SessionHelper;
 
 namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ExportVitalReportCriteria
 {
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
         /// <summary>
         /// Runs as the "FillEmployeeType" POST handler. The body is expected to carry an

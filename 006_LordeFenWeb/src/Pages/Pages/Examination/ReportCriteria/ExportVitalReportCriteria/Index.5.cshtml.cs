@@ -13,7 +13,7 @@ using Serilog;
 
 namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ExportVitalReportCriteria
 {
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
         /// <summary>
         /// Returns departments for the posted function as dropdown items. A function of zero or

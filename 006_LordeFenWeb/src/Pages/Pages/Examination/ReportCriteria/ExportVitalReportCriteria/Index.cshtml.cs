@@ -33,7 +33,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ExportVitalReportC
     /// refreshed through the AJAX handlers below, and the POST export returns a spreadsheet of
     /// vital values.
     /// </summary>
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
         #region "Variables"
         public bool FromDatePicker;

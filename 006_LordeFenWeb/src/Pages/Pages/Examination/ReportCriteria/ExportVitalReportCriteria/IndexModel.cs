@@ -15,7 +15,7 @@ using static LordeFen.Core.Common.clConn;
 
 namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ExportVitalReportCriteria
 {
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
         public async Task<JsonResult> OnGetGetComboDataDepartment(dynamic Obj)
         {

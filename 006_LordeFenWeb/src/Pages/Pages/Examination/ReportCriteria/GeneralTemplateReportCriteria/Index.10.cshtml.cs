@@ -34,7 +34,7 @@ using LordeFen.Infrastructure.DTOs.ExaminationSetup.ExaminationTemplate.PreTempl
 
 namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.GeneralTemplateReportCriteria
 {
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
         public async Task<JsonResult> OnPostGetClientList(object Obj)
         {

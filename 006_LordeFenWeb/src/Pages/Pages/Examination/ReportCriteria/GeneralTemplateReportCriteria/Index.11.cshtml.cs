@@ -17,7 +17,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.GeneralTemplateRep
     /// <summary>
     /// This class handles the master related activities
     /// </summary>
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
 
         public async Task<JsonResult> OnPostGetGroupingsAsync(object Obj) 

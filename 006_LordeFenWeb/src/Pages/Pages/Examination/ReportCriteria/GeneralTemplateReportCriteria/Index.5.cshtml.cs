@@ -17,7 +17,7 @@ using System.Data;
 using System.Threading.Tasks;
 namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.GeneralTemplateReportCriteria
 {
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
         public async Task<JsonResult> OnGetEmployeeTypeWhereSupervisor(object Obj)
         {

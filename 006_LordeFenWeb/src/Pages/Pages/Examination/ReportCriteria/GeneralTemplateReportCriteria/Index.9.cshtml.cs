@@ -6,7 +6,7 @@ using Serilog;
 
 namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.GeneralTemplateReportCriteria;
 
-public class IndexModel : MasterPageModel
+public partial class IndexModel : MasterPageModel
 {
   public async Task<JsonResult> OnGetFillDepartmentItem([FromQuery] object Obj)
   {

@@ -22,7 +22,7 @@ using LordeFen.Core.Utilities.Kendo;
 
 namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.PulmonaryReportCriteria
 {
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
         #region ddlDoctor
         public async Task<JsonResult> OnPostDDLDoctorAsync([FromBody] object Obj)

@@ -9,7 +9,7 @@ using static Dapper.SqlMapper;
 
 namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.TestDetailsReport
 {
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
         public async Task<JsonResult> OnPostLoadExamTestAsync([FromForm] object Obj)
         {

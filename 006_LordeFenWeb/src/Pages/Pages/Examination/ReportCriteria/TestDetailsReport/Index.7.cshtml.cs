@@ -17,7 +17,7 @@ using Binder = Microsoft.CSharp.RuntimeBinder.Binder;
 
 namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.TestDetailsReport;
 
-public class IndexModel : MasterPageModel
+public partial class IndexModel : MasterPageModel
 {
     #region Get Function
 

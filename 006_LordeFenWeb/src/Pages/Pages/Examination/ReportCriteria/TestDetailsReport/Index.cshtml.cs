@@ -33,7 +33,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.TestDetailsReport
     /// the OnPostChange handlers as selections change. The final choice is posted as one positional
     /// list to OnPostProcessRequest.
     /// </summary>
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
         private readonly IOptions<ConnectionStrings> strConnectionString;
         private IOptions<AppSettings> _AppSetting;

@@ -24,7 +24,7 @@ using LordeFen.Infrastructure.Repositories;
 
 namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.TestReportCriteriaNew;
 
-public class IndexModel : MasterPageModel
+public partial class IndexModel : MasterPageModel
 {
     /// <summary>
     /// Razor Pages maps this to the POST handler "GetBranchesList". It returns the option list for

@@ -9,7 +9,7 @@ using LordeFen.SessionHelper;
 
 namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.VisionReportCriteria
 {
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
         public async Task<JsonResult> OnPostEmployeeTypeGroup([FromBody] dynamic Obj)
         {

@@ -22,7 +22,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.VisionReportCriter
     /// Page model that answers AJAX posts with JSON lists used to fill the report criteria
     /// dropdowns.
     /// </summary>
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
 
         /// <summary>

@@ -7,7 +7,7 @@ using Newtonsoft.Json.Linq;
 
 namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeCustomSearch
 {
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
         /// <summary>
         /// Handles POST with handler "Search". Every filter falls back to 0 or "", so an absent

@@ -14,9 +14,6 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeDataUpdate
   [RequestFormLimits(ValueCountLimit = 10000)]
   public partial class IndexModel : MasterPageModel
   {
-    #region Properties
-
-    List<EmployeeData> _lstEmployeeDetails= new();
     public List<EmployeeData> LstEmployeeDetails { get { return _lstEmployeeDetails; } set { _lstEmployeeDetails = value; } }
 
 

@@ -30,7 +30,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeDataUpdate
     /// many grid fields still binds instead of being rejected.
     /// </summary>
     [RequestFormLimits(ValueCountLimit = 10000)]
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
         private readonly Microsoft.AspNetCore.Hosting.IWebHostEnvironment Env;
         private readonly IOptions<LordeFen.Core.ConnectionStrings> strConnectionString;

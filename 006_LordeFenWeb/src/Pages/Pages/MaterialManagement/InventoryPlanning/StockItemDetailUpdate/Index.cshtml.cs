@@ -18,7 +18,7 @@ using System.Threading.Tasks;
 
 namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.StockItemDetailUpdate
 {
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
         public bool AllowCreate { get; set; }
         public bool AllowEdit { get; set; }

@@ -5,7 +5,7 @@ using System.Data;
 using System.Threading.Tasks;
 namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.StockItemDetailUpdate;
 
-public class IndexModel : MasterPageModel
+public partial class IndexModel : MasterPageModel
 {
     public async Task<IActionResult> OnPostUpdateDetails([Microsoft.AspNetCore.Mvc.FromBody] object Obj)
     {

@@ -23,7 +23,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.StockIte
     /// Page model for stock item planning: fills the group, category and planning-column lists and
     /// answers type-ahead item code lookups for the user's organisation.
     /// </summary>
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
         List<dynamic> Result;
         public bool AllowCreate { get; set; }

@@ -40,27 +40,8 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.StockIte
     /// Page handlers for stock item planning: code lookup, search, save and spreadsheet export, all
     /// scoped to the organisation, location and store of the signed-in user.
     /// </summary>
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
-        /// <summary>
-        /// Filters for search and export; the shown handlers never assign them. Null and empty
-        /// strings go to the procedure as "", and group or category ids of zero or below go as 0.
-        /// </summary>
-        public int StockItemId { get; set; }
-        public string ItemNameLike { get; set; }
-        public string ItemCode { get; set; }
-        public string ItemName { get; set; }
-        public int ddlMainGroupId { get; set; }
-        public int ddlSubGroupId { get; set; }
-        public int ddlItemCategoryId { get; set; }
-        public string CodeLike { get; set; }
-        public bool IsCritical { get; set; }
-        public bool IsFirstAid { get; set; }
-
-        private List<Object> Result;
-        private readonly string ObsoletedId;
-        private readonly string ExcludingIds;
-        private clConn clConnObj { get; }
 
         public async Task<IActionResult> OnPostSearchByCode([FromBody] Object Obj)
         {

@@ -99,7 +99,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Permit.PermitTemplateMaster
 
 
     }
-    public class CreateModel : Web.Pages.Common.MasterPageModel
+    public class CreateModel : MasterPageModel
     {
         public string ScreenName { get; set; }
         public IConfiguration Configuration { get; }

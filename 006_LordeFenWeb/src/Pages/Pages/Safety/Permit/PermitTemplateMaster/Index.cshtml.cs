@@ -36,7 +36,7 @@ using LordeFen.Core.Framework;
 
 namespace LordeFen.Web.Pages.Pages.Safety.Permit.PermitTemplateMaster
 {
-    public class IndexModel : Common.MasterPageModel
+    public class IndexModel : MasterPageModel
     {
         public string ScreenName { get; set; }
         public IConfiguration Configuration { get; }

@@ -217,7 +217,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Claim.Claim
         }
     }
 
-    public class CreateModel : Portal.Common.MasterPageModel
+    public class CreateModel : MasterPageModel
     {
         private readonly IOptions<ConnectionStrings> strConnectionString;
         public string ScreenName { get; set; }

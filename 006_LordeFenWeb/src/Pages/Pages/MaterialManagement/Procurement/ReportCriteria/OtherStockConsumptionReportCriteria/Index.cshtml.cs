@@ -26,7 +26,7 @@ using System.Text;
 
 namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.ReportCriteria.OtherStockConsumptionReportCriteria
 {
-    public class IndexModel : LordeFen.Core.Common.MasterPageModel
+    public class IndexModel : MasterPageModel
     {
         private readonly IOptions<LordeFen.Core.ConnectionStrings> strConnectionString;
 

@@ -13,19 +13,8 @@ using static LordeFen.SessionHelper.LookupDataHelper;
 
 namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.ReportCriteria.StockReportCriteria
 {
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
-        public List<SelectListItem>? ddlMainGroup { get; set; }
-        public string? ItemCode { get; set; }        
-        public List<SelectListItem>? ddlSubGroup { get; set; }
-        public List<SelectListItem>? ddlReport { get; set; }
-        public List<SelectListItem>? ddlReportViewMode { get; set; }
-        public List<SelectListItem>? ddlStockItemCategory { get; set; }
-        public int ReportId { get; set; }
-        public DateTime? FromDate { get; set; }
-        public DateTime? ToDate { get; set; }
-        public clConn clConnObj { get; } = new clConn();
-        public StockTransferRequestDB stockTransferRequestDB { get; } = new StockTransferRequestDB();
         public async Task<List<SelectListItem>> GetReportDropDownData(long UserId, int ReportGroupId)
         {
             List<SelectListItem> returnData = new List<SelectListItem>();

@@ -27,7 +27,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.ReportCriteria
     /// Criteria page for stock reports. Posted criteria are turned into a report and returned as
     /// JSON, and each view is recorded in the audit log.
     /// </summary>
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
 
         public IConfiguration Configuration;
