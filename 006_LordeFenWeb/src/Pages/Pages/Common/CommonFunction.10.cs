@@ -5,7 +5,6 @@ using Microsoft.Data.SqlClient;
 using Newtonsoft.Json.Linq;
 using LordeFen.Core;
 using LordeFen.Core.Business.FrontOfficeBE;
-using LordeFen.Core.Business.Retail.Store;
 using LordeFen.Core.Common;
 using LordeFen.SessionHelper;
 using System;

@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using LordeFen.Core.Common;
-using LordeFen.Web.Pages.Pages.Common.Model;
 
 namespace LordeFen.Web.Pages.Pages.Common
 {

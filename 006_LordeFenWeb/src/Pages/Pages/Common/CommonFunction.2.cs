@@ -4,7 +4,6 @@ using Microsoft.AspNetCore.Mvc.Rendering;
 using Microsoft.Extensions.Primitives;
 using LordeFen.Core.Common;
 using LordeFen.SessionHelper;
-using LordeFen.Web.Common;
 using Serilog;
 using System;
 using System.Collections.Generic;

@@ -1,9 +1,7 @@
 using LazyCache;
 
 using Microsoft.Data.SqlClient;
-using LordeFen.Core.Business.Common;
 using LordeFen.Core.Business.FrontOfficeBE;
-using LordeFen.Core.Business.FrontOfficeSE;
 using LordeFen.Core.Common;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.Portal;

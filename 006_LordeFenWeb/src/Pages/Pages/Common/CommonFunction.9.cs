@@ -1,14 +1,11 @@
 using Microsoft.AspNetCore.Mvc.Rendering;
 using Microsoft.Extensions.Options;
 using Newtonsoft.Json;
-using LordeFen.Core.Business.Administration;
 using LordeFen.Core.Business.AdministrationBE;
 using LordeFen.Core.Business.FrontOfficeBE;
 using LordeFen.Core.Common;
-using LordeFen.Core.Utility;
 using LordeFen.Infrastructure.Business.Administration.AdministrationDA;
 using LordeFen.SessionHelper;
-using LordeFen.Utility;
 using System.Data;
 using System.Dynamic;
 using static LordeFen.Core.Common.clConn;

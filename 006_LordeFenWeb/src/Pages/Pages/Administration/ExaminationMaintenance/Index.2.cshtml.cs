@@ -4,13 +4,7 @@ using LordeFen.Portal;
 using LordeFen.SessionHelper;
 using System.Data;
 using Microsoft.AspNetCore.Mvc;
-using LordeFen.Infrastructure.Utilties;
-using LordeFen.Core.RequestC;
 using Newtonsoft.Json;
-using LordeFen.Infrastructure.Service.Portal;
-using LordeFen.Core.Models.Portal;
-using LordeFen.Core.Request;
-using LordeFen.Infrastructure.Service.Request;
 using Microsoft.Data.SqlClient;
 
 namespace LordeFen.Web.Pages.Pages.Administration.ExaminationMaintenance

@@ -1,9 +1,5 @@
 using LordeFen.Core.Common;
-using LordeFen.Core.Public.Models;
-using LordeFen.Core.WorkLog;
-using LordeFen.Infrastructure.Form;
 using LordeFen.SessionHelper;
-using LordeFen.Web.Pages.Shared.MasterPage;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.RazorPages;
 using Microsoft.Extensions.Localization;

@@ -3,10 +3,8 @@ using System;
 using System.Data;
 using System.Threading.Tasks;
 using Microsoft.Azure.Storage.Blob;
-using LordeFen.Core.StaticModel;
 using Microsoft.Data.SqlClient;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.Infrastructure.Helpers;
 using Newtonsoft.Json.Linq;
 using Microsoft.AspNetCore.StaticFiles;
 using Microsoft.Azure.Storage.Shared.Protocol;
@@ -15,7 +13,6 @@ using System.Text.Json;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc.RazorPages;
-using LordeFen.Core.Entities;
 using LordeFen.Core.Common;
 namespace LordeFen.Web.Pages.Pages.Administration.ExaminationMaintenance
 {

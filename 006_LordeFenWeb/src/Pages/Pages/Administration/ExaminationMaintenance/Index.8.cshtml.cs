@@ -3,13 +3,7 @@ using Microsoft.Data.SqlClient;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using LordeFen.Core.Common;
-using LordeFen.Core.Constants;
-using LordeFen.Core.Model;
-using LordeFen.Core.Systems;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.Infrastructure.Helpers;
-using LordeFen.Portal.Models;
-using LordeFen.Portal.Services;
 using LordeFen.SessionHelper;
 using System.Data;
 

@@ -1,8 +1,6 @@
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using LordeFen.Core.Common;
-using LordeFen.Core.Helper;
-using LordeFen.Infrastructure.Models;
 using LordeFen.SessionHelper;
 namespace LordeFen.Web.Pages.Pages.Administration.ExaminationMaintenance
 {

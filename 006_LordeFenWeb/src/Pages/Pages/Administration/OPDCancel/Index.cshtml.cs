@@ -5,7 +5,6 @@ using LordeFen.Core;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.Portal.MasterPages;
 using LordeFen.SessionHelper;
 using System;
 using System.ComponentModel.DataAnnotations;

@@ -6,7 +6,6 @@ using Microsoft.Extensions.Options;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.Portal.Profile;
 using LordeFen.SessionHelper;
 using Serilog;
 using System.Text;

@@ -2,7 +2,6 @@ using LordeFen.Core;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Core.Framework.BIBE;
 using LordeFen.Infrastructure.Framework.BiDA;
-using LordeFen.Infrastructure.Framework.CommonDA;
 using LordeFen.Infrastructure.Framework.UtilityDA;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Http;

@@ -14,7 +14,6 @@ using LordeFen.Infrastructure.Framework.BiDA;
 using LordeFen.Infrastructure.Framework.UtilityDA;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
-using LordeFen.Web.Helpers;
 
 namespace LordeFen.Web.Pages.Pages.BI.QuestionAnswerTypeMaster
 {

@@ -9,7 +9,6 @@ using LordeFen.Core.Framework.BIBE;
 using LordeFen.Infrastructure.Framework.BiDA;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
-using LordeFen.Web.Helpers;
 
 namespace LordeFen.Web.Pages.Pages.BI.QuestionAnswerTypeMaster
 {

@@ -10,7 +10,6 @@ using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Core.Framework.BIBE;
 using LordeFen.Core.Framework.DatabaseBE;
-using LordeFen.Infrastructure.Common;
 using LordeFen.Infrastructure.Framework.BiDA;
 using LordeFen.Infrastructure.Framework.UtilityDA;
 using LordeFen.Infrastructure.Helper;

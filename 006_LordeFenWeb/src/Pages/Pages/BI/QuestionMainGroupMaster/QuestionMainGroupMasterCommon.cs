@@ -6,7 +6,6 @@ using Microsoft.Extensions.Options;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Core.Framework.BIBE;
-using LordeFen.Infrastructure.Common;
 using LordeFen.Infrastructure.Framework.BiDA;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;

@@ -13,7 +13,6 @@ using LordeFen.Core;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework;
 using LordeFen.Core.Framework.BIBE;
-using LordeFen.Core.Web.Common;
 using LordeFen.Infrastructure;
 using LordeFen.Infrastructure.Framework.BiDA;
 using LordeFen.Infrastructure.Helper;

@@ -9,8 +9,6 @@ using Microsoft.Extensions.Options;
 using LordeFen.Core;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BIBE;
-using LordeFen.Core.Models;
-using LordeFen.Core.Repository;
 using LordeFen.Infrastructure.Framework.BiDA;
 using LordeFen.SessionHelper;
 using LordeFen.Web.Pages.Pages.Common;

@@ -1,17 +1,13 @@
 using Microsoft.Extensions.Options;
 using LordeFen.Core.Common;
-using LordeFen.Core.Framework.AppLocking;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Core.Framework.DatabaseBE;
 using LordeFen.Core.Framework.UtilityBE;
-using LordeFen.Infrastructure.Framework.Utility;
 using LordeFen.Infrastructure.Framework.UtilityDA;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.Web.Models.Utility;
 using LordeFen.Web.Pages.Pages;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Authorization;
-using LordeFen.Pages.Pages;
 using System.ComponentModel.DataAnnotations;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using Microsoft.AspNetCore.Http;
@@ -21,7 +17,6 @@ using System.Linq.Expressions;
 using Microsoft.Extensions.Configuration;
 using System.Security.Cryptography;
 using SkiaSharp;
-using LordeFen.Web.Models.Entity;
 using Microsoft.Extensions.FileSystemGlobbing;
 using static LordeFen.Core.Common.Common;
 

@@ -11,7 +11,6 @@ using Newtonsoft.Json;
 using LordeFen.Core;
 using LordeFen.Core.Business.ActivityBE;
 using LordeFen.Core.Common;
-using LordeFen.Core.Data;
 using LordeFen.Core.Framework;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure;

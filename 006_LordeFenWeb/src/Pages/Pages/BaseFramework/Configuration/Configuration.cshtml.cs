@@ -11,15 +11,9 @@ using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Options;
 using LordeFen.Core;
 using LordeFen.Core.Common;
-using LordeFen.Core.Compliance.OccUrtherBE;
 using LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.Infrastructure.Durin.Helpers;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.OccuRegister.Infrastructure.Acas;
-using LordeFen.Portal.Infrastructure.Acas;
 using LordeFen.SessionHelper;
-using LordeFen.Web.Code.Common.Helper;
-using LordeFen.Web.Pages.Helpers;
 using Serilog;
 
 namespace LordeFen.Web.Pages.Pages.BaseFramework.Configuration

@@ -16,7 +16,6 @@ using System.Runtime.ConstrainedExecution;
 using System.Text;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Mvc.ViewFeatures;
-using LordeFen.Core.Interface;
 using Microsoft.Extensions.Configuration;
 
 namespace LordeFen.Web.Pages.Pages.BaseFramework.Security

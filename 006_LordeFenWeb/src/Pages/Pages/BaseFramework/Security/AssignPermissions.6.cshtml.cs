@@ -12,11 +12,9 @@ using Microsoft.Extensions.Configuration;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Core.Common;
 using LordeFen.Web.Pages.Pages.Common;
-using LordeFen.Infrastructure.Framework.BaseFrameworkBL.Security;
 using LordeFen.Infrastructure.Framework.BaseFrameworkDA.Security;
 using LordeFen.SessionHelper;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.Core.Framework.BaseFrameworkBE.Security;
 
 namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
 {

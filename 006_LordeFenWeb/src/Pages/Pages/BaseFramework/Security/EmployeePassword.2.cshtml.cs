@@ -1,8 +1,6 @@
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Rendering;
-using LordeFen.Core.DomainObjects;
 using LordeFen.Core.Common;
-using LordeFen.Infrastructure.Common;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -12,12 +10,9 @@ using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Framework.BaseFrameworkDA;
 using Microsoft.Data.SqlClient;
 using LordeFen.SessionHelper;
-using LordeFen.Core.Framework.ValidationBE;
 using System.Text.RegularExpressions;
 using LordeFen.Infrastructure.Framework.BaseFrameworkDA.Security;
 using Serilog;
-using LordeFen.Core.Resource;
-using LordeFen.Web.Lib.Utilities;
 
 namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
 {

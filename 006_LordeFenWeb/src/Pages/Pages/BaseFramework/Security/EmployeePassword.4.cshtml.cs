@@ -8,7 +8,6 @@ using Newtonsoft.Json;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Core.Framework.UtilityBE;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.Portal.Framework.Helpers;
 using LordeFen.SessionHelper;
 using System;
 using System.Text;

@@ -4,41 +4,21 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Serilog;
 
-using LordeFen.Application.BaseFrameworkService.Security;
 
 using LordeFen.SessionHelper;
 using LordeFen.Core.Common;
-using LordeFen.Core.Composition.Framework.BaseFramework.Domain;
 using LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.Core.Framework.BrightReachBE; 
-using LordeFen.Core.Framework.ContractInfo;
 using LordeFen.Core.Framework.UtilityBE;
-using LordeFen.Core.IApplicationService.BaseFramework;
-using LordeFen.Core.IApplicationService.BrightReach;
-using LordeFen.Core.IApplicationService.File;
-using LordeFen.Core.Composition.Framework.BaseFramework.Common;
-using LordeFen.Core.Framework.OccuEntitle.BaseEntities;
-using LordeFen.Core.IApplicationService.Framework;
 using LordeFen.Core.Framework;
 
-using LordeFen.Infrastructure.ServiceProxies;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.Infrastructure.Helpers;
 
-using LordeFen.IO;
 using LordeFen.Portal;
 using LordeFen.Web.Pages;
-using LordeFen.Web.Pages.Helpers.Extensions;
-using LordeFen.Web.Pages.Models.Framework.BaseFramework.Security;
 using System.Data;
 using Microsoft.AspNetCore.Authorization;
-using LordeFen.Infrastructure.DBObjects;
-using LordeFen.Infrastructure.ConfigSettings;
-using LordeFen.Portal.Extension;
 
-using LordeFen.Core.ConfigSettings;
 using Newtonsoft.Json.Converters;
-using LordeFen.Application.Notifications.Services;
 
 namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
 {

@@ -1,13 +1,8 @@
-using LordeFen.Application.Services;
 using LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.Core.Framework.QueryBuilder;
 using LordeFen.Core.Framework.UtilityBE;
-using LordeFen.Infrastructure.Services;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.RazorPages;
-using LordeFen.Application.Contracts;
 using LordeFen.Core;
-using LordeFen.Infrastructure.Repositories.IServices;
 using System.Text.Json;
 
 namespace LordeFen.Web.Pages.Pages.BaseFramework.Security

@@ -4,7 +4,6 @@ using Newtonsoft.Json;
 using LordeFen.Core.Framework;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Core.Framework.UtilityBE;
-using LordeFen.Core.Portal;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.Portal;
 using LordeFen.SessionHelper;

@@ -10,7 +10,6 @@ using Newtonsoft.Json;
 using LordeFen.Core;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.Infrastructure.Component.Alert.AlertNotification;
 using LordeFen.Infrastructure.Component.Alert.AlertProcessor;
 using LordeFen.Web.Pages.Pages.Common;
 using SkiaSharp;

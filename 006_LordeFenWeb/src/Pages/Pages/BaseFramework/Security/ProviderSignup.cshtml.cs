@@ -12,7 +12,6 @@ using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Business.Support.HealthCheckupDA;
 using LordeFen.Infrastructure.Framework.BaseFrameworkDA.Security;
-using LordeFen.Portal.Resources;
 using LordeFen.SessionHelper;
 using System;
 using System.Data;

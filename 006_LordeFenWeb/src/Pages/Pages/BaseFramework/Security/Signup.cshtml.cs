@@ -16,14 +16,11 @@ using Microsoft.Data.SqlClient;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using LordeFen.Core;
-using LordeFen.Portal.BaseServices;
 using static LordeFen.Core.OTPGeneration;
 using System.Net.Http;
 using System.IO;
-using LordeFen.Infrastructure.HttpClientHelper.HttpClientHelper;
 using LordeFen.Core.Components.AlertBE;
 using LordeFen.Core.Framework.UtilityBE;
-using LordeFen.Infrastructure.Component.Alert.AlertNotification;
 using System.Collections.Generic;
 using LordeFen.Infrastructure.Component.AlertDA;
 

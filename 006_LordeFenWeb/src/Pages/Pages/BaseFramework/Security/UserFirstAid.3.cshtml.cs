@@ -1,15 +1,7 @@
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.Data.SqlClient;
 using Newtonsoft.Json.Linq;
-using LordeFen.Application.Common.Interfaces;
-using LordeFen.Application.Features.UserAccount.Queries;
-using LordeFen.Application.Services;
-using LordeFen.Application.Settings;
 using LordeFen.Core.Common;
-using LordeFen.Domain.Common;
-using LordeFen.Domain.Entities;
-using LordeFen.Domain.Entities.BaseFramework.Portal;
-using LordeFen.Domain.Helper;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.Portal;
 using LordeFen.Web;

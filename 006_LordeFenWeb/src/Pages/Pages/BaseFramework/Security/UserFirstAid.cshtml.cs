@@ -8,11 +8,8 @@ using Microsoft.Extensions.Localization;
 using Microsoft.Extensions.Options;
 using LordeFen.Core;
 using LordeFen.Core.Common;
-using LordeFen.Core.StatementSQL;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
-using LordeFen.UISessionHelper;
-using LordeFen.Web.Pages.Pages.BaseFramework.Common;
 using System.ComponentModel.DataAnnotations;
 using System.Data;
 using System.Security.Claims;
@@ -21,10 +18,7 @@ using Microsoft.Data.SqlClient.DataClassification;
 using static LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Core.Framework;
 using LordeFen.Web.Pages.Pages.Common;
-using LordeFen.Web.Pages.Pages.ClinicRegister;
 using Microsoft.Extensions.Configuration;
-using LordeFen.Core.PreOhRecords;
-using LordeFen.Core.AppConfig;
 
 namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
 {

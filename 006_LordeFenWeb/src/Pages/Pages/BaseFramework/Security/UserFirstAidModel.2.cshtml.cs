@@ -4,7 +4,6 @@ using Newtonsoft.Json.Linq;
 using LordeFen.Core.Common;
 using LordeFen.SessionHelper;
 using System.Data;
-using LordeFen.Web.Pages.Pages.BasePage;
 using LordeFen.Web.Pages.Pages.Common;
 
 namespace LordeFen.Web.Pages.Pages.BaseFramework.Security

@@ -3,7 +3,6 @@ using Newtonsoft.Json.Linq;
 using LordeFen.Core.Common;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
-using LordeFen.Web.Pages.Pages.BaseFramework.MasterBase;
 using Serilog;
 using System.Data;
 

@@ -11,15 +11,11 @@ using LordeFen.Core.Common;
 using Microsoft.AspNetCore.Antiforgery;
 using Serilog;
 using LordeFen.SessionHelper;
-using LordeFen.Infrastructure.Common;
 using LordeFen.Core;
-using LordeFen.Core.BusinessEntities;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.Core.Encryption;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Options;
 using static LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.Core.BusinessEntities.Security;
 
 namespace LordeFen.Web.Pages.Pages.Canteen.CanteenEmployeeAssign
 {

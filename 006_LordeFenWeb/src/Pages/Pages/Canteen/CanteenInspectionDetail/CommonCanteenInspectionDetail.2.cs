@@ -4,7 +4,6 @@ using Microsoft.Data.SqlClient;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using LordeFen.Core.Common;
-using LordeFen.Core.Utility;
 using LordeFen.SessionHelper;
 
 namespace LordeFen.Web.Pages.Pages.Canteen.CanteenInspectionDetail

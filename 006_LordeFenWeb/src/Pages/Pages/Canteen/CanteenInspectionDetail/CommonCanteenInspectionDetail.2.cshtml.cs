@@ -13,19 +13,12 @@ using Microsoft.IdentityModel.Tokens;
 using Microsoft.Extensions.Options;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using LordeFen.Core.DataContracts;
-using LordeFen.Core.Helpers;
 using LordeFen.Core.Common;
-using LordeFen.Infrastructure.BusinessLogic.Product;
-using LordeFen.Infrastructure.BusinessLogic.User;
 using LordeFen.SessionHelper;
-using LordeFen.Portal.Areas.HealthSurveillance.LicenseKeyHelpers;
 using LordeFen.Web;
 using Microsoft.Extensions.Localization;
 using LordeFen.Portal;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.Web.Core.Filters.ResourceFilter;
-using LordeFen.Infrastructure.Data;
 
 namespace LordeFen.Web.Pages.Pages.Canteen.CanteenInspectionDetail
 {

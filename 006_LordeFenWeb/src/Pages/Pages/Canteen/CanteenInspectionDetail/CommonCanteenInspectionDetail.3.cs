@@ -5,7 +5,6 @@ using Microsoft.AspNetCore.Mvc.RazorPages;
 using Newtonsoft.Json.Linq;
 using LordeFen.Core.Common;
 using LordeFen.SessionHelper;
-using LordeFen.Web.Pages.Pages.Base;
 using System;
 using System.Data;
 using System.Threading.Tasks;

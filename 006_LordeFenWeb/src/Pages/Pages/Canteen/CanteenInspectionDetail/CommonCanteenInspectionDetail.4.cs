@@ -8,9 +8,7 @@ using LordeFen.Core.Common;
 using LordeFen.SessionHelper;
 using Microsoft.Extensions.Configuration;
 using System.Security.Claims;
-using LordeFen.Core.Utilities;
 using System.Net.Http.Json;
-using LordeFen.Core.Config;
 using System.Net.Http.Headers;
 using Newtonsoft.Json;
 using System.Net.Http;
@@ -19,11 +17,8 @@ using static System.Runtime.InteropServices.JavaScript.JSType;
 using Microsoft.AspNetCore.Mvc.RazorPages;
 using System.Data.Common;
 
-using LordeFen.Report.ReportInspection;
 using System.Net.NetworkInformation;
 using System.Text.Json;
-using LordeFen.Infrastructure.Common;
-using LordeFen.Portal.Common;
 
 using ClosedXML.Excel;
 using DocumentFormat.OpenXml.Wordprocessing;

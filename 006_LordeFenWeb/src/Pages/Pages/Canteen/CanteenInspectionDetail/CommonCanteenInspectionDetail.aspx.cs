@@ -7,7 +7,6 @@ using LordeFen.Portal;
 using LordeFen.SessionHelper;
 using LordeFen.Web;
 using LordeFen.Web.Pages.Pages.Canteen.CanteenInspectionDetail;
-using LordeFen.Web.Pages.Pages.Canteen.InspectionLocation;
 using LordeFen.Web.Pages.Pages.Common;
 
 using System;

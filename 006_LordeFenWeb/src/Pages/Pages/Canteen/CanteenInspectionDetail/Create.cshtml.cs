@@ -10,9 +10,7 @@ using LordeFen.Core;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.Report.Datasets.Canteen;
 using LordeFen.SessionHelper;
-using LordeFen.Web.Pages.Pages.Canteen.Common;
 using System.Data;
 using static LordeFen.Core.Framework.BaseFrameworkBE;
 

@@ -9,12 +9,10 @@ using Newtonsoft.Json.Linq;
 using LordeFen.Core;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.DataLoader.CanteenManagement;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.Portal;
 using LordeFen.SessionHelper;
 using LordeFen.Web.Pages.Pages.Common;
-using LordeFen.Web.Pages.Pages.HighRiskManagement.Progress;
 using Serilog;
 using System.Data;
 

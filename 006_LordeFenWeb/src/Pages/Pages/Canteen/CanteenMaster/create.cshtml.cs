@@ -6,9 +6,7 @@ using Microsoft.AspNetCore.Mvc;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Options;
 using LordeFen.Core;
-using LordeFen.Core.Framework.FrameworkEntities;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.Web.Helpers;
 using Serilog;
 using static LordeFen.Core.Framework.BaseFrameworkBE;
 

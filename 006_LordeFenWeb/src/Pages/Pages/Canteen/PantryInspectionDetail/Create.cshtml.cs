@@ -18,7 +18,6 @@ using System.Reflection.Emit;
 using Microsoft.IdentityModel.Tokens;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
-using LordeFen.Infrastructure.Models;
 
 namespace LordeFen.Web.Pages.Pages.Canteen.PantryInspectionDetail
 {

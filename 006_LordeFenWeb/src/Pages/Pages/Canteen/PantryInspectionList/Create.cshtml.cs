@@ -6,7 +6,6 @@ using Microsoft.Extensions.Options;
 using Newtonsoft.Json.Linq;
 using LordeFen.Core;
 using LordeFen.Core.Common;
-using LordeFen.Core.Framework.Division;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
@@ -14,7 +13,6 @@ using LordeFen.Web.Pages.Pages.Canteen.PantryInspectionList;
 using Serilog;
 using System;
 using System.Threading.Tasks;
-using LordeFen.Core.Framework.Canteen;
 namespace LordeFen.Web.Pages.Pages.Canteen.PantryInspectionList
 {
     /// <summary>

@@ -12,7 +12,6 @@ using LordeFen.Core;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.Infrastructure.Core.Security;
 using System.Threading.Tasks;
 
 

@@ -12,12 +12,10 @@ using LordeFen.Core;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.Infrastructure.Core.Security;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.Extensions.Options;
 using LordeFen.Core.Common;
-using LordeFen.Infrastructure.Core.Security;
 
 namespace LordeFen.Web.Pages.Pages.Canteen.PentryMaster
 {

@@ -4,7 +4,6 @@ using LordeFen.Core;
 using LordeFen.Core.Components.AlertBE;
 using LordeFen.Infrastructure.Component.AlertDA;
 using LordeFen.SessionHelper;
-using LordeFen.Web.Pages.Pages.Components.ViewModel;
 using Serilog;
 using System.Net;
 

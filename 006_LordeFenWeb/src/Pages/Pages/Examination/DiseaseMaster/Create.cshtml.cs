@@ -7,10 +7,8 @@ using LordeFen.Web.Pages.Pages.Common.Master.ExportToExcel;
 using Microsoft.AspNetCore.Http;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.Infrastructure.Business.Common.Master;
 using LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA;
 using LordeFen.Infrastructure.Framework.UtilityDA;
-using LordeFen.Infrastructure.Framework.BusinessLogicLayer;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
 using Serilog;
@@ -19,7 +17,6 @@ using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Options;
 using System.Data;
 using static LordeFen.Core.Common.Common;
-using LordeFen.Infrastructure.Business.Examination;
 using LordeFen.Core.Business.ClinicalInformationBE;
 
 namespace LordeFen.Web.Pages.Pages.Examination.DiseaseMaster

@@ -15,7 +15,6 @@ using Microsoft.AspNetCore.Mvc.Rendering;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Options;
 using static LordeFen.Core.Common.Common;
-using LordeFen.Infrastructure.Business.Examination;
 using LordeFen.Core.Business.ClinicalInformationBE;
 
 namespace LordeFen.Web.Pages.Pages.Examination.DiseaseMaster

@@ -7,7 +7,6 @@ using Microsoft.Extensions.Localization;
 using Microsoft.Extensions.Options;
 using LordeFen.Core;
 using LordeFen.Core.Framework;
-using LordeFen.Infrastructure.Services.Examination.CKDU;
 using LordeFen.SessionHelper;
 using LordeFen.Web.Pages.Pages.Common;
 using LordeFen.Web.Resources.Resourcefiles;

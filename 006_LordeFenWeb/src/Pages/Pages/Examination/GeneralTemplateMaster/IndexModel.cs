@@ -9,7 +9,6 @@ using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
-using Sapphire.Beltavan.Report.ReportDatasets.ClinicalInformation.Examination;
 using Serilog;
 using System;
 using System.Collections.Generic;

@@ -6,7 +6,7 @@ using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Options;
 using LordeFen.Core;
 using LordeFen.Core.Common;
-using LordeFen.Core.Business.ClinicalInformationBE.GeneralTemplateParameter;
+using static LordeFen.Core.Business.ClinicalInformationBE.GeneralTemplateParameter;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA;
 using LordeFen.Portal;

@@ -4,7 +4,6 @@ using System.Linq;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using LordeFen.Core.Common;
-using LordeFen.Account.Models;
 using Microsoft.Data.SqlClient;
 using System.Data;
 using System.Dynamic;

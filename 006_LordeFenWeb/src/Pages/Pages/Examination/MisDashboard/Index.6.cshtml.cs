@@ -6,8 +6,6 @@ using System.Text;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using LordeFen.Core;
-using LordeFen.Core.Domains;
-using LordeFen.Core.Helper;
 using LordeFen.Infrastructure;
 using Serilog;
 using LordeFen.SessionHelper;

@@ -2,8 +2,6 @@ using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.RazorPages;
 using Microsoft.Data.SqlClient;
 using LordeFen.Core.Common;
-using LordeFen.Core.Entities.DataTransfer.Common;
-using LordeFen.Portal.Filters;
 using LordeFen.SessionHelper;
 using System.Data;
 using Serilog;

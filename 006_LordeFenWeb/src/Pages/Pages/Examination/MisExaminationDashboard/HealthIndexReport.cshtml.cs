@@ -14,16 +14,7 @@ using LordeFen.Core;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.SessionHelper;
-using LordeFen.Web.Classes;
 using LordeFen.Web.Controllers;
-using LordeFen.Web.Pages.Pages.BaseFramework.AlertScreens;
-using LordeFen.Web.Pages.Pages.BaseFramework.Department;
-using LordeFen.Web.Pages.Pages.BaseFramework.EmployeeType;
-using LordeFen.Web.Pages.Pages.BaseFramework.SubclassificationForEmployee;
-using LordeFen.Web.Pages.Pages.BaseFramework.TargetGroup;
-using LordeFen.Web.Pages.Pages.BaseFramework.Utilities.UploadOrganizationPhoto;
-using LordeFen.Web.Pages.Pages.Examination.ExaminationRoundGroup;
-using LordeFen.Web.Pages.Pages.FormsController;
 using Serilog;
 using System.Data;
 

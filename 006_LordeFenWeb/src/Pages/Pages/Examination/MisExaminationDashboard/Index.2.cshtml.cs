@@ -1,7 +1,5 @@
 using Microsoft.AspNetCore.Mvc;
 using LordeFen.Core.Common;
-using LordeFen.Core.Framework.Dashboard.DashboardViewModel.HealthMis;
-using LordeFen.Core.Framework.Dashboard.DTO.ExaminationDashboard;
 using LordeFen.Portal;
 using System.Data;
 using System.Text;

@@ -3,8 +3,6 @@ using Microsoft.AspNetCore.Mvc;
 using Newtonsoft.Json.Linq;
 using LordeFen.Core.Business;
 using LordeFen.Core.Common;
-using LordeFen.Core.Services;
-using LordeFen.Core.Services.Impl;
 using Microsoft.Data.SqlClient;
 using LordeFen.SessionHelper;
 using Serilog;

@@ -4,15 +4,8 @@ using Microsoft.AspNetCore.Mvc;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.Localization;
 using Newtonsoft.Json;
-using LordeFen.Core.Caching;
-using LordeFen.Core.HelperClasses.AIAgent;
-using LordeFen.Data;
-using LordeFen.Data.Entities;
 using LordeFen.Portal;
 using LordeFen.SessionHelper;
-using LordeFen.Web.Common.Generic;
-using LordeFen.Web.GeneralHelpers;
-using LordeFen.Web.Pages.Common.Generic;
 using System.Data;
 
 namespace LordeFen.Web.Pages.Pages.Examination.MisExaminationDashboard

@@ -7,7 +7,6 @@ using LordeFen.Infrastructure;
 using System.Data;
 using System.Text;
 using System.Threading.Tasks;
-using LordeFen.Web.Pages.Filters;
 
 namespace LordeFen.Web.Pages.Pages.Examination.MisExaminationDashboard
 {

@@ -6,9 +6,7 @@ using Microsoft.AspNetCore.Mvc.Rendering;
 using Microsoft.Extensions.Options;
 using Microsoft.IdentityModel.Tokens;
 using LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA;
-using LordeFen.Infrastructure.Core;
 using LordeFen.Core.Business.ClinicalInformationBE;
-using LordeFen.Infrastructure.Framework.BusinessLogicServices;
 using LordeFen.Infrastructure.Framework.UtilityDA;
 using LordeFen.SessionHelper;
 using System;
@@ -18,7 +16,6 @@ using static LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.Core;
 using LordeFen.Core.Common;
-using LordeFen.Core.Infrastructure.DataAccessObjects;
 using System.ComponentModel.DataAnnotations;
 using static System.Net.Mime.MediaTypeNames;
 

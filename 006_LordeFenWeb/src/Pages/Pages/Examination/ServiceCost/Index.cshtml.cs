@@ -9,7 +9,6 @@ using LordeFen.Core;
 using LordeFen.Core.Business.RevenueCycleManagementBE;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.Infrastructure.Business.ClinicalInformation.CommonDA;
 using LordeFen.Infrastructure.Business.RevenueCycleManagement.OrderEntryDA;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;

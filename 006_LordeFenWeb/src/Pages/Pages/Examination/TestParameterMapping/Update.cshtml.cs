@@ -1,10 +1,8 @@
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.RazorPages;
 using Microsoft.AspNetCore.Mvc.Rendering;
-using LordeFen.Business.ClinicalInformation;
 using LordeFen.Core;
 using LordeFen.Core.Business.ClinicalInformationBE;
-using LordeFen.Core.Business.OrganizationUsersBE;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework;
 using LordeFen.Core.Framework.BaseFrameworkBE;
@@ -15,8 +13,6 @@ using Microsoft.Extensions.Options;
 using static LordeFen.Web.Pages.Pages.Examination.TestParameterMapping.UpdateModel;
 using LordeFen.Core.Business.ClinicalInformationBE.OcrBE;
 using System.Data;
-using LordeFen.Core.Business.ProviderBE;
-using LordeFen.Core.Business.PatientBE;
 
 namespace LordeFen.Web.Pages.Pages.Examination.TestParameterMapping
 {

@@ -2,7 +2,6 @@ using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using Microsoft.Extensions.Options;
 using Microsoft.Extensions.Configuration;
-using LordeFen.Core.Y_BaseClass;
 using LordeFen.Core;
 using LordeFen.Core.Framework;
 using LordeFen.Infrastructure.Helper;

@@ -14,11 +14,9 @@ using LordeFen.Core.Common;
 using LordeFen.Core.Framework;
 using LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.Portal.BusinessEntity;
 using System.Data;
 using static LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.SessionHelper;
-using LordeFen.Portal.ServiceAccess;
 
 namespace LordeFen.Web.Pages.Pages.ExaminationSetup.DataEntryTemplate;
 

@@ -14,9 +14,6 @@ using LordeFen.SessionHelper;
 using LordeFen.Web.Pages.Pages.Common;
 using LordeFen.Web.Pages.Pages.Common.Master.ExportToExcel;
 using LordeFen.Web.Pages.Pages.Examination;
-using LordeFen.Web.Pages.Pages.ExaminationSetup.QuestionnaireCategory;
-using LordeFen.Web.Pages.Pages.Medical;
-using LordeFen.Web.Pages.Pages.LordeFenHIS.Common.OccCare;
 using System.Data;
 using Path = System.IO.Path;
 

@@ -24,7 +24,6 @@ using Newtonsoft.Json.Linq;
 using Microsoft.Extensions.Configuration;
 using Microsoft.AspNetCore.Hosting;
 using LordeFen.Core;
-using LordeFen.Core.ConfigurationBE;
 using LordeFen.Web.Pages.Pages.ExaminationSetup.PeriodicSetup_new;
 using System.Text;
 using LordeFen.Infrastructure.Helper;

@@ -11,7 +11,6 @@ using Microsoft.AspNetCore.Mvc.Rendering;
 using Microsoft.Extensions.Configuration;
 using LordeFen.Core.Business.ClinicalInformationBE;
 using LordeFen.SessionHelper;
-using LordeFen.Infrastructure.Framework.SystemMasterDA;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Framework.UtilityDA;
 

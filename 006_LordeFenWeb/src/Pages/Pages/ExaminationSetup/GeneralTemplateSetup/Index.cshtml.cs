@@ -12,25 +12,16 @@ using Microsoft.Extensions.Options;
 using Microsoft.Data.SqlClient;
 
 using LordeFen.Core;
-using LordeFen.Core.Business.BoilerPlateParameterBE.BoilerPlateParameter;
-using LordeFen.Core.Business.PortalConfigurationBE.ScreenConfiguration;
-using LordeFen.Core.Business.ServiceResultBE.CaseInformation;
-using LordeFen.Core.Business.ServiceResultBE.Result;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.Core.Helper;
-using LordeFen.Core.Result.BaseFrameworkBE;
 
 
-using LordeFen.Infrastructure.Business.BoilerPlateParameterDA;
-using LordeFen.Infrastructure.Business.PortalConfigurationDA.Screen;
-using LordeFen.Infrastructure.Business.ServiceResultDA;
 using LordeFen.Infrastructure.Framework.BaseFrameworkDA.Security;
 using LordeFen.Infrastructure.Helper;
 
 using LordeFen.SessionHelper;
 using LordeFen.Web.Pages.Pages.Common;
-using LordeFen.Core.Business.ClinicalInformationBE.GeneralTemplateParameter;
+using static LordeFen.Core.Business.ClinicalInformationBE.GeneralTemplateParameter;
 using LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA;
 
 namespace LordeFen.Web.Pages.Pages.ExaminationSetup.GeneralTemplateSetup

@@ -1,17 +1,10 @@
 using LordeFen.Core;
 using LordeFen.Core.Business.ClinicalInformationBE;
-using LordeFen.Core.Business.PortalBE;
 using LordeFen.Core.Common;
-using LordeFen.Core.Configuration;
-using LordeFen.Core.Entity;
 using LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.Core.Helper;
-using LordeFen.Core.Parameters;
-using LordeFen.Infrastructure.ClinicalInformationSvc;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
 using LordeFen.Web.Pages.Pages.Common;
-using LordeFen.Web.Pages.Pages.Shared;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Rendering;
@@ -28,7 +21,6 @@ using LordeFen.Web.Controllers;
 using static LordeFen.Web.Pages.Pages.Common.CommonFunction;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.Extensions.Localization;
-using LordeFen.Core.Framework.BaseFramework;
 using LordeFen.Infrastructure.Framework;
 
 namespace LordeFen.Web.Pages.Pages.ExaminationSetup.PeriodicSetup_new

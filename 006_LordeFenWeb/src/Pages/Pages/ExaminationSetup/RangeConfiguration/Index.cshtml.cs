@@ -11,14 +11,9 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.RangeConfiguration
     using Microsoft.Extensions.Primitives;
     using Newtonsoft.Json;
     using LordeFen.Core;
-    using LordeFen.Core.BusinessEntities;
     using LordeFen.Core.Common;
     using LordeFen.Core.Framework.BaseFrameworkBE;
-    using LordeFen.Core.Framework.DTO;
     using LordeFen.Infrastructure.Helper;
-    using LordeFen.Infrastructure.Helper.CommonHelper;
-    using LordeFen.Infrastructure.Repository.MasterRepository;
-    using LordeFen.Infrastructure.Services.MasterService;
     using LordeFen.SessionHelper;
 
     public class IndexModel : MasterPageModel

@@ -1,4 +1,3 @@
-using LordeFen.Infrastructure.Framework.CommonDA;
 using LordeFen.SessionHelper;
 using LordeFen.Web.Controllers;
 using Microsoft.AspNetCore.Mvc.Rendering;

@@ -11,7 +11,6 @@ using LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA;
 using LordeFen.SessionHelper;
 using LordeFen.Web.Pages.Pages.Common;
 using System.Data;
-using LordeFen.Core.View.ClinicalInformation.SetupTemplate;
 using LordeFen.Infrastructure.Helper;
 using Serilog;
 using Newtonsoft.Json;

@@ -14,7 +14,6 @@ using LordeFen.Core.Framework;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.Data.SqlClient;
 using LordeFen.Core.Common;
-using LordeFen.Core.StaticData;
 using Microsoft.AspNetCore.Mvc.RazorPages;
 using Newtonsoft.Json;
 

@@ -13,7 +13,6 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.TestSpecification
     using Newtonsoft.Json;
     using LordeFen.Core;
     using LordeFen.Core.Common;
-    using LordeFen.Core.StaticData;
     using LordeFen.Infrastructure.Helper;
     using Web;
     using LordeFen.SessionHelper;

@@ -11,7 +11,6 @@ using Microsoft.Extensions.Configuration;
 using Microsoft.AspNetCore.Http;
 using Serilog;
 using Microsoft.AspNetCore.Hosting;
-using LordeFen.Core.HelperMethod.masterOperation;
 
 namespace LordeFen.Web.Pages.Pages.ExaminationSetup.VisitPurposeMaster
 {

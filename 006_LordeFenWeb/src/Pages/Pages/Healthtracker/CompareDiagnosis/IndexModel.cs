@@ -4,7 +4,6 @@ using Microsoft.AspNetCore.Mvc;
 using LordeFen.Core;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework;
-using LordeFen.Core.Master;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
 using System.Data.SqlTypes;

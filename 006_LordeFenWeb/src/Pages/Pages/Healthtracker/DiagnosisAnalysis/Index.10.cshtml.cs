@@ -3,7 +3,6 @@ using Microsoft.Data.SqlClient;
 using Newtonsoft.Json.Linq;
 using LordeFen.Core.Common;
 using LordeFen.SessionHelper;
-using LordeFen.Web.DataHelper;
 using System.Data;
 
 namespace LordeFen.Web.Pages.Pages.Healthtracker.DiagnosisAnalysis

@@ -3,16 +3,12 @@ using Microsoft.AspNetCore.Mvc;
 using Serilog;
 using System.Data;
 using LordeFen.Core.Common;
-using LordeFen.Core.Common.Repository;
-using LordeFen.Infrastructure.DI;
 using LordeFen.SessionHelper;
 using Microsoft.Data.SqlClient;
 using System;
 using System.Threading.Tasks;
-using LordeFen.Portal.Src.Sexamination.Models;
-using LordeFen.Core.Common.Common;
+using static LordeFen.Core.Common.Common;
 using Newtonsoft.Json;
-using LordeFen.Core.Common.ExceptionHandler;
 
 namespace LordeFen.Web.Pages.Pages.Healthtracker.DiagnosisAnalysis;
 

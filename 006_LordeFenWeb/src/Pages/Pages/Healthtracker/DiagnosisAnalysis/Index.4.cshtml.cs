@@ -4,14 +4,11 @@ using System.Threading.Tasks;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.Data.SqlClient;
 using Newtonsoft.Json.Linq;
-using LordeFen.Application.ServiceQuery.QryServices;
 using LordeFen.Core.Common;
-using LordeFen.Main.Mvc.Models;
 using LordeFen.Portal;
 using LordeFen.SessionHelper;
 using LordeFen.Web;
 using LordeFen.Web.Pages.Pages.Common;
-using LordeFen.Web.Service;
 using Serilog;
 
 namespace LordeFen.Web.Pages.Pages.Healthtracker.DiagnosisAnalysis

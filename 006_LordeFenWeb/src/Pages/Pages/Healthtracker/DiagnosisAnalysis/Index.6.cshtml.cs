@@ -7,8 +7,6 @@ using Core.Common;
 
 using LordeFen.Core.Common;
 
-using LordeFen.Web.Pages.Pages.utility_provider;
-using LordeFen.Portal.Filters;
 
 using LordeFen.SessionHelper;
 
@@ -16,9 +14,7 @@ using System.Data;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.Data.SqlClient;
 using System.ComponentModel.Design;
-using LordeFen.Infrastructure.Components.Cache;
 using Code.Components.Export;
-using LordeFen.Core.Components.DateTimeOffset;
 using LordeFen.Portal;
 using Code.Components.NewDatabaseRequest;
 using DocumentFormat.OpenXml.Spreadsheet;

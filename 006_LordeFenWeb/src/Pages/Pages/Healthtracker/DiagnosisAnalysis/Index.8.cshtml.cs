@@ -1,7 +1,5 @@
 using Microsoft.AspNetCore.Mvc;
 using LordeFen.SessionHelper;
-using LordeFen.Web.Services.CommonFunctions;
-using LordeFen.Web.Services.DataServices;
 using System.Data;
 
 namespace LordeFen.Web.Pages.Pages.Healthtracker.DiagnosisAnalysis

@@ -19,11 +19,8 @@ using LordeFen.Core.Business.ClinicalInformationBE.OcrBE;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA;
-using LordeFen.Infrastructure.Business.Support.AIDA;
-using LordeFen.Infrastructure.Help;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
-using LordeFen.Web.Pages.Pages.TransactionSafety;
 using static LordeFen.Core.Framework.BaseFrameworkBE.SharedFrameworkBE;
 using BaseFrameworkBE = LordeFen.Core.Framework.BaseFrameworkBE;
 namespace LordeFen.Web.Pages.Pages.Healthtracker.DiagnosisAnalysis

@@ -5,7 +5,6 @@ using Microsoft.Extensions.Localization;
 using Microsoft.Extensions.Options;
 using Newtonsoft.Json;
 using LordeFen.Core.Common;
-using LordeFen.Core.Infrastructure.Exceptions;
 using LordeFen.Portal;
 using LordeFen.SessionHelper;
 using System;

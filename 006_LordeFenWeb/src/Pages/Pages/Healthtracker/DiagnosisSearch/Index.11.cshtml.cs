@@ -7,12 +7,8 @@ using Microsoft.AspNetCore.Mvc.RazorPages;
 using Microsoft.Data.SqlClient;
 using Newtonsoft.Json;
 using LordeFen.Core.Common;
-using LordeFen.Portal.Core;
-using LordeFen.Web.HealthTrackerApiService;
 using Newtonsoft.Json.Linq;
-using LordeFen.Core.Portal;
 using LordeFen.SessionHelper;
-using LordeFen.Infrastructure.HealthTracker;
 using ServiceReference;
 using Newtonsoft.Json.Serialization;
 

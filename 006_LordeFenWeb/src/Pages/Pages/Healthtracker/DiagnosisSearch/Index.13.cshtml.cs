@@ -5,10 +5,7 @@ using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Localization;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using LordeFen.Core.Cache;
 using LordeFen.Core.Common;
-using LordeFen.Core.Database;
-using LordeFen.Core.Database.SpecificModels;
 using LordeFen.SessionHelper;
 using System.Data;
 

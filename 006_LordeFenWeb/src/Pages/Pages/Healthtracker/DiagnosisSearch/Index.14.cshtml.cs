@@ -8,13 +8,8 @@ using Microsoft.AspNetCore.Mvc.Rendering;
 using Microsoft.AspNetCore.Mvc.RazorPages;
 using Microsoft.Extensions.Options;
 using LordeFen.Infrastructure;
-using LordeFen.Infrastructure.AutofacModule;
-using LordeFen.Infrastructure.Extensions;
 using LordeFen.Portal;
-using LordeFen.Portal.Globalization;
 using LordeFen.Web;
-using LordeFen.Web.Common;
-using LordeFen.Web.Common.Theme;
 using System.Data;
 using System.Runtime.InteropServices;
 

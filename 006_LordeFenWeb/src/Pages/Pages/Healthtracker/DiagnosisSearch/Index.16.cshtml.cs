@@ -2,16 +2,10 @@ using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.RazorPages;
 using Newtonsoft.Json.Linq;
 using LordeFen.Core.Common;
-using LordeFen.Core.Entities.Supervisor;
-using LordeFen.Core.Interfaces.Supervisor;
-using LordeFen.Core.Interfaces.Security;
 using LordeFen.SessionHelper;
 using System.Threading.Tasks;
 using System.Data;
 using Microsoft.AspNetCore.Http;
-using LordeFen.Core.Interfaces;
-using LordeFen.Core.Entities;
-using LordeFen.Core.Interfaces.Services;
 using Microsoft.Extensions.Primitives;
 using static LordeFen.Core.Common.clConn;
 

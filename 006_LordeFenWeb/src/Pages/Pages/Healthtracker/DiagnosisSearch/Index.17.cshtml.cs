@@ -3,15 +3,8 @@ using System.Collections.Generic;
 using System.Data;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Mvc;
-using LordeFen.Client;
-using LordeFen.Client.DataModel;
-using LordeFen.Client.DataModel.Json.Request;
 using LordeFen.Core;
-using LordeFen.Core.Security;
 using LordeFen.Web.Controllers;
-using LordeFen.Web.DataModel.Json.Response;
-using LordeFen.Web.Models;
-using LordeFen.Web.Models.HealthTracker.DiagnosisSearch;
 
 namespace LordeFen.Web.Pages.Pages.Healthtracker.DiagnosisSearch;
 

@@ -1,6 +1,5 @@
 using LordeFen.Core;
 using LordeFen.Core.Common;
-using LordeFen.Core.HealthTracker;
 using LordeFen.SessionHelper;
 using Newtonsoft.Json.Linq;
 using Serilog;

@@ -4,11 +4,7 @@ using Microsoft.AspNetCore.Mvc;
 using Microsoft.Extensions.Options;
 using Newtonsoft.Json.Linq;
 using LordeFen.Core.Common;
-using LordeFen.Inrastructure.Interfaces;
-using LordeFen.Infrastructure.Class;
 using LordeFen.SessionHelper;
-using LordeFen.Web.Models;
-using LordeFen.Web.Models.HealthTracker.DiagnosisSearch;
 using Serilog;
 
 namespace LordeFen.Web.Pages.Pages.Healthtracker.DiagnosisSearch;

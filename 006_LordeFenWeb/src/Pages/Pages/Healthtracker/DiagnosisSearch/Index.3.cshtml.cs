@@ -2,11 +2,7 @@ using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Mvc;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using LordeFen.Core.SecurityManagement.Querys;
-using LordeFen.Core.ServiceRequestModule.Querys;
-using LordeFen.Portal.ServiceRequestModule.DbConfig;
 using LordeFen.SessionHelper;
-using LordeFen.Web.Helpers;
 using Serilog;
 using System.Collections.Generic;
 using System.Data;
@@ -19,7 +15,6 @@ using static LordeFen.Web.HelperMethod;
 using JsonSerializer = System.Text.Json.JsonSerializer;
 using static LordeFen.Core.ServiceRequestModule.Querys.xmlJsonClass;
 using System;
-using LordeFen.Portal.Helper;
 namespace LordeFen.Web.Pages.Pages.Healthtracker.DiagnosisSearch
 {
     public partial class IndexModel : MasterPageModel

@@ -1,7 +1,6 @@
 using System;
 using System.Threading.Tasks;
 using System.Runtime;
-using LordeFen.Core.MasterEntityModel;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.RazorPages;
@@ -9,7 +8,6 @@ using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Configuration.UserSecrets;
 using Newtonsoft.Json.Linq;
 
-using LordeFen.Infrastructure.Common;
 using LordeFen.Core.Common;
 using LordeFen.SessionHelper;
 using static LordeFen.SessionHelper.ApplicationModuleHelper;

@@ -1,21 +1,15 @@
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc.RazorPages;
-using LordeFen.Portal.Models.Sessions;
 using LordeFen.Core.Common;
 using System.Data;
 using System.Security.Claims;
 using LordeFen.SessionHelper;
-using LordeFen.SessionHelper.Models;
-using LordeFen.Portal.Models.HAL.Responses;
-using LordeFen.Portal.Models.HAL;
-using LordeFen.SessionHelper.Models.Sessions;
 
 
 using Microsoft.AspNetCore.Authorization;
 using Newtonsoft.Json.Linq;
 using System.Windows;
-using LordeFen.Web.Pages.Pages.DataEntry.HealthTracker;
 using Microsoft.Data.SqlClient;
 using Microsoft.AspNetCore.Mvc;
 

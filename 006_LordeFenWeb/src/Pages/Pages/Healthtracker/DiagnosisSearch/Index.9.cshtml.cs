@@ -5,10 +5,7 @@ using Microsoft.Data.SqlClient;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using LordeFen.Core.Common;
-using LordeFen.Infrastructure.Common;
-using LordeFen.Infrastructure.CompositeModels;
 using LordeFen.SessionHelper;
-using LordeFen.Web.Helpers;
 using IFormFile = LordeFen.Infrastructure.Common.IFormFile;
 
 namespace LordeFen.Web.Pages.Pages.Healthtracker.DiagnosisSearch

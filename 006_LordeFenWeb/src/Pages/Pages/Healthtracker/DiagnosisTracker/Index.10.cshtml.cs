@@ -9,11 +9,9 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using LordeFen.Core;
 using LordeFen.Core.Common;
-using LordeFen.Core.ErrorLog;
 using LordeFen.Core.Framework;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
-using LordeFen.Web.Filters;
 using Serilog;
 
 namespace LordeFen.Web.Pages.Pages.Healthtracker.DiagnosisTracker

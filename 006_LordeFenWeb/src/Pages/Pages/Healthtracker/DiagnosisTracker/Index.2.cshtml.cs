@@ -1,14 +1,6 @@
 using Humanizer;
 using Microsoft.AspNetCore.Mvc;
 using LordeFen.Core.Common;
-using LordeFen.Core.ModelToBeDeleted;
-using LordeFen.Infrastructure.MasterBreezeServices;
-using LordeFen.Infrastructure.SHealthTrackerServices;
-using LordeFen.Infrastructure.SMasterServices;
-using LordeFen.Infrastructure.SRegistrationServices;
-using LordeFen.Models.Models.SHealthTracker;
-using LordeFen.Models.Models.SMaster;
-using LordeFen.Models.Models.SRegistration;
 using LordeFen.SessionHelper;
 using Serilog;
 using System.Data;

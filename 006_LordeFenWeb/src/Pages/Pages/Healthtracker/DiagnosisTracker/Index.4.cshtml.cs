@@ -6,7 +6,6 @@ using Newtonsoft.Json.Linq;
 using Newtonsoft.Json.Serialization;
 using LordeFen.Core.Common;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.Portal.Models;
 using LordeFen.SessionHelper;
 using Serilog;
 using System.Data;

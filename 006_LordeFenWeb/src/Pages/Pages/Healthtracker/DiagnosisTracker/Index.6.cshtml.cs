@@ -1,12 +1,6 @@
-using LordeFen.Application.Services.HealthTracker;
-using LordeFen.Web.Helper;
 using Microsoft.AspNetCore.Mvc;
 using Newtonsoft.Json.Linq;
-using LordeFen.Application.DTO.HealthTracker;
-using LordeFen.Application.Services.Masters;
 using LordeFen.Core.Common;
-using LordeFen.Infrastructure.Repositories;
-using LordeFen.Portal.CommonView.HealthTracker;
 using LordeFen.SessionHelper;
 using Serilog;
 using LordeFen.Infrastructure.Helper;

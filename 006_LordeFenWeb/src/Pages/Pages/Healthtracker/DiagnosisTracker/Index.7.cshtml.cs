@@ -4,8 +4,6 @@ using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.RazorPages;
 using Microsoft.Data.SqlClient;
 using LordeFen.Core.Common;
-using LordeFen.Core.Helpers;
-using LordeFen.Core.Users;
 using LordeFen.SessionHelper;
 using LordeFen.Core;
 using Converter;

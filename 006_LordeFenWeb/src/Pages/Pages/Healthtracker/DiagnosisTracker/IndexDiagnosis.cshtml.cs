@@ -1,5 +1,4 @@
 using Microsoft.AspNetCore.Mvc;
-using LordeFen.Services;
 using LordeFen.Web;
 using LordeFen.Web.Pages;
 using System;

@@ -21,7 +21,6 @@ using System.Data;
 using Microsoft.Data.SqlClient;
 using System.Threading.Tasks;
 using Microsoft.Extensions.Primitives;
-using LordeFen.Infrastructure.Components;
 
 namespace LordeFen.Web.Pages.Pages.Healthtracker.DignosisTrackerTipMaster
 {

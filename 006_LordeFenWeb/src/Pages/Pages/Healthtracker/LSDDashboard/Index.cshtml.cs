@@ -8,7 +8,6 @@ using LordeFen.Core;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.Portal.Services;
 using LordeFen.SessionHelper;
 using System.Data;
 using static Newtonsoft.Json.JsonConvert;

@@ -8,7 +8,6 @@ using Newtonsoft.Json.Linq;
 using LordeFen.Core;
 using LordeFen.Core.Business.CommunicationBE;
 using LordeFen.Infrastructure.Component.Alert;
-using LordeFen.Infrastructure.Utility;
 using Serilog;
 using System;
 using System.IO;

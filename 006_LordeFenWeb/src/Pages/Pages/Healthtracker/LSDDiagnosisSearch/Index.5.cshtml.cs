@@ -7,8 +7,6 @@ using Microsoft.Extensions.Hosting;
 using Microsoft.Extensions.Primitives;
 using Newtonsoft.Json.Linq;
 using LordeFen.Core.Common;
-using LordeFen.Core.Interfaces;
-using LordeFen.Web.Common;
 using System.Data;
 
 namespace LordeFen.Web.Pages.Pages.Healthtracker.LSDDiagnosisSearch

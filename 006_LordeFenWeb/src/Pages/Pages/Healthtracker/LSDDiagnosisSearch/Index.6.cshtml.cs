@@ -4,7 +4,6 @@ using Microsoft.AspNetCore.Mvc;
 using System;
 using System.Data;
 using System.Threading.Tasks;
-using LordeFen.Core.Business.HT;
 using LordeFen.Core.Common;
 
 namespace LordeFen.Web.Pages.Pages.Healthtracker.LSDDiagnosisSearch

@@ -5,7 +5,6 @@ using LordeFen.Core.Business.CommunicationBE;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Core.Framework.UtilityBE;
-using LordeFen.Core.SQLConstants;
 using LordeFen.Infrastructure.Business.Communication.CommunicationBL;
 using System;
 using System.Collections.Generic;

@@ -5,7 +5,6 @@ using Microsoft.AspNetCore.Mvc;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using LordeFen.Core.Common;
-using LordeFen.Infrastructure.Common;
 using LordeFen.SessionHelper;
 
 namespace LordeFen.Web.Pages.Pages.Healthtracker.LSDDiagnosisSearch

@@ -1,9 +1,7 @@
 using Microsoft.AspNetCore.Mvc;
 using Newtonsoft.Json.Linq;
 using LordeFen.Core.Common;
-using LordeFen.Core.Repository.ClientRepo.Healthtracker.Agency;
 using LordeFen.Infrastructure.Component;
-using LordeFen.Infrastructure.Component.Extensions;
 using LordeFen.SessionHelper;
 using Serilog;
 using System;

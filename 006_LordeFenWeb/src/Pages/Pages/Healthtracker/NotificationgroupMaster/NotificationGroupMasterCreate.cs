@@ -9,8 +9,6 @@ using LordeFen.Core.Common;
 using LordeFen.Core.Framework;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
-using LordeFen.SessionHelper.SecurityEntities;
-using LordeFen.Web.Models.SharedModels;
 using LordeFen.Web.Pages.Pages.Components.Alert.Health_Tracker;
 using Quartz.Util;
 using System.Data;

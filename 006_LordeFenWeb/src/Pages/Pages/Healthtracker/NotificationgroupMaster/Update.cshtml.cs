@@ -12,7 +12,6 @@ using LordeFen.Core.Framework;
 using LordeFen.Infrastructure.Framework.UtilityDA;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
-using LordeFen.SessionHelper.SessionHelper;
 using LordeFen.Web.Pages.Pages.Components.Alert.Health_Tracker;
 using static LordeFen.Core.Common.clEnums;
 using static LordeFen.Core.Framework.BaseFrameworkBE;

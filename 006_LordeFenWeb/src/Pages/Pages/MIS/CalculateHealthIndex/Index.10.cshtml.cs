@@ -13,7 +13,6 @@ using Microsoft.AspNetCore.Mvc;
 using LordeFen.Infrastructure;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
-using LordeFen.Portal.Helpers;
 using Microsoft.AspNetCore.Mvc.Rendering;
 
 namespace LordeFen.Web.Pages.Pages.MIS.CalculateHealthIndex;

@@ -1,12 +1,8 @@
 using Microsoft.AspNetCore.Antiforgery;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Rendering;   
-using LordeFen.Core.Business.Common;
-using LordeFen.Core.Business.Import;
 using LordeFen.Core.Business.WellnessBE;
 using LordeFen.Core.Business.WellnessBE.ProgramBE;
-using LordeFen.Infrastructure.API;
-using LordeFen.Infrastructure.Util;
 using LordeFen.Web;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,5 +1,4 @@
 using Microsoft.AspNetCore.Mvc;
-using LordeFen.Core.Extra;
 using Serilog;
 using System.Data;
 using Microsoft.Data.SqlClient;

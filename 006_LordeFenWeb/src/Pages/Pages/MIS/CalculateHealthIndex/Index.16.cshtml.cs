@@ -1,8 +1,6 @@
 using Microsoft.AspNetCore.Mvc;
 using Newtonsoft.Json.Linq;
 using LordeFen.Core.Common;
-using LordeFen.Core.Enums;
-using LordeFen.Portal.Reports.Admin;
 using LordeFen.SessionHelper;
 using System.Data;
 

@@ -1,8 +1,6 @@
 using Microsoft.AspNetCore.Mvc;
 using LordeFen.Core.Common;
-using LordeFen.Portal.Attributes;
 using LordeFen.SessionHelper;
-using LordeFen.Web.Pages.Mapper;
 using LordeFen.Web.Pages.Pages;
 using LordeFen.Web.Pages.Pages.MIS.CalculateHealthIndex;
 using Serilog;

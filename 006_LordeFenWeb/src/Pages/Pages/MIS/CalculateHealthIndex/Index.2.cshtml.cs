@@ -4,7 +4,6 @@ using Microsoft.AspNetCore.Mvc;
 using System.Data;
 using LordeFen.SessionHelper;
 using Serilog;
-using LordeFen.Web.Pages.Pages.Security;
 using LordeFen.Core.Framework;
 using Microsoft.Data.SqlClient;
 using LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA;
@@ -12,7 +11,6 @@ using System.Xml.Linq;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using SkiaSharp;
 using LordeFen.Infrastructure.Business;
-using LordeFen.Infrastructure.Exceptions;
 using LordeFen.Web.Hubs;
 
 namespace LordeFen.Web.Pages.Pages.MIS.CalculateHealthIndex

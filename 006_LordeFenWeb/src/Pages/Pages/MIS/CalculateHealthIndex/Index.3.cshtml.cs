@@ -5,12 +5,8 @@ using Newtonsoft.Json.Linq;
 using Newtonsoft.Json.Serialization;
 
 using LordeFen.Core.Common;
-using LordeFen.Portal.FillData;
 using LordeFen.SessionHelper;
 
-using LordeFenMVCCore.Common;
-using LordeFenMVCCore.MasterData;
-using LordeFenMVCCore.Portal.FillData;
 
 using Quartz;
 using Microsoft.AspNetCore.Mvc;

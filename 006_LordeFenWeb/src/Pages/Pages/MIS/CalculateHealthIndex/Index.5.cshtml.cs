@@ -1,4 +1,3 @@
-using LordeFen.Infrastructure.Business.MIS.CalculateHealthIndexDA;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Newtonsoft.Json;

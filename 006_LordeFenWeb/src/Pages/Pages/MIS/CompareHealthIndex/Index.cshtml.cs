@@ -9,7 +9,6 @@ using Newtonsoft.Json.Linq;
 using LordeFen.Core;
 using LordeFen.Core.Common;
 using LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA;
-using LordeFen.Portal.Controllers;
 using LordeFen.SessionHelper;
 using Serilog;
 using System.ComponentModel.DataAnnotations;

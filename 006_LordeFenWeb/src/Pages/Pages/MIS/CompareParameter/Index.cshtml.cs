@@ -9,11 +9,8 @@ using static LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA;
 using LordeFen.Core.Business.ClinicalInformationBE;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.Infrastructure.Business.EMRRecordsDA;
 using SkiaSharp;
 using System.Data;
-using LordeFen.Infrastructure.Business.WorkerDA;
-using LordeFen.Infrastructure.Business.WDA;
 
 using LordeFen.SessionHelper;
 

@@ -3,9 +3,7 @@ using Microsoft.AspNetCore.Mvc;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using LordeFen.Core.Common;
-using LordeFen.Core.MIS;
 using LordeFen.Portal;
-using LordeFen.Portal.Objects;
 using Serilog;
 using System.Data;
 

@@ -1,21 +1,12 @@
 using Microsoft.AspNetCore.Mvc;
 using LordeFen.Core.Common;
-using LordeFen.Portal.Api.API;
-using LordeFen.Portal.Models.Common;
 using LordeFen.SessionHelper;
 using static LordeFen.Core.Common.GlobalEnum;
-using LordeFen.Web.Helper;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
 using System.Net.NetworkInformation;
-using LordeFen.Web.Util;
 using System.Data;
 using Microsoft.Data.SqlClient;
-using LordeFen.Portal.Common;
-using LordeFen.Action.Common;
-using LordeFen.Portal.Models.PatientModule;
-using LordeFen.Portal.Business.PatientModule;
-using LordeFen.Web.Helper.API;
 using Microsoft.AspNetCore.Mvc.RazorPages;
 
 namespace LordeFen.Web.Pages.Pages.MIS.EmployeeHealthAnalysisHierarchy

@@ -7,14 +7,12 @@ using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using System.Data;
 using System.Collections.Generic;
-using LordeFen.Model;
 
 using Newtonsoft.Json;
 using System.Dynamic;
 using Microsoft.VisualBasic;
 using Newtonsoft.Json.Linq;
 using Serilog;
-using LordeFen.Core.ConstantValues;
 using LordeFen.SessionHelper;
 
 namespace LordeFen.Web.Pages.Pages.MIS.EmployeeHealthAnalysisHierarchy

@@ -1,8 +1,5 @@
 using ClosedXML.Excel;
 using LordeFen.Core.Common;
-using LordeFen.Core.DataBases;
-using LordeFen.StaticValue;
-using LordeFen.Web.Models;
 using DocumentFormat.OpenXml.Packaging;
 using DocumentFormat.OpenXml.Wordprocessing;
 using DocumentFormat.OpenXml;

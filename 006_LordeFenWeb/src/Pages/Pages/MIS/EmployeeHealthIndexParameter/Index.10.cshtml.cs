@@ -13,7 +13,6 @@ using Newtonsoft.Json.Linq;
 using LordeFen.Core;
 using LordeFen.Core.Business.ClinicalInformationBE;
 using LordeFen.Core.Common;
-using LordeFen.Core.CustomTypes;
 using LordeFen.SessionHelper;
 
 namespace LordeFen.Web.Pages.Pages.MIS.EmployeeHealthIndexParameter

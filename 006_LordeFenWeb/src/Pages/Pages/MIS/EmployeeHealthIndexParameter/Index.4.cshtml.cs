@@ -13,7 +13,6 @@ using Microsoft.AspNetCore.Mvc.Rendering;
 using Microsoft.AspNetCore.Routing;
 using Newtonsoft.Json.Linq;
 using LordeFen.Core.Common;
-using LordeFen.Portal.Pages;
 using LordeFen.SessionHelper;
 using System.Data;
 namespace LordeFen.Web.Pages.Pages.MIS.EmployeeHealthIndexParameter

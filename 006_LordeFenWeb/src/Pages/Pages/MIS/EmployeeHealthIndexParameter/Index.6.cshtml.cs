@@ -4,11 +4,7 @@ using System.Threading.Tasks;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.RazorPages;
 using LordeFen.Core.Common;
-using LordeFen.Core.Entities;
-using LordeFen.Portal.Common;
 using LordeFen.SessionHelper;
-using LordeFen.Web.Pages.PageChannels;
-using LordeFen.Web.Pages.Responses;
 using Newtonsoft.Json.Linq;
 
 

@@ -5,14 +5,9 @@ using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.RazorPages;
 using LordeFen.Core;
-using LordeFen.Core.PermissionPages;
-using LordeFen.Core.Services.Admin;
 using LordeFen.Infrastructure;
 using LordeFen.Portal;
-using LordeFen.Queries;
-using LordeFen.Queries.MasterQueries;
 using LordeFen.SessionHelper;
-using LordeFen.Infrastructure.Repositories;
 namespace LordeFen.Web.Pages.Pages.MIS.EmployeeHealthIndexParameter
 {
     public partial class IndexModel : MasterPageModel

@@ -5,11 +5,7 @@ using Newtonsoft.Json.Linq;
 using LordeFen.Core;
 using LordeFen.Core.Common;
 using LordeFen.Infrastructure;
-using LordeFen.Infrastructure.Models.LoginModel;
 using LordeFen.SessionHelper;
-using LordeFen.Web.Pages.BasePages;
-using LordeFen.Web.Pages.Components.Header;
-using LordeFen.Web.Pages.Services;
 using Quartz.Util;
 using System.Data;
 

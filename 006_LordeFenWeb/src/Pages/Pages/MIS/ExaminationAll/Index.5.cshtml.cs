@@ -1,14 +1,8 @@
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.RazorPages;
 using Newtonsoft.Json.Linq;
-using LordeFen.Application.Services.ClinicalInformationDomain;
-using LordeFen.Application.Services.EmployeeDomain;
 using LordeFen.Core.Business.ClinicalInformationBE;
-using LordeFen.Core.Business.CommonBE.DCTypeConfig;
-using LordeFen.Core.Business.EmployeeBE;
-using LordeFen.Core.Resources;
 using LordeFen.SessionHelper;
-using LordeFen.Web.Utility;
 using System.Security.Cryptography;
 using LordeFen.Core;
 

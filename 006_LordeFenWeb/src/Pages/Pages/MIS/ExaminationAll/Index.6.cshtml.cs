@@ -10,18 +10,13 @@ using System;
 using System.Net.Http;
 using System.Threading.Tasks;
 using LordeFen.Core.Business;
-using LordeFen.Core.Business.BaseBE;
 using LordeFen.Core.Business.ClinicalInformationBE;
-using LordeFen.DataServices;
 using LordeFen.SessionHelper;
 using LordeFen.Web;
 using LordeFen.Web.Controllers;
-using LordeFen.Web.Controllers.Common;
-using LordeFen.Web.Pages.Portal.Configs;
 using Microsoft.AspNetCore.Mvc.RazorPages;
 using LordeFen.Portal;
 using System.Resources;
-using LordeFen.Web.Controllers.MIS;
 using Quartz.Util;
 
 namespace LordeFen.Web.Pages.Pages.MIS.ExaminationAll

@@ -1,6 +1,5 @@
 using LordeFen.Core;
 using LordeFen.Core.Business.ClinicalInformationBE;
-using LordeFen.MasterDataPortal;
 using LordeFen.Portal;
 using LordeFen.SessionHelper;
 using Microsoft.AspNetCore.Mvc;

@@ -2,7 +2,6 @@ using Autofac.Core;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.RazorPages;
 using LordeFen.Core;
-using LordeFen.Portal.Controllers;
 using SkiaSharp;
 
 namespace LordeFen.Web.Pages.Pages.MIS.ExaminationAll

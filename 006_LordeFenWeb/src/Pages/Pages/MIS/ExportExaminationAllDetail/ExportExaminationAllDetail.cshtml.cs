@@ -1,7 +1,6 @@
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.ModelBinding;
 using Newtonsoft.Json.Linq;
-using LordeFen.Core.CommonModel;
 using LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA;
 using S = LordeFen.Core.Common.MIS.ExportExaminationAllDetail.Script;
 using System.Data;

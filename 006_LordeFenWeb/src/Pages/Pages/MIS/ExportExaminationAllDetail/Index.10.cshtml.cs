@@ -1,6 +1,5 @@
 using System.Data;
 using Microsoft.AspNetCore.Mvc;
-using LordeFen.Portal.SessionHelpers;
 namespace LordeFen.Web.Pages.Pages.MIS.ExportExaminationAllDetail
 {
     public partial class IndexModel : MasterPageModel

@@ -1,10 +1,5 @@
 using Microsoft.AspNetCore.Mvc;
 using LordeFen.Core.Common;
-using LordeFen.Core.Models.OpenXML;
-using LordeFen.Parameters.Parameters;
-using LordeFen.Portal.Models;
-using LordeFen.Portal.Repositories;
-using LordeFen.Service.Services;
 using LordeFen.SessionHelper;
 using Quartz;
 using Serilog;

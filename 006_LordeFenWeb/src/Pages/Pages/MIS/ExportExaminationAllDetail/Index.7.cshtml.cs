@@ -1,10 +1,7 @@
 using Microsoft.AspNetCore.Mvc.RazorPages;
 using LordeFen.Core.Common;
-using LordeFen.Core.Interfaces;
 using LordeFen.SessionHelper;
 using Microsoft.AspNetCore.Mvc;
-using LordeFen.Web.Controller;
-using LordeFen.Web.Pages.Base;
 using Newtonsoft.Json.Linq;
 using Microsoft.Data.SqlClient;
 using System.Data;

@@ -8,10 +8,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using LordeFen.Core;
 using LordeFen.Core.Common;
-using LordeFen.Core.Common.Models;
 using LordeFen.SessionHelper;
-using LordeFen.Portal.Common;
-using LordeFen.Portal.VM;
 using LordeFen.Web.Controllers;
 
 namespace LordeFen.Web.Pages.Pages.MIS.ExportExaminationAllDetail

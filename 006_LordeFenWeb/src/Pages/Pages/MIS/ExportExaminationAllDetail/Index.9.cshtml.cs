@@ -4,10 +4,7 @@ using Microsoft.AspNetCore.Mvc.RazorPages;
 using Microsoft.Data.SqlClient;
 using Newtonsoft.Json.Linq;
 using LordeFen.Core.Common;
-using LordeFen.Model;
 using LordeFen.SessionHelper;
-using LordeFen.Web.Helpers;
-using LordeFen.Web.Portal;
 using System.Collections.Generic;
 using System.Data;
 

@@ -8,7 +8,6 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using LordeFen.Core;
 using LordeFen.Core.Common;
-using LordeFen.Core.Common.DatabaseHelper;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;

@@ -29,7 +29,6 @@ namespace LordeFen.Web.Pages.Pages.MIS.HealthAnalysis
     using LordeFen.Web.Controllers;
     using LordeFen.Web.Pages.Pages.Common;
     using Serilog;
-    using LordeFen.Portal.Compiled;
 
     #endregion Using Directives
 

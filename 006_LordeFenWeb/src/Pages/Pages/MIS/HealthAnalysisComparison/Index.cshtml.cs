@@ -1,6 +1,5 @@
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.Report.Datasets.FinancialManagement.Accounting;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using Microsoft.Data.SqlClient;
@@ -12,16 +11,12 @@ using LordeFen.SessionHelper;
 using LordeFen.Web.Pages.Pages.Common;
 using System.Data;
 using Microsoft.Extensions.Configuration;
-using LordeFen.Core.Application.ExaminationBE;
 using LordeFen.Core.Application.MasterBE;
-using LordeFen.Core.Application.MasterBL;
-using LordeFen.Core.Framework.BaseFrameworkBL;
 using System.ComponentModel.DataAnnotations;
 
 using Microsoft.AspNetCore.Mvc;
 using Serilog;
 using LordeFen.Core;
-using LordeFen.Core.Application.MasterBL.MasterDL;
 using Newtonsoft.Json.Linq;
 
 namespace LordeFen.Web.Pages.Pages.MIS.HealthAnalysisComparison

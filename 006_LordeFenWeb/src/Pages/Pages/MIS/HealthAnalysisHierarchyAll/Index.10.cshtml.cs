@@ -1,6 +1,5 @@
 using Asp.Versioning;
 using Microsoft.AspNetCore.Mvc;
-using LordeFen.Portal.MIS;
 using Quartz;
 using System;
 using System.Data;

@@ -4,7 +4,6 @@ using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.RazorPages;
 using LordeFen.Core.Common;
 using Newtonsoft.Json;
-using LordeFen.Portal.Models;
 using Newtonsoft.Json.Linq;
 using Microsoft.Data.SqlClient;
 using System.Threading.Tasks;

@@ -1,17 +1,12 @@
 using Microsoft.AspNetCore.Mvc.RazorPages;
 using Microsoft.AspNetCore.Mvc;
 using LordeFen.Core.Common;
-using LordeFen.Portal.Models;
 using System;
 using System.Data;
 using System.Threading.Tasks;
 using Microsoft.Data.SqlClient;
 using Newtonsoft.Json.Linq;
 using LordeFen.SessionHelper;
-using LordeFen.Entities;
-using LordeFen.Entities.SystemSetup;
-using LordeFen.Entities.Validation;
-using LordeFen.Infrastructure.Services.SystemSetup;
 using Microsoft.AspNetCore.Localization;
 
 namespace LordeFen.Web.Pages.Pages.MIS.HealthAnalysisHierarchyAll

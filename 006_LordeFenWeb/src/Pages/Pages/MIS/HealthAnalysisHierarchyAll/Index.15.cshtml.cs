@@ -1,5 +1,4 @@
 using Microsoft.AspNetCore.Mvc;
-using LordeFen.Portal.Resources;
 using LordeFen.SessionHelper;
 using System.Data;
 using System.Threading.Tasks;

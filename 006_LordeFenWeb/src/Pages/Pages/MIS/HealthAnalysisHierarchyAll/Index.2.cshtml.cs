@@ -6,8 +6,6 @@ using Microsoft.Data.SqlClient;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using LordeFen.Core.Common;
-using LordeFen.Web.Pages.MIS.HealthAnalysisHierarchy;
-using LordeFen.Web.Resources.tblHealthRiskAnalysis;
 using Quartz;
 using System;
 using System.Data;

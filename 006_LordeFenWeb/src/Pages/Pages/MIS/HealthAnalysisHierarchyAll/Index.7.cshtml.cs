@@ -6,12 +6,7 @@ using Microsoft.Extensions.Options;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using LordeFen.Core.Common;
-using LordeFen.Core.Entities;
-using LordeFen.Interfaces.Security;
-using LordeFen.Interfaces.Services;
-using LordeFen.Interfaces.Services.iQuick;
 using LordeFen.SessionHelper;
-using LordeFen.Web.Models;
 using System.Data;
 using static LordeFen.Core.Entities.HealthAnalysiss;
 

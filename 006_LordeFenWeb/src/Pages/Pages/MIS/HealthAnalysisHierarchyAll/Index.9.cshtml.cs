@@ -3,8 +3,6 @@ using Microsoft.AspNetCore.Mvc.RazorPages;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using LordeFen.Core.Common;
-using LordeFen.Core.DTOs;
-using LordeFen.Infrastructure.Repositories;
 using LordeFen.Portal;
 using System;
 using System.Data;

@@ -3,8 +3,6 @@ using Microsoft.AspNetCore.Html;
 using Microsoft.AspNetCore.Mvc;
 using LordeFen.Core;
 using LordeFen.Core.Common;
-using LordeFen.Infrastructure.Constant.MyAppCustomDataType;
-using LordeFen.Infrastructure.Constant.Processes;
 using LordeFen.SessionHelper;
 using System;
 using System.Data;

@@ -3,22 +3,16 @@ using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc.RazorPages;
 using Microsoft.Data.SqlClient;
 using LordeFen.Core.Common;
-using LordeFen.Services;
 using LordeFen.SessionHelper;
 using System;
 using System.ComponentModel.DataAnnotations;
 using System.Data;
 using System.Threading.Tasks;
-using LordeFen.Utility;
 using RouteAttribute = Microsoft.AspNetCore.Mvc.RouteAttribute;
 using ActivityLogService = LordeFen.Services.ActivityLogService;
 using Newtonsoft.Json.Linq;
 using Serilog;
-using LordeFen.Infrastructure.Configuration.SelnoLin;
-using LordeFen.Infrastructure.Constants;
 using Microsoft.AspNetCore.Mvc;
-using LordeFen.Infrastructure.Exceptions;
-using LordeFen.Infrastructure.Logging;
 
 namespace LordeFen.Web.Pages.Pages.MIS.LocationWiseHealthAnalysis
 {

@@ -5,7 +5,6 @@ using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.RazorPages;
 using Newtonsoft.Json;
 using LordeFen.Core.Common;
-using LordeFen.Portal.Models;
 using Serilog;
 
 namespace LordeFen.Web.Pages.Pages.MIS.LocationWiseHealthAnalysis

@@ -5,12 +5,9 @@ using Microsoft.Data.SqlClient;
 using Microsoft.Extensions.Configuration;
 using Newtonsoft.Json;
 using LordeFen.Core.Common;
-using LordeFen.Core.Services.Interfaces;
-using LordeFen.Web.Models.SessionManagement;
 using Serilog;
 using System.Data;
 using Microsoft.AspNetCore.Authorization;
-using LordeFen.Core.Commonn;
 
 namespace LordeFen.Web.Pages.Pages.MIS.LocationWiseHealthAnalysis
 {

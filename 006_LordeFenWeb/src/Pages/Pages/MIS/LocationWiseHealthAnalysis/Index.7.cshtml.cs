@@ -7,27 +7,7 @@ using Microsoft.Data.SqlClient;
 using Newtonsoft.Json;
 using static System.Runtime.InteropServices.JavaScript.JSType;
 using Serilog;
-using LordeFen.Core.Modal.FormRecords.Base;
-using LordeFen.Core.Modal.FormRecords;
 using Newtonsoft.Json.Linq;
-using LordeFen.Core.Modelss.ServiceBase;
-using LordeFen.Infrastructure.CMI.BMI;
-using LordeFen.Infrastructure.PAM.BLoodPressure;
-using LordeFen.Infrastructure.MonographServices.TPM;
-using LordeFen.Core.Modelss.Tenant;
-using LordeFen.Core.Modal.FormRecords.CBC;
-using LordeFen.Core.Modal.FormRecords.EyeVision;
-using LordeFen.Core.Modal.FormRecords.SpirometryTest;
-using LordeFen.Core.Modal.FormRecords.SwabCollection;
-using LordeFen.Core.Modal.FormRecords.AudiometryTest;
-using LordeFen.Core.Modal.FormRecords.MantouxTest;
-using LordeFen.Core.Modal.FormRecords.LFT;
-using LordeFen.Core.Modal.FormRecords.CBC_Report;
-using LordeFen.Core.Modal.FormRecords.QuantiFERON;
-using LordeFen.Core.Modelss.ServiceCancel;
-using LordeFen.Core.Modelss.Service;
-using LordeFen.Core.Modelss.ServiceDisplay;
-using LordeFen.Core.Modal.FormRecords.BodyWeightMeasurement;
 
 namespace LordeFen.Web.Pages.Pages.MIS.LocationWiseHealthAnalysis
 {

@@ -4,14 +4,10 @@ using Microsoft.AspNetCore.Mvc.RazorPages;
 using Microsoft.Data.SqlClient;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using LordeFen.Application.Contract.Application;
-using LordeFen.Application.Dtos.Module.Settings;
 using LordeFen.Core;
 using LordeFen.Core.Common;
-using LordeFen.Core.Interfaces;
 using LordeFen.Infrastructure;
 using LordeFen.SessionHelper;
-using LordeFen.Web.Infrastructure.Helpers;
 using Serilog;
 using System.Data;
 

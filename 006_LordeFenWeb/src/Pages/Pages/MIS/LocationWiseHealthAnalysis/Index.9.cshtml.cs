@@ -6,11 +6,9 @@ using Microsoft.Extensions.Configuration;
 
 using LordeFen.Core.Common;
 
-using LordeFen.readSQLData;
 using Serilog;
 using Newtonsoft.Json.Linq;
 
-using LordeFen.Infrastructure.Services;
 using System.Data;
 namespace LordeFen.Web.Pages.Pages.MIS.LocationWiseHealthAnalysis
 {

@@ -10,7 +10,6 @@ using Microsoft.Data.SqlClient;
 using Serilog;
 using Serilog.Core;
 using ILogger = Serilog.ILogger;
-using LordeFen.Infrastructure.SecurityService;
 using Microsoft.Extensions.Options;
 using Microsoft.Extensions.Configuration;
 using Activity = LordeFen.Core.Framework.BaseFrameworkBE;

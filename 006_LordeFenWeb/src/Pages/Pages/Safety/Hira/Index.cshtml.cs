@@ -14,7 +14,6 @@ using LordeFen.Web.Pages.Pages.Common;
 using LordeFen.SessionHelper;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.Core.Common;
-using LordeFen.Report.Datasets.Safety.Hira;
 using LordeFen.Core;
 
 namespace LordeFen.Web.Pages.Pages.Safety.Hira

@@ -44,7 +44,6 @@ using LordeFen.Core.Framework.BaseFrameworkBE;
 
 using LordeFen.Infrastructure.Helper;
 
-using LordeFen.Report.Datasets.Safety.Hira;
 
 using LordeFen.SessionHelper;
 

@@ -2,7 +2,6 @@ using LordeFen.Core;
 using LordeFen.Core.Business.Safety.InitialIncidentReportBE;
 using LordeFen.Core.Common;
 using LordeFen.Infrastructure.Business.Safety.InitialIncidentReportDA;
-using LordeFen.Infrastructure.Component.Alert.AlertNotification;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
 using LordeFen.Web.Pages.Pages.Common;
@@ -15,7 +14,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using LordeFen.Core.Framework.AlertBE;
 using LordeFen.Core.Components.AlertBE;
 
 namespace LordeFen.Web.Pages.Pages.Safety.IncidentReportResponsibleActions

@@ -6,12 +6,10 @@ using Microsoft.Extensions.Options;
 using Microsoft.AspNetCore.Mvc.Rendering;
 
 using LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.Core.Framework.SecurityBE;
 using LordeFen.Core.Application.SearchBE;
 using LordeFen.Core.Business.Support.ErgonomicsBE;
 
 using LordeFen.Infrastructure.Helper;
-using LordeFen.Infrastructure.Framework.SecurityDA;
 using LordeFen.Infrastructure.Application.SearchDA;
 using LordeFen.Infrastructure.Business.Support.ErgonomicsDA;
 using LordeFen.Core.Common;

@@ -17,7 +17,6 @@ using System.IO;
 using System.Threading.Tasks;
 using LordeFen.SessionHelper;
 using LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.Infrastructure.Framework.BaseFramework.MasterLayout;
 
 namespace LordeFen.Web.Pages.Pages.Wellness.Program
 {

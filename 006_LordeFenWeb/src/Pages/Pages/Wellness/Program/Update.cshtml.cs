@@ -3,7 +3,6 @@ using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Options;
-using LordeFen.Core.Business.SupportBE.OtherBE;
 using LordeFen.Core.Business.WellnessBE.Enums;
 using LordeFen.Core.Business.WellnessBE.ProgramBE;
 using LordeFen.Core.Common;

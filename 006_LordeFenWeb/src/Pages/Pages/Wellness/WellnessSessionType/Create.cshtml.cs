@@ -6,7 +6,6 @@ using LordeFen.Core;
 using LordeFen.Core.Business.WellnessBE.ProgramBE;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.Core.ReturnValues;
 using LordeFen.Infrastructure.Business.Wellness;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;

@@ -8,7 +8,6 @@ using LordeFen.Core;
 using LordeFen.Core.Common;
 using static LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.Infrastructure.Common;
 using Serilog;
 using LordeFen.SessionHelper;
 using LordeFen.Infrastructure;

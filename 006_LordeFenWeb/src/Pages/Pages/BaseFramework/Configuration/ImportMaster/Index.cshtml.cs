@@ -12,7 +12,6 @@ using LordeFen.Core;
 using LordeFen.Core.Common;
 using Microsoft.Extensions.Options;
 using Microsoft.Extensions.Configuration;
-using LordeFen.Core.Models;
 using LordeFen.Web.Pages.Pages.Common.Master.ExportToExcel;
 using static LordeFen.Web.Pages.Pages.Common.Master.ExportToExcel.ExportToExcelCommon;
 

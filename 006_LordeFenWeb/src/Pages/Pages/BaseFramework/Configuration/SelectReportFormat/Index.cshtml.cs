@@ -1,9 +1,6 @@
 using LordeFen.Core;
 using LordeFen.Core.Common;
-using LordeFen.Core.Constants;
-using LordeFen.Core.Exceptions;
 using LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.Infrastructure.Constants;
 using LordeFen.Infrastructure.Helper;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Rendering;

@@ -15,8 +15,6 @@ using System.Net.Http;
 using Microsoft.AspNetCore.Http.Features;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Hosting;
-using LordeFen.Portal.Pages.Pages.Common.SignUp;
-using LordeFen.Portal.Pages;
 using Microsoft.AspNetCore.StaticFiles;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Helper;
@@ -24,7 +22,6 @@ using CRDAO = LordeFen.Infrastructure.Framework.BaseFrameworkDA;
 using LordeFen.Core.Common;
 using Microsoft.Extensions.Options;
 using LordeFen.Core;
-using LordeFen.Core.Infra.INField.Administration.CompanyRegidtrationBE;
 
 using CompanyMasterDAO = LordeFen.Infrastructure.Application.MasterBL.CompanyMasterDB;
 

@@ -10,7 +10,6 @@ using LordeFen.Core;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure;
-using LordeFen.Infrastructure.Framework.BaseFrameworkBL.Security.User;
 using LordeFen.Infrastructure.Framework.BaseFrameworkDA.Security;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;

@@ -7,7 +7,6 @@ using Newtonsoft.Json.Linq;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.Portal.Controllers.Pages_BaseFramework.Security.ModulePermission;
 using LordeFen.SessionHelper;
 using LordeFen.Infrastructure.Framework.BaseFrameworkDA.Security;
 using System;

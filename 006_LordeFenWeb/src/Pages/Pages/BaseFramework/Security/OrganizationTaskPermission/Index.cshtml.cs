@@ -4,8 +4,6 @@ using Microsoft.AspNetCore.Mvc;
 using LordeFen.Core;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Core.Common;
-using LordeFen.Core.Security;
-using LordeFen.Core.Responses;
 using LordeFen.Infrastructure.Framework.BaseFrameworkDA.Security;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
@@ -13,7 +11,6 @@ using System.ComponentModel.DataAnnotations;
 using Microsoft.AspNetCore.Http;
 using Microsoft.Extensions.Configuration;
 using Serilog;
-using LordeFen.Infrastructure.Common;
 using System.Text;
 using LordeFen.Core.Framework;
 using Microsoft.Extensions.Options;
@@ -24,11 +21,8 @@ using static LordeFen.Infrastructure.Security.SecurityDS;
 
 using CareMgmtSystem.Web.API.Controllers.coredrapi.transmittals;
 using LordeFen.Core.Common;
-using LordeFen.Core.Security;
 using LordeFen.Infrastructure.Framework.BaseFrameworkDA.Security;
 
-using LordeFen.Infrastructure.Services;
-using LordeFen.Portal.Services;
 using static LordeFen.Infrastructure.Framework.BaseFrameworkDA.Security.SecurityDB;
 
 

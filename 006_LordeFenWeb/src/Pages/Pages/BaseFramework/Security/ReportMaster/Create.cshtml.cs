@@ -4,7 +4,6 @@ using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Options;
 using LordeFen.Core;
 using LordeFen.Core.Common;
-using LordeFen.Infrastructure.Framework.Security;
 using Serilog;
 using static Common.Enums.SessionEnum;
 namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.ReportMaster

@@ -7,7 +7,6 @@ using Microsoft.Extensions.Options;
 using Serilog;
 using System.Data;
 using LordeFen.Infrastructure.Framework.UtilityDA;
-using LordeFen.Portal.Controllers.API.Common;
 using LordeFen.Core;
 using LordeFen.Core.Common;
 

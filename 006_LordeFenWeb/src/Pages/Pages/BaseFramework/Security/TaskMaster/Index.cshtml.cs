@@ -9,7 +9,6 @@ using LordeFen.SessionHelper;
 using System.Buffers.Text;
 using System.Data;
 using Common = LordeFen.Core.Common.Common;
-using LordeFen.Core.Payroll;
 using Microsoft.Data.SqlClient;
 
 namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.TaskMaster

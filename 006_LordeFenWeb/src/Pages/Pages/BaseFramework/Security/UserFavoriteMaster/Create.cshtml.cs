@@ -17,8 +17,6 @@ using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.SessionHelper;
 
-using LordeFen.Infrastructure.Resources.Common;
-using LordeFen.Infrastructure.Resources.BaseFramework.Security;
 using LordeFen.Infrastructure.Helper;
 using System.Text;
 

@@ -4,7 +4,6 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.UserLog
     using System.Collections.Generic;
     using System.Data;
     using System.Linq;
-    using LordeFen.Portal.Pages.BaseFramework.Security;
     using LordeFen.Core;
     using LordeFen.Core.Framework;
     using LordeFen.Core.Framework.BaseFrameworkBE;

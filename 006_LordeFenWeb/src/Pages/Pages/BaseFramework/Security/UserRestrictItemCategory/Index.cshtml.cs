@@ -7,7 +7,6 @@ using Microsoft.Extensions.Options;
 using Newtonsoft.Json.Linq;
 using LordeFen.Core;
 using LordeFen.Core.Common;
-using LordeFen.Core.Framework.BaseFramework;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;

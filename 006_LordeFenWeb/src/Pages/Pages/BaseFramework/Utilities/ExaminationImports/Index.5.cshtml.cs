@@ -7,7 +7,6 @@ using LordeFen.Core.Business.ClinicalInformationBE.OccupationalBE;
 using LordeFen.Core.Common;
 using LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.Infrastructure.Business.Administration.PreferenceSetupDA;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -17,7 +16,6 @@ using System.Text;
 using System.Threading.Tasks;
 using Utility = LordeFen.Infrastructure.Tools.Utility;
 using LordeFen.SessionHelper;
-using LordeFen.Infrastructure.Business.ManageCommonDocumentDA;
 using NCalc;
 
 namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ExaminationImports

@@ -7,11 +7,7 @@ using Microsoft.Extensions.Options;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using LordeFen.Core.Common;
-using LordeFen.Core.Services;
-using LordeFen.Core.SPType;
-using LordeFen.Core.ViewModels;
 using LordeFen.SessionHelper;
-using LordeFen.Web.ViewModels;
 using System.Data;
 using Microsoft.IdentityModel.Tokens;
 

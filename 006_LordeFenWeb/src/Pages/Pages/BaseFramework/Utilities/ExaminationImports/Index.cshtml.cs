@@ -15,7 +15,6 @@ using LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA;
 using LordeFen.Infrastructure.Business.RuleValidation;
 using LordeFen.Infrastructure.Framework.BaseFrameworkDA.Security;
 using LordeFen.Infrastructure.Framework.UtilityDA;
-using LordeFen.Infrastructure.Helpers;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
 using LordeFen.Web.Controllers;

@@ -11,7 +11,6 @@ using Microsoft.Extensions.Hosting;
 using Microsoft.Extensions.Options;
 using LordeFen.Core;
 using LordeFen.Core.Application.MasterBE;
-using LordeFen.Core.Business.ClinicalInformation.ExaminationBE;
 using LordeFen.Core.Business.Hrm.EmployeeBE;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;

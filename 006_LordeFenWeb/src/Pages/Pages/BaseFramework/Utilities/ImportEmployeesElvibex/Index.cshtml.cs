@@ -21,13 +21,10 @@ using LordeFen.Core.Application.MasterBE;
 using LordeFen.Infrastructure.Application.MasterBL;
 using LordeFen.Infrastructure.Framework.UtilityDA;
 using Serilog;
-using LordeFen.Core.To;
-using LordeFen.Infrastructure.Interfaces.Framework;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Framework.BaseFrameworkDA.Utilities;
 using LordeFen.Core.Framework.UtilityBE;
 using LordeFen.Infrastructure.Framework.BaseFrameworkDA.Security;
-using LordeFen.Infrastructure.Interfaces.Business.Hrm;
 using System.Threading.Tasks;
 namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportEmployeesElvibex
 {

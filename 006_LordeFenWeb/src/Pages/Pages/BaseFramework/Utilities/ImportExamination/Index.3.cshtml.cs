@@ -3,15 +3,9 @@ using Microsoft.AspNetCore.Mvc;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using LordeFen.Core.Common;
-using LordeFen.Core.Helper;
-using LordeFen.Core.Types;
-using LordeFen.Infrastructure.Business.ApplicationSetup.MasterDA;
-using LordeFen.Infrastructure.Business.ApplicationSetup.SecurityDA;
 using LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA;
-using LordeFen.Infrastructure.Business.CommonDA;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
-using LordeFen.Web.Pages.Pages.Utilities.Report;
 using ArrayList = System.Collections.ArrayList;
 
 namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportExamination

@@ -6,7 +6,6 @@ using Microsoft.AspNetCore.Mvc;
 using Newtonsoft.Json.Linq;
 
 using LordeFen.Core.Common;
-using LordeFen.Portal.Common;
 
 using Serilog;
 

@@ -9,7 +9,6 @@ using LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA;
 using LordeFen.Infrastructure.Framework.UtilityDA;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
-using LordeFen.Web.Pages.Pages.Common.Master.ImportEmployee;
 using Serilog;
 using System.Collections.Generic;
 using System.Data;

@@ -9,15 +9,11 @@ using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Http;
 using LordeFen.Core.Common;
 using LordeFen.SessionHelper;
-using LordeFen.Core.Model;
 using System.IO;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
 using System.Collections.Generic;
-using LordeFen.Web.Pages.Pages.Common.Master.Attachment;
 using LordeFen.Web.Pages.Pages.Common.Master.ExportToExcel;
-using LordeFen.Web.Pages.Pages.Common.Master.SecurityAccess;
-using LordeFen.Web.Pages.Pages.Occupational.EmployeeExamination;
 
 namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportExamination
 {

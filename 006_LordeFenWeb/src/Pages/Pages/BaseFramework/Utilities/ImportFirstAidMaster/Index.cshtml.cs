@@ -2,9 +2,7 @@
 #region(Using)
 using Microsoft.AspNetCore.Http;
 using LordeFen.Core.Common;
-using LordeFen.Core.Framework.MVCUtilityBE;
 using LordeFen.Core.Framework.UtilityBE;
-using LordeFen.Web.Pages.ExtMethods;
 using LordeFen.Web.Pages.Pages.Common.Master.ExportToExcel;
 using LordeFen.Core;
 using System;
@@ -17,10 +15,7 @@ using System.Text;
 using System.Threading.Tasks;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using Microsoft.Extensions.Configuration;
-using LordeFen.Core.Business.ISP;
-using LordeFen.Trucks.Business.ISP;
 
-using LordeFen.Trucks.Business.CommonBL;
 using LordeFen.Infrastructure.Business.Hrm.EmployeeDA;
 
 using Microsoft.AspNetCore.Hosting;

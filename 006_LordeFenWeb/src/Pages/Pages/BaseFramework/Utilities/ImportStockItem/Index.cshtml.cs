@@ -1,9 +1,6 @@
 using System.Data;
 using Microsoft.AspNetCore.Mvc;
-using LordeFen.Application.Ambulance;
-using LordeFen.Core.Business.MaterialManagementBE.Subgroup;
 using LordeFen.Core.Common;
-using LordeFen.Core.Extension;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Core.Framework.UtilityBE;
 using LordeFen.Infrastructure.Application.UploadFileDA;
@@ -11,14 +8,8 @@ using LordeFen.Infrastructure.Business.MaterialManagement.InventoryPlanningDA;
 using LordeFen.Infrastructure.Framework.BaseFrameworkDA.Security;
 using LordeFen.Infrastructure.Framework.UtilityDA;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.Pages.Home;
-using LordeFen.UI.Common.UIHelpers;
-using LordeFen.Web.Framework.JqueryDatatable;
-using LordeFen.Web.Handler;
-using LordeFen.Web.Pages.AttributesManager;
 using LordeFen.Web.Pages.Pages.Common;
 using LordeFen.Web.Pages.Pages.Common.Master.ExportToExcel;
-using LordeFen.Web.Pages.Pages.WebCommon;
 namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportStockItem
 {
     /// <summary>

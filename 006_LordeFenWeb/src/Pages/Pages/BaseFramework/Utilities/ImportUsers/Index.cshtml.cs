@@ -14,8 +14,6 @@ using LordeFen.Infrastructure.Framework.BaseFrameworkDA.Security;
 using LordeFen.Infrastructure.Framework.BaseFrameworkDA.Utilities;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
-using LordeFen.Web.Pages.Models.SecurityModels.UserModel;
-using LordeFen.Web.Pages.Pages.Common.DataHelper;
 using LordeFen.Web.Pages.Pages.Common.Master;
 using Serilog;
 using System;

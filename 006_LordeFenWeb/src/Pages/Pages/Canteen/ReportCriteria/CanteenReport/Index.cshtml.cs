@@ -10,29 +10,20 @@ using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.RazorPages;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using Microsoft.Extensions.Options;
-using LordeFen.Admin.Pages;
 using LordeFen.Core;
 using LordeFen.Core.Business.AdministrationBE;
-using LordeFen.Core.Business.ManagementBE;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.Core.Framework.BaseFrameworkBE.Security;
-using LordeFen.Infrastructure.Framework.BaseFrameworkDA.Menu;
 using LordeFen.Infrastructure.Framework.BaseFrameworkDA.Security;
-using LordeFen.Infrastructure.Framework.BaseFrameworkDA.User;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.Portal.Pages.OccuValidation;
 using LordeFen.SessionHelper;
 using LordeFen.Web.Pages.Pages.Common;
 using LordeFen.Web;
-using LordeFen.Admin;
 using System.Linq;
 using System.Threading.Tasks;
 using Microsoft.Extensions.Configuration;
-using LordeFen.Report.Datasets.Canteen;
 using Newtonsoft.Json.Linq;
 using Serilog;
-using LordeFen.Infrastructure.Framework.BaseFrameworkDA.MasterData;
 
 namespace LordeFen.Web.Pages.Pages.Canteen.ReportCriteria.CanteenReport
 {

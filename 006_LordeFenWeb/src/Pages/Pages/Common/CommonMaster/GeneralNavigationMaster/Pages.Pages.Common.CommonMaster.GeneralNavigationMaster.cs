@@ -11,7 +11,6 @@ using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Core.Framework.DatabaseBE;
 using LordeFen.Core.Framework.UtilityBE;
-using LordeFen.Infrastructure.Framework.DataAccessLayer;
 using LordeFen.Infrastructure.Framework.UtilityDA;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;

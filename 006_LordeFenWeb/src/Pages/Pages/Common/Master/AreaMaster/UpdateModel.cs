@@ -21,7 +21,6 @@ using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Application.MasterBL;
 using LordeFen.Core.Framework.DatabaseBE;
 using LordeFen.Core.Framework.UtilityBE;
-using LordeFen.Infrastructure.Framework.UtilityBL;
 using LordeFen.Infrastructure.Framework.UtilityDA;
 #endregion
 #endregion

@@ -10,7 +10,6 @@ using Microsoft.Extensions.Options;
 using LordeFen.Core;
 using Microsoft.Extensions.Configuration;
 using System.ComponentModel.DataAnnotations;
-using LordeFen.Web.Pages.Shared.PageModel;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;

@@ -1,7 +1,6 @@
 using LordeFen.Core.Application.MasterBE;
 using LordeFen.Core.Common;
 using LordeFen.Infrastructure.Application.MasterBL;
-using LordeFen.Portal.Pages.Pages.Common;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using Microsoft.Data.SqlClient;
 using Microsoft.Extensions.Options;

@@ -13,7 +13,6 @@ using LordeFen.Core;
 using LordeFen.Core.Framework.DatabaseBE;
 using LordeFen.SessionHelper;
 using LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.Core.Framework.UIModel;
 using LordeFen.Core.Common;
 using LordeFen.Infrastructure.Application.MasterBL;
 using LordeFen.Core.Application.MasterBE;

@@ -9,8 +9,6 @@ using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Application.MasterBL;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.Infrastructure.Models;
-using LordeFen.Portal.Middlewares.Exceptionhandling;
 using LordeFen.SessionHelper;
 using Serilog;
 

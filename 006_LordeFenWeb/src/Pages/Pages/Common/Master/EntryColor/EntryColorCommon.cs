@@ -3,7 +3,6 @@ using Microsoft.Data.SqlClient;
 using Microsoft.Extensions.Options;
 using LordeFen.Core;
 using LordeFen.Core.Common;
-using LordeFen.Core.Common.ViewModel;
 using System.Data;
 
 namespace LordeFen.Web.Pages.Pages.Common.Master.EntryColor

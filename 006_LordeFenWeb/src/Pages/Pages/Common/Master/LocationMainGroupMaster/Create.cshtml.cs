@@ -5,7 +5,6 @@ using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Core.Framework.DatabaseBE;
 using LordeFen.Core.Framework.UtilityBE;
 using LordeFen.Infrastructure.Application.MasterBL;
-using LordeFen.Infrastructure.Application.TreatmentFormBL;
 using LordeFen.Infrastructure.Framework.UtilityDA;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
@@ -19,9 +18,6 @@ using System;
 using System.ComponentModel.DataAnnotations;
 using System.Threading.Tasks;
 using Microsoft.Data.SqlClient;
-using LordeFen.Core.Application.PortalBE.MasterBE.BusinessUnitMaster;
-using LordeFen.Infrastructure.Application.PortalBL.MasterBL.BusinessUnitMaster;
-using LordeFen.Core.Application.TreatmentFormBE;
 
 namespace LordeFen.Web.Pages.Pages.Common.Master.LocationMainGroupMaster
 {

@@ -18,10 +18,6 @@ using System.ComponentModel.DataAnnotations;
 using System.Linq;
 using System.Threading.Tasks;
 using Microsoft.Data.SqlClient;
-using LordeFen.Infrastructure.Application.TreatmentFormBL;
-using LordeFen.Core.Application.PortalBE.MasterBE.BusinessUnitMaster;
-using LordeFen.Infrastructure.Application.PortalBL.MasterBL.BusinessUnitMaster;
-using LordeFen.Core.Application.TreatmentFormBE;
 
 namespace LordeFen.Web.Pages.Pages.Common.Master.LocationMainGroupMaster
 {

@@ -15,7 +15,6 @@ using LordeFen.Infrastructure.Application.MasterBL;
 using LordeFen.Infrastructure.Framework.UtilityDA;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
-using LordeFen.Web.Util;
 using Serilog;
 using System;
 using System.Collections.Generic;

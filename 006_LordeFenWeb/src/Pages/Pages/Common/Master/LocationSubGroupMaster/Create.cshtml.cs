@@ -8,7 +8,6 @@ using System.Collections.Generic;
 using LordeFen.Infrastructure.Application.MasterBL;
 using Microsoft.Extensions.Options;
 using LordeFen.Core;
-using LordeFen.Core.Application.SP;
 using LordeFen.Core.Application.MasterBE;
 using Microsoft.Extensions.Configuration;
 using Microsoft.AspNetCore.Mvc.Rendering;

@@ -9,7 +9,6 @@ using LordeFen.Core;
 using System.Linq;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Core.Application.MasterBE;
-using LordeFen.Web.Pages.Pages.Common.CommonMaster.CommonMasterCommonDB;
 using LordeFen.Core.Common;
 using System.Data;
 using Microsoft.AspNetCore.Mvc.Rendering;

@@ -2,7 +2,6 @@ using LazyCache;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using Microsoft.Data.SqlClient;
 using Microsoft.Extensions.Options;
-using LordeFen.Application.Core.Common.CoreCommon;
 using LordeFen.Core;
 using LordeFen.Core.Application.MasterBE;
 using LordeFen.Core.Application.SearchBE;

@@ -10,7 +10,6 @@ using Microsoft.Extensions.Options;
 using LordeFen.Core;
 using LordeFen.Core.Business.MaterialManagementBE;
 using LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.Core.Interface;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
 using Serilog;

@@ -18,10 +18,8 @@ using System.Threading.Tasks;
 using Microsoft.AspNetCore.Mvc.RazorPages;
 using LordeFen.Core.Application.MasterBE;
 using static LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.Core.SessionHelper;
 using LordeFen.Core.Common;
 using LordeFen.Infrastructure.Application.MasterBL;
-using LordeFen.Infrastructure.Login;
 using System.Security.Cryptography.X509Certificates;
 using LordeFen.Infrastructure.Helper;
 using static LordeFen.Infrastructure.Database.CommandBase;
@@ -38,7 +36,6 @@ using static System.Runtime.InteropServices.JavaScript.JSType;
 
 
 using Serilog;
-using LordeFen.Infrastructure.Application.CompanyStructure;
 
 namespace LordeFen.Web.Pages.Pages.Common.Master.SiteMaster
 {

@@ -6,7 +6,6 @@ using LordeFen.Core.Application.MasterBE;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.ReportingTool.Common.Common;
 using Serilog;
 using System.Threading.Tasks;
 

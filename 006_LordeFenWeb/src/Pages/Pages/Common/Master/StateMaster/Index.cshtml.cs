@@ -6,7 +6,6 @@ using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Application.MasterBL;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.ReportingTool.Common.Common;
 using LordeFen.SessionHelper;
 using Serilog;
 using System.Threading.Tasks;

@@ -4,10 +4,8 @@ using Microsoft.Extensions.Options;
 using LordeFen.Core;
 using LordeFen.Core.Application.MasterBE;
 using LordeFen.Core.Common;
-using LordeFen.CoreServices.SQLSeeker;
 using LordeFen.Infrastructure.Application.MasterBL;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.ReportingTool.Common.Common;
 using LordeFen.SessionHelper;
 using System.Data;
 

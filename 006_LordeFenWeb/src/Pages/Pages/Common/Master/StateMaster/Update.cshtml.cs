@@ -10,7 +10,6 @@ using LordeFen.Core.Framework.UtilityBE;
 using LordeFen.Infrastructure.Application.MasterBL;
 using LordeFen.Infrastructure.Framework.UtilityDA;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.ReportingTool.Common.Common;
 using LordeFen.SessionHelper;
 using Serilog;
 using System.Threading.Tasks;

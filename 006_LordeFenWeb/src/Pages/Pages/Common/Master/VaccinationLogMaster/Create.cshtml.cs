@@ -21,12 +21,9 @@ using LordeFen.Web.Pages.Common;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Data.SqlClient;
 using static System.Net.Mime.MediaTypeNames;
-using LordeFen.Web.Pages.Pages.Support.Setting.OrgLogoSetting;
-using LordeFen.Core.Application.AppBE;
 
 using static LordeFen.Core.Business.Support.NotificationBE.NotificationEntities;
 using System.ComponentModel.DataAnnotations;
-using LordeFen.Web.Pages.Common.Modals.Hrm.Employee;
 using System.Linq;
 
 namespace LordeFen.Web.Pages.Pages.Common.Master.VaccinationLogMaster

@@ -1,26 +1,13 @@
 using Microsoft.AspNetCore.Mvc.RazorPages;
-using LordeFen.Portal.Helper.Framework;
 using System;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.Business.Framework;
 using LordeFen.Portal;
-using LordeFen.Portal.Model.Common.Master.Program;
 using System.Collections.Generic;
 using LordeFen.Infrastructure.Business.Support.OtherDA;
 using Microsoft.AspNetCore.Mvc;
-using LordeFen.Portal.Pages.Support.OtherSupport;
-using LordeFen.Portal.Pages.Common.Reports.Criteria;
-using LordeFen.Portal.Pages.Common.Master.AllocationPanelRule;
-using LordeFen.Portal.Pages.Resources.IconResource;
-using LordeFen.Portal.Pages.Common.DashboardWidget.ListingDashboard;
 using System.IO;
-using LordeFen.Portal.Pages.Common.Reports.ListingReport;
-using LordeFen.Portal.Pages.Common.Reports.DataChecker;
-using LordeFen.Portal.Pages.Common.ReportDumpLogin;
 using Microsoft.Data.SqlClient;
 using Microsoft.AspNetCore.Http;
-using LordeFen.Infrastructure.Helper.Framework;
-using LordeFen.Portal.Pages.Common.Master.UOMMaster;
 using Microsoft.Extensions.Configuration;
 using System.Threading.Tasks;
 
@@ -32,20 +19,8 @@ using LordeFen.Core.Business.Support.OtherBE;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Core;
 using LordeFen.Infrastructure.Business.Support.ClaimDA;
-using LordeFen.Infrastructure.Business.Support.MaintenanceDA;
 using LordeFen.Core.Business.Support.ClaimBE;
-using LordeFen.Core.Business.Support.RuleBE;
-using LordeFen.Core.Business.Support.WaitingListBE;
-using LordeFen.Core.Business.Common.MasterBE;
-using LordeFen.Core.Business.Common.PortalBE;
-using LordeFen.Infrastructure.Business.Support.WaitingListDA;
 using LordeFen.Core.Common;
-using LordeFen.Core.Business.Common.SearchBE;
-using LordeFen.Core.Business.Common.ClaimBE;
-using LordeFen.Core.Business.Support.MaintenanceBE;
-using LordeFen.Core.Policy;
-using LordeFen.Core.Business.Support.UOM;
-using LordeFen.Core.Business.Support.IconBE;
 using LordeFen.Infrastructure;
 
 namespace LordeFen.Web.Pages.Pages.Common.Master.WellnessBeneficiaryTypeMaster

@@ -7,8 +7,6 @@ using LordeFen.Core.Components.AlertBE;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Component.AlertDA;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.Infrastructure.Module.ProviderDA;
-using LordeFen.Portal.Pages.Framework.UtilityDA;
 using LordeFen.SessionHelper;
 using Serilog;
 using System.ComponentModel.DataAnnotations;

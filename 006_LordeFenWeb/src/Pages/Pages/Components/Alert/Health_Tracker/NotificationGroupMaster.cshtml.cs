@@ -4,7 +4,6 @@ using Microsoft.Data.SqlClient;
 using LordeFen.Core;
 using LordeFen.Core.Common;
 using LordeFen.Core.Components;
-using LordeFen.Core.Constants;
 using LordeFen.Core.Framework;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;

@@ -8,7 +8,6 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert.SMSConfiguration
     using LordeFen.Core.Framework.BaseFrameworkBE;
     using LordeFen.Core.Framework.UtilityBE;
     using LordeFen.Infrastructure.Component.AlertDA;
-    using LordeFen.Infrastructure.Component.Alert.AlertNotification;
     using LordeFen.Infrastructure.Helper;
     using LordeFen.SessionHelper;
     using Serilog;

@@ -3,7 +3,6 @@ using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using Microsoft.Extensions.Options;
 using Microsoft.AspNetCore.Http;
-using LordeFen.Web.Pages.Pages.Common.MasterDataFilter;
 using System;
 using static LordeFen.SessionHelper.SecuritySession;
 using LordeFen.Core;
@@ -28,7 +27,6 @@ using LordeFen.Web.Pages.Pages.Common.Master.ExportToExcel;
 using LordeFen.Core.Components.AlertBE;
 using static LordeFen.Infrastructure.Helper.AuditHelper;
 using Newtonsoft.Json;
-using LordeFen.Infrastructure.Component.Alert.AlertNotification;
 using LordeFen.Core.Framework.UtilityBE;
 using Microsoft.Data.SqlClient;
 

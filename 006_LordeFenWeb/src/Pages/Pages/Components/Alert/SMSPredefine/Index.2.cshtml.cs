@@ -11,13 +11,8 @@ using Microsoft.AspNetCore.Mvc.ViewFeatures;
 using Microsoft.Data.SqlClient;
 using Microsoft.Extensions.Configuration;
 using LordeFen.Core.Components.AlertBE;
-using LordeFen.Infrastructure.Common;
 using LordeFen.Infrastructure.Component.AlertDA;
-using LordeFen.Infrastructure.Component.CommonDA;
-using LordeFen.Infrastructure.Component.CommonDB;
-using LordeFen.Portal.Services.UtilityServices;
 using LordeFen.SessionHelper;
-using LordeFen.Web.Pages.Pages.Components.Configuration;
 using Serilog;
 using static LordeFen.Infrastructure.Common.GlobalConstants;
 

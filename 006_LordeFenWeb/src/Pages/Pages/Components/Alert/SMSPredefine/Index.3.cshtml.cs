@@ -7,7 +7,6 @@ using LordeFen.SessionHelper;
 using System;
 using System.Data;
 using System.Threading.Tasks;
-using LordeFen.Web.common;
 
 namespace LordeFen.Web.Pages.Pages.Components.Alert.SMSPredefine
 {

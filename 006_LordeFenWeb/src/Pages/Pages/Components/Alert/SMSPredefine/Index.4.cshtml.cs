@@ -11,7 +11,6 @@ using Microsoft.Data.SqlClient;
 using Newtonsoft.Json.Linq;
 using LordeFen.Core.Common;
 using LordeFen.SessionHelper;
-using LordeFen.Web.Extensions;
 using System.Data;
 
 #endregion System

@@ -1,13 +1,8 @@
 using System.Data;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.Extensions.Configuration.UserSecrets;
-using LordeFen.Core.Extensions;
-using LordeFen.Core.Helpers;
-using LordeFen.Core.Http;
 using LordeFen.Portal;
 using LordeFen.SessionHelper;
-using LordeFen.SessionHelper.Main;
-using LordeFen.Web.Http;
 
 namespace LordeFen.Web.Pages.Pages.Components.Alert.SMSPredefine
 {

@@ -2,9 +2,7 @@ using Microsoft.AspNetCore.Mvc;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using LordeFen.Core.Common;
-using LordeFen.Portal.Controllers;
 using LordeFen.SessionHelper;
-using LordeFen.Web.MasterPage;
 using System.Data;
 
 namespace LordeFen.Web.Pages.Pages.Components.Alert.SMSPredefine

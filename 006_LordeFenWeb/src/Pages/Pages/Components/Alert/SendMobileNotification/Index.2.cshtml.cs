@@ -1,11 +1,7 @@
-using LordeFen.Core.Business.AppModule.R001.QueryModel;
 using LordeFen.Core.Business.CommunicationBE;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.Infrastructure.DataService.AppModule.R003;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.Infrastructure.Repositories.CommunicationBE.StoreProcedure;
-using LordeFen.Web.Pages.Pages.Com.Schedule;
 using LordeFen.Web.Pages.Pages.Common.Master.ExportToExcel;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Mvc;
@@ -14,10 +10,7 @@ using Microsoft.Data.SqlClient;
 using System.Data;
 using LordeFen.SessionHelper;
 using static LordeFen.Core.Framework.BaseFrameworkBE.BaseFrameworkConstants;
-using LordeFen.Infrastructure.DataService.AppModule.R053;
-using LordeFen.Infrastructure.DataService.AppModule.R008;
 using System.Net.WebSockets;
-using LordeFen.Infrastructure.DataService.AppModule.R022;
 using Newtonsoft.Json.Linq;
 using Serilog;
 namespace LordeFen.Web.Pages.Pages.Components.Alert.SendMobileNotification

@@ -5,7 +5,6 @@ using System.Security.Cryptography;
 using LordeFen.Portal;
 using LordeFen.SessionHelper;
 using LordeFen.Core.Common;
-using LordeFen.Util;
 using SkiaSharp;
 using Microsoft.AspNetCore.Mvc;
 using Newtonsoft.Json.Linq;

@@ -11,7 +11,6 @@ using LordeFen.Core.Common;
 using LordeFen.Core.Components;
 using LordeFen.Core.Framework;
 using LordeFen.Infrastructure.Component;
-using LordeFen.Infrastructure.Component.Alert.AlertNotification;
 using LordeFen.Infrastructure.Component.AlertDA;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;

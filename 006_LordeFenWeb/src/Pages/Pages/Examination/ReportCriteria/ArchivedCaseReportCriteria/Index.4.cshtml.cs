@@ -1,5 +1,4 @@
 using Microsoft.AspNetCore.Mvc;
-using LordeFen.Core.Constant;
 using System;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using System.Data;

@@ -2,12 +2,8 @@ using Microsoft.AspNetCore.Mvc;
 using System.Text.Json;
 using Microsoft.Data.SqlClient;
 using System.Data;
-using LordeFen.Web.Models.Examination.Example;
-using LordeFen.Core.ViewModels.Examination;
-using LordeFen.Web.Models.Examination.Criteria;
 using LordeFen.Core.Common;
 using Serilog;
-using LordeFen.Core.ViewModels;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using LordeFen.SessionHelper;
 

@@ -9,11 +9,7 @@ using Newtonsoft.Json.Linq;
 using Serilog;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework;
-using LordeFen.Core.Model;
-using LordeFen.Infrastructure.CommonHelper;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.Infrastructure.Service;
-using LordeFen.Portal.Framework.Business;
 using LordeFen.SessionHelper;
 
 namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ArchivedCaseReportCriteria

@@ -1,15 +1,9 @@
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc.RazorPages;
-using LordeFen.Application.Services.API.Examination.ReportServices;
-using LordeFen.Application.Services.Global;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Portal;
 using Microsoft.AspNetCore.Authorization;
-using LordeFen.Application.Services.Portal.Contracts.ItemMasterServices;
-using LordeFen.Portal.RenderServices;
 using Microsoft.Extensions.Options;
-using LordeFen.Portal.AppSettings;
-using LordeFen.Application.Services.Portal.Contracts.TagServices;
 using Microsoft.AspNetCore.Http.Features;
 using System.Collections.Generic;
 using System.Data;

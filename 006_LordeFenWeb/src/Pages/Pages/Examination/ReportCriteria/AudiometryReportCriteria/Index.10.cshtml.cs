@@ -2,19 +2,14 @@ using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.RazorPages;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using LordeFen.Web.common;
 using System.Net.Http.Headers;
 using Microsoft.Data.SqlClient;
 using System.Data;
 using static LordeFen.Core.Common.clConn;
 using Newtonsoft.Json.Converters;
 using Microsoft.AspNetCore.Http;
-using LordeFen.Portal.Enums;
 using Serilog;
 
-using LordeFen.Web.Interface;
-using LordeFen.Web.Pages.Services;
-using LordeFen.Web.Models;
 using SelectListItem = Microsoft.AspNetCore.Mvc.Rendering.SelectListItem;
 
 namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.AudiometryReportCriteria;

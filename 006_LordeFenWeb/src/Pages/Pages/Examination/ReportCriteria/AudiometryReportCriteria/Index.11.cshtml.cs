@@ -1,11 +1,6 @@
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
-using LordeFen.Web.Models;
-using LordeFen.Web.Models.AudiometryReportCriteria;
-using LordeFen.Web.Services;
 using LordeFen.Core.Common;
-using LordeFen.Core.General;
-using LordeFen.Shared.General;
 using Microsoft.Data.SqlClient;
 using System.Linq.Expressions;
 

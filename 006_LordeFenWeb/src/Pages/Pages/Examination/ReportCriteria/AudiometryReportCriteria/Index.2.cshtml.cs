@@ -1,6 +1,5 @@
 using LordeFen.Core.Application.MasterBE;
 using LordeFen.Core.Common;
-using LordeFen.ExaminationBE;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using Newtonsoft.Json;
@@ -9,12 +8,7 @@ using static LordeFen.Belrilix.MasterData;
 using LordeFen.SessionHelper;
 using static LordeFen.Belrilix.Examination;
 using LazyCache;
-using LordeFen.Core.Application.IpBE;
-using LordeFen.IpBE;
 using Newtonsoft.Json.Linq;
-using LordeFen.Core.Domain;
-using LordeFen.Belrilix;
-using LordeFen.Core.Infrastructure;
 using Microsoft.Data.SqlClient;
 using Serilog;
 

@@ -6,8 +6,6 @@ using Microsoft.Data.SqlClient;
 using LordeFen.Core.Common;
 using LordeFen.SessionHelper;
 using Serilog;
-using LordeFen.Web.Utility;
-using LordeFen.WebHandlers;
 using SqlHelper;
 namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.AudiometryReportCriteria
 {

@@ -3,7 +3,6 @@ using Microsoft.AspNetCore.Mvc.Rendering;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using LordeFen.Core.Common;
-using LordeFen.Web.BasePage;
 using Serilog;
 using System;
 using System.Data;

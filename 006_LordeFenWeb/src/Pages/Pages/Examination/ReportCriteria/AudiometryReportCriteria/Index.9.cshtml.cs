@@ -1,15 +1,11 @@
-using LordeFen.Core.Model;
-using LordeFen.Web.ControlModel;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using Microsoft.AspNetCore.Mvc.RazorPages;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using LordeFen.Web.Classes;
 using System.Data;
 using System.Data.Common;
 using System.Net.Mail;
-using LordeFen.Portal.Model;
 using Serilog;
 
 namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.AudiometryReportCriteria

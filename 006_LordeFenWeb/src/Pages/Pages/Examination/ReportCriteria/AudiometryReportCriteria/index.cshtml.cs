@@ -4,8 +4,6 @@ using Microsoft.AspNetCore.Mvc;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Report.Datasets.ClinicalInformation.Examination;
 using LordeFen.SessionHelper;
-using LordeFen.Web.Helper;
-using Sapphire.Beltavan.Report.ReportDatasets.ClinicalInformation.Examination;
 using System.Linq;
 using System.Text;
 

@@ -9,21 +9,9 @@ using Microsoft.Extensions.Localization;
 using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Options;
 using Serilog;
-using LordeFen.Core.APIs;
 using LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.Core.Framework.Exceptions;
-using LordeFen.Core.Framework.Utilities;
-using LordeFen.IService;
-using LordeFen.IService.BusinessInterface;
-using LordeFen.IService.InfrastructureInterface;
-using LordeFen.Jobs.Notification;
 using LordeFen.Portal;
-using LordeFen.Resources.Localization;
-using LordeFen.Service.Framework;
 using LordeFen.SessionHelper;
-using LordeFen.Web.Library.UI;
-using LordeFen.Web.Pages.Utilities;
-using LordeFen.Web.Service.Services;
 
 namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.CSRReportCriteria
 {

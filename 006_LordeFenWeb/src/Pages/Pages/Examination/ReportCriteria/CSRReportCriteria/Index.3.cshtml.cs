@@ -3,13 +3,9 @@ using System.Collections.Generic;
 using System.Data;
 using System.Text;
 using LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.Portal.Filter;
 using LordeFen.SessionHelper;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.RazorPages;
-using LordeFen.Core.Framework.BaseService;
-using LordeFen.Core.Framework.CustomException;
-using LordeFen.Core.Framework.Util;
 using Serilog;
 using Serilog.Context;
 

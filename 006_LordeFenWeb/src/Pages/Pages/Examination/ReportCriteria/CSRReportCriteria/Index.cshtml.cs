@@ -24,26 +24,17 @@ using Microsoft.IdentityModel.Tokens;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 using Newtonsoft.Json.Linq;
-using LordeFen.Infrastructure.Business.AdminAndMaintenance.OptionAdminstrationDA.ClinicAdministrationDto;
-using LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationBE;
 using LordeFen.Infrastructure.Framework.BaseFrameworkDA.Security;
 using LordeFen.SessionHelper;
 using LordeFen.Core;
 using LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.Core.Framework.BaseFrameworkBE.Security;
 using LordeFen.Infrastructure;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.Portal.Portal.Service;
 using LordeFen.Web;
-using LordeFen.Web.Models;
 using LordeFen.Web.Pages.Pages.Common;
 using LordeFen.Web.Resources.Resourcefiles;
 using LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA;
-using LordeFen.Infrastructure.Business.AdminAndMaintenance.OptionAdminstrationDA.OptionAdministrationDB;
-using LordeFen.Infrastructure.Business.AdminAndMaintenance.OptionAdminstrationDA.HealthScreeningDto;
-using LordeFen.Infrastructure.Framework.BaseFrameworkDA.PreventiveHealthCare.PHCConfigurationDB;
-using LordeFen.Infrastructure.Service.ImageFileService;
-using LordeFen.Infrastructure.Business.ClinicalInformation.ReportEngineDB;
 using System.Collections;
 using System.ComponentModel.DataAnnotations;
 using System.Data;
@@ -52,7 +43,6 @@ using System.Text.Json;
 using System.Threading.Tasks;
 using Org.BouncyCastle.Ocsp;
 using LordeFen.Core.Common;
-using LordeFen.Infrastructure.Framework.BaseFrameworkDA.Masters.FilterDB;
 
 namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.CSRReportCriteria
 {

@@ -1,7 +1,5 @@
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Filters;
-using LordeFen.Web.Common;
-using LordeFen.Portal.Pages.Pages.Examination.ReportCriteria.CaseReportCriteria;
 
 namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.CaseReportCriteria
 {

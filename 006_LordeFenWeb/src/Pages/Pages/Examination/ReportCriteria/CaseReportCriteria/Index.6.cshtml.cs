@@ -14,7 +14,6 @@ using Microsoft.Data.SqlClient;
 using Microsoft.IdentityModel.Tokens;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using LordeFen.Core.Helpers.cnValues;
 using LordeFen.Core.Common;
 
 namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.CaseReportCriteria;

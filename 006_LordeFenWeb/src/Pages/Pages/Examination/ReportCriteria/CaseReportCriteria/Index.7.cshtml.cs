@@ -1,9 +1,7 @@
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Filters;
-using LordeFen.Core.Interface.Examination;
 using Microsoft.Extensions.Options;
-using LordeFen.Core.Interface.Common;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using LordeFen.SessionHelper;
 using LordeFen.Core.Common;

@@ -1,18 +1,10 @@
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.RazorPages;
 using Microsoft.Data.SqlClient;
-using LordeFen.Portal.Http.Request;
 using LordeFen.Core.Common;
-using LordeFen.Core.Entities;
-using LordeFen.Core.Repositories;
-using LordeFen.Core.ViewModels;
-using LordeFen.Core.Response;
-using LordeFen.Core.FilterAttribute;
-using LordeFen.Core.Modules.AppSettingsConfig;
 using static LordeFen.Core.Common.clCMVariable;
 using Microsoft.AspNetCore.Mvc.Filters;
 using Microsoft.AspNetCore.Mvc.Rendering;
-using LordeFen.Core.Common.SSOUtills;
 using LordeFen.SessionHelper;
 using Portal.Http;
 using System;

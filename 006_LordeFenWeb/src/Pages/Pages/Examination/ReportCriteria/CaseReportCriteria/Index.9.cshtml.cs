@@ -4,12 +4,10 @@ using Newtonsoft.Json.Linq;
 using System.Data;
 using Microsoft.Data.SqlClient;
 using Serilog;
-using LordeFen.Portal.Pages.Pages.Examination.ReportCriteria.CaseReportCriteria;
 using LordeFen.Web.Pages.Pages.Examination.ReportCriteria.CaseReportCriteria;
 using ME = LordeFen.Web.Pages.Pages.Examination.ReportCriteria.CaseReportCriteria;
 using MLTL = MultiLingualHelper.TranslationLayer;
 using System.Text.Json;
-using LordeFen.Portal.Pages.Pages.Examination.ReportCriteria;
 using LordeFen.Web.Pages.Pages.Examination.ReportCriteria;
 
 namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.CaseReportCriteria

@@ -11,9 +11,6 @@ using Microsoft.AspNetCore.Mvc.Rendering;
 using Microsoft.Data.SqlClient;
 
 using LordeFen.Core.Common;
-using LordeFen.Core.Entity;
-using LordeFen.Core.Repository.Base;
-using LordeFen.Core.Response;
 
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;

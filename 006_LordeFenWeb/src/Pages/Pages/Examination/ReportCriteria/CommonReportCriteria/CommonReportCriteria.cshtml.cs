@@ -7,34 +7,23 @@ using System.Linq.Expressions;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using LordeFen.Core.Common;
-using LordeFen.Portal.Models;
-using LordeFen.Core.Chargebility;
-using LordeFen.Core.Application.Examination;
-using LordeFen.Core.Master;
 using Microsoft.AspNetCore.Mvc;
 using LordeFen.SessionHelper;
 using Microsoft.AspNetCore.Mvc.ViewFeatures;
 using Microsoft.AspNetCore.Mvc.ModelBinding;
 using Microsoft.AspNetCore.Components.Forms;
 using Microsoft.AspNetCore.Mvc.RazorPages;
-using LordeFen.Core.Application.Question;
-using LordeFen.Core.Application.Process;
 using LordeFen.Core.Application.MasterBE;
 using Newtonsoft.Json;
-using LordeFen.Core.Communication;
 using Microsoft.Azure.Storage.Blob;
-using LordeFen.Core.Operation.BookingSlotManagement;
-using LordeFen.Core.Operation.BodyMapping;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using Microsoft.Data.SqlClient;
 using Azure.Core;
 using Quartz;
-using LordeFen.Core.Application.Cordinates;
 using Microsoft.AspNetCore.Authorization;
 using Newtonsoft.Json.Linq;
 using Microsoft.CSharp.RuntimeBinder;
 using Microsoft.Data.SqlClient.Diagnostics;
-using LordeFen.Infrastructure.Containers.Writer;
 
 namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.CommonReportCriteria
 {

@@ -2,7 +2,6 @@ using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using Microsoft.Data.SqlClient;
 using Newtonsoft.Json.Linq;
-using LordeFen.Core.Dto.Examination.ReportCriteria.CommonReportCriteria;
 using Serilog;
 using System.Data;
 

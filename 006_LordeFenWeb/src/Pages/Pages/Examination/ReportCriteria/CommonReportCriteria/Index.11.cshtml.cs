@@ -1,6 +1,4 @@
 using Autofac;
-using LordeFen.Application.Qualifications;
-using LordeFen.Application.Features.Select.Location;
 
 namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.CommonReportCriteria
 {

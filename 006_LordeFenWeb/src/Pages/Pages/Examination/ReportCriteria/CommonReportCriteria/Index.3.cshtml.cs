@@ -1,10 +1,8 @@
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.RazorPages;
 using Microsoft.Extensions.Options;
-using LordeFen.Application.Master;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.Portal.ServiceAgents.PersonalPatientDataProcessing.Message.Response;
 using LordeFen.Report.Datasets.ClinicalInformation.Examination;
 using LordeFen.SessionHelper;
 using LordeFen.Web.Pages.Pages.Common;

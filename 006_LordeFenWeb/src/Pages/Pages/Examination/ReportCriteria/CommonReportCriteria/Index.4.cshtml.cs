@@ -2,7 +2,6 @@ using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using Newtonsoft.Json.Linq;
 using LordeFen.Core.Common;
-using LordeFen.Portal.Common;
 using LordeFen.SessionHelper;
 using Serilog;
 

@@ -11,15 +11,9 @@ using Newtonsoft.Json.Linq;
 using Serilog;
 
 using LordeFen.Core.Common;
-using LordeFen.Portal.Controllers;
 using LordeFen.SessionHelper;
 using LordeFen.Web.Pages.Pages.Examination.ReportCriteria.CommonReportCriteria;
-using LordeFen.Infrastructure.Constants;
 using static LordeFen.Infrastructure.Constants.GlobalConstant;
-using LordeFen.Infrastructure.Data.Models.Common;
-using LordeFen.Infrastructure.Data.Models.Document;
-using LordeFen.Infrastructure.Data.Models.Dropdown;
-using LordeFen.Infrastructure.Data.Models.Examination.ReportCriteria.CommonReportCriteria;
 
 
 namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.CommonReportCriteria

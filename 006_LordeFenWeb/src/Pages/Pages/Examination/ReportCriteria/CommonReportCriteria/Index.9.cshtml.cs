@@ -1,7 +1,6 @@
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.RazorPages;
 using LordeFen.Core.Common;
-using LordeFen.Core.Entity.Generic;
 using Serilog;
 using System.Data;
 using LordeFen.Portal;

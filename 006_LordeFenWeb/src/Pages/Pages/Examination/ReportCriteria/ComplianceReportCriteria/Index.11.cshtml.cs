@@ -3,19 +3,11 @@ using Microsoft.AspNetCore.Mvc.Rendering;
 using Microsoft.Data.SqlClient;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Hosting;
-using LordeFen.Caching;
 using IN = LordeFen.Core.Entities.Inventory;
-using LordeFen.Core.Entities;
-using LordeFen.Core.Entities.ProcessParameter;
-using LordeFen.Helpers;
-using LordeFen.Web.Helpers;
-using LordeFen.Web.Pages.BasePage;
-using LordeFen.Web.Pages.Components.ConsultationDetailsComponent;
 using Serilog;
 using System;
 using System.Data;
 using System.Threading.Tasks;
-using LordeFen.Core.Entities.Inventory;
 using Newtonsoft.Json.Linq;
 
 namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ComplianceReportCriteria

@@ -1,7 +1,4 @@
 using Microsoft.AspNetCore.Mvc;
-using LordeFen.Portal.Data.ViewModel;
-using LordeFen.Portal.Model;
-using LordeFen.Portal.Repositories.Interface;
 using System.Net;
 using System.Text;
 

@@ -11,8 +11,6 @@ using Microsoft.Azure.Storage.Blob;
 using Microsoft.Data.SqlClient;
 using Newtonsoft.Json.Linq;
 using LordeFen.Core.Common;
-using LordeFen.Portal.Services.AutoComplete;
-using LordeFen.Web.Helpers;
 using Serilog;
 using static LordeFen.Core.Common.MasterEnum;
 using System.Threading.Tasks;

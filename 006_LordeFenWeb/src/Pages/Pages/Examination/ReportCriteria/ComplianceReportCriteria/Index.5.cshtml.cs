@@ -3,12 +3,8 @@ using LordeFen.Core.Common;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using Newtonsoft.Json.Linq;
-using LordeFen.Portal.AppCodes.FormHelper;
-using LordeFen.Portal.Model.PortalModel.MasterData;
 using LordeFen.SessionHelper;
 using System.Data;
-using LordeFen.Infrastructure.Services.MasterData;
-using LordeFen.Infrastructure.Services;
 
 namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ComplianceReportCriteria
 {

@@ -18,8 +18,6 @@ using static System.Net.Mime.MediaTypeNames;
 using Microsoft.AspNetCore.Authorization;
 using Newtonsoft.Json.Converters;
 using LordeFen.Core.Common;
-using LordeFen.Infrastructure.Repositories.Base;
-using LordeFen.Infrastructure.Domain;
 using static System.Net.WebRequestMethods;
 using NSwag;
 using System.Diagnostics.Metrics;
@@ -28,17 +26,8 @@ using Quartz.Impl;
 using Microsoft.Extensions.Configuration;
 using static System.Reflection.Metadata.BlobBuilder;
 using Microsoft.EntityFrameworkCore;
-using LordeFen.Core.ViewModels;
 using LordeFen.SessionHelper;
-using LordeFen.Core.ViewModels.SecurityManagement;
-using LordeFen.Core.DataAccessLayer;
-using LordeFen.Core.Entities;
-using LordeFen.Core.Entities.Employeesearch;
-using LordeFen.Infrastructure.Contracts.Dapper;
-using LordeFen.Core.Entities.Examination;
 using static LordeFen.Context.LordeFenContext;
-using LordeFen.Core.Entities.ReportCriteria;
-using LordeFen.Core.Entities.Administration;
 using Serilog;
 
 namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ComplianceReportCriteria

@@ -5,7 +5,6 @@ using Microsoft.CSharp.RuntimeBinder;
 using Microsoft.Data.SqlClient;
 using Newtonsoft.Json.Linq;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.Infrastructure.Models.HRM.Examination.ReportCriteria.ComplianceReportCriteria;
 using LordeFen.Portal;
 using LordeFen.SessionHelper;
 using Serilog;

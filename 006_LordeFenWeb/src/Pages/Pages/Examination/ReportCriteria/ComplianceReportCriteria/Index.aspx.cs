@@ -1,9 +1,6 @@
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using Newtonsoft.Json.Linq;
-using LordeFen.Application.DTO;
-using LordeFen.Application.DTO.MenuItem;
-using LordeFen.Application.Responses;
 using LordeFen.Web.Controllers;
 using Serilog;
 

@@ -5,8 +5,6 @@ using Microsoft.AspNetCore.Authorization;
 using Newtonsoft.Json;
 using LordeFen.Web;
 using LordeFen.Core.Common;
-using LordeFen.Core.Controllers;
-using LordeFen.Core.Framework.SpeechBubble;
 using Microsoft.AspNetCore.SignalR;
 using System.Security.Policy;
 using Microsoft.Data.SqlClient.Server;

@@ -1,4 +1,3 @@
-using LordeFen.BusinessLogic.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.SessionHelper;
 using System;
@@ -7,13 +6,10 @@ using System.Data;
 using System.Text;
 using Serilog;
 using Tx.Portal;
-using LordeFen.COSHH.BusinessLogic.Common;
-using LordeFen.Web.Extensions;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Infrastructure;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using Microsoft.AspNetCore.Routing;
-using LordeFen.Web.Pages.Pages.Examination.ReportCriteria.WorkSafety;
 
 namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.DiagnosisReportCriteria
 {

@@ -6,17 +6,11 @@ using Microsoft.Data.SqlClient;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
 using LordeFen.Core.Common;
-using LordeFen.Core.Entities;
-using LordeFen.Core.RepoService.Rule;
-using LordeFen.Infrastructure.Middlewares;
-using LordeFen.Infrastructure.Services.FileUpload;
-using LordeFen.Web.Common;
 using LordeFen.Web.Controllers;
 using System.Data;
 using Serilog;
 using static System.Net.Mime.MediaTypeNames;
 using ocssessionhelper;
-using LordeFen.Core.Services.FileUpload;
 
 namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.DiagnosisReportCriteria
 {

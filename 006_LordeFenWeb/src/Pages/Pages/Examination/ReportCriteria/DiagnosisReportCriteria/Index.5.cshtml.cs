@@ -9,9 +9,6 @@ using Serilog;
 using System.Data;
 using LordeFen.Core;
 using LordeFen.Core.Common;
-using LordeFen.Core.Entity.Common;
-using LordeFen.Core.Entity.Examination;
-using LordeFen.Core.Repository.Examination;
 using LordeFen.Portal;
 
 namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.DiagnosisReportCriteria

@@ -2,18 +2,11 @@ using Microsoft.AspNetCore.Localization;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.RazorPages;
 using Microsoft.AspNetCore.Mvc.Rendering;
-using LordeFen.Core.Application.CPDInterface;
 using LordeFen.Core.Application.MasterBE;
-using LordeFen.Core.Application.PortalBE;
-using LordeFen.Core.Application.SystemBE;
 using LordeFen.Core.Common;
-using LordeFen.Core.Common.DTM;
-using LordeFen.InferfaceHelper.HIS;
 using LordeFen.Infrastructure.Web;
-using LordeFen.Infrastructure.Web.AuthorizeToken;
 using LordeFen.Infrastructure.Web.PageController;
 using LordeFen.SessionHelper;
-using LordeFen.Web.Components;
 using RestSharp;
 using System.Data;
 

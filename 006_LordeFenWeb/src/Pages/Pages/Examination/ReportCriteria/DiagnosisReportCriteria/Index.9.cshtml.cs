@@ -12,10 +12,8 @@ using Microsoft.Extensions.Primitives;
 using Microsoft.Extensions.FileProviders;
 using System.Runtime.CompilerServices;
 using Serilog;
-using LordeFen.Infrastructure.Models.InternalOHCSetting;
 using Microsoft.Azure.Storage;
 using Microsoft.Azure.Storage.Blob;
-using LordeFen.Infrastructure.Models.Traineeship_Setting;
 
 namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.DiagnosisReportCriteria
 {

@@ -18,11 +18,8 @@ using Microsoft.Extensions.Localization;
 using LordeFen.Web.Resources.Resourcefiles;
 using Microsoft.Extensions.Configuration;
 using Microsoft.AspNetCore.Hosting;
-using LordeFen.Infrastructure.Business.Request;
 using LordeFen.Web.Controllers;
 using System.Text;
-using LordeFen.Infrastructure.QueryObjectModel;
-using LordeFen.Infrastructure.Business.Constants;
 using Newtonsoft.Json;
 
 namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.DiagnosisReportCriteria

@@ -1,10 +1,8 @@
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using LordeFen.Core.Common;
-using LordeFen.Infrastructure.Data;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
-using LordeFen.Web.Services;
 using System;
 using System.Data;
 using System.Threading.Tasks;

@@ -9,7 +9,6 @@ using Microsoft.IdentityModel.Tokens;
 using Microsoft.Reporting.NETCore;
 using Newtonsoft.Json.Linq;
 using LordeFen.Core.Common;
-using LordeFen.Web.Pages.Pages.Examination.Reports.ExaminationStatusReport;
 using Serilog;
 using static LordeFen.Core.Common.generalUtility;
 

@@ -1,14 +1,4 @@
 using Microsoft.AspNetCore.Mvc.Rendering;
-using LordeFen.Application.Services.ExaminationServices;
-using LordeFen.Application.Services.Organisations;
-using LordeFen.Application.Services.Site;
-using LordeFen.Application.Services.SystemAdmin;
-using LordeFen.Application.Services.SystemSecurity;
-using LordeFen.Web.IModel.Service.DepartmentService;
-using LordeFen.Web.IModel.Service.SiteService;
-using LordeFen.Web.IModel.Service.VendorService;
-using LordeFen.Web.Pages.Filter.StackedFilter;
-using LordeFen.Web.Pages.Filter.StackedFilter.Item;
 using System.Data.Common;
 
 

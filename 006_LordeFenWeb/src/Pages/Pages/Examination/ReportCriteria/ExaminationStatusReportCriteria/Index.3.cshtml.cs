@@ -4,13 +4,9 @@ using Microsoft.Extensions.Localization;
 using Microsoft.Extensions.Options;
 using Newtonsoft.Json.Linq;
 using LordeFen.Core.Application.MasterBE;
-using LordeFen.Core.Data.Repositories;
-using LordeFen.Core.Utility;
 using LordeFen.Infrastructure;
 using LordeFen.Infrastructure.Web.PageController;
 using LordeFen.Portal;
-using LordeFen.Services.Common;
-using LordeFen.Services.ReportModule;
 using LordeFen.SessionHelper;
 using Serilog;
 

@@ -3,7 +3,6 @@ using Microsoft.AspNetCore.Mvc;
 using Newtonsoft.Json;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Report.Datasets.ClinicalInformation.Examination;
-using LordeFen.Service.Interfaces.Examinations.ReportCriterias;
 using LordeFen.SessionHelper;
 using LordeFen.Web.Pages.Pages.Common;
 using Serilog;

@@ -3,37 +3,16 @@
 using System.Text;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Rendering;
-using LordeFen.Application.DataTransferObjects.Framework;
-using LordeFen.Application.Services.Framework;
-using LordeFen.Core.Domain.BusinessEntity.Framework;
 using LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.Core.Framework.Extensions;
-using LordeFen.Core.Helpers;
-using LordeFen.Domain;
-using LordeFen.Domain.DataChecker;
-using LordeFen.Domain.Localization;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
-using LordeFen.Web.Pages.Pages.Examination.Examination;
-using LordeFen.Web.Pages.Pages.Examination.ExaminationStatusReport;
-using LordeFen.Web.Pages.Pages.TemplateReport.TemplateReportCriteria;
 using Serilog;
 using LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.Core.Framework.Controller;
-using LordeFen.Core.Framework.Extensions;
 using Microsoft.AspNetCore.Mvc;
-using LordeFen.Core.Domain.Model.Examination.Use_Case_1;
-using LordeFen.Core.Helpers;
-using LordeFen.Core.Security;
-using LordeFen.Domain;
-using LordeFen.Domain.Localization;
 using System.Text;
-using LordeFen.Web.Pages.Pages.Examination.ExaminationStatusReport;
-using LordeFen.Web.Pages.CustomControls;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using LordeFen.SessionHelper;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.Domain.DataChecker;
 
 #endregion
 

@@ -6,8 +6,6 @@ using Microsoft.Data.SqlClient;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using LordeFen.Core.Common;
-using LordeFen.Core.Common.Models;
-using LordeFen.Portal.Services;
 using LordeFen.SessionHelper;
 using Serilog;
 using System;

@@ -3,11 +3,6 @@ using Microsoft.AspNetCore.Mvc.Rendering;
 using Microsoft.Extensions.Options;
 using Newtonsoft.Json;
 using LordeFen.Core.Common;
-using LordeFen.Core.Configuration;
-using LordeFen.Core.Helpers;
-using LordeFen.Core.Interfaces;
-using LordeFen.Portal.ConstantVariable;
-using LordeFen.Portal.Repositories;
 using LordeFen.SessionHelper;
 
 namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ExportAudiometryReportCriteria

@@ -1,6 +1,5 @@
 using System;
 using System.Threading.Tasks;
-using LordeFen.Core.ActionModel.AppEvent;
 using Microsoft.AspNetCore.Mvc;
 using LordeFen.Core.Common;
 using System.Data;
@@ -8,7 +7,6 @@ using static LordeFen.Core.Utility.ObjManipulation;
 using Newtonsoft.Json.Linq;
 using Microsoft.VisualBasic;
 using LordeFen.SessionHelper;
-using LordeFen.Core.ActionModel.EmployeeDependant;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using Microsoft.Data.SqlClient;
 using Serilog;

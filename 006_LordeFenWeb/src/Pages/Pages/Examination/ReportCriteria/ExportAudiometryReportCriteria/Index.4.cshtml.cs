@@ -1,13 +1,5 @@
-using LordeFen.Application.BaseControllers.BaseHyperLink.Interface;
-using LordeFen.Application.ControllerModels.DashBoard.Dashboard;
-using LordeFen.Application.ControllerModels.Pregnancy.Pregnancy;
-using LordeFen.Application.ControllerModels.UserFeedBack.UserFeedBack;
-using LordeFen.Application.Pages.SetUp.Common;
 using LordeFen.Core.Application.MasterBE;
 using LordeFen.Core.Common;
-using LordeFen.Core.Extension;
-using LordeFen.Core.OCSearch.SearchTable;
-using LordeFen.Web.ApplicationResource;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using Newtonsoft.Json.Linq;

@@ -1,10 +1,7 @@
 using Microsoft.AspNetCore.Mvc; 
 using LordeFen.Core.Common; 
-using LordeFen.Core.Helper; 
-using LordeFen.API.CommonLib; 
 using Microsoft.AspNetCore.Authorization; 
 using LordeFen.SessionHelper; 
-using LordeFen.Infrastructure.Security; 
 using Microsoft.AspNetCore.Mvc.Rendering; 
 using Newtonsoft.Json; 
 using System.Data; 

@@ -4,9 +4,6 @@ using Microsoft.Data.SqlClient;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
-using LordeFen.Core.Entities.EXAM;
-using LordeFen.Web.Models;
-using LordeFen.Web.Services;
 
 using System.Data;
 

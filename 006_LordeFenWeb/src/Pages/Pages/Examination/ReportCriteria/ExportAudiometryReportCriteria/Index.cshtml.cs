@@ -15,11 +15,9 @@ using Total = LordeFen.Core.Business.ClinicalInformationBE.Examination;
 using Microsoft.VisualBasic.FileIO;
 using LordeFen.Web.Pages.Pages.Common.Master.ExportToExcel;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.Portal.Pages;
 using ActivityLogHelper = LordeFen.Infrastructure.Helper.ActivityLogHelper;
 using System.Data.SqlTypes;
 using DocumentFormat.OpenXml.Wordprocessing;
-using LordeFen.Web.Pages.Pages.Examination.ClinicalInformation.Search;
 
 namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ExportAudiometryReportCriteria
 {

@@ -7,7 +7,6 @@ using Newtonsoft.Json.Linq;
 using LordeFen.Core.Common;
 using static LordeFen.Web.Pages.Pages.Examination.ExportClinicalDataToExternalFormat.IndexModel;
 using System.Data;
-using LordeFen.Core.Security;
 
 namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ExportClinicalReportCriteria
 {

@@ -1,47 +1,24 @@
 using Microsoft.AspNetCore.Mvc;
-using LordeFen.Application.Interfaces.Services.MasterSetup.UnitListSetup;
-using LordeFen.Application.Interfaces.Services.Patient.PatientDetails;
-using LordeFen.Application.Interfaces.Services.Scheduling.MDAppointment;
-using LordeFen.Application.Interfaces.Services.Scheduling.NurseAppointment;
 using System;
 using System.Data;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Antiforgery;
 using Microsoft.AspNetCore.Mvc.Rendering;
-using LordeFen.Application.Interfaces.Services.Shared;
 
-using LordeFen.Application.Interfaces.Services.User;
-using LordeFen.Application.Interfaces.Services.ManageOrder;
-using LordeFen.Web.Constants;
 using Microsoft.AspNetCore.Server.IIS;
 using Newtonsoft.Json;
 using Microsoft.Azure.Storage.Blob;
 using SkiaSharp;
 using Microsoft.AspNetCore.WebUtilities;
 using System.Reflection.Metadata;
-using LordeFen.Application.Interfaces.Services.Medical.VisitPatient;
-using LordeFen.Application.Constants.Authorization;
 using Microsoft.AspNetCore.Authorization;
-using LordeFen.Infrastructure.Interfaces.RequestDispatchers.Queries;
-using LordeFen.Application.Interfaces.Services.Medical.MedicalEncounter;
-using LordeFen.Application.Interfaces.Services.Lookups;
 using Newtonsoft.Json.Linq;
-using LordeFen.Application.Interfaces.Services.PatientLookups;
 using Microsoft.Extensions.DependencyInjection;
-using LordeFen.Infrastructure.Interfaces.RequestDispatchers.Commands;
-using LordeFen.Core.DependencyInjection;
 using System.Text.Json;
 using LordeFen.Core.Common;
 using Microsoft.Data.SqlClient;
 using LordeFen.SessionHelper;
-using LordeFen.Application.Helpers.Shared;
-using LordeFen.Core.Interfaces;
 using Microsoft.IdentityModel.Tokens;
-using LordeFen.Application.Interfaces.Services.Employee;
-using LordeFen.Application.Interfaces.Services.Medical.Opservices;
-using LordeFen.Application.Interfaces.Services.Medical.Opusers;
-using LordeFen.Infrastructure.Repositories.Services.Employee;
-using LordeFen.Web.Pages.Pages.Control;
 
 namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ExportClinicalReportCriteria
 {

@@ -1,15 +1,10 @@
 using Microsoft.AspNetCore.Mvc;
-using LordeFen.Core.Models.Settings;
-using LordeFen.Portal.Settings;
-using LordeFen.Web.Pages.Share.DropDownList.Interface;
 using System;
 using System.Threading.Tasks;
 using System.Data;
 using Microsoft.Data.SqlClient;
 using Newtonsoft.Json.Linq;
 using Microsoft.AspNetCore.Mvc.Rendering;
-using LordeFen.Core.Main;
-using LordeFen.Infrastructure.Model;
 
 namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ExportClinicalReportCriteria
 {

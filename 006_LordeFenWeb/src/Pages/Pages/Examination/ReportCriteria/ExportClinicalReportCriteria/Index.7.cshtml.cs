@@ -5,7 +5,6 @@ using LordeFen.Core.Application.MasterBE;
 using LordeFen.Core.Common;
 using LordeFen.Infrastructure.Web.PageController;
 using LordeFen.SessionHelper;
-using LordeFen.Web.Utilities.AuthService;
 using Serilog;
 using System;
 using System.Data;

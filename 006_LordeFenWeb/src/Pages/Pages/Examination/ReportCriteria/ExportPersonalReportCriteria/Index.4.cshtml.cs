@@ -6,8 +6,6 @@ using LordeFen.SessionHelper;
 using LordeFen.Web.Pages;
 using System.Data;
 using System;
-using LordeFen.Core.Entities.Security;
-using LordeFen.Infrastructure.Repository.Security;
 using Newtonsoft.Json;
 using Autofac;
 using Newtonsoft.Json.Linq;

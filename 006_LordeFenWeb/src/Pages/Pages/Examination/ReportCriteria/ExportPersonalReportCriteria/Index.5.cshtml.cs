@@ -5,7 +5,6 @@ using Microsoft.AspNetCore.Mvc.RazorPages;
 using LordeFen.Core.Application.MasterBE;
 using LordeFen.Infrastructure.Web.PageController;
 using LordeFen.SessionHelper;
-using LordeFen.Web.Pages.MasterPage;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;

@@ -6,17 +6,11 @@ using System.Data;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using LordeFen.Core.Common;
-using LordeFen.Core.tables.base_;
-using LordeFen.Core.tables.main_;
-using LordeFen.SessionHelper.SessionHelper;
-using LordeFen.Web.Common;
 using static Quartz.Logging.OperationName;
-using LordeFen.Core.Dtos.Dtos_;
 using static LordeFen.Core.Common._CONSTANT;
 using System;
 using System.Text.Json.Nodes;
 using System.Text.Json;
-using LordeFen.Core.Yina;
 using System.Threading.Tasks;
 
 namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ExportPersonalReportCriteria

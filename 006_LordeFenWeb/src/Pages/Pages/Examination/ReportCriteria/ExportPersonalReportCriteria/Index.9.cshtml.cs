@@ -1,7 +1,6 @@
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using LordeFen.Core.Common;
-using LordeFen.Core.Utilities;
 using System.Data;
 using static LordeFen.Core.Common.GlobalCommonVariables;
 using ClosedXML.Excel;

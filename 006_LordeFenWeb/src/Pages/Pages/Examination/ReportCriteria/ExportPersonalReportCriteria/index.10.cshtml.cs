@@ -4,8 +4,6 @@ using Microsoft.AspNetCore.Mvc.Rendering;
 using Microsoft.Data.SqlClient;
 using Newtonsoft.Json.Linq;
 using LordeFen.Core.Common;
-using LordeFen.Model;
-using LordeFen.Web.Administration.Administration;
 using LordeFen.Web.Pages;
 using Serilog;
 using System;

@@ -3,11 +3,6 @@ using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using Newtonsoft.Json.Linq;
 using LordeFen.Core.Common;
-using LordeFen.Core.Interface.Setting.ExportReportCriteria;
-using LordeFen.Core.Interface.Setting.Facility;
-using LordeFen.Portal.Attributes;
-using LordeFen.Portal.Extensions;
-using LordeFen.Portal.Models;
 using LordeFen.SessionHelper;
 using Serilog;
 

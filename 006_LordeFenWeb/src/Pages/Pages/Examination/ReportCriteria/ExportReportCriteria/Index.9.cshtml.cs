@@ -16,12 +16,6 @@ using System.Data;
 using System.Threading.Tasks;
 
 using LordeFen.Core.Common;
-using LordeFen.Core.Common.DBResources;
-using LordeFen.Portal.Pages;
-using LordeFen.Portal.Utility;
-using LordeFen.Infrastructure.DataHelpers;
-using LordeFen.Infrastructure.Utility;
-using LordeFen.Infrastructure.DataAccessLayer;
 
 #endregion Namespace
 

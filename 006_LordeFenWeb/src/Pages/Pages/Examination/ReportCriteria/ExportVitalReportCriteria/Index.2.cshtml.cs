@@ -15,10 +15,6 @@ using Microsoft.Data.SqlClient;
 using Newtonsoft.Json.Linq;
 using System.Security.AccessControl;
 using Microsoft.AspNetCore.Http.Extensions;
-using LordeFen.Core.Core.Department.Repo;
-using LordeFen.Core.Core.Examination;
-using LordeFen.Core.Core.Patient;
-using LordeFen.Core.Core.Examination.Repo;
 
 namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ExportVitalReportCriteria
 {

@@ -12,10 +12,8 @@ using Microsoft.Extensions.Configuration;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json.Serialization;
-using LordeFen.Infrastructure.Repositories;
 using LordeFen.SessionHelper;
 using Serilog;
-using LordeFen.Core.Interfaces;
 using System;
 
 

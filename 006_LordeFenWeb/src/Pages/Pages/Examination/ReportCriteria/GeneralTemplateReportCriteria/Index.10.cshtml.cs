@@ -10,11 +10,7 @@ using Newtonsoft.Json.Converters;
 using Newtonsoft.Json.Linq;
 using LordeFen.Core;
 using LordeFen.Core.Common;
-using LordeFen.Core.Interfaces;
-using LordeFen.Portal.Common;
 using LordeFen.Infrastructure;
-using LordeFen.Web.CommonUtility;
-using LordeFen.Web.Pages.Shared;
 using Serilog;
 using System;
 using System.Collections;
@@ -28,9 +24,7 @@ using static LordeFen.Web.CommonUtility.clsCommonUtility;
 using ListDictionary = System.Collections.Generic.IDictionary<string, object>;
 using BtResultJson = LordeFen.Portal.Common.btResultJson;
 using Microsoft.AspNetCore.Localization;
-using LordeFen.Infrastructure.Constants;
 using Microsoft.CSharp.RuntimeBinder;
-using LordeFen.Infrastructure.DTOs.ExaminationSetup.ExaminationTemplate.PreTemplate;
 
 namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.GeneralTemplateReportCriteria
 {

@@ -5,10 +5,7 @@ using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using Newtonsoft.Json.Linq;
 using LordeFen.Core.Common;
-using LordeFen.Core.Model;
 using LordeFen.SessionHelper;
-using LordeFen.Web.BasePageModel;
-using LordeFen.Web.DI;
 using static LordeFen.Core.Common.clHelper;
 #endregion Import library
 

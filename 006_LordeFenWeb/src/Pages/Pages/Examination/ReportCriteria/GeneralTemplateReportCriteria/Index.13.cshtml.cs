@@ -1,7 +1,5 @@
 using LordeFen.Core.Common;
-using LordeFen.Core.Ctm;
 using LordeFen.Core.Framework;
-using LordeFen.Core.UA;
 using LordeFen.SessionHelper;
 using Microsoft.AspNetCore.Antiforgery;
 using Microsoft.AspNetCore.Mvc;
@@ -12,7 +10,6 @@ using System.Data;
 using System.Linq;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Mvc.Rendering;
-using LordeFen.Application.Repositories;
 
 namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.GeneralTemplateReportCriteria
 {

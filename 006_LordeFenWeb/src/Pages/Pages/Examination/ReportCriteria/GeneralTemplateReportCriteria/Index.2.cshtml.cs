@@ -8,7 +8,6 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using LordeFen.SessionHelper;
-using LordeFen.Core.Framework.BaseFramework;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure;
 

@@ -9,7 +9,6 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using LordeFen.Core.Common;
 using LordeFen.SessionHelper;
-using LordeFen.Web.Helpers;
 using LordeFen.Web.Pages.Pages;
 using System;
 using System.Collections.Generic;

@@ -1,11 +1,8 @@
 using Newtonsoft.Json.Linq;
-using LordeFen.Core.Helper;
 using LordeFen.Core.Common;
 using LordeFen.Infrastructure.Business;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
-using LordeFen.Web.Helper;
-using LordeFen.Web.Service;
 using Serilog;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Rendering;

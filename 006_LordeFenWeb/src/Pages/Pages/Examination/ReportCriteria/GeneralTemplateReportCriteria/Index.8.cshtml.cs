@@ -3,7 +3,6 @@ using Microsoft.AspNetCore.Mvc.Rendering;
 using Newtonsoft.Json.Linq;
 using LordeFen.Core.Common;
 using LordeFen.Web.Pages.Common;
-using LordeFen.Portal.DAL;
 using LordeFen.Web;
 using Serilog;
 using System.Data;

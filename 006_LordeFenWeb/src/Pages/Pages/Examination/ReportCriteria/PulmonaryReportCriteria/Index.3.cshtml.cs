@@ -10,7 +10,6 @@ using Newtonsoft.Json.Linq;
 using LordeFen.Core.Common;
 using LordeFen.Portal;
 using LordeFen.SessionHelper;
-using LordeFen.Web.Pages.Pages.Examination.ReportCriteria.PulmonaryReportCriteria.Pages;
 using System.Data;
 
 namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.PulmonaryReportCriteria

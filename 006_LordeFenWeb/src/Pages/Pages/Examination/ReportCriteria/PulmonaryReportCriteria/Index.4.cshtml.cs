@@ -2,23 +2,13 @@ using System.Data;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using Microsoft.AspNetCore.Mvc.RazorPages;
-using LordeFen.Core.DataDictionary.Modules.Employee;
-using LordeFen.Core.EntityClasses.Entity;
-using LordeFen.Core.Common.Constant;
-using LordeFen.Core.EntityClasses.CustomEntity;
 using LordeFen.Core.Common;
-using LordeFen.Core.Utilities;
-using LordeFen.Infrastructure.Services.KendoGridBuilder.Interface;
 using static LordeFen.Infrastructure.Services.KendoGridBuilder.Enums.DataSourceRequestEnums;
-using LordeFen.Infrastructure.Services.KendoGridBuilder;
 using Microsoft.Data.SqlClient;
-using LordeFen.Core.Common.TypeSafeEnums;
 using System.Linq.Expressions;
 using mr = LordeFen.Core.Common.StoredProc.OC.Doctor;
 using LordeFen.SessionHelper;
-using LordeFen.Portal.SessionHelper;
 using System.Runtime.ConstrainedExecution;
-using LordeFen.Core.Utilities.Kendo;
 
 namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.PulmonaryReportCriteria
 {

@@ -9,10 +9,8 @@ using LordeFen.Core.Application.MasterBE;
 using LordeFen.Core.Common;
 using LordeFen.Infrastructure.Web;
 using LordeFen.Infrastructure.Web.PageController;
-using LordeFen.Portal.Third;
 using LordeFen.SessionHelper;
 using Microsoft.AspNetCore.Hosting;
-using LordeFen.Web.Lib;
 
 namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.PulmonaryReportCriteria
 {

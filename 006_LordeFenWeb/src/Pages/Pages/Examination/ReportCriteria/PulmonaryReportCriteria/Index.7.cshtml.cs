@@ -4,7 +4,6 @@ using Microsoft.Data.SqlClient;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using LordeFen.Core.Common;
-using LordeFen.Portal.Common;
 using Serilog;
 using System.Data;
 

@@ -8,7 +8,6 @@ using static LordeFen.Core.Common.clConst;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Microsoft.AspNetCore.Mvc.Rendering;
-using LordeFen.Core.ConstModels;
 
 namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.PulmonaryReportCriteria
 {

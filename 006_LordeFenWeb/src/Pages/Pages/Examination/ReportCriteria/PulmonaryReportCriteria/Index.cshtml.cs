@@ -5,7 +5,7 @@ using Microsoft.AspNetCore.Mvc.Rendering;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Localization;
 using Microsoft.Extensions.Options;
-using LordeFen.Core.Business.ClinicalInformationBE.Examination;
+using static LordeFen.Core.Business.ClinicalInformationBE.Examination;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Framework.BaseFrameworkDA.Security;
@@ -23,7 +23,6 @@ using System.Threading.Tasks;
 using LordeFen.Report.Datasets.ClinicalInformation.Examination;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.Core.Business.ClinicalInformationBE;
-using LordeFen.Infrastructure.Framework.BaseFrameworkDA.BaseFrameworkDB;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 
 namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.PulmonaryReportCriteria

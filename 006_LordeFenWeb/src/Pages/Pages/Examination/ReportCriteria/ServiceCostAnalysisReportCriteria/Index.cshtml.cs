@@ -16,7 +16,6 @@ using LordeFen.SessionHelper;
 using LordeFen.Web.Controllers;
 using LordeFen.Web.Pages.Pages.Common;
 using LordeFen.Web.Resources.Resourcefiles;
-using LordeFen.Web.Security;
 using System.ComponentModel.DataAnnotations;
 using System.Text;
 

@@ -1,12 +1,7 @@
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
-using LordeFen.Application.Features.Examination.Queries;
 using LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.CrossCutting.Utility.Model;
-using LordeFen.Model;
 using LordeFen.SessionHelper;
-using LordeFen.Web.Helpers;
-using LordeFen.Web.Model;
 using Sapphire.Beltavan.Report.Datasets.ClinicalInformation.Examination;
 using Serilog;
 using System;

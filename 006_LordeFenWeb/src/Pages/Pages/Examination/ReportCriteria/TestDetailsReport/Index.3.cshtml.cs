@@ -1,17 +1,5 @@
 using LordeFen.Core;
 using LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.Core.Framework.BaseFrameworkPortal;
-using LordeFen.Core.Framework.BaseFrameworkService;
-using LordeFen.Portal.DummyKanbanBoard;
-using LordeFen.Portal.ExaminationResultPortal;
-using LordeFen.Portal.ExaminationTypePortal;
-using LordeFen.Portal.LocationPortal;
-using LordeFen.Portal.OrganisationPortal;
-using LordeFen.Portal.PersonPortal;
-using LordeFen.Portal.ProfilePortal.OrganisationBranchProfilePortal;
-using LordeFen.Portal.ReportPortal;
-using LordeFen.Portal.UtilitiesPortal;
-using LordeFen.Portal.WellnessAssmntPortal;
 using LordeFen.SessionHelper;
 using System.Data;
 using System.Text;

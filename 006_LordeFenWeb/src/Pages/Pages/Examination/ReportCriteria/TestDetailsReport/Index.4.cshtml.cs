@@ -12,7 +12,6 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.TestDetailsReport
 
     using Microsoft.Extensions.Configuration;
 
-    using LordeFen.Portal.Error;
 
     using Quartz.Util;
     using Serilog;
@@ -22,9 +21,6 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.TestDetailsReport
     using System.Data;
     using System.Threading.Tasks;
     using LordeFen.Core.Common;
-    using LordeFen.Core.BusinessLogicLayer;
-    using LordeFen.Infrastructure.Repository;
-    using LordeFen.Core.Domain;
 
     using static LordeFen.Web.Program;
     using Newtonsoft.Json;

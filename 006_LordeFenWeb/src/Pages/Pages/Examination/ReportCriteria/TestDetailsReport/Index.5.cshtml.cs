@@ -5,9 +5,7 @@ using Microsoft.AspNetCore.Mvc.Rendering;
 using Microsoft.Azure.Storage.Blob;
 using Microsoft.IdentityModel.Tokens;
 using LordeFen.Core.Common;
-using LordeFen.Portal.PagingCriteria;
 using LordeFen.SessionHelper;
-using LordeFen.SessionHelper.Session;
 using Serilog;
 
 namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.TestDetailsReport

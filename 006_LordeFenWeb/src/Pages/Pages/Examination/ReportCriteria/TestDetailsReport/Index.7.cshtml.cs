@@ -7,8 +7,6 @@ using Microsoft.CSharp.RuntimeBinder;
 using Newtonsoft.Json.Linq;
 using LordeFen.Core.Common;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.Web.Pages.Master.BusinessRhythm_Data_Entry;
-using LordeFen.Web.Pages.Pages.Examination.Offline.EyeTest.Web.Examination;
 using Serilog;
 using static LordeFen.Web.Resources.AppResource;
 using Binder = Microsoft.CSharp.RuntimeBinder.Binder;

@@ -1,7 +1,6 @@
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using LordeFen.Core.Common;
-using LordeFen.Core.Entities.Examination;
 using LordeFen.SessionHelper;
 using System;
 using System.Collections.Generic;

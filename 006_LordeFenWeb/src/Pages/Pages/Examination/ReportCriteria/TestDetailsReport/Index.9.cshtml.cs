@@ -4,14 +4,6 @@ using Microsoft.AspNetCore.Mvc.Rendering;
 using Newtonsoft.Json.Linq;
 
 using LordeFen.Core.Common;
-using LordeFen.Core.Models.Clinical;
-using LordeFen.Core.Models.IndusAudio;
-using LordeFen.Core.Models.MasterData;
-using LordeFen.Core.Models.Patients;
-using LordeFen.Web.Areas.Configuration.Models;
-using LordeFen.Web.Areas.Report.Models;
-using LordeFen.Web.Pages.Pages.Examination.Booking;
-using LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ConductedAudioSummary;
 
 using System.Data;
 using System.Runtime;

@@ -12,7 +12,6 @@ using LordeFen.Infrastructure.Framework.BaseFrameworkDA.Security;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.Report.Datasets.ClinicalInformation.Examination;
 using LordeFen.SessionHelper;
-using LordeFen.Web.Models.Pages.Common.PageMessages;
 using LordeFen.Web.Pages.Pages.Common;
 using LordeFen.Web.Resources.Resourcefiles;
 using System;

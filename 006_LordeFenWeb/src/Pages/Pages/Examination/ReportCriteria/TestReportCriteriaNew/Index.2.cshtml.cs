@@ -2,25 +2,15 @@ using Microsoft.AspNetCore.Mvc;
 using Microsoft.Data.SqlClient;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using Newtonsoft.Json;
-using LordeFen.Application.Features.Configuration.Departments.Queries.GetDepartmentList;
-using LordeFen.Application.Features.Configuration.MasterReport.Queries.GetReportList;
-using LordeFen.Application.Features.Configuration.Occupational.Queries.GetOccupationalList;
-using LordeFen.Application.Features.Patients.Queries.GetBranchesList;
-using LordeFen.Application.Features.Patients.Queries.GetDepartmentListFromHeader;
 using System;
 using System.Data;
 using System.Linq;
 using System.Threading.Tasks;
-using LordeFen.Application.Features.Patients.Queries.GetSearchPatientTests;
-using LordeFen.Application.Features.Examination.Queries.GetTestReportCriteria;
 using System.Text.Json.Nodes;
 using static System.Net.Mime.MediaTypeNames;
-using LordeFen.Core.Model.ExaminationModel;
 using static System.Linq.Enumerable;
 using System.IO.Compression;
-using LordeFen.Application.Features.Examination.Constants;
 using System.Net.Http;
-using LordeFen.Infrastructure.Repositories;
 
 namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.TestReportCriteriaNew;
 

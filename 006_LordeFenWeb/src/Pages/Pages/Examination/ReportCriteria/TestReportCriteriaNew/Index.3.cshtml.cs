@@ -5,7 +5,6 @@ using Microsoft.AspNetCore.Mvc.RazorPages;
 using Microsoft.Data.SqlClient;
 using LordeFen.Core.Common;
 using LordeFen.Portal;
-using LordeFen.Web.Pages.Components.General;
 using Serilog;
 using System.Data;
 using static LordeFen.Core.Common.clAppConstants;

@@ -1,20 +1,11 @@
 using Microsoft.Data.SqlClient;
-using LordeFen.Web.Pages.Attributes;
-using LordeFen.Web.Pages.Interfaces;
-using LordeFen.Web.Pages.Pages.Base;
-using LordeFen.Portal.Repositories.Implements.MasterData;
-using LordeFen.Portal.Repositories.Interfaces.MasterData;
 using LordeFen.Core.Common;
 using LordeFen.SessionHelper;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using System.Collections;
 using System.Data;
-using LordeFen.Web.Pages.Pages.Base;
 using Newtonsoft.Json.Linq;
 using Microsoft.AspNetCore.Mvc;
-using LordeFen.Portal.Repositories.Interfaces.MasterData.Nurse;
-using LordeFen.Portal.Repositories.Implements.MasterData.Nurse;
-using LordeFen.Web.Pages.Pages.Examination.MedicalReportCriteria.Model;
 
 namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.TestReportCriteriaNew
 {

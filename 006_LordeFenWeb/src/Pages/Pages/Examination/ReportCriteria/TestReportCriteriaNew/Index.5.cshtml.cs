@@ -7,7 +7,6 @@ using LordeFen.Core.Application.MasterBE;
 using LordeFen.Core.Common;
 using LordeFen.Infrastructure.Web.PageController;
 using LordeFen.SessionHelper;
-using LordeFen.Web.Pages.Shared;
 using System;
 using System.Collections.Generic;
 using System.Data;

@@ -1,5 +1,4 @@
 using LordeFen.Core.Common;
-using LordeFen.Domain.ViewModels;
 using System;
 using System.Data;
 using Microsoft.Data.SqlClient;
@@ -7,7 +6,6 @@ using System.Threading.Tasks;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using Microsoft.Extensions.DependencyInjection;
-using LordeFen.Web.Common;
 using Newtonsoft.Json.Linq;
 using Serilog;
 

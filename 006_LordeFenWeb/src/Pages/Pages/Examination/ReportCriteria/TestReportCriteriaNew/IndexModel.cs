@@ -1,5 +1,4 @@
 using LordeFen.Core.Common;
-using LordeFen.Core.Entities;
 using LordeFen.Portal;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;

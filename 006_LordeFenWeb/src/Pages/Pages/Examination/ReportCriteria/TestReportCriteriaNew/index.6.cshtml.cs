@@ -5,19 +5,12 @@ using Microsoft.Data.SqlClient;
 using Microsoft.Extensions.Localization;
 using Newtonsoft.Json.Linq;
 using LordeFen.Core.Common;
-using LordeFen.Core.Helpers;
-using LordeFen.Core.ViewModels;
-using LordeFen.Core.Entities;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
-using LordeFen.Web.Global.Attributes;
 using System.Data;
 using System.Security.Claims;
-using LordeFen.Web.Pages.Pages.Examination.API;
 using static LordeFen.SessionHelper.SecuritySession;
-using LordeFen.Web.Global.Include;
 using LordeFen.Web.Pages.Pages.Common;
-using LordeFen.Web.Pages.Pages.Common.Constants;
 
 namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.TestReportCriteriaNew
 {

@@ -5,8 +5,6 @@ using Microsoft.AspNetCore.StaticFiles;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using LordeFen.Core;
-using LordeFen.Core.Base;
-using LordeFen.Core.Entities.Common.Domains;
 using LordeFen.Portal;
 using System;
 using System.Net.Http;

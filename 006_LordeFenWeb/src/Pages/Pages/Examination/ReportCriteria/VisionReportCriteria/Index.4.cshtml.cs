@@ -9,31 +9,17 @@ using Microsoft.Data.SqlClient;
 using System.Data;
 using LordeFen.Core.Application.MasterBE;
 using LordeFen.Core.Common;
-using LordeFen.Infrastructure.Portal.Reports;
-using LordeFen.Infrastructure.Portal.RIS;
 using LordeFen.Infrastructure.Web.PageController;
 using LordeFen.SessionHelper;
-using LordeFen.Portal.Reports;
-using LordeFen.Infrastructure.Web.CommonHelper;
-using LordeFen.Core.Enums;
-using LordeFen.Infrastructure.SqlScripts;
-using LordeFen.Core.Application.PatientScheduleBE;
-using LordeFen.Portal.Occupational.Schedule;
 using Microsoft.Extensions.Localization;
 using LordeFen.Core.Application;
 using static LordeFen.Web.Pages.Pages.Examination.ReportCriteria.GeneralReportCriteria.IndexModel;
-using LordeFen.Core.Application.ExaminationBE;
-using LordeFen.Core.Application.Common;
 using Syncfusion.EJ2.FileManager.Base;
-using LordeFen.Portal.Examination;
 using Syncfusion.EJ2.Grids;
 using Syncfusion.EJ2.Spreadsheet.Spreadsheet;
 using Microsoft.Azure.Management.Storage.Fluent.Models;
-using LordeFen.Core.Application.ReportBE;
 using Microsoft.Azure.Storage;
 using static LordeFen.Web.Pages.Pages.Examination.ReportCriteria.TemplateReportCriteria.IndexModel;
-using LordeFen.Portal.Privacy;
-using LordeFen.Portal.Account;
 
 namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.VisionReportCriteria
 {

@@ -1,7 +1,6 @@
 using Microsoft.AspNetCore.Mvc.RazorPages;
 using System;
 using System.Data;
-using LordeFen.Portal.Common;
 using LordeFen.SessionHelper;
 using Microsoft.AspNetCore.Mvc;
 using System.Threading.Tasks;
@@ -9,7 +8,6 @@ using LordeFen.Core.Common;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using Microsoft.Data.SqlClient;
 using Newtonsoft.Json;
-using LordeFen.Core.Common.Util;
 using Serilog;
 
 namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.VisionReportCriteria

@@ -3,8 +3,6 @@ using Microsoft.AspNetCore.Mvc.Rendering;
 using Newtonsoft.Json.Linq;
 using LordeFen.Core;
 using LordeFen.Core.Common;
-using LordeFen.Infrastructure.De;
-using LordeFen.Infrastructure.En;
 using System.Data;
 
 namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.VisionReportCriteria

@@ -4,7 +4,6 @@ using Microsoft.AspNetCore.Mvc.RazorPages;
 using Newtonsoft.Json;
 using LordeFen.Core;
 using LordeFen.Core.Common;
-using LordeFen.Core.Examination;
 using LordeFen.Infrastructure;
 using LordeFen.Portal;
 using Serilog;

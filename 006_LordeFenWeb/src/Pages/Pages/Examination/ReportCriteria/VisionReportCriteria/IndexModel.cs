@@ -2,18 +2,14 @@ using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.RazorPages;
-using LordeFen.Web.Helper.Pages;
 using System.Text;
 using Microsoft.AspNetCore.Http.Features;
 using LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.Core.Framework.BaseFrameworkBL;
-using LordeFen.Core.Framework.BaseFrameworkEnity;
 using System.Data;
 using LordeFen.SessionHelper;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using System.Net;
-using LordeFen.Core.Framework.BaseFrameworkExceptions;
 
 namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.VisionReportCriteria
 {

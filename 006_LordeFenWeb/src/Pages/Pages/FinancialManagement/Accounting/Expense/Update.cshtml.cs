@@ -5,7 +5,6 @@ using Microsoft.AspNetCore.Mvc.Rendering;
 using LordeFen.Core.Framework;
 using LordeFen.Core.Business.FinancialManagementBE;
 using LordeFen.Infrastructure.Business.FinancialManagement.AccountingDA;
-using LordeFen.Portal.Pages;
 using System.Data;
 using Microsoft.Data.SqlClient;
 using LordeFen.SessionHelper;

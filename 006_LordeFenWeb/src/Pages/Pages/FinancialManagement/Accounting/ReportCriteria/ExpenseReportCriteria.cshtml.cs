@@ -11,7 +11,6 @@ using LordeFen.Infrastructure.Framework.BaseFrameworkDA.Security;
 using LordeFen.SessionHelper;
 using LordeFen.Web.Pages.Pages.Common;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.Report.Datasets.FinancialManagement.Accounting;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.Linq;

@@ -6,7 +6,6 @@ using Microsoft.Extensions.Options;
 using LordeFen.Core.Business.FinancialManagementBE;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Business.FinancialManagement.AssetManagementDA;
-using LordeFen.Infrastructure.Extensions;
 using LordeFen.Infrastructure.Helper;
 using Quartz;
 using Serilog;

@@ -1,10 +1,5 @@
-using LordeFen.Core.Business.BasicData;
 using LordeFen.Core.Business.FinancialManagementBE;
-using LordeFen.Core.Constants;
-using LordeFen.Core.Constants.Common;
-using LordeFen.Core.Constants.Modules;
 using LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.Infrastructure.Common;
 using LordeFen.Infrastructure.Helper;
 using System;
 using Microsoft.AspNetCore.Mvc;

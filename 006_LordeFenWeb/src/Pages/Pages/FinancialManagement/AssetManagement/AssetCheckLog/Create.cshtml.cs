@@ -7,8 +7,6 @@ using Microsoft.Extensions.Options;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetMaster;
-using LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetMaster.AssetWarranty;
-using LordeFen.Web.Pages.Pages.SIRA.IncidentManagement.IncidentNatureAssignment;
 using System;
 using System.Collections.Generic;
 using LordeFen.SessionHelper;

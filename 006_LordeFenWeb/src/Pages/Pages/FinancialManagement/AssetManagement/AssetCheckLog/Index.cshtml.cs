@@ -10,8 +10,6 @@ using System.Collections.Generic;
 using System.Data;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using System.Threading.Tasks;
-using LordeFen.Core.HumanResources.Nursing.ChronicIllness;
-using LordeFen.Infrastructure.DataAccess;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetCheckLog;
 using LordeFen.Core.Business.FinancialManagementBE;

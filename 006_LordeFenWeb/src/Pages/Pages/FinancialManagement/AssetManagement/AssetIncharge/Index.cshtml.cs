@@ -2,11 +2,9 @@ using Microsoft.AspNetCore.Mvc.Rendering;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.Extensions.Options;
 using LordeFen.Core;
-using LordeFen.Core.Framework.MasterDataSetup.CodingDisplaySetup;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.Infrastructure;
 using LordeFen.Portal;
-using LordeFen.Portal.Pages.UserVerification;
 using LordeFen.Core.Framework;
 
 namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetIncharge

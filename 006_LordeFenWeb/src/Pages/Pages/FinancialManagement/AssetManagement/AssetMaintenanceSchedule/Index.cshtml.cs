@@ -12,14 +12,11 @@ using Microsoft.AspNetCore.Mvc.Rendering;
 using Microsoft.Data.SqlClient;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Options;
-using LordeFen.Core.Business.ApplicationBE;
 using LordeFen.Core.Business.FinancialManagementBE;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.Core.Report.FinancialManagement.AssetManagement.BE;
 using LordeFen.Infrastructure.Business.FinancialManagement.AssetManagementDA;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.Report.Datasets.FinancialManagement.AssetManagement;
 using LordeFen.SessionHelper;
 using LordeFen.Web.Pages.Pages.Common;
 using System.ComponentModel.DataAnnotations;
@@ -27,7 +24,6 @@ using System.Data;
 
 using PageList = LordeFen.Web.Pages.Pages.Common.PageList;
 using static LordeFen.Core.Framework.BaseFrameworkBE.Enumerations;
-using LordeFen.Core.Application.CommonBE;
 #endregion
 
 namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetMaintenanceSchedule

@@ -12,7 +12,6 @@ using Microsoft.Azure.Storage;
 using LordeFen.Core;
 using LordeFen.Core.Common;
 using LordeFen.Infrastructure;
-using LordeFen.Infrastructure.Business.Common;
 using LordeFen.Infrastructure.Business.FinancialManagement.AssetManagementDA;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.Web.Pages.Pages.Common;

@@ -23,10 +23,7 @@ using LordeFen.Infrastructure.Framework.UtilityDA;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
 using LordeFen.Web.Controllers;
-using LordeFen.Web.Factory;
-using LordeFen.Web.Helper;
 
-using LordeFen.Web.Pages.Pages.DBStructure.Common;
 using Serilog;
 using System;
 using System.Collections.Generic;

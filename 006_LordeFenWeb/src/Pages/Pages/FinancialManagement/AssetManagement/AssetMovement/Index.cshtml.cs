@@ -7,8 +7,6 @@ using LordeFen.Core;
 using Serilog;
 using Microsoft.AspNetCore.Http;
 using Microsoft.Extensions.Configuration;
-using LordeFen.Core.Handler;
-using LordeFen.Core.Models;
 using LordeFen.Infrastructure.Helper;
 
 namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetMovement

@@ -7,13 +7,9 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetRest
     using Microsoft.Extensions.Options;
     using LordeFen.Core.Business.FinancialManagementBE;
     using LordeFen.Core.Framework.BaseFrameworkBE;
-    using LordeFen.Core.Utility.Business.SecurityBE;
     using LordeFen.Infrastructure.Business.FinancialManagement.AssetManagementDA;
-    using LordeFen.Infrastructure.Business.Security;
     using LordeFen.Infrastructure.Helper;
     using LordeFen.Report;
-    using LordeFen.Report.Datasets.Configuration;
-    using LordeFen.Report.Datasets.FinancialManagement.AssetManagement;
     using LordeFen.SessionHelper;
     using LordeFen.Web.Pages.Pages.Common;
     using System.Data;
@@ -21,13 +17,9 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetRest
     using System.Text.Json;
          using LordeFen.Core.Business.FinancialManagementBE;
          using LordeFen.Core.Framework.BaseFrameworkBE;
-         using LordeFen.Core.Utility.Business.SecurityBE;
          using LordeFen.Infrastructure.Business.FinancialManagement.AssetManagementDA;
-         using LordeFen.Infrastructure.Business.Security;
          using LordeFen.Infrastructure.Helper;
          using LordeFen.Report;
-         using LordeFen.Report.Datasets.Configuration;
-         using LordeFen.Report.Datasets.FinancialManagement.AssetManagement;
          using LordeFen.SessionHelper;
          using LordeFen.Web.Pages.Pages.Common;
          using Serilog;

@@ -6,7 +6,6 @@ using Microsoft.Data.SqlClient;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using Serilog;
 using LordeFen.Core.Common;
-using LordeFen.Portal.Framework;
 using LordeFen.SessionHelper;
 using System;
 using System.Data.Common;

@@ -3,16 +3,12 @@ using Microsoft.AspNetCore.Http;
 using LordeFen.SessionHelper;
 using LordeFen.Core.Common;
 using Serilog;
-using LordeFen.Web.Pages.Pages.Framework.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Helper;
 using Microsoft.Extensions.Options;
 using LordeFen.Core;
 using LordeFen.Infrastructure.Business.FrontOffice.AppointmentDA;
 using LordeFen.Core.Business.FrontOfficeBE;
-using LordeFen.Infrastructure.Repositories.FrontOffice.AppointmentScheduling;
-using LordeFen.Web.Pages.Pages.FrontOffice.AppointmentScheduling.AppointmentResource;
-using LordeFen.Web.Pages.Pages.FrontOffice.Reports.TimeAwayFromWork;
 
 namespace LordeFen.Web.Pages.Pages.FrontOffice.AppointmentScheduling.MeetingAccountMaster
 {

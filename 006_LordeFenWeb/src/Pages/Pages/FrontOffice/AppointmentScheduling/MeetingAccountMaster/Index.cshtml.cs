@@ -4,7 +4,6 @@ using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Business.FrontOffice.AppointmentDA;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
-using LordeFen.Web.Pages.Pages.Framework.Common;
 using Microsoft.AspNetCore.Mvc;
 using Serilog;
 using Microsoft.Extensions.Options;

@@ -4,15 +4,12 @@ using Microsoft.Extensions.Hosting;
 using LordeFen.SessionHelper;
 using LordeFen.Core.Common;
 using Serilog;
-using LordeFen.Web.Pages.Pages.Framework.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.Web.Pages.Pages.FrontOffice.Reports.TimeAwayFromWork;
 using LordeFen.Core;
 using Microsoft.Extensions.Options;
 using LordeFen.Infrastructure.Business.FrontOffice.AppointmentDA;
 using LordeFen.Core.Business.FrontOfficeBE;
-using LordeFen.Infrastructure.Repositories.FrontOffice.AppointmentScheduling;
 
 namespace LordeFen.Web.Pages.Pages.FrontOffice.AppointmentScheduling.MeetingAccountMaster
 {

@@ -10,8 +10,6 @@ using LordeFen.Core;
 using LordeFen.Core.Common;
 using LordeFen.Core.Business.Hrm.EmployeeBE;
 using LordeFen.Infrastructure.Business.Hrm.EmployeeDA;
-using LordeFen.Infrastructure.Business.Common.OrganizationManagementDA;
-using LordeFen.Core.Business.Common.CommonBE;
 using Serilog;
 using LordeFen.SessionHelper;
 using System;
@@ -21,15 +19,11 @@ using System.Text;
 using System.Threading.Tasks;
 using static LordeFen.Core.Common.Common;
 using static LordeFen.Core.Constants;
-using LordeFen.Hro.Models;
 using System.Data;
 using System.Net.WebSockets;
 using System.Security.Cryptography;
 using System.Text.Json;
 using LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA;
-using LordeFen.Core.DataAccessLayer.SqlClient;
-using LordeFen.Core.Business.Common.CommonRequest;
-using LordeFen.Core.Business.PreEmployment.PreEmploymentModel;
 using LordeFen.Web.Controllers;
 
 namespace LordeFen.Web.Pages.Pages.Hrm.Employee.AssignPermanentCodeBulk

@@ -1,4 +1,3 @@
-using LordeFen.Core.Bases;
 using LordeFen.Core.Business.Hrm.EmployeeBE;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;

@@ -5,14 +5,10 @@ using System.Data;
 using System;
 using System.Linq;
 using LordeFen.SessionHelper;
-using LordeFen.Infrastructure.Business.Common.FrameworkDB;
 using LordeFen.Core;
 using LordeFen.Core.Common;
-using LordeFen.Infrastructure.Business.Common.FrameworkDB;
-using LordeFen.Core.Config;
 using LordeFen.Core.Framework;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.Core.Common.SecurityAC;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Mvc.Rendering;
@@ -25,7 +21,6 @@ using LordeFen.Infrastructure.Business.Hrm.EmployeeDA;
 using Microsoft.Data.SqlClient;
 using System.Collections.Generic;
 using LordeFen.Core.Business.Hrm.EmployeeBE;
-using LordeFen.Core.Common.Masters;
 
 namespace LordeFen.Web.Pages.Pages.Hrm.Employee.CompnyGroupMaster
 {

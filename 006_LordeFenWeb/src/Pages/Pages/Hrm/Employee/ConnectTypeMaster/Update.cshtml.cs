@@ -15,8 +15,6 @@ using LordeFen.Core.Framework.UtilityBE;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using LordeFen.Core.Common;
 using LordeFen.Core.Business.Hrm.EmployeeBE;
-using LordeFen.Core.CommonMessage;
-using LordeFen.Core.Business.Administration.SecurityBE;
 
 namespace LordeFen.Web.Pages.Pages.Hrm.Employee.ConnectTypeMaster
 {

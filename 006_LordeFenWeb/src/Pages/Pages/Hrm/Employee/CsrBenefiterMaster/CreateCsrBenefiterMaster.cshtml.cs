@@ -9,18 +9,11 @@ using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.SessionHelper;
 using LordeFen.Core.Common;
 using LordeFen.Core.Business.Hrm.EmployeeBE;
-using LordeFen.Core.Business.Common.CommonBE;
-using LordeFen.Core.Business.Common.CommonBE.ScreenEventConfig;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.Infrastructure.Business.Common.CommonDA;
-using LordeFen.Infrastructure.Business.Common.CommonDA.Screen;
 using LordeFen.Infrastructure.Business.Hrm.EmployeeDA;
-using LordeFen.Infrastructure.DBConfiguration;
-using LordeFen.Infrastructure.Business.Common.CommonDA.SMSQueue;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.Extensions.Primitives;
 using Microsoft.AspNetCore.Http;
-using LordeFen.Core.Business.Common.CommonBE.Configuration;
 
 namespace LordeFen.Web.Pages.Pages.Hrm.Employee.CsrBenefiterMaster
 {

@@ -6,23 +6,17 @@ using Microsoft.Extensions.Options;
 using Microsoft.Extensions.Configuration;
 using LordeFen.Core.Business.Hrm.EmployeeBE;
 using LordeFen.Infrastructure.Business.Hrm.EmployeeDA;
-using LordeFen.Infrastructure.Localization;
 using LordeFen.SessionHelper;
-using LordeFen.UI.ViewModel.DatePicker;
-using LordeFen.UI.ViewModel.Status;
-using LordeFen.UI.ViewModel.View;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.Linq;
 using static LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.Core.Business.Hrm.ReferralBE;
 using LordeFen.Core.Common;
 using LordeFen.Infrastructure.Helper;
 using System.Threading.Tasks;
 using LordeFen.Infrastructure.Framework.UtilityDA;
 using LordeFen.Core;
-using LordeFen.Core.Ehr;
 
 namespace LordeFen.Web.Pages.Pages.Hrm.Employee.CsrBenefiterMaster;
 public class UpdateModel : MasterPageModel

@@ -6,7 +6,6 @@ using LordeFen.Web.Pages.Pages.Common;
 using LordeFen.Core.Common;
 using LordeFen.Infrastructure.Business.Hrm.EmployeeDA;
 using System.Data.SqlClient;
-using LordeFen.Core.Entities.SQLEntities;
 using static LordeFen.Core.Common.CommandType;
 using static LordeFen.Core.Framework.BaseFrameworkBE.HRScreenId;
 using static LordeFen.SessionHelper.SecuritySession;
@@ -18,8 +17,6 @@ using static System.Net.Mime.MediaTypeNames;
 using System.Xml.Linq;
 using System.Linq;
 using static LordeFen.Web.Pages.Pages.Components.Alert.SMSFromExcel.IndexModel;
-using LordeFen.Core.Business.Sqludgm;
-using LordeFen.Core.Business.Communication;
 using LordeFen.Infrastructure.Business.Communication.CommunicationDA;
 
 namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeCustomSearch

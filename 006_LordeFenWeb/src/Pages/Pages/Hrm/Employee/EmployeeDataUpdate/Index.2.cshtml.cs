@@ -3,10 +3,7 @@ using Microsoft.AspNetCore.Mvc.ModelBinding;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using LordeFen.Core.Business.CommonBE;
 using LordeFen.Core.Business.Hrm.EmployeeBE;
-using LordeFen.Data.Hrm;
-using LordeFen.Service.Hrm;
 using LordeFen.SessionHelper;
 
 namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeDataUpdate

@@ -8,19 +8,12 @@ using Microsoft.Extensions.Options;
 using LordeFen.Core.Business.Hrm.EmployeeBE;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.Core.Helper;
-using LordeFen.Core.Interfaces;
 using LordeFen.Infrastructure.Business.Hrm.EmployeeDA;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
 using Serilog;
 using System.Data;
 using System.Text.Json;
-using LordeFen.Core.Business.Hrm.DepartmentBE;
-using LordeFen.Core.Business.Hrm.EmployeeDependentBE;
-using LordeFen.Core.Business.Hrm.EmployeeExperienceBE;
-using LordeFen.Core.Business.Hrm.EmployeeSkillBE;
-using LordeFen.Infrastructure.Business.Hrm.DepartmentDA;
 
 namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeDataUpdate
 {

@@ -3,7 +3,6 @@ using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using LordeFen.Core;
 using LordeFen.Core.Business.Hrm.EmployeeBE;
-using LordeFen.Infrastructure.Business.Hrm.EmployeeBL;
 using LordeFen.SessionHelper;
 using LordeFen.Web.Pages.Pages.Common;
 using System.Data;

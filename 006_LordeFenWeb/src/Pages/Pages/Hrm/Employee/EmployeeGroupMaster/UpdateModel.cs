@@ -10,7 +10,6 @@ using LordeFen.Core.Framework.DatabaseBE;
 using LordeFen.Core.Framework.UtilityBE;
 using LordeFen.Infrastructure.Framework.UtilityDA;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.Inventory.Web.Pages;
 using LordeFen.SessionHelper;
 using Serilog;
 using System.ComponentModel.DataAnnotations;

@@ -11,7 +11,6 @@ using LordeFen.Core;
 using LordeFen.Core.Business.Hrm.EmployeeBE;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.Infrastructure.Common.Utilities.LogHelper;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
 using LordeFen.Web.Pages.Pages.Common.Master.ExportToExcel;

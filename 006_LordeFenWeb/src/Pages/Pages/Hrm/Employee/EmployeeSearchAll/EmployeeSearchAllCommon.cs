@@ -1,6 +1,5 @@
 using LordeFen.Core;
 using LordeFen.Core.Common;
-using LordeFen.Data;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using Microsoft.Extensions.Options;
 using System;

@@ -5,11 +5,7 @@ using Microsoft.Extensions.Options;
 using LordeFen.Core;
 using LordeFen.Core.Business.Hrm.EmployeeBE;
 using LordeFen.Core.Common;
-using LordeFen.Core.Framework.EnumperationBE;
-using LordeFen.Core.HSEQ;
-using LordeFen.Core.Sql;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.Infrastructure.Repositories.HSEQ;
 using LordeFen.SessionHelper;
 using System;
 using System.Collections.Generic;
@@ -17,7 +13,6 @@ using System.Data;
 using System.Linq;
 using System.Threading.Tasks;
 using Microsoft.Data.SqlClient;
-using LordeFen.Core.Framework.EnumBE;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 
 namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeSubTypeMaster

@@ -7,8 +7,6 @@ using Microsoft.AspNetCore.Mvc.Rendering;
 using Microsoft.Extensions.Options;
 using LordeFen.Core;
 using LordeFen.Infrastructure.Business.Hrm.EmployeeDA;
-using LordeFen.Core.HSEQ;
-using LordeFen.Infrastructure.Repositories.HSEQ;
 using LordeFen.SessionHelper;
 using System;
 using System.Collections.Generic;

@@ -16,7 +16,6 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.FamilyDetails
     using LordeFen.Core.Common;
     using LordeFen.Core.Framework.BaseFrameworkBE;
     using LordeFen.Infrastructure.Business.Hrm.EmployeeDA;
-    using LordeFen.Infrastructure.Common;
     using LordeFen.Infrastructure.Helper;
     using LordeFen.SessionHelper;
     using Serilog;

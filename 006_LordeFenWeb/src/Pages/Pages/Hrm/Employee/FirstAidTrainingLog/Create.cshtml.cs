@@ -13,7 +13,6 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.Infrastructure.Business.Company.LocationDA;
 using static System.Net.Mime.MediaTypeNames;
 using LordeFen.Web.Pages;
 using Serilog;

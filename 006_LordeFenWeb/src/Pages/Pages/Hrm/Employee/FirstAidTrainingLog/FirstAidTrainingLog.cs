@@ -1,12 +1,9 @@
 using Microsoft.Extensions.Options;
 using LordeFen.Core;
 using LordeFen.Core.Business.Hrm.EmployeeBE;
-using LordeFen.Core.Business.ReportBE;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.Infrastructure.Business.Company.LocationDA;
 using LordeFen.Infrastructure.Business.Hrm.EmployeeDA;
-using LordeFen.Infrastructure.Business.Report.ReportDA;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
 using Serilog;

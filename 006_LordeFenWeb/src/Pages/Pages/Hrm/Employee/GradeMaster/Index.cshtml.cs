@@ -5,7 +5,6 @@ using LordeFen.Core;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Core.Business.Hrm.EmployeeBE;
 using LordeFen.Infrastructure.Business.Hrm.EmployeeDA;
-using LordeFen.Infrastructure.Constants.HrmConstants;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
 using System.Threading.Tasks;

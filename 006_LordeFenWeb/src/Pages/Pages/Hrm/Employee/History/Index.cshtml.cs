@@ -2,10 +2,7 @@ using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.Infrastructure.Business.Common;
-using LordeFen.Infrastructure.Business.OH;
 using LordeFen.Web.Pages.Pages.Hrm.Employee.FamilyDetails;
-using LordeFen.Web.Pages.Pages.NotificationPage;
 using Serilog;
 using Microsoft.Extensions.Options;
 using LordeFen.Core;
@@ -15,7 +12,6 @@ using static LordeFen.Core.Framework.BaseFrameworkBE.BaseFrameworkDO;
 using LordeFen.Infrastructure.Helper;
 using Microsoft.Extensions.Configuration;
 using LordeFen.Infrastructure.Framework;
-using LordeFen.Infrastructure.Business.OHM;
 using LordeFenMaster = LordeFen.Core.Business.Hrm.EmployeeBE;
 
 namespace LordeFen.Web.Pages.Pages.Hrm.Employee.History

@@ -12,7 +12,6 @@ using System.Threading.Tasks;
 using SessionSecurity = LordeFen.SessionHelper.SecuritySession;
 using Microsoft.Extensions.Configuration;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.Infrastructure.Business.Hrm.EmailBusiness;
 
 namespace LordeFen.Web.Pages.Pages.Hrm.Employee.LegalEntityMaster
 {

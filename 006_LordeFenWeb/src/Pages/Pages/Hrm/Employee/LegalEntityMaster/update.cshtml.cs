@@ -8,14 +8,11 @@ using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Core.Framework.DatabaseBE;
 using LordeFen.Core.Framework.UtilityBE;
 using LordeFen.Infrastructure.Business.Hrm.EmployeeDA;
-using LordeFen.Infrastructure.Business.Hrm.SettingsDA;
-using LordeFen.Infrastructure.Business.V2.UtilityDA;
 using LordeFen.Infrastructure.Framework.UtilityDA;
 using LordeFen.Infrastructure.Helper;
 using System.ComponentModel.DataAnnotations;
 using System.Threading.Tasks;
 using SessionSecurity = LordeFen.SessionHelper.SecuritySession;
-using LordeFen.Infrastructure.Business.Hrm.EmailBusiness;
 
 namespace LordeFen.Web.Pages.Pages.Hrm.Employee.LegalEntityMaster
 {

@@ -9,7 +9,6 @@ using Microsoft.Extensions.Options;
 using LordeFen.Core;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework;
-using LordeFen.Core.Framework.Config;
 using Serilog;
 
 namespace LordeFen.Web.Pages.Pages.Hrm.Employee.MargeEntry

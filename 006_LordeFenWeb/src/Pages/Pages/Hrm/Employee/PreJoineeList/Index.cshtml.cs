@@ -14,7 +14,6 @@ using System.Threading.Tasks;
 using System.Collections.Generic;
 using System.Linq;
 using System.Data;
-using LordeFen.Web.Pages.Pages.Hrm.Common;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
 using Microsoft.Extensions.Configuration;

@@ -1,6 +1,4 @@
-using LordeFen.Core.Framework.LibraryBE;
 using LordeFen.Infrastructure.Business.Hrm.EmployeeDA;
-using LordeFen.Infrastructure.Framework.LibraryDA;
 using LordeFen.SessionHelper;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.RazorPages;

@@ -1,10 +1,8 @@
 using LordeFen.Core;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.DatabaseBE;
-using LordeFen.Core.Framework.LibraryBE;
 using LordeFen.Core.Framework.UtilityBE;
 using LordeFen.Infrastructure.Business.Hrm.EmployeeDA;
-using LordeFen.Infrastructure.Framework.LibraryDA;
 using LordeFen.Infrastructure.Framework.UtilityDA;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;

@@ -8,7 +8,6 @@ using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Framework.BaseFrameworkDA.Security;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.Report.Datasets.MIS;
 using LordeFen.Web.Pages.Pages.Common;
 using Serilog;
 using System.ComponentModel.DataAnnotations;

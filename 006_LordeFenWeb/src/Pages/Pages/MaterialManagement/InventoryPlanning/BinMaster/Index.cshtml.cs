@@ -5,7 +5,6 @@ using LordeFen.Core;
 using LordeFen.Core.Business.MaterialManagementBE;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.Infrastructure.Frameworks.MasterBL;
 using LordeFen.SessionHelper;
 using System.ComponentModel.DataAnnotations;
 using LordeFen.Infrastructure.Helper;

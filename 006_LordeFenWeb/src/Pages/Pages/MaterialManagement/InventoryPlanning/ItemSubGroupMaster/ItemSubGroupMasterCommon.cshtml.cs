@@ -9,7 +9,6 @@ using Microsoft.Extensions.Options;
 using Serilog;
 using System.Data;
 using static LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.Infrastructure.Requests;
 using Microsoft.AspNetCore.Mvc.Rendering;
 
 namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.ItemSubGroupMaster

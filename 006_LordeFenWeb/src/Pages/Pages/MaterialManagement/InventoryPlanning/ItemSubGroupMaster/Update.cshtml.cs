@@ -4,7 +4,6 @@ using LordeFen.Core.Framework;
 using LordeFen.Core.Framework.UtilityBE;
 using LordeFen.Infrastructure.Framework.UtilityDA;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.Infrastructure.Requests;
 using LordeFen.SessionHelper;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;

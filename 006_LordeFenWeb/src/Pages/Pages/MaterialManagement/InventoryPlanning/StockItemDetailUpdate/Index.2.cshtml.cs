@@ -1,5 +1,3 @@
-using LordeFen.Core.Models.InventoryPlanning;
-using LordeFen.Portal.Areas.InventoryPlanning.StockItemDetailUpdate.Models;
 using LordeFen.SessionHelper;
 using LordeFen.Infrastructure;
 using Microsoft.AspNetCore.Authorization;
@@ -9,9 +7,7 @@ using System.Data;
 using Microsoft.Data.SqlClient;
 using Newtonsoft.Json;
 using LordeFen.Core.Common;
-using LordeFen.Portal.Pages.Shared;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.Web.Pages.Pages.Shared;
 
 namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.StockItemDetailUpdate
 {

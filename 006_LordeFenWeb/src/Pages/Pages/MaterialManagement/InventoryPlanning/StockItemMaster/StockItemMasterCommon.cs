@@ -1,7 +1,6 @@
 using LazyCache;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using Microsoft.Extensions.Options;
-using LordeFen.Core.Business.InventoryPlanning;
 using LordeFen.Core.Business.MaterialManagementBE;
 using LordeFen.Core.Common;
 using LordeFen.Infrastructure.Business.MaterialManagement.InventoryPlanningDA;

@@ -19,7 +19,6 @@ using LordeFen.Core.Framework;
 using LordeFen.SessionHelper;
 using LazyCache;
 using System.Text.RegularExpressions;
-using LordeFen.Infrastructure.Business.CommonUtility;
 using LordeFen.Infrastructure.Framework.UtilityDA;
 using Serilog;
 

@@ -2,9 +2,7 @@ using Microsoft.AspNetCore.Mvc;
 using Microsoft.Extensions.Options;
 using Newtonsoft.Json;
 using LordeFen.Core.Common;
-using LordeFen.Core.MaterialManagement.InventoryPlanning.StockItemPlanning;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.Portal.LordeFenFrontEnd.MaterialManagement.InventoryPlanning.StockItemPlanning;
 using LordeFen.SessionHelper;
 using System.Data;
 

@@ -1,7 +1,6 @@
 using Microsoft.AspNetCore.Mvc;
 using Newtonsoft.Json;
 using LordeFen.Core.Common;
-using LordeFen.Core.Business.BillingBE;
 using LordeFen.Core.Business.MaterialManagementBE;
 using LordeFen.SessionHelper;
 using LordeFen.Web.Pages.Common;

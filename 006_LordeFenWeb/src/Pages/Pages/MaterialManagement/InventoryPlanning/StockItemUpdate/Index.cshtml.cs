@@ -6,15 +6,10 @@ using Microsoft.Extensions.Options;
 using Microsoft.IdentityModel.Tokens;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using LordeFen.Core.Business.HrmBE.Notifications;
-using LordeFen.Core.Business.HrmBE.STAFFCLAIMProcess;
 using LordeFen.Core.Business.MaterialManagementBE;
-using LordeFen.Core.Business.MaterialManagementBE.InventoryPlanning;
 using LordeFen.Core.Common;
-using LordeFen.Core.Framework.AdminFrameworkBE;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Business.Hrm.EmployeeDA;
-using LordeFen.Infrastructure.Business.HrmDA.HrmMasterDA;
 using LordeFen.Infrastructure.Business.MaterialManagement.ProcurementDA;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
@@ -22,9 +17,7 @@ using Serilog;
 using System.Data;
 using System.Xml.Linq;
 using Microsoft.AspNetCore.Mvc.Rendering;
-using LordeFen.Core.Business.MaterialManagementBE.StoreInventoryMgt;
 using LordeFen.Web.Pages.Pages.Common.Master.ExportToExcel;
-using LordeFen.Infrastructure.Business.MaterialManagement.InventoryPlanning.StockInwardDA;
 namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.StockItemUpdate
 {
     public class IndexModel : MasterPageModel

@@ -25,26 +25,15 @@ using LordeFen.Core.Common;
 using LordeFen.Core.Framework;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Framework;
-using LordeFen.Infrastructure.Business.FrameworkDA;
-using LordeFen.Core.Framework.FrameworkBE;
 using LordeFen.Web.Pages.Pages.Common;
 using LordeFen.Core.Business;
-using LordeFen.Infrastructure.Business.OccupationalHealthDA;
-using LordeFen.Core.Application.ESEBE;
-using LordeFen.Infrastructure.Application.WorkFlowDA;
-using LordeFen.Infrastructure.Business.ESE;
-using LordeFen.Infrastructure.Common;
-using LordeFen.Web.Pages.Pages.OccupationalHealth.Common;
 using LordeFen.Infrastructure.Helper;
 using ISESessionHelper = LordeFen.SessionHelper.SecuritySession;
 using LordeFen.SessionHelper;
-using LordeFen.Infrastructure.Business.OccupationalHealth.Common;
 using LordeFen.Infrastructure.Business.MaterialManagement.ProcurementDA;
 using LordeFen.Infrastructure.Application.SearchDA;
 using LordeFen.Core.Application.MasterBE;
-using LordeFen.Web.Hosting.Services.Pages.Masters;
 using LordeFen.Core.Application.SearchBE;
-using LordeFen.Core.Application.MessageBE;
 
 namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.FirstAidInspection
 {

@@ -17,7 +17,6 @@ using LordeFen.Core.Application.MasterBE;
 using LordeFen.Core.Business.AdministrationBE;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.Infrastructure.Business.GeneralMaster;
 using LordeFen.Infrastructure.Business.MaterialManagement.ProcurementDA;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.Web.Pages.Pages.Common;

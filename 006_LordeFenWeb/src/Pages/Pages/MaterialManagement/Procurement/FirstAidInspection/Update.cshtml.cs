@@ -21,7 +21,6 @@ using Encode = LordeFen.Core.Common.Common;
 using LordeFen.Core;
 using LordeFen.Core.Application.MasterBE;
 using LordeFen.Core.Application.SearchBE;
-using LordeFen.Core.Business.MaterialManagement.ProcurementBE;
 using LordeFen.Infrastructure.Application.SearchDA;
 using LordeFen.Infrastructure.Business.MaterialManagement.ProcurementDA;
 

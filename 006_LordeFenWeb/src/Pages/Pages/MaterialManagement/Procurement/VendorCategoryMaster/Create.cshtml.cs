@@ -7,12 +7,8 @@ using LordeFen.Infrastructure.Helper;
 using Microsoft.AspNetCore.Mvc;
 using LordeFen.Infrastructure.Framework.UtilityDA;
 using LordeFen.Core.Framework.UtilityBE;
-using LordeFen.Core.Business.AdminBE;
-using LordeFen.Core.Business.AdminDA;
-using LordeFen.Infrastructure.Framework.DatabaseDA;
 using LordeFen.Core.Framework.DatabaseBE;
 using static System.Net.WebRequestMethods;
-using LordeFen.Core.Business.NotificationBE;
 
 using System.Data;
 using Microsoft.Data.SqlClient;

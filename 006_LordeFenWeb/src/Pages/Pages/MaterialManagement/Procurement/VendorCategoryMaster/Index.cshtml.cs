@@ -5,7 +5,6 @@ using LordeFen.SessionHelper;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Helper;
 using Microsoft.AspNetCore.Mvc;
-using LordeFen.Web.Pages.Portal;
 using LordeFen.Core.Framework;
 namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.VendorCategoryMaster
 {

@@ -12,12 +12,10 @@ using LordeFen.Web.Pages.Pages.MaterialManagement;
 using System.ComponentModel.DataAnnotations;
 using Microsoft.Extensions.Options;
 using System.Web;
-using LordeFen.Core.Business.Master;
 using LordeFen.Core.Application.MasterBE;
 using Microsoft.AspNetCore.Server.IIS.Core;
 using LordeFen.Infrastructure.Application.MasterBL;
 using LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.Infrastructure.Application.FrameworkBL;
 using Serilog;
 
 namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.VendorMaster

@@ -6,11 +6,9 @@ using LordeFen.Core;
 using LordeFen.Core.Business.MaterialManagementBE;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Core.Framework.UtilityBE;
-using LordeFen.Core.Trainings;
 using LordeFen.Infrastructure.Application.MasterBL;
 using LordeFen.Infrastructure.Framework.UtilityDA;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.Infrastructure.Trainings;
 using LordeFen.SessionHelper;
 using System.ComponentModel.DataAnnotations;
 

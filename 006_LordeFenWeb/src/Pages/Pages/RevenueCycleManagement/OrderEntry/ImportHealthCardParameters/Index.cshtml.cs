@@ -13,15 +13,12 @@ using System.Data;
 using System.Text.Json.Nodes;
 using Newtonsoft.Json.Linq;
 using Microsoft.Data.SqlClient;
-using LordeFen.Portal.MasterPages;
 using System.Net.NetworkInformation;
 using Microsoft.AspNetCore.Mvc.ViewFeatures;
 using Serilog;
 using LordeFen.Core.Framework;
-using LordeFen.Core.BAL;
 using LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.Core.DBO.ClinicalInformation.Examination;
 
 namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.ImportHealthCardParameters
 {

@@ -13,7 +13,6 @@ using System.Data;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Http;
 using LordeFen.Infrastructure.Business.RevenueCycleManagement.OrderEntryDA;
-using LordeFen.Portal.Controllers;
 using Newtonsoft.Json.Linq;
 using Serilog;
 

@@ -18,8 +18,6 @@ using Newtonsoft.Json;
 using Microsoft.AspNetCore.Http.Extensions;
 using Microsoft.Extensions.Hosting;
 using Quartz.Impl;
-using LordeFen.Core.ClinicalInformation.Examination;
-using LordeFen.Core.ClinicalInformation.Examination.ProcessResult;
 using LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA;
 using Newtonsoft.Json.Linq;
 using Microsoft.Extensions.Configuration;

@@ -6,18 +6,15 @@ using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Options;
 using Newtonsoft.Json;
 using LordeFen.Core;
-using LordeFen.Core.Business.ClinicalBE;
 using LordeFen.Core.Business.RevenueCycleManagementBE;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Core.Framework.DatabaseBE;
 using LordeFen.Core.Framework.UtilityBE;
-using LordeFen.Core.ReadRequest;
 using LordeFen.Infrastructure;
 using LordeFen.Infrastructure.Framework;
 using LordeFen.Infrastructure.Framework.UtilityDA;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.Infrastructure.Request;
 using LordeFen.SessionHelper;
 using Serilog;
 

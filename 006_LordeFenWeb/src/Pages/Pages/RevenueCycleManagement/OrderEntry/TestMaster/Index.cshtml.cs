@@ -10,7 +10,6 @@ using static LordeFen.Core.Framework.BaseFrameworkBE;
 using Microsoft.Extensions.Options;
 using LordeFen.Core;
 using Microsoft.Extensions.Configuration;
-using LordeFen.Core.Business.CMBE;
 using System.Threading.Tasks;
 using static LordeFen.Core.Business.RevenueCycleManagementBE.CodingSchemeBE;
 

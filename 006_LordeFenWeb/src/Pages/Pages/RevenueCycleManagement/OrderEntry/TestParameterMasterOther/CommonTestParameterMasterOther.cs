@@ -4,7 +4,6 @@ using Microsoft.Extensions.Options;
 using LordeFen.Core;
 using LordeFen.Core.Business.RevenueCycleManagementBE;
 using LordeFen.Core.Common;
-using LordeFen.Core.Extensions;
 using LordeFen.Infrastructure.Business.RevenueCycleManagement.OrderEntryDA;
 using LordeFen.SessionHelper;
 using System.Data;

@@ -9,7 +9,6 @@ using LordeFen.Core;
 using LordeFen.Core.Business.Safety.IncidentBE;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.Infrastructure.Business.Common;
 using LordeFen.Infrastructure.Business.Safety.IncidentDA;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;

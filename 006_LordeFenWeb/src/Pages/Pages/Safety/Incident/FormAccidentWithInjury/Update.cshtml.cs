@@ -10,7 +10,6 @@ using Newtonsoft.Json.Linq;
 using LordeFen.Core;
 using LordeFen.Core.Business.Safety.IncidentBE;
 using LordeFen.Core.Common;
-using LordeFen.Core.DataServices.Vaccination;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Business.Safety.IncidentDA;
 using LordeFen.Infrastructure.Helper;

@@ -13,7 +13,6 @@ using LordeFen.Core.Business.Safety.IncidentBE;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Application.SearchDA;
 using LordeFen.Infrastructure.Business.Safety.IncidentDA;
-using LordeFen.Infrastructure.Domain.Framework.RolePermissionDA;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
 using LordeFen.Web.Pages.Pages.Common;

@@ -16,8 +16,6 @@ using LordeFen.Infrastructure.Business.Safety.IncidentDA;
 using LordeFen.Infrastructure.Helper;
 using Microsoft.Extensions.Localization;
 using LordeFen.Core;
-using LordeFen.Core.Business.Core.CompanyManagementBE;
-using LordeFen.Infrastructure.Contract.Core.CompanyManagementDA;
 using System.Data.SqlTypes;
 
 namespace LordeFen.Web.Pages.Pages.Safety.Incident.IncidentLog

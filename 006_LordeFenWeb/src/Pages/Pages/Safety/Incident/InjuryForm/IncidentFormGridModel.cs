@@ -1,7 +1,6 @@
 using Microsoft.AspNetCore.Mvc.Rendering;
 using LordeFen.Core.Business.Safety.IncidentBE;
 using System.Collections.Generic;
-using LordeFen.Core.Component;
 using Microsoft.Extensions.Configuration;
 
 namespace LordeFen.Web.Pages.Pages.Safety.Incident.InjuryForm

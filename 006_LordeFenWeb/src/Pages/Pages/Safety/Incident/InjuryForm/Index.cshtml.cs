@@ -7,7 +7,6 @@ using Microsoft.Extensions.Options;
 using LordeFen.Core;
 using LordeFen.Infrastructure.Business.Safety.IncidentDA;
 using LordeFen.SessionHelper;
-using LordeFen.Web.From_Dispensing_Web;
 using LordeFen.Web.Pages.Pages.Safety.Incident.InjuryListing;
 using static LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Web.Resources.Resourcefiles;

@@ -14,16 +14,12 @@ using Microsoft.Extensions.Localization;
 using Microsoft.Extensions.Options;
 using Newtonsoft.Json;
 using LordeFen.Core;
-using LordeFen.Core.Business.Portal;
 using LordeFen.Core.Business.Safety.IncidentBE;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Business.Safety.IncidentDA;
-using LordeFen.Infrastructure.Business.Safety.MasterDA;
-using LordeFen.Infrastructure.Business.Safety.OccupationalHealth;
 using LordeFen.SessionHelper;
 using LordeFen.Web.Resources.Resourcefiles;
-using LordeFen.Web.SeedData;
 
 namespace LordeFen.Web.Pages.Pages.Safety.Incident.InjuryListing
 {

@@ -7,7 +7,6 @@ using LordeFen.Core.Common;
 using LordeFen.Infrastructure;
 using LordeFen.Infrastructure.Application.SearchDA;
 using LordeFen.Infrastructure.Business.Safety.IncidentDA;
-using LordeFen.Infrastructure.Component.Alert.AlertNotification;
 using LordeFen.Infrastructure.Framework.UtilityDA;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.Web.Pages.Pages.Hrm.Employee.CsrBenefiterMaster;

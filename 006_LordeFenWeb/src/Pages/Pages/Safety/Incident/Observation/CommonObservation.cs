@@ -5,7 +5,6 @@ using Microsoft.Data.SqlClient;
 using Microsoft.Extensions.Options;
 using LordeFen.Core.Common;
 using LordeFen.Core.Components.AlertBE;
-using LordeFen.Infrastructure.Component.Alert.AlertNotification;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
 using System;

@@ -8,7 +8,6 @@ using LordeFen.Core.Common;
 using LordeFen.Core.Framework;
 using LordeFen.Infrastructure.Business.Hrm.EmployeeDA;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.Infrastructure.Interface.Common;
 using LordeFen.SessionHelper;
 using Serilog;
 using System;

@@ -1,6 +1,5 @@
 using LordeFen.Core.Business.Safety.InitialIncidentReportBE;
 using LordeFen.Core.Common;
-using LordeFen.Core.Data;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Business.Safety.InitialIncidentReportDA;
 using LordeFen.Infrastructure.Framework.UtilityDA;

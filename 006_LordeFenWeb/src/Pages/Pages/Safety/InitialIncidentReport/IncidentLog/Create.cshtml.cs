@@ -8,9 +8,7 @@ using LazyCache;
 using LordeFen.Core.Business.Safety.InitialIncidentReportBE;
 using LordeFen.Core.Common;
 using LordeFen.Core.Components.AlertBE;
-using LordeFen.Infrastructure.Business.User.AccessTokenDA;
 using LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.Core.Security.SecurityBE;
 using LordeFen.Core;
 using LordeFen.Infrastructure.Business.Safety.InitialIncidentReportDA;
 using LordeFen.SessionHelper;
@@ -19,7 +17,6 @@ using System.ComponentModel.DataAnnotations;
 using LordeFen.Infrastructure.Business.Communication.CommunicationDA;
 using Serilog;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.Infrastructure.Component.Alert.AlertNotification;
 using LordeFen.Core.Components;
 
 namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.IncidentLog

@@ -15,7 +15,6 @@ using LordeFen.Infrastructure.Helper;
 using LordeFen.Web.Controllers;
 using LordeFen.Web.Pages.Pages.Common;
 using Microsoft.Extensions.Configuration;
-using LordeFen.Core.Business.Indicators.Lagging;
 using Microsoft.Extensions.Options;
 using Microsoft.AspNetCore.Hosting;
 using static LordeFen.Core.Framework.BaseFrameworkBE.BaseFrameworkBE;

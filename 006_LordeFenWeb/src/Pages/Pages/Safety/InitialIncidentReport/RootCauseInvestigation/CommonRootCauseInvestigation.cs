@@ -1,17 +1,11 @@
 using LordeFen.Core.Business.Safety.InitialIncidentReportBE;
 using LordeFen.Core.Common;
-using LordeFen.Core.DTO;
 using LordeFen.Infrastructure.Business.Safety.InitialIncidentReportDA;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.RazorPages;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using LordeFen.Infrastructure.Common;
-using LordeFen.Infrastructure.Business.CommonDA;
-using LordeFen.Core.Entities;
-using LordeFen.Core.Business.DataModels;
-using LordeFen.Core.Common.DTO;
 using LordeFen.SessionHelper;
 using Newtonsoft.Json;
 

@@ -5,8 +5,6 @@ using Microsoft.AspNetCore.Mvc.RazorPages;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Options;
 using LordeFen.Core;
-using LordeFen.Core.Business.Admin.Security;
-using LordeFen.Infrastructure.Business.Admin.SecurityDA;
 using LordeFen.Infrastructure.Business.Safety.InitialIncidentReportDA;
 using LordeFen.Infrastructure.Framework.UtilityDA;
 using LordeFen.SessionHelper;

@@ -1,14 +1,12 @@
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.RazorPages;
-using LordeFen.Core.Business.Safety.InitialIncidentReportBE.InitialIncidentLogBE;
-using LordeFen.Core.Business.Safety.InitialIncidentReportBE.RootCauseValidationBE;
+using static LordeFen.Core.Business.Safety.InitialIncidentReportBE.RootCauseValidationBE;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Business.Safety.InitialIncidentReportDA;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
 using static LordeFen.Core.Business.Safety.InitialIncidentReportBE.InitialIncidentLogEnums;
-using LordeFen.Core.Business.Safety.InitialIncidentReportBE.RiskManagementBE;
 using static LordeFen.Core.Business.Safety.InitialIncidentReportBE.RiskManagementBE.RootCauseAnalysisResult;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using LordeFen.Core;

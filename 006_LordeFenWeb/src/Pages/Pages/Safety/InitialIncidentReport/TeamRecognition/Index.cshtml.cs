@@ -7,14 +7,12 @@ using LordeFen.Core;
 using LordeFen.Core.Business.Safety.InitialIncidentReportBE;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.Core.Framework.LookUpBE;
 using LordeFen.Infrastructure.Framework.UtilityDA;
 using LordeFen.SessionHelper;
 using LordeFen.Core.Framework.UtilityBE;
 using Serilog;
 using LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.IncidentTeamFormation;
 using static LordeFen.Core.Business.Safety.InitialIncidentReportBE.InitialIncidentLogEnums;
-using LordeFen.Infrastructure.Framework.PathDA;
 using LordeFen.Infrastructure.Business.Safety.InitialIncidentReportDA;
 using LordeFen.Infrastructure.Helper;
 

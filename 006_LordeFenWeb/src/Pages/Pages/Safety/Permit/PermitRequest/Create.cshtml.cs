@@ -11,13 +11,9 @@ namespace LordeFen.Web.Pages.Pages.Safety.Permit.PermitRequest
     using Newtonsoft.Json;
     using LordeFen.Core;
     using LordeFen.Core.Business.Safety.PermitBE;
-    using LordeFen.Core.Business.Safety.PermitBE.PermitRequestDetail;
     using LordeFen.Core.Common;
     using LordeFen.Core.Components.AlertBE;
     using LordeFen.Core.Framework.BaseFrameworkBE;
-    using LordeFen.Core.Framework.Identity;
-    using LordeFen.Infrastructure.Business.Administration.OrgEntity;
-    using LordeFen.Infrastructure.Component.Alert.AlertNotification;
     using LordeFen.Infrastructure.Helper;
     using LordeFen.SessionHelper;
     using System;

@@ -21,14 +21,10 @@ using LordeFen.SessionHelper;
 using LordeFen.Core.Business.Safety.PermitBE;
 using LordeFen.Infrastructure.Helper;
 using Microsoft.Extensions.Configuration;
-using LordeFen.Core.Business.Safety.BehaviourBE;
 using System.Security.Claims;
 
-using LordeFen.Core.SupportModelBE;
 
-using LordeFen.Infrastructure.Business.SupportModelDA;
 
-using LordeFen.Core.Business.RegisterBE;
 using LordeFen.Core.Framework;
 
 

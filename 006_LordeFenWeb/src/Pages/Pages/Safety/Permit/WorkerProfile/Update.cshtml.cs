@@ -9,7 +9,6 @@ using Microsoft.Extensions.Options;
 using LordeFen.Core;
 using LordeFen.Core.Business.Safety.PermitBE;
 using LordeFen.Core.Common;
-using LordeFen.Core.Entities;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
 using LordeFen.Web.Controllers;

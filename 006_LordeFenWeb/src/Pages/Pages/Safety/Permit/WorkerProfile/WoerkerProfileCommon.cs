@@ -1,7 +1,6 @@
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using LordeFen.Core;
-using LordeFen.Core.Entities;
 using Microsoft.Data.SqlClient;
 using System.Data;
 using LordeFen.SessionHelper;

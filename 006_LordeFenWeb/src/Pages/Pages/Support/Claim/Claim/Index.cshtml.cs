@@ -12,8 +12,6 @@ using LordeFen.Infrastructure.Framework.UtilityDA;
 using static LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.SessionHelper;
 using LordeFen.Core.Framework;
-using LordeFen.Core.Framework.SessionBE;
-using LordeFen.Infrastructure.Business.Security;
 using System.ComponentModel.DataAnnotations;
 using System.Collections.Generic;
 using LordeFen.Core.Business.Support.ClaimBE;

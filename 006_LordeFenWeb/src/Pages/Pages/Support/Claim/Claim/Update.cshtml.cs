@@ -12,8 +12,6 @@ using LordeFen.Infrastructure.Framework.UtilityDA;
 using static LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.SessionHelper;
 using LordeFen.Core.Framework;
-using LordeFen.Core.Framework.SessionBE;
-using LordeFen.Infrastructure.Business.Security;
 using System.ComponentModel.DataAnnotations;
 using System.Collections.Generic;
 using LordeFen.Core.Business.Support.ClaimBE;
@@ -23,8 +21,6 @@ using LordeFen.Infrastructure.Business.Hrm.EmployeeDA;
 using LordeFen.Core.Business.Hrm.EmployeeBE;
 using LordeFen.Core.Framework.DatabaseBE;
 using LordeFen.Core.Application.SearchBE;
-using LordeFen.Core.Application.HRMBE;
-using LordeFen.Infrastructure.Framework.DalHelper;
 
 namespace LordeFen.Web.Pages.Pages.Support.Claim.Claim
 {

@@ -5,7 +5,6 @@ using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Web.Pages.Pages.Common;
 using Serilog;
 using System.ComponentModel.DataAnnotations;
-using LordeFen.Report.Datasets.Support;
 using Microsoft.Extensions.Options;
 using Microsoft.Extensions.Configuration;
 using LordeFen.Infrastructure.Helper;

@@ -8,13 +8,9 @@ using LordeFen.Core;
 using LordeFen.Core.Business.Support.ClaimBE;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.Core.Framework.SecurityBE;
 using LordeFen.Infrastructure.Business.Support.ClaimDA;
-using LordeFen.Infrastructure.Framework.QMS;
-using LordeFen.Infrastructure.Framework.SecurityDA;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
-using LordeFen.Web.Pages.Pages.Configure.Medical;
 using System.ComponentModel.DataAnnotations;
 
 namespace LordeFen.Web.Pages.Pages.Support.Claim.PolicyMaster

@@ -9,7 +9,6 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using System.Data;
 using Microsoft.Data.SqlClient;
-using LordeFen.Infrastructure.Framework.Organisation;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.DatabaseBE;
 using LordeFen.Core.Framework.UtilityBE;
@@ -24,12 +23,10 @@ using System.Net.Http;
 using System.Net.Http.Headers;
 using Microsoft.AspNetCore.Http;
 using System.Transactions;
-using LordeFen.Web.Pages.Pages.Support.MasterForms;
 using LordeFen.Infrastructure.Framework.UtilityDA;
 using SkiaSharp;
 using LordeFen.Infrastructure.Helper;
 using ITfoxtec.Identity.Saml2;
-using LordeFen.Core.Helper;
 using LordeFen.SessionHelper;
 
 namespace LordeFen.Web.Pages.Pages.Support.DocumentManagement.DocumentTypeMaster

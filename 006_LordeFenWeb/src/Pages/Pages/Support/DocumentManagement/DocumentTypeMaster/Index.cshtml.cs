@@ -10,7 +10,6 @@ using System.Threading.Tasks;
 using System.Data;
 using System.Linq;
 using Microsoft.Data.SqlClient;
-using LordeFen.Infrastructure.Framework.Organisation;
 using LordeFen.Core.Framework.DatabaseBE;
 using LordeFen.Core.Framework.UtilityBE;
 using LordeFen.Core.Framework.BaseFrameworkBE;
@@ -25,14 +24,11 @@ using System.Net.Http.Headers;
 using Microsoft.AspNetCore.Http;
 using System.Transactions;
 using LordeFen.Core.Common;
-using LordeFen.Web.Pages.Pages.Support.MasterForms;
 using LordeFen.Infrastructure.Framework.UtilityDA;
 using SkiaSharp;
 using LordeFen.Infrastructure.Helper;
 using ITfoxtec.Identity.Saml2;
 using Microsoft.AspNetCore.Authorization;
-using LordeFen.Infrastructure.Framework.Users;
-using LordeFen.Core.Helper;
 using LordeFen.SessionHelper;
 
 namespace LordeFen.Web.Pages.Pages.Support.DocumentManagement.DocumentTypeMaster

@@ -2,8 +2,6 @@ using LordeFen.Core;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.Infrastructure.SessionHelper;
-using LordeFen.Portal.MasterModel;
 using static LordeFen.Core.Framework.BaseFrameworkBE;
 using clRecords = LordeFen.Core.Framework.BaseFrameworkBE.BackProcess;
 using Microsoft.AspNetCore.Mvc;

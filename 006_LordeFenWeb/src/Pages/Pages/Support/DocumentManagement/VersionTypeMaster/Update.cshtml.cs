@@ -7,8 +7,6 @@ using LordeFen.Core.Common;
 using LordeFen.Core.Framework;
 using LordeFen.Infrastructure.Framework.UtilityDA;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.Infrastructure.SessionHelper;
-using LordeFen.Portal.MasterModel;
 using System.Data;
 using System.Threading.Tasks;
 using clRecords = LordeFen.Core.Framework.BaseFrameworkBE.BackProcess;

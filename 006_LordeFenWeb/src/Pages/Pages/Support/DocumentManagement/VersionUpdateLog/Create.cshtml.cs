@@ -1,9 +1,7 @@
 #region NameSpace
-using LordeFen.Infrastructure.Extensions;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.Web.ExceptionHandler;
 using LordeFen.Core;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
@@ -16,8 +14,6 @@ using System.Linq;
 using System.Data;
 using System.Threading.Tasks;
 using Microsoft.Extensions.Options;
-using LordeFen.Data;
-using LordeFen.Service;
 using Microsoft.AspNetCore.Hosting;
 using System.IO;
 #region Cloud

@@ -13,13 +13,10 @@ using Microsoft.AspNetCore.Mvc.Rendering;
 using LordeFen.Core.Common;
 using Serilog;
 using LordeFen.Core.Framework;
-using LordeFen.Web.Pages.Pages.Property.Catalogue.Clinical;
 using LordeFen.Core;
 using Microsoft.Extensions.Options;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.Core.Dto.Configuration;
 using LordeFen.Web.Controllers;
-using LordeFen.Web.Models;
 using System.Configuration;
 
 namespace LordeFen.Web.Pages.Pages.Support.DocumentManagement.VersionUpdateLog

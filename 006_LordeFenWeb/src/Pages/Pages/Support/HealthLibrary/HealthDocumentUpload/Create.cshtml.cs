@@ -16,8 +16,6 @@ using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Business.Support.OtherDA;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
-using LordeFen.Web.Components;
-using LordeFen.Web.Components.Bundling;
 using Serilog;
 using static LordeFen.Core.Framework.BaseFrameworkBE.BaseFramework;
 

@@ -8,13 +8,10 @@ using LordeFen.Infrastructure.Framework.UtilityDA;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Data.SqlClient;
 using LordeFen.Core.Common;
-using LordeFen.Infrastructure.Framework.CommonDA;
 using LordeFen.Core.Framework.UtilityBE;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using Microsoft.Extensions.Options;
-using LordeFen.Web.Pages.Pages.Support.Help.MasterLibrary;
 using LordeFen.Web;
-using LordeFen.Core.Framework.SecurityBE;
 
 namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.TagMaster
 {

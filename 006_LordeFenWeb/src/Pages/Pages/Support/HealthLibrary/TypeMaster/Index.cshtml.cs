@@ -10,7 +10,6 @@ using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Business.Support.OtherDA;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
-using LordeFen.Core.Framework.DataDictionaryBE;
 using LordeFen.Core.Framework.DatabaseBE;
 using LordeFen.Core;
 

@@ -12,12 +12,10 @@ using LordeFen.Core;
 using LordeFen.Core.Business.Support.HealthSurveyBE;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.Core.Helper;
 using LordeFen.Infrastructure.Business.Support.HealthSurveyDA;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
 using LordeFen.Web.Pages.Pages.Common.Master.ExportToExcel;
-using LordeFen.Web.SupportModels;
 using Serilog;
 
 namespace LordeFen.Web.Pages.Pages.Support.HealthSurvey.AssignSurveyMaster

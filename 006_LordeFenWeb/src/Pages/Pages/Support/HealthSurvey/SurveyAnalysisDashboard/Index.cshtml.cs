@@ -8,8 +8,6 @@ using LordeFen.Core;
 using LordeFen.Core.Common;
 using LordeFen.Core.Business.Support.MyDashboardBE;
 using LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.Core.Framework.BaseFrameworkFE;
-using LordeFen.Core.ViewModel.Support.HealthSurveyVM;
 using LordeFen.Infrastructure.Business.Support.HealthSurveyDA;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;

@@ -13,7 +13,6 @@ using LordeFen.Infrastructure.Framework;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
 using LordeFen.Web.Pages.Pages.Common;
-using LordeFen.Web.Pages.Pages.Support.HealthSurvey.SurveyQuestion;
 using LordeFen.Web.Pages.Pages.Support.HealthSurvey.SurveyTemplateMaster;
 using Serilog;
 using System;

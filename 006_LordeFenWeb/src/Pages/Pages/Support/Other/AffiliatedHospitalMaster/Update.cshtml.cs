@@ -1,6 +1,5 @@
 using LordeFen.Core.Business.Hrm.EmployeeBE;
 using LordeFen.Core.Common;
-using LordeFen.Core.Common.DLMappings;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Framework.UtilityDA;
 using LordeFen.Infrastructure.Helper;
@@ -10,7 +9,6 @@ using Microsoft.Data.SqlClient;
 using Serilog;
 using System.Data;
 using System.Text.RegularExpressions;
-using LordeFen.Core.Framework.DLMappings;
 using Microsoft.Extensions.Options;
 using LordeFen.Core;
 using LordeFen.SessionHelper;

@@ -7,7 +7,6 @@ using LordeFen.Core.Business.AdministrationBE;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.Report.Datasets.Support.Other;
 using LordeFen.SessionHelper;
 using System.Data;
 

@@ -5,7 +5,6 @@ using System;
 using System.Data;
 using System.Threading.Tasks;
 using LordeFen.Core.Common;
-using LordeFen.Core.EntityModels;
 using LordeFen.Infrastructure.Helper;
 using Microsoft.AspNetCore.Mvc;
 using LordeFen.SessionHelper;

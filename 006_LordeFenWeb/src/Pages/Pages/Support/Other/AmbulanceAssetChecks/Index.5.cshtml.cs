@@ -22,17 +22,11 @@ using Newtonsoft.Json.Linq;
 
 using LordeFen.Core.Common;
 
-using LordeFen.Core.Helper;
 
-using LordeFen.Core.Models.Common;
 
-using LordeFen.Core.Models.Constants;
 
-using LordeFen.Core.Models.Notification;
 
-using LordeFen.Core.Query;
 
-using LordeFen.Core.ViewModels;
 
 using LordeFen.Infrastructure.Helper;
 
@@ -40,9 +34,7 @@ using LordeFen.SessionHelper;
 
 using LordeFen.Web;
 
-using LordeFen.Web.Areas.Workers.Dtos;
 
-using LordeFen.Web.Pages.Principles;
 
 using Serilog;
 

@@ -4,7 +4,6 @@ using System.Data;
 using System.Net;
 using System.Text;
 using LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.Web.Base;
 using Serilog;
 
 

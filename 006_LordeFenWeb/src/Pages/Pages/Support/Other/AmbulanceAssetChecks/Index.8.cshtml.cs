@@ -1,15 +1,7 @@
 using Microsoft.AspNetCore.Mvc;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using LordeFen.Application.Interfaces.RepositoryInterfaces.Support.Other;
-using LordeFen.Application.Services.Other;
-using LordeFen.Application.Services.ReferenceData;
 using LordeFen.Core.Common;
-using LordeFen.Core.Entities.Support.Other;
-using LordeFen.Infrastructure.MasterModel;
-using LordeFen.Infrastructure.Services.Application;
-using LordeFen.Infrastructure.Services.Awss3.Support.Other;
-using LordeFen.Infrastructure.Services.Other;
 using Serilog;
 using System;
 using System.Data;

@@ -9,11 +9,9 @@ using System.Net.Http;
 using System.Security.Cryptography;
 using System.Threading.Tasks;
 using LordeFen.Core.Common;
-using LordeFen.Core.DTO;
 using LordeFen.Infrastructure;
 using LordeFen.Core;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.Infrastructure.Service;
 using Serilog;
 using Microsoft.Data.SqlClient;
 

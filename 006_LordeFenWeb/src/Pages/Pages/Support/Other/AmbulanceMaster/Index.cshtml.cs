@@ -6,7 +6,6 @@ using Microsoft.AspNetCore.Mvc.Rendering;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Options;
 using LordeFen.Core.Business.Support.OtherBE;
-using LordeFen.Core.ConfigurationBE;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Core.Framework.UtilityBE;
 using Microsoft.AspNetCore.SpaServices;
@@ -14,11 +13,9 @@ using LordeFen.Infrastructure.Business.Support.OtherDA;
 using LordeFen.Infrastructure.Framework.UtilityDA;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
-using LordeFen.Web.HelperClasses;
 using LordeFen.Web.Pages.Pages.Support.Other.AmbulanceLog;
 using Serilog;
 using System.ComponentModel.DataAnnotations;
-using LordeFen.Infrastructure.Nursing.NursingDA;
 #endregion
 namespace LordeFen.Web.Pages.Pages.Support.Other.AmbulanceMaster
 {

@@ -4,13 +4,11 @@ using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Localization;
-using LordeFen.Web.ViewModel;
 using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Security.Cryptography;
 using LordeFen.SessionHelper;
 using Microsoft.AspNetCore.Mvc.RazorPages;
-using LordeFen.Web.Pages._Layout;
 
 namespace LordeFen.Web.Pages.Pages.Support.Other.AssetParameter
 {

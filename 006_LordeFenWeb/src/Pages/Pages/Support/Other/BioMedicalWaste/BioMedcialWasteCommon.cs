@@ -11,7 +11,6 @@ using LordeFen.Core.Business;
 using LordeFen.Core.Business.Support.OtherBE;
 using LordeFen.Core.Common;
 using LordeFen.Infrastructure.Business;
-using LordeFen.Infrastructure.Business.Security.Audit;
 using LordeFen.Infrastructure.Business.Support.OtherDA;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;

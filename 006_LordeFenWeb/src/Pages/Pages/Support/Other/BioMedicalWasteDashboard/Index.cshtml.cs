@@ -6,7 +6,6 @@ using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Options;
 using LordeFen.Core;
 using LordeFen.Core.Business.AdministrationBE;
-using LordeFen.Core.Business.FacilityManagementBE;
 using LordeFen.Core.Business.Support.OtherBE;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;

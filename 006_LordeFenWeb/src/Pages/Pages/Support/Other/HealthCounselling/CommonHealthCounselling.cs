@@ -10,7 +10,6 @@ using Microsoft.Extensions.Options;
 using LordeFen.Core;
 using LordeFen.Core.Application.MasterBE;
 using LordeFen.Core.Common;
-using LordeFen.Core.Common.Exceptions;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
 using LordeFen.Core.Business.Support.OtherBE;

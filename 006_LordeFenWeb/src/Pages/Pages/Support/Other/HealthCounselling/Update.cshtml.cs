@@ -6,7 +6,6 @@ using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Options;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.Infrastructure.Presentation;
 using LordeFen.Core;
 using static LordeFen.Core.Business.Support.RequestBE;
 using System.Data;
@@ -17,16 +16,12 @@ using LordeFen.Infrastructure.Helper;
 using LordeFen.Core.Framework;
 using LordeFen.Core.Business.Support.OtherBE;
 using static LordeFen.Core.Business.Support.ProtectiveEquipmentIssueBE;
-using LordeFen.Infrastructure.Business.Support.RequestDA;
-using LordeFen.Core.Business.Common;
-using LordeFen.Portal.ProductDesign;
 using Microsoft.Azure.Storage;
 using Microsoft.AspNetCore.Routing;
 using System.Net.Http;
 using Microsoft.Azure.Storage.Blob;
 using Microsoft.Extensions.Primitives;
 using LordeFen.Infrastructure.Business.Support.OtherDA;
-using LordeFen.Infrastructure.Business.Support.OccupationalHealthEquipmentDA;
 using static LordeFen.Web.Pages.Pages.Support.Request.Health_Wellness.HealthWellness.UpdateModel;
 
 namespace LordeFen.Web.Pages.Pages.Support.Other.HealthCounselling

@@ -5,7 +5,6 @@ using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Options;
 using LordeFen.Core;
-using LordeFen.Core.Business.Portal.File;
 using LordeFen.Core.Business.Support.OtherBE;
 using LordeFen.Core.Common;
 using LordeFen.Infrastructure.Helper;

@@ -4,7 +4,6 @@ using Microsoft.AspNetCore.Mvc.RazorPages;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using LordeFen.Core.Common;
 using LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA;
-using LordeFen.Infrastructure.Business.Release8.MRO.DocumentSearchDA;
 using LordeFen.SessionHelper;
 using static LordeFen.Infrastructure.Business.Library.Models;
 using System.Data;

@@ -1,10 +1,8 @@
 using LordeFen.Core;
 using LordeFen.Core.Common;
-using LordeFen.Core.Configuration;
 using LordeFen.Core.Framework;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA;
-using LordeFen.Infrastructure.Business.MedicalRecordsDA;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.Portal;
 using LordeFen.Web.Pages.Pages.Common;

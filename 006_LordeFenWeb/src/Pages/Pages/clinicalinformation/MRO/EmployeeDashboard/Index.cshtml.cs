@@ -19,7 +19,6 @@ using System;
 using System.Threading.Tasks;
 using static LordeFen.Infrastructure.Helper.SecurityHelper;
 using System.Text.Json;
-using LordeFen.Infrastructure.Mail.Framework.UtilityDA;
 using LordeFen.Infrastructure.Framework.UtilityDA;
 using LordeFen.Core.Framework;
 using LordeFen.Core.Framework.UtilityBE;

@@ -14,30 +14,18 @@ using Newtonsoft.Json.Linq;
 
 using System.Data;
 
-using LordeFen.Application.Services.Interfaces;
 
-using LordeFen.Application.Services;
-using LordeFen.Domain.Entities;
 
 using LordeFen.Core;
-using LordeFen.Application.Repository;
-using LordeFen.Application.Repository.Interfaces;
-using LordeFen.Infrastructure.Repository;
 using LordeFen.Infrastructure;
-using LordeFen.Application;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.Core.Entities.Views;
 using Serilog;
-using LordeFen.Infrastructure.Repository.StaticData;
 
 using static LordeFen.Core.Master.Enums;
-using LordeFen.Application.Services.RepositoryService;
 
 using LordeFen.SessionHelper;
-using LordeFen.Application.Repository.Interfaces.StaticData;
 using Microsoft.AspNetCore.Mvc.ViewFeatures;
 using LordeFen.Core.Common;
-using LordeFen.Infrastructure.Repository.Portal;
 namespace LordeFen.Web.Pages.Pages.clinicalinformation.MRO.ExaminationCustomSearch
 {
     public partial class IndexModel : MasterPageModel

@@ -6,8 +6,6 @@ using Microsoft.Extensions.Options;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using LordeFen.Core.Common;
-using LordeFen.ReadModels.Businesslogic;
-using LordeFen.Resources.LordeFenApp.Page;
 using LordeFen.SessionHelper;
 using Serilog;
 using static LordeFen.Core.Radius.Constants;

@@ -8,13 +8,11 @@ using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Framework.BaseFrameworkDA;
 using static LordeFen.Web.Pages.Pages.Common.SessionHelper;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.Report.Datasets.FinancialManagement.Accounting;
 using LordeFen.SessionHelper;
 using LordeFen.Infrastructure.Framework.BaseFrameworkDA.Security;
 using System.Data;
 using LordeFen.Web.Pages.Pages.Common;
 using static LordeFen.Infrastructure.Framework.BaseFrameworkDA.Admin.AdminDB;
-using LordeFen.Infrastructure.Framework.BaseFrameworkDA.Admin;
 
 namespace LordeFen.Web.Pages.Pages.FinancialManagement.Accounting.ReportCriteria.ReimbursementListReportCriteria
 {

@@ -7,8 +7,6 @@ using Microsoft.Extensions.Options;
 using LordeFen.Core;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.Infrastructure.Business.FinancialManagement.AssetMonitoring;
-using LordeFen.Infrastructure.Framework.BaseFrameworkDA.Menu;
 using LordeFen.Web.Pages.Pages.Common;
 using LordeFen.Infrastructure.Helper;
 using System.ComponentModel.DataAnnotations;

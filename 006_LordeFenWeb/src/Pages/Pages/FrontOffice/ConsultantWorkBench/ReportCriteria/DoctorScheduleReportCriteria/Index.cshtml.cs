@@ -22,7 +22,6 @@ using LordeFen.Portal;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Core.Common;
 using static LordeFen.Web.Pages.Pages.FrontOffice.ConsultantWorkBench.ReportCriteria.DoctorScheduleReportCriteria.IndexModel;
-using LordeFen.Portal.Portal.Model.AdmissionBE;
 
 
 namespace LordeFen.Web.Pages.Pages.FrontOffice.ConsultantWorkBench.ReportCriteria.DoctorScheduleReportCriteria

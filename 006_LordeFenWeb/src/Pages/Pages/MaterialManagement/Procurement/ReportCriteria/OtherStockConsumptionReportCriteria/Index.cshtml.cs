@@ -8,8 +8,6 @@ using LordeFen.Core.Business.MaterialManagementBE;
 using LordeFen.Core.Business.Safety.IncidentBE;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.Core.Report;
-using LordeFen.Core.Report.Attributes;
 using LordeFen.Infrastructure;
 using LordeFen.Infrastructure.Application.SearchDA;
 using LordeFen.Infrastructure.Business.MaterialManagement.ProcurementDA;

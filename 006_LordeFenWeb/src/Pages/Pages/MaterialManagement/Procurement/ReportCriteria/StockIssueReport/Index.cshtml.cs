@@ -12,7 +12,6 @@ using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Business.MaterialManagement.ProcurementDA;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.Report.Datasets.MaterialManagement.Procurement;
 using LordeFen.SessionHelper;
 using LordeFen.Web.Pages.Pages.Common;
 using System;

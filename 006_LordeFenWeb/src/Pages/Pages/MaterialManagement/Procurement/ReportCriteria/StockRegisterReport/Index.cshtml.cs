@@ -7,7 +7,6 @@ using Microsoft.Extensions.Options;
 using Newtonsoft.Json.Linq;
 using LordeFen.Core;
 using LordeFen.Core.Business.AdministrationBE;
-using LordeFen.Core.Business.CommonBE;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using static LordeFen.Core.Framework.BaseFrameworkBE.Security;
@@ -29,8 +28,6 @@ using Newtonsoft.Json;
 using log4net.Repository.Hierarchy;
 using System.Transactions;
 using DocumentFormat.OpenXml.Vml.Office;
-using LordeFen.Core.Business.MaternityCareBE;
-using LordeFen.Core.Business.MaterialManagement.ProcurementBE;
 using Microsoft.Extensions.Caching.Memory;
 using System.Data.SqlTypes;
 

@@ -1,13 +1,9 @@
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.RazorPages;
 using Microsoft.Extensions.DependencyInjection;
-using LordeFen.Business.MaterialManagementBL;
-using LordeFen.Core.Business.CommonBE;
 using LordeFen.Core.Business.MaterialManagementBE;
 using LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.Report.Datasets.MaterialManagement.Procurement;
 using Sapphire.Beltavan.Report.Datasets.MaterialManagement.Procurement;
-using Sapphire.Beltavan.Report.ReportDatasets.MaterialManagement.ProcurementManagement;
 using Serilog;
 using System.Collections.Generic;
 

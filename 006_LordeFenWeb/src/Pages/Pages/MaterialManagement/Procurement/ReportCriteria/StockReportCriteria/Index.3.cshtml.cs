@@ -1,6 +1,5 @@
 using Microsoft.AspNetCore.Mvc;
 using LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.Core.MaterialManagement.Procurement.Models;
 using LordeFen.SessionHelper;
 using Serilog;
 using System.Data;

@@ -1,10 +1,8 @@
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using Newtonsoft.Json.Linq;
-using LordeFen.Core.Business.MaterialManagement;
 using LordeFen.Core.Business.MaterialManagementBE;
 using LordeFen.Core.Common;
-using LordeFen.Core.SessionAgent;
 using LordeFen.Infrastructure.Business.MaterialManagement.ProcurementDA;
 using LordeFen.SessionHelper;
 using System.Data;

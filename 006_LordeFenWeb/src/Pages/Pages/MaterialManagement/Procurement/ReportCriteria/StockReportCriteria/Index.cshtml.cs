@@ -6,10 +6,8 @@ using System.ComponentModel.DataAnnotations;
 using System.Text;
 
 using LordeFen.Core.Common;
-using LordeFen.Core.CoreEntity;
 using LordeFen.Web.Pages.Pages.Common;
 using LordeFen.Portal.Portal.Service;
-using LordeFen.PrintHelper;
 
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Framework.BaseFrameworkDA.Security;
@@ -17,7 +15,6 @@ using LordeFen.Infrastructure.Framework.BaseFrameworkDA.Security;
 using Microsoft.AspNetCore.Http;
 using LordeFen.Core;
 using LordeFen.SessionHelper;
-using LordeFen.Core.Framework.BaseFrameworkBE.FrameworkEntityAssembler;
 using Microsoft.Extensions.Configuration;
 
 using System.Reflection.Metadata;

@@ -1,7 +1,5 @@
 using Microsoft.AspNetCore.Mvc;
 using LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.Portal.Helpers;
-using LordeFen.Portal.ViewModels.ModMaterialManagement;
 using LordeFen.SessionHelper;
 
 

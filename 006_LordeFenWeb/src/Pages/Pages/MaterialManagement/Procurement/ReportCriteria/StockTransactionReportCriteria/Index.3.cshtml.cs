@@ -7,14 +7,10 @@ using Microsoft.AspNetCore.Mvc.Rendering;
 using Microsoft.VisualBasic;
 using MimeKit.Encodings;
 using LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.Infrastructure.BaseFrameworkBL;
-using LordeFen.Infrastructure.BaseFrameworkBL.BaseFrameworkBL;
-using LordeFen.Infrastructure.BaseFrameworkBL.Config;
 using LordeFen.SessionHelper;
 using System.Data;
 using System.Text;
 using System.Web;
-using LordeFen.Application.Data;
 using static QRCoder.PayloadGenerator;
 using System.Drawing.Printing;
 

@@ -1,10 +1,6 @@
 using Microsoft.AspNetCore.Http;
 using Microsoft.Extensions.Primitives;
 using Microsoft.Extensions.Options;
-using LordeFen.Application.Commands;
-using LordeFen.Application.Common;
-using LordeFen.Application.Extensions;
-using LordeFen.Core.Domain;
 using LordeFen.Infrastructure;
 using LordeFen.SessionHelper;
 using SkiaSharp;
@@ -12,11 +8,9 @@ using System;
 using System.Dynamic;
 using System.Net;
 using System.Text;
-using LordeFen.Core.ExportUtility;
 using Microsoft.AspNetCore.Hosting;
 using Serilog;
 using Microsoft.Data.SqlClient;
-using LordeFen.Core.DomainObjects;
 
 namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.ReportCriteria.StockTransactionReportCriteria
 {

@@ -3,7 +3,6 @@ using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using Newtonsoft.Json;
 using LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.Core.Framework.BaseFrameworkImplementation.ReportDefinitionServices;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
 

@@ -22,7 +22,6 @@ using LordeFen.Portal.Portal.Service;
 using LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA;
 using LordeFen.Infrastructure.Business.MaterialManagement.ProcurementDA;
 using LordeFen.Web.Pages.Pages.Common;
-using LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.ReportCriteria.ReceiveNoteReportCriteria;
 using Serilog;
 using LordeFen.SessionHelper;
 

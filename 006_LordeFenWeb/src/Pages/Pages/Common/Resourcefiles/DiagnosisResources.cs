@@ -1,0 +1,6 @@
+namespace LordeFen.Web.Resources.Resourcefiles
+{
+    public class DiagnosisResources
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace LordeFen.Web.Pages.Pages
+{
+    public class SharedResources
+    {
+    }
+}
