@@ -28,7 +28,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.DataEntryTemplate;
 public class CreateModel : MasterPageModel
 {
 
-    public CreateModel(Microsoft.Extensions.Localization.IStringLocalizer<LordeFen.Web.Pages.Pages.SharedResources> localizer,
+    public CreateModel(Microsoft.Extensions.Localization.IStringLocalizer<LordeFen.Web.Pages.SharedResources> localizer,
         IOptions<ConnectionStrings> _strConnectionString,
         IHttpContextAccessor httpContextAccessor,
            IOptions<AppSettings> _appSetting, IConfiguration configuration) : base(httpContextAccessor, _strConnectionString)

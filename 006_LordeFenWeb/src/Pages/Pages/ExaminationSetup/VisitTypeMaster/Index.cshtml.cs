@@ -31,12 +31,12 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.VisitTypeMaster
         public List<VisitTypeMaster> VisitTypeList { get; set; }
         public int? hdnNavId { get; private set; }
         public IConfiguration Configuration { get; }
-        public IStringLocalizer<LordeFen.Web.Pages.Pages.SharedResources> _localizer { get; set; }
+        public IStringLocalizer<LordeFen.Web.Pages.SharedResources> _localizer { get; set; }
         public CommonFunction commonFunction
         {
             get { return new CommonFunction(strConnectionString, Configuration); }
         }
-        public IndexModel(IStringLocalizer<LordeFen.Web.Pages.Pages.SharedResources> localizer, IOptions<ConnectionStrings> _strConnectionString, IHttpContextAccessor httpContextAccessor, IConfiguration configuration) : base(httpContextAccessor, _strConnectionString)
+        public IndexModel(IStringLocalizer<LordeFen.Web.Pages.SharedResources> localizer, IOptions<ConnectionStrings> _strConnectionString, IHttpContextAccessor httpContextAccessor, IConfiguration configuration) : base(httpContextAccessor, _strConnectionString)
         {
             strConnectionString = getconnectionstring(configuration);
             ScreenName = SetScreenTitle(BaseFrameworkBE.ClinicalInformationScreenId.ExaminationSetup, strConnectionString);

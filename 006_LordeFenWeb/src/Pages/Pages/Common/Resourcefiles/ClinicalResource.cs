@@ -1,6 +1,0 @@
-namespace LordeFen.Web.Resources.Resourcefiles
-{
-    public class ClinicalResource
-    {
-    }
-}

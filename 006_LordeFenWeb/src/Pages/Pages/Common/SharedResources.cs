@@ -1,6 +1,0 @@
-namespace LordeFen.Web.Pages.Pages
-{
-    public class SharedResources
-    {
-    }
-}
