@@ -1,4 +1,3 @@
-using Joonasw.AspNetCore.SecurityHeaders;
 using LazyCache;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;

@@ -6,7 +6,6 @@ using LordeFen.Core;
 using LordeFen.Infrastructure;
 using LordeFen.SessionHelper;
 using System.Data;
-using static LordeFen.Core.Common.enumCommon;
 using Microsoft.AspNetCore.Authorization;
 using LordeFen.Core.Common;
 using LordeFen.Infrastructure.Helper;

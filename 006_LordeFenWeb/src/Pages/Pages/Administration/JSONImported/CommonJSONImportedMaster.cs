@@ -5,7 +5,6 @@ using LordeFen.Core;
 using LordeFen.Core.Common;
 using LordeFen.SessionHelper;
 using Serilog;
-using static LordeFen.Web.Pages.IndexModel;
 using Newtonsoft.Json.Linq;
 
 namespace LordeFen.Web.Pages.Pages.Administration.JSONImported

@@ -17,7 +17,6 @@ using System.ComponentModel.DataAnnotations;
 using System.Data;
 using System.Linq;
 using System.Text;
-using static LordeFen.Core.Framework.BaseFrameworkBE.BaseFrameworkBE;
 
 namespace LordeFen.Web.Pages.Pages.Administration.JSONImported
 {

@@ -19,7 +19,6 @@ using LordeFen.Web.Pages.Pages.Common;
 using Microsoft.Azure.Storage.Blob;
 using Microsoft.Azure.Storage;
 using LordeFen.Infrastructure.Helper;
-using static LordeFen.Core.Framework.BaseFrameworkBE.Document;
 using LordeFen.Web.Controllers;
 using Microsoft.AspNetCore.Session;
 using System.Text.Encodings;

@@ -15,10 +15,6 @@ using LordeFen.Infrastructure.Framework.BiDA;
 using LordeFen.Infrastructure.Framework.UtilityDA;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
-using static LordeFen.Core.Common.clCommon;
-using static LordeFen.Core.Framework.BaseFrameworkBE.BaseFramework;
-using static LordeFen.Core.Framework.BiBE.clBiCommon;
-using static LordeFen.Core.Framework.EMSBE.clEMSCommon;
 using static LordeFen.Core.Framework.UtilityBE.CommonUtility;
 using LordeFen.Web.Pages.Pages;
 

@@ -10,8 +10,6 @@ using LordeFen.Infrastructure.Framework.BiDA;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
 using System.Data;
-using static LordeFen.Core.Common.clCommon;
-using static LordeFen.Core.Framework.EMSBE.clEMSCommon;
 
 namespace LordeFen.Web.Pages.Pages.BI.QuestionMainGroupMaster
 {

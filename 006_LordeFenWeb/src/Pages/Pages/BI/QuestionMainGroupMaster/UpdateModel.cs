@@ -14,10 +14,6 @@ using LordeFen.Infrastructure.Framework.BiDA;
 using LordeFen.Infrastructure.Framework.UtilityDA;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
-using static LordeFen.Core.Common.clCommon;
-using static LordeFen.Core.Framework.EMSBE.clEMSCommon;
-using static LordeFen.Infrastructure.Framework.BiDA.CommonBiDataFunctions;
-using static LordeFen.Infrastructure.Framework.UtilityDA.CommonUtility;
 using LordeFen.Web.Pages.Pages;
 
 namespace LordeFen.Web.Pages.Pages.BI.QuestionMainGroupMaster

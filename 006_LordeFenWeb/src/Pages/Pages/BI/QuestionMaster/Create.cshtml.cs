@@ -19,14 +19,13 @@ using LordeFen.Infrastructure.Framework.BiDA;
 using LordeFen.SessionHelper;
 using LordeFen.Web.Pages.Pages.Common;
 using Serilog;
-using CM = LordeFen.Core.Models;
 using CC = LordeFen.Core.Common;
 using BL = LordeFen.Infrastructure;
 using System.Diagnostics.CodeAnalysis;
 using LordeFen.Infrastructure.Helper;
 using System.Resources;
 using LordeFen.Core.Framework;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 
 namespace LordeFen.Web.Pages.Pages.BI.QuestionMaster
 {

@@ -25,7 +25,6 @@ using System.Data.Common;
 using LordeFen.Infrastructure.Helper;
 using Autofac;
 using Microsoft.AspNetCore.WebUtilities;
-using static LordeFen.Web.Middleware.APISecretKeyMiddleware;
 using System.Net.Http;
 using System;
 using Microsoft.Extensions.Configuration.UserSecrets;

@@ -13,7 +13,6 @@ using LordeFen.SessionHelper;
 using System;
 using System.Data;
 using System.Threading.Tasks;
-using ITfoxtec.Identity.Saml2.MvcCore;
 using Microsoft.Extensions.Configuration;
 
 namespace LordeFen.Web.Pages.Pages.BaseFramework.Security

@@ -16,7 +16,6 @@ using Microsoft.Data.SqlClient;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using LordeFen.Core;
-using static LordeFen.Core.OTPGeneration;
 using System.Net.Http;
 using System.IO;
 using LordeFen.Core.Components.AlertBE;

@@ -10,8 +10,6 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
     using Microsoft.AspNetCore.Mvc.Rendering;
     using Microsoft.AspNetCore.Mvc.RazorPages;
     using Microsoft.IdentityModel.Tokens;
-    using static LordeFen.Web.SubSystemHelpers;
-    using static LordeFen.Web.SystemHelpers;
     using System.Data;
     using LordeFen.Web;
     using LordeFen.Core;

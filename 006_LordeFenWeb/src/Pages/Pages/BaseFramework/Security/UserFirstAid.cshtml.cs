@@ -15,7 +15,7 @@ using System.Data;
 using System.Security.Claims;
 using System.Security.Cryptography;
 using Microsoft.Data.SqlClient.DataClassification;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Core.Framework;
 using LordeFen.Web.Pages.Pages.Common;
 using Microsoft.Extensions.Configuration;

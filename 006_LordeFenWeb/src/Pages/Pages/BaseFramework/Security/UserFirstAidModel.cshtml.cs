@@ -5,8 +5,6 @@ using LordeFen.Core.Common;
 using LordeFen.Portal;
 using LordeFen.SessionHelper;
 using System.Data;
-using static LordeFen.Core.Helper.ErrorTransactionLogHandler;
-using static LordeFen.Core.Session.SessionContext;
 using Serilog;
 using System.Transactions;
 using Microsoft.Data.SqlClient;

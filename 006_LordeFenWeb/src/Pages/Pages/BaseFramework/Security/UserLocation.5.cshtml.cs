@@ -5,7 +5,6 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
     using System.Threading.Tasks;
     using Microsoft.AspNetCore.Mvc;
     using LordeFen.Web;
-    using Portal.Core;
 
     public partial class UserLocationModel : MasterPageModel
     {

@@ -13,7 +13,7 @@ using LordeFen.Web.Pages.Common;
 using System.ComponentModel.DataAnnotations;
 using System.Data;
 using System.Xml;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 using static LordeFen.Core.IdHelper;
 
 namespace LordeFen.Web.Pages.Pages.BaseFramework.Security

@@ -15,7 +15,7 @@ using LordeFen.Core;
 using LordeFen.Infrastructure.Helper;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Options;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 
 namespace LordeFen.Web.Pages.Pages.Canteen.CanteenEmployeeAssign
 {

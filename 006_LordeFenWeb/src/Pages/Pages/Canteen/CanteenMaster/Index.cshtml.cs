@@ -8,7 +8,7 @@ using LordeFen.Core;
 using LordeFen.Core.Common;
 using LordeFen.Infrastructure.Helper;
 using Serilog;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 
 namespace LordeFen.Web.Pages.Pages.Canteen.CanteenMaster
 {

@@ -10,7 +10,7 @@ using Microsoft.Data.SqlClient;
 using LordeFen.SessionHelper;
 using LordeFen.Infrastructure.Helper;
 using Microsoft.Extensions.Configuration;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 using Newtonsoft.Json.Linq;
 using Microsoft.AspNetCore.Http;
 

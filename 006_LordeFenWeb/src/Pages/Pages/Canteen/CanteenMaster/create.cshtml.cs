@@ -8,7 +8,7 @@ using Microsoft.Extensions.Options;
 using LordeFen.Core;
 using LordeFen.Infrastructure.Helper;
 using Serilog;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 
 namespace LordeFen.Web.Pages.Pages.Canteen.CanteenMaster
 {

@@ -11,7 +11,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.Threading.Tasks;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 using static LordeFen.Web.Pages.Pages.Canteen.CheckingParameterItemMaster.CommonCheckingParameterItemMaster;
 
 namespace LordeFen.Web.Pages.Pages.Canteen.CheckingParameterItemMaster

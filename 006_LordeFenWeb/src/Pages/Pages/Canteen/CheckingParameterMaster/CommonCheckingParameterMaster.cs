@@ -10,7 +10,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Threading.Tasks;
-using static LordeFen.Infrastructure.Helper.AditHelper;
 namespace LordeFen.Web.Pages.Pages.Canteen.CheckingParameterMaster
 {
     public class CommonCheckingParameterMaster

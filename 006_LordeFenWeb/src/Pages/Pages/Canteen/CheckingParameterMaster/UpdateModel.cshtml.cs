@@ -13,8 +13,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
-using static LordeFen.Infrastructure.Helper.AditHelper;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 
 namespace LordeFen.Web.Pages.Pages.Canteen.CheckingParameterMaster
 {

@@ -9,7 +9,7 @@ using LordeFen.Core.Common;
 using LordeFen.Core.Framework;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 using System.Data;
 
 namespace LordeFen.Web.Pages.Pages.Canteen.PantryInspectionList

@@ -11,7 +11,7 @@ using LordeFen.SessionHelper;
 using System;
 using System.Data;
 using System.Threading.Tasks;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 
 namespace LordeFen.Web.Pages.Pages.Canteen.PentryMaster
 {

@@ -13,7 +13,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Threading.Tasks;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 namespace LordeFen.Web.Pages.Pages.Communication.FormsMaster
 {
     public class IndexModel : MasterPageModel

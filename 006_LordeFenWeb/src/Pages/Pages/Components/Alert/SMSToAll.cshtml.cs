@@ -19,7 +19,7 @@ using System.Data;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 using static LordeFen.Infrastructure.Component.Alert.AlertScheduler.SendAlertRequest;
 
 namespace LordeFen.Web.Pages.Pages.Components.Alert

@@ -7,7 +7,6 @@ using LordeFen.SessionHelper;
 using LordeFen.Web.Pages;
 using Serilog;
 using System.ComponentModel.DataAnnotations;
-using static CommonDoctorServiceFavorite;
 using ClinicalInformationScreenId = LordeFen.Core.Framework.BaseFrameworkBE.ClinicalInformationScreenId;
 
 namespace LordeFen.Web.Pages.Pages.Examination.DoctorServiceFavorite

@@ -15,8 +15,6 @@ using System;
 using System.Collections.Generic;
 using System.Text.Json;
 using System.Threading.Tasks;
-using static LordeFen.Infrastructure.Services.Examination.DentistryService.DentistryService;
-using static LordeFen.Infrastructure.Services.Examination.PreventiveCare.PreventiveCareServices;
 
 namespace LordeFen.Web.Pages.Pages.Examination.DoctorServiceFavorite
 {

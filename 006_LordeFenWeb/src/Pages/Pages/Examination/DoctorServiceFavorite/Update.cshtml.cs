@@ -1,4 +1,3 @@
-using CommonDoctorServiceFavorite;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using Microsoft.Extensions.Options;

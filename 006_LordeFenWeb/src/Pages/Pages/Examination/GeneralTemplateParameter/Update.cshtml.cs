@@ -15,7 +15,6 @@ using LordeFen.Infrastructure.Framework.BaseFrameworkDA.Utilities;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
 using Common = LordeFen.Core.Common.Common;
-using static Quartz.Logging.OperationName;
 using Microsoft.AspNetCore.Http.HttpResults;
 
 namespace LordeFen.Web.Pages.Pages.Examination.GeneralTemplateParameter

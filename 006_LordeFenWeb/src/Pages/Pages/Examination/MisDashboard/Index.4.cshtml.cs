@@ -6,7 +6,6 @@ using LordeFen.Core.Common;
 using LordeFen.SessionHelper;
 using System.Data;
 using System.Text;
-using static LordeFen.Core.Common.Constants;
 
 namespace LordeFen.Web.Pages.Pages.Examination.MisDashboard
 {

@@ -6,7 +6,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Net;
-using static LordeFen.Application.Features.Master.Task.TaskNotificationResult;
 
 namespace LordeFen.Web.Pages.Pages.Examination.MisDashboard
 {

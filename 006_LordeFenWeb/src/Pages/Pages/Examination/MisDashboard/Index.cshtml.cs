@@ -26,7 +26,6 @@ using System.Data;
 using System.Data.Common;
 using System.Linq;
 using System.Threading.Tasks;
-using static LordeFen.Infrastructure.Helper.MyData;
 using ExaminationDB = LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA.ExaminationDB;
 
 

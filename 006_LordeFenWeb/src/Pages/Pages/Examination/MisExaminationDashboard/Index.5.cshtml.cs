@@ -1,7 +1,6 @@
 using Autofac;
 using Autofac.Features.Indexed;
 using Microsoft.AspNetCore.Mvc;
-using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.Localization;
 using Newtonsoft.Json;
 using LordeFen.Portal;

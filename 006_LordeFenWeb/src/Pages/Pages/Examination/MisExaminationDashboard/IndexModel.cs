@@ -16,8 +16,6 @@ using LordeFen.Core.Common;
 using LordeFen.SessionHelper;
 using LordeFen.Web.Pages.Common;
 using Quartz;
-using static LordeFen.Core.Common.AppModules;
-using static LordeFen.Core.Common.CoreAppEnum;
 
 namespace LordeFen.Web.Pages.Pages.Examination.MisExaminationDashboard
 {

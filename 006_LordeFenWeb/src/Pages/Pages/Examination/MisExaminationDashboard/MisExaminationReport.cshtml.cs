@@ -14,7 +14,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Threading.Tasks;
-using static LordeFen.Web.Pages.Pages.BaseFramework.Utilities.UploadOrganizationPhoto.IndexModel;
 
 namespace LordeFen.Web.Pages.Pages.Examination.MisExaminationDashboard
 {

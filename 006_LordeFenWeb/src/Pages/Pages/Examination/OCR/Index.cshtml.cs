@@ -39,7 +39,6 @@ using LordeFen.Infrastructure.Web.PageController;
 using LordeFen.SessionHelper;
 using LordeFen.Web.Controllers;
 using LordeFen.Web.Pages.Pages.Common.Master.ExportToExcel;
-using static LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA.CommonExaminationValidation;
 using Serilog;
 using Microsoft.AspNetCore.Http.Extensions;
 

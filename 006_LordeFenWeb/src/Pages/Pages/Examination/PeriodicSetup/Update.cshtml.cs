@@ -12,7 +12,7 @@ using LordeFen.SessionHelper;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.Core;
 using LordeFen.Core.Common;

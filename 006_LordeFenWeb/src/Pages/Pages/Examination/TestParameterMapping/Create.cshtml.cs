@@ -11,7 +11,6 @@ using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA;
 using LordeFen.Infrastructure.Helper;
-using SautinSoft;
 using SkiaSharp;
 using System;
 using System.Buffers;
@@ -21,11 +20,10 @@ using System.Linq;
 using System.Text.Encodings.Web;
 using System.Text.Json;
 using System.Threading.Tasks;
-using static LordeFen.Core.Business.ClinicalInformationBE.OcrBE;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.Core.Business.ClinicalInformationBE.OcrBE;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 using static System.Net.Mime.MediaTypeNames;
 using static System.Runtime.InteropServices.JavaScript.JSType;
-using Document = SautinSoft.Document;
 
 namespace LordeFen.Web.Pages.Pages.Examination.TestParameterMapping
 {

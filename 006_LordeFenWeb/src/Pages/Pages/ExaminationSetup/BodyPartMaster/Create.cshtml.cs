@@ -8,7 +8,7 @@ using LordeFen.Infrastructure.Helper;
 using LordeFen.Portal;
 using LordeFen.SessionHelper;
 using Serilog;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 using Microsoft.AspNetCore.Http;
 using System.ComponentModel.DataAnnotations;
 

@@ -15,7 +15,7 @@ using LordeFen.Core.Framework;
 using LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA;
 using LordeFen.Infrastructure.Helper;
 using System.Data;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.SessionHelper;
 
 namespace LordeFen.Web.Pages.Pages.ExaminationSetup.DataEntryTemplate;

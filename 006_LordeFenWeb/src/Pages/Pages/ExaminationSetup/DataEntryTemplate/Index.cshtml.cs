@@ -10,7 +10,7 @@ using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using LordeFen.Core;
 using LordeFen.SessionHelper;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 using tSqlConnection = Microsoft.Data.SqlClient.SqlConnection;
 using tSqlParameter = Microsoft.Data.SqlClient.SqlParameter;
 using LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA;

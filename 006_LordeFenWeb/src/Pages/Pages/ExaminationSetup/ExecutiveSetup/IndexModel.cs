@@ -5,7 +5,6 @@ using Microsoft.Extensions.Options;
 using LordeFen.Core;
 using LordeFen.Core.Common;
 using LordeFen.Web.Pages.Pages.Common;
-using DA_ClinicalInformation = LordeFen.Infrastructure.DataAccessModel.DA_ClinicalInformation;
 using Setup = LordeFen.Core.Business.ClinicalInformationBE.Setup;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using Microsoft.Extensions.Configuration;

@@ -14,8 +14,6 @@ using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
 using LordeFen.Web.Pages.Pages.Common;
 using System.ComponentModel.DataAnnotations;
-using DA_Administrator = LordeFen.Infrastructure.DataAccessModel.DA_Administrator;
-using DA_ClinicalInformation = LordeFen.Infrastructure.DataAccessModel.DA_ClinicalInformation;
 using Setup = LordeFen.Core.Business.ClinicalInformationBE.Setup;
 
 namespace LordeFen.Web.Pages.Pages.ExaminationSetup.ExecutiveSetup

@@ -20,7 +20,6 @@ using LordeFen.Web.Pages.Pages.Common;
 using System.ComponentModel.DataAnnotations;
 using System.Data;
 using LordeFen.Web.Pages.Pages.ExaminationSetup.PeriodicSetup_new;
-using static LordeFen.Web.Pages.Pages.ExaminationSetup.ExaminationSetup_ReferenceValues.SetupIndex;
 
 namespace LordeFen.Web.Pages.Pages.ExaminationSetup.PeriodicSetup_new
 {

@@ -1,3 +1,4 @@
+using LordeFen.Core;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Filters;
@@ -23,7 +24,6 @@ using System.Net.Http;
 using System.Text.Json;
 using System.Threading.Tasks;
 using System.Xml.Linq;
-using static LordeFen.Core.Framework.BaseFramework.BaseFrameworkBE;
 namespace LordeFen.Web.Pages.Pages.ExaminationSetup.SetupGroupStatus
 {
     public class IndexModel : MasterPageModel

@@ -18,7 +18,7 @@ using Serilog;
 using LordeFen.Web.Pages.Pages.Common;
 using LordeFen.SessionHelper;
 using LordeFen.Infrastructure.Helper;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 using Microsoft.Extensions.Localization;
 using Microsoft.AspNetCore.SignalR;
 using Microsoft.AspNetCore.Authorization;

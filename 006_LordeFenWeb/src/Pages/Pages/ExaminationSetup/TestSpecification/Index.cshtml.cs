@@ -16,7 +16,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.TestSpecification
     using LordeFen.Infrastructure.Helper;
     using Web;
     using LordeFen.SessionHelper;
-    using static LordeFen.Core.Framework.BaseFrameworkBE;
+    using LordeFen.Core.Framework.BaseFrameworkBE;
     using LordeFen.Core.Framework;
 
     public class IndexModel : MasterPageModel

@@ -1,4 +1,3 @@
-using static LordeFen.Web.Pages.EncryptDecryptMethods;
 
 namespace LordeFen.Web.Pages.Pages.ExaminationSetup.TestSpecification
 {

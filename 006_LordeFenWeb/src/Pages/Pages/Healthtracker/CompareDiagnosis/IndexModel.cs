@@ -7,7 +7,7 @@ using LordeFen.Core.Framework;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
 using System.Data.SqlTypes;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 
 #endregion User Namespaces
 
@@ -21,7 +21,7 @@ namespace LordeFen.Web.Pages.Pages.Healthtracker.CompareDiagnosis
     using System;
     using System.Collections.Generic;
     using System.Threading.Tasks;
-    using static LordeFen.Core.Framework.BaseFrameworkBE;
+    using LordeFen.Core.Framework.BaseFrameworkBE;
 
     #endregion User Namespaces
     /// <summary>

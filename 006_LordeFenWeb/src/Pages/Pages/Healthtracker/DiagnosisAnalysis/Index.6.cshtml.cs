@@ -1,9 +1,7 @@
-using Code.Components;
 
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc.RazorPages;
 
-using Core.Common;
 
 using LordeFen.Core.Common;
 
@@ -14,9 +12,7 @@ using System.Data;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.Data.SqlClient;
 using System.ComponentModel.Design;
-using Code.Components.Export;
 using LordeFen.Portal;
-using Code.Components.NewDatabaseRequest;
 using DocumentFormat.OpenXml.Spreadsheet;
 using Microsoft.IdentityModel.Tokens;
 using DocumentFormat.OpenXml.InkML;
@@ -24,7 +20,6 @@ using System.Dynamic;
 using Microsoft.IdentityModel;
 using Serilog;
 using Newtonsoft.Json.Linq;
-using Code.Components.utility;
 
 namespace LordeFen.Web.Pages.Pages.Healthtracker.DiagnosisAnalysis
 {

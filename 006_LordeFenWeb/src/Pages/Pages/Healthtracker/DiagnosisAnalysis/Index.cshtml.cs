@@ -1,5 +1,4 @@
-using Azure;
-using Markdig;
+using LordeFen.Core;
 using Microsoft.AspNetCore.Authentication;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using Microsoft.AspNetCore.Mvc;
@@ -21,7 +20,6 @@ using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
-using static LordeFen.Core.Framework.BaseFrameworkBE.SharedFrameworkBE;
 using BaseFrameworkBE = LordeFen.Core.Framework.BaseFrameworkBE;
 namespace LordeFen.Web.Pages.Pages.Healthtracker.DiagnosisAnalysis
 {

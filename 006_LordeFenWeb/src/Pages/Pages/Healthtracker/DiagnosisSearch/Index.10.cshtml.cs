@@ -10,7 +10,6 @@ using LordeFen.SessionHelper;
 using System;
 using System.ComponentModel.DataAnnotations;
 using System.Data;
-using static LordeFen.Core.Common.Enums;
 
 namespace LordeFen.Web.Pages.Pages.Healthtracker.DiagnosisSearch
 {

@@ -9,7 +9,6 @@ using Newtonsoft.Json;
 using LordeFen.Core.Common;
 using Newtonsoft.Json.Linq;
 using LordeFen.SessionHelper;
-using ServiceReference;
 using Newtonsoft.Json.Serialization;
 
 namespace LordeFen.Web.Pages.Pages.Healthtracker.DiagnosisSearch

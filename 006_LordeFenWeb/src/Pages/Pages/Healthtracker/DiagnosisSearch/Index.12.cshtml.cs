@@ -11,7 +11,6 @@ using System.Data;
 using System.Linq;
 using System.Net.Http;
 using System.Threading.Tasks;
-using static LordeFen.Core.ConstGlobal;
 
 namespace LordeFen.Web.Pages.Pages.Healthtracker.DiagnosisSearch
 {

@@ -3,7 +3,6 @@ using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Newtonsoft.Json;
 using LordeFen.SessionHelper;
-using ExportResult = LordeFen.Web.Controllers.CommonExportController.ExportResult;
 using LordeFen.Web.Controllers;
 using System.Data;
 using Serilog;

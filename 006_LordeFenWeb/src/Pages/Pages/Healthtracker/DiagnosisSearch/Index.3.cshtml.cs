@@ -9,11 +9,7 @@ using System.Data;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
-using static LordeFen.Core.Commons.Constants;
-using static LordeFen.Core.ServiceRequestModule.Querys.RequestDataProvider;
-using static LordeFen.Web.HelperMethod;
 using JsonSerializer = System.Text.Json.JsonSerializer;
-using static LordeFen.Core.ServiceRequestModule.Querys.xmlJsonClass;
 using System;
 namespace LordeFen.Web.Pages.Pages.Healthtracker.DiagnosisSearch
 {

@@ -10,7 +10,6 @@ using Newtonsoft.Json.Linq;
 
 using LordeFen.Core.Common;
 using LordeFen.SessionHelper;
-using static LordeFen.SessionHelper.ApplicationModuleHelper;
 using System.Data;
 using Microsoft.Data.SqlClient;
 using Microsoft.AspNetCore.Authorization;

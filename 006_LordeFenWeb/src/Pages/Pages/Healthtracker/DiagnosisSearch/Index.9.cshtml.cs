@@ -6,7 +6,6 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using LordeFen.Core.Common;
 using LordeFen.SessionHelper;
-using IFormFile = LordeFen.Infrastructure.Common.IFormFile;
 
 namespace LordeFen.Web.Pages.Pages.Healthtracker.DiagnosisSearch
 {

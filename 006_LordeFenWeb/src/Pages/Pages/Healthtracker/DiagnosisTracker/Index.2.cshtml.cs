@@ -1,11 +1,8 @@
-using Humanizer;
 using Microsoft.AspNetCore.Mvc;
 using LordeFen.Core.Common;
 using LordeFen.SessionHelper;
 using Serilog;
 using System.Data;
-using static Azure.Core.HttpHeader;
-using static Humanizer.In;
 
 namespace LordeFen.Web.Pages.Pages.Healthtracker.DiagnosisTracker;
 

@@ -8,7 +8,6 @@ using System;
 using System.Data;
 using System.Dynamic;
 using System.Threading.Tasks;
-using static LordeFen.Core.Common.clEnums;
 using LordeFen.SessionHelper;
 
 #endregion

@@ -6,9 +6,7 @@ using Microsoft.Data.SqlClient;
 using LordeFen.Core.Common;
 using LordeFen.SessionHelper;
 using LordeFen.Core;
-using Converter;
 using LordeFen.Infrastructure.Helper;
-using Constants = LordeFen.Core.Constants;
 using System.Text.Json;
 using LordeFen.Portal;
 

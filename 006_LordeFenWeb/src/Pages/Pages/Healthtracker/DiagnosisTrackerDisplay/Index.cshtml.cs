@@ -17,7 +17,7 @@ using Serilog;
 using System;
 using System.Data;
 using System.Threading.Tasks;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 
 namespace LordeFen.Web.Pages.Pages.Healthtracker.DiagnosisTrackerDisplay
 {

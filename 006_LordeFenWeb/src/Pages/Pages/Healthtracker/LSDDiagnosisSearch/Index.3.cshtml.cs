@@ -12,7 +12,6 @@ using LordeFen.Core.Common;
 using LordeFen.SessionHelper;
 using Microsoft.Extensions.Configuration;
 using Newtonsoft.Json.Linq;
-using static LordeFen.Web.Portal;
 #endregion
 
 namespace LordeFen.Web.Pages.Pages.Healthtracker.LSDDiagnosisSearch

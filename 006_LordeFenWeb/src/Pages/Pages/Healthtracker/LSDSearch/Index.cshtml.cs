@@ -11,7 +11,7 @@ using LordeFen.Core.Common;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
 using System.Data;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Core.Framework;
 
 namespace LordeFen.Web.Pages.Pages.Healthtracker.LSDSearch

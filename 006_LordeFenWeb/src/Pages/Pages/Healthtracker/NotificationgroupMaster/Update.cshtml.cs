@@ -1,3 +1,4 @@
+using LordeFen.Core;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -13,15 +14,10 @@ using LordeFen.Infrastructure.Framework.UtilityDA;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
 using LordeFen.Web.Pages.Pages.Components.Alert.Health_Tracker;
-using static LordeFen.Core.Common.clEnums;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
-using static LordeFen.Infrastructure.Framework.SecurityDA.SecurityCommonDB;
-using static LordeFen.Infrastructure.Framework.StatusFlagsDA.StatusFlagsDB;
-using static LordeFen.Portal.PortalCaptions;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 using Microsoft.AspNetCore.Http;
 using Microsoft.Extensions.Configuration;
 using Serilog;
-using static LordeFen.Infrastructure.Framework.ValidationCommonDA.ValidationCommonDB;
 using Microsoft.Data.SqlClient;
 
 namespace LordeFen.Web.Pages.Pages.Healthtracker.NotificationgroupMaster

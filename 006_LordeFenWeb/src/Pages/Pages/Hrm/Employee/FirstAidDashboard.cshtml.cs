@@ -11,7 +11,6 @@ using LordeFen.Core;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Microsoft.Extensions.Configuration;
-using static LordeFen.Core.Business.FrontOfficeBE.EReports;
 using LordeFen.Core.Business.FrontOfficeBE;
 using System.ComponentModel.DataAnnotations;
 

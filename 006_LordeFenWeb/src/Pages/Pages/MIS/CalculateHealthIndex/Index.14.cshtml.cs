@@ -15,7 +15,6 @@ using DataTable = System.Data.DataTable;
 using LordeFen.Core.Common;
 using LordeFen.SessionHelper;
 using Serilog;
-using static LordeFen.Infrastructure.Shared.Enums;
 using Microsoft.Azure.Storage.Blob;
 using Microsoft.Extensions.Configuration;
 using System.Xml.Linq;

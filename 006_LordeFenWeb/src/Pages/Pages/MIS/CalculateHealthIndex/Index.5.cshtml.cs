@@ -6,7 +6,6 @@ using System;
 using System.Data;
 using System.Text.Json.Serialization;
 using System.Threading.Tasks;
-using static LordeFen.Core.ICore;
 using LordeFen.Core;
 using LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA;
 

@@ -13,7 +13,6 @@ using Microsoft.Extensions.Hosting;
 using Microsoft.Extensions.Logging;
 using Microsoft.AspNetCore.Mvc.RazorPages;
 using Serilog;
-using static LordeFen.Infrastructure.Common.Enums;
 using System.Threading.Tasks;
 
 namespace LordeFen.Web.Pages.Pages.MIS.CalculateHealthIndex

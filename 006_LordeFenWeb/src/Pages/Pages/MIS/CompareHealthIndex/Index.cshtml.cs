@@ -13,7 +13,7 @@ using LordeFen.SessionHelper;
 using Serilog;
 using System.ComponentModel.DataAnnotations;
 using System.Data;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 
 namespace LordeFen.Web.Pages.Pages.MIS.CompareHealthIndex
 {

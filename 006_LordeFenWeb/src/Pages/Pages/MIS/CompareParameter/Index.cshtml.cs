@@ -5,7 +5,7 @@ using Microsoft.Extensions.Options;
 using LordeFen.Core;
 using Microsoft.Extensions.Configuration;
 using System.Linq;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA;
 using LordeFen.Core.Business.ClinicalInformationBE;
 using LordeFen.Infrastructure.Helper;

@@ -1,7 +1,6 @@
 using Microsoft.AspNetCore.Mvc;
 using LordeFen.Core.Common;
 using LordeFen.SessionHelper;
-using static LordeFen.Core.Common.GlobalEnum;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
 using System.Net.NetworkInformation;

@@ -6,7 +6,6 @@ using DocumentFormat.OpenXml;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.RazorPages;
-using Microsoft.CodeAnalysis.Text;
 using Microsoft.Data.SqlClient;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -14,7 +13,6 @@ using static System.Runtime.InteropServices.JavaScript.JSType;
 using System.Data;
 using DocumentFormat.OpenXml.InkML;
 using Colors = DocumentFormat.OpenXml.Wordprocessing.Colors;
-using static iTextSharp.text.pdf.AcroFields;
 
 
 namespace LordeFen.Web.Pages.Pages.MIS.EmployeeHealthIndexParameter

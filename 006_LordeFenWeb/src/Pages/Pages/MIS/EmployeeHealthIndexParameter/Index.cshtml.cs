@@ -14,8 +14,7 @@ using LordeFen.SessionHelper;
 using LordeFen.Web.Hubs;
 using Quartz;
 using System.Data;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
-using SessionHelperUserOrgSetting = LordeFen.SessionHelper.SessionHelperUserProfile.UserOrgSetting;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 
 namespace LordeFen.Web.Pages.Pages.MIS.EmployeeHealthIndexParameter
 {

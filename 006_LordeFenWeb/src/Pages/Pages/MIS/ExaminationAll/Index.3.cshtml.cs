@@ -11,7 +11,6 @@ using System;
 using System.Data;
 using System.Security.Cryptography;
 using System.Threading.Tasks;
-using UserRoleModel = LordeFen.Core.Business.CoreUserManagementBE.UserRoleModel;
 
 namespace LordeFen.Web.Pages.Pages.MIS.ExaminationAll
 {

@@ -2,7 +2,6 @@ using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.ModelBinding;
 using Newtonsoft.Json.Linq;
 using LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA;
-using S = LordeFen.Core.Common.MIS.ExportExaminationAllDetail.Script;
 using System.Data;
 using Microsoft.Data.SqlClient;
 using LordeFen.Core.Common;

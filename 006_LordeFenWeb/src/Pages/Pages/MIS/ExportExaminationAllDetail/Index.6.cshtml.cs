@@ -12,7 +12,6 @@ using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Security.Claims;
-using mr;
 
 namespace LordeFen.Web.Pages.Pages.MIS.ExportExaminationAllDetail
 {

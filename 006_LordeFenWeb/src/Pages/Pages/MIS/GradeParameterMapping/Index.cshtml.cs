@@ -12,8 +12,6 @@ using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
 using Serilog;
-using static LordeFen.Core.Framework.BaseFrameworkBE.BaseFrameworkBEnum;
-using static LordeFen.Infrastructure.Helper.DataSetHelper;
 
 namespace LordeFen.Web.Pages.Pages.MIS.GradeParameterMapping
 {

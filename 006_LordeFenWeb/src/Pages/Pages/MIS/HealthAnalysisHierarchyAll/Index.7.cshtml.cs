@@ -8,7 +8,6 @@ using Newtonsoft.Json.Linq;
 using LordeFen.Core.Common;
 using LordeFen.SessionHelper;
 using System.Data;
-using static LordeFen.Core.Entities.HealthAnalysiss;
 
 namespace LordeFen.Web.Pages.Pages.MIS.HealthAnalysisHierarchyAll
 {

@@ -8,7 +8,6 @@ using System;
 using System.Data;
 using System.Net.Http;
 using System.Threading.Tasks;
-using static LordeFen.Core.Common.clsCommon;
 
 namespace LordeFen.Web.Pages.Pages.MIS.HealthAnalysisHierarchyAll
 {

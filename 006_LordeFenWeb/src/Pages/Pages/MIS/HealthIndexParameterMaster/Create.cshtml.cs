@@ -16,7 +16,6 @@ namespace LordeFen.Web.Pages.Pages.MIS.HealthIndexParameterMaster
     using System.Collections.Generic;
     using System.ComponentModel.DataAnnotations;
     using System.Threading.Tasks;
-    using static LordeFen.Core.Framework.BaseFrameworkBE.Common;
     /// <summary>
     /// API model class for handling POST requests in the create module.
     /// Inherits from <see cref="MasterPageModel"/>.

@@ -5,20 +5,14 @@ using Microsoft.AspNetCore.SignalR;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System.Data;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Core.Common;
 using LordeFen.SessionHelper;
 using Microsoft.AspNetCore.Mvc.Filters;
 using LordeFen.Core.Business;
-using static LordeFen.Core.Business.Registration.VaccinationScheduleAdministrationBE;
-using static LordeFen.Core.Business.MedicalSurvilance.MedicalSurvilanceBE;
-using static LordeFen.Core.Framework.BaseFrameworkBE.Audit;
-using static LordeFen.Core.Common.GeneralEnum.GeneralModuleEnum;
 using Microsoft.Extensions.Options;
-using static LordeFen.Core.Common.Web.GlobalUrlClient;
 using Microsoft.AspNetCore.Mvc.RazorPages;
 using System.Net.Http.Headers;
-using Constant = LordeFen.Core.Common.Constant;
 using LordeFen.Infrastructure.Helper;
 using System.Diagnostics;
 using System.ComponentModel.DataAnnotations;
@@ -33,7 +27,6 @@ using LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA;
 using System.Security.Cryptography;
 using System.Web;
 using Microsoft.Data.SqlClient;
-using static LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA.MedicalHistoryGeneralVariableDB;
 
 namespace LordeFen.Web.Pages.Pages.MIS.HealthIndexParameterMaster
 {

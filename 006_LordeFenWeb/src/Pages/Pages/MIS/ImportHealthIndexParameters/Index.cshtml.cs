@@ -10,7 +10,7 @@ using LordeFen.Infrastructure.Business.RevenueCycleManagement.OrderEntryDA;
 using LordeFen.Infrastructure.Helper;
 using Serilog;
 using System.Data;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 using static LordeFen.Infrastructure.Helper.AuditHelper;
 using static LordeFen.Infrastructure.Helper.SecurityHelper;
 

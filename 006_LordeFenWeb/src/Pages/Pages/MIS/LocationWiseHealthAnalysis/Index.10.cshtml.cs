@@ -9,7 +9,6 @@ using System.ComponentModel.DataAnnotations;
 using System.Data;
 using System.Threading.Tasks;
 using RouteAttribute = Microsoft.AspNetCore.Mvc.RouteAttribute;
-using ActivityLogService = LordeFen.Services.ActivityLogService;
 using Newtonsoft.Json.Linq;
 using Serilog;
 using Microsoft.AspNetCore.Mvc;

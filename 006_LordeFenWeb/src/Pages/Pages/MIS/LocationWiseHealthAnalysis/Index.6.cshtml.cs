@@ -1,5 +1,4 @@
 using Asp.Versioning;
-using Joonasw.AspNetCore.SecurityHeaders;
 using Microsoft.AspNetCore;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Rendering;

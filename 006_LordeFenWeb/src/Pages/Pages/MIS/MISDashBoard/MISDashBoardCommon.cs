@@ -6,8 +6,6 @@ using LordeFen.Core.Application;
 using LordeFen.Core.Application.MasterBE;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.Infrastructure.Web.PageController;
-using Portal.UI;
-using Quartz.Expression;
 using Serilog;
 using System;
 using System.Collections.Generic;

@@ -14,7 +14,7 @@ using System.Data;
 using System.IO;
 using System.Linq;
 using System.Net.Http;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 using BaseframeworkDA = LordeFen.Infrastructure.Framework.BaseFrameworkDA;
 
 

@@ -21,7 +21,6 @@ namespace LordeFen.Web.Pages.Pages.Safety.Hira
     using System.Data;
     using System.Linq;
     using System.Threading.Tasks;
-    using static LordeFen.Core.Framework.BaseFrameworkBE.BaseFrameworkBE;
 
     public class CreateModel : MasterPageModel
     {

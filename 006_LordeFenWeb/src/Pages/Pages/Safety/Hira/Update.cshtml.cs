@@ -34,7 +34,6 @@ using Microsoft.Azure.Storage.Blob;
 
 using Newtonsoft.Json;
 
-using DataAccessLayer.Common;
 
 using LordeFen.Core.Common;
 

@@ -5,7 +5,7 @@ using Microsoft.AspNetCore.Mvc.Rendering;
 using Microsoft.Data.SqlClient;
 using LordeFen.Infrastructure.Helper;
 using System.Data;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.SessionHelper;
 //-- App Lib --//
 using LordeFen.Core;

@@ -11,7 +11,6 @@ using System.Threading.Tasks;
 using LordeFen.SessionHelper;
 using Microsoft.Data.SqlClient;
 using LordeFen.Infrastructure;
-using static IndexModel;
 namespace LordeFen.Web.Pages.Pages.BaseFramework.Configuration.SelectReportFormat
 {
     public class CommonSelectReportFormatMaster

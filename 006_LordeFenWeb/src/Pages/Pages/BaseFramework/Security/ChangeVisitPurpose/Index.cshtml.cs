@@ -20,7 +20,6 @@ using Microsoft.Extensions.Configuration;
 using Newtonsoft.Json;
 using Serilog;
 using System.Collections.Generic;
-using static LordeFen.Core.Business.RiskAssessmentBE.RiskAssessment;
 
 namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.ChangeVisitPurpose
 {

@@ -23,9 +23,7 @@ using LordeFen.Core.Common;
 using Microsoft.Extensions.Options;
 using LordeFen.Core;
 
-using CompanyMasterDAO = LordeFen.Infrastructure.Application.MasterBL.CompanyMasterDB;
 
-using INFieldAdministrationDAO = LordeFen.Infrastructure.Application.INFieldAdministrationBL;
 
 using LordeFen.Core.Application.MasterBE;
 

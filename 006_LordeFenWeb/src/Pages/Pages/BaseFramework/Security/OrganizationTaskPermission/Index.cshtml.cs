@@ -14,12 +14,9 @@ using Serilog;
 using System.Text;
 using LordeFen.Core.Framework;
 using Microsoft.Extensions.Options;
-using TransmittalCoreDrAPI;
 using System.Data;
 using Microsoft.Data.SqlClient;
-using static LordeFen.Infrastructure.Security.SecurityDS;
 
-using CareMgmtSystem.Web.API.Controllers.coredrapi.transmittals;
 using LordeFen.Core.Common;
 using LordeFen.Infrastructure.Framework.BaseFrameworkDA.Security;
 

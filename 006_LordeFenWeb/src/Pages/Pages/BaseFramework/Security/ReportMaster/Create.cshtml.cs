@@ -5,7 +5,6 @@ using Microsoft.Extensions.Options;
 using LordeFen.Core;
 using LordeFen.Core.Common;
 using Serilog;
-using static Common.Enums.SessionEnum;
 namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.ReportMaster
 {
     /// <summary>

@@ -9,13 +9,8 @@ using Microsoft.Extensions.Options;
 using LordeFen.Core.Common;
 using LordeFen.Core;
 using LordeFen.SessionHelper;
-using ocSql = LordeFen.Core.SQLHelper.SQLQueries;
-using mr = LordeFen.Core.SQLHelper.SQLQueries.Registration_Survey;
-using CoreResource = LordeFen.Core.Properties.Resources;
-using PortalResource = LordeFen.Portal.Properties.Resources;
 using System.Data;
 using Serilog;
-using static IndexModel;
 
 namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.TransferEmployeeRound
 {

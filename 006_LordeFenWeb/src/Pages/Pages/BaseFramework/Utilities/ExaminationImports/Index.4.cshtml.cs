@@ -18,8 +18,6 @@ using LordeFen.Portal;
 using LordeFen.SessionHelper;
 using LordeFen.Web.Pages.Pages.Common.Master.ExportToExcel;
 using System.Data;
-using static LordeFen.Core.Business.ClinicalInformationBE.OccupationalBE.PanelDoctorSummaryBE;
-using static LordeFen.Infrastructure.Business.ClinicalInformation.OccupationalDA.PanelDoctorSummaryDB;
 using System.Text.RegularExpressions;
 using System.Linq;
 using Microsoft.AspNetCore.Mvc.ModelBinding;

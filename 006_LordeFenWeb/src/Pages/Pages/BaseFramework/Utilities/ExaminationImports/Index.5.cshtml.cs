@@ -14,9 +14,7 @@ using System.IO;
 using System.Security;
 using System.Text;
 using System.Threading.Tasks;
-using Utility = LordeFen.Infrastructure.Tools.Utility;
 using LordeFen.SessionHelper;
-using NCalc;
 
 namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ExaminationImports
 {

@@ -23,8 +23,6 @@ using System.Data.SqlTypes;
 using System.Globalization;
 using System.IO;
 using System.Text;
-using static LordeFen.Core.Framework.BaseFrameworkBE.BaseFrameworkConstants;
-using static LordeFen.Core.Framework.BaseFrameworkBE.BaseframeworkScreenMaster;
 
 namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportAllContractEmployees;
 

@@ -26,7 +26,6 @@ using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
 using LordeFen.Infrastructure.Framework.BaseFrameworkDA.Utilities;
-using static LordeFen.Core.Business.AuthenticationBE;
 using static LordeFen.Infrastructure.Business.Hrm.EmployeeDA.ImportAssetDB;
 
 namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportAsset

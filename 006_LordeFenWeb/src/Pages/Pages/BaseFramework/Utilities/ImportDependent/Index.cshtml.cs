@@ -1,4 +1,5 @@
 #nullable disable
+using LordeFen.Core;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;

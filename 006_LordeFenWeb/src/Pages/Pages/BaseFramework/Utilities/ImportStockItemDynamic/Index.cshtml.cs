@@ -18,7 +18,6 @@ using ConnectionStrings = LordeFen.Core.ConnectionStrings;
 using ImportEmployees = LordeFen.Core.Business.Hrm.EmployeeBE.ImportEmployees;
 using ImportStockItemDB = LordeFen.Infrastructure.Application.UploadFileDA.ImportStockItemDB;
 using ItemSubGroup = LordeFen.Core.Business.MaterialManagementBE.ItemSubGroup;
-using MasterPageModel = LordeFen.Core.MasterPageModel;
 using XMLConversion = LordeFen.Infrastructure.Framework.BaseFrameworkDA.Utilities.XMLConversion;
 using SecuritySession = LordeFen.SessionHelper.SecuritySession;
 using StockItem = LordeFen.Core.Business.MaterialManagementBE.StockItem;

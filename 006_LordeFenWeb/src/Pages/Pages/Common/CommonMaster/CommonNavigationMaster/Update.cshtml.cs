@@ -12,13 +12,10 @@ using Microsoft.AspNetCore.Mvc.RazorPages;
 using System.Security.Claims;
 using Serilog;
 using LordeFen.Core.Common;
-using MyAssemblyInfo;
 using LordeFen.Infrastructure.Framework.BaseFrameworkDA.Security;
 using LordeFen.Core.Framework.DatabaseBE;
-using CommonResources.Attributes;
 using LordeFen.Infrastructure.Helper;
 using System.Linq;
-using Foundation.Caching;
 
 namespace LordeFen.Web.Pages.Pages.Common.CommonMaster.CommonNavigationMaster
 {

@@ -13,7 +13,6 @@ using LordeFen.SessionHelper;
 using Serilog;
 using System.ComponentModel.DataAnnotations;
 using static System.Runtime.InteropServices.JavaScript.JSType;
-using Joonasw.AspNetCore.SecurityHeaders;
 
 namespace LordeFen.Web.Pages.Pages.Common.Master.AgeGroupMaster
 {

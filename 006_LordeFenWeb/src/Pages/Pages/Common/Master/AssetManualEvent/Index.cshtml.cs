@@ -16,7 +16,6 @@ using Serilog;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using static LordeFen.Core.ApplicationConstant;
 
 
 namespace LordeFen.Web.Pages.Pages.Common.Master.AssetManualEvent

@@ -1,3 +1,4 @@
+using LordeFen.Core;
 using LordeFen.Core.Application.MasterBE;
 using LordeFen.Core.Common;
 using LordeFen.Infrastructure.Application.MasterBL;

@@ -1,3 +1,4 @@
+using LordeFen.Core;
 using LordeFen.Core.Common;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Rendering;

@@ -21,7 +21,6 @@ using System.Security.Claims;
 using System.Text.Json;
 using System.Text.Json.Serialization;
 using Microsoft.IdentityModel.Tokens;
-using static LordeFen.Infrastructure.Infra.Component.InfComponent;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 

@@ -6,7 +6,6 @@ using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Application.MasterBL;
 using LordeFen.Infrastructure.Helper;
 using Serilog;
-using static LordeFen.Core.Framework.BaseFrameworkBE.BaseFrameworkEnum;
 
 namespace LordeFen.Web.Pages.Pages.Common.Master.ConsentForm
 {

@@ -23,7 +23,6 @@ using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
 
-using MasterConstants = LordeFen.Core.Framework.UtilityBE.Constants.StoreProceduresEnum.Master;
 namespace LordeFen.Web.Pages.Pages.Common.Master.CreateLocationMaster
 {
     using Common = LordeFen.Core.Common.Common;

@@ -23,8 +23,6 @@ using System.Data;
 using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
-using TransactionConstants = LordeFen.Core.Framework.UtilityBE.Constants.StoreProceduresEnum.Transaction;
-using MasterConstants = LordeFen.Core.Framework.UtilityBE.Constants.StoreProceduresEnum.Master;
 using LordeFen.Core.Framework.DatabaseBE;
 
 namespace LordeFen.Web.Pages.Pages.Common.Master.CreateLocationMaster

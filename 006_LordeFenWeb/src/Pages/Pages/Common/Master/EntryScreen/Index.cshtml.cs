@@ -14,11 +14,10 @@ using LordeFen.SessionHelper;
 using LordeFen.Core.Business.Hrm.EmployeeBE;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.Infrastructure.Business.Hrm.EmployeeDA;
-using EntityType = LordeFen.Core.Common.ENEntityMaster;
 using LordeFen.Infrastructure.Application.MasterBL;
 using LordeFen.Core.Application.MasterBE;
 using System.Linq;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 
 namespace LordeFen.Web.Pages.Pages.Common.Master.EntryScreen
 {

@@ -7,7 +7,6 @@ using Microsoft.AspNetCore.Mvc.Rendering;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Options;
 using Serilog;
-using EntityType = LordeFen.Core.Common.ENEntityMaster;
 using LordeFen.Core;
 using LordeFen.Core.Framework;
 using LordeFen.Core.Common;
@@ -15,7 +14,7 @@ using LordeFen.SessionHelper;
 using LordeFen.Infrastructure.Application.MasterBL;
 using LordeFen.Core.Application.MasterBE;
 using LordeFen.Infrastructure.Helper;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 
 namespace LordeFen.Web.Pages.Pages.Common.Master.EntryScreen
 {

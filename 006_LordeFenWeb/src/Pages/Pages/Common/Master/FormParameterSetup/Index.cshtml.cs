@@ -13,7 +13,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Threading.Tasks;
 using LordeFen.Core.Framework;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 using Microsoft.Data.SqlClient;
 using Microsoft.Extensions.Configuration; 
 

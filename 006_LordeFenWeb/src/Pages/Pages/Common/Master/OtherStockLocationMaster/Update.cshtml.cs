@@ -19,7 +19,6 @@ using LordeFen.Infrastructure.Framework;
 using LordeFen.Infrastructure.Framework.UtilityDA;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
-using static LordeFen.Core.Framework.BaseFrameworkBE.BaseFrameworkBE;
 
 namespace LordeFen.Web.Pages.Pages.Common.Master.OtherStockLocationMaster
 {

@@ -1,3 +1,4 @@
+using LordeFen.Core;
 using LazyCache;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;

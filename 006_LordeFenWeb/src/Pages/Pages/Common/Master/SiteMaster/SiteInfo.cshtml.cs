@@ -10,28 +10,22 @@ using Microsoft.AspNetCore.Http.Features;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using Microsoft.AspNetCore.Mvc.ViewFeatures;
-using Microsoft.AspNetCore.SpaServices.Extensions.Util;
 using Quartz.Util;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Options;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Mvc.RazorPages;
 using LordeFen.Core.Application.MasterBE;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Core.Common;
 using LordeFen.Infrastructure.Application.MasterBL;
 using System.Security.Cryptography.X509Certificates;
 using LordeFen.Infrastructure.Helper;
-using static LordeFen.Infrastructure.Database.CommandBase;
-using static LordeFen.Infrastructure.Application.MasterBL.CategoryDB;
-using static LordeFen.Core.Common.clCommandParam;
 using System.Threading.Channels;
-using static LordeFen.Web.Login;
 using System.Text.Json;
 
 using Microsoft.Extensions.Localization;
 
-using static LordeFen.Web.CommonFunction;
 using static System.Runtime.InteropServices.JavaScript.JSType;
 
 

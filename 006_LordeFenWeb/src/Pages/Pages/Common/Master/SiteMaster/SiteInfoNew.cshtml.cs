@@ -19,7 +19,6 @@ using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.Linq;
 using System.Threading.Tasks;
-using static LordeFen.Infrastructure.Helper.CommonHelper;
 
 namespace LordeFen.Web.Pages.Pages.Common.Master.SiteMaster
 {

@@ -11,7 +11,7 @@ using LordeFen.Infrastructure.Helper;
 using Serilog;
 using System.Data;
 using System.Text;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 using Microsoft.Extensions.Options;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using LordeFen.Core.Application.SearchBE;
@@ -22,7 +22,6 @@ using Microsoft.Extensions.Configuration;
 using Microsoft.Data.SqlClient;
 using static System.Net.Mime.MediaTypeNames;
 
-using static LordeFen.Core.Business.Support.NotificationBE.NotificationEntities;
 using System.ComponentModel.DataAnnotations;
 using System.Linq;
 

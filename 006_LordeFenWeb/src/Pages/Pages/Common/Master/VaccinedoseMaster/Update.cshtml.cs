@@ -15,7 +15,7 @@ using LordeFen.Infrastructure.Framework.UtilityDA;
 using LordeFen.Core;
 using Microsoft.AspNetCore.Http;
 using System.ComponentModel.DataAnnotations;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
 

@@ -18,8 +18,6 @@ using OfficeOpenXml;
 using System.IO.Compression;
 using System.Linq;
 using System.Text;
-using CsvHelper;
-using Excel = Microsoft.Office.Interop.Excel;
 using static LordeFen.Core.Common.Common;
 using System.Threading.Tasks;
 using LordeFen.Infrastructure.Component.AlertDA;

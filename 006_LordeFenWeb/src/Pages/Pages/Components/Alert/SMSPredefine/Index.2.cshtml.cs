@@ -14,7 +14,6 @@ using LordeFen.Core.Components.AlertBE;
 using LordeFen.Infrastructure.Component.AlertDA;
 using LordeFen.SessionHelper;
 using Serilog;
-using static LordeFen.Infrastructure.Common.GlobalConstants;
 
 namespace LordeFen.Web.Pages.Pages.Components.Alert.SMSPredefine
 {

@@ -9,7 +9,6 @@ using Microsoft.Azure.Storage.Blob;
 using Microsoft.Data.SqlClient;
 using System.Data;
 using LordeFen.SessionHelper;
-using static LordeFen.Core.Framework.BaseFrameworkBE.BaseFrameworkConstants;
 using System.Net.WebSockets;
 using Newtonsoft.Json.Linq;
 using Serilog;

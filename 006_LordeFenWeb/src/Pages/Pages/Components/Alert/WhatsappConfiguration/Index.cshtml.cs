@@ -14,7 +14,7 @@ using LordeFen.Infrastructure.Component;
 using LordeFen.Infrastructure.Component.AlertDA;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 
 namespace LordeFen.Web.Pages.Pages.Components.Alert.WhatsappConfiguration
 {

@@ -10,15 +10,12 @@ using Serilog;
 using LordeFen.SessionHelper;
 using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Caching.Distributed;
-using Microsoft.Extensions.Caching.StackExchangeRedis;
 using Quartz;
-using static LordeFen.Contracts.IEnumeration;
 using System.Collections.Concurrent;
 using LordeFen.Core.Common;
 using LordeFen.Core.Business.ClinicalInformationBE;
 using System.ComponentModel.Design;
 using Microsoft.Extensions.Configuration;
-using Document = LordeFen.Web.ReportDocument.Document;
 using LordeFen.Report.Datasets.ClinicalInformation.Examination;
 
 namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ArchivedCaseReportCriteria;

@@ -17,7 +17,6 @@ using LordeFen.Infrastructure.Business.MaterialManagement.ProcurementDA;
 using LordeFen.SessionHelper;
 using LordeFen.Web.Pages.Pages.Common;
 using Serilog;
-using static LordeFen.Infrastructure.Examination.TransactionEntry.CaseManagementDA.CaseManagementDataAccess;
 using Microsoft.Extensions.Configuration;
 
 namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ArchivedCaseReportCriteria

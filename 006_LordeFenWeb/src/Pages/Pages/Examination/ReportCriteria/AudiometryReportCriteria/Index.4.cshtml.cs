@@ -6,7 +6,6 @@ using Microsoft.Data.SqlClient;
 using LordeFen.Core.Common;
 using LordeFen.SessionHelper;
 using Serilog;
-using SqlHelper;
 namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.AudiometryReportCriteria
 {
     public partial class IndexModel : MasterPageModel

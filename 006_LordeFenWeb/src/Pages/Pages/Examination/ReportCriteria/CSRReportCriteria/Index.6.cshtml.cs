@@ -11,8 +11,6 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.CSRReportCriteria
     using System.Collections.Generic;
     using System.Data;
     using System.Threading.Tasks;
-    using mr = LordeFen.Core.Common.mrSQL;
-    using static LordeFen.Core.Common.ConstVar;
 
     #endregion Using Directives
 

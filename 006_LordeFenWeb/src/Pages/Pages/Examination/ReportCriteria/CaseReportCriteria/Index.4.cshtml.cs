@@ -10,8 +10,6 @@ using System.Globalization;
 using System.Linq;
 using System.Threading.Tasks;
 using LordeFen.Core.Framework.BaseFrameworkBE;
-using static LordeFen.Core.CareManagement.Masters.BaseCareManagementMastersBAL.View.ClinicCredentialManagementViewModel;
-using static LordeFen.Core.Framework.BaseFrameworkBE.DropdownListManager;
 using Microsoft.AspNetCore.Http;
 
 namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.CaseReportCriteria

@@ -5,7 +5,6 @@ using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Web.Pages.Pages.Common;
 using Microsoft.Data.SqlClient;
-using static LordeFen.Portal.ToastDisplayHelper;
 using System.Data;
 using System.Text;
 using System.Runtime.InteropServices;

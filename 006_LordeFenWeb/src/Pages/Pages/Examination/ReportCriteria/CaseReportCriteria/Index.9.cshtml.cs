@@ -6,7 +6,6 @@ using Microsoft.Data.SqlClient;
 using Serilog;
 using LordeFen.Web.Pages.Pages.Examination.ReportCriteria.CaseReportCriteria;
 using ME = LordeFen.Web.Pages.Pages.Examination.ReportCriteria.CaseReportCriteria;
-using MLTL = MultiLingualHelper.TranslationLayer;
 using System.Text.Json;
 using LordeFen.Web.Pages.Pages.Examination.ReportCriteria;
 

@@ -17,7 +17,6 @@ using LordeFen.Web.Pages.Pages.Common;
 using LordeFen.Web.Pages.Pages.Common.Master.ExportToExcel;
 using System.ComponentModel.DataAnnotations;
 using System.Data;
-using static LordeFen.Core.Business.FileUpload;
 using ExaminationBE = LordeFen.Core.Business.ClinicalInformationBE.Examination;
 
 namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.CaseSummaryReportCriteria

@@ -18,7 +18,6 @@ using Newtonsoft.Json;
 using Microsoft.Azure.Storage.Blob;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using Microsoft.Data.SqlClient;
-using Azure.Core;
 using Quartz;
 using Microsoft.AspNetCore.Authorization;
 using Newtonsoft.Json.Linq;

@@ -13,7 +13,6 @@ using Serilog;
 using LordeFen.Core.Common;
 using LordeFen.SessionHelper;
 using LordeFen.Web.Pages.Pages.Examination.ReportCriteria.CommonReportCriteria;
-using static LordeFen.Infrastructure.Constants.GlobalConstant;
 
 
 namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.CommonReportCriteria

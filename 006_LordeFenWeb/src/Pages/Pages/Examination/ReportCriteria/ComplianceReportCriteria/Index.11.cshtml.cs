@@ -3,7 +3,6 @@ using Microsoft.AspNetCore.Mvc.Rendering;
 using Microsoft.Data.SqlClient;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Hosting;
-using IN = LordeFen.Core.Entities.Inventory;
 using Serilog;
 using System;
 using System.Data;

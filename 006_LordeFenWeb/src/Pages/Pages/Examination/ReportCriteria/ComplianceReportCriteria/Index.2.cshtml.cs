@@ -11,7 +11,6 @@ using Microsoft.Extensions.Options;
 using System.Data;
 using System.Text;
 using Serilog;
-using static LordeFen.Web.Pages.Pages.Common.Constants;
 
 namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ComplianceReportCriteria
 {

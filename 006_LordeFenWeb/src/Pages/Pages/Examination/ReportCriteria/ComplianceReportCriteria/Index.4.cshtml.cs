@@ -12,7 +12,6 @@ using Microsoft.Data.SqlClient;
 using Newtonsoft.Json.Linq;
 using LordeFen.Core.Common;
 using Serilog;
-using static LordeFen.Core.Common.MasterEnum;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
 using LordeFen.SessionHelper;

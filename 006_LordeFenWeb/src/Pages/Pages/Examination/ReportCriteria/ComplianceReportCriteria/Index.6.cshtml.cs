@@ -1,6 +1,4 @@
 using Dapper;
-using Dapper.Contrib.Extensions;
-using Joonasw.AspNetCore.SecurityHeaders;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using Microsoft.AspNetCore.Routing;
@@ -19,15 +17,12 @@ using Microsoft.AspNetCore.Authorization;
 using Newtonsoft.Json.Converters;
 using LordeFen.Core.Common;
 using static System.Net.WebRequestMethods;
-using NSwag;
 using System.Diagnostics.Metrics;
 using Org.BouncyCastle.Crypto.Macs;
 using Quartz.Impl;
 using Microsoft.Extensions.Configuration;
 using static System.Reflection.Metadata.BlobBuilder;
-using Microsoft.EntityFrameworkCore;
 using LordeFen.SessionHelper;
-using static LordeFen.Context.LordeFenContext;
 using Serilog;
 
 namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ComplianceReportCriteria

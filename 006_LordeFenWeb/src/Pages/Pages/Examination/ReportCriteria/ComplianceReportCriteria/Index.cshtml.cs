@@ -22,8 +22,6 @@ using System.Data;
 using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
-using static LordeFen.Core.Framework.BaseFrameworkBE.BaseModel;
-using static LordeFen.Core.Framework.BaseFrameworkBE.Examination.Business.ExaminationMstTypeBE;
 using System.ComponentModel.DataAnnotations;
 using LordeFen.Infrastructure.Helper;
 

@@ -10,7 +10,6 @@ using LordeFen.Web.Controllers;
 using System.Data;
 using Serilog;
 using static System.Net.Mime.MediaTypeNames;
-using ocssessionhelper;
 
 namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.DiagnosisReportCriteria
 {

@@ -5,10 +5,8 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Serilog;
 using System.Data;
-using SessionHelper;
 using LordeFen.Core;
 using LordeFen.Core.Common;
-using CUGE = LordeFen.Infrastructure.Portal.Common.CommonUtil;
 
 namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ExaminationStatusReportCriteria
 {

@@ -6,11 +6,9 @@ using Microsoft.AspNetCore.Mvc.Razor;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using Microsoft.Extensions.FileSystemGlobbing.Internal;
 using Microsoft.IdentityModel.Tokens;
-using Microsoft.Reporting.NETCore;
 using Newtonsoft.Json.Linq;
 using LordeFen.Core.Common;
 using Serilog;
-using static LordeFen.Core.Common.generalUtility;
 
 namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ExaminationStatusReportCriteria
 {

@@ -3,7 +3,6 @@ using System.Threading.Tasks;
 using Microsoft.AspNetCore.Mvc;
 using LordeFen.Core.Common;
 using System.Data;
-using static LordeFen.Core.Utility.ObjManipulation;
 using Newtonsoft.Json.Linq;
 using Microsoft.VisualBasic;
 using LordeFen.SessionHelper;

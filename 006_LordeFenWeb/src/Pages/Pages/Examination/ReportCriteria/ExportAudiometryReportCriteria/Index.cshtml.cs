@@ -15,7 +15,6 @@ using Total = LordeFen.Core.Business.ClinicalInformationBE.Examination;
 using Microsoft.VisualBasic.FileIO;
 using LordeFen.Web.Pages.Pages.Common.Master.ExportToExcel;
 using LordeFen.Infrastructure.Helper;
-using ActivityLogHelper = LordeFen.Infrastructure.Helper.ActivityLogHelper;
 using System.Data.SqlTypes;
 using DocumentFormat.OpenXml.Wordprocessing;
 

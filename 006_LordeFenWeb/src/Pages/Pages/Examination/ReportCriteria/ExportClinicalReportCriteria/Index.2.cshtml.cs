@@ -5,7 +5,6 @@ using Microsoft.Extensions.Localization;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using LordeFen.Core.Common;
-using static LordeFen.Web.Pages.Pages.Examination.ExportClinicalDataToExternalFormat.IndexModel;
 using System.Data;
 
 namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ExportClinicalReportCriteria

@@ -6,7 +6,6 @@ using Microsoft.AspNetCore.Mvc.RazorPages;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using Newtonsoft.Json.Linq;
 using LordeFen.Core.Common;
-using Language = LordeFen.Core.Common.Language;
 using Microsoft.Data.SqlClient;
 using Serilog;
 

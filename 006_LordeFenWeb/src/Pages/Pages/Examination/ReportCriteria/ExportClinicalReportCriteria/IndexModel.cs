@@ -6,8 +6,6 @@ using Microsoft.AspNetCore.Mvc.RazorPages;
 using LordeFen.Core.Common;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using Autofac;
-using Microsoft.EntityFrameworkCore;
-using ElmahCore;
 using LordeFen.Portal;
 using Microsoft.Data.SqlClient;
 using Newtonsoft.Json.Linq;

@@ -8,7 +8,6 @@ using LordeFen.Core.Common;
 using Serilog;
 using System.Data;
 using System.Data.Common;
-using static LordeFen.Core.Entities.Constant;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 

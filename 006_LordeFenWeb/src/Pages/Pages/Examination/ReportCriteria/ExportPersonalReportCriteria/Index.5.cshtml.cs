@@ -8,7 +8,6 @@ using LordeFen.SessionHelper;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using static LordeFen.Web.Pages.MasterPage.MasterPageModel;
 
 #endregion
 

@@ -6,8 +6,6 @@ using System.Data;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using LordeFen.Core.Common;
-using static Quartz.Logging.OperationName;
-using static LordeFen.Core.Common._CONSTANT;
 using System;
 using System.Text.Json.Nodes;
 using System.Text.Json;

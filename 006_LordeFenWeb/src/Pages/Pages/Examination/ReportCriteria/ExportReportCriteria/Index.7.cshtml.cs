@@ -5,7 +5,6 @@ using Microsoft.Data.SqlClient;
 using Newtonsoft.Json.Linq;
 using Serilog;
 using System.Data;
-using static Quartz.Logging.OperationName;
 
 namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ExportReportCriteria
 {

@@ -1,3 +1,4 @@
+using LordeFen.Core;
 using LordeFen.Core.Business.ClinicalInformationBE;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;

@@ -5,12 +5,6 @@ using Newtonsoft.Json.Linq;
 using LordeFen.Core.Application.MasterBE;
 using LordeFen.SessionHelper;
 using Serilog;
-using static LordeFen.Core.Application.ClinicBE.MasterBLL.ClinicMasterBLLDto;
-using static LordeFen.Core.Application.ClinicBE.MasterBLL.ProcedureMasterBLLDto;
-using static LordeFen.Core.Application.ClinicBE.ReportCriteriaBLL.ReportCriteriaBLLDto;
-using static LordeFen.Core.Application.OrganizationBLL.OrganizationBLLDto;
-using static LordeFen.Core.Domain.Common.DDLEnum;
-using static LordeFen.Core.Domain.Common.StatusEnum;
 using static System.Net.Mime.MediaTypeNames;
 
 namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ExportVitalReportCriteria

@@ -6,7 +6,6 @@ using Microsoft.Extensions.Configuration;
 using LordeFen.SessionHelper;
 using Serilog;
 using Microsoft.Data.SqlClient;
-using static LordeFen.Portal.Model.LordeFenX.ReportCriteriaDto;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System.Data; 

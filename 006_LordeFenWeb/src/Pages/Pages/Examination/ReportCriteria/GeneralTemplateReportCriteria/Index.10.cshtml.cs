@@ -20,9 +20,7 @@ using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Security;
 using System.Threading.Tasks;
-using static LordeFen.Web.CommonUtility.clsCommonUtility;
 using ListDictionary = System.Collections.Generic.IDictionary<string, object>;
-using BtResultJson = LordeFen.Portal.Common.btResultJson;
 using Microsoft.AspNetCore.Localization;
 using Microsoft.CSharp.RuntimeBinder;
 

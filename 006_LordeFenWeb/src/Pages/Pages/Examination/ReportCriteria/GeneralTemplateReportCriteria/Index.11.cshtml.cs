@@ -6,7 +6,6 @@ using Microsoft.AspNetCore.Mvc.Rendering;
 using Newtonsoft.Json.Linq;
 using LordeFen.Core.Common;
 using LordeFen.SessionHelper;
-using static LordeFen.Core.Common.clHelper;
 #endregion Import library
 
 namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.GeneralTemplateReportCriteria

@@ -10,9 +10,6 @@ using System;
 using System.Data;
 using Microsoft.Data.SqlClient;
 using System.Threading.Tasks;
-using static LordeFen.Core.Common.clCommonConstant;
-using static LordeFen.Core.Common.clMethods;
-using static LordeFen.Core.Common.ExceptionMessage;
 
 #endregion "Imports"
 

@@ -8,7 +8,6 @@ using LordeFen.Infrastructure.Web.PageController;
 using LordeFen.SessionHelper;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using static clResource;
 using Microsoft.Data.SqlClient;
 using System.Data;
 using System;

@@ -7,7 +7,6 @@ using DocumentFormat.OpenXml.Spreadsheet;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using Serilog;
 using System.Data;
-using static LordeFen.Core.GeneralEnum;
 
 namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.GeneralTemplateReportCriteria
 {

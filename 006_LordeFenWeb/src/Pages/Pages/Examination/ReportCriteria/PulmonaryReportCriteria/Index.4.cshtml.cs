@@ -3,10 +3,8 @@ using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using Microsoft.AspNetCore.Mvc.RazorPages;
 using LordeFen.Core.Common;
-using static LordeFen.Infrastructure.Services.KendoGridBuilder.Enums.DataSourceRequestEnums;
 using Microsoft.Data.SqlClient;
 using System.Linq.Expressions;
-using mr = LordeFen.Core.Common.StoredProc.OC.Doctor;
 using LordeFen.SessionHelper;
 using System.Runtime.ConstrainedExecution;
 

@@ -1,5 +1,4 @@
 using System.Data;
-using BusinessEntity;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using Newtonsoft.Json.Linq;

@@ -10,7 +10,6 @@ using LordeFen.Portal;
 using LordeFen.SessionHelper;
 using LordeFen.Web.Pages.Pages.Common;
 using Serilog;
-using static LordeFen.Core.Common.BusinessCommon.OCFormsServiceNew;
 
 
 namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.TestDetailsReport

@@ -8,7 +8,6 @@ using Newtonsoft.Json.Linq;
 using LordeFen.Core.Common;
 using LordeFen.Infrastructure.Helper;
 using Serilog;
-using static LordeFen.Web.Resources.AppResource;
 using Binder = Microsoft.CSharp.RuntimeBinder.Binder;
 
 #endregion

@@ -21,8 +21,6 @@ using System.Data;
 using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
-using static LordeFen.Core.Common.InputParameters;
-using static LordeFen.Core.Framework.BaseFrameworkBE.GlobalCodes;
 
 namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.TestDetailsReport
 {

@@ -1,6 +1,4 @@
 using Microsoft.AspNetCore.Mvc;
-using Microsoft.Infrastructure.AppBaseService;
-using Microsoft.Infrastructure.CrdFunctions;
 using Serilog;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using LordeFen.Core.Common;

@@ -1,5 +1,4 @@
 using Microsoft.AspNetCore.Mvc;
-using Helpers.Common;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using Microsoft.AspNetCore.Mvc.RazorPages;
 using Microsoft.Data.SqlClient;
@@ -7,8 +6,6 @@ using LordeFen.Core.Common;
 using LordeFen.Portal;
 using Serilog;
 using System.Data;
-using static LordeFen.Core.Common.clAppConstants;
-using Helpers.Data;
 using Microsoft.AspNetCore.Authorization;
 using LordeFen.SessionHelper;
 using ClosedXML.Excel;

@@ -7,7 +7,6 @@ using LordeFen.Core.Common;
 using LordeFen.Portal;
 using Serilog;
 using System.Data;
-using static LordeFen.Core.Common.General;
 
 namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.TestReportCriteriaNew;
 

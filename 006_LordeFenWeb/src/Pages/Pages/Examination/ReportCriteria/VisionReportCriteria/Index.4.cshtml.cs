@@ -2,9 +2,6 @@ using System;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Rendering;
-using Syncfusion.EJ2.Spreadsheet;
-using Syncfusion.XlsIO;
-using Syncfusion.EJ2.Spreadsheet.Class;
 using Microsoft.Data.SqlClient;
 using System.Data;
 using LordeFen.Core.Application.MasterBE;
@@ -13,13 +10,7 @@ using LordeFen.Infrastructure.Web.PageController;
 using LordeFen.SessionHelper;
 using Microsoft.Extensions.Localization;
 using LordeFen.Core.Application;
-using static LordeFen.Web.Pages.Pages.Examination.ReportCriteria.GeneralReportCriteria.IndexModel;
-using Syncfusion.EJ2.FileManager.Base;
-using Syncfusion.EJ2.Grids;
-using Syncfusion.EJ2.Spreadsheet.Spreadsheet;
-using Microsoft.Azure.Management.Storage.Fluent.Models;
 using Microsoft.Azure.Storage;
-using static LordeFen.Web.Pages.Pages.Examination.ReportCriteria.TemplateReportCriteria.IndexModel;
 
 namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.VisionReportCriteria
 {

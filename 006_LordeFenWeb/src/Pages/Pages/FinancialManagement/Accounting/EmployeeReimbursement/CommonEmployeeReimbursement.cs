@@ -11,7 +11,6 @@ using LordeFen.Infrastructure.Business.FinancialManagement.AccountingDA;
 using LordeFen.Infrastructure.Business.Hrm.EmployeeDA;
 using LordeFen.Infrastructure.Helper;
 using Serilog;
-using static LordeFen.Core.Framework.DatabaseBE.DBEnums;
 using Microsoft.AspNetCore.Mvc;
 
 namespace LordeFen.Web.Pages.Pages.FinancialManagement.Accounting.EmployeeReimbursement

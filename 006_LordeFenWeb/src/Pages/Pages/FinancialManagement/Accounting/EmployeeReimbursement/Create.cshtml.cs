@@ -11,8 +11,6 @@ using LordeFen.Infrastructure.Business.FinancialManagement.AccountingDA;
 using LordeFen.Infrastructure.Business.Hrm.EmployeeDA;
 using LordeFen.Infrastructure.Helper;
 using Serilog;
-using static LordeFen.Core.Framework.BaseFrameworkBE.FinancialManagementBE.Accounting;
-using static LordeFen.Core.Framework.DatabaseBE.DBEnums;
 using LordeFen.Core.Business.FinancialManagementBE;
 
 namespace LordeFen.Web.Pages.Pages.FinancialManagement.Accounting.EmployeeReimbursement

@@ -9,7 +9,6 @@ using System.ComponentModel.DataAnnotations;
 using LordeFen.Infrastructure.Business.FinancialManagement.AccountingDA;
 using LordeFen.Infrastructure.Helper;
 using Serilog;
-using static LordeFen.Core.Framework.BaseFrameworkBE.FinancialManagementBE.Accounting;
 
 namespace LordeFen.Web.Pages.Pages.FinancialManagement.Accounting.EmployeeReimbursement
 {

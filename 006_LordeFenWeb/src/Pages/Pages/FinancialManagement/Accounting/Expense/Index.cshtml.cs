@@ -14,7 +14,7 @@ using LordeFen.Infrastructure.Helper;
 using Microsoft.AspNetCore.Http;
 using LordeFen.SessionHelper;
 using Microsoft.Extensions.Configuration;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 
 namespace LordeFen.Web.Pages.Pages.FinancialManagement.Accounting.Expense
 {

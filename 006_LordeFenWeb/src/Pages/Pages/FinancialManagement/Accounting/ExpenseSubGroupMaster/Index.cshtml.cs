@@ -8,7 +8,7 @@ using LordeFen.Infrastructure.Application.MasterBL;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
 using Serilog;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 
 namespace LordeFen.Web.Pages.Pages.FinancialManagement.Accounting.ExpenseSubGroupMaster
 {

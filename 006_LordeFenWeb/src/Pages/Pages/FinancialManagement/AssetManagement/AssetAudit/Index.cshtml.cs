@@ -10,7 +10,6 @@ using Microsoft.AspNetCore.Http;
 using System.Threading.Tasks;
 using Serilog;
 using PROJ=LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetAudit;
-using static LordeFen.Core.Constants.BaseData;
 using Microsoft.Extensions.Options;
 
 namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetAudit

@@ -12,7 +12,6 @@ using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
 using LordeFen.Web.Pages.Pages.Common;
 using System.Data;
-using PageList = LordeFen.Web.Pages.Pages.Common.PageList;
 
 namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetIssueReturn
 {

@@ -22,8 +22,6 @@ using LordeFen.Web.Pages.Pages.Common;
 using System.ComponentModel.DataAnnotations;
 using System.Data;
 
-using PageList = LordeFen.Web.Pages.Pages.Common.PageList;
-using static LordeFen.Core.Framework.BaseFrameworkBE.Enumerations;
 #endregion
 
 namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetMaintenanceSchedule

@@ -17,8 +17,6 @@ using LordeFen.SessionHelper;
 using Serilog;
 using System.ComponentModel.DataAnnotations;
 using System.Data;
-using cl = LordeFen.Infrastructure.clsConfiguration;
-using mr = Menu.Reference;
 
 
 namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetMaster;

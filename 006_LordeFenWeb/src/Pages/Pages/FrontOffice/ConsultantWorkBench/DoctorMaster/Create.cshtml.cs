@@ -15,7 +15,7 @@ using Serilog;
 using System.ComponentModel.DataAnnotations;
 using System.Data;
 using LordeFen.Infrastructure.Business.FrontOffice.ConsultantWorkBenchDA;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 
 namespace LordeFen.Web.Pages.Pages.FrontOffice.ConsultantWorkBench.DoctorMaster
 {

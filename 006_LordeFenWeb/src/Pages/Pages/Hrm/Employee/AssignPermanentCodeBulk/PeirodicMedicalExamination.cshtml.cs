@@ -18,7 +18,6 @@ using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
 using static LordeFen.Core.Common.Common;
-using static LordeFen.Core.Constants;
 using System.Data;
 using System.Net.WebSockets;
 using System.Security.Cryptography;

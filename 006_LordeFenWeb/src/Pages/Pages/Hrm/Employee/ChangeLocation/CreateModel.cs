@@ -5,7 +5,7 @@ using Microsoft.AspNetCore.Mvc.Rendering;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Options;
 using LordeFen.Core.Business.Hrm.EmployeeBE;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Application.SearchDA;
 using LordeFen.Core.Application.SearchBE;
 using LordeFen.Core;
@@ -16,7 +16,6 @@ using System.ComponentModel.DataAnnotations;
 using LordeFen.Infrastructure.Business.Hrm.EmployeeDA;
 using Microsoft.Data.SqlClient;
 using LordeFen.Infrastructure.Helper;
-using static LordeFen.Core.Helper.LookupIdHelper;
 
 namespace LordeFen.Web.Pages.Pages.Hrm.Employee.ChangeLocation
 {

@@ -8,7 +8,6 @@ using LordeFen.SessionHelper;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.Extensions.Options;
 using System.Security.Authentication;
-using static LordeFen.Portal.StringsQueryHRM;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using LazyCache;
 

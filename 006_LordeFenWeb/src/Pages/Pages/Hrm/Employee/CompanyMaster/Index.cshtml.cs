@@ -1,4 +1,3 @@
-using Framework;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using LordeFen.Core.Business.Hrm.EmployeeBE;
@@ -7,7 +6,6 @@ using LordeFen.Infrastructure.Business.Hrm.EmployeeDA;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
 using Microsoft.Extensions.Options;
-using static LordeFen.Portal.StringsQueryHRM;
 
 namespace LordeFen.Web.Pages.Pages.Hrm.Employee.CompanyMaster
 {

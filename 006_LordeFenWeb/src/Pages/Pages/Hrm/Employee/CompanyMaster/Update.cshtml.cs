@@ -9,7 +9,6 @@ using LordeFen.Portal;
 using LordeFen.SessionHelper;
 using Microsoft.Extensions.Options;
 using System.ComponentModel.DataAnnotations;
-using static LordeFen.Portal.StringsQueryHRM;
 
 namespace LordeFen.Web.Pages.Pages.Hrm.Employee.CompanyMaster
 {

@@ -1,3 +1,4 @@
+using LordeFen.Core;
 using LordeFen.Infrastructure.Business.Hrm.EmployeeDA;
 using LordeFen.Infrastructure.Helper;
 using System;

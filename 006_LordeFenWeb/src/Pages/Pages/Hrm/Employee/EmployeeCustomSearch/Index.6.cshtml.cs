@@ -1,11 +1,7 @@
-using AppDependency;
 using Asp.Versioning;
 using Azure.Storage.Blobs;
 using Azure.Storage.Blobs.Models;
 using Azure.Storage.Sas;
-using Google.FCM.Client.Models;
-using ICSharpCode.SharpZipLib.Tar;
-using iTextSharp.newpdf.text;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Http;
@@ -13,10 +9,8 @@ using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using Microsoft.AspNetCore.Mvc.RazorPages;
 using Microsoft.Data.SqlClient;
-using Microsoft.EntityFrameworkCore;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using NPOI.XWPF.UserModel;
 using LordeFen.Core;
 using LordeFen.Core.Business.CommunicationBE;
 using LordeFen.Core.Common;
@@ -31,12 +25,10 @@ using LordeFen.Web.Pages.Pages.Components.Alert.SMSFromExcel;
 using Org.BouncyCastle.Asn1.Pkcs;
 using RestSharp;
 using Serilog;
-using SharpCompress.Common;
 using System.ComponentModel.DataAnnotations.Schema;
 using System.Data;
 using System.Data.Common;
 using System.Net.Http.Headers;
-using AttachmentModel = LordeFen.Infrastructure.Component.Wwa.Notificationsender.DataModels.AttachmentModel;
 
 namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeCustomSearch
 {

@@ -6,7 +6,6 @@ using LordeFen.Web.Pages.Pages.Common;
 using LordeFen.Core.Common;
 using LordeFen.Infrastructure.Business.Hrm.EmployeeDA;
 using System.Data.SqlClient;
-using static LordeFen.Core.Common.CommandType;
 using static LordeFen.Core.Framework.BaseFrameworkBE.HRScreenId;
 using static LordeFen.SessionHelper.SecuritySession;
 using LordeFen.Infrastructure.Helper;

@@ -11,6 +11,8 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeDataUpdate
   [RequestFormLimits(ValueCountLimit = 10000)]
   public partial class IndexModel : MasterPageModel
   {
+    #region Properties
+
     public List<EmployeeData> LstEmployeeDetails { get { return _lstEmployeeDetails; } set { _lstEmployeeDetails = value; } }
 
 

@@ -8,7 +8,7 @@ using LordeFen.Core;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
 using Serilog;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Core.Business.Hrm.EmployeeBE;
 using LordeFen.Core.Common;
 using LordeFen.Infrastructure.Business.Hrm.EmployeeDA;

@@ -6,7 +6,6 @@ using LordeFen.Core;
 using LordeFen.Core.Common;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.Core.Framework.BaseFrameworkBE;
-using static LordeFen.Core.Framework.BaseFrameworkBE.BaseFrameworkBE;
 using System.ComponentModel.DataAnnotations;
 using Serilog;
 using Microsoft.Extensions.Configuration;

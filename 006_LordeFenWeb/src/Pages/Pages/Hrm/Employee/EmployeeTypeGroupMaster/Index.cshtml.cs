@@ -6,7 +6,6 @@ using LordeFen.Core;
 using LordeFen.Core.Common;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.Core.Framework.BaseFrameworkBE;
-using static LordeFen.Core.Framework.BaseFrameworkBE.BaseFrameworkBE;
 using Serilog;
 using Microsoft.AspNetCore.Http;
 using Microsoft.Extensions.Configuration;

@@ -10,7 +10,6 @@ using LordeFen.Infrastructure.Framework.UtilityDA;
 using LordeFen.Infrastructure.Helper;
 using Serilog;
 using System.ComponentModel.DataAnnotations;
-using static LordeFen.Core.Framework.BaseFrameworkBE.BaseFrameworkBE;
 using Microsoft.AspNetCore.Http;
 using Microsoft.Extensions.Configuration;
 using LordeFen.SessionHelper;

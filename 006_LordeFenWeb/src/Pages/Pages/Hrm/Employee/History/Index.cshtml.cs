@@ -8,7 +8,6 @@ using Microsoft.Extensions.Options;
 using LordeFen.Core;
 using LordeFen.Infrastructure.Business.Hrm.EmployeeDA;
 using LordeFen.SessionHelper;
-using static LordeFen.Core.Framework.BaseFrameworkBE.BaseFrameworkDO;
 using LordeFen.Infrastructure.Helper;
 using Microsoft.Extensions.Configuration;
 using LordeFen.Infrastructure.Framework;

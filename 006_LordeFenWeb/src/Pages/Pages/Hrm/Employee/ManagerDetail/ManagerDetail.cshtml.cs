@@ -12,7 +12,6 @@ using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
 using Serilog;
 using System.Data;
-using static LordeFen.Core.Number.Constants;
 
 namespace LordeFen.Web.Pages.Pages.Hrm.Employee.ManagerDetail
 {

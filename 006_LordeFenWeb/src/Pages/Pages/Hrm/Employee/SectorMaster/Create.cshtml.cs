@@ -10,7 +10,6 @@ using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
 using Serilog;
 using System.ComponentModel.DataAnnotations;
-using MasterPageModel = LordeFen.Portal.MasterPageModel;
 
 namespace LordeFen.Web.Pages.Pages.Hrm.Employee.SectorMaster
 {

@@ -9,7 +9,6 @@ using LordeFen.Infrastructure.Business.Hrm.EmployeeDA;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
 using Serilog;
-using MasterPageModel = LordeFen.Portal.MasterPageModel;
 
 namespace LordeFen.Web.Pages.Pages.Hrm.Employee.SectorMaster
 {

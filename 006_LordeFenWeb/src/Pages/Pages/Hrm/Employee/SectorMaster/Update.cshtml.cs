@@ -13,7 +13,6 @@ using LordeFen.SessionHelper;
 using Serilog;
 using System.ComponentModel.DataAnnotations;
 using System.Data;
-using MasterPageModel = LordeFen.Portal.MasterPageModel;
 
 namespace LordeFen.Web.Pages.Pages.Hrm.Employee.SectorMaster
 {

@@ -8,7 +8,7 @@ using static LordeFen.Core.Common.Common;
 using Microsoft.Extensions.Options;
 using Microsoft.Extensions.Configuration;
 using LordeFen.Core;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Helper;
 
 namespace LordeFen.Web.Pages.Pages.Hrm.Employee.WorkLocMaster

@@ -8,7 +8,7 @@ using System.ComponentModel.DataAnnotations;
 using Microsoft.Extensions.Options;
 using Microsoft.Extensions.Configuration;
 using LordeFen.Core;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Helper;
 
 namespace LordeFen.Web.Pages.Pages.Hrm.Employee.WorkLocMaster

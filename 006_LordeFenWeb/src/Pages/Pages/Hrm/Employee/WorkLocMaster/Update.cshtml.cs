@@ -13,7 +13,7 @@ using Microsoft.Extensions.Options;
 using Serilog;
 using System.ComponentModel.DataAnnotations;
 using static LordeFen.Core.Common.Common;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 
 namespace LordeFen.Web.Pages.Pages.Hrm.Employee.WorkLocMaster
 {

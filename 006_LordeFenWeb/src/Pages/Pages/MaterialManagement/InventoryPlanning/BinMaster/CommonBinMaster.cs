@@ -9,11 +9,9 @@ using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
 using LordeFen.Web.Pages.Pages.Common;
 using System.Data;
-using WalletDal;
 using Autofac.Core;
 using System;
 using LordeFen.Core.Framework.DatabaseBE;
-using Joonasw.AspNetCore.SecurityHeaders;
 using Microsoft.Extensions.Configuration;
 using BinMasterEntities = LordeFen.Core.Business.MaterialManagementBE;
 

@@ -7,7 +7,6 @@ using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.SessionHelper;
 using System.ComponentModel.DataAnnotations;
-using WalletDal;
 using LordeFen.Infrastructure.Helper;
 using Microsoft.Extensions.Configuration;
 using BinMasterEntities = LordeFen.Core.Business.MaterialManagementBE;

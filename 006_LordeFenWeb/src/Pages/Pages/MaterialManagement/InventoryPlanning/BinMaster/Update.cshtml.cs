@@ -10,7 +10,6 @@ using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
 using LordeFen.Web.Pages.Pages.Common;
 using System.ComponentModel.DataAnnotations;
-using WalletDal;
 using Microsoft.Extensions.Configuration;
 using BinMasterEntities = LordeFen.Core.Business.MaterialManagementBE;
 

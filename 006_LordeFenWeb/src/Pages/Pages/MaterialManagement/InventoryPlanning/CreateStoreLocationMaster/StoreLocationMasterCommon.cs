@@ -1,3 +1,4 @@
+using LordeFen.Core;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Rendering;
@@ -9,7 +10,6 @@ using LordeFen.Core.Common;
 using LordeFen.Infrastructure.Business.MaterialManagement.InventoryPlanningDA;
 using LordeFen.Infrastructure.Framework.UtilityDA;
 using System.Data;
-using static LordeFen.Core.Currencies;
 
 namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.CreateStoreLocationMaster
 {

@@ -1,3 +1,4 @@
+using LordeFen.Core;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
@@ -15,7 +16,6 @@ using LordeFen.Infrastructure.Framework.UtilityDA;
 using System.Data;
 using System.Data.Common;
 using System.Linq.Expressions;
-using static LordeFen.Core.Currencies;
 
 namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.CreateStoreLocationMaster
 {

@@ -2,7 +2,6 @@ using System.Data;
 using Microsoft.AspNetCore.Mvc;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
-using static LordeFen.Core.Common.DynaHelper.DynaConfig;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using LordeFen.Core.Business.MaterialManagementBE;
 using LordeFen.Core;

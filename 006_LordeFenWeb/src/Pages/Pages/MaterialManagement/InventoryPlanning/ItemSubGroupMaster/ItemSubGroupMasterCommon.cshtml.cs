@@ -8,7 +8,7 @@ using Microsoft.Data.SqlClient;
 using Microsoft.Extensions.Options;
 using Serilog;
 using System.Data;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 using Microsoft.AspNetCore.Mvc.Rendering;
 
 namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.ItemSubGroupMaster

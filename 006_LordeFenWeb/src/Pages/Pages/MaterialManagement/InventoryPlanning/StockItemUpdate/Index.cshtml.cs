@@ -1,3 +1,4 @@
+using LordeFen.Core;
 using LazyCache;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.ModelBinding.Validation;

@@ -15,9 +15,8 @@ using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
 using Microsoft.Extensions.Options;
 using Newtonsoft.Json.Linq;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 using System.Collections.Generic;
-using mr;
 using Microsoft.Extensions.Hosting;
 
 namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.SubLocationMasterBulkUpdate

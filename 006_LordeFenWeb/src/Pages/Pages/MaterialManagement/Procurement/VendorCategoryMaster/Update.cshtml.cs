@@ -11,7 +11,6 @@ using LordeFen.Core.Framework.DatabaseBE;
 using static System.Net.WebRequestMethods;
 using System.Diagnostics.CodeAnalysis;
 using System.ComponentModel.Design;
-using static LordeFen.Core.Business.GlobalData.Permission;
 using Microsoft.Extensions.Localization;
  
 namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.VendorCategoryMaster

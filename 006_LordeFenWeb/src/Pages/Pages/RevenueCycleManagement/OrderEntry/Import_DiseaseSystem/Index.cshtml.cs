@@ -13,7 +13,7 @@ using Microsoft.Extensions.Options;
 using LordeFen.Core;
 using Quartz;
 using System.Data;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 using Newtonsoft.Json;
 using Microsoft.AspNetCore.Http.Extensions;
 using Microsoft.Extensions.Hosting;
@@ -22,7 +22,7 @@ using LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA;
 using Newtonsoft.Json.Linq;
 using Microsoft.Extensions.Configuration;
 
-using static LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 
 namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.Import_DiseaseSystem
 {

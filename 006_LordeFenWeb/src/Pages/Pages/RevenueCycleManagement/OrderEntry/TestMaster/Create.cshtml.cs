@@ -13,8 +13,7 @@ using Microsoft.AspNetCore.Mvc;
 using Microsoft.Extensions.Options;
 using Microsoft.Extensions.Configuration;
 using LordeFen.Core;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
-using static LordeFen.Core.Business.RevenueCycleManagementBE.CodingSchemeBE;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Helper;
 
 

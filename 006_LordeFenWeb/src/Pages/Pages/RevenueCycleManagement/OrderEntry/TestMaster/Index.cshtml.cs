@@ -6,12 +6,11 @@ using LordeFen.Core.Business.RevenueCycleManagementBE;
 using LordeFen.Infrastructure.Business.RevenueCycleManagement.OrderEntryDA;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 using Microsoft.Extensions.Options;
 using LordeFen.Core;
 using Microsoft.Extensions.Configuration;
 using System.Threading.Tasks;
-using static LordeFen.Core.Business.RevenueCycleManagementBE.CodingSchemeBE;
 
 namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.TestMaster
 {

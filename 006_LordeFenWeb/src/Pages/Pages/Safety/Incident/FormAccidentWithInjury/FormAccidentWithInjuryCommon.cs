@@ -2,7 +2,6 @@ using Microsoft.Extensions.Options;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using LordeFen.Core;
 using LordeFen.Core.Common;
-using static LordeFen.Core.Framework.BaseFrameworkBE.BaseFrameworkBE;
 using System.Data;
 using Microsoft.Data.SqlClient;
 using System.Data.SqlTypes;

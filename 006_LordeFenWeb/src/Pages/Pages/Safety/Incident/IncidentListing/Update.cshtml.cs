@@ -20,7 +20,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Threading.Tasks;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 using IncidentListingBE = LordeFen.Core.Business.Safety.IncidentBE.IncidentListing;
 
 namespace LordeFen.Web.Pages.Pages.Safety.Incident.IncidentListing

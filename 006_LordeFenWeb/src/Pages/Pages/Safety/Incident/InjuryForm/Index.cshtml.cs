@@ -8,7 +8,7 @@ using LordeFen.Core;
 using LordeFen.Infrastructure.Business.Safety.IncidentDA;
 using LordeFen.SessionHelper;
 using LordeFen.Web.Pages.Pages.Safety.Incident.InjuryListing;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Web.Resources.Resourcefiles;
 using Microsoft.AspNetCore.Mvc;
 using LordeFen.Core.Business.Safety.IncidentBE;

@@ -8,7 +8,6 @@ using IncidentDA = LordeFen.Infrastructure.Business.Safety.IncidentDA;
 using InjuryListing = LordeFen.Web.Pages.Pages.Safety.Incident.InjuryListing;
 using MasterBE = LordeFen.Core.Application.MasterBE;
 using SearchBE = LordeFen.Core.Application.SearchBE;
-using UtilityBE = LordeFen.Core.Application.UtilityBE;
 
 namespace LordeFen.Web.Pages.Pages.Safety.Incident.InjuryForm;
 

@@ -19,7 +19,7 @@ using LordeFen.SessionHelper;
 using LordeFen.Web.Controllers;
 using System.Data;
 using System.Text;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 
 namespace LordeFen.Web.Pages.Pages.Safety.Incident.Observation
 {

@@ -18,7 +18,6 @@ using System.Collections.Generic;
 using System.Data.SqlTypes;
 using System.IdentityModel.Tokens.Jwt;
 using System.Net.Mail;
-using static LordeFen.Core.Framework.BaseFrameworkBE.BaseFrameworkEnum;
 
 namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.IncidentLog
 {

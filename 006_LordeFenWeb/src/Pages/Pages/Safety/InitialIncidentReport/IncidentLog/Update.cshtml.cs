@@ -25,7 +25,6 @@ using System.Data;
 using System.Data.SqlTypes;
 using System.Linq;
 using System.Threading.Tasks;
-using static LordeFen.Core.Framework.BaseFrameworkBE.BaseFrameworkEnumClass;
 
 namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.IncidentLog
 {

@@ -15,7 +15,6 @@ using InitialProblemDA= LordeFen.Infrastructure.Business.Safety.InitialIncidentR
 using CO = LordeFen.Core.Common;
 using IB = LordeFen.Infrastructure.Helper;
 using IGLICID = LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.IncidentTeamFormation;
-using IListPRO = LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.List_Problem_Description;
 using LordeFen.Core.Business.Safety.InitialIncidentReportBE;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using Microsoft.Extensions.Configuration;

@@ -17,8 +17,6 @@ using System.Configuration;
 using Microsoft.AspNetCore.Http;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using static LordeFen.Core.Business.Safety.InitialIncidentReportBE.InitialIncidentLogEnums;
-using static LordeFen.Core.Framework.BaseFrameworkBE.DropDownEnums;
-using static LordeFen.Core.Framework.BaseFrameworkBE.UserAccount;
 using LordeFen.Web.Controllers;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.Infrastructure.Framework.UtilityDA;

@@ -17,7 +17,6 @@ using LordeFen.Web.Pages.Pages.Common;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Options;
 using Microsoft.AspNetCore.Hosting;
-using static LordeFen.Core.Framework.BaseFrameworkBE.BaseFrameworkBE;
 using Serilog;
 
 namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.PreventOccurrence

@@ -12,7 +12,6 @@ using LordeFen.Infrastructure.Business.Safety.InitialIncidentReportDA;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
 using Serilog;
-using static LordeFen.Core.Framework.BaseFrameworkBE.ResponseObject;
 using static LordeFen.Core.Business.Safety.InitialIncidentReportBE.RootCauseValidationBE;
 using static LordeFen.Core.Business.Safety.InitialIncidentReportBE.InitialIncidentLogEnums;
 using Microsoft.Extensions.Options;

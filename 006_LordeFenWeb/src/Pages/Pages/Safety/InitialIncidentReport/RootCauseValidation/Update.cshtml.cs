@@ -7,7 +7,6 @@ using LordeFen.Infrastructure.Business.Safety.InitialIncidentReportDA;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
 using static LordeFen.Core.Business.Safety.InitialIncidentReportBE.InitialIncidentLogEnums;
-using static LordeFen.Core.Business.Safety.InitialIncidentReportBE.RiskManagementBE.RootCauseAnalysisResult;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using LordeFen.Core;
 using Microsoft.Extensions.Options;

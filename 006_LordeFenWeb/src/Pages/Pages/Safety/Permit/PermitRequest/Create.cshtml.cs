@@ -28,7 +28,6 @@ namespace LordeFen.Web.Pages.Pages.Safety.Permit.PermitRequest
     using LordeFen.Infrastructure.Business.Safety.InitialIncidentReportDA;
     using LordeFen.Web.Controllers;
     using LordeFen.Web.Pages.Pages.Safety.Permit.WorkerProfile;
-    using static LordeFen.Core.Framework.BaseFrameworkBE.IOrgCategoryValue;
     using Microsoft.AspNetCore.Authorization;
     using Serilog;
     public class CreateModel : MasterPageModel

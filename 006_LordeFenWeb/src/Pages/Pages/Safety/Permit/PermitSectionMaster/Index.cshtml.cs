@@ -7,7 +7,7 @@ using LordeFen.Infrastructure.Business.Safety.PermitDA;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.Infrastructure.Framework.UtilityDA;
 using LordeFen.SessionHelper;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 
 namespace LordeFen.Web.Pages.Pages.Safety.Permit.PermitSectionMaster
 {

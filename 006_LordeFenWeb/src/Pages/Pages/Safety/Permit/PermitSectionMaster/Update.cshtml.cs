@@ -8,8 +8,8 @@ using LordeFen.Infrastructure.Business.Safety.PermitDA;
 using LordeFen.Infrastructure.Framework.UtilityDA;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
-using static LordeFen.Core.Framework.DatabaseBE;
+using LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.Core.Framework.DatabaseBE;
 
 namespace LordeFen.Web.Pages.Pages.Safety.Permit.PermitSectionMaster
 {

@@ -9,7 +9,7 @@ using LordeFen.Core.Common;
 using LordeFen.Infrastructure.Helper;
 using System.Threading.Tasks;
 using LordeFen.Infrastructure.Framework.UtilityDA;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.SessionHelper;
 using LordeFen.Core.Framework;
 using System.ComponentModel.DataAnnotations;

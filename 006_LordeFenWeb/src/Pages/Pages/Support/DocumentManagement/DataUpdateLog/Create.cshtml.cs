@@ -6,7 +6,7 @@ using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using LordeFen.Core;
 using LordeFen.Core.Framework;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 using Microsoft.Extensions.Options;
 using Serilog;
 using LordeFen.SessionHelper;

@@ -10,8 +10,7 @@ using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
 using System.Data;
 using System.Threading.Tasks;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
-using clRecords = LordeFen.Core.Framework.BaseFrameworkBE.BackProcess;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 
 namespace LordeFen.Web.Pages.Pages.Support.DocumentManagement.VersionTypeMaster
 {

@@ -9,8 +9,7 @@ using LordeFen.Infrastructure.Framework.UtilityDA;
 using LordeFen.Infrastructure.Helper;
 using System.Data;
 using System.Threading.Tasks;
-using clRecords = LordeFen.Core.Framework.BaseFrameworkBE.BackProcess;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 
 namespace LordeFen.Web.Pages.Pages.Support.DocumentManagement.VersionTypeMaster
 {

@@ -11,8 +11,6 @@ using LordeFen.Core.Business.Support.OtherBE;
 using LordeFen.Infrastructure.Business.Support.OtherDA;
 using LordeFen.Core.Framework.UtilityBE;
 using LordeFen.Core.Framework;
-using Utility;
-using Service;
 using Serilog;
 
 namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.CategoryMaster

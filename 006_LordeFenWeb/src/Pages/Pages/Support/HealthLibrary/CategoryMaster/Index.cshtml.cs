@@ -7,7 +7,6 @@ using LordeFen.Infrastructure.Business.Support.OtherDA;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
 using Serilog;
-using Utility;
 
 namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.CategoryMaster
 {

@@ -12,7 +12,6 @@ using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
 using System.ComponentModel.DataAnnotations;
 using Serilog;
-using Utility;
 
 namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.CategoryMaster
 {

@@ -1,3 +1,4 @@
+using LordeFen.Core;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
@@ -17,7 +18,6 @@ using LordeFen.Infrastructure.Business.Support.OtherDA;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
 using Serilog;
-using static LordeFen.Core.Framework.BaseFrameworkBE.BaseFramework;
 
 namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.HealthDocumentUpload
 {

@@ -17,7 +17,6 @@ using System.Data;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
-using static LordeFen.Core.Framework.BaseFrameworkBE.Framework;
 namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.HealthDocumentUpload
 {
     public class IndexModel : MasterPageModel

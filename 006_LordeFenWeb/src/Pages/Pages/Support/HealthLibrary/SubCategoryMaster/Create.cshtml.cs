@@ -1,3 +1,4 @@
+using LordeFen.Core;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Rendering;
@@ -11,7 +12,6 @@ using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
 using LordeFen.Core.Common;
 using System.ComponentModel.DataAnnotations;
-using static LordeFen.Core.Framework.AuditBE;
 
 namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.SubCategoryMaster
 {

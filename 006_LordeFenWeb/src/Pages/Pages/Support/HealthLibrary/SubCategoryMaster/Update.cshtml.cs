@@ -1,3 +1,4 @@
+using LordeFen.Core;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Rendering;
@@ -13,7 +14,6 @@ using LordeFen.Infrastructure.Framework.UtilityDA;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
 using System.ComponentModel.DataAnnotations;
-using static LordeFen.Core.Framework.AuditBE;
 
 namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.SubCategoryMaster
 {

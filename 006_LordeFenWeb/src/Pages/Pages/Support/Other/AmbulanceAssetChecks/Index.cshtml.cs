@@ -18,8 +18,7 @@ using LordeFen.Web.Pages.Pages.Common;
 using Serilog;
 using SkiaSharp;
 using System.Data;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
-using static LordeFen.Web.Pages.Pages.Account.LogoutModel;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 
 namespace LordeFen.Web.Pages.Pages.Support.Other.AmbulanceAssetChecks
 {

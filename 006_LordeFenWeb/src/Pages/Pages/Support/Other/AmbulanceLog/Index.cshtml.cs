@@ -14,9 +14,7 @@ using System.ComponentModel.DataAnnotations;
 using System.Data;
 using System.Security.Claims;
 using System.Text;
-using static LordeFen.Core.Framework.BaseFrameworkBE.BaseFrameworkEnum;
 using Microsoft.AspNetCore.Http;
-using static LordeFen.Core.Framework.BaseFrameworkBE.BaseFrameworkConstants;
 
 namespace LordeFen.Web.Pages.Pages.Support.Other.AmbulanceLog
 {

@@ -8,7 +8,6 @@ using Microsoft.Extensions.Options;
 using LordeFen.Core.Business.Support.OtherBE;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Core.Framework.UtilityBE;
-using Microsoft.AspNetCore.SpaServices;
 using LordeFen.Infrastructure.Business.Support.OtherDA;
 using LordeFen.Infrastructure.Framework.UtilityDA;
 using LordeFen.Infrastructure.Helper;

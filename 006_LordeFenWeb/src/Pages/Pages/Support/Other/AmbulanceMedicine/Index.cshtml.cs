@@ -19,7 +19,7 @@ using System.ComponentModel.DataAnnotations;
 using System.Data;
 using System.Text;
 using LordeFen.Core.Framework;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 
 namespace LordeFen.Web.Pages.Pages.Support.Other.AmbulanceMedicine
 {

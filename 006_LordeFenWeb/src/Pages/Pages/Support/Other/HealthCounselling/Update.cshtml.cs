@@ -7,7 +7,6 @@ using Microsoft.Extensions.Options;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Core;
-using static LordeFen.Core.Business.Support.RequestBE;
 using System.Data;
 using System.Threading.Tasks;
 using Serilog;
@@ -15,14 +14,12 @@ using Microsoft.AspNetCore.Mvc.Rendering;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.Core.Framework;
 using LordeFen.Core.Business.Support.OtherBE;
-using static LordeFen.Core.Business.Support.ProtectiveEquipmentIssueBE;
 using Microsoft.Azure.Storage;
 using Microsoft.AspNetCore.Routing;
 using System.Net.Http;
 using Microsoft.Azure.Storage.Blob;
 using Microsoft.Extensions.Primitives;
 using LordeFen.Infrastructure.Business.Support.OtherDA;
-using static LordeFen.Web.Pages.Pages.Support.Request.Health_Wellness.HealthWellness.UpdateModel;
 
 namespace LordeFen.Web.Pages.Pages.Support.Other.HealthCounselling
 {

@@ -13,7 +13,7 @@ using LordeFen.Web.Pages.Pages.Support.Utility.WellnessActivityBeneficiary;
 using Serilog;
 using System;
 using System.Data;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 using Task = System.Threading.Tasks.Task;
 
 namespace LordeFen.Web.Pages.Pages.Support.Utility.WellnessActivityBeneficiary

@@ -14,7 +14,7 @@ using Serilog;
 using System.ComponentModel.DataAnnotations;
 using System.Data;
 using System.Globalization;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 using Task = System.Threading.Tasks.Task;
 
 namespace LordeFen.Web.Pages.Pages.Support.Utility.WellnessActivityBeneficiary

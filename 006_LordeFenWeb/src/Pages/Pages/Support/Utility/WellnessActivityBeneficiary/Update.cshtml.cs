@@ -1,3 +1,4 @@
+using LordeFen.Core;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
@@ -13,7 +14,6 @@ using LordeFen.Infrastructure.Helper;
 using LordeFen.Web.Controllers;
 using Serilog;
 using System.Configuration;
-using static LordeFen.Core.Business.Support.OtherBE.CommonMessage;
 
 namespace LordeFen.Web.Pages.Pages.Support.Utility.WellnessActivityBeneficiary
 {

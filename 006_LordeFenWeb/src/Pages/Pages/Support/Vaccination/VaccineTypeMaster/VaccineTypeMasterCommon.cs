@@ -10,7 +10,6 @@ using Serilog;
 using System.Data;
 using System.Security;
 using System.Text;
-using mr = LordeFen.Resources.MessageResources;
 namespace LordeFen.Web.Pages.Pages.Support.Vaccination.VaccineTypeMaster;
 
 public class VaccineTypeMasterCommon

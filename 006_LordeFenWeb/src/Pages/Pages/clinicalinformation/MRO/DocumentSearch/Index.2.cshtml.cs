@@ -5,7 +5,6 @@ using Microsoft.AspNetCore.Mvc.Rendering;
 using LordeFen.Core.Common;
 using LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA;
 using LordeFen.SessionHelper;
-using static LordeFen.Infrastructure.Business.Library.Models;
 using System.Data;
 using Newtonsoft.Json.Linq;
 

@@ -26,7 +26,6 @@ using System.Data.SqlClient;
 using System.IO;
 using System.Threading.Tasks;
 using LordeFen.SessionHelper;
-using static LordeFen.Web.Resources.Resourcefiles.Localisation;
 
 namespace LordeFen.Web.Pages.Pages.clinicalinformation.MRO.DocumentSearch
 {

@@ -16,7 +16,7 @@ using Microsoft.Data.SqlClient;
 using System.Data;
 using LordeFen.SessionHelper;
 using LordeFen.Core.Framework;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Core.Common;
 using LordeFen.Core;
 using Microsoft.Extensions.Primitives;

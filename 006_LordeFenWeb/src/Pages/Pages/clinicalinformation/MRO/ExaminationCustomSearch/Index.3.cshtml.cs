@@ -6,7 +6,6 @@ using Microsoft.AspNetCore.Http.Extensions;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.RazorPages;
 using Microsoft.AspNetCore.Routing;
-using Microsoft.EntityFrameworkCore;
 using Microsoft.Data.SqlClient;
 using Microsoft.Extensions.Configuration;
 using Newtonsoft.Json;
@@ -21,7 +20,6 @@ using LordeFen.Infrastructure;
 using LordeFen.Infrastructure.Helper;
 using Serilog;
 
-using static LordeFen.Core.Master.Enums;
 
 using LordeFen.SessionHelper;
 using Microsoft.AspNetCore.Mvc.ViewFeatures;

@@ -1,14 +1,12 @@
 using System.Data;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
-using Microsoft.AspNetCore.SpaServices.Prerendering;
 using Microsoft.Extensions.Options;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using LordeFen.Core.Common;
 using LordeFen.SessionHelper;
 using Serilog;
-using static LordeFen.Core.Radius.Constants;
 
 namespace LordeFen.Web.Pages.Pages.clinicalinformation.MRO.ExaminationCustomSearch
 {

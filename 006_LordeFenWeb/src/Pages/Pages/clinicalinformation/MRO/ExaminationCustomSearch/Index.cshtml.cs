@@ -24,11 +24,6 @@ using LordeFen.Web.Pages.Pages.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Web.Resources.Resourcefiles;
 using Microsoft.AspNetCore.Mvc.RazorPages;
-using static LordeFen.Web.Pages.Pages.Dashboard.DashboardModel;
-using static LordeFen.Web.Pages.Pages.PersonalInformation.ReportBuilder.Show.index;
-using static LordeFen.Web.Pages.Pages.PersonalInformation.ReportBuilder.Field;
-using static LordeFen.Web.Pages.Pages.PersonalInformation.ReportBuilder.Index.IndexModel;
-using static LordeFen.Web.Pages.Pages.PersonalInformation.ReportBuilder.DashboardChart;
 
 namespace LordeFen.Web.Pages.Pages.clinicalinformation.MRO.ExaminationCustomSearch
 {

@@ -1,3 +1,4 @@
+using LordeFen.Core;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using Microsoft.Extensions.Options;
@@ -6,13 +7,11 @@ using LordeFen.Core.Common;
 using LordeFen.Core.Framework;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Framework.BaseFrameworkDA;
-using static LordeFen.Web.Pages.Pages.Common.SessionHelper;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
 using LordeFen.Infrastructure.Framework.BaseFrameworkDA.Security;
 using System.Data;
 using LordeFen.Web.Pages.Pages.Common;
-using static LordeFen.Infrastructure.Framework.BaseFrameworkDA.Admin.AdminDB;
 
 namespace LordeFen.Web.Pages.Pages.FinancialManagement.Accounting.ReportCriteria.ReimbursementListReportCriteria
 {

@@ -7,7 +7,6 @@ using LordeFen.Infrastructure.Business.MaterialManagement.ProcurementDA;
 using LordeFen.SessionHelper;
 using System.Data;
 using System.Data.Common;
-using static LordeFen.SessionHelper.LookupDataHelper;
 
 namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.ReportCriteria.StockReportCriteria
 {

@@ -26,7 +26,6 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.ReportCriteria
   using Microsoft.AspNetCore.Authentication.JwtBearer;
   using System.IdentityModel.Tokens.Jwt;
   using SkiaSharp;
-  using Microsoft.Extensions.Caching.StackExchangeRedis;
   using Microsoft.Extensions.Options;
   using Microsoft.Azure.Storage;
   using Microsoft.Azure.Storage.Blob;

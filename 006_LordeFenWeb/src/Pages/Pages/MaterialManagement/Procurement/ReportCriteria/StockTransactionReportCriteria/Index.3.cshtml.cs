@@ -1,6 +1,4 @@
 using Dapper;
-using DevExpress.Xpo;
-using DevExpress.Xpo.DB;
 using DocumentFormat.OpenXml.Spreadsheet;
 using Microsoft.AspNetCore.Mvc.RazorPages;
 using Microsoft.AspNetCore.Mvc.Rendering;
@@ -14,7 +12,6 @@ using System.Web;
 using static QRCoder.PayloadGenerator;
 using System.Drawing.Printing;
 
-using Base = LordeFen.Web.Pages.BasePage.BasePageModel;
 namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.ReportCriteria.StockTransactionReportCriteria
 {
     public partial class IndexModel : MasterPageModel
