@@ -128,7 +128,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.ChangeVisitPurpose
         public int ddlNewVisitPurposeId { get; set; }
         [BindProperty]
         public List<SelectListItem> ddlNewVisitPurposeList { get; set; }
-        public List<Examination> OPDSearchHistorylist { get; set; }
+        public List<LordeFen.Core.Business.ClinicalInformationBE.Examination> OPDSearchHistorylist { get; set; }
 
         public IndexModel(IOptions<ConnectionStrings> _strConnectionString, IHttpContextAccessor httpContextAccessor, IOptions<AppSettings> options, IConfiguration configuration) : base(httpContextAccessor, _strConnectionString)
         {

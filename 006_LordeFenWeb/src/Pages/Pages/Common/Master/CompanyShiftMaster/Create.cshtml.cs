@@ -39,7 +39,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.CompanyShiftMaster
         public TimeSpan ToTime { get; set; }
 
         [BindProperty] public int CompanyShiftId { get; set; }
-        [BindProperty] public List<AgeGroupMaster> CompanyShiftList { get; set; }
+        [BindProperty] public List<LordeFen.Core.Application.MasterBE.AgeGroupMaster> CompanyShiftList { get; set; }
         [BindProperty] public int? hdnNavId { get; private set; }
         [BindProperty] public string ErrorMessage { get; private set; } = "";
         [BindProperty] public string Message { get; private set; } = "";

@@ -32,7 +32,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.CompanyShiftMaster
         [BindProperty] public TimeSpan FromTime { get; set; }
         [BindProperty] public TimeSpan ToTime { get; set; }
         [BindProperty] public int CompanyShiftId { get; set; }
-        [BindProperty] public List<AgeGroupMaster> CompanyShiftList { get; set; }
+        [BindProperty] public List<LordeFen.Core.Application.MasterBE.AgeGroupMaster> CompanyShiftList { get; set; }
         public AgeGroupMasterDB _CommonAgeGroupObj { get => new AgeGroupMasterDB(strConnectionString); }
         public IndexModel(IOptions<ConnectionStrings> _strConnectionString, IHttpContextAccessor httpContextAccessor, IConfiguration configuration) : base(httpContextAccessor, _strConnectionString)
         {

@@ -72,7 +72,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.CreateLocationMaster
 
 
         [BindProperty]
-        public List<LocationMaster> _LocationMasterDataList { get; set; }
+        public List<LordeFen.Core.Application.MasterBE.LocationMaster> _LocationMasterDataList { get; set; }
 
 
         public async Task OnGet()

@@ -91,7 +91,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.SiteMaster
         public bool isActive { get; set; }
         [BindProperty]
         public List<SelectListItem> ddlDepatmentGroup { get; set; }
-        public List<OrganizationDepartmentMaster> _OrganizationDepartmentDataList { get; set; }
+        public List<LordeFen.Core.Application.MasterBE.OrganizationDepartmentMaster> _OrganizationDepartmentDataList { get; set; }
         public List<SiteMasterModel> _SiteList { get; set; }
         public List<SiteInfo> _AllSiteList { get; set; }
         public IConfiguration Configuration { get; }

@@ -72,7 +72,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.SiteMaster
         public List<SelectListItem> ddlDepatmentGroup { get; set; }
         #endregion
 
-        public List<OrganizationDepartmentMaster> _OrganizationDepartmentDataList { get; set; }
+        public List<LordeFen.Core.Application.MasterBE.OrganizationDepartmentMaster> _OrganizationDepartmentDataList { get; set; }
         public List<SiteMasterModel> _SiteList { get; set; }
         public List<SiteInfo> _AllSiteList { get; set; }
         public IConfiguration Configuration { get; }

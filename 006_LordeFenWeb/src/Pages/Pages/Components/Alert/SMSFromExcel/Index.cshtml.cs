@@ -132,7 +132,7 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert.SMSFromExcel
         public List<GetOtherGroup> ListOtherGroup { get; set; }
         public List<list> GetLists { get; set; }
         [BindProperty]
-        public List<OtherGroup> _OtherGroupMasterlist { get; set; }
+        public List<LordeFen.Core.Components.AlertBE.OtherGroup> _OtherGroupMasterlist { get; set; }
         /// <summary>
         /// Each access creates a new OtherGroupMasterDB, so no connection state is shared between
         /// calls.

@@ -79,7 +79,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetAudi
         /// Results are limited to the signed-in user's organisation and store location from the
         /// session. A number with no match gives an empty list.
         /// </summary>
-        public async Task<List<AssetAudit>> GetAssetAuditNoList(string AssetAuditNo)
+        public async Task<List<LordeFen.Core.Business.FinancialManagementBE.AssetAudit>> GetAssetAuditNoList(string AssetAuditNo)
         {
             List<AssetAudit> AssetAudit = new List<AssetAudit>();
 

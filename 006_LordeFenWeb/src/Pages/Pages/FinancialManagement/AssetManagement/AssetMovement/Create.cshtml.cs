@@ -273,7 +273,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetMove
             }
             return valid;
         }
-        public async Task<ActionResult> OnPostAddRecord([FromBody] object assetid, AssetMaster assetMaster)
+        public async Task<ActionResult> OnPostAddRecord([FromBody] object assetid, LordeFen.Core.Business.FinancialManagementBE.AssetMaster assetMaster)
         {
             dynamic jsonData = JsonConvert.DeserializeObject(assetid.ToString());
             var Value = jsonData.assetid.Value;

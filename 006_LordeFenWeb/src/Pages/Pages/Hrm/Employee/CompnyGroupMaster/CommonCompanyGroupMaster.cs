@@ -1,5 +1,3 @@
-extern alias DSO;
-extern alias DSA;
 using Microsoft.AspNetCore.Http;
 using System.Data;
 using System;

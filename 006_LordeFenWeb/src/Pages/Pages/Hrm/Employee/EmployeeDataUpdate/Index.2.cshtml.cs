@@ -8,7 +8,6 @@ using LordeFen.SessionHelper;
 
 namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeDataUpdate
 {
-  [RequestFormLimits(ValueCountLimit = 10000)]
   public partial class IndexModel : MasterPageModel
   {
     #region Properties

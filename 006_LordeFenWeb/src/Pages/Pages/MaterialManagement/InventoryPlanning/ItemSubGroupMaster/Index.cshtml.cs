@@ -25,7 +25,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.ItemSubG
         public int? hdnNavId { get; private set; }
 
         // Injected dependencies
-        private readonly IOptions<core.ConnectionStrings> strConnectionString;
+        private readonly IOptions<LordeFen.Core.ConnectionStrings> strConnectionString;
 
         // Bind properties to added fields
         [BindProperty]
@@ -47,7 +47,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.ItemSubG
             get { return new ItemSubGroupMasterCommon(strConnectionString); }
         }
 
-        public IndexModel(IOptions<core.ConnectionStrings> _strConnectionString, IConfiguration configuration, IHttpContextAccessor httpContextAccessor) : base(httpContextAccessor, _strConnectionString)
+        public IndexModel(IOptions<LordeFen.Core.ConnectionStrings> _strConnectionString, IConfiguration configuration, IHttpContextAccessor httpContextAccessor) : base(httpContextAccessor, _strConnectionString)
         {
             try
             {

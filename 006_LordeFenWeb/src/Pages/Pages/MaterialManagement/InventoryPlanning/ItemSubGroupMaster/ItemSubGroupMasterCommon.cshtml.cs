@@ -19,9 +19,9 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.ItemSubG
         private const string _CreateOrUpdateItemSubGroup = "sIp.pItemSubGroupMasterUpdate";
         private const string _GetItemSubGroup = "sIp.pItemSubGroupMasterGet";
 
-        readonly IOptions<core.ConnectionStrings> strConnectionString;
+        readonly IOptions<LordeFen.Core.ConnectionStrings> strConnectionString;
 
-        public ItemSubGroupMasterCommon(IOptions<core.ConnectionStrings> _strConnectionString)
+        public ItemSubGroupMasterCommon(IOptions<LordeFen.Core.ConnectionStrings> _strConnectionString)
         {
             this.strConnectionString = _strConnectionString;
         }

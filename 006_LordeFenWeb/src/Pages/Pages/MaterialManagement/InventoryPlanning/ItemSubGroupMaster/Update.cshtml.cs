@@ -28,7 +28,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.ItemSubG
         public int? hdnNavId { get; private set; }
 
         // Injected dependencies
-        private readonly IOptions<core.ConnectionStrings> strConnectionString;
+        private readonly IOptions<LordeFen.Core.ConnectionStrings> strConnectionString;
 
         // Bind properties to added fields
         [BindProperty]
@@ -62,7 +62,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.ItemSubG
 
         Dictionary<string, string> keyValuePairs = new Dictionary<string, string>();
 
-        public UpdateModel(IOptions<core.ConnectionStrings> _strConnectionString, IConfiguration configuration, IHttpContextAccessor httpContextAccessor) : base(httpContextAccessor, _strConnectionString)
+        public UpdateModel(IOptions<LordeFen.Core.ConnectionStrings> _strConnectionString, IConfiguration configuration, IHttpContextAccessor httpContextAccessor) : base(httpContextAccessor, _strConnectionString)
         {
             try
             {

@@ -44,7 +44,7 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.TestMasterU
         public List<SelectListItem> ddlMainGroup { get; set; }
         private List<SelectListItem> Result = new List<SelectListItem>();
         [BindProperty]
-        public List<TestMaster> TestMasterList { get; set; }
+        public List<LordeFen.Core.Business.RevenueCycleManagementBE.TestMaster> TestMasterList { get; set; }
         public IndexModel(IOptions<Core.ConnectionStrings> _strConnectionString, Microsoft.AspNetCore.Http.IHttpContextAccessor httpContextAccessor, IConfiguration configuration) : base(httpContextAccessor, _strConnectionString)
         {
             try

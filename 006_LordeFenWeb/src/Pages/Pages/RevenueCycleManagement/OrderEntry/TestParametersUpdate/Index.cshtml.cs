@@ -418,7 +418,7 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.TestParamet
 
         #endregion
 
-        private async Task<List<SelectListItem>> LoadDropDownListValues(string TableName, string KeyFieldName, string FieldName, string Condition, int IncludeId, SortOrder SortOrderObj, bool ShowAll)
+        private async Task<List<SelectListItem>> LoadDropDownListValues(string TableName, string KeyFieldName, string FieldName, string Condition, int IncludeId, LordeFen.Core.Framework.BaseFrameworkBE.SortOrder SortOrderObj, bool ShowAll)
         {
             LoadDropDown listObj = new LoadDropDown();
             listObj.TableName = TableName;

@@ -87,7 +87,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.IncidentLog
         [BindProperty] public string SourceIdHiddenField { get; set; }
         [BindProperty] public int hdnParticipantSourceTypeId { get; set; }
         [BindProperty] public List<IncidentGridModel> IncidentLogDataList { set; get; }
-        [BindProperty] public List<IncidentListing> IncidentLogDataList_Followup { get; set; }
+        [BindProperty] public List<LordeFen.Core.Business.Safety.IncidentBE.IncidentListing> IncidentLogDataList_Followup { get; set; }
         [BindProperty] public string FollowUpId { get; set; }
         [BindProperty] public bool isFollowUpEnable { get; set; }
         [BindProperty] public bool isEnableControls { get; set; }

@@ -53,7 +53,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.IncidentLog
         public List<SelectListItem> ddlIncedentType { get; set; }
 
         [BindProperty]
-        public List<IncidentListing> lstIncidentListing { get; set; }
+        public List<LordeFen.Core.Business.Safety.IncidentBE.IncidentListing> lstIncidentListing { get; set; }
 
         public int? hdnNavId { get; private set; }
 

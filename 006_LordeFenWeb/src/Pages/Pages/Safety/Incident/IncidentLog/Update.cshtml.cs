@@ -170,7 +170,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.IncidentLog
         public List<IncidentGridModel> IncidentLogDataList { get; set; }
 
         [BindProperty]
-        public List<IncidentListing> IncidentLogDataList_Followup { get; set; }
+        public List<LordeFen.Core.Business.Safety.IncidentBE.IncidentListing> IncidentLogDataList_Followup { get; set; }
         [BindProperty]
         public string FollowUpId { get; set; }
 
@@ -548,7 +548,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.IncidentLog
         }
 
 
-        private void AssignValuesToControls(IncidentListing IncidentLogListData, bool isCustomLog = false)
+        private void AssignValuesToControls(LordeFen.Core.Business.Safety.IncidentBE.IncidentListing IncidentLogListData, bool isCustomLog = false)
         {
             try
             {

@@ -41,7 +41,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.InjuryForm
         public List<SelectListItem> ddlParticipantType { get; set; }
 
         [BindProperty]
-        public List<IncidentListing> lstIncidentListing { get; set; }
+        public List<LordeFen.Core.Business.Safety.IncidentBE.IncidentListing> lstIncidentListing { get; set; }
         public int? hdnNavId { get; private set; }
         public IStringLocalizer<SafetyResource> _localizer { get; set; }
 

@@ -43,7 +43,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.InjuryListing
         [BindProperty]
         public List<SelectListItem> ddlParticipantType { get; set; }
         [BindProperty]
-        public List<IncidentListing> lstIncidentListing { get; set; }
+        public List<LordeFen.Core.Business.Safety.IncidentBE.IncidentListing> lstIncidentListing { get; set; }
         [BindProperty]
         public DateTime? FromDate { get; set; }
         [BindProperty]
@@ -176,7 +176,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.InjuryListing
             return Page();
         }
 
-        public async Task<IActionResult> OnPostTrafficSearch([FromBody] IncidentListing incidentListingObj)
+        public async Task<IActionResult> OnPostTrafficSearch([FromBody] LordeFen.Core.Business.Safety.IncidentBE.IncidentListing incidentListingObj)
         {
             try
             {
@@ -225,7 +225,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.InjuryListing
             return new JsonResult(new { data = IncList });
         }
 
-        public async Task<IActionResult> OnPostSearchAfterFIR([FromBody] IncidentListing incidentListingObj)
+        public async Task<IActionResult> OnPostSearchAfterFIR([FromBody] LordeFen.Core.Business.Safety.IncidentBE.IncidentListing incidentListingObj)
         {
             try
             {

@@ -305,7 +305,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.InjuryListing
         }
 
 
-        private void AssignValuesToControls(IncidentListing InjuryListingListData)
+        private void AssignValuesToControls(LordeFen.Core.Business.Safety.IncidentBE.IncidentListing InjuryListingListData)
         {
             try
             {
@@ -383,7 +383,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.InjuryListing
             return RedirectToPage("Update", new { Id = Common.Common.Encode(DetailHiddenField) });
         }
 
-        public async Task<IActionResult> OnPostIncidentInformationNewFromHealth([FromBody] IncidentListing incidentListingObj)
+        public async Task<IActionResult> OnPostIncidentInformationNewFromHealth([FromBody] LordeFen.Core.Business.Safety.IncidentBE.IncidentListing incidentListingObj)
         {
             DataSet Result = new DataSet();
             Common.Common common = new Common.Common(strConnectionString);

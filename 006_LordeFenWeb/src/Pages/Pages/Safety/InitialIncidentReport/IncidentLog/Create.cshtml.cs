@@ -352,7 +352,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.IncidentLog
         /// give one site and one division, with Dep1 holding two units and Dep2 none. An empty
         /// input gives an empty list.
         /// </summary>
-        public List<DropdownItem> ConvertToSiteDropdown(List<SafetySiteModel> sites)
+        public List<DropdownItem> ConvertToSiteDropdown(List<LordeFen.Core.Business.Safety.InitialIncidentReportBE.SafetySiteModel> sites)
         {
             var siteGroups = sites.GroupBy(s => new { s.SiteId, s.SiteName });
 

@@ -73,7 +73,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.IncidentLog
         public bool IsEnableDisableStatusField { get; set; }
         [BindProperty]
         public List<SelectListItem> ddlStatus { get; set; }
-        public SafetySiteModel SiteModel { get; set; }
+        public LordeFen.Core.Business.Safety.InitialIncidentReportBE.SafetySiteModel SiteModel { get; set; }
         public List<DropdownItem> SiteDropDownData { get; set; }
 
         public UpdateModel(IWebHostEnvironment _env, IOptions<LordeFen.Core.ConnectionStrings> _strConnectionString, IHttpContextAccessor httpContextAccessor, Microsoft.Extensions.Configuration.IConfiguration configuration) : base(httpContextAccessor, _strConnectionString)
@@ -625,7 +625,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.IncidentLog
                 && name.IndexOfAny(new[] { '/', '\\' }) < 0;
         }
 
-        public List<DropdownItem> ConvertToSiteDropdown(List<SafetySiteModel> sites)
+        public List<DropdownItem> ConvertToSiteDropdown(List<LordeFen.Core.Business.Safety.InitialIncidentReportBE.SafetySiteModel> sites)
         {
             var result = new List<DropdownItem>();
 

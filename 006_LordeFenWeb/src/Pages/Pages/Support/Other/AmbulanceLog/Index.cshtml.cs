@@ -47,7 +47,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AmbulanceLog
         public DateTime? ToDate { get; set; }
 
         [BindProperty]
-        public List<AmbulanceMaster> ambulanceMastersList { get; set; }
+        public List<LordeFen.Core.Business.Support.OtherBE.AmbulanceMaster> ambulanceMastersList { get; set; }
 
         /// <summary>
         /// Each access builds a new instance from the current connection string and configuration.

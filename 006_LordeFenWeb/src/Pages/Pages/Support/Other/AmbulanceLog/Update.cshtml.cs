@@ -174,7 +174,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AmbulanceLog
             return Page();
         }
 
-        private async Task AssignValuesToControls(AmbulanceMaster AmbulanceLogListData)
+        private async Task AssignValuesToControls(LordeFen.Core.Business.Support.OtherBE.AmbulanceMaster AmbulanceLogListData)
         {
             var AmbulanceLogData = await ambulanceLogDB.GetAmbulanceLogList(AmbulanceLogListData);
             var AmbulanceLogs = AmbulanceLogData;

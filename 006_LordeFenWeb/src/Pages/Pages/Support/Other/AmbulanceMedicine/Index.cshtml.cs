@@ -52,13 +52,13 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AmbulanceMedicine
         public List<SelectListItem> ddlAmbulance { get; set; }
 
         [BindProperty]
-        public List<AmbulanceMaster> AmbulanceMedicineMaster_List { get; set; }
+        public List<LordeFen.Core.Business.Support.OtherBE.AmbulanceMaster> AmbulanceMedicineMaster_List { get; set; }
 
        public AmbulanceLog.AmbulanceLogCommon ambulanceLogCommon
         {
             get { return new AmbulanceLog.AmbulanceLogCommon(strConnectionString, Configuration); }
         }
-        private List<AmbulanceMaster> AmbulanceMedicine_List
+        private List<LordeFen.Core.Business.Support.OtherBE.AmbulanceMaster> AmbulanceMedicine_List
         {
             get
             {

@@ -68,14 +68,14 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AssetParameter
         public List<SelectListItem> ddlAmbulance { get; set; }
 
         [BindProperty]
-        public List<AmbulanceMaster> AmbulanceAssetMaster_List { get; set; }
+        public List<LordeFen.Core.Business.Support.OtherBE.AmbulanceMaster> AmbulanceAssetMaster_List { get; set; }
 
         public AmbulanceLogCommon ambulanceLogCommon =>
            new AmbulanceLogCommon(strConnectionString, configuration);
         #endregion
 
         #region "SessionList"
-        private List<AmbulanceMaster> AmbulanceAsset_List
+        private List<LordeFen.Core.Business.Support.OtherBE.AmbulanceMaster> AmbulanceAsset_List
         {
             get => CommonSession.AmbulanceAsset_List;
             set => CommonSession.AmbulanceAsset_List = value;

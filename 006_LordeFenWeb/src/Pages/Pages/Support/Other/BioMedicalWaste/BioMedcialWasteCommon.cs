@@ -39,7 +39,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.BioMedicalWaste
         }
 
 
-        public async Task<IDictionary<string, string>> CreateOrUpdateBioMedicalWastedata(BioMedicalWaste BioMedicalWastedata)
+        public async Task<IDictionary<string, string>> CreateOrUpdateBioMedicalWastedata(LordeFen.Core.Business.Support.OtherBE.BioMedicalWaste BioMedicalWastedata)
         {
             if (BioMedicalWastedata.Id > 0)
             {

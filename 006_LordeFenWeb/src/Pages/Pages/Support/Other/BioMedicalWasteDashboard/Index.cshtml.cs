@@ -45,7 +45,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.BioMedicalWasteDashboard
         [BindProperty]
         public List<SelectListItem> ddlReportViewMode { get; set; }
         [BindProperty]
-        public List<BioMedicalWaste> BioMedicalWasteDataList { get; set; }
+        public List<LordeFen.Core.Business.Support.OtherBE.BioMedicalWaste> BioMedicalWasteDataList { get; set; }
         /// <summary>
         /// Each access creates a new instance, so two uses in one expression create two connections
         /// objects.

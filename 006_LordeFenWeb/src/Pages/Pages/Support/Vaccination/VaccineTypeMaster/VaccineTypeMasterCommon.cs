@@ -65,7 +65,7 @@ public class VaccineTypeMasterCommon
     /// </summary>
     /// <param name="masterEntity"></param>
     /// <returns></returns>
-    public async Task<Dictionary<string, string>> CreateOrUpdateVaccineTypeMaster(VaccineTypeMaster masterEntity)
+    public async Task<Dictionary<string, string>> CreateOrUpdateVaccineTypeMaster(LordeFen.Core.Business.Support.VaccinationBE.VaccineTypeMaster masterEntity)
     {
         // Stays 0 if the save throws, which falls through to the generic "Error in Saving Data"
         // result.
@@ -217,7 +217,7 @@ public class VaccineTypeMasterCommon
     /// </summary>
     /// <param name="vaccineTypeMaster"></param>
     /// <returns></returns>
-    public async Task<List<VaccineTypeMaster>> GetVaccineTypeList(VaccineTypeMaster vaccineTypeMaster, bool IsUpdate = false)
+    public async Task<List<LordeFen.Core.Business.Support.VaccinationBE.VaccineTypeMaster>> GetVaccineTypeList(LordeFen.Core.Business.Support.VaccinationBE.VaccineTypeMaster vaccineTypeMaster, bool IsUpdate = false)
     {
         List<VaccineTypeMaster> vaccineTypeMasterList = [];
         try

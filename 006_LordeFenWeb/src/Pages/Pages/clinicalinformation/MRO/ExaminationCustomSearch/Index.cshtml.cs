@@ -262,8 +262,8 @@ namespace LordeFen.Web.Pages.Pages.clinicalinformation.MRO.ExaminationCustomSear
         public List<SelectListItem> TargetGroupListhistroy { get; set; }
         [BindProperty]
         public List<Reportlist> _lstReportList { get; set; }
-        public List<Examination> _lstExamMasterSearchDataList { get; set; }
-        public List<Examination> _lstExamMasterSearchDataListHistory { get; set; }
+        public List<LordeFen.Core.Business.ClinicalInformationBE.OccupationalBE.Examination> _lstExamMasterSearchDataList { get; set; }
+        public List<LordeFen.Core.Business.ClinicalInformationBE.OccupationalBE.Examination> _lstExamMasterSearchDataListHistory { get; set; }
         public int? hdnNavId { get; private set; }
         public List<SelectListItem> ddlDepatmentGroup { get; set; }
         public IStringLocalizer<ClinicalResource> _localizer { get; set; }

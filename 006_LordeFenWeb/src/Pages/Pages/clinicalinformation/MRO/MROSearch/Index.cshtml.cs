@@ -97,7 +97,7 @@ namespace LordeFen.Web.Pages.Pages.clinicalinformation.MRO.MROSearch
         public int Id { get; set; }
 
         [BindProperty]
-        public List<Examination> _MRODatads { get; set; }
+        public List<LordeFen.Core.Business.ClinicalInformationBE.Examination> _MRODatads { get; set; }
         [BindProperty]
         public int CurrentPageIndex { get; set; }
         [BindProperty]
