@@ -246,22 +246,6 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.InitialProblemDe
             }
             return RedirectToPage("./Index", new { Id = Common.Common.Encode(IncidentId.ToString()) });
         }
-        public JsonResult OnGetHealthCounselling(int problemdescriptionid)
-        {
-            try
-            {
-                ProblemDescriptionId = problemdescriptionid;
-                InitialProblemDescription Con = new InitialProblemDescription();
-                Con.Id = problemdescriptionid;
-                List<InitialProblemDescription> HealthCounsellings = new List<InitialProblemDescription>();
-                var HealthCounselling = initialproblemDescriptiondb.GetProblemDescriptions(Con);
-
-                return new JsonResult(HealthCounselling);
-            }
-            catch (Exception ex) { Serilog.Log.Error(ex, ex.Message); }
-            return new JsonResult(0);
-
-        }
         public async Task<JsonResult> OnGetDocument(long ExpId)
         {
             string strData = "";
