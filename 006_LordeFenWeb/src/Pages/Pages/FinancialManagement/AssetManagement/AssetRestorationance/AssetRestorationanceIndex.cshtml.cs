@@ -42,13 +42,13 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetRest
         #region "Constructor" 
 
         /// <summary>
-        /// Each read of this property builds a new CommonAssetRestorationance.
+        /// Each read of this property builds a new AssetMaintanance.CommonAssetMaintanance.
         /// </summary>
-        private CommonAssetRestorationance CommonAssetMaintananceObject
+        private AssetMaintanance.CommonAssetMaintanance CommonAssetMaintananceObject
         {
             get
             {
-                return new CommonAssetRestorationance(strConnectionString);
+                return new AssetMaintanance.CommonAssetMaintanance(strConnectionString);
             }
         }
 

@@ -1,5 +1,6 @@
 namespace LordeFen.Web.Pages.Pages.Hrm.Employee.FamilyDetails
 {
+    using static LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeAllDetail.IndexModel;
     using System;
     using System.Collections.Generic;
     using System.Data;
