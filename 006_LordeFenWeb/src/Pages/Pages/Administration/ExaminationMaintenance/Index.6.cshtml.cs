@@ -51,7 +51,7 @@ namespace LordeFen.Web.Pages.Pages.Administration.ExaminationMaintenance
                     clConnObj.GetSqlParam("@rSetupId", SqlDbType.Int, 4, SetupId.ToString())
                     );
 
-            int result = Common.CheckDsIsNull(ds) ? Convert.ToInt32(ds1.Tables[0].Rows[0]["Result"].ToString()) : 0;
+            int result = LordeFen.Core.Common.Common.CheckDsIsNull(ds) ? Convert.ToInt32(ds1.Tables[0].Rows[0]["Result"].ToString()) : 0;
 
             /*audit code*/
             if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))

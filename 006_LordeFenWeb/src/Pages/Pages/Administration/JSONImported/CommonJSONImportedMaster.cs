@@ -179,8 +179,8 @@ namespace LordeFen.Web.Pages.Pages.Administration.JSONImported
             try
             {
                 ds = clConn.getDataSet("sCommon.pSapRequestGet", new SqlParameter[] {
-                clConn.GetSqlParam("@rFromDate", SqlDbType.Date, Common.ConvertDateToString(fromDate)),
-                clConn.GetSqlParam("@rToDate", SqlDbType.Date, Common.ConvertDateToString(ToDate)),
+                clConn.GetSqlParam("@rFromDate", SqlDbType.Date, LordeFen.Core.Common.Common.ConvertDateToString(fromDate)),
+                clConn.GetSqlParam("@rToDate", SqlDbType.Date, LordeFen.Core.Common.Common.ConvertDateToString(ToDate)),
                 clConn.GetSqlParam("@rOrgid",SqlDbType.Int,SecuritySession.UserProfile.OrgId.ToString()) });
             }
             catch (Exception ex)

@@ -111,7 +111,7 @@ namespace LordeFen.Web.Pages.Pages.Administration.JSONImported
                     // Dates go to the lookup as current-culture text, and a null date becomes an
                     // empty string. Tables[0] below throws if no table comes back; the catch still
                     // returns the page.
-                    ImportedJSONList = await commonJSONImported.GetImportedJSONList(SearchFromDate.ToString(), SearchToDate.ToString(), Common.Common.CheckNullString(EmployeeCode));
+                    ImportedJSONList = await commonJSONImported.GetImportedJSONList(SearchFromDate.ToString(), SearchToDate.ToString(), LordeFen.Core.Common.Common.CheckNullString(EmployeeCode));
                     ImportCount = ImportedJSONList.Tables[0].Rows.Count;
                     if (SecuritySession.UserProfile != null)
                     {
@@ -123,7 +123,7 @@ namespace LordeFen.Web.Pages.Pages.Administration.JSONImported
                 {
                     TempData["TabId"] = 2;
                     TabId = 2;
-                    MissingDetailList = await commonJSONImported.GetMissingEmployeeDetailList(SearchFromDate1.ToString(), SearchToDate1.ToString(), Common.Common.CheckNullString(EmployeeCode1));
+                    MissingDetailList = await commonJSONImported.GetMissingEmployeeDetailList(SearchFromDate1.ToString(), SearchToDate1.ToString(), LordeFen.Core.Common.Common.CheckNullString(EmployeeCode1));
                     if (SecuritySession.UserProfile != null)
                     {
                         await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId,
@@ -144,7 +144,7 @@ namespace LordeFen.Web.Pages.Pages.Administration.JSONImported
             {
                 string SearchFromDate = Request.Form["SearchFromDate"].ToString();
                 string SearchToDate = Request.Form["SearchToDate"].ToString();
-                string EmployeeCodeees = Common.Common.CheckNullString(Request.Form["EmployeeCode"].ToString());
+                string EmployeeCodeees = LordeFen.Core.Common.Common.CheckNullString(Request.Form["EmployeeCode"].ToString());
                 // Get the dataset from the GetImportedJSONList method
                 DataSet ds = await commonJSONImported.GetImportedJSONList(SearchFromDate, SearchToDate, EmployeeCodeees);
                 List<ImportedJsonRow> fullData = new List<ImportedJsonRow>();
@@ -233,9 +233,9 @@ namespace LordeFen.Web.Pages.Pages.Administration.JSONImported
             {
                 string FileName = "EMPMissingLog" + ".xls";
                 // The tab-one date and employee fields filter this file.
-                DataSet dataSet = await commonJSONImported.GetMissingEmployeeListFile(SearchFromDate.ToString(), SearchToDate.ToString(), Common.Common.CheckNullString(EmployeeCode));
+                DataSet dataSet = await commonJSONImported.GetMissingEmployeeListFile(SearchFromDate.ToString(), SearchToDate.ToString(), LordeFen.Core.Common.Common.CheckNullString(EmployeeCode));
                 
-                if (Common.Common.CheckDsIsNull(dataSet))
+                if (LordeFen.Core.Common.Common.CheckDsIsNull(dataSet))
                 {
                     if (dataSet.Tables.Count > 0)
                     {
@@ -329,7 +329,7 @@ namespace LordeFen.Web.Pages.Pages.Administration.JSONImported
                             // One call fetches stored data for all selected personal numbers,
                             // using the comma-joined list.
                             var sqlDataset = commonJSONImported.GetJSONDataFromLordeFenFile(PersonalNumbers);
-                            if (Common.Common.CheckDsIsNull(sqlDataset))
+                            if (LordeFen.Core.Common.Common.CheckDsIsNull(sqlDataset))
                             {
                                 if (sqlDataset.Tables.Count > 0)
                                 {
@@ -393,7 +393,7 @@ namespace LordeFen.Web.Pages.Pages.Administration.JSONImported
                 }
                 // The dates are passed as nullable values rather than text.
                 var BulkData = commonJSONImported.GetBulkDataFromLordeFenFile(SearchFromDate, SearchToDate);
-                if (Common.Common.CheckDsIsNull(BulkData))
+                if (LordeFen.Core.Common.Common.CheckDsIsNull(BulkData))
                 {
                     if (BulkData.Tables.Count > 0)
                     {
@@ -451,8 +451,8 @@ namespace LordeFen.Web.Pages.Pages.Administration.JSONImported
                 // Every "?" in the posted Code becomes a backslash before the lookup, so "AB?12"
                 // is looked up as "AB\12".
                 var employeeNumber = request.Code.ToString().Replace("?", "\\");
-                DataSet? ds = await commonJSONImported.GetImportDetail(Common.Common.CheckNullString(employeeNumber));
-                if (Common.Common.CheckDsIsNull(ds))
+                DataSet? ds = await commonJSONImported.GetImportDetail(LordeFen.Core.Common.Common.CheckNullString(employeeNumber));
+                if (LordeFen.Core.Common.Common.CheckDsIsNull(ds))
                 {
                     int i = 0;
                     while (i < ds.Tables[0].Rows.Count)
@@ -513,7 +513,7 @@ namespace LordeFen.Web.Pages.Pages.Administration.JSONImported
                     string Lis = "{ Item:" + Personalnumbers + "}";
                     DataSet ds = JsonConvert.DeserializeObject<DataSet>(Lis);
                     var PersonalNumbers = string.Empty;
-                    if (Common.Common.CheckDsIsNull(ds))
+                    if (LordeFen.Core.Common.Common.CheckDsIsNull(ds))
                     {
                         for (int row = 0; row < ds.Tables[0].Rows.Count; row++)
                         {

@@ -52,7 +52,7 @@ namespace LordeFen.Web.Pages.Pages.Administration.SelectReport
 
             try
             {
-                id = Common.Decode(id);
+                id = LordeFen.Core.Common.Common.Decode(id);
                 ddlReportGroup = await commonSelectGroupMaster.GetReportGroupList();
                 ReportGroupId = Convert.ToInt32(id);
 
@@ -148,7 +148,7 @@ namespace LordeFen.Web.Pages.Pages.Administration.SelectReport
             {
                 Log.Error(ex, ex.Message);
             }
-            return RedirectToPage("./Index", "", new { id = Common.Encode(ReportGroupId.ToString()) });
+            return RedirectToPage("./Index", "", new { id = LordeFen.Core.Common.Common.Encode(ReportGroupId.ToString()) });
         }
 
         

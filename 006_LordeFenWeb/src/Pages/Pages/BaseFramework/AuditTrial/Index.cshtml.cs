@@ -125,8 +125,8 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.AuditTrial
             var searchDisplayTitle = stuff.SearchDisplayTitle.Value.ToString();
             var searchScreenName = stuff.SearchScreenName.Value.ToString();
             var searchSubLocationId = Convert.ToInt32(stuff.SearchSubLocationId.Value.ToString());
-            var searchFromDate = Common.ConvertToDateFormat(stuff.FromDate.Value.ToString());
-            var searchToDate = Common.ConvertToDateFormat(stuff.ToDate.Value.ToString());
+            var searchFromDate = LordeFen.Core.Common.Common.ConvertToDateFormat(stuff.FromDate.Value.ToString());
+            var searchToDate = LordeFen.Core.Common.Common.ConvertToDateFormat(stuff.ToDate.Value.ToString());
             var isViewLoged = Convert.ToBoolean(stuff.IsViewLoged.Value.ToString());
             var searchActivity = stuff.SearchActivity.Value.ToString();
 

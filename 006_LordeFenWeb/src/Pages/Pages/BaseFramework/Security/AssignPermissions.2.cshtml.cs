@@ -37,7 +37,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
                 if (IsFormDisabled)
                 {
                     TempData["ErrorMessage"] = "This Role Does not have the permission to perform this action.";
-                    return RedirectToPage("./AssignPermissions", new { id = Common.Encode(RoleId.ToString()), rd = 1 });
+                    return RedirectToPage("./AssignPermissions", new { id = LordeFen.Core.Common.Common.Encode(RoleId.ToString()), rd = 1 });
                 }
                 string xmlstring = string.Empty;
                 StringBuilder sb = new StringBuilder();
@@ -91,7 +91,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
             }
             // Post-redirect-get: TempData carries the message across the redirect, and rd=1
             // reopens the role view.
-            return RedirectToPage("./AssignPermissions", new { id = Common.Encode(RoleId.ToString()), rd = 1 });
+            return RedirectToPage("./AssignPermissions", new { id = LordeFen.Core.Common.Common.Encode(RoleId.ToString()), rd = 1 });
         }
         public async Task<ActionResult> OnPostRevokeDeleteRights()
         {
@@ -102,7 +102,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
                 if (IsFormDisabled)
                 {
                     TempData["ErrorMessage"] = "This Role Does not have the permission to perform this action.";
-                    return RedirectToPage("./AssignPermissions", new { id = Common.Encode(RoleId.ToString()), rd = 1 });
+                    return RedirectToPage("./AssignPermissions", new { id = LordeFen.Core.Common.Common.Encode(RoleId.ToString()), rd = 1 });
                 }
                 // Clears CanDelete on every permission row of this role, limited to the session's
                 // org. All other rights on those rows are left as they are.
@@ -122,7 +122,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
                 Serilog.Log.Error(ex, ex.Message);
                 TempData["ErrorMessage"] = "Error on Loading data";
             }
-            return RedirectToPage("./AssignPermissions", new { id = Common.Encode(RoleId.ToString()), rd = 1 });
+            return RedirectToPage("./AssignPermissions", new { id = LordeFen.Core.Common.Common.Encode(RoleId.ToString()), rd = 1 });
         }
         /// <summary>
         /// Builds one Task node per row of AssignList, with the summed rights as Permission, and
@@ -139,7 +139,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
                     TempData["ErrorMessage"] = "This Role Does not have the permission to perform this action.";
                     // Blocked requests return with the same route values as a normal save, so the
                     // page state is kept.
-                    return RedirectToPage("./AssignPermissions", new { id = Common.Encode(RoleId.ToString()), ModuleId = Common.Encode(ModuleId.ToString()), ResourceTypeId = Common.Encode(ResourceTypeId.ToString()), UserId = Common.Encode(UserId.ToString()), rd = 2, rdid = rdId, IsView = IsView });
+                    return RedirectToPage("./AssignPermissions", new { id = LordeFen.Core.Common.Common.Encode(RoleId.ToString()), ModuleId = LordeFen.Core.Common.Common.Encode(ModuleId.ToString()), ResourceTypeId = LordeFen.Core.Common.Common.Encode(ResourceTypeId.ToString()), UserId = LordeFen.Core.Common.Common.Encode(UserId.ToString()), rd = 2, rdid = rdId, IsView = IsView });
                 }
                 StringBuilder sb = new StringBuilder();
                 int count = 0;
@@ -166,11 +166,11 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
                                     // redirect so the user lands on the same module.
                                     if (rdId == 0 || rdId == 1)
                                     {
-                                        return RedirectToPage("./AssignPermissions", new { id = Common.Encode(RoleId.ToString()), ModuleId = Common.Encode(ModuleId.ToString()), ResourceTypeId = Common.Encode(ResourceTypeId.ToString()), UserId = Common.Encode(UserId.ToString()), rd = 2, rdid = rdId, IsView = IsView });
+                                        return RedirectToPage("./AssignPermissions", new { id = LordeFen.Core.Common.Common.Encode(RoleId.ToString()), ModuleId = LordeFen.Core.Common.Common.Encode(ModuleId.ToString()), ResourceTypeId = LordeFen.Core.Common.Common.Encode(ResourceTypeId.ToString()), UserId = LordeFen.Core.Common.Common.Encode(UserId.ToString()), rd = 2, rdid = rdId, IsView = IsView });
                                     }
                                     else
                                     {
-                                        return RedirectToPage("./AssignPermissions", new { id = Common.Encode(RoleId.ToString()), ModuleId = Common.Encode(_ModuleAssignId.ToString()), ResourceTypeId = Common.Encode(ResourceTypeId.ToString()), UserId = Common.Encode(UserId.ToString()), rd = 2, rdid = rdId, IsView = IsView });
+                                        return RedirectToPage("./AssignPermissions", new { id = LordeFen.Core.Common.Common.Encode(RoleId.ToString()), ModuleId = LordeFen.Core.Common.Common.Encode(_ModuleAssignId.ToString()), ResourceTypeId = LordeFen.Core.Common.Common.Encode(ResourceTypeId.ToString()), UserId = LordeFen.Core.Common.Common.Encode(UserId.ToString()), rd = 2, rdid = rdId, IsView = IsView });
                                     }
 
                                 }
@@ -252,11 +252,11 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
             // above survives the redirect and is shown on the next GET.
             if (rdId == 0 || rdId == 1)
             {
-                return RedirectToPage("./AssignPermissions", new { id = Common.Encode(RoleId.ToString()), ModuleId = Common.Encode(ModuleId.ToString()), ResourceTypeId = Common.Encode(ResourceTypeId.ToString()), UserId = Common.Encode(UserId.ToString()), rd = 2, rdid = rdId, IsView = IsView });
+                return RedirectToPage("./AssignPermissions", new { id = LordeFen.Core.Common.Common.Encode(RoleId.ToString()), ModuleId = LordeFen.Core.Common.Common.Encode(ModuleId.ToString()), ResourceTypeId = LordeFen.Core.Common.Common.Encode(ResourceTypeId.ToString()), UserId = LordeFen.Core.Common.Common.Encode(UserId.ToString()), rd = 2, rdid = rdId, IsView = IsView });
             }
             else
             {
-                return RedirectToPage("./AssignPermissions", new { id = Common.Encode(RoleId.ToString()), ModuleId = Common.Encode(_ModuleAssignId.ToString()), ResourceTypeId = Common.Encode(ResourceTypeId.ToString()), UserId = Common.Encode(UserId.ToString()), rd = 2, rdid = rdId, IsView = IsView });
+                return RedirectToPage("./AssignPermissions", new { id = LordeFen.Core.Common.Common.Encode(RoleId.ToString()), ModuleId = LordeFen.Core.Common.Common.Encode(_ModuleAssignId.ToString()), ResourceTypeId = LordeFen.Core.Common.Common.Encode(ResourceTypeId.ToString()), UserId = LordeFen.Core.Common.Common.Encode(UserId.ToString()), rd = 2, rdid = rdId, IsView = IsView });
 
             }
         }
@@ -270,7 +270,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
                 if (IsFormDisabled)
                 {
                     TempData["ErrorMessage"] = "This Role Does not have the permission to perform this action.";
-                    return RedirectToPage("./AssignPermissions", new { id = Common.Encode(RoleId.ToString()), ModuleId = Common.Encode(ModuleId.ToString()), ResourceTypeId = Common.Encode(ResourceTypeId.ToString()), UserId = Common.Encode(UserId.ToString()), rd = 2, rdid = rdId, IsView = IsView });
+                    return RedirectToPage("./AssignPermissions", new { id = LordeFen.Core.Common.Common.Encode(RoleId.ToString()), ModuleId = LordeFen.Core.Common.Common.Encode(ModuleId.ToString()), ResourceTypeId = LordeFen.Core.Common.Common.Encode(ResourceTypeId.ToString()), UserId = LordeFen.Core.Common.Common.Encode(UserId.ToString()), rd = 2, rdid = rdId, IsView = IsView });
                 }
                 // The cache is evicted before the delete runs, so it is cleared even if the delete
                 // throws. rdId 0 or 1 targets the role, and 2 targets the user. Any other rdId
@@ -314,11 +314,11 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
             }
             if (rdId == 0 || rdId == 1)
             {
-                return RedirectToPage("./AssignPermissions", new { id = Common.Encode(RoleId.ToString()), ModuleId = Common.Encode(ModuleId.ToString()), ResourceTypeId = Common.Encode(ResourceTypeId.ToString()), UserId = Common.Encode(UserId.ToString()), rd = 2, rdid = rdId, IsView = IsView });
+                return RedirectToPage("./AssignPermissions", new { id = LordeFen.Core.Common.Common.Encode(RoleId.ToString()), ModuleId = LordeFen.Core.Common.Common.Encode(ModuleId.ToString()), ResourceTypeId = LordeFen.Core.Common.Common.Encode(ResourceTypeId.ToString()), UserId = LordeFen.Core.Common.Common.Encode(UserId.ToString()), rd = 2, rdid = rdId, IsView = IsView });
             }
             else
             {
-                return RedirectToPage("./AssignPermissions", new { id = Common.Encode(RoleId.ToString()), ModuleId = Common.Encode(_ModuleAssignId.ToString()), ResourceTypeId = Common.Encode(ResourceTypeId.ToString()), UserId = Common.Encode(UserId.ToString()), rd = 2, rdid = rdId, IsView = IsView });
+                return RedirectToPage("./AssignPermissions", new { id = LordeFen.Core.Common.Common.Encode(RoleId.ToString()), ModuleId = LordeFen.Core.Common.Common.Encode(_ModuleAssignId.ToString()), ResourceTypeId = LordeFen.Core.Common.Common.Encode(ResourceTypeId.ToString()), UserId = LordeFen.Core.Common.Common.Encode(UserId.ToString()), rd = 2, rdid = rdId, IsView = IsView });
 
             }
         }
@@ -361,7 +361,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
                     TempData["ErrorMessage"] = "This Role Does not have the permission to perform this action.";
                     // The copy handlers return with rd=3 and the source and destination ids,
                     // whether they succeed or fail.
-                    return RedirectToPage("./AssignPermissions", new { id = Common.Encode(ExistingRoleId.ToString()), ExistingRoleId = Common.Encode(NewRoleId.ToString()), UserId = Common.Encode(UserId.ToString()), rd = 3 });
+                    return RedirectToPage("./AssignPermissions", new { id = LordeFen.Core.Common.Common.Encode(ExistingRoleId.ToString()), ExistingRoleId = LordeFen.Core.Common.Common.Encode(NewRoleId.ToString()), UserId = LordeFen.Core.Common.Common.Encode(UserId.ToString()), rd = 3 });
 
                 }
                 cache.Remove($"GetPagelistForSuggestionRoleWiseNg_{NewRoleId}");
@@ -388,7 +388,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
                 TempData["ErrorMessage"] = "Error on Loading data";
             }
 
-            return RedirectToPage("./AssignPermissions", new { id = Common.Encode(ExistingRoleId.ToString()), ExistingRoleId = Common.Encode(NewRoleId.ToString()), UserId = Common.Encode(UserId.ToString()), rd = 3 });
+            return RedirectToPage("./AssignPermissions", new { id = LordeFen.Core.Common.Common.Encode(ExistingRoleId.ToString()), ExistingRoleId = LordeFen.Core.Common.Common.Encode(NewRoleId.ToString()), UserId = LordeFen.Core.Common.Common.Encode(UserId.ToString()), rd = 3 });
         }
 
         public bool AssignPermissions(int roleID, int NewRoleId, long UserId)
@@ -420,7 +420,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
                 if (IsFormDisabled)
                 {
                     TempData["ErrorMessage"] = "This Role Does not have the permission to perform this action.";
-                    return RedirectToPage("./AssignPermissions", new { id = Common.Encode(ExistingRoleId.ToString()), ExistingRoleId = Common.Encode(NewRoleId.ToString()), UserId = Common.Encode(UserId.ToString()), rd = 3 });
+                    return RedirectToPage("./AssignPermissions", new { id = LordeFen.Core.Common.Common.Encode(ExistingRoleId.ToString()), ExistingRoleId = LordeFen.Core.Common.Common.Encode(NewRoleId.ToString()), UserId = LordeFen.Core.Common.Common.Encode(UserId.ToString()), rd = 3 });
 
                 }
                 // Per-user key, evicted before the copy so the next load rebuilds it.
@@ -440,7 +440,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
                 TempData["ErrorMessage"] = "Error on Loading data";
             }
 
-            return RedirectToPage("./AssignPermissions", new { id = Common.Encode(ExistingRoleId.ToString()), ExistingRoleId = Common.Encode(NewRoleId.ToString()), UserId = Common.Encode(UserId.ToString()), rd = 3 });
+            return RedirectToPage("./AssignPermissions", new { id = LordeFen.Core.Common.Common.Encode(ExistingRoleId.ToString()), ExistingRoleId = LordeFen.Core.Common.Common.Encode(NewRoleId.ToString()), UserId = LordeFen.Core.Common.Common.Encode(UserId.ToString()), rd = 3 });
         }
         public async Task<ActionResult> OnPostResetNursePermission()
         {
@@ -451,7 +451,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
                 if (IsFormDisabled)
                 {
                     TempData["ErrorMessage"] = "This Role Does not have the permission to perform this action.";
-                    return RedirectToPage("./AssignPermissions", new { id = Common.Encode(ExistingRoleId.ToString()), ExistingRoleId = Common.Encode(NewRoleId.ToString()), UserId = Common.Encode(UserId.ToString()), rd = 3 });
+                    return RedirectToPage("./AssignPermissions", new { id = LordeFen.Core.Common.Common.Encode(ExistingRoleId.ToString()), ExistingRoleId = LordeFen.Core.Common.Common.Encode(NewRoleId.ToString()), UserId = LordeFen.Core.Common.Common.Encode(UserId.ToString()), rd = 3 });
 
                 }
                 // The key is built from the org-derived id for 5, so it clears only that role's
@@ -468,7 +468,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
                 TempData["ErrorMessage"] = "Error on Loading data";
             }
 
-            return RedirectToPage("./AssignPermissions", new { id = Common.Encode(ExistingRoleId.ToString()), ExistingRoleId = Common.Encode(NewRoleId.ToString()), UserId = Common.Encode(UserId.ToString()), rd = 3 });
+            return RedirectToPage("./AssignPermissions", new { id = LordeFen.Core.Common.Common.Encode(ExistingRoleId.ToString()), ExistingRoleId = LordeFen.Core.Common.Common.Encode(NewRoleId.ToString()), UserId = LordeFen.Core.Common.Common.Encode(UserId.ToString()), rd = 3 });
         }
 
         public async Task<ActionResult> OnPostResetLabPermission()
@@ -480,7 +480,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
                 if (IsFormDisabled)
                 {
                     TempData["ErrorMessage"] = "This Role Does not have the permission to perform this action.";
-                    return RedirectToPage("./AssignPermissions", new { id = Common.Encode(ExistingRoleId.ToString()), ExistingRoleId = Common.Encode(NewRoleId.ToString()), UserId = Common.Encode(UserId.ToString()), rd = 3 });
+                    return RedirectToPage("./AssignPermissions", new { id = LordeFen.Core.Common.Common.Encode(ExistingRoleId.ToString()), ExistingRoleId = LordeFen.Core.Common.Common.Encode(NewRoleId.ToString()), UserId = LordeFen.Core.Common.Common.Encode(UserId.ToString()), rd = 3 });
 
                 }
                 // The org-derived id for 7 must stay paired with the "LabTechnician" reset below.
@@ -493,7 +493,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
                 TempData["ErrorMessage"] = "Error on Loading data";
             }
 
-            return RedirectToPage("./AssignPermissions", new { id = Common.Encode(ExistingRoleId.ToString()), ExistingRoleId = Common.Encode(NewRoleId.ToString()), UserId = Common.Encode(UserId.ToString()), rd = 3 });
+            return RedirectToPage("./AssignPermissions", new { id = LordeFen.Core.Common.Common.Encode(ExistingRoleId.ToString()), ExistingRoleId = LordeFen.Core.Common.Common.Encode(NewRoleId.ToString()), UserId = LordeFen.Core.Common.Common.Encode(UserId.ToString()), rd = 3 });
         }
 
         public async Task<ActionResult> OnPostResetPharmaPermission()
@@ -508,7 +508,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
                 if (IsFormDisabled)
                 {
                     TempData["ErrorMessage"] = "This Role Does not have the permission to perform this action.";
-                    return RedirectToPage("./AssignPermissions", new { id = Common.Encode(ExistingRoleId.ToString()), ExistingRoleId = Common.Encode(NewRoleId.ToString()), UserId = Common.Encode(UserId.ToString()), rd = 3 });
+                    return RedirectToPage("./AssignPermissions", new { id = LordeFen.Core.Common.Common.Encode(ExistingRoleId.ToString()), ExistingRoleId = LordeFen.Core.Common.Common.Encode(NewRoleId.ToString()), UserId = LordeFen.Core.Common.Common.Encode(UserId.ToString()), rd = 3 });
 
                 }
                 // The org-derived id for 12 must stay paired with the "Pharmacist" reset below.
@@ -521,7 +521,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
                 TempData["ErrorMessage"] = "Error on Loading data";
             }
 
-            return RedirectToPage("./AssignPermissions", new { id = Common.Encode(ExistingRoleId.ToString()), ExistingRoleId = Common.Encode(NewRoleId.ToString()), UserId = Common.Encode(UserId.ToString()), rd = 3 });
+            return RedirectToPage("./AssignPermissions", new { id = LordeFen.Core.Common.Common.Encode(ExistingRoleId.ToString()), ExistingRoleId = LordeFen.Core.Common.Common.Encode(NewRoleId.ToString()), UserId = LordeFen.Core.Common.Common.Encode(UserId.ToString()), rd = 3 });
         }
     }
 

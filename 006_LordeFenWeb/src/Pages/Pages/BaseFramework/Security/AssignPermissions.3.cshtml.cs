@@ -25,7 +25,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
                 if (IsFormDisabled)
                 {
                     TempData["ErrorMessage"] = "This Role Does not have the permission to perform this action.";
-                    return RedirectToPage("./AssignPermissions", routeValues: new { a = Common.Encode(ExistingRoleId.ToString()), b = Common.Encode(NewRoleId.ToString()), c = Common.Encode(UserId.ToString()), d = 3 });
+                    return RedirectToPage("./AssignPermissions", routeValues: new { a = LordeFen.Core.Common.Common.Encode(ExistingRoleId.ToString()), b = LordeFen.Core.Common.Common.Encode(NewRoleId.ToString()), c = LordeFen.Core.Common.Common.Encode(UserId.ToString()), d = 3 });
 
                 }
                 cache.Remove("GetPagelistForSuggestionRoleWiseNg_" + IdHelper.GetIntIdForOrg(SecuritySession.UserProfile.OrgId, (int)PrefixIdForEnum.Doctor));
@@ -37,7 +37,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
                 Log.Error(ex, ex.Message);
             }
 
-            return RedirectToPage("./AssignPermissions", routeValues: new { a = Common.Encode(ExistingRoleId.ToString()), b = Common.Encode(NewRoleId.ToString()), c = Common.Encode(UserId.ToString()), d = 3 });
+            return RedirectToPage("./AssignPermissions", routeValues: new { a = LordeFen.Core.Common.Common.Encode(ExistingRoleId.ToString()), b = LordeFen.Core.Common.Common.Encode(NewRoleId.ToString()), c = LordeFen.Core.Common.Common.Encode(UserId.ToString()), d = 3 });
         }
 
 
@@ -50,7 +50,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
                 if (IsFormDisabled)
                 {
                     TempData["ErrorMessage"] = "This Role Does not have the permission to perform this action.";
-                    return RedirectToPage("./AssignPermissions", routeValues: new { a = Common.Encode(ExistingRoleId.ToString()), b = Common.Encode(NewRoleId.ToString()), c = Common.Encode(UserId.ToString()), d = 3 });
+                    return RedirectToPage("./AssignPermissions", routeValues: new { a = LordeFen.Core.Common.Common.Encode(ExistingRoleId.ToString()), b = LordeFen.Core.Common.Common.Encode(NewRoleId.ToString()), c = LordeFen.Core.Common.Common.Encode(UserId.ToString()), d = 3 });
 
                 }
                 cache.Remove("GetPagelistForSuggestionRoleWiseNg_" + IdHelper.GetIntIdForOrg(SecuritySession.UserProfile.OrgId, (int)PrefixIdForEnum.Client));
@@ -64,7 +64,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
                 Log.Error(ex, ex.Message);
             }
 
-            return RedirectToPage("./AssignPermissions", routeValues: new { a = Common.Encode(ExistingRoleId.ToString()), b = Common.Encode(NewRoleId.ToString()), c = Common.Encode(UserId.ToString()), d = 3 });
+            return RedirectToPage("./AssignPermissions", routeValues: new { a = LordeFen.Core.Common.Common.Encode(ExistingRoleId.ToString()), b = LordeFen.Core.Common.Common.Encode(NewRoleId.ToString()), c = LordeFen.Core.Common.Common.Encode(UserId.ToString()), d = 3 });
         }
          public async Task<ActionResult> OnPostResetOperPermission()
         {
@@ -75,7 +75,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
                 if (IsFormDisabled)
                 {
                     TempData["ErrorMessage"] = "This Role Does not have the permission to perform this action.";
-                    return RedirectToPage("./AssignPermissions", routeValues: new { a = Common.Encode(ExistingRoleId.ToString()), b = Common.Encode(NewRoleId.ToString()), c = Common.Encode(UserId.ToString()), d = 3 });
+                    return RedirectToPage("./AssignPermissions", routeValues: new { a = LordeFen.Core.Common.Common.Encode(ExistingRoleId.ToString()), b = LordeFen.Core.Common.Common.Encode(NewRoleId.ToString()), c = LordeFen.Core.Common.Common.Encode(UserId.ToString()), d = 3 });
 
                 }
                 cache.Remove("GetPagelistForSuggestionRoleWiseNg_" + IdHelper.GetIntIdForOrg(SecuritySession.UserProfile.OrgId, (int)PrefixIdForEnum.Operator));
@@ -88,7 +88,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
                 Log.Error(ex, ex.Message);
             }
 
-            return RedirectToPage("./AssignPermissions", routeValues: new { a = Common.Encode(ExistingRoleId.ToString()), b = Common.Encode(NewRoleId.ToString()), c = Common.Encode(UserId.ToString()), d = 3 });
+            return RedirectToPage("./AssignPermissions", routeValues: new { a = LordeFen.Core.Common.Common.Encode(ExistingRoleId.ToString()), b = LordeFen.Core.Common.Common.Encode(NewRoleId.ToString()), c = LordeFen.Core.Common.Common.Encode(UserId.ToString()), d = 3 });
         }
         public async Task CreateOrUpdateConfiguration(string OrgId, string name)
         {
@@ -145,7 +145,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
                 if (IsFormDisabled)
                 {
                     TempData["ErrorMessage"] = "This Role Does not have the permission to perform this action.";
-                    return RedirectToPage("./AssignPermissions", routeValues: new { a = Common.Encode(RoleId.ToString()), d = 4 });
+                    return RedirectToPage("./AssignPermissions", routeValues: new { a = LordeFen.Core.Common.Common.Encode(RoleId.ToString()), d = 4 });
                 }
 
                 int count = DashletList.Where(m => m.IsCheck == true).Count();
@@ -210,7 +210,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
                 Log.Error(ex, ex.Message);
             }
 
-            return RedirectToPage("./AssignPermissions", routeValues: new { a = Common.Encode(RoleId.ToString()), d = 4 });
+            return RedirectToPage("./AssignPermissions", routeValues: new { a = LordeFen.Core.Common.Common.Encode(RoleId.ToString()), d = 4 });
         }
 
         public async Task<ActionResult> OnPostSaveAssginTaskwise()
@@ -288,7 +288,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
                 Log.Error(ex, ex.Message);
             }
 
-            return RedirectToPage("./AssignPermissions", routeValues: new { a = Common.Encode(_ModuleTaskId.ToString()), b = Common.Encode(ResourceTypeId.ToString()), c = Common.Encode(Task_Id.ToString()), d = 5 });
+            return RedirectToPage("./AssignPermissions", routeValues: new { a = LordeFen.Core.Common.Common.Encode(_ModuleTaskId.ToString()), b = LordeFen.Core.Common.Common.Encode(ResourceTypeId.ToString()), c = LordeFen.Core.Common.Common.Encode(Task_Id.ToString()), d = 5 });
         }
     }
 }

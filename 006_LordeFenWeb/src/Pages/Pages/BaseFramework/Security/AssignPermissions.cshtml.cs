@@ -104,13 +104,13 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
         {
             try
             {
-                _roleid = Common.Common.Decode(_roleid);
-                _moduleId = Common.Common.Decode(_moduleId);
-                _resId = Common.Common.Decode(_resId);
-                _user = Common.Common.Decode(_user);
-                _exroleid = Common.Common.Decode(_exroleid);
-                _newroleid = Common.Common.Decode(_newroleid);
-                _taskid = Common.Common.Decode(_taskid);
+                _roleid = LordeFen.Core.Common.Common.Decode(_roleid);
+                _moduleId = LordeFen.Core.Common.Common.Decode(_moduleId);
+                _resId = LordeFen.Core.Common.Common.Decode(_resId);
+                _user = LordeFen.Core.Common.Common.Decode(_user);
+                _exroleid = LordeFen.Core.Common.Common.Decode(_exroleid);
+                _newroleid = LordeFen.Core.Common.Common.Decode(_newroleid);
+                _taskid = LordeFen.Core.Common.Common.Decode(_taskid);
 
 
                 IsView = view;
@@ -255,9 +255,9 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
                         AssignList = await GetTaskList(RoleId, ModuleId, ResourceTypeId, 0, IsView);
                         return RedirectToPage("./AssignPermissions", new
                         {
-                            _roleid = Common.Common.Encode((RoleId).ToString()),
-                            _moduleId = Common.Common.Encode((ModuleId).ToString()),
-                            _resId = Common.Common.Encode((ResourceTypeId).ToString()),
+                            _roleid = LordeFen.Core.Common.Common.Encode((RoleId).ToString()),
+                            _moduleId = LordeFen.Core.Common.Common.Encode((ModuleId).ToString()),
+                            _resId = LordeFen.Core.Common.Common.Encode((ResourceTypeId).ToString()),
                             _id = id,
                             _rdId = rdId,
                             IsView
@@ -270,10 +270,10 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
                         AssignList = await GetTaskList(0, _ModuleAssignId, ResourceTypeId, UserId, IsView);
                         return RedirectToPage("./AssignPermissions", new
                         {
-                            _roleid = Common.Common.Encode((RoleId).ToString()),
-                            _moduleId = Common.Common.Encode((_ModuleAssignId).ToString()),
-                            _resId = Common.Common.Encode((ResourceTypeId).ToString()),
-                            _user = Common.Common.Encode((UserId).ToString()),
+                            _roleid = LordeFen.Core.Common.Common.Encode((RoleId).ToString()),
+                            _moduleId = LordeFen.Core.Common.Common.Encode((_ModuleAssignId).ToString()),
+                            _resId = LordeFen.Core.Common.Common.Encode((ResourceTypeId).ToString()),
+                            _user = LordeFen.Core.Common.Common.Encode((UserId).ToString()),
                             _id = id,
                             _rdId = rdId,
                             IsView
@@ -296,9 +296,9 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
                     AssignTaskList = await GetAssignTaskWiseList(_ModuleTaskId, ResourceTypeId, Task_Id);
                     return RedirectToPage("./AssignPermissions", new
                     {
-                        _moduleId = Common.Common.Encode((_ModuleTaskId).ToString()),
-                        _resId = Common.Common.Encode((ResourceTypeId).ToString()),
-                        _taskid = Common.Common.Encode((Task_Id).ToString()),
+                        _moduleId = LordeFen.Core.Common.Common.Encode((_ModuleTaskId).ToString()),
+                        _resId = LordeFen.Core.Common.Common.Encode((ResourceTypeId).ToString()),
+                        _taskid = LordeFen.Core.Common.Common.Encode((Task_Id).ToString()),
                         _id = id
                     });
                 }
@@ -312,7 +312,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
                 TempData["ErrorMessage"] = "Error on Loading";
             }
 
-            return RedirectToPage("./AssignPermissions", new { _roleid = Common.Common.Encode((RoleId).ToString()), _id = id, DashletTypeId = DashletTypeId });
+            return RedirectToPage("./AssignPermissions", new { _roleid = LordeFen.Core.Common.Common.Encode((RoleId).ToString()), _id = id, DashletTypeId = DashletTypeId });
         }
 
         //Role wise module save
@@ -328,7 +328,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
                     TempData["ErrorMessage"] = "This Role Does not have the permission to perform this action.";
                     return RedirectToPage("./AssignPermissions", new
                     {
-                        _roleid = Common.Common.Encode((RoleId).ToString()),
+                        _roleid = LordeFen.Core.Common.Common.Encode((RoleId).ToString()),
                         _id = 1
                     });
                 }
@@ -383,7 +383,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
 
             return RedirectToPage("./AssignPermissions", new
             {
-                _roleid = Common.Common.Encode((RoleId).ToString()),
+                _roleid = LordeFen.Core.Common.Common.Encode((RoleId).ToString()),
                 _id = 1
             });
         }
@@ -400,7 +400,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
                     TempData["ErrorMessage"] = "This Role Does not have the permission to perform this action.";
                     return RedirectToPage("./AssignPermissions", new
                     {
-                        _roleid = Common.Common.Encode((RoleId).ToString()),
+                        _roleid = LordeFen.Core.Common.Common.Encode((RoleId).ToString()),
                         _id = 1
                     });
                 }
@@ -471,7 +471,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
 
             return RedirectToPage("./AssignPermissions", new
             {
-                _roleid = Common.Common.Encode((RoleId).ToString()),
+                _roleid = LordeFen.Core.Common.Common.Encode((RoleId).ToString()),
                 _id = 1
             });
         }

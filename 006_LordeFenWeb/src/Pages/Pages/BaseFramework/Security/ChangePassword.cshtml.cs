@@ -113,8 +113,8 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
 
                 // Both passwords are hashed with the same configuration, so ChangePassword
                 // receives only hashes and compares the old one against the stored hash.
-                UserData.ExistingPassword = Common.EncryptToHashString(OldPassword, this.Configuration);
-                UserData.NewPassword = Common.EncryptToHashString(NewPassword, this.Configuration);
+                UserData.ExistingPassword = LordeFen.Core.Common.Common.EncryptToHashString(OldPassword, this.Configuration);
+                UserData.NewPassword = LordeFen.Core.Common.Common.EncryptToHashString(NewPassword, this.Configuration);
                 UserData.Id = SecuritySession.UserProfile.UserId;
 
                 var Output = await SecurityDBObject.ChangePassword(UserData, false);
@@ -275,7 +275,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
 
                     DataTable dtPrivateUserDetails = dtPrivateUser.Tables[0];
 
-                    if (Common.CheckDsIsNull(dtPrivateUser))
+                    if (LordeFen.Core.Common.Common.CheckDsIsNull(dtPrivateUser))
                     {
                         // Every column of the first row is tested, and any non-empty value found
                         // inside the password, ignoring case, rejects it. A first name "ANN"
@@ -300,11 +300,11 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
             var dtpassword = await clConnObj.getDataSetAsync(sqlForpassword
                                 , CommandType.Text
                                 , clConnObj.GetSqlParam("@rUserId", SqlDbType.Int, SecuritySession.UserProfile.UserId.ToString()),
-                                clConnObj.GetSqlParam("@rPassword", SqlDbType.Int, Common.EncryptToHashString(password, this.Configuration).ToString()));
+                                clConnObj.GetSqlParam("@rPassword", SqlDbType.Int, LordeFen.Core.Common.Common.EncryptToHashString(password, this.Configuration).ToString()));
 
             // When CheckDsIsNull reports true for the result, the password counts as recently
             // used.
-            if (Common.CheckDsIsNull(dtpassword))
+            if (LordeFen.Core.Common.Common.CheckDsIsNull(dtpassword))
             {
                 TempData["ErrorMessage"] = "You used this password recently. Please choose a different one.";
                 OnGet();

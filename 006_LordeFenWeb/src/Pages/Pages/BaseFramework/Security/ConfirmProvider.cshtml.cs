@@ -65,7 +65,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
 
                 DataSet ds = (DataSet)await clConnObj.getDataSetAsync(sqlCommandText, CommandType.Text);
 
-                if (Common.CheckDsIsNull(ds))
+                if (LordeFen.Core.Common.Common.CheckDsIsNull(ds))
                 {
                     VersionNo = ds.Tables[0].Rows[0]["VersionNumber"].ToString();
                 }
@@ -75,7 +75,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
                 }
                 if (!string.IsNullOrEmpty(ProviderId) && !string.IsNullOrEmpty(CreatedDate))
                 {
-                    var ProviderIdString = Common.Decode(ProviderId);
+                    var ProviderIdString = LordeFen.Core.Common.Common.Decode(ProviderId);
                     int ProviderIdString2 = 0;
                     bool result = Int32.TryParse(ProviderIdString, out ProviderIdString2);
                     if (result == false)
@@ -85,7 +85,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
                     }
                     ProviderIdValue = ProviderIdString2;
 
-                    CreatedDateValue = Common.Decode(CreatedDate.ToString());
+                    CreatedDateValue = LordeFen.Core.Common.Common.Decode(CreatedDate.ToString());
                     if (!string.IsNullOrEmpty(CreatedDateValue))
                     {
                         Log.Information("ConfirmProvider : Validate Request Time");
@@ -131,7 +131,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
                      clConnObj.GetSqlParam("@rProviderId", SqlDbType.Int, 255,ProviderIdValue.ToString()),
                      clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, 255, Startup.DefaultOrgId)});
 
-                    if (Common.CheckDsIsNull(ds))
+                    if (LordeFen.Core.Common.Common.CheckDsIsNull(ds))
                     {
                         var Message = ds.Tables[0].Rows[0]["Message"].ToString();
                         var StatusCode = ds.Tables[0].Rows[0]["StatusCode"].ToString();
@@ -147,7 +147,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
                     }
                 }
 
-                var queryParameter = "ProviderId=" + Common.Encode(ProviderIdValue.ToString());
+                var queryParameter = "ProviderId=" + LordeFen.Core.Common.Common.Encode(ProviderIdValue.ToString());
 
                 var returnUrl = $"{Request.Scheme}://{Request.Host}{Request.PathBase}"
             + $"/Pages/BaseFramework/Security/ProviderSignup?{queryParameter}";

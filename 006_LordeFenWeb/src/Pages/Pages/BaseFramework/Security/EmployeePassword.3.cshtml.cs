@@ -81,7 +81,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
                         if (!string.IsNullOrEmpty(model.Password))
                         {
                             model.LoginPassword =
-                                Common.EncryptToHashString(model.Password, this._configuration);
+                                LordeFen.Core.Common.Common.EncryptToHashString(model.Password, this._configuration);
                         }
 
                         model.IsObsolete = false;

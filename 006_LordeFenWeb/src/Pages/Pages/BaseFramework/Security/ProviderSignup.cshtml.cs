@@ -105,7 +105,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
 
                 // The version label is set only when CheckDsIsNull returns true; otherwise
                 // VersionNo stays null and no label is shown.
-                if (Common.CheckDsIsNull(ds))
+                if (LordeFen.Core.Common.Common.CheckDsIsNull(ds))
                 {
                     VersionNo = ds.Tables[0].Rows[0]["VersionNumber"].ToString();
                 }
@@ -118,7 +118,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
                 {
                     // The raw query value goes through Common.Decode and must then parse as an
                     // int, or the page stops with "Invalid Provider.".
-                    string decodedId = Common.Decode(queryString);
+                    string decodedId = LordeFen.Core.Common.Common.Decode(queryString);
                     bool isConvert = int.TryParse(decodedId, out int value);
                     if (!isConvert)
                     {

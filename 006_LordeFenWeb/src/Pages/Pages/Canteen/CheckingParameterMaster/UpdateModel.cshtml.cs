@@ -65,7 +65,7 @@ namespace LordeFen.Web.Pages.Pages.Canteen.CheckingParameterMaster
         {
             try
             {
-                Id = Common.Decode(Id);
+                Id = LordeFen.Core.Common.Common.Decode(Id);
                 CommonCheckingParameterMaster.CheckingParameterMaster SearchData = new CommonCheckingParameterMaster.CheckingParameterMaster
                 {
                     Id = Convert.ToInt32(Id),
@@ -117,7 +117,7 @@ namespace LordeFen.Web.Pages.Pages.Canteen.CheckingParameterMaster
                         TempData["ErrorMessage"] = "Reffered Record Cannot be Inactive";
                         return RedirectToPage("./Update", new
                         {
-                            Id = Common.Encode(HiddenId.ToString()),
+                            Id = LordeFen.Core.Common.Common.Encode(HiddenId.ToString()),
                             hdnNavId = hdnNavId
                         });
                     }
@@ -147,7 +147,7 @@ namespace LordeFen.Web.Pages.Pages.Canteen.CheckingParameterMaster
             }
             return RedirectToPage("./Update", new
             {
-                Id = Common.Encode(HiddenId.ToString()),
+                Id = LordeFen.Core.Common.Common.Encode(HiddenId.ToString()),
                 hdnNavId = hdnNavId
             });
         }
@@ -184,7 +184,7 @@ namespace LordeFen.Web.Pages.Pages.Canteen.CheckingParameterMaster
             }
             return RedirectToPage("./Update", new
             {
-                Id = Common.Encode(HiddenId.ToString()),
+                Id = LordeFen.Core.Common.Common.Encode(HiddenId.ToString()),
                 hdnNavId = hdnNavId
             });
         }

@@ -250,7 +250,7 @@ namespace LordeFen.Web.Pages.Pages.Communication.FormsMaster
                 for (int i = 0; i < selectedFiles.Count; i++)
                 {
                     FormDetails.Title = selectedFiles[i].FileName;
-                    if (Common.ValidateDefaultExtension(selectedFiles[i].FileName))
+                    if (LordeFen.Core.Common.Common.ValidateDefaultExtension(selectedFiles[i].FileName))
                     {
                         FormDetails.ContentLength = selectedFiles[i].Length;
                         FormDetails.ContentType = selectedFiles[i].ContentType;

@@ -72,7 +72,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.DoctorServiceFavorite
         {
             try
             {
-                Id = Common.Decode(Id);
+                Id = LordeFen.Core.Common.Common.Decode(Id);
                 DoctorServiceFavoriteId = Convert.ToInt32(Id);
                 ddlMainGroup = await _Common.LoadMainGroupDropDown();
             }

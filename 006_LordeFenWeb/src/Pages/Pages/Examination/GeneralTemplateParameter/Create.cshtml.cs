@@ -206,27 +206,27 @@ namespace LordeFen.Web.Pages.Pages.Examination.GeneralTemplateParameter
                     {
                         for (int i = 0; i < _listParameterRange.Count; i++)
                         {
-                           if (Common.CheckNullInt(_listParameterRange[i].GenderId) == 0)
+                           if (LordeFen.Core.Common.Common.CheckNullInt(_listParameterRange[i].GenderId) == 0)
                             {
                                 TempData["ErrorMessage"] = "Gender is Required";
                                 return false;
                             }
-                            if (Common.CheckNullString(_listParameterRange[i].AgeFrom) == "")
+                            if (LordeFen.Core.Common.Common.CheckNullString(_listParameterRange[i].AgeFrom) == "")
                             {
                                 TempData["ErrorMessage"] = "Age From is Required";
                                 return false;
                             }
-                            if (Common.CheckNullString(_listParameterRange[i].AgeTo) == "")
+                            if (LordeFen.Core.Common.Common.CheckNullString(_listParameterRange[i].AgeTo) == "")
                             {
                                 TempData["ErrorMessage"] = "Age To is Required";
                                 return false;
                             }
-                            if (Common.CheckNullString(_listParameterRange[i].Minimum) == "")
+                            if (LordeFen.Core.Common.Common.CheckNullString(_listParameterRange[i].Minimum) == "")
                             {
                                 TempData["ErrorMessage"] = "Minimum is Required";
                                 return false;
                             }
-                            if (Common.CheckNullString(_listParameterRange[i].Maximum) == "")
+                            if (LordeFen.Core.Common.Common.CheckNullString(_listParameterRange[i].Maximum) == "")
                             {
                                 TempData["ErrorMessage"] = "Maximum is Required";
                                 return false;
@@ -240,7 +240,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.GeneralTemplateParameter
                     {
                         for (int i = 0; i < _listParameterList.Count; i++)
                         {
-                            if (Common.CheckNullString(_listParameterList[i].Title) == "")
+                            if (LordeFen.Core.Common.Common.CheckNullString(_listParameterList[i].Title) == "")
                             {
                                 TempData["ErrorMessage"] = "Name is Required";
                                 return false;
@@ -366,7 +366,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.GeneralTemplateParameter
             {
                 // This matches the position Id given at the last render. The remaining rows are
                 // then renumbered so later deletes keep matching.
-                _listParameterRange.RemoveAll(w => w.Id == Common.CheckNullInt(ListId));
+                _listParameterRange.RemoveAll(w => w.Id == LordeFen.Core.Common.Common.CheckNullInt(ListId));
                 ddlGeneralTemplate = _Common.BindGeneralTemplateDropDownList();
                 ddlType = _Common.BindParameterTypeDropDownList();
 
@@ -390,7 +390,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.GeneralTemplateParameter
         {
             try
             {
-                _listParameterList.RemoveAll(w => w.Id == Common.CheckNullInt(ListId));
+                _listParameterList.RemoveAll(w => w.Id == LordeFen.Core.Common.Common.CheckNullInt(ListId));
                 ddlGeneralTemplate = _Common.BindGeneralTemplateDropDownList();
                 ddlType = _Common.BindParameterTypeDropDownList();
                 if (_listParameterList != null && _listParameterList.Count > 0)
@@ -440,7 +440,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.GeneralTemplateParameter
                 TempData["ErrorMessage"] = "Error On Creation";
             }
             // SaveFlag is "1" only after the parameter and all its rows were stored.
-            if (Common.CheckNullString(TempData["SaveFlag"]) == "1")
+            if (LordeFen.Core.Common.Common.CheckNullString(TempData["SaveFlag"]) == "1")
             {
                 // The flag is reset so a later request does not see it.
                 TempData["SaveFlag"] = "";
@@ -474,9 +474,9 @@ namespace LordeFen.Web.Pages.Pages.Examination.GeneralTemplateParameter
                 LordeFen.Core.Business.ClinicalInformationBE.GeneralTemplateParameter.GeneralTemplateParameter obj = new LordeFen.Core.Business.ClinicalInformationBE.GeneralTemplateParameter.GeneralTemplateParameter();
                 obj.Title = Name;
                 obj.UOM = UOM;
-                obj.OrderIndex = Common.CheckNullInt(OrderIndex);
-                obj.ParameterValueTypeId = Common.CheckNullInt(TypeId);
-                obj.GeneralTemplateId = Common.CheckNullInt(GeneralTemplateId);
+                obj.OrderIndex = LordeFen.Core.Common.Common.CheckNullInt(OrderIndex);
+                obj.ParameterValueTypeId = LordeFen.Core.Common.Common.CheckNullInt(TypeId);
+                obj.GeneralTemplateId = LordeFen.Core.Common.Common.CheckNullInt(GeneralTemplateId);
                 obj.NumericFormate = NumberFormat;
                 //Audit
                 obj.CreatedUserId = SecuritySession.UserProfile.UserId;
@@ -492,11 +492,11 @@ namespace LordeFen.Web.Pages.Pages.Examination.GeneralTemplateParameter
                     {
                         // The child insert's result overwrites returnValue. Success below
                         // therefore depends on the child rows as well as the parent.
-                        returnValue = await DBObject.CreateGeneralTemplateParameterRangeAdd(_listParameterRange, Common.CheckNullInt(returnValue));
+                        returnValue = await DBObject.CreateGeneralTemplateParameterRangeAdd(_listParameterRange, LordeFen.Core.Common.Common.CheckNullInt(returnValue));
                     }
                     if (TypeId == 2)
                     {
-                        returnValue = await DBObject.CreateGeneralTemplateParameterListTypeListAdd(_listParameterList, Common.CheckNullInt(returnValue));
+                        returnValue = await DBObject.CreateGeneralTemplateParameterListTypeListAdd(_listParameterList, LordeFen.Core.Common.Common.CheckNullInt(returnValue));
 
                     }
                 }
@@ -542,15 +542,15 @@ namespace LordeFen.Web.Pages.Pages.Examination.GeneralTemplateParameter
                 {
                     // Id was only the row's position on the page. It is reset to 0 before the rows
                     // are inserted.
-                    _listParameterRange[i].Id = Common.CheckNullInt(0);
-                    _listParameterRange[i].GenderId = Common.CheckNullInt(_listParameterRange[i].GenderId);
-                    _listParameterRange[i].AgeFrom = Common.CheckNullInt(_listParameterRange[i].AgeFrom);
-                    _listParameterRange[i].AgeTo = Common.CheckNullInt(_listParameterRange[i].AgeTo);
+                    _listParameterRange[i].Id = LordeFen.Core.Common.Common.CheckNullInt(0);
+                    _listParameterRange[i].GenderId = LordeFen.Core.Common.Common.CheckNullInt(_listParameterRange[i].GenderId);
+                    _listParameterRange[i].AgeFrom = LordeFen.Core.Common.Common.CheckNullInt(_listParameterRange[i].AgeFrom);
+                    _listParameterRange[i].AgeTo = LordeFen.Core.Common.Common.CheckNullInt(_listParameterRange[i].AgeTo);
                     _listParameterRange[i].Minimum = _listParameterRange[i].Minimum == null ? 0 : _listParameterRange[i].Minimum;
                     _listParameterRange[i].Maximum = _listParameterRange[i].Maximum == null ? 0 : _listParameterRange[i].Maximum;
-                    _listParameterRange[i].Diagnosis = Common.CheckNullString(_listParameterRange[i].Diagnosis);
-                    _listParameterRange[i].Recommendation = Common.CheckNullString(_listParameterRange[i].Recommendation);
-                    _listParameterRange[i].Remark = Common.CheckNullString(_listParameterRange[i].Remark);
+                    _listParameterRange[i].Diagnosis = LordeFen.Core.Common.Common.CheckNullString(_listParameterRange[i].Diagnosis);
+                    _listParameterRange[i].Recommendation = LordeFen.Core.Common.Common.CheckNullString(_listParameterRange[i].Recommendation);
+                    _listParameterRange[i].Remark = LordeFen.Core.Common.Common.CheckNullString(_listParameterRange[i].Remark);
                     _listParameterRange[i].IsObsolete = false;
                     _listParameterRange[i].OrgId = SecuritySession.UserProfile.OrgId;
                 }
@@ -566,10 +566,10 @@ namespace LordeFen.Web.Pages.Pages.Examination.GeneralTemplateParameter
             {
                 for (int i = 0; i < _listParameterList.Count; i++)
                 {
-                    _listParameterList[i].Id = Common.CheckNullInt(0);
-                    _listParameterList[i].Title = Common.CheckNullString(_listParameterList[i].Title);
-                    _listParameterList[i].Diagnosis = Common.CheckNullString(_listParameterList[i].Diagnosis);
-                    _listParameterList[i].Recommendation = Common.CheckNullString(_listParameterList[i].Recommendation);                   
+                    _listParameterList[i].Id = LordeFen.Core.Common.Common.CheckNullInt(0);
+                    _listParameterList[i].Title = LordeFen.Core.Common.Common.CheckNullString(_listParameterList[i].Title);
+                    _listParameterList[i].Diagnosis = LordeFen.Core.Common.Common.CheckNullString(_listParameterList[i].Diagnosis);
+                    _listParameterList[i].Recommendation = LordeFen.Core.Common.Common.CheckNullString(_listParameterList[i].Recommendation);                   
                     _listParameterList[i].IsObsolete = false;
                     _listParameterList[i].OrgId = SecuritySession.UserProfile.OrgId;
                 }

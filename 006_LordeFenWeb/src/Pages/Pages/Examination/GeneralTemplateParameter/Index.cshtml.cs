@@ -89,7 +89,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.GeneralTemplateParameter
                     LordeFen.Core.Business.ClinicalInformationBE.GeneralTemplateParameter obj = new LordeFen.Core.Business.ClinicalInformationBE.GeneralTemplateParameter();
                     obj.OrgId = SecuritySession.UserProfile.OrgId;
                     obj.ParameterValueTypeId = 0;
-                    obj.GeneralTemplateId = Common.CheckNullInt(GeneralTemplateId);
+                    obj.GeneralTemplateId = LordeFen.Core.Common.Common.CheckNullInt(GeneralTemplateId);
                     var obj_list = await DBObject.GetGeneralTemplateParameterSetup(obj, true);
                     _listParameterRange = obj_list;
                 }
@@ -103,7 +103,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.GeneralTemplateParameter
             try
             {
                 #region AuditActivityLog
-                if (Common.CheckNullInt(SecuritySession.UserProfile.UserId) != 0)
+                if (LordeFen.Core.Common.Common.CheckNullInt(SecuritySession.UserProfile.UserId) != 0)
                 {
                     await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId,
                     SecuritySession.UserProfile.UserId,
@@ -115,7 +115,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.GeneralTemplateParameter
                 LordeFen.Core.Business.ClinicalInformationBE.GeneralTemplateParameter obj = new LordeFen.Core.Business.ClinicalInformationBE.GeneralTemplateParameter();
                 obj.OrgId = SecuritySession.UserProfile.OrgId;
                 obj.ParameterValueTypeId = 0;
-                obj.GeneralTemplateId = Common.CheckNullInt(GeneralTemplateId);
+                obj.GeneralTemplateId = LordeFen.Core.Common.Common.CheckNullInt(GeneralTemplateId);
                 var obj_list = await DBObject.GetGeneralTemplateParameterSetup(obj, true);
 
                 if (obj_list != null)
@@ -211,7 +211,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.GeneralTemplateParameter
             try
             {
                 #region AuditActivityLog
-                if (Common.CheckNullInt(SecuritySession.UserProfile.UserId) != 0)
+                if (LordeFen.Core.Common.Common.CheckNullInt(SecuritySession.UserProfile.UserId) != 0)
                 {
                     await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId,
                     SecuritySession.UserProfile.UserId,
@@ -321,7 +321,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.GeneralTemplateParameter
                 {
                     for (int i = 0; i < _listParameterRange.Count; i++)
                     {
-                        rStr = rStr + Common.CheckNullString(_listParameterRange[i].Id) + "-" + Common.CheckNullString(_listParameterRange[i].OrderIndex) + ",";
+                        rStr = rStr + LordeFen.Core.Common.Common.CheckNullString(_listParameterRange[i].Id) + "-" + LordeFen.Core.Common.Common.CheckNullString(_listParameterRange[i].OrderIndex) + ",";
                     }
                     if (rStr != "")
                     {
@@ -358,7 +358,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.GeneralTemplateParameter
                 {
                     for (int i = 0; i < _listParameterRange.Count; i++)
                     {
-                        rStr = rStr + Common.CheckNullString(_listParameterRange[i].Id) + "-" + Common.CheckNullString(_listParameterRange[i].IsNotDefault) + ",";
+                        rStr = rStr + LordeFen.Core.Common.Common.CheckNullString(_listParameterRange[i].Id) + "-" + LordeFen.Core.Common.Common.CheckNullString(_listParameterRange[i].IsNotDefault) + ",";
                     }
                     if (rStr != "")
                     {

@@ -153,12 +153,12 @@ namespace LordeFen.Web.Pages.Pages.Examination.GeneralTemplateParameter
             try
             {
                 _listParameterList = new List<GeneralTemplateParameterList>();
-                GTId = Common.Decode(GTId);
+                GTId = LordeFen.Core.Common.Common.Decode(GTId);
                 var GeneralTemplateParameterObj = new LordeFen.Core.Business.ClinicalInformationBE.GeneralTemplateParameter
                 {
                     OrgId = SecuritySession.UserProfile.OrgId,
                     Title = GTId,
-                    GeneralTemplateId = Common.CheckNullInt(GTSelect)
+                    GeneralTemplateId = LordeFen.Core.Common.Common.CheckNullInt(GTSelect)
                 };
 
                 List<LordeFen.Core.Business.ClinicalInformationBE.GeneralTemplateParameter>? ListGeneralTemplateParameterCollectionResult = await DBObject.GetGeneralTemplateParameterSetup(GeneralTemplateParameterObj, false);
@@ -177,13 +177,13 @@ namespace LordeFen.Web.Pages.Pages.Examination.GeneralTemplateParameter
                     StaticId = ListGeneralTemplateParameterCollectionResult[0].StaticGeneralTemplateParameterId.ToString();
                     hiddenStaticId = ListGeneralTemplateParameterCollectionResult[0].StaticGeneralTemplateParameterId.ToString();
 
-                    if (Common.CheckNullInt(TypeId) == 1)
+                    if (LordeFen.Core.Common.Common.CheckNullInt(TypeId) == 1)
                     {
                         GeneralTemplateListTypeDiv = false;
                         GeneralTemplateParameterRangeDiv = true;
                         NumberFormat = ListGeneralTemplateParameterCollectionResult[0].NumericFormate;
                     }
-                    else if (Common.CheckNullInt(TypeId) == 2)
+                    else if (LordeFen.Core.Common.Common.CheckNullInt(TypeId) == 2)
                     {
                         GeneralTemplateListTypeDiv = true;
                         GeneralTemplateParameterRangeDiv = false;
@@ -244,11 +244,11 @@ namespace LordeFen.Web.Pages.Pages.Examination.GeneralTemplateParameter
         {
             try
             {
-                GTId = Common.Decode(GTId);
-                Id = Common.Decode(Id);
+                GTId = LordeFen.Core.Common.Common.Decode(GTId);
+                Id = LordeFen.Core.Common.Common.Decode(Id);
                 DeleteHelper DeleteHelper = new(strConnectionString);
 
-                DeleteInfo objresult = await DeleteHelper.DeleteRecord(SecuritySession.UserProfile.OrgId, Common.CheckNullInt(Id), "sExamination.tGeneralTemplateParameter");
+                DeleteInfo objresult = await DeleteHelper.DeleteRecord(SecuritySession.UserProfile.OrgId, LordeFen.Core.Common.Common.CheckNullInt(Id), "sExamination.tGeneralTemplateParameter");
 
                 if (objresult.StatusId == 1)
                 {
@@ -283,7 +283,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.GeneralTemplateParameter
             return RedirectToPage("./Update", new
             {
                 GTSelect,
-                GTId = Common.Encode(GTId),
+                GTId = LordeFen.Core.Common.Common.Encode(GTId),
                 hdnNavId
             });
 
@@ -320,7 +320,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.GeneralTemplateParameter
                 Serilog.Log.Error(ex, ex.Message);
                 TempData["ErrorMessage"] = "Error On Updation";
             }
-            if (Common.CheckNullString(TempData["SaveFlag"]) == "1")
+            if (LordeFen.Core.Common.Common.CheckNullString(TempData["SaveFlag"]) == "1")
             {
                 TempData["SaveFlag"] = "";
                 return RedirectToPage("./Index", new
@@ -343,27 +343,27 @@ namespace LordeFen.Web.Pages.Pages.Examination.GeneralTemplateParameter
                 {
                     for (int i = 0; i < _listParameterRange.Count; i++)
                     {
-                        if (Common.CheckNullInt(_listParameterRange[i].GenderId) == 0)
+                        if (LordeFen.Core.Common.Common.CheckNullInt(_listParameterRange[i].GenderId) == 0)
                         {
                             TempData["ErrorMessage"] = "Gender";
                             return false;
                         }
-                        if (Common.CheckNullString(_listParameterRange[i].AgeFrom) == "")
+                        if (LordeFen.Core.Common.Common.CheckNullString(_listParameterRange[i].AgeFrom) == "")
                         {
                             TempData["ErrorMessage"] = "Age From";
                             return false;
                         }
-                        if (Common.CheckNullString(_listParameterRange[i].AgeTo) == "")
+                        if (LordeFen.Core.Common.Common.CheckNullString(_listParameterRange[i].AgeTo) == "")
                         {
                             TempData["ErrorMessage"] = "Age To";
                             return false;
                         }
-                        if (Common.CheckNullString(_listParameterRange[i].Minimum) == "")
+                        if (LordeFen.Core.Common.Common.CheckNullString(_listParameterRange[i].Minimum) == "")
                         {
                             TempData["ErrorMessage"] = "Minimum";
                             return false;
                         }
-                        if (Common.CheckNullString(_listParameterRange[i].Maximum) == "")
+                        if (LordeFen.Core.Common.Common.CheckNullString(_listParameterRange[i].Maximum) == "")
                         {
                             TempData["ErrorMessage"] = "Maximum";
                             return false;
@@ -376,7 +376,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.GeneralTemplateParameter
                     {
                         for (int i = 0; i < _listParameterList.Count; i++)
                         {
-                            if (Common.CheckNullString(_listParameterList[i].Title) == "")
+                            if (LordeFen.Core.Common.Common.CheckNullString(_listParameterList[i].Title) == "")
                             {
                                 TempData["ErrorMessage"] = "Name";
                                 return false;
@@ -496,15 +496,15 @@ namespace LordeFen.Web.Pages.Pages.Examination.GeneralTemplateParameter
                 for (int i = 0; i < _listParameterRange.Count; i++)
                 {
                     parameterListRow = new GeneralTemplateParameterRange();
-                    parameterListRow.Id = Common.CheckNullInt(_listParameterRange[i].Id);
-                    parameterListRow.GenderId = Common.CheckNullInt(_listParameterRange[i].GenderId);
-                    parameterListRow.AgeFrom = Common.CheckNullInt(_listParameterRange[i].AgeFrom);
-                    parameterListRow.AgeTo = Common.CheckNullInt(_listParameterRange[i].AgeTo);
+                    parameterListRow.Id = LordeFen.Core.Common.Common.CheckNullInt(_listParameterRange[i].Id);
+                    parameterListRow.GenderId = LordeFen.Core.Common.Common.CheckNullInt(_listParameterRange[i].GenderId);
+                    parameterListRow.AgeFrom = LordeFen.Core.Common.Common.CheckNullInt(_listParameterRange[i].AgeFrom);
+                    parameterListRow.AgeTo = LordeFen.Core.Common.Common.CheckNullInt(_listParameterRange[i].AgeTo);
                     parameterListRow.Minimum = _listParameterRange[i].Minimum.HasValue ? _listParameterRange[i].Minimum : 0;
                     parameterListRow.Maximum = _listParameterRange[i].Maximum.HasValue ? _listParameterRange[i].Maximum : 0;
-                    parameterListRow.Diagnosis = Common.CheckNullString(_listParameterRange[i].Diagnosis);
-                    parameterListRow.Recommendation = Common.CheckNullString(_listParameterRange[i].Recommendation);
-                    parameterListRow.Remark = Common.CheckNullString(_listParameterRange[i].Remark);
+                    parameterListRow.Diagnosis = LordeFen.Core.Common.Common.CheckNullString(_listParameterRange[i].Diagnosis);
+                    parameterListRow.Recommendation = LordeFen.Core.Common.Common.CheckNullString(_listParameterRange[i].Recommendation);
+                    parameterListRow.Remark = LordeFen.Core.Common.Common.CheckNullString(_listParameterRange[i].Remark);
                     parameterListRow.IsNormal = _listParameterRange[i].IsNormal;
                     parameterListRow.IsObsolete = false;
                     parameterListRow.OrgId = SecuritySession.UserProfile.OrgId;
@@ -534,10 +534,10 @@ namespace LordeFen.Web.Pages.Pages.Examination.GeneralTemplateParameter
                 for (int i = 0; i < _listParameterList.Count; i++)
                 {
                     parameterListRow = new GeneralTemplateParameterList();
-                    parameterListRow.Id = Common.CheckNullInt(_listParameterList[i].Id);
-                    parameterListRow.Title = Common.CheckNullString(_listParameterList[i].Title);
-                    parameterListRow.Diagnosis = Common.CheckNullString(_listParameterList[i].Diagnosis);
-                    parameterListRow.Recommendation = Common.CheckNullString(_listParameterList[i].Recommendation);
+                    parameterListRow.Id = LordeFen.Core.Common.Common.CheckNullInt(_listParameterList[i].Id);
+                    parameterListRow.Title = LordeFen.Core.Common.Common.CheckNullString(_listParameterList[i].Title);
+                    parameterListRow.Diagnosis = LordeFen.Core.Common.Common.CheckNullString(_listParameterList[i].Diagnosis);
+                    parameterListRow.Recommendation = LordeFen.Core.Common.Common.CheckNullString(_listParameterList[i].Recommendation);
                     parameterListRow.IsNormal = _listParameterList[i].IsNormal;
                     parameterListRow.IsObsolete = false;
                     parameterListRow.OrgId = SecuritySession.UserProfile.OrgId;
@@ -568,9 +568,9 @@ namespace LordeFen.Web.Pages.Pages.Examination.GeneralTemplateParameter
                 }             
                 GeneralTemplateParameterObj.Title = hiddenName;
                 GeneralTemplateParameterObj.UOM = UOM;
-                GeneralTemplateParameterObj.OrderIndex = Common.CheckNullInt(OrderIndex);
-                GeneralTemplateParameterObj.ParameterValueTypeId = Common.CheckNullInt(hiddenTypeId);
-                GeneralTemplateParameterObj.GeneralTemplateId = Common.CheckNullInt(hiddenGeneralTemplateId);
+                GeneralTemplateParameterObj.OrderIndex = LordeFen.Core.Common.Common.CheckNullInt(OrderIndex);
+                GeneralTemplateParameterObj.ParameterValueTypeId = LordeFen.Core.Common.Common.CheckNullInt(hiddenTypeId);
+                GeneralTemplateParameterObj.GeneralTemplateId = LordeFen.Core.Common.Common.CheckNullInt(hiddenGeneralTemplateId);
                 GeneralTemplateParameterObj.NumericFormate = NumberFormat;
                 GeneralTemplateParameterObj.CreatedUserId = SecuritySession.UserProfile.UserId;
                 GeneralTemplateParameterObj.UpdatedUserId = SecuritySession.UserProfile.UserId;
@@ -581,7 +581,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.GeneralTemplateParameter
                     ProdCatId = await DBObject.CreateGeneralTemplateParameter(GeneralTemplateParameterObj);
                     if (ProdCatId > 0)
                     {
-                        ProdCatId = await DBObject.CreateGeneralTemplateParameterRangeAdd(LordeFen.SessionHelper.ExaminationSession.GeneralTemplateParameterRangeList, Common.CheckNullInt(ProdCatId));
+                        ProdCatId = await DBObject.CreateGeneralTemplateParameterRangeAdd(LordeFen.SessionHelper.ExaminationSession.GeneralTemplateParameterRangeList, LordeFen.Core.Common.Common.CheckNullInt(ProdCatId));
                     }
                 }
                 else if (GeneralTemplateParameterObj.ParameterValueTypeId == 2)
@@ -590,7 +590,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.GeneralTemplateParameter
 
                     if (ProdCatId > 0)
                     {
-                        ProdCatId = await DBObject.CreateGeneralTemplateParameterListTypeListAdd(LordeFen.SessionHelper.ExaminationSession.GeneralTemplateParameterItemList, Common.CheckNullInt(ProdCatId));
+                        ProdCatId = await DBObject.CreateGeneralTemplateParameterListTypeListAdd(LordeFen.SessionHelper.ExaminationSession.GeneralTemplateParameterItemList, LordeFen.Core.Common.Common.CheckNullInt(ProdCatId));
                     }
                 }
                 else
@@ -615,7 +615,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.GeneralTemplateParameter
                     return RedirectToPage("./Update", new
                     {
                         GeneralTemplateId,
-                        Name = Common.Encode(Name),
+                        Name = LordeFen.Core.Common.Common.Encode(Name),
                         hdnNavId
                     });
                 }
@@ -625,7 +625,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.GeneralTemplateParameter
                     return RedirectToPage("./Update", new
                     {
                         GeneralTemplateId,
-                        Name = Common.Encode(Name),
+                        Name = LordeFen.Core.Common.Common.Encode(Name),
                         hdnNavId
                     });
                 }
@@ -635,7 +635,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.GeneralTemplateParameter
                     return RedirectToPage("./Update", new
                     {
                         GeneralTemplateId,
-                        Name = Common.Encode(Name),
+                        Name = LordeFen.Core.Common.Common.Encode(Name),
                         hdnNavId
                     });
                 }
@@ -646,7 +646,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.GeneralTemplateParameter
                 return RedirectToPage("./Update", new
                 {
                     GeneralTemplateId,
-                    Name = Common.Encode(Name),
+                    Name = LordeFen.Core.Common.Common.Encode(Name),
                     hdnNavId
                 });
             }
@@ -673,10 +673,10 @@ namespace LordeFen.Web.Pages.Pages.Examination.GeneralTemplateParameter
 
             try
             {
-                _listParameterRange.Where(w => w.Id == Common.CheckNullInt(ListId)).ToList().ForEach(i => i.IsObsolete = true);
+                _listParameterRange.Where(w => w.Id == LordeFen.Core.Common.Common.CheckNullInt(ListId)).ToList().ForEach(i => i.IsObsolete = true);
                 var ListGeneralTemplateParameterList = LordeFen.SessionHelper.ExaminationSession.GeneralTemplateParameterRangeList;
 
-                ListGeneralTemplateParameterList.Where(w => w.Id == Common.CheckNullInt(ListId)).ToList().ForEach(i => i.IsObsolete = true);
+                ListGeneralTemplateParameterList.Where(w => w.Id == LordeFen.Core.Common.Common.CheckNullInt(ListId)).ToList().ForEach(i => i.IsObsolete = true);
 
                 LordeFen.SessionHelper.ExaminationSession.GeneralTemplateParameterRangeList = ListGeneralTemplateParameterList;
                 _listParameterRange = _listParameterRange.FindAll(item => !item.IsObsolete);
@@ -702,7 +702,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.GeneralTemplateParameter
 
             try
             {
-                _listParameterList.Where(w => w.Id == Common.CheckNullInt(ListId)).ToList().ForEach(i => i.IsObsolete = true);
+                _listParameterList.Where(w => w.Id == LordeFen.Core.Common.Common.CheckNullInt(ListId)).ToList().ForEach(i => i.IsObsolete = true);
                 LordeFen.SessionHelper.ExaminationSession.GeneralTemplateParameterItemList = _listParameterList;
                 _listParameterList = _listParameterList.FindAll(item => !item.IsObsolete);
                 ModelState.Clear();

@@ -86,7 +86,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.LLMConfiguration
             try
             {
 
-                Id = Common.Decode(Id);
+                Id = LordeFen.Core.Common.Common.Decode(Id);
                 ModelProviderId = Convert.ToInt32(Id);
                 ddlLLMReference = await DBObject.LLMReferenceDropDownGet();
 

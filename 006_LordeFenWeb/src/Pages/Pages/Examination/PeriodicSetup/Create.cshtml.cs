@@ -142,7 +142,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.PeriodicSetup
 
                 if (!Convert.ToBoolean(Infrastructure.Helper.ConfigurationHelper.GetUserConfigurationValue("Examination.IsAreaCriteriaGroupwise")))
                 {
-                    if (Common.CheckNullString(AgeFrom) == "")
+                    if (LordeFen.Core.Common.Common.CheckNullString(AgeFrom) == "")
                     {
                         TempData["ErrorMessage"] = "Enter AgeFrom";
                         ddlSetupGroup = _common.BindSetupGroupDropDownList();
@@ -150,7 +150,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.PeriodicSetup
                         return Page();
 
                     }
-                    if (Common.CheckNullString(AgeTo) == "")
+                    if (LordeFen.Core.Common.Common.CheckNullString(AgeTo) == "")
                     {
                         TempData["ErrorMessage"] = "Enter AgeTo";
                         ddlSetupGroup = _common.BindSetupGroupDropDownList();
@@ -160,7 +160,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.PeriodicSetup
 
 
                     }
-                    if (Common.CheckNullInt(AgeFrom) > Common.CheckNullInt(AgeTo))
+                    if (LordeFen.Core.Common.Common.CheckNullInt(AgeFrom) > LordeFen.Core.Common.Common.CheckNullInt(AgeTo))
                     {
                         TempData["ErrorMessage"] = "Enter Valid Age";
                         ddlSetupGroup = _common.BindSetupGroupDropDownList();
@@ -190,8 +190,8 @@ namespace LordeFen.Web.Pages.Pages.Examination.PeriodicSetup
                 {
                     entSetup.Title = Name.ToString().Trim();
                     entSetup.Remark = Remarks != null ? Remarks.ToString().Trim() : "";
-                    entSetup.RoundNumber = Common.CheckNullInt(RoundNumber); //Round Number
-                    entSetup.ProcessTypeId = Common.CheckNullInt(ProcessTypeId);
+                    entSetup.RoundNumber = LordeFen.Core.Common.Common.CheckNullInt(RoundNumber); //Round Number
+                    entSetup.ProcessTypeId = LordeFen.Core.Common.Common.CheckNullInt(ProcessTypeId);
                     entSetup.IsObsolete = false;
                     entSetup.IsPublish = false;
                     entSetup.IsTargetGroupRestrictInHR = false;//no need
@@ -204,12 +204,12 @@ namespace LordeFen.Web.Pages.Pages.Examination.PeriodicSetup
                     entSetup.Year = Convert.ToInt32(Year); //Year
                     entSetup.OrgId = SecuritySession.UserProfile.OrgId;
 
-                    entSetup.SetupGroupId = Common.CheckNullInt(SetupGroupId);
+                    entSetup.SetupGroupId = LordeFen.Core.Common.Common.CheckNullInt(SetupGroupId);
 
                     if (!Convert.ToBoolean(Infrastructure.Helper.ConfigurationHelper.GetUserConfigurationValue("Examination.IsAreaCriteriaGroupwise")))
                     {
-                        entSetup.AgeFrom = Common.CheckNullInt(AgeFrom);//Age from
-                        entSetup.AgeTo = Common.CheckNullInt(AgeTo);//Age To
+                        entSetup.AgeFrom = LordeFen.Core.Common.Common.CheckNullInt(AgeFrom);//Age from
+                        entSetup.AgeTo = LordeFen.Core.Common.Common.CheckNullInt(AgeTo);//Age To
                         entSetup.GradeFrom = 0;//Grade From
                         entSetup.GradeTo = 10;//Grade To
                     }
@@ -245,7 +245,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.PeriodicSetup
                         cache.Remove(SecuritySession.UserProfile.OrgId + "_" + "CashedSetupMasterList");
                         cache.Remove(SecuritySession.UserProfile.OrgId + "_" + "CashedSetupMasterDs");
 
-                        Id = Common.CheckNullInt(out1);
+                        Id = LordeFen.Core.Common.Common.CheckNullInt(out1);
                         TempData["Message"] = "Created Successfully";
                         if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
                         {

@@ -138,13 +138,13 @@ namespace LordeFen.Web.Pages.Pages.Examination.PeriodicSetup
                 Setup entsetup = new Setup();
                 entsetup.Title = Name;
                 entsetup.OrgId = SecuritySession.UserProfile.OrgId;
-                if (Common.CheckNullInt(RoundNumber) > 0)
-                    entsetup.RoundNumber = Common.CheckNullInt(RoundNumber);
-                entsetup.FromDate = Common.CheckNullString(FromDate) == "" ? DateTime.MinValue : Convert.ToDateTime(FromDate);
-                entsetup.ToDate = Common.CheckNullString(ToDate) == "" ? DateTime.MinValue : Convert.ToDateTime(ToDate);
-                entsetup.SetupGroupId = Common.CheckNullInt(SetupGroupId);
-                entsetup.IsDuplicate = Common.CheckNullInt(ClosedId) == 0 ? true : false;
-                entsetup.Isclose = Common.CheckNullInt(ClosedId) == 1 ? Convert.ToBoolean(ClosedId) : false;
+                if (LordeFen.Core.Common.Common.CheckNullInt(RoundNumber) > 0)
+                    entsetup.RoundNumber = LordeFen.Core.Common.Common.CheckNullInt(RoundNumber);
+                entsetup.FromDate = LordeFen.Core.Common.Common.CheckNullString(FromDate) == "" ? DateTime.MinValue : Convert.ToDateTime(FromDate);
+                entsetup.ToDate = LordeFen.Core.Common.Common.CheckNullString(ToDate) == "" ? DateTime.MinValue : Convert.ToDateTime(ToDate);
+                entsetup.SetupGroupId = LordeFen.Core.Common.Common.CheckNullInt(SetupGroupId);
+                entsetup.IsDuplicate = LordeFen.Core.Common.Common.CheckNullInt(ClosedId) == 0 ? true : false;
+                entsetup.Isclose = LordeFen.Core.Common.Common.CheckNullInt(ClosedId) == 1 ? Convert.ToBoolean(ClosedId) : false;
                 entsetup.MainTypeId = 1;
                 entsetup.StoreLocationId = SecuritySession.UserProfile.StoreLocationId;
 

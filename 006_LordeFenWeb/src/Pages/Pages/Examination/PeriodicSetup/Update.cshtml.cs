@@ -123,11 +123,11 @@ namespace LordeFen.Web.Pages.Pages.Examination.PeriodicSetup
                 {
                     IsAreaCriteriaGroupwise = true;
                 }
-                setupId = Common.Decode(setupId);
-                if (Common.CheckNullInt(setupId) > 0)
+                setupId = LordeFen.Core.Common.Common.Decode(setupId);
+                if (LordeFen.Core.Common.Common.CheckNullInt(setupId) > 0)
                 {
                     Setup setup = new Setup();
-                    setup.Id = Common.CheckNullInt(setupId);
+                    setup.Id = LordeFen.Core.Common.Common.CheckNullInt(setupId);
                     setup.MainTypeId = 1;
                     setup.OrgId = SecuritySession.UserProfile.OrgId;
                     setup.StoreLocationId = SecuritySession.UserProfile.StoreLocationId;
@@ -136,12 +136,12 @@ namespace LordeFen.Web.Pages.Pages.Examination.PeriodicSetup
 
                     if (resExamDetail.Count >= 1)
                     {
-                        Id = Common.CheckNullInt(resExamDetail[0].Id);
+                        Id = LordeFen.Core.Common.Common.CheckNullInt(resExamDetail[0].Id);
                         Name = resExamDetail[0].Title;
                         Remarks = resExamDetail[0].Remark;
                         RoundNumber = resExamDetail[0].RoundNumber.ToString();
                         SetupGroupId = resExamDetail[0].SetupGroupId;
-                        ProcessTypeId = Common.CheckNullInt(resExamDetail[0].ProcessTypeId);
+                        ProcessTypeId = LordeFen.Core.Common.Common.CheckNullInt(resExamDetail[0].ProcessTypeId);
                         IsObsolete = resExamDetail[0].IsObsolete;
                         IsPublish = resExamDetail[0].IsPublish;
                         IsTargetGroupRestrictToUpdateInHR = resExamDetail[0].IsTargetGroupRestrictInHR;
@@ -151,7 +151,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.PeriodicSetup
                         AgeFrom = resExamDetail[0].AgeFrom.ToString();
                         AgeTo = resExamDetail[0].AgeTo.ToString();
                     }
-                    ExaminationSession.FreezeDataList = await DataAccessObject.GetPeriodicFreezeData(Common.CheckNullInt(setupId));
+                    ExaminationSession.FreezeDataList = await DataAccessObject.GetPeriodicFreezeData(LordeFen.Core.Common.Common.CheckNullInt(setupId));
                     if (ExaminationSession.FreezeDataList != null)
                     {
                         IsUnfreeze = true;
@@ -169,10 +169,10 @@ namespace LordeFen.Web.Pages.Pages.Examination.PeriodicSetup
             IAppCache cache = new CachingService();
             try
             {
-                setupId = Common.Decode(setupId);
+                setupId = LordeFen.Core.Common.Common.Decode(setupId);
                 CommonUtilityDB commonUtilityDB = new CommonUtilityDB(strConnectionString);
                 int result = 0;
-                result = await commonUtilityDB.DeleteRecord(SecuritySession.UserProfile.OrgId, Common.CheckNullInt(setupId), "sExamination.tSetupMaster");
+                result = await commonUtilityDB.DeleteRecord(SecuritySession.UserProfile.OrgId, LordeFen.Core.Common.Common.CheckNullInt(setupId), "sExamination.tSetupMaster");
                 switch (result)
                 {
                     case -101:
@@ -203,7 +203,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.PeriodicSetup
             }
             ddlSetupGroup = _common.BindSetupGroupDropDownList();
             ddlProcessType = _common.BindProcessTypeDropDownList();
-            return RedirectToPage("./Update", "", new { setupId = Common.Encode(setupId) });
+            return RedirectToPage("./Update", "", new { setupId = LordeFen.Core.Common.Common.Encode(setupId) });
         }
         public async Task<IActionResult> OnPost()
         {
@@ -213,27 +213,27 @@ namespace LordeFen.Web.Pages.Pages.Examination.PeriodicSetup
                 TempData["ErrorMessage"] = "Please Fill all Required Field";
                 ddlSetupGroup = _common.BindSetupGroupDropDownList();
                 ddlProcessType = _common.BindProcessTypeDropDownList();
-                return RedirectToPage("./Update", "", new { setupId = Common.Encode(Id.ToString()) });
+                return RedirectToPage("./Update", "", new { setupId = LordeFen.Core.Common.Common.Encode(Id.ToString()) });
             }
             try
             {
                 if (!Convert.ToBoolean(ConfigurationHelper.GetUserConfigurationValue("Examination.IsAreaCriteriaGroupwise")))
                 {
-                    if (Common.CheckNullString(AgeFrom) == "")
+                    if (LordeFen.Core.Common.Common.CheckNullString(AgeFrom) == "")
                     {
                         TempData["ErrorMessage"] = "Enter AgeFrom";
                         ddlSetupGroup = _common.BindSetupGroupDropDownList();
                         ddlProcessType = _common.BindProcessTypeDropDownList();
                         return Page();
                     }
-                    if (Common.CheckNullString(AgeTo) == "")
+                    if (LordeFen.Core.Common.Common.CheckNullString(AgeTo) == "")
                     {
                         TempData["ErrorMessage"] = "Enter AgeTo";
                         ddlSetupGroup = _common.BindSetupGroupDropDownList();
                         ddlProcessType = _common.BindProcessTypeDropDownList();
                         return Page();
                     }
-                    if (Common.CheckNullInt(AgeFrom) > Common.CheckNullInt(AgeTo))
+                    if (LordeFen.Core.Common.Common.CheckNullInt(AgeFrom) > LordeFen.Core.Common.Common.CheckNullInt(AgeTo))
                     {
                         TempData["ErrorMessage"] = "Enter Valid Age";
                         ddlSetupGroup = _common.BindSetupGroupDropDownList();
@@ -253,8 +253,8 @@ namespace LordeFen.Web.Pages.Pages.Examination.PeriodicSetup
                 {
                     updateSetup.Title = Name.ToString().Trim();
                     updateSetup.Remark = Remarks != null ? Remarks.ToString().Trim() : "";
-                    updateSetup.RoundNumber = Common.CheckNullInt(RoundNumber);
-                    updateSetup.ProcessTypeId = Common.CheckNullInt(ProcessTypeId);
+                    updateSetup.RoundNumber = LordeFen.Core.Common.Common.CheckNullInt(RoundNumber);
+                    updateSetup.ProcessTypeId = LordeFen.Core.Common.Common.CheckNullInt(ProcessTypeId);
                     updateSetup.IsObsolete = IsObsolete;
                     updateSetup.IsPublish = IsPublish;
                     updateSetup.IsTargetGroupRestrictInHR = IsTargetGroupRestrictToUpdateInHR;
@@ -262,11 +262,11 @@ namespace LordeFen.Web.Pages.Pages.Examination.PeriodicSetup
                     updateSetup.ToDate = Convert.ToDateTime(ToDate);
                     updateSetup.Year = Convert.ToInt32(Year);
                     updateSetup.OrgId = SecuritySession.UserProfile.OrgId;
-                    updateSetup.SetupGroupId = Common.CheckNullInt(SetupGroupId);
+                    updateSetup.SetupGroupId = LordeFen.Core.Common.Common.CheckNullInt(SetupGroupId);
                     if (!Convert.ToBoolean(ConfigurationHelper.GetUserConfigurationValue("Examination.IsAreaCriteriaGroupwise")))
                     {
-                        updateSetup.AgeFrom = Common.CheckNullInt(AgeFrom);
-                        updateSetup.AgeTo = Common.CheckNullInt(AgeTo);
+                        updateSetup.AgeFrom = LordeFen.Core.Common.Common.CheckNullInt(AgeFrom);
+                        updateSetup.AgeTo = LordeFen.Core.Common.Common.CheckNullInt(AgeTo);
                         updateSetup.GradeFrom = 0;
                         updateSetup.GradeTo = 10;
                     }
@@ -295,7 +295,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.PeriodicSetup
                         cache.Remove(SecuritySession.UserProfile.OrgId + "_RoundDropDownListNg");
                         cache.Remove(SecuritySession.UserProfile.OrgId + "_CashedSetupMasterList");
                         cache.Remove(SecuritySession.UserProfile.OrgId + "_CashedSetupMasterDs");
-                        Id = Common.CheckNullInt(result);
+                        Id = LordeFen.Core.Common.Common.CheckNullInt(result);
                         TempData["Message"] = "Updated Successfully";
                         if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
                         {
@@ -328,20 +328,20 @@ namespace LordeFen.Web.Pages.Pages.Examination.PeriodicSetup
             }
             ddlSetupGroup = _common.BindSetupGroupDropDownList();
             ddlProcessType = _common.BindProcessTypeDropDownList();
-            return RedirectToPage("./Update", "", new { setupId = Common.Encode(Id.ToString()) });
+            return RedirectToPage("./Update", "", new { setupId = LordeFen.Core.Common.Common.Encode(Id.ToString()) });
         }
         public async Task<IActionResult> OnPostFreeze(string setupId)
         {
             try
             {
-                setupId = Common.Decode(setupId);
+                setupId = LordeFen.Core.Common.Common.Decode(setupId);
                 List<Setup> resExamDetails = new List<Setup>();
                 long result = 0;
                 if (ExaminationSession.FreezeDataList == null)
                 {
-                    if (Common.CheckNullInt(setupId) > 0)
+                    if (LordeFen.Core.Common.Common.CheckNullInt(setupId) > 0)
                     {
-                        result = await DataAccessObject.CreatePeriodicFreeze(Common.CheckNullInt(setupId), SecuritySession.UserProfile.OrgId);
+                        result = await DataAccessObject.CreatePeriodicFreeze(LordeFen.Core.Common.Common.CheckNullInt(setupId), SecuritySession.UserProfile.OrgId);
 
                         if (result > 0)
                         {
@@ -365,17 +365,17 @@ namespace LordeFen.Web.Pages.Pages.Examination.PeriodicSetup
             }
             ddlSetupGroup = _common.BindSetupGroupDropDownList();
             ddlProcessType = _common.BindProcessTypeDropDownList();
-            return RedirectToPage("./Update", "", new { setupId = Common.Encode(setupId) });
+            return RedirectToPage("./Update", "", new { setupId = LordeFen.Core.Common.Common.Encode(setupId) });
         }
         public async Task<IActionResult> OnPostUnFreeze(string setupId)
         {
             try
             {
-                setupId = Common.Decode(setupId);
+                setupId = LordeFen.Core.Common.Common.Decode(setupId);
                 long result = 0;
-                if (Common.CheckNullInt(setupId) > 0)
+                if (LordeFen.Core.Common.Common.CheckNullInt(setupId) > 0)
                 {
-                    result = await DataAccessObject.PeriodicUnFreeze(Common.CheckNullInt(setupId));
+                    result = await DataAccessObject.PeriodicUnFreeze(LordeFen.Core.Common.Common.CheckNullInt(setupId));
                     if (result == 1)
                     {
                         TempData["Message"] = "Data UnFreezed";
@@ -393,7 +393,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.PeriodicSetup
             }
             ddlSetupGroup = _common.BindSetupGroupDropDownList();
             ddlProcessType = _common.BindProcessTypeDropDownList();
-            return RedirectToPage("./Update", "", new { setupId = Common.Encode(setupId) });
+            return RedirectToPage("./Update", "", new { setupId = LordeFen.Core.Common.Common.Encode(setupId) });
         }
     }
 }

@@ -105,12 +105,12 @@ namespace LordeFen.Web.Pages.Pages.Examination.TestParameterMapping
             GetPermission();
             StandardValue = await _OCRReaderDB.TestParameterMasterList();
 
-            string decodedId = Common.Common.Decode(id);
+            string decodedId = LordeFen.Core.Common.Common.Decode(id);
             MainId = decodedId;
 
-            if (Common.Common.CheckNullInt(decodedId) > 0)
+            if (LordeFen.Core.Common.Common.CheckNullInt(decodedId) > 0)
             {
-                Id = Common.Common.CheckNullInt(decodedId);
+                Id = LordeFen.Core.Common.Common.CheckNullInt(decodedId);
                 await getSelectTestParameterMaster(Id);
                 
             }

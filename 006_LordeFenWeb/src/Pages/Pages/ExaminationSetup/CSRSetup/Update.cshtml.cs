@@ -131,7 +131,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.CSRSetup
         {
             try
             {
-                Id = Common.Decode(Id);
+                Id = LordeFen.Core.Common.Common.Decode(Id);
                 await AssignValuesToControls(Convert.ToInt32(Id));
             }
             catch (Exception ex)
@@ -161,14 +161,14 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.CSRSetup
                 {
                     TempData["ErrorMessage"] = "Please enter a valid date range";
 
-                    return RedirectToPage("./Update", new { Id = Common.Encode(SetupId.ToString()) });
+                    return RedirectToPage("./Update", new { Id = LordeFen.Core.Common.Common.Encode(SetupId.ToString()) });
 
                 }
                 if (Convert.ToInt32(AgeFrom) > Convert.ToInt32(AgeTo))
                 {
                     TempData["ErrorMessage"] = "Enter Valid Age";
 
-                    return RedirectToPage("./Update", new { Id = Common.Encode(SetupId.ToString()) });
+                    return RedirectToPage("./Update", new { Id = LordeFen.Core.Common.Common.Encode(SetupId.ToString()) });
                 }
                 if (ModelState.IsValid)
                 {
@@ -215,7 +215,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.CSRSetup
             ddlSubType = await _Common.LoadSubTypeDropDown();
             ddlParticipantType = _Common.LoadParticipantDropDown();
             ddlGender = await _Common.LoadGenderDropDown();
-            return RedirectToPage("./Update", new { Id = Common.Encode(SetupId.ToString()) });
+            return RedirectToPage("./Update", new { Id = LordeFen.Core.Common.Common.Encode(SetupId.ToString()) });
         }
         public async Task<IActionResult> OnPostDelete()
         {
@@ -254,7 +254,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.CSRSetup
             ddlParticipantType = _Common.LoadParticipantDropDown();
             ddlGender = await _Common.LoadGenderDropDown();
 
-            return RedirectToPage("./Update",  new { Id = Common.Encode(SetupId.ToString()) });
+            return RedirectToPage("./Update",  new { Id = LordeFen.Core.Common.Common.Encode(SetupId.ToString()) });
 
 
         }
@@ -272,7 +272,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.CSRSetup
                 setup = setups.FirstOrDefault(item => item.Title.ToLower() == Title.ToLower());
                 if (setup != null)
                 {
-                    Exists = Common.Encode((setup.Id).ToString());
+                    Exists = LordeFen.Core.Common.Common.Encode((setup.Id).ToString());
                 }
                 else
                 {

@@ -87,7 +87,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.DataEntryTemplate
             var response = await GetExaminationTypesAsync();
             itemList=response;
             ViewData["ExaminationTypes"] = itemList;
-            id = Common.Common.Decode(id);
+            id = LordeFen.Core.Common.Common.Decode(id);
             DetailHiddenField=id;
         }
 
@@ -152,7 +152,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.DataEntryTemplate
                 bool validate = true;
                 // k is the scalar returned by the save procedure; it is encoded into the id of the
                 // Update link, and OnGet decodes it back into DetailHiddenField.
-                return new JsonResult(new { validate, btn = Url.Page("./Update", new { id = Common.Common.Encode(k.ToString()) }) });
+                return new JsonResult(new { validate, btn = Url.Page("./Update", new { id = LordeFen.Core.Common.Common.Encode(k.ToString()) }) });
             }
             catch (Exception e)
             {

@@ -482,18 +482,18 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.EmployeeStatus
             try
             {
                 int intSubLocationId = 0, intSetupGropId = 0;
-                if (Common.CheckNullInt(tempintSubLocationId) > 0)
+                if (LordeFen.Core.Common.Common.CheckNullInt(tempintSubLocationId) > 0)
                 {
-                    intSubLocationId = Common.CheckNullInt(tempintSubLocationId);
+                    intSubLocationId = LordeFen.Core.Common.Common.CheckNullInt(tempintSubLocationId);
                 }
-                if (Common.CheckNullInt(tempintSetupGroupId) > 0)
+                if (LordeFen.Core.Common.Common.CheckNullInt(tempintSetupGroupId) > 0)
                 {
-                    intSetupGropId = Common.CheckNullInt(tempintSetupGroupId);
+                    intSetupGropId = LordeFen.Core.Common.Common.CheckNullInt(tempintSetupGroupId);
                 }
                 string CommonSP = GenericSP.Clcm.ToString() + GenericSP.Getso.ToString();
 
 
-                if (Common.CheckNullInt(intExaminationTypeId) > 0)
+                if (LordeFen.Core.Common.Common.CheckNullInt(intExaminationTypeId) > 0)
                 {
                     if ((Convert.ToInt32(intExaminationTypeId) == (int)SetupType.Clinical) || (Convert.ToInt32(intExaminationTypeId) == (int)SetupType.Periodic) || (Convert.ToInt32(intExaminationTypeId) == (int)SetupType.PostMedical))
                     {
@@ -510,7 +510,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.EmployeeStatus
                     }
                 }
 
-                if (Common.CheckNullInt(intExaminationTypeId) > 0)
+                if (LordeFen.Core.Common.Common.CheckNullInt(intExaminationTypeId) > 0)
                 {
                     if (!(Convert.ToInt32(intExaminationTypeId) == (int)SetupType.Clinical)
                         && !(Convert.ToInt32(intExaminationTypeId) == (int)SetupType.Periodic)

@@ -303,7 +303,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.ExaminationSubTypeMaster
                 else
                 {
                     // The id is encoded before it is sent to the client.
-                    return new JsonResult(new { Id = Common.Encode(ObjSubTypeMaster.Id.ToString()), MainTypeId = ObjSubTypeMaster.MainTypeId });
+                    return new JsonResult(new { Id = LordeFen.Core.Common.Common.Encode(ObjSubTypeMaster.Id.ToString()), MainTypeId = ObjSubTypeMaster.MainTypeId });
                 }
             }
             catch (Exception ex)

@@ -99,7 +99,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.ExaminationSubTypeMaster
         {
             try
             {
-                this.Id = Convert.ToInt32(Common.Decode(Id));
+                this.Id = Convert.ToInt32(LordeFen.Core.Common.Common.Decode(Id));
                 if (this.Id > 0)
                 {
                     SubTypeMaster _SubTypeMaster = new SubTypeMaster();
@@ -133,7 +133,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.ExaminationSubTypeMaster
                 if (!ModelState.IsValid)
                 {
                     TempData["ErrorMessage"] = "Please Fill All Required Fields";
-                    return RedirectToPage("./Update", new { Id = Common.Encode(ExaminationSubTypeMasterId.ToString()), hdnNavId = hdnNavId });
+                    return RedirectToPage("./Update", new { Id = LordeFen.Core.Common.Common.Encode(ExaminationSubTypeMasterId.ToString()), hdnNavId = hdnNavId });
                 }
 
                 #region Refered In Transaction
@@ -145,7 +145,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.ExaminationSubTypeMaster
                     if (refered == true)
                     {
                         TempData["ErrorMessage"] = "Referred Record Cannot Be InActive";
-                        return RedirectToPage("./Update", new { Id = Common.Encode(ExaminationSubTypeMasterId.ToString()), hdnNavId = hdnNavId });
+                        return RedirectToPage("./Update", new { Id = LordeFen.Core.Common.Common.Encode(ExaminationSubTypeMasterId.ToString()), hdnNavId = hdnNavId });
                     }
                 }
                 #endregion
@@ -185,7 +185,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.ExaminationSubTypeMaster
             {
                 Serilog.Log.Error(ex, ex.Message);
             }
-            return RedirectToPage("./Update", new { Id = Common.Encode(ExaminationSubTypeMasterId.ToString()), hdnNavId = hdnNavId });
+            return RedirectToPage("./Update", new { Id = LordeFen.Core.Common.Common.Encode(ExaminationSubTypeMasterId.ToString()), hdnNavId = hdnNavId });
         }
 
 
@@ -226,7 +226,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.ExaminationSubTypeMaster
             {
                 Serilog.Log.Error(ex, ex.Message);
             }
-            return RedirectToPage("./Update", new { Id = Common.Encode(ExaminationSubTypeMasterId.ToString()), hdnNavId = hdnNavId });
+            return RedirectToPage("./Update", new { Id = LordeFen.Core.Common.Common.Encode(ExaminationSubTypeMasterId.ToString()), hdnNavId = hdnNavId });
         }
 
 
@@ -244,7 +244,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.ExaminationSubTypeMaster
                 {
                     return new JsonResult("");
                 }
-                return new JsonResult(new { Name = Common.Encode(_SubTypeMaster.Id.ToString()), MainTypeId = _SubTypeMaster.MainTypeId });
+                return new JsonResult(new { Name = LordeFen.Core.Common.Common.Encode(_SubTypeMaster.Id.ToString()), MainTypeId = _SubTypeMaster.MainTypeId });
             }
 
             catch
@@ -267,7 +267,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.ExaminationSubTypeMaster
                 {
                     return new JsonResult("");
                 }
-                return new JsonResult(Common.Encode(_SubTypeMaster.Id.ToString()));
+                return new JsonResult(LordeFen.Core.Common.Common.Encode(_SubTypeMaster.Id.ToString()));
             }
 
             catch

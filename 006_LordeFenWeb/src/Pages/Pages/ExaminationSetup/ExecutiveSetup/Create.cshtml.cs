@@ -157,8 +157,8 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.ExecutiveSetup
                                    clConnObj.GetSqlParam("@rStoreLocationId", SqlDbType.Int, setupObject.StoreLocationId),
                                    clConnObj.GetSqlParam("@rIsClosed", SqlDbType.Bit, setupObject.Isclose.ToString()),
                                    clConnObj.GetSqlParam("@rRoundNumber", SqlDbType.Int, setupObject.RoundNumber),
-                                   clConnObj.GetSqlParam("@rFromDate", SqlDbType.DateTime, setupObject.FromDate == DateTime.MinValue ? null : Common.ConvertDateToStringNull(setupObject.FromDate)),
-                                   clConnObj.GetSqlParam("@rToDate", SqlDbType.DateTime, setupObject.ToDate == DateTime.MinValue ? null : Common.ConvertDateToStringNull(setupObject.ToDate))
+                                   clConnObj.GetSqlParam("@rFromDate", SqlDbType.DateTime, setupObject.FromDate == DateTime.MinValue ? null : LordeFen.Core.Common.Common.ConvertDateToStringNull(setupObject.FromDate)),
+                                   clConnObj.GetSqlParam("@rToDate", SqlDbType.DateTime, setupObject.ToDate == DateTime.MinValue ? null : LordeFen.Core.Common.Common.ConvertDateToStringNull(setupObject.ToDate))
                                    );
                 MeasurementSetupList = SetupListData.ToList();
             }
@@ -503,7 +503,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.ExecutiveSetup
                 data = DataItem.FirstOrDefault();
                 if (data != null)
                 {
-                    ID = Common.Encode(data.Id.ToString());
+                    ID = LordeFen.Core.Common.Common.Encode(data.Id.ToString());
                 }
                 else
                 {

@@ -169,7 +169,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.ExecutiveSetup
             try
             {
 
-                Id = Common.Decode(Id);
+                Id = LordeFen.Core.Common.Common.Decode(Id);
 
 
 
@@ -205,12 +205,12 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.ExecutiveSetup
                 if (FromDate >= ToDate)
                 {
                     TempData["ErrorMessage"] = "Please enter a valid date range";
-                    return RedirectToPage("./Update", new { Id = Common.Encode(SetupId.ToString()) });
+                    return RedirectToPage("./Update", new { Id = LordeFen.Core.Common.Common.Encode(SetupId.ToString()) });
                 }
                 if (Convert.ToInt32(AgeFrom) > Convert.ToInt32(AgeTo))
                 {
                     TempData["ErrorMessage"] = "Enter Valid Age";
-                    return RedirectToPage("./Update", new { Id = Common.Encode(SetupId.ToString()) });
+                    return RedirectToPage("./Update", new { Id = LordeFen.Core.Common.Common.Encode(SetupId.ToString()) });
                 }
                 if (ModelState.IsValid)
                 {
@@ -261,7 +261,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.ExecutiveSetup
             ddlSubType = await _Common.LoadSubTypeDropDown();
             ddlProcessType = await _Common.LoadProcessTypeDropDown();
             ddlGender = await _Common.LoadGenderDropDown();
-            return RedirectToPage("./Update", new { Id = Common.Encode(SetupId.ToString()) });
+            return RedirectToPage("./Update", new { Id = LordeFen.Core.Common.Common.Encode(SetupId.ToString()) });
         }
 
 
@@ -302,7 +302,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.ExecutiveSetup
             ddlSubType = await _Common.LoadSubTypeDropDown();
             ddlProcessType = await _Common.LoadProcessTypeDropDown();
             ddlGender = await _Common.LoadGenderDropDown();
-            return RedirectToPage("./Update", new { Id = Common.Encode(SetupId.ToString()) });
+            return RedirectToPage("./Update", new { Id = LordeFen.Core.Common.Common.Encode(SetupId.ToString()) });
         }
 
 
@@ -325,7 +325,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.ExecutiveSetup
 
                 if (setupBE != null)
                 {
-                    Id = Common.Encode(setupBE.Id.ToString());
+                    Id = LordeFen.Core.Common.Common.Encode(setupBE.Id.ToString());
 
                 }
                 else

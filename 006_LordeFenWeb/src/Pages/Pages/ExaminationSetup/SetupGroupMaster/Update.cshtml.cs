@@ -124,7 +124,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.SetupGroupMaster
         {
             try
             {
-                Id = Common.Decode(Id);
+                Id = LordeFen.Core.Common.Common.Decode(Id);
                 await AssignValuesToControls(Convert.ToInt32(Id));
             }
             catch (Exception ex)
@@ -143,7 +143,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.SetupGroupMaster
                 TempData["ErrorMessage"] = "Please Fill all Required Field";
                 ddlMainTypeGroup = await _Common.LoadMainTypeDropDopDown();
                 ddlSetupGroupType = await _Common.LoadSetupTypeGroupDropDown();
-                return RedirectToPage("./Update", new { Id = Common.Encode(SetupGroupMasterId.ToString()) });
+                return RedirectToPage("./Update", new { Id = LordeFen.Core.Common.Common.Encode(SetupGroupMasterId.ToString()) });
             }
             try
             {
@@ -184,7 +184,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.SetupGroupMaster
             }
             ddlMainTypeGroup = await _Common.LoadMainTypeDropDopDown();
             ddlSetupGroupType = await _Common.LoadSetupTypeGroupDropDown();
-            return RedirectToPage("./Update", new { Id = Common.Encode(SetupGroupMasterId.ToString()) });
+            return RedirectToPage("./Update", new { Id = LordeFen.Core.Common.Common.Encode(SetupGroupMasterId.ToString()) });
         }
 
         public async Task<IActionResult> OnPostDelete()
@@ -228,7 +228,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.SetupGroupMaster
             }
             ddlMainTypeGroup = await _Common.LoadMainTypeDropDopDown();
             ddlSetupGroupType = await _Common.LoadSetupTypeGroupDropDown();
-            return RedirectToPage("./Update", new { Id = Common.Encode(SetupGroupMasterId.ToString()) });
+            return RedirectToPage("./Update", new { Id = LordeFen.Core.Common.Common.Encode(SetupGroupMasterId.ToString()) });
         }
     }
 }

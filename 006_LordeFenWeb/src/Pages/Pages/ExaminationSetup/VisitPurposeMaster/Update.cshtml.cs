@@ -59,7 +59,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.VisitPurposeMaster
                 // Get the dropdown lists
                 await GetDropdownLists();
 
-                id = Common.Common.Decode(id);
+                id = LordeFen.Core.Common.Common.Decode(id);
                 VisitPurpose = await CommonVisitPurpose.GetVisitPurposeMaster(Convert.ToInt32(id));
 
                 if (VisitPurpose.DiseaseId <= 0)
@@ -171,7 +171,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.VisitPurposeMaster
             {
                 Log.Error(ex, ex.Message);
             }
-            return RedirectToPage("./Update", new { id = Common.Common.Encode(VisitPurpose.Id.ToString()) });
+            return RedirectToPage("./Update", new { id = LordeFen.Core.Common.Common.Encode(VisitPurpose.Id.ToString()) });
         }
     }
 

@@ -46,7 +46,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.VisitTypeMaster
         {
             try
             {
-                id = Common.Decode(id);
+                id = LordeFen.Core.Common.Common.Decode(id);
                 VisitType = await CommonVisitType.GetVisitTypeMaster(Convert.ToInt32(id));
                 if (VisitType.OrgId == 1)
                 {
@@ -103,7 +103,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.VisitTypeMaster
 
             }
 
-            return RedirectToPage("./Update", new { id = Common.Encode(VisitType.Id.ToString()) });
+            return RedirectToPage("./Update", new { id = LordeFen.Core.Common.Common.Encode(VisitType.Id.ToString()) });
         }
 
         public async Task<ActionResult> OnPostDelete()
@@ -134,7 +134,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.VisitTypeMaster
             {
                 Log.Error(ex, ex.Message);
             }
-            return RedirectToPage("./Update", new { id = Common.Encode(VisitType.Id.ToString()) });
+            return RedirectToPage("./Update", new { id = LordeFen.Core.Common.Common.Encode(VisitType.Id.ToString()) });
         }
     }
 }

@@ -174,7 +174,7 @@ namespace LordeFen.Web.Pages.Pages.Healthtracker.DiagnosisSearch
                 var files = Request.Form.Files[0];
                 dynamic fileName = files.FileName;
 
-                if (Common.ValidateDefaultExtension(fileName))
+                if (LordeFen.Core.Common.Common.ValidateDefaultExtension(fileName))
                 {
                     string strstudentpicture = "";
                     string path = "wwwroot\\Content\\" + SecuritySession.UserProfile.OrgId.ToString() + "\\";
@@ -213,7 +213,7 @@ namespace LordeFen.Web.Pages.Pages.Healthtracker.DiagnosisSearch
                 }
                 var files = Request.Form.Files[0];
                 dynamic fileName = files.FileName;
-                if (Common.ValidateDefaultExtension(fileName))
+                if (LordeFen.Core.Common.Common.ValidateDefaultExtension(fileName))
                 {
                     string strstudentpicture = "";
                     string FileNewName = string.Empty;

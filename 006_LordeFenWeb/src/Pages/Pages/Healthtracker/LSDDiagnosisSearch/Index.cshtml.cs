@@ -286,7 +286,7 @@ namespace LordeFen.Web.Pages.Pages.Healthtracker.LSDDiagnosisSearch
                     {
                         foreach (DataRow row in EmployeeListDataSet.Tables[0].Rows)
                         {
-                            CircularList.Add(new Circular { OrgId = LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId, SourceTypeId = 20, SourceId = Common.CheckNullLongValue(row["EmpId"]) });
+                            CircularList.Add(new Circular { OrgId = LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId, SourceTypeId = 20, SourceId = LordeFen.Core.Common.Common.CheckNullLongValue(row["EmpId"]) });
                         }
                     }
                 }
@@ -405,7 +405,7 @@ namespace LordeFen.Web.Pages.Pages.Healthtracker.LSDDiagnosisSearch
                     _CircularNotifications.Add(obj);
                 }
                 NotificationService _notificationService = new NotificationService(strConnectionString, _Configuration, appSetting);
-                StatusInfo objStatus = await _notificationService.SendNotificationFCM(17, 1, MessageTitle, Message, _CircularNotifications, notificationDetail, CircularId, NotificationTemplate, Common.CheckNullInt(NotificationGroup));
+                StatusInfo objStatus = await _notificationService.SendNotificationFCM(17, 1, MessageTitle, Message, _CircularNotifications, notificationDetail, CircularId, NotificationTemplate, LordeFen.Core.Common.Common.CheckNullInt(NotificationGroup));
                 Status = objStatus;
             }
             else

@@ -140,7 +140,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee
                     ObjBE.ToDate = DateTime.MinValue;
                 }
                 ObjBE.StoreLocationId = SecuritySession.UserProfile.LocationId;
-                ObjBE.EmployeeTypeId = Common.CheckNullInt(EmpTypeId);
+                ObjBE.EmployeeTypeId = LordeFen.Core.Common.Common.CheckNullInt(EmpTypeId);
                 // Both dates are sent as MM/dd/yyyy strings, so any time of day is dropped. A
                 // missing date is sent as DateTime.MinValue, and a null TypeId is sent as 0.
                 DataSet dts = await clConnObj.getDataSetAsync("[sHrm].[pFirstAidAnalysisGet]", CommandType.StoredProcedure,
@@ -188,7 +188,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee
                 List<FirstAidDetail> firstAidreport = new List<FirstAidDetail>();
                 // The date strings are parsed with the server's current culture, not the
                 // dd/MM/yyyy display format.
-                var result = await BindDetails(Convert.ToDateTime(FromDt), Convert.ToDateTime(ToDt), Convert.ToInt32(TypeId),Common.CheckNullInt(EmpTypeId));
+                var result = await BindDetails(Convert.ToDateTime(FromDt), Convert.ToDateTime(ToDt), Convert.ToInt32(TypeId),LordeFen.Core.Common.Common.CheckNullInt(EmpTypeId));
                 return new JsonResult(clConnObj.DataTableToJSONArray(result.Tables[0], false));
             }
             catch (Exception ex)

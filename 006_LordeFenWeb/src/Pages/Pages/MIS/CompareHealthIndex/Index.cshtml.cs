@@ -178,7 +178,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.CompareHealthIndex
             try
             {
                 dynamic data = JObject.Parse(_obj.ToString());//To get the content from ajax
-                var_tblResult_BindCompanyGroup = await DBObject.BindCompanyGroup(Common.Common.CheckNullInt(data.VerticalId.Value), SecuritySession.UserProfile.OrgId);
+                var_tblResult_BindCompanyGroup = await DBObject.BindCompanyGroup(LordeFen.Core.Common.Common.CheckNullInt(data.VerticalId.Value), SecuritySession.UserProfile.OrgId);
             }
             catch (Exception ex)
             {
@@ -195,7 +195,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.CompareHealthIndex
             try
             {
                 dynamic data = JObject.Parse(_obj.ToString());//To get the content from ajax
-                var_tblResult_BindCompany = await DBObject.BindCompany(Common.Common.CheckNullInt(data.CompanyGroupId.Value.ToString()), SecuritySession.UserProfile.OrgId);
+                var_tblResult_BindCompany = await DBObject.BindCompany(LordeFen.Core.Common.Common.CheckNullInt(data.CompanyGroupId.Value.ToString()), SecuritySession.UserProfile.OrgId);
             }
             catch (Exception ex)
             {
@@ -215,7 +215,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.CompareHealthIndex
             {
                 dynamic data = JObject.Parse(_obj.ToString());//To get the content from ajax
                 var_tblResult_BindDepartmentGroup = await clConnObj.getDataSetAsync("[sExamination].[pDepartmentGroupGet]", CommandType.StoredProcedure,
-              clConnObj.GetSqlParam("@rFunctionId", SqlDbType.Int, Common.Common.CheckNullInt(data.FunctionId.Value.ToString())));
+              clConnObj.GetSqlParam("@rFunctionId", SqlDbType.Int, LordeFen.Core.Common.Common.CheckNullInt(data.FunctionId.Value.ToString())));
             }
             catch (Exception ex)
             {
@@ -232,7 +232,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.CompareHealthIndex
             try
             {
                 dynamic data = JObject.Parse(_obj.ToString());//To get the content from ajax
-                var_tblResult_BindDepartment = await DBObject.BindDepartments(Common.Common.CheckNullInt(data.DepartmentGroupId.Value.ToString()), SecuritySession.UserProfile.OrgId);
+                var_tblResult_BindDepartment = await DBObject.BindDepartments(LordeFen.Core.Common.Common.CheckNullInt(data.DepartmentGroupId.Value.ToString()), SecuritySession.UserProfile.OrgId);
             }
             catch (Exception ex)
             {

@@ -287,7 +287,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.CompareParameterForAlert
                                               clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, 4, SecuritySession.UserProfile.OrgId.ToString()),
                                               clConnObj.GetSqlParam("@rSubject", SqlDbType.VarChar, -1, Subject));
 
-                    if (Common.CheckDsIsNull(dsEmployee))
+                    if (LordeFen.Core.Common.Common.CheckDsIsNull(dsEmployee))
                     {
                         long SourceId = 0;
                         Circular Header = new Circular();
@@ -525,7 +525,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.CompareParameterForAlert
                         }
                         byte[] filebytearray;
                         filebytearray = GetByteData_FromDataSet_ForExport(dtTable);
-                        if (Common.CheckNullString(filebytearray) != "" && filebytearray.Length != 0)
+                        if (LordeFen.Core.Common.Common.CheckNullString(filebytearray) != "" && filebytearray.Length != 0)
                         {
                             return File(filebytearray, "application/text", "CompareParameterForAlert" + ".xls");
                         }
@@ -657,7 +657,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.CompareParameterForAlert
                         }
                         byte[] filebytearray;
                         filebytearray = GetByteData_FromDataSet_ForExport(dtTable);
-                        if (Common.CheckNullString(filebytearray) != "" && filebytearray.Length != 0)
+                        if (LordeFen.Core.Common.Common.CheckNullString(filebytearray) != "" && filebytearray.Length != 0)
                         {
                             return File(filebytearray, "application/text", "CompareParameterForAlertDetails" + ".xls");
                         }
@@ -724,11 +724,11 @@ namespace LordeFen.Web.Pages.Pages.MIS.CompareParameterForAlert
                             RowText = RowText + Convert.ToString(dt.Rows[i][k].ToString().Replace("\r\n", "")) + "\t";
                         }
                     }
-                    if (Common.CheckNullString(RowText) != "")
+                    if (LordeFen.Core.Common.Common.CheckNullString(RowText) != "")
                         stringWrite += RowText + "\r\n";
                 }
 
-                if (Common.CheckNullString(stringWrite) != "")
+                if (LordeFen.Core.Common.Common.CheckNullString(stringWrite) != "")
                     return Encoding.Unicode.GetBytes(stringWrite);
 
                 return null;

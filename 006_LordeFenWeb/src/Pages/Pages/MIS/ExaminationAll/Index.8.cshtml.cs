@@ -33,7 +33,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.ExaminationAll
             SecuritySession.UserProfile.StoreLocationName = examination.StoreLocation;
 
             respons.Add("ExaminationId", Convert.ToInt64(apijson.Value.ExaminationId));
-            var Encrypt_Login_Response = Common.EncryptAPIData_unicode(JsonConvert.SerializeObject(respons));
+            var Encrypt_Login_Response = LordeFen.Core.Common.Common.EncryptAPIData_unicode(JsonConvert.SerializeObject(respons));
             var Encrypt_Login_encoderresult = HttpUtility.UrlEncode(Encrypt_Login_Response);
             return new JsonResult(Encrypt_Login_encoderresult);
         }

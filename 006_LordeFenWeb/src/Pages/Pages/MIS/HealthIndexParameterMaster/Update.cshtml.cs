@@ -162,7 +162,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.HealthIndexParameterMaster
                 if (Id != "")
                 {
                     //Decode
-                    Id = Common.Decode(Id);
+                    Id = LordeFen.Core.Common.Common.Decode(Id);
                     IdHiddenField = Convert.ToInt32(Id);
                     string HealthIndexParameterCode = await LoadDetails(Convert.ToInt32(Id));
                     string Type = HealthIndexParameterCode;

@@ -196,10 +196,10 @@ namespace LordeFen.Web.Pages.Pages.Safety.Hira
                 bool IsSpecialCharacterAllowInAttachment = Convert.ToBoolean(helperObj.GetUserConfigurationValueDirect(SecuritySession.UserProfile.OrgId, 0, "Security.IsSpecialCharacterAllowInAttachment", 0));
                 if (IsSpecialCharacterAllowInAttachment)
                 {
-                    if (Common.HasSpecialCharacters(HazardStatement)                        
-                        || Common.HasSpecialCharacters(HiraSession.HiraAvailableControlMeasuresList)
-                        || Common.HasSpecialCharacters(HiraSession.HiraAdditionalControlMeasuresList)
-                        || Common.HasSpecialCharacters(HiraSession.HiraTagsList)
+                    if (LordeFen.Core.Common.Common.HasSpecialCharacters(HazardStatement)                        
+                        || LordeFen.Core.Common.Common.HasSpecialCharacters(HiraSession.HiraAvailableControlMeasuresList)
+                        || LordeFen.Core.Common.Common.HasSpecialCharacters(HiraSession.HiraAdditionalControlMeasuresList)
+                        || LordeFen.Core.Common.Common.HasSpecialCharacters(HiraSession.HiraTagsList)
                         )
                     {
                         TempData["ErrorMessage"] = "Special characters are not allowed in input.";
@@ -251,7 +251,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Hira
 
                     TempData["Message"] = "Save Successfully";
 
-                    return RedirectToPage("./Update", new { id = Common.Encode(result.ToString()) });
+                    return RedirectToPage("./Update", new { id = LordeFen.Core.Common.Common.Encode(result.ToString()) });
                 }
 
             }

@@ -186,7 +186,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Hira
         {
             try
             {
-                id = Common.Common.Decode(id);
+                id = LordeFen.Core.Common.Common.Decode(id);
                 if (Convert.ToInt32(id) > 0)
                 {
                     await GetHiraData(id);
@@ -311,8 +311,8 @@ namespace LordeFen.Web.Pages.Pages.Safety.Hira
                 IsSpecialCharacterAllowInAttachment = Convert.ToBoolean(helperObj.GetUserConfigurationValueDirect(SecuritySession.UserProfile.OrgId, 0, "Security.IsSpecialCharacterAllowInAttachment"));
                 if(IsSpecialCharacterAllowInAttachment == true)
                 {
-                    if (Common.Common.HasSpecialCharacters(hiraHazardStatement) || Common.Common.HasSpecialCharacters(HiraSession.HiraAvailableControlMeasuresList)
-                        || Common.Common.HasSpecialCharacters(HiraSession.HiraAdditionalControlMeasuresList) || Common.Common.HasSpecialCharacters(HiraSession.HiraTagsList))
+                    if (LordeFen.Core.Common.Common.HasSpecialCharacters(hiraHazardStatement) || LordeFen.Core.Common.Common.HasSpecialCharacters(HiraSession.HiraAvailableControlMeasuresList)
+                        || LordeFen.Core.Common.Common.HasSpecialCharacters(HiraSession.HiraAdditionalControlMeasuresList) || LordeFen.Core.Common.Common.HasSpecialCharacters(HiraSession.HiraTagsList))
                     {
                         TempData["ErrorMessage"] = "Special characters are not allowed in input.";
                         await BindDropdowns();
@@ -672,7 +672,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Hira
             }
             await BindDropdowns();
         
-            return RedirectToPage("./Update", new { id = Common.Common.Encode(HiraHazardStatement!.Id.ToString()) });
+            return RedirectToPage("./Update", new { id = LordeFen.Core.Common.Common.Encode(HiraHazardStatement!.Id.ToString()) });
         }
 
         //To get azure file 

@@ -138,7 +138,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Ergonomics
             try
             {
                 EnCodeRecordId = id;
-                id = Common.Decode(id);
+                id = LordeFen.Core.Common.Common.Decode(id);
                 RecordId = int.Parse(id);
                 GenderList = await _ergonomicsEntryDB.GetGenderDropdown();
                 ergonomics = await _ergonomicsEntryDB.GetErgonomicsEntryById(int.Parse(id));
@@ -347,7 +347,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Ergonomics
 
             try
             {
-                Id = Common.Decode(Id);
+                Id = LordeFen.Core.Common.Common.Decode(Id);
                 var _commonDB = new LordeFen.Infrastructure.Framework.UtilityDA.CommonUtilityDB(strConnectionString);
                 int Result = await _commonDB.DeleteRecord(SessionHelper.SecuritySession.UserProfile.OrgId, Convert.ToInt32(Id), "sSupport.tErgonomicsEntry");
                 switch (Result)

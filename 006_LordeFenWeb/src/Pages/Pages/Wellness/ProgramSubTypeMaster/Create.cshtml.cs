@@ -86,12 +86,12 @@ namespace LordeFen.Web.Pages.Pages.Wellness.ProgramSubTypeMaster
             }
             try
             {
-                if (Common.CheckNullString(Title) == "")
+                if (LordeFen.Core.Common.Common.CheckNullString(Title) == "")
                 {
                     TempData["ValidationMessage"] = "Enter Title";
                     return Page();
                 }
-                if (Common.CheckNullString(Code) == "")
+                if (LordeFen.Core.Common.Common.CheckNullString(Code) == "")
                 {
                     TempData["ValidationMessage"] = "Enter Code";
                     return Page();
@@ -117,7 +117,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.ProgramSubTypeMaster
                     Result = await _programSubTypeMasterDA.AddOrUpdateProgramSubTypeMaster(_ProgramSubTypeMaster);
                     if (Result > 0)
                     {
-                        Id = Common.CheckNullInt(Result);
+                        Id = LordeFen.Core.Common.Common.CheckNullInt(Result);
                         TempData["Message"] = "Created Successfully";
 
                         if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))

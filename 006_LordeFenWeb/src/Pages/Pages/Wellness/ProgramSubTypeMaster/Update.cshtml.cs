@@ -76,15 +76,15 @@ namespace LordeFen.Web.Pages.Pages.Wellness.ProgramSubTypeMaster
             try
             {
                 BindDropDownList();
-                ProgramSubType = Common.Decode(ProgramSubType);
-                if (Common.CheckNullInt(ProgramSubType) > 0)
+                ProgramSubType = LordeFen.Core.Common.Common.Decode(ProgramSubType);
+                if (LordeFen.Core.Common.Common.CheckNullInt(ProgramSubType) > 0)
                 {
                     Core.Business.WellnessBE.ProgramBE.ProgramSubTypeMaster result = new Core.Business.WellnessBE.ProgramBE.ProgramSubTypeMaster();
-                    result = await _programSubTypeMasterDA.GetProgramSubTypeMaster(Common.CheckNullInt(ProgramSubType), (short)SecuritySession.UserProfile.OrgId);
+                    result = await _programSubTypeMasterDA.GetProgramSubTypeMaster(LordeFen.Core.Common.Common.CheckNullInt(ProgramSubType), (short)SecuritySession.UserProfile.OrgId);
                     if (result != null)
                     {
                         await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId.ToString(), (int)BaseFrameworkBE.WellnessScreenId.Program, AuditActions.View.ToString(), 0, result.Title);
-                        Id = Common.CheckNullInt(result.Id);
+                        Id = LordeFen.Core.Common.Common.CheckNullInt(result.Id);
                         Title = result.Title;
                         Code = result.Code;
                         ProgramTypeMasterId = result.ProgramTypeMasterId;
@@ -118,7 +118,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.ProgramSubTypeMaster
         {
             try
             {
-                ProgramSubType = Common.Decode(ProgramSubType);
+                ProgramSubType = LordeFen.Core.Common.Common.Decode(ProgramSubType);
                 var convertedProgramId = Convert.ToInt32(ProgramSubType);
                 var Result = 0;
                 var reference = 0;
@@ -148,7 +148,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.ProgramSubTypeMaster
                 else
                 {
                     TempData["ValidationMessage"] = "Referred Record can not be Deleted";
-                    return RedirectToPage("./Update", "", new { ProgramSubType = Common.Encode(ProgramSubType), hdnNavId });
+                    return RedirectToPage("./Update", "", new { ProgramSubType = LordeFen.Core.Common.Common.Encode(ProgramSubType), hdnNavId });
                 }
             }
             catch (Exception ex)
@@ -163,7 +163,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.ProgramSubTypeMaster
             {
                 TempData["ValidationMessage"] = "Please Fill all Required Field";
                 BindDropDownList();
-                return RedirectToPage("./Update", "", new { ProgramSubType = Common.Encode(Id.ToString()), hdnNavId });
+                return RedirectToPage("./Update", "", new { ProgramSubType = LordeFen.Core.Common.Common.Encode(Id.ToString()), hdnNavId });
             }
             try
             {
@@ -182,14 +182,14 @@ namespace LordeFen.Web.Pages.Pages.Wellness.ProgramSubTypeMaster
                     Result = await _programSubTypeMasterDA.AddOrUpdateProgramSubTypeMaster(_ProgramSubTypeMaster);
                     if (Result > 0)
                     {
-                        Id = Common.CheckNullInt(Result);
+                        Id = LordeFen.Core.Common.Common.CheckNullInt(Result);
                         TempData["Message"] = "Updated Successfully";
                         if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
                         {
                             await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId.ToString(), (int)BaseFrameworkBE.WellnessScreenId.Program, AuditActions.Update.ToString(), 0, "Title - " + Title);
 
                         }
-                        return RedirectToPage("./Update", "", new { ProgramSubType = Common.Encode(Result.ToString()), hdnNavId });
+                        return RedirectToPage("./Update", "", new { ProgramSubType = LordeFen.Core.Common.Common.Encode(Result.ToString()), hdnNavId });
                     }
                     else if (Result == -102)
                         TempData["ErrorMessage"] = "Title Already Exists";
@@ -206,7 +206,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.ProgramSubTypeMaster
                 Serilog.Log.Error(ex, ex.Message);
                 TempData["ErrorMessage"] = "Error On updation";
             }
-            return RedirectToPage("./Update", "", new { ProgramSubType = Common.Encode(Id.ToString()), hdnNavId });
+            return RedirectToPage("./Update", "", new { ProgramSubType = LordeFen.Core.Common.Common.Encode(Id.ToString()), hdnNavId });
         }
 
         //dropdownlist

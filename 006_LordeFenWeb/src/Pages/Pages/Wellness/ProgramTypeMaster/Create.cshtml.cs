@@ -83,12 +83,12 @@ namespace LordeFen.Web.Pages.Pages.Wellness.ProgramTypeMaster
             try
             {
               
-                if (Common.CheckNullString(Title) == "")
+                if (LordeFen.Core.Common.Common.CheckNullString(Title) == "")
                 {
                     TempData["ValidationMessage"] = "Enter Title";
                     return Page();
                 }
-                if (Common.CheckNullString(Code) == "")
+                if (LordeFen.Core.Common.Common.CheckNullString(Code) == "")
                 {
                     TempData["ValidationMessage"] = "Enter Code";
                     return Page();
@@ -109,7 +109,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.ProgramTypeMaster
 
                     if (Result > 0)
                     {
-                        Id = Common.CheckNullInt(Result);
+                        Id = LordeFen.Core.Common.Common.CheckNullInt(Result);
                         TempData["Message"] = "Created Successfully";
 
 

@@ -78,20 +78,20 @@ namespace LordeFen.Web.Pages.Pages.Wellness.ProgramTypeMaster
           
             try
             {
-                ProgramTypeMaster = Common.Decode(ProgramTypeMaster);
+                ProgramTypeMaster = LordeFen.Core.Common.Common.Decode(ProgramTypeMaster);
 
 
-                if (Common.CheckNullInt(ProgramTypeMaster) > 0)
+                if (LordeFen.Core.Common.Common.CheckNullInt(ProgramTypeMaster) > 0)
                 {
 
 
-                    LordeFen.Core.Business.WellnessBE.ProgramBE.ProgramTypeMaster programTypeMasterBE = await _programTypeMasterDA.GetProgramTypeMaster(Common.CheckNullInt(ProgramTypeMaster), (short)SecuritySession.UserProfile.OrgId);
+                    LordeFen.Core.Business.WellnessBE.ProgramBE.ProgramTypeMaster programTypeMasterBE = await _programTypeMasterDA.GetProgramTypeMaster(LordeFen.Core.Common.Common.CheckNullInt(ProgramTypeMaster), (short)SecuritySession.UserProfile.OrgId);
 
                     if (programTypeMasterBE != null)
                     {
                         await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId,
                    SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)WellnessScreenId.Program, "View", 0, programTypeMasterBE.Title);
-                        Id = Common.CheckNullInt(programTypeMasterBE.Id);
+                        Id = LordeFen.Core.Common.Common.CheckNullInt(programTypeMasterBE.Id);
                         Title = programTypeMasterBE.Title;
                         Code = programTypeMasterBE.Code;
                         IsObsolete = programTypeMasterBE.IsObsolete;
@@ -131,7 +131,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.ProgramTypeMaster
 
             try
             {
-                ProgramTypeMaster = Common.Decode(ProgramTypeMaster);
+                ProgramTypeMaster = LordeFen.Core.Common.Common.Decode(ProgramTypeMaster);
                 int convertedProgramTypeMasterId = Convert.ToInt32(ProgramTypeMaster);
 
                 int DeleteStatus = 0;
@@ -168,7 +168,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.ProgramTypeMaster
                 else
                 {
                     TempData["ValidationMessage"] = "Referred Record can not be Deleted";
-                    return RedirectToPage("./Update", "", new { ProgramTypeMaster = Common.Encode(ProgramTypeMaster), hdnNavId = hdnNavId });
+                    return RedirectToPage("./Update", "", new { ProgramTypeMaster = LordeFen.Core.Common.Common.Encode(ProgramTypeMaster), hdnNavId = hdnNavId });
                 }
 
             }
@@ -187,7 +187,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.ProgramTypeMaster
             if (!ModelState.IsValid)//Checking the model is valid.
             {
                 TempData["ValidationMessage"] = "Please Fill all Required Field";
-                return RedirectToPage("./Update", "", new { ProgramTypeMaster = Common.Encode(Id.ToString()) });
+                return RedirectToPage("./Update", "", new { ProgramTypeMaster = LordeFen.Core.Common.Common.Encode(Id.ToString()) });
             }
             try
             {
@@ -208,7 +208,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.ProgramTypeMaster
 
                     if (Result > 0)
                     {
-                        Id = Common.CheckNullInt(Result);
+                        Id = LordeFen.Core.Common.Common.CheckNullInt(Result);
                         TempData["Message"] = "Updated Successfully";
 
                         if (!String.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
@@ -217,7 +217,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.ProgramTypeMaster
                         SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId.ToString(), (int)WellnessScreenId.Program, "Update", 0, "Title - "+Title);
 
                         }
-                        return RedirectToPage("./Update", "", new { ProgramTypeMaster = Common.Encode(Result.ToString()), hdnNavId = hdnNavId });
+                        return RedirectToPage("./Update", "", new { ProgramTypeMaster = LordeFen.Core.Common.Common.Encode(Result.ToString()), hdnNavId = hdnNavId });
                     }
                     else if (Result == -102)
                     {
@@ -243,7 +243,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.ProgramTypeMaster
                 TempData["ErrorMessage"] = "Error On updation";
             }
 
-            return RedirectToPage("./Update", "", new { ProgramTypeMaster = Common.Encode(Id.ToString()), hdnNavId = hdnNavId });
+            return RedirectToPage("./Update", "", new { ProgramTypeMaster = LordeFen.Core.Common.Common.Encode(Id.ToString()), hdnNavId = hdnNavId });
         }
 
 

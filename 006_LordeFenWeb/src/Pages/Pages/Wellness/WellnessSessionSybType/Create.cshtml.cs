@@ -85,12 +85,12 @@ namespace LordeFen.Web.Pages.Pages.Wellness.WellnessSessionSybType
 
             try
             {
-                if (Common.CheckNullString(Title) == "")
+                if (LordeFen.Core.Common.Common.CheckNullString(Title) == "")
                 {
                     TempData["ValidationMessage"] = "Enter Title";
                     return Page();
                 }
-                if (Common.CheckNullString(Code) == "")
+                if (LordeFen.Core.Common.Common.CheckNullString(Code) == "")
                 {
                     TempData["ValidationMessage"] = "Enter Code";
                     return Page();
@@ -119,7 +119,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.WellnessSessionSybType
 
                 if (Result > 0)
                 {
-                    Id = Common.CheckNullInt(Result);
+                    Id = LordeFen.Core.Common.Common.CheckNullInt(Result);
                     TempData["Message"] = "Created Successfully";
                     if (SecuritySession.UserProfile.SessionId != null && SecuritySession.UserProfile.SessionId != string.Empty)
                     {

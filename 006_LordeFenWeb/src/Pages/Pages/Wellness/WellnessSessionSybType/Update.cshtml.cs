@@ -77,15 +77,15 @@ namespace LordeFen.Web.Pages.Pages.Wellness.WellnessSessionSybType
             try
             {
                 BindSessionTypeList();
-                WellnessSessionSybType = Common.Decode(WellnessSessionSybType);
-                if (Common.CheckNullInt(WellnessSessionSybType) > 0)
+                WellnessSessionSybType = LordeFen.Core.Common.Common.Decode(WellnessSessionSybType);
+                if (LordeFen.Core.Common.Common.CheckNullInt(WellnessSessionSybType) > 0)
                 {
-                    LordeFen.Core.Business.WellnessBE.ProgramBE.WellnessSessionSybType wellnessSessionSybType = await _wellnessSessionSybTypeDA.GetWellnessSessionSybType(Common.CheckNullInt(WellnessSessionSybType), (short)SecuritySession.UserProfile.OrgId);
+                    LordeFen.Core.Business.WellnessBE.ProgramBE.WellnessSessionSybType wellnessSessionSybType = await _wellnessSessionSybTypeDA.GetWellnessSessionSybType(LordeFen.Core.Common.Common.CheckNullInt(WellnessSessionSybType), (short)SecuritySession.UserProfile.OrgId);
                     if (wellnessSessionSybType != null)
                     {
                         await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId.ToString(),
                            (int)BaseFrameworkBE.WellnessScreenId.Program, "View", 0, wellnessSessionSybType.Title, (int)BaseFrameworkBE.Category.Wellness, (int)BaseFrameworkBE.EmployerCodingConfigurationCategory.Wellness);
-                        Id = Common.CheckNullInt(wellnessSessionSybType.Id);
+                        Id = LordeFen.Core.Common.Common.CheckNullInt(wellnessSessionSybType.Id);
                         Title = wellnessSessionSybType.Title;
                         Code = wellnessSessionSybType.Code;
                         WellnessSessionTypeId=wellnessSessionSybType.WellnessSessionTypeId;
@@ -117,7 +117,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.WellnessSessionSybType
         {
             try
             {
-                WellnessSessionSybType = Common.Decode(WellnessSessionSybType);
+                WellnessSessionSybType = LordeFen.Core.Common.Common.Decode(WellnessSessionSybType);
                 int convertedId = Convert.ToInt32(WellnessSessionSybType);
 
                 int Result = 0;
@@ -152,7 +152,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.WellnessSessionSybType
                     TempData["ValidationMessage"] = "Referred Record can not be Deleted";
                     return RedirectToPage("./Update", new
                     {
-                        WellnessSessionSybType = Common.Encode(WellnessSessionSybType),
+                        WellnessSessionSybType = LordeFen.Core.Common.Common.Encode(WellnessSessionSybType),
                         hdnNavId = hdnNavId
                     });
                 }
@@ -173,7 +173,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.WellnessSessionSybType
                 TempData["ValidationMessage"] = "Please Fill all Required Field";
                 return RedirectToPage("./Update", new
                 {
-                    WellnessSessionSybType = Common.Encode(Id.ToString()),
+                    WellnessSessionSybType = LordeFen.Core.Common.Common.Encode(Id.ToString()),
                     hdnNavId = hdnNavId
                 });
             }
@@ -197,7 +197,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.WellnessSessionSybType
 
                 if (Result > 0)
                 {
-                    Id = Common.CheckNullInt(Result);
+                    Id = LordeFen.Core.Common.Common.CheckNullInt(Result);
                     TempData["Message"] = "Updated Successfully";
                     if (SecuritySession.UserProfile.SessionId != null && SecuritySession.UserProfile.SessionId != string.Empty)
                     {
@@ -206,7 +206,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.WellnessSessionSybType
                     }
                     return RedirectToPage("./Update", new
                     {
-                        WellnessSessionSybType = Common.Encode(Result.ToString()),
+                        WellnessSessionSybType = LordeFen.Core.Common.Common.Encode(Result.ToString()),
                         hdnNavId = hdnNavId
                     });
                 }
@@ -241,7 +241,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.WellnessSessionSybType
 
             return RedirectToPage("./Update", new
             {
-                WellnessSessionSybType = Common.Encode(Id.ToString()),
+                WellnessSessionSybType = LordeFen.Core.Common.Common.Encode(Id.ToString()),
                 hdnNavId = hdnNavId
             });
         }

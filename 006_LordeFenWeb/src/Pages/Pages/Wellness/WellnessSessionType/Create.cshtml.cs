@@ -71,13 +71,13 @@ namespace LordeFen.Web.Pages.Pages.Wellness.WellnessSessionType
             }
             try
             {
-                if (Common.CheckNullString(Title) == "")
+                if (LordeFen.Core.Common.Common.CheckNullString(Title) == "")
                 {  
                     TempData["ValidationMessage"] = "Enter Title";
                     return Page();
 
                 }
-                if (Common.CheckNullString(Code) == "")
+                if (LordeFen.Core.Common.Common.CheckNullString(Code) == "")
                 {
                     TempData["ValidationMessage"] = "Enter Code";
                     return Page();
@@ -101,7 +101,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.WellnessSessionType
                     Result = await _wellnessSessionTypeDA.AddOrUpdateWellnessSessionType(wellnessSessionType);
                     if (Result > 0)
                     {
-                        Id = Common.CheckNullInt(Result);
+                        Id = LordeFen.Core.Common.Common.CheckNullInt(Result);
                         TempData["Message"] = "Created Successfully";
                         if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
                         {

@@ -77,10 +77,10 @@ namespace LordeFen.Web.Pages.Pages.Wellness.WellnessSessionType
         {
             try
             {
-                WellnessSessionType = Common.Decode(WellnessSessionType);
-                if (Common.CheckNullInt(WellnessSessionType) > 0)
+                WellnessSessionType = LordeFen.Core.Common.Common.Decode(WellnessSessionType);
+                if (LordeFen.Core.Common.Common.CheckNullInt(WellnessSessionType) > 0)
                 {
-                    var wellnessSessionType = await _wellnessSessionTypeDA.GetWellnessSessionType(Common.CheckNullInt(WellnessSessionType), (short)SecuritySession.UserProfile.OrgId);
+                    var wellnessSessionType = await _wellnessSessionTypeDA.GetWellnessSessionType(LordeFen.Core.Common.Common.CheckNullInt(WellnessSessionType), (short)SecuritySession.UserProfile.OrgId);
                     if (wellnessSessionType != null)
                     {
                         await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId,
@@ -88,7 +88,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.WellnessSessionType
                         (int)Core.Framework.BaseFrameworkBE.WellnessScreenId.Program,
                         ActivityType.View, 0, wellnessSessionType.Title, (int)Core.Framework.BaseFrameworkBE.ProductType.Wellness, (int)Core.Framework.BaseFrameworkBE.ProductActivityType.Program);
 
-                        Id = Common.CheckNullInt(wellnessSessionType.Id);
+                        Id = LordeFen.Core.Common.Common.CheckNullInt(wellnessSessionType.Id);
                         Title = wellnessSessionType.Title;
                         Code = wellnessSessionType.Code;
                         IsObsolete = wellnessSessionType.IsObsolete;
@@ -126,7 +126,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.WellnessSessionType
         {
             try
             {
-                WellnessSessionType = Common.Decode(WellnessSessionType);
+                WellnessSessionType = LordeFen.Core.Common.Common.Decode(WellnessSessionType);
                 int convertedId = Convert.ToInt32(WellnessSessionType);
                 int Result = 0;
 
@@ -169,7 +169,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.WellnessSessionType
             else
             {
                 TempData["ValidationMessage"] = "Referred Record can not be Deleted";
-                return RedirectToPage("./Update", "", new { WellnessSessionType = Common.Encode(WellnessSessionType.ToString()), hdnNavId = hdnNavId  });
+                return RedirectToPage("./Update", "", new { WellnessSessionType = LordeFen.Core.Common.Common.Encode(WellnessSessionType.ToString()), hdnNavId = hdnNavId  });
             }
         }
             catch (Exception ex)
@@ -185,7 +185,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.WellnessSessionType
             if (!ModelState.IsValid)
             {
                 TempData["ValidationMessage"] = "Please Fill all Required Field";
-                return RedirectToPage("./Update", "", new { WellnessSessionType = Common.Encode(Id.ToString()), hdnNavId = hdnNavId });
+                return RedirectToPage("./Update", "", new { WellnessSessionType = LordeFen.Core.Common.Common.Encode(Id.ToString()), hdnNavId = hdnNavId });
             }
 
             try
@@ -205,7 +205,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.WellnessSessionType
                 Result = await _wellnessSessionTypeDA.AddOrUpdateWellnessSessionType(wellnessSessionType);
                 if (Result > 0)
                 {
-                    Id = Common.CheckNullInt(Result);
+                    Id = LordeFen.Core.Common.Common.CheckNullInt(Result);
                     TempData["Message"] = "Updated Successfully";
                     if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
                     {
@@ -217,7 +217,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.WellnessSessionType
                             ActivityType.Update, 0, "Title - " + Title,(int)Core.Framework.BaseFrameworkBE.ProductType.Wellness,(int)Core.Framework.BaseFrameworkBE.ProductActivityType.Program);
                     }
 
-                    return RedirectToPage("./Update", "", new { WellnessSessionType = Common.Encode(Result.ToString()), hdnNavId = hdnNavId });
+                    return RedirectToPage("./Update", "", new { WellnessSessionType = LordeFen.Core.Common.Common.Encode(Result.ToString()), hdnNavId = hdnNavId });
                 }
                 else if (Result == -102)
                 {
@@ -248,7 +248,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.WellnessSessionType
                 Log.Error(ex, ex.Message);
                 TempData["ErrorMessage"] = "Error On updation";
             }
-            return RedirectToPage("./Update", "", new { WellnessSessionType = Common.Encode(Id.ToString()), hdnNavId = hdnNavId });
+            return RedirectToPage("./Update", "", new { WellnessSessionType = LordeFen.Core.Common.Common.Encode(Id.ToString()), hdnNavId = hdnNavId });
 
         }
     }

@@ -46,7 +46,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Configuration.SelectReportForma
         {
             try
             {
-                id = Common.Decode(id);
+                id = LordeFen.Core.Common.Common.Decode(id);
                 ddlReportFormatGroup = await commonSelectReportFormat.GetReportFormatGroupList();
                 ReportFormatGroupId = Convert.ToInt32(id);
                 ReportFormatList = await commonSelectReportFormat.GetReportFormatGroupMasterList(ReportFormatGroupId);

@@ -141,8 +141,8 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.CreateCompanyMaster
             {
                 CompanyMasterDAO CompanyMasterServiceClient = new CompanyMasterDAO(this.strConnectionString);
                 CompanyInfoDetail CompanyMasterPara = new CompanyInfoDetail();
-                CompanyMasterPara.Code = Common.CheckNullString(Code);
-                CompanyMasterPara.Name = Common.CheckNullString(Name);
+                CompanyMasterPara.Code = LordeFen.Core.Common.Common.CheckNullString(Code);
+                CompanyMasterPara.Name = LordeFen.Core.Common.Common.CheckNullString(Name);
                 if (LordeFen.SessionHelper.SecuritySession.UserProfile.UserId != 1)
                 {
                     CompanyMasterPara.OrgId = LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId;

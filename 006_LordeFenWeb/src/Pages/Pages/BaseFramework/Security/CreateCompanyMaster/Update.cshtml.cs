@@ -63,7 +63,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.CreateCompanyMaster
 
         public async Task OnGet(string Id)
         {
-            Id = Common.Decode(Id);
+            Id = LordeFen.Core.Common.Common.Decode(Id);
             if (int.Parse(Id) > 0)
             {
                 CompanyInfoDetail CompanyInfoDetailData = new CompanyInfoDetail();
@@ -163,7 +163,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.CreateCompanyMaster
         {
             try
             {
-                Id = Common.Decode(Id);
+                Id = LordeFen.Core.Common.Common.Decode(Id);
                 DA.Utilities.DeleteHelper objDelete = new DA.Utilities.DeleteHelper(this.strConnectionString);
                 if (int.Parse(Id) > 0)
                 {

@@ -134,7 +134,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.CreateRole
                 }
                 else
                 {
-                    var Encode = Common.Encode(FilteredCode.Id.ToString());
+                    var Encode = LordeFen.Core.Common.Common.Encode(FilteredCode.Id.ToString());
                     return new JsonResult(Encode);
                 }
 

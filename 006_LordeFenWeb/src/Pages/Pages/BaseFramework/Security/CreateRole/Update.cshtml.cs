@@ -80,7 +80,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.CreateRole
 
         public async Task OnGet(string id)
         {
-            Id = Common.CheckNullInt(Common.Decode(id));
+            Id = LordeFen.Core.Common.Common.CheckNullInt(LordeFen.Core.Common.Common.Decode(id));
             try
             {
                 AccessTypeList = _Common.GetAccessType();
@@ -113,7 +113,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.CreateRole
         {
             try
             {
-                Id = Common.CheckNullInt(Common.Decode(id));
+                Id = LordeFen.Core.Common.Common.CheckNullInt(LordeFen.Core.Common.Common.Decode(id));
                 AccessTypeList = _Common.GetAccessType();
                 CommonUtilityDB objCommonUtilityDB = new CommonUtilityDB(strConnectionString);
                 int Status = 0;
@@ -139,14 +139,14 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.CreateRole
             {
                 Log.Error(e, e.Message);
             }
-            return RedirectToPage("./Update", "", new { id = Common.Encode(Id.ToString()) });
+            return RedirectToPage("./Update", "", new { id = LordeFen.Core.Common.Common.Encode(Id.ToString()) });
         }
 
         public async Task<IActionResult> OnPost(string id)
         {
             try
             {
-                Id = Common.CheckNullInt(Common.Decode(id));
+                Id = LordeFen.Core.Common.Common.CheckNullInt(LordeFen.Core.Common.Common.Decode(id));
 
                 AccessTypeList = _Common.GetAccessType();
                 Role RoleData = new Role();
@@ -167,7 +167,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.CreateRole
                     if (IsReferd)
                     {
                         TempData["ErrorMessage"] = "Referred record can not be InActive";
-                        return RedirectToPage("./Update", "", new { id = Common.Encode(Id.ToString()) });
+                        return RedirectToPage("./Update", "", new { id = LordeFen.Core.Common.Common.Encode(Id.ToString()) });
                     }
                 }
                 IDictionary<string, string> dictstring = null;
@@ -181,7 +181,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.CreateRole
                     if (dictstring["Id"].ToString() == "2")
                     {
                         TempData["ErrorMessage"] = dictstring["Tempvalue"].ToString();
-                        return RedirectToPage("./Update", "", new { id = Common.Encode(Id.ToString()) });
+                        return RedirectToPage("./Update", "", new { id = LordeFen.Core.Common.Common.Encode(Id.ToString()) });
                     }
                 }
             }

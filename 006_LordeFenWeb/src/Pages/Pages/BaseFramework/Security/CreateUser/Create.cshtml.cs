@@ -197,7 +197,7 @@ public class CreateModel : MasterPageModel
                 UserData.LoginTitle = UserName == null ? "" : UserName;
                 UserData.DisplayTitle = DisplayName == null ? "" : DisplayName;
                 UserData.OrgId = SecuritySession.UserProfile.OrgId;
-                if (NewPassword != null) UserData.NewPassword = Common.EncryptToHashString(NewPassword, Configuration);
+                if (NewPassword != null) UserData.NewPassword = LordeFen.Core.Common.Common.EncryptToHashString(NewPassword, Configuration);
                 UserData.CreatedUserId = SecuritySession.UserProfile.UserId;
                 if (SubLocationId > 0)
                     UserData.StoreLocationId = SubLocationId;

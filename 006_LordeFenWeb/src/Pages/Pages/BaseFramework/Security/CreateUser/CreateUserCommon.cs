@@ -73,8 +73,8 @@ public class CreateUserCommon
         try
         {
             var tmpLicencedUser = await SecurityServiceClient.GetSystemConfiguration(
-                Common.CheckNullInt(SecuritySession.UserProfile.OrgId));
-            if (Common.CheckDsIsNull(tmpLicencedUser))
+                LordeFen.Core.Common.Common.CheckNullInt(SecuritySession.UserProfile.OrgId));
+            if (LordeFen.Core.Common.Common.CheckDsIsNull(tmpLicencedUser))
                 IsLicencedUser = Convert.ToBoolean(tmpLicencedUser.Tables[0].Rows[0]["IsLicencedUser"].ToString());
         }
         catch (Exception ex)

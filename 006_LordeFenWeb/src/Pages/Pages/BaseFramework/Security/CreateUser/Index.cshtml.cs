@@ -182,7 +182,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.CreateUser
                     UserSourceTypeName = u.UserSourceTypeName,
                     IsObsolete = u.IsObsolete,
                     UserPermission = u.UserPermission,
-                    EncodedId = Common.Encode(u.Id.ToString())
+                    EncodedId = LordeFen.Core.Common.Common.Encode(u.Id.ToString())
                 }).ToList();
 
                 return new JsonResult(new { ResponseText = "success", Data = UserDataList });

@@ -119,9 +119,9 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.HRAdmin
                 // limited to the user's own organisation and location.
                 ObjExamination.OrgId = SecuritySession.UserProfile.OrgId;
                 ObjExamination.StoreLocationId = SecuritySession.UserProfile.StoreLocationId;
-                ObjExamination.SetupId = Common.CheckNullInt(RoundId);
+                ObjExamination.SetupId = LordeFen.Core.Common.Common.CheckNullInt(RoundId);
                 // Flag carries the chosen field id, which selects the field the update applies to.
-                ObjExamination.Flag = Common.CheckNullInt(FieldToUpdateId);
+                ObjExamination.Flag = LordeFen.Core.Common.Common.CheckNullInt(FieldToUpdateId);
                 var data = await _ExaminationDB.UpdateEmployeeToExamination(ObjExamination);
                 // A null result means the round had no records to update. Any non-null result
                 // counts as success.

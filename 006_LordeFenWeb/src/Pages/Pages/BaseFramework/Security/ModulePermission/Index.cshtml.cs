@@ -67,9 +67,9 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.ModulePermission
                     ModulePermissionTypeId = Convert.ToInt32(ModuleTypeId);
                     hdnModuleTypeId = Convert.ToInt32(ModuleTypeId);
                 }
-                if (Common.Common.CheckNullString(SecuritySession.UserProfile.OrgId) != "" && Common.Common.CheckNullString(_httpContextAccessor.HttpContext.Session.GetString("DisplayTitle")) != "")
+                if (LordeFen.Core.Common.Common.CheckNullString(SecuritySession.UserProfile.OrgId) != "" && LordeFen.Core.Common.Common.CheckNullString(_httpContextAccessor.HttpContext.Session.GetString("DisplayTitle")) != "")
                 {
-                    DisplayTitle = Common.Common.CheckNullString(_httpContextAccessor.HttpContext.Session.GetString("DisplayTitle"));
+                    DisplayTitle = LordeFen.Core.Common.Common.CheckNullString(_httpContextAccessor.HttpContext.Session.GetString("DisplayTitle"));
                     await SearchModulePermissionList(Convert.ToInt32(ModuleTypeId));
                 }
                 else
@@ -89,7 +89,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.ModulePermission
             dynamic json = JObject.Parse(Obj.ToString());
             try
             {
-                int ModuleTypeIdFin = Common.Common.CheckNullInt(json.ModuleTypeId.Value);
+                int ModuleTypeIdFin = LordeFen.Core.Common.Common.CheckNullInt(json.ModuleTypeId.Value);
                 await SearchModulePermissionList(ModuleTypeIdFin);
             }
             catch (Exception ex)
@@ -111,7 +111,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.ModulePermission
                 if (Request.Form["btnSaveClicked"].Count > 0)
                 {
                     System.Text.StringBuilder strBuilder = new System.Text.StringBuilder();
-                    if (Common.Common.CheckNullString(SecuritySession.UserProfile.OrgId) != "" && Common.Common.CheckNullString(_httpContextAccessor.HttpContext.Session.GetString("DisplayTitle")) != "")
+                    if (LordeFen.Core.Common.Common.CheckNullString(SecuritySession.UserProfile.OrgId) != "" && LordeFen.Core.Common.Common.CheckNullString(_httpContextAccessor.HttpContext.Session.GetString("DisplayTitle")) != "")
                     {
                         TempData["SuccessMessage"] = "Configuration Successfull";
                     }
@@ -135,7 +135,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.ModulePermission
                     {
                         for (int i = 0; i < PermsnList.Count; i++)
                         {
-                            string TypeValue = Common.Common.CheckNullString(PermsnList[i].Selected);
+                            string TypeValue = LordeFen.Core.Common.Common.CheckNullString(PermsnList[i].Selected);
 
                             int IsPermission = 0;
                             if (TypeValue.ToUpper().ToString() == "TRUE")
@@ -144,7 +144,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.ModulePermission
                             }
 
                             int TypeID = 0;
-                            TypeID = Common.Common.CheckNullInt(PermsnList[i].Id);
+                            TypeID = LordeFen.Core.Common.Common.CheckNullInt(PermsnList[i].Id);
 
                             string TypeName = "RoleDashlet";
                             strBuilder.Append("<" + TypeName + " ");
@@ -196,7 +196,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.ModulePermission
             try
             {
                 _UserDataList = null;
-                if (Common.Common.CheckNullString(SecuritySession.UserProfile.OrgId) == "" && Common.Common.CheckNullString(_httpContextAccessor.HttpContext.Session.GetString("DisplayTitle")) == "")
+                if (LordeFen.Core.Common.Common.CheckNullString(SecuritySession.UserProfile.OrgId) == "" && LordeFen.Core.Common.Common.CheckNullString(_httpContextAccessor.HttpContext.Session.GetString("DisplayTitle")) == "")
                 {
                     TempData["ErrorMessage"] = "Please configure organization first";
                     return;

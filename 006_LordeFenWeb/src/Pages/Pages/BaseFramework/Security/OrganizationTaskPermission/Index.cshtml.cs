@@ -170,14 +170,14 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.OrganizationTaskPermis
         {
             try
             {
-                if (Common.CheckNullInt(_Module) == 0)
+                if (LordeFen.Core.Common.Common.CheckNullInt(_Module) == 0)
                 {
                     SecuritySession.AssignPermissions_TaskPermissionsDataList = null;
                 }
 
-                if (Common.CheckNullString(SecuritySession.UserProfile.OrgId) != "" && Common.CheckNullString(_httpContextAccessor.HttpContext.Session.GetString("DisplayTitle")) != "")
+                if (LordeFen.Core.Common.Common.CheckNullString(SecuritySession.UserProfile.OrgId) != "" && LordeFen.Core.Common.Common.CheckNullString(_httpContextAccessor.HttpContext.Session.GetString("DisplayTitle")) != "")
                 {
-                    DisplayTitle = Common.CheckNullString(_httpContextAccessor.HttpContext.Session.GetString("DisplayTitle"));
+                    DisplayTitle = LordeFen.Core.Common.Common.CheckNullString(_httpContextAccessor.HttpContext.Session.GetString("DisplayTitle"));
                     Organization = DisplayTitle;
                     await BindModuleList();
                     ddlResourceType = await BindResourceTypeList();
@@ -222,12 +222,12 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.OrganizationTaskPermis
             try
             {
                 _UserTaskPermissionsList = null;
-                if (Common.CheckNullString(SecuritySession.UserProfile.OrgId) == "" && Common.CheckNullString(_httpContextAccessor.HttpContext.Session.GetString("DisplayTitle")) == "")
+                if (LordeFen.Core.Common.Common.CheckNullString(SecuritySession.UserProfile.OrgId) == "" && LordeFen.Core.Common.Common.CheckNullString(_httpContextAccessor.HttpContext.Session.GetString("DisplayTitle")) == "")
                 {
                     TempData["ErrorMessage"] = "Please configure organization first";
                     return;
                 }
-                var userpermissions = await securityDBObj.GetOrganizationTaskDetails(SecuritySession.UserProfile.OrgId, ModuleId, Common.CheckNullInt(ResourceTypeId), Common.CheckNullInt(ModulePermissionTypeId));
+                var userpermissions = await securityDBObj.GetOrganizationTaskDetails(SecuritySession.UserProfile.OrgId, ModuleId, LordeFen.Core.Common.Common.CheckNullInt(ResourceTypeId), LordeFen.Core.Common.Common.CheckNullInt(ModulePermissionTypeId));
                 if (userpermissions != null && userpermissions.Count > 0)
                 {
                     SecuritySession.AssignPermissions_TaskPermissionsDataList = userpermissions;
@@ -244,18 +244,18 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.OrganizationTaskPermis
         {
             try
             {
-                if ((Common.CheckNullString(SecuritySession.UserProfile.OrgId) == "" && Common.CheckNullString(_httpContextAccessor.HttpContext.Session.GetString("DisplayTitle")) == ""))
+                if ((LordeFen.Core.Common.Common.CheckNullString(SecuritySession.UserProfile.OrgId) == "" && LordeFen.Core.Common.Common.CheckNullString(_httpContextAccessor.HttpContext.Session.GetString("DisplayTitle")) == ""))
                 {
                     TempData["ErrorMessage"] = "Please configure organization first";
                     return Page();
                 }
-                if (Common.CheckNullInt(ModuleId) <= 0)
+                if (LordeFen.Core.Common.Common.CheckNullInt(ModuleId) <= 0)
                 {
                     TempData["ErrorMessage"] = "Please Select Module";
                     return Page();
                 }
 
-                int _OrgId = Common.CheckNullInt(SecuritySession.UserProfile.OrgId);
+                int _OrgId = LordeFen.Core.Common.Common.CheckNullInt(SecuritySession.UserProfile.OrgId);
                 var lstUserTaskPermissionList = _UserTaskPermissionsList.Where(m => m.IsDefault == false && (m.Read || m.Create || m.Update || m.Delete || m.Execute || m.Print)).ToList();
                 for (int i = 0; i < _UserTaskPermissionsList.Count; i++)
                 {

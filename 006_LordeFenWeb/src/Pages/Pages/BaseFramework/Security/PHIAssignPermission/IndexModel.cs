@@ -109,10 +109,10 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.PHIAssignPermission
         {
             try
             {
-                _moduleId = Common.Decode(_moduleId);
-                _resId = Common.Decode(_resId);
-                _taskId = Common.Decode(_taskId);
-                _user = Common.Decode( _user);
+                _moduleId = LordeFen.Core.Common.Common.Decode(_moduleId);
+                _resId = LordeFen.Core.Common.Common.Decode(_resId);
+                _taskId = LordeFen.Core.Common.Common.Decode(_taskId);
+                _user = LordeFen.Core.Common.Common.Decode( _user);
 
                 rdId = Convert.ToInt32(_rdId)==0?1:Convert.ToInt32(_rdId);
                 _Id = Convert.ToInt32(_id);
@@ -203,14 +203,14 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.PHIAssignPermission
                 if (id == 1)
                 {
                     _Id = 1;
-                    return RedirectToPage("./Index", new { _moduleId = Common.Encode(ModuleId.ToString()), _resId = Common.Encode(ResourceTypeId.ToString()), _taskId= Common.Encode(Task_Id.ToString()), _id = id });
+                    return RedirectToPage("./Index", new { _moduleId = LordeFen.Core.Common.Common.Encode(ModuleId.ToString()), _resId = LordeFen.Core.Common.Common.Encode(ResourceTypeId.ToString()), _taskId= LordeFen.Core.Common.Common.Encode(Task_Id.ToString()), _id = id });
                 }
                 else if (id == 2)
                 {
                     _Id = 2;
-                    return RedirectToPage("./Index", new { _roleId= Common.Encode(0.ToString()), 
-                        _moduleId = Common.Encode(UserModuleId.ToString()),
-                        _resId = Common.Encode(UserResourceTypeId.ToString()), _user = Common.Encode(UserId.ToString()), _userName = UserTitle, _id = id, _rdId = rdId, view = IsView });
+                    return RedirectToPage("./Index", new { _roleId= LordeFen.Core.Common.Common.Encode(0.ToString()), 
+                        _moduleId = LordeFen.Core.Common.Common.Encode(UserModuleId.ToString()),
+                        _resId = LordeFen.Core.Common.Common.Encode(UserResourceTypeId.ToString()), _user = LordeFen.Core.Common.Common.Encode(UserId.ToString()), _userName = UserTitle, _id = id, _rdId = rdId, view = IsView });
                 }
                 else if (id == 3)
                 {
@@ -246,7 +246,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.PHIAssignPermission
                 Serilog.Log.Error(ex, ex.Message);
                 TempData["ErrorMessage"] = "Error on Loading data";
             }
-            return RedirectToPage("./Index", new { _moduleId = Common.Encode(ModuleId.ToString()), _resId = Common.Encode(ResourceTypeId.ToString()),_taskId= Common.Encode(Task_Id.ToString()), _id = 1 });
+            return RedirectToPage("./Index", new { _moduleId = LordeFen.Core.Common.Common.Encode(ModuleId.ToString()), _resId = LordeFen.Core.Common.Common.Encode(ResourceTypeId.ToString()),_taskId= LordeFen.Core.Common.Common.Encode(Task_Id.ToString()), _id = 1 });
         }
 
         public async Task<ActionResult> OnPostSaveAssginUserPermission()
@@ -276,9 +276,9 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.PHIAssignPermission
                 Serilog.Log.Error(ex, ex.Message);
                 TempData["ErrorMessage"] = "Error on Loading data";
             }
-            return RedirectToPage("./Index", new { _roleId = Common.Encode(0.ToString()), 
-                _moduleId = Common.Encode(UserModuleId.ToString()), 
-                _resId = Common.Encode(UserResourceTypeId.ToString()), _user = Common.Encode(UserId.ToString()), _userName = UserTitle, _id = 2, _rdId = rdId, view = IsView });
+            return RedirectToPage("./Index", new { _roleId = LordeFen.Core.Common.Common.Encode(0.ToString()), 
+                _moduleId = LordeFen.Core.Common.Common.Encode(UserModuleId.ToString()), 
+                _resId = LordeFen.Core.Common.Common.Encode(UserResourceTypeId.ToString()), _user = LordeFen.Core.Common.Common.Encode(UserId.ToString()), _userName = UserTitle, _id = 2, _rdId = rdId, view = IsView });
         }
 
         private async Task SaveAssignPermission(int i, long permissionRoleId, int permissionTaskId, long permissionUserId, string action)
@@ -392,9 +392,9 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.PHIAssignPermission
                 Serilog.Log.Error(ex, ex.Message);
                 TempData["ErrorMessage"] = "Error on Loading data";
             }
-            return RedirectToPage("./Index", new { _roleId = Common.Encode(0.ToString()), 
-                _moduleId = Common.Encode(UserModuleId.ToString()), 
-                _resId = Common.Encode(UserResourceTypeId.ToString()), _user = Common.Encode(UserId.ToString()), _userName = UserTitle, _id = 2, _rdId = rdId, view = IsView }); ;
+            return RedirectToPage("./Index", new { _roleId = LordeFen.Core.Common.Common.Encode(0.ToString()), 
+                _moduleId = LordeFen.Core.Common.Common.Encode(UserModuleId.ToString()), 
+                _resId = LordeFen.Core.Common.Common.Encode(UserResourceTypeId.ToString()), _user = LordeFen.Core.Common.Common.Encode(UserId.ToString()), _userName = UserTitle, _id = 2, _rdId = rdId, view = IsView }); ;
         }
 
 

@@ -37,7 +37,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.ReportMaster
             {
                 // Work runs only when the session has an organisation id and a display title.
                 // Otherwise only an error message is set and the lists stay null.
-                if (Common.CheckNullString(SessionHelper.SecuritySession.UserProfile.OrgId) != "" && Common.CheckNullString(_httpContextAccessor.HttpContext.Session.GetString("DisplayTitle")) != "")
+                if (LordeFen.Core.Common.Common.CheckNullString(SessionHelper.SecuritySession.UserProfile.OrgId) != "" && LordeFen.Core.Common.Common.CheckNullString(_httpContextAccessor.HttpContext.Session.GetString("DisplayTitle")) != "")
                 {
                     await BindDropdownList();
                 }
@@ -59,7 +59,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.ReportMaster
         {
             try
             {
-                if (Common.CheckNullString(SessionHelper.SecuritySession.UserProfile.OrgId) != "" && Common.CheckNullString(_httpContextAccessor.HttpContext.Session.GetString("DisplayTitle")) != "")
+                if (LordeFen.Core.Common.Common.CheckNullString(SessionHelper.SecuritySession.UserProfile.OrgId) != "" && LordeFen.Core.Common.Common.CheckNullString(_httpContextAccessor.HttpContext.Session.GetString("DisplayTitle")) != "")
                 {
                     this.TaskList = await this.CommonReport.GetTaskList(moduleId);
                 }
@@ -78,7 +78,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.ReportMaster
         {
             try
             {
-                if (Common.CheckNullString(SessionHelper.SecuritySession.UserProfile.OrgId) != "" && Common.CheckNullString(_httpContextAccessor.HttpContext.Session.GetString("DisplayTitle")) != "")
+                if (LordeFen.Core.Common.Common.CheckNullString(SessionHelper.SecuritySession.UserProfile.OrgId) != "" && LordeFen.Core.Common.Common.CheckNullString(_httpContextAccessor.HttpContext.Session.GetString("DisplayTitle")) != "")
                 {
                     // The new id is the current highest id plus one, so a highest id of 41 gives
                     // 42. It comes back as 0 if the lookup throws.

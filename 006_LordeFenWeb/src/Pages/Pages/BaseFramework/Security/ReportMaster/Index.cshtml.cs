@@ -41,7 +41,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.ReportMaster
         {
             try
             {
-                if (Common.CheckNullString(SessionHelper.SecuritySession.UserProfile.OrgId) != "" && Common.CheckNullString(_httpContextAccessor.HttpContext.Session.GetString("DisplayTitle")) != "")
+                if (LordeFen.Core.Common.Common.CheckNullString(SessionHelper.SecuritySession.UserProfile.OrgId) != "" && LordeFen.Core.Common.Common.CheckNullString(_httpContextAccessor.HttpContext.Session.GetString("DisplayTitle")) != "")
                 {
                     await BindDropdownList();
                     // The title is also coalesced inside GetReportMasterData, so both sides agree
@@ -77,7 +77,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.ReportMaster
         {
             try
             {
-                if (Common.CheckNullString(SessionHelper.SecuritySession.UserProfile.OrgId) != "" && Common.CheckNullString(_httpContextAccessor.HttpContext.Session.GetString("DisplayTitle")) != "")
+                if (LordeFen.Core.Common.Common.CheckNullString(SessionHelper.SecuritySession.UserProfile.OrgId) != "" && LordeFen.Core.Common.Common.CheckNullString(_httpContextAccessor.HttpContext.Session.GetString("DisplayTitle")) != "")
                 {
                     this.TaskList = await this.CommonReport.GetTaskList(moduleId);
                 }
@@ -96,7 +96,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.ReportMaster
         {
             try
             {
-                if (Common.CheckNullString(SessionHelper.SecuritySession.UserProfile.OrgId) != "" && Common.CheckNullString(_httpContextAccessor.HttpContext.Session.GetString("DisplayTitle")) != "")
+                if (LordeFen.Core.Common.Common.CheckNullString(SessionHelper.SecuritySession.UserProfile.OrgId) != "" && LordeFen.Core.Common.Common.CheckNullString(_httpContextAccessor.HttpContext.Session.GetString("DisplayTitle")) != "")
                 {
                     // Repeats the OnGet steps with the posted filters. ObsoleteId is overwritten,
                     // so the page is rendered with the mapped value; a posted 2 is shown as 0.

@@ -38,11 +38,11 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.ReportMaster
             {
                 // Unlike the other handlers, only the organisation id is checked here, not the
                 // display title.
-                if (Common.CheckNullString(SessionHelper.SecuritySession.UserProfile.OrgId) != "")
+                if (LordeFen.Core.Common.Common.CheckNullString(SessionHelper.SecuritySession.UserProfile.OrgId) != "")
                 {
                     // The id arrives encoded. If the decoded value isn't numeric, Convert.ToInt32
                     // throws, the error is logged and ReportMaster is left null.
-                    id = Common.Decode(id);
+                    id = LordeFen.Core.Common.Common.Decode(id);
                     await BindDropdownList();
                     this.ReportMaster = await this.CommonReport.GetReportMasterData(Convert.ToInt32(id));
 
@@ -69,7 +69,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.ReportMaster
         {
             try
             {
-                if (Common.CheckNullString(SessionHelper.SecuritySession.UserProfile.OrgId) != "" && Common.CheckNullString(_httpContextAccessor.HttpContext.Session.GetString("DisplayTitle")) != "")
+                if (LordeFen.Core.Common.Common.CheckNullString(SessionHelper.SecuritySession.UserProfile.OrgId) != "" && LordeFen.Core.Common.Common.CheckNullString(_httpContextAccessor.HttpContext.Session.GetString("DisplayTitle")) != "")
                 {
                     this.TaskList = await this.CommonReport.GetTaskList(moduleId);
                 }
@@ -88,7 +88,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.ReportMaster
         {
             try
             {
-                if (Common.CheckNullString(SessionHelper.SecuritySession.UserProfile.OrgId) != "" && Common.CheckNullString(_httpContextAccessor.HttpContext.Session.GetString("DisplayTitle")) != "")
+                if (LordeFen.Core.Common.Common.CheckNullString(SessionHelper.SecuritySession.UserProfile.OrgId) != "" && LordeFen.Core.Common.Common.CheckNullString(_httpContextAccessor.HttpContext.Session.GetString("DisplayTitle")) != "")
                 {
                     // No new id is taken here. The procedure reports an update as 2, and
                     // ErrorAndAuditLogs turns that into "1".
@@ -148,7 +148,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.ReportMaster
         {
             try
             {
-                if (Common.CheckNullString(SessionHelper.SecuritySession.UserProfile.OrgId) != "" && Common.CheckNullString(_httpContextAccessor.HttpContext.Session.GetString("DisplayTitle")) != "")
+                if (LordeFen.Core.Common.Common.CheckNullString(SessionHelper.SecuritySession.UserProfile.OrgId) != "" && LordeFen.Core.Common.Common.CheckNullString(_httpContextAccessor.HttpContext.Session.GetString("DisplayTitle")) != "")
                 {
                     int returnCode = await this.CommonReport.DeleteReportMaster(this.ReportMaster.ReportId);
                     if (returnCode == 1)

@@ -249,7 +249,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.ScreenHelp
             try
             {
 
-                id = Common.Decode(id);
+                id = LordeFen.Core.Common.Common.Decode(id);
                 ScreenNameId = Convert.ToInt32(id);
 
                 ScreenGroupList = await CommonScreenHelp.GetScreenGroupList();
@@ -316,10 +316,10 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.ScreenHelp
             try
             {
                 exist = await CommonScreenHelp.CheckIfScreenHelpExists(screenGroupId, screenNameId);
-                encryptedScreenId = Common.Encode(screenNameId.ToString());
+                encryptedScreenId = LordeFen.Core.Common.Common.Encode(screenNameId.ToString());
                 if (screenNameId==0)
                 {
-                    encryptedScreenGroupId = Common.Encode(screenGroupId.ToString());
+                    encryptedScreenGroupId = LordeFen.Core.Common.Common.Encode(screenGroupId.ToString());
                 }
 
             }

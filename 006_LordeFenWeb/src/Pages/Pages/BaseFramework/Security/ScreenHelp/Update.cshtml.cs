@@ -74,10 +74,10 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.ScreenHelp
                 if (idList.Length>1)
                 {
                     var idValue = idList[1];
-                    idValue = Common.Decode(idValue);
+                    idValue = LordeFen.Core.Common.Common.Decode(idValue);
                     ScreenGroupId = Convert.ToInt32(idValue);
                 }
-                id = Common.Decode(idList[0]);
+                id = LordeFen.Core.Common.Common.Decode(idList[0]);
                 ScreenNameId = Convert.ToInt32(id);
                 UpdateScreenId = ScreenNameId;
 
@@ -192,7 +192,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.ScreenHelp
             }
             ScreenGroupList = await CommonScreenHelp.GetScreenGroupList();
             ScreenNameList = await CommonScreenHelp.GetScreenNameList(UpdateScreenId);
-            return RedirectToPage("./Create", new { id = Common.Encode(UpdateScreenId.ToString())});
+            return RedirectToPage("./Create", new { id = LordeFen.Core.Common.Common.Encode(UpdateScreenId.ToString())});
         }
         public async Task<JsonResult> OnGetHelpDescription(int screenGroupId, int screenNameId)
         {
@@ -202,10 +202,10 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.ScreenHelp
             try
             {
                 exist = await CommonScreenHelp.CheckIfScreenHelpExists(screenGroupId, screenNameId);
-                encryptedScreenId = Common.Encode(screenNameId.ToString());
+                encryptedScreenId = LordeFen.Core.Common.Common.Encode(screenNameId.ToString());
                 if (screenNameId == 0)
                 {
-                    encryptedScreenGroupId = Common.Encode(screenGroupId.ToString());
+                    encryptedScreenGroupId = LordeFen.Core.Common.Common.Encode(screenGroupId.ToString());
                 }
             }
             catch (Exception ex)

@@ -325,7 +325,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.ScreenMaster
         {
             try
             {
-                if (Common.CheckNullString(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId) != "" && Common.CheckNullString(_httpContextAccessor.HttpContext.Session.GetString("DisplayTitle")) != "")
+                if (LordeFen.Core.Common.Common.CheckNullString(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId) != "" && LordeFen.Core.Common.Common.CheckNullString(_httpContextAccessor.HttpContext.Session.GetString("DisplayTitle")) != "")
                 {
                     await BindDropdownList();
                 }
@@ -351,7 +351,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.ScreenMaster
             int orderIndex = 0;
             try
             {
-                if (Common.CheckNullString(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId) != "" && Common.CheckNullString(_httpContextAccessor.HttpContext.Session.GetString("DisplayTitle")) != "")
+                if (LordeFen.Core.Common.Common.CheckNullString(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId) != "" && LordeFen.Core.Common.Common.CheckNullString(_httpContextAccessor.HttpContext.Session.GetString("DisplayTitle")) != "")
                 {
                     TaskList = await CommonScreen.GetTaskList(moduleId);
                     orderIndex = await CommonScreen.GetOrderIndexByModuleId(moduleId);
@@ -373,7 +373,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.ScreenMaster
         {
             try
             {
-                if (Common.CheckNullString(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId) != "" && Common.CheckNullString(_httpContextAccessor.HttpContext.Session.GetString("DisplayTitle")) != "")
+                if (LordeFen.Core.Common.Common.CheckNullString(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId) != "" && LordeFen.Core.Common.Common.CheckNullString(_httpContextAccessor.HttpContext.Session.GetString("DisplayTitle")) != "")
                 {
                     // The Id is assigned here from the current maximum plus one, so any posted
                     // ScreenId is overwritten.

@@ -52,7 +52,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.ScreenMaster
         {
             try
             {
-                if (Common.CheckNullString(SecuritySession.UserProfile.OrgId) != "" && Common.CheckNullString(_httpContextAccessor.HttpContext.Session.GetString("DisplayTitle")) != "")
+                if (LordeFen.Core.Common.Common.CheckNullString(SecuritySession.UserProfile.OrgId) != "" && LordeFen.Core.Common.Common.CheckNullString(_httpContextAccessor.HttpContext.Session.GetString("DisplayTitle")) != "")
                 {
                     await BindDropdownList();
                     // The form's 0 becomes -1, 2 becomes 0, and any other value passes unchanged.
@@ -103,7 +103,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.ScreenMaster
         {
             try
             {
-                if (Common.CheckNullString(SecuritySession.UserProfile.OrgId) != "" && Common.CheckNullString(_httpContextAccessor.HttpContext.Session.GetString("DisplayTitle")) != "")
+                if (LordeFen.Core.Common.Common.CheckNullString(SecuritySession.UserProfile.OrgId) != "" && LordeFen.Core.Common.Common.CheckNullString(_httpContextAccessor.HttpContext.Session.GetString("DisplayTitle")) != "")
                 {
                     TaskList = await CommonScreen.GetTaskList(moduleId);
                 }
@@ -124,7 +124,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.ScreenMaster
         {
             try
             {
-                if (Common.CheckNullString(SecuritySession.UserProfile.OrgId) != "" && Common.CheckNullString(_httpContextAccessor.HttpContext.Session.GetString("DisplayTitle")) != "")
+                if (LordeFen.Core.Common.Common.CheckNullString(SecuritySession.UserProfile.OrgId) != "" && LordeFen.Core.Common.Common.CheckNullString(_httpContextAccessor.HttpContext.Session.GetString("DisplayTitle")) != "")
                 {
                     await BindDropdownList();
                     // Same mapping as in OnGet; keep the two in step.

@@ -37,11 +37,11 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.ScreenMaster
         {
             try
             {
-                if (Common.CheckNullString(SecuritySession.UserProfile.OrgId) != "" && Common.CheckNullString(_httpContextAccessor.HttpContext.Session.GetString("DisplayTitle")) != "")
+                if (LordeFen.Core.Common.Common.CheckNullString(SecuritySession.UserProfile.OrgId) != "" && LordeFen.Core.Common.Common.CheckNullString(_httpContextAccessor.HttpContext.Session.GetString("DisplayTitle")) != "")
                 {
                     // The route id arrives encoded and must be decoded before it is converted to
                     // int.
-                    id = Common.Decode(id);
+                    id = LordeFen.Core.Common.Common.Decode(id);
                     await BindDropdownList();
                     ScreenMaster = await CommonScreen.GetScreenMasterData(Convert.ToInt32(id));
                     // When no screen matches, ScreenMaster is null and this line throws. The catch
@@ -66,7 +66,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.ScreenMaster
             int ordrIndex = 0;
             try
             {
-                if (Common.CheckNullString(SecuritySession.UserProfile.OrgId) != "" && Common.CheckNullString(_httpContextAccessor.HttpContext.Session.GetString("DisplayTitle")) != "")
+                if (LordeFen.Core.Common.Common.CheckNullString(SecuritySession.UserProfile.OrgId) != "" && LordeFen.Core.Common.Common.CheckNullString(_httpContextAccessor.HttpContext.Session.GetString("DisplayTitle")) != "")
                 {
                     TaskList = await CommonScreen.GetTaskList(moduleId);
                     // A change of module on the edit page also returns a fresh suggested order
@@ -89,7 +89,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.ScreenMaster
         {
             try
             {
-                if (Common.CheckNullString(SecuritySession.UserProfile.OrgId) != "" && Common.CheckNullString(_httpContextAccessor.HttpContext.Session.GetString("DisplayTitle")) != "")
+                if (LordeFen.Core.Common.Common.CheckNullString(SecuritySession.UserProfile.OrgId) != "" && LordeFen.Core.Common.Common.CheckNullString(_httpContextAccessor.HttpContext.Session.GetString("DisplayTitle")) != "")
                 {
                     // Unlike Create, the posted ScreenId is kept and sent to the procedure
                     // unchanged.
@@ -143,7 +143,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.ScreenMaster
         {
             try
 			{
-                if (Common.CheckNullString(SecuritySession.UserProfile.OrgId) != "" && Common.CheckNullString(_httpContextAccessor.HttpContext.Session.GetString("DisplayTitle")) != "")
+                if (LordeFen.Core.Common.Common.CheckNullString(SecuritySession.UserProfile.OrgId) != "" && LordeFen.Core.Common.Common.CheckNullString(_httpContextAccessor.HttpContext.Session.GetString("DisplayTitle")) != "")
                 {
                     var returncode = await CommonScreen.DeleteReportMaster(ScreenMaster!.ScreenId);
                     switch (returncode)

@@ -86,10 +86,10 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.SecurityConfiguration
             {
                 // Both the org id and the display title must be in session. If either is missing,
                 // nothing is loaded and the licence fields stay empty.
-                if (((Common.CheckNullString(SecuritySession.UserProfile.OrgId) != "") &&
-                                                        (Common.CheckNullString(_httpContextAccessor.HttpContext.Session.GetString("DisplayTitle")) != "")))
+                if (((LordeFen.Core.Common.Common.CheckNullString(SecuritySession.UserProfile.OrgId) != "") &&
+                                                        (LordeFen.Core.Common.Common.CheckNullString(_httpContextAccessor.HttpContext.Session.GetString("DisplayTitle")) != "")))
                 {
-                    DisplayTitle = Common.CheckNullString(_httpContextAccessor.HttpContext.Session.GetString("DisplayTitle"));
+                    DisplayTitle = LordeFen.Core.Common.Common.CheckNullString(_httpContextAccessor.HttpContext.Session.GetString("DisplayTitle"));
                     await LoadLicencedUser();
                 }
                 else
@@ -112,8 +112,8 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.SecurityConfiguration
                     // Only the first row of the first table is read, and the column names must
                     // match the result set exactly, including the mixed "Licenced"/"Licensed"
                     // spellings.
-                    result = await securityDBObj.GetSystemConfiguration(Common.CheckNullInt(SecuritySession.UserProfile.OrgId));
-                    if (Common.CheckDsIsNull(result))
+                    result = await securityDBObj.GetSystemConfiguration(LordeFen.Core.Common.Common.CheckNullInt(SecuritySession.UserProfile.OrgId));
+                    if (LordeFen.Core.Common.Common.CheckDsIsNull(result))
                     {
                         LicencedUser = result.Tables[0].Rows[0]["LicencedUser"].ToString();
                         LicencedLocation = result.Tables[0].Rows[0]["LicencedLocation"].ToString();
@@ -146,8 +146,8 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.SecurityConfiguration
         {
             try
             {
-                if (((Common.CheckNullString(SecuritySession.UserProfile.OrgId) != "") &&
-                                                        (Common.CheckNullString(_httpContextAccessor.HttpContext.Session.GetString("DisplayTitle")) != "")))
+                if (((LordeFen.Core.Common.Common.CheckNullString(SecuritySession.UserProfile.OrgId) != "") &&
+                                                        (LordeFen.Core.Common.Common.CheckNullString(_httpContextAccessor.HttpContext.Session.GetString("DisplayTitle")) != "")))
                 {
                     // This success message is set once the session checks pass, before any action
                     // runs. Each action then writes its own Message or ErrorMessage.
@@ -163,14 +163,14 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.SecurityConfiguration
                 // ModelState is not consulted, so each action checks only its own input.
                 if (Request.Form["SaveLicencedUser"].Count > 0)
                 {
-                    if (Common.CheckNullString(LicencedUser) == "")
+                    if (LordeFen.Core.Common.Common.CheckNullString(LicencedUser) == "")
                     {
                         TempData["ErrorMessage"] = "Please Enter Licenced User";
                         // Validation failures render the page directly instead of redirecting, so
                         // the posted values stay in the form.
                         return Page();
                     }
-                    int OrgId = Common.CheckNullInt(SecuritySession.UserProfile.OrgId);
+                    int OrgId = LordeFen.Core.Common.Common.CheckNullInt(SecuritySession.UserProfile.OrgId);
                     long result = await securityDBObj.ResetSystemConfiguration(OrgId, LicencedUser, LicencedLocation, LicencedEmployee, LicencedUsername, IsLicencedUser, IsLicencedLocation, IsLicencedEmployee);
                     // Only a return of exactly 1 counts as success.
                     if (result == 1)
@@ -184,7 +184,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.SecurityConfiguration
                 }
                 else if (Request.Form["ResetAdminPassword"].Count > 0)
                 {
-                    if (Common.CheckNullString(AdminPassword) == "")
+                    if (LordeFen.Core.Common.Common.CheckNullString(AdminPassword) == "")
                     {
                         TempData["ErrorMessage"] = "Please Enter Admin Password";
                         return Page();
@@ -193,12 +193,12 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.SecurityConfiguration
                     User obj = new User();
                     // The admin account id is derived from the session org id, never from form
                     // input.
-                    obj.Id = IdHelper.GetBigIntIdForOrg(Common.CheckNullInt(SecuritySession.UserProfile.OrgId), 3);
-                    obj.OrgId = Common.CheckNullInt(SecuritySession.UserProfile.OrgId);
+                    obj.Id = IdHelper.GetBigIntIdForOrg(LordeFen.Core.Common.Common.CheckNullInt(SecuritySession.UserProfile.OrgId), 3);
+                    obj.OrgId = LordeFen.Core.Common.Common.CheckNullInt(SecuritySession.UserProfile.OrgId);
                     obj.ExistingPassword = string.Empty;
                     // The password is hashed here, so plain text is never passed to the data
                     // layer.
-                    obj.NewPassword = Common.EncryptToHashString(AdminPassword,Configuration);
+                    obj.NewPassword = LordeFen.Core.Common.Common.EncryptToHashString(AdminPassword,Configuration);
 
                     long result = await securityDBObj.ChangePassword(obj, true);
                     if (result == 1)
@@ -213,7 +213,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.SecurityConfiguration
                  else if (Request.Form["ResetAdminPermission"].Count > 0)
                 {
                    
-                    int OrgId = Common.CheckNullInt(SecuritySession.UserProfile.OrgId);
+                    int OrgId = LordeFen.Core.Common.Common.CheckNullInt(SecuritySession.UserProfile.OrgId);
                     long result = await securityDBObj.ResetPermission(OrgId);
                     if (result == 1)
                     {
@@ -226,7 +226,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.SecurityConfiguration
                 } 
                  else if (Request.Form["ResetEmployeePermission"].Count > 0)
                 {
-                    int OrgId = Common.CheckNullInt(SecuritySession.UserProfile.OrgId);
+                    int OrgId = LordeFen.Core.Common.Common.CheckNullInt(SecuritySession.UserProfile.OrgId);
                     long result = await securityDBObj.ResetEmployeePermission(OrgId);
                     if (result == 1)
                     {

@@ -130,7 +130,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.TaskMaster
 				{
 					IDictionary<string, string> SaveResult = null;
 					int rId = 0;
-					string rTitle = Common.CheckNullString(Title);
+					string rTitle = LordeFen.Core.Common.Common.CheckNullString(Title);
 					string TitleResourceKeyId = null;
 					bool rIsObsolete;
 					if (IsObsolete)
@@ -139,23 +139,23 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.TaskMaster
 						rIsObsolete = false;
 					int rModuleId = 0;
 					// A module id of zero or less is sent as -1.
-					if (Common.CheckNullInt(ModuleId) <=0)
+					if (LordeFen.Core.Common.Common.CheckNullInt(ModuleId) <=0)
 						rModuleId = -1;
 					else
-						rModuleId = Common.CheckNullInt(ModuleId);
-					string rAvailablePermission = Common.CheckNullInt(Permision).ToString();
+						rModuleId = LordeFen.Core.Common.Common.CheckNullInt(ModuleId);
+					string rAvailablePermission = LordeFen.Core.Common.Common.CheckNullInt(Permision).ToString();
 					string rOrderNumber;
 					// An empty OrderIndex is sent as null. Any other text goes through
 					// CheckNullInt before it is sent.
-					if (Common.CheckNullString(OrderIndex) == "")
+					if (LordeFen.Core.Common.Common.CheckNullString(OrderIndex) == "")
 						rOrderNumber = null;
 					else
-						rOrderNumber = Common.CheckNullInt(OrderIndex).ToString();
+						rOrderNumber = LordeFen.Core.Common.Common.CheckNullInt(OrderIndex).ToString();
 					int rResourceTypeId = 0;
-					if (Common.CheckNullInt(ResourceTypeId) <= 0)
+					if (LordeFen.Core.Common.Common.CheckNullInt(ResourceTypeId) <= 0)
 						rResourceTypeId = -1;
 					else
-						rResourceTypeId = Common.CheckNullInt(ResourceTypeId);
+						rResourceTypeId = LordeFen.Core.Common.Common.CheckNullInt(ResourceTypeId);
 					bool rIsClientSpecific;
 					if (IsClientSpecific)
 						rIsClientSpecific = true;

@@ -89,8 +89,8 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.TaskMaster
 			{
 				// Loading needs both the OrgId and the "DisplayTitle" session value. If either is
 				// empty, only the message is set and nothing is loaded.
-				if (Common.CheckNullString(SecuritySession.UserProfile.OrgId) == ""
-			|| Common.CheckNullString(_httpContextAccessor.HttpContext.Session.GetString("DisplayTitle")) == "")
+				if (LordeFen.Core.Common.Common.CheckNullString(SecuritySession.UserProfile.OrgId) == ""
+			|| LordeFen.Core.Common.Common.CheckNullString(_httpContextAccessor.HttpContext.Session.GetString("DisplayTitle")) == "")
 					TempData["ErrorMessage"] = "Please configure organization";
 				else
 				{
@@ -110,8 +110,8 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.TaskMaster
 		{
 			try
 			{
-				if (Common.CheckNullString(SecuritySession.UserProfile.OrgId) == ""
-					|| Common.CheckNullString(_httpContextAccessor.HttpContext.Session.GetString("DisplayTitle")) == "")
+				if (LordeFen.Core.Common.Common.CheckNullString(SecuritySession.UserProfile.OrgId) == ""
+					|| LordeFen.Core.Common.Common.CheckNullString(_httpContextAccessor.HttpContext.Session.GetString("DisplayTitle")) == "")
 					TempData["ErrorMessage"] = "Please configure organization first";
 				else
 				{
@@ -139,8 +139,8 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.TaskMaster
 
 				// This stops only when both values are empty. OnGet and OnPost have already
 				// required both to be set.
-				if (Common.CheckNullString(SecuritySession.UserProfile.OrgId) == ""
-					&& Common.CheckNullString(_httpContextAccessor.HttpContext.Session.GetString("DisplayTitle")) == "")
+				if (LordeFen.Core.Common.Common.CheckNullString(SecuritySession.UserProfile.OrgId) == ""
+					&& LordeFen.Core.Common.Common.CheckNullString(_httpContextAccessor.HttpContext.Session.GetString("DisplayTitle")) == "")
 				{
 					TempData["ErrorMessage"] = "Please configure organization first";
 					return;
@@ -149,11 +149,11 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.TaskMaster
 				// Module and resource type pass 0 through unchanged. Obsolete and client-specific
 				// send 0 as -1, e.g. ObsoleteId 0 becomes -1 and 1 stays 1. @rId is always 0 here.
 				DataSet ds = await clConnObj.getDataSetAsync("[sSecurity].[pTaskMasterGet]", CommandType.StoredProcedure,
-					clConnObj.GetSqlParam("@rModuleId", SqlDbType.Int, Common.CheckNullInt(ModuleId) == 0 ? 0 : Common.CheckNullInt(ModuleId)),
-					clConnObj.GetSqlParam("@rResourceTypeId", SqlDbType.Int, Common.CheckNullInt(ResourceTypeId) == 0 ? 0 : Common.CheckNullInt(ResourceTypeId)),
-					clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.Int, Common.CheckNullInt(ObsoleteId) == 0 ? -1 : Common.CheckNullInt(ObsoleteId)),
-					clConnObj.GetSqlParam("@rIsClientSpecific", SqlDbType.Int, Common.CheckNullInt(ClietSpecificId) == 0 ? -1 : Common.CheckNullInt(ClietSpecificId)),
-					clConnObj.GetSqlParam("@rTitle", SqlDbType.NVarChar, Common.CheckNullString(Title)),
+					clConnObj.GetSqlParam("@rModuleId", SqlDbType.Int, LordeFen.Core.Common.Common.CheckNullInt(ModuleId) == 0 ? 0 : LordeFen.Core.Common.Common.CheckNullInt(ModuleId)),
+					clConnObj.GetSqlParam("@rResourceTypeId", SqlDbType.Int, LordeFen.Core.Common.Common.CheckNullInt(ResourceTypeId) == 0 ? 0 : LordeFen.Core.Common.Common.CheckNullInt(ResourceTypeId)),
+					clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.Int, LordeFen.Core.Common.Common.CheckNullInt(ObsoleteId) == 0 ? -1 : LordeFen.Core.Common.Common.CheckNullInt(ObsoleteId)),
+					clConnObj.GetSqlParam("@rIsClientSpecific", SqlDbType.Int, LordeFen.Core.Common.Common.CheckNullInt(ClietSpecificId) == 0 ? -1 : LordeFen.Core.Common.Common.CheckNullInt(ClietSpecificId)),
+					clConnObj.GetSqlParam("@rTitle", SqlDbType.NVarChar, LordeFen.Core.Common.Common.CheckNullString(Title)),
 					clConnObj.GetSqlParam("@rId", SqlDbType.NVarChar, 0)
 					);
 				// A result whose first table has no rows leaves dsTaskListData null, so the page

@@ -72,7 +72,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.TaskMaster
 			try
 			{
 				// A module of zero or less returns "", so the order field stays blank.
-				if (Common.CheckNullInt(ModuleId) <= 0)
+				if (LordeFen.Core.Common.Common.CheckNullInt(ModuleId) <= 0)
 					return "";
 				int i = 0;
 				string sql = Queries.GetOrderIndexByModuleId;
@@ -81,7 +81,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.TaskMaster
 				{
 					// The suggestion is the OrderIndex from the first row plus one, e.g. 4 gives
 					// "5". No rows gives "0", and any exception gives "".
-					i = Common.CheckNullInt(ds1.Tables[0].Rows[0]["OrderIndex"]);
+					i = LordeFen.Core.Common.Common.CheckNullInt(ds1.Tables[0].Rows[0]["OrderIndex"]);
 
 					i += 1;
 					return i.ToString();

@@ -105,28 +105,28 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.TaskMaster
 				PermissionList = await _CommonObj.BindPermisionList();
 
 				// With an Id of zero or less, the lists are still loaded but no task is read.
-				if (Common.CheckNullInt(Id) > 0)
+				if (LordeFen.Core.Common.Common.CheckNullInt(Id) > 0)
 				{
 					DataSet ds = await clConnObj.getDataSetAsync("[sSecurity].[pTaskMasterGet]", CommandType.StoredProcedure,
 											clConnObj.GetSqlParam("@rId", SqlDbType.NVarChar, Id));
 
 					if (ds != null && ds.Tables[0] != null && ds.Tables[0].Rows.Count > 0)
 					{
-						this.Id = Common.CheckNullInt(ds.Tables[0].Rows[0]["Id"]);
+						this.Id = LordeFen.Core.Common.Common.CheckNullInt(ds.Tables[0].Rows[0]["Id"]);
 						// A stored 0 becomes -1, the same value OnPost sends for no selection. The
 						// same applies to the resource type below.
-						if (Common.CheckNullInt(ds.Tables[0].Rows[0]["ModuleId"]) == 0)
+						if (LordeFen.Core.Common.Common.CheckNullInt(ds.Tables[0].Rows[0]["ModuleId"]) == 0)
 							ModuleId = -1;
 						else
-							ModuleId = Common.CheckNullInt(ds.Tables[0].Rows[0]["ModuleId"]);
+							ModuleId = LordeFen.Core.Common.Common.CheckNullInt(ds.Tables[0].Rows[0]["ModuleId"]);
 						if (ds.Tables[0].Rows[0]["ResourceTypeId"].ToString() == "0")
 							ResourceTypeId = -1;
 						else
-							ResourceTypeId = Common.CheckNullInt(ds.Tables[0].Rows[0]["ResourceTypeId"]);
+							ResourceTypeId = LordeFen.Core.Common.Common.CheckNullInt(ds.Tables[0].Rows[0]["ResourceTypeId"]);
 
-						Title = Common.CheckNullString(ds.Tables[0].Rows[0]["Title"]);
-						OrderIndex = Common.CheckNullString(ds.Tables[0].Rows[0]["OrderIndex"]);
-						Permision = Common.CheckNullString(ds.Tables[0].Rows[0]["AvailablePermission"]);
+						Title = LordeFen.Core.Common.Common.CheckNullString(ds.Tables[0].Rows[0]["Title"]);
+						OrderIndex = LordeFen.Core.Common.Common.CheckNullString(ds.Tables[0].Rows[0]["OrderIndex"]);
+						Permision = LordeFen.Core.Common.Common.CheckNullString(ds.Tables[0].Rows[0]["AvailablePermission"]);
 						// bool.Parse accepts only "True"/"False". A DBNull gives "", which throws
 						// and lands in the catch with "Error On Loading".
 						IsObsolete = bool.Parse(ds.Tables[0].Rows[0]["IsObsolete"].ToString());
@@ -138,7 +138,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.TaskMaster
 						// is skipped, 4 is kept (sum 4), 2 is skipped (6 > 5), 1 is kept (sum 5),
 						// giving "4,1". Each value must fit in an Int16.
 						int sumnumbers = 0;
-						int result = Common.CheckNullInt(Permision);
+						int result = LordeFen.Core.Common.Common.CheckNullInt(Permision);
 						string set = "";
 						for (int i = PermissionList.Count - 1; i >= 0; i--)
 						{
@@ -203,7 +203,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.TaskMaster
 				{
 					IDictionary<string, string> SaveResult = null;
 					int rId = Id;
-					string rTitle = Common.CheckNullString(Title);
+					string rTitle = LordeFen.Core.Common.Common.CheckNullString(Title);
 					string TitleResourceKeyId = null;
 					bool rIsObsolete;
 					if (IsObsolete)
@@ -211,21 +211,21 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.TaskMaster
 					else
 						rIsObsolete = false;
 					int rModuleId = 0;
-					if (Common.CheckNullInt(ModuleId) <= 0)
+					if (LordeFen.Core.Common.Common.CheckNullInt(ModuleId) <= 0)
 						rModuleId = -1;
 					else
-						rModuleId = Common.CheckNullInt(ModuleId);
-					string rAvailablePermission = Common.CheckNullInt(Permision).ToString();
+						rModuleId = LordeFen.Core.Common.Common.CheckNullInt(ModuleId);
+					string rAvailablePermission = LordeFen.Core.Common.Common.CheckNullInt(Permision).ToString();
 					string rOrderNumber;
-					if (Common.CheckNullString(OrderIndex) == "")
+					if (LordeFen.Core.Common.Common.CheckNullString(OrderIndex) == "")
 						rOrderNumber = null;
 					else
-						rOrderNumber = Common.CheckNullInt(OrderIndex).ToString();
+						rOrderNumber = LordeFen.Core.Common.Common.CheckNullInt(OrderIndex).ToString();
 					int rResourceTypeId = 0;
-					if (Common.CheckNullInt(ResourceTypeId) <= 0)
+					if (LordeFen.Core.Common.Common.CheckNullInt(ResourceTypeId) <= 0)
 						rResourceTypeId = -1;
 					else
-						rResourceTypeId = Common.CheckNullInt(ResourceTypeId);
+						rResourceTypeId = LordeFen.Core.Common.Common.CheckNullInt(ResourceTypeId);
 					bool rIsClientSpecific;
 					if (IsClientSpecific)
 						rIsClientSpecific = true;
@@ -267,7 +267,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.TaskMaster
 			DataSet ds = new DataSet();
 			try
 			{
-				int TId = Common.CheckNullInt(Id);
+				int TId = LordeFen.Core.Common.Common.CheckNullInt(Id);
 				string SQL=string.Empty;
 				// Deletes straight from sSecurity.tTask with a parameterised id. "Record Deleted"
 				// is set whenever no exception is thrown, even if no row matched.

@@ -958,7 +958,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ExaminationImports
 
                 // Database messages are joined with no separator and appended to strFileId. Any
                 // non-empty message keeps the spreadsheet from being archived.
-                if (Common.CheckDsIsNull(Result))
+                if (LordeFen.Core.Common.Common.CheckDsIsNull(Result))
                 {
                     string Message = string.Empty;
                     for (int k = 0; k < Result.Tables[0].Rows.Count; k++)

@@ -127,7 +127,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportAsset
         /// </summary>
         public JsonResult OnPostGetSession()
         {
-            if (Common.CheckNullString(SecuritySession.UserProfile) != "")
+            if (LordeFen.Core.Common.Common.CheckNullString(SecuritySession.UserProfile) != "")
             {
                 var File = Upload;
                 return new JsonResult(SecuritySession.UserProfile.OrgId.ToString());
@@ -1193,12 +1193,12 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportAsset
                         ds.Tables.Add(CategoryList);
                         // An empty master list still produces a table with no rows. What happens
                         // next depends on CheckDsIsNull.
-                        if (Common.CheckDsIsNull(ds))
+                        if (LordeFen.Core.Common.Common.CheckDsIsNull(ds))
                         {
                             try
                             {
                                 var data = ExportToExcelCommon.GetByteData_FromDataSet_ForExport(ds);
-                                if (Common.CheckNullString(data) != "")
+                                if (LordeFen.Core.Common.Common.CheckNullString(data) != "")
                                 {
                                     // The timestamp uses a 12-hour clock with no AM/PM marker.
                                     // Example: AssetCategory-15_03_2024_02_45_30.xls.
@@ -1273,12 +1273,12 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportAsset
                             CategoryList.Rows.Add(data.RemarkField);
                         }
                         ds.Tables.Add(CategoryList);
-                        if (Common.CheckDsIsNull(ds))
+                        if (LordeFen.Core.Common.Common.CheckDsIsNull(ds))
                         {
                             try
                             {
                                 var data = ExportToExcelCommon.GetByteData_FromDataSet_ForExport(ds);
-                                if (Common.CheckNullString(data) != "")
+                                if (LordeFen.Core.Common.Common.CheckNullString(data) != "")
                                 {
                                     return File(data, "application/text", "AssetLocation-" + DateTime.Now.ToString("dd_MM_yyyy_hh_mm_ss") + ".xls");
                                 }
@@ -1334,8 +1334,8 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportAsset
                 {
                     IFormFile file = Request.Form.Files[0];
                     string filename = file.FileName;
-                    if (Common.ValidateDefaultExtension(filename) &&
-                        Common.ValidateExcel(filename))
+                    if (LordeFen.Core.Common.Common.ValidateDefaultExtension(filename) &&
+                        LordeFen.Core.Common.Common.ValidateExcel(filename))
                     {
                         string strstudentpicture = "";
                         // A relative folder, so it resolves against the process working directory.

@@ -103,7 +103,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportEmployementHist
 
         public JsonResult OnPostGetSession()
         {
-            if (Common.CheckNullString(SecuritySession.UserProfile) != "")
+            if (LordeFen.Core.Common.Common.CheckNullString(SecuritySession.UserProfile) != "")
             {
                 return new JsonResult((SecuritySession.UserProfile.OrgId.ToString()));
 

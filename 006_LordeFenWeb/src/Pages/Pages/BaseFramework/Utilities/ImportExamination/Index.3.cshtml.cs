@@ -446,7 +446,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportExamination
                 if (SecuritySession.UserProfile.UserId != 0)
                     await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, 20379, "Import", 0, "", 3, 2023);
                 // Messages are joined with no separator, in the order of the first result table.
-                if (Common.CheckDsIsNull(dsResult))
+                if (LordeFen.Core.Common.Common.CheckDsIsNull(dsResult))
                 {
                     string messageOutput = string.Empty;
                     for (int i = 0; i < dsResult.Tables[0].Rows.Count; i++)

@@ -64,7 +64,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.AssetManualEvent
         public async Task<IDictionary<string, string>> CreateOrUpdateAssetManualEvent(AssetRecordEvent ObjAssetRecordEvent)
         {
             IDictionary<string, string> resdic = new Dictionary<string, string>();
-            int OrgId = Common.CheckNullInt(SecuritySession.UserProfile.OrgId);
+            int OrgId = LordeFen.Core.Common.Common.CheckNullInt(SecuritySession.UserProfile.OrgId);
             AssetRecordManualEventDB AssetRecordManualEventDBObj = new AssetRecordManualEventDB(strConnectionString);
             AssetRecordEvent ObjAssetRecordEventReturn = await AssetRecordManualEventDBObj.SaveAssetRecordEventData(OrgId, ObjAssetRecordEvent);
             if (ObjAssetRecordEventReturn != null)

@@ -105,7 +105,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.AssetManualEvent
             try
             {
                 EventDate = DateTime.Now.Date;
-                if (Common.CheckNullString(id) != "")
+                if (LordeFen.Core.Common.Common.CheckNullString(id) != "")
                 {
                     await getAssetDetails(id.ToString());
                 }
@@ -144,7 +144,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.AssetManualEvent
                 AssetName = ds.Title;
                 Location = ds.LocationTitle;
                 Category = ds.CategoryTitle;
-                StatusId = Common.CheckNullInt( ds.UsageStatusId);
+                StatusId = LordeFen.Core.Common.Common.CheckNullInt( ds.UsageStatusId);
                 
                 }
                 else
@@ -176,10 +176,10 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.AssetManualEvent
                 AssetRecordEvent ObjAssetRecordEvent = new AssetRecordEvent();
                 if (ModelState.IsValid)
                 {
-                    ObjAssetRecordEvent.AssetId = Common.CheckNullInt(AssetTagId);
-                    ObjAssetRecordEvent.StatusId=Common.CheckNullString(StatusId);
-                    ObjAssetRecordEvent.Remark = Common.CheckNullString(Remark);
-                    if (Common.CheckNullString(EventDate)!="")
+                    ObjAssetRecordEvent.AssetId = LordeFen.Core.Common.Common.CheckNullInt(AssetTagId);
+                    ObjAssetRecordEvent.StatusId=LordeFen.Core.Common.Common.CheckNullString(StatusId);
+                    ObjAssetRecordEvent.Remark = LordeFen.Core.Common.Common.CheckNullString(Remark);
+                    if (LordeFen.Core.Common.Common.CheckNullString(EventDate)!="")
                     {
                         ObjAssetRecordEvent.EventDate = Convert.ToDateTime(EventDate);
                     }

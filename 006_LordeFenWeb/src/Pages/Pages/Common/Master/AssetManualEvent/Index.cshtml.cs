@@ -140,12 +140,12 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.AssetManualEvent
             try
             {
                 AssetListing ObjAssetManualEvent = new AssetListing();
-                ObjAssetManualEvent.CategoryId = Common.CheckNullInt(AssetCategoryId);
-                ObjAssetManualEvent.Code = Common.CheckNullString(AssetTag).Trim();
-                ObjAssetManualEvent.AssetDescription = Common.CheckNullString(AssetName).Trim();
-                ObjAssetManualEvent.StatusId = Common.CheckNullInt(StatusId);
-                ObjAssetManualEvent.LocationId = Common.CheckNullInt(LocationId);
-                ObjAssetManualEvent.ModelNo = Common.CheckNullString(ModelNo).Trim();
+                ObjAssetManualEvent.CategoryId = LordeFen.Core.Common.Common.CheckNullInt(AssetCategoryId);
+                ObjAssetManualEvent.Code = LordeFen.Core.Common.Common.CheckNullString(AssetTag).Trim();
+                ObjAssetManualEvent.AssetDescription = LordeFen.Core.Common.Common.CheckNullString(AssetName).Trim();
+                ObjAssetManualEvent.StatusId = LordeFen.Core.Common.Common.CheckNullInt(StatusId);
+                ObjAssetManualEvent.LocationId = LordeFen.Core.Common.Common.CheckNullInt(LocationId);
+                ObjAssetManualEvent.ModelNo = LordeFen.Core.Common.Common.CheckNullString(ModelNo).Trim();
                 ObjAssetManualEvent.Group1 = 0;
                 ObjAssetManualEvent.StoreLocationId = SecuritySession.UserProfile.StoreLocationId;
 

@@ -96,7 +96,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.AssetManualEvent
             try
             {
               
-                if (Common.CheckNullString(id) != "")
+                if (LordeFen.Core.Common.Common.CheckNullString(id) != "")
                 {
                     AssetRecordManualEventDB AssetRecordManualEventDBObj = new AssetRecordManualEventDB(strConnectionString);
                     AssetRecordEvent ObjAssetRecordManualEventData = await AssetRecordManualEventDBObj.GetAssetRecordManualEventDataByNumber((int)short.Parse(SecuritySession.UserProfile.OrgId.ToString()), id.ToString());
@@ -109,7 +109,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.AssetManualEvent
                         Location = ObjAssetRecordManualEventData.LocationName;
                         Category = ObjAssetRecordManualEventData.CategoryName;
                         EventDate = ObjAssetRecordManualEventData.EventDate; 
-                        StatusId = Common.CheckNullInt(ObjAssetRecordManualEventData.StatusId);
+                        StatusId = LordeFen.Core.Common.Common.CheckNullInt(ObjAssetRecordManualEventData.StatusId);
                         Remark = ObjAssetRecordManualEventData.Remark;
                         
 

@@ -253,13 +253,13 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.ClinicMaster
 
                         }
                     }
-                    if (Common.CheckNullString(txtData) != "")
+                    if (LordeFen.Core.Common.Common.CheckNullString(txtData) != "")
                     {
                         excelData = excelData + txtData + "\r\n";
                     }
                 }
 
-                if (Common.CheckNullString(excelData) != "")
+                if (LordeFen.Core.Common.Common.CheckNullString(excelData) != "")
                 {
                     // This is UTF-16 little-endian with no byte-order mark, because GetBytes
                     // writes no preamble.

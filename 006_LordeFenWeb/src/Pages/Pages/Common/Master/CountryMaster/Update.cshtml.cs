@@ -94,7 +94,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.CountryMaster
         {
             try
             {
-                Name = Common.Decode(Name);
+                Name = LordeFen.Core.Common.Common.Decode(Name);
                 await GetSelectedCountryDetails(Name);
             }
             catch (Exception emp)
@@ -129,7 +129,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.CountryMaster
                 TempData["ErrorMessage"] = "Error on loading data";
 
             }
-            return RedirectToPage("./Update", "", new { Name = Common.Encode(CountryName), hdnNavId = hdnNavId });
+            return RedirectToPage("./Update", "", new { Name = LordeFen.Core.Common.Common.Encode(CountryName), hdnNavId = hdnNavId });
         }
         /// <summary>
         /// Deletes the selected country and redirects to the Create page on success.
@@ -141,8 +141,8 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.CountryMaster
         {
             try
             {
-                Name = Common.Decode(Name);
-                Id = Common.Decode(Id);
+                Name = LordeFen.Core.Common.Common.Decode(Name);
+                Id = LordeFen.Core.Common.Common.Decode(Id);
                 int result = 0;
                 result = await CountryDBObject.DeleteCountry(SecuritySession.UserProfile.OrgId, int.Parse(Id));
                 if (result != -101)
@@ -171,7 +171,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.CountryMaster
                 TempData["ErrorMessage"] = "Error on loading data";
 
             }
-            return RedirectToPage("./Update", "", new { Name = Common.Encode(Name), hdnNavId = hdnNavId });
+            return RedirectToPage("./Update", "", new { Name = LordeFen.Core.Common.Common.Encode(Name), hdnNavId = hdnNavId });
 
         }
         /// <summary>

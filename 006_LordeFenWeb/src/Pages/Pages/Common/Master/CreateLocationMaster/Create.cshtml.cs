@@ -119,9 +119,9 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.CreateLocationMaster
         {
             try
             {
-                if (Common.CheckNullString(SecuritySession.UserProfile.OrgId) != "" && Common.CheckNullString(_httpContextAccessor.HttpContext.Session.GetString("DisplayTitle")) != "")
+                if (LordeFen.Core.Common.Common.CheckNullString(SecuritySession.UserProfile.OrgId) != "" && LordeFen.Core.Common.Common.CheckNullString(_httpContextAccessor.HttpContext.Session.GetString("DisplayTitle")) != "")
                 {
-                    DisplayTitle = Common.CheckNullString(_httpContextAccessor.HttpContext.Session.GetString("DisplayTitle").ToString());
+                    DisplayTitle = LordeFen.Core.Common.Common.CheckNullString(_httpContextAccessor.HttpContext.Session.GetString("DisplayTitle").ToString());
                     CountryList = await _CreateLocationMasterCommon.LoadCountry();
 
                     LocationMasterDB LocationMasterServiceClient = new LocationMasterDB(strConnectionString);
@@ -172,14 +172,14 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.CreateLocationMaster
                     if (ModelState.IsValid)
                     {
                         LocationMaster LocationMaster_Obj = new LocationMaster();
-                        LocationMaster_Obj.Code = Common.CheckNullString(Code);
-                        LocationMaster_Obj.Title = Common.CheckNullString(Name);
+                        LocationMaster_Obj.Code = LordeFen.Core.Common.Common.CheckNullString(Code);
+                        LocationMaster_Obj.Title = LordeFen.Core.Common.Common.CheckNullString(Name);
                         LocationMaster_Obj.IsActiveHealth = true;
                         LocationMaster_Obj.IsObsolete = IsObsolete;
                         LocationMaster_Obj.CreatedUserId = SecuritySession.UserProfile.UserId;
                         LocationMaster_Obj.UpdatedUserId = SecuritySession.UserProfile.UserId;
-                        LocationMaster_Obj.CountryId = Common.CheckNullInt(CountryId);
-                        LocationMaster_Obj.StateId = Common.CheckNullInt(StateId);
+                        LocationMaster_Obj.CountryId = LordeFen.Core.Common.Common.CheckNullInt(CountryId);
+                        LocationMaster_Obj.StateId = LordeFen.Core.Common.Common.CheckNullInt(StateId);
                         LocationMaster_Obj.OrgId = Int16.Parse(SecuritySession.UserProfile.OrgId.ToString());
                         LocationMaster_Obj.Id = 0;
                         LocationMasterDB LocationMasterServiceClient = new LocationMasterDB(strConnectionString);
@@ -276,8 +276,8 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.CreateLocationMaster
             bool IsLicencedLocation = false;
             try
             {
-                DataSet dsSystem = await SecurityServiceClient.GetSystemConfiguration(Common.CheckNullInt(SecuritySession.UserProfile.OrgId));
-                if (Common.CheckDsIsNull(dsSystem))
+                DataSet dsSystem = await SecurityServiceClient.GetSystemConfiguration(LordeFen.Core.Common.Common.CheckNullInt(SecuritySession.UserProfile.OrgId));
+                if (LordeFen.Core.Common.Common.CheckDsIsNull(dsSystem))
                 {
                     IsLicencedLocation = Convert.ToBoolean(dsSystem.Tables[0].Rows[0]["IsLicencedLocation"].ToString());
                 }

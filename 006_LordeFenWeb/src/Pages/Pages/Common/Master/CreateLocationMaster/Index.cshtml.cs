@@ -79,9 +79,9 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.CreateLocationMaster
         {
             try
             {
-                if (Common.CheckNullString(SecuritySession.UserProfile.OrgId) != "" && Common.CheckNullString(_httpContextAccessor.HttpContext.Session.GetString("DisplayTitle")) != "")
+                if (LordeFen.Core.Common.Common.CheckNullString(SecuritySession.UserProfile.OrgId) != "" && LordeFen.Core.Common.Common.CheckNullString(_httpContextAccessor.HttpContext.Session.GetString("DisplayTitle")) != "")
                 {
-                    DisplayTitle = Common.CheckNullString(_httpContextAccessor.HttpContext.Session.GetString("DisplayTitle").ToString());
+                    DisplayTitle = LordeFen.Core.Common.Common.CheckNullString(_httpContextAccessor.HttpContext.Session.GetString("DisplayTitle").ToString());
                     await GetLocationMaster();
 
                 }
@@ -102,9 +102,9 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.CreateLocationMaster
         {
             try
             {
-                if (Common.CheckNullString(SecuritySession.UserProfile.OrgId) != "" && Common.CheckNullString(_httpContextAccessor.HttpContext.Session.GetString("DisplayTitle")) != "")
+                if (LordeFen.Core.Common.Common.CheckNullString(SecuritySession.UserProfile.OrgId) != "" && LordeFen.Core.Common.Common.CheckNullString(_httpContextAccessor.HttpContext.Session.GetString("DisplayTitle")) != "")
                 {
-                    DisplayTitle = Common.CheckNullString(_httpContextAccessor.HttpContext.Session.GetString("DisplayTitle").ToString());
+                    DisplayTitle = LordeFen.Core.Common.Common.CheckNullString(_httpContextAccessor.HttpContext.Session.GetString("DisplayTitle").ToString());
                     await GetLocationMaster();
                 }
                 else

@@ -123,16 +123,16 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.CreateLocationMaster
         {
             try
             {
-                if (Common.CheckNullString(SecuritySession.UserProfile.OrgId) != "" && Common.CheckNullString(_httpContextAccessor.HttpContext.Session.GetString("DisplayTitle")) != "")
+                if (LordeFen.Core.Common.Common.CheckNullString(SecuritySession.UserProfile.OrgId) != "" && LordeFen.Core.Common.Common.CheckNullString(_httpContextAccessor.HttpContext.Session.GetString("DisplayTitle")) != "")
                 {
-                    DisplayTitle = Common.CheckNullString(_httpContextAccessor.HttpContext.Session.GetString("DisplayTitle").ToString());
+                    DisplayTitle = LordeFen.Core.Common.Common.CheckNullString(_httpContextAccessor.HttpContext.Session.GetString("DisplayTitle").ToString());
                     CountryList = await _CreateLocationMasterCommon.LoadCountry();
                 }
                 else
                 {
                     TempData["ErrorMessage"] = "Please configure organization";
                 }
-                CreateLocationMasterid = Common.Decode(CreateLocationMasterid);
+                CreateLocationMasterid = LordeFen.Core.Common.Common.Decode(CreateLocationMasterid);
                 if (CreateLocationMasterid != "")
                 {
                     LocationMasterDB MasterServiceClient = new LocationMasterDB(strConnectionString);
@@ -199,7 +199,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.CreateLocationMaster
                 Log.Error(ex, ex.Message);
                 TempData["ErrorMessage"] = "Error on Deletion data";
             }
-            return RedirectToPage("./Update", "", new { CreateLocationMasterid = Common.Encode(Id.ToString()) });
+            return RedirectToPage("./Update", "", new { CreateLocationMasterid = LordeFen.Core.Common.Common.Encode(Id.ToString()) });
         }
 
         public async Task<IActionResult> OnPost()
@@ -207,7 +207,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.CreateLocationMaster
             if (!ModelState.IsValid)
             {
                 TempData["ErrorMessage"] = "Please Fill all Required Field";
-                return RedirectToPage("./Update", new { CreateLocationMasterid = Common.Encode(Id.ToString()) });
+                return RedirectToPage("./Update", new { CreateLocationMasterid = LordeFen.Core.Common.Common.Encode(Id.ToString()) });
 
             }
             try
@@ -220,23 +220,23 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.CreateLocationMaster
                     {
                         TempData["WarningTitle"] = "Warning !";
                         TempData["WarningMessage"] = "Your extra user limit has been exceeded please contact your Administrator";
-                        return RedirectToPage("./Update", "", new { CreateLocationMasterid = Common.Encode(Id.ToString()) });
+                        return RedirectToPage("./Update", "", new { CreateLocationMasterid = LordeFen.Core.Common.Common.Encode(Id.ToString()) });
                     }
 
                 }
                 if (ModelState.IsValid)
                 {
                     LocationMaster LocationMasterObj = new LocationMaster();
-                    LocationMasterObj.Code = Common.CheckNullString(Code);
-                    LocationMasterObj.Title = Common.CheckNullString(Name);
+                    LocationMasterObj.Code = LordeFen.Core.Common.Common.CheckNullString(Code);
+                    LocationMasterObj.Title = LordeFen.Core.Common.Common.CheckNullString(Name);
                     LocationMasterObj.IsActiveHealth = true;
                     LocationMasterObj.IsObsolete = IsObsolete;
                     LocationMasterObj.CreatedUserId = SecuritySession.UserProfile.UserId;
                     LocationMasterObj.UpdatedUserId = SecuritySession.UserProfile.UserId;
-                    LocationMasterObj.CountryId = Common.CheckNullInt(CountryId);
-                    LocationMasterObj.StateId = Common.CheckNullInt(StateId);
+                    LocationMasterObj.CountryId = LordeFen.Core.Common.Common.CheckNullInt(CountryId);
+                    LocationMasterObj.StateId = LordeFen.Core.Common.Common.CheckNullInt(StateId);
                     LocationMasterObj.OrgId = Int16.Parse(SecuritySession.UserProfile.OrgId.ToString());
-                    LocationMasterObj.Id = Common.CheckNullInt(Id);
+                    LocationMasterObj.Id = LordeFen.Core.Common.Common.CheckNullInt(Id);
                     int result = 0;
                     LocationMasterDB LocationMasterServiceClient = new LocationMasterDB(strConnectionString);
                     bool am = false;
@@ -250,7 +250,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.CreateLocationMaster
                         else
                         {
                             TempData["ErrorMessage"] = "Referred record can not be InActive";
-                            return RedirectToPage("./Update", "", new { CreateLocationMasterid = Common.Encode(Id.ToString()) });
+                            return RedirectToPage("./Update", "", new { CreateLocationMasterid = LordeFen.Core.Common.Common.Encode(Id.ToString()) });
                         }
                     }
                     else
@@ -290,7 +290,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.CreateLocationMaster
                 Log.Error(ex, ex.Message);
                 TempData["ErrorMessage"] = "Error On Updation";
             }
-            return RedirectToPage("./Update", "", new { CreateLocationMasterid = Common.Encode(Id.ToString()) });
+            return RedirectToPage("./Update", "", new { CreateLocationMasterid = LordeFen.Core.Common.Common.Encode(Id.ToString()) });
         }
         private async Task<bool> IsReferedInTransaction(int tableRowId)
         {

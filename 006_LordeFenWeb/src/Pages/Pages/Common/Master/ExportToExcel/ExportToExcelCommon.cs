@@ -88,12 +88,12 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.ExportToExcel
                             strRowData = strRowData.Replace("$v", "");
                         }
                     }
-                    if (Common.CheckNullString(strRowData) != "")
+                    if (LordeFen.Core.Common.Common.CheckNullString(strRowData) != "")
                     {
                         str = str + strRowData + "\r\n";
                     }
                 }
-                if (Common.CheckNullString(str) != "")
+                if (LordeFen.Core.Common.Common.CheckNullString(str) != "")
                 {
 
                     // Encoding.Unicode is UTF-16 little-endian, and GetBytes writes no byte-order
@@ -402,7 +402,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.ExportToExcel
             if (ExcelPath != null)
             {
                 string ExcelEngineValue = ConfigurationHelper.GetUserConfigurationValue("Common.ExcelImportEngineOleDb");
-                if (Common.CheckNullString(ExcelEngineValue).ToUpper() == "EXTERNAL")
+                if (LordeFen.Core.Common.Common.CheckNullString(ExcelEngineValue).ToUpper() == "EXTERNAL")
                 {
                     using (var stream = File.Open(ExcelPath, FileMode.Open, FileAccess.Read))
                     {
@@ -557,7 +557,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.ExportToExcel
             {
 
                 byte[] res = null;
-                if (Common.CheckNullString(stOutput) != "")
+                if (LordeFen.Core.Common.Common.CheckNullString(stOutput) != "")
                 {
 
 

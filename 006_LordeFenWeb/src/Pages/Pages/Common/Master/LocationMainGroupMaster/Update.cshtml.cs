@@ -76,7 +76,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.LocationMainGroupMaster
         {
             try
             {
-                locationmaingroupmasterid = Common.Decode(locationmaingroupmasterid);
+                locationmaingroupmasterid = LordeFen.Core.Common.Common.Decode(locationmaingroupmasterid);
                 if (locationmaingroupmasterid != "")
                 {
                     var utilityDB = new LocationMainGroupMasterDB(strConnectionString);
@@ -128,7 +128,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.LocationMainGroupMaster
                 TempData["ErrorMessage"] = "Error on loading data";
             }
 
-            return RedirectToPage("./Update", "", new { id = Common.Encode(Id.ToString()), hdnNavId = hdnNavId });
+            return RedirectToPage("./Update", "", new { id = LordeFen.Core.Common.Common.Encode(Id.ToString()), hdnNavId = hdnNavId });
         }
 
         public async Task<IActionResult> OnPost()
@@ -136,7 +136,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.LocationMainGroupMaster
             if (!ModelState.IsValid)
             {
                 TempData["ErrorMessage"] = "Please Fill all Required Field";
-                return RedirectToPage("./Update", new { id = Common.Encode(Id.ToString()), hdnNavId = hdnNavId });
+                return RedirectToPage("./Update", new { id = LordeFen.Core.Common.Common.Encode(Id.ToString()), hdnNavId = hdnNavId });
             }
             try
             {
@@ -168,7 +168,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.LocationMainGroupMaster
                         if (isReferdInTransaction == true)
                         {
                             TempData["ErrorMessage"] = "Referred record can not be InActive";
-                            return RedirectToPage("./Update", "", new { id = Common.Encode(Id.ToString()), hdnNavId = hdnNavId });
+                            return RedirectToPage("./Update", "", new { id = LordeFen.Core.Common.Common.Encode(Id.ToString()), hdnNavId = hdnNavId });
                         }
                     }
 

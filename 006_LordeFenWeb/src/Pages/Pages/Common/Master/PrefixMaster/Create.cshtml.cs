@@ -143,7 +143,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.PrefixMaster
                     PrefixMasterInfo.StoreLocationId = SecuritySession.UserProfile.StoreLocationId;
                     PrefixMasterInfo.CreatedBy = (SecuritySession.UserProfile.UserId);
                     PrefixMasterInfo.UpdatedBy = (SecuritySession.UserProfile.UserId);
-                    PrefixMasterInfo.MaxPrefixLength = Common.Common.CheckNullInt(MaxPrefixLength);
+                    PrefixMasterInfo.MaxPrefixLength = LordeFen.Core.Common.Common.CheckNullInt(MaxPrefixLength);
                     PrefixMasterInfo.IsObsolete = IsObsolete;
                     if (PrefixMasterInfo.MaxPrefixLength < PrefixMasterInfo.SpecifiedPrefixLength)
                     {

@@ -113,7 +113,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.PrefixMaster
         {
             try
             {
-                prefixmasterid = Common.Common.Decode(prefixmasterid);
+                prefixmasterid = LordeFen.Core.Common.Common.Decode(prefixmasterid);
                 if (int.Parse(prefixmasterid) > 0)
                 {
                     PrefixMasterDB PrefixServiceClient = new PrefixMasterDB(strConnectionString);
@@ -152,7 +152,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.PrefixMaster
         {
             try
             {
-                prefixmasterid = Common.Common.Decode(prefixmasterid);
+                prefixmasterid = LordeFen.Core.Common.Common.Decode(prefixmasterid);
 
                 CommonUtilityDB UtilityClient = new CommonUtilityDB(strConnectionString);
                 int delResult = 0;
@@ -182,7 +182,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.PrefixMaster
             }
 
             this.ddlPrefixFunctionality = _Common.BindDropDownList();
-            return RedirectToPage("./Update", "", new { prefixmasterid = Common.Common.Encode(prefixmasterid.ToString()), hdnNavId = this.hdnNavId });
+            return RedirectToPage("./Update", "", new { prefixmasterid = LordeFen.Core.Common.Common.Encode(prefixmasterid.ToString()), hdnNavId = this.hdnNavId });
         }
 
         public async Task<IActionResult> OnPost()
@@ -193,7 +193,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.PrefixMaster
                 TempData["ErrorMessage"] = "Please Fill all Required Field";
 
                 this.ddlPrefixFunctionality = _Common.BindDropDownList();
-                return RedirectToPage("./Update", "", new { prefixmasterid = Common.Common.Encode(Id.ToString()), hdnNavId = this.hdnNavId });
+                return RedirectToPage("./Update", "", new { prefixmasterid = LordeFen.Core.Common.Common.Encode(Id.ToString()), hdnNavId = this.hdnNavId });
             }
             try
             {
@@ -225,7 +225,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.PrefixMaster
                         TempData["ErrorMessage"] = "Prefix Max Length Should be Less then or Equal to " + PrefixMasterInfo.MaxPrefixLength;
 
                         this.ddlPrefixFunctionality = _Common.BindDropDownList();
-                        return RedirectToPage("./Update", "", new { prefixmasterid = Common.Common.Encode(Id.ToString()), hdnNavId = this.hdnNavId });
+                        return RedirectToPage("./Update", "", new { prefixmasterid = LordeFen.Core.Common.Common.Encode(Id.ToString()), hdnNavId = this.hdnNavId });
                     }
                     bool bIsSuccess = false;
                     PrefixMasterDB MasterServiceClient = new PrefixMasterDB(strConnectionString);
@@ -240,7 +240,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.PrefixMaster
                             TempData["ErrorMessage"] = "Prefix for the selected Effective Date Already Exists";
 
                             this.ddlPrefixFunctionality = _Common.BindDropDownList();
-                            return RedirectToPage("./Update", "", new { prefixmasterid = Common.Common.Encode(Id.ToString()), hdnNavId = this.hdnNavId });
+                            return RedirectToPage("./Update", "", new { prefixmasterid = LordeFen.Core.Common.Common.Encode(Id.ToString()), hdnNavId = this.hdnNavId });
                         }
                         bIsSuccess = await MasterServiceClient.CreatePrefix(PrefixMasterInfo);
                     }
@@ -284,7 +284,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.PrefixMaster
                 TempData["ErrorMessage"] = "Error On Updation";
             }
 
-            return RedirectToPage("./Update", "", new { prefixmasterid = Common.Common.Encode(Id.ToString()), hdnNavId = this.hdnNavId });
+            return RedirectToPage("./Update", "", new { prefixmasterid = LordeFen.Core.Common.Common.Encode(Id.ToString()), hdnNavId = this.hdnNavId });
         }
     }
 }

@@ -355,16 +355,16 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.VaccinationLogMaster
 
                 VaccinationLogMasterEntity objVaccinationLogMasterEntity = new VaccinationLogMasterEntity();
                 var EmployeeCodes = string.Empty;
-                if (Common.CheckNullString(EmployeeCode) != "")
+                if (LordeFen.Core.Common.Common.CheckNullString(EmployeeCode) != "")
                 {
                     EmployeeCodes = EmployeeCodes + EmployeeCode + ",";
                 }
-                if (Common.CheckNullString(MultiCode) != "")
+                if (LordeFen.Core.Common.Common.CheckNullString(MultiCode) != "")
                 {
                     EmployeeCodes = EmployeeCodes + MultiCode + ",";
                 }
 
-                if (Common.CheckNullString(EmployeeCodes) != "")
+                if (LordeFen.Core.Common.Common.CheckNullString(EmployeeCodes) != "")
                 {
                     // Drops the trailing comma added above. For example, EmployeeCode "E1" and
                     // MultiCode "E2,E3" give "E1,E2,E3". The emptiness check must stay, because

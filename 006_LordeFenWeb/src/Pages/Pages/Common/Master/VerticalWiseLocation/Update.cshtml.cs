@@ -76,7 +76,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.VerticalWiseLocation
             List<VerticalLocation> verticalLocationList = new List<VerticalLocation>();
             try
             {
-                Id = Common.Decode(Id);
+                Id = LordeFen.Core.Common.Common.Decode(Id);
 
                 if (int.Parse(Id) > 0)
                 {
@@ -135,7 +135,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.VerticalWiseLocation
 
             try
             {
-                Id = Common.Decode(Id);
+                Id = LordeFen.Core.Common.Common.Decode(Id);
                 int result = 0;
                 VerticalLocation verticalLocation = new VerticalLocation();
                 result = await _Common.Delete(Convert.ToInt32(Id));
@@ -163,7 +163,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.VerticalWiseLocation
                 Log.Error(ex, ex.Message);
                 ErrorMessage = "Error on loading data";
             }
-            return RedirectToPage("./Update", new { Id = Common.Encode(Id.ToString()), hdnNavId = hdnNavId });
+            return RedirectToPage("./Update", new { Id = LordeFen.Core.Common.Common.Encode(Id.ToString()), hdnNavId = hdnNavId });
         }
         #endregion
 

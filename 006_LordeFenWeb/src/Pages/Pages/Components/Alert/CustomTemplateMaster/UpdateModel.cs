@@ -92,7 +92,7 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert.CustomTemplateMaster
         {
             try
             {
-                Id = Common.Decode(Id);
+                Id = LordeFen.Core.Common.Common.Decode(Id);
                 if (int.Parse(Id) > 0)
                 {
                     DBObj.OrgId = SecuritySession.UserProfile.OrgId;
@@ -128,7 +128,7 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert.CustomTemplateMaster
             if (!ModelState.IsValid)
             {
                 TempData["ErrorMessage"] = "Please Fill All Required Fields";
-                return RedirectToPage("./Update", new { Id = Common.Encode(CustomTemplateMasterId.ToString()) });
+                return RedirectToPage("./Update", new { Id = LordeFen.Core.Common.Common.Encode(CustomTemplateMasterId.ToString()) });
             }
             #endregion
             try
@@ -164,7 +164,7 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert.CustomTemplateMaster
             {
                 Log.Error(ex, ex.Message);
             }
-            return RedirectToPage("./Update", new { Id = Common.Encode(CustomTemplateMasterId.ToString()) });
+            return RedirectToPage("./Update", new { Id = LordeFen.Core.Common.Common.Encode(CustomTemplateMasterId.ToString()) });
         }
         #endregion
 
@@ -192,7 +192,7 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert.CustomTemplateMaster
             {
                 Log.Error(ex, ex.Message);
             }
-            return RedirectToPage("./Update", new { Id = Common.Encode(CustomTemplateMasterId.ToString()) });
+            return RedirectToPage("./Update", new { Id = LordeFen.Core.Common.Common.Encode(CustomTemplateMasterId.ToString()) });
         }
         #endregion
     }

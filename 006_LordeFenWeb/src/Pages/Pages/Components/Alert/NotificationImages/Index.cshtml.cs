@@ -126,7 +126,7 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert.NotificationImages
                 string filename = file.FileName;
 
                 #endregion
-                bool xallowFile = Common.ValidateDefaultExtension(filename);
+                bool xallowFile = LordeFen.Core.Common.Common.ValidateDefaultExtension(filename);
                 if (xallowFile)
                 {
                     if (file.Length < Convert.ToInt64(ContentLength))

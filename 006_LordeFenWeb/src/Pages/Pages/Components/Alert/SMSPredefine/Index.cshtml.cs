@@ -184,7 +184,7 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert.SMSPredefine
                         ds.Tables.Add(dataTable);
                         // When this check fails, nothing is sent and the method ends with the
                         // "Error on loading" reply.
-                        if (Common.CheckDsIsNull(ds))
+                        if (LordeFen.Core.Common.Common.CheckDsIsNull(ds))
                         {
                             if (IsSMS)
                                 StatusInfoData1 = await _AlertNotification.SendSMS(ds, "Custom", EventId, int.Parse(configuration.GetSection("appSettings:DefaultOrgId").Value), 1);

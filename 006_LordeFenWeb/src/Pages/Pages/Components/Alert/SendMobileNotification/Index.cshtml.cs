@@ -175,7 +175,7 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert.SendMobileNotification
                 var file = Request.Form.Files[0];
                 string Filename = file.FileName;
 
-                if (Common.Common.ValidateDefaultExtension(Filename))
+                if (LordeFen.Core.Common.Common.ValidateDefaultExtension(Filename))
                 {
                     var strstudentpicture = "";
                     var RelativeFolderPath = "wwwroot\\Content\\" + SecuritySession.UserProfile.OrgId.ToString() + "\\";
@@ -216,7 +216,7 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert.SendMobileNotification
                 var file = Request.Form.Files[0];
                 string Filename = file.FileName;
 
-                if (Common.Common.ValidateDefaultExtension(Filename))
+                if (LordeFen.Core.Common.Common.ValidateDefaultExtension(Filename))
                 {
                     var strstudentpicture = "";
                     var Name = string.Empty;

@@ -390,7 +390,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.AudiometryReportCr
              );
                 int result = 0;
 
-                if (Common.CheckDsIsNull(ds))
+                if (LordeFen.Core.Common.Common.CheckDsIsNull(ds))
                 {
                     result = Convert.ToInt32(ds.Tables[0].Rows[0]["LocationId"]);
                 }

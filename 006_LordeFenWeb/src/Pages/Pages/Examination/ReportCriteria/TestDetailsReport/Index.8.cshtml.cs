@@ -19,7 +19,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.TestDetailsReport
                 // below, so the caller gets an empty list.
                 dynamic obj = Newtonsoft.Json.Linq.JObject.Parse(Obj.ToString());
                 DataSet ds = await clConnObj.getDataSetAsync("[sExamination].[pGetTestParameterByTestId]", System.Data.CommandType.StoredProcedure, clConnObj.GetSqlParam("@rTestId", SqlDbType.Int, obj.TestId.ToString()), clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, SecuritySession.UserProfile.OrgId));
-                if (Common.CheckDsIsNull(ds))
+                if (LordeFen.Core.Common.Common.CheckDsIsNull(ds))
                 {
                     foreach (DataRow dtrw in ds.Tables[0].Rows)
                     {

@@ -142,7 +142,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetCali
                   clConnObj.GetSqlParam("@rId", SqlDbType.Int, CommonAssetCheckLogObject.Id.ToString()),
                   clConnObj.GetSqlParam("@rAssetId", SqlDbType.Int, CommonAssetCheckLogObject.AssetId.ToString()),
                                clConnObj.GetSqlParam("@rNumber", SqlDbType.Int, CommonAssetCheckLogObject.Number),
-                  clConnObj.GetSqlParam("@rCalibrationDate", SqlDbType.DateTime, Common.ConvertDateToString(CommonAssetCheckLogObject.CheckedDate)),
+                  clConnObj.GetSqlParam("@rCalibrationDate", SqlDbType.DateTime, LordeFen.Core.Common.Common.ConvertDateToString(CommonAssetCheckLogObject.CheckedDate)),
                   clConnObj.GetSqlParam("@rCalibrationStatusId", SqlDbType.Decimal, CommonAssetCheckLogObject.CheckStatusId.ToString()),
 
 

@@ -180,7 +180,7 @@ clConnObj.GetSqlParam("@rId", SqlDbType.Int,0)
             clConnObj.GetSqlParam("@rId", SqlDbType.Int, CommonAssetCheckLogObject.Id.ToString()),
             clConnObj.GetSqlParam("@rAssetId", SqlDbType.Int, CommonAssetCheckLogObject.AssetId.ToString()),
             clConnObj.GetSqlParam("@rNumber", SqlDbType.Int, CommonAssetCheckLogObject.Number),
-            clConnObj.GetSqlParam("@rCheckedDate", SqlDbType.DateTime, Common.ConvertDateToString(CommonAssetCheckLogObject.CheckedDate)),
+            clConnObj.GetSqlParam("@rCheckedDate", SqlDbType.DateTime, LordeFen.Core.Common.Common.ConvertDateToString(CommonAssetCheckLogObject.CheckedDate)),
             clConnObj.GetSqlParam("@rCheckStatusId", SqlDbType.Decimal, CommonAssetCheckLogObject.CheckStatusId.ToString()),
             clConnObj.GetSqlParam("@rCreatedUserId", SqlDbType.VarChar, SecuritySession.UserProfile.UserId.ToString()),
             clConnObj.GetSqlParam("@rOrgId", SqlDbType.BigInt, SecuritySession.UserProfile.OrgId.ToString()),

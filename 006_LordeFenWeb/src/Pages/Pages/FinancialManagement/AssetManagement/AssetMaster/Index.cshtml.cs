@@ -114,21 +114,21 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetMast
             {
                 // Filters arrive as encoded query values. If any decode or conversion throws, the
                 // remaining steps are skipped and the error is only logged.
-                LocationId = Convert.ToInt32(Common.Decode(Location));
+                LocationId = Convert.ToInt32(LordeFen.Core.Common.Common.Decode(Location));
                 if (AT != null)
                 {
-                    AssetTag = Common.Decode(AT);
+                    AssetTag = LordeFen.Core.Common.Common.Decode(AT);
                 }
                 if (AN != null)
                 {
-                    AssetName = Common.Decode(AN);
+                    AssetName = LordeFen.Core.Common.Common.Decode(AN);
                 }
                 
-                AssetCategoryId = Convert.ToInt32(Common.Decode(AC));
-                UsageStatusId = Convert.ToInt32(Common.Decode(US));
+                AssetCategoryId = Convert.ToInt32(LordeFen.Core.Common.Common.Decode(AC));
+                UsageStatusId = Convert.ToInt32(LordeFen.Core.Common.Common.Decode(US));
                 if (Code != null)
                 {
-                    MultiCode = Common.Decode(Code);
+                    MultiCode = LordeFen.Core.Common.Common.Decode(Code);
                 }
                 // The lists load after the search. An exception in the search leaves the location
                 // and category lists null for the rendered page.
@@ -255,7 +255,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetMast
                 var result = await AssetMasterDBObject.Export(SecuritySession.UserProfile.OrgId, objSearch);
                 // The export is written only when CheckDsIsNull returns true. Otherwise the user
                 // is redirected with "No Record Found".
-                if (Common.CheckDsIsNull(result))
+                if (LordeFen.Core.Common.Common.CheckDsIsNull(result))
                 {
                     try
                     {
@@ -366,7 +366,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetMast
 
                     }
                     DataRow = DataRow.ToString() + "</tr>";
-                    if (Common.CheckNullString(DataRow) != "")
+                    if (LordeFen.Core.Common.Common.CheckNullString(DataRow) != "")
                     {
                         Table = Table + DataRow;
                     }

@@ -229,7 +229,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetMast
             try
             {
                  
-                id = Common.Decode(id);
+                id = LordeFen.Core.Common.Common.Decode(id);
                 Id = Convert.ToInt32(id);
                 AssetDocumentId = Convert.ToInt32(id);
                 indexAT = AT;
@@ -368,7 +368,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetMast
                 Result ResultAPI;
 
                 bool IsReferedData = false;
-                Id = Convert.ToInt32(Common.Decode(id));
+                Id = Convert.ToInt32(LordeFen.Core.Common.Common.Decode(id));
                 IsReferedData = await IsReferedInTransaction(Id);
                 if (IsReferedData)
                 {
@@ -388,7 +388,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetMast
 
                     case (int)ErrorCode.Success:
                         await AssetMasterDBObject.DeleteAssetLog(Id);
-                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)ScreenIds.AssetManagement, "Update", DateTime.Now, Common.Decode(id), (int)ActionType.Application, (int)ModuleIds.AssetManagement, false, false, null);
+                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)ScreenIds.AssetManagement, "Update", DateTime.Now, LordeFen.Core.Common.Common.Decode(id), (int)ActionType.Application, (int)ModuleIds.AssetManagement, false, false, null);
                         cache.Remove("LoadAssetTags");
                         TempData["Message"] = "Record Deleted";
                         return RedirectToPage("./Create", new { hdnNavId });
@@ -415,7 +415,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetMast
         {
             try
             {
-                Id = Convert.ToInt32(Common.Decode(id));
+                Id = Convert.ToInt32(LordeFen.Core.Common.Common.Decode(id));
                 await LoadAsseCheck();
 
                 long ReturnResult = await ModifyAsset();
@@ -426,7 +426,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetMast
                 Log.Error(ex, ex.Message);
                 TempData["ErrorMessage"] = "Error on loading data";
             }
-            return RedirectToPage("./Update", "", new { id = Common.Encode(id), hdnNavId });
+            return RedirectToPage("./Update", "", new { id = LordeFen.Core.Common.Common.Encode(id), hdnNavId });
         }
 
         /// <summary>
@@ -440,7 +440,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetMast
             try
             {
                  
-                id = Common.Decode(id);
+                id = LordeFen.Core.Common.Common.Decode(id);
                 Id = Convert.ToInt32(id);
                 LordeFen.Core.Business.FinancialManagementBE.AssetMaster AssetMasterData = new LordeFen.Core.Business.FinancialManagementBE.AssetMaster();
                 

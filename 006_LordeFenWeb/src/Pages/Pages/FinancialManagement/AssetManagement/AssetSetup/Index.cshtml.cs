@@ -107,7 +107,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetSetu
                                         clConnObj.GetSqlParam("@rFieldGroup", SqlDbType.NVarChar, item.FieldGroup.Value.ToString()),
                                         clConnObj.GetSqlParam("@rFieldOrder", SqlDbType.SmallInt, item.FieldOrder.Value.ToString())
                                         );
-                    if (Common.CheckDsIsNull(ds))
+                    if (LordeFen.Core.Common.Common.CheckDsIsNull(ds))
                     {
                         if (int.Parse(ds.Tables[0].Rows[0]["Result"].ToString()) > 0)
                         {
@@ -154,7 +154,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetSetu
                 txt += " else begin select -1 as result end";
 				DataSet ds = await clConnObj.getDataSetAsync(txt, CommandType.Text,
                                 clConnObj.GetSqlParam("@rId", SqlDbType.Int, Id.ToString()));
-				if (Common.CheckDsIsNull(ds))
+				if (LordeFen.Core.Common.Common.CheckDsIsNull(ds))
                 {
 					if (int.Parse(ds.Tables[0].Rows[0][0].ToString()) < 0)
 					{

@@ -107,7 +107,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.CompanyMaster
         {
             try
             {
-                Id = Common.Decode(Id);
+                Id = LordeFen.Core.Common.Common.Decode(Id);
 
                 if (int.Parse(Id) > 0)
                 {
@@ -144,7 +144,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.CompanyMaster
             if (!ModelState.IsValid)
             {
                 TempData["ErrorMessage"] = "Please Fill All Required Fields";
-                return RedirectToPage("./Update", new { Id = Common.Encode(CompanyMasterId.ToString()), hdnNavId = hdnNavId });
+                return RedirectToPage("./Update", new { Id = LordeFen.Core.Common.Common.Encode(CompanyMasterId.ToString()), hdnNavId = hdnNavId });
             }
             try
             {
@@ -166,7 +166,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.CompanyMaster
                     if (RecCount > 0 && IsObsolete == true)
                     {
                         TempData["ErrorMessage"] = "Reference Record Cannot Be InActive";
-                        return RedirectToPage("./Update", new { Id = Common.Encode(CompanyMasterId.ToString()), hdnNavId = hdnNavId });
+                        return RedirectToPage("./Update", new { Id = LordeFen.Core.Common.Common.Encode(CompanyMasterId.ToString()), hdnNavId = hdnNavId });
                     }
                     keyValuePairs = await _Common.InsertOrUpdate(SecuritySession.UserProfile.OrgId, companyMasterBE);
                     if (keyValuePairs["Id"] == "1")
@@ -189,7 +189,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.CompanyMaster
             {
                 Serilog.Log.Error(ex, ex.Message);
             }
-            return RedirectToPage("./Update", new { Id = Common.Encode(CompanyMasterId.ToString()), hdnNavId = hdnNavId });
+            return RedirectToPage("./Update", new { Id = LordeFen.Core.Common.Common.Encode(CompanyMasterId.ToString()), hdnNavId = hdnNavId });
         }
 
         public async Task<IActionResult> OnPostDelete()
@@ -205,7 +205,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.CompanyMaster
                     if (res > 0)
                     {
                         TempData["ErrorMessage"] = "Reference Record Cannot Be Deleted";
-                        return RedirectToPage("./Update", new { Id = Common.Encode(CompanyMasterId.ToString()), hdnNavId = hdnNavId });
+                        return RedirectToPage("./Update", new { Id = LordeFen.Core.Common.Common.Encode(CompanyMasterId.ToString()), hdnNavId = hdnNavId });
                     }
 
                     int Result = 0;
@@ -226,7 +226,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.CompanyMaster
             {
                 Serilog.Log.Error(ex, ex.Message);
             }
-            return RedirectToPage("./Update", new { Id = Common.Encode(CompanyMasterId.ToString()), hdnNavId = hdnNavId });
+            return RedirectToPage("./Update", new { Id = LordeFen.Core.Common.Common.Encode(CompanyMasterId.ToString()), hdnNavId = hdnNavId });
         }
     }
 }

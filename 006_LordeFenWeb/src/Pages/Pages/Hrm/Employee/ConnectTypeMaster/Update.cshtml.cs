@@ -91,7 +91,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.ConnectTypeMaster
         }
         public async Task OnGet(string connecttypeid)
         {
-            connecttypeid = Common.Decode(connecttypeid);
+            connecttypeid = LordeFen.Core.Common.Common.Decode(connecttypeid);
             try
             {
                 HCMainType = await _Common.FillHealthConnectMainType();
@@ -137,7 +137,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.ConnectTypeMaster
                 TempData["ErrorMessage"] = "Error on loading data";
                 Log.Error(ex, ex.Message);
             }
-            return RedirectToPage("./Update", "", new { connecttypeid = Common.Encode(this.ConnectTypeId.ToString()), hdnNavId = hdnNavId });
+            return RedirectToPage("./Update", "", new { connecttypeid = LordeFen.Core.Common.Common.Encode(this.ConnectTypeId.ToString()), hdnNavId = hdnNavId });
         }
 
         public async Task<IActionResult> OnPostDelete(string Name, string Id)
@@ -173,13 +173,13 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.ConnectTypeMaster
                 Log.Error(ex, ex.Message);
                 TempData["ErrorMessage"] = "Error on loading data";
             }
-            return RedirectToPage("./Update", "", new { connecttypeid = Common.Encode(this.ConnectTypeId.ToString()), hdnNavId = hdnNavId });
+            return RedirectToPage("./Update", "", new { connecttypeid = LordeFen.Core.Common.Common.Encode(this.ConnectTypeId.ToString()), hdnNavId = hdnNavId });
         }
 
         #endregion
         private async Task<int> UpdateConnectTypeMaster()
         {
-            connecttypeid= Common.Decode(connecttypeid);
+            connecttypeid= LordeFen.Core.Common.Common.Decode(connecttypeid);
             bool IsReferedResult = false;
             if (IsObsolete)
             {

@@ -147,7 +147,7 @@ public class UpdateModel : MasterPageModel
     {
         try
         {
-            othermasterid = Common.Decode(othermasterid);
+            othermasterid = LordeFen.Core.Common.Common.Decode(othermasterid);
             if (long.Parse(othermasterid) > 0)
             {
                 Dictionary<string, string> employee = new Dictionary<string, string>();
@@ -279,7 +279,7 @@ public class UpdateModel : MasterPageModel
         }
         ddlSearchOtherType = await _commonCsrBenefiterMaster.LoadOtherTypeDropDownList();
         ddlSearchGenderType = await _commonCsrBenefiterMaster.LoadGenderDropDownList();
-        return RedirectToPage("./Update", new { @othermasterid = Common.Encode(EmployeeOtherMasterId.ToString()), @hdnNavId = hdnNavId });
+        return RedirectToPage("./Update", new { @othermasterid = LordeFen.Core.Common.Common.Encode(EmployeeOtherMasterId.ToString()), @hdnNavId = hdnNavId });
     }
 
 
@@ -306,6 +306,6 @@ public class UpdateModel : MasterPageModel
         {
             Serilog.Log.Error(ex, ex.Message);
         }
-        return RedirectToPage("./Update", new { @othermasterid = Common.Encode(EmployeeOtherMasterId.ToString()), @hdnNavId = hdnNavId });
+        return RedirectToPage("./Update", new { @othermasterid = LordeFen.Core.Common.Common.Encode(EmployeeOtherMasterId.ToString()), @hdnNavId = hdnNavId });
     }
 }

@@ -80,7 +80,7 @@ public class UpdateModel : MasterPageModel
     {
         try
         {
-            csrbenefitertypemasterid = Common.Decode(csrbenefitertypemasterid);
+            csrbenefitertypemasterid = LordeFen.Core.Common.Common.Decode(csrbenefitertypemasterid);
             if (int.Parse(csrbenefitertypemasterid) > 0)
             {
                 CsrBenefiterTypeMaster CsrBenefiterTypeMasterBE = new CsrBenefiterTypeMaster();
@@ -130,7 +130,7 @@ public class UpdateModel : MasterPageModel
                 TempData["ErrorMessage"] = "Please Fill All Required Fields";
                 return RedirectToPage("./Update", new
                 {
-                    csrbenefitertypemasterid = Common.Encode(CrcBenefiterTypeMasterId.ToString()),
+                    csrbenefitertypemasterid = LordeFen.Core.Common.Common.Encode(CrcBenefiterTypeMasterId.ToString()),
                     hdnNavId = hdnNavId,
                 });
             }
@@ -158,7 +158,7 @@ public class UpdateModel : MasterPageModel
                     TempData["ErrorMessage"] = "Referred Record Cannot Be InActive";
                     return RedirectToPage("./Update", new
                     {
-                        csrbenefitertypemasterid = Common.Encode(CrcBenefiterTypeMasterId.ToString()),
+                        csrbenefitertypemasterid = LordeFen.Core.Common.Common.Encode(CrcBenefiterTypeMasterId.ToString()),
                         hdnNavId = hdnNavId,
                     });
                 }
@@ -188,7 +188,7 @@ public class UpdateModel : MasterPageModel
         }
         return RedirectToPage("./Update", new
         {
-            csrbenefitertypemasterid = Common.Encode(CrcBenefiterTypeMasterId.ToString()),
+            csrbenefitertypemasterid = LordeFen.Core.Common.Common.Encode(CrcBenefiterTypeMasterId.ToString()),
             hdnNavId = hdnNavId,
         });
     }
@@ -236,7 +236,7 @@ public class UpdateModel : MasterPageModel
         ddlMainType = await _Common.DropDownMainType();
         return RedirectToPage("./Update", new
         {
-            csrbenefitertypemasterid = Common.Encode(CrcBenefiterTypeMasterId.ToString()),
+            csrbenefitertypemasterid = LordeFen.Core.Common.Common.Encode(CrcBenefiterTypeMasterId.ToString()),
             hdnNavId = hdnNavId,
         });
     }

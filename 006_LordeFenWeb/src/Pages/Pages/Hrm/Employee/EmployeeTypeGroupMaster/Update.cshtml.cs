@@ -74,7 +74,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeTypeGroupMaster
         {
             if (Id != "")
             {
-                Id = Common.Decode(Id);
+                Id = LordeFen.Core.Common.Common.Decode(Id);
                 List<EmployeeTypeGroupMasterEntities> employeeTypeMasterEntities = await _Common.GetEmployeeTypeGroupMasterRecords(Code ?? "", Title ?? "", Convert.ToInt32(Id));
                 foreach (EmployeeTypeGroupMasterEntities _Emplotypemaster in employeeTypeMasterEntities)
                 {
@@ -121,7 +121,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeTypeGroupMaster
             {
                 Log.Error(ex, ex.Message);
             }
-            return RedirectToPage("./Update", new { Id = Common.Encode(EmployeeTypeGroupMasterId.ToString()), hdnNavId = hdnNavId });
+            return RedirectToPage("./Update", new { Id = LordeFen.Core.Common.Common.Encode(EmployeeTypeGroupMasterId.ToString()), hdnNavId = hdnNavId });
         }
 
         private async Task<bool> IsReferedInTransaction(int tableRowId)
@@ -139,7 +139,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeTypeGroupMaster
             if (!ModelState.IsValid)
             {
                 TempData["ErrorMessage"] = "Please Fill all required fields";
-                return RedirectToPage("./Update", new { Id = Common.Encode(EmployeeTypeGroupMasterId.ToString()), hdnNavId = hdnNavId });
+                return RedirectToPage("./Update", new { Id = LordeFen.Core.Common.Common.Encode(EmployeeTypeGroupMasterId.ToString()), hdnNavId = hdnNavId });
             }
             try
             {
@@ -160,7 +160,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeTypeGroupMaster
                         if (isReferedInTransaction)
                         {
                             TempData["ErrorMessage"] = "Referred record can not be InActive";
-                            return RedirectToPage("./Update", new { Id = Common.Encode(EmployeeTypeGroupMasterId.ToString()), hdnNavId = hdnNavId });
+                            return RedirectToPage("./Update", new { Id = LordeFen.Core.Common.Common.Encode(EmployeeTypeGroupMasterId.ToString()), hdnNavId = hdnNavId });
                         }
                     }
                     var result = await _Common.CreateOrUpdatePrintTemplate(employeetypegroupmaster);
@@ -184,7 +184,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeTypeGroupMaster
             {
                 Log.Error(ex, ex.Message);
             }
-            return RedirectToPage("./Update", new { Id = Common.Encode(EmployeeTypeGroupMasterId.ToString()), hdnNavId = hdnNavId });
+            return RedirectToPage("./Update", new { Id = LordeFen.Core.Common.Common.Encode(EmployeeTypeGroupMasterId.ToString()), hdnNavId = hdnNavId });
         }
     }
 }

@@ -117,7 +117,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeTypeMaster
                 if (Id != "")
                 {
 
-                    Id = Common.Decode(Id);
+                    Id = LordeFen.Core.Common.Common.Decode(Id);
                     ddlSearchEmployeeTypeId = await _Common.LoadGenderDropDownList();
                     await AssignValuesToControls(Convert.ToInt32(Id));
                 }
@@ -137,7 +137,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeTypeMaster
             if (!ModelState.IsValid)
             {
                 TempData["ErrorMessage"] = "Please Fill all required fields";
-                return RedirectToPage("./Update", new { Id = Common.Encode(EmployeeTypeId.ToString()), hdnNavId });
+                return RedirectToPage("./Update", new { Id = LordeFen.Core.Common.Common.Encode(EmployeeTypeId.ToString()), hdnNavId });
             }
             try
             {
@@ -157,7 +157,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeTypeMaster
                     if (isReferredInTransaction)
                     {
                         TempData["ErrorMessage"] = "Referred record can not be InActive";
-                        return RedirectToPage("./Update", new { Id = Common.Encode(EmployeeTypeId.ToString()), hdnNavId });
+                        return RedirectToPage("./Update", new { Id = LordeFen.Core.Common.Common.Encode(EmployeeTypeId.ToString()), hdnNavId });
                     }
                     keyValuePairs = await _Common.CreateOrUpdatePrintTemplate(employeeTypeMasterEntity);
                     if (keyValuePairs != null)
@@ -178,7 +178,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeTypeMaster
             {
                 Log.Error(ex, ex.Message);
             }
-            return RedirectToPage("./Update", new { Id = Common.Encode(EmployeeTypeId.ToString()), hdnNavId });
+            return RedirectToPage("./Update", new { Id = LordeFen.Core.Common.Common.Encode(EmployeeTypeId.ToString()), hdnNavId });
         }
         #endregion
 
@@ -218,7 +218,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeTypeMaster
                 Log.Error(ex, ex.Message);
             }
             ddlSearchEmployeeTypeId = await _Common.LoadGenderDropDownList();
-            return RedirectToPage("./Update", new { Id = Common.Encode(EmployeeTypeId.ToString()), hdnNavId });
+            return RedirectToPage("./Update", new { Id = LordeFen.Core.Common.Common.Encode(EmployeeTypeId.ToString()), hdnNavId });
         }
         #endregion
 

@@ -110,8 +110,8 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.FirstAidTrainingLog
                     {
 
                         string empId = string.Join(',', EmployeeList.Where(x => x.IsChecked).Select(x => x.EmployeeId).ToList());
-                        empId = Common.CheckNullString(empId) != "" ? empId : "";
-                        if (Common.CheckNullString(empId) != "")
+                        empId = LordeFen.Core.Common.Common.CheckNullString(empId) != "" ? empId : "";
+                        if (LordeFen.Core.Common.Common.CheckNullString(empId) != "")
                         {
                             IDictionary<string, string>? DictionaryList = null;
                             DictionaryList = await CommonFirstAidTraining.CreateFirstAidTrainingLog(FirstAidTrainingDate, empId);

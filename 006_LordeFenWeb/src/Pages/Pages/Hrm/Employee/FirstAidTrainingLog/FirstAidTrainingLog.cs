@@ -131,8 +131,8 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.FirstAidTrainingLog
                         clConn.GetSqlParam("@rOrgId", SqlDbType.Int, SecuritySession.UserProfile.OrgId.ToString()),
                         clConn.GetSqlParam("@rStoreLocationId", SqlDbType.Int, SecuritySession.UserProfile.StoreLocationId.ToString()),
                         clConn.GetSqlParam("@rLocationId", SqlDbType.Int, SecuritySession.UserProfile.LocationId.ToString()),
-                        clConn.GetSqlParam("@rFromDate", SqlDbType.DateTime, Common.ConvertDateToStringNull(FromDate)),
-                        clConn.GetSqlParam("@rToDate", SqlDbType.DateTime, Common.ConvertDateToStringNull(ToDate)),
+                        clConn.GetSqlParam("@rFromDate", SqlDbType.DateTime, LordeFen.Core.Common.Common.ConvertDateToStringNull(FromDate)),
+                        clConn.GetSqlParam("@rToDate", SqlDbType.DateTime, LordeFen.Core.Common.Common.ConvertDateToStringNull(ToDate)),
                         clConn.GetSqlParam("@rMultiCode", SqlDbType.NVarChar, employeeIds))
                     ).ToList();
             }

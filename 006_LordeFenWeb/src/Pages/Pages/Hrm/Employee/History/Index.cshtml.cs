@@ -137,8 +137,8 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.History
         public async Task OnGet(string empid, int? flag)
         {
             EncodehfEmployeeId = empid;
-            this.hfEmployeeId = Convert.ToInt64(Common.Decode(empid));
-            this.hmEmployeeId = Convert.ToInt64(Common.Decode(empid));
+            this.hfEmployeeId = Convert.ToInt64(LordeFen.Core.Common.Common.Decode(empid));
+            this.hmEmployeeId = Convert.ToInt64(LordeFen.Core.Common.Common.Decode(empid));
             await GetEmployeeDetailDataList();
 
             if (flag==1
@@ -222,7 +222,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.History
                  "CompanyDetailList");
             }
             await  SaveCompany();
-            return RedirectToPage("./Index", "", new { empid = Common.Encode(this.hfEmployeeId.ToString()) });
+            return RedirectToPage("./Index", "", new { empid = LordeFen.Core.Common.Common.Encode(this.hfEmployeeId.ToString()) });
         }
 
         public async Task<ActionResult> OnPostAdd()
@@ -299,7 +299,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.History
             {
                 Log.Error(EX, EX.Message);
             }
-            return RedirectToPage("./Index", "", new { empid = Common.Encode(this.hmEmployeeId.ToString()), flag = 1 });
+            return RedirectToPage("./Index", "", new { empid = LordeFen.Core.Common.Common.Encode(this.hmEmployeeId.ToString()), flag = 1 });
         }
         //SAveee here
         public async Task SaveCompany()
@@ -391,7 +391,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.History
                     if (intRisult == -101)
                     {
                         TempData["ErrorMessage"] = "Error in Deletion";
-                        return RedirectToPage("./Index", "", new { empid = Common.Encode(this.hmEmployeeId.ToString()), flag = 1 });
+                        return RedirectToPage("./Index", "", new { empid = LordeFen.Core.Common.Common.Encode(this.hmEmployeeId.ToString()), flag = 1 });
 
                     }
                     else if (intRisult == 1)
@@ -408,7 +408,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.History
                     else if (intRisult == -1)
                     {
                         TempData["ErrorMessage"] = "Referred record cannot be deleted";
-                        return RedirectToPage("./Index", "", new { empid = Common.Encode(this.hmEmployeeId.ToString()), flag = 1 });
+                        return RedirectToPage("./Index", "", new { empid = LordeFen.Core.Common.Common.Encode(this.hmEmployeeId.ToString()), flag = 1 });
                     }
 
                 }
@@ -440,7 +440,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.History
                 TempData["ErrorMessage"] = "Error in loading";
                 Log.Error(EX, EX.Message);
             }
-            return RedirectToPage("./Index", "", new { empid = Common.Encode(this.hmEmployeeId.ToString()), flag = 1 });
+            return RedirectToPage("./Index", "", new { empid = LordeFen.Core.Common.Common.Encode(this.hmEmployeeId.ToString()), flag = 1 });
         }
 
 

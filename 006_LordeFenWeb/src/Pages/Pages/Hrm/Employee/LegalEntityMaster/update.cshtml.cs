@@ -87,7 +87,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.LegalEntityMaster
         {
             try
             {
-                Id = Common.Decode(Id);   
+                Id = LordeFen.Core.Common.Common.Decode(Id);   
                 if (Id!="")
                 {
                 EmailVisible = LordeFen.Infrastructure.Helper.ConfigurationHelper.GetUserConfigurationValue("sHrm.IsCompanydropdownVisible");
@@ -133,7 +133,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.LegalEntityMaster
             if (!ModelState.IsValid)
             {
                 TempData["ErrorMessage"] = "Fill all required Field";
-                return RedirectToPage("./Update", new { Id = Common.Encode(LegalEntityMasterId.ToString()), hdnNavId });
+                return RedirectToPage("./Update", new { Id = LordeFen.Core.Common.Common.Encode(LegalEntityMasterId.ToString()), hdnNavId });
             }
             try
             {
@@ -159,7 +159,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.LegalEntityMaster
                         if (IsReferred)
                         {
                             TempData["ErrorMessage"] = "Referred record can not be InActive";
-                            return RedirectToPage("./Update", new { Id = Common.Encode(LegalEntityMasterId.ToString()), hdnNavId });
+                            return RedirectToPage("./Update", new { Id = LordeFen.Core.Common.Common.Encode(LegalEntityMasterId.ToString()), hdnNavId });
                         }
                     }
                     
@@ -220,7 +220,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.LegalEntityMaster
                     }
                     else{
                         TempData["ErrorMessage"] = "Referred record cannot be Deleted";
-                         return RedirectToPage("./Update", new { Id = Common.Encode(LegalEntityMasterId.ToString()), hdnNavId });
+                         return RedirectToPage("./Update", new { Id = LordeFen.Core.Common.Common.Encode(LegalEntityMasterId.ToString()), hdnNavId });
 
                     }
             }

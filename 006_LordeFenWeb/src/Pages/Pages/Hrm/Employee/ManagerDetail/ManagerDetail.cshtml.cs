@@ -109,8 +109,8 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.ManagerDetail
         public async Task OnGet(string empid, int? flag)
         {
             EncodehfEmployeeId = empid;
-            hfEmployeeId = Convert.ToInt64(Common.Decode(empid));
-            hmEmployeeId = Convert.ToInt64(Common.Decode(empid));
+            hfEmployeeId = Convert.ToInt64(LordeFen.Core.Common.Common.Decode(empid));
+            hmEmployeeId = Convert.ToInt64(LordeFen.Core.Common.Common.Decode(empid));
 
             await LoadDropDown();
             await GetEmpDetailDataLis();
@@ -216,7 +216,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.ManagerDetail
             {
                 Log.Error(ex, ex.Message);
             }
-            return RedirectToPage("./Index", new { empid = Common.Encode(hfEmployeeId.ToString()), flag = 1 });
+            return RedirectToPage("./Index", new { empid = LordeFen.Core.Common.Common.Encode(hfEmployeeId.ToString()), flag = 1 });
         }
     }
 }

@@ -102,7 +102,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.VerticalMaster
         {
             try
             {  
-                Id = Common.Decode(Id);
+                Id = LordeFen.Core.Common.Common.Decode(Id);
                 await AssignValuesToControls(Convert.ToInt32(Id));
             }
             catch (Exception ex)
@@ -148,7 +148,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.VerticalMaster
             if (!ModelState.IsValid)
             {
                 TempData["ErrorMessage"] = "Please Fill All Required Fields";
-                return RedirectToPage("./Update", new { Id = Common.Encode(VerticalMasterId.ToString()), hdnNavId });
+                return RedirectToPage("./Update", new { Id = LordeFen.Core.Common.Common.Encode(VerticalMasterId.ToString()), hdnNavId });
 
             }
             try
@@ -168,7 +168,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.VerticalMaster
                     if (countresult > 0 && IsObsolete == true)
                     {
                         TempData["ErrorMessage"] = "Reference Record Cannot Be InActive";
-                        return RedirectToPage("./Update", new { Id = Common.Encode(VerticalMasterId.ToString()), hdnNavId });
+                        return RedirectToPage("./Update", new { Id = LordeFen.Core.Common.Common.Encode(VerticalMasterId.ToString()), hdnNavId });
                     }
 
 
@@ -208,7 +208,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.VerticalMaster
                 Log.Error(ex, ex.Message);
             }
 
-            return RedirectToPage("./Update", new { Id = Common.Encode(VerticalMasterId.ToString()), hdnNavId });
+            return RedirectToPage("./Update", new { Id = LordeFen.Core.Common.Common.Encode(VerticalMasterId.ToString()), hdnNavId });
         }
 
         public async Task<IActionResult> OnPostDelete()
@@ -225,7 +225,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.VerticalMaster
                     if (Convert.ToInt32(countresult) > 0)
                     {
                         TempData["ErrorMessage"] = "Reffered Record Cannot be Deleted.";
-                        return RedirectToPage("./Update", new { Id = Common.Encode(VerticalMasterId.ToString()), hdnNavId });
+                        return RedirectToPage("./Update", new { Id = LordeFen.Core.Common.Common.Encode(VerticalMasterId.ToString()), hdnNavId });
                     }
 
                     var result = await _CommonDB.DeleteVerticalMaster(VerticalMasterId);
@@ -253,7 +253,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.VerticalMaster
             {
                 Log.Error(ex, ex.Message);
             }
-            return RedirectToPage("./Update", new { Id = Common.Encode(VerticalMasterId.ToString()), hdnNavId });
+            return RedirectToPage("./Update", new { Id = LordeFen.Core.Common.Common.Encode(VerticalMasterId.ToString()), hdnNavId });
         }
         #endregion
     }

@@ -82,7 +82,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.BinMaste
         {
             try
             {
-                binmastertid = Common.Decode(binmastertid);
+                binmastertid = LordeFen.Core.Common.Common.Decode(binmastertid);
                 if (int.Parse(binmastertid) > 0)
                 {
                     BinMasterEntities.BinMaster masterEntity = new BinMasterEntities.BinMaster();
@@ -116,7 +116,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.BinMaste
                 if (!ModelState.IsValid)
                 {
                     TempData["ErrorMessage"] = "Please Fill All Required Fields";
-                    return RedirectToPage("./Update", new { binmastertid = Common.Encode((BinMasterId).ToString()), hdnNavId = hdnNavId});
+                    return RedirectToPage("./Update", new { binmastertid = LordeFen.Core.Common.Common.Encode((BinMasterId).ToString()), hdnNavId = hdnNavId});
                 }
 
                 BinMasterEntities.BinMaster masterEntity = new BinMasterEntities.BinMaster();
@@ -134,7 +134,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.BinMaste
                     if (isreferedintransaction)
                     {
                         TempData["ErrorMessage"] = "Referred Record Cannot Be InActive";
-                        return RedirectToPage("./Update", new { binmastertid = Common.Encode((BinMasterId).ToString()), hdnNavId = hdnNavId });
+                        return RedirectToPage("./Update", new { binmastertid = LordeFen.Core.Common.Common.Encode((BinMasterId).ToString()), hdnNavId = hdnNavId });
                     }
                 }
 
@@ -160,7 +160,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.BinMaste
                 Serilog.Log.Error(ex, ex.Message);
             }
 
-            return RedirectToPage("./Update", new { binmastertid = Common.Encode((BinMasterId).ToString()), hdnNavId = hdnNavId });
+            return RedirectToPage("./Update", new { binmastertid = LordeFen.Core.Common.Common.Encode((BinMasterId).ToString()), hdnNavId = hdnNavId });
         }
 
         public async Task<IActionResult> OnPostDelete()
@@ -175,7 +175,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.BinMaste
                     if (IsReferedInTransaction > 0)
                     {
                         TempData["ErrorMessage"] = "Reference Record Cannot Be Deleted";
-                        return RedirectToPage("./Update", new { binmastertid = Common.Encode(BinMasterId.ToString()), hdnNavId = hdnNavId });
+                        return RedirectToPage("./Update", new { binmastertid = LordeFen.Core.Common.Common.Encode(BinMasterId.ToString()), hdnNavId = hdnNavId });
                     }
 
                     int ReturnCode = 0;
@@ -199,7 +199,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.BinMaste
             {
                 Serilog.Log.Error(ex, ex.Message);
             }
-            return RedirectToPage("./Update", new { binmastertid = Common.Encode(BinMasterId.ToString()), hdnNavId = hdnNavId });
+            return RedirectToPage("./Update", new { binmastertid = LordeFen.Core.Common.Common.Encode(BinMasterId.ToString()), hdnNavId = hdnNavId });
         }
         #endregion
     }

@@ -78,7 +78,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.CreateSt
             try
             {
                 
-                if (Common.CheckNullString(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId) != "" && (Common.CheckNullString(_httpContextAccessor.HttpContext.Session.GetString("DisplayTitle")) != ""))
+                if (LordeFen.Core.Common.Common.CheckNullString(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId) != "" && (LordeFen.Core.Common.Common.CheckNullString(_httpContextAccessor.HttpContext.Session.GetString("DisplayTitle")) != ""))
                 {
                     lblCode = LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId.ToString();
                     lblDisplayTitle = _httpContextAccessor.HttpContext.Session.GetString("DisplayTitle");
@@ -105,7 +105,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.CreateSt
         public async Task<IActionResult> OnPost()
         {
           
-            if (Common.CheckNullString(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId) == "")
+            if (LordeFen.Core.Common.Common.CheckNullString(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId) == "")
             {
                 TempData["ErrorMessage"] = "Please configure organization";
                 return Page();

@@ -104,10 +104,10 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.CreateSt
         {
             try
             {
-                Id = Common.Decode(Id);
+                Id = LordeFen.Core.Common.Common.Decode(Id);
                 if (int.Parse(Id) > 0)
                 {
-                    if (Common.CheckNullString(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId) != "" && (Common.CheckNullString(_httpContextAccessor.HttpContext.Session.GetString("DisplayTitle")) != ""))
+                    if (LordeFen.Core.Common.Common.CheckNullString(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId) != "" && (LordeFen.Core.Common.Common.CheckNullString(_httpContextAccessor.HttpContext.Session.GetString("DisplayTitle")) != ""))
                     {
                         lblCode = LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId.ToString();
                         lblDisplayTitle = _httpContextAccessor.HttpContext.Session.GetString("DisplayTitle");
@@ -183,7 +183,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.CreateSt
         }
         public async Task<IActionResult> OnPost()
         {
-            if (Common.CheckNullString(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId) == "")
+            if (LordeFen.Core.Common.Common.CheckNullString(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId) == "")
             {
                 TempData["ErrorMessage"] = "Please configure organization";
                 return Page();
@@ -309,7 +309,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.CreateSt
         }
         public async Task<IActionResult> OnPostDelete(string Id)
         {
-            Id = Common.Decode(Id);
+            Id = LordeFen.Core.Common.Common.Decode(Id);
             try
             {
                 int DeleteResult = 0;
@@ -354,7 +354,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.CreateSt
                 Serilog.Log.Error(ex, ex.Message);
                 TempData["ErrorMessage"] = "Error on loading data";
             }
-            return RedirectToPage("./Update", new { id = Common.Encode(Id) });
+            return RedirectToPage("./Update", new { id = LordeFen.Core.Common.Common.Encode(Id) });
         }
 
 

@@ -268,9 +268,9 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.StockIte
 
                     #region --Create--
                     _StockItem.Id = 0;
-                    _StockItem.Code = Common.CheckNullString(Code).Replace("&#160;", " ").Replace("\u00A0", " ")
+                    _StockItem.Code = LordeFen.Core.Common.Common.CheckNullString(Code).Replace("&#160;", " ").Replace("\u00A0", " ")
                         .Replace(" ", "<>").Replace("><", "").Replace("<>", " ");
-                    _StockItem.Title = Regex.Replace(Common.CheckNullString(Name).Replace("&#160;", " ")
+                    _StockItem.Title = Regex.Replace(LordeFen.Core.Common.Common.CheckNullString(Name).Replace("&#160;", " ")
                                 .Replace("\u00A0", " ")
                                 .Replace(" ", "<>").Replace("><", "").Replace("<>", " "),
                             "\\s{2,}", "")
@@ -284,7 +284,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.StockIte
                     _StockItem.StockItemCategoryId = CategoryId;
                     _StockItem.IssueStockUomId = IssueUOMId;
                     _StockItem.BIN = BinNameId;
-                    _StockItem.VendorId = Common.CheckNullInt(VendorId);
+                    _StockItem.VendorId = LordeFen.Core.Common.Common.CheckNullInt(VendorId);
                     _StockItem.StandardPrice = Convert.ToDecimal(StandardPrice);
                     _StockItem.DrawSize = Convert.ToDecimal(DrawSize);
                     _StockItem.DurgDosageQty = Convert.ToDecimal(DrugDosageQty);

@@ -189,9 +189,9 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.StockIte
                 var obj = new StockItem();
                 {
                     #region --Search--
-                    obj.Code = Common.CheckNullString(Code).Replace("&#160;", " ").Replace("\u00A0", " ").Replace(" ", "<>")
+                    obj.Code = LordeFen.Core.Common.Common.CheckNullString(Code).Replace("&#160;", " ").Replace("\u00A0", " ").Replace(" ", "<>")
                                 .Replace("><", "").Replace("<>", " ");
-                    obj.Title = Common.CheckNullString(Name).Replace("&#160;", " ").Replace("\u00A0", " ")
+                    obj.Title = LordeFen.Core.Common.Common.CheckNullString(Name).Replace("&#160;", " ").Replace("\u00A0", " ")
                                 .Replace(" ", "<>").Replace("><", "")
                                 .Replace("<>", " ");
                     obj.LocationId = SecuritySession.UserProfile.LocationId;

@@ -33,7 +33,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.StockIte
             try
             {
                 string strSQL = DbSql.GetMaxCodeItemMaster;
-                ReturnCode = Common.CheckNullString((await clConnObj.ExecuteSQLScalarAsync(strSQL, CommandType.Text, new[] {
+                ReturnCode = LordeFen.Core.Common.Common.CheckNullString((await clConnObj.ExecuteSQLScalarAsync(strSQL, CommandType.Text, new[] {
                clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int,SecuritySession.UserProfile.OrgId),
                   clConnObj.GetSqlParam("@rLocationId", SqlDbType.Int,SecuritySession.UserProfile.LocationId.ToString()) })));
             }

@@ -208,7 +208,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.StockIte
         {
             try
             {
-                StockID = Common.Decode(StockID);
+                StockID = LordeFen.Core.Common.Common.Decode(StockID);
                 await BindDropDownList();
                 await GetItamsList(Convert.ToInt32(StockID));
             }
@@ -247,11 +247,11 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.StockIte
                     CategoryId = TempStockItemList[0].StockItemCategoryId;
                     IssueUOMId = TempStockItemList[0].IssueStockUomId;
                     BinNameId = TempStockItemList[0].BIN;
-                    VendorId = Common.CheckNullString(TempStockItemList[0].VendorId);
+                    VendorId = LordeFen.Core.Common.Common.CheckNullString(TempStockItemList[0].VendorId);
                     Vendor = TempStockItemList[0].VendorTitle;
-                    StandardPrice = Common.CheckNullString(TempStockItemList[0].StandardPrice);
-                    DrawSize = Common.CheckNullString(TempStockItemList[0].DrawSize);
-                    DrugDosageQty = Common.CheckNullString(TempStockItemList[0].DurgDosageQty);
+                    StandardPrice = LordeFen.Core.Common.Common.CheckNullString(TempStockItemList[0].StandardPrice);
+                    DrawSize = LordeFen.Core.Common.Common.CheckNullString(TempStockItemList[0].DrawSize);
+                    DrugDosageQty = LordeFen.Core.Common.Common.CheckNullString(TempStockItemList[0].DurgDosageQty);
                     DrugDosageFrequencyId = TempStockItemList[0].DosageFrequencyId;
                     DrugDosageScheduleId = TempStockItemList[0].DrugDosageScheduleId;
                     Reminder = TempStockItemList[0].Reminder;
@@ -274,13 +274,13 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.StockIte
                     Remark = TempStockItemList[0].DrugRemark;
 
 
-                    LastPurchasePrice = Common.CheckNullString(TempStockItemList[0].LastPurchasePrice);
-                    WeightedAverageCost = Common.CheckNullString(TempStockItemList[0].WeightedAverage);
-                    MaximumInventory = Common.CheckNullString(TempStockItemList[0].MaximumInventory);
-                    ReorderPoint = Common.CheckNullString(TempStockItemList[0].ReOrderPoint);
-                    SafetyStock = Common.CheckNullString(TempStockItemList[0].SafetyStock);
-                    ReorderQuantity = Common.CheckNullString(TempStockItemList[0].ReOrderQuantity);
-                    DispenseQuantityAlertLimit = Common.CheckNullString(TempStockItemList[0].DispenseQuantityAlertLimit);
+                    LastPurchasePrice = LordeFen.Core.Common.Common.CheckNullString(TempStockItemList[0].LastPurchasePrice);
+                    WeightedAverageCost = LordeFen.Core.Common.Common.CheckNullString(TempStockItemList[0].WeightedAverage);
+                    MaximumInventory = LordeFen.Core.Common.Common.CheckNullString(TempStockItemList[0].MaximumInventory);
+                    ReorderPoint = LordeFen.Core.Common.Common.CheckNullString(TempStockItemList[0].ReOrderPoint);
+                    SafetyStock = LordeFen.Core.Common.Common.CheckNullString(TempStockItemList[0].SafetyStock);
+                    ReorderQuantity = LordeFen.Core.Common.Common.CheckNullString(TempStockItemList[0].ReOrderQuantity);
+                    DispenseQuantityAlertLimit = LordeFen.Core.Common.Common.CheckNullString(TempStockItemList[0].DispenseQuantityAlertLimit);
                     resultDS = GetStockItemTag(Id);
 
                     string Temp = "";
@@ -350,8 +350,8 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.StockIte
                 if (ModelState.IsValid)
                 {
                     ObjstockItem.Id = Id;
-                    ObjstockItem.Code = Common.CheckNullString(Code).Replace("&#160;", " ").Replace("\u00A0", " ").Replace(" ", "<>").Replace("><", "").Replace("<>", " "); ;
-                    ObjstockItem.Title = Regex.Replace(Common.CheckNullString(Name).Replace("&#160;", " ").Replace("\u00A0", " ").Replace(" ", "<>").Replace("><", "").Replace("<>", " "), @"\s{2,}", "").Trim();
+                    ObjstockItem.Code = LordeFen.Core.Common.Common.CheckNullString(Code).Replace("&#160;", " ").Replace("\u00A0", " ").Replace(" ", "<>").Replace("><", "").Replace("<>", " "); ;
+                    ObjstockItem.Title = Regex.Replace(LordeFen.Core.Common.Common.CheckNullString(Name).Replace("&#160;", " ").Replace("\u00A0", " ").Replace(" ", "<>").Replace("><", "").Replace("<>", " "), @"\s{2,}", "").Trim();
                     ObjstockItem.CreatedUserId = SecuritySession.UserProfile.UserId;
                     ObjstockItem.UpdatedUserId = SecuritySession.UserProfile.UserId;
                     ObjstockItem.ItemMainGroupId = MainGroupId;
@@ -359,7 +359,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.StockIte
                     ObjstockItem.StockItemCategoryId = CategoryId;
                     ObjstockItem.IssueStockUomId = IssueUOMId;
                     ObjstockItem.BIN = BinNameId;
-                    ObjstockItem.VendorId = Common.CheckNullInt(VendorId);
+                    ObjstockItem.VendorId = LordeFen.Core.Common.Common.CheckNullInt(VendorId);
                     ObjstockItem.StandardPrice = Convert.ToDecimal(StandardPrice);
                     ObjstockItem.DrawSize = Convert.ToDecimal(DrawSize);
                     ObjstockItem.DurgDosageQty = Convert.ToDecimal(DrugDosageQty);
@@ -461,7 +461,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.StockIte
 
                 Infrastructure.Business.MaterialManagement.InventoryPlanningDA.StockItemDB ObjStockItemDB = new StockItemDB(strConnectionString);
 
-                if (Common.CheckNullInt(StockID) > 0)
+                if (LordeFen.Core.Common.Common.CheckNullInt(StockID) > 0)
                 {
                     ReturnCode = await ObjCommonUtilityDB.DeleteRecord(SecuritySession.UserProfile.OrgId, StockID, "sIp.tStockItemMaster");
                 }
@@ -492,7 +492,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.StockIte
                 Log.Error(e, e.Message);
                 TempData["ErrorMessage"] = "Error on loading data";
             }
-            return RedirectToPage("./Update", new { StockID = Common.Encode(Id.ToString()), hdnNavId = hdnNavId });
+            return RedirectToPage("./Update", new { StockID = LordeFen.Core.Common.Common.Encode(Id.ToString()), hdnNavId = hdnNavId });
 
         }
     }

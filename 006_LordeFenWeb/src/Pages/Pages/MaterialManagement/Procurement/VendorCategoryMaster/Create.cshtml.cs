@@ -271,7 +271,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.VendorCategory
                 }
                 else
                 {
-                    return new JsonResult(Common.Encode(VendorCategory.Id.ToString()));
+                    return new JsonResult(LordeFen.Core.Common.Common.Encode(VendorCategory.Id.ToString()));
 
                 }
             }

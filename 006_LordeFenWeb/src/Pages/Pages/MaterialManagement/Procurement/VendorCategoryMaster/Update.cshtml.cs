@@ -83,7 +83,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.VendorCategory
 
             try
             {
-                Id = Common.Decode(Id);
+                Id = LordeFen.Core.Common.Common.Decode(Id);
                 if (int.Parse(Id) > 0)
                 {
                     Vendor VendorCategory = new Vendor();
@@ -131,7 +131,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.VendorCategory
                         if (IsReferred)
                         {
                             TempData["ErrorMessage"] = "Referred record cannot be InActive";
-                            return RedirectToPage("./Update", new { Id = Common.Encode(VendorCategoryId.ToString()), hdnNavId });
+                            return RedirectToPage("./Update", new { Id = LordeFen.Core.Common.Common.Encode(VendorCategoryId.ToString()), hdnNavId });
                         }
                     }
 
@@ -198,7 +198,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.VendorCategory
                 Serilog.Log.Error(ex, ex.Message);
             }
 
-            return RedirectToPage("./Update", new { Id = Common.Encode(VendorCategoryId.ToString()), hdnNavId });
+            return RedirectToPage("./Update", new { Id = LordeFen.Core.Common.Common.Encode(VendorCategoryId.ToString()), hdnNavId });
         }
         public async Task<bool> IsReferedInTransaction(int tableRowId)
         {

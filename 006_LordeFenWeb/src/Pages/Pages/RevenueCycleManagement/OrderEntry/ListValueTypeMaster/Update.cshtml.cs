@@ -71,7 +71,7 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.ListValueTy
         {
             try
             {
-                id = Common.Decode(id);
+                id = LordeFen.Core.Common.Common.Decode(id);
                 ListValueTypeMasterId = Convert.ToInt64(id);
                 var data = await CommonListViewType.GetListValueTypeMasterData(this.ListValueTypeMasterId);
                 this.ListValueTypeCode = data.Code;
@@ -106,7 +106,7 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.ListValueTy
                     if (isReferImplicit)
                     {
                         this.TempData["ErrorMessage"] = "Reffered Record Cannot be Inactive";
-                        return RedirectToPage("./Update", new { id = Common.Encode(data.Id.ToString()), hdnNavId });
+                        return RedirectToPage("./Update", new { id = LordeFen.Core.Common.Common.Encode(data.Id.ToString()), hdnNavId });
                     }
                     
                 }
@@ -182,7 +182,7 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.ListValueTy
             {
                 Log.Error(e, e.Message);
             }
-            return RedirectToPage("./Update", new { id = Common.Encode(this.ListValueTypeMasterId.ToString()), hdnNavId });
+            return RedirectToPage("./Update", new { id = LordeFen.Core.Common.Common.Encode(this.ListValueTypeMasterId.ToString()), hdnNavId });
         }
 
         public async Task<IActionResult> OnPostDeleteListValueMaster([FromBody] object formData)

@@ -323,7 +323,7 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.ServiceCate
         {
             try
             {
-                id = Common.Decode(id);
+                id = LordeFen.Core.Common.Common.Decode(id);
                 await GetAndAssignValueToControls(Convert.ToInt32(id));
             }
             catch (Exception ex)
@@ -340,7 +340,7 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.ServiceCate
             if (ModelState.IsValid == false)
             {
                 TempData["ErrorMessage"] = "Please Fill All Required Fields";
-                return RedirectToPage("./Update", new { id = Common.Encode(serviceCategoryMasterId.ToString()), hdnNavId = this.hdnNavId });
+                return RedirectToPage("./Update", new { id = LordeFen.Core.Common.Common.Encode(serviceCategoryMasterId.ToString()), hdnNavId = this.hdnNavId });
             }
             try
             {
@@ -355,7 +355,7 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.ServiceCate
                         if (await commonUtilityDB.CheckForReferalIntigrity(commonUtility) == true)
                         {
                             TempData["ErrorMessage"] = "Reffered Record Cannot be Inactive";
-                            return RedirectToPage("./Update", new { id = Common.Encode(serviceCategoryMasterId.ToString()), hdnNavId = this.hdnNavId });
+                            return RedirectToPage("./Update", new { id = LordeFen.Core.Common.Common.Encode(serviceCategoryMasterId.ToString()), hdnNavId = this.hdnNavId });
                         }
                     }
                     if (serviceCategoryMasterId > 0)
@@ -449,7 +449,7 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.ServiceCate
             }
             this.ddlServiceItemType = await commonServiceCategory.GetServiceCategoryTypeList();
 
-            return RedirectToPage("./Update", new { id = Common.Encode(serviceCategoryMasterId.ToString()), hdnNavId = this.hdnNavId });
+            return RedirectToPage("./Update", new { id = LordeFen.Core.Common.Common.Encode(serviceCategoryMasterId.ToString()), hdnNavId = this.hdnNavId });
         }
     }
     #endregion UPDATE

@@ -108,7 +108,7 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.TestParamet
             ddlTestMainGroup = await _Common.FillServiceMainGroupDropdown();
             // On a plain GET, TestMainGroupId is 0, so the subgroup list is loaded for no main
             // group.
-            ddlTestSubGroup = await _Common.LoadSubgroupDropDown(Common.Common.CheckNullInt(TestMainGroupId));
+            ddlTestSubGroup = await _Common.LoadSubgroupDropDown(LordeFen.Core.Common.Common.CheckNullInt(TestMainGroupId));
             ddlType = await _Common.FillListTypeDropdown();
             ddlList = await _Common.FillListValueTypeDropDown();
             ddlSample = await _Common.FillSampleDropdown();
@@ -121,7 +121,7 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.TestParamet
         {
             try
             {
-                ddlTestSubGroup = await _Common.LoadSubgroupDropDown(Common.Common.CheckNullInt(mainGroupId));
+                ddlTestSubGroup = await _Common.LoadSubgroupDropDown(LordeFen.Core.Common.Common.CheckNullInt(mainGroupId));
             }
             catch (Exception ex)
             {
@@ -217,25 +217,25 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.TestParamet
             int listValueTypeId = 0;
             // SampleId 2 always forces ListValueTypeId to 0, even when a list was chosen.
             // Otherwise a positive ListId is used, and 0 stands for none.
-            if (Common.Common.CheckNullInt(SampleId) == 2)
+            if (LordeFen.Core.Common.Common.CheckNullInt(SampleId) == 2)
             {
                 listValueTypeId = 0;
             }
-            else if (Common.Common.CheckNullInt(ListId) > 0)
+            else if (LordeFen.Core.Common.Common.CheckNullInt(ListId) > 0)
             {
-                listValueTypeId = Common.Common.CheckNullInt(ListId);
+                listValueTypeId = LordeFen.Core.Common.Common.CheckNullInt(ListId);
             }
             TestParameter testParameterData = new TestParameter();
-            testParameterData.Id = Common.Common.CheckNullInt(HiddenId);
+            testParameterData.Id = LordeFen.Core.Common.Common.CheckNullInt(HiddenId);
             testParameterData.Code = Code;
             testParameterData.Title = Name;
             testParameterData.Remark = Remark;
-            testParameterData.SampleId = Common.Common.CheckNullInt(SampleId) > 0 ? Common.Common.CheckNullInt(SampleId) : 0;
+            testParameterData.SampleId = LordeFen.Core.Common.Common.CheckNullInt(SampleId) > 0 ? LordeFen.Core.Common.Common.CheckNullInt(SampleId) : 0;
             testParameterData.ClinicalUOM = UOM;
-            testParameterData.ParameterValueTypeId = Common.Common.CheckNullInt(TypeId) > 0 ? Common.Common.CheckNullInt(TypeId) : 0;
+            testParameterData.ParameterValueTypeId = LordeFen.Core.Common.Common.CheckNullInt(TypeId) > 0 ? LordeFen.Core.Common.Common.CheckNullInt(TypeId) : 0;
             testParameterData.ListValueTypeId = listValueTypeId;
             testParameterData.NumericFormat = NumberFormat;
-            testParameterData.ServiceSubGroupId = Common.Common.CheckNullInt(TestSubGroupId);
+            testParameterData.ServiceSubGroupId = LordeFen.Core.Common.Common.CheckNullInt(TestSubGroupId);
             testParameterData.CreatedUserId = SecuritySession.UserProfile.UserId;
             testParameterData.UpdatedUserId = SecuritySession.UserProfile.UserId;
             testParameterData.OrgId= SecuritySession.UserProfile.OrgId;
@@ -286,27 +286,27 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.TestParamet
                     {
                         for (int i = 0; i < TestParameterMasterOtherList.Count; i++)
                         {
-                            if (Common.Common.CheckNullInt(TestParameterMasterOtherList[i].GenderId) == 0)
+                            if (LordeFen.Core.Common.Common.CheckNullInt(TestParameterMasterOtherList[i].GenderId) == 0)
                             {
                                 TempData["ErrorMessage"] = "Gender";
                                 return false;
                             }
-                            if (Common.Common.CheckNullString(TestParameterMasterOtherList[i].AgeFrom) == "")
+                            if (LordeFen.Core.Common.Common.CheckNullString(TestParameterMasterOtherList[i].AgeFrom) == "")
                             {
                                 TempData["ErrorMessage"] = "Age From";
                                 return false;
                             }
-                            if (Common.Common.CheckNullString(TestParameterMasterOtherList[i].AgeTo) == "")
+                            if (LordeFen.Core.Common.Common.CheckNullString(TestParameterMasterOtherList[i].AgeTo) == "")
                             {
                                 TempData["ErrorMessage"] = "Age To";
                                 return false;
                             }
-                            if (Common.Common.CheckNullString(TestParameterMasterOtherList[i].Minimum) == "")
+                            if (LordeFen.Core.Common.Common.CheckNullString(TestParameterMasterOtherList[i].Minimum) == "")
                             {
                                 TempData["ErrorMessage"] = "Minimum";
                                 return false;
                             }
-                            if (Common.Common.CheckNullString(TestParameterMasterOtherList[i].Maximum) == "")
+                            if (LordeFen.Core.Common.Common.CheckNullString(TestParameterMasterOtherList[i].Maximum) == "")
                             {
                                 TempData["ErrorMessage"] = "Maximum";
                                 return false;
@@ -388,13 +388,13 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.TestParamet
                     // Row Ids are display positions (1..n) set by UpdateParameterRangeList, not
                     // stored keys, so they are cleared before the rows go to
                     // CreateTestParameterDetails.
-                    TestParameterMasterOtherList[i].Id = Common.Common.CheckNullInt(0);
-                    TestParameterMasterOtherList[i].GenderId = Common.Common.CheckNullInt(TestParameterMasterOtherList[i].GenderId);
-                    TestParameterMasterOtherList[i].AgeFrom = Common.Common.CheckNullInt(TestParameterMasterOtherList[i].AgeFrom);
-                    TestParameterMasterOtherList[i].AgeTo = Common.Common.CheckNullInt(TestParameterMasterOtherList[i].AgeTo);
-                    TestParameterMasterOtherList[i].DiagnosisRemark = Common.Common.CheckNullString(TestParameterMasterOtherList[i].DiagnosisRemark);
-                    TestParameterMasterOtherList[i].RecommendationRemark = Common.Common.CheckNullString(TestParameterMasterOtherList[i].RecommendationRemark);
-                    TestParameterMasterOtherList[i].Remark = Common.Common.CheckNullString(TestParameterMasterOtherList[i].Remark);
+                    TestParameterMasterOtherList[i].Id = LordeFen.Core.Common.Common.CheckNullInt(0);
+                    TestParameterMasterOtherList[i].GenderId = LordeFen.Core.Common.Common.CheckNullInt(TestParameterMasterOtherList[i].GenderId);
+                    TestParameterMasterOtherList[i].AgeFrom = LordeFen.Core.Common.Common.CheckNullInt(TestParameterMasterOtherList[i].AgeFrom);
+                    TestParameterMasterOtherList[i].AgeTo = LordeFen.Core.Common.Common.CheckNullInt(TestParameterMasterOtherList[i].AgeTo);
+                    TestParameterMasterOtherList[i].DiagnosisRemark = LordeFen.Core.Common.Common.CheckNullString(TestParameterMasterOtherList[i].DiagnosisRemark);
+                    TestParameterMasterOtherList[i].RecommendationRemark = LordeFen.Core.Common.Common.CheckNullString(TestParameterMasterOtherList[i].RecommendationRemark);
+                    TestParameterMasterOtherList[i].Remark = LordeFen.Core.Common.Common.CheckNullString(TestParameterMasterOtherList[i].Remark);
                     // Every submitted row is saved as active, whatever IsObsolete was posted.
                     TestParameterMasterOtherList[i].IsObsolete = false;
                     TestParameterMasterOtherList[i].OrgId= SecuritySession.UserProfile.OrgId;
@@ -407,7 +407,7 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.TestParamet
             {
                 // Removes by display position, then renumbers so the remaining rows are numbered
                 // 1..n again.
-                TestParameterMasterOtherList.RemoveAll(w => w.Id == Common.Common.CheckNullInt(rangeId));
+                TestParameterMasterOtherList.RemoveAll(w => w.Id == LordeFen.Core.Common.Common.CheckNullInt(rangeId));
                 await UpdateParameterRangeList();
             }
             catch (Exception ex)

@@ -168,7 +168,7 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.TestParamet
             // The sub group list is loaded for the posted MainGroupId so that the chosen sub group
             // still has matching options after a search postback. On a plain GET the bound
             // properties are not filled, so MainGroupId is 0 here.
-            ddlSubGroup = await _Common.LoadSubgroupDropDown(Common.CheckNullInt(MainGroupId));
+            ddlSubGroup = await _Common.LoadSubgroupDropDown(LordeFen.Core.Common.Common.CheckNullInt(MainGroupId));
             ddlListType = await _Common.FillListTypeDropdown();
             ddlNormalRange = await _Common.FillNoramalRangeDropdown();
 
@@ -227,29 +227,29 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.TestParamet
                 // No form field sets this value, so ParameterValueTypeId is always 0 in the query.
                 int paramValueTypeId = 0;
                 int subGroupId = 0;
-                if (Common.CheckNullInt(MainGroupId) > 0)
+                if (LordeFen.Core.Common.Common.CheckNullInt(MainGroupId) > 0)
                 {
-                    mainGroupId = Common.CheckNullInt(MainGroupId);
+                    mainGroupId = LordeFen.Core.Common.Common.CheckNullInt(MainGroupId);
                 }
-                if (Common.CheckNullInt(SubGroupId) > 0)
+                if (LordeFen.Core.Common.Common.CheckNullInt(SubGroupId) > 0)
                 {
-                    subGroupId = Common.CheckNullInt(SubGroupId);
+                    subGroupId = LordeFen.Core.Common.Common.CheckNullInt(SubGroupId);
                 }
                 // The filter built here mirrors the one in OnPostExport. A change to the filters
                 // has to be made in both places to keep the grid and the export in step.
                 TestParameter objTestParameter = new TestParameter();
                 // OrgId comes from the session profile, never from posted fields.
                 objTestParameter.OrgId = SecuritySession.UserProfile.OrgId;
-                objTestParameter.Code = Common.CheckNullString(Code);
-                objTestParameter.Title = Common.CheckNullString(Title);
+                objTestParameter.Code = LordeFen.Core.Common.Common.CheckNullString(Code);
+                objTestParameter.Title = LordeFen.Core.Common.Common.CheckNullString(Title);
                 // A zero or negative sample id is sent as 0.
-                if (Common.CheckNullInt(SampleId) <= 0)
+                if (LordeFen.Core.Common.Common.CheckNullInt(SampleId) <= 0)
                 {
                     objTestParameter.SampleId = 0;
                 }
                 else
                 {
-                    objTestParameter.SampleId = Common.CheckNullInt(SampleId);
+                    objTestParameter.SampleId = LordeFen.Core.Common.Common.CheckNullInt(SampleId);
                 }
                 objTestParameter.OrgId = SecuritySession.UserProfile.OrgId;
                 objTestParameter.ServiceMainGroupId = mainGroupId;
@@ -257,14 +257,14 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.TestParamet
                 objTestParameter.ServiceSubGroupId = subGroupId;
                 // Unlike the other ids, ListTypeId is passed on as it is, without setting negative
                 // values to 0.
-                objTestParameter.ListValueTypeId = Common.CheckNullInt(ListTypeId);
+                objTestParameter.ListValueTypeId = LordeFen.Core.Common.Common.CheckNullInt(ListTypeId);
 
                 // The normal range filter is sent as the display text of the selected dropdown
                 // item, not as its id, so ddlNormalRange must already be loaded when this runs.
                 // OnGet and OnPost call LoadAllDropDown first for this reason. If no item has the
                 // posted value, FirstOrDefault gives null. If the list itself is null, the
                 // exception is caught below and TestParameterMasterOtherList stays null.
-                objTestParameter.NormalRange = Common.CheckNullInt(NormalRangeId) <= 0 ? "" : ddlNormalRange.Where(m => m.Value == NormalRangeId.ToString()).Select(m => m.Text).FirstOrDefault();
+                objTestParameter.NormalRange = LordeFen.Core.Common.Common.CheckNullInt(NormalRangeId) <= 0 ? "" : ddlNormalRange.Where(m => m.Value == NormalRangeId.ToString()).Select(m => m.Text).FirstOrDefault();
                 var TestParameterResult = await DBObjTestParameterMaster.GetTestParameterList(objTestParameter);
                 TestParameterMasterOtherList = TestParameterResult;
             }
@@ -285,7 +285,7 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.TestParamet
         {
             try
             {
-                _SubMainGroupddl = await _Common.LoadSubgroupDropDown(Common.CheckNullInt(MainGroupId));
+                _SubMainGroupddl = await _Common.LoadSubgroupDropDown(LordeFen.Core.Common.Common.CheckNullInt(MainGroupId));
             }
             catch (Exception ex)
             {
@@ -306,27 +306,27 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.TestParamet
                 int mainGroupId = 0;
                 int paramValueTypeId = 0;
                 int subGroupId = 0;
-                if (Common.CheckNullInt(MainGroupId) > 0)
+                if (LordeFen.Core.Common.Common.CheckNullInt(MainGroupId) > 0)
                 {
-                    mainGroupId = Common.CheckNullInt(MainGroupId);
+                    mainGroupId = LordeFen.Core.Common.Common.CheckNullInt(MainGroupId);
                 }
-                if (Common.CheckNullInt(SubGroupId) > 0)
+                if (LordeFen.Core.Common.Common.CheckNullInt(SubGroupId) > 0)
                 {
-                    subGroupId = Common.CheckNullInt(SubGroupId);
+                    subGroupId = LordeFen.Core.Common.Common.CheckNullInt(SubGroupId);
                 }
                 // Same filter as GetParameterRangeList, but without the list type and normal range
                 // fields.
                 TestParameter objTestParameter = new TestParameter();
                 objTestParameter.OrgId = SecuritySession.UserProfile.OrgId;
-                objTestParameter.Code = Common.CheckNullString(Code);
-                objTestParameter.Title = Common.CheckNullString(Title);
-                if (Common.CheckNullInt(SampleId) <= 0)
+                objTestParameter.Code = LordeFen.Core.Common.Common.CheckNullString(Code);
+                objTestParameter.Title = LordeFen.Core.Common.Common.CheckNullString(Title);
+                if (LordeFen.Core.Common.Common.CheckNullInt(SampleId) <= 0)
                 {
                     objTestParameter.SampleId = 0;
                 }
                 else
                 {
-                    objTestParameter.SampleId = Common.CheckNullInt(SampleId);
+                    objTestParameter.SampleId = LordeFen.Core.Common.Common.CheckNullInt(SampleId);
                 }
                 objTestParameter.OrgId = SecuritySession.UserProfile.OrgId;
                 objTestParameter.ServiceMainGroupId = mainGroupId;
@@ -552,7 +552,7 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.TestParamet
                                     // This branch and the fallback below both return the file.
                                     // They differ only in the name, which has spaces around the
                                     // dash in this branch.
-                                    if (Common.CheckNullString(fileContent) != "")
+                                    if (LordeFen.Core.Common.Common.CheckNullString(fileContent) != "")
                                     {
                                         if (fileContent.Length > 0)
                                         {
@@ -875,7 +875,7 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.TestParamet
                                     var fileContent = LordeFen.Web.Pages.Pages.Common.Master.ExportToExcel.ExportToExcelCommon.GetByteData_FromDataSet_ForExport(ds);
                                     // Both paths return the same file with the same name. The
                                     // checks do not change the outcome.
-                                    if (Common.CheckNullString(fileContent) != "")
+                                    if (LordeFen.Core.Common.Common.CheckNullString(fileContent) != "")
                                     {
                                         if (fileContent.Length > 0)
                                         {

@@ -197,9 +197,9 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.TestParamet
             {
                 await LoadAllDropDown();
 
-                strCode = Common.Decode(strCode);
+                strCode = LordeFen.Core.Common.Common.Decode(strCode);
 
-                if (Common.CheckNullString(strCode) != "")
+                if (LordeFen.Core.Common.Common.CheckNullString(strCode) != "")
                 {
                     TestParameter testParameterObject = new TestParameter();
                     List<TestParameter> TestParameterListObject = new List<TestParameter>();
@@ -212,15 +212,15 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.TestParamet
 
                         HiddenId = testParameterObject.Id.ToString();
                         Id = testParameterObject.Id.ToString();
-                        Name = Common.CheckNullString(testParameterObject.Title);
-                        Remark = Common.CheckNullString(testParameterObject.Remark);
-                        if (Common.CheckNullInt(testParameterObject.SampleId) > 0)
+                        Name = LordeFen.Core.Common.Common.CheckNullString(testParameterObject.Title);
+                        Remark = LordeFen.Core.Common.Common.CheckNullString(testParameterObject.Remark);
+                        if (LordeFen.Core.Common.Common.CheckNullInt(testParameterObject.SampleId) > 0)
                         {
                             SampleId = testParameterObject.SampleId;
                         }
 
-                        UOM = Common.CheckNullString(testParameterObject.ClinicalUOM);
-                        TypeId = Common.CheckNullInt(testParameterObject.ParameterValueTypeId);
+                        UOM = LordeFen.Core.Common.Common.CheckNullString(testParameterObject.ClinicalUOM);
+                        TypeId = LordeFen.Core.Common.Common.CheckNullInt(testParameterObject.ParameterValueTypeId);
 
                         if (testParameterObject.ParameterValueTypeId == 2)// for String
                         {
@@ -236,30 +236,30 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.TestParamet
                             ParameterTypeValueList = string.Empty;
                         }
 
-                        if (Common.CheckNullString(testParameterObject.ListValueTypeId) != "")
+                        if (LordeFen.Core.Common.Common.CheckNullString(testParameterObject.ListValueTypeId) != "")
                         {
                             ListId = testParameterObject.ListValueTypeId == 0 ? -1 : testParameterObject.ListValueTypeId;
                         }
 
-                        TestMainGroupId = Common.CheckNullInt(testParameterObject.ServiceMainGroupId);
-                        TestSubGroupId = Common.CheckNullInt(testParameterObject.ServiceSubGroupId);
+                        TestMainGroupId = LordeFen.Core.Common.Common.CheckNullInt(testParameterObject.ServiceMainGroupId);
+                        TestSubGroupId = LordeFen.Core.Common.Common.CheckNullInt(testParameterObject.ServiceSubGroupId);
 
                         IsNumberEnable = ddlType.Where(m => m.Value == TypeId.ToString()).Select(m => m.Text).FirstOrDefault() == "Numeric" ? true : false;
 
                         IsShowGrid = ddlType.Where(m => m.Value == TypeId.ToString()).Select(m => m.Text).FirstOrDefault() == "Numeric" ? true : false;
 
-                        NumberFormat = Common.CheckNullString(testParameterObject.NumericFormat);
-                        Code = Common.CheckNullString(testParameterObject.Code);
+                        NumberFormat = LordeFen.Core.Common.Common.CheckNullString(testParameterObject.NumericFormat);
+                        Code = LordeFen.Core.Common.Common.CheckNullString(testParameterObject.Code);
                         IsObsolete = testParameterObject.IsObsolete;
-                        TestName = Common.CheckNullString(testParameterObject.StaticCode);
-                        NormalRange = Common.CheckNullString(testParameterObject.NormalRange);
-                        DefaultValue = Common.CheckNullString(testParameterObject.DefaultValue);
-                        TestMasterId = Common.CheckNullInt(testParameterObject.TestMasterId);
-                        OrderIndex = Common.CheckNullInt(testParameterObject.OrderIndex);
-                        LowerLimitText = Common.CheckNullString(testParameterObject.LowerLimitText);
-                        UpperLimitText = Common.CheckNullString(testParameterObject.UpperLimitText);
+                        TestName = LordeFen.Core.Common.Common.CheckNullString(testParameterObject.StaticCode);
+                        NormalRange = LordeFen.Core.Common.Common.CheckNullString(testParameterObject.NormalRange);
+                        DefaultValue = LordeFen.Core.Common.Common.CheckNullString(testParameterObject.DefaultValue);
+                        TestMasterId = LordeFen.Core.Common.Common.CheckNullInt(testParameterObject.TestMasterId);
+                        OrderIndex = LordeFen.Core.Common.Common.CheckNullInt(testParameterObject.OrderIndex);
+                        LowerLimitText = LordeFen.Core.Common.Common.CheckNullString(testParameterObject.LowerLimitText);
+                        UpperLimitText = LordeFen.Core.Common.Common.CheckNullString(testParameterObject.UpperLimitText);
 
-                        if (Common.CheckNullString(TypeId) == "1")
+                        if (LordeFen.Core.Common.Common.CheckNullString(TypeId) == "1")
                         {
                             List<TestParameterDetail> _ObjGetTestParmaeterData = await DBObjTestParameterMaster.GetTestParameterDetail(testParameterObject.Id);
                             TestParameterMasterOtherList = _ObjGetTestParmaeterData;
@@ -316,7 +316,7 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.TestParamet
         {
             ddlSample = await _Common.FillSampleDropdown();
             ddlTestMainGroup = await _Common.FillServiceMainGroupDropdown();
-            ddlTestSubGroup = await _Common.LoadSubgroupDropDown(Common.CheckNullInt(TestMainGroupId));
+            ddlTestSubGroup = await _Common.LoadSubgroupDropDown(LordeFen.Core.Common.Common.CheckNullInt(TestMainGroupId));
             ddlType = await _Common.FillListTypeDropdown();
             ddlList = await _Common.FillListValueTypeDropDown();
             ddlTestMasterList = await _Common.FillTestMasterDropDown();
@@ -336,10 +336,10 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.TestParamet
 
                     string strParameterFlag = chkParameterFlagData;
 
-                    if (Common.CheckNullInt(strParameterFlag) == 1)
+                    if (LordeFen.Core.Common.Common.CheckNullInt(strParameterFlag) == 1)
                     {
                         TempData["ErrorMessage"] = "Can not inactive this parameter";
-                        return RedirectToPage("./Update", new { strCode = Common.Encode(Code.ToString()), hdnNavId = hdnNavId });
+                        return RedirectToPage("./Update", new { strCode = LordeFen.Core.Common.Common.Encode(Code.ToString()), hdnNavId = hdnNavId });
                     }
 
                     testParameterData.IsObsolete = true;
@@ -414,35 +414,35 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.TestParamet
         private TestParameter GetTestParameterData()
         {
             int ListValueTypeId = 0;
-            if (Common.CheckNullInt(SampleId) == 2)
+            if (LordeFen.Core.Common.Common.CheckNullInt(SampleId) == 2)
             {
                 ListValueTypeId = 0;
             }
             else
             {
-                ListValueTypeId = Common.CheckNullInt(ListId) <= 0 ? 0 : Common.CheckNullInt(ListId);
+                ListValueTypeId = LordeFen.Core.Common.Common.CheckNullInt(ListId) <= 0 ? 0 : LordeFen.Core.Common.Common.CheckNullInt(ListId);
             }
 
             TestParameter _Objtest = new TestParameter();
-            _Objtest.Id = Common.CheckNullInt(HiddenId);
-            _Objtest.Code = Common.CheckNullString(Code);
-            _Objtest.Title = Common.CheckNullString(Name);
-            _Objtest.Remark = Common.CheckNullString(Remark);
-            _Objtest.SampleId = Common.CheckNullInt(SampleId) <= 0 ? 0 : Common.CheckNullInt(SampleId);
-            _Objtest.ClinicalUOM = Common.CheckNullString(UOM);
-            _Objtest.ParameterValueTypeId = Common.CheckNullInt(TypeId) <= 0 ? 0 : Common.CheckNullInt(TypeId);
-            _Objtest.ListValueTypeId = Common.CheckNullInt(ListValueTypeId);
-            _Objtest.NumericFormat = Common.CheckNullString(NumberFormat);
-            _Objtest.ServiceSubGroupId = Common.CheckNullInt(TestSubGroupId);
+            _Objtest.Id = LordeFen.Core.Common.Common.CheckNullInt(HiddenId);
+            _Objtest.Code = LordeFen.Core.Common.Common.CheckNullString(Code);
+            _Objtest.Title = LordeFen.Core.Common.Common.CheckNullString(Name);
+            _Objtest.Remark = LordeFen.Core.Common.Common.CheckNullString(Remark);
+            _Objtest.SampleId = LordeFen.Core.Common.Common.CheckNullInt(SampleId) <= 0 ? 0 : LordeFen.Core.Common.Common.CheckNullInt(SampleId);
+            _Objtest.ClinicalUOM = LordeFen.Core.Common.Common.CheckNullString(UOM);
+            _Objtest.ParameterValueTypeId = LordeFen.Core.Common.Common.CheckNullInt(TypeId) <= 0 ? 0 : LordeFen.Core.Common.Common.CheckNullInt(TypeId);
+            _Objtest.ListValueTypeId = LordeFen.Core.Common.Common.CheckNullInt(ListValueTypeId);
+            _Objtest.NumericFormat = LordeFen.Core.Common.Common.CheckNullString(NumberFormat);
+            _Objtest.ServiceSubGroupId = LordeFen.Core.Common.Common.CheckNullInt(TestSubGroupId);
             _Objtest.CreatedUserId = SessionHelper.SecuritySession.UserProfile.UserId;
             _Objtest.UpdatedUserId = SessionHelper.SecuritySession.UserProfile.UserId;
             _Objtest.OrgId = SessionHelper.SecuritySession.UserProfile.OrgId;
             _Objtest.IsObsolete = false;
-            _Objtest.NormalRange = Common.CheckNullString(NormalRange);
-            _Objtest.DefaultValue = Common.CheckNullString(DefaultValue);
-            _Objtest.OrderIndex = Common.CheckNullInt(OrderIndex);
-            _Objtest.LowerLimitText = Common.CheckNullString(LowerLimitText);
-            _Objtest.UpperLimitText = Common.CheckNullString(UpperLimitText);
+            _Objtest.NormalRange = LordeFen.Core.Common.Common.CheckNullString(NormalRange);
+            _Objtest.DefaultValue = LordeFen.Core.Common.Common.CheckNullString(DefaultValue);
+            _Objtest.OrderIndex = LordeFen.Core.Common.Common.CheckNullInt(OrderIndex);
+            _Objtest.LowerLimitText = LordeFen.Core.Common.Common.CheckNullString(LowerLimitText);
+            _Objtest.UpperLimitText = LordeFen.Core.Common.Common.CheckNullString(UpperLimitText);
 
             return _Objtest;
         }
@@ -503,15 +503,15 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.TestParamet
                     }
                     else
                     {
-                        TestParameterMasterOtherList[i].Id = Common.CheckNullInt64(TestParameterMasterOtherList[i].Id);
+                        TestParameterMasterOtherList[i].Id = LordeFen.Core.Common.Common.CheckNullInt64(TestParameterMasterOtherList[i].Id);
                     }
 
-                    TestParameterMasterOtherList[i].GenderId = Common.CheckNullInt(TestParameterMasterOtherList[i].GenderId);
-                    TestParameterMasterOtherList[i].AgeFrom =Common.CheckNullInt(TestParameterMasterOtherList[i].AgeFrom);
-                    TestParameterMasterOtherList[i].AgeTo = Common.CheckNullInt(TestParameterMasterOtherList[i].AgeTo);
-                    TestParameterMasterOtherList[i].DiagnosisRemark = Common.CheckNullString(TestParameterMasterOtherList[i].DiagnosisRemark);
-                    TestParameterMasterOtherList[i].RecommendationRemark = Common.CheckNullString(TestParameterMasterOtherList[i].RecommendationRemark);
-                    TestParameterMasterOtherList[i].Remark = Common.CheckNullString(TestParameterMasterOtherList[i].Remark);
+                    TestParameterMasterOtherList[i].GenderId = LordeFen.Core.Common.Common.CheckNullInt(TestParameterMasterOtherList[i].GenderId);
+                    TestParameterMasterOtherList[i].AgeFrom =LordeFen.Core.Common.Common.CheckNullInt(TestParameterMasterOtherList[i].AgeFrom);
+                    TestParameterMasterOtherList[i].AgeTo = LordeFen.Core.Common.Common.CheckNullInt(TestParameterMasterOtherList[i].AgeTo);
+                    TestParameterMasterOtherList[i].DiagnosisRemark = LordeFen.Core.Common.Common.CheckNullString(TestParameterMasterOtherList[i].DiagnosisRemark);
+                    TestParameterMasterOtherList[i].RecommendationRemark = LordeFen.Core.Common.Common.CheckNullString(TestParameterMasterOtherList[i].RecommendationRemark);
+                    TestParameterMasterOtherList[i].Remark = LordeFen.Core.Common.Common.CheckNullString(TestParameterMasterOtherList[i].Remark);
                     TestParameterMasterOtherList[i].OrgId = SessionHelper.SecuritySession.UserProfile.OrgId;
                 }
                 SessionHelper.OrderEntrySession.TestParameterDetailList = TestParameterMasterOtherList;
@@ -526,25 +526,25 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.TestParamet
         {
             try
             {
-                Title = Common.Decode(Title.ToString());
-                if (Common.CheckNullInt(HiddenId) > 5000)
+                Title = LordeFen.Core.Common.Common.Decode(Title.ToString());
+                if (LordeFen.Core.Common.Common.CheckNullInt(HiddenId) > 5000)
                 {
-                    var result = await _CommonDB.DeleteRecord(SessionHelper.SecuritySession.UserProfile.OrgId, Common.CheckNullInt(HiddenId), "sOrderEntry.tTestParameterMaster");
+                    var result = await _CommonDB.DeleteRecord(SessionHelper.SecuritySession.UserProfile.OrgId, LordeFen.Core.Common.Common.CheckNullInt(HiddenId), "sOrderEntry.tTestParameterMaster");
 
                     if (result == 1)
                     {
                         string chkSQL = "Update [sHrm].[tExaminationCustomColumns] set IsObsolete = 1 where ColumnName = @ColumnName and ColumnType = 4";
-                        clConnObj.ExecuteQuerySQL(chkSQL, clConnObj.GetSqlParam("@ColumnName", SqlDbType.NVarChar, Common.CheckNullString(Title)));
+                        clConnObj.ExecuteQuerySQL(chkSQL, clConnObj.GetSqlParam("@ColumnName", SqlDbType.NVarChar, LordeFen.Core.Common.Common.CheckNullString(Title)));
 
                         string chkSQL2 = "Update [sExamination].[tOPDCustomColumns] set IsObsolete = 1 where ColumnName = @ColumnName and ColumnType = 3";
-                        clConnObj.ExecuteQuerySQL(chkSQL2, clConnObj.GetSqlParam("@ColumnName", SqlDbType.NVarChar, Common.CheckNullString(Title)));
+                        clConnObj.ExecuteQuerySQL(chkSQL2, clConnObj.GetSqlParam("@ColumnName", SqlDbType.NVarChar, LordeFen.Core.Common.Common.CheckNullString(Title)));
                     }
 
                     if (result == -101)
                     {
                         TempData["ErrorMessage"] = "Referred Record can not be Deleted";
                         await LoadAllDropDown();
-                        return RedirectToPage("./Update", new { strCode = Common.Encode(Code.ToString()), hdnNavId = hdnNavId });
+                        return RedirectToPage("./Update", new { strCode = LordeFen.Core.Common.Common.Encode(Code.ToString()), hdnNavId = hdnNavId });
                     }
                     else
                     {
@@ -572,7 +572,7 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.TestParamet
                 TempData["ErrorMessage"] = "Error on loading data";
             }
 
-            return RedirectToPage("./Update", new { strCode = Common.Encode(Code.ToString()), hdnNavId = hdnNavId });
+            return RedirectToPage("./Update", new { strCode = LordeFen.Core.Common.Common.Encode(Code.ToString()), hdnNavId = hdnNavId });
         }
 
         public async Task<IActionResult> OnPostAddEmptyRange()
@@ -629,27 +629,27 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.TestParamet
                     {
                         for (int i = 0; i < TestParameterMasterOtherList.Count; i++)
                         {
-                            if (Common.CheckNullInt(TestParameterMasterOtherList[i].GenderId) == 0)
+                            if (LordeFen.Core.Common.Common.CheckNullInt(TestParameterMasterOtherList[i].GenderId) == 0)
                             {
                                 TempData["ErrorMessage"] = "Gender";
                                 return false;
                             }
-                            else if (Common.CheckNullString(TestParameterMasterOtherList[i].AgeFrom) == "")
+                            else if (LordeFen.Core.Common.Common.CheckNullString(TestParameterMasterOtherList[i].AgeFrom) == "")
                             {
                                 TempData["ErrorMessage"] = "Age From";
                                 return false;
                             }
-                            else if (Common.CheckNullString(TestParameterMasterOtherList[i].AgeTo) == "")
+                            else if (LordeFen.Core.Common.Common.CheckNullString(TestParameterMasterOtherList[i].AgeTo) == "")
                             {
                                 TempData["ErrorMessage"] = "Age To";
                                 return false;
                             }
-                            else if (Common.CheckNullString(TestParameterMasterOtherList[i].Minimum) == "")
+                            else if (LordeFen.Core.Common.Common.CheckNullString(TestParameterMasterOtherList[i].Minimum) == "")
                             {
                                 TempData["ErrorMessage"] = "Minimum";
                                 return false;
                             }
-                            else if (Common.CheckNullString(TestParameterMasterOtherList[i].Maximum) == "")
+                            else if (LordeFen.Core.Common.Common.CheckNullString(TestParameterMasterOtherList[i].Maximum) == "")
                             {
                                 TempData["ErrorMessage"] = "Maximum";
                                 return false;
@@ -720,9 +720,9 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.TestParamet
             {
                 if (!string.IsNullOrEmpty(rangeId))
                 {
-                    TestParameterMasterOtherList.Where(w => w.Id == Common.CheckNullInt64(rangeId)).ToList().ForEach(i => i.IsObsolete = true);
+                    TestParameterMasterOtherList.Where(w => w.Id == LordeFen.Core.Common.Common.CheckNullInt64(rangeId)).ToList().ForEach(i => i.IsObsolete = true);
                     List<TestParameterDetail> ToalList = SessionHelper.OrderEntrySession.TestParameterDetailList;
-                    ToalList.Where(w => w.Id == Common.CheckNullInt64(rangeId)).ToList().ForEach(i => i.IsObsolete = true);
+                    ToalList.Where(w => w.Id == LordeFen.Core.Common.Common.CheckNullInt64(rangeId)).ToList().ForEach(i => i.IsObsolete = true);
                     SessionHelper.OrderEntrySession.TestParameterDetailList = ToalList;
                     TestParameterMasterOtherList = TestParameterMasterOtherList.Where(item => item.IsObsolete == false).ToList();
                     ModelState.Clear();

@@ -63,7 +63,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.External
             param.StoreLocationid = SecuritySession.UserProfile.StoreLocationId;
             param.Token = GenerateRandomString(8);
 
-            string _ParameterString = Common.Encode(Newtonsoft.Json.JsonConvert.SerializeObject(param));
+            string _ParameterString = LordeFen.Core.Common.Common.Encode(Newtonsoft.Json.JsonConvert.SerializeObject(param));
             string _cmd = "INSERT INTO [sCommon].[tUserToken] ([Token],[UserId],[IsObsolete],[CreatedDateTime]) VALUES (@Token, @UserId, 1, @CreatedDateTime)";
             int result = await clOnnObj.ExecuteDMLSQLAsync(_cmd, System.Data.CommandType.Text,
                 new Microsoft.Data.SqlClient.SqlParameter("@Token", param.Token),

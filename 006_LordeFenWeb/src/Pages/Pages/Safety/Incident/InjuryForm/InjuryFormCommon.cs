@@ -160,7 +160,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.InjuryForm
                 // All CompanyEmail values are joined into one comma-separated recipient string and
                 // sent as a single mail. For example, rows A and B give "A,B". A null CompanyEmail
                 // joins as an empty entry.
-                if (Common.CheckDsIsNull(resultDataSet))
+                if (LordeFen.Core.Common.Common.CheckDsIsNull(resultDataSet))
                 {
                     // Extract to list for easier filtering
                     var employees = resultDataSet.Tables[0].AsEnumerable().Select(row => row.Field<string>("CompanyEmail")).ToList();
@@ -182,7 +182,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.InjuryForm
                     JsonResult jsonResult1 = (JsonResult)data1;
                     DataSet resultDataSet1 = (DataSet)jsonResult1.Value;
 
-                    if (Common.CheckDsIsNull(resultDataSet1))
+                    if (LordeFen.Core.Common.Common.CheckDsIsNull(resultDataSet1))
                     {
                         // Only the first detail row is used. The time comes from IncidentDateTime
                         // for injury records or from OPDTime for OPD records. It is written as
@@ -206,7 +206,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.InjuryForm
                         string Designation = row["Designation"].ToString();
                         DataSet DS = await InjuryListingCommonObj.GetEventTemplateData(96); // For ItemID injury form received
 
-                        if (Common.CheckDsIsNull(DS))
+                        if (LordeFen.Core.Common.Common.CheckDsIsNull(DS))
                         {
                             int Id = 0;
                             int MailTypeId = 0;
@@ -224,7 +224,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.InjuryForm
                                 Id = int.Parse(drKeyValue["Id"].ToString());
                                 maildt = await _Commonobj.GetMailConfiguration(OrgId.ToString(), MailTypeId, Id);
                             }
-                            if (Common.CheckDsIsNull(maildt))
+                            if (LordeFen.Core.Common.Common.CheckDsIsNull(maildt))
                             {
                                 // All sender settings come from the first configuration row.
                                 // SMTPPort must parse as an integer and EnableSSL as "True" or
@@ -341,7 +341,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.InjuryForm
                 JsonResult jsonResult = (JsonResult)data;
                 DataSet resultDataSet = (DataSet)jsonResult.Value;
 
-                if (Common.CheckDsIsNull(resultDataSet))
+                if (LordeFen.Core.Common.Common.CheckDsIsNull(resultDataSet))
                 {
                     // Extract to list for easier filtering
                     var employees = resultDataSet.Tables[0].AsEnumerable().Select(row => row.Field<string>("CompanyEmail")).ToList();
@@ -363,7 +363,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.InjuryForm
                     JsonResult jsonResult1 = (JsonResult)data1;
                     DataSet resultDataSet1 = (DataSet)jsonResult1.Value;
 
-                    if (Common.CheckDsIsNull(resultDataSet1))
+                    if (LordeFen.Core.Common.Common.CheckDsIsNull(resultDataSet1))
                     {
                         DataRow row = resultDataSet1.Tables[0].Rows[0];
                         string EmployeeName = row["EmployeeName"].ToString();
@@ -386,7 +386,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.InjuryForm
                         string InjuryConfirmedByName = row["InjuryConfirmedByName"].ToString();
                         DataSet DS = await InjuryListingCommonObj.GetEventTemplateData(111);
 
-                        if (Common.CheckDsIsNull(DS))
+                        if (LordeFen.Core.Common.Common.CheckDsIsNull(DS))
                         {
                             int Id = 0;
                             int MailTypeId = 0;
@@ -400,7 +400,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.InjuryForm
                                 Id = int.Parse(drKeyValue["Id"].ToString());
                                 maildt = await _Commonobj.GetMailConfiguration(OrgId.ToString(), MailTypeId, Id);
                             }
-                            if (Common.CheckDsIsNull(maildt))
+                            if (LordeFen.Core.Common.Common.CheckDsIsNull(maildt))
                             {
                                 int SMTPPort = int.Parse(maildt.Tables[0].Rows[0]["SMTPPort"].ToString());
                                 string FromMail = maildt.Tables[0].Rows[0]["FromMail"].ToString();

@@ -142,7 +142,7 @@ public class UpdateModel : MasterPageModel
     {
         try
         {
-            Id = Common.Decode(Id);
+            Id = LordeFen.Core.Common.Common.Decode(Id);
             if (Convert.ToInt64(Id) > 0)
             {
                 isEnableControls = true;
@@ -324,7 +324,7 @@ public class UpdateModel : MasterPageModel
 
         return RedirectToPage("Update", new
         {
-            Id = Common.Encode(DetailHiddenField) 
+            Id = LordeFen.Core.Common.Common.Encode(DetailHiddenField) 
         });
     }
 
@@ -618,7 +618,7 @@ public class UpdateModel : MasterPageModel
 
         return RedirectToPage("./Update", new
         {
-            Id = Common.Encode(DetailHiddenField.ToString())
+            Id = LordeFen.Core.Common.Common.Encode(DetailHiddenField.ToString())
         });
     }
 

@@ -857,7 +857,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.InjuryListing
             int orgId = SessionHelper.SecuritySession.UserProfile.OrgId;
             // Throughout this class a true result from Common.CheckDsIsNull is treated as having
             // rows to read, and false as nothing to read.
-            if (Common.CheckDsIsNull(result))
+            if (LordeFen.Core.Common.Common.CheckDsIsNull(result))
             {
                 string CompanyEmail = string.Empty;
                 string reportCode = string.Empty, InjuryPhenomenaBasicDetails = string.Empty;
@@ -878,7 +878,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.InjuryListing
                     var VietimData = flag == 3 ? await OnPostGetEmailListForRevisit(VictimDetailId) : await OnPostGetEmailListForSafety(IncidentId, flag);
                     JsonResult vietimDataJson = (JsonResult)VietimData;
                     DataSet vietimData = (DataSet)vietimDataJson.Value!;
-                    if (!Common.CheckDsIsNull(vietimData))
+                    if (!LordeFen.Core.Common.Common.CheckDsIsNull(vietimData))
                     {
                         return;
                     }
@@ -900,7 +900,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.InjuryListing
                     var MailType = int.Parse(MailProvider["MailTypeId"].ToString()!);
                     var id = int.Parse(MailProvider["Id"].ToString()!);
                     var dsMail = await _Commonobj.GetMailConfiguration(orgId.ToString(), MailType, id);
-                    if (Common.CheckDsIsNull(dsMail))
+                    if (LordeFen.Core.Common.Common.CheckDsIsNull(dsMail))
                     {
                         // All SMTP and API settings come from the first row of the provider's mail
                         // configuration. Non-numeric SMTPPort or non-boolean EnableSSL text throws
@@ -944,7 +944,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.InjuryListing
                                 break;
                         }
                         var templateData = await GetEventTemplateData(EventTemplateId);
-                        if (Common.CheckDsIsNull(templateData))
+                        if (LordeFen.Core.Common.Common.CheckDsIsNull(templateData))
                         {
                             string Subject = string.Empty, Body = string.Empty;
                             if (flag == 1)
@@ -952,7 +952,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.InjuryListing
                                 var Details = await OnPostIncidentDetailsforEmail(IncidentId);
                                 JsonResult detailsData = (JsonResult)Details;
                                 DataSet ds = (DataSet)detailsData.Value!;
-                                if (!Common.CheckDsIsNull(ds))
+                                if (!LordeFen.Core.Common.Common.CheckDsIsNull(ds))
                                 {
                                     return;
                                 }
@@ -1015,7 +1015,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.InjuryListing
                                 var RestAdvise = await OnPostRestAdviseDetailsforEmail(IncidentId, VictimDetailId);
                                 JsonResult detailsData = (JsonResult)RestAdvise;
                                 DataSet ds = (DataSet)detailsData.Value!;
-                                if (!Common.CheckDsIsNull(ds))
+                                if (!LordeFen.Core.Common.Common.CheckDsIsNull(ds))
                                 {
                                     return;
                                 }
@@ -1251,7 +1251,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.InjuryListing
             var InjuryData = await OnPostInjuryDetailsforEmail(InjuryId);
             JsonResult detailsData = (JsonResult)InjuryData;
             DataSet ds = (DataSet)detailsData.Value!;
-            if (Common.CheckDsIsNull(ds))
+            if (LordeFen.Core.Common.Common.CheckDsIsNull(ds))
             {
                 DataRow row = ds.Tables[0].Rows[0];
                 string EmployeeName = row["EmployeeName"].ToString()!;
@@ -1278,13 +1278,13 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.InjuryListing
                 var getEmails = await GetInjuryConfirmedByDetails(Convert.ToInt64(row["InjuryConfirmedById"]));
                 JsonResult emaildetailsData = (JsonResult)getEmails;
                 DataSet getEmailsData = (DataSet)emaildetailsData.Value!;
-                if (Common.CheckDsIsNull(getEmailsData))
+                if (LordeFen.Core.Common.Common.CheckDsIsNull(getEmailsData))
                 {
                     var CompanyEmails = getEmailsData.Tables[0].AsEnumerable().Select(row => row.Field<string>("CompanyEmail")).ToList();
                     CompanyEmail = string.Join(",", CompanyEmails);
 
                     var templateData = await GetEventTemplateData(112);
-                    if (Common.CheckDsIsNull(templateData))
+                    if (LordeFen.Core.Common.Common.CheckDsIsNull(templateData))
                     {
                         var Id = 0;
                         var MailType = 0;
@@ -1298,7 +1298,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.InjuryListing
                             Id = int.Parse(MailProvider["Id"].ToString()!);
                             dsMail = await _Commonobj.GetMailConfiguration(orgId.ToString(), MailType, Id);
                         }
-                        if (Common.CheckDsIsNull(dsMail))
+                        if (LordeFen.Core.Common.Common.CheckDsIsNull(dsMail))
                         {
                             var SMTPPort = int.Parse(dsMail.Tables[0].Rows[0]["SMTPPort"].ToString());
                             var FromMail = dsMail.Tables[0].Rows[0]["FromMail"].ToString();

@@ -187,7 +187,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.InjuryListing
         {
             try
             {
-                Id = Common.Common.Decode(Id);
+                Id = LordeFen.Core.Common.Common.Decode(Id);
 
                 if (Convert.ToInt64(Id) > 0)
                 {
@@ -372,7 +372,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.InjuryListing
 
                     InjuryListingDataList = await InjuryListingCommonObj.GetInjuryListingFields(Convert.ToInt64(DetailHiddenField));
                     
-                    return RedirectToPage("Update", new { Id = Common.Common.Encode(DetailHiddenField) });
+                    return RedirectToPage("Update", new { Id = LordeFen.Core.Common.Common.Encode(DetailHiddenField) });
                 }
             }
             catch (Exception e)
@@ -380,7 +380,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.InjuryListing
                 Serilog.Log.Error(e, e.Message);
                 TempData["ErrorMessage"] = "Some Error Occur";
             }
-            return RedirectToPage("Update", new { Id = Common.Common.Encode(DetailHiddenField) });
+            return RedirectToPage("Update", new { Id = LordeFen.Core.Common.Common.Encode(DetailHiddenField) });
         }
 
         public async Task<IActionResult> OnPostIncidentInformationNewFromHealth([FromBody] LordeFen.Core.Business.Safety.IncidentBE.IncidentListing incidentListingObj)
@@ -406,7 +406,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.InjuryListing
                 {
                     await CreateOrUpdateInjury();
                     Result = await InjuryListingCommonObj.IncidentInformationNewFromHealth(Convert.ToInt64(DetailHiddenField));
-                    if (Common.Common.CheckDsIsNull(Result))
+                    if (LordeFen.Core.Common.Common.CheckDsIsNull(Result))
                     {
                         await InjuryListingCommonObj.SendMail(Result, 1);
                     }
@@ -694,7 +694,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.InjuryListing
                 Serilog.Log.Error(e, e.Message);
                 TempData["ErrorMessage"] = "Error on Deletion";
             }
-            return RedirectToPage("./Update", new { Id = Common.Common.Encode(DetailHiddenField.ToString()) });
+            return RedirectToPage("./Update", new { Id = LordeFen.Core.Common.Common.Encode(DetailHiddenField.ToString()) });
         }
 
         public async Task<IActionResult> OnPostReviseToDepartment()
@@ -718,7 +718,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.InjuryListing
                 Serilog.Log.Error(e, e.Message);
                 TempData["ErrorMessage"] = "Error on Updating";
             }
-            return RedirectToPage("./Update", new { Id = Common.Common.Encode(DetailHiddenField.ToString()) });
+            return RedirectToPage("./Update", new { Id = LordeFen.Core.Common.Common.Encode(DetailHiddenField.ToString()) });
         }
 
         public async Task<JsonResult> OnGetViewURL(string url)

@@ -91,7 +91,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.Observation
         {
             try
             {
-                Id = Common.Decode(Id);
+                Id = LordeFen.Core.Common.Common.Decode(Id);
                 await LoadDropDown();
                 await AssignValuesToControls(Id);
             }
@@ -158,7 +158,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.Observation
                 await LoadDropDown();
                 IDictionary<string, string> returnvalue = await common.CreateObservation(xmlstr, filePath, false);
 
-                return new JsonResult(new { Id = returnvalue["Id"].ToString(), treeviewId = Common.Encode(returnvalue["Id"].ToString()) });
+                return new JsonResult(new { Id = returnvalue["Id"].ToString(), treeviewId = LordeFen.Core.Common.Common.Encode(returnvalue["Id"].ToString()) });
             }
 
             catch (Exception ex)
@@ -214,7 +214,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.Observation
             string encId = id;
             try
             {
-                id = Common.Decode(id);
+                id = LordeFen.Core.Common.Common.Decode(id);
                 int Result = 0;
                 Result = Convert.ToInt32(await clConnObj.ExecuteSQLScalarAsync("[sSafety].[pObservationMasterDelete]", CommandType.StoredProcedure,
                              clConnObj.GetSqlParam("@rId", SqlDbType.Int, id),
@@ -325,7 +325,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.Observation
                 DataSet ds = await clConnObj.getDataSetAsync("[sSupport].[pdeleteObservationDatas]", CommandType.StoredProcedure,
                     clConnObj.GetSqlParam("@id", SqlDbType.Int, 4, DELId.ToString()),
                     clConnObj.GetSqlParam("@flag", SqlDbType.SmallInt, flag));
-                if (Common.CheckDsIsNull(ds))
+                if (LordeFen.Core.Common.Common.CheckDsIsNull(ds))
                 {
                     int OrgId = SecuritySession.UserProfile.OrgId;
                     var Document = ds.Tables[0].Rows[0]["DocumentName"].ToString();

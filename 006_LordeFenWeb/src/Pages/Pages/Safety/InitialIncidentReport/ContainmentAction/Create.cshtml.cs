@@ -96,7 +96,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.ContainmentActio
                     return RedirectToPage("/Pages/Safety/InitialIncidentReport/IncidentLog/Index");
 
                 IncidentId = InitialIncidentLogSession.IncidentLog_Id;
-                if (Common.CheckNullInt(IncidentId) > 0)
+                if (LordeFen.Core.Common.Common.CheckNullInt(IncidentId) > 0)
                 {
                     int? OrgId = SecuritySession.UserProfile.OrgId;
                     var commonITF = new IncidentTeamFormation.CommonIncidentTeamFormation(strConnectionString);

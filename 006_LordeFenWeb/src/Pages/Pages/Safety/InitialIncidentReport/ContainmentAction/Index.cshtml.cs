@@ -128,13 +128,13 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.ContainmentActio
                 {
                     return RedirectToPage("/Pages/Safety/InitialIncidentReport/IncidentLog/Index");
                 }
-                if (Common.CheckNullInt(accesstype) == 0)
+                if (LordeFen.Core.Common.Common.CheckNullInt(accesstype) == 0)
                 {
                     accesstype = InitialIncidentLogSession.IncidentLog_AccessType.ToString();
                 }
                 else
                 {
-                    accesstype = Common.Decode(accesstype);
+                    accesstype = LordeFen.Core.Common.Common.Decode(accesstype);
                 }
                 hdnAccessType = Convert.ToInt32(accesstype);
                 IncidentId = InitialIncidentLogSession.IncidentLog_Id;
@@ -145,7 +145,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.ContainmentActio
                 var StoreLocationId = SecuritySession.UserProfile.StoreLocationId;
 
 
-                if (Common.CheckNullInt(IncidentId) > 0)
+                if (LordeFen.Core.Common.Common.CheckNullInt(IncidentId) > 0)
                 {
                     CommonIncidentTeamFormation _CommonIncidentTeamFormation = new CommonIncidentTeamFormation(strConnectionString);
                     IncidentNo = await _CommonIncidentTeamFormation.LoadIncidentNo(IncidentId, OrgId);
@@ -199,9 +199,9 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.ContainmentActio
         {
             try
             {
-                Id = Common.Decode(Id);
-                IncidentIdr = Common.Decode(IncidentIdr);
-                if (Common.CheckNullInt(Id) > 0 && Common.CheckNullInt(IncidentIdr) > 0)
+                Id = LordeFen.Core.Common.Common.Decode(Id);
+                IncidentIdr = LordeFen.Core.Common.Common.Decode(IncidentIdr);
+                if (LordeFen.Core.Common.Common.CheckNullInt(Id) > 0 && LordeFen.Core.Common.Common.CheckNullInt(IncidentIdr) > 0)
                 {
                     HdnId = Convert.ToInt32(Id);
                     IncidentId = Convert.ToInt32(IncidentIdr);
@@ -356,9 +356,9 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.ContainmentActio
         {
             try
             {
-                Id = Common.Decode(Id);
-                IncidentIdr = Common.Decode(IncidentIdr);
-                if (Common.CheckNullInt(Id) > 0 && Common.CheckNullInt(IncidentIdr) > 0)
+                Id = LordeFen.Core.Common.Common.Decode(Id);
+                IncidentIdr = LordeFen.Core.Common.Common.Decode(IncidentIdr);
+                if (LordeFen.Core.Common.Common.CheckNullInt(Id) > 0 && LordeFen.Core.Common.Common.CheckNullInt(IncidentIdr) > 0)
                 {
 
                     Core.Business.Safety.InitialIncidentReportBE.ContainmentAction containmentActionObj = new Core.Business.Safety.InitialIncidentReportBE.ContainmentAction

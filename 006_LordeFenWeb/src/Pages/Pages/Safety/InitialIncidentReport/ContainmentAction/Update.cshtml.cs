@@ -85,7 +85,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.ContainmentActio
         {
             try
             {
-                Id = Common.Decode(Id);
+                Id = LordeFen.Core.Common.Common.Decode(Id);
                 if (!InitialIncidentLog.CheckIfIncidentLogSessionActive())
                 {
                     return RedirectToPage("/Pages/Safety/InitialIncidentReport/IncidentLog/Index", new { });
@@ -93,7 +93,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.ContainmentActio
 
                 IncidentId = InitialIncidentLogSession.IncidentLog_Id;
                 
-                if (Common.CheckNullInt(Id) > 0 && Common.CheckNullInt(IncidentId) > 0)
+                if (LordeFen.Core.Common.Common.CheckNullInt(Id) > 0 && LordeFen.Core.Common.Common.CheckNullInt(IncidentId) > 0)
                 {
                     HdnId = Convert.ToInt32(Id);
                     StatusList = await GetStatusList();
@@ -185,8 +185,8 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.ContainmentActio
                                 TempData["ErrorMessage"] = "Error On Saving Data";
                                 return RedirectToPage("./Update", new
                                 {
-                                    Id = Common.Encode(HdnId.ToString()),
-                                    IncidentIdr = Common.Encode(IncidentId.ToString()),
+                                    Id = LordeFen.Core.Common.Common.Encode(HdnId.ToString()),
+                                    IncidentIdr = LordeFen.Core.Common.Common.Encode(IncidentId.ToString()),
                                 });
                             }
                             var ExistingDetail = await _ContainmentActionDB.ContainmentActionDetailGet(Existing, OrgId);
@@ -261,19 +261,19 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.ContainmentActio
             }
             return RedirectToPage("./Update", new
             {
-                Id = Common.Encode(HdnId.ToString()),
-                IncidentIdr = Common.Encode(IncidentId.ToString()),
+                Id = LordeFen.Core.Common.Common.Encode(HdnId.ToString()),
+                IncidentIdr = LordeFen.Core.Common.Common.Encode(IncidentId.ToString()),
             });
         }
         public async Task<IActionResult> OnPostDelete(string Id, string IncidentIdr)
         {
             try
             {
-                Id = Common.Decode(Id);
-                IncidentIdr = Common.Decode(IncidentIdr);
+                Id = LordeFen.Core.Common.Common.Decode(Id);
+                IncidentIdr = LordeFen.Core.Common.Common.Decode(IncidentIdr);
                 IncidentId = InitialIncidentLogSession.IncidentLog_Id;
 
-                if (Common.CheckNullInt(Id) > 0 && Common.CheckNullInt(IncidentIdr) > 0)
+                if (LordeFen.Core.Common.Common.CheckNullInt(Id) > 0 && LordeFen.Core.Common.Common.CheckNullInt(IncidentIdr) > 0)
                 {
                     var OrgId = (int?)SecuritySession.UserProfile.OrgId;
                     var ContainmentActionItem = new ContainmentAction();

@@ -98,7 +98,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.CorrectiveAction
                 int? OrgId = SecuritySession.UserProfile.OrgId;
                 IncidentNo = await commonIncidentTeamFormation.LoadIncidentNo(IncidentId,OrgId);
 
-                if(Common.CheckNullInt(IncidentId) > 0)
+                if(LordeFen.Core.Common.Common.CheckNullInt(IncidentId) > 0)
                 {  
                     ddlStatus = await DBObj.LoadDropDownsStatus();
                     ddlEmployeeName = await DBObj.LoadDropDownsEmployee(OrgId);

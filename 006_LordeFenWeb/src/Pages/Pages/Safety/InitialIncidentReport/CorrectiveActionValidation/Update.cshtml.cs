@@ -75,7 +75,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.CorrectiveAction
         {
             try
             {
-                Id = Common.Decode(Id);
+                Id = LordeFen.Core.Common.Common.Decode(Id);
                 if (InitialIncidentLog.CheckIfIncidentLogSessionActive() == false)
                 {
                     return RedirectToPage("/Pages/Safety/InitialIncidentReport/IncidentLog/Index");
@@ -84,7 +84,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.CorrectiveAction
                 CommonIncidentTeamFormation objCommonIncidentTeamFormation = new CommonIncidentTeamFormation(strConnectionString);
                 int? OrgId = SecuritySession.UserProfile.OrgId;
                 IncidentNo = await objCommonIncidentTeamFormation.LoadIncidentNo(Convert.ToInt32(IncidentId), OrgId);
-                if (Common.CheckNullInt(Id) > 0 && Common.CheckNullInt(IncidentId) > 0)
+                if (LordeFen.Core.Common.Common.CheckNullInt(Id) > 0 && LordeFen.Core.Common.Common.CheckNullInt(IncidentId) > 0)
                 {
                     Core.Business.Safety.InitialIncidentReportBE.CorrectiveActionValidation _CorrectiveValidationEntity = new Core.Business.Safety.InitialIncidentReportBE.CorrectiveActionValidation();
                     _CorrectiveValidationEntity.Id = Convert.ToInt32(Id);
@@ -157,7 +157,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.CorrectiveAction
             {
                 Log.Error(ex, ex.Message);
             }
-            return RedirectToPage("./Update", new { Id = Common.Encode(CorrectiveActionValidationId.ToString()) });
+            return RedirectToPage("./Update", new { Id = LordeFen.Core.Common.Common.Encode(CorrectiveActionValidationId.ToString()) });
         }
         private bool ValidateforSave()
         {
@@ -200,7 +200,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.CorrectiveAction
             ddlStatus = await DBObj.LoadDropDownsStatus();
             int? OrgId = SecuritySession.UserProfile.OrgId;
             ddlEmployeeName = await DBObj.LoadDropDownsEmployee(OrgId);
-            return RedirectToPage("./Update", new { Id = Common.Encode(CorrectiveActionValidationId.ToString()) });
+            return RedirectToPage("./Update", new { Id = LordeFen.Core.Common.Common.Encode(CorrectiveActionValidationId.ToString()) });
         }
     }
 }

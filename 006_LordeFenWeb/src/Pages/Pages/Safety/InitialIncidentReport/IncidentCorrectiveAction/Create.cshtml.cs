@@ -97,7 +97,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.IncidentCorrecti
                 IncidentId = InitialIncidentLogSession.IncidentLog_Id;
                 int OrgId = SecuritySession.UserProfile.OrgId;
 
-                if (Common.CheckNullInt(IncidentId) > 0)
+                if (LordeFen.Core.Common.Common.CheckNullInt(IncidentId) > 0)
                 {
                     ddlStatus = await DBObj.LoadDropDownsStatus(OrgId);
                 }

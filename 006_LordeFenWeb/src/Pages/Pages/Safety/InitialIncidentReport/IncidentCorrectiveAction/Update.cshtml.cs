@@ -112,7 +112,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.IncidentCorrecti
         {
             try
             {
-                Id = Common.Decode(Id);
+                Id = LordeFen.Core.Common.Common.Decode(Id);
                 if (InitialIncidentLog.CheckIfIncidentLogSessionActive() == false)
                 {
                     return RedirectToPage("/Pages/Safety/InitialIncidentReport/IncidentLog/Index");
@@ -120,7 +120,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.IncidentCorrecti
 
                 IncidentId = InitialIncidentLogSession.IncidentLog_Id;
 
-                if (Common.CheckNullInt(Id) > 0 && Common.CheckNullInt(IncidentId) > 0)
+                if (LordeFen.Core.Common.Common.CheckNullInt(Id) > 0 && LordeFen.Core.Common.Common.CheckNullInt(IncidentId) > 0)
                 {
                     int? OrgId = SecuritySession.UserProfile.OrgId;
                     long? UserId = SecuritySession.UserProfile.UserId;
@@ -199,7 +199,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.IncidentCorrecti
             {
                 Serilog.Log.Error(ex, ex.Message);
             }
-            return RedirectToPage("./Update", new { ID = Common.Encode(IncidentCorrectiveId.ToString()) });
+            return RedirectToPage("./Update", new { ID = LordeFen.Core.Common.Common.Encode(IncidentCorrectiveId.ToString()) });
         }
         bool ValidateforSave()
         {
@@ -241,7 +241,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.IncidentCorrecti
             }
             int? OrgId = SecuritySession.UserProfile.OrgId;
             ddlStatus = await DBObj.LoadDropDownsStatus(OrgId);
-            return RedirectToPage("./Update", new { ID = Common.Encode(IncidentCorrectiveId.ToString()) });
+            return RedirectToPage("./Update", new { ID = LordeFen.Core.Common.Common.Encode(IncidentCorrectiveId.ToString()) });
 
         }
     }

@@ -156,13 +156,13 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.IncidentTeamForm
         {
             try
             {
-                id = Common.Decode(id);
-                accesstype = Common.Decode(accesstype);
+                id = LordeFen.Core.Common.Common.Decode(id);
+                accesstype = LordeFen.Core.Common.Common.Decode(accesstype);
                 if (string.IsNullOrEmpty(id) && string.IsNullOrEmpty(accesstype) && (!InitialIncidentLog.CheckIfIncidentLogSessionActive()))
                 {
                     return RedirectToPage("/Pages/Safety/InitialIncidentReport/IncidentLog/Index");
                 }
-                if (Common.CheckNullInt(accesstype) == 0)
+                if (LordeFen.Core.Common.Common.CheckNullInt(accesstype) == 0)
                 {
                     accesstype = InitialIncidentLogSession.IncidentLog_AccessType.ToString();
                 }
@@ -174,7 +174,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.IncidentTeamForm
 
                 IncidentId = InitialIncidentLogSession.IncidentLog_Id;
 
-                if (Common.CheckNullInt(IncidentId) > 0)
+                if (LordeFen.Core.Common.Common.CheckNullInt(IncidentId) > 0)
                 {
                     IncidentNo = await _CommonIncidentTeamFormation.LoadIncidentNo(IncidentId, OrgId);
                     ReportTypeId = await _CommonIncidentTeamFormation.LoadReportTypeId(IncidentId, OrgId);
@@ -229,7 +229,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.IncidentTeamForm
             try
             {
                 long OutInitialLogId = await _CommonIncidentTeamFormation.OnPostSaveDetails(formData);
-                return new JsonResult(new { Id = Common.Encode(InitialIncidentLogSession.IncidentLog_Id.ToString()), accessType = Common.Encode(InitialIncidentLogSession.IncidentLog_AccessType.ToString()) });
+                return new JsonResult(new { Id = LordeFen.Core.Common.Common.Encode(InitialIncidentLogSession.IncidentLog_Id.ToString()), accessType = LordeFen.Core.Common.Common.Encode(InitialIncidentLogSession.IncidentLog_AccessType.ToString()) });
             }
             catch (Exception ex)
             {

@@ -77,18 +77,18 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.IncidentTeamForm
         {
             try
             {
-                id = Common.Decode(id);
-                accesstype = Common.Decode(accesstype);
+                id = LordeFen.Core.Common.Common.Decode(id);
+                accesstype = LordeFen.Core.Common.Common.Decode(accesstype);
                 if (string.IsNullOrEmpty(id) && string.IsNullOrEmpty(accesstype) && (!InitialIncidentLog.CheckIfIncidentLogSessionActive()))
                 {
                     return RedirectToPage("/Pages/Safety/InitialIncidentReport/IncidentLog/Index");
                 }
-                if (Common.CheckNullInt(id) == 0)
+                if (LordeFen.Core.Common.Common.CheckNullInt(id) == 0)
                 {
                     id = InitialIncidentLogSession.IncidentLog_Id.ToString();
                 }
 
-                if (Common.CheckNullInt(accesstype) == 0)
+                if (LordeFen.Core.Common.Common.CheckNullInt(accesstype) == 0)
                 {
                     accesstype = InitialIncidentLogSession.IncidentLog_AccessType.ToString();
                 }
@@ -98,7 +98,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.IncidentTeamForm
                 int? EmployeeJobTitleId = SecuritySession.UserProfile.EmployeeJobTitleId;
                 int? StoreLocationId = SecuritySession.UserProfile.StoreLocationId;
 
-                if (Common.CheckNullInt(id) > 0)
+                if (LordeFen.Core.Common.Common.CheckNullInt(id) > 0)
                 {
                     IncidentId = Convert.ToInt32(id);
                     IncidentNo = await _CommonIncidentTeamFormation.LoadIncidentNo(IncidentId, OrgId);

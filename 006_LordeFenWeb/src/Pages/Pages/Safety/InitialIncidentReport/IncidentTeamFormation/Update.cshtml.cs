@@ -153,24 +153,24 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.IncidentTeamForm
             {
                 int? OrgId = SecuritySession.UserProfile.OrgId;
 
-                id = Common.Decode(id);
-                accesstype = Common.Decode(accesstype);
+                id = LordeFen.Core.Common.Common.Decode(id);
+                accesstype = LordeFen.Core.Common.Common.Decode(accesstype);
                 if (string.IsNullOrEmpty(id) && string.IsNullOrEmpty(accesstype) && !InitialIncidentLog.CheckIfIncidentLogSessionActive())
                 {
                     return RedirectToPage("/Pages/Safety/InitialIncidentReport/IncidentLog/Index");
                 }
                 //if coming from incident log than do below else not.
-                if (Common.CheckNullInt(id) == 0)
+                if (LordeFen.Core.Common.Common.CheckNullInt(id) == 0)
                 {
                     id = InitialIncidentLogSession.IncidentLog_Id.ToString();
                 }
 
-                if (Common.CheckNullInt(accesstype) == 0)
+                if (LordeFen.Core.Common.Common.CheckNullInt(accesstype) == 0)
                 {
                     accesstype = InitialIncidentLogSession.IncidentLog_AccessType.ToString();
                 }
                 IncidentId = Convert.ToInt32(id);
-                if (Common.CheckNullInt(id) > 0 && Common.CheckNullInt(IncidentId) > 0)
+                if (LordeFen.Core.Common.Common.CheckNullInt(id) > 0 && LordeFen.Core.Common.Common.CheckNullInt(IncidentId) > 0)
                 {                    
                     InitialIncidentLogSession.IncidentLog_Id = IncidentId;
                     var obj = new InitialIncidentTeamFormation
@@ -297,7 +297,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.IncidentTeamForm
                 SMSPredefine.UserId = SecuritySession.UserProfile.UserId;
                 SMSPredefine.OrgId = SecuritySession.UserProfile.OrgId;
                 await AlertNotificationClient.SendAlert((short)AlertConfig.ModuleEnum.InitialIncidentReportTeamFormation, SMSPredefine, SMSPredefine.OrgId, SMSPredefine.UserId);
-                return new JsonResult(new { encid = Common.Encode(IncidentId.ToString()), econ = Common.Encode(hdnAccessTypeId.ToString()) });
+                return new JsonResult(new { encid = LordeFen.Core.Common.Common.Encode(IncidentId.ToString()), econ = LordeFen.Core.Common.Common.Encode(hdnAccessTypeId.ToString()) });
             }
             catch (Exception ex)
             {
@@ -311,9 +311,9 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.IncidentTeamForm
         {
             try
             {
-                Id = Common.Decode(Id);
-                IncidentIdr = Common.Decode(IncidentIdr);
-                if (Common.CheckNullInt(Id) > 0 && Common.CheckNullInt(IncidentIdr) > 0)
+                Id = LordeFen.Core.Common.Common.Decode(Id);
+                IncidentIdr = LordeFen.Core.Common.Common.Decode(IncidentIdr);
+                if (LordeFen.Core.Common.Common.CheckNullInt(Id) > 0 && LordeFen.Core.Common.Common.CheckNullInt(IncidentIdr) > 0)
                 {
                     HdnId = Convert.ToInt32(Id);
                     IncidentId = Convert.ToInt32(IncidentIdr);

@@ -140,7 +140,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.InitialProblemDe
         {
             try
             {
-                this.Id = Convert.ToInt32(Common.Common.Decode(Id));
+                this.Id = Convert.ToInt32(LordeFen.Core.Common.Common.Decode(Id));
                 if (!InitialIncidentLog.CheckIfIncidentLogSessionActive())
                 {
                     return RedirectToPage("/Pages/Safety/InitialIncidentReport/IncidentLog/Index");
@@ -244,7 +244,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.InitialProblemDe
                 Serilog.Log.Error(ex, ex.Message);
                 TempData["ErrorMessage"] = "Error on loading data";
             }
-            return RedirectToPage("./Index", new { Id = Common.Common.Encode(IncidentId.ToString()) });
+            return RedirectToPage("./Index", new { Id = LordeFen.Core.Common.Common.Encode(IncidentId.ToString()) });
         }
         public async Task<JsonResult> OnGetDocument(long ExpId)
         {

@@ -96,7 +96,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.InitialProblemDe
         {
             try
             {
-                Id = Common.Decode(Id);
+                Id = LordeFen.Core.Common.Common.Decode(Id);
                 if (!InitialIncidentLog.CheckIfIncidentLogSessionActive())
                 {
                     return RedirectToPage("/Pages/Safety/InitialIncidentReport/IncidentLog/Index");
@@ -108,7 +108,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.InitialProblemDe
                 IncidentNo = await common.LoadIncidentNo(Convert.ToInt32(IncidentId), orgId);
                 InitialProblemDescription = new LordeFen.Core.Business.Safety.InitialIncidentReportBE.InitialProblemDescription();
                 InitialProblemDescription.Id = Convert.ToInt32(Id);
-                if (Common.CheckNullInt(Id) > 0 && Common.CheckNullInt(IncidentId) > 0)
+                if (LordeFen.Core.Common.Common.CheckNullInt(Id) > 0 && LordeFen.Core.Common.Common.CheckNullInt(IncidentId) > 0)
                 {
                     long? userid = SessionHelper.SecuritySession.UserProfile.UserId;
                     int? storeLocationId = SessionHelper.SecuritySession.UserProfile.StoreLocationId;
@@ -142,7 +142,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.InitialProblemDe
                 }
                 else
                     TempData["ErrorMessage"] = "Error in Updating Data";
-                return RedirectToPage("./Update", new { Id = Common.Encode(InitialProblemDescription.Id.ToString()) });
+                return RedirectToPage("./Update", new { Id = LordeFen.Core.Common.Common.Encode(InitialProblemDescription.Id.ToString()) });
             }
 
             catch (Exception ex)
@@ -195,7 +195,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.InitialProblemDe
                 Serilog.Log.Error(ex, ex.Message);
             }
 
-            return RedirectToPage("./Update", new { Id = Common.Encode(Id.ToString()) });
+            return RedirectToPage("./Update", new { Id = LordeFen.Core.Common.Common.Encode(Id.ToString()) });
 
 
         }
@@ -359,7 +359,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.InitialProblemDe
                });
 
 
-                if (Common.CheckDsIsNull(ds))
+                if (LordeFen.Core.Common.Common.CheckDsIsNull(ds))
                 {
                     int orgid = SessionHelper.SecuritySession.UserProfile.OrgId;
 

@@ -62,7 +62,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.PreventOccurrenc
                 {
                     IncidentId = InitialIncidentLogSession.IncidentLog_Id;
                     // Load Incident No
-                    if (Common.CheckNullInt(IncidentId) > 0)
+                    if (LordeFen.Core.Common.Common.CheckNullInt(IncidentId) > 0)
                     {
                         CommonIncidentTeamFormation CommonIncidentTeamFormation = new CommonIncidentTeamFormation(strConnectionString);
                         int? OrgId = SecuritySession.UserProfile.OrgId;
@@ -102,7 +102,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.PreventOccurrenc
                 {
                     TempData["Message"] = "Created Successfully";
                 }
-                return new JsonResult(new { HiddenId = Common.Encode(HiddenId.ToString()) });
+                return new JsonResult(new { HiddenId = LordeFen.Core.Common.Common.Encode(HiddenId.ToString()) });
             }
             catch (Exception ex)
             {

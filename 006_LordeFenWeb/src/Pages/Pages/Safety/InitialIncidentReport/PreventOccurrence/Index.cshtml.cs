@@ -191,7 +191,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.PreventOccurrenc
                 int? OrgId = LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId;
                 IdForm = Convert.ToInt32(formno);
 
-                Id = Common.Decode(Id);
+                Id = LordeFen.Core.Common.Common.Decode(Id);
                
                  if (!InitialIncidentLog.CheckIfIncidentLogSessionActive())
                  {
@@ -202,7 +202,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.PreventOccurrenc
                 preventOccurrence.Id = HiddenId;
                 preventOccurrence.IncidentId = IncidentId;
                 PreventOccurrences = await _preventOccurrenceDB.PreventOccurrenceGetAllList(preventOccurrence, OrgId);
-                if (Common.CheckNullInt(IncidentId) > 0)
+                if (LordeFen.Core.Common.Common.CheckNullInt(IncidentId) > 0)
                 {
                     int id = 0;
                     HiddenId = Convert.ToInt32(Id);
@@ -384,7 +384,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.PreventOccurrenc
                 {
                     TempData["Message"] = "Updated Successfully";
                 }
-                return new JsonResult(new { a = Common.Encode(result.ToString()) });
+                return new JsonResult(new { a = LordeFen.Core.Common.Common.Encode(result.ToString()) });
             }
             catch (Exception ex)
             {
@@ -457,7 +457,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.PreventOccurrenc
                     strUploadConfig = "3";
                 }
                 DataSet ds = await _preventOccurrenceDB.DeletePreventOccurrenceDocuments(DELId, strUploadConfig);
-                if (Common.CheckDsIsNull(ds))
+                if (LordeFen.Core.Common.Common.CheckDsIsNull(ds))
                 {
                     int iOrgId = LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId;
                     string strFileName = ds.Tables[0].Rows[0]["FileName"].ToString();
@@ -558,7 +558,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.PreventOccurrenc
                     return RedirectToPage("/Pages/Safety/InitialIncidentReport/IncidentLog/Index");
                 }
                 IncidentId = LordeFen.SessionHelper.InitialIncidentLogSession.IncidentLog_Id;
-                if (Common.CheckNullInt(data.HiddenId) > 0 && Common.CheckNullInt(IncidentId) > 0)
+                if (LordeFen.Core.Common.Common.CheckNullInt(data.HiddenId) > 0 && LordeFen.Core.Common.Common.CheckNullInt(IncidentId) > 0)
                 {
                     HiddenId = data.HiddenId;
                     int? OrgId = LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId;

@@ -176,14 +176,14 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.PreventOccurrenc
             try
             {
                 IdForm = Convert.ToInt32(formno);
-                Id = Common.Decode(Id);
+                Id = LordeFen.Core.Common.Common.Decode(Id);
                 if (!InitialIncidentLog.CheckIfIncidentLogSessionActive())
                 {
                     return RedirectToPage("/Pages/Safety/InitialIncidentReport/IncidentLog/Index");
                 }
                 IncidentId = InitialIncidentLogSession.IncidentLog_Id;
 
-                if (Common.CheckNullInt(Id) > 0 && Common.CheckNullInt(IncidentId) > 0)
+                if (LordeFen.Core.Common.Common.CheckNullInt(Id) > 0 && LordeFen.Core.Common.Common.CheckNullInt(IncidentId) > 0)
                 {
                     HiddenId = Convert.ToInt32(Id);
                     CommonIncidentTeamFormation _common = new CommonIncidentTeamFormation(strConnectionString);
@@ -362,13 +362,13 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.PreventOccurrenc
         {
             try
             {
-                Id = Common.Decode(Id);
+                Id = LordeFen.Core.Common.Common.Decode(Id);
                 if (!InitialIncidentLog.CheckIfIncidentLogSessionActive())
                 {
                     return RedirectToPage("/Pages/Safety/InitialIncidentReport/IncidentLog/Index");
                 }
                 IncidentId = InitialIncidentLogSession.IncidentLog_Id;
-                if (Common.CheckNullInt(Id) > 0 && Common.CheckNullInt(IncidentId) > 0)
+                if (LordeFen.Core.Common.Common.CheckNullInt(Id) > 0 && LordeFen.Core.Common.Common.CheckNullInt(IncidentId) > 0)
                 {
                     HiddenId = Convert.ToInt32(Id);
                     CommonIncidentTeamFormation _common = new CommonIncidentTeamFormation(strConnectionString);
@@ -479,7 +479,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.PreventOccurrenc
                         clConnObj.GetSqlParam("@flag", SqlDbType.SmallInt, strDocStorage)
                   });
 
-                if (Common.CheckDsIsNull(dsExistingFile))
+                if (LordeFen.Core.Common.Common.CheckDsIsNull(dsExistingFile))
                 {
                     int Orgcode = SecuritySession.UserProfile.OrgId;
                     string strFilename = dsExistingFile.Tables[0].Rows[0]["FileName"].ToString();

@@ -70,7 +70,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.RootCauseInvesti
                 }
 
                 IncidentId = InitialIncidentLogSession.IncidentLog_Id;
-                if (Common.CheckNullInt(Id) > 0)
+                if (LordeFen.Core.Common.Common.CheckNullInt(Id) > 0)
                 {
                     int? OrgId = SecuritySession.UserProfile.OrgId;
                     CommonIncidentTeamFormation CommonIncidentTeamFormation = new CommonIncidentTeamFormation(strConnectionString);

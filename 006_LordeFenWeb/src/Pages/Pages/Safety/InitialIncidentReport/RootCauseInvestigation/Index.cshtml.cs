@@ -81,13 +81,13 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.RootCauseInvesti
                         return RedirectToPage("/Pages/Safety/InitialIncidentReport/IncidentLog/Index");
                     }
                 }
-                if (Common.CheckNullInt(accesstype) == 0)
+                if (LordeFen.Core.Common.Common.CheckNullInt(accesstype) == 0)
                 {
                     accesstype = InitialIncidentLogSession.IncidentLog_AccessType.ToString();
                 }
                 else
                 {
-                    accesstype = Common.Decode(accesstype);
+                    accesstype = LordeFen.Core.Common.Common.Decode(accesstype);
                 }
                 hdnAccessType = Convert.ToInt32(accesstype);
 
@@ -97,7 +97,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.RootCauseInvesti
                 int? IncidentLog_AccessType = InitialIncidentLogSession.IncidentLog_AccessType;
                 int? EmployeeJobTitleId = SecuritySession.UserProfile.EmployeeJobTitleId;
                 int? StoreLocationId = SecuritySession.UserProfile.StoreLocationId;
-                if (Common.CheckNullInt(IncidentId) > 0)
+                if (LordeFen.Core.Common.Common.CheckNullInt(IncidentId) > 0)
                 {
                     CommonIncidentTeamFormation CommonIncidentTeamFormation = new CommonIncidentTeamFormation(strConnectionString);
                     IncidentNo = await CommonIncidentTeamFormation.LoadIncidentNo(IncidentId, OrgId);
@@ -122,9 +122,9 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.RootCauseInvesti
         {
             try
             {
-                Id = Common.Decode(Id);
-                IncidentIdr = Common.Decode(IncidentIdr);
-                if (Common.CheckNullInt(Id) > 0 && Common.CheckNullInt(IncidentIdr) > 0)
+                Id = LordeFen.Core.Common.Common.Decode(Id);
+                IncidentIdr = LordeFen.Core.Common.Common.Decode(IncidentIdr);
+                if (LordeFen.Core.Common.Common.CheckNullInt(Id) > 0 && LordeFen.Core.Common.Common.CheckNullInt(IncidentIdr) > 0)
                 {
                     HdnId = Convert.ToInt32(Id);
                     IncidentId = Convert.ToInt32(IncidentIdr);
@@ -215,9 +215,9 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.RootCauseInvesti
         {
             try
             {
-                Id = Common.Decode(Id);
-                IncidentIdr = Common.Decode(IncidentIdr);
-                if (Common.CheckNullInt(Id) > 0 && Common.CheckNullInt(IncidentIdr) > 0)
+                Id = LordeFen.Core.Common.Common.Decode(Id);
+                IncidentIdr = LordeFen.Core.Common.Common.Decode(IncidentIdr);
+                if (LordeFen.Core.Common.Common.CheckNullInt(Id) > 0 && LordeFen.Core.Common.Common.CheckNullInt(IncidentIdr) > 0)
                 {
                     HdnId = Convert.ToInt32(Id);
                     IncidentId = Convert.ToInt32(IncidentIdr);

@@ -61,13 +61,13 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.RootCauseInvesti
         {
             try
             {
-                Id = Common.Decode(Id);
+                Id = LordeFen.Core.Common.Common.Decode(Id);
                 if (!InitialIncidentLog.CheckIfIncidentLogSessionActive())
                 {
                     return RedirectToPage("/Pages/Safety/InitialIncidentReport/IncidentLog/Index");
                 }
                 IncidentId = InitialIncidentLogSession.IncidentLog_Id;
-                if (Common.CheckNullInt(Id) > 0 && Common.CheckNullInt(IncidentId) > 0)
+                if (LordeFen.Core.Common.Common.CheckNullInt(Id) > 0 && LordeFen.Core.Common.Common.CheckNullInt(IncidentId) > 0)
                 {
                     HdnId = Convert.ToInt32(Id);
                     int? OrgId = SecuritySession.UserProfile.OrgId;
@@ -146,7 +146,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.RootCauseInvesti
                 Serilog.Log.Error(ex, ex.Message);
                 TempData["ErrorMessage"] = "Some Error Occur";
             }
-            return RedirectToPage("Update", new { Id = Common.Encode(HdnId.ToString()), IncidentIdr = Common.Encode(IncidentId.ToString()) });
+            return RedirectToPage("Update", new { Id = LordeFen.Core.Common.Common.Encode(HdnId.ToString()), IncidentIdr = LordeFen.Core.Common.Common.Encode(IncidentId.ToString()) });
         }
         private bool ValidateforSave()
         {
@@ -162,9 +162,9 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.RootCauseInvesti
         {
             try
             {
-                Id = Common.Decode(Id);
-                IncidentIdr = Common.Decode(IncidentIdr);
-                if (Common.CheckNullInt(Id) > 0 && Common.CheckNullInt(IncidentIdr) > 0)
+                Id = LordeFen.Core.Common.Common.Decode(Id);
+                IncidentIdr = LordeFen.Core.Common.Common.Decode(IncidentIdr);
+                if (LordeFen.Core.Common.Common.CheckNullInt(Id) > 0 && LordeFen.Core.Common.Common.CheckNullInt(IncidentIdr) > 0)
                 {
                     HdnId = Convert.ToInt32(Id);
                     int? OrgId = SecuritySession.UserProfile.OrgId;

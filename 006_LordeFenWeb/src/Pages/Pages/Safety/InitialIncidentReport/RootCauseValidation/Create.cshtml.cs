@@ -67,7 +67,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.RootCauseValidat
                     return RedirectToPage("/Pages/Safety/InitialIncidentReport/IncidentLog/Index");
                 }
                 IncidentId = InitialIncidentLogSession.IncidentLog_Id;
-                if (Common.CheckNullInt(IncidentId) > 0)
+                if (LordeFen.Core.Common.Common.CheckNullInt(IncidentId) > 0)
                 {
                     int? OrgId = SecuritySession.UserProfile.OrgId;
                     int? StoreLocationId = SecuritySession.UserProfile.StoreLocationId;
@@ -100,7 +100,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.RootCauseValidat
                     TempData["ErrorMessage"] = "Enter value for How Checked";
                     goto performLoad;
                 }
-                if (Common.CheckNullInt(IncidentId) > 0)
+                if (LordeFen.Core.Common.Common.CheckNullInt(IncidentId) > 0)
                 {
                     RootCauseValidation.IncidentId = IncidentId;
                     var response = await rootCauseValidation.AddUpdateRootCauseValidation(RootCauseValidation, OrgId, StoreLocationId, UserId);
@@ -125,7 +125,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.RootCauseValidat
                             }
                             else
                             {
-                                return RedirectToPage("./Update", new { Reference = Common.Encode(rootValidationId.ToString()) });
+                                return RedirectToPage("./Update", new { Reference = LordeFen.Core.Common.Common.Encode(rootValidationId.ToString()) });
                             }
                         }
                         if (Convert.ToInt32(response["Id"].ToString()) < 0)

@@ -78,7 +78,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.RootCauseValidat
                 RootCauseValidation.RootCause = string.Empty;
                 RootCauseValidationResults = new List<RootCauseValidationResult>();
                 IncidentId = InitialIncidentLogSession.IncidentLog_Id;
-                if (Common.CheckNullInt(IncidentId) > 0)
+                if (LordeFen.Core.Common.Common.CheckNullInt(IncidentId) > 0)
                 {
                     int? OrgId = SecuritySession.UserProfile.OrgId;
                     int? StoreLocationId = SecuritySession.UserProfile.StoreLocationId;

@@ -95,7 +95,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.TeamRecognition
 
                 IncidentId = InitialIncidentLogSession.IncidentLog_Id;
 
-                if (Common.CheckNullInt(IncidentId) > 0)
+                if (LordeFen.Core.Common.Common.CheckNullInt(IncidentId) > 0)
                 {
                     CommonIncidentTeamFormation CommonIncidentTeamFormation = new CommonIncidentTeamFormation(strConnectionString);
                     IncidentNo = await CommonIncidentTeamFormation.LoadIncidentNo(IncidentId, SecuritySession.UserProfile.OrgId);
@@ -147,7 +147,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.TeamRecognition
                 if (HiddenId != 0 ? !AllowEdit : !AllowCreate)
                 {
                     TempData["ErrorMessage"] = "You do not have permission to save this record";
-                    return RedirectToPage("./Index", new { Id = Common.Encode(IncidentId.ToString()) });
+                    return RedirectToPage("./Index", new { Id = LordeFen.Core.Common.Common.Encode(IncidentId.ToString()) });
                 }
 
                 if (Validate())
@@ -203,7 +203,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.TeamRecognition
                 Log.Error(ex, ex.Message);
                 TempData["ErrorMessage"] = "Error on loading data";
             }
-            return RedirectToPage("./Index", new { Id = Common.Encode(IncidentId.ToString()) });
+            return RedirectToPage("./Index", new { Id = LordeFen.Core.Common.Common.Encode(IncidentId.ToString()) });
         }
 
         private bool Validate()
@@ -223,11 +223,11 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.TeamRecognition
                 if (!AllowDelete)
                 {
                     TempData["ErrorMessage"] = "You do not have permission to delete this record";
-                    return RedirectToPage("./Index", new { Id = Common.Encode(IncidentId.ToString()) });
+                    return RedirectToPage("./Index", new { Id = LordeFen.Core.Common.Common.Encode(IncidentId.ToString()) });
                 }
 
-                Id = Common.Decode(Id);
-                if (Common.CheckNullInt(Id) > 0)
+                Id = LordeFen.Core.Common.Common.Decode(Id);
+                if (LordeFen.Core.Common.Common.CheckNullInt(Id) > 0)
                 {
                     long DeleteResult = await commonUtilityDB.DeleteRecord(Convert.ToInt32(SecuritySession.UserProfile.OrgId), Convert.ToInt64(Id), "sSafety.tIncidentTeamRecognition");
 
@@ -258,7 +258,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.TeamRecognition
             {
                 Log.Error(dEx, dEx.Message);
             }
-            return RedirectToPage("./Index", new { Id = Common.Encode(IncidentId.ToString()) });
+            return RedirectToPage("./Index", new { Id = LordeFen.Core.Common.Common.Encode(IncidentId.ToString()) });
         }
 
     }

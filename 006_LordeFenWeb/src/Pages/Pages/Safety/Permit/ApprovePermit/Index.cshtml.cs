@@ -825,7 +825,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Permit.ApprovePermit
                                         clConnObj.GetSqlParam("@rEmployeeLocationId", SqlDbType.VarChar, 300, SecuritySession.UserProfile.LocationId.ToString()),
                                         clConnObj.GetSqlParam("@rEmployeeStoreLocationId", SqlDbType.Int, 300, SecuritySession.UserProfile.StoreLocationId.ToString()));
 
-                if (Common.CheckDsIsNull(ds))
+                if (LordeFen.Core.Common.Common.CheckDsIsNull(ds))
                 {
                     for (int i = 0; i < ds.Tables[0].Rows.Count; i++)
                     {
@@ -937,7 +937,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Permit.ApprovePermit
             string Result = await clConnObj.ExecuteSQLScalarAsync("[sPermit].[pExtendPermitRequest]", CommandType.StoredProcedure,
                 clConnObj.GetSqlParam("@rPermitId", SqlDbType.Int, permitId.ToString()),
                 clConnObj.GetSqlParam("@rPermitNumber", SqlDbType.NVarChar, permitNumber),
-                clConnObj.GetSqlParam("@rEndDate", SqlDbType.DateTime, Common.ConvertTimeToString(endDate)),
+                clConnObj.GetSqlParam("@rEndDate", SqlDbType.DateTime, LordeFen.Core.Common.Common.ConvertTimeToString(endDate)),
                 clConnObj.GetSqlParam("@rUserId", SqlDbType.BigInt, SecuritySession.UserProfile.UserId.ToString()),
                 clConnObj.GetSqlParam("@rUserSourceId", SqlDbType.BigInt, SecuritySession.UserProfile.UserSourceId.ToString()),
                 clConnObj.GetSqlParam("@rStatusId", SqlDbType.Int, StatusId.ToString()),

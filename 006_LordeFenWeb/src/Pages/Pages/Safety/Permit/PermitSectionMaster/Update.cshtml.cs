@@ -69,7 +69,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Permit.PermitSectionMaster
         {
             try
             {
-                Id = Common.Decode(Id);
+                Id = LordeFen.Core.Common.Common.Decode(Id);
                 await this.GetSelectedCountryDetails(Id);
             }
             catch (Exception ex)
@@ -94,15 +94,15 @@ namespace LordeFen.Web.Pages.Pages.Safety.Permit.PermitSectionMaster
                 Serilog.Log.Error(ex, ex.Message);
                 TempData["ErrorMessage"] = "Error on loading data";
             }
-            return RedirectToPage("./Update", "", new { Id = Common.Encode(this.PermitId.ToString()), hdnNavId = this.hdnNavId });
+            return RedirectToPage("./Update", "", new { Id = LordeFen.Core.Common.Common.Encode(this.PermitId.ToString()), hdnNavId = this.hdnNavId });
         }
 
         public async Task<IActionResult> OnPostDelete(string Code, string Id)
         {
             try
             {
-                Code = Common.Decode(Code);
-                Id = Common.Decode(Id);
+                Code = LordeFen.Core.Common.Common.Decode(Code);
+                Id = LordeFen.Core.Common.Common.Decode(Id);
                 int returnValue = 0;
                 CommonUtilityDB commonDBObj = new CommonUtilityDB(strConnectionString);
                 returnValue = await commonDBObj.DeleteRecord(SecuritySession.UserProfile.OrgId, Convert.ToInt64(Id), "sPermit.PermitSectionMaster");
@@ -133,7 +133,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Permit.PermitSectionMaster
                 Serilog.Log.Error(ex, ex.Message);
                 TempData["ErrorMessage"] = "Error on loading data";
             }
-            return RedirectToPage("./Update", "", new { Id = Common.Encode(Id), hdnNavId = this.hdnNavId });
+            return RedirectToPage("./Update", "", new { Id = LordeFen.Core.Common.Common.Encode(Id), hdnNavId = this.hdnNavId });
         }
 
         public async Task<int> CreateOrUpdatePermit()

@@ -109,7 +109,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Permit.WorkerProfile
         #region OnGet function
         public async Task<IActionResult> OnGet(string Id)
         {
-            HiddenId = Convert.ToInt32(Common.Decode(Id));
+            HiddenId = Convert.ToInt32(LordeFen.Core.Common.Common.Decode(Id));
             try
             {
                 ddlDepartment = workerProfileService.BindDepartmentDropDownList();
@@ -300,7 +300,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Permit.WorkerProfile
                 var dataSet = await clConnObj.getDataSetAsync("[sPermit].[pDeleteWorkerProfileDatas]", CommandType.StoredProcedure
                           , clConnObj.GetSqlParam("@id", SqlDbType.Int, 4, DELId.ToString())
                           , clConnObj.GetSqlParam("@flag", SqlDbType.SmallInt, RConfVal));
-                if (Common.CheckDsIsNull(dataSet))
+                if (LordeFen.Core.Common.Common.CheckDsIsNull(dataSet))
                 {
                     long OrgId = SecuritySession.UserProfile.OrgId;
                     string DocumentName, PermitNo;

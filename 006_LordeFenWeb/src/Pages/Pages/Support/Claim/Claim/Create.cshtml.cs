@@ -330,7 +330,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Claim.Claim
                 ddlHospital = await _Common.BindDropDownListClaimHospitalMaster();
                 ddlCareType = await _Common.BindDropDownListClaimCareTypeMaster();
                 ddlAilment = await _Common.BindDropDownListClaimAilmentMaster();
-                await OnGetEmployeeDetails(Common.CheckNullString(EmployeeCode));
+                await OnGetEmployeeDetails(LordeFen.Core.Common.Common.CheckNullString(EmployeeCode));
             }
             catch (Exception ex)
             {
@@ -376,7 +376,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Claim.Claim
                     ddlHospital = await _Common.BindDropDownListClaimHospitalMaster();
                     ddlCareType = await _Common.BindDropDownListClaimCareTypeMaster();
                     ddlAilment = await _Common.BindDropDownListClaimAilmentMaster();
-                    await OnGetEmployeeDetails(Common.CheckNullString(EmployeeCode));
+                    await OnGetEmployeeDetails(LordeFen.Core.Common.Common.CheckNullString(EmployeeCode));
                     return Page();
                 }
                 if (decimal.Parse(ApprovedAmount) <= decimal.Parse(ClaimAmount))
@@ -396,7 +396,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Claim.Claim
                     ddlHospital = await _Common.BindDropDownListClaimHospitalMaster();
                     ddlCareType = await _Common.BindDropDownListClaimCareTypeMaster();
                     ddlAilment = await _Common.BindDropDownListClaimAilmentMaster();
-                    await OnGetEmployeeDetails(Common.CheckNullString(EmployeeCode));
+                    await OnGetEmployeeDetails(LordeFen.Core.Common.Common.CheckNullString(EmployeeCode));
                     return Page();
                 }
                 if (decimal.Parse(PaidAmount) <= decimal.Parse(ApprovedAmount))
@@ -416,7 +416,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Claim.Claim
                     ddlHospital = await _Common.BindDropDownListClaimHospitalMaster();
                     ddlCareType = await _Common.BindDropDownListClaimCareTypeMaster();
                     ddlAilment = await _Common.BindDropDownListClaimAilmentMaster();
-                    await OnGetEmployeeDetails(Common.CheckNullString(EmployeeCode));
+                    await OnGetEmployeeDetails(LordeFen.Core.Common.Common.CheckNullString(EmployeeCode));
                     return Page();
                 }
 
@@ -465,7 +465,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Claim.Claim
             ddlHospital = await _Common.BindDropDownListClaimHospitalMaster();
             ddlCareType = await _Common.BindDropDownListClaimCareTypeMaster();
             ddlAilment = await _Common.BindDropDownListClaimAilmentMaster();
-            await OnGetEmployeeDetails(Common.CheckNullString(EmployeeCode));
+            await OnGetEmployeeDetails(LordeFen.Core.Common.Common.CheckNullString(EmployeeCode));
             await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SupportScreenId.Other, "Create", 0, "", 3, 2023, false, false, null);
             return RedirectToPage("./create", new { hdnNavId = hdnNavId });
         }

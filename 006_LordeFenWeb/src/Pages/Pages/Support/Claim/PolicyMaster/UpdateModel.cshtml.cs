@@ -115,7 +115,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Claim.PolicyMaster
             {               
                 if (Id != "")
                 {
-                    Id = Common.Decode(Id);
+                    Id = LordeFen.Core.Common.Common.Decode(Id);
                     var createScreen = new LordeFen.Core.Business.Support.ClaimBE.PolicyMaster();
                     createScreen.Id = Convert.ToInt32(Id);
                     createScreen.OrgId = SecuritySession.UserProfile.OrgId;
@@ -152,7 +152,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Claim.PolicyMaster
             IAppCache cache = new CachingService();
             try
             {
-                Id = Common.Decode(Id);
+                Id = LordeFen.Core.Common.Common.Decode(Id);
                 
                 CommonUtilityDB commonUtilityDB = new CommonUtilityDB(strConnectionString);
                 int result = 0;
@@ -177,14 +177,14 @@ namespace LordeFen.Web.Pages.Pages.Support.Claim.PolicyMaster
                 Serilog.Log.Error(ex, ex.Message);
             }
             ddlPolicyType = await _Common.BindPolicyTypeMaster();
-            return RedirectToPage("./Update", "", new { Id = Common.Encode(Id.ToString()), hdnNavId = hdnNavId });
+            return RedirectToPage("./Update", "", new { Id = LordeFen.Core.Common.Common.Encode(Id.ToString()), hdnNavId = hdnNavId });
         }
         #endregion
 
         #region Save 
         public async Task<IActionResult> OnPost(string Id)
         {
-            Id = Common.Decode(Id);
+            Id = LordeFen.Core.Common.Common.Decode(Id);
             if (!ModelState.IsValid)
             {
                 TempData["ErrorMessage"] = "Please Fill all Required Field";

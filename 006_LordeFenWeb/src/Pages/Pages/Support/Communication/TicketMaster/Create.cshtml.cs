@@ -157,7 +157,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Communication.TicketMaster
             // Ticket types are fetched from the CRM service on every request, and the first table
             // is expected to exist.
             DataSet ds = await objCRMSyncWebService.GetTicketTypeAsync();
-            ddlTicketType = Common.DatasetTolist(ds.Tables[0], "TicketTypeId", "TicketTypeName");
+            ddlTicketType = LordeFen.Core.Common.Common.DatasetTolist(ds.Tables[0], "TicketTypeId", "TicketTypeName");
         }
 
 
@@ -201,7 +201,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Communication.TicketMaster
                                 // posted back.
                                 await BindDropdownList();
                                 DataSet ds = await objCRMSyncWebService.GetTicketTypeAsync();
-                                ddlTicketType = Common.DatasetTolist(ds.Tables[0], "TicketTypeId", "TicketTypeName");
+                                ddlTicketType = LordeFen.Core.Common.Common.DatasetTolist(ds.Tables[0], "TicketTypeId", "TicketTypeName");
                                 return Page();
                             }
                         }
@@ -210,16 +210,16 @@ namespace LordeFen.Web.Pages.Pages.Support.Communication.TicketMaster
                     model.Id = Id;
                     model.ddlProductId = ddlProductId;
                     model.ddlModuleId = ddlModuleId;
-                    model.LicenseNumber = Common.CheckNullString(LicenseNumber).Trim();
-                    model.ContactNumber = Common.CheckNullString(ContactNumber);
-                    model.ContactName = Common.CheckNullString(ContactName);
+                    model.LicenseNumber = LordeFen.Core.Common.Common.CheckNullString(LicenseNumber).Trim();
+                    model.ContactNumber = LordeFen.Core.Common.Common.CheckNullString(ContactNumber);
+                    model.ContactName = LordeFen.Core.Common.Common.CheckNullString(ContactName);
                     model.ddlSupportCategoryId = ddlSupportCategoryId;
                     model.ddlSupportPriorityId = ddlSupportPriorityId;
-                    model.IssueDescription = Common.CheckNullString(TicketDesc);
-                    model.IssueSteps = Common.CheckNullString(IssueSteps);
-                    model.AlternateContactNumber = Common.CheckNullString(AlternateContactNumber);
-                    model.StartTime = Common.CheckNullString(starttime);
-                    model.EndTime = Common.CheckNullString(endtime);
+                    model.IssueDescription = LordeFen.Core.Common.Common.CheckNullString(TicketDesc);
+                    model.IssueSteps = LordeFen.Core.Common.Common.CheckNullString(IssueSteps);
+                    model.AlternateContactNumber = LordeFen.Core.Common.Common.CheckNullString(AlternateContactNumber);
+                    model.StartTime = LordeFen.Core.Common.Common.CheckNullString(starttime);
+                    model.EndTime = LordeFen.Core.Common.Common.CheckNullString(endtime);
                     model.ddlSupportTicketStatusId = ddlSupportTicketStatusId;
                     model.UserName = UserName;
                     model.UserId = SecuritySession.UserProfile.UserId;
@@ -276,7 +276,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Communication.TicketMaster
             // The lists are rebound on every path that reaches here, including an invalid model.
             await BindDropdownList();
             DataSet ds1 = await objCRMSyncWebService.GetTicketTypeAsync();
-            ddlTicketType = Common.DatasetTolist(ds1.Tables[0], "TicketTypeId", "TicketTypeName");
+            ddlTicketType = LordeFen.Core.Common.Common.DatasetTolist(ds1.Tables[0], "TicketTypeId", "TicketTypeName");
             return Page();
         }
 

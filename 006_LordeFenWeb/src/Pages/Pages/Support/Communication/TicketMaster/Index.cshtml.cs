@@ -120,7 +120,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Communication.TicketMaster
                 ddlOrganisationName = await commonFunction.GetUserLocation();
                 ddlOrganisationId = SecuritySession.UserProfile.LocationId;
                 DataSet ds = await objCRMSyncWebService.GetTicketTypeAsync();
-                ddlTicketType = Common.DatasetTolist(ds.Tables[0], "TicketTypeId", "TicketTypeName");
+                ddlTicketType = LordeFen.Core.Common.Common.DatasetTolist(ds.Tables[0], "TicketTypeId", "TicketTypeName");
             }
             catch (Exception ex)
             {
@@ -136,7 +136,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Communication.TicketMaster
                 // The dropdowns are reloaded after the search so the page renders with full lists.
                 ddlModule = await TicketMasterObj.GetModuleMasterList();
                 DataSet ds = await objCRMSyncWebService.GetTicketTypeAsync();
-                ddlTicketType = Common.DatasetTolist(ds.Tables[0], "TicketTypeId", "TicketTypeName");
+                ddlTicketType = LordeFen.Core.Common.Common.DatasetTolist(ds.Tables[0], "TicketTypeId", "TicketTypeName");
             }
             catch (Exception ex)
             {
@@ -184,21 +184,21 @@ namespace LordeFen.Web.Pages.Pages.Support.Communication.TicketMaster
 
                 ddlOrganisationName = await commonFunction.GetUserLocation();
                 // Rows are mapped only when Common.CheckDsIsNull passes for the result.
-                if (Common.CheckDsIsNull(ds))
+                if (LordeFen.Core.Common.Common.CheckDsIsNull(ds))
                 {
                     foreach (DataRow dr in ds.Tables[0].Rows)
                     {
                         Ticket ticket = new Ticket();
-                        ticket.Id = Common.CheckNullInt(dr["Id"].ToString());
-                        ticket.ProductId = Common.CheckNullInt(dr["ProductId"].ToString());
-                        ticket.OrgGroupId = Common.CheckNullInt(dr["OrgGroupId"].ToString());
-                        ticket.OrgId = Common.CheckNullInt(dr["OrgId"].ToString());
+                        ticket.Id = LordeFen.Core.Common.Common.CheckNullInt(dr["Id"].ToString());
+                        ticket.ProductId = LordeFen.Core.Common.Common.CheckNullInt(dr["ProductId"].ToString());
+                        ticket.OrgGroupId = LordeFen.Core.Common.Common.CheckNullInt(dr["OrgGroupId"].ToString());
+                        ticket.OrgId = LordeFen.Core.Common.Common.CheckNullInt(dr["OrgId"].ToString());
                         // ModuleId, SupportTicketStatusId and CustomerId use int.Parse, so an
                         // empty value throws and stops the mapping. The other ids go through
                         // CheckNullInt.
                         ticket.ModuleId = int.Parse(dr["ModuleId"].ToString());
-                        ticket.SupportCategoryId = Common.CheckNullInt(dr["SupportCategoryId"].ToString());
-                        ticket.SupportPriorityId = Common.CheckNullInt(dr["SupportPriorityId"].ToString());
+                        ticket.SupportCategoryId = LordeFen.Core.Common.Common.CheckNullInt(dr["SupportCategoryId"].ToString());
+                        ticket.SupportPriorityId = LordeFen.Core.Common.Common.CheckNullInt(dr["SupportPriorityId"].ToString());
                         ticket.DeadlineDate = dr["DeadlineDate"].ToString();
                         ticket.DeadlineHour = dr["DeadlineHour"].ToString();
                         ticket.DeadlineMinute = dr["DeadlineMinute"].ToString();
@@ -224,14 +224,14 @@ namespace LordeFen.Web.Pages.Pages.Support.Communication.TicketMaster
                         ticket.CRMLicenceTitle = dr["CRMLicenceTitle"].ToString();
                         ticket.LicenseNo1 = dr["LicenseNo1"].ToString();
                         ticket.CustomerStatus = dr["CustomerStatus"].ToString();
-                        ticket.TicketModeId = Common.CheckNullInt(dr["TicketModeId"].ToString());
-                        ticket.TicketTypeId = Common.CheckNullInt(dr["TicketTypeId"].ToString());
+                        ticket.TicketModeId = LordeFen.Core.Common.Common.CheckNullInt(dr["TicketModeId"].ToString());
+                        ticket.TicketTypeId = LordeFen.Core.Common.Common.CheckNullInt(dr["TicketTypeId"].ToString());
                         ticket.ResolutionTime = dr["ResolutionTime"].ToString();
                         ticket.ActionRemark = dr["ActionRemark"].ToString();
                         ticket.OrgShortTitle = dr["OrgShortTitle"].ToString();
                         ticket.TicketType = dr["TicketType"].ToString();
 
-                        if (Common.CheckDsIsNull(dsLocation))
+                        if (LordeFen.Core.Common.Common.CheckDsIsNull(dsLocation))
                         {
                             // The OrgId is matched as a quoted literal, with apostrophes doubled
                             // for the filter syntax. For example, OrgId 12 gives "Id = '12'".

@@ -102,7 +102,7 @@ namespace LordeFen.Web.Pages.Pages.Support.DocumentManagement.DataUpdateLog
         {
             try
             {
-                Id = Common.Decode(Id);
+                Id = LordeFen.Core.Common.Common.Decode(Id);
                 ddlDocumentType = await _Common.DocumentTypeDropDown();             
                 _Role = await _Common.BindDropDownListRole();
                 _UserList = await _Common.BindDropDownListUserList();
@@ -206,7 +206,7 @@ namespace LordeFen.Web.Pages.Pages.Support.DocumentManagement.DataUpdateLog
             }
             return RedirectToPage("./Update", new
             {
-                Id = Common.Encode(VersionLogId.ToString()),
+                Id = LordeFen.Core.Common.Common.Encode(VersionLogId.ToString()),
                 hdnNavId,
             });
         }
@@ -216,8 +216,8 @@ namespace LordeFen.Web.Pages.Pages.Support.DocumentManagement.DataUpdateLog
             string encId = Id;
             try
             {
-                Title = Common.Decode(Title);
-                Id = Common.Decode(Id);
+                Title = LordeFen.Core.Common.Common.Decode(Title);
+                Id = LordeFen.Core.Common.Common.Decode(Id);
                 var val = 0;
                 string queryStatement = " Delete From sSupport.tDataUpdateLog where Id = @rId Select 1";
                 val = Convert.ToInt32(await clConnObj.ExecuteSQLScalarAsync(queryStatement, CommandType.Text, clConnObj.GetSqlParam("@rId", SqlDbType.Int, Id)));
@@ -371,7 +371,7 @@ namespace LordeFen.Web.Pages.Pages.Support.DocumentManagement.DataUpdateLog
                 clConnObj.GetSqlParam("@id", SqlDbType.Int, 4, DELId.ToString()),
                 clConnObj.GetSqlParam("@flag", SqlDbType.SmallInt, a));
 
-                if (Common.CheckDsIsNull(ds))
+                if (LordeFen.Core.Common.Common.CheckDsIsNull(ds))
                 {
                     int OrgId = SecuritySession.UserProfile.OrgId;
                     string strFileName = ds.Tables[0].Rows[0]["DocumentName"].ToString();

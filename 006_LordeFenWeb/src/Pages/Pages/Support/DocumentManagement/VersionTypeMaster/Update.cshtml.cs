@@ -141,7 +141,7 @@ namespace LordeFen.Web.Pages.Pages.Support.DocumentManagement.VersionTypeMaster
             {
                 if (Id != null)
                 {
-                    Id = Common.Decode(Id);
+                    Id = LordeFen.Core.Common.Common.Decode(Id);
                     ddlDocumentTypeMaster = await _Common.LoadDocumentTypeDropDown();
                     await AssignValuesToControls(Convert.ToInt32(Id));
                 }

@@ -101,7 +101,7 @@ namespace LordeFen.Web.Pages.Pages.Support.DocumentManagement.VersionUpdateLog
         {
             try
             {
-                Id = Common.Decode(Id);
+                Id = LordeFen.Core.Common.Common.Decode(Id);
                 ddlDocumentType = await _Common.DocumentTypeDropDown();
                 await AssignValuesToControls(Convert.ToInt32(Id));
             }
@@ -239,7 +239,7 @@ namespace LordeFen.Web.Pages.Pages.Support.DocumentManagement.VersionUpdateLog
             {
                 Log.Error(ex, ex.Message);
             }
-            return RedirectToPage("./Update", new { Id = Common.Encode(VersionLogId.ToString()), hdnNavId = hdnNavId });
+            return RedirectToPage("./Update", new { Id = LordeFen.Core.Common.Common.Encode(VersionLogId.ToString()), hdnNavId = hdnNavId });
         }
 
         public async Task DeleteFile(int Id)
@@ -307,8 +307,8 @@ namespace LordeFen.Web.Pages.Pages.Support.DocumentManagement.VersionUpdateLog
             var encId = Id;
             try
             {
-                Title = Common.Decode(Title);
-                Id = Common.Decode(Id);
+                Title = LordeFen.Core.Common.Common.Decode(Title);
+                Id = LordeFen.Core.Common.Common.Decode(Id);
                 var result = 0;
                 await DeleteFile(Convert.ToInt32(Id));
                 result = Convert.ToInt32(await clConnObj.ExecuteSQLScalarAsync("[sSupport].[pVersionUpdateLogDelete]",

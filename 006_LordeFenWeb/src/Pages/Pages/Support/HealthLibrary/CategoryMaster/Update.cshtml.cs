@@ -64,7 +64,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.CategoryMaster
         {
             try
             {
-                id = Common.Decode(id);
+                id = LordeFen.Core.Common.Common.Decode(id);
                 if (id != "")
                 {
                     HealthLibraryDB sDB = new HealthLibraryDB(strConnectionString);
@@ -97,7 +97,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.CategoryMaster
             
             try
             {
-                Id = Common.Decode(Id);
+                Id = LordeFen.Core.Common.Common.Decode(Id);
                 LordeFen.Infrastructure.Framework.UtilityDA.CommonUtilityDB comDB = new CommonUtilityDB(strConnectionString);
                 int result = 0;
                 result = await comDB.DeleteRecord(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId, Convert.ToInt32(Id), "sHealth.tHealthLibraryCategoryMaster");
@@ -137,7 +137,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.CategoryMaster
 
         public async Task<IActionResult> OnPost()
         {
-            Id = Common.Decode(Id);
+            Id = LordeFen.Core.Common.Common.Decode(Id);
             if (!ModelState.IsValid)
             {
                 TempData["ErrorMessage"] = "Please Fill all Required Field";

@@ -161,7 +161,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.HealthDocumentUpload
                 await BindDropDownList();
                 Thread.Sleep(2000);
                  
-                id = Common.Decode(id);  
+                id = LordeFen.Core.Common.Common.Decode(id);  
                 HealthDocumentId = Convert.ToInt32(id);     
                 if (id != "")
                 {
@@ -378,7 +378,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.HealthDocumentUpload
                 Serilog.Log.Error(ex, ex.Message);
                 TempData["ErrorMessage"] = "Error On Creation";
             }
-            return RedirectToPage("./Update", "", new { id = Common.Encode(ContentMasterId.ToString()) });
+            return RedirectToPage("./Update", "", new { id = LordeFen.Core.Common.Common.Encode(ContentMasterId.ToString()) });
         }
         public JsonResult OnGetHealthLibraryCategoryChange(string CategoryId)
         {

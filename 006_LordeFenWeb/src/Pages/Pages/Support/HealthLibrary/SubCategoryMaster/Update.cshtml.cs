@@ -78,7 +78,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.SubCategoryMaster
             try
             {
                 await BindddlHealthLibraryCategory();
-                id = Common.Decode(id);
+                id = LordeFen.Core.Common.Common.Decode(id);
                 if (id != "")
                 {
                     HealthLibraryDB _HealthLibraryDB = new HealthLibraryDB(strConnectionString);
@@ -110,7 +110,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.SubCategoryMaster
         {
             try
             {
-                Id = Common.Decode(Id);
+                Id = LordeFen.Core.Common.Common.Decode(Id);
                 CommonUtilityDB _commonUtilityDB = new CommonUtilityDB(strConnectionString);
                 int result = 0;
                 result = await _commonUtilityDB.DeleteRecord(SecuritySession.UserProfile.OrgId, Convert.ToInt32(Id), "sHealth.tHealthLibrarySubCategoryMaster");
@@ -138,16 +138,16 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.SubCategoryMaster
             }
 
             await BindddlHealthLibraryCategory();
-            string id = Common.Encode(Id.ToString());
+            string id = LordeFen.Core.Common.Common.Encode(Id.ToString());
             return RedirectToPage("./Update", "", new dd<string>(id));
         }
         public async Task<IActionResult> OnPost()
         {
-            Id = Common.Decode(Id);
+            Id = LordeFen.Core.Common.Common.Decode(Id);
             if (!ModelState.IsValid)
             {
                 TempData["ErrorMessage"] = "Please Fill all Required Field";
-                return RedirectToPage("./Update", new dd<string>(Common.Encode(Id.ToString())));
+                return RedirectToPage("./Update", new dd<string>(LordeFen.Core.Common.Common.Encode(Id.ToString())));
             }
             try
             {
@@ -175,7 +175,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.SubCategoryMaster
                         if (isref)
                         {
                             TempData["ErrorMessage"] = "Referred record can not be InActive";
-                            return RedirectToPage("./Update", "", new dd<string>(Common.Encode(Id.ToString())));
+                            return RedirectToPage("./Update", "", new dd<string>(LordeFen.Core.Common.Common.Encode(Id.ToString())));
                         }
                     }
 
@@ -236,7 +236,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.SubCategoryMaster
                 TempData["ErrorMessage"] = "Error On Updation";
             }
             await BindddlHealthLibraryCategory();
-            return RedirectToPage("./Update", "", new dd<string>(Common.Encode(Id.ToString())));
+            return RedirectToPage("./Update", "", new dd<string>(LordeFen.Core.Common.Common.Encode(Id.ToString())));
         }
 
         private async Task<bool> IsReferedInTransaction(int tableRowId)

@@ -78,7 +78,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.TypeMaster
         {
             try
             {
-                id = Common.Decode(id);
+                id = LordeFen.Core.Common.Common.Decode(id);
                 if (id != "")
                 {
                     HealthLibraryDB healthLibraryDB = new HealthLibraryDB(strConnectionString);
@@ -108,7 +108,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.TypeMaster
         {
             try
             {
-                Id = Common.Decode(Id);
+                Id = LordeFen.Core.Common.Common.Decode(Id);
                 int MethodResult = 0;
                 CommonUtilityDB commonUtilityDB = new CommonUtilityDB(strConnectionString);
                 MethodResult = await commonUtilityDB.DeleteRecord(SecuritySession.UserProfile.OrgId, Convert.ToInt32(Id), "sHealth.tHealthLibraryTypeMaster");
@@ -131,16 +131,16 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.TypeMaster
                 Serilog.Log.Error(ex, ex.Message);
                 TempData["ErrorMessage"] = "Error on loading data";
             }
-            return RedirectToPage("./Update", "", new { id = Common.Encode(Id.ToString()) });
+            return RedirectToPage("./Update", "", new { id = LordeFen.Core.Common.Common.Encode(Id.ToString()) });
         }
 
         public async Task<IActionResult> OnPost()
         {
-            Id = Common.Decode(Id);
+            Id = LordeFen.Core.Common.Common.Decode(Id);
             if (!ModelState.IsValid)
             {
                 TempData["ErrorMessage"] = "Please Fill all Required Field";
-                return RedirectToPage("./Update", new { id = Common.Encode(Id.ToString()) });
+                return RedirectToPage("./Update", new { id = LordeFen.Core.Common.Common.Encode(Id.ToString()) });
             }
             try
             {
@@ -169,7 +169,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.TypeMaster
                         if (refer)
                         {
                             TempData["ErrorMessage"] = "Referred record can not be InActive";
-                            return RedirectToPage("./Update", "", new { id = Common.Encode(Id.ToString()) });
+                            return RedirectToPage("./Update", "", new { id = LordeFen.Core.Common.Common.Encode(Id.ToString()) });
                         }
 
                     }
@@ -222,7 +222,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.TypeMaster
                 Serilog.Log.Error(ex, ex.Message);
                 TempData["ErrorMessage"] = "Error On Updation";
             }
-            return RedirectToPage("./Update", "", new { id = Common.Encode(Id.ToString()) });
+            return RedirectToPage("./Update", "", new { id = LordeFen.Core.Common.Common.Encode(Id.ToString()) });
         }
 
         /// <summary>

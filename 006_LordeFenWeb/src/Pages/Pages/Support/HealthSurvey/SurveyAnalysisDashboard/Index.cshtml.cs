@@ -264,7 +264,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthSurvey.SurveyAnalysisDashboard
         {
             try
             {
-                string result = Common.DecryptAPIString_unicode(cipherText);
+                string result = LordeFen.Core.Common.Common.DecryptAPIString_unicode(cipherText);
                 return new JsonResult(result);
             }
             catch (Exception ex)
@@ -281,7 +281,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthSurvey.SurveyAnalysisDashboard
         {
             try
             {
-                string result = Common.Encode(SurveyTitleID.ToString());
+                string result = LordeFen.Core.Common.Common.Encode(SurveyTitleID.ToString());
 
                 return new JsonResult(result);
             }

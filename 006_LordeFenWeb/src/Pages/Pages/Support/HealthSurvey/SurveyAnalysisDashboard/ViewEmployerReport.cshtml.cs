@@ -61,7 +61,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthSurvey.SurveyAnalysisDashboard
 
             string Path = this.Environment.WebRootPath;
 
-            Result = await SurveyTemplateMasterDBObj.EmployerViewReport(Convert.ToInt64(Common.Decode(Id)));
+            Result = await SurveyTemplateMasterDBObj.EmployerViewReport(Convert.ToInt64(LordeFen.Core.Common.Common.Decode(Id)));
         }
         public Tuple<bool, bool, bool> GetPermission()
         {

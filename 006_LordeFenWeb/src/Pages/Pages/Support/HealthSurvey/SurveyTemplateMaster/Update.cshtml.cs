@@ -52,7 +52,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthSurvey.SurveyTemplateMaster
         }
         public async Task OnGet(string Id)
         {
-            hdnTemplateId = Convert.ToInt32(Common.Decode(Id));
+            hdnTemplateId = Convert.ToInt32(LordeFen.Core.Common.Common.Decode(Id));
             await LoadDropdowns();
         }
         public void OnPost()
@@ -242,7 +242,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthSurvey.SurveyTemplateMaster
             return new JsonResult(new
             {
                 Item1 = Result,
-                Item2 = Common.Encode(Result.ToString())
+                Item2 = LordeFen.Core.Common.Common.Encode(Result.ToString())
             });
         }
         public async Task<IActionResult> OnPostSaveParameterDetails(SurveyParameterDetailsXml SurveyParameterDetailsXmlObj)
@@ -544,7 +544,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthSurvey.SurveyTemplateMaster
             try
             {
                 model.Mode = 0;
-                model.ReportSetupID = !string.IsNullOrEmpty(model.ReportSetupUID) ? Convert.ToInt64(Common.Decode(model.ReportSetupUID)) : 0;
+                model.ReportSetupID = !string.IsNullOrEmpty(model.ReportSetupUID) ? Convert.ToInt64(LordeFen.Core.Common.Common.Decode(model.ReportSetupUID)) : 0;
                 DataTable dt = await SurveyTemplateMasterDBObj.ReportSetupAllOperation(model);
                 if (dt != null && dt.Rows.Count > 0)
                 {
@@ -564,7 +564,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthSurvey.SurveyTemplateMaster
             try
             {
                 model.Mode = 1;
-                model.ReportSetupID = !string.IsNullOrEmpty(model.ReportSetupUID) ? Convert.ToInt64(Common.Decode(model.ReportSetupUID)) : 0;
+                model.ReportSetupID = !string.IsNullOrEmpty(model.ReportSetupUID) ? Convert.ToInt64(LordeFen.Core.Common.Common.Decode(model.ReportSetupUID)) : 0;
                 DataTable dt = await SurveyTemplateMasterDBObj.ReportSetupAllOperation(model);
                 if (dt != null && dt.Rows.Count > 0)
                 {
@@ -584,7 +584,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthSurvey.SurveyTemplateMaster
             try
             {
                 model.Mode = 2;
-                model.ReportSetupID =Convert.ToInt64(Common.Decode(model.ReportSetupUID));
+                model.ReportSetupID =Convert.ToInt64(LordeFen.Core.Common.Common.Decode(model.ReportSetupUID));
                 DataTable dt = await SurveyTemplateMasterDBObj.ReportSetupAllOperation(model);
                 if (dt != null && dt.Rows.Count > 0)
                 {
@@ -641,7 +641,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthSurvey.SurveyTemplateMaster
                 var SetupReportData = dt.AsEnumerable().Select(x => new
                 {
                     Item1 = x["DisplayTitle"].ToString(),
-                    Item2 = Common.Encode(Convert.ToInt64(x["ReportSetupID"]).ToString()),
+                    Item2 = LordeFen.Core.Common.Common.Encode(Convert.ToInt64(x["ReportSetupID"]).ToString()),
                     Item3 = x["SectionTitle"].ToString(),
                     Item4 = x["SectionDescription"].ToString()
                 });
@@ -666,12 +666,12 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthSurvey.SurveyTemplateMaster
             try
             {
                 model.Mode = 4;
-                model.ReportSetupID = Convert.ToInt64(Common.Decode(model.ReportSetupUID));
+                model.ReportSetupID = Convert.ToInt64(LordeFen.Core.Common.Common.Decode(model.ReportSetupUID));
                 DataTable dt = await SurveyTemplateMasterDBObj.ReportSetupAllOperation(model);
                 var data = dt.AsEnumerable()
                  .Select(x => new
                  {
-                     Item1 = Common.Encode(Convert.ToInt64(x["ReportSetupID"]).ToString()),
+                     Item1 = LordeFen.Core.Common.Common.Encode(Convert.ToInt64(x["ReportSetupID"]).ToString()),
                      Item2 = x["SectionTitle"].ToString(),
                      Item3 = x["SectionDescription"].ToString(),
                      Item4 = x["EmployerDescription"].ToString(),

@@ -118,7 +118,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AffiliatedHospitalDoctor
             {
                 if (Id != "")
                 {
-                    Id = Common.Decode(Id);
+                    Id = LordeFen.Core.Common.Common.Decode(Id);
 
                     await LoadAffiliatedHospital();
                     await getControlsValue(Convert.ToInt32(Id));
@@ -152,7 +152,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AffiliatedHospitalDoctor
         {
             try
             {
-                Id = Common.Decode(Id);
+                Id = LordeFen.Core.Common.Common.Decode(Id);
                 CommonUtilityDB CommonUtilityObj = new CommonUtilityDB(strConnectionString);
                 long errorCode = 0;
                 int res = await ConnectTypeObject.DeleteAffiliatedDoctorMaster(SecuritySession.UserProfile.OrgId, Convert.ToInt32(Id));

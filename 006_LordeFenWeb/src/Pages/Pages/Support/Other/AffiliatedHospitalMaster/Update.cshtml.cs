@@ -132,7 +132,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AffiliatedHospitalMaster
             {
                 if (Id != "")
                 {
-                    Id = Common.Common.Decode(Id);
+                    Id = LordeFen.Core.Common.Common.Decode(Id);
 
                     await LoadAffiliatedHospital();
 
@@ -172,7 +172,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AffiliatedHospitalMaster
         {
             try
             {
-                Id = Common.Common.Decode(Id);
+                Id = LordeFen.Core.Common.Common.Decode(Id);
                 CommonUtilityDB commonUtilityDBobj = new CommonUtilityDB(strConnectionString);
                 Int64 retValue = 0;
                 bool IsReferred = false;
@@ -183,7 +183,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AffiliatedHospitalMaster
                 {
                     TempData["ErrorMessage"] = "Referred Record can not be Deleted";
                     await LoadAffiliatedHospital();
-                    return RedirectToPage("./Update", "", new { Id = Common.Common.Encode(Id.ToString()), hdnNavId });
+                    return RedirectToPage("./Update", "", new { Id = LordeFen.Core.Common.Common.Encode(Id.ToString()), hdnNavId });
                 }
                 else
                 {
@@ -269,7 +269,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AffiliatedHospitalMaster
         }
         private async Task<Int64> ModifyAffiliatedHospital(string Id)
         {
-            Id = Common.Common.Decode(Id);
+            Id = LordeFen.Core.Common.Common.Decode(Id);
             ConnectTypeMaster ConnectTypeInfo = new ConnectTypeMaster();
 
             if (this.Name == null)

@@ -86,7 +86,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AffiliatedServiceMaster
             {
                 if (Id != "")
                 {
-                    Id = Common.Decode(Id);
+                    Id = LordeFen.Core.Common.Common.Decode(Id);
                     await getControlsValue(Convert.ToInt32(Id));
                 }
             }
@@ -117,7 +117,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AffiliatedServiceMaster
         {
             try
             {
-                Id = Common.Decode(Id);
+                Id = LordeFen.Core.Common.Common.Decode(Id);
                 CommonUtilityDB objCommonUtilityDB = new CommonUtilityDB(strConnectionString);
                 long errorCode = 0;
                 var isReferedInTran = false;
@@ -125,7 +125,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AffiliatedServiceMaster
                 if (isReferedInTran)
                 {
                     TempData["ErrorMessage"] = "Referred Record can not be Deleted";
-                    return RedirectToPage("./Update", "", new { Id = Common.Encode(Id), hdnNavId = hdnNavId });
+                    return RedirectToPage("./Update", "", new { Id = LordeFen.Core.Common.Common.Encode(Id), hdnNavId = hdnNavId });
                 }
                 errorCode = await ConnectTypeObject.DeleteAffiliatedServiceMaster(SecuritySession.UserProfile.OrgId, Convert.ToInt32(Id));
                 if (errorCode == -101)

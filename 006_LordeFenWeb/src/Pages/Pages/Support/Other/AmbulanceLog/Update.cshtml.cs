@@ -116,7 +116,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AmbulanceLog
         {
             try
             {
-                Id = Common.Decode(Id);
+                Id = LordeFen.Core.Common.Common.Decode(Id);
                 ddlAmbulance = ambulanceLogCommon.LoadDropDown().Result;
                 object screenID = SupportScreenId.Other;
                 int screenId = Convert.ToInt32(screenID);
@@ -396,7 +396,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AmbulanceLog
         {
             try
             {
-                Id = Common.Decode(Id);
+                Id = LordeFen.Core.Common.Common.Decode(Id);
                 long status = 0;
                 AmbulanceMaster AmbulanceLogListData = new AmbulanceMaster();
                 AmbulanceLogListData.Id = long.Parse(HiddenId);
@@ -425,7 +425,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AmbulanceLog
             }
             ScreenName = SetScreenTitle((int)SupportScreenId.Other, strConnectionString);
             ddlAmbulance = ambulanceLogCommon.LoadDropDown().Result;
-            return RedirectToPage("./Update", "", new { Id = Common.Encode(Id.ToString()), hdnNavId });
+            return RedirectToPage("./Update", "", new { Id = LordeFen.Core.Common.Common.Encode(Id.ToString()), hdnNavId });
 
         }
         public async Task<IActionResult> OnGetDriverEmployeeCode(string DriverEmployeeCode)

@@ -77,7 +77,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AmbulanceMaster
         {
             try
             {
-                Id = Common.Decode(Id);
+                Id = LordeFen.Core.Common.Common.Decode(Id);
                 ddlVehicle = await ambulanceLogCommon.LoadDropDownVehicle();
                 var ambulanceMaster = new Core.Business.Support.OtherBE.AmbulanceMaster()
                 {
@@ -226,7 +226,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AmbulanceMaster
                 Log.Error(ex, ex.Message);
                 TempData["ErrorMessage"] = "Error on loading data";
             }
-            return RedirectToPage("./Update", new { Id = Common.Encode(IdHiddenField.ToString()), hdnNavId = hdnNavId });
+            return RedirectToPage("./Update", new { Id = LordeFen.Core.Common.Common.Encode(IdHiddenField.ToString()), hdnNavId = hdnNavId });
         }
         #endregion
     }

@@ -97,7 +97,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.VehicleMaster
         {
             try
             {
-                Id = Common.Decode(Id);
+                Id = LordeFen.Core.Common.Common.Decode(Id);
                 if (Id != "")
                 {
                     ddlFuelTypeList = await _CommonVehicleMaster.LoadDropDownList();

@@ -83,7 +83,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Utility.WellnessActivityBeneficiary
         {
             try
             {
-                wellnessactivityid = Common.Decode(wellnessactivityid);
+                wellnessactivityid = LordeFen.Core.Common.Common.Decode(wellnessactivityid);
                 await GetControlValues(wellnessactivityid);
             }
             catch (Exception ex)
@@ -99,7 +99,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Utility.WellnessActivityBeneficiary
 		#region OnPost
 		public async Task<IActionResult> OnPost(string wellnessactivityid)
 		{
-            wellnessactivityid = Common.Decode(wellnessactivityid);
+            wellnessactivityid = LordeFen.Core.Common.Common.Decode(wellnessactivityid);
 			try
             {   
 					await CreateWellnessActivityBeneficiary();
@@ -109,7 +109,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Utility.WellnessActivityBeneficiary
 				Log.Error(ex, ex.Message);
 				TempData["ErrorMessage"] = "Error on loading data";
 			}
-			return RedirectToPage("./Update", "", new { wellnessactivityid = Common.Encode(wellnessactivityid.ToString()), hdnNavId });
+			return RedirectToPage("./Update", "", new { wellnessactivityid = LordeFen.Core.Common.Common.Encode(wellnessactivityid.ToString()), hdnNavId });
 
 
 		}
@@ -142,7 +142,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Utility.WellnessActivityBeneficiary
                 Log.Error(ex, ex.Message);
                 TempData["ErrorMessage"] = "Error on loading data";
             }
-            return RedirectToPage("./Update", "", new { wellnessactivityid = Common.Encode(Id.ToString()), hdnNavId });
+            return RedirectToPage("./Update", "", new { wellnessactivityid = LordeFen.Core.Common.Common.Encode(Id.ToString()), hdnNavId });
         }
         #endregion
 
@@ -336,9 +336,9 @@ namespace LordeFen.Web.Pages.Pages.Support.Utility.WellnessActivityBeneficiary
 				string DocumentFolder = FullPath + SecuritySession.UserProfile.OrgId.ToString() + "/WellnessActivityBeneficiary/" + WABId.ToString() + "/";
 				FileName = DocumentFolder + Title;
 				if (!IsInsideFolder(DocumentFolder, FileName))
-					return RedirectToPage("./Update", "", new { wellnessactivityid = Common.Encode(WABId.ToString()), hdnNavId });
+					return RedirectToPage("./Update", "", new { wellnessactivityid = LordeFen.Core.Common.Common.Encode(WABId.ToString()), hdnNavId });
 				if (Ext == "aspx" || Ext == "config" || Ext == "ashx" || Ext == "js" || Ext == "css" || Ext == "ascx" || Ext == "master" || Ext == "rpt" || Ext == "rdlc" || Ext == "cs" || Ext == "dll" || Ext == "asax" || Ext == "xsd")
-					return RedirectToPage("./Update", "", new { wellnessactivityid = Common.Encode(WABId.ToString()), hdnNavId });
+					return RedirectToPage("./Update", "", new { wellnessactivityid = LordeFen.Core.Common.Common.Encode(WABId.ToString()), hdnNavId });
 				else
 				{
 
@@ -361,9 +361,9 @@ namespace LordeFen.Web.Pages.Pages.Support.Utility.WellnessActivityBeneficiary
 			{
 				Log.Error(ex, ex.Message);
 				TempData["ErrorMessage"] = "Error on loading data";
-				return RedirectToPage("./Update", "", new { wellnessactivityid = Common.Encode(WABId.ToString()), hdnNavId });
+				return RedirectToPage("./Update", "", new { wellnessactivityid = LordeFen.Core.Common.Common.Encode(WABId.ToString()), hdnNavId });
 			}
-			return RedirectToPage("./Update", "", new { wellnessactivityid = Common.Encode(WABId.ToString()), hdnNavId });
+			return RedirectToPage("./Update", "", new { wellnessactivityid = LordeFen.Core.Common.Common.Encode(WABId.ToString()), hdnNavId });
 		}
 		#endregion
 

@@ -77,7 +77,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Vaccination.VaccineTypeMaster
             {
                 if (Id != "")
                 {
-                    Id = Common.Decode(Id);
+                    Id = LordeFen.Core.Common.Common.Decode(Id);
                     hdnVaccineTypeMasterId = Convert.ToInt32(Id);
                 }
             }
@@ -148,7 +148,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Vaccination.VaccineTypeMaster
                     if (keyValuePairs["Id"].ToString() == "2")
                     {
                         TempData["ErrorMessage"] = keyValuePairs["Tempvalue"].ToString();
-                        keyValuePairs.Add("hdnVaccineTypeMasterId", Common.Encode(masterEntity.Id.ToString()));
+                        keyValuePairs.Add("hdnVaccineTypeMasterId", LordeFen.Core.Common.Common.Encode(masterEntity.Id.ToString()));
                     }
                     keyValuePairs.Add("hdnNavId", hdnNavId.ToString());
                 }
@@ -197,7 +197,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Vaccination.VaccineTypeMaster
             }
             return RedirectToPage("./Update", new
             {
-                Id = Common.Encode(hdnVaccineTypeMasterId.ToString()),
+                Id = LordeFen.Core.Common.Common.Encode(hdnVaccineTypeMasterId.ToString()),
                 hdnNavId = hdnNavId
             });
         }

@@ -93,7 +93,7 @@ namespace LordeFen.Web.Pages.Pages.clinicalinformation.MRO.DocumentSearch
 
                 // The audit entry is written only when CheckDsIsNull returns true for the result
                 // set.
-                if (Common.CheckDsIsNull(dsAppl))
+                if (LordeFen.Core.Common.Common.CheckDsIsNull(dsAppl))
                 {
                     await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.MRO,
                     "Search", 0, "", 3, 2023);

@@ -183,7 +183,7 @@ namespace LordeFen.Web.Pages.Pages.clinicalinformation.MRO.DocumentSearchEmploye
 
             // Only the first cell of the first table is used. Otherwise EmployeeDocuments keeps
             // its value, which is null on a fresh request.
-            if (Common.CheckDsIsNull(ds))
+            if (LordeFen.Core.Common.Common.CheckDsIsNull(ds))
             {
 
                 EmployeeDocuments = ds.Tables[0].Rows[0][0].ToString();

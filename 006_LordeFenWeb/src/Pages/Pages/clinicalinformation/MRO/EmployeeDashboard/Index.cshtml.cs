@@ -96,7 +96,7 @@ namespace LordeFen.Web.Pages.Pages.clinicalinformation.MRO.EmployeeDashboard
         {
             // The id in the URL is encoded. It is decoded once here before it is bound to the
             // page.
-            EmployeeId = Common.Decode(Id);
+            EmployeeId = LordeFen.Core.Common.Common.Decode(Id);
             CommonMasterDB objCommon = new CommonMasterDB(strConnectionString);
             IndicatorLabels = objCommon.GetIndicatorConfigurationLabel().Result;
         }

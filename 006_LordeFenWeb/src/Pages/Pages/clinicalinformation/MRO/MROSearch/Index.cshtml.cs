@@ -206,12 +206,12 @@ namespace LordeFen.Web.Pages.Pages.clinicalinformation.MRO.MROSearch
                     return new JsonResult("");
                 }
                 EmpId = SessionHelper.SecuritySession.UserProfile.UserSourceId;
-                EmployeeName = Common.CheckNullString(employeeName);
-                EmpId = Common.CheckNullInt(employeeId);
+                EmployeeName = LordeFen.Core.Common.Common.CheckNullString(employeeName);
+                EmpId = LordeFen.Core.Common.Common.CheckNullInt(employeeId);
 
-                if (Common.CheckNullInt(sourceTypeSearchId) > 0)
+                if (LordeFen.Core.Common.Common.CheckNullInt(sourceTypeSearchId) > 0)
                 {
-                    if (Common.CheckNullInt(sourceTypeSearchId) == 1 || Common.CheckNullInt(sourceTypeSearchId) == 2)
+                    if (LordeFen.Core.Common.Common.CheckNullInt(sourceTypeSearchId) == 1 || LordeFen.Core.Common.Common.CheckNullInt(sourceTypeSearchId) == 2)
                     {
                         SourceTypeId = 1; // EMPLOYEE
                     }
@@ -220,7 +220,7 @@ namespace LordeFen.Web.Pages.Pages.clinicalinformation.MRO.MROSearch
                         SourceTypeId = 2; //FMLY MEMBER
                     }
                 }
-                if (Common.CheckNullInt(targetGroupId) > 0)
+                if (LordeFen.Core.Common.Common.CheckNullInt(targetGroupId) > 0)
                 {
                     TargetGroupId = targetGroupId;
                 }
@@ -231,13 +231,13 @@ namespace LordeFen.Web.Pages.Pages.clinicalinformation.MRO.MROSearch
 
                 if (!string.IsNullOrEmpty(empCodeLike))
                 {
-                    EmployeeCode = Common.CheckNullString(empCodeLike);
+                    EmployeeCode = LordeFen.Core.Common.Common.CheckNullString(empCodeLike);
                     EmpId = 0;
                     EmployeeName = "";
                 }
                 else if (!string.IsNullOrEmpty(employeeCode))
                 {
-                    EmployeeCode = Common.CheckNullString(employeeCode);
+                    EmployeeCode = LordeFen.Core.Common.Common.CheckNullString(employeeCode);
                 }
                 Examination examination = new Examination();
                 examination.OrgId = SessionHelper.SecuritySession.UserProfile.OrgId;
@@ -441,17 +441,17 @@ namespace LordeFen.Web.Pages.Pages.clinicalinformation.MRO.MROSearch
             try
             {
                 bool IsObsolete = false;
-                if (Common.CheckNullInt(SourceTypeId) == 1)
+                if (LordeFen.Core.Common.Common.CheckNullInt(SourceTypeId) == 1)
                 {
                     List<SelectListItem> ddllistS = await _commonController.ExaminationMainTypeMasterGet(IsObsolete, "8");
                     return ddllistS;
                 }
-                else if (Common.CheckNullInt(SourceTypeId) == 2)
+                else if (LordeFen.Core.Common.Common.CheckNullInt(SourceTypeId) == 2)
                 {
                     List<SelectListItem> ddllistFam = await _commonController.ExaminationMainTypeMasterGet(IsObsolete, "0,1,2,3,4,5,6,7,9");
                     return ddllistFam;
                 }
-                else if (Common.CheckNullInt(SourceTypeId) == 3)
+                else if (LordeFen.Core.Common.Common.CheckNullInt(SourceTypeId) == 3)
                 {
                     List<SelectListItem> ddllistVio = await _commonController.ExaminationMainTypeMasterGet(IsObsolete, "0");
                     return ddllistVio;
@@ -478,25 +478,25 @@ namespace LordeFen.Web.Pages.Pages.clinicalinformation.MRO.MROSearch
             {
                 int intSubloationId = 0;
                 int intSetupGroupId = 0;
-                if (Common.CheckNullInt(tempintSubLocationId) > 0)
+                if (LordeFen.Core.Common.Common.CheckNullInt(tempintSubLocationId) > 0)
                 {
-                    intSubloationId = Common.CheckNullInt(tempintSubLocationId);
+                    intSubloationId = LordeFen.Core.Common.Common.CheckNullInt(tempintSubLocationId);
                 }
-                if (Common.CheckNullInt(tempintSetupGroupId) > 0)
+                if (LordeFen.Core.Common.Common.CheckNullInt(tempintSetupGroupId) > 0)
                 {
-                    intSetupGroupId = Common.CheckNullInt(tempintSetupGroupId);
+                    intSetupGroupId = LordeFen.Core.Common.Common.CheckNullInt(tempintSetupGroupId);
                 }
                 string strQuery = mr.avfp.s;
-                if (Common.CheckNullInt(intExaminationTypeId) > 0)
+                if (LordeFen.Core.Common.Common.CheckNullInt(intExaminationTypeId) > 0)
                 {
-                    if (Common.CheckNullInt(intExaminationTypeId) == 1 || Common.CheckNullInt(intExaminationTypeId) == 6 || Common.CheckNullInt(intExaminationTypeId) == 7)
+                    if (LordeFen.Core.Common.Common.CheckNullInt(intExaminationTypeId) == 1 || LordeFen.Core.Common.Common.CheckNullInt(intExaminationTypeId) == 6 || LordeFen.Core.Common.Common.CheckNullInt(intExaminationTypeId) == 7)
                     {
                         string _stat = mr.avhz.s;
                         strQuery = strQuery + _stat + "";
                         IEnumerable<SelectListItem> qry1 = await this.clConnObj.ExecuteSQLAsync<SelectListItem>(strQuery, System.Data.CommandType.Text, new SqlParameter[] { clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, SessionHelper.SecuritySession.UserProfile.OrgId.ToString()), clConnObj.GetSqlParam("@rMainTypeId", SqlDbType.Int, Convert.ToString(intExaminationTypeId)), clConnObj.GetSqlParam("@rSetupGroupId", SqlDbType.Int, Convert.ToString(intSetupGroupId)), clConnObj.GetSqlParam("@rStoreLocationId", SqlDbType.Int, Convert.ToString(intSubloationId)) });
                         return qry1.ToList();
                     }
-                    else if ((Common.CheckNullInt(intExaminationTypeId) != 1 || Common.CheckNullInt(intExaminationTypeId) != 6 || Common.CheckNullInt(intExaminationTypeId) != 7))
+                    else if ((LordeFen.Core.Common.Common.CheckNullInt(intExaminationTypeId) != 1 || LordeFen.Core.Common.Common.CheckNullInt(intExaminationTypeId) != 6 || LordeFen.Core.Common.Common.CheckNullInt(intExaminationTypeId) != 7))
                     {
                         string str2 = mr.avhy.s;
                         strQuery = strQuery + str2 + "";
@@ -562,7 +562,7 @@ namespace LordeFen.Web.Pages.Pages.clinicalinformation.MRO.MROSearch
                 dtExport.Columns.Add("Company");
                 dtExport.Columns.Add("Fit-Unfit Status");
 
-                if (Common.CheckDsIsNull(dsLastExamination))
+                if (LordeFen.Core.Common.Common.CheckDsIsNull(dsLastExamination))
                 {
                     try
                     {
@@ -647,7 +647,7 @@ namespace LordeFen.Web.Pages.Pages.clinicalinformation.MRO.MROSearch
                     TempEmpCodeLike = string.Empty;
                 }
                 int tempassignto = -1;
-                if (Common.CheckNullInt(TargetGroupId) > 0)
+                if (LordeFen.Core.Common.Common.CheckNullInt(TargetGroupId) > 0)
                 {
                     tempassignto = TargetGroupId;
                 }
@@ -659,24 +659,24 @@ namespace LordeFen.Web.Pages.Pages.clinicalinformation.MRO.MROSearch
                 DataSet dsExportData_Search = await clConnObj.getLongDataSetAsync(procName_Search, CommandType.StoredProcedure, _AppSetting.Value.LongCommandTimeOut,
                     new SqlParameter[]
                     {
-                        clConnObj.GetSqlParam("@rStoreLocationId", SqlDbType.Int, Common.CheckNullInt(SubLocationId)),
-                        clConnObj.GetSqlParam("@rMainTypeId", SqlDbType.Int, Common.CheckNullInt(ExaminationTypeId)),
-                        clConnObj.GetSqlParam("@rSetupId", SqlDbType.Int, Common.CheckNullInt(RoundId)),
-                        clConnObj.GetSqlParam("@rSetupGroupId", SqlDbType.Int, Common.CheckNullInt(SetupGroupId)),
-                        clConnObj.GetSqlParam("@rDepartmentId", SqlDbType.Int, Common.CheckNullInt(DepartmentId)),
-                        clConnObj.GetSqlParam("@rCompanyId", SqlDbType.Int, Common.CheckNullInt(CompanyId)),
+                        clConnObj.GetSqlParam("@rStoreLocationId", SqlDbType.Int, LordeFen.Core.Common.Common.CheckNullInt(SubLocationId)),
+                        clConnObj.GetSqlParam("@rMainTypeId", SqlDbType.Int, LordeFen.Core.Common.Common.CheckNullInt(ExaminationTypeId)),
+                        clConnObj.GetSqlParam("@rSetupId", SqlDbType.Int, LordeFen.Core.Common.Common.CheckNullInt(RoundId)),
+                        clConnObj.GetSqlParam("@rSetupGroupId", SqlDbType.Int, LordeFen.Core.Common.Common.CheckNullInt(SetupGroupId)),
+                        clConnObj.GetSqlParam("@rDepartmentId", SqlDbType.Int, LordeFen.Core.Common.Common.CheckNullInt(DepartmentId)),
+                        clConnObj.GetSqlParam("@rCompanyId", SqlDbType.Int, LordeFen.Core.Common.Common.CheckNullInt(CompanyId)),
                         clConnObj.GetSqlParam("@rLocationId", SqlDbType.Int, 0),
                         clConnObj.GetSqlParam("@rDoctorEmployeeId", SqlDbType.BigInt, DoctorId.ToString()),
-                        clConnObj.GetSqlParam("@rName", SqlDbType.NVarChar, Common.CheckNullString(EmployeeName)),
-                        clConnObj.GetSqlParam("@rEmployeeCode", SqlDbType.NVarChar, Common.CheckNullString(TempEmpCodeLike)),
+                        clConnObj.GetSqlParam("@rName", SqlDbType.NVarChar, LordeFen.Core.Common.Common.CheckNullString(EmployeeName)),
+                        clConnObj.GetSqlParam("@rEmployeeCode", SqlDbType.NVarChar, LordeFen.Core.Common.Common.CheckNullString(TempEmpCodeLike)),
                         clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, SessionHelper.SecuritySession.UserProfile.OrgId),
-                        clConnObj.GetSqlParam("@rFromDate", SqlDbType.Date, Common.ConvertDateToString(FromDate)),
-                        clConnObj.GetSqlParam("@rToDate", SqlDbType.Date, Common.ConvertDateToString(ToDate)),
+                        clConnObj.GetSqlParam("@rFromDate", SqlDbType.Date, LordeFen.Core.Common.Common.ConvertDateToString(FromDate)),
+                        clConnObj.GetSqlParam("@rToDate", SqlDbType.Date, LordeFen.Core.Common.Common.ConvertDateToString(ToDate)),
                         clConnObj.GetSqlParam("@rUserId", SqlDbType.BigInt, SessionHelper.SecuritySession.UserProfile.UserId.ToString()),
                         clConnObj.GetSqlParam("@rTargetGroupid", SqlDbType.Int, tempassignto)
                     });
 
-                if (Common.CheckDsIsNull(dsExportData_Search))
+                if (LordeFen.Core.Common.Common.CheckDsIsNull(dsExportData_Search))
                 {
 
                     try
@@ -747,12 +747,12 @@ namespace LordeFen.Web.Pages.Pages.clinicalinformation.MRO.MROSearch
                             str1 = str1.ToString() + Convert.ToString(ds.Tables[0].Rows[lstRow][lstCol].ToString().Replace("\r\n", "")) + "\t";
                         }
                     }
-                    if (Common.CheckNullString(str1) != "")
+                    if (LordeFen.Core.Common.Common.CheckNullString(str1) != "")
                     {
                         str = str + str1 + "\r\n";
                     }
                 }
-                if (Common.CheckNullString(str) != "")
+                if (LordeFen.Core.Common.Common.CheckNullString(str) != "")
                 {
                     _mydata = Encoding.Unicode.GetBytes(str);
                 }

@@ -1,0 +1,17 @@
+global using Microsoft.AspNetCore.Routing;
+global using Microsoft.AspNetCore.Http;
+global using Microsoft.AspNetCore.Mvc;
+global using Microsoft.AspNetCore.Hosting;
+global using Microsoft.AspNetCore.Mvc.Rendering;
+global using Microsoft.AspNetCore.Mvc.ViewFeatures;
+global using Microsoft.AspNetCore.Http.Extensions;
+global using LordeFen.Infrastructure.Web.PageController;
+global using System.Data;
+global using LordeFen.Core.Application.MasterBE;
+global using System.Data.Common;
+global using Microsoft.Data.SqlClient;
+global using System.Text;
+global using LordeFen.Core.Common;
+global using Newtonsoft.Json.Linq;
+global using Microsoft.AspNetCore.Authorization;
+global using BaseFrameworkBE = LordeFen.Core.Framework.BaseFrameworkBE;
