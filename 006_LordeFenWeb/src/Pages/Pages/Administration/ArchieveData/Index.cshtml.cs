@@ -1,3 +1,4 @@
+using LordeFen.Core.Business.ActivityBE;
 using System;
 using System.Data;
 using System.Threading.Tasks;

@@ -1,5 +1,6 @@
 #region NameSpaces
 
+using LordeFen.SessionHelper;
 using LordeFen.Core;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc.Rendering;

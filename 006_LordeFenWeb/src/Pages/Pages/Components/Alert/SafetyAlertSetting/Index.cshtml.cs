@@ -1,3 +1,4 @@
+using LordeFen.SessionHelper;
 using global::LordeFen.Core.Common;
 using global::LordeFen.Core.Framework;
 using global::LordeFen.Core.RetryableApi;

@@ -1,5 +1,6 @@
 #region NameSpaces
 
+using LordeFen.SessionHelper;
 using System.Data;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Rendering;

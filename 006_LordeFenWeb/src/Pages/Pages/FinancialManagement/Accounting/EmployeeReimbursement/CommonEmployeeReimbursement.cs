@@ -1,3 +1,4 @@
+using LordeFen.SessionHelper;
 using Microsoft.Extensions.Options;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using static LordeFen.SessionHelper.SecuritySession;

@@ -1,3 +1,4 @@
+using LordeFen.SessionHelper;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.Extensions.Configuration;

@@ -1,3 +1,4 @@
+using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Core;
 using LordeFen.Core.Business.Hrm.EmployeeBE;
 using LordeFen.Core.Common;

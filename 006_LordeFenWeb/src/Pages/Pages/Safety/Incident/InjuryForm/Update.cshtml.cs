@@ -1,3 +1,4 @@
+using LordeFen.SessionHelper;
 using BaseFrameworkBE = LordeFen.Core.Framework.BaseFrameworkBE;
 using Common = LordeFen.Core.Common.Common;
 using Configuration = Microsoft.Extensions.Configuration;

@@ -1,4 +1,5 @@
 #region NameSpace
+using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework;
 using LordeFen.Infrastructure.Helper;

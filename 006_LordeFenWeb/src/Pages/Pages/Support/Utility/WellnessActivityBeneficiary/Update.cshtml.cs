@@ -1,3 +1,4 @@
+using LordeFen.SessionHelper;
 using LordeFen.Core;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Http;
