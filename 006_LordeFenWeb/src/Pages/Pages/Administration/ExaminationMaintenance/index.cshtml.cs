@@ -48,7 +48,7 @@ namespace LordeFen.Web.Pages.Pages.Administration.ExaminationMaintenance
             // Must run before SetScreenTitle, which reads this connection. The injected connection
             // options are not used here.
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(LordeFen.Core.Framework.BaseFrameworkBE.ClinicalInformationScreenId.Examination, strConnectionString);
+            ScreenName = SetScreenTitle(LordeFen.Core.Framework.BaseFrameworkBE.ClinicalInformationScreenId.Examination.ExaminationMaintenance, strConnectionString);
             _ContextAccessor = httpContextAccessor;
             appSetting = _appSetting;
             _configuration = configuration;

@@ -63,7 +63,7 @@ namespace LordeFen.Web.Pages.Pages.Administration.JSONImported
             // The connection string is rebuilt from configuration, replacing the injected options
             // for every query this page runs.
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(ClinicalInformationScreenId.Examination, strConnectionString);            
+            ScreenName = SetScreenTitle(ClinicalInformationScreenId.Examination.JSONImported, strConnectionString);            
             // Print permission is read once per page instance. If the check throws, AllowPrint
             // stays false.
             GetPermission();
@@ -87,7 +87,7 @@ namespace LordeFen.Web.Pages.Pages.Administration.JSONImported
         {
             try
             {
-                if (SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Administration, (int)PermissionType.Print))
+                if (SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Administration.JSONImported, (int)PermissionType.Print))
                 {
                     AllowPrint = true;
                 }
@@ -116,7 +116,7 @@ namespace LordeFen.Web.Pages.Pages.Administration.JSONImported
                     if (SecuritySession.UserProfile != null)
                     {
                         await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId,
-                        (int)ClinicalInformationScreenId.Examination, "View", 0, " ", (int)BaseFrameworkBE.ModuleID.NUCLEUS, (int)BaseFrameworkBE.FoldersID.IntrayExamination);
+                        (int)ClinicalInformationScreenId.Examination.JSONImported, "View", 0, " ", (int)BaseFrameworkBE.ModuleID.NUCLEUS, (int)BaseFrameworkBE.FoldersID.IntrayExamination);
                     }
                 }
                 else if (Request.Form["Tab2Search"].Count > 0)
@@ -127,7 +127,7 @@ namespace LordeFen.Web.Pages.Pages.Administration.JSONImported
                     if (SecuritySession.UserProfile != null)
                     {
                         await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId,
-                        (int)ClinicalInformationScreenId.Examination, "Search", 0, " ", (int)BaseFrameworkBE.ModuleID.NUCLEUS, (int)BaseFrameworkBE.FoldersID.IntrayExamination);
+                        (int)ClinicalInformationScreenId.Examination.JSONImported, "Search", 0, " ", (int)BaseFrameworkBE.ModuleID.NUCLEUS, (int)BaseFrameworkBE.FoldersID.IntrayExamination);
                     } 
                 }
             }
@@ -296,7 +296,7 @@ namespace LordeFen.Web.Pages.Pages.Administration.JSONImported
                     if (SecuritySession.UserProfile != null)
                     {
                         AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId,
-                        (int)ClinicalInformationScreenId.Examination, "Export", 0, " ", (int)BaseFrameworkBE.ModuleID.NUCLEUS, (int)BaseFrameworkBE.FoldersID.IntrayExamination);
+                        (int)ClinicalInformationScreenId.Examination.JSONImported, "Export", 0, " ", (int)BaseFrameworkBE.ModuleID.NUCLEUS, (int)BaseFrameworkBE.FoldersID.IntrayExamination);
                     } 
                     string FileName = "EMP-OC" + ".xls";
                     // Wrapping the posted array as the value of "Item" lets the Json.NET DataSet
@@ -389,7 +389,7 @@ namespace LordeFen.Web.Pages.Pages.Administration.JSONImported
                 if (SecuritySession.UserProfile != null)
                 {
                     AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId,
-                    (int)ClinicalInformationScreenId.Examination, "Export", 0, " ", (int)BaseFrameworkBE.ModuleID.NUCLEUS, (int)BaseFrameworkBE.FoldersID.IntrayExamination);
+                    (int)ClinicalInformationScreenId.Examination.JSONImported, "Export", 0, " ", (int)BaseFrameworkBE.ModuleID.NUCLEUS, (int)BaseFrameworkBE.FoldersID.IntrayExamination);
                 }
                 // The dates are passed as nullable values rather than text.
                 var BulkData = commonJSONImported.GetBulkDataFromLordeFenFile(SearchFromDate, SearchToDate);
@@ -504,7 +504,7 @@ namespace LordeFen.Web.Pages.Pages.Administration.JSONImported
                     if (SecuritySession.UserProfile != null)
                     {
                         await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId,
-                        (int)ClinicalInformationScreenId.Examination, "Export", 0, " ", (int)BaseFrameworkBE.ModuleID.NUCLEUS, (int)BaseFrameworkBE.FoldersID.IntrayExamination);
+                        (int)ClinicalInformationScreenId.Examination.JSONImported, "Export", 0, " ", (int)BaseFrameworkBE.ModuleID.NUCLEUS, (int)BaseFrameworkBE.FoldersID.IntrayExamination);
                     } 
                     string FileName = "ExportData" + ".xls";
                     string Personalnumbers = await commonJSONImported.GetJSONDataById(id);

@@ -121,7 +121,7 @@ namespace LordeFen.Web.Pages.Pages.BI.Action
         private CommonFunction commonFunction => new CommonFunction(strConnectionString, Configuration);
         private void GetPermission()
         {
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.BI.BIActionPage, PermissionType.Edit);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.BI.BIActionPage, PermissionType.Update);
             AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.BI.BIActionPage, PermissionType.Create);
             AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.BI.BIActionPage, PermissionType.Delete);
         }

@@ -130,9 +130,9 @@ namespace LordeFen.Web.Pages.Pages.BI.Audit
         }
         void GetPermission()
         {
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.BI, PermissionType.Edit);
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.BI, PermissionType.Save);
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.BI, PermissionType.Delete);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.BI.Audit, PermissionType.Update);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.BI.Audit, PermissionType.Save);
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.BI.Audit, PermissionType.Delete);
         }
         public async Task OnGet()
         {

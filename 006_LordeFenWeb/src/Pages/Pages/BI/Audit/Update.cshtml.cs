@@ -86,7 +86,7 @@ namespace LordeFen.Web.Pages.Pages.BI.Audit
         public CommonFunction commonFunction => new CommonFunction(strConnectionString, Configuration);
         private void GetPermission()
         {
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.BI.Audit, PermissionType.Edit);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.BI.Audit, PermissionType.Update);
 			AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.BI.Audit, PermissionType.Create);
 			AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.BI.Audit, PermissionType.Delete);
         }

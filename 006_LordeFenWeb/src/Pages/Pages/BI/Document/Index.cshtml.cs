@@ -101,7 +101,7 @@ namespace LordeFen.Web.Pages.Pages.BI.Document
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle((int)TaskId.BI, strConnectionString);
+                ScreenName = SetScreenTitle((int)TaskId.BI.Document, strConnectionString);
                 GetPermission();
                 Configuration = configuration;
                 Environment = _env;
@@ -122,10 +122,10 @@ namespace LordeFen.Web.Pages.Pages.BI.Document
         private void GetPermission()
         {
 
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.BI, (int)PermissionType.Edit);
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.BI, (int)PermissionType.New);
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.BI, (int)PermissionType.Delete);
-            Print = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.BI, (int)PermissionType.Print);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.BI.Document, (int)PermissionType.Update);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.BI.Document, (int)PermissionType.Create);
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.BI.Document, (int)PermissionType.Delete);
+            Print = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.BI.Document, (int)PermissionType.Print);
         }
 
         public async Task OnGet(long auditId, string number)
@@ -214,7 +214,7 @@ namespace LordeFen.Web.Pages.Pages.BI.Document
                 }
                 else if (savePageId == 1)
                 {
-                    await AuditHelper.CreateAuditActivityLog(SessionHelper.SecuritySession.UserProfile.OrgId, SessionHelper.SecuritySession.UserProfile.UserId, SessionHelper.SecuritySession.UserProfile.SessionId, (int)TaskId.BI, "Delete", 0, Dnumber, 3, 2023);
+                    await AuditHelper.CreateAuditActivityLog(SessionHelper.SecuritySession.UserProfile.OrgId, SessionHelper.SecuritySession.UserProfile.UserId, SessionHelper.SecuritySession.UserProfile.SessionId, (int)TaskId.BI.Document, "Delete", 0, Dnumber, 3, 2023);
                     TempData["Message"] = "Record Deleted";
                 }
 
@@ -255,7 +255,7 @@ namespace LordeFen.Web.Pages.Pages.BI.Document
                     HttpContext.Session.Remove("FilePath");
                 }
                 TempData["Message"] = "Saved Successfully";
-                await AuditHelper.CreateAuditActivityLog(SessionHelper.SecuritySession.UserProfile.OrgId, SessionHelper.SecuritySession.UserProfile.UserId, SessionHelper.SecuritySession.UserProfile.SessionId, (int)TaskId.BI, "Save", 0, DocumentId.ToString(), 3, 2023);
+                await AuditHelper.CreateAuditActivityLog(SessionHelper.SecuritySession.UserProfile.OrgId, SessionHelper.SecuritySession.UserProfile.UserId, SessionHelper.SecuritySession.UserProfile.SessionId, (int)TaskId.BI.Document, "Save", 0, DocumentId.ToString(), 3, 2023);
 
             }
             else
@@ -505,7 +505,7 @@ namespace LordeFen.Web.Pages.Pages.BI.Document
                             {
                                 System.IO.File.Delete(path);
                                 await AuditHelper.CreateAuditActivityLog(SessionHelper.SecuritySession.UserProfile.OrgId, SessionHelper.SecuritySession.UserProfile.UserId,
-                                                               SessionHelper.SecuritySession.UserProfile.SessionId, (int)TaskId.BI, "DocumentDelete", 0, "DataLogId- " + DataLogId + " Filename- " + FileName, 3, 2023);
+                                                               SessionHelper.SecuritySession.UserProfile.SessionId, (int)TaskId.BI.Document, "DocumentDelete", 0, "DataLogId- " + DataLogId + " Filename- " + FileName, 3, 2023);
                             }
                         }
                         else
@@ -513,7 +513,7 @@ namespace LordeFen.Web.Pages.Pages.BI.Document
                             LordeFen.Web.Controllers.CommonController c = new LordeFen.Web.Controllers.CommonController(strConnectionString, _httpContextAccessor, Configuration, Environment);
                             AzureStorageProvider.DeleteFile("Content/" + orgId.ToString() + "/" + "AuditDocuments" + "/" + DataLogId + "/" + FileName);
                             await AuditHelper.CreateAuditActivityLog(SessionHelper.SecuritySession.UserProfile.OrgId, SessionHelper.SecuritySession.UserProfile.UserId,
-                                                              SessionHelper.SecuritySession.UserProfile.SessionId, (int)TaskId.BI, "DocumentDelete", 0, "DataLogId- " + DataLogId + " Filename- " + FileName, 3, 2023);
+                                                              SessionHelper.SecuritySession.UserProfile.SessionId, (int)TaskId.BI.Document, "DocumentDelete", 0, "DataLogId- " + DataLogId + " Filename- " + FileName, 3, 2023);
                         }
                     }
                 }

@@ -112,7 +112,7 @@ namespace LordeFen.Web.Pages.Pages.BI.Finding
         }
         private void GetPermission()
         {
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(Core.Framework.BaseFrameworkBE.TaskId.BI.Finding, (Core.Framework.BaseFrameworkBE.PermissionType.Edit));
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(Core.Framework.BaseFrameworkBE.TaskId.BI.Finding, (Core.Framework.BaseFrameworkBE.PermissionType.Update));
             AllowCreate = SecurityHelper.IsTaskPermissionAllowed(Core.Framework.BaseFrameworkBE.TaskId.BI.Finding, (Core.Framework.BaseFrameworkBE.PermissionType.Create));
             AllowDelete = SecurityHelper.IsTaskPermissionAllowed(Core.Framework.BaseFrameworkBE.TaskId.BI.Finding, (Core.Framework.BaseFrameworkBE.PermissionType.Delete));
         }

@@ -90,7 +90,7 @@ namespace LordeFen.Web.Pages.Pages.BI.QuestionAnswerTypeMaster
             try
             {
                 AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.BI.AnswerTypeName, PermissionType.Create);
-                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.BI.AnswerTypeName, PermissionType.Edit);
+                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.BI.AnswerTypeName, PermissionType.Update);
                 AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.BI.AnswerTypeName, PermissionType.Delete);
             }
             catch (Exception ex)

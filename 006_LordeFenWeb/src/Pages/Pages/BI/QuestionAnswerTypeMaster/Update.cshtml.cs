@@ -79,7 +79,7 @@ namespace LordeFen.Web.Pages.Pages.BI.QuestionAnswerTypeMaster
         public void GetPermission()
         {
             AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.BI.AnswerTypeName, PermissionType.Create);
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.BI.AnswerTypeName, PermissionType.Edit);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.BI.AnswerTypeName, PermissionType.Update);
             AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.BI.AnswerTypeName, PermissionType.Delete);
 
         }

@@ -92,7 +92,7 @@ namespace LordeFen.Web.Pages.Pages.BI.QuestionMainGroupMaster
             try
             {
                 AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.BI.QuestionMainGroupMaster, PermissionType.Create);
-                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.BI.QuestionMainGroupMaster, PermissionType.Edit);
+                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.BI.QuestionMainGroupMaster, PermissionType.Update);
                 AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.BI.QuestionMainGroupMaster, PermissionType.Delete);
             }
             catch (Exception ex)

@@ -110,8 +110,8 @@ namespace LordeFen.Web.Pages.Pages.BI.QuestionMaster
         {
             try
             {
-                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.BI, PermissionType.Edit);
-                AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.BI, PermissionType.Delete);               
+                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.BI.QuestionMaster, PermissionType.Update);
+                AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.BI.QuestionMaster, PermissionType.Delete);               
             }
             catch (Exception ex)
             {

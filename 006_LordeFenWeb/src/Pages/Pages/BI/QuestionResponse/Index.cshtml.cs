@@ -87,7 +87,7 @@ public class IndexModel : MasterPageModel
     void GetPermission()
     {
         AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.BI.QuestionResponse, PermissionType.Create);
-        AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.BI.QuestionResponse, PermissionType.Edit);
+        AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.BI.QuestionResponse, PermissionType.Update);
         AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.BI.QuestionResponse, PermissionType.Delete);
     }
 

@@ -107,7 +107,7 @@ namespace LordeFen.Web.Pages.Pages.BI.QuestionSubGroupMaster
             try
             {
                 AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.BI.QuestionSubGroupMaster, PermissionType.Create);
-                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.BI.QuestionSubGroupMaster, PermissionType.Edit);
+                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.BI.QuestionSubGroupMaster, PermissionType.Update);
                 AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.BI.QuestionSubGroupMaster, PermissionType.Delete);
             }
             catch (Exception ex)

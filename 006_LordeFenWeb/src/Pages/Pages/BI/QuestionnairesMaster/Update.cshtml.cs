@@ -75,7 +75,7 @@ namespace LordeFen.Web.Pages.Pages.BI.QuestionnairesMaster
             try
             {
                 AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.BI.QuestionnaireMaster, PermissionType.Create);
-                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.BI.QuestionnaireMaster, PermissionType.Edit);
+                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.BI.QuestionnaireMaster, PermissionType.Update);
                 AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.BI.QuestionnaireMaster, PermissionType.Delete);
             }
              catch (Exception ex)

@@ -58,7 +58,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Configuration
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(BaseframeworkScreenId.Configuration, _strConnectionString);
+                ScreenName = SetScreenTitle(BaseframeworkScreenId.Configuration.Configuration, _strConnectionString);
                 GetPermission();
             }
             catch (Exception ex)
@@ -77,15 +77,15 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Configuration
 
         private void GetPermission()
         {
-            _UserReadPermission = SecurityHelper.IsTaskPermissionAllowed(TaskId.Configuration, PermissionType.Read);
-            _UserEditPermission = SecurityHelper.IsTaskPermissionAllowed(TaskId.Configuration, PermissionType.Edit);
+            _UserReadPermission = SecurityHelper.IsTaskPermissionAllowed(TaskId.Configuration.Configuration, PermissionType.Read);
+            _UserEditPermission = SecurityHelper.IsTaskPermissionAllowed(TaskId.Configuration.Configuration, PermissionType.Update);
 
             _OrganizationReadPermission = SecurityHelper.IsTaskPermissionAllowed(TaskId.OrganizationConfiguration, PermissionType.Read);
-            _OrganizationEditPermission = SecurityHelper.IsTaskPermissionAllowed(TaskId.OrganizationConfiguration, PermissionType.Edit);
+            _OrganizationEditPermission = SecurityHelper.IsTaskPermissionAllowed(TaskId.OrganizationConfiguration, PermissionType.Update);
             _LocationReadPermission = SecurityHelper.IsTaskPermissionAllowed(TaskId.LocationConfiguration, PermissionType.Read);
-            _LocationEditPermission = SecurityHelper.IsTaskPermissionAllowed(TaskId.LocationConfiguration, PermissionType.Edit);
+            _LocationEditPermission = SecurityHelper.IsTaskPermissionAllowed(TaskId.LocationConfiguration, PermissionType.Update);
             _SubLocationPermission = SecurityHelper.IsTaskPermissionAllowed(TaskId.SubLocationConfiguration, PermissionType.Read);
-            _SubLocationEditPermission = SecurityHelper.IsTaskPermissionAllowed(TaskId.SubLocationConfiguration, PermissionType.Edit);
+            _SubLocationEditPermission = SecurityHelper.IsTaskPermissionAllowed(TaskId.SubLocationConfiguration, PermissionType.Update);
         }
 
         public async Task OnGet()
@@ -123,7 +123,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Configuration
                         }
                     }
                     TempData["Message"] = "Saved Successfully";
-                    AuditHelper.CreateAuditActivityLogsync(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (long)BaseframeworkScreenId.Configuration, "Save", 0, "User Configuration", (long)CommonBE.AuditType.Compliance);
+                    AuditHelper.CreateAuditActivityLogsync(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (long)BaseframeworkScreenId.Configuration.Configuration, "Save", 0, "User Configuration", (long)CommonBE.AuditType.Compliance);
 
                 }
                 else if (levelId == (int)ConfigurationLevelMaster.SubLocation)
@@ -140,7 +140,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Configuration
                         }
                     }
                     TempData["Message"] = "Saved Successfully";
-                    AuditHelper.CreateAuditActivityLogsync(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (long)BaseframeworkScreenId.Configuration, "Save", 0, "SubLocation Configuration", (long)CommonBE.AuditType.Compliance);
+                    AuditHelper.CreateAuditActivityLogsync(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (long)BaseframeworkScreenId.Configuration.Configuration, "Save", 0, "SubLocation Configuration", (long)CommonBE.AuditType.Compliance);
 
                 }
                 else if (levelId == (int)ConfigurationLevelMaster.Organization)
@@ -156,7 +156,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Configuration
                         }
                     }
                     TempData["Message"] = "Saved Successfully";
-                    AuditHelper.CreateAuditActivityLogsync(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (long)BaseframeworkScreenId.Configuration, "Save", 0, "Organization Configuration", (long)CommonBE.AuditType.Compliance);
+                    AuditHelper.CreateAuditActivityLogsync(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (long)BaseframeworkScreenId.Configuration.Configuration, "Save", 0, "Organization Configuration", (long)CommonBE.AuditType.Compliance);
                 }
             }
             catch (Exception ex)
@@ -253,14 +253,14 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Configuration
                         srcType = (int)PossibleTask.Organization;
                         srcTypeid = SecuritySession.UserProfile.OrgId;
                         UpdateConfiguration(ItemVal, LevelId, configId, srcType, srcTypeid, false);
-                        AuditHelper.CreateAuditActivityLogsync(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (long)BaseframeworkScreenId.Configuration, "Update", 0, "Val-" + ItemVal + ",LevelId-" + LevelId + ",configId-" + configId + "", (long)CommonBE.AuditType.Compliance);
+                        AuditHelper.CreateAuditActivityLogsync(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (long)BaseframeworkScreenId.Configuration.Configuration, "Update", 0, "Val-" + ItemVal + ",LevelId-" + LevelId + ",configId-" + configId + "", (long)CommonBE.AuditType.Compliance);
                     }
                     else if (LevelId == 2)
                     {
                         srcType = (int)PossibleTask.Location;
                         srcTypeid = SecuritySession.UserProfile.LocationId;
                         UpdateConfiguration(ItemVal, LevelId, configId, srcType, srcTypeid, false);
-                        AuditHelper.CreateAuditActivityLogsync(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (long)BaseframeworkScreenId.Configuration, "Update", 0, "Val-" + ItemVal + ",LevelId-" + LevelId + ",configId-" + configId + "", (long)CommonBE.AuditType.Compliance);
+                        AuditHelper.CreateAuditActivityLogsync(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (long)BaseframeworkScreenId.Configuration.Configuration, "Update", 0, "Val-" + ItemVal + ",LevelId-" + LevelId + ",configId-" + configId + "", (long)CommonBE.AuditType.Compliance);
                     }
                     else if (LevelId == 3)
                     {
@@ -268,7 +268,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Configuration
                         srcType = (int)PossibleTask.Sublocation;
                         srcTypeid = SecuritySession.UserProfile.StoreLocationId;
                         UpdateConfiguration(ItemVal, LevelId, configId, srcType, srcTypeid, isapply);
-                        AuditHelper.CreateAuditActivityLogsync(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (long)BaseframeworkScreenId.Configuration, "Update", 0, "Val-" + ItemVal + ",LevelId-" + LevelId + ",configId-" + configId + "", (long)CommonBE.AuditType.Compliance);
+                        AuditHelper.CreateAuditActivityLogsync(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (long)BaseframeworkScreenId.Configuration.Configuration, "Update", 0, "Val-" + ItemVal + ",LevelId-" + LevelId + ",configId-" + configId + "", (long)CommonBE.AuditType.Compliance);
 
                     }
                     else if (LevelId == 4)
@@ -277,7 +277,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Configuration
                         srcTypeid = SecuritySession.UserProfile.UserId;
 
                         UpdateConfiguration(ItemVal, LevelId, configId, srcType, srcTypeid, false);
-                        AuditHelper.CreateAuditActivityLogsync(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (long)BaseframeworkScreenId.Configuration, "Update", 0, "Val-" + ItemVal + ",LevelId-" + LevelId + ",configId-" + configId + "", (long)CommonBE.AuditType.Compliance);
+                        AuditHelper.CreateAuditActivityLogsync(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (long)BaseframeworkScreenId.Configuration.Configuration, "Update", 0, "Val-" + ItemVal + ",LevelId-" + LevelId + ",configId-" + configId + "", (long)CommonBE.AuditType.Compliance);
                     }
                 }
               

@@ -90,13 +90,13 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
 
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Security.AssignPermissions, PermissionType.AddNew);
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Security.AssignPermissions, PermissionType.Edit);
-            AllowManageDashlet = SecurityHelper.IsTaskPermissionAllowed(TaskId.Security.ManageDashlet, PermissionType.View);
-            AllowOPDManageDashlet = SecurityHelper.IsTaskPermissionAllowed(TaskId.Security.OPDManageDashlet, PermissionType.View);
-            AllowEmployeeDashboardDashlet = SecurityHelper.IsTaskPermissionAllowed(TaskId.EmployeeManagement.EmployeeDashboardDashlet, PermissionType.View);
-            AllowFrontOfficeDashboardDashlet = SecurityHelper.IsTaskPermissionAllowed(TaskId.Appointment.FrontOfficeDashboardDashlet, PermissionType.View);
-            AllowBioMedicalWasteDashboardDashlet = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support.BioMedicalWasteDashboardDashlet, PermissionType.View);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Security.AssignPermissions, PermissionType.Create);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Security.AssignPermissions, PermissionType.Update);
+            AllowManageDashlet = SecurityHelper.IsTaskPermissionAllowed(TaskId.Security.ManageDashlet, PermissionType.Read);
+            AllowOPDManageDashlet = SecurityHelper.IsTaskPermissionAllowed(TaskId.Security.OPDManageDashlet, PermissionType.Read);
+            AllowEmployeeDashboardDashlet = SecurityHelper.IsTaskPermissionAllowed(TaskId.EmployeeManagement.EmployeeDashboardDashlet, PermissionType.Read);
+            AllowFrontOfficeDashboardDashlet = SecurityHelper.IsTaskPermissionAllowed(TaskId.Appointment.FrontOfficeDashboardDashlet, PermissionType.Read);
+            AllowBioMedicalWasteDashboardDashlet = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support.BioMedicalWasteDashboardDashlet, PermissionType.Read);
         }
 
         

@@ -58,7 +58,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
 
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Security.ChangeLocation, PermissionType.AddNew);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Security.ChangeLocation, PermissionType.Create);
         }
 
         public void OnGet()

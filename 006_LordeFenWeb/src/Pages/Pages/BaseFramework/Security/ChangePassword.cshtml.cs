@@ -63,7 +63,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
             // Replaces the injected connection options with ones built from configuration. The
             // base class still receives the injected ones.
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle((int)BaseframeworkScreenId.Security, strConnectionString);
+            ScreenName = SetScreenTitle((int)BaseframeworkScreenId.Security.ChangePassword, strConnectionString);
             Configuration = configuration;
             GetPermission();
         }
@@ -81,9 +81,9 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
 
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Security, (int)PermissionType.Add);
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Security, (int)PermissionType.Edit);
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Security, (int)PermissionType.Delete);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Security.ChangePassword, (int)PermissionType.Create);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Security.ChangePassword, (int)PermissionType.Update);
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Security.ChangePassword, (int)PermissionType.Delete);
         }
         public void OnGet()
         {
@@ -124,7 +124,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
                 {
                     TempData["Message"] = "Password is changed Successfully";
                     // The audit entry is written only after a successful update.
-                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId.ToString(), (int)BaseframeworkScreenId.Security, "Change Password", UserData.Id, "Id :" + UserData.Id.ToString(), (int)AuditActionType.Modify, (int)PageName.ChangePassword);
+                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId.ToString(), (int)BaseframeworkScreenId.Security.ChangePassword, "Change Password", UserData.Id, "Id :" + UserData.Id.ToString(), (int)AuditActionType.Modify, (int)PageName.ChangePassword);
                     OnGet();
                 }
                 else if (Output == (int)OPERATION_RESULT.FAILED)

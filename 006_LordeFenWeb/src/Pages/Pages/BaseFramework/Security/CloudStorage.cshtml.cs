@@ -51,7 +51,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
             this.strConnectionString = getconnectionstring(configuration);
             Configuration = configuration;
             appSettings = _appSettings;
-            ScreenName = SetScreenTitle(LordeFen.Core.Framework.BaseFrameworkBE.BaseframeworkScreenId.Utilities, this.strConnectionString);
+            ScreenName = SetScreenTitle(LordeFen.Core.Framework.BaseFrameworkBE.BaseframeworkScreenId.Utilities.CloudStorage, this.strConnectionString);
             StorageConnection = configuration["appSettings:StorageConnection"];
             AzureFolder = configuration["appSettings:AzureFolder"];
             Environment = webHostEnvironment;

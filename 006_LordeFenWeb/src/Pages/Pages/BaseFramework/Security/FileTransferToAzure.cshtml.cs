@@ -49,7 +49,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
             strConnectionString = getconnectionstring(configuration);
             Configuration = configuration;
             appSettings = _appSettings;
-             ScreenName = SetScreenTitle(BaseframeworkScreenId.Utilities, strConnectionString!);
+             ScreenName = SetScreenTitle(BaseframeworkScreenId.Utilities.FileTransferToAzure, strConnectionString!);
              StorageConnection = configuration["appSettings:StorageConnection"]!;
              AzureFolder = configuration["appSettings:AzureFolder"]!;
              Environment = webHostEnvironment;

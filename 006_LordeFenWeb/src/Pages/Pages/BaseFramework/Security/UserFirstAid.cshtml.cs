@@ -93,13 +93,13 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
         public UserFirstAidModel(IOptions<ConnectionStrings> _strConnectionString, IHttpContextAccessor httpContextAccessor, IConfiguration configuration) : base(httpContextAccessor, _strConnectionString)
         {
             strConnectionStrings = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(Convert.ToInt64(BaseframeworkScreenId.Security), strConnectionStrings);
+            ScreenName = SetScreenTitle(Convert.ToInt64(BaseframeworkScreenId.Security.UserFirstAid), strConnectionStrings);
             this.configuration = configuration;
             GetPermission();
         }
         private void GetPermission()
         {
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(Convert.ToInt64(TaskId.Security), PermissionType.Edit);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(Convert.ToInt64(TaskId.Security.UserFirstAid), PermissionType.Update);
         }
         public async Task OnGet()
         {

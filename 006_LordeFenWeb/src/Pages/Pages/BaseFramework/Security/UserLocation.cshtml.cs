@@ -64,14 +64,14 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
            IHttpContextAccessor httpContextAccessor, IConfiguration configuration) : base(httpContextAccessor, _strConnectionString)
         {
             strConnectionStrings = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(BaseframeworkScreenId.Security, strConnectionStrings);
+            ScreenName = SetScreenTitle(BaseframeworkScreenId.Security.UserLocation, strConnectionStrings);
             GetPermission();
 
         }
         private void GetPermission()
         {
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Security, PermissionType.Edit);
-            AllowSiteEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.SecuritySite, PermissionType.Edit);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Security.UserLocation, PermissionType.Update);
+            AllowSiteEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.SecuritySite, PermissionType.Update);
             AllowSiteRead = SecurityHelper.IsTaskPermissionAllowed(TaskId.SecuritySite, PermissionType.Read);
         }
         public async Task OnGet()

@@ -95,14 +95,14 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
             strConnectionStrings = getconnectionstring(configuration);
             _configuration = configuration;
 
-            ScreenName = SetScreenTitle(BaseframeworkScreenId.Security, strConnectionStrings);
+            ScreenName = SetScreenTitle(BaseframeworkScreenId.Security.UserPreference, strConnectionStrings);
             // Permissions are fixed when the model is constructed.
             GetPermission();
         }
         private void GetPermission()
         {
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Security, PermissionType.Create);
-                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Security, PermissionType.Modify);
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Security.UserPreference, PermissionType.Create);
+                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Security.UserPreference, PermissionType.Update);
         }
 
         public async Task OnGet()
@@ -239,7 +239,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
                 {
                     userScreenExists.Add(screenObj);
                     await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId,
-                        (int)BaseframeworkScreenId.Security, "Add", 0, "FavoraiteScreenId-" + Convert.ToInt32(Object.ScreenId.ToString())
+                        (int)BaseframeworkScreenId.Security.UserPreference, "Add", 0, "FavoraiteScreenId-" + Convert.ToInt32(Object.ScreenId.ToString())
                     );
                 }
                 else
@@ -314,7 +314,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
                 if (res > 0)
                 {
                     await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId,
-                        (int)BaseframeworkScreenId.Security, "SaveUserFavoraite", 0, "Screen Inserted", (int)AuditEvent.Modify, (int)AuditSubEvent.Create
+                        (int)BaseframeworkScreenId.Security.UserPreference, "SaveUserFavoraite", 0, "Screen Inserted", (int)AuditEvent.Modify, (int)AuditSubEvent.Create
                     );
                     //get cache and remove 
                     IAppCache cache = new CachingService();

@@ -47,13 +47,13 @@ namespace LordeFen.Web.Pages.Pages.Canteen.CanteenEmployeeAssign
         public CreateModel(IOptions<ConnectionStrings> _strConnectionString, IHttpContextAccessor httpContextAccessor, IConfiguration configuration) : base(httpContextAccessor, _strConnectionString)
         {
             strConnectionStrings = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(CanteenScreenId.Master, strConnectionStrings);
+            ScreenName = SetScreenTitle(CanteenScreenId.Master.CanteenEmployeeAssign, strConnectionStrings);
             this.configuration = configuration;
             GetPermission();
         }
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(CanteenScreenId.Master, PermissionType.Create);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(CanteenScreenId.Master.CanteenEmployeeAssign, PermissionType.Create);
         }
         public void OnGet()
         {
@@ -112,7 +112,7 @@ namespace LordeFen.Web.Pages.Pages.Canteen.CanteenEmployeeAssign
         {
             // The audit entry is written before the insert, so a save attempt is logged even when
             // the insert then fails. This handler has no catch, unlike the others.
-            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)CanteenScreenId.Master, "Save", 0, "", 3, (int)GlobalActions.Save, false, false, null);
+            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)CanteenScreenId.Master.CanteenEmployeeAssign, "Save", 0, "", 3, (int)GlobalActions.Save, false, false, null);
 
             JsonResult objec = await _common.InsertCanteenEmployeeList(Obj);
             await _common.OnPostLoadDropDowns();

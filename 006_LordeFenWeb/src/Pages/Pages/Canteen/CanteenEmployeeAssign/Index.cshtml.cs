@@ -41,14 +41,14 @@ namespace LordeFen.Web.Pages.Pages.Canteen.CanteenEmployeeAssign
            
             strConnectionString = base.getconnectionstring(configuration);
             this.configuration = configuration;
-            ScreenName = SetScreenTitle(CanteenScreenId.Master, strConnectionString);
+            ScreenName = SetScreenTitle(CanteenScreenId.Master.CanteenEmployeeAssign, strConnectionString);
             GetPermission();
 
         }
 
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(CanteenScreenId.Master, PermissionType.Add);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(CanteenScreenId.Master.CanteenEmployeeAssign, PermissionType.Create);
 
         }
 

@@ -133,7 +133,7 @@ namespace LordeFen.Web.Pages.Pages.Canteen.CanteenInspectionDetail
             // The page's connection strings come from configuration, while the injected options go
             // only to the base class.
             strConnectionStrings = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(BaseFrameworkBE.CanteenScreenId.Master, strConnectionStrings);
+            ScreenName = SetScreenTitle(BaseFrameworkBE.CanteenScreenId.Master.CanteenInspectionDetail, strConnectionStrings);
             this.configuration = configuration;
             // Only AllowCreate is computed, so AllowEdit and AllowDelete keep their default of
             // false.
@@ -157,7 +157,7 @@ namespace LordeFen.Web.Pages.Pages.Canteen.CanteenInspectionDetail
         private void GetPermission()
         {
             #region Security Implementation
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.CanteenScreenId.Master, BaseFrameworkBE.PermissionType.Create);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.CanteenScreenId.Master.CanteenInspectionDetail, BaseFrameworkBE.PermissionType.Create);
 
             #endregion
         }
@@ -328,7 +328,7 @@ namespace LordeFen.Web.Pages.Pages.Canteen.CanteenInspectionDetail
             {
                 // The audit entry is written before the save, so it is recorded even if the insert
                 // then fails, and a failure while auditing skips the save.
-                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.CanteenScreenId.Master, nameof(OperationType.Save), 0, "", 3, 2023);
+                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.CanteenScreenId.Master.CanteenInspectionDetail, nameof(OperationType.Save), 0, "", 3, 2023);
                 return await _common.InsertCanteenInspectionDetail(Obj);
             }
             catch (Exception ex)

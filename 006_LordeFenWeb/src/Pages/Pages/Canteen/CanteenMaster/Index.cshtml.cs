@@ -25,7 +25,7 @@ namespace LordeFen.Web.Pages.Pages.Canteen.CanteenMaster
         public IndexModel(IOptions<ConnectionStrings> _strConnectionString, IHttpContextAccessor httpContextAccessor, IConfiguration configuration) : base(httpContextAccessor,_strConnectionString)
         {
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(CanteenScreenId.Master, strConnectionString) ;
+            ScreenName = SetScreenTitle(CanteenScreenId.Master.CanteenMaster, strConnectionString) ;
             hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
             GetPermission();
         }
@@ -35,7 +35,7 @@ namespace LordeFen.Web.Pages.Pages.Canteen.CanteenMaster
 
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(CanteenScreenId.Master, PermissionType.Create);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(CanteenScreenId.Master.CanteenMaster, PermissionType.Create);
         }
         public JsonResult OnGetOrgId()
         {

@@ -34,7 +34,7 @@ namespace LordeFen.Web.Pages.Pages.Canteen.CanteenMaster
         {
             strConnectionString = getconnectionstring(configuration);
             hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
-            ScreenName = SetScreenTitle((int)CanteenScreenId.Master, strConnectionString);
+            ScreenName = SetScreenTitle((int)CanteenScreenId.Master.CanteenMaster, strConnectionString);
             GetPermissions();
         }
         private clConn clConnObj
@@ -55,8 +55,8 @@ namespace LordeFen.Web.Pages.Pages.Canteen.CanteenMaster
 
         private void GetPermissions()
         {
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Master, (int)PermissionType.Edit);
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Master, (int)PermissionType.Delete);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Master.CanteenMaster, (int)PermissionType.Update);
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Master.CanteenMaster, (int)PermissionType.Delete);
         }
         public async Task OnGet(int id)
         {
@@ -87,7 +87,7 @@ namespace LordeFen.Web.Pages.Pages.Canteen.CanteenMaster
                 _ds = await clConnObj.getDataSetAsync("[sCanteen].[pCanteenDeleteById]", CommandType.StoredProcedure,
                     clConnObj.GetSqlParam("@rCanteenId", SqlDbType.Int, (_json.CanteenId).ToString()));
                 await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId,
-                    (int)TaskId.Master, "Delete", Convert.ToInt32(_json.CanteenId), "Id-" + Convert.ToInt32(_json.CanteenId));
+                    (int)TaskId.Master.CanteenMaster, "Delete", Convert.ToInt32(_json.CanteenId), "Id-" + Convert.ToInt32(_json.CanteenId));
                 _cache.Remove("LoadCanteenDropDown");
                 return new JsonResult(clConnObj.DataTableToJSONArray(_ds.Tables[0]));
             }

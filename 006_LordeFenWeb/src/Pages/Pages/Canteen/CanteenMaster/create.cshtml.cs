@@ -25,14 +25,14 @@ namespace LordeFen.Web.Pages.Pages.Canteen.CanteenMaster
         {
             strConnectionStrings = getconnectionstring(configuration);
             hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
-            ScreenName = SetScreenTitle(CanteenScreenId.Master, strConnectionStrings);
+            ScreenName = SetScreenTitle(CanteenScreenId.Master.CanteenMaster, strConnectionStrings);
             GetPermission();
         }
         public CommonCanteenMaster _common => new CommonCanteenMaster(strConnectionStrings);
 
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(CanteenScreenId.Master, PermissionType.Create);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(CanteenScreenId.Master.CanteenMaster, PermissionType.Create);
         }
         public void OnGet()
         {

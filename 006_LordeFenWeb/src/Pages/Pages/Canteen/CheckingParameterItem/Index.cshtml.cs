@@ -31,13 +31,13 @@ namespace LordeFen.Web.Pages.Pages.Canteen.CheckingParameterItem
         public IndexModel(IOptions<ConnectionStrings> _strConnectionString, IHttpContextAccessor httpContextAccessor, IConfiguration configuration) : base(httpContextAccessor, _strConnectionString)
         {
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle((int)BaseFrameworkBE.CanteenScreenId.Master, strConnectionString);
+            ScreenName = SetScreenTitle((int)BaseFrameworkBE.CanteenScreenId.Master.CheckingParameterItem, strConnectionString);
             GetPermission();
         }
 
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.CanteenScreenId.Master, BaseFrameworkBE.PermissionType.Add);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.CanteenScreenId.Master.CheckingParameterItem, BaseFrameworkBE.PermissionType.Create);
         }
         public void OnGet()
         {
@@ -94,7 +94,7 @@ namespace LordeFen.Web.Pages.Pages.Canteen.CheckingParameterItem
                      SessionHelper.SecuritySession.UserProfile.OrgId,
                      SessionHelper.SecuritySession.UserProfile.UserId,
                      SessionHelper.SecuritySession.UserProfile.SessionId,//string SessionId
-                     (int)BaseFrameworkBE.CanteenScreenId.Master,
+                     (int)BaseFrameworkBE.CanteenScreenId.Master.CheckingParameterItem,
                      BaseFrameworkBE.AuditTrailEvent.Save.ToString(),//string AuditTrailEvent
                      0,//long ActiveId
                      "",//string ExtraInformation,

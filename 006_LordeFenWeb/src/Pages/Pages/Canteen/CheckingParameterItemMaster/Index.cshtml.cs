@@ -56,7 +56,7 @@ namespace LordeFen.Web.Pages.Pages.Canteen.CheckingParameterItemMaster
         }
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(Core.Framework.BaseFrameworkBE.TaskId.Master.CheckingParameterItemMaster, PermissionType.Add);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(Core.Framework.BaseFrameworkBE.TaskId.Master.CheckingParameterItemMaster, PermissionType.Create);
         }
         public async Task<IActionResult> OnGet()
         {

@@ -161,7 +161,7 @@ namespace LordeFen.Web.Pages.Pages.Canteen.CheckingParameterMaster
                 {
                     TempData["Message"] = "Deleted Successfully";
 
-                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)CanteenScreenId.Master, "Delete", 0, "Id-" + HiddenId.ToString(), ApplicationBE.PortalDockingAttuneApplications.OccuPlusCanteen, 2023);
+                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)CanteenScreenId.Master.CheckingParameterMaster, "Delete", 0, "Id-" + HiddenId.ToString(), ApplicationBE.PortalDockingAttuneApplications.OccuPlusCanteen, 2023);
 
                     return RedirectToPage("./Create", new
                     {

@@ -47,7 +47,7 @@ namespace LordeFen.Web.Pages.Pages.Canteen.PantryInspectionDetail
         }
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.CanteenScreenId.Master.PantryInspection, BaseFrameworkBE.PermissionType.New);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.CanteenScreenId.Master.PantryInspection, BaseFrameworkBE.PermissionType.Create);
         }
         public JsonResult? OnPostGetOrgId()
         {

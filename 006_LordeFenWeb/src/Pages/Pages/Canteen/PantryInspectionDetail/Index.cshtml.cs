@@ -34,13 +34,13 @@ namespace LordeFen.Web.Pages.Pages.Canteen.PantryInspectionDetail
             // helpers use the ones read from configuration.
             strConnectionString = getconnectionstring(configuration);
             this.configuration = configuration;
-            ScreenName = SetScreenTitle(CanteenScreenId.Master, strConnectionString);
+            ScreenName = SetScreenTitle(CanteenScreenId.Master.PantryInspectionDetail, strConnectionString);
             GetPermission();
         }
         private void GetPermission()
         {
             // Only create permission is checked; AllowEdit and AllowDelete stay false.
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(CanteenScreenId.Master, PermissionType.Create);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(CanteenScreenId.Master.PantryInspectionDetail, PermissionType.Create);
         }
         public void OnGet()
         {

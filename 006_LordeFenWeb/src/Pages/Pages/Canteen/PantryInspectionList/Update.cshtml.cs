@@ -44,7 +44,7 @@ namespace LordeFen.Web.Pages.Pages.Canteen.PantryInspectionList
         }
         private void GetPermissions()
         {
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Master_PantryInspectionList, PermissionType.Edit);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Master_PantryInspectionList, PermissionType.Update);
             AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Master_PantryInspectionList, PermissionType.Delete);
         }
 

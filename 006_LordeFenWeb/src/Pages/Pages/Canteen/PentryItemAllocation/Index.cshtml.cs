@@ -43,7 +43,7 @@ namespace LordeFen.Web.Pages.Pages.Canteen.PentryItemAllocation
         }
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)CanteenScreenId.PantryItemAllocation, PermissionType.Add);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)CanteenScreenId.PantryItemAllocation, PermissionType.Create);
         }
         public void OnGet()
         {

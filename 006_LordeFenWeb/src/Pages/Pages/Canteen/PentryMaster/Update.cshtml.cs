@@ -51,7 +51,7 @@ namespace LordeFen.Web.Pages.Pages.Canteen.PentryMaster
         private void GetPermissions()
         {
             // Retrieve scrpermissions
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Master.PantryMaster, PermissionType.Edit);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Master.PantryMaster, PermissionType.Update);
             AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Master.PantryMaster, PermissionType.Delete);
         }
         public async Task OnGet(int id)

@@ -54,7 +54,7 @@ namespace LordeFen.Web.Pages.Pages.Communication.FormsMaster
             IConfiguration configuration, Microsoft.AspNetCore.Hosting.IWebHostEnvironment _environment) : base(_httpContextAccessor, _strConnectionString)
         {
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(BaseFrameworkBE.CommunicationScreenId.Communication, strConnectionString);
+            ScreenName = SetScreenTitle(BaseFrameworkBE.CommunicationScreenId.Communication.FormsMaster, strConnectionString);
             Environment = _environment;
             httpContextAccessor = _httpContextAccessor;
             GetPermissions();
@@ -71,10 +71,10 @@ namespace LordeFen.Web.Pages.Pages.Communication.FormsMaster
 
         private void GetPermissions()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Communication, PermissionType.Create);
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Communication, PermissionType.Edit);
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Communication, PermissionType.Delete);
-            AllowRead = SecurityHelper.IsTaskPermissionAllowed(TaskId.Communication, PermissionType.Read);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Communication.FormsMaster, PermissionType.Create);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Communication.FormsMaster, PermissionType.Update);
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Communication.FormsMaster, PermissionType.Delete);
+            AllowRead = SecurityHelper.IsTaskPermissionAllowed(TaskId.Communication.FormsMaster, PermissionType.Read);
         }
         public async Task<JsonResult> OnGetFormsTree()
         {
@@ -412,7 +412,7 @@ namespace LordeFen.Web.Pages.Pages.Communication.FormsMaster
                         }
                     }
                 }
-                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (long)CommunicationScreenId.Communication, "Delete", 0, "", 3, 2023, false);
+                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (long)CommunicationScreenId.Communication.FormsMaster, "Delete", 0, "", 3, 2023, false);
             }
             catch (Exception ex)
             {

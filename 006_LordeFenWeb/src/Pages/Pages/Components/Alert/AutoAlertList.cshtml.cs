@@ -55,7 +55,7 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert
         }
         public AutoAlertListModel(IOptions<ConnectionStrings> _strConnectionString, IHttpContextAccessor httpContextAccessor, IConfiguration configuration, IOptions<AppSettings> _appSettings) : base(httpContextAccessor, _strConnectionString)
         {
-            ScreenName = SetScreenTitle((int)BaseFrameworkBE.ComponentsScreenId.Alert, _strConnectionString);
+            ScreenName = SetScreenTitle((int)BaseFrameworkBE.ComponentsScreenId.Alert.AutoAlertList, _strConnectionString);
             strConnectionStrings = _strConnectionString;
             appSettings = _appSettings;
             GetPermission();
@@ -80,7 +80,7 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert
         {
             try
             {
-                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (short)BaseFrameworkBE.ComponentsScreenId.Alert, "Auto Alert List", 0, "", (short)AuditHelper.ActionType.ViewScreen, 2023, false, false, null);
+                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (short)BaseFrameworkBE.ComponentsScreenId.Alert.AutoAlertList, "Auto Alert List", 0, "", (short)AuditHelper.ActionType.ViewScreen, 2023, false, false, null);
                 var lstData = await clConnObj.ExecuteSQLAsync<AutoAlertList>("sAlert.pAlertRecipientListGet",
                    CommandType.StoredProcedure,
                    clConnObj.GetSqlParam("@rTodayDate", SqlDbType.Date, TodayDate.ToString("MM/dd/yyyy")),
@@ -124,7 +124,7 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert
         }
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.Alert, (short)BaseFrameworkBE.PermissionType.Create);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.Alert.AutoAlertList, (short)BaseFrameworkBE.PermissionType.Create);
         }
 
         public async Task<IActionResult> OnPostClearButtonClicked()

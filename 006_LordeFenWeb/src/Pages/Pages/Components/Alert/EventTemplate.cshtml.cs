@@ -60,13 +60,13 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert
         public EventTemplateModel(IOptions<ConnectionStrings> _strConnectionString, IHttpContextAccessor httpContextAccessor)
             : base(httpContextAccessor, _strConnectionString)
         {
-            ScreenName = SetScreenTitle(ComponentsScreenId.Alert, _strConnectionString);
+            ScreenName = SetScreenTitle(ComponentsScreenId.Alert.EventTemplate, _strConnectionString);
             strConnectionStrings = _strConnectionString;
             GetPermission();
         }
         private void GetPermission()
         {
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Alert, PermissionType.Edit);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Alert.EventTemplate, PermissionType.Update);
         }
         #endregion
 
@@ -121,7 +121,7 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert
                     if (result == 1)
                     {
                         await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, 
-                            (int)TaskId.Alert, "Save", (int)ActivityType.Confirmation, "AlertModeId - " + AlertModeId
+                            (int)TaskId.Alert.EventTemplate, "Save", (int)ActivityType.Confirmation, "AlertModeId - " + AlertModeId
                         );
                         return new JsonResult("1");
                     }

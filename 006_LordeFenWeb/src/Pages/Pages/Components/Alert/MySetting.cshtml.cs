@@ -71,7 +71,7 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert
         public MySettingModel(IOptions<ConnectionStrings> _strConnectionString,
                     IHttpContextAccessor httpContextAccessor) : base(httpContextAccessor, _strConnectionString)
         {
-            ScreenName = SetScreenTitle((int)BaseFrameworkBE.ComponentsScreenId.Alert, _strConnectionString);
+            ScreenName = SetScreenTitle((int)BaseFrameworkBE.ComponentsScreenId.Alert.MySetting, _strConnectionString);
             strConnectionStrings = _strConnectionString;
             GetPermission();
 
@@ -80,7 +80,7 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert
 
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.Alert, BaseFrameworkBE.PermissionType.Add);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.Alert.MySetting, BaseFrameworkBE.PermissionType.Create);
         }
         public async Task OnGet()
         {
@@ -147,7 +147,7 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert
                             await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId,
                                 SecuritySession.UserProfile.UserId,
                                 SecuritySession.UserProfile.SessionId,
-                                (int)BaseFrameworkBE.ComponentsScreenId.Alert,
+                                (int)BaseFrameworkBE.ComponentsScreenId.Alert.MySetting,
                                  "Save",
                                  0,
                                  "Event - " + ddlEventTitle,
@@ -165,7 +165,7 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert
                             await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId,
                                 SecuritySession.UserProfile.UserId,
                                 SecuritySession.UserProfile.SessionId,
-                                (int)BaseFrameworkBE.ComponentsScreenId.Alert,
+                                (int)BaseFrameworkBE.ComponentsScreenId.Alert.MySetting,
                                  "Update",
                                  0, "Event - " + ddlEventTitle,
                                  (int)BaseFrameworkBE.AuditLogStatus.Success,

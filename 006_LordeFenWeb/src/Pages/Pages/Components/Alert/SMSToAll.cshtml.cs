@@ -79,7 +79,7 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert
 
         public SMSToAllModel(Microsoft.Extensions.Options.IOptions<LordeFen.Core.ConnectionStrings> _strConnectionString, IHttpContextAccessor httpContextAccessor, IConfiguration configuration, Microsoft.Extensions.Options.IOptions<LordeFen.Core.AppSettings> _appSettings) : base(httpContextAccessor, _strConnectionString)
         {
-            ScreenName = SetScreenTitle(ComponentsScreenId.Alert, _strConnectionString);
+            ScreenName = SetScreenTitle(ComponentsScreenId.Alert.SMSToAll, _strConnectionString);
             strConnectionStrings = _strConnectionString;
             this.configuration = configuration;
             appSettings = _appSettings;            

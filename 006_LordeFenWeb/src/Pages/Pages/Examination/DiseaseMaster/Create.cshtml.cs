@@ -55,9 +55,9 @@ namespace LordeFen.Web.Pages.Pages.Examination.DiseaseMaster
         }
         public Tuple<bool, bool, bool> GetPermission()
         {
-            var allowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Examination, (int)PermissionType.Create);
-            var allowView = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Examination, (int)PermissionType.View);
-            var allowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Examination, (int)PermissionType.Modify);
+            var allowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Examination.DiseaseMaster, (int)PermissionType.Create);
+            var allowView = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Examination.DiseaseMaster, (int)PermissionType.Read);
+            var allowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Examination.DiseaseMaster, (int)PermissionType.Update);
             return new Tuple<bool, bool, bool>(allowCreate, allowView, allowEdit);
         }
         public async Task<Dictionary<string, string>> InsertOrUpdate(Core.Business.ClinicalInformationBE.DiseaseMaster Diseasedata)

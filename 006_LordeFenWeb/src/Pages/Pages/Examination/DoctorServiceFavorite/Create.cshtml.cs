@@ -47,7 +47,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.DoctorServiceFavorite
 
         public CreateModel(IOptions<ConnectionStrings> _strConnectionString, IConfiguration configuration, IHttpContextAccessor httpContextAccessor) : base(httpContextAccessor, _strConnectionString)
         {
-            ScreenName = SetScreenTitle(ClinicalInformationScreenId.Examination, _strConnectionString);
+            ScreenName = SetScreenTitle(ClinicalInformationScreenId.Examination.DoctorServiceFavorite, _strConnectionString);
             strConnectionString = getconnectionstring(configuration);
             Tuple<bool, bool, bool> _auth = _Common.GetPermission();
             AllowCreate = _auth.Item1;
@@ -95,7 +95,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.DoctorServiceFavorite
                 {
                     await AuditHelper.CreateAuditActivityLog(
                         SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId,
-                        SecuritySession.UserProfile.SessionId, (int)ClinicalInformationScreenId.Examination,
+                        SecuritySession.UserProfile.SessionId, (int)ClinicalInformationScreenId.Examination.DoctorServiceFavorite,
                         "Create",0,
                         "Code-" + Convert.ToString(aData.DiagnosticFavoriteName) + ",Name-" + Convert.ToString(aData.DiagnosticFavoriteDescription));
 

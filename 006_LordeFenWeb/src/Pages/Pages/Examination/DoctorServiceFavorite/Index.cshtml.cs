@@ -37,7 +37,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.DoctorServiceFavorite
             IConfiguration configuration, IHttpContextAccessor httpContextAccessor
             ) : base(httpContextAccessor, _strConnectionString)
         {
-            ScreenName = SetScreenTitle(BaseFrameworkBE.ClinicalInformationScreenId.Examination, _strConnectionString);
+            ScreenName = SetScreenTitle(BaseFrameworkBE.ClinicalInformationScreenId.Examination.DoctorServiceFavorite, _strConnectionString);
             // Must run before _Common is first used on the next line, because _Common is built
             // from this field.
             strConnectionString = getconnectionstring(configuration);

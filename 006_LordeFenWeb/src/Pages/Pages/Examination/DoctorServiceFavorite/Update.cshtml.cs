@@ -51,7 +51,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.DoctorServiceFavorite
         {
             try
             {
-                ScreenName = SetScreenTitle(BaseFrameworkBE.ClinicalInformationScreenId.Examination, _strConnectionString);
+                ScreenName = SetScreenTitle(BaseFrameworkBE.ClinicalInformationScreenId.Examination.DoctorServiceFavorite, _strConnectionString);
                 strConnectionString = getconnectionstring(configuration);
                 Tuple<Boolean, Boolean, Boolean> Allow = _Common.GetPermission();
                 AllowEdit = Allow.Item2;
@@ -136,7 +136,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.DoctorServiceFavorite
                 if (Result > 0)
                 {
                     await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId,
-                        SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.ClinicalInformationScreenId.Examination, "Update", Convert.ToInt64(deserializedObject.Id), "Id-" + Convert.ToString(deserializedObject.Id) + ",Code-" + Convert.ToString(deserializedObject.DiagnosticFavoriteName) + ",Name-" + Convert.ToString(deserializedObject.DiagnosticFavoriteDescription));
+                        SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.ClinicalInformationScreenId.Examination.DoctorServiceFavorite, "Update", Convert.ToInt64(deserializedObject.Id), "Id-" + Convert.ToString(deserializedObject.Id) + ",Code-" + Convert.ToString(deserializedObject.DiagnosticFavoriteName) + ",Name-" + Convert.ToString(deserializedObject.DiagnosticFavoriteDescription));
                     TempData["Message"] = "Updated Successfully";
                 }
                 else

@@ -80,7 +80,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.GeneralTemplateMaster
 
                     if (Result > 0)
                     {
-                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.Examination, "Update", MainId, "Id- " + MainId.ToString() + " Title- " + Title, (int)ClinicalInformationScreenId.Examination, (int)AssessmentType.General, false, false, null);
+                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.Examination.GeneralTemplateMaster, "Update", MainId, "Id- " + MainId.ToString() + " Title- " + Title, (int)ClinicalInformationScreenId.Examination.GeneralTemplateMaster, (int)AssessmentType.General, false, false, null);
                     }
                 }
             }
@@ -129,7 +129,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.GeneralTemplateMaster
 
                 if (Result > 0)
                 {
-                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.Examination, "Create", Result, "Id- " + Result.ToString() + " Title- " + Title, (int)ClinicalInformationScreenId.Examination, (int)AssessmentType.General, false, false, null);
+                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.Examination.GeneralTemplateMaster, "Create", Result, "Id- " + Result.ToString() + " Title- " + Title, (int)ClinicalInformationScreenId.Examination.GeneralTemplateMaster, (int)AssessmentType.General, false, false, null);
                 }
             }
             catch (Exception ex)

@@ -41,7 +41,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.GeneralTemplateMaster
                 strConnectionString = getconnectionstring(_configuration);
                 configuration = _configuration;
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
-                ScreenName = SetScreenTitle((int)ClinicalInformationScreenId.Examination, strConnectionString);
+                ScreenName = SetScreenTitle((int)ClinicalInformationScreenId.Examination.GeneralTemplateMaster, strConnectionString);
                 SetPermissions();
             }
             catch (Exception ex)
@@ -51,8 +51,8 @@ namespace LordeFen.Web.Pages.Pages.Examination.GeneralTemplateMaster
         }
         private void SetPermissions()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Examination, PermissionType.AddNew);
-            AllowPrint = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Examination, PermissionType.Print);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Examination.GeneralTemplateMaster, PermissionType.Create);
+            AllowPrint = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Examination.GeneralTemplateMaster, PermissionType.Print);
         }
 
         public CommonGeneralTemplateMastercs _common => new CommonGeneralTemplateMastercs(strConnectionString);
@@ -96,8 +96,8 @@ namespace LordeFen.Web.Pages.Pages.Examination.GeneralTemplateMaster
                 ds = await _common.GetAvailableGeneralTemplateDetail(0
                 , SecuritySession.UserProfile.OrgId, (Code == null ? "" : Code), (Title == null ? "" : Title), GeneralTemplateGroupId > 0 ? GeneralTemplateGroupId : 0, true);
                 
-                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.Examination,
-                                       "Search", 0, "", (int)ClinicalInformationScreenId.Examination, (int)AssessmentType.General, false, false, null);
+                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.Examination.GeneralTemplateMaster,
+                                       "Search", 0, "", (int)ClinicalInformationScreenId.Examination.GeneralTemplateMaster, (int)AssessmentType.General, false, false, null);
             }
             catch (Exception ex)
             {
@@ -118,8 +118,8 @@ namespace LordeFen.Web.Pages.Pages.Examination.GeneralTemplateMaster
             reportDetailData.ViewMode = "PDF";
 
             string Result = await commonFunction.GetReportDetail(reportDetailData, (int)APPResources.Report.GeneralTemplateTest);
-            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.Examination,
-                                    "View Report", 0, "View Report", (int)ClinicalInformationScreenId.Examination, (int)AssessmentType.General, false, false, null);
+            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.Examination.GeneralTemplateMaster,
+                                    "View Report", 0, "View Report", (int)ClinicalInformationScreenId.Examination.GeneralTemplateMaster, (int)AssessmentType.General, false, false, null);
             return new JsonResult(Result);
         }
 

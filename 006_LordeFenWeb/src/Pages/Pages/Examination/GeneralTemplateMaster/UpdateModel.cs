@@ -49,7 +49,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.GeneralTemplateMaster
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle((int)ClinicalInformationScreenId.Examination, strConnectionString);
+                ScreenName = SetScreenTitle((int)ClinicalInformationScreenId.Examination.GeneralTemplateMaster, strConnectionString);
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
                 GetPermission();
             }
@@ -64,8 +64,8 @@ namespace LordeFen.Web.Pages.Pages.Examination.GeneralTemplateMaster
         {
             try
             {
-                AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Examination, PermissionType.Update);
-                AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Examination, PermissionType.Delete);
+                AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Examination.GeneralTemplateMaster, PermissionType.Update);
+                AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Examination.GeneralTemplateMaster, PermissionType.Delete);
 
             }
             catch (Exception ex)
@@ -170,7 +170,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.GeneralTemplateMaster
                     if (Result >= 0)
                     {
                         cache.Remove(SecuritySession.UserProfile.OrgId.ToString() + "_LoadGeneralTemplateGroupLists");
-                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.Examination, "Delete", MainId, "Id" + MainId.ToString(), (int)ClinicalInformationScreenId.Examination, (int)AssessmentType.General, false, false, null);
+                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.Examination.GeneralTemplateMaster, "Delete", MainId, "Id" + MainId.ToString(), (int)ClinicalInformationScreenId.Examination.GeneralTemplateMaster, (int)AssessmentType.General, false, false, null);
                         TempData["Message"] = "Record Deleted";
                         return RedirectToPage("./Index", new { hdnNavId });
                     }

@@ -88,7 +88,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.GeneralTemplateParameter
             {
                 strConnectionString = getconnectionstring(configuration);
                 appSetting = _appSetting;
-                ScreenName = SetScreenTitle(ClinicalInformationScreenId.Examination, strConnectionString);
+                ScreenName = SetScreenTitle(ClinicalInformationScreenId.Examination.GeneralTemplateParameter, strConnectionString);
                 // A missing hdnNavId converts to 0. A non-numeric value throws here and is only
                 // logged, after the connection string and screen title are already set.
                 hdnNavId = Convert.ToInt32((string?)_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);

@@ -43,7 +43,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.GeneralTemplateParameter
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(ClinicalInformationScreenId.Examination, strConnectionString);
+                ScreenName = SetScreenTitle(ClinicalInformationScreenId.Examination.GeneralTemplateParameter, strConnectionString);
                 appSetting = _appSetting;
                 _ContextAccessor = httpContextAccessor;
                 hdnNavId = Convert.ToInt32((string)_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
@@ -58,7 +58,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.GeneralTemplateParameter
         {
             try
             {
-                this.AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Examination, PermissionType.Add);
+                this.AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Examination.GeneralTemplateParameter, PermissionType.Create);
             }
             catch (Exception ex) { Log.Error(ex, ex.Message); }
         }
@@ -108,7 +108,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.GeneralTemplateParameter
                     await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId,
                     SecuritySession.UserProfile.UserId,
                     SecuritySession.UserProfile.SessionId,
-                    ScreenId: (int)ClinicalInformationScreenId.Examination, "Export");
+                    ScreenId: (int)ClinicalInformationScreenId.Examination.GeneralTemplateParameter, "Export");
                 }
                 #endregion
 
@@ -160,7 +160,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.GeneralTemplateParameter
                                     #region AuditActivityLog
                                     await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId,
                                       SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId,
-                                      ScreenId: (int)ClinicalInformationScreenId.Examination, remarks: "Export");
+                                      ScreenId: (int)ClinicalInformationScreenId.Examination.GeneralTemplateParameter, remarks: "Export");
                                     #endregion
 
                                     return File(FileData, "application/text", "GeneralTemplateList-" + DateTime.Now.ToString("dd_MM_yyyy_hh_mm_ss") + ".xls");
@@ -216,7 +216,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.GeneralTemplateParameter
                     await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId,
                     SecuritySession.UserProfile.UserId,
                     SecuritySession.UserProfile.SessionId,
-                    ScreenId: (int)ClinicalInformationScreenId.Examination, "Export Static");
+                    ScreenId: (int)ClinicalInformationScreenId.Examination.GeneralTemplateParameter, "Export Static");
                 }
                 #endregion
 
@@ -266,7 +266,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.GeneralTemplateParameter
                                     #region AuditActivityLog
                                     await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId,
                                       SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId,
-                                      ScreenId: (int)ClinicalInformationScreenId.Examination, remarks: "Export Static");
+                                      ScreenId: (int)ClinicalInformationScreenId.Examination.GeneralTemplateParameter, remarks: "Export Static");
                                     #endregion
 
                                     return File(FileData, "application/text", "GeneralTemplateStaticList-" + DateTime.Now.ToString("dd_MM_yyyy_hh_mm_ss") + ".xls");
@@ -332,7 +332,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.GeneralTemplateParameter
                         await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId,
                          SecuritySession.UserProfile.UserId,
                          SecuritySession.UserProfile.SessionId,
-                         ScreenId: (int)ClinicalInformationScreenId.Examination, "Update Order Index");
+                         ScreenId: (int)ClinicalInformationScreenId.Examination.GeneralTemplateParameter, "Update Order Index");
                         #endregion
                     }
                     TempData["Message"] = "Update OrderIndex Successfully";
@@ -372,7 +372,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.GeneralTemplateParameter
                         await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId,
                          SecuritySession.UserProfile.UserId,
                          SecuritySession.UserProfile.SessionId,
-                         ScreenId: (int)ClinicalInformationScreenId.Examination, "Update Not Default");
+                         ScreenId: (int)ClinicalInformationScreenId.Examination.GeneralTemplateParameter, "Update Not Default");
                         #endregion
                     }
                     TempData["Message"] = "Not Default set Successfully";

@@ -107,7 +107,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.GeneralTemplateParameter
             {
                 strConnectionString = getconnectionstring(configuration);
                 appSetting = _appSetting;
-                ScreenName = SetScreenTitle((int)ClinicalInformationScreenId.Examination, strConnectionString);
+                ScreenName = SetScreenTitle((int)ClinicalInformationScreenId.Examination.GeneralTemplateParameter, strConnectionString);
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
 
                 //For Security
@@ -126,8 +126,8 @@ namespace LordeFen.Web.Pages.Pages.Examination.GeneralTemplateParameter
             try
             {
                 //edit
-                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(LordeFen.Core.Framework.BaseFrameworkBE.TaskId.Examination, LordeFen.Core.Framework.BaseFrameworkBE.PermissionType.Edit); ;
-                AllowDelete = SecurityHelper.IsTaskPermissionAllowed(LordeFen.Core.Framework.BaseFrameworkBE.TaskId.Examination, LordeFen.Core.Framework.BaseFrameworkBE.PermissionType.Delete); ;
+                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(LordeFen.Core.Framework.BaseFrameworkBE.TaskId.Examination.GeneralTemplateParameter, LordeFen.Core.Framework.BaseFrameworkBE.PermissionType.Update); ;
+                AllowDelete = SecurityHelper.IsTaskPermissionAllowed(LordeFen.Core.Framework.BaseFrameworkBE.TaskId.Examination.GeneralTemplateParameter, LordeFen.Core.Framework.BaseFrameworkBE.PermissionType.Delete); ;
                
             }
             catch (Exception ex)

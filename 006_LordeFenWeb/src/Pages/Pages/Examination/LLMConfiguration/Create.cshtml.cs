@@ -55,7 +55,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.LLMConfiguration
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle((int)ClinicalInformationScreenId.Examination, strConnectionString);
+                ScreenName = SetScreenTitle((int)ClinicalInformationScreenId.Examination.LLMConfiguration, strConnectionString);
                 this.configuration = configuration;
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
                 appSettings = _app;
@@ -69,7 +69,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.LLMConfiguration
 
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Examination, PermissionType.Add);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Examination.LLMConfiguration, PermissionType.Create);
         }
 
         public async Task OnGet(string Id)
@@ -141,7 +141,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.LLMConfiguration
                 {
                     if (!(string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId)))
                     {
-                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)ClinicalInformationScreenId.Examination, "Update", readerConfig.Id, "", 3, 2023, false, false, null);
+                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)ClinicalInformationScreenId.Examination.LLMConfiguration, "Update", readerConfig.Id, "", 3, 2023, false, false, null);
                     }
 
                     return new Dictionary<string, string> {
@@ -153,7 +153,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.LLMConfiguration
                 {
                     if (!(string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId)))
                     {
-                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)ClinicalInformationScreenId.Examination, "Create", readerConfig.Id, "", 3, 2023, false, false, null);
+                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)ClinicalInformationScreenId.Examination.LLMConfiguration, "Create", readerConfig.Id, "", 3, 2023, false, false, null);
                     }
 
                     return new Dictionary<string, string> {

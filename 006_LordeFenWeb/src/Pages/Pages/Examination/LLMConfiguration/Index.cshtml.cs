@@ -48,7 +48,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.LLMConfiguration
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle((int)ClinicalInformationScreenId.Examination, strConnectionString);
+                ScreenName = SetScreenTitle((int)ClinicalInformationScreenId.Examination.LLMConfiguration, strConnectionString);
                 this.configuration = configuration;
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
                 appSettings = _app;
@@ -62,9 +62,9 @@ namespace LordeFen.Web.Pages.Pages.Examination.LLMConfiguration
 
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Examination, PermissionType.Add);
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Examination, PermissionType.Edit);
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Examination, PermissionType.Delete);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Examination.LLMConfiguration, PermissionType.Create);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Examination.LLMConfiguration, PermissionType.Update);
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Examination.LLMConfiguration, PermissionType.Delete);
         }
 
         public async Task OnGet()

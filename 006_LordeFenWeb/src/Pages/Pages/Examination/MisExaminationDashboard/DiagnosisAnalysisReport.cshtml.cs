@@ -50,7 +50,7 @@ public class DiagnosisAnalysisReport : MasterPageModel
         : base(httpContextAccessor, _strConnectionString)
     {
         Environment = _environment;
-        ScreenName = SetScreenTitle(ClinicalInformationScreenId.Examination, _strConnectionString);
+        ScreenName = SetScreenTitle(ClinicalInformationScreenId.Examination.MISExaminationDashboard, _strConnectionString);
         Configuration = configuration;
         // Replaces the injected connection options with ones built from configuration, after the
         // base constructor has already received the injected ones.

@@ -51,7 +51,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.MisExaminationDashboard
         public HealthIndexReport(IWebHostEnvironment _environment, IOptions<ConnectionStrings> _strConnectionString, IHttpContextAccessor httpContextAccessor, IConfiguration configuration) : base(httpContextAccessor, _strConnectionString)
         {
             Environment = _environment;
-            ScreenName = SetScreenTitle(ClinicalInformationScreenId.Examination, _strConnectionString);
+            ScreenName = SetScreenTitle(ClinicalInformationScreenId.Examination.MISExaminationDashboard, _strConnectionString);
             Configuration = configuration;
             strConnectionString = getconnectionstring(configuration);
         }

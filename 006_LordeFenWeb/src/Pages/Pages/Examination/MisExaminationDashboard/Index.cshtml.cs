@@ -232,7 +232,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.MisExaminationDashboard
                 // This must run first, because SetScreenTitle and every clConnObj read depend on
                 // strConnectionString.
                 this.strConnectionString = this.getconnectionstring(configuration);
-                this.ScreenName = this.SetScreenTitle(LordeFen.Core.Framework.BaseFrameworkBE.ClinicalInformationScreenId.Examination, this.strConnectionString);
+                this.ScreenName = this.SetScreenTitle(LordeFen.Core.Framework.BaseFrameworkBE.ClinicalInformationScreenId.Examination.MISExaminationDashboard, this.strConnectionString);
                 this.appSetting = _appSetting;
                 this.GetPermissions();
             }

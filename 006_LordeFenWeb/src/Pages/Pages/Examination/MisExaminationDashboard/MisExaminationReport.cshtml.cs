@@ -36,7 +36,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.MisExaminationDashboard
         public MisExaminationReport(IWebHostEnvironment _environment, IOptions<ConnectionStrings> _strConnectionString, IHttpContextAccessor httpContextAccessor, IConfiguration configuration) : base(httpContextAccessor, _strConnectionString)
         {
             Environment = _environment;
-            ScreenName = SetScreenTitle(BaseFrameworkBE.ClinicalInformationScreenId.Examination, _strConnectionString);
+            ScreenName = SetScreenTitle(BaseFrameworkBE.ClinicalInformationScreenId.Examination.MISExaminationDashboard, _strConnectionString);
             Configuration = configuration;
             // From here on, the clConnObj property uses the connection strings read from
             // configuration. The base class receives the injected options instead.

@@ -235,7 +235,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.OCRReader
             {
                 httpContextAccessor = _httpContextAccessor;
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(ClinicalInformationScreenId.Examination, strConnectionString);
+                ScreenName = SetScreenTitle(ClinicalInformationScreenId.Examination.OCRReader, strConnectionString);
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
                 StorageConnection = configuration["appSettings:StorageConnection"];
                 DocumentPath = configuration["appSettings:DocumentPath"];

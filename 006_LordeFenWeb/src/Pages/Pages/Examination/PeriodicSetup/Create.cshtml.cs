@@ -82,7 +82,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.PeriodicSetup
             {
 
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(ClinicalInformationScreenId.ExaminationSetup, strConnectionString);
+                ScreenName = SetScreenTitle(ClinicalInformationScreenId.ExaminationSetup.PeriodicSetup, strConnectionString);
                 GetPermission();
                 ddlSetupGroup = _common.BindSetupGroupDropDownList();
                 ddlProcessType = _common.BindProcessTypeDropDownList();
@@ -101,7 +101,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.PeriodicSetup
         {
             try
             {
-                AllowCreate = Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId.ExaminationSetup, PermissionType.Create);
+                AllowCreate = Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId.ExaminationSetup.PeriodicSetup, PermissionType.Create);
             }
             catch (Exception ex)
             {
@@ -253,7 +253,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.PeriodicSetup
                                 SecuritySession.UserProfile.OrgId,
                                 SecuritySession.UserProfile.UserId,
                                 SecuritySession.UserProfile.SessionId.ToString(),
-                                (int)ClinicalInformationScreenId.ExaminationSetup,
+                                (int)ClinicalInformationScreenId.ExaminationSetup.PeriodicSetup,
                                 "Create",
                                 0,
                                 "Name-" + Name,

@@ -68,7 +68,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.PeriodicSetup
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(ClinicalInformationScreenId.ExaminationSetup, strConnectionString);
+                ScreenName = SetScreenTitle(ClinicalInformationScreenId.ExaminationSetup.PeriodicSetup, strConnectionString);
                 GetPermission();
                 ddlSetupGroup = _common.BindSetupGroupDropDownList();
                 ddlDepatmentGroup = commonFunction.BindDropDownList().Result;
@@ -89,7 +89,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.PeriodicSetup
         {
             try
             {
-                AllowCreate = Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId.ExaminationSetup, PermissionType.Create);
+                AllowCreate = Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId.ExaminationSetup.PeriodicSetup, PermissionType.Create);
             }
             catch (Exception ex)
             {

@@ -92,7 +92,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.PeriodicSetup
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(ClinicalInformationScreenId.ExaminationSetup, strConnectionString);
+                ScreenName = SetScreenTitle(ClinicalInformationScreenId.ExaminationSetup.PeriodicSetup, strConnectionString);
                 GetPermission();
                 ddlSetupGroup = _common.BindSetupGroupDropDownList();
                 ddlProcessType = _common.BindProcessTypeDropDownList();
@@ -106,8 +106,8 @@ namespace LordeFen.Web.Pages.Pages.Examination.PeriodicSetup
         {
             try
             {
-                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.ExaminationSetup, PermissionType.Edit);
-                AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.ExaminationSetup, PermissionType.Delete);
+                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.ExaminationSetup.PeriodicSetup, PermissionType.Update);
+                AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.ExaminationSetup.PeriodicSetup, PermissionType.Delete);
             }
             catch (Exception ex)
             {
@@ -190,7 +190,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.PeriodicSetup
                             cache.Remove(SecuritySession.UserProfile.OrgId + "_RoundDropDownListNg");
                             cache.Remove(SecuritySession.UserProfile.OrgId + "_CashedSetupMasterList");
                             cache.Remove(SecuritySession.UserProfile.OrgId + "_CashedSetupMasterDs");
-                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)ClinicalInformationScreenId.ExaminationSetup, "Delete", 0, "setupId -" + setupId, 3, 2023, false, false);
+                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)ClinicalInformationScreenId.ExaminationSetup.PeriodicSetup, "Delete", 0, "setupId -" + setupId, 3, 2023, false, false);
                             TempData["Message"] = "Record Deleted";
                             return RedirectToPage("./Create");
                         }
@@ -299,7 +299,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.PeriodicSetup
                         TempData["Message"] = "Updated Successfully";
                         if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
                         {
-                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId.ToString(), (int)ClinicalInformationScreenId.ExaminationSetup, "Update", 0, "Name-" + Name, 3, 2023, false, false);
+                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId.ToString(), (int)ClinicalInformationScreenId.ExaminationSetup.PeriodicSetup, "Update", 0, "Name-" + Name, 3, 2023, false, false);
                         }
                         return RedirectToPage("./Create");
                     }

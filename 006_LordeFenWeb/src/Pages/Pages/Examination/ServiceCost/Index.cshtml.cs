@@ -127,7 +127,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ServiceCost
             IHttpContextAccessor httpContextAccessor, IOptions<AppSettings> _appSetting, IConfiguration configuration, IWebHostEnvironment _env) : base(httpContextAccessor, _strConnectionString)
         {
             this.strConnectionString = getconnectionstring(configuration);
-            this.ScreenName = SetScreenTitle(ClinicalInformationScreenId.Examination, strConnectionString);
+            this.ScreenName = SetScreenTitle(ClinicalInformationScreenId.Examination.ServiceCost, strConnectionString);
             this._ContextAccessor = httpContextAccessor;
             GetPermission();
             this.hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
@@ -145,7 +145,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ServiceCost
 
         private void GetPermission()
         {
-            AllowUpdate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Examination, PermissionType.Save);
+            AllowUpdate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Examination.ServiceCost, PermissionType.Save);
         }
 
         public ServiceCostDB ServiceCostServiceClient
@@ -181,7 +181,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ServiceCost
                     BindDropDownList();
                     if (SaveCal())
                     {
-                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)ClinicalInformationScreenId.Examination, "Apply", 0, "", (int)PermissionType.Save, 2023, false, false);
+                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)ClinicalInformationScreenId.Examination.ServiceCost, "Apply", 0, "", (int)PermissionType.Save, 2023, false, false);
                     }
                     IsViewCostTab = true;
                     return Page();
@@ -191,7 +191,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ServiceCost
                     if (validatesave())
                     {
                         GetServiceList();
-                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)ClinicalInformationScreenId.Examination, "Search", 0, "", (int)PermissionType.Save, 2023, false, false);
+                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)ClinicalInformationScreenId.Examination.ServiceCost, "Search", 0, "", (int)PermissionType.Save, 2023, false, false);
                         ModelState.Clear();
                     }
                     IsViewCostTab = false;
@@ -532,7 +532,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ServiceCost
                 GetServiceList();
 
                 TempData["Message"] = "Saved Successfully";
-                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)ClinicalInformationScreenId.Examination, "Save", 0, "", (int)PermissionType.Save, 2023, false, false);
+                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)ClinicalInformationScreenId.Examination.ServiceCost, "Save", 0, "", (int)PermissionType.Save, 2023, false, false);
 
                 ClearSearchCriteria();
                 return true;

@@ -138,7 +138,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ServiceCostParameterWise
         public IndexModel(IStringLocalizer<DiagnosisResources> localizer, IOptions<ConnectionStrings> _strConnectionString, IHttpContextAccessor httpContextAccessor, IOptions<AppSettings> _appSetting, IConfiguration configuration, Microsoft.AspNetCore.Hosting.IWebHostEnvironment _env) : base(httpContextAccessor, _strConnectionString)
         {
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(ClinicalInformationScreenId.Examination, strConnectionString);
+            ScreenName = SetScreenTitle(ClinicalInformationScreenId.Examination.ServiceCostParameterWise, strConnectionString);
 
             GetPermission();
             this.ddlDepatmentGroup = commonFunction.BindDropDownList().Result;
@@ -158,7 +158,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ServiceCostParameterWise
 
         private void GetPermission()
         {
-            AllowUpdate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Examination, PermissionType.Update);
+            AllowUpdate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Examination.ServiceCostParameterWise, PermissionType.Update);
 
         }
 
@@ -193,7 +193,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ServiceCostParameterWise
             else if (Request.Form["Apply"].Count > 0)
             {
                 BindDropDownList();
-                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (long)ClinicalInformationScreenId.Examination, "Apply", 0, "", 3, 2023, false, false, null);
+                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (long)ClinicalInformationScreenId.Examination.ServiceCostParameterWise, "Apply", 0, "", 3, 2023, false, false, null);
                 IsViewCostTab = true;
                 return Page();
             }
@@ -202,7 +202,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ServiceCostParameterWise
                 if (validatesave())
                 {
                     GetServiceList();
-                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (long)ClinicalInformationScreenId.Examination, "Search", 0, "", 3, 2023, false, false, null);
+                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (long)ClinicalInformationScreenId.Examination.ServiceCostParameterWise, "Search", 0, "", 3, 2023, false, false, null);
                     ModelState.Clear();
                 }
                 IsViewCostTab = false;
@@ -585,7 +585,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ServiceCostParameterWise
                     }
                     GetServiceList();
                     TempData["Message"] = "Saved Successfully";
-                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (long)ClinicalInformationScreenId.Examination, "Save", 0, "", 3, 2023, false, false, null);
+                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (long)ClinicalInformationScreenId.Examination.ServiceCostParameterWise, "Save", 0, "", 3, 2023, false, false, null);
                     ClearSearchCriteria();
                 
 

@@ -43,7 +43,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.TestParameterMapping
                 strConnectionString = getconnectionstring(configuration);
 
 
-                this.ScreenName = SetScreenTitle(BaseFrameworkBE.ClinicalInformationScreenId.Examination, strConnectionString);
+                this.ScreenName = SetScreenTitle(BaseFrameworkBE.ClinicalInformationScreenId.Examination.TestParameterMapping, strConnectionString);
                 GetPermission();
             }
             catch (Exception ex)
@@ -56,8 +56,8 @@ namespace LordeFen.Web.Pages.Pages.Examination.TestParameterMapping
         {
 
 
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Security, PermissionType.Create);
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Security, PermissionType.Delete);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Security.TestParameterMapping, PermissionType.Create);
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Security.TestParameterMapping, PermissionType.Delete);
 
         }
         private readonly Microsoft.Extensions.Options.IOptions<ConnectionStrings> strConnectionString;

@@ -39,7 +39,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.TestParameterMapping
 
                 strConnectionString = getconnectionstring(configuration);
 
-                this.ScreenName = SetScreenTitle(BaseFrameworkBE.ClinicalInformationScreenId.Examination, strConnectionString);
+                this.ScreenName = SetScreenTitle(BaseFrameworkBE.ClinicalInformationScreenId.Examination.TestParameterMapping, strConnectionString);
                 Configuration = configuration;
                 env = hostingEnvironment;
                 GetPermission();
@@ -111,7 +111,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.TestParameterMapping
         {
 
 
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Security, PermissionType.Create);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Security.TestParameterMapping, PermissionType.Create);
         }
 
         public async Task<IActionResult> OnPostCheckStandardValueType()

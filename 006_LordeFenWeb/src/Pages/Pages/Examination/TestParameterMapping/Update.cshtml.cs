@@ -86,7 +86,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.TestParameterMapping
             {
                 httpContextAccessor = _httpContextAccessor;
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(ClinicalInformationScreenId.Examination, strConnectionString);
+                ScreenName = SetScreenTitle(ClinicalInformationScreenId.Examination.TestParameterMapping, strConnectionString);
                 Configuration = configuration;
             }
             catch (Exception ex)
@@ -96,8 +96,8 @@ namespace LordeFen.Web.Pages.Pages.Examination.TestParameterMapping
         }
         private void GetPermission()
         {
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Security, PermissionType.Edit);
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Security, PermissionType.Delete);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Security.TestParameterMapping, PermissionType.Update);
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Security.TestParameterMapping, PermissionType.Delete);
 
         }
         public async Task OnGet(string standardValue, string id)

@@ -72,7 +72,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.BodyPartMaster
         {
             try
             {
-                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.ExaminationSetup, BaseFrameworkBE.PermissionType.Edit);
+                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.ExaminationSetup, BaseFrameworkBE.PermissionType.Update);
                 AllowDelete = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.ExaminationSetup, BaseFrameworkBE.PermissionType.Delete);
             }
             catch (Exception ex)

@@ -187,13 +187,13 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.CSRSetup
             if (Result > 0 && setupEntities.Id > 0)
             {
              if (!string.IsNullOrEmpty(LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId))
-                  await AuditHelper.CreateAuditActivityLog(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId, LordeFen.SessionHelper.SecuritySession.UserProfile.UserId, LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.ClinicalInformationScreenId.ExaminationSetup, BaseFrameworkBE.UserActivitytype.Update.ToString(), setupEntities.Id, "Id-" + setupEntities.Id.ToString() + " Title-" + setupEntities.Title, 3, 2023);
+                  await AuditHelper.CreateAuditActivityLog(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId, LordeFen.SessionHelper.SecuritySession.UserProfile.UserId, LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.ClinicalInformationScreenId.ExaminationSetup.CSRSetup, BaseFrameworkBE.UserActivitytype.Update.ToString(), setupEntities.Id, "Id-" + setupEntities.Id.ToString() + " Title-" + setupEntities.Title, 3, 2023);
                 return new Dictionary<string, string> { { "Id", "1" }, { "TempData", "Updated Successfully" } };
             }
             else if (Result > 0 && setupEntities.Id == 0)
             {
                 if (!string.IsNullOrEmpty(LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId))
-                    await AuditHelper.CreateAuditActivityLog(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId, LordeFen.SessionHelper.SecuritySession.UserProfile.UserId, LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.ClinicalInformationScreenId.ExaminationSetup, BaseFrameworkBE.UserActivitytype.Create.ToString(), setupEntities.Id, " Title-" + setupEntities.Title, 3, 2023);
+                    await AuditHelper.CreateAuditActivityLog(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId, LordeFen.SessionHelper.SecuritySession.UserProfile.UserId, LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.ClinicalInformationScreenId.ExaminationSetup.CSRSetup, BaseFrameworkBE.UserActivitytype.Create.ToString(), setupEntities.Id, " Title-" + setupEntities.Title, 3, 2023);
 
                 return new Dictionary<string, string> { { "Id", "1" }, { "TempData", "Created Successfully" } };
             }

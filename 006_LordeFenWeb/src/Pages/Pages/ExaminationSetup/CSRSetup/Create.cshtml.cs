@@ -80,7 +80,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.CSRSetup
             {
 
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(BaseFrameworkBE.ClinicalInformationScreenId.ExaminationSetup, strConnectionString);
+                ScreenName = SetScreenTitle(BaseFrameworkBE.ClinicalInformationScreenId.ExaminationSetup.CSRSetup, strConnectionString);
 
                 GetPermission();
             }
@@ -93,7 +93,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.CSRSetup
         {
             try
             {
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.ExaminationSetup, BaseFrameworkBE.PermissionType.Create);
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.ExaminationSetup.CSRSetup, BaseFrameworkBE.PermissionType.Create);
             }
             catch (Exception ex)
             {

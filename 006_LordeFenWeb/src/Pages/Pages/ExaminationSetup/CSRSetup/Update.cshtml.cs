@@ -76,7 +76,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.CSRSetup
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle((int)ClinicalInformationScreenId.ExaminationSetup, strConnectionString);
+                ScreenName = SetScreenTitle((int)ClinicalInformationScreenId.ExaminationSetup.CSRSetup, strConnectionString);
                 GetPermission();
             }
             catch (Exception ex)
@@ -88,8 +88,8 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.CSRSetup
         {
             try
             {
-                AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.ExaminationSetup, PermissionType.Edit);
-                AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.ExaminationSetup, PermissionType.Delete);
+                AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.ExaminationSetup.CSRSetup, PermissionType.Update);
+                AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.ExaminationSetup.CSRSetup, PermissionType.Delete);
             }
             catch (Exception ex)
             {
@@ -230,7 +230,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.CSRSetup
                         TempData["Message"] = "Deleted Successsfully";
                         if (!string.IsNullOrEmpty(LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId) || LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId != null)
                             await AuditHelper.CreateAuditActivityLog(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId,
-                         LordeFen.SessionHelper.SecuritySession.UserProfile.UserId, LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId, (int)TaskId.ExaminationSetup, "Delete", Convert.ToInt32(SetupId), "SetupId-" + SetupId.ToString(), 3);
+                         LordeFen.SessionHelper.SecuritySession.UserProfile.UserId, LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId, (int)TaskId.ExaminationSetup.CSRSetup, "Delete", Convert.ToInt32(SetupId), "SetupId-" + SetupId.ToString(), 3);
 
                         return RedirectToPage("./Create");
                     }

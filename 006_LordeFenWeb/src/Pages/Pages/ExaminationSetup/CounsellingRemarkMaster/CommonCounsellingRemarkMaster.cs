@@ -123,12 +123,12 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.CounsellingRemarkMaster
                 Result = Convert.ToInt32(dataSet.Tables[0].Rows[0][0]);
                 if (Result > 0 && counsellingRemarkMasterEntities.Id == 0)
                 {
-                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.ClinicalInformationScreenId.ExaminationSetup, "Create", 0, "Title-" + counsellingRemarkMasterEntities.Title,
+                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.ClinicalInformationScreenId.ExaminationSetup.CounsellingRemarkMaster, "Create", 0, "Title-" + counsellingRemarkMasterEntities.Title,
                       BaseFrameworkBE.AuditTrailCategory.Administration, (int)BaseFrameworkBE.Categories.ExaminationSetup);
                 }
                 else if (Result > 0 && counsellingRemarkMasterEntities.Id > 0)
                 {
-                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.ClinicalInformationScreenId.ExaminationSetup, "Update", counsellingRemarkMasterEntities.Id, "Id-" + counsellingRemarkMasterEntities.Id + " "
+                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.ClinicalInformationScreenId.ExaminationSetup.CounsellingRemarkMaster, "Update", counsellingRemarkMasterEntities.Id, "Id-" + counsellingRemarkMasterEntities.Id + " "
                       + "Title-" + counsellingRemarkMasterEntities.Title, BaseFrameworkBE.AuditTrailCategory.Administration, (int)BaseFrameworkBE.Categories.ExaminationSetup);
 
                 }

@@ -38,7 +38,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.CounsellingRemarkMaster
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(BaseFrameworkBE.ClinicalInformationScreenId.ExaminationSetup, strConnectionString);
+                ScreenName = SetScreenTitle(BaseFrameworkBE.ClinicalInformationScreenId.ExaminationSetup.CounsellingRemarkMaster, strConnectionString);
 
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
                 GetPermission();
@@ -57,7 +57,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.CounsellingRemarkMaster
         {
             try
             {
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.ExaminationSetup, BaseFrameworkBE.PermissionType.Create);
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.ExaminationSetup.CounsellingRemarkMaster, BaseFrameworkBE.PermissionType.Create);
             }
             catch (Exception ex)
             {

@@ -40,7 +40,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.CounsellingRemarkMaster
             {
                 strConnectionString = getconnectionstring(configuration);
                 Configuration = configuration;
-                ScreenName = SetScreenTitle(ClinicalInformationScreenId.ExaminationSetup, strConnectionString);
+                ScreenName = SetScreenTitle(ClinicalInformationScreenId.ExaminationSetup.CounsellingRemarkMaster, strConnectionString);
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
                 GetPermission();
             }
@@ -55,8 +55,8 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.CounsellingRemarkMaster
         {
             try
             {
-                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.ExaminationSetup, PermissionType.Edit);
-                AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.ExaminationSetup, PermissionType.Delete);
+                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.ExaminationSetup.CounsellingRemarkMaster, PermissionType.Update);
+                AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.ExaminationSetup.CounsellingRemarkMaster, PermissionType.Delete);
             }
             catch (Exception ex)
             {
@@ -131,7 +131,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.CounsellingRemarkMaster
                     TempData["Message"] = "Deleted Successfully";
                     if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
                     {
-                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)ClinicalInformationScreenId.ExaminationSetup, "Delete", Convert.ToInt32(getData.Id), "Id-" + Convert.ToInt32(getData.Id));
+                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)ClinicalInformationScreenId.ExaminationSetup.CounsellingRemarkMaster, "Delete", Convert.ToInt32(getData.Id), "Id-" + Convert.ToInt32(getData.Id));
 
                     }
                 }

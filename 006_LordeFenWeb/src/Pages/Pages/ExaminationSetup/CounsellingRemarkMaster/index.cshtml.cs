@@ -43,7 +43,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.CounsellingRemarkMaster
             {
                 strConnectionString = getconnectionstring(configuration);
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
-                ScreenName = SetScreenTitle(BaseFrameworkBE.ClinicalInformationScreenId.ExaminationSetup, strConnectionString);
+                ScreenName = SetScreenTitle(BaseFrameworkBE.ClinicalInformationScreenId.ExaminationSetup.CounsellingRemarkMaster, strConnectionString);
                 GetPermission();
 
             }
@@ -56,7 +56,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.CounsellingRemarkMaster
         {
             try
             {
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.ExaminationSetup, BaseFrameworkBE.PermissionType.Create);
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.ExaminationSetup.CounsellingRemarkMaster, BaseFrameworkBE.PermissionType.Create);
             }
             catch (Exception ex)
             {

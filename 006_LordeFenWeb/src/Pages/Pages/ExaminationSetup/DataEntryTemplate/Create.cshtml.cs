@@ -35,7 +35,7 @@ public class CreateModel : MasterPageModel
     {
         strConnectionString = getconnectionstring(configuration);
         appSetting = _appSetting;
-        ScreenName = this.SetScreenTitle(LordeFen.Core.Framework.BaseFrameworkBE.ClinicalInformationScreenId.ExaminationSetup, strConnectionString);
+        ScreenName = this.SetScreenTitle(LordeFen.Core.Framework.BaseFrameworkBE.ClinicalInformationScreenId.ExaminationSetup.DataEntryTemplate, strConnectionString);
         // Constructors cannot await, so this blocks until the dropdown items are loaded.
         ddlDepatmentGroup = commonFunction.BindDropDownList().Result;
         // hdnNavId is read once, at construction, from the query string.
@@ -131,7 +131,7 @@ public class CreateModel : MasterPageModel
                                     clConnObj.GetSqlParam("@rFlag", SqlDbType.Int, jsonObject.flag.Value.ToString()),
                                     clConnObj.GetSqlParam("@rStrXML", SqlDbType.VarChar, jsonObject.str.Value.ToString()));
 
-            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)ClinicalInformationScreenId.ExaminationSetup, "Save", 0, "", 3, 2023);
+            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)ClinicalInformationScreenId.ExaminationSetup.DataEntryTemplate, "Save", 0, "", 3, 2023);
             // The procedure's scalar result is either one of these sentinel codes, which go back
             // to the client unchanged with result false, or the id used for the Update link below.
             // The audit entry above is written before this check, so sentinel results are logged

@@ -62,7 +62,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.DataEntryTemplate
                 // The connection string comes from configuration, not from the options passed to
                 // the base class.
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(ClinicalInformationScreenId.ExaminationSetup, strConnectionString);
+                ScreenName = SetScreenTitle(ClinicalInformationScreenId.ExaminationSetup.DataEntryTemplate, strConnectionString);
                 // A missing query value converts to 0. A non-numeric one throws, and the catch
                 // then leaves Configuration, env and the department list unset.
                 hdnNavId = Convert.ToInt32((string)_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
@@ -168,7 +168,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.DataEntryTemplate
                 ddlMainType = await _commonController.ExaminationMainTypeMasterGet(false, "0");
                 // This is written only after the list and drop-down load. If either throws, no
                 // audit entry is recorded.
-                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId.ToString(), (int)ClinicalInformationScreenId.ExaminationSetup,
+                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId.ToString(), (int)ClinicalInformationScreenId.ExaminationSetup.DataEntryTemplate,
                        "Search", 0, "", 0, 2023, false, false, null);
             }
             catch (Exception ex) { Serilog.Log.Error(ex, ex.Message); }

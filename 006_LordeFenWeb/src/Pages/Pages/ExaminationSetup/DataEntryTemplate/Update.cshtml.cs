@@ -67,7 +67,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.DataEntryTemplate
             // injected one is only handed to the base class.
             strConnectionString = getconnectionstring(configuration);
             appSetting = _appSetting;
-            ScreenName = SetScreenTitle(BaseFrameworkBE.ClinicalInformationScreenId.ExaminationSetup, strConnectionString);
+            ScreenName = SetScreenTitle(BaseFrameworkBE.ClinicalInformationScreenId.ExaminationSetup.DataEntryTemplate, strConnectionString);
             // .Result blocks the constructor until the dropdown query finishes.
             ddlDepatmentGroup = commonFunction.BindDropDownList().Result;
             hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
@@ -148,7 +148,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.DataEntryTemplate
                 // throwing. If this call throws, the response still reports validate false, even
                 // though the save has already run.
                 await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId,
-                   (int)BaseFrameworkBE.ClinicalInformationScreenId.ExaminationSetup, "Save");
+                   (int)BaseFrameworkBE.ClinicalInformationScreenId.ExaminationSetup.DataEntryTemplate, "Save");
                 bool validate = true;
                 // k is the scalar returned by the save procedure; it is encoded into the id of the
                 // Update link, and OnGet decodes it back into DetailHiddenField.

@@ -55,7 +55,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.DiseaseHabitSetup
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(BaseFrameworkBE.ClinicalInformationScreenId.ExaminationSetup, strConnectionString);
+                ScreenName = SetScreenTitle(BaseFrameworkBE.ClinicalInformationScreenId.ExaminationSetup.DiseaseHabitSetup, strConnectionString);
                 GetPermissions();
                 ddlDepatmentGroup = commonFunction.BindDropDownList().Result;
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
@@ -89,8 +89,8 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.DiseaseHabitSetup
         public void GetPermissions()
         {
             AllowUpdate = SecurityHelper.IsTaskPermissionAllowed(
-                                BaseFrameworkBE.TaskId.ExaminationSetup,
-                                BaseFrameworkBE.PermissionType.Add);
+                                BaseFrameworkBE.TaskId.ExaminationSetup.DiseaseHabitSetup,
+                                BaseFrameworkBE.PermissionType.Create);
         }
         public async Task<IActionResult> OnPost()
         {
@@ -120,9 +120,9 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.DiseaseHabitSetup
                             if (Convert.ToInt32(result) > 0)
                             {
                                 await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId,
-                                   SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.TaskId.ExaminationSetup, "Save",
+                                   SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.TaskId.ExaminationSetup.DiseaseHabitSetup, "Save",
                                    SourceTypeId, "SourceTypeId: " + SourceTypeId.ToString(),
-                                    (int)BaseFrameworkBE.PermissionType.Add, 2023, false, false);
+                                    (int)BaseFrameworkBE.PermissionType.Create, 2023, false, false);
 
                                 TempData["Message"] = "Saved Successfully";
                             }
@@ -208,9 +208,9 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.DiseaseHabitSetup
                             if (LordeFen.Core.Common.Common.CheckNullString(quotationBC) != "" && quotationBC.Length != 0)
                             {
                                 await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId,
-                                    SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.TaskId.ExaminationSetup, "Export",
+                                    SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.TaskId.ExaminationSetup.DiseaseHabitSetup, "Export",
                                     0, "Export",
-                                    (int)BaseFrameworkBE.PermissionType.Add, 2023, false, false);
+                                    (int)BaseFrameworkBE.PermissionType.Create, 2023, false, false);
                                 return File(quotationBC, "application/text", "Disease_Habit_Setup_List.xls");
                             }
                             else

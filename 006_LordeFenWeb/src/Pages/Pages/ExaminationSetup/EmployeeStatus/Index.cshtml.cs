@@ -137,7 +137,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.EmployeeStatus
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(ClinicalInformationScreenId.ExaminationSetup, strConnectionString);
+                ScreenName = SetScreenTitle(ClinicalInformationScreenId.ExaminationSetup.EmployeeStatus, strConnectionString);
                 GetPermission();
 
                 ddlDepatmentGroup = commonFunction.BindDropDownList().Result;
@@ -160,7 +160,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.EmployeeStatus
         #region Permission
         public void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.ExaminationSetup, PermissionType.Add);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.ExaminationSetup.EmployeeStatus, PermissionType.Create);
         }
         #endregion
 
@@ -392,7 +392,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.EmployeeStatus
                 if (result > 0)
                 {
                     string message = "Update Successfully";
-                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)ClinicalInformationScreenId.ExaminationSetup, ActivityType.Update.ToString(), 0, "", (int)StoreLocationType.SubLocation, (int)MasterModuleId.ExaminationSetup, false);
+                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)ClinicalInformationScreenId.ExaminationSetup.EmployeeStatus, ActivityType.Update.ToString(), 0, "", (int)StoreLocationType.SubLocation, (int)MasterModuleId.ExaminationSetup, false);
                     await BindDropDowns();
                     dicmessage.Add("UpdateSuccessMessage", message);
                     return new JsonResult(dicmessage);

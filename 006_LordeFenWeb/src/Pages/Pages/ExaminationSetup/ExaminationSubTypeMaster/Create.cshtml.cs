@@ -47,9 +47,9 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.ExaminationSubTypeMaster
         /// </summary>
         public Tuple<bool, bool, bool> GetPermission()
         {
-            bool blnAllowAdd = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.ExaminationSetup, BaseFrameworkBE.PermissionType.Add);
-            bool blnAllowEdit = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.ExaminationSetup, BaseFrameworkBE.PermissionType.Edit);
-            bool blnAllowView = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.ExaminationSetup, BaseFrameworkBE.PermissionType.View);
+            bool blnAllowAdd = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.ExaminationSetup.ExaminationSubTypeMaster, BaseFrameworkBE.PermissionType.Create);
+            bool blnAllowEdit = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.ExaminationSetup.ExaminationSubTypeMaster, BaseFrameworkBE.PermissionType.Update);
+            bool blnAllowView = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.ExaminationSetup.ExaminationSubTypeMaster, BaseFrameworkBE.PermissionType.Read);
             return Tuple.Create(blnAllowAdd, blnAllowEdit, blnAllowView);
         }
         /// <summary>
@@ -130,7 +130,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.ExaminationSubTypeMaster
             {
                 if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
                 {
-                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, Convert.ToInt32(TaskId.ExaminationSetup), TaskActionType.Update.ToString(),
+                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, Convert.ToInt32(TaskId.ExaminationSetup.ExaminationSubTypeMaster), TaskActionType.Update.ToString(),
                      ExaminationSubTypeMasterBE.Id, "Id-" + ExaminationSubTypeMasterBE.Id.ToString() + " Title-" + ExaminationSubTypeMasterBE.Title, Convert.ToInt32(PagePermission.TaskValue), 2023);
                 }
                 return new Dictionary<string, string> { { "Id", Convert.ToString(1) }, { "TempData", "Updated Successfully" } };
@@ -141,7 +141,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.ExaminationSubTypeMaster
                 {
                     // On create the Id is still 0 here, so the audit record carries 0 and only the
                     // title.
-                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, Convert.ToInt32(TaskId.ExaminationSetup), TaskActionType.Create.ToString(),
+                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, Convert.ToInt32(TaskId.ExaminationSetup.ExaminationSubTypeMaster), TaskActionType.Create.ToString(),
                      ExaminationSubTypeMasterBE.Id, " Title-" + ExaminationSubTypeMasterBE.Title, Convert.ToInt32(PagePermission.TaskValue), 2023);
                 }
                 return new Dictionary<string, string> { { "Id", Convert.ToString(1) }, { "TempData", "Created Successfully" } };
@@ -200,7 +200,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.ExaminationSubTypeMaster
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(BaseFrameworkBE.ClinicalInformationScreenId.ExaminationSetup, strConnectionString);
+                ScreenName = SetScreenTitle(BaseFrameworkBE.ClinicalInformationScreenId.ExaminationSetup.ExaminationSubTypeMaster, strConnectionString);
                 // The nav id is read from the query string and passed back on the redirect after a
                 // successful save.
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
@@ -269,7 +269,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.ExaminationSubTypeMaster
                 }
                 // Reached only on the failure branches, because success has already returned. The
                 // record has id 0 and an empty detail.
-                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, Convert.ToInt32(TaskId.ExaminationSetup), TaskActionType.Save.ToString(),
+                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, Convert.ToInt32(TaskId.ExaminationSetup.ExaminationSubTypeMaster), TaskActionType.Save.ToString(),
                      0, "", Convert.ToInt32(PagePermission.TaskValue), 2023);
             }
             catch (Exception Ex)

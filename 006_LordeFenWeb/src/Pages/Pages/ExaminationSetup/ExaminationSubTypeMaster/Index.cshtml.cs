@@ -44,7 +44,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.ExaminationSubTypeMaster
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(BaseFrameworkBE.ClinicalInformationScreenId.ExaminationSetup, strConnectionString);
+                ScreenName = SetScreenTitle(BaseFrameworkBE.ClinicalInformationScreenId.ExaminationSetup.ExaminationSubTypeMaster, strConnectionString);
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
                 Tuple<bool, bool, bool> RowValues = _Common.GetPermission();
                 // This page takes the Add flag (Item1), unlike the Create page, which takes Edit.
@@ -118,7 +118,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.ExaminationSubTypeMaster
                 // of main types.
                 ddlMainType = await _commonController.ExaminationMainTypeMasterGet(false, "0");
                 // Every search is audited, including the initial page load.
-                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId.ToString(), Convert.ToInt32(TaskId.ExaminationSetup), TaskActionType.Search.ToString(),
+                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId.ToString(), Convert.ToInt32(TaskId.ExaminationSetup.ExaminationSubTypeMaster), TaskActionType.Search.ToString(),
                     0, "", 0, 2023);
             }
             catch (Exception Ex)

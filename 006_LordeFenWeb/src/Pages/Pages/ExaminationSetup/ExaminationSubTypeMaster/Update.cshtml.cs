@@ -53,7 +53,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.ExaminationSubTypeMaster
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(ClinicalInformationScreenId.ExaminationSetup, strConnectionString);
+                ScreenName = SetScreenTitle(ClinicalInformationScreenId.ExaminationSetup.ExaminationSubTypeMaster, strConnectionString);
                 hdnNavId = Convert.ToInt32((string)_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
                 Tuple<bool, bool, bool> Permission = _Common.GetPermission();
                 AllowEdit = Permission.Item2;
@@ -173,7 +173,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.ExaminationSubTypeMaster
                 await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId,
                                                          SecuritySession.UserProfile.UserId,
                                                          SecuritySession.UserProfile.SessionId,
-                                                         (int)ClinicalInformationScreenId.ExaminationSetup,
+                                                         (int)ClinicalInformationScreenId.ExaminationSetup.ExaminationSubTypeMaster,
                                                          "Update", 0, "",
                                                          (int)ProjectEnum.LordeFen,
                                                          (int)LordeFenNavigationEnum.LordeFen,
@@ -202,7 +202,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.ExaminationSubTypeMaster
                         await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId,
                                                          SecuritySession.UserProfile.UserId,
                                                          SecuritySession.UserProfile.SessionId,
-                                                         (int)ClinicalInformationScreenId.ExaminationSetup,
+                                                         (int)ClinicalInformationScreenId.ExaminationSetup.ExaminationSubTypeMaster,
                                                          "Delete", ExaminationSubTypeMasterId, "Id- " + ExaminationSubTypeMasterId,
                                                          (int)ProjectEnum.LordeFen,
                                                          (int)LordeFenNavigationEnum.LordeFen,

@@ -31,9 +31,9 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.ExecutiveSetup
         /// </summary>
         public Tuple<bool, bool, bool> GetPermission()
         {
-            bool create = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.ExaminationSetup, (int)PermissionType.Create);
-            bool update = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.ExaminationSetup, (int)PermissionType.Update);
-            bool delete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.ExaminationSetup, (int)PermissionType.Delete);
+            bool create = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.ExaminationSetup.ExecutiveSetup, (int)PermissionType.Create);
+            bool update = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.ExaminationSetup.ExecutiveSetup, (int)PermissionType.Update);
+            bool delete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.ExaminationSetup.ExecutiveSetup, (int)PermissionType.Delete);
             return new Tuple<bool, bool, bool>(create, update, delete);
         }
         /// <summary>
@@ -253,7 +253,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.ExecutiveSetup
                 if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
                 {
                     await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId,
-                                    (int)LordeFen.Core.Framework.BaseFrameworkBE.ClinicalInformationScreenId.ExaminationSetup, "Update",
+                                    (int)LordeFen.Core.Framework.BaseFrameworkBE.ClinicalInformationScreenId.ExaminationSetup.ExecutiveSetup, "Update",
                                     setupEntities.Id, "Id-" + setupEntities.Id + " Title-" +  setupEntities.Title, 
                                     (int)LordeFen.Core.Framework.BaseFrameworkBE.AppplicationId.ClinicalInformation, (int)LordeFen.Core.Framework.BaseFrameworkBE.ActivityLogType.Update);
                 }
@@ -264,7 +264,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.ExecutiveSetup
                 if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
                 {
                     await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId,
-                                     (int)LordeFen.Core.Framework.BaseFrameworkBE.ClinicalInformationScreenId.ExaminationSetup, "Create",
+                                     (int)LordeFen.Core.Framework.BaseFrameworkBE.ClinicalInformationScreenId.ExaminationSetup.ExecutiveSetup, "Create",
                                      setupEntities.Id, " Title-" + setupEntities.Title, 
                                      (int)LordeFen.Core.Framework.BaseFrameworkBE.AppplicationId.ClinicalInformation, (int)LordeFen.Core.Framework.BaseFrameworkBE.ActivityLogType.Insert);
                 }
@@ -301,7 +301,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.ExecutiveSetup
                 // run before _Common is read on the next lines, because _Common is built from this
                 // field.
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle((int)LordeFen.Core.Framework.BaseFrameworkBE.ClinicalInformationScreenId.ExaminationSetup, strConnectionString);
+                ScreenName = SetScreenTitle((int)LordeFen.Core.Framework.BaseFrameworkBE.ClinicalInformationScreenId.ExaminationSetup.ExecutiveSetup, strConnectionString);
                 var taskPermissionList = _Common.GetPermission();
                 AllowCreate = taskPermissionList.Item1;
             }

@@ -60,7 +60,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.ExecutiveSetup
             {
 
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(ClinicalInformationScreenId.ExaminationSetup, strConnectionString);
+                ScreenName = SetScreenTitle(ClinicalInformationScreenId.ExaminationSetup.ExecutiveSetup, strConnectionString);
                 var permission = _Common.GetPermission();
                 AllowCreate = permission.Item1;
 

@@ -74,7 +74,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.GeneralTemplateSetup
 			try
 			{
 				strConnectionString = getconnectionstring(configuration);
-				ScreenName = SetScreenTitle(ClinicalInformationScreenId.ExaminationSetup, strConnectionString);
+				ScreenName = SetScreenTitle(ClinicalInformationScreenId.ExaminationSetup.GeneralTemplateSetup, strConnectionString);
 				appSetting = _appSetting;
 
 				Configuration = configuration;
@@ -94,7 +94,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.GeneralTemplateSetup
 
 		private void GetPermission()
 		{
-			AllowCreate = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId.ExaminationSetup, PermissionType.Add);
+			AllowCreate = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId.ExaminationSetup.GeneralTemplateSetup, PermissionType.Create);
 		}
 
 
@@ -230,7 +230,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.GeneralTemplateSetup
 		{
 			List<GeneralTemplateParameterList> _GeneralTemplateParameter = await ExaminationServiceClient.GetGeneralTemplateParameterListTypeListGet(Test, 0, SecuritySession.UserProfile.OrgId);
 			TempData["Message"] = "Create Successfully";
-			await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)ClinicalInformationScreenId.ExaminationSetup, "Save", 0, "", 3, 2023);
+			await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)ClinicalInformationScreenId.ExaminationSetup.GeneralTemplateSetup, "Save", 0, "", 3, 2023);
 			ddlTest = await LoadGeneralExaminationTemplateDetailDropdownList();
 		}
 

@@ -98,7 +98,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.OPDFitnessStatusMaster
                 {
                     var massageType = resultNumber == 11 ? "Update" : "Save";
                     await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog((OrganizationId)SecuritySession.UserProfile.OrgId,
-                          SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (ScreenId)ClinicalInformationScreenId.ExaminationSetup, massageType,
+                          SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (ScreenId)ClinicalInformationScreenId.ExaminationSetup.OPDFitnessStatusMaster, massageType,
                           OPDFitnessStatusMaster.Id == 0 ? 0 : OPDFitnessStatusMaster.Id, "Id :" + OPDFitnessStatusMaster.Code, 3, 2023,
                           false, false, null);
                 }
@@ -129,7 +129,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.OPDFitnessStatusMaster
                     if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId) || SecuritySession.UserProfile.SessionId != null)
                     {
                         await AuditHelper.CreateAuditActivityLog((OrganizationId)SecuritySession.UserProfile.OrgId,
-                        SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (ScreenId)ClinicalInformationScreenId.ExaminationSetup, "Delete", Convert.ToInt32(id),
+                        SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (ScreenId)ClinicalInformationScreenId.ExaminationSetup.OPDFitnessStatusMaster, "Delete", Convert.ToInt32(id),
                         "Id-" + id.ToString(), 3, 2023,
                         false, false, null);
                     }

@@ -27,7 +27,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.OPDFitnessStatusMaster
         public CreateModel(IOptions<ConnectionStrings> _strConnectionString, IHttpContextAccessor httpContextAccessor, IConfiguration configuration) : base(httpContextAccessor, _strConnectionString)
         {
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(ClinicalInformationScreenId.ExaminationSetup, strConnectionString);
+            ScreenName = SetScreenTitle(ClinicalInformationScreenId.ExaminationSetup.OPDFitnessStatusMaster, strConnectionString);
         }
 
         public CommonOPDFitnessStatusMaster CommonOPDFitnessStatus

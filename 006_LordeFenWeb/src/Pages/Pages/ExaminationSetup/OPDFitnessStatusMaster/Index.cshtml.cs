@@ -46,7 +46,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.OPDFitnessStatusMaster
         public IndexModel(IStringLocalizer<SharedResources> localizer, IOptions<ConnectionStrings> _strConnectionString, IHttpContextAccessor httpContextAccessor, IConfiguration configuration) : base(httpContextAccessor, _strConnectionString)
         {
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(ClinicalInformationScreenId.ExaminationSetup, strConnectionString);
+            ScreenName = SetScreenTitle(ClinicalInformationScreenId.ExaminationSetup.OPDFitnessStatusMaster, strConnectionString);
             GetPermission();
             hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
             Configuration = configuration;
@@ -62,7 +62,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.OPDFitnessStatusMaster
         }
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.ExaminationSetup, PermissionType.Add);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.ExaminationSetup.OPDFitnessStatusMaster, PermissionType.Create);
         }
 
         public async Task OnGet()

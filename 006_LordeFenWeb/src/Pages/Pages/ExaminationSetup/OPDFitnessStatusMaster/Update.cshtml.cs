@@ -29,7 +29,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.OPDFitnessStatusMaster
         public UpdateModel(IOptions<ConnectionStrings> _strConnectionString, IHttpContextAccessor httpContextAccessor, IConfiguration configuration) : base(httpContextAccessor, _strConnectionString)
         {
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(ClinicalInformationScreenId.ExaminationSetup, strConnectionString);
+            ScreenName = SetScreenTitle(ClinicalInformationScreenId.ExaminationSetup.OPDFitnessStatusMaster, strConnectionString);
             GetPermission();
         }
 
@@ -43,8 +43,8 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.OPDFitnessStatusMaster
         }
         private void GetPermission()
         {
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.ExaminationSetup, PermissionType.Modify);
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.ExaminationSetup, PermissionType.Delete);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.ExaminationSetup.OPDFitnessStatusMaster, PermissionType.Update);
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.ExaminationSetup.OPDFitnessStatusMaster, PermissionType.Delete);
         }
         public async Task OnGet(string id)
         {

@@ -36,7 +36,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.RangeConfiguration
             try
             {
                 strConnectionString = this.getconnectionstring(configuration);
-                ScreenName = SetScreenTitle((long)CommonScreenId.Master, strConnectionString);
+                ScreenName = SetScreenTitle((long)CommonScreenId.Master.RangeConfiguration, strConnectionString);
                 GetPermissions();
             }
             catch (Exception Ex)
@@ -64,7 +64,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.RangeConfiguration
         /// </summary>
         public void GetPermissions()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((long)CommonScreenId.Master, PermissionType.Create);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((long)CommonScreenId.Master.RangeConfiguration, PermissionType.Create);
         }
         /// <summary>
         /// OnPostLoadPermissions method returns the blood pressure range calculation setting
@@ -106,7 +106,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.RangeConfiguration
                   });
             await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, 
                                                      SecuritySession.UserProfile.UserId, 
-                                                     SecuritySession.UserProfile.SessionId, (long)CommonScreenId.Master, "Save", 
+                                                     SecuritySession.UserProfile.SessionId, (long)CommonScreenId.Master.RangeConfiguration, "Save", 
                                                      0, "", 
                                                      (long)AuditEventEntityTypeId.Tabular, (long)AuditEventTypeCode.Updated, false, false, null);
             return new JsonResult(1);

@@ -70,7 +70,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.SetupGroupStatus
         public IndexModel(IStringLocalizer<SharedResources> localizer, IOptions<ConnectionStrings> _strConnectionString, IHttpContextAccessor httpContextAccessor, IConfiguration configuration) : base(httpContextAccessor, _strConnectionString)
         {
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(TaskId.ExaminationSetup, strConnectionString);
+            ScreenName = SetScreenTitle(TaskId.ExaminationSetup.SetupGroupStatus, strConnectionString);
             GetPermission();
             ddlDepatmentGroup = commonFunction.BindDropDownList().Result;
             hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
@@ -79,11 +79,11 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.SetupGroupStatus
         }
         public void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.ExaminationSetup, PermissionType.Add);
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.ExaminationSetup, PermissionType.Edit);
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.ExaminationSetup, PermissionType.Delete);
-            AllowRead = SecurityHelper.IsTaskPermissionAllowed(TaskId.ExaminationSetup, PermissionType.Read);
-            AllowMHIScoreUpdate = SecurityHelper.IsTaskPermissionAllowed(TaskId.ExaminationSetupMHIScore, PermissionType.Edit);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.ExaminationSetup.SetupGroupStatus, PermissionType.Create);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.ExaminationSetup.SetupGroupStatus, PermissionType.Update);
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.ExaminationSetup.SetupGroupStatus, PermissionType.Delete);
+            AllowRead = SecurityHelper.IsTaskPermissionAllowed(TaskId.ExaminationSetup.SetupGroupStatus, PermissionType.Read);
+            AllowMHIScoreUpdate = SecurityHelper.IsTaskPermissionAllowed(TaskId.ExaminationSetupMHIScore, PermissionType.Update);
         }
         public JsonResult OnPostFetchOrgId()
         {
@@ -171,7 +171,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.SetupGroupStatus
                 if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
                 {
                     await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId,
-                            SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId.ToString(), (int)TaskId.ExaminationSetup, "Update", 0, "Examination Type - " + Convert.ToString(op.ddlExaminationTypeId.Value));
+                            SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId.ToString(), (int)TaskId.ExaminationSetup.SetupGroupStatus, "Update", 0, "Examination Type - " + Convert.ToString(op.ddlExaminationTypeId.Value));
                 }
 
                 bool enabled = false;
@@ -214,7 +214,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.SetupGroupStatus
                         if (result.TotalProcessed > 0)
                         {
                             await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId,
-                                    SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId.ToString(), (int)TaskId.ExaminationSetup, "Update", 0, "MHI score update for examination type - " + Convert.ToString(op.ddlExaminationTypeId.Value));
+                                    SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId.ToString(), (int)TaskId.ExaminationSetup.SetupGroupStatus, "Update", 0, "MHI score update for examination type - " + Convert.ToString(op.ddlExaminationTypeId.Value));
                         }
                     }
 
@@ -348,7 +348,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.SetupGroupStatus
                     StatusId = 0; //Failure
                 }
                 await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId,
-                    SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.ExaminationSetup, "Update MHI Score", 0, "", 3,(int)ReportId.ExaminationSetup_SetupGroupStatus_UpdateMHIScore, false);
+                    SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.ExaminationSetup.SetupGroupStatus, "Update MHI Score", 0, "", 3,(int)ReportId.ExaminationSetup_SetupGroupStatus_UpdateMHIScore, false);
                 return new JsonResult(StatusId);
             }
             catch (Exception ex)

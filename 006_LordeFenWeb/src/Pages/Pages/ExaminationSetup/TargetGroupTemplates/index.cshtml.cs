@@ -85,7 +85,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.TargetGroupTemplates
 
         public void GetPermissions()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(ClinicalInformationScreenId.ExaminationSetup, LordeFen.Core.Framework.BaseFrameworkBE.PermissionType.Add);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(ClinicalInformationScreenId.ExaminationSetup, LordeFen.Core.Framework.BaseFrameworkBE.PermissionType.Create);
           
         }
 

@@ -57,7 +57,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.TestSetup
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(ClinicalInformationScreenId.ExaminationSetup, strConnectionString);
+                ScreenName = SetScreenTitle(ClinicalInformationScreenId.ExaminationSetup.TestSetup, strConnectionString);
                 GetPermission();
                 ddlDepatmentGroup = commonFunction.BindDropDownList().Result;
                 hdnNavId = Convert.ToInt32((string)_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
@@ -71,7 +71,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.TestSetup
         }
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.ExaminationSetup, PermissionType.CreateRecord);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.ExaminationSetup.TestSetup, PermissionType.CreateRecord);
          }
         public async Task OnGet()
         {
@@ -262,7 +262,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.TestSetup
                             await GetTestListSetupList();
                         }
                         TempData["Message"] = "Save Successfully";
-                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)ClinicalInformationScreenId.ExaminationSetup, "Save", 0, "", (int)AuditLoginType.Create, 2023);
+                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)ClinicalInformationScreenId.ExaminationSetup.TestSetup, "Save", 0, "", (int)AuditLoginType.Create, 2023);
                         return Page();
                     }
                 }
@@ -287,7 +287,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.TestSetup
                     {
                         await GetTestParameterOrderIndexGet();
                         TempData["Message"] = "Save Successfully";
-                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)ClinicalInformationScreenId.ExaminationSetup, "Save", 0, "", (int)AuditLoginType.Create, 2023);
+                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)ClinicalInformationScreenId.ExaminationSetup.TestSetup, "Save", 0, "", (int)AuditLoginType.Create, 2023);
                         return Page();
                     }
                 }

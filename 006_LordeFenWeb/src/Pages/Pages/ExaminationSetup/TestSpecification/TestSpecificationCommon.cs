@@ -69,11 +69,11 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.TestSpecification
                 {
                     if (testSpecificationEntities.Id == 0)
                     {
-                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.ClinicalInformationScreenId.ExaminationSetup, BaseFrameworkBE.EnumActionType.Create.ToString(), 0, "Title-" + testSpecificationEntities.Title, 3);
+                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.ClinicalInformationScreenId.ExaminationSetup.TestSpecification, BaseFrameworkBE.EnumActionType.Create.ToString(), 0, "Title-" + testSpecificationEntities.Title, 3);
                     }
                     else if (testSpecificationEntities.Id > 0)
                     {
-                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.ClinicalInformationScreenId.ExaminationSetup, BaseFrameworkBE.EnumActionType.Update.ToString(), testSpecificationEntities.Id, "Id-" + testSpecificationEntities.Id + " Title-" + testSpecificationEntities.Title, 3);
+                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.ClinicalInformationScreenId.ExaminationSetup.TestSpecification, BaseFrameworkBE.EnumActionType.Update.ToString(), testSpecificationEntities.Id, "Id-" + testSpecificationEntities.Id + " Title-" + testSpecificationEntities.Title, 3);
                     }
                 }
             }
@@ -97,7 +97,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.TestSpecification
                     clConnObj.GetSqlParam("@rName", SqlDbType.VarChar, 300, Name)
                     );
                 Result = clConnObj.DataTableToJSON(ds.Tables[0]);
-            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.ClinicalInformationScreenId.ExaminationSetup, BaseFrameworkBE.EnumActionType.Search.ToString(), 0, "Name-" + Name, 3);
+            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.ClinicalInformationScreenId.ExaminationSetup.TestSpecification, BaseFrameworkBE.EnumActionType.Search.ToString(), 0, "Name-" + Name, 3);
             }
             catch (Exception ex)
             {

@@ -67,7 +67,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.TestSpecification
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(ClinicalInformationScreenId.ExaminationSetup, strConnectionString);
+                ScreenName = SetScreenTitle(ClinicalInformationScreenId.ExaminationSetup.TestSpecification, strConnectionString);
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
                 GetPermission();
             }
@@ -81,8 +81,8 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.TestSpecification
         {
             try
             {
-                AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.ExaminationSetup, PermissionType.Deletion);                
-                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.ExaminationSetup, PermissionType.Creation);
+                AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.ExaminationSetup.TestSpecification, PermissionType.Deletion);                
+                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.ExaminationSetup.TestSpecification, PermissionType.Creation);
             }
             catch (Exception ex)
             {
@@ -176,7 +176,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.TestSpecification
                 {
                     TempData["Message"] = "Deleted Successfully";
                     await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, 
-                        SecuritySession.UserProfile.SessionId, (int)ClinicalInformationScreenId.ExaminationSetup, "Delete", 0, "Id-" + Convert.ToInt32(json.Id));
+                        SecuritySession.UserProfile.SessionId, (int)ClinicalInformationScreenId.ExaminationSetup.TestSpecification, "Delete", 0, "Id-" + Convert.ToInt32(json.Id));
                 }
             }
             catch (Exception ex)

@@ -215,7 +215,7 @@ public class CommonVisitPurposeMaster
                 var activityComments = ((resultNumber == 11) ? "Update" : "Save");
                 await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId,
                     SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId,
-                    (int)(TaskId.ExaminationSetup), activityComments,
+                    (int)(TaskId.ExaminationSetup.VisitPurposeMaster), activityComments,
                     ((visitPurposeMaster.Id == 0) ? 0 : visitPurposeMaster.Id),
                     ("Id :" + visitPurposeMaster.Code), 3, 2023, false, false);
             }
@@ -294,7 +294,7 @@ public class CommonVisitPurposeMaster
                 {
                     await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId,
                         SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId,
-                        (int)TaskId.ExaminationSetup, "Delete", Convert.ToInt32(id),
+                        (int)TaskId.ExaminationSetup.VisitPurposeMaster, "Delete", Convert.ToInt32(id),
                         "Id-" + id.ToString(), 3, 2023, false, false);
                 }
             }
@@ -331,7 +331,7 @@ public class CommonVisitPurposeMaster
             {
                 await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId,
                     SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId,
-                    (int)TaskId.ExaminationSetup,
+                    (int)TaskId.ExaminationSetup.VisitPurposeMaster,
                     "Export to Excel", 0, "",
                     3, 2023, false, false);
             }
@@ -448,7 +448,7 @@ public class CreateModel : MasterPageModel
         // The injected options go only to the base class. This page's own queries use the
         // connection from getconnectionstring.
         strConnectionString = getconnectionstring(configuration);
-        ScreenName = SetScreenTitle(ClinicalInformationScreenId.ExaminationSetup, strConnectionString);
+        ScreenName = SetScreenTitle(ClinicalInformationScreenId.ExaminationSetup.VisitPurposeMaster, strConnectionString);
     }
 
     public CommonVisitPurposeMaster CommonVisitPurpose

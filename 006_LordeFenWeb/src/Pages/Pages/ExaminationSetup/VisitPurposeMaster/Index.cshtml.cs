@@ -56,7 +56,7 @@ public class IndexModel : MasterPageModel
         base(httpContextAccessor, _strConnectionString)
     {
         strConnectionString = getconnectionstring(configuration);
-        ScreenName = SetScreenTitle(ClinicalInformationScreenId.ExaminationSetup, strConnectionString);
+        ScreenName = SetScreenTitle(ClinicalInformationScreenId.ExaminationSetup.VisitPurposeMaster, strConnectionString);
 
         // Create permission is read once when the page is built, for the current session user.
         GetPermission();
@@ -75,7 +75,7 @@ public class IndexModel : MasterPageModel
 
     private void GetPermission()
     {
-        AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.ExaminationSetup, PermissionType.CanCreate);
+        AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.ExaminationSetup.VisitPurposeMaster, PermissionType.CanCreate);
     }
 
     /// <summary>

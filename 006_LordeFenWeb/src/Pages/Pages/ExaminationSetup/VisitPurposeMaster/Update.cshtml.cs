@@ -37,7 +37,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.VisitPurposeMaster
         public UpdateModel(IOptions<ConnectionStrings> _strConnectionString, IHttpContextAccessor httpContextAccessor, IConfiguration configuration) : base(httpContextAccessor, _strConnectionString)
         {
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(BaseFrameworkBE.ClinicalInformationScreenId.ExaminationSetup, strConnectionString);
+            ScreenName = SetScreenTitle(BaseFrameworkBE.ClinicalInformationScreenId.ExaminationSetup.VisitPurposeMaster, strConnectionString);
             GetPermission();
         }
 
@@ -48,8 +48,8 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.VisitPurposeMaster
 
         private void GetPermission()
         {
-            this.AllowEdit = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.ExaminationSetup, BaseFrameworkBE.PermissionType.ModifyInformation);
-            this.AllowDelete = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.ExaminationSetup, BaseFrameworkBE.PermissionType.Delete);
+            this.AllowEdit = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.ExaminationSetup.VisitPurposeMaster, BaseFrameworkBE.PermissionType.ModifyInformation);
+            this.AllowDelete = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.ExaminationSetup.VisitPurposeMaster, BaseFrameworkBE.PermissionType.Delete);
         }
 
         public async Task OnGet(string id)

@@ -39,7 +39,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.VisitTypeMaster
         public IndexModel(IStringLocalizer<LordeFen.Web.Pages.SharedResources> localizer, IOptions<ConnectionStrings> _strConnectionString, IHttpContextAccessor httpContextAccessor, IConfiguration configuration) : base(httpContextAccessor, _strConnectionString)
         {
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(BaseFrameworkBE.ClinicalInformationScreenId.ExaminationSetup, strConnectionString);
+            ScreenName = SetScreenTitle(BaseFrameworkBE.ClinicalInformationScreenId.ExaminationSetup.VisitTypeMaster, strConnectionString);
            
             GetPermission();
             hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
@@ -53,7 +53,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.VisitTypeMaster
 
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.ExaminationSetup, BaseFrameworkBE.PermissionType.CreateNewEntity);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.ExaminationSetup.VisitTypeMaster, BaseFrameworkBE.PermissionType.CreateNewEntity);
         }
         public async Task OnGet()
         {

@@ -29,7 +29,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.VisitTypeMaster
         public UpdateModel(IOptions<ConnectionStrings> _strConnectionString, IHttpContextAccessor httpContextAccessor, IConfiguration configuration) : base(httpContextAccessor, _strConnectionString)
         {
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(BaseFrameworkBE.ClinicalInformationScreenId.ExaminationSetup, strConnectionString);
+            ScreenName = SetScreenTitle(BaseFrameworkBE.ClinicalInformationScreenId.ExaminationSetup.VisitTypeMaster, strConnectionString);
             GetPermission();
         }
         public CommonVisitTypeMaster CommonVisitType
@@ -38,8 +38,8 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.VisitTypeMaster
         }
         private void GetPermission()
         {
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.ExaminationSetup, BaseFrameworkBE.PermissionType.EditDataInEditView);
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.ExaminationSetup, BaseFrameworkBE.PermissionType.DeleteDataInEditView);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.ExaminationSetup.VisitTypeMaster, BaseFrameworkBE.PermissionType.EditDataInEditView);
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.ExaminationSetup.VisitTypeMaster, BaseFrameworkBE.PermissionType.DeleteDataInEditView);
         }
 
         public async Task OnGet(string id)

@@ -149,7 +149,7 @@ namespace LordeFen.Web.Pages.Pages.Healthtracker.CompareDiagnosis
                 strConnectionString = getconnectionstring(configuration);
                 // This must run after the assignment above, because the screen title is looked up
                 // through strConnectionString.
-                ScreenName = SetScreenTitle(MISScreenId.MIS, strConnectionString);
+                ScreenName = SetScreenTitle(MISScreenId.MIS.CompareDiagnosis, strConnectionString);
             }
             catch (Exception ex)
             {
@@ -194,7 +194,7 @@ namespace LordeFen.Web.Pages.Pages.Healthtracker.CompareDiagnosis
         {
             // The permission result is wrapped in ResponseModel<bool>, so the client reads it from
             // that shape rather than a bare boolean.
-            ResponseModel<bool> _p = new ResponseModel<bool>(SecurityHelper.IsTaskPermissionAllowed(TaskId.MIS, PermissionType.CompareDignosis_List));
+            ResponseModel<bool> _p = new ResponseModel<bool>(SecurityHelper.IsTaskPermissionAllowed(TaskId.MIS.CompareDiagnosis, PermissionType.CompareDignosis_List));
             return new JsonResult(_p);
         }
         public async Task<JsonResult> OnPostLoadDropDowns()
@@ -284,7 +284,7 @@ namespace LordeFen.Web.Pages.Pages.Healthtracker.CompareDiagnosis
         {
             // The audit entry is written before the body is parsed or saved, so it is recorded
             // even when the save below fails.
-            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)MISScreenId.MIS, "Set default tracker");
+            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)MISScreenId.MIS.CompareDiagnosis, "Set default tracker");
             dynamic _objFilter = Newtonsoft.Json.Linq.JObject.Parse(_str.ToString());
             // Columns is sent as varchar(max) (size -1), so a long column list is not cut short.
             // The user and org come from the session, not from the body.

@@ -136,7 +136,7 @@ namespace LordeFen.Web.Pages.Pages.Healthtracker.DiagnosisAnalysis
             {
                 this.strConnectionString = this.getconnectionstring(configuration);
                 _configuration = configuration;
-                this.ScreenName = base.SetScreenTitle(BaseFrameworkBE.MISScreenId.MIS, strConnectionString);
+                this.ScreenName = base.SetScreenTitle(BaseFrameworkBE.MISScreenId.MIS.DiagnosisAnalysis, strConnectionString);
                 GetPermissions();
 
             }
@@ -154,9 +154,9 @@ namespace LordeFen.Web.Pages.Pages.Healthtracker.DiagnosisAnalysis
         {
             // Execute access needs both the task permission and the compliance check for the MIS
             // screen.
-            AllowExecute = SecurityHelper.CheckTaskAndHippaCompliancePermission((int)BaseFrameworkBE.MISScreenId.MIS);
+            AllowExecute = SecurityHelper.CheckTaskAndHippaCompliancePermission((int)BaseFrameworkBE.MISScreenId.MIS.DiagnosisAnalysis);
             // AI insight read and create rights are tied to the OPD task, not to the MIS screen.
-            AllowReadAiInsight = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.OPD, BaseFrameworkBE.PermissionType.View);
+            AllowReadAiInsight = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.OPD, BaseFrameworkBE.PermissionType.Read);
             AllowCreateAiInsight = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.OPD, BaseFrameworkBE.PermissionType.Create);
             return AllowExecute;
         }
@@ -193,7 +193,7 @@ namespace LordeFen.Web.Pages.Pages.Healthtracker.DiagnosisAnalysis
         {
             // The client receives plain flags for the MIS screen. Execute is mapped to the View
             // permission.
-            var _permissionObj = new { Create = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.MISScreenId.MIS, BaseFrameworkBE.PermissionType.Create), Edit = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.MISScreenId.MIS, BaseFrameworkBE.PermissionType.Edit), Delete = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.MISScreenId.MIS, BaseFrameworkBE.PermissionType.Delete), Execute = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.MISScreenId.MIS, BaseFrameworkBE.PermissionType.View) };
+            var _permissionObj = new { Create = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.MISScreenId.MIS.DiagnosisAnalysis, BaseFrameworkBE.PermissionType.Create), Edit = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.MISScreenId.MIS.DiagnosisAnalysis, BaseFrameworkBE.PermissionType.Update), Delete = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.MISScreenId.MIS.DiagnosisAnalysis, BaseFrameworkBE.PermissionType.Delete), Execute = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.MISScreenId.MIS.DiagnosisAnalysis, BaseFrameworkBE.PermissionType.Read) };
             return new JsonResult(_permissionObj);
         }
 

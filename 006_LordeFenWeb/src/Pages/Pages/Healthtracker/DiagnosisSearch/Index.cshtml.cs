@@ -180,9 +180,9 @@ namespace LordeFen.Web.Pages.Pages.Healthtracker.DiagnosisSearch
             var data = new
             {
                 isFull = SecurityHelper.IsTaskPermissionAllowed(MISScreenId.MIS.ProgramAdviceV2, PermissionType.Full),
-                isView = SecurityHelper.IsTaskPermissionAllowed(MISScreenId.MIS.ProgramAdviceV2, PermissionType.View),
-                isExport = SecurityHelper.IsTaskPermissionAllowed(MISScreenId.MIS.ProgramAdviceV2, PermissionType.Add),
-                isAdd = SecurityHelper.IsTaskPermissionAllowed(MISScreenId.MIS.ProgramAdviceV2, PermissionType.Edit)
+                isView = SecurityHelper.IsTaskPermissionAllowed(MISScreenId.MIS.ProgramAdviceV2, PermissionType.Read),
+                isExport = SecurityHelper.IsTaskPermissionAllowed(MISScreenId.MIS.ProgramAdviceV2, PermissionType.Create),
+                isAdd = SecurityHelper.IsTaskPermissionAllowed(MISScreenId.MIS.ProgramAdviceV2, PermissionType.Update)
             };
             return new JsonResult(data);
         }

@@ -50,7 +50,7 @@ namespace LordeFen.Web.Pages.Pages.Healthtracker.DiagnosisTracker
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(BaseFrameworkBE.MISScreenId.MIS, strConnectionString);
+                ScreenName = SetScreenTitle(BaseFrameworkBE.MISScreenId.MIS.DiagnosisTracker, strConnectionString);
             }
             catch (Exception ex)
             {
@@ -66,10 +66,10 @@ namespace LordeFen.Web.Pages.Pages.Healthtracker.DiagnosisTracker
         }
         public void OnPostLoadPermissions()
         {
-            CreatePermission = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.MISScreenId.MIS, BaseFrameworkBE.PermissionType.Create);
-            EditPermission = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.MISScreenId.MIS, BaseFrameworkBE.PermissionType.Update);
-            DeletePermission = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.MISScreenId.MIS, BaseFrameworkBE.PermissionType.Delete);
-            ReadPermission = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.MISScreenId.MIS, BaseFrameworkBE.PermissionType.Read);
+            CreatePermission = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.MISScreenId.MIS.DiagnosisTracker, BaseFrameworkBE.PermissionType.Create);
+            EditPermission = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.MISScreenId.MIS.DiagnosisTracker, BaseFrameworkBE.PermissionType.Update);
+            DeletePermission = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.MISScreenId.MIS.DiagnosisTracker, BaseFrameworkBE.PermissionType.Delete);
+            ReadPermission = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.MISScreenId.MIS.DiagnosisTracker, BaseFrameworkBE.PermissionType.Read);
         }
         public async Task OnGet()
         {

@@ -60,7 +60,7 @@ namespace LordeFen.Web.Pages.Pages.Healthtracker.DiagnosisTrackerDisplay
 
             DataRow dr = dt.NewRow();
             bool blnCreatePermission = SecurityHelper.IsTaskPermissionAllowed(TaskId.OrderEntry.DiagnosisTrackerDisplay, PermissionType.Create);
-            bool blnEditPermission = SecurityHelper.IsTaskPermissionAllowed(TaskId.OrderEntry.DiagnosisTrackerDisplay, PermissionType.Edit);
+            bool blnEditPermission = SecurityHelper.IsTaskPermissionAllowed(TaskId.OrderEntry.DiagnosisTrackerDisplay, PermissionType.Update);
             bool blnDeletePermission = SecurityHelper.IsTaskPermissionAllowed(TaskId.OrderEntry.DiagnosisTrackerDisplay, PermissionType.Delete);
             bool blnPrintPermission = SecurityHelper.IsTaskPermissionAllowed(TaskId.OrderEntry.DiagnosisTrackerDisplay, PermissionType.Print);
             dr["CreatePermission"] = blnCreatePermission;

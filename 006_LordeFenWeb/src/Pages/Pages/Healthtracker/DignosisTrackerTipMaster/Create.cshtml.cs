@@ -108,7 +108,7 @@ namespace LordeFen.Web.Pages.Pages.Healthtracker.DignosisTrackerTipMaster
 
 
                 bool createPermit = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.CanteenScreenId.Master.DiagnosisTrackerTipsMaster, BaseFrameworkBE.PermissionType.Create);
-                bool editPermit = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.CanteenScreenId.Master.DiagnosisTrackerTipsMaster, BaseFrameworkBE.PermissionType.Edit);
+                bool editPermit = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.CanteenScreenId.Master.DiagnosisTrackerTipsMaster, BaseFrameworkBE.PermissionType.Update);
                 bool deletePermit = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.CanteenScreenId.Master.DiagnosisTrackerTipsMaster, BaseFrameworkBE.PermissionType.Delete);
                 bool printPermit = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.CanteenScreenId.Master.DiagnosisTrackerTipsMaster, BaseFrameworkBE.PermissionType.Print);
 

@@ -136,7 +136,7 @@ namespace LordeFen.Web.Pages.Pages.Healthtracker.DignosisTrackerTipMaster
 
                 DataRow dr = dt.NewRow();
                 bool CreatePermAllowed = SecurityHelper.IsTaskPermissionAllowed(CanteenScreenId.Master.DignosisTrackerTipMaster, PermissionType.Create);
-                bool EditPermAllowed = SecurityHelper.IsTaskPermissionAllowed(CanteenScreenId.Master.DignosisTrackerTipMaster, PermissionType.Edit);
+                bool EditPermAllowed = SecurityHelper.IsTaskPermissionAllowed(CanteenScreenId.Master.DignosisTrackerTipMaster, PermissionType.Update);
                 bool DeletePermAllowed = SecurityHelper.IsTaskPermissionAllowed(CanteenScreenId.Master.DignosisTrackerTipMaster, PermissionType.Delete);
                 bool PrintPermAllowed = SecurityHelper.IsTaskPermissionAllowed(CanteenScreenId.Master.DignosisTrackerTipMaster, PermissionType.Print);
 

@@ -125,7 +125,7 @@ namespace LordeFen.Web.Pages.Pages.Healthtracker.DignosisTrackerTipMaster
                 DataRow drPerm = dtPermissions.NewRow();
 
                 var isCreateAllowed = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.CanteenScreenId.Master.ManageDiagnosistipMaster, BaseFrameworkBE.PermissionType.Create);
-                var isEditAllowed = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.CanteenScreenId.Master.ManageDiagnosistipMaster, BaseFrameworkBE.PermissionType.Edit);
+                var isEditAllowed = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.CanteenScreenId.Master.ManageDiagnosistipMaster, BaseFrameworkBE.PermissionType.Update);
                 var isDeleteAllowed = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.CanteenScreenId.Master.ManageDiagnosistipMaster, BaseFrameworkBE.PermissionType.Delete);
                 var isPrintAllowed = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.CanteenScreenId.Master.ManageDiagnosistipMaster, BaseFrameworkBE.PermissionType.Print);
 

@@ -73,7 +73,7 @@ namespace LordeFen.Web.Pages.Pages.Healthtracker.DignosisTrackerTipStaticImport
 
             bool Edit = SecurityHelper.IsTaskPermissionAllowed(
                 MISScreenId.MIS.DiagnosisTrackerTipImport,
-                PermissionType.Edit);
+                PermissionType.Update);
 
             bool Delete = SecurityHelper.IsTaskPermissionAllowed(
                 MISScreenId.MIS.DiagnosisTrackerTipImport,

@@ -54,7 +54,7 @@ namespace LordeFen.Web.Pages.Pages.Healthtracker.LSDDashboard
                 // The connection string is read from configuration rather than from the injected
                 // options handed to the base class.
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(BaseFrameworkBE.MISScreenId.MIS, strConnectionString);
+                ScreenName = SetScreenTitle(BaseFrameworkBE.MISScreenId.MIS.LSDDashBoard, strConnectionString);
                 GetPermissions();
             }
             catch (Exception ex)
@@ -67,7 +67,7 @@ namespace LordeFen.Web.Pages.Pages.Healthtracker.LSDDashboard
         {
             // Only AllowExecute is assigned, so the other permission flags keep their default
             // false.
-            AllowExecute = SecurityHelper.CheckTaskAndHippaCompliancePermission((int)BaseFrameworkBE.MISScreenId.MIS);
+            AllowExecute = SecurityHelper.CheckTaskAndHippaCompliancePermission((int)BaseFrameworkBE.MISScreenId.MIS.LSDDashBoard);
         }
 
         /// <summary>
@@ -194,7 +194,7 @@ namespace LordeFen.Web.Pages.Pages.Healthtracker.LSDDashboard
                 // The audit entry is written only after the query succeeds. A failed search throws
                 // first and leaves no trace in the audit log.
                 await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId,
-                    (int)BaseFrameworkBE.MISScreenId.MIS, "LSD Trend Search", 0, "", 3, 2023, false, false, null);
+                    (int)BaseFrameworkBE.MISScreenId.MIS.LSDDashBoard, "LSD Trend Search", 0, "", 3, 2023, false, false, null);
 
                 return new JsonResult(clConnObj.DataTableToJSONArray(_ds.Tables[0], false));
             }

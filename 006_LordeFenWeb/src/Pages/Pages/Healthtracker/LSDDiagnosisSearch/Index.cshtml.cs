@@ -184,9 +184,9 @@ namespace LordeFen.Web.Pages.Pages.Healthtracker.LSDDiagnosisSearch
         {
             var picker = new
             {
-                IsView = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId.MIS__HealthTracker_LSD_DIagnosisSearch, PermissionType.View),
+                IsView = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId.MIS__HealthTracker_LSD_DIagnosisSearch, PermissionType.Read),
                 IsCreate = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId.MIS__HealthTracker_LSD_DIagnosisSearch, PermissionType.Create),
-                IsModify = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId.MIS__HealthTracker_LSD_DIagnosisSearch, PermissionType.Modify),
+                IsModify = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId.MIS__HealthTracker_LSD_DIagnosisSearch, PermissionType.Update),
                 IsDelete = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId.MIS__HealthTracker_LSD_DIagnosisSearch, PermissionType.Delete),
             };
             return new Microsoft.AspNetCore.Mvc.JsonResult(picker);

@@ -71,7 +71,7 @@ namespace LordeFen.Web.Pages.Pages.Healthtracker.NotificationgroupMaster
 		#region Constructor
 		public CreateModel(IOptions<ConnectionStrings> _strConnectionString, IHttpContextAccessor httpContextAccessor, IConfiguration configuration) : base(httpContextAccessor, _strConnectionString)
 		{
-			ScreenName = SetScreenTitle(BaseFrameworkBE.ComponentsScreenId.Alert, _strConnectionString);
+			ScreenName = SetScreenTitle(BaseFrameworkBE.ComponentsScreenId.Alert.NotificationGroupMaster, _strConnectionString);
 			// The connection options come from configuration. The injected options reach only the
 			// base class and SetScreenTitle.
 			strConnectionStrings = getconnectionstring(configuration); ;
@@ -87,7 +87,7 @@ namespace LordeFen.Web.Pages.Pages.Healthtracker.NotificationgroupMaster
 		public void GetPermission()
 		{
 			// The permission type is cast from the literal 1.
-			CreatePermission = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Alert, (BaseFrameworkBE.PermissionType)1);
+			CreatePermission = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Alert.NotificationGroupMaster, (BaseFrameworkBE.PermissionType)1);
 		}
 		#endregion
 		#region Methodes
@@ -148,7 +148,7 @@ namespace LordeFen.Web.Pages.Pages.Healthtracker.NotificationgroupMaster
 		#region Constructor
 		public IndexModel(IOptions<ConnectionStrings> _strConnectionString, IHttpContextAccessor httpContextAccessor, IConfiguration configuration) : base(httpContextAccessor, _strConnectionString)
 		{
-			ScreenName = SetScreenTitle(BaseFrameworkBE.ComponentsScreenId.Alert, _strConnectionString);
+			ScreenName = SetScreenTitle(BaseFrameworkBE.ComponentsScreenId.Alert.NotificationGroupMaster, _strConnectionString);
 			strConnectionString = getconnectionstring(configuration);
 			this.configuration = configuration;
 			GetPermission();
@@ -162,7 +162,7 @@ namespace LordeFen.Web.Pages.Pages.Healthtracker.NotificationgroupMaster
 
 		public void GetPermission()
 		{
-			CreatePermission = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Alert, (BaseFrameworkBE.PermissionType)1);
+			CreatePermission = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Alert.NotificationGroupMaster, (BaseFrameworkBE.PermissionType)1);
 		}
 		#endregion
 		public JsonResult OnGetOrgId()

@@ -43,7 +43,7 @@ namespace LordeFen.Web.Pages.Pages.Healthtracker.NotificationgroupMaster
         public UpdateModel(IOptions<ConnectionStrings> _strConnectionString,
                             IHttpContextAccessor httpContextAccessor, IConfiguration configuration) : base(httpContextAccessor, _strConnectionString)
         {
-            ScreenName = SetScreenTitle((int)ComponentsScreenId.Alert, _strConnectionString);
+            ScreenName = SetScreenTitle((int)ComponentsScreenId.Alert.NotificationGroupMaster, _strConnectionString);
             strConnectionString = getconnectionstring(configuration);
             GetPermission();
         }
@@ -67,8 +67,8 @@ namespace LordeFen.Web.Pages.Pages.Healthtracker.NotificationgroupMaster
         }
         public void GetPermission()
         {
-            EditPermission = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Alert, PermissionType.Edit);
-            DeletePermission = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Alert, PermissionType.Delete);
+            EditPermission = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Alert.NotificationGroupMaster, PermissionType.Update);
+            DeletePermission = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Alert.NotificationGroupMaster, PermissionType.Delete);
         }
         public async Task<JsonResult> OnPostGetNotificationGroupDatas([FromBody] object obj)
         {
@@ -103,7 +103,7 @@ namespace LordeFen.Web.Pages.Pages.Healthtracker.NotificationgroupMaster
                             await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId
                                                                                  , SecuritySession.UserProfile.UserId
                                                                                  , SecuritySession.UserProfile.SessionId
-                                                                                 , (int)ComponentsScreenId.Alert
+                                                                                 , (int)ComponentsScreenId.Alert.NotificationGroupMaster
                                                                                  , DBOperations.Delete.ToString()
                                                                                  , Convert.ToInt64(NotificationGroupId)
                                                                                  , "Id-" + NotificationGroupId.ToString()

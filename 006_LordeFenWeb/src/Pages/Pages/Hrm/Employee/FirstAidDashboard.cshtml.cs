@@ -53,7 +53,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee
                 // This must run before anything else here, because clConnObj reads this field.
                 this.strConnectionString = getconnectionstring(configuration);
 
-                ScreenName = SetScreenTitle(HRScreenId.EmployeeManagement, this.strConnectionString);
+                ScreenName = SetScreenTitle(HRScreenId.EmployeeManagement.FirstAidDashboard, this.strConnectionString);
                 GetPermission();
 
                 // This runs in the constructor, so the employee-type query runs on every request.
@@ -84,7 +84,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee
 
                 // Only Read is resolved here. AllowEdit, AllowDelete and AllowCreate keep their
                 // default of false.
-                AllowRead = SecurityHelper.IsTaskPermissionAllowed(TaskId.EmployeeManagement, PermissionType.Read);
+                AllowRead = SecurityHelper.IsTaskPermissionAllowed(TaskId.EmployeeManagement.FirstAidDashboard, PermissionType.Read);
             }
             catch (Exception ex)
             {

@@ -51,12 +51,12 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee
         public LocationDepartmentGroupModel(IOptions<ConnectionStrings> _strConnectionString, IHttpContextAccessor httpContextAccessor, IConfiguration configuration) : base(httpContextAccessor, _strConnectionString)
         {
             strConnectionStrings = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(HRScreenId.EmployeeManagement, strConnectionStrings);
+            ScreenName = SetScreenTitle(HRScreenId.EmployeeManagement.LocationDepartmentGroup, strConnectionStrings);
             GetPermission();
         }
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.EmployeeManagement, PermissionType.Create);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.EmployeeManagement.LocationDepartmentGroup, PermissionType.Create);
             
         }
         public async Task OnGet()
@@ -167,7 +167,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee
                             if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
                             {
                                 await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId,
-                                                                 Convert.ToInt32(HRScreenId.EmployeeManagement), "Save", 0, "LocationId - " + ddlLocation.ToString(),
+                                                                 Convert.ToInt32(HRScreenId.EmployeeManagement.LocationDepartmentGroup), "Save", 0, "LocationId - " + ddlLocation.ToString(),
                                                                  (int)Common.Enums.DatabaseType.HR, 2023, false, false, null);
                             }
 

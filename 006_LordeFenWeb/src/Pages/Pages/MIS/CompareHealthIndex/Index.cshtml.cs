@@ -87,7 +87,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.CompareHealthIndex
             strConnectionString = getconnectionstring(configuration);
             // This must run after the field above is assigned, because the title lookup uses that
             // connection string.
-            ScreenName = SetScreenTitle(MISScreenId.MIS, strConnectionString);
+            ScreenName = SetScreenTitle(MISScreenId.MIS.CompareHealthIndex, strConnectionString);
         }
         /// <summary>
         /// Each access builds a new clConn. One handler call may use several separate instances.

@@ -74,7 +74,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.CompareParameter
 
                 this.strConnectionString = getconnectionstring(configuration);
                 _appSetting = options;
-                ScreenName = SetScreenTitle(MISScreenId.MIS, strConnectionString);
+                ScreenName = SetScreenTitle(MISScreenId.MIS.CompareParameter, strConnectionString);
                 GetPermission();
             }
             catch (Exception ex)
@@ -87,9 +87,9 @@ namespace LordeFen.Web.Pages.Pages.MIS.CompareParameter
         /// </summary>
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.MIS, PermissionType.Create);
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.MIS, PermissionType.Edit);
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.MIS, PermissionType.Delete);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.MIS.CompareParameter, PermissionType.Create);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.MIS.CompareParameter, PermissionType.Update);
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.MIS.CompareParameter, PermissionType.Delete);
         }
         /// <summary>
         /// Each access builds a new ExaminationDB, so every call in OnPost runs on its own
@@ -250,7 +250,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.CompareParameter
                     // The audit entry is written only for a signed-in user with a non-zero id.
                     if (SessionHelper.SecuritySession.UserProfile.UserId != 0)
                     {
-                        await AuditHelper.CreateAuditActivityLog(SessionHelper.SecuritySession.UserProfile.OrgId, SessionHelper.SecuritySession.UserProfile.UserId, SessionHelper.SecuritySession.UserProfile.SessionId, (int)MISScreenId.MIS, "Compare", 0, "", (int)AuditActionType.New, (int)TaskAudit.Mis, false);
+                        await AuditHelper.CreateAuditActivityLog(SessionHelper.SecuritySession.UserProfile.OrgId, SessionHelper.SecuritySession.UserProfile.UserId, SessionHelper.SecuritySession.UserProfile.SessionId, (int)MISScreenId.MIS.CompareParameter, "Compare", 0, "", (int)AuditActionType.New, (int)TaskAudit.Mis, false);
                         return;
                     }
                 }

@@ -40,7 +40,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.CompareParameterForAlert
        : base(httpContextAccessor, _strConnectionString)
         {
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(MISScreenId.MIS, strConnectionString);
+            ScreenName = SetScreenTitle(MISScreenId.MIS.CompareParameterForAlert, strConnectionString);
             appSettings = _appSettings;
             this.configuration = configuration;
         }
@@ -205,7 +205,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.CompareParameterForAlert
                 
 
                 if (SecuritySession.UserProfile.UserId != 0)
-                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (short)MISScreenId.MIS, "Compare", 0, "", (short)clAppModuleNames.MIS, 2023);
+                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (short)MISScreenId.MIS.CompareParameterForAlert, "Compare", 0, "", (short)clAppModuleNames.MIS, 2023);
             }
             catch (Exception ex)
             {
@@ -431,7 +431,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.CompareParameterForAlert
         public async Task<IActionResult> OnPostExport()
         {
             if (SecuritySession.UserProfile.UserId != 0)
-                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (short)MISScreenId.MIS, "Export", 0, "", (short)clAppModuleNames.MIS, 2023);
+                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (short)MISScreenId.MIS.CompareParameterForAlert, "Export", 0, "", (short)clAppModuleNames.MIS, 2023);
 
             try
             {
@@ -554,7 +554,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.CompareParameterForAlert
         public async Task<IActionResult> OnPostExportDetails()
         {
             if (SecuritySession.UserProfile.UserId != 0)
-                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (short)MISScreenId.MIS, "Export", 0, "", (short)clAppModuleNames.MIS, 2023);
+                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (short)MISScreenId.MIS.CompareParameterForAlert, "Export", 0, "", (short)clAppModuleNames.MIS, 2023);
 
             try
             {

@@ -68,7 +68,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.EmployeeHealthIndexParameter
             strConnectionString = getconnectionstring(configuration);
             // This must stay after the assignment above, or the title lookup gets a null
             // connection string.
-            ScreenName = SetScreenTitle(MISScreenId.MIS, this.strConnectionString);
+            ScreenName = SetScreenTitle(MISScreenId.MIS.EmployeeHealthIndexParameter, this.strConnectionString);
             _ContextAccessor = httpContextAccessor;
             appSetting = _appSetting;
             _Configuration = configuration;

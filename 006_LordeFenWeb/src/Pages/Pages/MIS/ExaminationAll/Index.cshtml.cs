@@ -213,7 +213,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.ExaminationAll
             // This must run before SetScreenTitle, which reads strConnectionString. The field uses
             // the configuration-derived value, while the base class receives the injected one.
             strConnectionString = getconnectionstring(_Configuration);
-            ScreenName = SetScreenTitle(MISScreenId.MIS, strConnectionString);
+            ScreenName = SetScreenTitle(MISScreenId.MIS.ExaminationAll, strConnectionString);
             _ContextAccessor = httpContextAccessor;
             appSetting = _appSetting;
             configuration = _Configuration;
@@ -224,7 +224,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.ExaminationAll
         }
         private void GetPermissions()
         {
-            AllowExecute = SecurityHelper.CheckTaskAndHippaCompliancePermission((int)MISScreenId.MIS);
+            AllowExecute = SecurityHelper.CheckTaskAndHippaCompliancePermission((int)MISScreenId.MIS.ExaminationAll);
         }
 
         #region Onload Function

@@ -48,7 +48,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.GradeParameterMapping
         public IndexModel(IOptions<ConnectionStrings> _strConnectionString, IHttpContextAccessor httpContextAccessor, IConfiguration configuration) : base(httpContextAccessor, _strConnectionString)
         {
             this.strConnectionString = base.getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(MISScreenId.MIS, strConnectionString);
+            ScreenName = SetScreenTitle(MISScreenId.MIS.GradeParameterMapping, strConnectionString);
             GetPermission();
 
         }
@@ -66,7 +66,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.GradeParameterMapping
         {
             try
             {
-                AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)MISScreenId.MIS, PermissionType.Add);
+                AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)MISScreenId.MIS.GradeParameterMapping, PermissionType.Create);
             }
             catch (Exception ex)
             {
@@ -78,10 +78,10 @@ namespace LordeFen.Web.Pages.Pages.MIS.GradeParameterMapping
         {
             var per = new
             {
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(MISScreenId.MIS, PermissionType.Add),
-                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(MISScreenId.MIS, PermissionType.Edit),
-                AllowDelete = SecurityHelper.IsTaskPermissionAllowed(MISScreenId.MIS, PermissionType.Delete),
-                AllowView = SecurityHelper.IsTaskPermissionAllowed(MISScreenId.MIS, PermissionType.View)
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(MISScreenId.MIS.GradeParameterMapping, PermissionType.Create),
+                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(MISScreenId.MIS.GradeParameterMapping, PermissionType.Update),
+                AllowDelete = SecurityHelper.IsTaskPermissionAllowed(MISScreenId.MIS.GradeParameterMapping, PermissionType.Delete),
+                AllowView = SecurityHelper.IsTaskPermissionAllowed(MISScreenId.MIS.GradeParameterMapping, PermissionType.Read)
             };
 
             return new JsonResult(per);
@@ -163,7 +163,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.GradeParameterMapping
 
                 if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
                 {
-                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)MISScreenId.MIS, "Save", 0, "HealthIndexGroupId-" + this.HealthIndexGroupId.ToString()+ ",RoundGroupId-" + this.RoundGroupId.ToString(), (int)AuditChangeType.Insert, 2023);
+                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)MISScreenId.MIS.GradeParameterMapping, "Save", 0, "HealthIndexGroupId-" + this.HealthIndexGroupId.ToString()+ ",RoundGroupId-" + this.RoundGroupId.ToString(), (int)AuditChangeType.Insert, 2023);
                 }
 
                 ReturnStr = await clConnObj.ExecuteSQLScalarAsync("[sExamination].[pGradeParameterMappingAdd]", System.Data.CommandType.StoredProcedure,

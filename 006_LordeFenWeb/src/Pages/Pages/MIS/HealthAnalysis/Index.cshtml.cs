@@ -151,7 +151,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.HealthAnalysis
             // page, while the base class keeps the injected one. It must be assigned before
             // SetScreenTitle, which uses it.
             this.strConnectionString = this.getconnectionstring(configuration);
-            this.ScreenName = SetScreenTitle(MISScreenId.MIS, this.strConnectionString);
+            this.ScreenName = SetScreenTitle(MISScreenId.MIS.HealthAnalysis, this.strConnectionString);
             this.Configuration = configuration;
             this.env = _env;
         }

@@ -69,7 +69,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.HealthIndexParameterMaster
                 // options, which only reach the base class. The data helpers below use this copy.
                 strConnectionString = getconnectionstring(configuration);
                 this.configuration = configuration;
-                this.ScreenName = this.SetScreenTitle(MISScreenId.Master, strConnectionString);
+                this.ScreenName = this.SetScreenTitle(MISScreenId.Master.HealthIndexParameterMaster, strConnectionString);
                 GetPermission();
                 // Any exception in the constructor is only logged, so the page still builds with
                 // whatever the earlier steps had already set.
@@ -85,9 +85,9 @@ namespace LordeFen.Web.Pages.Pages.MIS.HealthIndexParameterMaster
         {
             try
             {
-                this.AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.MIS, PermissionType.Allow);
-                this.AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.MIS, PermissionType.Edit);
-                this.AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.MIS, PermissionType.Delete);
+                this.AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.MIS.HealthIndexParameterMaster, PermissionType.Allow);
+                this.AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.MIS.HealthIndexParameterMaster, PermissionType.Update);
+                this.AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.MIS.HealthIndexParameterMaster, PermissionType.Delete);
             }
             catch(Exception ex)
             {

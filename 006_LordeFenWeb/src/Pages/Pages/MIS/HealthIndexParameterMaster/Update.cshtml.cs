@@ -142,7 +142,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.HealthIndexParameterMaster
         {
             try
             {
-                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(MISScreenId.Master.HealthIndexParameterMaster, PermissionType.Edit);
+                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(MISScreenId.Master.HealthIndexParameterMaster, PermissionType.Update);
                 AllowDelete = SecurityHelper.IsTaskPermissionAllowed(MISScreenId.Master.HealthIndexParameterMaster, PermissionType.Delete);
 
 

@@ -77,7 +77,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.LocationWiseHealthAnalysis
             // The field is built from configuration by getconnectionstring. The injected options
             // are passed only to the base constructor.
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(LordeFen.Core.Framework.BaseFrameworkBE.MISScreenId.MIS, strConnectionString);
+            ScreenName = SetScreenTitle(LordeFen.Core.Framework.BaseFrameworkBE.MISScreenId.MIS.LocationWiseHealthAnalysis, strConnectionString);
         }
 
 

@@ -82,7 +82,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.MISDashBoard
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(MISScreenId.MIS, strConnectionString);
+                ScreenName = SetScreenTitle(MISScreenId.MIS.MISDashBoard, strConnectionString);
                 GetPermission();
                 Configuration = configuration;
                 env = _env;
@@ -100,7 +100,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.MISDashBoard
         {
             try
             {
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.MIS, PermissionType.Add);
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.MIS.MISDashBoard, PermissionType.Create);
             }
             catch (Exception ex)
             {

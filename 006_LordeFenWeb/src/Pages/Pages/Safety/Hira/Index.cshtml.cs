@@ -39,7 +39,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Hira
                 // The connection options are rebuilt from configuration and replace the injected
                 // _strConnectionString for every database helper on this page.
                 this.strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle((int)BaseFrameworkBE.SafetyScreenId.Incident, this.strConnectionString);
+                ScreenName = SetScreenTitle((int)BaseFrameworkBE.SafetyScreenId.Incident.Hira, this.strConnectionString);
                 this.Environment = webHostEnvironment;
                 this._configuration = configuration;
                 SetPermissions();
@@ -107,7 +107,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Hira
         public List<SelectListItem> ddlReportViewMode { get; set; }
         void SetPermissions()
         {
-            this.AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.Incident, (BaseFrameworkBE.PermissionType)BaseFrameworkBE.PermissionType.AllowCreate);
+            this.AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.Incident.Hira, (BaseFrameworkBE.PermissionType)BaseFrameworkBE.PermissionType.AllowCreate);
         }
         public async Task OnGet()
         {
@@ -224,7 +224,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Hira
             GetReportDetail(reportDetailData, ReferenceId,ClassificationId, Department, FromDate, ToDate);
             reportDetailData.ViewMode = ViewMode;
             string Result = await commonFunction.GetReportDetail(reportDetailData, (int)BaseFrameworkBE.ReportComponents.HiraReport);
-            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.SafetyScreenId.Incident, "View Report", 0, "View Report", (int)BaseFrameworkBE.DDActionType.NormalStatus, (int)BaseFrameworkBE.TransactionCodes.HIRA, false, false);
+            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.SafetyScreenId.Incident.Hira, "View Report", 0, "View Report", (int)BaseFrameworkBE.DDActionType.NormalStatus, (int)BaseFrameworkBE.TransactionCodes.HIRA, false, false);
             return new JsonResult(Result);
         }
 

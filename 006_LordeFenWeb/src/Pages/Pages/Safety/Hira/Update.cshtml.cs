@@ -79,7 +79,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Hira
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(BaseFrameworkBE.SafetyScreenId.Incident, strConnectionString);
+                ScreenName = SetScreenTitle(BaseFrameworkBE.SafetyScreenId.Incident.Hira, strConnectionString);
                 GetPermissions();
                 _configuration = configuration;
 
@@ -177,8 +177,8 @@ namespace LordeFen.Web.Pages.Pages.Safety.Hira
         #endregion
         private void GetPermissions()
         {
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Incident, BaseFrameworkBE.PermissionType.CanCreate);
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Incident, BaseFrameworkBE.PermissionType.CanDelete);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Incident.Hira, BaseFrameworkBE.PermissionType.CanCreate);
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Incident.Hira, BaseFrameworkBE.PermissionType.CanDelete);
         }
         #region "Methods"
 
@@ -616,7 +616,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Hira
                         if (System.IO.File.Exists(path))
                         {
                             System.IO.File.Delete(path);
-                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.SafetyScreenId.Incident, "DocumentDelete", 0, "DataLogId- " + DataLogId + " Filename- " + filename, (int)BaseFrameworkBE.UploadType.TrainingActivity, (int)BaseFrameworkBE.PlugInId.HealthCoreClient);
+                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.SafetyScreenId.Incident.Hira, "DocumentDelete", 0, "DataLogId- " + DataLogId + " Filename- " + filename, (int)BaseFrameworkBE.UploadType.TrainingActivity, (int)BaseFrameworkBE.PlugInId.HealthCoreClient);
                         }
                     }
                     else
@@ -624,7 +624,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Hira
                         //Azure Storage
                         CommonController Common = new CommonController(this.strConnectionString, _httpContextAccessor, _configuration, env);
                         AzureStorageProvider.DeleteFile("Content/" + orgid.ToString() + "/HiraDocuments/" + DataLogId + "/" + filename);
-                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.SafetyScreenId.Incident, "DocumentDelete", 0, "DataLogId- " + DataLogId + " Filename- " + filename, (int)BaseFrameworkBE.UploadType.TrainingActivity, (int)BaseFrameworkBE.PlugInId.HealthCoreClient);
+                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.SafetyScreenId.Incident.Hira, "DocumentDelete", 0, "DataLogId- " + DataLogId + " Filename- " + filename, (int)BaseFrameworkBE.UploadType.TrainingActivity, (int)BaseFrameworkBE.PlugInId.HealthCoreClient);
 
                     }
                 }
@@ -653,7 +653,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Hira
                 {
                    Task<JsonResult> res = OnGetDeleteDocument(HiraHazardStatement.Id);
                     TempData["Message"] = "Deleted Successfully";
-                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.SafetyScreenId.Incident, "Delete", 0, "Id-" + HiraHazardStatement.Id.ToString(), (int)BaseFrameworkBE.UploadType.TrainingActivity, (int)BaseFrameworkBE.PlugInId.HealthCoreClient);
+                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.SafetyScreenId.Incident.Hira, "Delete", 0, "Id-" + HiraHazardStatement.Id.ToString(), (int)BaseFrameworkBE.UploadType.TrainingActivity, (int)BaseFrameworkBE.PlugInId.HealthCoreClient);
                     return RedirectToPage("./Create");
                 }
                 else if (result == 0)

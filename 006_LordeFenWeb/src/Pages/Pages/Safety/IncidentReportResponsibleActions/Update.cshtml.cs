@@ -47,7 +47,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.IncidentReportResponsibleActions
 
         public void GetPermissions()
         {
-            this.AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Incident, PermissionType.Edit);
+            this.AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Incident, PermissionType.Update);
         }
 
         public async Task OnGet(string id)

@@ -121,7 +121,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Ergonomics
         {
             try
             {
-                this.AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Ergonomics, PermissionType.Edit);
+                this.AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Ergonomics, PermissionType.Update);
                 this.AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Ergonomics, PermissionType.Delete);
             }
             catch (Exception ex)

@@ -108,7 +108,7 @@ namespace LordeFen.Web.Pages.Pages.Support.ErgonomicsAnalysis
             {
                 strConnectionString = getconnectionstring(configuration);
 
-                ScreenName = SetScreenTitle(BaseFrameworkBE.SupportScreenId.Ergonomics, strConnectionString);
+                ScreenName = SetScreenTitle(BaseFrameworkBE.SupportScreenId.Ergonomics.ErgonomicsAnalysis, strConnectionString);
                 // A missing query value converts to 0. A non-numeric value throws FormatException,
                 // which the catch logs, and GetPermission is then skipped, so AllowCreate stays
                 // false.
@@ -128,7 +128,7 @@ namespace LordeFen.Web.Pages.Pages.Support.ErgonomicsAnalysis
         {
             try
             {
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Ergonomics, BaseFrameworkBE.PermissionType.Create);
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Ergonomics.ErgonomicsAnalysis, BaseFrameworkBE.PermissionType.Create);
             }
             catch (Exception ex)
             {

@@ -202,7 +202,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.Program
         {
             try
             {
-                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(LordeFen.Core.Framework.BaseFrameworkBE.TaskId.Wellness, LordeFen.Core.Framework.BaseFrameworkBE.PermissionType.Modify);
+                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(LordeFen.Core.Framework.BaseFrameworkBE.TaskId.Wellness, LordeFen.Core.Framework.BaseFrameworkBE.PermissionType.Update);
                 AllowDelete = SecurityHelper.IsTaskPermissionAllowed(LordeFen.Core.Framework.BaseFrameworkBE.TaskId.Wellness, LordeFen.Core.Framework.BaseFrameworkBE.PermissionType.Delete);
             }
             catch (Exception ex)

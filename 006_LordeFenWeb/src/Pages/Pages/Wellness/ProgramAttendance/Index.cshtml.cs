@@ -44,7 +44,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.ProgramAttendance
                 {
                     _strConnectionString = getconnectionstring(configuration);
                     //Screen Name
-                    ScreenName = SetScreenTitle(WellnessScreenId.Program, _strConnectionString);
+                    ScreenName = SetScreenTitle(WellnessScreenId.Program.ProgramAttendance, _strConnectionString);
                     //get permission
                     GetPermission();
                     httpContextAccessor = httpContextAccessors;
@@ -113,8 +113,8 @@ namespace LordeFen.Web.Pages.Pages.Wellness.ProgramAttendance
         {
             try
             {
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Wellness, PermissionType.Add);
-                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Wellness, PermissionType.Edit);
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Wellness.ProgramAttendance, PermissionType.Create);
+                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Wellness.ProgramAttendance, PermissionType.Update);
             }
             catch (Exception ex)
             {
@@ -317,7 +317,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.ProgramAttendance
                             TempData["Message"] = "Updated Successfully";
                             if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId) || SecuritySession.UserProfile.SessionId != null)
                             {
-                                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)WellnessScreenId.Program, "Update", Convert.ToInt64(ProgramId), "Id-" + ProgramId.ToString(), 3, 2023, false);
+                                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)WellnessScreenId.Program.ProgramAttendance, "Update", Convert.ToInt64(ProgramId), "Id-" + ProgramId.ToString(), 3, 2023, false);
                             }
                         }
                         else if (Result == 515)
@@ -377,7 +377,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.ProgramAttendance
                     getKeyValues.Add("Value", "Updated Successfully");
                     if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId) || SecuritySession.UserProfile.SessionId != null)
                     {
-                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)WellnessScreenId.Program, "Update", Convert.ToInt64(itemUpdates[0].ProgramId.ToString()), "Id-" + itemUpdates[0].ProgramId.ToString(), 3, 2023, false);
+                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)WellnessScreenId.Program.ProgramAttendance, "Update", Convert.ToInt64(itemUpdates[0].ProgramId.ToString()), "Id-" + itemUpdates[0].ProgramId.ToString(), 3, 2023, false);
                     }
                 }
                 else if (Result < 0)
@@ -432,7 +432,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.ProgramAttendance
                     getKeyValues.Add("Value", "Updated Successfully");
                     if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId) || SecuritySession.UserProfile.SessionId != null)
                     {
-                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)WellnessScreenId.Program, "Update", Convert.ToInt64(itemUpdates[0].ProgramId.ToString()), "Id-" + itemUpdates[0].ProgramId.ToString(), 3, 2023, false);
+                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)WellnessScreenId.Program.ProgramAttendance, "Update", Convert.ToInt64(itemUpdates[0].ProgramId.ToString()), "Id-" + itemUpdates[0].ProgramId.ToString(), 3, 2023, false);
                     }
                 }
                 else if (Result < 0)
@@ -483,7 +483,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.ProgramAttendance
                     TempData["Message"] = "Updated Successfully";
                     if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId) || SecuritySession.UserProfile.SessionId != null)
                     {
-                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)WellnessScreenId.Program, "Update", Convert.ToInt64(ProgramId), "Id-" + ProgramId.ToString(), 3, 2023, false);
+                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)WellnessScreenId.Program.ProgramAttendance, "Update", Convert.ToInt64(ProgramId), "Id-" + ProgramId.ToString(), 3, 2023, false);
                     }
                 }
                 else if (Result == -101)

@@ -93,10 +93,10 @@ namespace LordeFen.Web.Pages.Pages.Wellness.ProgramAttendanceParameter
             try
             {
                 AllowCreate = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(LordeFen.Core.Framework.BaseFrameworkBE.TaskId.Wellness,
-                    LordeFen.Core.Framework.BaseFrameworkBE.PermissionType.Add);
+                    LordeFen.Core.Framework.BaseFrameworkBE.PermissionType.Create);
 
                 AllowEdit = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(LordeFen.Core.Framework.BaseFrameworkBE.TaskId.Wellness,
-                   LordeFen.Core.Framework.BaseFrameworkBE.PermissionType.Edit);
+                   LordeFen.Core.Framework.BaseFrameworkBE.PermissionType.Update);
             }
             catch (Exception err)
             {

@@ -50,7 +50,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.ProgramSubTypeMaster
             try
             {
                 _strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(BaseFrameworkBE.WellnessScreenId.Program, _strConnectionString);
+                ScreenName = SetScreenTitle(BaseFrameworkBE.WellnessScreenId.Program.ProgramSubTypeMaster, _strConnectionString);
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
 
 
@@ -122,7 +122,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.ProgramSubTypeMaster
 
                         if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
                         {
-                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId.ToString(), (int)BaseFrameworkBE.WellnessScreenId.Program, AuditActions.Create.ToString(), 0, "Title - " + Title);
+                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId.ToString(), (int)BaseFrameworkBE.WellnessScreenId.Program.ProgramSubTypeMaster, AuditActions.Create.ToString(), 0, "Title - " + Title);
                         }
 
                         return RedirectToPage("./Create", "", new { hdnNavId });
@@ -147,7 +147,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.ProgramSubTypeMaster
         {
             try
             {
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Wellness, BaseFrameworkBE.PermissionType.Create);
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Wellness.ProgramSubTypeMaster, BaseFrameworkBE.PermissionType.Create);
             }
             catch (Exception ex)
             {

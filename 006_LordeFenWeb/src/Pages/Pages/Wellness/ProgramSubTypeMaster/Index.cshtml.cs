@@ -52,7 +52,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.ProgramSubTypeMaster
             try
             {
                 _strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(BaseFrameworkBE.WellnessScreenId.Program, _strConnectionString);
+                ScreenName = SetScreenTitle(BaseFrameworkBE.WellnessScreenId.Program.ProgramSubTypeMaster, _strConnectionString);
                 this.configuration = configuration;
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
 
@@ -79,7 +79,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.ProgramSubTypeMaster
 
                 await ListProgramSubTypeMaster();
                 await BindProgramTypeList();
-                await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId.ToString(), (int)BaseFrameworkBE.WellnessScreenId.Program, AuditActions.View.ToString());
+                await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId.ToString(), (int)BaseFrameworkBE.WellnessScreenId.Program.ProgramSubTypeMaster, AuditActions.View.ToString());
             }
             catch (Exception ex)
             {
@@ -104,8 +104,8 @@ namespace LordeFen.Web.Pages.Pages.Wellness.ProgramSubTypeMaster
         }
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Wellness, BaseFrameworkBE.PermissionType.Create);
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Wellness, BaseFrameworkBE.PermissionType.Edit);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Wellness.ProgramSubTypeMaster, BaseFrameworkBE.PermissionType.Create);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Wellness.ProgramSubTypeMaster, BaseFrameworkBE.PermissionType.Update);
         }
 
         private async Task ListProgramSubTypeMaster()
@@ -115,7 +115,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.ProgramSubTypeMaster
                 short orgId = (short)SecuritySession.UserProfile.OrgId;
                 ProgramSubTypeMasters = await _programSubTypeMasterDA.ListProgramSubTypeMaster(SearchProgramTypeId, orgId, 2, SearchCode, SearchTitle);
 
-                await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId.ToString(), (int)BaseFrameworkBE.WellnessScreenId.Program, AuditActions.Search.ToString());
+                await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId.ToString(), (int)BaseFrameworkBE.WellnessScreenId.Program.ProgramSubTypeMaster, AuditActions.Search.ToString());
 
             }
 

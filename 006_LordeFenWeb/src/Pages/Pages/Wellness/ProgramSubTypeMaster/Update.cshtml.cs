@@ -52,7 +52,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.ProgramSubTypeMaster
             try
             {
                 _strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(BaseFrameworkBE.WellnessScreenId.Program, _strConnectionString);
+                ScreenName = SetScreenTitle(BaseFrameworkBE.WellnessScreenId.Program.ProgramSubTypeMaster, _strConnectionString);
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
                 GetPermission();
             }
@@ -83,7 +83,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.ProgramSubTypeMaster
                     result = await _programSubTypeMasterDA.GetProgramSubTypeMaster(LordeFen.Core.Common.Common.CheckNullInt(ProgramSubType), (short)SecuritySession.UserProfile.OrgId);
                     if (result != null)
                     {
-                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId.ToString(), (int)BaseFrameworkBE.WellnessScreenId.Program, AuditActions.View.ToString(), 0, result.Title);
+                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId.ToString(), (int)BaseFrameworkBE.WellnessScreenId.Program.ProgramSubTypeMaster, AuditActions.View.ToString(), 0, result.Title);
                         Id = LordeFen.Core.Common.Common.CheckNullInt(result.Id);
                         Title = result.Title;
                         Code = result.Code;
@@ -106,8 +106,8 @@ namespace LordeFen.Web.Pages.Pages.Wellness.ProgramSubTypeMaster
         {
             try
             {
-                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Wellness, BaseFrameworkBE.PermissionType.Edit);
-                AllowDelete = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Wellness, BaseFrameworkBE.PermissionType.Delete);
+                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Wellness.ProgramSubTypeMaster, BaseFrameworkBE.PermissionType.Update);
+                AllowDelete = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Wellness.ProgramSubTypeMaster, BaseFrameworkBE.PermissionType.Delete);
             }
             catch (Exception ex)
             {
@@ -139,7 +139,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.ProgramSubTypeMaster
                             TempData["ErrorMessage"] = "Error on Deletion";
                             break;
                         case 1:
-                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.WellnessScreenId.Program, AuditActions.Delete.ToString(), 0, "ProgramSubTypeId - " + ProgramSubType);
+                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.WellnessScreenId.Program.ProgramSubTypeMaster, AuditActions.Delete.ToString(), 0, "ProgramSubTypeId - " + ProgramSubType);
                             TempData["Message"] = "Record has been deleted successfully";
 
                             return RedirectToPage("./Create", "", new { hdnNavId });
@@ -186,7 +186,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.ProgramSubTypeMaster
                         TempData["Message"] = "Updated Successfully";
                         if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
                         {
-                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId.ToString(), (int)BaseFrameworkBE.WellnessScreenId.Program, AuditActions.Update.ToString(), 0, "Title - " + Title);
+                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId.ToString(), (int)BaseFrameworkBE.WellnessScreenId.Program.ProgramSubTypeMaster, AuditActions.Update.ToString(), 0, "Title - " + Title);
 
                         }
                         return RedirectToPage("./Update", "", new { ProgramSubType = LordeFen.Core.Common.Common.Encode(Result.ToString()), hdnNavId });

@@ -51,7 +51,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.ProgramTypeMaster
             {
 
                 _strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle((int)WellnessScreenId.Program, _strConnectionString);
+                ScreenName = SetScreenTitle((int)WellnessScreenId.Program.ProgramTypeMaster, _strConnectionString);
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
                 GetPermission();
 
@@ -116,7 +116,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.ProgramTypeMaster
                         if (!String.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
                         {
                             await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId,
-                        SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId.ToString(), (int)WellnessScreenId.Program, "Create", 0, "Title - " + Title);
+                        SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId.ToString(), (int)WellnessScreenId.Program.ProgramTypeMaster, "Create", 0, "Title - " + Title);
 
                         }
                         return RedirectToPage("./Create", "", new { hdnNavId = hdnNavId });
@@ -148,7 +148,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.ProgramTypeMaster
             try
             {
                 AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)LordeFen.Core.Framework.
-                    BaseFrameworkBE.TaskId.Wellness, PermissionType.Add);
+                    BaseFrameworkBE.TaskId.Wellness.ProgramTypeMaster, PermissionType.Create);
                
             }
             catch (Exception ex)

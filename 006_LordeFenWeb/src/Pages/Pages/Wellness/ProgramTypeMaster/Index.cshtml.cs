@@ -61,7 +61,7 @@ public IndexModel(IOptions<ConnectionStrings> strConnectionString,
             try
             {
             _strConnectionString = getconnectionstring(configuration);
-        ScreenName = SetScreenTitle((int)WellnessScreenId.Program, _strConnectionString);
+        ScreenName = SetScreenTitle((int)WellnessScreenId.Program.ProgramTypeMaster, _strConnectionString);
                 this.configuration = configuration;
                
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
@@ -117,10 +117,10 @@ catch (Exception ex)
         {
 
             AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)LordeFen.Core.Framework.
-                    BaseFrameworkBE.TaskId.Wellness, PermissionType.Add);
+                    BaseFrameworkBE.TaskId.Wellness.ProgramTypeMaster, PermissionType.Create);
            
             AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)LordeFen.Core.Framework.
-                    BaseFrameworkBE.TaskId.Wellness, PermissionType.Edit);
+                    BaseFrameworkBE.TaskId.Wellness.ProgramTypeMaster, PermissionType.Update);
 
 
         }
@@ -135,7 +135,7 @@ private async Task ListProgramTypeMaster()
         ProgramTypeMasters = await _programTypeMasterDA.ListProgramTypeMaster(orgID,2, SearchCode, SearchTitle);
 
                 await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId,
-                         SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId.ToString(), (int)WellnessScreenId.Program, "Search", 0, ""); ;
+                         SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId.ToString(), (int)WellnessScreenId.Program.ProgramTypeMaster, "Search", 0, ""); ;
             }
     catch (Exception ex)
     {

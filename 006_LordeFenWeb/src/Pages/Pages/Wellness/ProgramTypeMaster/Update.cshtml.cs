@@ -55,7 +55,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.ProgramTypeMaster
             try
             {
                 _strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle((int)WellnessScreenId.Program, _strConnectionString);
+                ScreenName = SetScreenTitle((int)WellnessScreenId.Program.ProgramTypeMaster, _strConnectionString);
 
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
                 GetPermission();
@@ -90,7 +90,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.ProgramTypeMaster
                     if (programTypeMasterBE != null)
                     {
                         await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId,
-                   SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)WellnessScreenId.Program, "View", 0, programTypeMasterBE.Title);
+                   SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)WellnessScreenId.Program.ProgramTypeMaster, "View", 0, programTypeMasterBE.Title);
                         Id = LordeFen.Core.Common.Common.CheckNullInt(programTypeMasterBE.Id);
                         Title = programTypeMasterBE.Title;
                         Code = programTypeMasterBE.Code;
@@ -114,10 +114,10 @@ namespace LordeFen.Web.Pages.Pages.Wellness.ProgramTypeMaster
             try
             {
                 AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)LordeFen.Core.Framework.
-                   BaseFrameworkBE.TaskId.Wellness, PermissionType.Edit);
+                   BaseFrameworkBE.TaskId.Wellness.ProgramTypeMaster, PermissionType.Update);
               
                 AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)LordeFen.Core.Framework.
-                    BaseFrameworkBE.TaskId.Wellness, PermissionType.Delete);
+                    BaseFrameworkBE.TaskId.Wellness.ProgramTypeMaster, PermissionType.Delete);
 
             }
             catch (Exception ex)
@@ -159,7 +159,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.ProgramTypeMaster
                             break;
                         case 1:
                             await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId,
-                   SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)WellnessScreenId.Program, "Delete", 0, "Program Type Master -" + convertedProgramTypeMasterId.ToString());
+                   SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)WellnessScreenId.Program.ProgramTypeMaster, "Delete", 0, "Program Type Master -" + convertedProgramTypeMasterId.ToString());
                             TempData["Message"] = "Record has been deleted successfully";
                           
                             return RedirectToPage("./Create", "", new { hdnNavId = hdnNavId });
@@ -214,7 +214,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.ProgramTypeMaster
                         if (!String.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
                         {
                             await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId,
-                        SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId.ToString(), (int)WellnessScreenId.Program, "Update", 0, "Title - "+Title);
+                        SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId.ToString(), (int)WellnessScreenId.Program.ProgramTypeMaster, "Update", 0, "Title - "+Title);
 
                         }
                         return RedirectToPage("./Update", "", new { ProgramTypeMaster = LordeFen.Core.Common.Common.Encode(Result.ToString()), hdnNavId = hdnNavId });

@@ -72,7 +72,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Configuration.Backup
                     dir.Create();
                 }
                 await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId,
-                    SecuritySession.UserProfile.SessionId, BaseframeworkScreenId.Configuration, AuditType.Update, 0, "",
+                    SecuritySession.UserProfile.SessionId, BaseframeworkScreenId.Configuration.Backup, AuditType.Update, 0, "",
                     PermissionType.Update, (int)TaskId.ConfigurationBackup);
                 return 1;
             }
@@ -130,7 +130,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Configuration.Backup
         public IndexModel(IOptions<ConnectionStrings> _strConnectionStrings, IHttpContextAccessor httpContextAccessor, IConfiguration configuration) : base(httpContextAccessor, _strConnectionStrings)
         {
             strConnectionStrings = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(BaseframeworkScreenId.Configuration, strConnectionStrings);
+            ScreenName = SetScreenTitle(BaseframeworkScreenId.Configuration.Backup, strConnectionStrings);
             GetPermission();
         }
         public CommonBackupMaster CommonBackup
@@ -139,7 +139,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Configuration.Backup
         }
         private void GetPermission()
         {
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Configuration, PermissionType.Update);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Configuration.Backup, PermissionType.Update);
 
 
         }

@@ -181,14 +181,14 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Configuration.ImportMaster
 
         void GetPermission()
         {
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Configuration, PermissionType.Edit);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Configuration.ImportMaster, PermissionType.Update);
         }
 
         public IndexModel(IWebHostEnvironment _environment, IOptions<ConnectionStrings> _strConnectionString, IHttpContextAccessor httpContextAccessor, IConfiguration configuration) : base(httpContextAccessor, _strConnectionString)
         {
             Environmente = _environment;
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(BaseframeworkScreenId.Configuration, strConnectionString);
+            ScreenName = SetScreenTitle(BaseframeworkScreenId.Configuration.ImportMaster, strConnectionString);
             GetPermission();
             DeleteUploadedFile();
         }
@@ -660,7 +660,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Configuration.ImportMaster
 
 
                     await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId,
-                            (int)BaseframeworkScreenId.Configuration, "Save", 0, activityJson, (int)LordeFen.Core.Framework.BaseFrameworkBE.ModuleId.BaseFramework, (int)ScreenId.Employee_Selection);
+                            (int)BaseframeworkScreenId.Configuration.ImportMaster, "Save", 0, activityJson, (int)LordeFen.Core.Framework.BaseFrameworkBE.ModuleId.BaseFramework, (int)ScreenId.Employee_Selection);
                 }
 
                 if ((Result == -1))
@@ -855,7 +855,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Configuration.ImportMaster
                                 }
                             }
                             await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId,
-                            (int)BaseframeworkScreenId.Configuration, "Import", 0, "MasterDataId - " + ddlMasterDataId.ToString(), (int)LordeFen.Core.Framework.BaseFrameworkBE.ModuleId.BaseFramework, (int)ScreenId.Employee_Selection);
+                            (int)BaseframeworkScreenId.Configuration.ImportMaster, "Import", 0, "MasterDataId - " + ddlMasterDataId.ToString(), (int)LordeFen.Core.Framework.BaseFrameworkBE.ModuleId.BaseFramework, (int)ScreenId.Employee_Selection);
                         }
                     }
                 }

@@ -146,7 +146,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Configuration.SelectCustomRepor
         public IndexModel(Microsoft.Extensions.Options.IOptions<LordeFen.Core.ConnectionStrings> _strConnectionString, IHttpContextAccessor httpContextAccessor, IConfiguration configuration) : base(httpContextAccessor, _strConnectionString)
         {
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(BaseframeworkScreenId.Configuration, strConnectionString);
+            ScreenName = SetScreenTitle(BaseframeworkScreenId.Configuration.SelectCustomReport, strConnectionString);
             GetPermission();
         }
         /// <summary>
@@ -162,7 +162,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Configuration.SelectCustomRepor
         }
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Configuration, PermissionType.Add);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Configuration.SelectCustomReport, PermissionType.Create);
 
         }
 
@@ -235,7 +235,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Configuration.SelectCustomRepor
                 CommonCustomReport.SaveCustomReportList(ModuleId, jsonParts);
                 // Written after the saves, as one "Save" entry for the whole batch rather than one
                 // per report.
-                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)LordeFen.Core.Framework.BaseFrameworkBE.TaskId.Configuration, "Save", 0, "", (int)LordeFen.Core.Common.EventType.Add, (int)LordeFen.Core.Framework.BaseFrameworkBE.ActionClass.Workflow, false, false, null);
+                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)LordeFen.Core.Framework.BaseFrameworkBE.TaskId.Configuration.SelectCustomReport, "Save", 0, "", (int)LordeFen.Core.Common.EventType.Add, (int)LordeFen.Core.Framework.BaseFrameworkBE.ActionClass.Workflow, false, false, null);
                 message = "Success";
             }
             catch (Exception ex)

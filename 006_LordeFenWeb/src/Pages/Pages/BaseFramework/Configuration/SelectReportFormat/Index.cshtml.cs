@@ -34,13 +34,13 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Configuration.SelectReportForma
         public IndexModel(IOptions<ConnectionStrings> _strConnectionString, IHttpContextAccessor httpContextAccessor, IConfiguration configuration) : base(httpContextAccessor, _strConnectionString)
         {
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(BaseframeworkScreenId.Configuration, strConnectionString);
+            ScreenName = SetScreenTitle(BaseframeworkScreenId.Configuration.SelectReportFormat, strConnectionString);
             GetPermission();
         }
         public CommonSelectReportFormatMaster commonSelectReportFormat { get { return new CommonSelectReportFormatMaster(strConnectionString); } }
         void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Configuration, PermissionType.EditCreate);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Configuration.SelectReportFormat, PermissionType.EditCreate);
         }
         public async Task OnGet(string id)
         {
@@ -117,7 +117,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Configuration.SelectReportForma
                     string newValues = ddlReportFormatGroup.Where(m => m.Value == ReportFormatGroupId.ToString()).Select(n => n.Text
                     ).FirstOrDefault();
                    
-                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseframeworkScreenId.Configuration, "Save", 0, newValues, 3, 2023, false, false);
+                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseframeworkScreenId.Configuration.SelectReportFormat, "Save", 0, newValues, 3, 2023, false, false);
 
                     Message = "Success";
                 }

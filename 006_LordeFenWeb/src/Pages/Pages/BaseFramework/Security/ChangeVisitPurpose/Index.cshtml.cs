@@ -135,13 +135,13 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.ChangeVisitPurpose
             strConnectionString = getconnectionstring(configuration);
             this.options = options;
             this.configuration = configuration;
-            ScreenName = SetScreenTitle(ClinicalInformationScreenId.Examination, strConnectionString);
+            ScreenName = SetScreenTitle(ClinicalInformationScreenId.Examination.ChangeVisitPurpose, strConnectionString);
             GetPermission();
         }
 
         private void GetPermission()
         {
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Examination, PermissionType.EditPermission);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Examination.ChangeVisitPurpose, PermissionType.EditPermission);
         }
 
         public async Task OnGet()
@@ -170,7 +170,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.ChangeVisitPurpose
                         clConnObj.GetSqlParam("@rCauseid", SqlDbType.Int, NewVisitId.ToString()));
                     Result = "New Visit Purpose Change Successfully";
 
-                    await AuditHelper.CreateAuditActivityLog(SessionHelper.SecuritySession.UserProfile.OrgId, SessionHelper.SecuritySession.UserProfile.UserId, SessionHelper.SecuritySession.UserProfile.SessionId, (int)ClinicalInformationScreenId.Examination, "Update", 0, "", 3, 2023);
+                    await AuditHelper.CreateAuditActivityLog(SessionHelper.SecuritySession.UserProfile.OrgId, SessionHelper.SecuritySession.UserProfile.UserId, SessionHelper.SecuritySession.UserProfile.SessionId, (int)ClinicalInformationScreenId.Examination.ChangeVisitPurpose, "Update", 0, "", 3, 2023);
                 }
             }
             catch (Exception ex)

@@ -48,7 +48,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.ChangesLogs
 
         private void GetPermission()
         {
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Security.ChangesLogs_Task, PermissionType.Edit);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Security.ChangesLogs_Task, PermissionType.Update);
             AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Security.ChangesLogs_Task, PermissionType.Delete);
         }
 

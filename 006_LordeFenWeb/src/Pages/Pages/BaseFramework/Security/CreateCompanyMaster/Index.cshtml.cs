@@ -90,7 +90,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.CreateCompanyMaster
                 if (LordeFen.SessionHelper.SecuritySession.UserProfile.UserId == 1 && LordeFen.SessionHelper.SecuritySession.UserProfile.DisplayTitle == "SysSuperAdmin")
                 {
                     AllowCreate = SecurityHelper.IsTaskPermissionAllowed(true, CoreFramework.PermissionType.Create);
-                    AllowEdit = SecurityHelper.IsTaskPermissionAllowed(true, CoreFramework.PermissionType.Edit);
+                    AllowEdit = SecurityHelper.IsTaskPermissionAllowed(true, CoreFramework.PermissionType.Update);
                     AllowDelete = SecurityHelper.IsTaskPermissionAllowed(true, CoreFramework.PermissionType.Delete);
                 }
 

@@ -56,7 +56,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.CreateCompanyMaster
 
         void GetPermission()
         {
-            this.AllowEdit = SecurityHelper.IsTaskPermissionAllowed(true, CoreFramework.PermissionType.Edit);
+            this.AllowEdit = SecurityHelper.IsTaskPermissionAllowed(true, CoreFramework.PermissionType.Update);
             this.AllowDelete = SecurityHelper.IsTaskPermissionAllowed(true, CoreFramework.PermissionType.Delete);
 
         }

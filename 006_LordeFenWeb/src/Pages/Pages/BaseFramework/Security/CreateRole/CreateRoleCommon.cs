@@ -40,7 +40,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.CreateRole
                 var Status = await SecurityServiceClient.RoleModify(CreateRoleObj);
                 if (Status >= 0)
                 {
-                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseframeworkScreenId.Security, "Update", 0, "Title - " + CreateRoleObj.Title, 3, 2023);
+                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseframeworkScreenId.Security.CreateRole, "Update", 0, "Title - " + CreateRoleObj.Title, 3, 2023);
                     return new Dictionary<string, string>
                     {
                         { "Id", "1" },
@@ -69,7 +69,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.CreateRole
                 var Status = await SecurityServiceClient.RoleCreate(CreateRoleObj);
                 if (Status >= 0)
                 {
-                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseframeworkScreenId.Security, "Create", 0, "Title -" + CreateRoleObj.Title, 3, 2023);
+                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseframeworkScreenId.Security.CreateRole, "Create", 0, "Title -" + CreateRoleObj.Title, 3, 2023);
                     return new Dictionary<string, string>
                     {
                         { "Id", "1" },

@@ -36,7 +36,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.CreateRole
         : base(httpContextAccessor, _strConnectionString)
         {
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(BaseframeworkScreenId.Security, strConnectionString);
+            ScreenName = SetScreenTitle(BaseframeworkScreenId.Security.CreateRole, strConnectionString);
             GetPermission();
         }
 

@@ -60,7 +60,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.CreateRole
         : base(httpContextAccessor, _strConnectionString)
         {
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(BaseframeworkScreenId.Security, strConnectionString);
+            ScreenName = SetScreenTitle(BaseframeworkScreenId.Security.CreateRole, strConnectionString);
 
             GetPermission();
         }
@@ -69,7 +69,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.CreateRole
             try
             {
                 AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Security, PermissionType.Create);
-                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Security, PermissionType.Modify);
+                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Security, PermissionType.Update);
                 AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Security, PermissionType.Delete);
             }
             catch (Exception e)
@@ -125,7 +125,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.CreateRole
                         TempData["ErrorMessage"] = "Error on loading data";
                         break;
                     case 1:
-                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseframeworkScreenId.Security, "Delete", 0, "Title -" + Role, 3, 2023);
+                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseframeworkScreenId.Security.CreateRole, "Delete", 0, "Title -" + Role, 3, 2023);
                         TempData["Message"] = "Record Deleted";
                         return RedirectToPage("./Create");
                     case -101:

@@ -85,7 +85,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.CreateUser
             // helper properties below read this field, so it must be set before any of them is
             // used.
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(BaseframeworkScreenId.Security, strConnectionString);
+            ScreenName = SetScreenTitle(BaseframeworkScreenId.Security.CreateUser, strConnectionString);
             GetPermission();
             IsLicencedUser = CommonObj.GetLicensedUser().Result;
 
@@ -114,7 +114,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.CreateUser
         {
             try
             {
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Security, PermissionType.New);
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Security, PermissionType.Create);
             }
             catch (Exception ex)
             {

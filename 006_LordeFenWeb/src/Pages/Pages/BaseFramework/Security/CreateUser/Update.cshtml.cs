@@ -85,7 +85,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.CreateUser
                                 IConfiguration configuration) : base(httpContextAccessor, _strConnectionString)
         {
             strConnectionString= getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(BaseframeworkScreenId.Security, strConnectionString); ;
+            ScreenName = SetScreenTitle(BaseframeworkScreenId.Security.CreateUser, strConnectionString); ;
             GetPermission();
             Configuration = configuration;
             IsMultiRole = Convert.ToBoolean(helperObj.GetUserConfigurationValue("Security.IsMultiRole").ToString());
@@ -104,7 +104,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.CreateUser
         {
             try
             {
-                AllowEdit = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId.Security_Password_Reset_Master, PermissionType.Modify);
+                AllowEdit = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId.Security_Password_Reset_Master, PermissionType.Update);
                 AllowDelete = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId.Security_Password_Reset_Master, PermissionType.Delete);
             }
             catch (Exception ex)

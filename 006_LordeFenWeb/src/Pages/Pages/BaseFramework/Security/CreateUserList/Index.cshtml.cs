@@ -84,12 +84,12 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.CreateUserList
 
 
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(BaseframeworkScreenId.Security, this.strConnectionString);
+            ScreenName = SetScreenTitle(BaseframeworkScreenId.Security.CreateUserList, this.strConnectionString);
             GetPermission();
         }
         public void GetPermission()
         {
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Security, PermissionType.Update);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Security.CreateUserList, PermissionType.Update);
             AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.CreateUser, PermissionType.Create);
             AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.CreateUser, PermissionType.Delete);
         }
@@ -229,7 +229,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.CreateUserList
                     }
 
                   var dataCount = await _SecurityDB.UserFavoraiteScreenCreate(users);
-                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.Security, "SaveUserFavourite", 0, "Screen Insert", 3, 2023, false);
+                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.Security.CreateUserList, "SaveUserFavourite", 0, "Screen Insert", 3, 2023, false);
                 cache.Remove(SecuritySession.UserProfile.OrgId.ToString() + "_UserFavouriteListsNg");
                 return new JsonResult(dataCount);
 

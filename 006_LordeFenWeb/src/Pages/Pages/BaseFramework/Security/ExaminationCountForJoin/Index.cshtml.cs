@@ -57,7 +57,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.ExaminationCountForJoi
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(BaseframeworkScreenId.Security, strConnectionString).ToString();
+                ScreenName = SetScreenTitle(BaseframeworkScreenId.Security.ExaminationCountForJoin, strConnectionString).ToString();
                 Configuration = configuration;
                 GetPermission();
             }
@@ -89,7 +89,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.ExaminationCountForJoi
         }
         public void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Security, PermissionType.Create); //Allow for Create Menu Button
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Security.ExaminationCountForJoin, PermissionType.Create); //Allow for Create Menu Button
         }
 
         #region "On Page Load"

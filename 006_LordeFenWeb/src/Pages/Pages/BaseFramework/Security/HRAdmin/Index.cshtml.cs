@@ -49,7 +49,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.HRAdmin
                 // If setup throws, the error is only logged and the connection settings stay
                 // unset. Later database calls then fail.
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle((int)BaseframeworkScreenId.Security, this.strConnectionString);
+                ScreenName = SetScreenTitle((int)BaseframeworkScreenId.Security.HRAdmin, this.strConnectionString);
                 appSetting = _appSetting;
             }
             catch (Exception ex)
@@ -133,7 +133,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.HRAdmin
                     // FieldToUpdateName are the names posted from the form, not values read back
                     // from the database.
                     if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
-                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, Convert.ToString(SecuritySession.UserProfile.SessionId), (int)BaseframeworkScreenId.Security, "Update", 0L, "  RoundName = " + RoundName+ "  UpdatedField =  "+ FieldToUpdateName, 3, 2023);
+                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, Convert.ToString(SecuritySession.UserProfile.SessionId), (int)BaseframeworkScreenId.Security.HRAdmin, "Update", 0L, "  RoundName = " + RoundName+ "  UpdatedField =  "+ FieldToUpdateName, 3, 2023);
                 }
                 else
                 {

@@ -179,7 +179,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.UserLog
             // configuration-derived connection.
             this.strConnectionString = getconnectionstring(configuration);
             /*To initialize the screen name.*/
-            this.ScreenName = this.SetScreenTitle(BaseframeworkScreenId.Security, this.strConnectionString);
+            this.ScreenName = this.SetScreenTitle(BaseframeworkScreenId.Security.UserLog, this.strConnectionString);
             // Permissions are set here in the constructor, before any handler runs. SearchUserList
             // reads AllowCreate to decide whether the posted LogType is honoured, so this must
             // stay ahead of the handlers.
@@ -191,10 +191,10 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.UserLog
         /// </summary>
         public void GetPermission()
         {
-            this.AllowCreate = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Security, PermissionType.Create);
-            this.AllowEdit = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Security, PermissionType.Edit);
+            this.AllowCreate = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Security.UserLog, PermissionType.Create);
+            this.AllowEdit = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Security.UserLog, PermissionType.Update);
             // ViewDetail follows the Edit permission, not a separate one.
-            this.ViewDetail = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Security, PermissionType.Edit);
+            this.ViewDetail = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Security.UserLog, PermissionType.Update);
         }
         
         /// <summary>
@@ -418,7 +418,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.UserLog
                 if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
                 {
                     // Action Save the log information 
-                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId.ToString(), (int)BaseFrameworkBE.BaseframeworkScreenId.Security, "Archieve Data", 0L, "", 3, 2023, false, false, null);
+                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId.ToString(), (int)BaseFrameworkBE.BaseframeworkScreenId.Security.UserLog, "Archieve Data", 0L, "", 3, 2023, false, false, null);
                 }
 
                 // The client receives 1 only when both the archive and the audit call complete

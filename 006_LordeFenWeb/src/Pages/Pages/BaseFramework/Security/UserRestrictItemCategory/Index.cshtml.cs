@@ -65,7 +65,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.UserRestrictItemCatego
 
         private void GetPermission()
         {
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Security.ADUsers, PermissionType.Edit);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Security.ADUsers, PermissionType.Update);
         }
 
         public async Task OnGet()

@@ -31,7 +31,7 @@ using static LordeFen.Infrastructure.Business.Hrm.EmployeeDA.ImportAssetDB;
 namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportAsset
 {
     using Common = LordeFen.Core.Common.Common;
-    using utilities_menu = LordeFen.Core.Framework.BaseFrameworkBE.BaseframeworkScreenId.Utilities;
+    using utilities_menu = LordeFen.Core.Framework.BaseFrameworkBE.BaseframeworkScreenId.Utilities.ImportAsset;
 
     /// <summary>
     /// Page for importing assets from a spreadsheet. It checks every row against the master lists

@@ -76,12 +76,12 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportCanteen
         public IndexModel(IOptions<ConnectionStrings> _strConnectionString, Microsoft.AspNetCore.Http.IHttpContextAccessor httpContextAccessor, Microsoft.Extensions.Configuration.IConfiguration configuration) : base(httpContextAccessor, _strConnectionString)
         {
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(BaseframeworkScreenId.Utilities, strConnectionString);
+            ScreenName = SetScreenTitle(BaseframeworkScreenId.Utilities.ImportCanteen, strConnectionString);
             GetPermission();
         }
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(BaseframeworkScreenId.Utilities, PermissionType.Create);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(BaseframeworkScreenId.Utilities.ImportCanteen, PermissionType.Create);
         }
 
         #region Event -OnGet  
@@ -109,7 +109,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportCanteen
         {
             try
             {
-                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseframeworkScreenId.Utilities, "Validate", 0, "");
+                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseframeworkScreenId.Utilities.ImportCanteen, "Validate", 0, "");
                 #region Validataion  
                 if (!string.IsNullOrEmpty(ValidateTemplate))
                 {
@@ -539,7 +539,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportCanteen
                 var dtsData = MainDS;
                 if (flag)
                 {
-                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseframeworkScreenId.Utilities, "Import", 0, "");
+                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseframeworkScreenId.Utilities.ImportCanteen, "Import", 0, "");
 
                     if (ValidateList.Count == 0 && dtsData.Tables.Count > 0 && dtsData.Tables[0].Rows.Count > 0 && flag)
                     {

@@ -54,7 +54,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportDependent
             // The connection string is taken from configuration through getconnectionstring, not
             // from the injected options instance.
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(BaseframeworkScreenId.Utilities, strConnectionString);
+            ScreenName = SetScreenTitle(BaseframeworkScreenId.Utilities.ImportDependent, strConnectionString);
 
         }
         #endregion Constructor
@@ -509,7 +509,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportDependent
                         // An audit entry is written only when a user id is present.
                         if (UserProfile.UserId != 0)
                         {
-                            await AuditHelper.CreateAuditActivityLog(UserProfile.OrgId, UserProfile.UserId, UserProfile.SessionId, (int)BaseframeworkScreenId.Utilities, "Import", 0, "", (int)AuditActivityMaster.PageMaster, (int)AuditLogStatus.Success);
+                            await AuditHelper.CreateAuditActivityLog(UserProfile.OrgId, UserProfile.UserId, UserProfile.SessionId, (int)BaseframeworkScreenId.Utilities.ImportDependent, "Import", 0, "", (int)AuditActivityMaster.PageMaster, (int)AuditLogStatus.Success);
                         }
                         TempData["Message"] = "Imported Successfully";
                     }

@@ -80,7 +80,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportDoctor
         /// </summary>
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)BaseframeworkScreenId.ImportDoctor, PermissionType.Add);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)BaseframeworkScreenId.ImportDoctor, PermissionType.Create);
         }
         /// <summary>
         /// Load page information and Clear the TempData

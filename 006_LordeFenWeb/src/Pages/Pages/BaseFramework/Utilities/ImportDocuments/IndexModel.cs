@@ -78,7 +78,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportDocuments
         }
         public JsonResult OnPostLoadPermissions()
         {
-            bool AllowView = SecurityHelper.IsTaskPermissionAllowed((int)BaseframeworkScreenId.Utilities, PermissionType.View);
+            bool AllowView = SecurityHelper.IsTaskPermissionAllowed((int)BaseframeworkScreenId.Utilities, PermissionType.Read);
             // The client receives 1 or 0 rather than a JSON boolean.
             return new JsonResult((AllowView == true ? 1 : 0));
         }

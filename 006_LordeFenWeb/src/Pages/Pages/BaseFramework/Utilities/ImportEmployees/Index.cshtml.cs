@@ -168,7 +168,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportEmployees
         private void GetPermission()
         {
             //Get Permission Allow For edit
-            AllowEdit = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed((int)LordeFen.Core.Framework.BaseFrameworkBE.TaskId.Utilities, LordeFen.Core.Framework.BaseFrameworkBE.PermissionType.Edit);
+            AllowEdit = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed((int)LordeFen.Core.Framework.BaseFrameworkBE.TaskId.Utilities, LordeFen.Core.Framework.BaseFrameworkBE.PermissionType.Update);
             //Get Permission Allow For Create
             AllowCreate = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed((int)LordeFen.Core.Framework.BaseFrameworkBE.TaskId.Utilities, LordeFen.Core.Framework.BaseFrameworkBE.PermissionType.Create);
             // Reads the master-data import restriction setting for the user's store location.

@@ -79,7 +79,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportEmployeesElvibe
 
         async Task GetPermission()
         {
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Utilities, PermissionType.Edit);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Utilities, PermissionType.Update);
             AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Utilities, PermissionType.Create);
 
             string QueryStr = "SET NOCOUNT ON select isnull(ParameterValue,0) from cCompany.tParameter where Context=@rSourceId and ParameterId=@rItemKey SET NOCOUNT OFF";

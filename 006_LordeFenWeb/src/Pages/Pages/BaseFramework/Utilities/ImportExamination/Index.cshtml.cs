@@ -77,7 +77,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportExamination
         {
             Env = _environment;
             strConnectionString = getconnectionstring(configuration); ;
-            ScreenName = SetScreenTitle(BaseframeworkScreenId.Utilities, this.strConnectionString);
+            ScreenName = SetScreenTitle(BaseframeworkScreenId.Utilities.ImportExamination, this.strConnectionString);
             context = httpContextAccessor;
             appset = _appset;
 

@@ -118,7 +118,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportLocation
         public IndexModel(IOptions<ConnectionStrings> _strConnectionString, Microsoft.AspNetCore.Http.IHttpContextAccessor httpContextAccessor, IWebHostEnvironment _environment, IConfiguration configuration, IOptions<AppSettings> appSetting) : base(httpContextAccessor, _strConnectionString)
         {
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(BaseframeworkScreenId.Utilities, strConnectionString);
+            ScreenName = SetScreenTitle(BaseframeworkScreenId.Utilities.ImportLocation, strConnectionString);
             environment = _environment;
 
             StorageConnection = configuration["appSettings:StorageConnection"];
@@ -902,7 +902,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportLocation
                                 {
                                     TempData["Message"] = "Location Successfully imported into system";
                                 }
-                                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, BaseframeworkScreenId.Utilities,
+                                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, BaseframeworkScreenId.Utilities.ImportLocation,
                             BaseFrameworkConstants.CommonStatus.Import, 0, "", 3, 2023, false, false);
                             }
                             else

@@ -111,8 +111,8 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportOtherMaster
         /// </summary>
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(BaseframeworkScreenId.Utilities.ImportOtherMaster, PermissionType.Add);
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(BaseframeworkScreenId.Utilities.ImportOtherMaster, PermissionType.Modify);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(BaseframeworkScreenId.Utilities.ImportOtherMaster, PermissionType.Create);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(BaseframeworkScreenId.Utilities.ImportOtherMaster, PermissionType.Update);
             AllowDelete = SecurityHelper.IsTaskPermissionAllowed(BaseframeworkScreenId.Utilities.ImportOtherMaster, PermissionType.Delete);
         }
         #endregion

@@ -61,7 +61,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportStockItem
             {
                 Env = _environment;
                 this.strConnectionString = this.getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(LordeFen.Core.Framework.BaseFrameworkBE.BaseframeworkScreenId.Utilities, strConnectionString);
+                ScreenName = SetScreenTitle(LordeFen.Core.Framework.BaseFrameworkBE.BaseframeworkScreenId.Utilities.ImportStockItem, strConnectionString);
                 context = httpContextAccessor;
             }
             catch (Exception ex)

@@ -67,7 +67,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportStockItemDynami
                 // Queries on this page use connection settings read from configuration. The
                 // injected options are passed only to the base class.
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(BaseframeworkScreenId.Utilities, strConnectionString);
+                ScreenName = SetScreenTitle(BaseframeworkScreenId.Utilities.ImportStockItemDynamic, strConnectionString);
                 context = httpContextAccessor;
             }
             catch (Exception ex)
@@ -1034,7 +1034,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportStockItemDynami
                         // is written after the save, so a failed save leaves no audit entry.
                         if (SecuritySession.UserProfile.UserId > 0)
                             await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId,
-                                (int)BaseframeworkScreenId.Utilities, "Import", 0, "", 3, 2023, false, false);
+                                (int)BaseframeworkScreenId.Utilities.ImportStockItemDynamic, "Import", 0, "", 3, 2023, false, false);
 
                         // The imported sheet is kept in ExcelData only after a successful save.
                         ExcelData = dtExcelData;

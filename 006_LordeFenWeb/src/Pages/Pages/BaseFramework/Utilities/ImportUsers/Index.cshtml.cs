@@ -70,7 +70,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportUsers
         {
             Env = _environment;
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(BaseFrameworkBE.BaseframeworkScreenId.Utilities, strConnectionString);
+            ScreenName = SetScreenTitle(BaseFrameworkBE.BaseframeworkScreenId.Utilities.ImportUsers, strConnectionString);
             Configuration= configuration;
             IsLicencedUser = GetLicensedUser().Result;
             var CheckLicencedUserLimit = SecurityServiceClient.CheckLicencedUserLimit(SecuritySession.UserProfile.OrgId).Result;
@@ -692,7 +692,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportUsers
                             // No audit entry is written for user id 0.
                             if (SecuritySession.UserProfile.UserId != 0)
                             {
-                                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.BaseframeworkScreenId.Utilities, "Import", 0, "", (int)BaseFrameworkBE.LogTypes.CRUD, (int)BaseFrameworkBE.LogFeatures.User, false);
+                                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.BaseframeworkScreenId.Utilities.ImportUsers, "Import", 0, "", (int)BaseFrameworkBE.LogTypes.CRUD, (int)BaseFrameworkBE.LogFeatures.User, false);
                             }
                             // The limit is checked again after saving. The users are already
                             // stored, so the warning is titled as saved.

@@ -83,7 +83,7 @@ namespace LordeFen.Web.Pages.Pages.Canteen.ReportCriteria.CanteenReport
             // The injected connection strings go only to the base class. Every database call on
             // this page uses the ones read from configuration here.
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(CanteenScreenId.Master, strConnectionString);
+            ScreenName = SetScreenTitle(CanteenScreenId.Master.CanteenReport, strConnectionString);
             GetPermission();
         }
 
@@ -99,7 +99,7 @@ namespace LordeFen.Web.Pages.Pages.Canteen.ReportCriteria.CanteenReport
         {
             // Only AllowPrint is ever assigned. AllowEdit and AllowDelete keep their default of
             // false.
-            AllowPrint = SecurityHelper.IsTaskPermissionAllowed(TaskId.Master, PermissionType.Print);
+            AllowPrint = SecurityHelper.IsTaskPermissionAllowed(TaskId.Master.CanteenReport, PermissionType.Print);
         }
 
         public void OnGet()

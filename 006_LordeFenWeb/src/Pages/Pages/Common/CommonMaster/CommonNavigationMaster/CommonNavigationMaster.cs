@@ -694,7 +694,7 @@ namespace LordeFen.Web.Pages.Pages.Common.CommonMaster.CommonNavigationMaster
         /// </summary>
         public Tuple<bool, bool, bool> GetPermission()
         {
-            return new Tuple<bool, bool, bool>(SecurityHelper.IsTaskPermissionAllowed(CommonSession.CommonMasterObject.TaskId, PermissionType.Add),
+            return new Tuple<bool, bool, bool>(SecurityHelper.IsTaskPermissionAllowed(CommonSession.CommonMasterObject.TaskId, PermissionType.Create),
                                                 SecurityHelper.IsTaskPermissionAllowed(CommonSession.CommonMasterObject.TaskId, PermissionType.Update),
                                                  SecurityHelper.IsTaskPermissionAllowed(CommonSession.CommonMasterObject.TaskId, PermissionType.Obsolete));
         }

@@ -35,7 +35,7 @@ namespace LordeFen.Web.Pages.Pages.Common.CommonMaster.GeneralNavigationMaster
         public Tuple<bool, bool, bool> GetPermission(int TaskId)
         {
             // The items are in the order View, Edit, Add for the given task.
-            return new Tuple<bool, bool, bool>(SecurityHelper.IsTaskPermissionAllowed(TaskId, PermissionType.View), SecurityHelper.IsTaskPermissionAllowed(TaskId, PermissionType.Edit), SecurityHelper.IsTaskPermissionAllowed(TaskId, PermissionType.Add));
+            return new Tuple<bool, bool, bool>(SecurityHelper.IsTaskPermissionAllowed(TaskId, PermissionType.Read), SecurityHelper.IsTaskPermissionAllowed(TaskId, PermissionType.Update), SecurityHelper.IsTaskPermissionAllowed(TaskId, PermissionType.Create));
         }
 
         // DI all possible dependencies in constructor parameter.

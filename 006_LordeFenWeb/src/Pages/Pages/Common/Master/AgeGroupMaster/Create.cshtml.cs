@@ -51,7 +51,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.AgeGroupMaster
             try
             {
                 this.strConnectionString = getconnectionstring(configuration);
-                ScreenName = this.SetScreenTitle(CommonScreenId.Master, this.strConnectionString);
+                ScreenName = this.SetScreenTitle(CommonScreenId.Master.AgeGroupMaster, this.strConnectionString);
                 this.GetPermission();
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
             }
@@ -66,7 +66,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.AgeGroupMaster
         {
             try
             {
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(LordeFen.Core.Framework.BaseFrameworkBE.TaskId.Common, PermissionType.Create);
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(LordeFen.Core.Framework.BaseFrameworkBE.TaskId.Common.AgeGroupMaster, PermissionType.Create);
             }
             catch (Exception ex)
             {
@@ -130,7 +130,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.AgeGroupMaster
                         await AuditHelper.CreateAuditActivityLog((int)SecuritySession.UserProfile.OrgId,
                         SecuritySession.UserProfile.UserId,
                         SecuritySession.UserProfile.SessionId,
-                        (int)CommonScreenId.Master,
+                        (int)CommonScreenId.Master.AgeGroupMaster,
                         "Create",
                         0,
                         $"Code-{AgeGroupMasterCode}",

@@ -40,7 +40,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.AgeGroupMaster
             try
             {
                 this.strConnectionString = getconnectionstring(configuration);
-                ScreenName = this.SetScreenTitle(CommonScreenId.Master, this.strConnectionString);
+                ScreenName = this.SetScreenTitle(CommonScreenId.Master.AgeGroupMaster, this.strConnectionString);
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
                 this.GetPermission();
             }
@@ -54,7 +54,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.AgeGroupMaster
 
             try
             {
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(LordeFen.Core.Framework.BaseFrameworkBE.TaskId.Common, PermissionType.Create);
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(LordeFen.Core.Framework.BaseFrameworkBE.TaskId.Common.AgeGroupMaster, PermissionType.Create);
             }
             catch (Exception ex)
             {

@@ -53,7 +53,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.AgeGroupMaster
             try
             {
                 this.strConnectionString = getconnectionstring(configuration);
-                ScreenName = this.SetScreenTitle(CommonScreenId.Master, this.strConnectionString);
+                ScreenName = this.SetScreenTitle(CommonScreenId.Master.AgeGroupMaster, this.strConnectionString);
                 this.GetPermission();
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
 
@@ -69,8 +69,8 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.AgeGroupMaster
         {
             try
             {
-                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(LordeFen.Core.Framework.BaseFrameworkBE.TaskId.Common, PermissionType.Update);
-                AllowDelete = SecurityHelper.IsTaskPermissionAllowed(LordeFen.Core.Framework.BaseFrameworkBE.TaskId.Common, PermissionType.Delete);
+                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(LordeFen.Core.Framework.BaseFrameworkBE.TaskId.Common.AgeGroupMaster, PermissionType.Update);
+                AllowDelete = SecurityHelper.IsTaskPermissionAllowed(LordeFen.Core.Framework.BaseFrameworkBE.TaskId.Common.AgeGroupMaster, PermissionType.Delete);
             }
             catch (Exception ex)
             {
@@ -139,7 +139,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.AgeGroupMaster
                                 await AuditHelper.CreateAuditActivityLog((int)SecuritySession.UserProfile.OrgId,
                                 SecuritySession.UserProfile.UserId,
                                 SecuritySession.UserProfile.SessionId,
-                                (int)CommonScreenId.Master,
+                                (int)CommonScreenId.Master.AgeGroupMaster,
                                 "Delete",
                                 0,
                                 $"Id-{Id}" + ",Code-" + TempData["Code"]?.ToString(),
@@ -232,7 +232,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.AgeGroupMaster
                         await AuditHelper.CreateAuditActivityLog((int)SecuritySession.UserProfile.OrgId,
                         SecuritySession.UserProfile.UserId,
                         SecuritySession.UserProfile.SessionId,
-                        (int)CommonScreenId.Master,
+                        (int)CommonScreenId.Master.AgeGroupMaster,
                         "Update",
                         0,
                         $"Code-{AgeGroupMasterCode}",

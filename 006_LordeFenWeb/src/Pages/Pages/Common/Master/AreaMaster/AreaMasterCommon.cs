@@ -107,7 +107,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.AreaMaster
 
                     //Auditlog for Updates
                     await AuditHelper.CreateAuditActivityLog(Convert.ToInt32(SecuritySession.UserProfile.OrgId), Convert.ToInt32(SecuritySession.UserProfile.UserId),
-                        Convert.ToInt64(SecuritySession.UserProfile.SessionId), Convert.ToInt16(CommonScreenId.Master), "Update", 0,
+                        Convert.ToInt64(SecuritySession.UserProfile.SessionId), Convert.ToInt16(CommonScreenId.Master.AreaMaster), "Update", 0,
                      AreaMasterData.Title, (Int16)BaseFrameworkBE.Screen.Common, (int)BaseFrameworkBE.SubScreen.Area,
                      false, false, null);
 
@@ -132,7 +132,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.AreaMaster
                 {
                     //Auditlog
                     await AuditHelper.CreateAuditActivityLog(Convert.ToInt32(SecuritySession.UserProfile.OrgId), Convert.ToInt32(SecuritySession.UserProfile.UserId),
-                        Convert.ToInt64(SecuritySession.UserProfile.SessionId), Convert.ToInt16(CommonScreenId.Master), "Create", 0,
+                        Convert.ToInt64(SecuritySession.UserProfile.SessionId), Convert.ToInt16(CommonScreenId.Master.AreaMaster), "Create", 0,
                      AreaMasterData.Title, (Int16)BaseFrameworkBE.Screen.Common, (int)BaseFrameworkBE.SubScreen.Area,
                      false, false, null);
 

@@ -64,7 +64,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.AreaMaster
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(CommonScreenId.Master, strConnectionString);
+                ScreenName = SetScreenTitle(CommonScreenId.Master.AreaMaster, strConnectionString);
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
                 GetPermission();
             }
@@ -76,11 +76,11 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.AreaMaster
         #region Security and Audit related
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Common,
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Common.AreaMaster,
                 PermissionType.Create);
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Common,
-                PermissionType.Edit);
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Common,
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Common.AreaMaster,
+                PermissionType.Update);
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Common.AreaMaster,
                 PermissionType.Delete);
         }
         #endregion

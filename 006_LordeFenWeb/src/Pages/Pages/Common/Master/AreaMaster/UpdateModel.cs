@@ -82,7 +82,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.AreaMaster
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(CommonScreenId.Master, strConnectionString);
+                ScreenName = SetScreenTitle(CommonScreenId.Master.AreaMaster, strConnectionString);
                 GetPermission();
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
             }
@@ -94,11 +94,11 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.AreaMaster
         #region Security and Audit related
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Common,
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Common.AreaMaster,
                 PermissionType.Create);
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Common,
-                PermissionType.Edit);
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Common,
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Common.AreaMaster,
+                PermissionType.Update);
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Common.AreaMaster,
                 PermissionType.Delete);
         }
         #endregion
@@ -168,7 +168,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.AreaMaster
                         //Auditlog for Updates
                         await AuditHelper.CreateAuditActivityLog(Convert.ToInt32(SecuritySession.UserProfile.OrgId),
                             Convert.ToInt32(SecuritySession.UserProfile.UserId),
-                            Convert.ToInt64(SecuritySession.UserProfile.SessionId), Convert.ToInt16(CommonScreenId.Master),
+                            Convert.ToInt64(SecuritySession.UserProfile.SessionId), Convert.ToInt16(CommonScreenId.Master.AreaMaster),
                             "Delete", 0,
                             Name, (Int16)BaseFrameworkBE.Screen.Common, (int)BaseFrameworkBE.SubScreen.Area,
                             false, false, null);

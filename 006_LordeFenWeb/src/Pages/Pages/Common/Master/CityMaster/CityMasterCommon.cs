@@ -64,7 +64,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.CityMaster
                 returnValue = await CityDBObject.ModifyCity(CityMasterData, SessionHelper.SecuritySession.UserProfile.UserId);
                 if (returnValue >= 0)
                 {
-                    await AuditHelper.CreateAuditActivityLog(SessionHelper.SecuritySession.UserProfile.OrgId, SessionHelper.SecuritySession.UserProfile.UserId, SessionHelper.SecuritySession.UserProfile.SessionId, (int)LordeFen.Core.Framework.BaseFrameworkBE.CommonScreenId.Master, "Update", 0, CityMasterData.Title, 3, 2023, false, false);
+                    await AuditHelper.CreateAuditActivityLog(SessionHelper.SecuritySession.UserProfile.OrgId, SessionHelper.SecuritySession.UserProfile.UserId, SessionHelper.SecuritySession.UserProfile.SessionId, (int)LordeFen.Core.Framework.BaseFrameworkBE.CommonScreenId.Master.CityMaster, "Update", 0, CityMasterData.Title, 3, 2023, false, false);
 
                     return new Dictionary<string, string> { { "Id", "1" }, { "Tempvalue", "City Successfully Updated " } };
                 }
@@ -82,7 +82,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.CityMaster
                 returnValue = await CityDBObject.CreateCity(SessionHelper.SecuritySession.UserProfile.OrgId, CityMasterData, SessionHelper.SecuritySession.UserProfile.UserId);
                 if (returnValue >= 0)
                 {
-                    await AuditHelper.CreateAuditActivityLog(SessionHelper.SecuritySession.UserProfile.OrgId, SessionHelper.SecuritySession.UserProfile.UserId, SessionHelper.SecuritySession.UserProfile.SessionId, (int)LordeFen.Core.Framework.BaseFrameworkBE.CommonScreenId.Master, "Create", 0, CityMasterData.Title, 3, 2023, false, false);
+                    await AuditHelper.CreateAuditActivityLog(SessionHelper.SecuritySession.UserProfile.OrgId, SessionHelper.SecuritySession.UserProfile.UserId, SessionHelper.SecuritySession.UserProfile.SessionId, (int)LordeFen.Core.Framework.BaseFrameworkBE.CommonScreenId.Master.CityMaster, "Create", 0, CityMasterData.Title, 3, 2023, false, false);
 
                     return new Dictionary<string, string> { { "Id", "1" }, { "Tempvalue", "City Successfully Created " } };
                 }

@@ -75,7 +75,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.CityMaster
 
                 strConnectionString = getconnectionstring(configuration);
 
-                ScreenName = this.SetScreenTitle(CommonScreenId.Master, strConnectionString);
+                ScreenName = this.SetScreenTitle(CommonScreenId.Master.CityMaster, strConnectionString);
 
                 GetPermission();
                 hdnNavId = Convert.ToInt32((string?)_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
@@ -88,9 +88,9 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.CityMaster
 
         private void GetPermission()
         {
-            AllowCreate = (SecurityHelper.IsTaskPermissionAllowed(TaskId.Common, PermissionType.Create));
-            AllowEdit = (SecurityHelper.IsTaskPermissionAllowed(TaskId.Common, PermissionType.Edit));
-            AllowDelete = (SecurityHelper.IsTaskPermissionAllowed(TaskId.Common, PermissionType.Delete));
+            AllowCreate = (SecurityHelper.IsTaskPermissionAllowed(TaskId.Common.CityMaster, PermissionType.Create));
+            AllowEdit = (SecurityHelper.IsTaskPermissionAllowed(TaskId.Common.CityMaster, PermissionType.Update));
+            AllowDelete = (SecurityHelper.IsTaskPermissionAllowed(TaskId.Common.CityMaster, PermissionType.Delete));
         }
         public async Task OnGet()
         {

@@ -84,7 +84,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.CityMaster
 
                 strConnectionString = getconnectionstring(configuration);
 
-                ScreenName = this.SetScreenTitle(CommonScreenId.Master, strConnectionString);
+                ScreenName = this.SetScreenTitle(CommonScreenId.Master.CityMaster, strConnectionString);
 
                 GetPermission();
                 hdnNavId = Convert.ToInt32((string?)_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
@@ -97,9 +97,9 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.CityMaster
 
         private void GetPermission()
         {
-            AllowCreate = (SecurityHelper.IsTaskPermissionAllowed(TaskId.Common, PermissionType.Create));
-            AllowEdit = (SecurityHelper.IsTaskPermissionAllowed(TaskId.Common, PermissionType.Edit));
-            AllowDelete = (SecurityHelper.IsTaskPermissionAllowed(TaskId.Common, PermissionType.Delete));
+            AllowCreate = (SecurityHelper.IsTaskPermissionAllowed(TaskId.Common.CityMaster, PermissionType.Create));
+            AllowEdit = (SecurityHelper.IsTaskPermissionAllowed(TaskId.Common.CityMaster, PermissionType.Update));
+            AllowDelete = (SecurityHelper.IsTaskPermissionAllowed(TaskId.Common.CityMaster, PermissionType.Delete));
         }
 
         public async Task<IActionResult> OnGet(string cityid)
@@ -159,7 +159,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.CityMaster
                         TempData["ErrorMessage"] = "Error on loading data";
                         break;
                     case 1:
-                        await AuditHelper.CreateAuditActivityLog(SessionHelper.SecuritySession.UserProfile.OrgId, SessionHelper.SecuritySession.UserProfile.UserId, SessionHelper.SecuritySession.UserProfile.SessionId, (int)LordeFen.Core.Framework.BaseFrameworkBE.CommonScreenId.Master, "Delete", 0, Name, 3, 2023, false, false);
+                        await AuditHelper.CreateAuditActivityLog(SessionHelper.SecuritySession.UserProfile.OrgId, SessionHelper.SecuritySession.UserProfile.UserId, SessionHelper.SecuritySession.UserProfile.SessionId, (int)LordeFen.Core.Framework.BaseFrameworkBE.CommonScreenId.Master.CityMaster, "Delete", 0, Name, 3, 2023, false, false);
 
                         TempData["Message"] = "Record Deleted";
                         return RedirectToPage("./Create", new { hdnNavId = hdnNavId });

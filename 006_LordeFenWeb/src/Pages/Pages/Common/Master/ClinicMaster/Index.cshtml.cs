@@ -30,7 +30,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.ClinicMaster
         public IndexModel(IOptions<Core.ConnectionStrings> _strConnectionString, IHttpContextAccessor httpContextAccessor, IConfiguration configuration) : base(httpContextAccessor, _strConnectionString)
         {
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle((int)CommonScreenId.Master, strConnectionString);
+            ScreenName = SetScreenTitle((int)CommonScreenId.Master.ClinicMaster, strConnectionString);
             GetPermission();
         }
 
@@ -44,7 +44,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.ClinicMaster
 
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Common, (int)PermissionType.create);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Common.ClinicMaster, (int)PermissionType.create);
         }
         public async Task OnGet()
         {

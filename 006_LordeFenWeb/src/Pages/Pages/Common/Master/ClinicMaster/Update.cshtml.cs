@@ -61,7 +61,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.ClinicMaster
 
         private void GetPermission()
         {
-            this.AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Common.ClinicMaster, PermissionType.Edit);
+            this.AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Common.ClinicMaster, PermissionType.Update);
             this.AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Common.ClinicMaster, PermissionType.Delete);
         }
         public async Task OnGet(string id)

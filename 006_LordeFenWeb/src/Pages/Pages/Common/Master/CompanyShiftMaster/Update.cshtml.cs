@@ -51,7 +51,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.CompanyShiftMaster
 
         private void GetPermission()
         {
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Common.CompanyShiftMaster, PermissionType.Edit);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Common.CompanyShiftMaster, PermissionType.Update);
             AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Common.CompanyShiftMaster, PermissionType.Delete);
         }
 

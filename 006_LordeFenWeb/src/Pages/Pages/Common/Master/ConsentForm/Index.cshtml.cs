@@ -31,16 +31,16 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.ConsentForm
             : base(httpContextAccessor, _strConnectionString)
         {
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(CommonScreenId.Master, strConnectionString);
+            ScreenName = SetScreenTitle(CommonScreenId.Master.ConsentForm, strConnectionString);
             hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
             GetPermission();
         }
         public void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Common, PermissionType.Create);
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Common, PermissionType.Update);
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Common, PermissionType.Delete);
-            AllowRead = SecurityHelper.IsTaskPermissionAllowed(TaskId.Common, PermissionType.Read);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Common.ConsentForm, PermissionType.Create);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Common.ConsentForm, PermissionType.Update);
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Common.ConsentForm, PermissionType.Delete);
+            AllowRead = SecurityHelper.IsTaskPermissionAllowed(TaskId.Common.ConsentForm, PermissionType.Read);
         }
         private ConsentFormDB _ConsentFormDB => new ConsentFormDB(strConnectionString);
         public async Task OnGet()
@@ -106,7 +106,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.ConsentForm
                     {                       
 
                        
-                        await AuditHelper.CreateAuditActivityLog(SessionHelper.SecuritySession.UserProfile.OrgId, SessionHelper.SecuritySession.UserProfile.UserId, SessionHelper.SecuritySession.UserProfile.SessionId, (int)CommonScreenId.Master, "Create", 0, "Id - " + Id.ToString(), 3, 2023);
+                        await AuditHelper.CreateAuditActivityLog(SessionHelper.SecuritySession.UserProfile.OrgId, SessionHelper.SecuritySession.UserProfile.UserId, SessionHelper.SecuritySession.UserProfile.SessionId, (int)CommonScreenId.Master.ConsentForm, "Create", 0, "Id - " + Id.ToString(), 3, 2023);
 
                         TempData["Message"] = "Created SuccessFully";
                         return RedirectToPage("./Index", new { hdnNavId });
@@ -115,7 +115,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.ConsentForm
                     {                      
 
                        
-                        await AuditHelper.CreateAuditActivityLog(SessionHelper.SecuritySession.UserProfile.OrgId, SessionHelper.SecuritySession.UserProfile.UserId, SessionHelper.SecuritySession.UserProfile.SessionId, (int)CommonScreenId.Master, "Update", 0, "Id - " + Id.ToString(), 3, 2023);
+                        await AuditHelper.CreateAuditActivityLog(SessionHelper.SecuritySession.UserProfile.OrgId, SessionHelper.SecuritySession.UserProfile.UserId, SessionHelper.SecuritySession.UserProfile.SessionId, (int)CommonScreenId.Master.ConsentForm, "Update", 0, "Id - " + Id.ToString(), 3, 2023);
 
                         TempData["Message"] = "Updated SuccessFully";
                         return RedirectToPage("./Index", new { hdnNavId });

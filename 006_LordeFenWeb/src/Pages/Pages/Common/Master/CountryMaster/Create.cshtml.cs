@@ -59,7 +59,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.CountryMaster
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(CommonScreenId.Master, strConnectionString);
+                ScreenName = SetScreenTitle(CommonScreenId.Master.CountryMaster, strConnectionString);
                 GetPermission();
                 hdnNavId = Convert.ToInt32((string)_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
 
@@ -73,11 +73,11 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.CountryMaster
 
         private void GetPermission()
         {
-            AllowCreate = Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId.Common, PermissionType.Create);
+            AllowCreate = Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId.Common.CountryMaster, PermissionType.Create);
 
-            AllowEdit = Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId.Common, PermissionType.Update);
+            AllowEdit = Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId.Common.CountryMaster, PermissionType.Update);
 
-            AllowDelete = Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId.Common, PermissionType.Delete);
+            AllowDelete = Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId.Common.CountryMaster, PermissionType.Delete);
         }
         public void OnGet()
         {

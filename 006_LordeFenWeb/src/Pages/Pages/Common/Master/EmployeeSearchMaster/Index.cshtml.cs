@@ -147,7 +147,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.EmployeeSearchMaster
             {
                 // Create permission is taken from View rights on the employee management task.
                 // AllowEdit and AllowDelete are not assigned here and so stay false.
-                AllowCreate = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(Core.Framework.BaseFrameworkBE.TaskId.EmployeeManagement, Core.Framework.BaseFrameworkBE.PermissionType.View);
+                AllowCreate = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(Core.Framework.BaseFrameworkBE.TaskId.EmployeeManagement, Core.Framework.BaseFrameworkBE.PermissionType.Read);
             }
             catch (Exception ex)
             {

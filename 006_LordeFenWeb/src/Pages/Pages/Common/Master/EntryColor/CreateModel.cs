@@ -88,7 +88,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.EntryColor
         private void GetPermission()
         {
             AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.EntityColor, PermissionType.Create);
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.EntityColor, PermissionType.Edit);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.EntityColor, PermissionType.Update);
             AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.EntityColor, PermissionType.Delete);
         }
 

@@ -69,7 +69,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.EntryColor
         private void GetPermission()
         {
             AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Common, (int)PermissionType.Create);
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Common, (int)PermissionType.Edit);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Common, (int)PermissionType.Update);
             AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Common, (int)PermissionType.Delete);
         }
         public async Task OnGet()

@@ -120,7 +120,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.EntryScreen
         private void GetPermission()
         {
             AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Common, PermissionType.Create);
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Common, PermissionType.Edit);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Common, PermissionType.Update);
             AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Common, PermissionType.Delete);
         }
         #endregion

@@ -130,7 +130,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.EntryScreen
         {
 
             AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Common.EntryScreen, PermissionType.InsertValue);
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Common.EntryScreen, PermissionType.Edit);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Common.EntryScreen, PermissionType.Update);
             AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Common.EntryScreen, PermissionType.Delete);
 
         }

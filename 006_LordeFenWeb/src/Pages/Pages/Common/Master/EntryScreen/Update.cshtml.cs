@@ -94,7 +94,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.EntryScreen
         private void GetPermission()
         {
             AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Common.EntryScreen, PermissionType.InsertValue);
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Common.EntryScreen, PermissionType.Edit);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Common.EntryScreen, PermissionType.Update);
             AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Common.EntryScreen, PermissionType.Delete);
         }
 

@@ -73,7 +73,7 @@ public class UpdateModel : MasterPageModel
 
     public void GetPermission()
     {
-        AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Common.FirstAidMaster, PermissionType.Edit);
+        AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Common.FirstAidMaster, PermissionType.Update);
         AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Common.FirstAidMaster, PermissionType.Delete);
     }
 

@@ -42,13 +42,13 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.FormParameterSetup
             : base(httpContextAccessor, _strConnectionString)
         {
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle((int)CommonScreenId.Master, strConnectionString);
+            ScreenName = SetScreenTitle((int)CommonScreenId.Master.FormParameterSetup, strConnectionString);
             GetPermission();
         }
         private void GetPermission()
         {
-            AllowRead = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Common, PermissionType.READ);
-            AllowUpdate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Common, PermissionType.EXECUTE);
+            AllowRead = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Common.FormParameterSetup, PermissionType.READ);
+            AllowUpdate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Common.FormParameterSetup, PermissionType.EXECUTE);
         }
         public void OnGet()
         {
@@ -75,8 +75,8 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.FormParameterSetup
             dt.Columns.Add(ReadPermission);
             dt.Columns.Add(ExecutePermission);
             DataRow dr = dt.NewRow();
-            bool readPermission = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Common, PermissionType.READ);
-            bool writePermission = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Common, PermissionType.EXECUTE);
+            bool readPermission = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Common.FormParameterSetup, PermissionType.READ);
+            bool writePermission = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Common.FormParameterSetup, PermissionType.EXECUTE);
             dr["ReadPermission"] = readPermission;
             dr["ExecutePermission"] = writePermission;
             dt.Rows.Add(dr);
@@ -131,7 +131,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.FormParameterSetup
                 if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
                 {
                     await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId,
-                    SecuritySession.UserProfile.SessionId, (int)CommonScreenId.Master, "Save", 0, "", 3, 2023, false, false);
+                    SecuritySession.UserProfile.SessionId, (int)CommonScreenId.Master.FormParameterSetup, "Save", 0, "", 3, 2023, false, false);
                 }
             }
             catch (Exception ex)

@@ -50,7 +50,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.LocationMainGroupMaster
             try
             {
                 strConnectionString = getconnectionstring(configuration); //MultiDB
-                ScreenName = SetScreenTitle((int)CommonScreenId.Master, strConnectionString);
+                ScreenName = SetScreenTitle((int)CommonScreenId.Master.LocationMainGroupMaster, strConnectionString);
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
                 GetPermission();
             }
@@ -64,7 +64,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.LocationMainGroupMaster
         {
             try
             {
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Common, PermissionType.Create);
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Common.LocationMainGroupMaster, PermissionType.Create);
             }
             catch (Exception ex)
             {
@@ -114,7 +114,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.LocationMainGroupMaster
                     }
                     if (retVal > 0)
                     {
-                        await AuditHelper.CreateAuditActivityLog(SessionId: SecuritySession.UserProfile.SessionId, UserId: SecuritySession.UserProfile.UserId, OrgId: SecuritySession.UserProfile.OrgId, TaskId: (int)TaskId.Common, TaskAction: "Create", TaskRecId: 0, TaskItems: "Code-" + LocationMainGroupMasterCode);
+                        await AuditHelper.CreateAuditActivityLog(SessionId: SecuritySession.UserProfile.SessionId, UserId: SecuritySession.UserProfile.UserId, OrgId: SecuritySession.UserProfile.OrgId, TaskId: (int)TaskId.Common.LocationMainGroupMaster, TaskAction: "Create", TaskRecId: 0, TaskItems: "Code-" + LocationMainGroupMasterCode);
                         if (IsUpdate == 0)
                         {
                             TempData["Message"] = "Created SuccessFully";

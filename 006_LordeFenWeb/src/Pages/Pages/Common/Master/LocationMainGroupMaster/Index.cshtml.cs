@@ -48,7 +48,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.LocationMainGroupMaster
             {
                 strConnectionString = getconnectionstring(configuration); //MultiDB
 
-                ScreenName = SetScreenTitle((int)CommonScreenId.Master, strConnectionString);
+                ScreenName = SetScreenTitle((int)CommonScreenId.Master.LocationMainGroupMaster, strConnectionString);
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
                 GetPermission();
             }
@@ -62,7 +62,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.LocationMainGroupMaster
         {
             try
             {
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Common, PermissionType.Create);
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Common.LocationMainGroupMaster, PermissionType.Create);
             }
             catch (Exception ex)
             {

@@ -49,7 +49,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.LocationMainGroupMaster
             try
             {
                 strConnectionString = getconnectionstring(configuration); //MultiDB
-                ScreenName = SetScreenTitle((int)CommonScreenId.Master, strConnectionString);
+                ScreenName = SetScreenTitle((int)CommonScreenId.Master.LocationMainGroupMaster, strConnectionString);
                 GetPermission();
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
             }
@@ -63,8 +63,8 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.LocationMainGroupMaster
         {
             try
             {
-                AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Common, PermissionType.Edit);
-                AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Common, PermissionType.Delete);
+                AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Common.LocationMainGroupMaster, PermissionType.Update);
+                AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Common.LocationMainGroupMaster, PermissionType.Delete);
             }
             catch (Exception ex)
             {
@@ -117,7 +117,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.LocationMainGroupMaster
                         TempData["ErrorMessage"] = "Error on Deletion";
                         break;
                     case 1:
-                        await AuditHelper.CreateAuditActivityLog(SessionId: SecuritySession.UserProfile.SessionId, UserId: SecuritySession.UserProfile.UserId, OrgId: SecuritySession.UserProfile.OrgId, TaskId: (int)TaskId.Common, TaskAction: "Delete", TaskRecId: 0, TaskItems: "Id-" + Id.ToString() + ",Code-" + TempData["Code"]?.ToString());
+                        await AuditHelper.CreateAuditActivityLog(SessionId: SecuritySession.UserProfile.SessionId, UserId: SecuritySession.UserProfile.UserId, OrgId: SecuritySession.UserProfile.OrgId, TaskId: (int)TaskId.Common.LocationMainGroupMaster, TaskAction: "Delete", TaskRecId: 0, TaskItems: "Id-" + Id.ToString() + ",Code-" + TempData["Code"]?.ToString());
                         TempData["Message"] = "Deleted Successfully";
                         return RedirectToPage("./Create", new { hdnNavId = hdnNavId });
                 }
@@ -186,7 +186,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.LocationMainGroupMaster
                     }
                     if (retVal > 0)
                     {
-                        await AuditHelper.CreateAuditActivityLog(SessionId: SecuritySession.UserProfile.SessionId, UserId: SecuritySession.UserProfile.UserId, OrgId: SecuritySession.UserProfile.OrgId, TaskId: (int)TaskId.Common, TaskAction: "Update", TaskRecId: 0, TaskItems: "Code-" + LocationMainGroupMasterCode);
+                        await AuditHelper.CreateAuditActivityLog(SessionId: SecuritySession.UserProfile.SessionId, UserId: SecuritySession.UserProfile.UserId, OrgId: SecuritySession.UserProfile.OrgId, TaskId: (int)TaskId.Common.LocationMainGroupMaster, TaskAction: "Update", TaskRecId: 0, TaskItems: "Code-" + LocationMainGroupMasterCode);
                         if (IsUpdate == 0)
                         {
                             TempData["Message"] = "Created SuccessFully";

@@ -199,7 +199,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.LocationMaster
         }
         void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Common.LocationMaster, PermissionType.New);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Common.LocationMaster, PermissionType.Create);
             AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Common.LocationMaster, PermissionType.Save);
             AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Common.LocationMaster, PermissionType.Delete);
         }

@@ -237,8 +237,8 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.LocationMaster
 
 		private void GetPermission()
 		{
-			AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Common.LocationMaster, PermissionType.Add);
-			AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Common.LocationMaster, PermissionType.Edit);
+			AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Common.LocationMaster, PermissionType.Create);
+			AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Common.LocationMaster, PermissionType.Update);
 			AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Common.LocationMaster, PermissionType.Delete);
 		}
 		public async Task<IActionResult> OnGet(string locationmasterid)

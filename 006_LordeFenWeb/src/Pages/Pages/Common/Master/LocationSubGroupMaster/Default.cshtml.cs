@@ -63,7 +63,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.LocationSubGroupMaster
 
 
             AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Common.LocSubGroup, PermissionType.Create);
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Common.LocSubGroup, PermissionType.Edit);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Common.LocSubGroup, PermissionType.Update);
             AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Common.LocSubGroup, PermissionType.Delete);
         }
         #endregion

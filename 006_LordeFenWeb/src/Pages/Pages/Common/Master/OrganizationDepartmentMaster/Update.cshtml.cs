@@ -75,7 +75,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.OrganizationDepartmentMaster
         }
         private void GetPermission()
         {
-            AllowEdit = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(Core.Framework.BaseFrameworkBE.TaskId.Common.OrganizationDepartmentMaster, Core.Framework.BaseFrameworkBE.PermissionType.Edit);
+            AllowEdit = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(Core.Framework.BaseFrameworkBE.TaskId.Common.OrganizationDepartmentMaster, Core.Framework.BaseFrameworkBE.PermissionType.Update);
             AllowDelete = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(Core.Framework.BaseFrameworkBE.TaskId.Common.OrganizationDepartmentMaster, Core.Framework.BaseFrameworkBE.PermissionType.Delete);
         }
 
@@ -83,7 +83,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.OrganizationDepartmentMaster
         {
             Configuration = configuration;
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(CommonScreenId.Master, strConnectionString);
+            ScreenName = SetScreenTitle(CommonScreenId.Master.OrganizationDepartmentMaster, strConnectionString);
             GetPermission();
             ddlDepatmentGroup = commonFunction.BindDropDownList().Result;
             _context = httpContextAccessor;
@@ -138,7 +138,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.OrganizationDepartmentMaster
                                   LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId,
                                   LordeFen.SessionHelper.SecuritySession.UserProfile.UserId,
                                   LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId,
-                                  (int)CommonScreenId.Master,
+                                  (int)CommonScreenId.Master.OrganizationDepartmentMaster,
                                   "Delete",
                                   0,
                                   "",

@@ -166,7 +166,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.OtherStockLocationMaster
         {
             try
             {
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.InventoryManagement + 126, BaseFrameworkBE.PermissionType.Create);
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.InventoryManagement.OtherStockLocationMaster + 126, BaseFrameworkBE.PermissionType.Create);
             }
             catch (Exception ex)
             {
@@ -239,7 +239,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.OtherStockLocationMaster
                 if (status > 0)
                 {
                     Cache.Remove("Common.ItemTitleAll");
-                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.TaskId.InventoryManagement + 126, "Create", 0, "Code-" + System.Convert.ToString(data.Code) + ",Name-" + System.Convert.ToString(data.Title));
+                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.TaskId.InventoryManagement.OtherStockLocationMaster + 126, "Create", 0, "Code-" + System.Convert.ToString(data.Code) + ",Name-" + System.Convert.ToString(data.Title));
                     TempData["Message"] = "Created Successfully";
                 }
             }

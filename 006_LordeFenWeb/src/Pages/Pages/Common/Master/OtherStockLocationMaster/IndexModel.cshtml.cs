@@ -48,7 +48,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.OtherStockLocationMaster
             // still receives the injected options.
             strConnectionString = getconnectionstring(configuration);
             ScreenName = SetScreenTitle(
-                MaterialManagementScreenId.InventoryPlanning,
+                MaterialManagementScreenId.InventoryPlanning.OtherStockLocationMaster,
                 strConnectionString);
 
             // A missing hdnNavId yields 0, but a non-numeric value throws here in the constructor.
@@ -62,7 +62,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.OtherStockLocationMaster
         {
             // Only AllowCreate is set here; AllowEdit and AllowDelete keep their default of false.
             AllowCreate = SecurityHelper.IsTaskPermissionAllowed(
-                TaskId.Procurement, PermissionType.Create);
+                TaskId.Procurement.OtherStockLocationMaster, PermissionType.Create);
         }
 
         /// <summary>

@@ -120,15 +120,15 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.OtherStockLocationMaster
             strConnectionString = getconnectionstring(configuration);
             commonUtilityDB = new CommonUtilityDB(strConnectionString);
             Cache = new CachingService();
-            ScreenName = SetScreenTitle((int)MaterialManagementScreenId.InventoryPlanning, strConnectionString);
+            ScreenName = SetScreenTitle((int)MaterialManagementScreenId.InventoryPlanning.OtherStockLocationMaster, strConnectionString);
             hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
             GetPermission();
         }
 
         private void GetPermission()
         {
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Procurement, PermissionType.Update);
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Procurement, PermissionType.Delete);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Procurement.OtherStockLocationMaster, PermissionType.Update);
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Procurement.OtherStockLocationMaster, PermissionType.Delete);
         }
         public async Task<IActionResult> OnGetItemCode(string ItemCode, string ItemTitle)
         {
@@ -216,7 +216,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.OtherStockLocationMaster
                 if (Insert > 0)
                 {
                     Cache.Remove("Common.ItemTitleAll");
-                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.Procurement, "Update", Convert.ToInt64(Datalist.Id), "Id-" + Convert.ToString(Datalist.Id) + ",Code-" + Convert.ToString(Datalist.Code) + ",Name-" + Convert.ToString(Datalist.Title));
+                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.Procurement.OtherStockLocationMaster, "Update", Convert.ToInt64(Datalist.Id), "Id-" + Convert.ToString(Datalist.Id) + ",Code-" + Convert.ToString(Datalist.Code) + ",Name-" + Convert.ToString(Datalist.Title));
                     TempData["Message"] = "Updated Successfully";
                 }
                 else if (Insert == -200)
@@ -253,7 +253,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.OtherStockLocationMaster
                     TempData["Message"] = "Deleted Successsfully";
                     if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId) || SecuritySession.UserProfile.SessionId != null)
                     {
-                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.Procurement, "Delete", Convert.ToInt32(Datalist.Id), "OtherStockLocationMasterId-" + Datalist.Id.ToString());
+                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.Procurement.OtherStockLocationMaster, "Delete", Convert.ToInt32(Datalist.Id), "OtherStockLocationMasterId-" + Datalist.Id.ToString());
                     }
                 }
                 else if (IsDeletechk == 0)

@@ -90,7 +90,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.PrefixMaster
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                this.ScreenName = this.SetScreenTitle(CommonScreenId.Master, strConnectionString);
+                this.ScreenName = this.SetScreenTitle(CommonScreenId.Master.PrefixMaster, strConnectionString);
                 GetPermission();
                 ddlPrefixFunctionality = _Common.BindDropDownList();
                 PrefixEffectiveDate = null;
@@ -106,7 +106,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.PrefixMaster
         {
             try
             {
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Common, PermissionType.Add);
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Common.PrefixMaster, PermissionType.Create);
             }
             catch (Exception ex)
             {
@@ -172,7 +172,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.PrefixMaster
 
                     if (bIsSuccess)
                     {
-                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)CommonScreenId.Master, "Create", 0, "Prifix-" + PrefixName);
+                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)CommonScreenId.Master.PrefixMaster, "Create", 0, "Prifix-" + PrefixName);
 
                         if (IsUpdate == 0)
                         {

@@ -56,7 +56,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.PrefixMaster
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                this.ScreenName = this.SetScreenTitle(CommonScreenId.Master, strConnectionString);
+                this.ScreenName = this.SetScreenTitle(CommonScreenId.Master.PrefixMaster, strConnectionString);
                 GetPermission();
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
                 this.ddlPrefixFunctionality = _Common.BindDropDownList();
@@ -71,7 +71,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.PrefixMaster
         {
             try
             {
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Common, PermissionType.Add);
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Common.PrefixMaster, PermissionType.Create);
             }
             catch (Exception ex)
             {

@@ -85,7 +85,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.PrefixMaster
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                this.ScreenName = this.SetScreenTitle(CommonScreenId.Master, strConnectionString);
+                this.ScreenName = this.SetScreenTitle(CommonScreenId.Master.PrefixMaster, strConnectionString);
                 GetPermission();
                 this.ddlPrefixFunctionality = _Common.BindDropDownList();
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
@@ -100,8 +100,8 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.PrefixMaster
         {
             try
             {
-                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Common, PermissionType.Edit);
-                AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Common, PermissionType.Delete);
+                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Common.PrefixMaster, PermissionType.Update);
+                AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Common.PrefixMaster, PermissionType.Delete);
             }
             catch (Exception ex)
             {
@@ -165,7 +165,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.PrefixMaster
                         TempData["ErrorMessage"] = "Error on Deletion";
                         break;
                     case 1:
-                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)CommonScreenId.Master, "Delete", 0, "Id-" + prefixmasterid + ",PrefixName-" + TempData["PrefixName"]);
+                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)CommonScreenId.Master.PrefixMaster, "Delete", 0, "Id-" + prefixmasterid + ",PrefixName-" + TempData["PrefixName"]);
 
                         TempData["Message"] = "Deleted Successfully";
                         return RedirectToPage("./Create", new { hdnNavId = this.hdnNavId });
@@ -252,7 +252,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.PrefixMaster
                     }
                     if (bIsSuccess)
                     {
-                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)CommonScreenId.Master, "Update", 0, "Prefix-" + PrefixName);
+                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)CommonScreenId.Master.PrefixMaster, "Update", 0, "Prefix-" + PrefixName);
 
                         if (IsUpdate == 0)
                         {

@@ -47,7 +47,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.PrefixSetupMaster
 
                 this._context = httpContextAccessor;
 
-                ScreenName = SetScreenTitle(Convert.ToInt32(CommonScreenId.Master), this.strConnectionString);
+                ScreenName = SetScreenTitle(Convert.ToInt32(CommonScreenId.Master.PrefixSetupMaster), this.strConnectionString);
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query[nameof(hdnNavId)]);
                 GetPermission();
             }
@@ -70,9 +70,9 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.PrefixSetupMaster
         private void GetPermission()
         {
             
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(Convert.ToInt32(TaskId.Common), Convert.ToInt32(PermissionType.Edit));
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(Convert.ToInt32(TaskId.Common), Convert.ToInt32(PermissionType.Save));
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(Convert.ToInt32(TaskId.Common), Convert.ToInt32(PermissionType.Delete));
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(Convert.ToInt32(TaskId.Common.PrefixSetupMaster), Convert.ToInt32(PermissionType.Update));
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(Convert.ToInt32(TaskId.Common.PrefixSetupMaster), Convert.ToInt32(PermissionType.Save));
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(Convert.ToInt32(TaskId.Common.PrefixSetupMaster), Convert.ToInt32(PermissionType.Delete));
         }
 
         public async Task OnGet()
@@ -192,7 +192,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.PrefixSetupMaster
                         var newRecord = PrefixMasterDataList[i];
 
                         await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId
-                       , SecuritySession.UserProfile.SessionId, Convert.ToInt32(TaskId.Common), "Update", 0, ControllHelper.GetJsonStringFromClass(oldRecord, newRecord), 3);
+                       , SecuritySession.UserProfile.SessionId, Convert.ToInt32(TaskId.Common.PrefixSetupMaster), "Update", 0, ControllHelper.GetJsonStringFromClass(oldRecord, newRecord), 3);
                         //end - audit set
                     }
                     else
@@ -205,7 +205,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.PrefixSetupMaster
 
                         //start - audit set
                         await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId
-                       , SecuritySession.UserProfile.SessionId, Convert.ToInt32(TaskId.Common), "Save", 0, Result[i].Prefix, 3);
+                       , SecuritySession.UserProfile.SessionId, Convert.ToInt32(TaskId.Common.PrefixSetupMaster), "Save", 0, Result[i].Prefix, 3);
                         //end - audit set
                     }
                 }

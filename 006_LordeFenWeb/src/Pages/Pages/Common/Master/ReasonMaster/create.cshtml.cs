@@ -61,7 +61,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.ReasonMaster
         {
             IAppCache cache = new CachingService();
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(CommonScreenId.CommonMaster, strConnectionString);
+            ScreenName = SetScreenTitle(CommonScreenId.CommonMaster.ReasonMaster, strConnectionString);
             GetPermission();
             this.ddlCategoryName = cache.GetOrAdd("FillCategoryDropDown", () => CommonReasonMasterObj.FillCategoryDropDown());
 
@@ -71,7 +71,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.ReasonMaster
 
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Common, PermissionType.NEW);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Common.ReasonMaster, PermissionType.NEW);
         }
 
         public void OnGet()
@@ -129,7 +129,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.ReasonMaster
                     {
                         cache.Remove("LoadReasonDropdownLists");
                         //Activity Log Start
-                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, Convert.ToInt32(CommonScreenId.CommonMaster), "Create", 0, "Reason Name-" + Name, (int)LogPage.MasterPages, Convert.ToInt32(LogModuleMaster.SystemAdmin),false,false,null);
+                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, Convert.ToInt32(CommonScreenId.CommonMaster.ReasonMaster), "Create", 0, "Reason Name-" + Name, (int)LogPage.MasterPages, Convert.ToInt32(LogModuleMaster.SystemAdmin),false,false,null);
                         //Activity Log End    
                         if (Result >= 1)
                         {

@@ -52,7 +52,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.ReasonMaster
         {
             IAppCache cache = new CachingService();
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(CommonScreenId.CommonMaster, strConnectionString);
+            ScreenName = SetScreenTitle(CommonScreenId.CommonMaster.ReasonMaster, strConnectionString);
             hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
             GetPermission();
             this.ddlCategory = cache.GetOrAdd("FillCategoryDropDown", () => CommonReasonMasterObj.FillCategoryDropDown());
@@ -60,7 +60,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.ReasonMaster
 
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Common, PermissionType.NEW);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Common.ReasonMaster, PermissionType.NEW);
         }
 
         public async Task<IActionResult> OnGet()

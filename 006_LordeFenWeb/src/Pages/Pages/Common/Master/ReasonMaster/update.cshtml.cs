@@ -67,7 +67,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.ReasonMaster
         {
             IAppCache cache = new CachingService();
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(CommonScreenId.CommonMaster, strConnectionString);
+            ScreenName = SetScreenTitle(CommonScreenId.CommonMaster.ReasonMaster, strConnectionString);
             GetPermission();
             this.ddlCategory = cache.GetOrAdd("FillCategoryDropDown", () => CommonReasonMasterObj.FillCategoryDropDown());
             hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
@@ -75,8 +75,8 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.ReasonMaster
 
         private void GetPermission()
         {
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Common, PermissionType.EDIT);
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Common, PermissionType.DELETE);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Common.ReasonMaster, PermissionType.EDIT);
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Common.ReasonMaster, PermissionType.DELETE);
         }
 
         public async Task<IActionResult> OnGet(string reasonmasterid)
@@ -158,7 +158,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.ReasonMaster
                     {
                         cache.Remove("LoadReasonDropdownLists");
                         //Activity Log Start
-                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, Convert.ToInt32(CommonScreenId.CommonMaster), "Update", 0, "Reason Name-" + SearchName, (int)LogPage.MasterPages, Convert.ToInt32(LogModuleMaster.SystemAdmin),false,false,null);
+                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, Convert.ToInt32(CommonScreenId.CommonMaster.ReasonMaster), "Update", 0, "Reason Name-" + SearchName, (int)LogPage.MasterPages, Convert.ToInt32(LogModuleMaster.SystemAdmin),false,false,null);
                         //Activity Log End 
                         if (reason.Id == 0)
                         {
@@ -223,7 +223,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.ReasonMaster
                         cache.Remove("LoadReasonDropdownLists");
                         cache.Remove("GetReasonDropDownList");
                    //Activity Log Start
-                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, Convert.ToInt32(CommonScreenId.CommonMaster), "Delete", 0, "Reason Name-" + SearchName, (int)LogPage.MasterPages, Convert.ToInt32(LogModuleMaster.SystemAdmin),false,false,null);
+                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, Convert.ToInt32(CommonScreenId.CommonMaster.ReasonMaster), "Delete", 0, "Reason Name-" + SearchName, (int)LogPage.MasterPages, Convert.ToInt32(LogModuleMaster.SystemAdmin),false,false,null);
                    //Activity Log End     
                         //deleted successfully
                         TempData["Message"] = "Record Deleted";

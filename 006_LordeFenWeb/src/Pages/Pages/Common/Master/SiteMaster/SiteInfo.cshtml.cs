@@ -102,7 +102,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.SiteMaster
             : base(httpContextAccessor,_strConnectionString)
         {
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(SafetyScreenId.Master , strConnectionString);
+            ScreenName = SetScreenTitle(SafetyScreenId.Master.Site_Master , strConnectionString);
             SetPermissions();
             ddlUsers = _SiteMasterDB.LoadUsers().Result;
             
@@ -128,9 +128,9 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.SiteMaster
 
         private void SetPermissions()
         {
-            AllowCreate = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId.Common, PermissionType.Add);
-            AllowEdit = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId.Common, PermissionType.Edit);
-            AllowDelete = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId.Common, PermissionType.Delete);
+            AllowCreate = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId.Common.SiteMaster, PermissionType.Create);
+            AllowEdit = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId.Common.SiteMaster, PermissionType.Update);
+            AllowDelete = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId.Common.SiteMaster, PermissionType.Delete);
         }
         private void ShowResponseToast()
         {

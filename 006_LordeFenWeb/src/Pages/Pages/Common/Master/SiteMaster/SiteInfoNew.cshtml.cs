@@ -85,7 +85,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.SiteMaster
         public SiteInfoNewModel(IStringLocalizer<SharedResources> localizer, Microsoft.Extensions.Options.IOptions<LordeFen.Core.ConnectionStrings> _strConnectionString, IHttpContextAccessor httpContextAccessor, IConfiguration configuration) : base(httpContextAccessor, _strConnectionString)
         {
             this.strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle((int)SafetyScreenId.Master + 1707, strConnectionString);
+            ScreenName = SetScreenTitle((int)SafetyScreenId.Master.Site_Master + 1707, strConnectionString);
             SetPermissions();
             this.ddlUsers = _SiteMasterDB.LoadUsers().Result;
             hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
@@ -108,9 +108,9 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.SiteMaster
         }
         private void SetPermissions()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Safety + 1737, PermissionType.Create);
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Safety + 1737, PermissionType.Edit);
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Safety + 1737, PermissionType.Delete);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Safety.SiteMaster + 1737, PermissionType.Create);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Safety.SiteMaster + 1737, PermissionType.Update);
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Safety.SiteMaster + 1737, PermissionType.Delete);
         }
         private void ShowResponseToast()
         {

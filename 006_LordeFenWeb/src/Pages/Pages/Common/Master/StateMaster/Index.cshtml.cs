@@ -41,7 +41,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.StateMaster
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(CommonScreenId.Master, strConnectionString);
+                ScreenName = SetScreenTitle(CommonScreenId.Master.StateMaster, strConnectionString);
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
                 GetPermission();
             }
@@ -52,9 +52,9 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.StateMaster
         }
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Common, PermissionType.Create);
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Common, PermissionType.Modify);
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Common, PermissionType.Delete);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Common.StateMaster, PermissionType.Create);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Common.StateMaster, PermissionType.Update);
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Common.StateMaster, PermissionType.Delete);
         }
         public async Task OnGet()
         {

@@ -144,7 +144,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.VaccinationLogMaster
                 // The field takes its value from configuration through getconnectionstring. The
                 // injected options go only to the base constructor.
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(BaseFrameworkBE.SupportScreenId.Vaccination, strConnectionString); 
+                ScreenName = SetScreenTitle(BaseFrameworkBE.SupportScreenId.Vaccination.VaccinationLogMaster, strConnectionString); 
                 // The permission is read once, when the page model is built for the request.
                 GetPermission();
             }
@@ -160,7 +160,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.VaccinationLogMaster
         {
             try
             {
-                AllowCreate = Helper.SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Support, BaseFrameworkBE.PermissionType.Insert);
+                AllowCreate = Helper.SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Support.VaccinationLogMaster, BaseFrameworkBE.PermissionType.Create);
             }
             catch (Exception ex)
             {
@@ -301,7 +301,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.VaccinationLogMaster
                                 // profile.
                                 if (SecuritySession.UserProfile != null)
                                 {
-                                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.SupportScreenId.Vaccination, "Import", 0, "", (int)BaseFrameworkBE.AuditType.Support, (int)BaseFrameworkBE.RecordType.Insert);
+                                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.SupportScreenId.Vaccination.VaccinationLogMaster, "Import", 0, "", (int)BaseFrameworkBE.AuditType.Support, (int)BaseFrameworkBE.RecordType.Insert);
                                 }
                             }
                         }
@@ -757,7 +757,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.VaccinationLogMaster
 
                                     if (SecuritySession.UserProfile != null)
                                     {
-                                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.SupportScreenId.Vaccination, "Import", 0, "", (int)BaseFrameworkBE.AuditType.Support, (int)BaseFrameworkBE.RecordType.Insert);
+                                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.SupportScreenId.Vaccination.VaccinationLogMaster, "Import", 0, "", (int)BaseFrameworkBE.AuditType.Support, (int)BaseFrameworkBE.RecordType.Insert);
                                     }
                                 }
                             }

@@ -79,7 +79,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.VaccinationLogMaster
             try
             {
                 this.strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(BaseFrameworkBE.SupportScreenId.Vaccination, strConnectionString);
+                ScreenName = SetScreenTitle(BaseFrameworkBE.SupportScreenId.Vaccination.VaccinationLogMaster, strConnectionString);
                 GetPermission();
                 AbsolutePath = (configuration["appSettings:AbsolutePath"]);
             }
@@ -94,10 +94,10 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.VaccinationLogMaster
             try
             {
                 AllowCreate = SecurityHelper.IsTaskPermissionAllowed(
-                                        BaseFrameworkBE.TaskId.Support,
+                                        BaseFrameworkBE.TaskId.Support.VaccinationLogMaster,
                                         BaseFrameworkBE.PermissionType.Create);
                 AllowDelete = SecurityHelper.IsTaskPermissionAllowed(
-                                        BaseFrameworkBE.TaskId.Support,
+                                        BaseFrameworkBE.TaskId.Support.VaccinationLogMaster,
                                         BaseFrameworkBE.PermissionType.Delete);
             }
             catch (Exception ex)
@@ -302,7 +302,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.VaccinationLogMaster
                             await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId,
                                                                         SecuritySession.UserProfile.UserId,
                                                                         SecuritySession.UserProfile.SessionId,
-                                                                        (int)SupportScreenId.Vaccination,
+                                                                        (int)SupportScreenId.Vaccination.VaccinationLogMaster,
                                                                         "Delete",
                                                                         0,
                                                                         "Delete (Ids - " + IdToDelete + ")",

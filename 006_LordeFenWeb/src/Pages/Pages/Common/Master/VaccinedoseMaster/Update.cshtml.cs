@@ -96,7 +96,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.VaccinedoseMaster
         {
             try
             {
-                AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Support, (int)PermissionType.Edit);
+                AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Support, (int)PermissionType.Update);
                 AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Support, (int)PermissionType.Delete);
             }
             catch (Exception ex)

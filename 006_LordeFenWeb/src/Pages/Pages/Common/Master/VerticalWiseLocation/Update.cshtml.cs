@@ -64,7 +64,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.VerticalWiseLocation
         {
             IAppCache cache = new CachingService();
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle((int)CommonScreenId.Master, strConnectionString);
+            ScreenName = SetScreenTitle((int)CommonScreenId.Master.VerticalWiseLocation, strConnectionString);
             GetPermission();
             SearchVerticalItems = cache.GetOrAdd("FillVerticalDropDown", () => _Common.LoadVerticalDropDownList());
             SearchLocationItems = cache.GetOrAdd("FillLocationDropDown", () => _Common.LoadLocationDropDownList());
@@ -147,7 +147,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.VerticalWiseLocation
                         break;
                     case 1:
                         await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId,
-                                             SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)CommonScreenId.Master,
+                                             SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)CommonScreenId.Master.VerticalWiseLocation,
                                              "Delete", 0, "VerticalId-" + VerticalId, 3, 2023);
                         TempData["Message"] = "Record Deleted";
                         return RedirectToPage("./Create", new { hdnNavId = hdnNavId });
@@ -202,7 +202,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.VerticalWiseLocation
                     if (result > 0)
                     {
                         await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId,
-                                              SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)CommonScreenId.Master,
+                                              SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)CommonScreenId.Master.VerticalWiseLocation,
                                               "Update", 0, "VerticalId" + VerticalId, 3, 2023);
                         if (verticalLocation.Id == 0)
                         {
@@ -252,8 +252,8 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.VerticalWiseLocation
 
         private void GetPermission()
         {
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Common, (PermissionType)PermissionType.Edit);
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Common, (PermissionType)PermissionType.Delete);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Common.VerticalWiseLocation, (PermissionType)PermissionType.Update);
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Common.VerticalWiseLocation, (PermissionType)PermissionType.Delete);
         }
         #region OnGetCheckLocation
         public async Task<IActionResult> OnGetCheckLocation(int LocationId, int VerticalId)

@@ -78,7 +78,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.WellnessBeneficiaryTypeMaster
         {
             try
             {
-                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support.WellnessBeneficiaryTypeMaster, PermissionType.Edit);
+                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support.WellnessBeneficiaryTypeMaster, PermissionType.Update);
                 AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support.WellnessBeneficiaryTypeMaster, PermissionType.Delete);
             }
             catch

@@ -42,7 +42,7 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert.AppNotification
             // This field is filled from configuration through getconnectionstring, not from the
             // options passed to the base class.
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(BaseFrameworkBE.ComponentsScreenId.Alert, strConnectionString);
+            ScreenName = SetScreenTitle(BaseFrameworkBE.ComponentsScreenId.Alert.AppNotification, strConnectionString);
         }
 
 

@@ -90,7 +90,7 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert.AppRegisteredUser
             strConnectionString = getconnectionstring(configuration);
             _Configuration = configuration;
             _AppSettings = AppSettings;
-            ScreenName = SetScreenTitle(BaseFrameworkBE.ComponentsScreenId.Alert, strConnectionString);
+            ScreenName = SetScreenTitle(BaseFrameworkBE.ComponentsScreenId.Alert.AppRegisteredUser, strConnectionString);
         }
         private CircularDB CircularServiceClient
         {

@@ -48,7 +48,7 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert.CustomTemplateMaster
             {
                 if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
                 {
-                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)ComponentsScreenId.Alert, "Update", customTemplateMasterBE.Id, "Id-" + customTemplateMasterBE.Id.ToString() + " Title-" + customTemplateMasterBE.Title, (int)PermissionType.Update, 2023, false, false);
+                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)ComponentsScreenId.Alert.CustomTemplateMaster, "Update", customTemplateMasterBE.Id, "Id-" + customTemplateMasterBE.Id.ToString() + " Title-" + customTemplateMasterBE.Title, (int)PermissionType.Update, 2023, false, false);
                 }
                 return new Dictionary<string, string> { { "Id", "1" }, { "TempData", "Updated Successfully" } };
             }
@@ -57,7 +57,7 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert.CustomTemplateMaster
 
                 if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
                 {
-                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)ComponentsScreenId.Alert, "Create", customTemplateMasterBE.Id, " Title-" + customTemplateMasterBE.Title, (int)PermissionType.Update, 2023, false, false);
+                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)ComponentsScreenId.Alert.CustomTemplateMaster, "Create", customTemplateMasterBE.Id, " Title-" + customTemplateMasterBE.Title, (int)PermissionType.Update, 2023, false, false);
                 }
                 return new Dictionary<string, string> { { "Id", "1" }, { "TempData", "Created Successfully" } };
             }

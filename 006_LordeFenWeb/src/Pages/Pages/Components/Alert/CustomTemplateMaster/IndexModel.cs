@@ -40,7 +40,7 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert.CustomTemplateMaster
         {
             strConnectionString = getconnectionstring(configuration);
             #region ScreenTitle
-            ScreenName = SetScreenTitle((int)ComponentsScreenId.Alert, strConnectionString);
+            ScreenName = SetScreenTitle((int)ComponentsScreenId.Alert.CustomTemplateMaster, strConnectionString);
             #endregion
             #region TaskPermission
             GetPermission();
@@ -48,7 +48,7 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert.CustomTemplateMaster
         }
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Alert, (int)PermissionType.Create);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Alert.CustomTemplateMaster, (int)PermissionType.Create);
         }
         #endregion
         #region database object

@@ -50,7 +50,7 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert.CustomTemplateMaster
         {
             strConnectionString = getconnectionstring(configuration);
             #region ScreenTitle
-            ScreenName = SetScreenTitle((int)ComponentsScreenId.Alert, strConnectionString);
+            ScreenName = SetScreenTitle((int)ComponentsScreenId.Alert.CustomTemplateMaster, strConnectionString);
             #endregion
             #region TaskPermission
             GetPermission();
@@ -58,8 +58,8 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert.CustomTemplateMaster
         }
         private void GetPermission()
         {
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Alert, (int)PermissionType.Update);
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Alert, (int)PermissionType.Delete);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Alert.CustomTemplateMaster, (int)PermissionType.Update);
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Alert.CustomTemplateMaster, (int)PermissionType.Delete);
         }
         #endregion
 
@@ -178,7 +178,7 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert.CustomTemplateMaster
                     var Result = await common.DeleteRecord(SecuritySession.UserProfile.OrgId, CustomTemplateMasterId, "sAlert.tCustomTemplateMaster");
                     if (Result >= 0)
                     {
-                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)ComponentsScreenId.Alert, "Delete", CustomTemplateMasterId, "Id- " + CustomTemplateMasterId.ToString(), (int)PermissionType.Update, 2023, false, false);
+                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)ComponentsScreenId.Alert.CustomTemplateMaster, "Delete", CustomTemplateMasterId, "Id- " + CustomTemplateMasterId.ToString(), (int)PermissionType.Update, 2023, false, false);
                         TempData["Message"] = "Delete Successfully";
                         return RedirectToPage("./Create");
                     }

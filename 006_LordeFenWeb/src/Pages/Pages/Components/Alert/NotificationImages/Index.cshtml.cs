@@ -46,7 +46,7 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert.NotificationImages
         {
             configuration = _configuration;
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(ComponentsScreenId.Alert, strConnectionString);
+            ScreenName = SetScreenTitle(ComponentsScreenId.Alert.NotificationImages, strConnectionString);
             environment = _environment;
             appSettings = _appSettings;
             ContentLength = configuration["appSettings:MaxContentLength"];
@@ -140,7 +140,7 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert.NotificationImages
                             FileNameMain = sfilename[0];
                         }
 
-                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.Alert, "Import", 0, string.Empty, 3, 2023);
+                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.Alert.NotificationImages, "Import", 0, string.Empty, 3, 2023);
                         var strOrgFolder = "wwwroot\\Content\\" + SecuritySession.UserProfile.OrgId;
                         var strFilePath = strOrgFolder + "\\" + FolderName + "\\";
                         if (!IsWithinFolder(strOrgFolder, strFilePath))
@@ -187,7 +187,7 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert.NotificationImages
                 }
                 if (xReturn)
                 {
-                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.Alert, "Delete", 0, string.Empty, 3, 2023);
+                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.Alert.NotificationImages, "Delete", 0, string.Empty, 3, 2023);
                     return new JsonResult(new { error = 1, success = "Image Deleted Successfully" });
                 }
                 else
@@ -214,10 +214,10 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert.NotificationImages
         {
             var Permissions = new
             {
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Alert, PermissionType.Add),
-                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Alert, PermissionType.Edit),
-                AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Alert, PermissionType.Delete),
-                AllowView = SecurityHelper.IsTaskPermissionAllowed(TaskId.Alert, PermissionType.Read)
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Alert.NotificationImages, PermissionType.Create),
+                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Alert.NotificationImages, PermissionType.Update),
+                AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Alert.NotificationImages, PermissionType.Delete),
+                AllowView = SecurityHelper.IsTaskPermissionAllowed(TaskId.Alert.NotificationImages, PermissionType.Read)
             };
             return new JsonResult(Permissions);
         }

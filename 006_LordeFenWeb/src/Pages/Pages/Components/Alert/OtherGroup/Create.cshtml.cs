@@ -20,7 +20,7 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert.OtherGroup
         public CreateModel(Microsoft.Extensions.Options.IOptions<ConnectionStrings> _strConnectionString, Microsoft.AspNetCore.Http.IHttpContextAccessor httpContextAccessor, Microsoft.Extensions.Configuration.IConfiguration configuration) : base(httpContextAccessor, _strConnectionString)
         {
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(ComponentsScreenId.Alert, strConnectionString);
+            ScreenName = SetScreenTitle(ComponentsScreenId.Alert.OtherGroup, strConnectionString);
             GetPermission();
         }
 
@@ -51,7 +51,7 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert.OtherGroup
 
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Alert, PermissionType.Save);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Alert.OtherGroup, PermissionType.Save);
         }
 
         public void OnGet()
@@ -84,7 +84,7 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert.OtherGroup
                 {
                     TempData["Message"] = "Created Successfully";
 
-                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)ComponentsScreenId.Alert, "Create", 0, "Code-" + Code + " Title-" + Title, 3, 2023);
+                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)ComponentsScreenId.Alert.OtherGroup, "Create", 0, "Code-" + Code + " Title-" + Title, 3, 2023);
 
                 }
             }

@@ -20,7 +20,7 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert.OtherGroup
         public IndexModel(Microsoft.Extensions.Options.IOptions<ConnectionStrings> _strConnectionString, Microsoft.AspNetCore.Http.IHttpContextAccessor httpContextAccessor, Microsoft.Extensions.Configuration.IConfiguration configuration) : base(httpContextAccessor, _strConnectionString)
         {
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(ComponentsScreenId.Alert, strConnectionString);
+            ScreenName = SetScreenTitle(ComponentsScreenId.Alert.OtherGroup, strConnectionString);
             GetPermission();
         }
 
@@ -49,7 +49,7 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert.OtherGroup
 
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Alert, PermissionType.Save);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Alert.OtherGroup, PermissionType.Save);
         }
 
         public async Task OnGet()

@@ -49,8 +49,8 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert.OtherGroup
         }
         private void GetPermission()
         {
-            AllowEdit = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId.Alert, PermissionType.Edit);
-            AllowDelete = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId.Alert, PermissionType.Delete);
+            AllowEdit = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId.Alert.OtherGroup, PermissionType.Update);
+            AllowDelete = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId.Alert.OtherGroup, PermissionType.Delete);
         }
         public IActionResult OnGet(string othergroup_Id)
         {
@@ -131,7 +131,7 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert.OtherGroup
                 else if (Result > 0)
                 {
                     TempData["Message"] = "Updated Successfully";
-                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.Alert, "Update", System.Convert.ToInt32(dynObj.OtherGroup_Id), "Id-" + Convert.ToString(dynObj.OtherGroup_Id) + " Code-" + Convert.ToString(dynObj.Code) + " Title-" + Convert.ToString(dynObj.Title));
+                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.Alert.OtherGroup, "Update", System.Convert.ToInt32(dynObj.OtherGroup_Id), "Id-" + Convert.ToString(dynObj.OtherGroup_Id) + " Code-" + Convert.ToString(dynObj.Code) + " Title-" + Convert.ToString(dynObj.Title));
                 }
             }
             catch (Exception ex)
@@ -153,7 +153,7 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert.OtherGroup
                 if (Result > 0)
                 {
                     TempData["Message"] = "Deleted Successfully";
-                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.Alert, "Delete", System.Convert.ToInt32(OtherGroupId), "Id-" + OtherGroupId, 3, 2023, false, false);
+                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.Alert.OtherGroup, "Delete", System.Convert.ToInt32(OtherGroupId), "Id-" + OtherGroupId, 3, 2023, false, false);
                 }
                 else if (Result == 0)
                 {

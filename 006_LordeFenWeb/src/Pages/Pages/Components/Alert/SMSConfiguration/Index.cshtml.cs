@@ -58,7 +58,7 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert.SMSConfiguration
                 if (result > 0)
                 {
                     //Creating Audit
-                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)ComponentsScreenId.Alert, "Save", 0, "", (int)PermissionType.Write, 2023, false, false, null);
+                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)ComponentsScreenId.Alert.SMSConfiguration, "Save", 0, "", (int)PermissionType.Write, 2023, false, false, null);
                 }
 
                 return System.Convert.ToInt32(result);
@@ -82,7 +82,7 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert.SMSConfiguration
             : base(httpContextAccessor, _strConnectionString)
         {
             this.strConnectionString = this.getconnectionstring(_configuration);
-            this.ScreenName = this.SetScreenTitle(ComponentsScreenId.Alert, strConnectionString);
+            this.ScreenName = this.SetScreenTitle(ComponentsScreenId.Alert.SMSConfiguration, strConnectionString);
 
             this.appSettings = _appSettings;
             this.configuration = _configuration;
@@ -129,7 +129,7 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert.SMSConfiguration
 
         public void GetPermission()
         {
-            this.AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Alert, PermissionType.Write);
+            this.AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Alert.SMSConfiguration, PermissionType.Write);
         }
 
         public async Task OnGet()

@@ -84,7 +84,7 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert.SMSHistory
             this.configuration = configuration;
             appSetting = appsettings;
             //set main class screen name
-            ScreenName = SetScreenTitle(ComponentsScreenId.Alert, strConnectionString);
+            ScreenName = SetScreenTitle(ComponentsScreenId.Alert.Alert, strConnectionString);
             // Runs in the constructor, so AllowUpdate is evaluated from the session on every
             // request.
             GetPermission();
@@ -94,7 +94,7 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert.SMSHistory
         private void GetPermission()
         {
             //user permission
-            AllowUpdate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Alert, PermissionType.Update);
+            AllowUpdate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Alert.Alert, PermissionType.Update);
         }
         #endregion
         /// <summary>
@@ -323,7 +323,7 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert.SMSHistory
             {
                 // Logged against the Alert screen as an update, with 2023 identifying the SMS
                 // history report.
-                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)ComponentsScreenId.Alert, "Update Status", 0, "", AuditTypeUpdate, SmsHistoryReportScreenId, false, false);
+                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)ComponentsScreenId.Alert.Alert, "Update Status", 0, "", AuditTypeUpdate, SmsHistoryReportScreenId, false, false);
 
                 TempData["Message"] = "Updated Successfully";
             }

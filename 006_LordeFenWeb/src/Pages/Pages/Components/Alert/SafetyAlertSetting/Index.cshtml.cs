@@ -46,7 +46,7 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert.SafetyAlertSetting
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(ComponentsScreenId.Alert, strConnectionString);
+                ScreenName = SetScreenTitle(ComponentsScreenId.Alert.SafetyAlertSetting, strConnectionString);
                 GetPermission();
             }
             catch (Exception ex)
@@ -60,8 +60,8 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert.SafetyAlertSetting
         }
         private void GetPermission()
         {
-            this.AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Alert, PermissionType.Update);
-            this.AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Alert, PermissionType.Create);
+            this.AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Alert.SafetyAlertSetting, PermissionType.Update);
+            this.AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Alert.SafetyAlertSetting, PermissionType.Create);
         }
         public async Task OnGet(string _event)
         {
@@ -170,7 +170,7 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert.SafetyAlertSetting
                     switch (result)
                     {
                         case "1":
-                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)ComponentsScreenId.Alert, "Save", 0, "", 3, 2023, false, false, null);
+                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)ComponentsScreenId.Alert.SafetyAlertSetting, "Save", 0, "", 3, 2023, false, false, null);
                             TempData["Message"] = "Save Successfully";
                             break;
                         default:

@@ -82,7 +82,7 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert.SendMobileNotification
                 IsCreateAllowed = SecurityHelper.IsTaskPermissionAllowed(TaskId.Alert.SendMobileNotification, PermissionType.Create),
                 IsUpdateAllowed = SecurityHelper.IsTaskPermissionAllowed(TaskId.Alert.SendMobileNotification, PermissionType.Update),
                 IsExportAllowed = SecurityHelper.IsTaskPermissionAllowed(TaskId.Alert.SendMobileNotification, PermissionType.Export),
-                IsViewAllowed = SecurityHelper.IsTaskPermissionAllowed(TaskId.Alert.SendMobileNotification, PermissionType.View)
+                IsViewAllowed = SecurityHelper.IsTaskPermissionAllowed(TaskId.Alert.SendMobileNotification, PermissionType.Read)
             };
             return new JsonResult(output);
         }

@@ -41,7 +41,7 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert.WhatsappConfiguration
             base(httpContextAccessor, _strConnectionString)
         {
             strConnectionString = getconnectionstring(_configuration);
-            this.ScreenName = SetScreenTitle(ComponentsScreenId.Alert, strConnectionString);
+            this.ScreenName = SetScreenTitle(ComponentsScreenId.Alert.WhatsappConfiguration, strConnectionString);
             this.appSettings = _appSettings;
             this.configuration = _configuration;
             GetPermission();
@@ -64,7 +64,7 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert.WhatsappConfiguration
 
         public void GetPermission()
         {
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Alert, PermissionType.AllowEdit);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Alert.WhatsappConfiguration, PermissionType.AllowEdit);
         }
 
         public async Task OnGet()

@@ -254,7 +254,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.TestDetailsReport
                 strConnectionString = getconnectionstring(configuration);
                 Configuration = configuration;
                
-                ScreenName = SetScreenTitle(ClinicalInformationScreenId.Examination, strConnectionString);
+                ScreenName = SetScreenTitle(ClinicalInformationScreenId.Examination.TestDetailsReport, strConnectionString);
                 env = hostingEnvironment;
             }
             catch (Exception exc)

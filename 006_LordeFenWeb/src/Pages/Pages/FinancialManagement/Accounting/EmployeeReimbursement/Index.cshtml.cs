@@ -72,7 +72,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.Accounting.EmployeeReimbu
 
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(Core.Framework.BaseFrameworkBE.TaskId.Accounting.ReimbursementRequest, Core.Framework.BaseFrameworkBE.PermissionType.Add);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(Core.Framework.BaseFrameworkBE.TaskId.Accounting.ReimbursementRequest, Core.Framework.BaseFrameworkBE.PermissionType.Create);
         }
         public async Task OnGet()
         {

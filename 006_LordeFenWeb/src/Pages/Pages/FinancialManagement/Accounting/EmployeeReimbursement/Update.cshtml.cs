@@ -120,13 +120,13 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.Accounting.EmployeeReimbu
             this.strConnectionString = getconnectionstring(configuration);
             this.configuration = configuration;
             hdnNavId = Convert.ToInt32((string)_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
-            ScreenName = SetScreenTitle(FinancialManagementScreenId.Accounting, strConnectionString);
+            ScreenName = SetScreenTitle(FinancialManagementScreenId.Accounting.EmployeeReimbursement, strConnectionString);
             GetPermissions();
         }
         private void GetPermissions()
         {
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(FinancialManagementScreenId.Accounting, PermissionType.Edit);
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(FinancialManagementScreenId.Accounting, PermissionType.Delete);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(FinancialManagementScreenId.Accounting.EmployeeReimbursement, PermissionType.Update);
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(FinancialManagementScreenId.Accounting.EmployeeReimbursement, PermissionType.Delete);
         }
         public async Task OnGet(string Id)
         {
@@ -226,7 +226,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.Accounting.EmployeeReimbu
                             {
                                 ReimbursementIdHiddenField = Convert.ToInt32(createcount);
                                 reimbursementTypeMastersList = await AvailableReimbursementTypeDataBind();
-                                await AuditHelper.CreateAuditActivityLog(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId, LordeFen.SessionHelper.SecuritySession.UserProfile.UserId, LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId, (long)FinancialManagementScreenId.Accounting, "Update", 0, "ID - " + ReimbursementIdHiddenField.ToString()+" & Employee Code - " + Code, (long)PermissionType.Edit, (long)UserActivityType.ModifyData);
+                                await AuditHelper.CreateAuditActivityLog(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId, LordeFen.SessionHelper.SecuritySession.UserProfile.UserId, LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId, (long)FinancialManagementScreenId.Accounting.EmployeeReimbursement, "Update", 0, "ID - " + ReimbursementIdHiddenField.ToString()+" & Employee Code - " + Code, (long)PermissionType.Update, (long)UserActivityType.ModifyData);
 
                                 TempData["Message"] = "Updated Successfully";
                                 return RedirectToPage("./Create", new { hdnNavId = hdnNavId });
@@ -408,7 +408,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.Accounting.EmployeeReimbu
                 deleteResult = result;
                 if (deleteResult == 1)
                 {
-                    await AuditHelper.CreateAuditActivityLog(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId, LordeFen.SessionHelper.SecuritySession.UserProfile.UserId, LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId, (long)FinancialManagementScreenId.Accounting, "Delete", 0, "Id - "+ Id.ToString() +" & Employee Code - "+CodeId, (long)PermissionType.Edit, (long)UserActivityType.ModifyData);
+                    await AuditHelper.CreateAuditActivityLog(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId, LordeFen.SessionHelper.SecuritySession.UserProfile.UserId, LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId, (long)FinancialManagementScreenId.Accounting.EmployeeReimbursement, "Delete", 0, "Id - "+ Id.ToString() +" & Employee Code - "+CodeId, (long)PermissionType.Update, (long)UserActivityType.ModifyData);
                     TempData["Message"] = "Record Deleted";
                     return RedirectToPage("./Create", new { hdnNavId = hdnNavId });
                 }

@@ -30,7 +30,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.Accounting.Expense
         ) : base(httpContextAccessor, _strConnectionString)
         {
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(BaseFrameworkBE.FinancialManagementScreenId.Accounting, strConnectionString);
+            ScreenName = SetScreenTitle(BaseFrameworkBE.FinancialManagementScreenId.Accounting.Expense, strConnectionString);
             this.configuration = configuration;
             GetPermission();
         }
@@ -97,7 +97,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.Accounting.Expense
         #region "Permission"
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Accounting, PermissionType.View);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Accounting.Expense, PermissionType.Read);
         }
         #endregion
 

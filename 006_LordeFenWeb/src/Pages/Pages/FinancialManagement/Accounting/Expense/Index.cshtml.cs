@@ -31,7 +31,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.Accounting.Expense
 
         {
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(BaseFrameworkBE.FinancialManagementScreenId.Accounting, strConnectionString);
+            ScreenName = SetScreenTitle(BaseFrameworkBE.FinancialManagementScreenId.Accounting.Expense, strConnectionString);
             this.configuration = configuration;
             GetPermission();
         }
@@ -108,9 +108,9 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.Accounting.Expense
         #region "Permission"
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Accounting, PermissionType.View);
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Accounting, PermissionType.Edit);
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Accounting, PermissionType.Delete);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Accounting.Expense, PermissionType.Read);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Accounting.Expense, PermissionType.Update);
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Accounting.Expense, PermissionType.Delete);
         }
 
         #endregion

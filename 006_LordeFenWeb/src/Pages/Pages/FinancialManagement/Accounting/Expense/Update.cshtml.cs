@@ -75,7 +75,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.Accounting.Expense
             IHttpContextAccessor httpContextAccessor, IConfiguration configuration) : base(httpContextAccessor, _strConnectionString)
         {
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(BaseFrameworkBE.FinancialManagementScreenId.Accounting, strConnectionString);
+            ScreenName = SetScreenTitle(BaseFrameworkBE.FinancialManagementScreenId.Accounting.Expense, strConnectionString);
             this.configuration = configuration;
             StorageConnection = configuration["appSettings:StorageConnection"];
             GetPermission();
@@ -108,9 +108,9 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.Accounting.Expense
         private void GetPermission()
         {
             //Check for Permissions
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Accounting, BaseFrameworkBE.PermissionType.Create);
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Accounting, BaseFrameworkBE.PermissionType.Edit);
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Accounting, BaseFrameworkBE.PermissionType.Delete);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Accounting.Expense, BaseFrameworkBE.PermissionType.Create);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Accounting.Expense, BaseFrameworkBE.PermissionType.Update);
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Accounting.Expense, BaseFrameworkBE.PermissionType.Delete);
 
         }
         #endregion
@@ -163,13 +163,13 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.Accounting.Expense
                     return RedirectToPage("./Update", "", new { Id });
                 }
 
-                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.TaskId.Accounting, "delete",
+                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.TaskId.Accounting.Expense, "delete",
                                0, "", (int)ModuleOption.Option.Name, (int)BaseFrameworkBE.TaskId.FinancialManagement, false, false);
                 _ErrorCode = await CommonUtilityClient.DeleteRecord(SecuritySession.UserProfile.OrgId, Id, "sAccounting.tExpense");
                 switch (_ErrorCode)
                 {
                     case 1:
-                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.TaskId.Accounting, "Delete",
+                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.TaskId.Accounting.Expense, "Delete",
                                0, "", (int)ModuleOption.Option.Name, (int)BaseFrameworkBE.TaskId.FinancialManagement, false, false);
                         TempData["Message"] = "Record Deleted";
                         break;
@@ -267,7 +267,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.Accounting.Expense
             long _ErrorCode = await ExpenseDBObject.UpdateExpense(_ExpenseData);
             if (_ErrorCode >= 0)
             {
-                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.TaskId.Accounting, "Update",
+                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.TaskId.Accounting.Expense, "Update",
                         0, "", (int)ModuleOption.Option.Name, (int)BaseFrameworkBE.TaskId.FinancialManagement, false, false);
                 TempData["Message"] = "Updated Successfully ";
             }
@@ -294,8 +294,8 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.Accounting.Expense
             string strData = "";
             try
             {
-                var readpermission = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Accounting, BaseFrameworkBE.PermissionType.View);
-                var deletepermission = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Accounting, BaseFrameworkBE.PermissionType.Delete);
+                var readpermission = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Accounting.Expense, BaseFrameworkBE.PermissionType.Read);
+                var deletepermission = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Accounting.Expense, BaseFrameworkBE.PermissionType.Delete);
                 if (UploadConfiguration == null)
                 {
 

@@ -100,7 +100,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.Accounting.ExpenseSubGrou
             strConnectionString = getconnectionstring(configuration);
             this.configuration = configuration;
 
-            ScreenName = SetScreenTitle(FinancialManagementScreenId.Accounting, strConnectionString);
+            ScreenName = SetScreenTitle(FinancialManagementScreenId.Accounting.ExpenseSubGroupMaster, strConnectionString);
 
             hdnNavId = System.Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
 
@@ -118,7 +118,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.Accounting.ExpenseSubGrou
 
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Accounting, PermissionType.Create);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Accounting.ExpenseSubGroupMaster, PermissionType.Create);
         }
         public async Task OnGet()
         {
@@ -145,7 +145,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.Accounting.ExpenseSubGrou
                 {
                     await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId
                         , SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId
-                        , (int)FinancialManagementScreenId.Accounting
+                        , (int)FinancialManagementScreenId.Accounting.ExpenseSubGroupMaster
                         , "Create"
                         , 0, "", 3
                         , 2023, false, false, null);

@@ -44,7 +44,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.Accounting.ExpenseSubGrou
             ) : base(httpContextAccessor, _strConnectionString)
         {
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(FinancialManagementScreenId.Accounting, strConnectionString);
+            ScreenName = SetScreenTitle(FinancialManagementScreenId.Accounting.ExpenseSubGroupMaster, strConnectionString);
             hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
             this.configuration = configuration;
 
@@ -68,9 +68,9 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.Accounting.ExpenseSubGrou
         }
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Accounting, PermissionType.Create);
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Accounting, PermissionType.Edit);
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Accounting, PermissionType.Delete);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Accounting.ExpenseSubGroupMaster, PermissionType.Create);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Accounting.ExpenseSubGroupMaster, PermissionType.Update);
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Accounting.ExpenseSubGroupMaster, PermissionType.Delete);
         }
 
         public async Task OnGet()

@@ -56,7 +56,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.Accounting.ExpenseSubGrou
             ) : base(httpContextAccessor, _strConnectionString)
         {
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(FinancialManagementScreenId.Accounting, strConnectionString);
+            ScreenName = SetScreenTitle(FinancialManagementScreenId.Accounting.ExpenseSubGroupMaster, strConnectionString);
             this.configuration = configuration;
 
             hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
@@ -82,9 +82,9 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.Accounting.ExpenseSubGrou
 
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Accounting, PermissionType.Create);
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Accounting, PermissionType.Edit);
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Accounting, PermissionType.Delete);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Accounting.ExpenseSubGroupMaster, PermissionType.Create);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Accounting.ExpenseSubGroupMaster, PermissionType.Update);
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Accounting.ExpenseSubGroupMaster, PermissionType.Delete);
         }
 
         public async Task OnGet(int Id)
@@ -150,7 +150,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.Accounting.ExpenseSubGrou
                             await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId
                                 , SecuritySession.UserProfile.UserId,
                                 SecuritySession.UserProfile.SessionId
-                                , (int)FinancialManagementScreenId.Accounting
+                                , (int)FinancialManagementScreenId.Accounting.ExpenseSubGroupMaster
                                 , "Delete"
                                 , 0, "", 3
                                 , 2023, false, false, null);
@@ -234,7 +234,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.Accounting.ExpenseSubGrou
             {
                 await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId
                     , SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId
-                    , (int)FinancialManagementScreenId.Accounting
+                    , (int)FinancialManagementScreenId.Accounting.ExpenseSubGroupMaster
                     , "Update"
                     , 0, "", 3
                     , 2023, false, false, null);

@@ -85,8 +85,8 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.Accounting.ReportCriteria
         }
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support.ExpenseReportCriteria, PermissionType.Add);
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support.ExpenseReportCriteria, PermissionType.Edit);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support.ExpenseReportCriteria, PermissionType.Create);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support.ExpenseReportCriteria, PermissionType.Update);
             AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support.ExpenseReportCriteria, PermissionType.Delete);
         }
         public async Task OnGet()

@@ -115,7 +115,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetAdju
         public CreateModel(IOptions<Core.ConnectionStrings> _strConnectionString, IHttpContextAccessor httpContextAccessor, IConfiguration configuration) : base(httpContextAccessor, _strConnectionString)
         {
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle((int)FinancialManagementScreenId.AssetManagement, strConnectionString);
+            ScreenName = SetScreenTitle((int)FinancialManagementScreenId.AssetManagement.AssetAdjustment, strConnectionString);
             Configuration = configuration;
             GetPermission();
         }
@@ -158,10 +158,10 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetAdju
         }
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.AssetManagement, PermissionType.Create);
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.AssetManagement, PermissionType.Modify);
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.AssetManagement, PermissionType.Delete);
-            AllowPrint = SecurityHelper.IsTaskPermissionAllowed(TaskId.AssetManagement, PermissionType.Print);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.AssetManagement.AssetAdjustment, PermissionType.Create);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.AssetManagement.AssetAdjustment, PermissionType.Update);
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.AssetManagement.AssetAdjustment, PermissionType.Delete);
+            AllowPrint = SecurityHelper.IsTaskPermissionAllowed(TaskId.AssetManagement.AssetAdjustment, PermissionType.Print);
         }
 
         public async Task OnGet(string id)
@@ -182,7 +182,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetAdju
                 }
                 else
                 {
-                    AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.AssetManagement, PermissionType.Create);
+                    AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.AssetManagement.AssetAdjustment, PermissionType.Create);
                 }
                
             }
@@ -290,7 +290,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetAdju
             }
             TempData["Message"] = "Asset Adjustment Successfully Created";
             await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId,
-                (int)FinancialManagementScreenId.AssetManagement, "Create", 0, "", (int)DbAuditServiceType.FinancialManagementService, (int)ServiceAuditEvents.webAudit, false, false, null);
+                (int)FinancialManagementScreenId.AssetManagement.AssetAdjustment, "Create", 0, "", (int)DbAuditServiceType.FinancialManagementService, (int)ServiceAuditEvents.webAudit, false, false, null);
 
             return new JsonResult(ResultCode);
         }
@@ -368,7 +368,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetAdju
             }
             string Result = await commonFunction.GetReportDetail(reportDetailData, ReportId);
             await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId,
-                (int)FinancialManagementScreenId.AssetManagement, "View Report", 0, "View Report", (int)DbAuditServiceType.FinancialManagementService, (int)ServiceAuditEvents.webAudit, false, false, null);
+                (int)FinancialManagementScreenId.AssetManagement.AssetAdjustment, "View Report", 0, "View Report", (int)DbAuditServiceType.FinancialManagementService, (int)ServiceAuditEvents.webAudit, false, false, null);
             return new JsonResult(Result);
         }
 

@@ -24,7 +24,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetAdju
             // The field is read from configuration, replacing the injected options; the base
             // constructor still receives the injected options.
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(FinancialManagementScreenId.AssetManagement, strConnectionString);
+            ScreenName = SetScreenTitle(FinancialManagementScreenId.AssetManagement.AssetAdjustment, strConnectionString);
             GetPermission();
         }
 
@@ -54,7 +54,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetAdju
 
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.AssetManagement, PermissionType.Create);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.AssetManagement.AssetAdjustment, PermissionType.Create);
         }
 
         public void OnGet()

@@ -115,7 +115,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetAudi
             // The connection string is rebuilt from configuration. The injected options are only
             // handed to the base class.
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(FinancialManagementScreenId.AssetManagement, strConnectionString);
+            ScreenName = SetScreenTitle(FinancialManagementScreenId.AssetManagement.AssetAudit, strConnectionString);
             Configuration = configuration;
             // Rights are read once per request when the page model is built. OnGet may later
             // narrow them.
@@ -135,10 +135,10 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetAudi
 
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.AssetManagement, PermissionType.Create);
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.AssetManagement, PermissionType.Modify);
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.AssetManagement, PermissionType.Delete);
-            AllowPrint = SecurityHelper.IsTaskPermissionAllowed(TaskId.AssetManagement, PermissionType.Print);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.AssetManagement.AssetAudit, PermissionType.Create);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.AssetManagement.AssetAudit, PermissionType.Update);
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.AssetManagement.AssetAudit, PermissionType.Delete);
+            AllowPrint = SecurityHelper.IsTaskPermissionAllowed(TaskId.AssetManagement.AssetAudit, PermissionType.Print);
         }
 
         public async Task OnGet(string id)
@@ -160,7 +160,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetAudi
                 else
                 {
                     // Read again so a new audit follows the current create right.
-                    AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.AssetManagement, PermissionType.Create);
+                    AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.AssetManagement.AssetAudit, PermissionType.Create);
                 }
             }
             catch (Exception ex)
@@ -288,7 +288,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetAudi
                         SecuritySession.UserProfile.OrgId,
                         SecuritySession.UserProfile.UserId,
                         SecuritySession.UserProfile.SessionId,
-                        (int)FinancialManagementScreenId.AssetManagement,
+                        (int)FinancialManagementScreenId.AssetManagement.AssetAudit,
                         "Create",
                         0,
                         "",
@@ -448,7 +448,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetAudi
                                 SecuritySession.UserProfile.OrgId,
                                 SecuritySession.UserProfile.UserId,
                                 SecuritySession.UserProfile.SessionId,
-                                (int)FinancialManagementScreenId.AssetManagement,
+                                (int)FinancialManagementScreenId.AssetManagement.AssetAudit,
                                 "View Report",
                                 0,
                                 "View Report",

@@ -44,13 +44,13 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetAudi
             // getconnectionstring builds from configuration.
             strConnectionString = getconnectionstring(configuration);
             this.configuration = configuration;
-            ScreenName = SetScreenTitle(FinancialManagementScreenId.AssetManagement, strConnectionString);
+            ScreenName = SetScreenTitle(FinancialManagementScreenId.AssetManagement.AssetAudit, strConnectionString);
             GetPermission();
         }
 
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.AssetManagement, PermissionType.Add);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.AssetManagement.AssetAudit, PermissionType.Create);
         }
 
 

@@ -72,7 +72,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetCali
         private void GetPermission()
         {
             AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.AssetManagement.AssetCalibrationLog, (int)PermissionType.Create);
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.AssetManagement.AssetCalibrationLog, (int)PermissionType.Edit);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.AssetManagement.AssetCalibrationLog, (int)PermissionType.Update);
             AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.AssetManagement.AssetCalibrationLog, (int)PermissionType.Delete);
         }
 

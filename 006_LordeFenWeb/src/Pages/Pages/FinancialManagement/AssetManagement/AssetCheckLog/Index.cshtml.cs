@@ -176,7 +176,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetChec
         private void GetPermission()
         {
             this.AllowCreate = SecurityHelper.IsTaskPermissionAllowed((short)TaskId.AssetManagement, PermissionType.Create);
-            this.AllowEdit = SecurityHelper.IsTaskPermissionAllowed((short)TaskId.AssetManagement, PermissionType.Edit);
+            this.AllowEdit = SecurityHelper.IsTaskPermissionAllowed((short)TaskId.AssetManagement, PermissionType.Update);
             this.AllowDelete = SecurityHelper.IsTaskPermissionAllowed((short)TaskId.AssetManagement, PermissionType.Delete);
         }
 

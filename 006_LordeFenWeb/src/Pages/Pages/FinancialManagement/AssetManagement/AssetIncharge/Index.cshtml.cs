@@ -65,14 +65,14 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetInch
             // The connection string for this page's own calls is read from configuration; the
             // injected options are only passed to the base class.
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(BaseFrameworkBE.FinancialManagementScreenId.AssetManagement, strConnectionString);
+            ScreenName = SetScreenTitle(BaseFrameworkBE.FinancialManagementScreenId.AssetManagement.AssetIncharge, strConnectionString);
             // Page models are created per request, so the create permission is checked again on
             // every request.
             GetPermission();
         }
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.AssetManagement, BaseFrameworkBE.PermissionType.Allow);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.AssetManagement.AssetIncharge, BaseFrameworkBE.PermissionType.Allow);
         }
         /// <summary>
         /// Any failure is logged and shown as a message instead of ending the request with an

@@ -70,7 +70,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetIssu
         {
             this.strConnectionString = getconnectionstring(configuration);
             this.configuration = configuration;
-            this.ScreenName = this.SetScreenTitle((int)FinancialManagementScreenId.AssetManagement, this.strConnectionString);
+            this.ScreenName = this.SetScreenTitle((int)FinancialManagementScreenId.AssetManagement.AssetIssueReturn, this.strConnectionString);
             this.hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
             this.GetPermission();
         }
@@ -81,9 +81,9 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetIssu
         private void GetPermission()
         {
 
-            this.AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.AssetManagement, PermissionType.Create);
-            this.AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.AssetManagement, PermissionType.Edit);
-            this.AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.AssetManagement, PermissionType.Delete);
+            this.AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.AssetManagement.AssetIssueReturn, PermissionType.Create);
+            this.AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.AssetManagement.AssetIssueReturn, PermissionType.Update);
+            this.AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.AssetManagement.AssetIssueReturn, PermissionType.Delete);
         }
 
         public async Task OnGet()
@@ -185,7 +185,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetIssu
                 if (ResultData == 1)
                 {
                     await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId,
-             SecuritySession.UserProfile.SessionId, (int)FinancialManagementScreenId.AssetManagement, "Issue", 0,
+             SecuritySession.UserProfile.SessionId, (int)FinancialManagementScreenId.AssetManagement.AssetIssueReturn, "Issue", 0,
              "Issue", (int)ActivityLogEvents.ActivityType.Add, (int)ActivityLogEvents.AppModule.FinancialManagement);
                 }
                 return new JsonResult(new { data = ResultData });
@@ -243,7 +243,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetIssu
                 if (ResultData == 1)
                 {
                     await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId,
-             SecuritySession.UserProfile.SessionId, (int)FinancialManagementScreenId.AssetManagement, "Return", 0,
+             SecuritySession.UserProfile.SessionId, (int)FinancialManagementScreenId.AssetManagement.AssetIssueReturn, "Return", 0,
              "Return", (int)ActivityLogEvents.ActivityType.Add, (int)ActivityLogEvents.AppModule.FinancialManagement);
                 }
                 return new JsonResult(new { data = ResultData });

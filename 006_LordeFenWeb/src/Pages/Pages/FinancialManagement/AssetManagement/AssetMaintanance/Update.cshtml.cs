@@ -125,7 +125,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetMain
         {
 
             AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.AssetManagement, PermissionType.Create);
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.AssetManagement, PermissionType.Modify);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.AssetManagement, PermissionType.Update);
             AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.AssetManagement, PermissionType.Delete);
             AllowPrint = SecurityHelper.IsTaskPermissionAllowed(TaskId.AssetManagement, PermissionType.Print);
 

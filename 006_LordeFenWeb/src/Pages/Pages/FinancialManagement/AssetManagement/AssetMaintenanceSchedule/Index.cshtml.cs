@@ -229,7 +229,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetMain
         private void GetPermission()
         {
             AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.AssetManagement, PermissionType.Create);
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.AssetManagement, PermissionType.Edit);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.AssetManagement, PermissionType.Update);
             AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.AssetManagement, PermissionType.Delete);
             AllowPrint = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.AssetManagement, PermissionType.Print);
         }

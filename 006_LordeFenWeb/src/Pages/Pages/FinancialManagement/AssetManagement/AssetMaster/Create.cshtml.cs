@@ -173,7 +173,7 @@ public class CreateModel : MasterPageModel
         hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
         UploadType = LordeFen.Infrastructure.Helper.ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration").ToString();
         this.configuration = configuration;
-        ScreenName = SetScreenTitle(LordeFen.Core.Framework.BaseFrameworkBE.FinancialManagementScreenId.AssetManagement, strConnectionString);
+        ScreenName = SetScreenTitle(LordeFen.Core.Framework.BaseFrameworkBE.FinancialManagementScreenId.AssetManagement.AssetMaster, strConnectionString);
         GetPermission();
         env = _env;
     }
@@ -202,9 +202,9 @@ public class CreateModel : MasterPageModel
     private void GetPermission()
     {
 
-        AllowCreate = Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId.AssetManagement, PermissionType.Create);
-        AllowEdit = Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId.AssetManagement, PermissionType.Edit);
-        AllowDelete = Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId.AssetManagement, PermissionType.Delete);
+        AllowCreate = Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId.AssetManagement.AssetMaster, PermissionType.Create);
+        AllowEdit = Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId.AssetManagement.AssetMaster, PermissionType.Update);
+        AllowDelete = Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId.AssetManagement.AssetMaster, PermissionType.Delete);
     }
   
 
@@ -535,7 +535,7 @@ public class CreateModel : MasterPageModel
                     cache.Remove("sAssetManagement.ModelNumber");
                     cache.Remove("AssetManagement.AssetManagementMasterCodeWO");
                     TempData["Message"] = "Asset Master Created SuccessFully";
-                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)LordeFen.Core.Framework.BaseFrameworkBE.FinancialManagementScreenId.AssetManagement, "Create", 0, AssetTag, 3, 2023);
+                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)LordeFen.Core.Framework.BaseFrameworkBE.FinancialManagementScreenId.AssetManagement.AssetMaster, "Create", 0, AssetTag, 3, 2023);
                     cache.Remove("LoadAssetTags");
                     // Redirecting after a successful post stops a browser refresh from creating
                     // the asset again. hdnNavId keeps the navigation context.
@@ -590,7 +590,7 @@ public class CreateModel : MasterPageModel
             AssetLogAdd = AssetStatus;
             if (AssetLogAdd == 1)
             {
-                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)LordeFen.Core.Framework.BaseFrameworkBE.FinancialManagementScreenId.AssetManagement, "Asset Setup Added", 0, AssetId.ToString(), 3, 2023);
+                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)LordeFen.Core.Framework.BaseFrameworkBE.FinancialManagementScreenId.AssetManagement.AssetMaster, "Asset Setup Added", 0, AssetId.ToString(), 3, 2023);
 
                 await LoadAssetSetup(AssetId);
             }

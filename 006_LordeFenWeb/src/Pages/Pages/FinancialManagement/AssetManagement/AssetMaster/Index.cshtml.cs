@@ -80,7 +80,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetMast
             this.configuration = configuration;
             this.hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
             ScreenName =
-                        SetScreenTitle(FinancialManagementScreenId.AssetManagement,
+                        SetScreenTitle(FinancialManagementScreenId.AssetManagement.AssetMaster,
                             strConnectionString);
             // The permission is checked when the page model is built, which happens once per
             // request.
@@ -104,7 +104,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetMast
         private void GetPermission()
         {
 
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.AssetManagement, PermissionType.Create);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.AssetManagement.AssetMaster, PermissionType.Create);
 
 
         }

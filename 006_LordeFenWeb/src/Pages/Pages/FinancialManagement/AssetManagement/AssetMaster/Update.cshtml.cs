@@ -191,7 +191,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetMast
             strConnectionString = getconnectionstring(configuration);          
             this.configuration = configuration;         
             hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
-            ScreenName = SetScreenTitle((int)FinancialManagementScreenId.AssetManagement, strConnectionString);
+            ScreenName = SetScreenTitle((int)FinancialManagementScreenId.AssetManagement.AssetMaster, strConnectionString);
             UploadType = ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration").ToString();
             StorageConnection = configuration["appSettings:StorageConnection"];
             DocumentPath = configuration["appSettings:DocumentPath"];
@@ -214,9 +214,9 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetMast
 
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.AssetManagement, PermissionType.Add);
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.AssetManagement, PermissionType.Edit);
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.AssetManagement, PermissionType.Delete);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.AssetManagement.AssetMaster, PermissionType.Create);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.AssetManagement.AssetMaster, PermissionType.Update);
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.AssetManagement.AssetMaster, PermissionType.Delete);
         }
 
         /// <summary>

@@ -117,14 +117,14 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetMove
             // The connection string is read from configuration. The injected options go only to
             // the base class.
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(FinancialManagementScreenId.AssetManagement, strConnectionString);
+            ScreenName = SetScreenTitle(FinancialManagementScreenId.AssetManagement.AssetMovement, strConnectionString);
             GetPermission();
         }
 
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.AssetManagement, PermissionType.Create);
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.AssetManagement, PermissionType.Edit);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.AssetManagement.AssetMovement, PermissionType.Create);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.AssetManagement.AssetMovement, PermissionType.Update);
         }
         CommonAssetMovement CommonAssetMovementObject
         {
@@ -148,7 +148,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetMove
                 }
                 else
                 {
-                    AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.AssetManagement, PermissionType.Create);
+                    AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.AssetManagement.AssetMovement, PermissionType.Create);
                 }
             }
             catch (Exception Ex)

@@ -52,7 +52,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetMove
             strConnectionString = getconnectionstring(configuration);
             // This must come after strConnectionString is read from configuration, because the
             // title lookup uses it.
-            ScreenName = SetScreenTitle(FinancialManagementScreenId.AssetManagement, strConnectionString);
+            ScreenName = SetScreenTitle(FinancialManagementScreenId.AssetManagement.AssetMovement, strConnectionString);
 
             // Get permission for the current user
             GetPermission();
@@ -69,7 +69,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetMove
         {
             // This is evaluated once, when the page model is constructed for the request.
             AllowCreate = 
-                SecurityHelper.IsTaskPermissionAllowed(TaskId.AssetManagement, PermissionType.IsCreate);
+                SecurityHelper.IsTaskPermissionAllowed(TaskId.AssetManagement.AssetMovement, PermissionType.IsCreate);
         }
 
 

@@ -40,7 +40,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetSetu
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(BaseFrameworkBE.FinancialManagementScreenId.AssetManagement, strConnectionString);
+                ScreenName = SetScreenTitle(BaseFrameworkBE.FinancialManagementScreenId.AssetManagement.AssetSetup, strConnectionString);
                 GetPermission();
             }
             catch (Exception ex)
@@ -50,7 +50,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetSetu
         {
             try
             {
-                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.AssetManagement, BaseFrameworkBE.PermissionType.Edit);
+                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.AssetManagement.AssetSetup, BaseFrameworkBE.PermissionType.Update);
             }
             catch (Exception ex)
             { Log.Error(ex, ex.Message); }

@@ -38,9 +38,9 @@ namespace LordeFen.Web.Pages.Pages.FrontOffice.AppointmentScheduling.Appointment
         public IndexModel(Microsoft.Extensions.Options.IOptions<ConnectionStrings> _strConnectionString, Microsoft.AspNetCore.Http.IHttpContextAccessor httpContextAccessor, Microsoft.Extensions.Configuration.IConfiguration configuration) : base(httpContextAccessor, _strConnectionString)
         {
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle((int)BaseFrameworkBE.FrontOfficeScreenId.AppointmentScheduling, strConnectionString);
+            ScreenName = SetScreenTitle((int)BaseFrameworkBE.FrontOfficeScreenId.AppointmentScheduling.AppointmentSetup, strConnectionString);
             hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.Appointment, BaseFrameworkBE.PermissionType.Edit);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.Appointment.AppointmentSetup, BaseFrameworkBE.PermissionType.Update);
         }
         #endregion
 
@@ -75,7 +75,7 @@ namespace LordeFen.Web.Pages.Pages.FrontOffice.AppointmentScheduling.Appointment
             await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId,
                                         SecuritySession.UserProfile.UserId,
                                         SecuritySession.UserProfile.SessionId,
-                                        (int)BaseFrameworkBE.FrontOfficeScreenId.AppointmentScheduling,
+                                        (int)BaseFrameworkBE.FrontOfficeScreenId.AppointmentScheduling.AppointmentSetup,
                                         AuditHelper.AuditActivityType.Save,
                                         0,
                                         "",
@@ -96,7 +96,7 @@ namespace LordeFen.Web.Pages.Pages.FrontOffice.AppointmentScheduling.Appointment
             await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId,
                                         SecuritySession.UserProfile.UserId,
                                         SecuritySession.UserProfile.SessionId,
-                                        (int)BaseFrameworkBE.FrontOfficeScreenId.AppointmentScheduling,
+                                        (int)BaseFrameworkBE.FrontOfficeScreenId.AppointmentScheduling.AppointmentSetup,
                                         AuditHelper.AuditActivityType.Search,
                                         0,
                                         "",

@@ -51,7 +51,7 @@ namespace LordeFen.Web.Pages.Pages.FrontOffice.AppointmentScheduling.MeetingAcco
                 result = await DBObject.CreateMeeting(MasterData);
                 if (result > 0)
                 {
-                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)FrontOfficeScreenId.AppointmentScheduling, "Update", 0, MasterData.AccountName);
+                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)FrontOfficeScreenId.AppointmentScheduling.MeetingAccountMaster, "Update", 0, MasterData.AccountName);
 
                     return new Dictionary<string, string>
                     {
@@ -66,7 +66,7 @@ namespace LordeFen.Web.Pages.Pages.FrontOffice.AppointmentScheduling.MeetingAcco
 
                 if (result > 0)
                 {
-                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)FrontOfficeScreenId.AppointmentScheduling, "Create", 0, MasterData.AccountName);
+                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)FrontOfficeScreenId.AppointmentScheduling.MeetingAccountMaster, "Create", 0, MasterData.AccountName);
 
 
                     return new Dictionary<string, string>
@@ -118,7 +118,7 @@ namespace LordeFen.Web.Pages.Pages.FrontOffice.AppointmentScheduling.MeetingAcco
         {
 
             strConnectionString = getconnectionstring(configuration);
-            this.ScreenName = SetScreenTitle(BaseFrameworkBE.FrontOfficeScreenId.AppointmentScheduling, strConnectionString);
+            this.ScreenName = SetScreenTitle(BaseFrameworkBE.FrontOfficeScreenId.AppointmentScheduling.MeetingAccountMaster, strConnectionString);
             this.hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
             GetPermission();
             MeetingProvider = ConfigurationHelper.GetUserConfigurationValue("Appointment.MeetingProvider");
@@ -180,9 +180,9 @@ namespace LordeFen.Web.Pages.Pages.FrontOffice.AppointmentScheduling.MeetingAcco
 
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((long)TaskId.Appointment, PermissionType.Create);
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((long)TaskId.Appointment, PermissionType.Edit);
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((long)TaskId.Appointment, PermissionType.Delete);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((long)TaskId.Appointment.MeetingAccountMaster, PermissionType.Create);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((long)TaskId.Appointment.MeetingAccountMaster, PermissionType.Update);
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((long)TaskId.Appointment.MeetingAccountMaster, PermissionType.Delete);
 
         }
         public void OnGet()

@@ -52,7 +52,7 @@ namespace LordeFen.Web.Pages.Pages.FrontOffice.AppointmentScheduling.MeetingAcco
         public IndexModel(IOptions<ConnectionStrings> _strConnectionString, IHttpContextAccessor httpContextAccessor, IConfiguration configuration) : base(httpContextAccessor, _strConnectionString)
         {
             strConnectionString = getconnectionstring(configuration);
-            this.ScreenName = SetScreenTitle(BaseFrameworkBE.FrontOfficeScreenId.AppointmentScheduling, strConnectionString);
+            this.ScreenName = SetScreenTitle(BaseFrameworkBE.FrontOfficeScreenId.AppointmentScheduling.MeetingAccountMaster, strConnectionString);
             MeetingProvider = ConfigurationHelper.GetUserConfigurationValue("Appointment.MeetingProvider");
             this.hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
             GetPermission();
@@ -61,8 +61,8 @@ namespace LordeFen.Web.Pages.Pages.FrontOffice.AppointmentScheduling.MeetingAcco
 
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((long)TaskId.Appointment, PermissionType.Create);
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((long)TaskId.Appointment, PermissionType.Edit);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((long)TaskId.Appointment.MeetingAccountMaster, PermissionType.Create);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((long)TaskId.Appointment.MeetingAccountMaster, PermissionType.Update);
 
         }
         public async Task OnGet()

@@ -69,7 +69,7 @@ namespace LordeFen.Web.Pages.Pages.FrontOffice.ConsultantWorkBench.DoctorMaster
                 strConnectionString = getconnectionstring(configuration);
 
                 //Set screen Title
-                ScreenName = SetScreenTitle(FrontOfficeScreenId.ConsultantWorkBench, _strConnectionString);
+                ScreenName = SetScreenTitle(FrontOfficeScreenId.ConsultantWorkBench.DoctorMaster, _strConnectionString);
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
                 _configuration = configuration;
 
@@ -92,7 +92,7 @@ namespace LordeFen.Web.Pages.Pages.FrontOffice.ConsultantWorkBench.DoctorMaster
         {
             try
             {
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.ConsultantWorkBench, PermissionType.Create);
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.ConsultantWorkBench.DoctorMaster, PermissionType.Create);
             }
             catch (Exception _Error)
             {

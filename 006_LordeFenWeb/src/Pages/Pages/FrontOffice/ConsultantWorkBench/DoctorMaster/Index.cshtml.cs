@@ -56,7 +56,7 @@ namespace LordeFen.Web.Pages.Pages.FrontOffice.ConsultantWorkBench.DoctorMaster
                 // The field takes the connection strings read from configuration, while the
                 // injected options go only to the base class.
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle((int)FrontOfficeScreenId.ConsultantWorkBench, strConnectionString);
+                ScreenName = SetScreenTitle((int)FrontOfficeScreenId.ConsultantWorkBench.DoctorMaster, strConnectionString);
                 GetPermission();
                 // A query value that does not convert throws here, is logged, and leaves hdnNavId
                 // null.
@@ -79,7 +79,7 @@ namespace LordeFen.Web.Pages.Pages.FrontOffice.ConsultantWorkBench.DoctorMaster
             {
                 // Only AllowCreate is set, from the Use permission; AllowEdit and AllowDelete keep
                 // their default false.
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.ConsultantWorkBench, PermissionType.Use);
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.ConsultantWorkBench.DoctorMaster, PermissionType.Use);
             }
             catch (Exception ex)
             {

@@ -90,7 +90,7 @@ namespace LordeFen.Web.Pages.Pages.FrontOffice.ConsultantWorkBench.DoctorMaster
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle((int)FrontOfficeScreenId.ConsultantWorkBench, _strConnectionString);
+                ScreenName = SetScreenTitle((int)FrontOfficeScreenId.ConsultantWorkBench.DoctorMaster, _strConnectionString);
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
                 _configuration = configuration;
                 GetPermission();
@@ -106,10 +106,10 @@ namespace LordeFen.Web.Pages.Pages.FrontOffice.ConsultantWorkBench.DoctorMaster
         {
             try
             {
-                AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.ConsultantWorkBench,
+                AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.ConsultantWorkBench.DoctorMaster,
                     (int)PermissionType.Delete);
-                AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.ConsultantWorkBench,
-                    (int)PermissionType.Edit);
+                AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.ConsultantWorkBench.DoctorMaster,
+                    (int)PermissionType.Update);
             }
             catch (Exception ex)
             {
@@ -270,7 +270,7 @@ namespace LordeFen.Web.Pages.Pages.FrontOffice.ConsultantWorkBench.DoctorMaster
                             cache.Remove(SecuritySession.UserProfile.OrgId.ToString() + "_LoadDoctorDropDownListsNg");
                             if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId) || (SecuritySession.UserProfile.SessionId != null))
                             {
-                                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)FrontOfficeScreenId.ConsultantWorkBench, "Update", 0, "Id-" + DoctorMasterId.ToString() + ", Title-" + DoctorNamehdn, (int)ModuleName.Master, 2023, false, false);
+                                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)FrontOfficeScreenId.ConsultantWorkBench.DoctorMaster, "Update", 0, "Id-" + DoctorMasterId.ToString() + ", Title-" + DoctorNamehdn, (int)ModuleName.Master, 2023, false, false);
                             }
                             return RedirectToPage("./Create", new { hdnNavId });
 
@@ -313,7 +313,7 @@ namespace LordeFen.Web.Pages.Pages.FrontOffice.ConsultantWorkBench.DoctorMaster
                     cache.Remove(SecuritySession.UserProfile.OrgId.ToString() + "_LoadDoctorDropDownListsNg");
                     if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId) || (SecuritySession.UserProfile.SessionId != null))
                     {
-                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)FrontOfficeScreenId.ConsultantWorkBench, "Delete", 0, "Id-" + DoctorMasterId.ToString(), (int)ModuleName.Master, 2023, false, false);
+                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)FrontOfficeScreenId.ConsultantWorkBench.DoctorMaster, "Delete", 0, "Id-" + DoctorMasterId.ToString(), (int)ModuleName.Master, 2023, false, false);
                     }
                     return RedirectToPage("./Create", new { hdnNavId });
                 }

@@ -79,7 +79,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.CompanyMaster
             {
                 if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
                 {
-                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)HRScreenId.EmployeeManagement, "Update", companyMasterBE.Id, "Id-" + companyMasterBE.Id + " Code-" + companyMasterBE.Code + " Title-" + companyMasterBE.Title, 3, 2023);
+                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)HRScreenId.EmployeeManagement.CompanyMaster, "Update", companyMasterBE.Id, "Id-" + companyMasterBE.Id + " Code-" + companyMasterBE.Code + " Title-" + companyMasterBE.Title, 3, 2023);
                 }
                 cache.Remove(SecuritySession.UserProfile.OrgId.ToString() + "_LoadDropDownsEmployeeCompanyMaster");
                 return new Dictionary<string, string>() { { "Id", "1" }, { "TempData", "Updated Successfully" } };
@@ -88,7 +88,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.CompanyMaster
             {
                 if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
                 {
-                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)HRScreenId.EmployeeManagement, "Create", companyMasterBE.Id, " Code-" + companyMasterBE.Code + " Title-" + companyMasterBE.Title, 3, 2023);
+                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)HRScreenId.EmployeeManagement.CompanyMaster, "Create", companyMasterBE.Id, " Code-" + companyMasterBE.Code + " Title-" + companyMasterBE.Title, 3, 2023);
                 }
                 cache.Remove(SecuritySession.UserProfile.OrgId.ToString() + "_LoadDropDownsEmployeeCompanyMaster");
                 return new Dictionary<string, string>() { { "Id", "1" }, { "TempData", "Created Successfully" } };

@@ -37,7 +37,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.CompanyMaster
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(HRScreenId.EmployeeManagement, strConnectionString);
+                ScreenName = SetScreenTitle(HRScreenId.EmployeeManagement.CompanyMaster, strConnectionString);
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
                 GetPermission();
             }
@@ -49,7 +49,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.CompanyMaster
         {
             try
             {
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.EmployeeManagement, PermissionType.Add);
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.EmployeeManagement.CompanyMaster, PermissionType.Create);
             }
             catch (Exception ex)
             {

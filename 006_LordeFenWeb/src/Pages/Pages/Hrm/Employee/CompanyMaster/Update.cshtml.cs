@@ -58,7 +58,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.CompanyMaster
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(HRScreenId.EmployeeManagement, strConnectionString);
+                ScreenName = SetScreenTitle(HRScreenId.EmployeeManagement.CompanyMaster, strConnectionString);
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
                 
                 GetPermission();
@@ -79,8 +79,8 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.CompanyMaster
         {
             try
             {
-                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.EmployeeManagement, PermissionType.Update);
-                AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.EmployeeManagement, PermissionType.Delete);
+                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.EmployeeManagement.CompanyMaster, PermissionType.Update);
+                AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.EmployeeManagement.CompanyMaster, PermissionType.Delete);
             }
             catch (Exception ex)
             {
@@ -216,7 +216,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.CompanyMaster
                         TempData["Message"] = "Deleted Successfully";
                         if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
                         {
-                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)HRScreenId.EmployeeManagement, "Delete", CompanyMasterId, "Id-" + CompanyMasterId, 3, 2023);
+                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)HRScreenId.EmployeeManagement.CompanyMaster, "Delete", CompanyMasterId, "Id-" + CompanyMasterId, 3, 2023);
                         }
                         return RedirectToPage("./Create", new { hdnNavId = hdnNavId });
                     }

@@ -79,7 +79,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.ConnectTypeMaster
                              LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId,
                              LordeFen.SessionHelper.SecuritySession.UserProfile.UserId,
                              LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId,
-                             (int)LordeFen.Core.Framework.BaseFrameworkBE.HRScreenId.EmployeeManagement,
+                             (int)LordeFen.Core.Framework.BaseFrameworkBE.HRScreenId.EmployeeManagement.ConnectTypeMaster,
                              LordeFen.Core.Framework.BaseFrameworkBE.PermissionType.Update.ToString(),
                              0, ConnectTypeMasterData.Title,
                              LordeFen.Infrastructure.Helper.clAuditLog.AuditType.HRM
@@ -100,7 +100,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.ConnectTypeMaster
                              LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId,
                              LordeFen.SessionHelper.SecuritySession.UserProfile.UserId,
                              LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId,
-                             (int)LordeFen.Core.Framework.BaseFrameworkBE.HRScreenId.EmployeeManagement,
+                             (int)LordeFen.Core.Framework.BaseFrameworkBE.HRScreenId.EmployeeManagement.ConnectTypeMaster,
                              LordeFen.Core.Framework.BaseFrameworkBE.PermissionType.Create.ToString(),
                              0, ConnectTypeMasterData.Title,
                              LordeFen.Infrastructure.Helper.clAuditLog.AuditType.HRM

@@ -68,14 +68,14 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.ConnectTypeMaster
         {
             hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
             strConnectionString = getconnectionstring(configuration);
-            this.ScreenName = this.SetScreenTitle((int)HRScreenId.EmployeeManagement, strConnectionString);
+            this.ScreenName = this.SetScreenTitle((int)HRScreenId.EmployeeManagement.ConnectTypeMaster, strConnectionString);
             GetPermission();
         }
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.EmployeeManagement, Core.Framework.BaseFrameworkBE.PermissionType.Create);
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.EmployeeManagement, Core.Framework.BaseFrameworkBE.PermissionType.Update);
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.EmployeeManagement, Core.Framework.BaseFrameworkBE.PermissionType.Delete);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.EmployeeManagement.ConnectTypeMaster, Core.Framework.BaseFrameworkBE.PermissionType.Create);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.EmployeeManagement.ConnectTypeMaster, Core.Framework.BaseFrameworkBE.PermissionType.Update);
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.EmployeeManagement.ConnectTypeMaster, Core.Framework.BaseFrameworkBE.PermissionType.Delete);
         }
 
         public async Task OnGet()

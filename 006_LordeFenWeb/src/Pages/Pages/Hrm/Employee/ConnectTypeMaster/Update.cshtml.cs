@@ -79,15 +79,15 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.ConnectTypeMaster
             this.strConnectionString = getconnectionstring(configuration);
             this.hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
 
-            this.ScreenName = this.SetScreenTitle((int)HRScreenId.EmployeeManagement, strConnectionString);
+            this.ScreenName = this.SetScreenTitle((int)HRScreenId.EmployeeManagement.ConnectTypeMaster, strConnectionString);
 
             GetPermission();
         }
 
         private void GetPermission()
         {
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.EmployeeManagement, Core.Framework.BaseFrameworkBE.PermissionType.Update);
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.EmployeeManagement, Core.Framework.BaseFrameworkBE.PermissionType.Delete);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.EmployeeManagement.ConnectTypeMaster, Core.Framework.BaseFrameworkBE.PermissionType.Update);
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.EmployeeManagement.ConnectTypeMaster, Core.Framework.BaseFrameworkBE.PermissionType.Delete);
         }
         public async Task OnGet(string connecttypeid)
         {
@@ -154,7 +154,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.ConnectTypeMaster
                              LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId,
                              LordeFen.SessionHelper.SecuritySession.UserProfile.UserId,
                              LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId,
-                             (int)LordeFen.Core.Framework.BaseFrameworkBE.HRScreenId.EmployeeManagement,
+                             (int)LordeFen.Core.Framework.BaseFrameworkBE.HRScreenId.EmployeeManagement.ConnectTypeMaster,
                              LordeFen.Core.Framework.BaseFrameworkBE.PermissionType.Delete.ToString(),
                              0, Name,
                              LordeFen.Infrastructure.Helper.clAuditLog.AuditType.HRM

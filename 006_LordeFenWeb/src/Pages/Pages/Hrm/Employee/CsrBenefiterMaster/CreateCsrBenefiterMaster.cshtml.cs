@@ -100,7 +100,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.CsrBenefiterMaster
                 // Queries on this page use the connection built from configuration, not the
                 // injected options handed to the base.
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(HRScreenId.EmployeeManagement, strConnectionString);
+                ScreenName = SetScreenTitle(HRScreenId.EmployeeManagement.CsrBenefiterMaster, strConnectionString);
                 // If this line throws, the catch skips GetPermission, so every Allow flag and both
                 // setting flags stay false.
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query[nameof(hdnNavId)]);
@@ -115,9 +115,9 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.CsrBenefiterMaster
         {
             try
             {
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Hrm, PermissionType.Create);
-                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Hrm, PermissionType.Edit);
-                AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Hrm, PermissionType.Delete);
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Hrm.CsrBenefiterMaster, PermissionType.Create);
+                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Hrm.CsrBenefiterMaster, PermissionType.Update);
+                AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Hrm.CsrBenefiterMaster, PermissionType.Delete);
 
                 // When auto-coding is on, the code field is not editable. If the setting is
                 // missing, Convert.ToBoolean(null) gives false, so the code becomes editable.
@@ -244,7 +244,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.CsrBenefiterMaster
                         await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId,
                                 SecuritySession.UserProfile.UserId,
                                 SecuritySession.UserProfile.SessionId,
-                                (short)HRScreenId.EmployeeManagement,
+                                (short)HRScreenId.EmployeeManagement.CsrBenefiterMaster,
                                 "Create",
                                 0,
                                 "Title-" + FirstName,

@@ -55,7 +55,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.CsrBenefiterMaster
             {
                 strConnectionString = getconnectionstring(configuration);
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query[nameof(hdnNavId)]);
-                ScreenName = SetScreenTitle(HRScreenId.EmployeeManagement, strConnectionString);
+                ScreenName = SetScreenTitle(HRScreenId.EmployeeManagement.CsrBenefiterMaster, strConnectionString);
                 GetPermission();
             }
             catch (Exception Ex)
@@ -69,7 +69,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.CsrBenefiterMaster
         {
             try
             {
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Hrm, PermissionType.Create);
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Hrm.CsrBenefiterMaster, PermissionType.Create);
             }
             catch (Exception Ex)
             {

@@ -77,7 +77,7 @@ public class UpdateModel : MasterPageModel
         try
         {
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle((int)HRScreenId.EmployeeManagement, strConnectionString);
+            ScreenName = SetScreenTitle((int)HRScreenId.EmployeeManagement.CsrBenefiterMaster, strConnectionString);
             hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
             GetPermission();
         }
@@ -118,8 +118,8 @@ public class UpdateModel : MasterPageModel
     {
         try
         {
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Hrm, PermissionType.Update);
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Hrm, PermissionType.Delete);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Hrm.CsrBenefiterMaster, PermissionType.Update);
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Hrm.CsrBenefiterMaster, PermissionType.Delete);
 
             if (!Convert.ToBoolean(ConfigurationHelper.GetUserConfigurationValue("Hrm.IsOtherCodeAuto")))
             {

@@ -27,7 +27,7 @@ public class CommonCsrBenefiterTypeMastercs
     public Tuple<bool, bool, bool> GetPermission()
     {
         var AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Hrm.CsrBenefiterTypeCategory, PermissionType.Create);
-        var AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Hrm.CsrBenefiterTypeCategory, PermissionType.Edit);
+        var AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Hrm.CsrBenefiterTypeCategory, PermissionType.Update);
         var AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Hrm.CsrBenefiterTypeCategory, PermissionType.Delete);
 
         return new Tuple<bool, bool, bool>(AllowCreate, AllowEdit, AllowDelete);

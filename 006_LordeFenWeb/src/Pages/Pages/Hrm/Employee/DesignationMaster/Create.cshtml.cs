@@ -46,7 +46,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.DesignationMaster
             {
                 strConnectionString = getconnectionstring(configuration);
 
-                ScreenName = SetScreenTitle((int)LordeFen.Core.Framework.BaseFrameworkBE.HRScreenId.EmployeeManagement, strConnectionString);
+                ScreenName = SetScreenTitle((int)LordeFen.Core.Framework.BaseFrameworkBE.HRScreenId.EmployeeManagement.DesignationMaster, strConnectionString);
 
                 //-------- Retrieving Querystring vlaue present in Layout-page.
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
@@ -63,7 +63,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.DesignationMaster
         {
             try
             {
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.EmployeeManagement, PermissionType.Create);
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.EmployeeManagement.DesignationMaster, PermissionType.Create);
             }
             catch (Exception ex)
             {
@@ -90,7 +90,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.DesignationMaster
                     if (rowAffected >= 0)
                     {
                         TempData["Message"] = "Created Successfully";
-                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)LordeFen.Core.Framework.BaseFrameworkBE.HRScreenId.EmployeeManagement, "Create", 0, "Title-" + Title, (int)LordeFen.Core.Framework.BaseFrameworkBE.ApplicationId.HRM, (int)LordeFen.Core.Framework.BaseFrameworkBE.DatabaseId.HRMaster, false, false);
+                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)LordeFen.Core.Framework.BaseFrameworkBE.HRScreenId.EmployeeManagement.DesignationMaster, "Create", 0, "Title-" + Title, (int)LordeFen.Core.Framework.BaseFrameworkBE.ApplicationId.HRM, (int)LordeFen.Core.Framework.BaseFrameworkBE.DatabaseId.HRMaster, false, false);
 
                         string hashKey = SecuritySession.UserProfile.OrgId.ToString() + "_" + "LoadDropDownsEmployeeDesignationMaster";
                         cache.Remove(hashKey);

@@ -49,7 +49,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.DesignationMaster
                 //-------- Retrieving Querystring vlaue present in Layout-page.
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
 
-                ScreenName = SetScreenTitle((int)LordeFen.Core.Framework.BaseFrameworkBE.HRScreenId.EmployeeManagement, strConnectionString);
+                ScreenName = SetScreenTitle((int)LordeFen.Core.Framework.BaseFrameworkBE.HRScreenId.EmployeeManagement.DesignationMaster, strConnectionString);
 
                 GetPermission();
             }
@@ -63,7 +63,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.DesignationMaster
         {
             try
             {
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.EmployeeManagement, PermissionType.Create);
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.EmployeeManagement.DesignationMaster, PermissionType.Create);
             }
             catch (Exception ex)
             {

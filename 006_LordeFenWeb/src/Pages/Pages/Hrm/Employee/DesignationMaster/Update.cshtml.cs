@@ -51,7 +51,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.DesignationMaster
             {
                 strConnectionString = getconnectionstring(configuration);
 
-                ScreenName = SetScreenTitle((int)LordeFen.Core.Framework.BaseFrameworkBE.HRScreenId.EmployeeManagement, strConnectionString);
+                ScreenName = SetScreenTitle((int)LordeFen.Core.Framework.BaseFrameworkBE.HRScreenId.EmployeeManagement.DesignationMaster, strConnectionString);
 
                 //-------- Retrieving Querystring vlaue present in Layout-page.
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
@@ -68,8 +68,8 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.DesignationMaster
         {
             try
             {
-                AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.EmployeeManagement, PermissionType.Save);
-                AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.EmployeeManagement, PermissionType.Delete);
+                AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.EmployeeManagement.DesignationMaster, PermissionType.Save);
+                AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.EmployeeManagement.DesignationMaster, PermissionType.Delete);
             }
             catch (Exception ex)
             {
@@ -140,7 +140,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.DesignationMaster
                     if (rowAffected >= 0)
                     {
                         TempData["Message"] = "Updated Successfully";
-                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)LordeFen.Core.Framework.BaseFrameworkBE.HRScreenId.EmployeeManagement, "Update", Convert.ToInt64(DesignationId), "Id"+ DesignationId.ToString()+ " Title-" + Title, (int)LordeFen.Core.Framework.BaseFrameworkBE.ApplicationId.HRM, (int)LordeFen.Core.Framework.BaseFrameworkBE.DatabaseId.HRMaster, false, false);
+                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)LordeFen.Core.Framework.BaseFrameworkBE.HRScreenId.EmployeeManagement.DesignationMaster, "Update", Convert.ToInt64(DesignationId), "Id"+ DesignationId.ToString()+ " Title-" + Title, (int)LordeFen.Core.Framework.BaseFrameworkBE.ApplicationId.HRM, (int)LordeFen.Core.Framework.BaseFrameworkBE.DatabaseId.HRMaster, false, false);
 
                         string hashKey = SecuritySession.UserProfile.OrgId.ToString() + "_" + "LoadDropDownsEmployeeDesignationMaster";
                         cache.Remove(hashKey);
@@ -185,7 +185,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.DesignationMaster
                     int result = await employeeDesignationDB.DeleteEmployeeDesignationMaster(DesignationId);
                     if (result >= 0)
                     {
-                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)LordeFen.Core.Framework.BaseFrameworkBE.HRScreenId.EmployeeManagement, "Delete", Convert.ToInt64(DesignationId), "Id" + DesignationId.ToString(), (int)LordeFen.Core.Framework.BaseFrameworkBE.ApplicationId.HRM, (int)LordeFen.Core.Framework.BaseFrameworkBE.DatabaseId.HRMaster, false, false);
+                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)LordeFen.Core.Framework.BaseFrameworkBE.HRScreenId.EmployeeManagement.DesignationMaster, "Delete", Convert.ToInt64(DesignationId), "Id" + DesignationId.ToString(), (int)LordeFen.Core.Framework.BaseFrameworkBE.ApplicationId.HRM, (int)LordeFen.Core.Framework.BaseFrameworkBE.DatabaseId.HRMaster, false, false);
                         TempData["Message"] = "Deleted Successfully";
 
                         string hashKey = SecuritySession.UserProfile.OrgId.ToString() + "_" + "LoadDropDownsEmployeeDesignationMaster";

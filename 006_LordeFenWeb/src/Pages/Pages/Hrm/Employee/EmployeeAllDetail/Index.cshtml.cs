@@ -341,7 +341,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeAllDetail
         {
             try
             {
-                int screenId = (int)HRScreenId.EmployeeManagement;
+                int screenId = (int)HRScreenId.EmployeeManagement.EmployeeAllDetail;
                 ScreenValidationDB validationDB = new(strConnectionString);
                 System.Data.DataSet ds = await validationDB.GetScreenValidationList(screenId, SecuritySession.UserProfile.OrgId);
 
@@ -400,7 +400,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeAllDetail
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(HRScreenId.EmployeeManagement, strConnectionString);
+                ScreenName = SetScreenTitle(HRScreenId.EmployeeManagement.EmployeeAllDetail, strConnectionString);
                 StorageConnection = configuration["appSettings:StorageConnection"];
                 DocumentPath = configuration["appSettings:DocumentPath"];
                 ApplicationPath = configuration["appSettings:ApplicationPath"];
@@ -419,9 +419,9 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeAllDetail
         }
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.EmployeeManagement, PermissionType.Create);
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.EmployeeManagement, PermissionType.Edit);
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.EmployeeManagement, PermissionType.Delete);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.EmployeeManagement.EmployeeAllDetail, PermissionType.Create);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.EmployeeManagement.EmployeeAllDetail, PermissionType.Update);
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.EmployeeManagement.EmployeeAllDetail, PermissionType.Delete);
             AllowRead = SecurityHelper.IsTaskPermissionAllowed(TaskId.EmployeeSearch, PermissionType.Read);
             if (!Convert.ToBoolean(ConfigurationHelper.GetUserConfigurationValue("Hrm.IsEmployeeCodeAuto")))
             {
@@ -770,7 +770,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeAllDetail
                     if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
                     {
                         await Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId,
-                          SecuritySession.UserProfile.SessionId.ToString(), (int)TaskId.EmployeeManagement, "Save", 0, "", (int)LookUpTypes.Audit, (int)LookUpValues.Normal);
+                          SecuritySession.UserProfile.SessionId.ToString(), (int)TaskId.EmployeeManagement.EmployeeAllDetail, "Save", 0, "", (int)LookUpTypes.Audit, (int)LookUpValues.Normal);
                     }
 
                 }
@@ -817,7 +817,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeAllDetail
                     if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
                     {
                         await Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId,
-                          SecuritySession.UserProfile.SessionId.ToString(), (int)TaskId.EmployeeManagement, "Save", 0, "", (int)LookUpTypes.Audit, (int)LookUpValues.Normal);
+                          SecuritySession.UserProfile.SessionId.ToString(), (int)TaskId.EmployeeManagement.EmployeeAllDetail, "Save", 0, "", (int)LookUpTypes.Audit, (int)LookUpValues.Normal);
                     }
                 }
                 else if (Result.ToString() == "-300")
@@ -1872,7 +1872,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeAllDetail
                         break;
                     case (int)Status.Deleted:
                         await Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId,
-                                SecuritySession.UserProfile.SessionId.ToString(), (int)TaskId.EmployeeManagement, "Delete", 0, codet, (int)LookUpTypes.Audit, (int)LookUpValues.Normal);
+                                SecuritySession.UserProfile.SessionId.ToString(), (int)TaskId.EmployeeManagement.EmployeeAllDetail, "Delete", 0, codet, (int)LookUpTypes.Audit, (int)LookUpValues.Normal);
                         TempData["Message"] = "Record Deleted";
                         return RedirectToPage("./Index");
                     case (int)Status.ReferencePending:

@@ -85,8 +85,8 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeDataUpdate
             // injected options, which go only to the base class. This line must run before the
             // title, permission and dropdown calls below, because those calls use the field.
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(HRScreenId.EmployeeManagement, strConnectionString);
-            AllowUpdate = SecurityHelper.IsTaskPermissionAllowed(TaskId.EmployeeManagement, PermissionType.Update);
+            ScreenName = SetScreenTitle(HRScreenId.EmployeeManagement.EmployeeDataUpdate, strConnectionString);
+            AllowUpdate = SecurityHelper.IsTaskPermissionAllowed(TaskId.EmployeeManagement.EmployeeDataUpdate, PermissionType.Update);
             BindDropDownList();
         }
 

@@ -83,7 +83,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeGroupMaster
             if (Result == Convert.ToInt32(TrasanctionResult.Updated))
             {
                 await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId,
-                    SecuritySession.UserProfile.SessionId, (int)HRScreenId.EmployeeManagement, AuditModeConstants.Update, employeeDetails.Id,
+                    SecuritySession.UserProfile.SessionId, (int)HRScreenId.EmployeeManagement.EmployeeGroupMaster, AuditModeConstants.Update, employeeDetails.Id,
                     "Id- " + employeeDetails.Id.ToString() +", Title-" + employeeDetails.Title, (int)HrModuleId.HumanResourceManagement, (int)GeneralMasters.EmployeeGroupMasterCategory);
                 cache.Remove(SecuritySession.UserProfile.OrgId.ToString() + "_" + "LoadDropDownsEmployeeGroupMaster");
                 return new Dictionary<string, string>() { { "Id", "1" }, { "Tempvalue", "Updated SuccessFully" } };
@@ -91,7 +91,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeGroupMaster
             else if (Result > 0)
             {
                 await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId,
-                    SecuritySession.UserProfile.SessionId, (int)HRScreenId.EmployeeManagement, AuditModeConstants.Create, 0,
+                    SecuritySession.UserProfile.SessionId, (int)HRScreenId.EmployeeManagement.EmployeeGroupMaster, AuditModeConstants.Create, 0,
                 "Title- " + employeeDetails.Title, (int)HrModuleId.HumanResourceManagement, (int)GeneralMasters.EmployeeGroupMasterCategory);
                 cache.Remove(SecuritySession.UserProfile.OrgId.ToString() + "_" + "LoadDropDownsEmployeeGroupMaster");
                 return new Dictionary<string, string>() { { "Id", "1" }, { "Tempvalue", "Created SuccessFully" } };

@@ -43,7 +43,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeGroupMaster
             {
                 strConnectionString = getconnectionstring(configuration);
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
-                ScreenName = SetScreenTitle(HRScreenId.EmployeeManagement, strConnectionString);
+                ScreenName = SetScreenTitle(HRScreenId.EmployeeManagement.EmployeeGroupMaster, strConnectionString);
                 GetPermission();
             }
             catch (Exception ex)
@@ -55,7 +55,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeGroupMaster
         {
             try
             {
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.EmployeeManagement, PermissionType.Create);
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.EmployeeManagement.EmployeeGroupMaster, PermissionType.Create);
             }
             catch (Exception ex)
             {

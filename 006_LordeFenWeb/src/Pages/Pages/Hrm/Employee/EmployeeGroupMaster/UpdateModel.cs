@@ -51,7 +51,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeGroupMaster
             {
                 strConnectionString = getconnectionstring(configuration);
 
-                ScreenName = SetScreenTitle(HRScreenId.EmployeeManagement, strConnectionString);
+                ScreenName = SetScreenTitle(HRScreenId.EmployeeManagement.EmployeeGroupMaster, strConnectionString);
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
                 GetPermission();
             }
@@ -64,8 +64,8 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeGroupMaster
         {
             try
             {
-                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.EmployeeManagement, PermissionType.Edit);
-                AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.EmployeeManagement, PermissionType.Delete);
+                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.EmployeeManagement.EmployeeGroupMaster, PermissionType.Update);
+                AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.EmployeeManagement.EmployeeGroupMaster, PermissionType.Delete);
             }
             catch (Exception ex)
             {
@@ -160,7 +160,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeGroupMaster
                     if (result >= 0)
                     {
                         await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId,
-                        SecuritySession.UserProfile.SessionId, (int)HRScreenId.EmployeeManagement, AuditModeConstants.Delete, EmployeeGroupDetailsMasterId,
+                        SecuritySession.UserProfile.SessionId, (int)HRScreenId.EmployeeManagement.EmployeeGroupMaster, AuditModeConstants.Delete, EmployeeGroupDetailsMasterId,
                         "Id- " + EmployeeGroupDetailsMasterId.ToString(), (int)HrModuleId.HumanResourceManagement, (int)GeneralMasters.EmployeeGroupMasterCategory);
                         TempData["Message"] = "Record Deleted";
                         return RedirectToPage("./Create", new { hdnNavId = hdnNavId });

@@ -97,7 +97,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeSearchAll
             {
                 strConnectionString = getconnectionstring(configuration);
                 // This must follow the connection-string assignment above, which it depends on.
-                ScreenName = (SetScreenTitle(HRScreenId.EmployeeManagement, strConnectionString));
+                ScreenName = (SetScreenTitle(HRScreenId.EmployeeManagement.EmployeeSearchAll, strConnectionString));
                 GetPermission();
                 // Binding the static lists here means every handler, including the AJAX ones,
                 // loads them.
@@ -151,7 +151,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeSearchAll
         {
             try
             {
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.EmployeeManagement, PermissionType.Create);
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.EmployeeManagement.EmployeeSearchAll, PermissionType.Create);
 
             }
             catch (Exception ex)

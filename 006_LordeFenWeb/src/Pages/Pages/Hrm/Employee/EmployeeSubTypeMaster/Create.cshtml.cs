@@ -57,7 +57,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeSubTypeMaster
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(HRScreenId.EmployeeManagement, strConnectionString);
+                ScreenName = SetScreenTitle(HRScreenId.EmployeeManagement.EmployeeSubTypeMaster, strConnectionString);
                 // Kept so the redirect after a save carries the same hdnNavId. A missing value
                 // converts to 0. A non-numeric value throws and is logged below, leaving the rest
                 // of setup undone.
@@ -79,7 +79,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeSubTypeMaster
         {
             try
             {
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.EmployeeManagement, PermissionType.Create);
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.EmployeeManagement.EmployeeSubTypeMaster, PermissionType.Create);
             }
             catch (Exception e)
             {

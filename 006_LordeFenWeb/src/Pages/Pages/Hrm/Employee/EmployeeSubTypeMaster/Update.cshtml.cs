@@ -55,7 +55,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeSubTypeMaster
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = base.SetScreenTitle(HRScreenId.EmployeeManagement, strConnectionString);
+                ScreenName = base.SetScreenTitle(HRScreenId.EmployeeManagement.EmployeeSubTypeMaster, strConnectionString);
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query[nameof(hdnNavId)]);
                 GetPermission();
             }
@@ -76,8 +76,8 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeSubTypeMaster
         {
             try
             {
-                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.EmployeeManagement, PermissionType.Edit);
-                AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.EmployeeManagement, PermissionType.Delete);
+                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.EmployeeManagement.EmployeeSubTypeMaster, PermissionType.Update);
+                AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.EmployeeManagement.EmployeeSubTypeMaster, PermissionType.Delete);
 
             }
             catch (Exception ex)
@@ -194,7 +194,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeSubTypeMaster
                     if (checkSuccess >= 0)
                     {
                         cache.Remove(SecuritySession.UserProfile.OrgId + "_LoadDropDownsEmployeeSubTypeMaster");
-                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.EmployeeManagement, "Delete", EmployeeSubTypeMasterId, "Id" + EmployeeSubTypeMasterId.ToString(), (int)PermissionType.Edit, 2023);
+                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.EmployeeManagement.EmployeeSubTypeMaster, "Delete", EmployeeSubTypeMasterId, "Id" + EmployeeSubTypeMasterId.ToString(), (int)PermissionType.Update, 2023);
                         TempData["Message"] = "Record Deleted";
                         return RedirectToPage("./Create", new { hdnNavId = this.hdnNavId });
                     }

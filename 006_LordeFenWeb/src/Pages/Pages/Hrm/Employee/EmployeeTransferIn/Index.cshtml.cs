@@ -38,7 +38,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeTransferIn
                 // This page's queries use options read from configuration, not the injected
                 // options handed to the base.
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle((HRScreenId.EmployeeManagement), strConnectionString);
+                ScreenName = SetScreenTitle((HRScreenId.EmployeeManagement.EmployeeTransferIn), strConnectionString);
                 GetPermission();
             }
 

@@ -46,14 +46,14 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeTypeGroupMaster
         public CreateModel(IOptions<ConnectionStrings> _strConnectionString, IHttpContextAccessor httpContextAccessor, IConfiguration configuration) : base(httpContextAccessor, _strConnectionString)
         {
             strConnectionStrings = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle((int)HRScreenId.EmployeeManagement, strConnectionStrings);
+            ScreenName = SetScreenTitle((int)HRScreenId.EmployeeManagement.EmployeeTypeGroupMaster, strConnectionStrings);
             hdnNavId = Convert.ToInt32((string)_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
             GetPermission();
         }
 
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Hrm, PermissionType.Create);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Hrm.EmployeeTypeGroupMaster, PermissionType.Create);
         }
 
         public async Task<IActionResult> OnPost()
@@ -173,7 +173,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeTypeGroupMaster
                     if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
                     {
                         await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)ScreenId.EmployeeTypeGroupMaster,
-                       auditParams.Parameters.Create.ToString(), 0, "Title-" + employeeEntity.Title, (int)TaskId.Hrm, (int)ModuleId.Employee, false, false, null);
+                       auditParams.Parameters.Create.ToString(), 0, "Title-" + employeeEntity.Title, (int)TaskId.Hrm.EmployeeTypeGroupMaster, (int)ModuleId.Employee, false, false, null);
 
 
                     }
@@ -184,7 +184,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeTypeGroupMaster
                     if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
                     {
                         await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)ScreenId.EmployeeTypeGroupMaster,
-                        auditParams.Parameters.Update.ToString(), Convert.ToInt64(employeeEntity.Id), "Title-" + employeeEntity.Title, (int)TaskId.Hrm, (int)ModuleId.Employee, false, false, null);
+                        auditParams.Parameters.Update.ToString(), Convert.ToInt64(employeeEntity.Id), "Title-" + employeeEntity.Title, (int)TaskId.Hrm.EmployeeTypeGroupMaster, (int)ModuleId.Employee, false, false, null);
                     }
                     return new Dictionary<string, string>() { { "Id", "11" }, { "Tempvalue", "Updated  SuccessFully" } };
                 }

@@ -36,7 +36,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeTypeGroupMaster
         public IndexModel(IOptions<ConnectionStrings> _strConnectionString, IHttpContextAccessor httpContextAccessor, IConfiguration configuration) : base(httpContextAccessor, _strConnectionString)
         {
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle((int)HRScreenId.EmployeeManagement, strConnectionString);
+            ScreenName = SetScreenTitle((int)HRScreenId.EmployeeManagement.EmployeeTypeGroupMaster, strConnectionString);
             hdnNavId = Convert.ToInt32((string)_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
             GetPermission();
         }
@@ -44,7 +44,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeTypeGroupMaster
         private clConn clConnObj => new clConn(strConnectionString);
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.EmployeeManagement, PermissionType.Create);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.EmployeeManagement.EmployeeTypeGroupMaster, PermissionType.Create);
         }
         public async Task OnGet()
         {

@@ -59,15 +59,15 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeTypeGroupMaster
         public UpdateModel(IOptions<ConnectionStrings> _strConnectionString, IHttpContextAccessor httpContextAccessor, IConfiguration configuration) : base(httpContextAccessor, _strConnectionString)
         {
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle((int)HRScreenId.EmployeeManagement, strConnectionString);
+            ScreenName = SetScreenTitle((int)HRScreenId.EmployeeManagement.EmployeeTypeGroupMaster, strConnectionString);
             hdnNavId = Convert.ToInt32((string)_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
             GetPermission();
         }
 
         public void GetPermission()
         {
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Hrm, PermissionType.Edit);
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Hrm, PermissionType.Delete);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Hrm.EmployeeTypeGroupMaster, PermissionType.Update);
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Hrm.EmployeeTypeGroupMaster, PermissionType.Delete);
         }
         public EmployeeTypeGroupMasterCommon employeeTypeGroupObj => new EmployeeTypeGroupMasterCommon(strConnectionString);
         public async Task OnGet(string Id)
@@ -106,7 +106,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeTypeGroupMaster
                     else if (ReturnCode == (int)CustomStaus.RecordExists)
                     {
                         await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)ScreenId.EmployeeTypeGroupMaster,
-                  auditParams.Parameters.Delete.ToString(), Convert.ToInt64(EmployeeTypeGroupMasterId), "Id-" + EmployeeTypeGroupMasterId.ToString(), (int)TaskId.Hrm, (int)ModuleId.Employee, false, false, null);
+                  auditParams.Parameters.Delete.ToString(), Convert.ToInt64(EmployeeTypeGroupMasterId), "Id-" + EmployeeTypeGroupMasterId.ToString(), (int)TaskId.Hrm.EmployeeTypeGroupMaster, (int)ModuleId.Employee, false, false, null);
 
                         TempData["Message"] = "Record Deleted Successfully";
                         return RedirectToPage("./Create", new { hdnNavId = hdnNavId });

@@ -47,7 +47,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeTypeMaster
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle((int)HRScreenId.EmployeeManagement, strConnectionString);
+                ScreenName = SetScreenTitle((int)HRScreenId.EmployeeManagement.EmployeeTypeMaster, strConnectionString);
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
                 GetPermission();
             }
@@ -61,7 +61,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeTypeMaster
         {
             try
             {
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Hrm, PermissionType.Create);
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Hrm.EmployeeTypeMaster, PermissionType.Create);
             }
             catch (Exception ex)
             {
@@ -162,13 +162,13 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeTypeMaster
             }
             if (Result == 11)
             {
-                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)HRScreenId.EmployeeManagement, "Update", 0, "Id-" + employeeTypeMasterEntity.EmployeeTypeId.ToString() + ",Name-" + employeeTypeMasterEntity.SearchLocationTitle, 3, 2023, false);
+                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)HRScreenId.EmployeeManagement.EmployeeTypeMaster, "Update", 0, "Id-" + employeeTypeMasterEntity.EmployeeTypeId.ToString() + ",Name-" + employeeTypeMasterEntity.SearchLocationTitle, 3, 2023, false);
                 cache.Remove(SecuritySession.UserProfile.OrgId.ToString() + "_" + "LoadDropDownsEmployeeTypeMaster");
                 return new Dictionary<string, string> { { "Id", "1" }, { "Tempvalue", "Updated SuccessFully" } };
             }
             if (Result > 0)
             {
-                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)HRScreenId.EmployeeManagement, "Create", 0, "Id-" + employeeTypeMasterEntity.EmployeeTypeId.ToString() + ",Name-" + employeeTypeMasterEntity.SearchLocationTitle, 3, 2023, false);
+                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)HRScreenId.EmployeeManagement.EmployeeTypeMaster, "Create", 0, "Id-" + employeeTypeMasterEntity.EmployeeTypeId.ToString() + ",Name-" + employeeTypeMasterEntity.SearchLocationTitle, 3, 2023, false);
                 cache.Remove(SecuritySession.UserProfile.OrgId.ToString() + "_" + "LoadDropDownsEmployeeTypeMaster");
                 return new Dictionary<string, string> { { "Id", "1" }, { "Tempvalue", "Created SuccessFully" } };
             }

@@ -57,7 +57,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeTypeMaster
             {
                 strConnectionString = getconnectionstring(configuration);
                 commonUtilityDB = new CommonUtilityDB(strConnectionString);
-                ScreenName = SetScreenTitle((int)HRScreenId.EmployeeManagement, strConnectionString);
+                ScreenName = SetScreenTitle((int)HRScreenId.EmployeeManagement.EmployeeTypeMaster, strConnectionString);
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
                 GetPermission();
             }
@@ -70,8 +70,8 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeTypeMaster
         {
             try
             {
-                AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Hrm, PermissionType.Edit);
-                AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Hrm, PermissionType.Delete);
+                AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Hrm.EmployeeTypeMaster, PermissionType.Update);
+                AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Hrm.EmployeeTypeMaster, PermissionType.Delete);
             }
             catch (Exception ex)
             {
@@ -198,7 +198,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeTypeMaster
                         TempData["Message"] = "Deleted Successsfully";
                         if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId) || SecuritySession.UserProfile.SessionId != null)
                         {
-                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)HRScreenId.EmployeeManagement, "Delete", Convert.ToInt32(EmployeeTypeId), "EmployeTypeId-" + EmployeeTypeId.ToString(), 3, 2023, false);
+                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)HRScreenId.EmployeeManagement.EmployeeTypeMaster, "Delete", Convert.ToInt32(EmployeeTypeId), "EmployeTypeId-" + EmployeeTypeId.ToString(), 3, 2023, false);
                         }
                         cache.Remove(SecuritySession.UserProfile.OrgId.ToString() + "_" + "LoadDropDownsEmployeeTypeMaster");
                         return RedirectToPage("./Create", new { hdnNavId });

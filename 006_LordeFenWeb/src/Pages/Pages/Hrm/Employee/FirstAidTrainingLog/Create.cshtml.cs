@@ -50,7 +50,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.FirstAidTrainingLog
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(HRScreenId.EmployeeManagement, strConnectionString);
+                ScreenName = SetScreenTitle(HRScreenId.EmployeeManagement.FirstAidTrainingLog, strConnectionString);
             }
             catch (Exception ex)
             {

@@ -109,7 +109,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.FirstAidTrainingLog
             }
             if (Result > 0)
             {
-                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)HRScreenId.EmployeeManagement, "Save",
+                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)HRScreenId.EmployeeManagement.FirstAidTrainingLog, "Save",
                     0, "", (int)AuditFormType.Create, 2023);
                 return new Dictionary<string, string>(){
                        {"Id", "1"}, {"Tempvalue", "Created SuccessFully"}

@@ -45,7 +45,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.FirstAidTrainingLog
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(HRScreenId.EmployeeManagement, strConnectionString);
+                ScreenName = SetScreenTitle(HRScreenId.EmployeeManagement.FirstAidTrainingLog, strConnectionString);
                 GetPermission();
             }
             catch (Exception ex)
@@ -64,7 +64,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.FirstAidTrainingLog
         {
             try
             {
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.EmployeeManagement, PermissionType.Save);
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.EmployeeManagement.FirstAidTrainingLog, PermissionType.Save);
             }
             catch (Exception ex)
             {

@@ -37,7 +37,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.GradeMaster
         public IndexModel(IOptions<ConnectionStrings> _strConnectionString,IConfiguration configuration,IHttpContextAccessor httpContextAccessor):base(httpContextAccessor, _strConnectionString)
         {
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle((int)HRScreenId.EmployeeManagement, strConnectionString);
+            ScreenName = SetScreenTitle((int)HRScreenId.EmployeeManagement.GradeMaster, strConnectionString);
             hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
             GetPermission();
 
@@ -45,7 +45,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.GradeMaster
 
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Hrm, PermissionType.Create);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Hrm.GradeMaster, PermissionType.Create);
         }
 
         private async Task<List<LordeFen.Core.Business.Hrm.EmployeeBE.GradeMaster>> LoadData(LordeFen.Core.Business.Hrm.EmployeeBE.GradeMaster CsrBenifiterData)

@@ -114,10 +114,10 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.History
         #region Functions
         private void GetPermission()
         {
-            this.AllowCreate = SecurityHelper.IsTaskPermissionAllowed((long)BaseFrameworkBE.TaskId.EmployeeManagement, PermissionType.Add);
-            this.AllowEdit = SecurityHelper.IsTaskPermissionAllowed((long)BaseFrameworkBE.TaskId.EmployeeManagement, PermissionType.Edit);
+            this.AllowCreate = SecurityHelper.IsTaskPermissionAllowed((long)BaseFrameworkBE.TaskId.EmployeeManagement, PermissionType.Create);
+            this.AllowEdit = SecurityHelper.IsTaskPermissionAllowed((long)BaseFrameworkBE.TaskId.EmployeeManagement, PermissionType.Update);
             this.AllowDelete = SecurityHelper.IsTaskPermissionAllowed((long)BaseFrameworkBE.TaskId.EmployeeManagement, PermissionType.Delete);
-            this.AllowRead = SecurityHelper.IsTaskPermissionAllowed((long)BaseFrameworkBE.TaskId.EmployeeManagement_History, PermissionType.View);
+            this.AllowRead = SecurityHelper.IsTaskPermissionAllowed((long)BaseFrameworkBE.TaskId.EmployeeManagement_History, PermissionType.Read);
             var IsHierarchyVisisble = Convert.ToBoolean(ConfigurationHelper.GetUserConfigurationValue("Employee.ManageHierarchyVisible"));
             if (IsHierarchyVisisble==true)
             {

@@ -66,14 +66,14 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.LegalEntityMaster
         public CreateModel(IOptions<ConnectionStrings> _strConnectionString, Microsoft.AspNetCore.Http.IHttpContextAccessor httpContextAccessor, IConfiguration configuration) : base(httpContextAccessor, _strConnectionString)
         {
             strConnectionStrings = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle((int)HRScreenId.EmployeeManagement, strConnectionStrings);
+            ScreenName = SetScreenTitle((int)HRScreenId.EmployeeManagement.LegalEntityMaster, strConnectionStrings);
             hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
             GetPermission();
         }
 
          public void GetPermission()
          {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Common,PermissionType.Create);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Common.LegalEntityMaster,PermissionType.Create);
          }
 
         public void OnGet()
@@ -102,7 +102,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.LegalEntityMaster
 
                     if (!string.IsNullOrEmpty(SessionSecurity.UserProfile.SessionId))
                       {
-                          await AuditHelper.CreateAuditActivityLog(SessionSecurity.UserProfile.OrgId, SessionSecurity.UserProfile.UserId, SessionSecurity.UserProfile.SessionId, (int)HRScreenId.EmployeeManagement, "Create", LegalEntityMasterId, " Title - " + Title + " Code-" + Code, 3, 2023, false, false, null);
+                          await AuditHelper.CreateAuditActivityLog(SessionSecurity.UserProfile.OrgId, SessionSecurity.UserProfile.UserId, SessionSecurity.UserProfile.SessionId, (int)HRScreenId.EmployeeManagement.LegalEntityMaster, "Create", LegalEntityMasterId, " Title - " + Title + " Code-" + Code, 3, 2023, false, false, null);
                       }
                    return RedirectToPage("./Create");
                     }

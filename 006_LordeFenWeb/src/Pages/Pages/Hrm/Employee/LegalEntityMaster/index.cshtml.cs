@@ -41,7 +41,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.LegalEntityMaster
             try
             {
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle((int)HRScreenId.EmployeeManagement, strConnectionString);
+            ScreenName = SetScreenTitle((int)HRScreenId.EmployeeManagement.LegalEntityMaster, strConnectionString);
             GetPermission();
             hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
             Configuration=configuration;
@@ -55,7 +55,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.LegalEntityMaster
         private LegalEntityMasterDB LegalEntityMaster => new LegalEntityMasterDB(strConnectionString);
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Common,PermissionType.Create);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Common.LegalEntityMaster,PermissionType.Create);
         }
 
         public async Task OnGet()

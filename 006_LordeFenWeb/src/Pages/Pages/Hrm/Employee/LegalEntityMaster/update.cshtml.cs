@@ -71,7 +71,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.LegalEntityMaster
         public UpdateModel(IOptions<ConnectionStrings> _strConnectionString, Microsoft.AspNetCore.Http.IHttpContextAccessor httpContextAccessor, IConfiguration configuration) : base(httpContextAccessor, _strConnectionString)
         {
             strConnectionString = getconnectionstring(configuration);
-         ScreenName = SetScreenTitle((int)HRScreenId.EmployeeManagement, strConnectionString);
+         ScreenName = SetScreenTitle((int)HRScreenId.EmployeeManagement.LegalEntityMaster, strConnectionString);
          hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
          GetPermission();
         }
@@ -79,8 +79,8 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.LegalEntityMaster
 
          public void GetPermission()
          {
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Common,PermissionType.Delete);
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Common,PermissionType.Edit);
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Common.LegalEntityMaster,PermissionType.Delete);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Common.LegalEntityMaster,PermissionType.Update);
          }
 
         public async Task<IActionResult> OnGet(string Id)
@@ -172,7 +172,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.LegalEntityMaster
 
                         if (!string.IsNullOrEmpty(SessionSecurity.UserProfile.SessionId))
 				        {
-				            await AuditHelper.CreateAuditActivityLog(SessionSecurity.UserProfile.OrgId, SessionSecurity.UserProfile.UserId, SessionSecurity.UserProfile.SessionId, (int)HRScreenId.EmployeeManagement, "Update", LegalEntityMasterId, "Id-" + LegalEntityMasterId.ToString() +"Title - "+Title, 3, 2023, false,false, null);
+				            await AuditHelper.CreateAuditActivityLog(SessionSecurity.UserProfile.OrgId, SessionSecurity.UserProfile.UserId, SessionSecurity.UserProfile.SessionId, (int)HRScreenId.EmployeeManagement.LegalEntityMaster, "Update", LegalEntityMasterId, "Id-" + LegalEntityMasterId.ToString() +"Title - "+Title, 3, 2023, false,false, null);
                         }
                         return RedirectToPage("./Create", new { hdnNavId });
                     }
@@ -214,7 +214,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.LegalEntityMaster
 
                         if (!string.IsNullOrEmpty(SessionSecurity.UserProfile.SessionId))
                         {
-                            await AuditHelper.CreateAuditActivityLog(SessionSecurity.UserProfile.OrgId, SessionSecurity.UserProfile.UserId, SessionSecurity.UserProfile.SessionId, (int)HRScreenId.EmployeeManagement, "Delete", LegalEntityMasterId, "Id-" + LegalEntityMasterId.ToString() +"Title - "+Title, 3, 2023, false, false, null);
+                            await AuditHelper.CreateAuditActivityLog(SessionSecurity.UserProfile.OrgId, SessionSecurity.UserProfile.UserId, SessionSecurity.UserProfile.SessionId, (int)HRScreenId.EmployeeManagement.LegalEntityMaster, "Delete", LegalEntityMasterId, "Id-" + LegalEntityMasterId.ToString() +"Title - "+Title, 3, 2023, false, false, null);
                         }
                         return RedirectToPage("./Create", new { hdnNavId });
                     }

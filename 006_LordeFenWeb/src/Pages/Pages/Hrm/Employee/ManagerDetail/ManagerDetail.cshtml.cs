@@ -95,8 +95,8 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.ManagerDetail
 
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)(TaskId.EmployeeManagement), (int)PermissionType.Add);
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)(TaskId.EmployeeManagement), (int)PermissionType.Edit);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)(TaskId.EmployeeManagement), (int)PermissionType.Create);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)(TaskId.EmployeeManagement), (int)PermissionType.Update);
             AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)(TaskId.EmployeeManagement), (int)PermissionType.Delete);
             AllowRead = SecurityHelper.IsTaskPermissionAllowed((int)(TaskId.EmployeeManagementCustomField), (int)PermissionType.Read);
 

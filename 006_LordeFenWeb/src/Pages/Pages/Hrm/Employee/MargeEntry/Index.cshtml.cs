@@ -55,7 +55,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.MargeEntry
             // passed only to the base class.
             strConnectionString = getconnectionstring(configuration);
             // Uses the Configuration screen id, the same one the merge writes to the audit log.
-            ScreenName = SetScreenTitle((int)BaseframeworkScreenId.Configuration, strConnectionString);
+            ScreenName = SetScreenTitle((int)BaseframeworkScreenId.Configuration.MargeEntry, strConnectionString);
         }
         public CommonMergeEntryMaster CommonMergeEntry
         {

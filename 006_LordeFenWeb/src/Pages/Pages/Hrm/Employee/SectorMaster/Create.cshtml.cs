@@ -36,7 +36,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.SectorMaster
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(HRScreenId.EmployeeManagement, strConnectionString);
+                ScreenName = SetScreenTitle(HRScreenId.EmployeeManagement.SectorMaster, strConnectionString);
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
                 GetPermission();
             }
@@ -50,7 +50,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.SectorMaster
         {
             try
             {
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.EmployeeManagement, PermissionType.Add);
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.EmployeeManagement.SectorMaster, PermissionType.Create);
             }
             catch
             {
@@ -85,7 +85,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.SectorMaster
                         TempData["Message"] = "Created Successfully";
                         if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
                         {
-                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)HRScreenId.EmployeeManagement, UserActivity.ActivityType.Create, 0, " Title-" + sectorMaster.Title, (int)UserActivity.DataType.Nvarchar, (int)UserActivity.SystemModule.HR, false, false);
+                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)HRScreenId.EmployeeManagement.SectorMaster, UserActivity.ActivityType.Create, 0, " Title-" + sectorMaster.Title, (int)UserActivity.DataType.Nvarchar, (int)UserActivity.SystemModule.HR, false, false);
                         }
                         cache.Remove(SecuritySession.UserProfile.OrgId + "_LoadDropDownsBussiness");
                         return RedirectToPage("./Create", new { hdnNavId = hdnNavId });

@@ -38,7 +38,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.SectorMaster
             {
                 strConnectionString = getconnectionstring(configuration);
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
-                ScreenName = SetScreenTitle(HRScreenId.EmployeeManagement, strConnectionString);
+                ScreenName = SetScreenTitle(HRScreenId.EmployeeManagement.SectorMaster, strConnectionString);
                 GetPermission();
 
             }
@@ -51,7 +51,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.SectorMaster
         {
             try
             {
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.EmployeeManagement, PermissionType.Add);
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.EmployeeManagement.SectorMaster, PermissionType.Create);
             }
             catch
             {

@@ -43,7 +43,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.SectorMaster
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(HRScreenId.EmployeeManagement, strConnectionString);
+                ScreenName = SetScreenTitle(HRScreenId.EmployeeManagement.SectorMaster, strConnectionString);
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
                 GetPermission();
 
@@ -56,8 +56,8 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.SectorMaster
         }
         private void GetPermission()
         {
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.EmployeeManagement, PermissionType.Edit);
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.EmployeeManagement, PermissionType.Delete);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.EmployeeManagement.SectorMaster, PermissionType.Update);
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.EmployeeManagement.SectorMaster, PermissionType.Delete);
         }
         private clConn clConnObj
         {
@@ -125,7 +125,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.SectorMaster
                         TempData["Message"] = "Updated Successfully";
                         if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
                         {
-                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)HRScreenId.EmployeeManagement, UserActivity.ActivityType.Update, SectorMasterId, "Id-" + SectorMasterId + " Title-" + Title, (int)UserActivity.DataType.Nvarchar, (int)UserActivity.SystemModule.HR, false, false);
+                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)HRScreenId.EmployeeManagement.SectorMaster, UserActivity.ActivityType.Update, SectorMasterId, "Id-" + SectorMasterId + " Title-" + Title, (int)UserActivity.DataType.Nvarchar, (int)UserActivity.SystemModule.HR, false, false);
                         }
                         cache.Remove(SecuritySession.UserProfile.OrgId + "_LoadDropDownsBussiness");
                         return RedirectToPage("./Create", new { hdnNavId = hdnNavId });
@@ -172,7 +172,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.SectorMaster
                         TempData["Message"] = "Deleted Successfully";
                         if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
                         {
-                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)HRScreenId.EmployeeManagement, UserActivity.ActivityType.Delete, SectorMasterId, "Id-" + SectorMasterId, (int)UserActivity.DataType.Nvarchar, (int)UserActivity.SystemModule.HR, false, false);
+                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)HRScreenId.EmployeeManagement.SectorMaster, UserActivity.ActivityType.Delete, SectorMasterId, "Id-" + SectorMasterId, (int)UserActivity.DataType.Nvarchar, (int)UserActivity.SystemModule.HR, false, false);
                         }
                         cache.Remove(SecuritySession.UserProfile.OrgId + "_LoadDropDownsBussiness");
                         return RedirectToPage("./Create", new { hdnNavId = hdnNavId });

@@ -33,7 +33,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.VerticalMaster
         public CreateModel(IOptions<ConnectionStrings> _strConnectionString, IConfiguration configuration, IHttpContextAccessor httpContextAccessor) : base(httpContextAccessor, _strConnectionString)
         {
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle((int)HRScreenId.EmployeeManagement, strConnectionString);
+            ScreenName = SetScreenTitle((int)HRScreenId.EmployeeManagement.VerticalMaster, strConnectionString);
             hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
             GetPermission();
         }
@@ -66,7 +66,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.VerticalMaster
         {
             try
             {
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Hrm, (int)PermissionType.AllowCreateandPost);
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Hrm.VerticalMaster, (int)PermissionType.AllowCreateandPost);
             }
             catch
             {
@@ -104,7 +104,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.VerticalMaster
                     {
                         if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId) || SecuritySession.UserProfile.SessionId != null)
                         {
-                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)HRScreenId.EmployeeManagement,
+                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)HRScreenId.EmployeeManagement.VerticalMaster,
                                 "Create", 0, "Code-" + Code + " Title-" + Title, (int)DeviceType.BrowserApp);
                         }
 

@@ -27,7 +27,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.VerticalMaster
         {
             strConnectionString = getconnectionstring(configuration);
             hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
-            ScreenName = SetScreenTitle((int)HRScreenId.EmployeeManagement, strConnectionString);
+            ScreenName = SetScreenTitle((int)HRScreenId.EmployeeManagement.VerticalMaster, strConnectionString);
             GetPermission();
         }
         #endregion
@@ -90,7 +90,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.VerticalMaster
         {
             try
             {
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Hrm, (int)PermissionType.AllowCreateandPost);
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Hrm.VerticalMaster, (int)PermissionType.AllowCreateandPost);
             }
             catch (Exception ex)
             {

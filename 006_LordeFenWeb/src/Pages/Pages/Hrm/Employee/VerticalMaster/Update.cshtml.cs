@@ -32,7 +32,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.VerticalMaster
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle((int)HRScreenId.EmployeeManagement, strConnectionString);
+                ScreenName = SetScreenTitle((int)HRScreenId.EmployeeManagement.VerticalMaster, strConnectionString);
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
                 GetPermission();
             }
@@ -89,8 +89,8 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.VerticalMaster
         {
             try
             {
-                AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Hrm, (int)PermissionType.AllowEditandPost);
-                AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Hrm, (int)PermissionType.AllowDelete);
+                AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Hrm.VerticalMaster, (int)PermissionType.AllowEditandPost);
+                AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Hrm.VerticalMaster, (int)PermissionType.AllowDelete);
             }
             catch (Exception ex)
             {
@@ -182,7 +182,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.VerticalMaster
 
                         if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
                         {
-                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)HRScreenId.EmployeeManagement,
+                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)HRScreenId.EmployeeManagement.VerticalMaster,
                                 "Update", VerticalMasterId, "Id-" + VerticalMasterId.ToString() + " Code-" + Code + " Title-" + Title, (int)DeviceType.BrowserApp);
                         }
 
@@ -234,7 +234,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.VerticalMaster
                     {
                         if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId) || SecuritySession.UserProfile.SessionId != null)
                         {
-                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)HRScreenId.EmployeeManagement,
+                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)HRScreenId.EmployeeManagement.VerticalMaster,
                                 "Delete", VerticalMasterId, "VerticalMasterId-" + VerticalMasterId.ToString(), (int)DeviceType.BrowserApp);
                         }
 

@@ -49,7 +49,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.WorkLocMaster
         public CreateModel(IOptions<ConnectionStrings> _strConnectionString, IConfiguration configuration , IHttpContextAccessor httpContextAccessor) : base(httpContextAccessor, _strConnectionString)
         {
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(HRScreenId.EmployeeManagement, strConnectionString);
+            ScreenName = SetScreenTitle(HRScreenId.EmployeeManagement.WorkLocMaster, strConnectionString);
             hdnNavId = Convert.ToInt32((string?)_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
             GetPermission();
         }
@@ -58,7 +58,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.WorkLocMaster
         {
             try
             {
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.EmployeeManagement, PermissionType.Create);
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.EmployeeManagement.WorkLocMaster, PermissionType.Create);
 
             }
             catch (Exception ex)
@@ -96,7 +96,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.WorkLocMaster
                     {
                         if (!String.IsNullOrEmpty(SecuritySession.UserProfile.SessionId) || SecuritySession.UserProfile.SessionId != null)
                         {
-                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)HRScreenId.EmployeeManagement,
+                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)HRScreenId.EmployeeManagement.WorkLocMaster,
                             AuditActivityType.Create, 0,"Code-"+Code+ " Title-" + Title.ToString());
                         }
 

@@ -56,7 +56,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.WorkLocMaster
             {
                 strConnectionString = getconnectionstring(configuration);
                 hdnNavId = Convert.ToInt32((string?)_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
-                ScreenName = SetScreenTitle(HRScreenId.EmployeeManagement, strConnectionString);
+                ScreenName = SetScreenTitle(HRScreenId.EmployeeManagement.WorkLocMaster, strConnectionString);
                 GetPermission();
             }
             catch (Exception ex)
@@ -69,7 +69,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.WorkLocMaster
         {
             try
             {
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.EmployeeManagement, PermissionType.Create);
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.EmployeeManagement.WorkLocMaster, PermissionType.Create);
 
             }
             catch (Exception ex)

@@ -63,7 +63,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.WorkLocMaster
         public UpdateModel(IOptions<ConnectionStrings> _strConnectionString, IConfiguration configuration, IHttpContextAccessor httpContextAccessor) : base(httpContextAccessor, _strConnectionString)
         {
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(HRScreenId.EmployeeManagement, strConnectionString);
+            ScreenName = SetScreenTitle(HRScreenId.EmployeeManagement.WorkLocMaster, strConnectionString);
             hdnNavId = Convert.ToInt32((string?)_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
             GetPermission();
         }
@@ -74,8 +74,8 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.WorkLocMaster
         {
             try
             {
-                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.EmployeeManagement, PermissionType.Update);
-                AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.EmployeeManagement, PermissionType.Delete);
+                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.EmployeeManagement.WorkLocMaster, PermissionType.Update);
+                AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.EmployeeManagement.WorkLocMaster, PermissionType.Delete);
             }
             catch (Exception ex)
             {
@@ -168,7 +168,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.WorkLocMaster
                     {
                         if (!String.IsNullOrEmpty(SecuritySession.UserProfile.SessionId) || SecuritySession.UserProfile.SessionId != null)
                         {
-                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)HRScreenId.EmployeeManagement,
+                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)HRScreenId.EmployeeManagement.WorkLocMaster,
                             AuditActivityType.Update, WorkLocationId,"Id-"+WorkLocationId.ToString() + " Code-"+Code+ " Title-" + Title);
                         }
 
@@ -212,7 +212,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.WorkLocMaster
                             TempData["ErrorMessage"] = "Error on Deletion";
                         break;
                         case 1 :
-                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)HRScreenId.EmployeeManagement,
+                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)HRScreenId.EmployeeManagement.WorkLocMaster,
                             AuditActivityType.Delete, 0,"Id-"+WorkLocationId.ToString());
 
                             TempData["Message"] = "Deleted Successfully";

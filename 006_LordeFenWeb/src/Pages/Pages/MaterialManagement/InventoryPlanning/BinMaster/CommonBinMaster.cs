@@ -94,7 +94,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.BinMaste
                 //Activity Log
                 if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
                 {
-                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, Convert.ToInt32(MaterialManagementScreenId.InventoryPlanning), "Update", BinMasterEntities.Id, "Id-" + BinMasterEntities.Id.ToString() + " Code-" + BinMasterEntities.Code + " Title-" + BinMasterEntities.Title,
+                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, Convert.ToInt32(MaterialManagementScreenId.InventoryPlanning.BinMaster), "Update", BinMasterEntities.Id, "Id-" + BinMasterEntities.Id.ToString() + " Code-" + BinMasterEntities.Code + " Title-" + BinMasterEntities.Title,
                      Convert.ToInt32(ModuleId.MaterialManagement), 2023, false, false);
                 }
                 return new Dictionary<string, string> { { "Id", "1" }, { "TempData", "Updated Successfully" } };
@@ -104,7 +104,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.BinMaste
                 //Activity Log
                 if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
                 {
-                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, Convert.ToInt32(MaterialManagementScreenId.InventoryPlanning), "Create", BinMasterEntities.Id, " Code-" + BinMasterEntities.Code + " Title-" + BinMasterEntities.Title,
+                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, Convert.ToInt32(MaterialManagementScreenId.InventoryPlanning.BinMaster), "Create", BinMasterEntities.Id, " Code-" + BinMasterEntities.Code + " Title-" + BinMasterEntities.Title,
                      Convert.ToInt32(ModuleId.MaterialManagement), 2023, false, false);
                 }
                 return new Dictionary<string, string> { { "Id", "1" }, { "TempData", "Created Successfully" } };
@@ -151,9 +151,9 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.BinMaste
 
         public Tuple<bool, bool, bool> GetPermission()
         {
-            bool rReadPermission = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.InventoryManagement, PermissionType.Read);
-            bool rUpdateCreatePermission = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.InventoryManagement, PermissionType.Update);
-            bool rDeletePermission = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.InventoryManagement, PermissionType.Delete);
+            bool rReadPermission = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.InventoryManagement.BinMaster, PermissionType.Read);
+            bool rUpdateCreatePermission = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.InventoryManagement.BinMaster, PermissionType.Update);
+            bool rDeletePermission = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.InventoryManagement.BinMaster, PermissionType.Delete);
             return new Tuple<bool, bool, bool>(rReadPermission, rUpdateCreatePermission, rDeletePermission);
         }
 

@@ -37,7 +37,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.BinMaste
             try
             {
                 strConnectionString = getconnectionstring(configuration); 
-                ScreenName = SetScreenTitle((int)MaterialManagementScreenId.InventoryPlanning, strConnectionString);
+                ScreenName = SetScreenTitle((int)MaterialManagementScreenId.InventoryPlanning.BinMaster, strConnectionString);
                 Tuple<bool, bool, bool> Permission = commonBinMaster.GetPermission();
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
                 AllowCreate = Permission.Item1;

@@ -96,7 +96,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.CreateSt
         {
             if (LordeFen.SessionHelper.SecuritySession.UserProfile.UserId == 1 && LordeFen.SessionHelper.SecuritySession.UserProfile.DisplayTitle == "SysSuperAdmin")
             {
-                AllowEdit = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(true, LordeFen.Core.Framework.BaseFrameworkBE.PermissionType.Edit);
+                AllowEdit = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(true, LordeFen.Core.Framework.BaseFrameworkBE.PermissionType.Update);
                 AllowDelete = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(true, LordeFen.Core.Framework.BaseFrameworkBE.PermissionType.Delete);
             }
         }

@@ -127,7 +127,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.ItemSubG
                 if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
                 {
                     await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId,
-                                                    (int)MaterialManagementScreenId.InventoryPlanning, "Update", itemSubGroup.Id,
+                                                    (int)MaterialManagementScreenId.InventoryPlanning.ItemSubGroupMaster, "Update", itemSubGroup.Id,
                                                     "Id-" + itemSubGroup.Id.ToString() + " Code-" + itemSubGroup.Code + " Title-" + itemSubGroup.Name, (int)ModuleEnum.Home, (int)SubModuleEnum.HomeMaster);
                 }
                 return new Dictionary<string, string>
@@ -141,7 +141,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.ItemSubG
                 if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
                 {
                     await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId,
-                                                    (int)MaterialManagementScreenId.InventoryPlanning, "Create", itemSubGroup.Id,
+                                                    (int)MaterialManagementScreenId.InventoryPlanning.ItemSubGroupMaster, "Create", itemSubGroup.Id,
                                                     " Code-" + itemSubGroup.Code + " Title-" + itemSubGroup.Name, (int)ModuleEnum.Home, (int)SubModuleEnum.HomeMaster);
                 }
                 return new Dictionary<string, string>

@@ -68,7 +68,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.ItemSubG
             {
                 this.strConnectionString = getconnectionstring(configuration);
 
-                ScreenName = SetScreenTitle((Int32)BaseFrameworkBE.MaterialManagementScreenId.InventoryPlanning, strConnectionString);
+                ScreenName = SetScreenTitle((Int32)BaseFrameworkBE.MaterialManagementScreenId.InventoryPlanning.ItemSubGroupMaster, strConnectionString);
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
 
                 GetPermission();
@@ -90,8 +90,8 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.ItemSubG
         {
             try
             {
-                AllowEdit = SecurityHelper.IsTaskPermissionAllowed((Int32)BaseFrameworkBE.TaskId.InventoryManagement, BaseFrameworkBE.PermissionType.Modify);
-                AllowDelete = SecurityHelper.IsTaskPermissionAllowed((Int32)BaseFrameworkBE.TaskId.InventoryManagement, BaseFrameworkBE.PermissionType.Delete);
+                AllowEdit = SecurityHelper.IsTaskPermissionAllowed((Int32)BaseFrameworkBE.TaskId.InventoryManagement.ItemSubGroupMaster, BaseFrameworkBE.PermissionType.Update);
+                AllowDelete = SecurityHelper.IsTaskPermissionAllowed((Int32)BaseFrameworkBE.TaskId.InventoryManagement.ItemSubGroupMaster, BaseFrameworkBE.PermissionType.Delete);
             }
             catch (Exception ex)
             {
@@ -216,7 +216,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.ItemSubG
                     {
                         // For Audit Log Identification
                         await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId,
-                                                        (int)BaseFrameworkBE.MaterialManagementScreenId.InventoryPlanning, "Delete", Convert.ToInt32(ItemSubGropuId),
+                                                        (int)BaseFrameworkBE.MaterialManagementScreenId.InventoryPlanning.ItemSubGroupMaster, "Delete", Convert.ToInt32(ItemSubGropuId),
                                                         "ItemSubGroupMasterId-" + ItemSubGropuId.ToString(), (int)BaseFrameworkBE.ModuleEnum.Home, (int)BaseFrameworkBE.SubModuleEnum.HomeMaster);
                     }
 

@@ -64,7 +64,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.Location
         private void GetPermission()
         {
           AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.InventoryManagement, PermissionType.Create);
-          AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.InventoryManagement, PermissionType.Modify);
+          AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.InventoryManagement, PermissionType.Update);
           AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.InventoryManagement, PermissionType.Delete);
         }
 

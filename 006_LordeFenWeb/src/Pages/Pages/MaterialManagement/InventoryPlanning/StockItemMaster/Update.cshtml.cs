@@ -179,7 +179,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.StockIte
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                this.ScreenName = base.SetScreenTitle(Convert.ToInt32(BaseFrameworkBE.MaterialManagementScreenId.InventoryPlanning), strConnectionString);
+                this.ScreenName = base.SetScreenTitle(Convert.ToInt32(BaseFrameworkBE.MaterialManagementScreenId.InventoryPlanning.StockItemMaster), strConnectionString);
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
                 GetPermission();
             }
@@ -194,9 +194,9 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.StockIte
         {
             try
             {
-                this.AllowCreate = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.InventoryManagement, BaseFrameworkBE.PermissionType.Create);
-                this.AllowEdit = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.InventoryManagement, BaseFrameworkBE.PermissionType.Edit);
-                this.AllowDelete = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.InventoryManagement, BaseFrameworkBE.PermissionType.Delete);
+                this.AllowCreate = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.InventoryManagement.StockItemMaster, BaseFrameworkBE.PermissionType.Create);
+                this.AllowEdit = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.InventoryManagement.StockItemMaster, BaseFrameworkBE.PermissionType.Update);
+                this.AllowDelete = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.InventoryManagement.StockItemMaster, BaseFrameworkBE.PermissionType.Delete);
             }
             catch (Exception e)
             {
@@ -479,7 +479,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.StockIte
                     case 1: //1 = delete                                 
                         cashe.Remove("Ip.StockItemMasterCode");
                         cashe.Remove("InventoryPlanning.ItemTitleAll");
-                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, Convert.ToInt32(BaseFrameworkBE.MaterialManagementScreenId.InventoryPlanning), "Delete", 0, "Id=" + StockID.ToString(), (int)AuditActionType.Delete, (int)AuditTableName.sipTstockItemMaster, false, false, null);
+                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, Convert.ToInt32(BaseFrameworkBE.MaterialManagementScreenId.InventoryPlanning.StockItemMaster), "Delete", 0, "Id=" + StockID.ToString(), (int)AuditActionType.Delete, (int)AuditTableName.sipTstockItemMaster, false, false, null);
                         TempData["Message"] = "Deleted Successfully";
                         return RedirectToPage("./Create", new { hdnNavId = hdnNavId });
                     case -101://Referred

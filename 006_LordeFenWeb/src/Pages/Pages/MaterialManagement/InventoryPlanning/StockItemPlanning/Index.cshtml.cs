@@ -87,14 +87,14 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.StockIte
             // The connection used by this page comes from configuration, not from the injected
             // options handed to the base class.
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle((int)BaseFrameworkBE.MaterialManagementScreenId.InventoryPlanning, strConnectionString);
+            ScreenName = SetScreenTitle((int)BaseFrameworkBE.MaterialManagementScreenId.InventoryPlanning.StockItemPlanning, strConnectionString);
             GetPermission();           
         }
         private void GetPermission()
         {
             // Only edit permission is read here, so AllowCreate, AllowDelete and AllowPrint stay
             // false.
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.InventoryManagement, PermissionType.Update);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.InventoryManagement.StockItemPlanning, PermissionType.Update);
         }
         public async Task OnGet()
         {

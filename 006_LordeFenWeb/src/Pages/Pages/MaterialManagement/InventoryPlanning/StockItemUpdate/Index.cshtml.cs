@@ -81,8 +81,8 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.StockIte
              : base(httpContextAccessor, _strConnectionString)
         {
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle((long)MaterialManagementScreenId.InventoryPlanning, strConnectionString);
-            AllowUpdate = SecurityHelper.IsTaskPermissionAllowed((long)TaskId.EmployeeManagement, PermissionType.Edit);
+            ScreenName = SetScreenTitle((long)MaterialManagementScreenId.InventoryPlanning.StockItemUpdate, strConnectionString);
+            AllowUpdate = SecurityHelper.IsTaskPermissionAllowed((long)TaskId.EmployeeManagement, PermissionType.Update);
         }
         public async Task OnGet()
         {
@@ -120,7 +120,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.StockIte
                 dsExportData.Tables[0].Columns.Remove("StoreLocationId");
                 dsExportData.Tables[0].Columns.Remove("StockItemId");
                 Byte[] result = ExportToExcelCommon.GetByteData_FromDataSet_ForExport(dsExportData);
-                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (long)MaterialManagementScreenId.InventoryPlanning, "Export");
+                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (long)MaterialManagementScreenId.InventoryPlanning.StockItemUpdate, "Export");
                 return File(result, "application/text", "Stock Item Plannig.xls");
             }
             return Page();
@@ -177,7 +177,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.StockIte
                 Cache.Remove($"Common.ItemTitleAll");
                 if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
                 {
-                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (long)MaterialManagementScreenId.InventoryPlanning, "Save");
+                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (long)MaterialManagementScreenId.InventoryPlanning.StockItemUpdate, "Save");
                 }
             }
             catch (Exception ex)

@@ -58,8 +58,8 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.StoreLoc
         public CommonStoreLocationMaster StoreLocationMasterDBObject { get { return new CommonStoreLocationMaster(strConnectionString); } }
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.InventoryManagement.StoreLocationMaster, PermissionType.Add);
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.InventoryManagement.StoreLocationMaster, PermissionType.Modify);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.InventoryManagement.StoreLocationMaster, PermissionType.Create);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.InventoryManagement.StoreLocationMaster, PermissionType.Update);
             AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.InventoryManagement.StoreLocationMaster, PermissionType.Delete);
 
         }

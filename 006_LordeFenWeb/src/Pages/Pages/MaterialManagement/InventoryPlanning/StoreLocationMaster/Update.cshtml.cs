@@ -74,8 +74,8 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.StoreLoc
         private CommonStoreLocationMaster CommonObj { get { return new CommonStoreLocationMaster(strConnectionString); } }
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.InventoryManagement.StoreLocationMaster, PermissionType.Add);
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.InventoryManagement.StoreLocationMaster, PermissionType.Modify);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.InventoryManagement.StoreLocationMaster, PermissionType.Create);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.InventoryManagement.StoreLocationMaster, PermissionType.Update);
             AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.InventoryManagement.StoreLocationMaster, PermissionType.Delete);
 
         }

@@ -74,7 +74,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.SubLocat
         void GetPermission()
         {
             AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.InventoryManagement, PermissionType.Create);
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.InventoryManagement, PermissionType.Edit);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.InventoryManagement, PermissionType.Update);
             AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.InventoryManagement, PermissionType.Delete);
         }
         public async Task OnGet()

@@ -51,11 +51,11 @@ public class CommonTagMaster
     public Tuple<bool, bool, bool> GetPermission()
     {
         return new Tuple<bool, bool, bool>(
-            SecurityHelper.IsTaskPermissionAllowed(TaskId.InventoryManagement,
-                PermissionType.View),
-            SecurityHelper.IsTaskPermissionAllowed(TaskId.InventoryManagement,
+            SecurityHelper.IsTaskPermissionAllowed(TaskId.InventoryManagement.TagMaster,
+                PermissionType.Read),
+            SecurityHelper.IsTaskPermissionAllowed(TaskId.InventoryManagement.TagMaster,
                 PermissionType.AllowEdit),
-            SecurityHelper.IsTaskPermissionAllowed(TaskId.InventoryManagement,
+            SecurityHelper.IsTaskPermissionAllowed(TaskId.InventoryManagement.TagMaster,
                 PermissionType.AllowDelete)
         );
     }
@@ -124,7 +124,7 @@ public class CommonTagMaster
             if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
             {
                 await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId,
-                    SecuritySession.UserProfile.SessionId, (int)MaterialManagementScreenId.InventoryPlanning,
+                    SecuritySession.UserProfile.SessionId, (int)MaterialManagementScreenId.InventoryPlanning.TagMaster,
                     "Update", TagMasterEntities.Id, "Id-" + TagMasterEntities.Id + " Code-" + TagMasterEntities.Code + " Title-" + TagMasterEntities.Name,
                     (int)ModuleId.MMS, (int)TableEnum.tItemTagMaster, false);
             }
@@ -135,7 +135,7 @@ public class CommonTagMaster
             if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
             {
                 await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId,
-                    SecuritySession.UserProfile.SessionId, (int)MaterialManagementScreenId.InventoryPlanning,
+                    SecuritySession.UserProfile.SessionId, (int)MaterialManagementScreenId.InventoryPlanning.TagMaster,
                     "Create", TagMasterEntities.Id, " Code-" + TagMasterEntities.Code + " Title-" + TagMasterEntities.Name,
                     (int)ModuleId.MMS, (int)TableEnum.tItemTagMaster, false);
             }
@@ -183,7 +183,7 @@ public class CreateModel : MasterPageModel
         try
         {
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(MaterialManagementScreenId.InventoryPlanning, strConnectionString);
+            ScreenName = SetScreenTitle(MaterialManagementScreenId.InventoryPlanning.TagMaster, strConnectionString);
             hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
             var tup = commonTagMaster.GetPermission();
             AllowCreate = tup.Item1;
@@ -262,7 +262,7 @@ public class IndexModel : MasterPageModel
         try
         {
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(MaterialManagementScreenId.InventoryPlanning, strConnectionString);
+            ScreenName = SetScreenTitle(MaterialManagementScreenId.InventoryPlanning.TagMaster, strConnectionString);
             hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
             var tup = commonTagMaster.GetPermission();
             AllowCreate = tup.Item1;
@@ -347,7 +347,7 @@ public class UpdateModel : MasterPageModel
         try
         {
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(MaterialManagementScreenId.InventoryPlanning, strConnectionString);
+            ScreenName = SetScreenTitle(MaterialManagementScreenId.InventoryPlanning.TagMaster, strConnectionString);
             hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
             var tup = commonTagMaster.GetPermission();
             AllowEdit = tup.Item2;
@@ -494,7 +494,7 @@ public class UpdateModel : MasterPageModel
                     if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
                     {
                         await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId,
-                            SecuritySession.UserProfile.SessionId, (int)MaterialManagementScreenId.InventoryPlanning,
+                            SecuritySession.UserProfile.SessionId, (int)MaterialManagementScreenId.InventoryPlanning.TagMaster,
                             "Delete", TagMasterId, "Id-" + TagMasterId, (int)ModuleId.MMS, (int)TableEnum.tItemTagMaster, false);
                     }
                     return RedirectToPage("./Create", new { hdnNavId });

@@ -77,7 +77,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.FirstAidInspec
             strConnectionString = getconnectionstring(configuration);
             this.configuration = configuration;
             this.environment = _environment;
-            ScreenName = SetScreenTitle((int)MaterialManagementScreenId.Procurement, strConnectionString);
+            ScreenName = SetScreenTitle((int)MaterialManagementScreenId.Procurement.FirstAidInspection, strConnectionString);
             GetPermission();
         }
 
@@ -97,10 +97,10 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.FirstAidInspec
         public DateTime? InspectionDate { get; set; }
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Procurement, (int)PermissionType.New);
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Procurement, (int)PermissionType.Edit);
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Procurement, (int)PermissionType.Delete);
-            AllowPrint = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Procurement, (int)PermissionType.Print);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Procurement.FirstAidInspection, (int)PermissionType.Create);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Procurement.FirstAidInspection, (int)PermissionType.Update);
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Procurement.FirstAidInspection, (int)PermissionType.Delete);
+            AllowPrint = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Procurement.FirstAidInspection, (int)PermissionType.Print);
         }
         [BindProperty]
         public List<FirstAidMaster> FirstAidMasterList { get; set; }
@@ -128,7 +128,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.FirstAidInspec
                 dictionary = await _FirstAidInspectionCommon.OnPostSaveDatas(JObject.Parse(Obj.ToString()), FirstAidInspectionHiddenField);
 
                 AuditHelper.CreateAuditActivityLogsync(ESESessionHelper.UserProfile.OrgId, ESESessionHelper.UserProfile.UserId, ESESessionHelper.UserProfile.SessionId,
-                                                 (int)MaterialManagementScreenId.Procurement, "Save", 0, "", (int)FirstAidInspectionDetails.First_Aid_Inspection_Detail);
+                                                 (int)MaterialManagementScreenId.Procurement.FirstAidInspection, "Save", 0, "", (int)FirstAidInspectionDetails.First_Aid_Inspection_Detail);
             }
             catch (Exception ex)
             {

@@ -50,7 +50,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.FirstAidInspec
             : base(httpContextAccessor, _strConnectionString)
         {
             strConnectionString = getconnectionstring(configuration);
-            this.ScreenName = SetScreenTitle((int)BaseFrameworkBE.MaterialManagementScreenId.Procurement, strConnectionString);
+            this.ScreenName = SetScreenTitle((int)BaseFrameworkBE.MaterialManagementScreenId.Procurement.FirstAidInspection, strConnectionString);
             // Runs in the constructor, so the permission flags are set before any handler
             // executes.
             GetPermission();
@@ -75,8 +75,8 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.FirstAidInspec
         #region PrivateMethod
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.Procurement, BaseFrameworkBE.PermissionType.AddNewData);
-            AllowPrint = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.Procurement, BaseFrameworkBE.PermissionType.PrintData);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.Procurement.FirstAidInspection, BaseFrameworkBE.PermissionType.AddNewData);
+            AllowPrint = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.Procurement.FirstAidInspection, BaseFrameworkBE.PermissionType.PrintData);
         }
 
         public async Task OnGet()

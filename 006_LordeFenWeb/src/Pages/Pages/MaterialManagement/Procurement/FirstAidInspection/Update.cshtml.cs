@@ -65,16 +65,16 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.FirstAidInspec
             #region Upload Configurations
             UploadConfiguration = Infrastructure.Helper.ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration").ToString();
             #endregion
-            ScreenName = SetScreenTitle(MaterialManagementScreenId.Procurement, strConnectionString);
+            ScreenName = SetScreenTitle(MaterialManagementScreenId.Procurement.FirstAidInspection, strConnectionString);
             GetPermission();
         }
 
         private void GetPermission()
         {
-            AllowCreate = Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId.Procurement, LordeFen.Core.Framework.BaseFrameworkBE.PermissionType.Add);
-            AllowEdit = Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId.Procurement, LordeFen.Core.Framework.BaseFrameworkBE.PermissionType.Edit);
-            AllowDelete = Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId.Procurement, LordeFen.Core.Framework.BaseFrameworkBE.PermissionType.Delete);
-            AllowPrint = Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId.Procurement, LordeFen.Core.Framework.BaseFrameworkBE.PermissionType.Print);
+            AllowCreate = Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId.Procurement.FirstAidInspection, LordeFen.Core.Framework.BaseFrameworkBE.PermissionType.Create);
+            AllowEdit = Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId.Procurement.FirstAidInspection, LordeFen.Core.Framework.BaseFrameworkBE.PermissionType.Update);
+            AllowDelete = Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId.Procurement.FirstAidInspection, LordeFen.Core.Framework.BaseFrameworkBE.PermissionType.Delete);
+            AllowPrint = Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId.Procurement.FirstAidInspection, LordeFen.Core.Framework.BaseFrameworkBE.PermissionType.Print);
         }
 
         public async Task<IActionResult> OnGet(string Id)

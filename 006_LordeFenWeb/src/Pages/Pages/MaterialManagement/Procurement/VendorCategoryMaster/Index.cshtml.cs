@@ -30,7 +30,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.VendorCategory
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(MaterialManagementScreenId.Procurement, strConnectionString);
+                ScreenName = SetScreenTitle(MaterialManagementScreenId.Procurement.VendorCategoryMaster, strConnectionString);
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
                 GetPermission();
 
@@ -46,7 +46,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.VendorCategory
         {
             try
             {
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Procurement, PermissionType.Create);
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Procurement.VendorCategoryMaster, PermissionType.Create);
 
             }
             catch (Exception ex)

@@ -46,7 +46,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.VendorCategory
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(MaterialManagementScreenId.Procurement, strConnectionString);
+                ScreenName = SetScreenTitle(MaterialManagementScreenId.Procurement.VendorCategoryMaster, strConnectionString);
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
 
                 GetPermission();
@@ -63,8 +63,8 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.VendorCategory
         {
             try
             {
-                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Procurement, PermissionType.Modify);
-                AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Procurement, PermissionType.Delete);
+                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Procurement.VendorCategoryMaster, PermissionType.Update);
+                AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Procurement.VendorCategoryMaster, PermissionType.Delete);
 
             }
             catch (Exception ex)
@@ -178,7 +178,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.VendorCategory
                     if (i == 1)
                     {
                         TempData["Message"] = "Deleted Successsfully";
-                      await  AuditHelper.CreateAuditActivityLog((long)SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, Convert.ToInt32(MaterialManagementScreenId.Procurement), "Delete", Convert.ToInt32(VendorCategoryId), "VendorCategoryMasterId-"+VendorCategoryId.ToString(), 3, 2023, false, false, null);
+                      await  AuditHelper.CreateAuditActivityLog((long)SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, Convert.ToInt32(MaterialManagementScreenId.Procurement.VendorCategoryMaster), "Delete", Convert.ToInt32(VendorCategoryId), "VendorCategoryMasterId-"+VendorCategoryId.ToString(), 3, 2023, false, false, null);
 
                         return RedirectToPage("./Create", new { hdnNavId });
                     }

@@ -181,7 +181,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.VendorMaster
                 {
                     // audit trail
                     await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId,
-                                 SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, MaterialManagementScreenId.Procurement,
+                                 SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, MaterialManagementScreenId.Procurement.VendorMaster,
                                  "Update", vendorEntities.Id,
                                  "Id-" + vendorEntities.Id.ToString() + " Code-" + vendorEntities.Code + " Title-" + vendorEntities.Title,
                                 LordeFen.Core.Business.Master.VendorMaster.VendorMasterTask, ModuleID.Procurement,
@@ -195,7 +195,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.VendorMaster
                 {
                     // audit trail
                     await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId,
-                                 SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, MaterialManagementScreenId.Procurement,
+                                 SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, MaterialManagementScreenId.Procurement.VendorMaster,
                                  "Create", vendorEntities.Id,
                                  " Code-" + vendorEntities.Code + " Title-" + vendorEntities.Title,
                                 LordeFen.Core.Business.Master.VendorMaster.VendorMasterTask, ModuleID.Procurement,

@@ -25,7 +25,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.VendorMaster
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(MaterialManagementScreenId.Procurement, strConnectionString);
+                ScreenName = SetScreenTitle(MaterialManagementScreenId.Procurement.VendorMaster, strConnectionString);
                 hdnNavId = Convert.ToInt32((string)_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
                 GetPermission();
             }
@@ -39,7 +39,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.VendorMaster
         {
             try
             {
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Procurement, PermissionType.Create);
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Procurement.VendorMaster, PermissionType.Create);
             }
             catch(Exception ex)
             {

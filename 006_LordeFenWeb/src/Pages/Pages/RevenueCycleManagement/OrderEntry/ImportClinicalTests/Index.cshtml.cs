@@ -116,10 +116,10 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.ImportClini
             DataRow rowPermission = val.NewRow();
 
             //Store permissions in variables
-            bool createPermissionValue = SecurityHelper.IsTaskPermissionAllowed(LordeFen.Core.Framework.BaseFrameworkBE.TaskId.OrderEntry, LordeFen.Core.Framework.BaseFrameworkBE.PermissionType.Create);
-            bool editPermissionValue = SecurityHelper.IsTaskPermissionAllowed(LordeFen.Core.Framework.BaseFrameworkBE.TaskId.OrderEntry, LordeFen.Core.Framework.BaseFrameworkBE.PermissionType.Edit);
-            bool deletePermissionValue = SecurityHelper.IsTaskPermissionAllowed(LordeFen.Core.Framework.BaseFrameworkBE.TaskId.OrderEntry, LordeFen.Core.Framework.BaseFrameworkBE.PermissionType.Delete);
-            bool printPermissionValue= SecurityHelper.IsTaskPermissionAllowed(LordeFen.Core.Framework.BaseFrameworkBE.TaskId.OrderEntry, LordeFen.Core.Framework.BaseFrameworkBE.PermissionType.Print);
+            bool createPermissionValue = SecurityHelper.IsTaskPermissionAllowed(LordeFen.Core.Framework.BaseFrameworkBE.TaskId.OrderEntry.OrderEntry, LordeFen.Core.Framework.BaseFrameworkBE.PermissionType.Create);
+            bool editPermissionValue = SecurityHelper.IsTaskPermissionAllowed(LordeFen.Core.Framework.BaseFrameworkBE.TaskId.OrderEntry.OrderEntry, LordeFen.Core.Framework.BaseFrameworkBE.PermissionType.Update);
+            bool deletePermissionValue = SecurityHelper.IsTaskPermissionAllowed(LordeFen.Core.Framework.BaseFrameworkBE.TaskId.OrderEntry.OrderEntry, LordeFen.Core.Framework.BaseFrameworkBE.PermissionType.Delete);
+            bool printPermissionValue= SecurityHelper.IsTaskPermissionAllowed(LordeFen.Core.Framework.BaseFrameworkBE.TaskId.OrderEntry.OrderEntry, LordeFen.Core.Framework.BaseFrameworkBE.PermissionType.Print);
             //Add permissions in table rows
             rowPermission["CreatePermission"] = createPermissionValue;
             rowPermission["EditPermission"] = editPermissionValue;

@@ -41,7 +41,7 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.ImportDisea
             // The field is built from configuration rather than the injected options, which go
             // only to the base class. It must be set before SetScreenTitle below, which reads it.
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle((int)ClinicalInformationScreenId.Diagnostic, strConnectionString);
+            ScreenName = SetScreenTitle((int)ClinicalInformationScreenId.Diagnostic.ImportDiseaseSystem, strConnectionString);
         }
         /// <summary>
         /// Each access builds a new clConn, so no connection object is kept between calls.
@@ -89,10 +89,10 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.ImportDisea
             dtt.Columns.Add(dc4);
 
             DataRow dr = dtt.NewRow();
-            bool isCreatePermission = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.OrderEntry, PermissionType.Create);
-            bool isEditPermission = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.OrderEntry, PermissionType.Edit);
-            bool isDeletePermission = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.OrderEntry, PermissionType.Delete);
-            bool isPrintPermission = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.OrderEntry, PermissionType.Print);
+            bool isCreatePermission = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.OrderEntry.ImportDiseaseSystem, PermissionType.Create);
+            bool isEditPermission = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.OrderEntry.ImportDiseaseSystem, PermissionType.Update);
+            bool isDeletePermission = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.OrderEntry.ImportDiseaseSystem, PermissionType.Delete);
+            bool isPrintPermission = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.OrderEntry.ImportDiseaseSystem, PermissionType.Print);
             dr["CreatePermission"] = isCreatePermission;
             dr["EditPermission"] = isEditPermission;
             dr["DeletePermission"] = isDeletePermission;
@@ -143,7 +143,7 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.ImportDisea
             // SessionId; otherwise the change is stored without one.
             if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
             {
-                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)ClinicalInformationScreenId.Diagnostic, "Save", 0, "", 3, 2023);
+                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)ClinicalInformationScreenId.Diagnostic.ImportDiseaseSystem, "Save", 0, "", 3, 2023);
             }
             return new JsonResult("");
         }
@@ -153,7 +153,7 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.ImportDisea
             await DiseaseService.SaveDisease(SecuritySession.UserProfile.OrgId, jsonObj.Value.DiseaseStr.ToString(), Int32.Parse(jsonObj.Value.DiseaseSystemId.ToString()), SecuritySession.UserProfile.UserId);
             if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
             {
-                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)ClinicalInformationScreenId.Diagnostic, "Save", 0, "", 3, 2023);
+                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)ClinicalInformationScreenId.Diagnostic.ImportDiseaseSystem, "Save", 0, "", 3, 2023);
             }
             return new JsonResult("");
         }
@@ -168,7 +168,7 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.ImportDisea
             await DiseaseService.SaveDiseaseN(SecuritySession.UserProfile.OrgId, Int32.Parse(jsonObj.Value.DiseaseSystemId.ToString()));
             if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
             {
-                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)ClinicalInformationScreenId.Diagnostic, "Save", 0, "", 3, 2023);
+                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)ClinicalInformationScreenId.Diagnostic.ImportDiseaseSystem, "Save", 0, "", 3, 2023);
             }
             return new JsonResult("");
         }

@@ -38,7 +38,7 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.ImportHabit
             // This field holds the options read from configuration, not the injected ones, which
             // go only to the base class.
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(ClinicalInformationScreenId.Diagnostic, strConnectionString);
+            ScreenName = SetScreenTitle(ClinicalInformationScreenId.Diagnostic.ImportHabitHygine, strConnectionString);
             _ContextAccessor = httpContextAccessor;
             appSetting = _appSetting;
         }
@@ -85,10 +85,10 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.ImportHabit
 
             DataRow dr = dtPermission.NewRow();
 
-            bool Create_P = SecurityHelper.IsTaskPermissionAllowed(TaskId.OrderEntry, PermissionType.Create);
-            bool Edit_P = SecurityHelper.IsTaskPermissionAllowed(TaskId.OrderEntry, PermissionType.Update);
-            bool Delete_P = SecurityHelper.IsTaskPermissionAllowed(TaskId.OrderEntry, PermissionType.Delete);
-            bool Print_P = SecurityHelper.IsTaskPermissionAllowed(TaskId.OrderEntry, PermissionType.Print);
+            bool Create_P = SecurityHelper.IsTaskPermissionAllowed(TaskId.OrderEntry.OrderEntry, PermissionType.Create);
+            bool Edit_P = SecurityHelper.IsTaskPermissionAllowed(TaskId.OrderEntry.OrderEntry, PermissionType.Update);
+            bool Delete_P = SecurityHelper.IsTaskPermissionAllowed(TaskId.OrderEntry.OrderEntry, PermissionType.Delete);
+            bool Print_P = SecurityHelper.IsTaskPermissionAllowed(TaskId.OrderEntry.OrderEntry, PermissionType.Print);
 
             dr["CreatePermission"] = Create_P;
             dr["EditPermission"] = Edit_P;
@@ -132,7 +132,7 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.ImportHabit
                 // import has returned.
                 if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
                 {
-                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.OrderEntry, "Save", 0, "", (int)eActionMode.EditMode, 2023, false, false);
+                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.OrderEntry.OrderEntry, "Save", 0, "", (int)eActionMode.EditMode, 2023, false, false);
                 }
                 return new JsonResult("");
             }

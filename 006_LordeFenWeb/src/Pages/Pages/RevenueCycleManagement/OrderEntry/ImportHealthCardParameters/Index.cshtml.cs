@@ -31,7 +31,7 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.ImportHealt
         {
 
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(RevenueCycleManagementScreenId.OrderEntry, strConnectionString);
+            ScreenName = SetScreenTitle(RevenueCycleManagementScreenId.OrderEntry.OrderEntry, strConnectionString);
             appSetting = _appSetting;
         }
 
@@ -72,10 +72,10 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.ImportHealt
             dt.Columns.Add(DeletePermission);
             dt.Columns.Add(PrintPermission);
             DataRow row = dt.NewRow();
-            bool blCreateAccess = SecurityHelper.IsTaskPermissionAllowed(TaskId.OrderEntry, PermissionType.Add);
-            bool blUpdateAccess = SecurityHelper.IsTaskPermissionAllowed(TaskId.OrderEntry, PermissionType.Edit);
-            bool blDeleteAccess = SecurityHelper.IsTaskPermissionAllowed(TaskId.OrderEntry, PermissionType.Delete);
-            bool blExportAccess = SecurityHelper.IsTaskPermissionAllowed(TaskId.OrderEntry, PermissionType.Print);
+            bool blCreateAccess = SecurityHelper.IsTaskPermissionAllowed(TaskId.OrderEntry.OrderEntry, PermissionType.Create);
+            bool blUpdateAccess = SecurityHelper.IsTaskPermissionAllowed(TaskId.OrderEntry.OrderEntry, PermissionType.Update);
+            bool blDeleteAccess = SecurityHelper.IsTaskPermissionAllowed(TaskId.OrderEntry.OrderEntry, PermissionType.Delete);
+            bool blExportAccess = SecurityHelper.IsTaskPermissionAllowed(TaskId.OrderEntry.OrderEntry, PermissionType.Print);
 
             row["CreatePermission"] = blCreateAccess;
             row["EditPermission"] = blUpdateAccess;
@@ -153,7 +153,7 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.ImportHealt
 
                 if (!String.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
                 {
-                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, Convert.ToInt32(RevenueCycleManagementScreenId.OrderEntry), "Save");
+                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, Convert.ToInt32(RevenueCycleManagementScreenId.OrderEntry.OrderEntry), "Save");
                 }
 
             }

@@ -32,7 +32,7 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.ImportTest
         public IndexModel(IOptions<ConnectionStrings> _strConnectionString, IHttpContextAccessor httpContextAccessor, IConfiguration configuration) : base(httpContextAccessor, _strConnectionString)
         {
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(BaseFrameworkBE.ClinicalInformationScreenId.Diagnostic, strConnectionString);
+            ScreenName = SetScreenTitle(BaseFrameworkBE.ClinicalInformationScreenId.Diagnostic.ImportTest, strConnectionString);
         }
 
         private clConn clConnObj => new clConn(strConnectionString);
@@ -67,11 +67,11 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.ImportTest
             dtPermissions.Columns.Add(dcExecute);
 
             var drPermissions = dtPermissions.NewRow();
-            var Create = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.ClinicalInformationScreenId.Diagnostic, BaseFrameworkBE.PermissionType.Add);
-            var Edit = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.ClinicalInformationScreenId.Diagnostic, BaseFrameworkBE.PermissionType.Edit);
-            var Delete = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.ClinicalInformationScreenId.Diagnostic, BaseFrameworkBE.PermissionType.Delete);
-            var Print = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.ClinicalInformationScreenId.Diagnostic, BaseFrameworkBE.PermissionType.Print);
-            var Execute = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.ClinicalInformationScreenId.Diagnostic, BaseFrameworkBE.PermissionType.Execute);
+            var Create = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.ClinicalInformationScreenId.Diagnostic.ImportTest, BaseFrameworkBE.PermissionType.Create);
+            var Edit = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.ClinicalInformationScreenId.Diagnostic.ImportTest, BaseFrameworkBE.PermissionType.Update);
+            var Delete = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.ClinicalInformationScreenId.Diagnostic.ImportTest, BaseFrameworkBE.PermissionType.Delete);
+            var Print = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.ClinicalInformationScreenId.Diagnostic.ImportTest, BaseFrameworkBE.PermissionType.Print);
+            var Execute = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.ClinicalInformationScreenId.Diagnostic.ImportTest, BaseFrameworkBE.PermissionType.Execute);
 
             drPermissions["CreatePermission"] = Create;
             drPermissions["EditPermission"] = Edit;
@@ -127,7 +127,7 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.ImportTest
 
             if (!string.IsNullOrEmpty(LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId))
             {
-                await AuditHelper.CreateAuditActivityLog(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId, LordeFen.SessionHelper.SecuritySession.UserProfile.UserId, LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.ClinicalInformationScreenId.Diagnostic, "Save", 0, "", 3, 2023, false, false);
+                await AuditHelper.CreateAuditActivityLog(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId, LordeFen.SessionHelper.SecuritySession.UserProfile.UserId, LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.ClinicalInformationScreenId.Diagnostic.ImportTest, "Save", 0, "", 3, 2023, false, false);
             }
             return new JsonResult("");
         }
@@ -139,7 +139,7 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.ImportTest
 
             if (!string.IsNullOrEmpty(LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId))
             {
-                await AuditHelper.CreateAuditActivityLog(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId, LordeFen.SessionHelper.SecuritySession.UserProfile.UserId, LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.ClinicalInformationScreenId.Diagnostic, "Save", 0, "", 3, 2023, false, false);
+                await AuditHelper.CreateAuditActivityLog(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId, LordeFen.SessionHelper.SecuritySession.UserProfile.UserId, LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.ClinicalInformationScreenId.Diagnostic.ImportTest, "Save", 0, "", 3, 2023, false, false);
             }
             return new JsonResult("");
         }

@@ -54,7 +54,7 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.ListValueTy
         public UpdateModel(IOptions<ConnectionStrings> _strConnectionString, IHttpContextAccessor httpContextAccessor, IConfiguration configuration) : base(httpContextAccessor,_strConnectionString)
         {
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle((int)ClinicalInformationScreenId.Diagnostic, strConnectionString);
+            ScreenName = SetScreenTitle((int)ClinicalInformationScreenId.Diagnostic.ListValueTypeMaster, strConnectionString);
             hdnNavId = Convert.ToInt32((string)_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
             SetPermission();
         }
@@ -64,8 +64,8 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.ListValueTy
 
         public void SetPermission()
         {
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.OrderEntry, PermissionType.AllowEdit);
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.OrderEntry, PermissionType.AllowDelete);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.OrderEntry.ListValueTypeMaster, PermissionType.AllowEdit);
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.OrderEntry.ListValueTypeMaster, PermissionType.AllowDelete);
         }
         public async Task OnGet(string id)
         {
@@ -165,7 +165,7 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.ListValueTy
                     if (response == 1)
                     {
                         this.TempData["Message"] = "Deleted Successsfully";
-                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.OrderEntry, "Create");
+                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.OrderEntry.ListValueTypeMaster, "Create");
                         return RedirectToPage("./Create", new { hdnNavId });
                     }
                     else if (response == 0)

@@ -174,7 +174,7 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.ServiceCate
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                this.ScreenName = SetScreenTitle((int)BaseFrameworkBE.RevenueCycleManagementScreenId.OrderEntry, strConnectionString);
+                this.ScreenName = SetScreenTitle((int)BaseFrameworkBE.RevenueCycleManagementScreenId.OrderEntry.ServiceCategoryMaster, strConnectionString);
                 this.hdnNavId = Convert.ToInt32((string)_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
             }
             catch (Exception ex)
@@ -243,12 +243,12 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.ServiceCate
         {
             this.hdnNavId = Convert.ToInt32((string)_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
             strConnectionString = getconnectionstring(configuration);
-            this.ScreenName = SetScreenTitle((int)BaseFrameworkBE.RevenueCycleManagementScreenId.OrderEntry, strConnectionString);
+            this.ScreenName = SetScreenTitle((int)BaseFrameworkBE.RevenueCycleManagementScreenId.OrderEntry.ServiceCategoryMaster, strConnectionString);
             GetPermission();
         }
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.OrderEntry, (int)BaseFrameworkBE.PermissionType.Add);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.OrderEntry.ServiceCategoryMaster, (int)BaseFrameworkBE.PermissionType.Create);
         }
         public async Task OnGet()
         {
@@ -309,15 +309,15 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.ServiceCate
         public UpdateModel(IOptions<LordeFen.Core.ConnectionStrings> _strConnectionString, Microsoft.AspNetCore.Http.IHttpContextAccessor httpContextAccessor, IConfiguration configuration) : base(httpContextAccessor, _strConnectionString)
         {
             strConnectionString = getconnectionstring(configuration);
-            this.ScreenName = SetScreenTitle((int)BaseFrameworkBE.RevenueCycleManagementScreenId.OrderEntry, strConnectionString);
+            this.ScreenName = SetScreenTitle((int)BaseFrameworkBE.RevenueCycleManagementScreenId.OrderEntry.ServiceCategoryMaster, strConnectionString);
             this.hdnNavId = Convert.ToInt32((string)_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
             GetPermission();
         }
         public void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.OrderEntry, (int)BaseFrameworkBE.PermissionType.Add);
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.OrderEntry, (int)BaseFrameworkBE.PermissionType.Edit);
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.OrderEntry, (int)BaseFrameworkBE.PermissionType.Delete);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.OrderEntry.ServiceCategoryMaster, (int)BaseFrameworkBE.PermissionType.Create);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.OrderEntry.ServiceCategoryMaster, (int)BaseFrameworkBE.PermissionType.Update);
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.OrderEntry.ServiceCategoryMaster, (int)BaseFrameworkBE.PermissionType.Delete);
         }
         public async Task<IActionResult> OnGet(string id)
         {

@@ -131,7 +131,7 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.TestMaster
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(ClinicalInformationScreenId.Diagnostic, strConnectionString);
+                ScreenName = SetScreenTitle(ClinicalInformationScreenId.Diagnostic.TestMaster, strConnectionString);
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
             }
             catch (Exception ex)
@@ -217,7 +217,7 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.TestMaster
                         TempData["Message"] = "Created Successfully";
 
                         await Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(OrgId, SecuritySession.UserProfile.UserId,
-                            SecuritySession.UserProfile.SessionId, (int)ClinicalInformationScreenId.Diagnostic, "Save", 0, "Saved",
+                            SecuritySession.UserProfile.SessionId, (int)ClinicalInformationScreenId.Diagnostic.TestMaster, "Save", 0, "Saved",
                             3, 2023,
                             false, false);
 

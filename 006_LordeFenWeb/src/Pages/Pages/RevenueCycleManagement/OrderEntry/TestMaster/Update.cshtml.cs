@@ -67,7 +67,7 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.TestMaster
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(ClinicalInformationScreenId.Diagnostic, strConnectionString);
+                ScreenName = SetScreenTitle(ClinicalInformationScreenId.Diagnostic.TestMaster, strConnectionString);
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
                 GetPermission();
 
@@ -89,7 +89,7 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.TestMaster
         {
             try
             {
-                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(Core.Framework.BaseFrameworkBE.TaskId.OrderEntry, PermissionType.Edit);
+                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(Core.Framework.BaseFrameworkBE.TaskId.OrderEntry, PermissionType.Update);
             }
             catch (Exception ex)
             {
@@ -200,7 +200,7 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.TestMaster
                         TempData["Message"] = "Saved Successfully";
 
                         await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId,
-                            SecuritySession.UserProfile.SessionId, (int)ClinicalInformationScreenId.Diagnostic, "Save", 0, "Saved",
+                            SecuritySession.UserProfile.SessionId, (int)ClinicalInformationScreenId.Diagnostic.TestMaster, "Save", 0, "Saved",
                             3, 2023,
                             false, false);
 

@@ -51,7 +51,7 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.TestMasterU
             {
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
                 strConnectionString =getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(ClinicalInformationScreenId.Diagnostic, strConnectionString);
+                ScreenName = SetScreenTitle(ClinicalInformationScreenId.Diagnostic.TestMasterUpdate, strConnectionString);
                 GetPermission();
             }
             catch (Exception ex)
@@ -64,7 +64,7 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.TestMasterU
 
             try
             {
-                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.OrderEntry, PermissionType.Edit);
+                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.OrderEntry.OrderEntry, PermissionType.Update);
             }
             catch (Exception ex)
             {

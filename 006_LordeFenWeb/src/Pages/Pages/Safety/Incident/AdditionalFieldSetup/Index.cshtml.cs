@@ -78,7 +78,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.AdditionalFieldSetup
             {
                 _configuration = configuration;
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(BaseframeworkScreenId.Security, strConnectionString);
+                ScreenName = SetScreenTitle(BaseframeworkScreenId.Security.AdditionalFieldSetup, strConnectionString);
                 hdnNavId = Convert.ToInt32((string)_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
                 GetPermission();
             }
@@ -91,7 +91,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.AdditionalFieldSetup
         {
             try
             {
-                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Security, PermissionType.Edit);
+                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Security.AdditionalFieldSetup, PermissionType.Update);
             }
             catch (Exception ex)
             {
@@ -176,7 +176,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.AdditionalFieldSetup
                 var dict = new Dictionary<string, string>();
                 string referredColumn = string.Empty;
                 await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId,
-                        SecuritySession.UserProfile.SessionId, (int)BaseframeworkScreenId.Security,
+                        SecuritySession.UserProfile.SessionId, (int)BaseframeworkScreenId.Security.AdditionalFieldSetup,
                         "Save", 0, "", (int)LogReferenceType.Organization, (int)BaseframeworkModuleId.Security, false);
                 foreach (var item in jsonObject)
                 {

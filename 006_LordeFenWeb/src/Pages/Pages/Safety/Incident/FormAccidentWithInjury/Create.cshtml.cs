@@ -129,13 +129,13 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.FormAccidentWithInjury
             httpContextAccessor, _strConnectionString)
         {
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(SafetyScreenId.Incident, strConnectionString);
+            ScreenName = SetScreenTitle(SafetyScreenId.Incident.FormAccidentWithInjury, strConnectionString);
             GetPermission();
         }
 
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Incident, PermissionType.Create);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Incident.FormAccidentWithInjury, PermissionType.Create);
         }
 
         public void BindDropDownList()
@@ -155,7 +155,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.FormAccidentWithInjury
             try
             {
                 CreateOrUpdateAccident();
-                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.Incident, "Create", 0, "Accident Time-" + AccidentTime + ", Date-" + AccidentDate, 3, 2023, false, false, null);
+                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.Incident.FormAccidentWithInjury, "Create", 0, "Accident Time-" + AccidentTime + ", Date-" + AccidentDate, 3, 2023, false, false, null);
                 TempData["Message"] = "Save Successfully";
             }
             catch (Exception ex)

@@ -68,8 +68,8 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.FormAccidentWithInjury
                                         base(httpContextAccessor, _strConnectionString)
         {
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(SafetyScreenId.Incident, strConnectionString);
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Incident, PermissionType.Create);
+            ScreenName = SetScreenTitle(SafetyScreenId.Incident.FormAccidentWithInjury, strConnectionString);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Incident.FormAccidentWithInjury, PermissionType.Create);
             ddlDepatmentGroup = commonFunction.BindDropDownList().Result;
             hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext!.Request.Query["hdnNavId"]);
             Configuration = configuration;

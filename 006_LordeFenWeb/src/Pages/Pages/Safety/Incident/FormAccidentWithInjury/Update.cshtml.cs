@@ -156,15 +156,15 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.FormAccidentWithInjury
         public UpdateModel(IOptions<ConnectionStrings> _strConnectionString, IHttpContextAccessor httpContextAccessor, IConfiguration configuration) : base(httpContextAccessor, _strConnectionString)
         {
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle((int)BaseFrameworkBE.SafetyScreenId.Incident, strConnectionString);
+            ScreenName = SetScreenTitle((int)BaseFrameworkBE.SafetyScreenId.Incident.FormAccidentWithInjury, strConnectionString);
             GetPermission();
             Configuration = configuration;
         }
         private void GetPermission()
         {
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.Incident, (int)BaseFrameworkBE.PermissionType.Edit);
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.Incident, (int)BaseFrameworkBE.PermissionType.Delete);
-            AllowPrint = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.Incident, (int)BaseFrameworkBE.PermissionType.Print);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.Incident.FormAccidentWithInjury, (int)BaseFrameworkBE.PermissionType.Update);
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.Incident.FormAccidentWithInjury, (int)BaseFrameworkBE.PermissionType.Delete);
+            AllowPrint = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.Incident.FormAccidentWithInjury, (int)BaseFrameworkBE.PermissionType.Print);
 
         }
         /// <summary>
@@ -197,7 +197,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.FormAccidentWithInjury
             {
                 CreateOrUpdateAccident();
 
-                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.SafetyScreenId.Incident, "Update", 0, "Id-" +IdHiddenField, 3, 2023, false, false, null);
+                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.SafetyScreenId.Incident.FormAccidentWithInjury, "Update", 0, "Id-" +IdHiddenField, 3, 2023, false, false, null);
                 TempData["Message"] = "Save Successfully";
                 AssignValuesToControls(Convert.ToInt64(IdHiddenField) > 0 ? Convert.ToInt64(IdHiddenField) : 0);
             }
@@ -569,7 +569,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.FormAccidentWithInjury
                             TempData["Message"] = GlobalizationManager.GetStringValue(GlobalizationManager.MessageResourceManager, "COM_0103");
                             SafetySession.FormAccidentWithInjuryAnnexureDatalist = AnnexureLoadData(0);
                             AvailableFormAccidentWithInjuryAnnexureDataBind();
-                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.SafetyScreenId.Incident, "Delete", 0, "Id-" + IdHiddenField, 3, 2023, false, false, null);
+                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.SafetyScreenId.Incident.FormAccidentWithInjury, "Delete", 0, "Id-" + IdHiddenField, 3, 2023, false, false, null);
                         }
                     }
                     else
@@ -720,7 +720,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.FormAccidentWithInjury
                             TempData["Message"] = GlobalizationManager.GetStringValue(GlobalizationManager.MessageResourceManager, "COM_0103");
                             SafetySession.FormAccidentWithInjuryAnnexureDatalist = AnnexureLoadData(Convert.ToInt64(HiddenFieldId));
                             AvailableFormAccidentWithInjuryAnnexureDataBind();
-                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.SafetyScreenId.Incident, "Delete", 0, "", 3, 2023, false, false, null);
+                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.SafetyScreenId.Incident.FormAccidentWithInjury, "Delete", 0, "", 3, 2023, false, false, null);
                         }
                     }
                     else

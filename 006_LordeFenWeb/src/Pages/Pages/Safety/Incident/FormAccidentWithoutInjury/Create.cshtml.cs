@@ -77,7 +77,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.FormAccidentWithoutInjury
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(SafetyScreenId.Incident, strConnectionString);
+                ScreenName = SetScreenTitle(SafetyScreenId.Incident.FormAccidentWithoutInjury, strConnectionString);
                 GetPermission();
 
                 ddlShift = _common.BindShiftDropDownList();
@@ -95,7 +95,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.FormAccidentWithoutInjury
         {
             try
             {
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Incident, PermissionType.Create);
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Incident.FormAccidentWithoutInjury, PermissionType.Create);
             }
             catch (Exception ex)
             {
@@ -158,7 +158,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.FormAccidentWithoutInjury
 
                             if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
                             {
-                                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId.ToString(), (int)TaskId.Incident, "Create", 0, "Accident Time-" + this.AccidentTime + ",Accident Date-" + this.AccidentDate, 3);
+                                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId.ToString(), (int)TaskId.Incident.FormAccidentWithoutInjury, "Create", 0, "Accident Time-" + this.AccidentTime + ",Accident Date-" + this.AccidentDate, 3);
                             }
                             return RedirectToPage("./Create");
 

@@ -90,7 +90,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.FormAccidentWithoutInjury
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(SafetyScreenId.Incident, strConnectionString);
+                ScreenName = SetScreenTitle(SafetyScreenId.Incident.FormAccidentWithoutInjury, strConnectionString);
                 GetPermission();
                 ddlShift = _common.BindShiftDropDownList();
                 ddlPlaceofAccident = _common.BindPlaceOfAccidentDropDownList();
@@ -106,9 +106,9 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.FormAccidentWithoutInjury
         {
             try
             {
-                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Incident, PermissionType.Update);
-                AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Incident, PermissionType.Delete);
-                AllowPrint = SecurityHelper.IsTaskPermissionAllowed(TaskId.Incident, PermissionType.Print);
+                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Incident.FormAccidentWithoutInjury, PermissionType.Update);
+                AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Incident.FormAccidentWithoutInjury, PermissionType.Delete);
+                AllowPrint = SecurityHelper.IsTaskPermissionAllowed(TaskId.Incident.FormAccidentWithoutInjury, PermissionType.Print);
 
             }
             catch (Exception ex)
@@ -168,7 +168,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.FormAccidentWithoutInjury
                 {
                     if (result == 1)
                     {
-                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.Incident, "Delete", 0, "ID -" + InjId, 3);
+                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.Incident.FormAccidentWithoutInjury, "Delete", 0, "ID -" + InjId, 3);
                         TempData["Message"] = "Record Deleted";
                         return RedirectToPage("./Create");
 
@@ -238,7 +238,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.FormAccidentWithoutInjury
 
                             if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
                             {
-                                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId.ToString(), (int)TaskId.Incident, "Update", 0, "Accident Time-" + this.AccidentTime+",Accident Date-"+ this.AccidentDate, 3);
+                                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId.ToString(), (int)TaskId.Incident.FormAccidentWithoutInjury, "Update", 0, "Accident Time-" + this.AccidentTime+",Accident Date-"+ this.AccidentDate, 3);
                             }
                             return RedirectToPage("./Create");
 
@@ -289,7 +289,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.FormAccidentWithoutInjury
                 }
                 string Result = await commonFunctionObj.GetReportDetail(reportDetailData, ReportId);
 
-                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.Incident, "View Report", 0, "View Report", 3);
+                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.Incident.FormAccidentWithoutInjury, "View Report", 0, "View Report", 3);
 
                 return new JsonResult(Result);
 

@@ -80,7 +80,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.IncidentListing
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(SafetyScreenId.Incident, strConnectionString);
+                ScreenName = SetScreenTitle(SafetyScreenId.Incident.IncidentListing, strConnectionString);
                 GetPermission();
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
                 Configuration = configuration;
@@ -101,9 +101,9 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.IncidentListing
         }
         private void GetPermission()
         {
-            AllowCreate = Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId.Incident, PermissionType.Create);
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Incident, PermissionType.Edit);
-            AllowDelete = Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId.Incident, PermissionType.Delete);
+            AllowCreate = Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId.Incident.IncidentListing, PermissionType.Create);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Incident.IncidentListing, PermissionType.Update);
+            AllowDelete = Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId.Incident.IncidentListing, PermissionType.Delete);
         }
 
         public async Task OnGet()

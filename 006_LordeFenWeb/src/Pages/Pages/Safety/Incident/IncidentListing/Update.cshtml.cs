@@ -238,7 +238,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.IncidentListing
                 strConnectionString = getconnectionstring(configuration);
                 Configuration = configuration;
                 cOrgId = SecuritySession.UserProfile.OrgId;
-                ScreenName = SetScreenTitle((int)SafetyScreenId.Incident, strConnectionString);
+                ScreenName = SetScreenTitle((int)SafetyScreenId.Incident.IncidentListing, strConnectionString);
                 GetPermission();
 
             }
@@ -257,9 +257,9 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.IncidentListing
         }
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Incident, PermissionType.Create);
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Incident, PermissionType.Write);
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Incident, PermissionType.Delete);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Incident.IncidentListing, PermissionType.Create);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Incident.IncidentListing, PermissionType.Write);
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Incident.IncidentListing, PermissionType.Delete);
 
         }
         public async Task OnGet(string incidentid, int causeId = 0, bool isCustomLog = false)
@@ -671,7 +671,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.IncidentListing
                 ReturnCode = await DBObject.DeleteRecord(SecuritySession.UserProfile.OrgId, followid, "sExamination.tAccidentLogFollowup");
 
                 await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SafetyScreenId.IncidentOHLog, "Delete"
-                    , 0, "followupid -" + followid, (int)TaskId.Incident, (int)LordeFen.Infrastructure.Helper.Common.EntityTypeEnum.OHLog, false, false, null);
+                    , 0, "followupid -" + followid, (int)TaskId.Incident.IncidentListing, (int)LordeFen.Infrastructure.Helper.Common.EntityTypeEnum.OHLog, false, false, null);
 
                 return new JsonResult(ReturnCode);
             }
@@ -709,7 +709,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.IncidentListing
                         TempData["ErrorMessage"] = "Error on loading data"; break;
                     case 1:
                         await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SafetyScreenId.IncidentOHLog, "Delete"
-                  , 0, EmpCode != null ? EmpCode : _Id.ToString(), (int)TaskId.Incident, (int)LordeFen.Infrastructure.Helper.Common.EntityTypeEnum.OHLog, false, false, null);
+                  , 0, EmpCode != null ? EmpCode : _Id.ToString(), (int)TaskId.Incident.IncidentListing, (int)LordeFen.Infrastructure.Helper.Common.EntityTypeEnum.OHLog, false, false, null);
                         TempData["Message"] = "Record Deleted";
                         return RedirectToPage("./Index");
                     case -101:

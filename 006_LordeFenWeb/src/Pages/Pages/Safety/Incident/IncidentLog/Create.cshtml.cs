@@ -154,7 +154,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.IncidentLog
             cOrgId = SecuritySession.UserProfile.OrgId;
 
             #region Set Screen Name
-            ScreenName = SetScreenTitle(SafetyScreenId.Incident, strConnectionString);
+            ScreenName = SetScreenTitle(SafetyScreenId.Incident.IncidentLog, strConnectionString);
             #endregion Set Screen Name
 
             GetPermission();
@@ -162,7 +162,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.IncidentLog
 
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Incident, PermissionType.Add);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Incident.IncidentLog, PermissionType.Create);
         }
 
         public void BindDropDownList()
@@ -308,7 +308,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.IncidentLog
         #region Screen Validation Code
         public async Task<DataSet?> GetScreenValidationList(int OrgId)
         {
-            var ScreenId = SafetyScreenId.Incident;
+            var ScreenId = SafetyScreenId.Incident.IncidentLog;
             var ScreenIdInt = Convert.ToInt32(ScreenId);
             DataSet ScreenFieldNamesListDS = await commonFunction.GetScreenValidationList(ScreenIdInt, OrgId);
             return ScreenFieldNamesListDS;
@@ -414,7 +414,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.IncidentLog
                         await CreateOrUpdateAccident();
                        
                         TempData["Message"] = "Save Successfully";
-                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (short)TaskId.Incident, "Create", 0, "Code-" + EmployeeCode, 3, 2023, false, false, null);
+                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (short)TaskId.Incident.IncidentLog, "Create", 0, "Code-" + EmployeeCode, 3, 2023, false, false, null);
                         return RedirectToPage("Update", new { id = Core.Common.Common.Encode(DetailHiddenField) });
                     }
                 }

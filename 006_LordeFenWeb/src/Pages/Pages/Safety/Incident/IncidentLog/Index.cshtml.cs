@@ -76,8 +76,8 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.IncidentLog
         {
             // The connection string comes from configuration, not from the injected options.
             strConnectionString = getconnectionstring(configuration); 
-            ScreenName = SetScreenTitle(SafetyScreenId.Incident, strConnectionString);
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Incident, PermissionType.Add); 
+            ScreenName = SetScreenTitle(SafetyScreenId.Incident.IncidentLog, strConnectionString);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Incident.IncidentLog, PermissionType.Create); 
             // bool.Parse throws on null, hence the null check. Any value other than true or false
             // still throws here in the constructor.
             if (ConfigurationHelper.GetUserConfigurationValue("sHrm.IsCompanydropdownVisible") != null && bool.Parse(ConfigurationHelper.GetUserConfigurationValue("sHrm.IsCompanydropdownVisible")))

@@ -68,7 +68,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.IncidentSetup
             try
             {
                 this.strConnectionString = getconnectionstring(configuration);
-                ScreenName = base.SetScreenTitle(SafetyScreenId.Incident, strConnectionString);
+                ScreenName = base.SetScreenTitle(SafetyScreenId.Incident.IncidentSetup, strConnectionString);
                 GetPermission();
                 IsIncidentSetupBasedOnVisitPurposeType = Convert.ToBoolean(ConfigurationHelper.GetUserConfigurationValue("OPD.IsIncidentSetupBasedOnVisitPurposeType").ToString());
             }
@@ -82,7 +82,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.IncidentSetup
         {
             try
             {
-                this.AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Incident, PermissionType.Edit);
+                this.AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Incident.IncidentSetup, PermissionType.Update);
             }
             catch (Exception ex)
             {
@@ -147,7 +147,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.IncidentSetup
                 string Msg = string.Empty;
                 await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId,
                     SecuritySession.UserProfile.UserId,
-                    SecuritySession.UserProfile.SessionId, (int)SafetyScreenId.Incident, ActionType.Save.ToString(), 0,
+                    SecuritySession.UserProfile.SessionId, (int)SafetyScreenId.Incident.IncidentSetup, ActionType.Save.ToString(), 0,
                     string.Empty,
                     (int)ActivityModuleType.Safety, (int)ActionsId.Incident_Setup, false);
 

@@ -150,7 +150,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.InjuriesReport
                 // Queries use the connection string read from configuration here. The injected
                 // options are only handed to the base class.
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(SafetyScreenId.Incident, strConnectionString);
+                ScreenName = SetScreenTitle(SafetyScreenId.Incident.InjuriesReport, strConnectionString);
 
                 Configuration = configuration;
 
@@ -430,7 +430,7 @@ select  CodeDetailId AS Value,
             string Result = await commonFunction.GetReportDetail(ReportDetailData, Report);
             // The audit entry is written only after the report fetch returns. A fetch that throws
             // is never audited.
-            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SafetyScreenId.Incident, "View Report", 0,
+            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SafetyScreenId.Incident.InjuriesReport, "View Report", 0,
                                "View Report", (int)LordeFen.Core.Framework.BaseFrameworkBE.AuditActivityLogActions.View, (int)LordeFen.Core.Framework.BaseFrameworkBE.FeatureId.GridView);
             return new JsonResult(Result);
         }

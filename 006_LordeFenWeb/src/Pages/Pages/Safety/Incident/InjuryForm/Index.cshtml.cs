@@ -54,7 +54,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.InjuryForm
         {
             // SetScreenTitle below reads strConnectionString, so it has to be assigned first.
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(SafetyScreenId.Incident, strConnectionString);
+            ScreenName = SetScreenTitle(SafetyScreenId.Incident.InjuryForm, strConnectionString);
             // A missing hdnNavId converts to 0, so the value is never null here. A non-numeric
             // value throws while the page is being constructed.
             hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);

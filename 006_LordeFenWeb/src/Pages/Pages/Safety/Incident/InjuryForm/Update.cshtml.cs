@@ -125,7 +125,7 @@ public class UpdateModel : MasterPageModel
         strConnectionString = getconnectionstring(configuration);
         strConnectionStringSafety = getconnectionstringSaftey(configuration);
 
-        ScreenName = SetScreenTitle(BaseFrameworkBE.SafetyScreenId.Incident, strConnectionString);
+        ScreenName = SetScreenTitle(BaseFrameworkBE.SafetyScreenId.Incident.InjuryForm, strConnectionString);
 
         GetPermission();
         Configuration = configuration;
@@ -133,8 +133,8 @@ public class UpdateModel : MasterPageModel
 
     private void GetPermission()
     {
-        AllowEdit = Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Incident, BaseFrameworkBE.PermissionType.Edit);
-        AllowDelete = Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Incident, BaseFrameworkBE.PermissionType.Delete);
+        AllowEdit = Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Incident.InjuryForm, BaseFrameworkBE.PermissionType.Update);
+        AllowDelete = Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Incident.InjuryForm, BaseFrameworkBE.PermissionType.Delete);
     }
 
     #region "GET Methods"
@@ -309,7 +309,7 @@ public class UpdateModel : MasterPageModel
                 await InjuryFormCommonObj.SendMailForConfirmation(EmployeeId, id, 0, SecuritySession.UserProfile.LocationId);
                 TempData["Message"] = "Save Successfully";
                 await Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId,
-                    SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.SafetyScreenId.Incident,
+                    SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.SafetyScreenId.Incident.InjuryForm,
                     UtilityBE.Operation.Update.ToString(), 0, "Id-" + DetailHiddenField + ", Code-" + EmployeeCode, (int)UtilityBE.SourceType.WEB,
                     2023, false, false);
 
@@ -596,7 +596,7 @@ public class UpdateModel : MasterPageModel
             if (ret == 1)
             {
                 await Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId,
-                    SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.SafetyScreenId.Incident,
+                    SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.SafetyScreenId.Incident.InjuryForm,
                     UtilityBE.Operation.Delete.ToString(), 0, "Id-" + DetailHiddenField, (int)UtilityBE.SourceType.WEB, 2023, false, false);
 
                 TempData["Message"] = "Deleted Successsfully";

@@ -112,7 +112,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.InjuryListing
         {
             strConnectionString = getconnectionstring(configuration);
             strConnectionStringSafety = getconnectionstringSaftey(configuration);
-            ScreenName = SetScreenTitle(SafetyScreenId.Incident, strConnectionString);
+            ScreenName = SetScreenTitle(SafetyScreenId.Incident.InjuryListing, strConnectionString);
             hdnNavId = Convert.ToInt32(this._httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
             this.Configuration = configuration;
             this._localizer = localizer;

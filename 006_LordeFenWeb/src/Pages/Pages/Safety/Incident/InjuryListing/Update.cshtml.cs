@@ -163,7 +163,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.InjuryListing
             
             this.strConnectionString = getconnectionstring(configuration);
             strConnectionStringSafety = getconnectionstringSaftey(configuration);
-            ScreenName = SetScreenTitle((long)SafetyScreenId.Incident, this.strConnectionString);
+            ScreenName = SetScreenTitle((long)SafetyScreenId.Incident.InjuryListing, this.strConnectionString);
             GetPermission();
             Configuration = configuration;
             Options = options;
@@ -179,8 +179,8 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.InjuryListing
         
         private void GetPermission()
         {
-            this.AllowEdit = SecurityHelper.IsTaskPermissionAllowed((long)TaskId.Incident, PermissionType.Edit);
-            this.AllowDelete = SecurityHelper.IsTaskPermissionAllowed((long)TaskId.Incident, PermissionType.Delete);
+            this.AllowEdit = SecurityHelper.IsTaskPermissionAllowed((long)TaskId.Incident.InjuryListing, PermissionType.Update);
+            this.AllowDelete = SecurityHelper.IsTaskPermissionAllowed((long)TaskId.Incident.InjuryListing, PermissionType.Delete);
         }
 
         public async Task OnGet(string Id)
@@ -368,7 +368,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.InjuryListing
 
                     await AuditHelper.CreateAuditActivityLog(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId,
                                    LordeFen.SessionHelper.SecuritySession.UserProfile.UserId, LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId,
-                                   (long)SafetyScreenId.Incident, "Update", 0, "Id-" + DetailHiddenField + ", Code-" + EmployeeCode, (long)PermissionType.Edit, 2023, false);
+                                   (long)SafetyScreenId.Incident.InjuryListing, "Update", 0, "Id-" + DetailHiddenField + ", Code-" + EmployeeCode, (long)PermissionType.Update, 2023, false);
 
                     InjuryListingDataList = await InjuryListingCommonObj.GetInjuryListingFields(Convert.ToInt64(DetailHiddenField));
                     
@@ -675,7 +675,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.InjuryListing
                 {
                     await AuditHelper.CreateAuditActivityLog(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId,
                                    LordeFen.SessionHelper.SecuritySession.UserProfile.UserId, LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId,
-                               (long)SafetyScreenId.Incident, "Delete", 0, "Id-" + DetailHiddenField, (long)PermissionType.Edit, 2023, false);
+                               (long)SafetyScreenId.Incident.InjuryListing, "Delete", 0, "Id-" + DetailHiddenField, (long)PermissionType.Update, 2023, false);
 
                     TempData["Message"] = "Deleted Successsfully";
                     return RedirectToPage("./Index");

@@ -128,11 +128,11 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.Observation
                     int DataLogId = Result;
                     if (isUpdate == true)
                     {
-                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SafetyScreenId.Incident, "Update", 0, Result.ToString(), 3, 2023, false, false, null);
+                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SafetyScreenId.Incident.Observation, "Update", 0, Result.ToString(), 3, 2023, false, false, null);
                     }
                     else
                     {
-                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SafetyScreenId.Incident, "Save", 0, Result.ToString(), 3, 2023, false, false, null);
+                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SafetyScreenId.Incident.Observation, "Save", 0, Result.ToString(), 3, 2023, false, false, null);
                     }
                     if (FilePath != "")
                     {

@@ -55,7 +55,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.Observation
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(SafetyScreenId.Incident, strConnectionString);
+                ScreenName = SetScreenTitle(SafetyScreenId.Incident.Observation, strConnectionString);
                 env = _env;
                 _configuration = configuration;
                 appSettings = _appSettings;
@@ -73,10 +73,10 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.Observation
         }
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Incident, PermissionType.Create);
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Incident, PermissionType.Edit);
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Incident, PermissionType.Delete);
-            AllowExecute = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Incident, PermissionType.Execute);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Incident.Observation, PermissionType.Create);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Incident.Observation, PermissionType.Update);
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Incident.Observation, PermissionType.Delete);
+            AllowExecute = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Incident.Observation, PermissionType.Execute);
         }
         public async Task OnGet()
         {

@@ -42,7 +42,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.Observation
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle((int)BaseFrameworkBE.SafetyScreenId.Incident, strConnectionString);
+                ScreenName = SetScreenTitle((int)BaseFrameworkBE.SafetyScreenId.Incident.Observation, strConnectionString);
                 env = _env;
                 _configuration = configuration;
                 appSettings = _appSettings;
@@ -118,10 +118,10 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.Observation
         /// </summary>
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.Incident, BaseFrameworkBE.PermissionType.Create);
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.Incident, BaseFrameworkBE.PermissionType.Edit);
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.Incident, BaseFrameworkBE.PermissionType.Delete);
-            AllowExecute = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.Incident, BaseFrameworkBE.PermissionType.Execute);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.Incident.Observation, BaseFrameworkBE.PermissionType.Create);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.Incident.Observation, BaseFrameworkBE.PermissionType.Update);
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.Incident.Observation, BaseFrameworkBE.PermissionType.Delete);
+            AllowExecute = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.Incident.Observation, BaseFrameworkBE.PermissionType.Execute);
         }
 
         public async Task OnGet()

@@ -64,7 +64,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.Observation
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(SafetyScreenId.Incident, strConnectionString);
+                ScreenName = SetScreenTitle(SafetyScreenId.Incident.Observation, strConnectionString);
                 env = _env;
                 _configuration = configuration;
                 appSettings = _appSettings;
@@ -81,10 +81,10 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.Observation
         EmployeeDetailsDB EmployeeDetailsDBObject => new EmployeeDetailsDB(strConnectionString);
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Incident, PermissionType.Create);
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Incident, PermissionType.Edit);
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Incident, PermissionType.Delete);
-            AllowExecute = SecurityHelper.IsTaskPermissionAllowed(TaskId.Incident, PermissionType.Execute);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Incident.Observation, PermissionType.Create);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Incident.Observation, PermissionType.Update);
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Incident.Observation, PermissionType.Delete);
+            AllowExecute = SecurityHelper.IsTaskPermissionAllowed(TaskId.Incident.Observation, PermissionType.Execute);
 
         }
         public async Task OnGet(string Id)
@@ -199,7 +199,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.Observation
                 if (Result > 0)
                 {
                     if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
-                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SafetyScreenId.Incident, "Deleted action details", Convert.ToInt32(Result), "ActionId-" + ActionDetailsId.ToString(), (int)AuditActionType.Delete, 2023);
+                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SafetyScreenId.Incident.Observation, "Deleted action details", Convert.ToInt32(Result), "ActionId-" + ActionDetailsId.ToString(), (int)AuditActionType.Delete, 2023);
                 }
                 return new JsonResult(Result);
             }
@@ -223,7 +223,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.Observation
                             ));
                 if (Result == 1)
                 {
-                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SafetyScreenId.Incident, "Delete", 0, "ObservationId " + id, (int)AuditActionType.Delete, 2023);
+                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SafetyScreenId.Incident.Observation, "Delete", 0, "ObservationId " + id, (int)AuditActionType.Delete, 2023);
                     TempData["Message"] = "Record Deleted";
                     return RedirectToPage("./Create");
                 }
@@ -251,8 +251,8 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.Observation
             try
             {
                 UploadConfiguration = ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration").ToString();
-                bool Readpermission = SecurityHelper.IsTaskPermissionAllowed(TaskId.Incident, PermissionType.Read);
-                bool DeletePermission = SecurityHelper.IsTaskPermissionAllowed(TaskId.Incident, PermissionType.Delete);
+                bool Readpermission = SecurityHelper.IsTaskPermissionAllowed(TaskId.Incident.Observation, PermissionType.Read);
+                bool DeletePermission = SecurityHelper.IsTaskPermissionAllowed(TaskId.Incident.Observation, PermissionType.Delete);
                 string flag;
 
                 if (UploadConfiguration == null)
@@ -344,14 +344,14 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.Observation
                         if (System.IO.File.Exists(fileName))
                         {
                             System.IO.File.Delete(fileName);
-                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SafetyScreenId.Incident, "DocumentDelete", 0, "DataLogId- " + DataLogId + " Filename- " + Document, (int)AuditActionType.Delete, 2023);
+                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SafetyScreenId.Incident.Observation, "DocumentDelete", 0, "DataLogId- " + DataLogId + " Filename- " + Document, (int)AuditActionType.Delete, 2023);
                         }
                     }
                     else
                     {
                         CommonController cntrl = new CommonController(strConnectionString, _httpContextAccessor, _configuration, env);
                         AzureStorageProvider.DeleteFile("Content/" + OrgId.ToString() + "/ObservationFiles/" + DataLogId + "/" + Document);
-                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SafetyScreenId.Incident, "DocumentDelete", 0, "DataLogId- " + DataLogId + " Filename- " + Document, (int)AuditActionType.Delete, 2023);
+                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SafetyScreenId.Incident.Observation, "DocumentDelete", 0, "DataLogId- " + DataLogId + " Filename- " + Document, (int)AuditActionType.Delete, 2023);
 
                     }
 

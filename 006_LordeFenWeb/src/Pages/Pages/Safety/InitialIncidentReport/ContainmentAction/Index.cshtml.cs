@@ -107,11 +107,11 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.ContainmentActio
         {
             AllowCreate = InitialIncidentLog.GetDesciplinePermission(
            Core.Business.Safety.InitialIncidentReportBE.InitialIncidentLogEnums.Disciplines.Occupational_Health,
-           Core.Framework.BaseFrameworkBE.PermissionType.Add, InitialIncidentLogSession.IncidentLog_AccessType);
+           Core.Framework.BaseFrameworkBE.PermissionType.Create, InitialIncidentLogSession.IncidentLog_AccessType);
 
             AllowEdit = InitialIncidentLog.GetDesciplinePermission(
                  Core.Business.Safety.InitialIncidentReportBE.InitialIncidentLogEnums.Disciplines.Occupational_Health,
-                 Core.Framework.BaseFrameworkBE.PermissionType.Edit, InitialIncidentLogSession.IncidentLog_AccessType);
+                 Core.Framework.BaseFrameworkBE.PermissionType.Update, InitialIncidentLogSession.IncidentLog_AccessType);
 
             AllowDelete = InitialIncidentLog.GetDesciplinePermission(
                  Core.Business.Safety.InitialIncidentReportBE.InitialIncidentLogEnums.Disciplines.Occupational_Health,

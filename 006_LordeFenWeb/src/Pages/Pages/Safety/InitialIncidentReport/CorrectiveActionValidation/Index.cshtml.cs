@@ -76,7 +76,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.CorrectiveAction
         public void GetPermission()
         {
             AllowCreate = InitialIncidentLog.GetDesciplinePermission(InitialIncidentLogEnums.Disciplines.Transport, PermissionType.Create, InitialIncidentLogSession.IncidentLog_AccessType);
-            AllowEdit = InitialIncidentLog.GetDesciplinePermission(InitialIncidentLogEnums.Disciplines.Transport, PermissionType.Edit, InitialIncidentLogSession.IncidentLog_AccessType);
+            AllowEdit = InitialIncidentLog.GetDesciplinePermission(InitialIncidentLogEnums.Disciplines.Transport, PermissionType.Update, InitialIncidentLogSession.IncidentLog_AccessType);
             AllowDelete = InitialIncidentLog.GetDesciplinePermission(InitialIncidentLogEnums.Disciplines.Transport, PermissionType.Delete, InitialIncidentLogSession.IncidentLog_AccessType);
         }
         private CorrectiveActionValidationDB DBObj

@@ -209,9 +209,9 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.IncidentLog
                 // is no user profile.
                 int? OrgId = SecuritySession.UserProfile == null ? cOrgId : SecuritySession.UserProfile.OrgId;
                 string UploadConfigurationVal = GetUserConfigurationValue("Utility.UploadConfiguration").ToString();
-                bool DeletePermission = SecurityHelper.IsTaskPermissionAllowed(TaskId.Incident,
+                bool DeletePermission = SecurityHelper.IsTaskPermissionAllowed(TaskId.Incident.IncidentLog,
                                             PermissionType.Delete);
-                bool ReadPermission = SecurityHelper.IsTaskPermissionAllowed(TaskId.Incident,
+                bool ReadPermission = SecurityHelper.IsTaskPermissionAllowed(TaskId.Incident.IncidentLog,
                                             PermissionType.Read);
                 // Maps the setting to the same location codes that UploadFile saves: "Local Drive"
                 // is 1, "Different Drive" is 2, and anything else is 3.

@@ -64,7 +64,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.IncidentLog
             // that builds a data object from it. It replaces the value passed to the base
             // constructor.
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle((long)SafetyScreenId.Incident, strConnectionString);
+            ScreenName = SetScreenTitle((long)SafetyScreenId.Incident.IncidentLog, strConnectionString);
             // Permissions are read once, when the page model is built for the request.
             SetPermissions();
             this.configuration = configuration;
@@ -92,9 +92,9 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.IncidentLog
         private CircularDB CircularServiceClient { get { return new CircularDB(strConnectionString); } }
         void SetPermissions()
         {
-            AllowCreate = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed((long)TaskId.Incident, PermissionType.Add);
-            AllowEdit = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed((long)TaskId.Incident, PermissionType.Edit);
-            AllowDelete = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed((long)TaskId.Incident, PermissionType.Delete);
+            AllowCreate = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed((long)TaskId.Incident.IncidentLog, PermissionType.Create);
+            AllowEdit = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed((long)TaskId.Incident.IncidentLog, PermissionType.Update);
+            AllowDelete = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed((long)TaskId.Incident.IncidentLog, PermissionType.Delete);
         }
 
         /// <summary>

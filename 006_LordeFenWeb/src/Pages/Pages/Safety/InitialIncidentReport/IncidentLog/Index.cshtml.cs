@@ -61,7 +61,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.IncidentLog
             // options go only to the base constructor. This must come before SetScreenTitle, which
             // reads the field.
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(LordeFen.Core.Framework.BaseFrameworkBE.SafetyScreenId.Incident, strConnectionString);
+            ScreenName = SetScreenTitle(LordeFen.Core.Framework.BaseFrameworkBE.SafetyScreenId.Incident.IncidentLog, strConnectionString);
             SetPermissions();
             this.configuration = configuration;
             rOrgID = LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId;
@@ -74,7 +74,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.IncidentLog
         private void SetPermissions()
         {
             // Create is allowed only with Add permission on the Incident task.
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(LordeFen.Core.Framework.BaseFrameworkBE.TaskId.Incident, PermissionType.Add);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(LordeFen.Core.Framework.BaseFrameworkBE.TaskId.Incident.IncidentLog, PermissionType.Create);
         }
         private async Task BindDropdownList()
         {

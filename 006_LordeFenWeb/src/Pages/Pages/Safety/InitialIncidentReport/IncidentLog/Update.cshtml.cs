@@ -80,7 +80,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.IncidentLog
         {
             strConnectionString = getconnectionstring(configuration);
 
-            ScreenName = SetScreenTitle((int)SafetyScreenId.Incident, strConnectionString);
+            ScreenName = SetScreenTitle((int)SafetyScreenId.Incident.IncidentLog, strConnectionString);
             GetPermissions();
             this.configuration = configuration;
 
@@ -130,8 +130,8 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.IncidentLog
         }
         private void GetPermissions()
         {
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Incident, PermissionType.Update);
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Incident, PermissionType.Delete);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Incident.IncidentLog, PermissionType.Update);
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Incident.IncidentLog, PermissionType.Delete);
         }
 
         public async Task OnGet(string id, string accessTypeId)
@@ -288,7 +288,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.IncidentLog
                                         SessionHelper.SecuritySession.UserProfile.OrgId,
                                         SessionHelper.SecuritySession.UserProfile.UserId,
                                         SessionHelper.SecuritySession.UserProfile.SessionId,
-                                        (int)SafetyScreenId.Incident,
+                                        (int)SafetyScreenId.Incident.IncidentLog,
                                         "Save",
                                         0,
                                         "IIR No-" + InitialIncidentLog.IIRNo,
@@ -358,7 +358,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.IncidentLog
                             SessionHelper.SecuritySession.UserProfile.OrgId,
                             SessionHelper.SecuritySession.UserProfile.UserId,
                             SessionHelper.SecuritySession.UserProfile.SessionId,
-                            (int)SafetyScreenId.Incident,
+                            (int)SafetyScreenId.Incident.IncidentLog,
                             "Save",
                             0,
                             "IIR No-" + InitialIncidentLog.IIRNo,
@@ -445,7 +445,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.IncidentLog
                         SessionHelper.SecuritySession.UserProfile.OrgId,
                         SessionHelper.SecuritySession.UserProfile.UserId,
                         SessionHelper.SecuritySession.UserProfile.SessionId,
-                        (int)SafetyScreenId.Incident,
+                        (int)SafetyScreenId.Incident.IncidentLog,
                         "Delete",
                         0,
                         "Id-" + hdnIncidentId.ToString(),
@@ -484,7 +484,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.IncidentLog
                         SessionHelper.SecuritySession.UserProfile.OrgId,
                         SessionHelper.SecuritySession.UserProfile.UserId,
                         SessionHelper.SecuritySession.UserProfile.SessionId,
-                        (int)SafetyScreenId.Incident,
+                        (int)SafetyScreenId.Incident.IncidentLog,
                         "Delete",
                         0,
                         "Injured Person",
@@ -567,7 +567,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.IncidentLog
                                 SessionHelper.SecuritySession.UserProfile.OrgId,
                                 SessionHelper.SecuritySession.UserProfile.UserId,
                                 SessionHelper.SecuritySession.UserProfile.SessionId,
-                                (int)SafetyScreenId.Incident,
+                                (int)SafetyScreenId.Incident.IncidentLog,
                                 "DocumentDelete",
                                 0,
                                 "DataLogId- " + Incidentid + " Filename- " + FileNames,
@@ -579,7 +579,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.IncidentLog
                     {
                         CommonController commoncontroller = new LordeFen.Web.Controllers.CommonController(strConnectionString, _httpContextAccessor,configuration,env);
                         AzureStorageProvider.DeleteFile("Content/" + OrgId.ToString() + "/InitialIncidentReport/" + Incidentid + "/" + FileNames);
-                        await AuditHelper.CreateAuditActivityLog(SessionHelper.SecuritySession.UserProfile.OrgId, SessionHelper.SecuritySession.UserProfile.UserId, SessionHelper.SecuritySession.UserProfile.SessionId, (int)SafetyScreenId.Incident, "DocumentDelete", 0, "DataLogId- " + Incidentid + " Filename- " + FileNames, (int)AuditType.Safety, 2023);
+                        await AuditHelper.CreateAuditActivityLog(SessionHelper.SecuritySession.UserProfile.OrgId, SessionHelper.SecuritySession.UserProfile.UserId, SessionHelper.SecuritySession.UserProfile.SessionId, (int)SafetyScreenId.Incident.IncidentLog, "DocumentDelete", 0, "DataLogId- " + Incidentid + " Filename- " + FileNames, (int)AuditType.Safety, 2023);
                     }
                 }
                 return new JsonResult(1);

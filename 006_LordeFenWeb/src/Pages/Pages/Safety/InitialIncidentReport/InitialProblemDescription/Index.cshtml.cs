@@ -126,7 +126,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.InitialProblemDe
         private void GetPermissionAsync()
         {
             AllowCreate = InitialIncidentLog.GetDesciplinePermission(Disciplines.SI, PermissionType.Create, SessionHelper.InitialIncidentLogSession.IncidentLog_AccessType);
-            AllowEdit = InitialIncidentLog.GetDesciplinePermission(Disciplines.SI, PermissionType.Edit, SessionHelper.InitialIncidentLogSession.IncidentLog_AccessType);
+            AllowEdit = InitialIncidentLog.GetDesciplinePermission(Disciplines.SI, PermissionType.Update, SessionHelper.InitialIncidentLogSession.IncidentLog_AccessType);
             AllowDelete = InitialIncidentLog.GetDesciplinePermission(Disciplines.SI, PermissionType.Delete, SessionHelper.InitialIncidentLogSession.IncidentLog_AccessType);
         }
       

@@ -164,7 +164,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.PreventOccurrenc
 
         private void GetPermission()
         {
-            AllowEdit = InitialIncidentLog.GetDesciplinePermission(Disciplines.PreventOccurrence, PermissionType.Edit, InitialIncidentLogSession.IncidentLog_AccessType);
+            AllowEdit = InitialIncidentLog.GetDesciplinePermission(Disciplines.PreventOccurrence, PermissionType.Update, InitialIncidentLogSession.IncidentLog_AccessType);
             AllowDelete = InitialIncidentLog.GetDesciplinePermission(Disciplines.PreventOccurrence, PermissionType.Delete, InitialIncidentLogSession.IncidentLog_AccessType);
         }
 
@@ -412,7 +412,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.PreventOccurrenc
             string strData = "";
             try
             {
-                bool lView = InitialIncidentLog.GetDesciplinePermission(Disciplines.PreventOccurrence, PermissionType.View, InitialIncidentLogSession.IncidentLog_AccessType);
+                bool lView = InitialIncidentLog.GetDesciplinePermission(Disciplines.PreventOccurrence, PermissionType.Read, InitialIncidentLogSession.IncidentLog_AccessType);
                 bool lDelete = InitialIncidentLog.GetDesciplinePermission(Disciplines.PreventOccurrence, PermissionType.Delete, InitialIncidentLogSession.IncidentLog_AccessType);
                 string UploadCode = "";
                 if (UploadConfiguration == null)

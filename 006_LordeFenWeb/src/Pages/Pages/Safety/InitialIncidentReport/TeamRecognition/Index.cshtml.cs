@@ -80,7 +80,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.TeamRecognition
         private void GetPermission()
         {
             AllowCreate = InitialIncidentLog.GetDesciplinePermission(Disciplines.TeamRecognition, PermissionType.Create, InitialIncidentLogSession.IncidentLog_AccessType);
-            AllowEdit = InitialIncidentLog.GetDesciplinePermission(Disciplines.TeamRecognition, PermissionType.Edit, InitialIncidentLogSession.IncidentLog_AccessType);
+            AllowEdit = InitialIncidentLog.GetDesciplinePermission(Disciplines.TeamRecognition, PermissionType.Update, InitialIncidentLogSession.IncidentLog_AccessType);
             AllowDelete = InitialIncidentLog.GetDesciplinePermission(Disciplines.TeamRecognition, PermissionType.Delete, InitialIncidentLogSession.IncidentLog_AccessType);
         }
 

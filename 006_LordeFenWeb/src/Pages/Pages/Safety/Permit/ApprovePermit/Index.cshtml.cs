@@ -165,7 +165,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Permit.ApprovePermit
                 _configuration = configuration;
                 _Options = options;
                 _context = context;
-                ScreenName = SetScreenTitle(SafetyScreenId.Permit, strConnectionString);
+                ScreenName = SetScreenTitle(SafetyScreenId.Permit.ApprovePermit, strConnectionString);
                 StorageConnection = configuration["appSettings:StorageConnection"];
                 DocumentPath = configuration["appSettings:DocumentPath"];
                 env = _env;
@@ -203,9 +203,9 @@ namespace LordeFen.Web.Pages.Pages.Safety.Permit.ApprovePermit
 
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Permit, PermissionType.Create);
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Permit, PermissionType.Edit);
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Permit, PermissionType.Delete);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Permit.ApprovePermit, PermissionType.Create);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Permit.ApprovePermit, PermissionType.Update);
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Permit.ApprovePermit, PermissionType.Delete);
         }
         public async Task OnGet(string PermitNum)
         {
@@ -767,7 +767,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Permit.ApprovePermit
                     await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId,
                               SecuritySession.UserProfile.UserId,
                               SecuritySession.UserProfile.SessionId,
-                              (int)SafetyScreenId.Permit, Status, 0, "PermitNumber - " + PermitNum, 3, 2023, false, false);
+                              (int)SafetyScreenId.Permit.ApprovePermit, Status, 0, "PermitNumber - " + PermitNum, 3, 2023, false, false);
                 }
             }
             return new JsonResult(Result);
@@ -958,7 +958,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Permit.ApprovePermit
                 await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId,
                               SecuritySession.UserProfile.UserId,
                               SecuritySession.UserProfile.SessionId,
-                              (int)SafetyScreenId.Permit, "Extended", 0, "PermitNumber - " + permitNumber, 3, 2023, false, false);
+                              (int)SafetyScreenId.Permit.ApprovePermit, "Extended", 0, "PermitNumber - " + permitNumber, 3, 2023, false, false);
                 await OnGetStatusChange("app", permitNumber, "New After Extended", permitId,1);
                 //Send Event for extend by Req Issuer
                 SMSPredefine = new SMSPredefine();
@@ -972,7 +972,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Permit.ApprovePermit
                 await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId,
                               SecuritySession.UserProfile.UserId,
                               SecuritySession.UserProfile.SessionId,
-                              (int)SafetyScreenId.Permit, "New", 0, "PermitNumber - " + permitNumber, 3, 2023, false, false);
+                              (int)SafetyScreenId.Permit.ApprovePermit, "New", 0, "PermitNumber - " + permitNumber, 3, 2023, false, false);
             }
             return new JsonResult(Result);
         }

@@ -37,7 +37,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Permit.PermitReport
 
 
             this.strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(BaseFrameworkBE.SafetyScreenId.Permit, strConnectionString);
+            ScreenName = SetScreenTitle(BaseFrameworkBE.SafetyScreenId.Permit.PermitReport, strConnectionString);
             this.configuration = configuration;
             StorageConnection = configuration["appSettings:StorageConnection"];
             DocumentPath = configuration["appSettings:DocumentPath"];
@@ -74,7 +74,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Permit.PermitReport
         /// </summary>
         void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Permit, BaseFrameworkBE.PermissionType.Read);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Permit.PermitReport, BaseFrameworkBE.PermissionType.Read);
         }
 
         /// <summary>

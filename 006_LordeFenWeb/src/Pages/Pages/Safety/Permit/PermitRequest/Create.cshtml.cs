@@ -219,8 +219,8 @@ namespace LordeFen.Web.Pages.Pages.Safety.Permit.PermitRequest
 
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Permit.PermitRequest, PermissionType.AddNew);
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Permit.PermitRequest, PermissionType.Edit);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Permit.PermitRequest, PermissionType.Create);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Permit.PermitRequest, PermissionType.Update);
             AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Permit.PermitRequest, PermissionType.Delete);
         }
         public async Task GetSiteDropDown()

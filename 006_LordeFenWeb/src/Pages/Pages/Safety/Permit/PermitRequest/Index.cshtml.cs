@@ -76,7 +76,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Permit.PermitRequest
             try
             {
                 this.strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(BaseFrameworkBE.SafetyScreenId.Permit, strConnectionString);
+                ScreenName = SetScreenTitle(BaseFrameworkBE.SafetyScreenId.Permit.PermitRequest, strConnectionString);
                 GetPermission();
             }
             catch (Exception ex)
@@ -96,9 +96,9 @@ namespace LordeFen.Web.Pages.Pages.Safety.Permit.PermitRequest
         }
         private void GetPermission()
         {
-            this.AllowCreate = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Permit, (BaseFrameworkBE.PermissionType)BaseFrameworkBE.PermissionType.Create);
-            this.AllowEdit = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Permit, (BaseFrameworkBE.PermissionType)BaseFrameworkBE.PermissionType.Edit);
-            this.AllowDelete = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Permit, (BaseFrameworkBE.PermissionType)BaseFrameworkBE.PermissionType.Delete);
+            this.AllowCreate = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Permit.PermitRequest, (BaseFrameworkBE.PermissionType)BaseFrameworkBE.PermissionType.Create);
+            this.AllowEdit = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Permit.PermitRequest, (BaseFrameworkBE.PermissionType)BaseFrameworkBE.PermissionType.Update);
+            this.AllowDelete = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Permit.PermitRequest, (BaseFrameworkBE.PermissionType)BaseFrameworkBE.PermissionType.Delete);
         }
         public async Task OnGet()
         {

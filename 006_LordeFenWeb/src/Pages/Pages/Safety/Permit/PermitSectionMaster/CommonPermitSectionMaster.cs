@@ -27,7 +27,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Permit.PermitSectionMaster
 
             if (returnStatus == -11)
             {
-                await AuditHelper.CreateAuditActivityLog(OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.SafetyScreenId.Permit, "Update", 0, "Code- " + MasterData.Code, (int)BaseFrameworkBE.RefFormOperationP4Elements.Safety, 2023, false, false, null);
+                await AuditHelper.CreateAuditActivityLog(OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.SafetyScreenId.Permit.PermitSectionMaster, "Update", 0, "Code- " + MasterData.Code, (int)BaseFrameworkBE.RefFormOperationP4Elements.Safety, 2023, false, false, null);
 
                 return new Dictionary<string, string>()
                 {
@@ -37,7 +37,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Permit.PermitSectionMaster
             }
             else if (returnStatus > 0)
             {
-                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.SafetyScreenId.Permit, "Create", 0, MasterData.Code, (int)BaseFrameworkBE.RefFormOperationP4Elements.Safety, 2023, false, false, null);
+                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.SafetyScreenId.Permit.PermitSectionMaster, "Create", 0, MasterData.Code, (int)BaseFrameworkBE.RefFormOperationP4Elements.Safety, 2023, false, false, null);
 
                 return new Dictionary<string, string>()
                 {

@@ -42,7 +42,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Permit.PermitSectionMaster
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = base.SetScreenTitle((int)BaseFrameworkBE.SafetyScreenId.Permit, strConnectionString);
+                ScreenName = base.SetScreenTitle((int)BaseFrameworkBE.SafetyScreenId.Permit.PermitSectionMaster, strConnectionString);
                 // Get Screen Permissions //
                 this.hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
                 GetPermission();
@@ -62,9 +62,9 @@ namespace LordeFen.Web.Pages.Pages.Safety.Permit.PermitSectionMaster
 
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.Permit, (int)BaseFrameworkBE.PermissionType.Create);
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.Permit, (int)BaseFrameworkBE.PermissionType.Update);
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.Permit, (int)BaseFrameworkBE.PermissionType.Delete);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.Permit.PermitSectionMaster, (int)BaseFrameworkBE.PermissionType.Create);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.Permit.PermitSectionMaster, (int)BaseFrameworkBE.PermissionType.Update);
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.Permit.PermitSectionMaster, (int)BaseFrameworkBE.PermissionType.Delete);
         }
         public async Task<ActionResult> OnPost()
         {

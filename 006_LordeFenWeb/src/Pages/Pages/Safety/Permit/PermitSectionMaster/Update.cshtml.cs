@@ -47,7 +47,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Permit.PermitSectionMaster
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = base.SetScreenTitle((int)BaseFrameworkBE.SafetyScreenId.Permit, strConnectionString);
+                ScreenName = base.SetScreenTitle((int)BaseFrameworkBE.SafetyScreenId.Permit.PermitSectionMaster, strConnectionString);
                 // Get Screen Permissions //
                 this.hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
                 GetPermission();
@@ -62,8 +62,8 @@ namespace LordeFen.Web.Pages.Pages.Safety.Permit.PermitSectionMaster
 
         private void GetPermission()
         {
-            this.AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.Permit, (int)BaseFrameworkBE.PermissionType.Update);
-            this.AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.Permit, (int)BaseFrameworkBE.PermissionType.Delete);
+            this.AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.Permit.PermitSectionMaster, (int)BaseFrameworkBE.PermissionType.Update);
+            this.AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.Permit.PermitSectionMaster, (int)BaseFrameworkBE.PermissionType.Delete);
         }
         public async Task<IActionResult> OnGet(string Id)
         {
@@ -115,7 +115,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Permit.PermitSectionMaster
                         }
                     case 1:
                         {
-                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.SafetyScreenId.Permit, "Delete", 0, Code, (int)BaseFrameworkBE.RefFormOperationP4Elements.Safety, 2023, false, false, null);
+                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.SafetyScreenId.Permit.PermitSectionMaster, "Delete", 0, Code, (int)BaseFrameworkBE.RefFormOperationP4Elements.Safety, 2023, false, false, null);
 
                             TempData["Message"] = "Record Deleted";
                             return RedirectToPage("./Create", new { hdnNavId = this.hdnNavId });

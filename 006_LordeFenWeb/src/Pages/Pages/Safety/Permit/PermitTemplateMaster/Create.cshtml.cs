@@ -158,9 +158,9 @@ namespace LordeFen.Web.Pages.Pages.Safety.Permit.PermitTemplateMaster
 
             AllowDelete = SecurityHelper.IsTaskPermissionAllowed(Core.Framework.BaseFrameworkBE.TaskId.Permit, Core.Framework.BaseFrameworkBE.PermissionType.Delete);
 
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(Core.Framework.BaseFrameworkBE.TaskId.Permit, Core.Framework.BaseFrameworkBE.PermissionType.Edit);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(Core.Framework.BaseFrameworkBE.TaskId.Permit, Core.Framework.BaseFrameworkBE.PermissionType.Update);
 
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(Core.Framework.BaseFrameworkBE.TaskId.Permit, Core.Framework.BaseFrameworkBE.PermissionType.Add);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(Core.Framework.BaseFrameworkBE.TaskId.Permit, Core.Framework.BaseFrameworkBE.PermissionType.Create);
 
         }
 
@@ -195,7 +195,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Permit.PermitTemplateMaster
                     {
                         HttpContext.Session.Remove("ThumbnailPhoto");
                         await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId,
-                                                                (int)BaseFrameworkBE.SafetyScreenId.Permit, "Created Template Master", Result, "Code-" + TemplateMaster.Code + "Title-" + TemplateMaster.Title,
+                                                                (int)BaseFrameworkBE.SafetyScreenId.Permit.PermitTemplateMaster, "Created Template Master", Result, "Code-" + TemplateMaster.Code + "Title-" + TemplateMaster.Title,
                                                                  (int)BaseFrameworkBE.AuditTransactionType.Add, (int)BaseFrameworkBE.SafetyTaskId.Permit, false, false, null);
                         TempData["Message"] = "Template saved Successfully";
                     }

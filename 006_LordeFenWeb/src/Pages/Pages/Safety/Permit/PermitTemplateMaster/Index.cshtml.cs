@@ -77,9 +77,9 @@ namespace LordeFen.Web.Pages.Pages.Safety.Permit.PermitTemplateMaster
         private void GetPermission()
         {
 
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(Core.Framework.BaseFrameworkBE.TaskId.Permit, Core.Framework.BaseFrameworkBE.PermissionType.Edit);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(Core.Framework.BaseFrameworkBE.TaskId.Permit, Core.Framework.BaseFrameworkBE.PermissionType.Update);
 
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(Core.Framework.BaseFrameworkBE.TaskId.Permit, Core.Framework.BaseFrameworkBE.PermissionType.Add);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(Core.Framework.BaseFrameworkBE.TaskId.Permit, Core.Framework.BaseFrameworkBE.PermissionType.Create);
 
         }
 

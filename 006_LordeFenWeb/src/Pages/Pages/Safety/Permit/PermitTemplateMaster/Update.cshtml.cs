@@ -43,7 +43,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Permit.PermitTemplateMaster
         #region Constructor
         public UpdateModel(IOptions<ConnectionStrings> _strConnectionString, IHttpContextAccessor httpContextAccessor, IConfiguration configuration) : base(httpContextAccessor, _strConnectionString)
         {
-            ScreenName = SetScreenTitle(SafetyScreenId.Permit, _strConnectionString);
+            ScreenName = SetScreenTitle(SafetyScreenId.Permit.PermitTemplateMaster, _strConnectionString);
             hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
             Configuration = configuration;
             strConnectionString = getconnectionstring(configuration);
@@ -54,9 +54,9 @@ namespace LordeFen.Web.Pages.Pages.Safety.Permit.PermitTemplateMaster
         #region Permission
         private void GetPermission()
         {
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Permit, PermissionType.Delete);
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Permit, PermissionType.Edit);
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Permit, PermissionType.Create);
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Permit.PermitTemplateMaster, PermissionType.Delete);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Permit.PermitTemplateMaster, PermissionType.Update);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Permit.PermitTemplateMaster, PermissionType.Create);
         }
         #endregion
 
@@ -243,7 +243,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Permit.PermitTemplateMaster
                     HttpContext.Session.Remove("ThumbnailPhoto");
                     TempData["Message"] = "Saved Successfully";
                     await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId,
-                       SecuritySession.UserProfile.SessionId, (int)SafetyScreenId.Permit, "Updated Template Master",
+                       SecuritySession.UserProfile.SessionId, (int)SafetyScreenId.Permit.PermitTemplateMaster, "Updated Template Master",
                        Result, "Code-" + TemplateMaster.Code + "Title-" + TemplateMaster.Title, (int)AuditActionEnum.Edit, (int)AuditLogModuleIdEnum.Safety, false, false);
                 }
             }
@@ -265,7 +265,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Permit.PermitTemplateMaster
                 if (Result > 0 && string.IsNullOrEmpty(LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId) == false)
                 {
                     await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId,
-                        SecuritySession.UserProfile.SessionId, (int)SafetyScreenId.Permit, "Updated Questions Master",
+                        SecuritySession.UserProfile.SessionId, (int)SafetyScreenId.Permit.PermitTemplateMaster, "Updated Questions Master",
                         Result, "Code-" + Code, (int)AuditActionEnum.Edit, (int)AuditLogModuleIdEnum.Safety, false, false);
                 }
             }
@@ -286,7 +286,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Permit.PermitTemplateMaster
                 if (Result > 0 && string.IsNullOrEmpty(LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId) == false)
                 {
                     await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId,
-                        SecuritySession.UserProfile.SessionId, (int)SafetyScreenId.Permit, "Assigned Template",
+                        SecuritySession.UserProfile.SessionId, (int)SafetyScreenId.Permit.PermitTemplateMaster, "Assigned Template",
                         Result, "PermitTemplateId -" + PermitTemplateId.ToString(), (int)AuditActionEnum.Edit, (int)AuditLogModuleIdEnum.Safety, false, false);
                 }
             }
@@ -308,7 +308,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Permit.PermitTemplateMaster
                 if (Convert.ToInt16(ds.Tables[0].Rows[0]["StatusCode"]) == 1)
                 {
                     await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId,
-                        SecuritySession.UserProfile.SessionId, (int)SafetyScreenId.Permit, "Duplicate added",
+                        SecuritySession.UserProfile.SessionId, (int)SafetyScreenId.Permit.PermitTemplateMaster, "Duplicate added",
                         0, "FromSurveyTemplateId- " + FromSurveyTemplateId.ToString() +
                         " ToSurveyTemplateId- " + ToSurveyTemplateId.ToString() +
                         " QuestionId- " + strParameterMasterIdList, (int)AuditActionEnum.Edit, (int)AuditLogModuleIdEnum.Safety, false, false);
@@ -408,7 +408,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Permit.PermitTemplateMaster
                     && string.IsNullOrEmpty(LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId) == false)
                 {
                     await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId,
-                        SecuritySession.UserProfile.SessionId, (int)SafetyScreenId.Permit, "Delete",
+                        SecuritySession.UserProfile.SessionId, (int)SafetyScreenId.Permit.PermitTemplateMaster, "Delete",
                         Convert.ToInt32(TemplateMasterId), "Delete-" + TemplateMasterId, (int)AuditActionEnum.Edit, (int)AuditLogModuleIdEnum.Safety, false, false);
                 }
 
@@ -436,7 +436,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Permit.PermitTemplateMaster
                     && string.IsNullOrEmpty(LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId) == false)
                 {
                     await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId,
-                        SecuritySession.UserProfile.SessionId, (int)SafetyScreenId.Permit, "Deleted question master",
+                        SecuritySession.UserProfile.SessionId, (int)SafetyScreenId.Permit.PermitTemplateMaster, "Deleted question master",
                         Convert.ToInt32(Result), "QuestionMasterId-" + ParameterMasterId.ToString(), (int)AuditActionEnum.Edit, (int)AuditLogModuleIdEnum.Safety, false, false);
                 }
                 return new JsonResult(Result);
@@ -463,7 +463,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Permit.PermitTemplateMaster
                     && string.IsNullOrEmpty(LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId) == false)
                 {
                     await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId,
-                        SecuritySession.UserProfile.SessionId, (int)SafetyScreenId.Permit, "Deleted question details",
+                        SecuritySession.UserProfile.SessionId, (int)SafetyScreenId.Permit.PermitTemplateMaster, "Deleted question details",
                         Convert.ToInt32(Result), "QuestionDetailsId-" + ParameterDetailsId.ToString(), (int)AuditActionEnum.Edit, (int)AuditLogModuleIdEnum.Safety, false, false);
                 }
                 return new JsonResult(Result);
@@ -491,7 +491,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Permit.PermitTemplateMaster
                     && string.IsNullOrEmpty(LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId) == false)
                 {
                     await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId,
-                        SecuritySession.UserProfile.SessionId, (int)SafetyScreenId.Permit, "Deleted Assigned Template details",
+                        SecuritySession.UserProfile.SessionId, (int)SafetyScreenId.Permit.PermitTemplateMaster, "Deleted Assigned Template details",
                         Convert.ToInt32(Result), "AssignedTemplateDetailsId-" + AssignedDetailsId.ToString(), (int)AuditActionEnum.Edit, (int)AuditLogModuleIdEnum.Safety, false, false);
                 }
                 return new JsonResult(Result);

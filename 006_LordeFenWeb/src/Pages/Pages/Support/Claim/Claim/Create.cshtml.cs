@@ -139,7 +139,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Claim.Claim
                 result = await _claimDB.CreateClaim(ClaimMaster);
                 if (result.Code >= 0)
                 {
-                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SupportScreenId.Other, "Update", 0, "", 3, 2023, false, false, null);
+                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SupportScreenId.Other.Claim, "Update", 0, "", 3, 2023, false, false, null);
                     return new Dictionary<string, string>() { { "Id", "1" }, { "Tempvalue", " Successfully Updated " } };
                 }
                 else
@@ -156,7 +156,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Claim.Claim
                 result = await _claimDB.CreateClaim(ClaimMaster);
                 if (result.Code >= 0)
                 {
-                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SupportScreenId.Other, "Create", 0, "", 3, 2023, false, false, null);
+                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SupportScreenId.Other.Claim, "Create", 0, "", 3, 2023, false, false, null);
                     return new Dictionary<string, string>() { { "Id", "1" }, { "Tempvalue", "Successfully Created " } };
                 }
                 else
@@ -296,7 +296,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Claim.Claim
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(SupportScreenId.Other, strConnectionString);
+                ScreenName = SetScreenTitle(SupportScreenId.Other.Claim, strConnectionString);
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
                 GetPermission();
             }
@@ -310,7 +310,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Claim.Claim
         {
             try
             {
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support, PermissionType.Create);
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support.Claim, PermissionType.Create);
             }
 
             catch (Exception ex)
@@ -466,7 +466,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Claim.Claim
             ddlCareType = await _Common.BindDropDownListClaimCareTypeMaster();
             ddlAilment = await _Common.BindDropDownListClaimAilmentMaster();
             await OnGetEmployeeDetails(LordeFen.Core.Common.Common.CheckNullString(EmployeeCode));
-            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SupportScreenId.Other, "Create", 0, "", 3, 2023, false, false, null);
+            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SupportScreenId.Other.Claim, "Create", 0, "", 3, 2023, false, false, null);
             return RedirectToPage("./create", new { hdnNavId = hdnNavId });
         }
     }

@@ -72,7 +72,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Claim.Claim
         {
             try
             {
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support, PermissionType.SearchInsert);
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support.Claim, PermissionType.SearchInsert);
             }
             catch (Exception ex)
             {

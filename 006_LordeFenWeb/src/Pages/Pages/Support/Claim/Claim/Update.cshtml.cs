@@ -140,9 +140,9 @@ namespace LordeFen.Web.Pages.Pages.Support.Claim.Claim
         {
             try
             {
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support, PermissionType.SearchInsert);
-                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support, PermissionType.SelectUpdate);
-                AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support, PermissionType.DeleteOnly);
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support.Claim, PermissionType.SearchInsert);
+                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support.Claim, PermissionType.SelectUpdate);
+                AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support.Claim, PermissionType.DeleteOnly);
             }
             catch (Exception ex)
             {

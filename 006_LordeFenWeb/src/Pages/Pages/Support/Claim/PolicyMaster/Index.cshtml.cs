@@ -35,7 +35,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Claim.PolicyMaster
             {
                 strConnectionString = getconnectionstring(configuration);
             hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
-                ScreenName = SetScreenTitle((int)BaseFrameworkBE.SupportScreenId.Other, strConnectionString);
+                ScreenName = SetScreenTitle((int)BaseFrameworkBE.SupportScreenId.Other.PolicyMaster, strConnectionString);
                 GetPermission();
             }
             catch (Exception ex)
@@ -47,7 +47,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Claim.PolicyMaster
         {
             try
             {
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.Support, (int)BaseFrameworkBE.PermissionType.New);
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.Support.PolicyMaster, (int)BaseFrameworkBE.PermissionType.Create);
             }
             catch (Exception ex)
             {

@@ -81,7 +81,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Claim.PolicyMaster
             {
                 strConnectionString = getconnectionstring(configuration);
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
-                ScreenName = SetScreenTitle((int)BaseFrameworkBE.SupportScreenId.Other, strConnectionString);
+                ScreenName = SetScreenTitle((int)BaseFrameworkBE.SupportScreenId.Other.PolicyMaster, strConnectionString);
                 GetPermission();
             }
             catch (Exception ex)
@@ -93,9 +93,9 @@ namespace LordeFen.Web.Pages.Pages.Support.Claim.PolicyMaster
         {
             try
             {
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.Support, (int)BaseFrameworkBE.PermissionType.New);
-                AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.Support, (int)BaseFrameworkBE.PermissionType.View);
-                AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.Support, (int)BaseFrameworkBE.PermissionType.Delete);
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.Support.PolicyMaster, (int)BaseFrameworkBE.PermissionType.Create);
+                AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.Support.PolicyMaster, (int)BaseFrameworkBE.PermissionType.Read);
+                AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.Support.PolicyMaster, (int)BaseFrameworkBE.PermissionType.Delete);
             }
             catch (Exception ex)
             {
@@ -166,7 +166,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Claim.PolicyMaster
                         TempData["ErrorMessage"] = "Error on loading data";
                         break;
                     case 1:
-                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.SupportScreenId.Other, "Delete", 0, "", (int)BaseFrameworkBE.LogType.AuditTrail, (int)BaseFrameworkBE.ModuleId.Support);
+                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.SupportScreenId.Other.PolicyMaster, "Delete", 0, "", (int)BaseFrameworkBE.LogType.AuditTrail, (int)BaseFrameworkBE.ModuleId.Support);
                         cache.Remove("LoadPolicyNumberSearchBox");
                         TempData["Message"] = "Record Deleted";                        
                         return RedirectToPage("./Create", new { hdnNavId = hdnNavId });

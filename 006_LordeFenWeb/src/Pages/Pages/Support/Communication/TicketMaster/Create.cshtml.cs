@@ -127,7 +127,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Communication.TicketMaster
         private CommonFunction commonFunction { get { return new CommonFunction(strConnectionString, _configuration); } }
         private void GetPermission()
         {
-            this.AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Communication, PermissionType.Create);
+            this.AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Communication.TicketMaster, PermissionType.Create);
         }
         /// <summary>
         /// Sets the default location from the session profile, so every call to this resets

@@ -104,7 +104,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Communication.TicketMaster
         private CommonFunction commonFunction{ get{ return new CommonFunction(strConnectionString, _configuration); } }
         private void GetPermission()
         {
-            this.AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Communication, PermissionType.Create);
+            this.AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Communication.TicketMaster, PermissionType.Create);
         }
 
         public async Task<IActionResult> OnGet()

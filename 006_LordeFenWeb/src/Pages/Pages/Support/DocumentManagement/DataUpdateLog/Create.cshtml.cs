@@ -103,7 +103,7 @@ namespace LordeFen.Web.Pages.Pages.Support.DocumentManagement.DataUpdateLog
             {
                 strConnectionString = getconnectionstring(configuration);
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
-                ScreenName = SetScreenTitle((long)SupportScreenId.DocumentManagement, strConnectionString);
+                ScreenName = SetScreenTitle((long)SupportScreenId.DocumentManagement.DataUpdateLog, strConnectionString);
                 Environment = _env;
                 _config = configuration;
                 // This property is static, so every constructed page overwrites one value that all
@@ -118,9 +118,9 @@ namespace LordeFen.Web.Pages.Pages.Support.DocumentManagement.DataUpdateLog
         }
         void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((long)TaskId.Support, PermissionType.Create);
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((long)TaskId.Support, PermissionType.Update);
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((long)TaskId.Support, PermissionType.Delete);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((long)TaskId.Support.DataUpdateLog, PermissionType.Create);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((long)TaskId.Support.DataUpdateLog, PermissionType.Update);
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((long)TaskId.Support.DataUpdateLog, PermissionType.Delete);
         }
         public async Task OnGet()
         {
@@ -187,7 +187,7 @@ namespace LordeFen.Web.Pages.Pages.Support.DocumentManagement.DataUpdateLog
 
                 // This runs before validation, so every save attempt is audited, including
                 // rejected ones.
-                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, SupportScreenId.DocumentManagement, "Create", 0, "", (long)AppType.LordeFen360V4, (long)Modules.Support, false, false, null);
+                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, SupportScreenId.DocumentManagement.DataUpdateLog, "Create", 0, "", (long)AppType.LordeFen360V4, (long)Modules.Support, false, false, null);
                 if (ValidateForSave())
                 {
                    

@@ -65,7 +65,7 @@ namespace LordeFen.Web.Pages.Pages.Support.DocumentManagement.DataUpdateLog
                 strConnectionString = getconnectionstring(configuration);
                 // Read from the query string so that navigation state survives page reloads.
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
-                ScreenName = SetScreenTitle((long)SupportScreenId.DocumentManagement, strConnectionString);
+                ScreenName = SetScreenTitle((long)SupportScreenId.DocumentManagement.DataUpdateLog, strConnectionString);
                 GetPermission();
                 Environment = Env;
                 _config = configuration;
@@ -78,9 +78,9 @@ namespace LordeFen.Web.Pages.Pages.Support.DocumentManagement.DataUpdateLog
         private clConn clConnObj { get { return new clConn(strConnectionString); } }
         void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((long)TaskId.Support, PermissionType.Create);
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((long)TaskId.Support, PermissionType.Update);
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((long)TaskId.Support, PermissionType.Delete);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((long)TaskId.Support.DataUpdateLog, PermissionType.Create);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((long)TaskId.Support.DataUpdateLog, PermissionType.Update);
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((long)TaskId.Support.DataUpdateLog, PermissionType.Delete);
         }
         /// <summary>
         /// The version list is not loaded on the first GET. Both filter IDs are still 0, and the

@@ -77,7 +77,7 @@ namespace LordeFen.Web.Pages.Pages.Support.DocumentManagement.DataUpdateLog
                 _config = configuration;
                 strConnectionString = getconnectionstring(configuration);
                 hdnNavId = Convert.ToInt32((string)_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
-                ScreenName = SetScreenTitle(SupportScreenId.DocumentManagement, strConnectionString);
+                ScreenName = SetScreenTitle(SupportScreenId.DocumentManagement.DataUpdateLog, strConnectionString);
                 Environment = _environment;
                 GetPermission();
                 StorageConnection = configuration["appSettings:StorageConnection"];
@@ -90,9 +90,9 @@ namespace LordeFen.Web.Pages.Pages.Support.DocumentManagement.DataUpdateLog
         }
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support, PermissionType.Create);
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support, PermissionType.Edit);
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support, PermissionType.Delete);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support.DataUpdateLog, PermissionType.Create);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support.DataUpdateLog, PermissionType.Update);
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support.DataUpdateLog, PermissionType.Delete);
         }
         public VersionUpdateLog.CommonVersionUppdateLog _Common
         {
@@ -223,7 +223,7 @@ namespace LordeFen.Web.Pages.Pages.Support.DocumentManagement.DataUpdateLog
                 val = Convert.ToInt32(await clConnObj.ExecuteSQLScalarAsync(queryStatement, CommandType.Text, clConnObj.GetSqlParam("@rId", SqlDbType.Int, Id)));
                 if (val == 1)
                 {
-                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (Int32)SupportScreenId.DocumentManagement, "Delete", 0, Title, 3, 2023, false, false);
+                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (Int32)SupportScreenId.DocumentManagement.DataUpdateLog, "Delete", 0, Title, 3, 2023, false, false);
 
                     TempData["Message"] = "Record Deleted";
                     return RedirectToPage("./Create", new { hdnNavId });
@@ -296,8 +296,8 @@ namespace LordeFen.Web.Pages.Pages.Support.DocumentManagement.DataUpdateLog
             try
             {
                 UploadConfiguration = ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration").ToString();
-                var readpermission = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support, PermissionType.Read);
-                var deletepermission = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support, PermissionType.Delete);
+                var readpermission = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support.DataUpdateLog, PermissionType.Read);
+                var deletepermission = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support.DataUpdateLog, PermissionType.Delete);
                 string a;
                 if (UploadConfiguration == null)
                 {
@@ -392,7 +392,7 @@ namespace LordeFen.Web.Pages.Pages.Support.DocumentManagement.DataUpdateLog
                             if (System.IO.File.Exists(downloadpath))
                             {
                                 System.IO.File.Delete(downloadpath);
-                                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (Int32)SupportScreenId.DocumentManagement, "DocumentDelete", 0, "DataLogId- " + DataLogId + " Filename- " + strFileName, 3, 2023, false, false);
+                                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (Int32)SupportScreenId.DocumentManagement.DataUpdateLog, "DocumentDelete", 0, "DataLogId- " + DataLogId + " Filename- " + strFileName, 3, 2023, false, false);
 
                             }
                         }
@@ -400,7 +400,7 @@ namespace LordeFen.Web.Pages.Pages.Support.DocumentManagement.DataUpdateLog
                         {
                             CommonController commonController = new CommonController(strConnectionString, _httpContextAccessor, _config, this.Environment);
                             AzureStorageProvider.DeleteFile("Content/" + OrgId + "/DocumentManagement/" + DataLogId + "/" + CreatedUserId + "/" + strFileName);
-                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (Int32)SupportScreenId.DocumentManagement, "DocumentDelete", 0, "DataLogId- " + DataLogId + " Filename- " + strFileName, 3, 2023, false, false);
+                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (Int32)SupportScreenId.DocumentManagement.DataUpdateLog, "DocumentDelete", 0, "DataLogId- " + DataLogId + " Filename- " + strFileName, 3, 2023, false, false);
 
                         }
 

@@ -44,7 +44,7 @@ public class IndexModel : MasterPageModel
 
             // A missing hdnNavId converts to 0.
             hdnNavId = Convert.ToInt32((string)_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
-            ScreenName = SetScreenTitle(SupportScreenId.DocumentManagement, strConnectionString);
+            ScreenName = SetScreenTitle(SupportScreenId.DocumentManagement.DocumentList, strConnectionString);
             GetPermission();
             Environment = Env;
             _config = configuration;
@@ -121,7 +121,7 @@ public class IndexModel : MasterPageModel
     /// </summary>
     private void GetPermission()
     {
-        AllowRead = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support, PermissionType.Read);
+        AllowRead = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support.DocumentList, PermissionType.Read);
     }
 
     public async Task OnGet()
@@ -245,7 +245,7 @@ public class IndexModel : MasterPageModel
             // Drive" gives 2, and any other value gives 3.
             UploadConfiguration = ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration").ToString();
            
-            bool readPermission = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support, PermissionType.Read);
+            bool readPermission = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support.DocumentList, PermissionType.Read);
             // Delete permission is always sent as false from this handler.
             bool deletePermission = false;
             hdnRoleId = SecuritySession.UserProfile.RoleId;

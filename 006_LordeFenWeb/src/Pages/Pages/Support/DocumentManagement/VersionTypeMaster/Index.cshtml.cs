@@ -55,7 +55,7 @@ namespace LordeFen.Web.Pages.Pages.Support.DocumentManagement.VersionTypeMaster
             {
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(SupportScreenId.DocumentManagement, strConnectionString);
+                ScreenName = SetScreenTitle(SupportScreenId.DocumentManagement.VersionTypeMaster, strConnectionString);
                 GetPermission();
             }
             catch (Exception ex)
@@ -85,7 +85,7 @@ namespace LordeFen.Web.Pages.Pages.Support.DocumentManagement.VersionTypeMaster
         {
             try
             {
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support, PermissionType.CanCreate);
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support.VersionTypeMaster, PermissionType.CanCreate);
             }
             catch (Exception ex)
             {

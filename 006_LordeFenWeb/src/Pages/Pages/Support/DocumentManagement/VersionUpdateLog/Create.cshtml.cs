@@ -224,12 +224,12 @@ namespace LordeFen.Web.Pages.Pages.Support.DocumentManagement.VersionUpdateLog
                     if (Id > 0)
                     {
                         await AuditHelper.CreateAuditActivityLog(SessionHelper.SecuritySession.UserProfile.OrgId, SessionHelper.SecuritySession.UserProfile.UserId,
-    SessionHelper.SecuritySession.UserProfile.SessionId, (Int32)SupportScreenId.VersionUpdateLog, "Update", 0, Title, (Int32)TaskId.Support, SupportScreen.VersionLog);
+    SessionHelper.SecuritySession.UserProfile.SessionId, (Int32)SupportScreenId.VersionUpdateLog, "Update", 0, Title, (Int32)TaskId.Support.VersionUpdateLog, SupportScreen.VersionLog);
                     }
                     else
                     {
                         await AuditHelper.CreateAuditActivityLog(SessionHelper.SecuritySession.UserProfile.OrgId, SessionHelper.SecuritySession.UserProfile.UserId,
-    SessionHelper.SecuritySession.UserProfile.SessionId, (Int32)SupportScreenId.VersionUpdateLog, "Save", 0, Title, (Int32)TaskId.Support, SupportScreen.VersionLog);
+    SessionHelper.SecuritySession.UserProfile.SessionId, (Int32)SupportScreenId.VersionUpdateLog, "Save", 0, Title, (Int32)TaskId.Support.VersionUpdateLog, SupportScreen.VersionLog);
                     }
                     
                     // Callers read "Id" ("1" success, "2" failure) and show "Tempvalue" to the
@@ -312,12 +312,12 @@ namespace LordeFen.Web.Pages.Pages.Support.DocumentManagement.VersionUpdateLog
                     if (Id > 0)
                     {
                         await AuditHelper.CreateAuditActivityLog(SessionHelper.SecuritySession.UserProfile.OrgId, SessionHelper.SecuritySession.UserProfile.UserId,
-    SessionHelper.SecuritySession.UserProfile.SessionId, (Int32)SupportScreenId.DataUpdateLog, "Update", 0, Title, (Int32)TaskId.Support, SupportScreen.DataLog);
+    SessionHelper.SecuritySession.UserProfile.SessionId, (Int32)SupportScreenId.DataUpdateLog, "Update", 0, Title, (Int32)TaskId.Support.VersionUpdateLog, SupportScreen.DataLog);
                     }
                     else
                     {
                         await AuditHelper.CreateAuditActivityLog(SessionHelper.SecuritySession.UserProfile.OrgId, SessionHelper.SecuritySession.UserProfile.UserId,
-    SessionHelper.SecuritySession.UserProfile.SessionId, (Int32)SupportScreenId.DataUpdateLog, "Save", 0, Title, (Int32)TaskId.Support, SupportScreen.DataLog);
+    SessionHelper.SecuritySession.UserProfile.SessionId, (Int32)SupportScreenId.DataUpdateLog, "Save", 0, Title, (Int32)TaskId.Support.VersionUpdateLog, SupportScreen.DataLog);
                     }
                     
                     // FilePath is a staging folder whose files are copied as attachments. An empty
@@ -647,9 +647,9 @@ namespace LordeFen.Web.Pages.Pages.Support.DocumentManagement.VersionUpdateLog
         private void GetPermission()
         {
             // The Create, Edit and Delete flags are all taken from the Support task permissions.
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support, PermissionType.Create);
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support, PermissionType.Edit);
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support, PermissionType.Delete);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support.VersionUpdateLog, PermissionType.Create);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support.VersionUpdateLog, PermissionType.Update);
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support.VersionUpdateLog, PermissionType.Delete);
         }
         #endregion
 

@@ -59,7 +59,7 @@ namespace LordeFen.Web.Pages.Pages.Support.DocumentManagement.VersionUpdateLog
                 Environment = Env;
                 strConnectionString = getconnectionstring(configuration);
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
-                ScreenName = SetScreenTitle(BaseFrameworkBE.SupportScreenId.DocumentManagement, strConnectionString);
+                ScreenName = SetScreenTitle(BaseFrameworkBE.SupportScreenId.DocumentManagement.VersionUpdateLog, strConnectionString);
                 GetPermission();
                 _config = configuration;
                 StorageConnection = configuration["appSettings:StorageConnection"];
@@ -74,11 +74,11 @@ namespace LordeFen.Web.Pages.Pages.Support.DocumentManagement.VersionUpdateLog
         private clConn clConnObj => new clConn(strConnectionString);
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Support
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Support.VersionUpdateLog
                 , BaseFrameworkBE.PermissionType.Add_Data);
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Support
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Support.VersionUpdateLog
                 , BaseFrameworkBE.PermissionType.Edit_Data);
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Support
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Support.VersionUpdateLog
                 , BaseFrameworkBE.PermissionType.Delete_Data);
 
         }

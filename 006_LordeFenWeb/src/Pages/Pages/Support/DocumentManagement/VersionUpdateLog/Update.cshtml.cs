@@ -75,7 +75,7 @@ namespace LordeFen.Web.Pages.Pages.Support.DocumentManagement.VersionUpdateLog
                 _httpContextAccessor = httpContextAccessor;
                 strConnectionString = getconnectionstring(configuration);
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
-                ScreenName = SetScreenTitle(BaseFrameworkBE.SupportScreenId.DocumentManagement, strConnectionString);
+                ScreenName = SetScreenTitle(BaseFrameworkBE.SupportScreenId.DocumentManagement.VersionUpdateLog, strConnectionString);
                 Environment = _env;
                 DocumentPath = configuration["appSettings:DocumentPath"];
                 StorageConnection = configuration["appSettings:StorageConnection"];
@@ -89,11 +89,11 @@ namespace LordeFen.Web.Pages.Pages.Support.DocumentManagement.VersionUpdateLog
         }
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Support
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Support.VersionUpdateLog
                 , BaseFrameworkBE.PermissionType.Add_Data);
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Support
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Support.VersionUpdateLog
                 , BaseFrameworkBE.PermissionType.Edit_Data);
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Support
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Support.VersionUpdateLog
                 , BaseFrameworkBE.PermissionType.Delete_Data);
 
         }

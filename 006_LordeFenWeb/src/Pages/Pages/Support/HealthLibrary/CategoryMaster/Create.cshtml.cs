@@ -40,7 +40,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.CategoryMaster
             {
                 strConnectionString = getconnectionstring(configuration);
 
-                ScreenName = SetScreenTitle((int)BaseFrameworkBE.SupportScreenId.HealthLibrary, strConnectionString);
+                ScreenName = SetScreenTitle((int)BaseFrameworkBE.SupportScreenId.HealthLibrary.CategoryMaster, strConnectionString);
                 GetPermission();
             }
             catch(Exception ex)
@@ -52,7 +52,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.CategoryMaster
         {
             try
             {
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed((long)BaseFrameworkBE.TaskId.HealthLibrary, BaseFrameworkBE.PermissionType.ADD);
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed((long)BaseFrameworkBE.TaskId.HealthLibrary.CategoryMaster, BaseFrameworkBE.PermissionType.ADD);
             }
             catch (Exception ex)
             {
@@ -97,7 +97,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.CategoryMaster
                         await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId,
                         LordeFen.SessionHelper.SecuritySession.UserProfile.UserId,
                           LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId,
-                        (int)BaseFrameworkBE.SupportScreenId.HealthLibrary, "Create", (long)0, "Code-" + MasterCode, (int)BaseFrameworkBE.ModuleCategory.Support, (int)BaseFrameworkBE.SubModuleId.HealthLibrary
+                        (int)BaseFrameworkBE.SupportScreenId.HealthLibrary.CategoryMaster, "Create", (long)0, "Code-" + MasterCode, (int)BaseFrameworkBE.ModuleCategory.Support, (int)BaseFrameworkBE.SubModuleId.HealthLibrary
                        , false);
 
                         if (IsUpdate == 0)

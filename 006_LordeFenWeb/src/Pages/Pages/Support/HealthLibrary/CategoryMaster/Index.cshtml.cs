@@ -35,7 +35,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.CategoryMaster
             {
                 strConnectionString = getconnectionstring(configuration);
 
-                ScreenName = SetScreenTitle((int)BaseFrameworkBE.SupportScreenId.HealthLibrary, strConnectionString);
+                ScreenName = SetScreenTitle((int)BaseFrameworkBE.SupportScreenId.HealthLibrary.CategoryMaster, strConnectionString);
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
                 GetPermission();
             }
@@ -48,7 +48,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.CategoryMaster
         {
             try
             {
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed((long)BaseFrameworkBE.TaskId.HealthLibrary, BaseFrameworkBE.PermissionType.ADD);
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed((long)BaseFrameworkBE.TaskId.HealthLibrary.CategoryMaster, BaseFrameworkBE.PermissionType.ADD);
             }
             catch (Exception ex)
             {

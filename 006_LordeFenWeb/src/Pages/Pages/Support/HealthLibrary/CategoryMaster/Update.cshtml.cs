@@ -38,7 +38,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.CategoryMaster
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle((int)BaseFrameworkBE.SupportScreenId.HealthLibrary, strConnectionString);
+            ScreenName = SetScreenTitle((int)BaseFrameworkBE.SupportScreenId.HealthLibrary.CategoryMaster, strConnectionString);
             GetPermission();
         }
             catch(Exception ex)
@@ -50,9 +50,9 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.CategoryMaster
         {
             try
             {
-                AllowEdit = SecurityHelper.IsTaskPermissionAllowed((long)BaseFrameworkBE.TaskId.HealthLibrary, BaseFrameworkBE.PermissionType.EDIT);
+                AllowEdit = SecurityHelper.IsTaskPermissionAllowed((long)BaseFrameworkBE.TaskId.HealthLibrary.CategoryMaster, BaseFrameworkBE.PermissionType.EDIT);
 
-                AllowDelete = SecurityHelper.IsTaskPermissionAllowed((long)BaseFrameworkBE.TaskId.HealthLibrary, BaseFrameworkBE.PermissionType.DELETE);
+                AllowDelete = SecurityHelper.IsTaskPermissionAllowed((long)BaseFrameworkBE.TaskId.HealthLibrary.CategoryMaster, BaseFrameworkBE.PermissionType.DELETE);
             }
             catch (Exception ex)
             {
@@ -112,7 +112,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.CategoryMaster
                                         LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId,
                                         LordeFen.SessionHelper.SecuritySession.UserProfile.UserId,
                                         LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId,
-                                        (int)BaseFrameworkBE.SupportScreenId.HealthLibrary, "Delete", (long)0, "Id-" + Id + ",Code-" + TempData["Code"], (int)BaseFrameworkBE.ModuleCategory.Support, (int)BaseFrameworkBE.SubModuleId.HealthLibrary
+                                        (int)BaseFrameworkBE.SupportScreenId.HealthLibrary.CategoryMaster, "Delete", (long)0, "Id-" + Id + ",Code-" + TempData["Code"], (int)BaseFrameworkBE.ModuleCategory.Support, (int)BaseFrameworkBE.SubModuleId.HealthLibrary
                                         , false);
                         TempData["Message"] = "Deleted Successfully";
                         return RedirectToPage("./Create");
@@ -197,7 +197,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.CategoryMaster
                         await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId,
                         LordeFen.SessionHelper.SecuritySession.UserProfile.UserId,
                           LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId,
-                        (int)BaseFrameworkBE.SupportScreenId.HealthLibrary, "Update", (long)0, "Code-" + Code, (int)BaseFrameworkBE.ModuleCategory.Support, (int)BaseFrameworkBE.SubModuleId.HealthLibrary
+                        (int)BaseFrameworkBE.SupportScreenId.HealthLibrary.CategoryMaster, "Update", (long)0, "Code-" + Code, (int)BaseFrameworkBE.ModuleCategory.Support, (int)BaseFrameworkBE.SubModuleId.HealthLibrary
                        , false);
 
                         if (IsUpdate == 0)

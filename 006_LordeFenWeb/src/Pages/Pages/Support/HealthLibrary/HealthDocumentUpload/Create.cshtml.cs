@@ -38,7 +38,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.HealthDocumentUpload
       {
         _httpContextAccessor = httpContextAccessor;
         strConnectionString = getconnectionstring(configuration);
-        ScreenName = SetScreenTitle(SupportScreenId.HealthLibrary, strConnectionString);
+        ScreenName = SetScreenTitle(SupportScreenId.HealthLibrary.HealthDocumentUpload, strConnectionString);
         UploadType = ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration").ToString();
         GetPermission();
         env = _env;
@@ -142,7 +142,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.HealthDocumentUpload
     {
       try
       {
-        AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.HealthLibrary, PermissionType.Create);
+        AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.HealthLibrary.HealthDocumentUpload, PermissionType.Create);
       }
       catch (Exception ex)
       {

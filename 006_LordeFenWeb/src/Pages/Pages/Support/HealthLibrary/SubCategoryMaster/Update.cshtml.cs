@@ -53,7 +53,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.SubCategoryMaster
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(BaseFrameworkBE.SupportScreenId.HealthLibrary, strConnectionString);
+                ScreenName = SetScreenTitle(BaseFrameworkBE.SupportScreenId.HealthLibrary.SubCategoryMaster, strConnectionString);
                 GetPermission();
             }
             catch (Exception ex)
@@ -65,8 +65,8 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.SubCategoryMaster
         {
             try
             {
-                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.HealthLibrary, BaseFrameworkBE.PermissionType.Edit);
-                AllowDelete = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.HealthLibrary, BaseFrameworkBE.PermissionType.Delete);
+                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.HealthLibrary.SubCategoryMaster, BaseFrameworkBE.PermissionType.Update);
+                AllowDelete = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.HealthLibrary.SubCategoryMaster, BaseFrameworkBE.PermissionType.Delete);
             }
             catch (Exception ex)
             {
@@ -119,7 +119,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.SubCategoryMaster
                 {
                     case 1:
                         {
-                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, BaseFrameworkBE.SupportScreenId.HealthLibrary, "Delete", 0, "Id-" + Id + ",Code-" + TempData["Code"], (int)AuditBE.EnumAuditBE.ModuleId.Support, (int)AuditBE.EnumAuditBE.SubModuleId.HumanResource, false, false, null);
+                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, BaseFrameworkBE.SupportScreenId.HealthLibrary.SubCategoryMaster, "Delete", 0, "Id-" + Id + ",Code-" + TempData["Code"], (int)AuditBE.EnumAuditBE.ModuleId.Support, (int)AuditBE.EnumAuditBE.SubModuleId.HumanResource, false, false, null);
                             TempData["Message"] = "Deleted Successfully";
                             return RedirectToPage("./Create");
                         }
@@ -196,7 +196,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.SubCategoryMaster
                     }
                     if (AddSubCategoryMasterDetails > 0)
                     {
-                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, BaseFrameworkBE.SupportScreenId.HealthLibrary, "Update", 0, "Code-" + Code, (int)AuditBE.EnumAuditBE.ModuleId.Support, (int)AuditBE.EnumAuditBE.SubModuleId.HumanResource, false, false, null);
+                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, BaseFrameworkBE.SupportScreenId.HealthLibrary.SubCategoryMaster, "Update", 0, "Code-" + Code, (int)AuditBE.EnumAuditBE.ModuleId.Support, (int)AuditBE.EnumAuditBE.SubModuleId.HumanResource, false, false, null);
                         if (IsUpdate == 0)
                         {
                             TempData["Message"] = "Created SuccessFully";

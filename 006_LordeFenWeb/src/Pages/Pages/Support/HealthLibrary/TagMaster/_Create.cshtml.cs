@@ -41,7 +41,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.TagMaster
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle((int)BaseFrameworkBE.SupportScreenId.HealthLibrary, strConnectionString);
+                ScreenName = SetScreenTitle((int)BaseFrameworkBE.SupportScreenId.HealthLibrary.TagMaster, strConnectionString);
                 GetPermission();
             }
             catch (Exception ex)
@@ -53,7 +53,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.TagMaster
         {
             try
             {
-                AllowCreate = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.HealthLibrary, BaseFrameworkBE.PermissionType.Create);
+                AllowCreate = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.HealthLibrary.TagMaster, BaseFrameworkBE.PermissionType.Create);
             }
             catch (Exception ex)
             {
@@ -91,7 +91,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.TagMaster
                     if (id > 0)
                     {
                         await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SessionHelper.SecuritySession.UserProfile.OrgId, SessionHelper.SecuritySession.UserProfile.UserId, SessionHelper.SecuritySession.UserProfile.SessionId,
-       (int)BaseFrameworkBE.SupportScreenId.HealthLibrary, "Create", 0, "Code-" + MasterCode, (short)BaseFrameworkBE.ActivityType.MasterTag, 2023);
+       (int)BaseFrameworkBE.SupportScreenId.HealthLibrary.TagMaster, "Create", 0, "Code-" + MasterCode, (short)BaseFrameworkBE.ActivityType.MasterTag, 2023);
                         if (IsUpdate == 0)
                         {
                             TempData["Message"] = "Created SuccessFully";

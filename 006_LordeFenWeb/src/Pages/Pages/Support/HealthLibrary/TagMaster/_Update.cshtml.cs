@@ -42,7 +42,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.TagMaster
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle((int)BaseFrameworkBE.SupportScreenId.HealthLibrary, strConnectionString);
+                ScreenName = SetScreenTitle((int)BaseFrameworkBE.SupportScreenId.HealthLibrary.TagMaster, strConnectionString);
                 GetPermission();
             }
             catch (Exception ex)
@@ -54,8 +54,8 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.TagMaster
         {
             try
             {
-                AllowEdit = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.HealthLibrary, BaseFrameworkBE.PermissionType.Edit);
-                AllowDelete = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.HealthLibrary, BaseFrameworkBE.PermissionType.Delete);
+                AllowEdit = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.HealthLibrary.TagMaster, BaseFrameworkBE.PermissionType.Update);
+                AllowDelete = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.HealthLibrary.TagMaster, BaseFrameworkBE.PermissionType.Delete);
             }
             catch (Exception ex)
             {
@@ -107,7 +107,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.TagMaster
                     else if (d == 1)
                     {
                         await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SessionHelper.SecuritySession.UserProfile.OrgId, SessionHelper.SecuritySession.UserProfile.UserId, SessionHelper.SecuritySession.UserProfile.SessionId,
-      (int)BaseFrameworkBE.SupportScreenId.HealthLibrary, "Delete", 0, "Id-" + Id + ",Code-" + TempData["Code"], (short)BaseFrameworkBE.ActivityType.MasterTag, 2023);
+      (int)BaseFrameworkBE.SupportScreenId.HealthLibrary.TagMaster, "Delete", 0, "Id-" + Id + ",Code-" + TempData["Code"], (short)BaseFrameworkBE.ActivityType.MasterTag, 2023);
                         TempData["Message"] = "Deleted Successfully";
                         return RedirectToPage("./Create");
                     }
@@ -176,7 +176,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.TagMaster
                     if (id > 0)
                     {
                         await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SessionHelper.SecuritySession.UserProfile.OrgId, SessionHelper.SecuritySession.UserProfile.UserId, SessionHelper.SecuritySession.UserProfile.SessionId,
-     (int)BaseFrameworkBE.SupportScreenId.HealthLibrary, "Update", 0, "Code-" + Code, (short)BaseFrameworkBE.ActivityType.MasterTag, 2023);
+     (int)BaseFrameworkBE.SupportScreenId.HealthLibrary.TagMaster, "Update", 0, "Code-" + Code, (short)BaseFrameworkBE.ActivityType.MasterTag, 2023);
                         if (IsUpdate == 0)
                         {
                             TempData["Message"] = "Created SuccessFully";

@@ -44,7 +44,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.TypeMaster
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(SupportScreenId.HealthLibrary, strConnectionString);
+                ScreenName = SetScreenTitle(SupportScreenId.HealthLibrary.TypeMaster, strConnectionString);
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
                 GetPermission();
             }
@@ -59,7 +59,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.TypeMaster
         {
             try
             {
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.HealthLibrary, PermissionType.Create);
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.HealthLibrary.TypeMaster, PermissionType.Create);
             }
             catch (Exception ex)
             {

@@ -50,7 +50,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.TypeMaster
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(SupportScreenId.HealthLibrary, strConnectionString);
+                ScreenName = SetScreenTitle(SupportScreenId.HealthLibrary.TypeMaster, strConnectionString);
                 GetPermission();
 
             }
@@ -65,8 +65,8 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.TypeMaster
         {
             try
             {
-                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.HealthLibrary, PermissionType.Update);
-                AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.HealthLibrary, PermissionType.Delete);
+                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.HealthLibrary.TypeMaster, PermissionType.Update);
+                AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.HealthLibrary.TypeMaster, PermissionType.Delete);
             }
             catch (Exception ex)
             {
@@ -118,7 +118,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.TypeMaster
                         TempData["ErrorMessage"] = "Error on Deletion";
                         break;
                     case 1:
-                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SupportScreenId.HealthLibrary, "Delete", 0, "Id-" + Id + ",Code-" + TempData["Code"], (int)AuditLogEventType.Masters, 2023, false, false, null);
+                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SupportScreenId.HealthLibrary.TypeMaster, "Delete", 0, "Id-" + Id + ",Code-" + TempData["Code"], (int)AuditLogEventType.Masters, 2023, false, false, null);
                         TempData["Message"] = "Deleted Successfully";
                         return RedirectToPage("./Create");
                     case -101:
@@ -188,7 +188,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.TypeMaster
 
                     if (MethodResult > 0)
                     {
-                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SupportScreenId.HealthLibrary, "Update", 0, "Code-" + Code, (int)AuditLogEventType.Masters, 2023, false, false, null);
+                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SupportScreenId.HealthLibrary.TypeMaster, "Update", 0, "Code-" + Code, (int)AuditLogEventType.Masters, 2023, false, false, null);
                         if (IsUpdate == 0)
                         {
                             TempData["Message"] = "Created SuccessFully";

@@ -35,9 +35,9 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthSurvey.AssignSurveyMaster
         private LordeFen.Core.Common.clConn clConnObj => new Core.Common.clConn(strConnectionString);
         public Tuple<bool, bool, bool> GetPermission()
         {
-            bool isPermissionSave = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Support, (int)PermissionType.Create);
-            bool isPermissionModify = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Support, (int)PermissionType.Modify);
-            bool isPermissionDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Support, (int)PermissionType.Delete);
+            bool isPermissionSave = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Support.AssignSurveyMaster, (int)PermissionType.Create);
+            bool isPermissionModify = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Support.AssignSurveyMaster, (int)PermissionType.Update);
+            bool isPermissionDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Support.AssignSurveyMaster, (int)PermissionType.Delete);
 
 
             return new Tuple<bool, bool, bool>(isPermissionSave, isPermissionModify, isPermissionDelete);
@@ -114,7 +114,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthSurvey.AssignSurveyMaster
 
         public CreateModel(IOptions<ConnectionStrings> _strConnectionString, IHttpContextAccessor httpContextAccessor, IConfiguration configuration, IOptions<AppSettings> _appSettings) : base(httpContextAccessor, _strConnectionString)
         {
-            ScreenName = SetScreenTitle((int)SupportScreenId.HealthSurvey, _strConnectionString);
+            ScreenName = SetScreenTitle((int)SupportScreenId.HealthSurvey.AssignSurveyMaster, _strConnectionString);
 
             Configuration = configuration;
             appSettings = _appSettings;
@@ -183,7 +183,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthSurvey.AssignSurveyMaster
                 if (Result > 0)
                 {
                     TempData["Message"] = "Assign Survey has been created Successfully";
-                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SupportScreenId.HealthSurvey, "Created Assign Survey Master", Result, "Id - " + Id.ToString() + ", Title - " + Title, (int)AuditTypeId.Create, (int)ModuleId.Support);
+                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SupportScreenId.HealthSurvey.AssignSurveyMaster, "Created Assign Survey Master", Result, "Id - " + Id.ToString() + ", Title - " + Title, (int)AuditTypeId.Create, (int)ModuleId.Support);
                     return new JsonResult(new { issucces = 1, result = Core.Common.Common.Encode(Result.ToString()) });
                 }
                 else
@@ -327,7 +327,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthSurvey.AssignSurveyMaster
                 if (Result > 0)
                 {
                     TempData["Message"] = "Assign Survey has been created Successfully";
-                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SupportScreenId.HealthSurvey, "Created Assign Survey Master", Result, "Id - " + Id.ToString() + ", Title - " + Title, (int)AuditTypeId.Create, (int)ModuleId.Support);
+                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SupportScreenId.HealthSurvey.AssignSurveyMaster, "Created Assign Survey Master", Result, "Id - " + Id.ToString() + ", Title - " + Title, (int)AuditTypeId.Create, (int)ModuleId.Support);
                     return new JsonResult(new { issucces = 1, result = Core.Common.Common.Encode(Result.ToString()) });
                 }
                 else

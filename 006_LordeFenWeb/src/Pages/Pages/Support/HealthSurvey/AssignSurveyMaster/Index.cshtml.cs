@@ -58,7 +58,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthSurvey.AssignSurveyMaster
 
         public IndexModel(IOptions<LordeFen.Core.ConnectionStrings> _strConnectionString, IHttpContextAccessor httpContextAccessor, IConfiguration configuration, IOptions<LordeFen.Core.AppSettings> appSettings) : base(httpContextAccessor, _strConnectionString)
         {
-            ScreenName = SetScreenTitle(SupportScreenId.HealthSurvey, _strConnectionString);
+            ScreenName = SetScreenTitle(SupportScreenId.HealthSurvey.AssignSurveyMaster, _strConnectionString);
             this.Configuration = configuration;
             this.hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
             this.appSettings = appSettings;

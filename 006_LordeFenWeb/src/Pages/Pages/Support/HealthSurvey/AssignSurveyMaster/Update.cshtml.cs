@@ -67,7 +67,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthSurvey.AssignSurveyMaster
         }
         public UpdateModel(IOptions<LordeFen.Core.ConnectionStrings> _strConnectionString, IHttpContextAccessor httpContextAccessor, IConfiguration configuration, IOptions<LordeFen.Core.AppSettings> appSettings) : base(httpContextAccessor, _strConnectionString)
         {
-            ScreenName = SetScreenTitle(SupportScreenId.HealthSurvey, _strConnectionString);
+            ScreenName = SetScreenTitle(SupportScreenId.HealthSurvey.AssignSurveyMaster, _strConnectionString);
             Configuration = configuration;
             this.appSettings = appSettings;
             strConnectionString = getconnectionstring(configuration);
@@ -248,7 +248,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthSurvey.AssignSurveyMaster
                     Data.strAssignSurveyDetailXml = strAssignSurveyDetailXml;
                     _ = Task.Run(() => AlertNotificationClient.SendAlert((short)92, Data, Data.OrgId, Data.UserId));
 
-                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SupportScreenId.HealthSurvey, "Updated Assign Survey Master", Result, "Id - " + Id + ", Title - " + Title, 3, 2023);
+                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SupportScreenId.HealthSurvey.AssignSurveyMaster, "Updated Assign Survey Master", Result, "Id - " + Id + ", Title - " + Title, 3, 2023);
                     TempData["Message"] = "Assign Survey has been updated Successfully";
                 }
                 return new JsonResult(Result);
@@ -266,7 +266,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthSurvey.AssignSurveyMaster
                 int Result = await _AssignSurveyMasterDB.SaveOrUpdateAssignSurveyDetail(AssignSurveyId, strAssignSurveyDetailXml);
                 if (Result > 0)
                 {
-                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SupportScreenId.HealthSurvey, "Updated Assign Survey Details", Result, "Id - " + AssignSurveyId + ", Title - " + Title, 3, 2023);
+                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SupportScreenId.HealthSurvey.AssignSurveyMaster, "Updated Assign Survey Details", Result, "Id - " + AssignSurveyId + ", Title - " + Title, 3, 2023);
                 }
                 return new JsonResult(Result);
             }
@@ -384,7 +384,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthSurvey.AssignSurveyMaster
                         TempData["Message"] = "Record Deleted";
                         if (!String.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
                         {
-                            await AuditHelper.CreateAuditActivityLog(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId, LordeFen.SessionHelper.SecuritySession.UserProfile.UserId, LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId, (int)SupportScreenId.HealthSurvey, "Delete", Convert.ToInt32(AssignSurveyId), "AssignSurveyId-" + AssignSurveyId, 3, 2023);
+                            await AuditHelper.CreateAuditActivityLog(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId, LordeFen.SessionHelper.SecuritySession.UserProfile.UserId, LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId, (int)SupportScreenId.HealthSurvey.AssignSurveyMaster, "Delete", Convert.ToInt32(AssignSurveyId), "AssignSurveyId-" + AssignSurveyId, 3, 2023);
                         }
                         break;
                 }
@@ -403,7 +403,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthSurvey.AssignSurveyMaster
                 long Result = await _AssignSurveyMasterDB.DeleteAssignSurveyDetail(AssignSurveyId, EmployeeId);
                 if (Result > 0 && !String.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
                 {
-                    await AuditHelper.CreateAuditActivityLog(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId, LordeFen.SessionHelper.SecuritySession.UserProfile.UserId, LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId, (int)SupportScreenId.HealthSurvey, "Deleted Assign survey detail", Convert.ToInt64(Result), "QuestionMasterId-" + EmployeeId, 3, 2023);
+                    await AuditHelper.CreateAuditActivityLog(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId, LordeFen.SessionHelper.SecuritySession.UserProfile.UserId, LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId, (int)SupportScreenId.HealthSurvey.AssignSurveyMaster, "Deleted Assign survey detail", Convert.ToInt64(Result), "QuestionMasterId-" + EmployeeId, 3, 2023);
                 }
                 return new JsonResult(Result);
             }

@@ -83,7 +83,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthSurvey.SurveyAnalysis
         public Tuple<bool, bool,bool>  GetPermission()
         {
             bool isPermissionSave = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.SurveyAnalysis, (int)PermissionType.Create);
-            bool isPermissionModify = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.SurveyAnalysis, (int)PermissionType.Modify);
+            bool isPermissionModify = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.SurveyAnalysis, (int)PermissionType.Update);
             bool isPermissionDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.SurveyAnalysis, (int)PermissionType.Delete);
 
 

@@ -47,7 +47,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthSurvey.SurveyAnalysisDashboard
         public ViewEmployerReport(IWebHostEnvironment _environment, IOptions<ConnectionStrings> _strConnectionString, IHttpContextAccessor httpContextAccessor, IConfiguration configuration) : base(httpContextAccessor, _strConnectionString)
         {
             Environment = _environment;
-            ScreenName = SetScreenTitle((int)SupportScreenId.HealthSurvey, _strConnectionString);
+            ScreenName = SetScreenTitle((int)SupportScreenId.HealthSurvey.SurveyAnalysisDashboard, _strConnectionString);
             Configuration = configuration;
             strConnectionString = getconnectionstring(configuration);
             var _screenPermission = GetPermission();
@@ -65,9 +65,9 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthSurvey.SurveyAnalysisDashboard
         }
         public Tuple<bool, bool, bool> GetPermission()
         {
-            var _AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Support, PermissionType.Add);
-            var _AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Support, PermissionType.Edit);
-            var _AllowReopen = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Support, PermissionType.Reopen);
+            var _AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Support.SurveyAnalysisDashboard, PermissionType.Create);
+            var _AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Support.SurveyAnalysisDashboard, PermissionType.Update);
+            var _AllowReopen = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Support.SurveyAnalysisDashboard, PermissionType.Reopen);
             return new Tuple<bool, bool, bool>(_AllowCreate, _AllowEdit, _AllowReopen);
         }
     }

@@ -47,7 +47,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthSurvey.SurveyTemplateMaster
                 TaskId.Support.HealthSurveyMaster, PermissionType.Create);
 
             bool IsAllowedEdit = SecurityHelper.IsTaskPermissionAllowed(
-                TaskId.Support.HealthSurveyMaster, PermissionType.Edit);
+                TaskId.Support.HealthSurveyMaster, PermissionType.Update);
 
             bool IsAllowedDelete = SecurityHelper.IsTaskPermissionAllowed(
                 TaskId.Support.HealthSurveyMaster, PermissionType.Delete);

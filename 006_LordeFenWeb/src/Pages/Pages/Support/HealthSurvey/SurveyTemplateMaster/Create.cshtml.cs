@@ -49,7 +49,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthSurvey.SurveyTemplateMaster
         public CreateModel(IOptions<ConnectionStrings> _strConnectionString, IHttpContextAccessor httpContextAccessor, IConfiguration configuration)
             : base(httpContextAccessor, _strConnectionString)
         {
-            ScreenName = SetScreenTitle(SupportScreenId.HealthSurvey, _strConnectionString);
+            ScreenName = SetScreenTitle(SupportScreenId.HealthSurvey.SurveyTemplateMaster, _strConnectionString);
             Configuration = configuration;
             strConnectionString = getconnectionstring(configuration);
             hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
@@ -158,7 +158,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthSurvey.SurveyTemplateMaster
                     {
                         await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId,
                         SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId,
-                        Convert.ToInt32((int)SupportScreenId.HealthSurvey), "Created Template Master",
+                        Convert.ToInt32((int)SupportScreenId.HealthSurvey.SurveyTemplateMaster), "Created Template Master",
                         Result, "Code-" + surveyTemplateMaster.Code + "Title-" + surveyTemplateMaster.Title,
                         3, 2023);
                         TempData["Message"] = "Template saved Successfully";
@@ -187,7 +187,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthSurvey.SurveyTemplateMaster
                     {
                         await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId,
                         SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId,
-                        Convert.ToInt32((int)SupportScreenId.HealthSurvey), "Created Question Master",
+                        Convert.ToInt32((int)SupportScreenId.HealthSurvey.SurveyTemplateMaster), "Created Question Master",
                         Result, "Code-" + SurveyParameterDetailsXmlObj.Code + "Question-" + SurveyParameterDetailsXmlObj.Title,
                         3, 2023);
                     }
@@ -249,7 +249,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthSurvey.SurveyTemplateMaster
                     {
                         await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId,
                         SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId,
-                        Convert.ToInt32((int)SupportScreenId.HealthSurvey), "Deleted question details",
+                        Convert.ToInt32((int)SupportScreenId.HealthSurvey.SurveyTemplateMaster), "Deleted question details",
                         Convert.ToInt32(Result),"QuestionDetailsId-"+ParameterDetailsId.ToString(),
                         3, 2023);
                     }

@@ -52,7 +52,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthSurvey.SurveyTemplateMaster
         public IndexModel(IOptions<ConnectionStrings> _strConnectionString, IHttpContextAccessor httpContextAccessor, IConfiguration configuration)
             : base(httpContextAccessor, _strConnectionString)
         {
-            ScreenName = SetScreenTitle(SupportScreenId.HealthSurvey, _strConnectionString);
+            ScreenName = SetScreenTitle(SupportScreenId.HealthSurvey.SurveyTemplateMaster, _strConnectionString);
             Configuration = configuration;
             strConnectionString = getconnectionstring(configuration);
             hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);

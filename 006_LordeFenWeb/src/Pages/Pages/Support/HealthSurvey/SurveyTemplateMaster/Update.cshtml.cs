@@ -40,7 +40,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthSurvey.SurveyTemplateMaster
         public UpdateModel(IOptions<ConnectionStrings> _strConnectionString, IHttpContextAccessor httpContextAccessor
            , IConfiguration configuration) : base(httpContextAccessor, _strConnectionString)
         {
-            ScreenName = SetScreenTitle(SupportScreenId.HealthSurvey, _strConnectionString);
+            ScreenName = SetScreenTitle(SupportScreenId.HealthSurvey.SurveyTemplateMaster, _strConnectionString);
             Configuration = configuration;
             strConnectionString = getconnectionstring(configuration);
             hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
@@ -229,7 +229,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthSurvey.SurveyTemplateMaster
                 Result = await SurveyTemplateMasterDBObj.SaveOrUpdateSurveyTemplateMaster(surveyTemplateMaster);
                 if (Result > 0 && !string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
                 {
-                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SupportScreenId.HealthSurvey, "Updated Template Master", Result,
+                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SupportScreenId.HealthSurvey.SurveyTemplateMaster, "Updated Template Master", Result,
                     "Code-" + surveyTemplateMaster.Code + "Title-" + surveyTemplateMaster.Title, 3, 2023, false);
                     TempData["Message"] = "Template updated Successfully";
                 }
@@ -253,7 +253,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthSurvey.SurveyTemplateMaster
                 Result = await SurveyTemplateMasterDBObj.SaveOrUpdateSurveyParameters(SurveyParameterDetailsXmlObj);
                 if (Result > 0 && !string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
                 {
-                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SupportScreenId.HealthSurvey, SurveyParameterDetailsXmlObj.Id == 0 ? "Created Questions Master" : "Updated Questions Master", Result
+                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SupportScreenId.HealthSurvey.SurveyTemplateMaster, SurveyParameterDetailsXmlObj.Id == 0 ? "Created Questions Master" : "Updated Questions Master", Result
                                         , "Id - " + SurveyParameterDetailsXmlObj.Id.ToString()+", Code - "+ SurveyParameterDetailsXmlObj.Code + ", Title - " + SurveyParameterDetailsXmlObj.Title,3, 2023, false);                    
                 }
             }
@@ -272,7 +272,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthSurvey.SurveyTemplateMaster
                 Result = await SurveyTemplateMasterDBObj.SaveOrUpdateHealthSurveySetupIndicator(strXmlSetupIndicator);
                 if (Result > 0 && !string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
                 {
-                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SupportScreenId.HealthSurvey, "Updated Set Indicator" , Result
+                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SupportScreenId.HealthSurvey.SurveyTemplateMaster, "Updated Set Indicator" , Result
                        , "", 3, 2023, false);                  
                 }
             }
@@ -291,7 +291,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthSurvey.SurveyTemplateMaster
                 Result = await SurveyTemplateMasterDBObj.SaveOrUpdateHealthSurveyDescriptionAndGuidelines(HealthSurveyId, Description, strXmlGuidelines);
                 if (Result > 0 && !string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
                 {
-                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SupportScreenId.HealthSurvey, "update Description-" , HealthSurveyId
+                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SupportScreenId.HealthSurvey.SurveyTemplateMaster, "update Description-" , HealthSurveyId
                       ,  Description?? "" , 3, 2023, false);                   
                 }
             }
@@ -354,7 +354,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthSurvey.SurveyTemplateMaster
                         TempData["Message"] = "Record Deleted";
                         if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
                         {
-                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SupportScreenId.HealthSurvey, "Delete", Convert.ToInt32(TemplateMasterId)
+                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SupportScreenId.HealthSurvey.SurveyTemplateMaster, "Delete", Convert.ToInt32(TemplateMasterId)
                           , "Delete-" + TemplateMasterId, 3, 2023, false);                           
                         }
                     }
@@ -382,7 +382,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthSurvey.SurveyTemplateMaster
                     int Result = await SurveyTemplateMasterDBObj.DeleteSurveyParameterMaster(SurveyTemplateId, ParameterMasterId, HealthSurveyAnsTypeId);
                     if (Result > 0 && !string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
                     {
-                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SupportScreenId.HealthSurvey, "Deleted question master", Convert.ToInt32(Result)
+                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SupportScreenId.HealthSurvey.SurveyTemplateMaster, "Deleted question master", Convert.ToInt32(Result)
                       , "QuestionMasterId-" + ParameterMasterId.ToString(), 3, 2023, false);                      
                     }
                     return new JsonResult(Result);
@@ -408,7 +408,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthSurvey.SurveyTemplateMaster
                     int Result = await SurveyTemplateMasterDBObj.DeleteSurveyParameterDetails(ParameterDetailsId);
                     if (Result > 0 && !string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
                     {
-                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SupportScreenId.HealthSurvey, "Deleted question details", Convert.ToInt32(Result)
+                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SupportScreenId.HealthSurvey.SurveyTemplateMaster, "Deleted question details", Convert.ToInt32(Result)
                       , "QuestionDetailsId-" + ParameterDetailsId.ToString(), 3, 2023, false);                       
                     }
                     return new JsonResult(Result);
@@ -434,7 +434,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthSurvey.SurveyTemplateMaster
                     int Result = await SurveyTemplateMasterDBObj.DeleteSurveyDescriptionAndGuidelines(SurveyTemplateId);
                     if (Result > 0 && !string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
                     {
-                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SupportScreenId.HealthSurvey, "Deleted survey guidelines", Convert.ToInt32(Result)
+                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SupportScreenId.HealthSurvey.SurveyTemplateMaster, "Deleted survey guidelines", Convert.ToInt32(Result)
                      ,"Guidelines-" + SurveyTemplateId.ToString(), 3, 2023, false);                        
                     }
                     return new JsonResult(Result);
@@ -463,7 +463,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthSurvey.SurveyTemplateMaster
                     int Result = await SurveyTemplateMasterDBObj.DeleteSurveyGuidelines(Convert.ToInt32(TemplateMasterId), GuidelineId);
                     if (Result > 0 && !string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
                     {
-                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SupportScreenId.HealthSurvey, "Deleted guideline details", Convert.ToInt32(Result)
+                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SupportScreenId.HealthSurvey.SurveyTemplateMaster, "Deleted guideline details", Convert.ToInt32(Result)
                              , "GuidelineId-" + GuidelineId.ToString(), 3, 2023, false);                        
                     }
                     return new JsonResult(Result);
@@ -773,7 +773,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthSurvey.SurveyTemplateMaster
                 Result = await SurveyTemplateMasterDBObj.SaveOrUpdateProgramMapping(strXmlSetupIndicator);
                 if (Result > 0 && !string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
                 {
-                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SupportScreenId.HealthSurvey, "Updated Set Indicator", Result
+                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SupportScreenId.HealthSurvey.SurveyTemplateMaster, "Updated Set Indicator", Result
                        , "", 3, 2023, false);
                 }
             }

@@ -94,7 +94,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AffiliatedHospitalDoctor
         private void GetPermission()
         {
             AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Other.CREATEAFFILLAITEDDOCTORMASTER, PermissionType.Create);
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Other.CREATEAFFILLAITEDDOCTORMASTER, PermissionType.Edit);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Other.CREATEAFFILLAITEDDOCTORMASTER, PermissionType.Update);
             AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Other.CREATEAFFILLAITEDDOCTORMASTER, PermissionType.Delete);
         }
         #endregion

@@ -79,7 +79,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AffiliatedHospitalMaster
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = base.SetScreenTitle(SupportScreenId.Other, strConnectionString);
+                ScreenName = base.SetScreenTitle(SupportScreenId.Other.AffiliatedHospitalMaster, strConnectionString);
                 this.hdnNavId = Convert.ToInt32((string)this._httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
                 GetPermission();
 

@@ -123,7 +123,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AffiliatedHospitalMaster
         private void GetPermission()
         {
             this.AllowCreate = SecurityHelper.IsTaskPermissionAllowed(Convert.ToInt32(TaskId.Other_AffiliatedHospitalMaster), PermissionType.Create);
-            this.AllowEdit = SecurityHelper.IsTaskPermissionAllowed(Convert.ToInt32(TaskId.Other_AffiliatedHospitalMaster), PermissionType.Edit);
+            this.AllowEdit = SecurityHelper.IsTaskPermissionAllowed(Convert.ToInt32(TaskId.Other_AffiliatedHospitalMaster), PermissionType.Update);
             this.AllowDelete = SecurityHelper.IsTaskPermissionAllowed(Convert.ToInt32(TaskId.Other_AffiliatedHospitalMaster), PermissionType.Delete);
         }
         public async Task<IActionResult> OnGet(string Id)

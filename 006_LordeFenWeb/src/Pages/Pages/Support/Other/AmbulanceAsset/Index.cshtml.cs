@@ -85,9 +85,9 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AmbulanceAsset
             {
                 Configuration = configuration;
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle((int)SupportScreenId.Other, strConnectionString);
+                ScreenName = SetScreenTitle((int)SupportScreenId.Other.AmbulanceAsset, strConnectionString);
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
-                var permissions = ambulanceLogCommon.GetPermission(TaskId.Support);
+                var permissions = ambulanceLogCommon.GetPermission(TaskId.Support.AmbulanceAsset);
                 AllowCreate = permissions.Item1;
                 AllowEdit = permissions.Item2;
                 AllowDelete = permissions.Item3;
@@ -376,7 +376,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AmbulanceAsset
                         auditAction = "Update"; StatusCode = 2;
                     }
 
-                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SupportScreenId.Other, auditAction, AmbulanceData.Id,
+                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SupportScreenId.Other.AmbulanceAsset, auditAction, AmbulanceData.Id,
                       "Assest Name :" + AmbulanceData.AssetName, 3, 2023);
                 }
                 else

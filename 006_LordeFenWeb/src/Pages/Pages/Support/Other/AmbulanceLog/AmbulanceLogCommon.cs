@@ -38,7 +38,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AmbulanceLog
         public Tuple<bool, bool, bool> GetPermission(object TaskId)
         {
             return new Tuple<bool, bool, bool>(Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId, PermissionType.Create),
-                               Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId, PermissionType.Edit),
+                               Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId, PermissionType.Update),
                                Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId, PermissionType.Delete));
         }
         #endregion
@@ -60,7 +60,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AmbulanceLog
 
         public async Task<DataSet> GetScreenValidationList(Int32 OrgId)
         {
-            var screenIdObj = SupportScreenId.Other;
+            var screenIdObj = SupportScreenId.Other.AmbulanceLog;
             int screenId = Convert.ToInt32(screenIdObj);
             DataSet screenValidationDataset = await commonFunction.GetScreenValidationList(screenId, OrgId);
             return screenValidationDataset;

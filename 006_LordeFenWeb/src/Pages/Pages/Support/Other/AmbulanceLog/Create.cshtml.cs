@@ -97,16 +97,16 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AmbulanceLog
         public CreateModel(IOptions<ConnectionStrings> _strConnectionString, IHttpContextAccessor httpContextAccessor, IConfiguration configuration) : base(httpContextAccessor, _strConnectionString)
         {
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(SupportScreenId.Other, strConnectionString);
+            ScreenName = SetScreenTitle(SupportScreenId.Other.AmbulanceLog, strConnectionString);
             hdnNavId = Convert.ToInt32((string)_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
-            Tuple<bool, bool, bool> permissions = ambulanceLogCommon.GetPermission(TaskId.Support);
+            Tuple<bool, bool, bool> permissions = ambulanceLogCommon.GetPermission(TaskId.Support.AmbulanceLog);
             AllowCreate = permissions.Item1;
             AllowEdit = permissions.Item2;
             AllowDelete = permissions.Item3;
             Configuration = configuration;
             cOrgId = SessionHelper.SecuritySession.UserProfile.OrgId;
             cLocationId = SessionHelper.SecuritySession.UserProfile.StoreLocationId;
-            AllowReadDriverMaster = SecurityHelper.IsTaskPermissionAllowed(TaskId.EmployeeMaster, PermissionType.View);
+            AllowReadDriverMaster = SecurityHelper.IsTaskPermissionAllowed(TaskId.EmployeeMaster, PermissionType.Read);
         }
         #region Page Event
         public async Task OnGet()
@@ -252,7 +252,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AmbulanceLog
                                 if (!string.IsNullOrEmpty(SessionHelper.SecuritySession.UserProfile.SessionId) || SessionHelper.SecuritySession.UserProfile.SessionId != null)
                                 {
                                     await AuditHelper.CreateAuditActivityLog(
-                                            SessionHelper.SecuritySession.UserProfile.OrgId, SessionHelper.SecuritySession.UserProfile.UserId, SessionHelper.SecuritySession.UserProfile.SessionId, Convert.ToInt32(TaskId.Support),
+                                            SessionHelper.SecuritySession.UserProfile.OrgId, SessionHelper.SecuritySession.UserProfile.UserId, SessionHelper.SecuritySession.UserProfile.SessionId, Convert.ToInt32(TaskId.Support.AmbulanceLog),
                                             "Create", 0, "", TypeOfAudit.Activity, 2023, false, false
                                     );
                                 }
@@ -273,7 +273,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AmbulanceLog
                 Log.Error(ex, ex.Message);
                 TempData["ErrorMessage"] = "Error in data creation";
             }
-            ScreenName = SetScreenTitle(SupportScreenId.Other, strConnectionString);
+            ScreenName = SetScreenTitle(SupportScreenId.Other.AmbulanceLog, strConnectionString);
             ddlAmbulance = ambulanceLogCommon.LoadDropDown().Result;
             if (IsButtonVisibilityTripType)
             {
@@ -304,7 +304,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AmbulanceLog
         #region TripType Validation check
         public async Task gettriptype()
         {
-            var screenIdObj = SupportScreenId.Other;
+            var screenIdObj = SupportScreenId.Other.AmbulanceLog;
             int screenId = Convert.ToInt32(screenIdObj);
             var screenValidationDataset = await ambulanceLogCommon.GetScreenValidationList(cOrgId);
             if (Core.Common.Common.CheckDsIsNull(screenValidationDataset))

@@ -94,8 +94,8 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AmbulanceLog
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle((int)SupportScreenId.Other, strConnectionString);
-                Tuple<bool, bool, bool> privileges = ambulanceLogCommon.GetPermission((int)TaskId.Support);
+                ScreenName = SetScreenTitle((int)SupportScreenId.Other.AmbulanceLog, strConnectionString);
+                Tuple<bool, bool, bool> privileges = ambulanceLogCommon.GetPermission((int)TaskId.Support.AmbulanceLog);
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
                 AllowCreate = privileges.Item1;
                 AllowEdit = privileges.Item2;
@@ -103,7 +103,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AmbulanceLog
                 this.Configuration = configuration;
                 cOrgId = SecuritySession.UserProfile.OrgId;
                 cLocationId = SecuritySession.UserProfile.StoreLocationId;
-                AllowReadDriverMaster = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Support, (int)PermissionType.Read);
+                AllowReadDriverMaster = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Support.AmbulanceLog, (int)PermissionType.Read);
 
             }
             catch (Exception ex)
@@ -118,7 +118,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AmbulanceLog
             {
                 Id = LordeFen.Core.Common.Common.Decode(Id);
                 ddlAmbulance = ambulanceLogCommon.LoadDropDown().Result;
-                object screenID = SupportScreenId.Other;
+                object screenID = SupportScreenId.Other.AmbulanceLog;
                 int screenId = Convert.ToInt32(screenID);
                 ddlAmbulance = ambulanceLogCommon.LoadDropDown().Result;
                 var screenvalidationresult = await ambulanceLogCommon.GetScreenValidationList(cOrgId);
@@ -376,7 +376,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AmbulanceLog
                 Serilog.Log.Error(ex, ex.Message);
             }
         function:
-            ScreenName = SetScreenTitle((int)SupportScreenId.Other, strConnectionString);
+            ScreenName = SetScreenTitle((int)SupportScreenId.Other.AmbulanceLog, strConnectionString);
             ddlAmbulance = ambulanceLogCommon.LoadDropDown().Result;
 
             if (IsButtonVisibilityTripType)
@@ -423,7 +423,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AmbulanceLog
                 TempData["ErrorMessage"] = "Error on loading data";
                 Serilog.Log.Error(ex, ex.Message);
             }
-            ScreenName = SetScreenTitle((int)SupportScreenId.Other, strConnectionString);
+            ScreenName = SetScreenTitle((int)SupportScreenId.Other.AmbulanceLog, strConnectionString);
             ddlAmbulance = ambulanceLogCommon.LoadDropDown().Result;
             return RedirectToPage("./Update", "", new { Id = LordeFen.Core.Common.Common.Encode(Id.ToString()), hdnNavId });
 

@@ -51,9 +51,9 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AmbulanceMaster
         public IndexModel(IOptions<Core.ConnectionStrings> _strConnectionString, IHttpContextAccessor httpContextAccessor, IConfiguration configuration) : base(httpContextAccessor, _strConnectionString)
         {
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(SupportScreenId.Other, strConnectionString);
+            ScreenName = SetScreenTitle(SupportScreenId.Other.AmbulanceMaster, strConnectionString);
             Configuration = configuration;
-            var GetPermission = ambulanceLogCommon.GetPermission((int)TaskId.Support);
+            var GetPermission = ambulanceLogCommon.GetPermission((int)TaskId.Support.AmbulanceMaster);
             hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
             //Permissions
             AllowCreate = GetPermission.Item1;

@@ -62,11 +62,11 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AmbulanceMaster
         public UpdateModel(IOptions<Core.ConnectionStrings> _strConnectionString, IHttpContextAccessor httpContextAccessor, IConfiguration configuration) : base(httpContextAccessor, _strConnectionString)
         {
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(SupportScreenId.Other, _strConnectionString);
+            ScreenName = SetScreenTitle(SupportScreenId.Other.AmbulanceMaster, _strConnectionString);
             Configuration = configuration;
             hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
             //Permissions
-            var GetPermission = ambulanceLogCommon.GetPermission((int)TaskId.Support);
+            var GetPermission = ambulanceLogCommon.GetPermission((int)TaskId.Support.AmbulanceMaster);
             AllowCreate = GetPermission.Item1;
             AllowEdit = GetPermission.Item2;
             AllowDelete = GetPermission.Item3;

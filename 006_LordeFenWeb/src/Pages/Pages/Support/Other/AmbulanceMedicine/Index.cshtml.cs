@@ -84,10 +84,10 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AmbulanceMedicine
          : base(httpContextAccessor, _strConnectionString)
         {
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(SupportScreenId.Other ,strConnectionString);
+            ScreenName = SetScreenTitle(SupportScreenId.Other.AmbulanceMedicine ,strConnectionString);
             Configuration = configuration;
             hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
-            var (create, edit, delete) = ambulanceLogCommon.GetPermission(TaskId.Support);
+            var (create, edit, delete) = ambulanceLogCommon.GetPermission(TaskId.Support.AmbulanceMedicine);
             AllowCreate = create;
             AllowEdit = edit;
             AllowDelete = delete;
@@ -311,7 +311,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AmbulanceMedicine
                         StatusCode = 2;
                     }
 
-                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.Support,
+                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.Support.AmbulanceMedicine,
                   actionName, 0, "", (int)LogLevelType.Transaction, 2023);
                 }
                 else

@@ -109,7 +109,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.BioMedicalWaste
         private void GetPermission()
         {
             AllowCreate = SecurityHelper.IsTaskPermissionAllowed(Core.Framework.BaseFrameworkBE.TaskId.Support, Core.Framework.BaseFrameworkBE.PermissionType.Create);
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(Core.Framework.BaseFrameworkBE.TaskId.Support, Core.Framework.BaseFrameworkBE.PermissionType.Edit);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(Core.Framework.BaseFrameworkBE.TaskId.Support, Core.Framework.BaseFrameworkBE.PermissionType.Update);
             AllowDelete = SecurityHelper.IsTaskPermissionAllowed(Core.Framework.BaseFrameworkBE.TaskId.Support, Core.Framework.BaseFrameworkBE.PermissionType.Delete);
         }
 
@@ -222,7 +222,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.BioMedicalWaste
                             TempData["ErrorMessage"] = "Error on loading data";
                             break;
                         case (int)SysMessage.DeleteRecord:
-                            await AuditHelper.CreateAuditActivityLog(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId, LordeFen.SessionHelper.SecuritySession.UserProfile.UserId, LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId, (int)LordeFen.Core.Framework.BaseFrameworkBE.SupportScreenId.Other, LordeFen.Core.Framework.BaseFrameworkBE.AuditActivityOperation.Delete, 0
+                            await AuditHelper.CreateAuditActivityLog(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId, LordeFen.SessionHelper.SecuritySession.UserProfile.UserId, LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId, (int)LordeFen.Core.Framework.BaseFrameworkBE.SupportScreenId.Other.BioMedicalWaste, LordeFen.Core.Framework.BaseFrameworkBE.AuditActivityOperation.Delete, 0
                             , "", (int)LordeFen.Core.Framework.BaseFrameworkBE.SystemModules.Support, (int)LordeFen.Core.Framework.BaseFrameworkBE.SubSystemModules.Other);
                             TempData["Message"] = "Record Deleted";
                             return RedirectToPage("./Create");
@@ -530,7 +530,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.BioMedicalWaste
                         AzureStorageProvider.DeleteFile("Content/" + orgid.ToString() + "/BioMedicalWaste/" + MaintenenceId + "/" + fileName);
                     }
                 }
-                await AuditHelper.CreateAuditActivityLog(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId, LordeFen.SessionHelper.SecuritySession.UserProfile.UserId, LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId, (int)LordeFen.Core.Framework.BaseFrameworkBE.SupportScreenId.Other,LordeFen.Core.Framework.BaseFrameworkBE.AuditActivityOperation.Delete,0,
+                await AuditHelper.CreateAuditActivityLog(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId, LordeFen.SessionHelper.SecuritySession.UserProfile.UserId, LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId, (int)LordeFen.Core.Framework.BaseFrameworkBE.SupportScreenId.Other.BioMedicalWaste,LordeFen.Core.Framework.BaseFrameworkBE.AuditActivityOperation.Delete,0,
                    "BioMedicalWasteImageId " + DELId.ToString() , (int)LordeFen.Core.Framework.BaseFrameworkBE.SystemModules.Support, (int)LordeFen.Core.Framework.BaseFrameworkBE.SubSystemModules.Other);
                 return new JsonResult(1);
             }

@@ -76,7 +76,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.HealthCounselling
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle((int)BaseFrameworkBE.SupportScreenId.Other, strConnectionString);
+                ScreenName = SetScreenTitle((int)BaseFrameworkBE.SupportScreenId.Other.HealthCounselling, strConnectionString);
                 GetPermission();
             }
             catch (Exception ex)
@@ -101,7 +101,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.HealthCounselling
         }
         private void GetPermission()
         {
-            this.AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.Support, (int)BaseFrameworkBE.PermissionType.Create);
+            this.AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.Support.HealthCounselling, (int)BaseFrameworkBE.PermissionType.Create);
         }
         public async Task OnGet()
         {
@@ -161,7 +161,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.HealthCounselling
         {
             try
             {
-                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.SupportScreenId.Other, "Creasste", 0, "", 3, 2023, false, false, null);
+                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.SupportScreenId.Other.HealthCounselling, "Creasste", 0, "", 3, 2023, false, false, null);
                 IDictionary<string, string> retResult = null;
                 retResult = await _Common.CreateOrUpdateHC(str);
                 return new JsonResult(retResult);

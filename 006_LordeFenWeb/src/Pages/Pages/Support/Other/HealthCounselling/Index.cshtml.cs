@@ -63,7 +63,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.HealthCounselling
      : base(httpContextAccessor, _strConnectionString)
         {
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle((int)BaseFrameworkBE.SupportScreenId.Other, strConnectionString);
+            ScreenName = SetScreenTitle((int)BaseFrameworkBE.SupportScreenId.Other.HealthCounselling, strConnectionString);
             this.configuration = configuration;
             GetPermission();
         }
@@ -85,7 +85,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.HealthCounselling
         }
         private void GetPermission()
         {
-            this.AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.Support, (int)BaseFrameworkBE.PermissionType.Create);
+            this.AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.Support.HealthCounselling, (int)BaseFrameworkBE.PermissionType.Create);
         }
         public async Task OnGet()
         {

@@ -81,7 +81,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.HealthCounselling
         {
             Environment = _environment;
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle((int)BaseFrameworkBE.SupportScreenId.Other, strConnectionString);
+            ScreenName = SetScreenTitle((int)BaseFrameworkBE.SupportScreenId.Other.HealthCounselling, strConnectionString);
             StorageConnection = configuration["appSettings:StorageConnection"];
             UploadConfiguration = LordeFen.Infrastructure.Helper.ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration").ToString();
             _httpContextAccessor = httpContextAccessor;
@@ -104,8 +104,8 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.HealthCounselling
         }
         private void GetPermission()
         {
-            AllowEdit = Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.Support, (PermissionType)PermissionType.Write);
-            AllowDelete = Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.Support, (PermissionType)PermissionType.Delete);
+            AllowEdit = Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.Support.HealthCounselling, (PermissionType)PermissionType.Write);
+            AllowDelete = Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.Support.HealthCounselling, (PermissionType)PermissionType.Delete);
         }
         public async Task OnGet()
         {
@@ -182,7 +182,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.HealthCounselling
                     await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId,
                         LordeFen.SessionHelper.SecuritySession.UserProfile.UserId,
                         LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId,
-                        (int)BaseFrameworkBE.TaskId.Support, "Delete", 0, _number, (int)BaseFrameworkBE.AuditAction.Delete, (int)BaseFrameworkBE.AuditEvents.User_Activity, false, false, null);
+                        (int)BaseFrameworkBE.TaskId.Support.HealthCounselling, "Delete", 0, _number, (int)BaseFrameworkBE.AuditAction.Delete, (int)BaseFrameworkBE.AuditEvents.User_Activity, false, false, null);
                 }
                 return new JsonResult(ReturnCode);
             }
@@ -197,8 +197,8 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.HealthCounselling
             string strData = "";
             try
             {
-                var isReadAllowed = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.Support, (PermissionType)PermissionType.Read);
-                var isDeleteAllowed = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.Support, (PermissionType)PermissionType.Delete);
+                var isReadAllowed = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.Support.HealthCounselling, (PermissionType)PermissionType.Read);
+                var isDeleteAllowed = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.Support.HealthCounselling, (PermissionType)PermissionType.Delete);
                 string UploadConfigurationValue;
                 if (UploadConfiguration == null)
                 {
@@ -291,7 +291,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.HealthCounselling
                 await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId,
                                                                                         LordeFen.SessionHelper.SecuritySession.UserProfile.UserId,
                                                                                         LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId,
-                                                                                        (int)BaseFrameworkBE.TaskId.Support, "Delete", 0, "", (int)BaseFrameworkBE.AuditAction.Delete, (int)BaseFrameworkBE.AuditEvents.User_Activity, false, false, null);
+                                                                                        (int)BaseFrameworkBE.TaskId.Support.HealthCounselling, "Delete", 0, "", (int)BaseFrameworkBE.AuditAction.Delete, (int)BaseFrameworkBE.AuditEvents.User_Activity, false, false, null);
                 return new JsonResult(1);
             }
             catch (Exception ex)

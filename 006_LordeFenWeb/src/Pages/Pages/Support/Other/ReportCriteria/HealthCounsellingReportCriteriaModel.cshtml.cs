@@ -117,7 +117,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.ReportCriteria
         private void GetPermission()
         {
             AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support.HealthCounsellingReport, PermissionType.Create);
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support.HealthCounsellingReport, PermissionType.Edit);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support.HealthCounsellingReport, PermissionType.Update);
             AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support.HealthCounsellingReport, PermissionType.Delete);
         }
 

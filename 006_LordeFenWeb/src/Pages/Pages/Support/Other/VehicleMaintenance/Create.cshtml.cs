@@ -100,7 +100,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.VehicleMaintenance
         public int hdnDetailHiddenField { get; set; }
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support.VehicleMaintenancce, PermissionType.Add);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support.VehicleMaintenancce, PermissionType.Create);
         }
         public async Task OnGet()
         {

@@ -93,7 +93,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.VehicleMaintenance
         #region Methods
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support.VehicleMaintenancce, PermissionType.Add);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support.VehicleMaintenancce, PermissionType.Create);
         }
 
         public async Task OnGet()

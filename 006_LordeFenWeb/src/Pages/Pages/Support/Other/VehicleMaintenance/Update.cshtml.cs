@@ -112,8 +112,8 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.VehicleMaintenance
         public DateTime? ToMaintenanceDate { get; set; }
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support.VehicleMaintenanceMaster, PermissionType.Add);
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support.VehicleMaintenanceMaster, PermissionType.Edit);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support.VehicleMaintenanceMaster, PermissionType.Create);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support.VehicleMaintenanceMaster, PermissionType.Update);
             AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support.VehicleMaintenanceMaster, PermissionType.Delete);
         }
 

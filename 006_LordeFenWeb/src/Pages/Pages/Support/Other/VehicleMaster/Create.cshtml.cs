@@ -64,7 +64,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.VehicleMaster
             {
                 strConnectionString = getconnectionstring(configuration);
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
-                ScreenName = SetScreenTitle(SupportScreenId.Other, strConnectionString);
+                ScreenName = SetScreenTitle(SupportScreenId.Other.VehicleMaster, strConnectionString);
                 GetPermission();
             }
             catch (Exception ex)
@@ -78,7 +78,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.VehicleMaster
 
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support, PermissionType.Insert);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support.VehicleMaster, PermissionType.Create);
         }
 
         public async Task OnGet()
@@ -105,7 +105,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.VehicleMaster
                 long result = await _VehicleMasterDB.CreateVehicleMaster(VehicleMasterData);
                 if (VehicleMasterData.Id == 0 && result > 0)
                 {
-                    await AuditHelper.CreateAuditActivityLog(SessionHelper.SecuritySession.UserProfile.OrgId, SessionHelper.SecuritySession.UserProfile.UserId, SessionHelper.SecuritySession.UserProfile.SessionId, (int)SupportScreenId.Other, "Save", 0, "VehicleMasterId - " + result.ToString(), (int)AuditLogCategory.Serving, (int)AuditScreenId.Serving_Overview, false, false);
+                    await AuditHelper.CreateAuditActivityLog(SessionHelper.SecuritySession.UserProfile.OrgId, SessionHelper.SecuritySession.UserProfile.UserId, SessionHelper.SecuritySession.UserProfile.SessionId, (int)SupportScreenId.Other.VehicleMaster, "Save", 0, "VehicleMasterId - " + result.ToString(), (int)AuditLogCategory.Serving, (int)AuditScreenId.Serving_Overview, false, false);
                     TempData["Message"] = "Created Successfully";
                     cache.Remove(SessionHelper.SecuritySession.UserProfile.OrgId.ToString() + "_LoadVehicleDropDowns");
                     return RedirectToPage("./Create", new
@@ -119,7 +119,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.VehicleMaster
                 }
                 else if (result == 105)
                 {
-                    await AuditHelper.CreateAuditActivityLog(SessionHelper.SecuritySession.UserProfile.OrgId, SessionHelper.SecuritySession.UserProfile.UserId, SessionHelper.SecuritySession.UserProfile.SessionId, (int)SupportScreenId.Other, "Update", 0, "VehicleMasterId - " + result.ToString(), (int)AuditLogCategory.Serving, (int)AuditScreenId.Serving_Overview, false, false);
+                    await AuditHelper.CreateAuditActivityLog(SessionHelper.SecuritySession.UserProfile.OrgId, SessionHelper.SecuritySession.UserProfile.UserId, SessionHelper.SecuritySession.UserProfile.SessionId, (int)SupportScreenId.Other.VehicleMaster, "Update", 0, "VehicleMasterId - " + result.ToString(), (int)AuditLogCategory.Serving, (int)AuditScreenId.Serving_Overview, false, false);
                     TempData["ErrorMessage"] = "Updated Successfully";
                     cache.Remove(SessionHelper.SecuritySession.UserProfile.OrgId.ToString() + "_LoadVehicleDropDowns");
                     return RedirectToPage("./Create", new

@@ -44,7 +44,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.VehicleMaster
             {
                 strConnectionString = getconnectionstring(configuration);
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
-                ScreenName = SetScreenTitle(SupportScreenId.Other, strConnectionString);
+                ScreenName = SetScreenTitle(SupportScreenId.Other.VehicleMaster, strConnectionString);
                 GetPermission();
             }
             catch (Exception ex)
@@ -57,7 +57,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.VehicleMaster
 
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support, PermissionType.Insert);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support.VehicleMaster, PermissionType.Create);
         }
         public async System.Threading.Tasks.Task OnGet()
         {

@@ -72,7 +72,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.VehicleMaster
             {
                 strConnectionString = getconnectionstring(configuration);
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
-                ScreenName = SetScreenTitle(SupportScreenId.Other, strConnectionString);
+                ScreenName = SetScreenTitle(SupportScreenId.Other.VehicleMaster, strConnectionString);
                 GetPermission();
             }
             catch (Exception ex)
@@ -89,9 +89,9 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.VehicleMaster
 
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support, PermissionType.Insert);
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support, PermissionType.Update);
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support, PermissionType.Delete);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support.VehicleMaster, PermissionType.Create);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support.VehicleMaster, PermissionType.Update);
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support.VehicleMaster, PermissionType.Delete);
         }
         public async Task<IActionResult> OnGet(string Id)
         {
@@ -193,7 +193,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.VehicleMaster
                 long result = await _VehicleMasterDB.CreateVehicleMaster(VehicleMasterData);
                 if (VehicleMasterData.Id > 0 && result > 0 && result == 105)
                 {
-                    await AuditHelper.CreateAuditActivityLog(SessionHelper.SecuritySession.UserProfile.OrgId, SessionHelper.SecuritySession.UserProfile.UserId, SessionHelper.SecuritySession.UserProfile.SessionId, (int)SupportScreenId.Other, "Update", 0, "VehicleMasterId - " + hiddenID.ToString(), (int)AuditLogCategory.Serving, (int)AuditScreenId.Serving_Overview, false, false);
+                    await AuditHelper.CreateAuditActivityLog(SessionHelper.SecuritySession.UserProfile.OrgId, SessionHelper.SecuritySession.UserProfile.UserId, SessionHelper.SecuritySession.UserProfile.SessionId, (int)SupportScreenId.Other.VehicleMaster, "Update", 0, "VehicleMasterId - " + hiddenID.ToString(), (int)AuditLogCategory.Serving, (int)AuditScreenId.Serving_Overview, false, false);
                     TempData["Message"] = "Updated Successfully";
                     cache.Remove(SessionHelper.SecuritySession.UserProfile.OrgId.ToString() + "_LoadVehicleDropDowns");
                     return RedirectToPage("./Create", new
@@ -256,7 +256,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.VehicleMaster
                             TempData["ErrorMessage"] = "Error on deleteing data";
                             return Page();
                         case (long)AppStatus.Success:
-                            await AuditHelper.CreateAuditActivityLog(SessionHelper.SecuritySession.UserProfile.OrgId, SessionHelper.SecuritySession.UserProfile.UserId, SessionHelper.SecuritySession.UserProfile.SessionId, (int)SupportScreenId.Other, "Delete", 0, "Id - " + hiddenID.ToString(), (int)AuditLogCategory.Serving, (int)AuditScreenId.Serving_Overview, false, false);
+                            await AuditHelper.CreateAuditActivityLog(SessionHelper.SecuritySession.UserProfile.OrgId, SessionHelper.SecuritySession.UserProfile.UserId, SessionHelper.SecuritySession.UserProfile.SessionId, (int)SupportScreenId.Other.VehicleMaster, "Delete", 0, "Id - " + hiddenID.ToString(), (int)AuditLogCategory.Serving, (int)AuditScreenId.Serving_Overview, false, false);
                             TempData["Message"] = "Record Deleted";
                             cache.Remove(SessionHelper.SecuritySession.UserProfile.OrgId.ToString() + "_LoadVehicleDropDowns");
                             return RedirectToPage("./Create", new

@@ -59,7 +59,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Utility.WellnessActivityBeneficiary
         public CreateModel(IWebHostEnvironment _environment, IOptions<ConnectionStrings> _strConnectionString, IHttpContextAccessor httpContextAccessor, IConfiguration configuration)
             : base(httpContextAccessor, _strConnectionString)
         {
-            ScreenName = SetScreenTitle((int)SupportScreenId.Other, _strConnectionString);
+            ScreenName = SetScreenTitle((int)SupportScreenId.Other.WellnessActivityBeneficiary, _strConnectionString);
             strConnectionString = getconnectionstring(configuration);
             this.hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
             // The permission flags are set once per request, while the page model is built, before
@@ -69,9 +69,9 @@ namespace LordeFen.Web.Pages.Pages.Support.Utility.WellnessActivityBeneficiary
         private clConn clConnObj => new(strConnectionString);
         private void GetPermission()
         {
-            this.AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Support, (int)PermissionType.EditOnly);
-            this.AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Support, (int)PermissionType.CreateOnly);
-            this.AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Support, (int)PermissionType.DeleteOnly);
+            this.AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Support.WellnessActivityBeneficiary, (int)PermissionType.EditOnly);
+            this.AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Support.WellnessActivityBeneficiary, (int)PermissionType.CreateOnly);
+            this.AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Support.WellnessActivityBeneficiary, (int)PermissionType.DeleteOnly);
         }
 
         public async Task OnGet()
@@ -159,7 +159,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Utility.WellnessActivityBeneficiary
                     TempData["Message"] = "Save Successfully";
                     // The audit entry is written only when neither the master save nor the
                     // beneficiary save returned -104.
-                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SupportScreenId.Other, "Create", 0, ActivityName, (int)CrudOperations.Createscreen, (int)ApplicationLogDetailid.OHServices);
+                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SupportScreenId.Other.WellnessActivityBeneficiary, "Create", 0, ActivityName, (int)CrudOperations.Createscreen, (int)ApplicationLogDetailid.OHServices);
                 }
 
             }

@@ -47,7 +47,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Utility.WellnessActivityBeneficiary
         public IndexModel(IWebHostEnvironment _environment, IOptions<ConnectionStrings> _strConnectionString, IHttpContextAccessor httpContextAccessor, IConfiguration configuration)
             : base(httpContextAccessor, _strConnectionString)
         {
-            ScreenName = SetScreenTitle((int)SupportScreenId.Other, _strConnectionString);
+            ScreenName = SetScreenTitle((int)SupportScreenId.Other.WellnessActivityBeneficiary, _strConnectionString);
             strConnectionString = getconnectionstring(configuration);
             this.hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
             GetPermission();
@@ -63,9 +63,9 @@ namespace LordeFen.Web.Pages.Pages.Support.Utility.WellnessActivityBeneficiary
         public CommonWellnessActivityBeneficiary _WellnessCommon => new CommonWellnessActivityBeneficiary(strConnectionString);
         private void GetPermission()
         {
-            this.AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Support, (int)PermissionType.CreateOnly);
-            this.AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Support, (int)PermissionType.EditOnly);
-            this.AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Support, (int)PermissionType.DeleteOnly);
+            this.AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Support.WellnessActivityBeneficiary, (int)PermissionType.CreateOnly);
+            this.AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Support.WellnessActivityBeneficiary, (int)PermissionType.EditOnly);
+            this.AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Support.WellnessActivityBeneficiary, (int)PermissionType.DeleteOnly);
 
         }
 

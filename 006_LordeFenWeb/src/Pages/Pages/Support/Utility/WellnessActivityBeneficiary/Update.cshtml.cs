@@ -74,7 +74,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Utility.WellnessActivityBeneficiary
 		private void GetPermission()
 		{
 			AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support.WELLNESSACTIVITYBENEFICIARY, PermissionType.Create);
-			AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support.WELLNESSACTIVITYBENEFICIARY, PermissionType.Modify);
+			AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support.WELLNESSACTIVITYBENEFICIARY, PermissionType.Update);
 			AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support.WELLNESSACTIVITYBENEFICIARY, PermissionType.Delete);
 		}
         #endregion

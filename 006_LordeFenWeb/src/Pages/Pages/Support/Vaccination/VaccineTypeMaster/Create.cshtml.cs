@@ -61,7 +61,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Vaccination.VaccineTypeMaster
             // Must run before SetScreenTitle and any use of _Common, which both rely on these
             // connection strings.
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle((int)SupportScreenId.Vaccination, strConnectionString);
+            ScreenName = SetScreenTitle((int)SupportScreenId.Vaccination.VaccineTypeMaster, strConnectionString);
             hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
             GetPermission();
         }
@@ -78,7 +78,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Vaccination.VaccineTypeMaster
         {
             // AllowCreate is taken from the Edit permission on the Support task. AllowEdit and
             // AllowDelete are never set here, so they stay false.
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Support, PermissionType.Edit);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Support.VaccineTypeMaster, PermissionType.Update);
         }
             catch (Exception ex)
             {

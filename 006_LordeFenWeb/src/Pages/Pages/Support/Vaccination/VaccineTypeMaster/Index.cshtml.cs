@@ -55,7 +55,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Vaccination.VaccineTypeMaster
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle((int)SupportScreenId.Vaccination, strConnectionString);
+                ScreenName = SetScreenTitle((int)SupportScreenId.Vaccination.VaccineTypeMaster, strConnectionString);
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
                 GetPermission();
             }
@@ -67,7 +67,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Vaccination.VaccineTypeMaster
         {
             try
             {
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Support, PermissionType.Edit);
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Support.VaccineTypeMaster, PermissionType.Update);
             }
             catch
             {

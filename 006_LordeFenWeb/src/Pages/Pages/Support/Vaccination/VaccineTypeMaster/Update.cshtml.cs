@@ -55,7 +55,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Vaccination.VaccineTypeMaster
             {
                 strConnectionString = getconnectionstring(configuration);
                 commonUtilityDB = new CommonUtilityDB(strConnectionString);
-                ScreenName = SetScreenTitle(SupportScreenId.Vaccination, strConnectionString);
+                ScreenName = SetScreenTitle(SupportScreenId.Vaccination.VaccineTypeMaster, strConnectionString);
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
                 GetPermission();
             }
@@ -65,8 +65,8 @@ namespace LordeFen.Web.Pages.Pages.Support.Vaccination.VaccineTypeMaster
         {
             try
             {
-                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support, PermissionType.Edit);
-                AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support, PermissionType.Delete);
+                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support.VaccineTypeMaster, PermissionType.Update);
+                AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support.VaccineTypeMaster, PermissionType.Delete);
             }
             catch { }
         }
@@ -174,7 +174,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Vaccination.VaccineTypeMaster
                         if (!string.IsNullOrEmpty(SessionHelper.SecuritySession.UserProfile.SessionId) || SessionHelper.SecuritySession.UserProfile.SessionId != null)
                         {
                             await AuditHelper.CreateAuditActivityLog(SessionHelper.SecuritySession.UserProfile.OrgId, SessionHelper.SecuritySession.UserProfile.UserId, SessionHelper.SecuritySession.UserProfile.SessionId,
-                               (int)SupportScreenId.Vaccination, "Delete", Convert.ToInt32(hdnVaccineTypeMasterId), "EmployeTypeId-" + hdnVaccineTypeMasterId.ToString(), 3, 2023);
+                               (int)SupportScreenId.Vaccination.VaccineTypeMaster, "Delete", Convert.ToInt32(hdnVaccineTypeMasterId), "EmployeTypeId-" + hdnVaccineTypeMasterId.ToString(), 3, 2023);
                         }
                         return RedirectToPage("./Create", new
                         {

@@ -45,8 +45,8 @@ namespace LordeFen.Web.Pages.Pages.clinicalinformation.MRO.DocumentSearch
                 DateTime Todate = (oJsonObject.ToDate != null && !string.IsNullOrEmpty(oJsonObject.ToDate.ToString())) ? Convert.ToDateTime(oJsonObject.ToDate.Value) : new DateTime(1900, 01, 01);
 
                 // Both rights are only passed on as bit flags below, not enforced in this method.
-                bool HasRead = SecurityHelper.IsTaskPermissionAllowed(TaskId.MRO, PermissionType.Read);
-                bool HasDel = SecurityHelper.IsTaskPermissionAllowed(TaskId.MRO, PermissionType.DeleteDocument);
+                bool HasRead = SecurityHelper.IsTaskPermissionAllowed(TaskId.MRO.DocumentSearch, PermissionType.Read);
+                bool HasDel = SecurityHelper.IsTaskPermissionAllowed(TaskId.MRO.DocumentSearch, PermissionType.DeleteDocument);
 
 
                 // Maps the storage setting to 0 for empty or "Local Drive", 1 for "Different
@@ -95,7 +95,7 @@ namespace LordeFen.Web.Pages.Pages.clinicalinformation.MRO.DocumentSearch
                 // set.
                 if (LordeFen.Core.Common.Common.CheckDsIsNull(dsAppl))
                 {
-                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.MRO,
+                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.MRO.DocumentSearch,
                     "Search", 0, "", 3, 2023);
                 }
 

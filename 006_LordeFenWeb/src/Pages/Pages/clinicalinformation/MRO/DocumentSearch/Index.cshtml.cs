@@ -98,7 +98,7 @@ namespace LordeFen.Web.Pages.Pages.clinicalinformation.MRO.DocumentSearch
             IOptions<AppSettings> appSetting) : base(httpContextAccessor, _strConnectionString)
         {
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(BaseFrameworkBE.ClinicalInformationScreenId.MRO, strConnectionString);
+            ScreenName = SetScreenTitle(BaseFrameworkBE.ClinicalInformationScreenId.MRO.DocumentSearch, strConnectionString);
             environment = _environment;
             StorageConnection = configuration["appSettings:StorageConnection"];
             UploadConfiguration = ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration").ToString();
@@ -177,7 +177,7 @@ namespace LordeFen.Web.Pages.Pages.clinicalinformation.MRO.DocumentSearch
                 }
                 await AuditHelper.CreateAuditActivityLog(
                     SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId,
-                    ClinicalInformationScreenId.MRO, CommonLookUp.PageAction.Download, 0, "", CommonLookUp.StatusFlag.Active, 2023, false, false, null);
+                    ClinicalInformationScreenId.MRO.DocumentSearch, CommonLookUp.PageAction.Download, 0, "", CommonLookUp.StatusFlag.Active, 2023, false, false, null);
                 return new JsonResult(ConfVal);
 
             }

@@ -40,7 +40,7 @@ namespace LordeFen.Web.Pages.Pages.clinicalinformation.MRO.DocumentSearchEmploye
             : base(httpContextAccessor, _strConnectionString)
         {
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(ClinicalInformationScreenId.MRO, strConnectionString);
+            ScreenName = SetScreenTitle(ClinicalInformationScreenId.MRO.DocumentSearchEmployee, strConnectionString);
             UploadConfiguration = ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration").ToString();
             StorageConnection = configuration["appSettings:StorageConnection"];
         }
@@ -137,8 +137,8 @@ namespace LordeFen.Web.Pages.Pages.clinicalinformation.MRO.DocumentSearchEmploye
             var EmployeeMainTypeId = 0;
             var EmployeeSetupId = 0;
             var StoreLocationId = SecuritySession.UserProfile.StoreLocationId;
-            bool readpermission = SecurityHelper.IsTaskPermissionAllowed(TaskId.MRO, PermissionType.Read);
-            bool deleteermission = SecurityHelper.IsTaskPermissionAllowed(TaskId.MRO, PermissionType.Delete);
+            bool readpermission = SecurityHelper.IsTaskPermissionAllowed(TaskId.MRO.DocumentSearchEmployee, PermissionType.Read);
+            bool deleteermission = SecurityHelper.IsTaskPermissionAllowed(TaskId.MRO.DocumentSearchEmployee, PermissionType.Delete);
 
             string sp_Name = "";
             // A null setting is treated as "Local Drive". Any value other than the two named ones

@@ -63,7 +63,7 @@ namespace LordeFen.Web.Pages.Pages.clinicalinformation.MRO.EmployeeHistory
             IConfiguration configuration, IHttpContextAccessor httpContextAccessor, IOptions<AppSettings> _appSetting) : base(httpContextAccessor, _strConnectionString)
         {
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(ClinicalInformationScreenId.MRO, strConnectionString);
+            ScreenName = SetScreenTitle(ClinicalInformationScreenId.MRO.EmployeeHistory, strConnectionString);
             _ContextAccessor = httpContextAccessor;
             GetPermission();
             ddlDepatmentGroup = commonFunction.BindDropDownList().Result;
@@ -77,7 +77,7 @@ namespace LordeFen.Web.Pages.Pages.clinicalinformation.MRO.EmployeeHistory
         }
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.MRO, PermissionType.Add);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.MRO.EmployeeHistory, PermissionType.Create);
             AllowRead = SecurityHelper.IsTaskPermissionAllowed(TaskId.EmployeeCenter, PermissionType.Read);
         }
 
@@ -138,7 +138,7 @@ namespace LordeFen.Web.Pages.Pages.clinicalinformation.MRO.EmployeeHistory
 
                             byte[] excelBytes;
                             await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId,
-                (int)TaskId.MRO, "Export", 0, "", 3, 2023, false, false);
+                (int)TaskId.MRO.EmployeeHistory, "Export", 0, "", 3, 2023, false, false);
                             excelBytes = ExportToExcelCommon.GetByteData_FromDataSet_ForExport(Ds);
                             return File(excelBytes, "application/text", "EmployeeHistory.xls");
                         }
@@ -169,7 +169,7 @@ namespace LordeFen.Web.Pages.Pages.clinicalinformation.MRO.EmployeeHistory
                 var value = $"{_httpContextAccessor.HttpContext.Request.Scheme}://{_httpContextAccessor.HttpContext.Request.Host}{_httpContextAccessor.HttpContext.Request.PathBase}";
                 var returnUrl = $"{value}/Pages/clinicalinformation/MRO/EmployeeDashboard/Index?id=" + id;
                 await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId,
-                (int)TaskId.MRO, "360 View", 0, "", 3, 2023, false, false);
+                (int)TaskId.MRO.EmployeeHistory, "360 View", 0, "", 3, 2023, false, false);
                 return RedirectPermanent(returnUrl);
             }
             catch (System.Exception ex)

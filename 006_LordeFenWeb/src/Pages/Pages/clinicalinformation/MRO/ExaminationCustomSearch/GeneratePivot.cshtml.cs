@@ -52,7 +52,7 @@ namespace LordeFen.Web.Pages.Pages.clinicalinformation.MRO.ExaminationCustomSear
         public GeneratePivotModel(IOptions<ConnectionStrings> _strConnectionString, IHttpContextAccessor httpContextAccessor, IConfiguration configuration,
             IOptions<AppSettings> _appSetting) : base(httpContextAccessor, _strConnectionString)
         {
-            ScreenName = SetScreenTitle(BaseFrameworkBE.ClinicalInformationScreenId.MRO, _strConnectionString);
+            ScreenName = SetScreenTitle(BaseFrameworkBE.ClinicalInformationScreenId.MRO.ExaminationCustomSearch, _strConnectionString);
             // Report queries go through this configuration-derived connection string, while the
             // screen title above is looked up with the injected one.
             this.strConnectionString = getconnectionstring(configuration);

@@ -287,7 +287,7 @@ namespace LordeFen.Web.Pages.Pages.clinicalinformation.MRO.ExaminationCustomSear
                 // read strConnectionString. The value comes from
                 // getconnectionstring(configuration), not from the injected _strConnectionString.
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(ClinicalInformationScreenId.MRO, strConnectionString);
+                ScreenName = SetScreenTitle(ClinicalInformationScreenId.MRO.ExaminationCustomSearch, strConnectionString);
                 ddlDepatmentGroup = commonFunction.BindDropDownList().Result;
                 // A missing hdnNavId query value casts to a null string, and Convert.ToInt32 turns
                 // that into 0, so hdnNavId is 0 rather than null. A non-numeric value throws

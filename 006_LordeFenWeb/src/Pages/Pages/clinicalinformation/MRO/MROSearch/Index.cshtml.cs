@@ -133,7 +133,7 @@ namespace LordeFen.Web.Pages.Pages.clinicalinformation.MRO.MROSearch
             {
                 strConnectionString = getconnectionstring(configuration);
                 this._AppSetting = _AppSetting;
-                ScreenName = SetScreenTitle((int)ClinicalInformationScreenId.MRO, strConnectionString);
+                ScreenName = SetScreenTitle((int)ClinicalInformationScreenId.MRO.MROSearch, strConnectionString);
 
                 CheckConfiguration();
                 _localizer = localizer;

@@ -93,7 +93,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.ReportCri
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(FinancialManagementScreenId.AssetManagement, strConnectionString);
+                ScreenName = SetScreenTitle(FinancialManagementScreenId.AssetManagement.AssetAdjustmentCriteria, strConnectionString);
                 Configuration = configuration;
             }
             catch (Exception ex)
@@ -149,7 +149,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.ReportCri
 
             // The audit entry is written only after GetReportDetail returns. An exception there
             // propagates and no view is recorded.
-            await Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SessionHelper.SecuritySession.UserProfile.OrgId, SessionHelper.SecuritySession.UserProfile.UserId, SessionHelper.SecuritySession.UserProfile.SessionId, (long)FinancialManagementScreenId.AssetManagement, "View Report", 0, "View Report", 3, 2023, false, false, null);
+            await Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SessionHelper.SecuritySession.UserProfile.OrgId, SessionHelper.SecuritySession.UserProfile.UserId, SessionHelper.SecuritySession.UserProfile.SessionId, (long)FinancialManagementScreenId.AssetManagement.AssetAdjustmentCriteria, "View Report", 0, "View Report", 3, 2023, false, false, null);
 
             return new JsonResult(Result);
         }
