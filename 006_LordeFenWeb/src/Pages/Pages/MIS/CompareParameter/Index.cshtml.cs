@@ -146,7 +146,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.CompareParameter
                 List<string> PRList = new List<string>();
                 PRList.Clear();
                 int OrgId = SessionHelper.SecuritySession.UserProfile.OrgId;
-                List<Examination> ExaminationDataList = new List<Examination>();
+                List<LordeFen.Core.Business.ClinicalInformationBE.Examination> ExaminationDataList = new List<LordeFen.Core.Business.ClinicalInformationBE.Examination>();
                 long UserId = SessionHelper.SecuritySession.UserProfile.UserId;
                 int result = 0;
                 var SetupId1 = 0;
@@ -209,7 +209,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.CompareParameter
                             ParameterId = int.Parse(ParameterList[i].ParameterId.ToString());
                             parameter = ParameterList[i].ParameterName;
 
-                            Examination compare = new Examination();
+                            LordeFen.Core.Business.ClinicalInformationBE.Examination compare = new LordeFen.Core.Business.ClinicalInformationBE.Examination();
                             compare.ParameterId = ParameterId;
                             compare.ParameterName = parameter;
                             compare.Setup = Setu1;

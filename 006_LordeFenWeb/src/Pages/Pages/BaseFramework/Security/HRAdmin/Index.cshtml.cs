@@ -113,7 +113,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.HRAdmin
                 }
                
 
-                Examination ObjExamination = new Examination();
+                LordeFen.Core.Business.ClinicalInformationBE.Examination ObjExamination = new LordeFen.Core.Business.ClinicalInformationBE.Examination();
                 
                 // Organisation and location come from the session, not the form, so the update is
                 // limited to the user's own organisation and location.

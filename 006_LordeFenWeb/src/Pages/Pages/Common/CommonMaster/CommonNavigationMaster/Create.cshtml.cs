@@ -120,7 +120,7 @@ namespace LordeFen.Web.Pages.Pages.Common.CommonMaster.CommonNavigationMaster
             }
             try
             {
-                CommonMaster _CommonMaster = CommonSession.CommonMasterObject;
+                LordeFen.Core.Framework.UtilityBE.CommonMaster _CommonMaster = CommonSession.CommonMasterObject;
                 _CommonMaster.UserId = SecuritySession.UserProfile.UserId;
                 // Entries are stored with OrgId 0 unless VisibilityField scopes the list by OrgId,
                 // in which case the user's organisation is used.

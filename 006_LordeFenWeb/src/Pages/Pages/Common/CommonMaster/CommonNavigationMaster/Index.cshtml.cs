@@ -42,7 +42,7 @@ namespace LordeFen.Web.Pages.Pages.Common.CommonMaster.CommonNavigationMaster
         public int SearchFunctionId { get; set; }
         [BindProperty]
         public string MenuID_ { get; set; }
-        private LordeFen.Core.Framework.UtilityBE.CommonMaster CommonMasterObject = new CommonMaster();
+        private LordeFen.Core.Framework.UtilityBE.CommonMaster CommonMasterObject = new LordeFen.Core.Framework.UtilityBE.CommonMaster();
         public IList<LordeFen.Core.Framework.UtilityBE.CommonMaster> _CommonMasterDataList { get; set; }
         /// <summary>
         /// Backed by session so the value carries over between requests, and trimmed on read.

@@ -350,14 +350,14 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert.SMSFromExcel
         {
             try
             {
-                OtherGroup _OtherGroupMaster = new OtherGroup();
-                List<OtherGroup> OtherGrouplist = new List<OtherGroup>();
+                LordeFen.Core.Components.AlertBE.OtherGroup _OtherGroupMaster = new LordeFen.Core.Components.AlertBE.OtherGroup();
+                List<LordeFen.Core.Components.AlertBE.OtherGroup> OtherGrouplist = new List<LordeFen.Core.Components.AlertBE.OtherGroup>();
                 string xml = String.Empty;
 
                 StringBuilder str_builder = new StringBuilder();
                 str_builder.Append("<Table>" + "\r\n");
                 list GetData = Newtonsoft.Json.JsonConvert.DeserializeObject<list>(str.ToString());
-                OtherGroup Dataobj = new OtherGroup();
+                LordeFen.Core.Components.AlertBE.OtherGroup Dataobj = new LordeFen.Core.Components.AlertBE.OtherGroup();
                 Dataobj.Id = 0;
                 Dataobj.Title = GetData.ExcelName;
                 Dataobj.Code = GetData.ExcelCode;
@@ -368,7 +368,7 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert.SMSFromExcel
 
                 for (int i = 0; i < GetData._list.Count; i++)
                 {
-                    _OtherGroupMaster = new OtherGroup();
+                    _OtherGroupMaster = new LordeFen.Core.Components.AlertBE.OtherGroup();
                     string Title = GetData._list[i].Title.Trim();
                     string MobileNo = GetData._list[i].MobileNo.Trim();
                     string Email = GetData._list[i].Email.Trim();
@@ -496,11 +496,11 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert.SMSFromExcel
                 if (ds.Tables[0].Rows.Count > 0)
                 {
                     List<GetOtherGroup> GetLists = new List<GetOtherGroup>();
-                    List<OtherGroup> GetLists1 = new List<OtherGroup>();
+                    List<LordeFen.Core.Components.AlertBE.OtherGroup> GetLists1 = new List<LordeFen.Core.Components.AlertBE.OtherGroup>();
                     for (int i = 0; i < ds.Tables[0].Rows.Count; i++)
                     {
                         GetOtherGroup data = new GetOtherGroup();
-                        OtherGroup data1 = new OtherGroup();
+                        LordeFen.Core.Components.AlertBE.OtherGroup data1 = new LordeFen.Core.Components.AlertBE.OtherGroup();
                         data.Title = dt.Rows[i]["Name"].ToString();
                         data1.Title = dt.Rows[i]["Name"].ToString();
                         data.MobileNo = dt.Rows[i]["MobileNo"].ToString();

@@ -145,7 +145,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.InjuryForm
         /// </summary>
         public async Task SendMail(long EmployeeId, long InjuryId, long ExaminationId, long LocationId)
         {
-            Common _Commonobj = new Common(strConnectionString, null);
+            LordeFen.Core.Common.Common _Commonobj = new LordeFen.Core.Common.Common(strConnectionString, null);
             int OrgId = SecuritySession.UserProfile.OrgId;
             if (EmployeeId > 0)
             {
@@ -332,7 +332,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.InjuryForm
         /// </summary>
         public async Task SendMailForConfirmation(long EmployeeId, long InjuryId, long ExaminationId, long LocationId)
         {
-            Common _Commonobj = new Common(strConnectionString, null);
+            LordeFen.Core.Common.Common _Commonobj = new LordeFen.Core.Common.Common(strConnectionString, null);
             int OrgId = SecuritySession.UserProfile.OrgId;
             if (EmployeeId > 0)
             {

@@ -853,7 +853,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.InjuryListing
         /// </summary>
         public async Task SendMail(DataSet result, int flag)
         {
-            Common _Commonobj = new Common(strConnectionString);
+            LordeFen.Core.Common.Common _Commonobj = new LordeFen.Core.Common.Common(strConnectionString);
             int orgId = SessionHelper.SecuritySession.UserProfile.OrgId;
             // Throughout this class a true result from Common.CheckDsIsNull is treated as having
             // rows to read, and false as nothing to read.
@@ -1245,7 +1245,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.InjuryListing
         /// </summary>
         public async Task SendMailForRevised(long InjuryId)
         {
-            Common _Commonobj = new Common(strConnectionString);
+            LordeFen.Core.Common.Common _Commonobj = new LordeFen.Core.Common.Common(strConnectionString);
             int orgId = SessionHelper.SecuritySession.UserProfile.OrgId;
             string CompanyEmail = string.Empty;
             var InjuryData = await OnPostInjuryDetailsforEmail(InjuryId);

@@ -219,12 +219,12 @@ public class VaccineTypeMasterCommon
     /// <returns></returns>
     public async Task<List<LordeFen.Core.Business.Support.VaccinationBE.VaccineTypeMaster>> GetVaccineTypeList(LordeFen.Core.Business.Support.VaccinationBE.VaccineTypeMaster vaccineTypeMaster, bool IsUpdate = false)
     {
-        List<VaccineTypeMaster> vaccineTypeMasterList = [];
+        List<LordeFen.Core.Business.Support.VaccinationBE.VaccineTypeMaster> vaccineTypeMasterList = [];
         try
         {
             // A null Code or Title throws on ToString. The exception is logged and an empty list
             // is returned.
-            var VaccineResult = await clConnObj.ExecuteSQLAsync<VaccineTypeMaster>(_vaccineTypeMasterGet, System.Data.CommandType.StoredProcedure,
+            var VaccineResult = await clConnObj.ExecuteSQLAsync<LordeFen.Core.Business.Support.VaccinationBE.VaccineTypeMaster>(_vaccineTypeMasterGet, System.Data.CommandType.StoredProcedure,
            [   clConnObj.GetSqlParam("@rOrgId",SqlDbType.SmallInt, SecuritySession.UserProfile.OrgId.ToString()),
                clConnObj.GetSqlParam("@rId",SqlDbType.NVarChar,vaccineTypeMaster.Id.ToString()),
                clConnObj.GetSqlParam("@rCode",SqlDbType.NVarChar, vaccineTypeMaster.Code.ToString()),
@@ -235,7 +235,7 @@ public class VaccineTypeMasterCommon
             // by the filter's Id, so the caller should pass the Id of the type being edited.
             if (IsUpdate == true &&  vaccineTypeMasterList.Count >0)
             {
-                VaccineTypeMaster vaccineTypeMasters1 =  vaccineTypeMasterList[0];
+                LordeFen.Core.Business.Support.VaccinationBE.VaccineTypeMaster vaccineTypeMasters1 =  vaccineTypeMasterList[0];
                 var VaccineResult1 = await clConnObj.ExecuteSQLAsync<VaccineTypeMasterDetailList>(this._vaccineTypeDetailGet, System.Data.CommandType.StoredProcedure,
                               [clConnObj.GetSqlParam("@rOrgId",SqlDbType.SmallInt, SecuritySession.UserProfile.OrgId.ToString()),
                                clConnObj.GetSqlParam("@rId",SqlDbType.NVarChar,vaccineTypeMaster.Id.ToString())]);
