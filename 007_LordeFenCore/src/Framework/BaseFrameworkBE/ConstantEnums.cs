@@ -15,7 +15,13 @@ public enum SortOrder
     SortByFieldNameDescending = 4,
     SortNotRequired = 5,
     SortCustomAscending = 6,
-    SortCustomDescending = 7
+    SortCustomDescending = 7,
+    // Names under which 005 asks for the orders above.
+    DisplayOrder_ASC = SortByFieldNameAscending,
+    DisplayOrder_DESC = SortByFieldNameDescending,
+    ID_ASC = SortByKeyFeildNameAscending,
+    ID_DESC = SortByKeyFieldNameDescending,
+    None = SortNotRequired
 }
 
 /// <summary>
@@ -470,7 +476,17 @@ public enum PermissionType
     Delete = 4,
     Print = 6,
     Execute = 7,
-    Alert = 8
+    Alert = 8,
+    // Names under which 005 asks for the permissions above.
+    Add = Create,
+    READ = Read,
+    CanRead = Read,
+    ReadAllowed = Read,
+    ReadPermission = Read,
+    DELETE = Delete,
+    CanDelete = Delete,
+    DeleteAllowed = Delete,
+    DeletePermission = Delete
 }
 public enum LLMEnum
 {
