@@ -4,6 +4,7 @@ using System.Text.RegularExpressions;
 using LordeFen.Core.Common;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Mvc.Testing;
+using Xunit;
 
 namespace LordeFen.Tests.Web
 {
@@ -86,13 +87,13 @@ namespace LordeFen.Tests.Web
         {
             var client = factory.CreateClient(new WebApplicationFactoryClientOptions { BaseAddress = new Uri(baseAddress), AllowAutoRedirect = false });
 
-            var response = await client.GetAsync("/Pages/BaseFramework/Security/ResetPassword");
+            var response = await client.GetAsync("/Pages/Common/Default");
 
             Assert.Equal(refused, response.StatusCode == HttpStatusCode.BadRequest);
         }
 
         [Theory]
-        [InlineData("{\"Name\":\"<b>bold</b>\"}", "HTML Tag are not allowed")]
+        [InlineData("{\"Name\":\"text <b>bold</b>\"}", "HTML Tag are not allowed")]
         [InlineData("{\"Name\":\"=SUM(A1:A9)\"}", "Formula characters are not allowed")]
         [InlineData("{\"Name\":\"plain text\"}", null)]
         public async Task Input_validation_refuses_tags_and_formulas_in_json(string json, string reason)
