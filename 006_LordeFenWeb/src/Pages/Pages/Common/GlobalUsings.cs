@@ -14,4 +14,3 @@ global using System.Text;
 global using LordeFen.Core.Common;
 global using Newtonsoft.Json.Linq;
 global using Microsoft.AspNetCore.Authorization;
-global using BaseFrameworkBE = LordeFen.Core.Framework.BaseFrameworkBE;

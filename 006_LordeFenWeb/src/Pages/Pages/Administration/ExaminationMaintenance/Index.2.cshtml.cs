@@ -24,7 +24,7 @@ namespace LordeFen.Web.Pages.Pages.Administration.ExaminationMaintenance
             // Without a session ID, neither the audit entries nor the deletion run.
             if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
             {
-                await Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId.ToString(), 20459, BtnStr,
+                await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId.ToString(), 20459, BtnStr,
                                                 0, "Start Delete Examination.", 3, 2023, false, false, null);
 
 
@@ -39,7 +39,7 @@ namespace LordeFen.Web.Pages.Pages.Administration.ExaminationMaintenance
             // start entry.
             if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
             {
-                await Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId.ToString(), 20459, BtnStr,
+                await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId.ToString(), 20459, BtnStr,
                                                 0, "", 3, 2023, false, false, null);
             }
                

@@ -25,7 +25,7 @@ namespace LordeFen.Web.Pages.Pages.Administration.ExaminationMaintenance
             if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
             {
                 // The client's BtnStr text becomes the audit action text.
-                await Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId.ToString(), (int)SecurityHelper.MenuMasterID.ExaminationMaintenance,
+                await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId.ToString(), (int)SecurityHelper.MenuMasterID.ExaminationMaintenance,
                     strBtnStr, 0, "", (int)AuditTypeMain.Maintenance, (int)SubmoduleTypeMain.MaintenanceExamination);
             }
             // Returns 1 no matter how many examinations were changed.
@@ -47,7 +47,7 @@ namespace LordeFen.Web.Pages.Pages.Administration.ExaminationMaintenance
             );
             if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
             {
-                await Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId.ToString(), (int)SecurityHelper.MenuMasterID.ExaminationMaintenance,
+                await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId.ToString(), (int)SecurityHelper.MenuMasterID.ExaminationMaintenance,
                     strBtnStr, 0, "", (int)AuditTypeMain.Maintenance, (int)SubmoduleTypeMain.MaintenanceExamination);
             }
             return new JsonResult(1);

@@ -80,11 +80,11 @@ namespace LordeFen.Web.Pages.Pages.Administration.ExaminationMaintenance
             }
         }
 
-        Infrastructure.Business.ClinicalInformation.ExaminationDA.ExaminationDB ExaminationService
+        LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA.ExaminationDB ExaminationService
         {
             get
             {
-                return new Infrastructure.Business.ClinicalInformation.ExaminationDA.ExaminationDB(strConnectionString, appSetting);
+                return new LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA.ExaminationDB(strConnectionString, appSetting);
             }
         }
         public CommonController _commonController

@@ -84,7 +84,7 @@ namespace LordeFen.Web.Pages.Pages.BI.QuestionMaster
 
                 if (responseFromCreateCountry >= 0)
                 {
-                    await Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(
+                    await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(
                         SecuritySession.UserProfile.OrgId,
                         SecuritySession.UserProfile.UserId,
                         SecuritySession.UserProfile.SessionId,
@@ -112,7 +112,7 @@ namespace LordeFen.Web.Pages.Pages.BI.QuestionMaster
                 responseFromCreateCountry = (int)value;
                 if (responseFromCreateCountry >= 0)
                 {
-                    await Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(
+                    await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(
                        SecuritySession.UserProfile.OrgId,
                        SecuritySession.UserProfile.UserId,
                        SecuritySession.UserProfile.SessionId,

@@ -67,7 +67,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
         {
             try
             {
-                UploadConfiguration = Infrastructure.Helper.ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration").ToString();
+                UploadConfiguration = LordeFen.Infrastructure.Helper.ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration").ToString();
 
                 if (UploadConfiguration == null || UploadConfiguration == "Local Drive")
                 {
@@ -211,7 +211,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
                 string directoryName = data["directoryName"]?.ToString();
                 string inputPath = data["InputPath"]?.ToString();
 
-                string UploadConfiguration = Infrastructure.Helper.ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration").ToString();
+                string UploadConfiguration = LordeFen.Infrastructure.Helper.ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration").ToString();
 
                 if (UploadConfiguration == null || UploadConfiguration == "Local Drive")
                 {
@@ -348,7 +348,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
                 string directoryName = data["directoryName"]?.ToString();
                 string inputPath = data["InputPath"]?.ToString();
 
-                string UploadConfiguration = Infrastructure.Helper.ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration").ToString();
+                string UploadConfiguration = LordeFen.Infrastructure.Helper.ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration").ToString();
 
                 if (UploadConfiguration == null || UploadConfiguration == "Local Drive")
                 {

@@ -84,7 +84,7 @@ namespace LordeFen.Web.Pages.Pages.Canteen.CheckingParameterItemMaster
                 {
                     if (obj.Id <= 0)
                     {
-                        await Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SessionHelper.SecuritySession.UserProfile.OrgId, SessionHelper.SecuritySession.UserProfile.UserId, SessionHelper.SecuritySession.UserProfile.SessionId, 
+                        await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SessionHelper.SecuritySession.UserProfile.OrgId, SessionHelper.SecuritySession.UserProfile.UserId, SessionHelper.SecuritySession.UserProfile.SessionId, 
                             (int)Core.Framework.BaseFrameworkBE.CanteenScreenId.Master.CheckingParameterItemMaster, "Create", Convert.ToInt32(obj.Id), " CheckingParameterId-" + obj.CheckingParameterId.ToString() + " Title-" + obj.Title, 
                             (int)Core.Framework.BaseFrameworkBE.ModuleId.Canteen, 2023);
                         return new Dictionary<string, string>
@@ -95,7 +95,7 @@ namespace LordeFen.Web.Pages.Pages.Canteen.CheckingParameterItemMaster
                     }
                     else
                     {
-                        await Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SessionHelper.SecuritySession.UserProfile.OrgId, SessionHelper.SecuritySession.UserProfile.UserId, SessionHelper.SecuritySession.UserProfile.SessionId, 
+                        await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SessionHelper.SecuritySession.UserProfile.OrgId, SessionHelper.SecuritySession.UserProfile.UserId, SessionHelper.SecuritySession.UserProfile.SessionId, 
                             (int)Core.Framework.BaseFrameworkBE.CanteenScreenId.Master.CheckingParameterItemMaster, "Update", Convert.ToInt32(obj.Id), "Id-" + Convert.ToInt32(obj.Id).ToString() + " CheckingParameterId-" + obj.CheckingParameterId.ToString() + " Title-" + obj.Title, 
                             (int)Core.Framework.BaseFrameworkBE.ModuleId.Canteen, 2023);
                         return new Dictionary<string, string>

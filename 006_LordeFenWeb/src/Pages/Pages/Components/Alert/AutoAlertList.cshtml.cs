@@ -1,4 +1,5 @@
 #nullable disable
+using BaseFrameworkBE = LordeFen.Core.Framework.BaseFrameworkBE;
 using System.Data;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.Data.SqlClient;

@@ -92,22 +92,22 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert
         }
 
 
-        public Infrastructure.Component.Alert.AlertNotification.AlertNotification SMSHelperObject
+        public LordeFen.Infrastructure.Component.Alert.AlertNotification.AlertNotification SMSHelperObject
         {
-            get { return new Infrastructure.Component.Alert.AlertNotification.AlertNotification( strConnectionStrings, configuration, appSettings); }
+            get { return new LordeFen.Infrastructure.Component.Alert.AlertNotification.AlertNotification( strConnectionStrings, configuration, appSettings); }
         }
 
-        public Infrastructure.Component.Alert.AlertScheduler.SendAlertRequest EmailHelperObject
+        public LordeFen.Infrastructure.Component.Alert.AlertScheduler.SendAlertRequest EmailHelperObject
         {
-            get { return new Infrastructure.Component.Alert.AlertScheduler.SendAlertRequest(strConnectionStrings, appSettings); }
+            get { return new LordeFen.Infrastructure.Component.Alert.AlertScheduler.SendAlertRequest(strConnectionStrings, appSettings); }
         }
 
-        public Infrastructure.Component.AlertDA.CustomTemplateMasterDB _CustomTemplateMasterDB
+        public LordeFen.Infrastructure.Component.AlertDA.CustomTemplateMasterDB _CustomTemplateMasterDB
         {
             get { return new CustomTemplateMasterDB(strConnectionStrings); }
         }
 
-        public Infrastructure.Component.AlertDA.AlertDB _alertDB
+        public LordeFen.Infrastructure.Component.AlertDA.AlertDB _alertDB
         {
             get { return new AlertDB(strConnectionStrings); }
         }

@@ -101,7 +101,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.PeriodicSetup
         {
             try
             {
-                AllowCreate = Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId.ExaminationSetup.PeriodicSetup, PermissionType.Create);
+                AllowCreate = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId.ExaminationSetup.PeriodicSetup, PermissionType.Create);
             }
             catch (Exception ex)
             {
@@ -116,7 +116,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.PeriodicSetup
             try
             {
                 
-                if (!Convert.ToBoolean(Infrastructure.Helper.ConfigurationHelper.GetUserConfigurationValue("Examination.IsAreaCriteriaGroupwise")))
+                if (!Convert.ToBoolean(LordeFen.Infrastructure.Helper.ConfigurationHelper.GetUserConfigurationValue("Examination.IsAreaCriteriaGroupwise")))
                 {
                     IsAreaCriteriaGroupwise = true;
                 }
@@ -140,7 +140,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.PeriodicSetup
             try
             {
 
-                if (!Convert.ToBoolean(Infrastructure.Helper.ConfigurationHelper.GetUserConfigurationValue("Examination.IsAreaCriteriaGroupwise")))
+                if (!Convert.ToBoolean(LordeFen.Infrastructure.Helper.ConfigurationHelper.GetUserConfigurationValue("Examination.IsAreaCriteriaGroupwise")))
                 {
                     if (LordeFen.Core.Common.Common.CheckNullString(AgeFrom) == "")
                     {
@@ -206,7 +206,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.PeriodicSetup
 
                     entSetup.SetupGroupId = LordeFen.Core.Common.Common.CheckNullInt(SetupGroupId);
 
-                    if (!Convert.ToBoolean(Infrastructure.Helper.ConfigurationHelper.GetUserConfigurationValue("Examination.IsAreaCriteriaGroupwise")))
+                    if (!Convert.ToBoolean(LordeFen.Infrastructure.Helper.ConfigurationHelper.GetUserConfigurationValue("Examination.IsAreaCriteriaGroupwise")))
                     {
                         entSetup.AgeFrom = LordeFen.Core.Common.Common.CheckNullInt(AgeFrom);//Age from
                         entSetup.AgeTo = LordeFen.Core.Common.Common.CheckNullInt(AgeTo);//Age To
@@ -249,7 +249,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.PeriodicSetup
                         TempData["Message"] = "Created Successfully";
                         if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
                         {
-                            _ = await Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(
+                            _ = await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(
                                 SecuritySession.UserProfile.OrgId,
                                 SecuritySession.UserProfile.UserId,
                                 SecuritySession.UserProfile.SessionId.ToString(),

@@ -89,7 +89,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.PeriodicSetup
         {
             try
             {
-                AllowCreate = Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId.ExaminationSetup.PeriodicSetup, PermissionType.Create);
+                AllowCreate = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId.ExaminationSetup.PeriodicSetup, PermissionType.Create);
             }
             catch (Exception ex)
             {

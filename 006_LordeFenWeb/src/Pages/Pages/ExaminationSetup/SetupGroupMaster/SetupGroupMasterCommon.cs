@@ -1,3 +1,4 @@
+using BaseFrameworkBE = LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.SessionHelper;
 using LordeFen.Web.Controllers;
 using Microsoft.AspNetCore.Mvc.Rendering;

@@ -1,6 +1,7 @@
 namespace LordeFen.Web.Pages.Pages.ExaminationSetup.VisitTypeMaster
 {
     #region USING DIRETIVES
+    using BaseFrameworkBE = LordeFen.Core.Framework.BaseFrameworkBE;
     using System;
     using System.Collections.Generic;
     using System.Threading.Tasks;

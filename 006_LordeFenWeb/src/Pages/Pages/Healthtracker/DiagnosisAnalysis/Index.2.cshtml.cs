@@ -29,7 +29,7 @@ namespace LordeFen.Web.Pages.Pages.Healthtracker.DiagnosisAnalysis
 
             // Logged before the try, so the entry is written even when the analysis fails. An
             // exception thrown here is not caught by this handler.
-            await Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(
+            await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(
         SecuritySession.UserProfile.OrgId,
         SecuritySession.UserProfile.UserId,
         SecuritySession.UserProfile.SessionId,

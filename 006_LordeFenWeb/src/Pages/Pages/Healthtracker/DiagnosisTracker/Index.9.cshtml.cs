@@ -19,7 +19,7 @@ namespace LordeFen.Web.Pages.Pages.Healthtracker.DiagnosisTracker
                 System.Data.DataSet ds = await this.clConnObj.getDataSetAsync("[sExamination].[pDiagnosisTrackerNCDRiskUpdate]", System.Data.CommandType.StoredProcedure, this.clConnObj.GetSqlParam("@rOrgId", System.Data.SqlDbType.BigInt, SessionHelper.SecuritySession.UserProfile.OrgId.ToString()), this.clConnObj.GetSqlParam("@rMainTypeId", System.Data.SqlDbType.BigInt, oJsonObject.MainTypeId.ToString()), this.clConnObj.GetSqlParam("@rSetupGroupId", System.Data.SqlDbType.BigInt, oJsonObject.SetupGroupId.ToString()), this.clConnObj.GetSqlParam("@rSetupId", System.Data.SqlDbType.BigInt, oJsonObject.StoreLocationId.ToString()), this.clConnObj.GetSqlParam("@rStoreLocationId", System.Data.SqlDbType.BigInt, oJsonObject.SetupId.ToString()));
 
                 // Audit Log
-                await Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SessionHelper.SecuritySession.UserProfile.OrgId, SessionHelper.SecuritySession.UserProfile.UserId, SessionHelper.SecuritySession.UserProfile.SessionId, 20353, "Update Diagnosis NCD's Risk", 0, "", 3, 2023, false, false, null);
+                await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SessionHelper.SecuritySession.UserProfile.OrgId, SessionHelper.SecuritySession.UserProfile.UserId, SessionHelper.SecuritySession.UserProfile.SessionId, 20353, "Update Diagnosis NCD's Risk", 0, "", 3, 2023, false, false, null);
 
                 // Only the first result table is returned. If the audit call throws, the update
                 // has already run but the caller gets the empty result.

@@ -32,7 +32,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee
 
         #region BusinessLogic Class calling
 
-        public Infrastructure.Business.ClinicalInformation.ExaminationDA.ExaminationDB _ExaminationDB { get { return new Infrastructure.Business.ClinicalInformation.ExaminationDA.ExaminationDB(strConnectionStrings, appSetting); } }
+        public LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA.ExaminationDB _ExaminationDB { get { return new LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA.ExaminationDB(strConnectionStrings, appSetting); } }
         #endregion
 
         #endregion
@@ -56,7 +56,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee
 
         private void GetPermission()
         {
-            AllowCreate = Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(Core.Framework.BaseFrameworkBE.TaskId.EmployeeManagement, Core.Framework.BaseFrameworkBE.PermissionType.Allow);
+            AllowCreate = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(Core.Framework.BaseFrameworkBE.TaskId.EmployeeManagement, Core.Framework.BaseFrameworkBE.PermissionType.Allow);
         }
 
         #region Page Handler
@@ -150,8 +150,8 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee
             var sDropDownValue2 = dynamicObj.Name.ToString();
             var sDropDownValue3 = dynamicObj.DocName.ToString();
 
-            bool readpermission = Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(Core.Framework.BaseFrameworkBE.TaskId.EmployeeManagement, Core.Framework.BaseFrameworkBE.PermissionType.Read);
-            bool deletepermission = Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(Core.Framework.BaseFrameworkBE.TaskId.EmployeeManagement, Core.Framework.BaseFrameworkBE.PermissionType.Delete);
+            bool readpermission = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(Core.Framework.BaseFrameworkBE.TaskId.EmployeeManagement, Core.Framework.BaseFrameworkBE.PermissionType.Read);
+            bool deletepermission = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(Core.Framework.BaseFrameworkBE.TaskId.EmployeeManagement, Core.Framework.BaseFrameworkBE.PermissionType.Delete);
 
             System.Data.DataSet ds = await clConnObj.getDataSetAsync("[sHrm].[pGetEmployeeDocuments]", System.Data.CommandType.StoredProcedure,
                                     clConnObj.GetSqlParam("@code", System.Data.SqlDbType.VarChar, 300, sDropDownValue1),
@@ -162,7 +162,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee
                clConnObj.GetSqlParam("@DocName", System.Data.SqlDbType.VarChar, 300, sDropDownValue3),
                 clConnObj.GetSqlParam("@StoreLocationId", System.Data.SqlDbType.Int, 300, SessionHelper.SecuritySession.UserProfile.StoreLocationId.ToString())
                                 );
-            await Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SessionHelper.SecuritySession.UserProfile.OrgId, SessionHelper.SecuritySession.UserProfile.UserId, SessionHelper.SecuritySession.UserProfile.SessionId, (int)(Core.Framework.BaseFrameworkBE.HRScreenId.EmployeeManagement), "Search", 0, "");
+            await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SessionHelper.SecuritySession.UserProfile.OrgId, SessionHelper.SecuritySession.UserProfile.UserId, SessionHelper.SecuritySession.UserProfile.SessionId, (int)(Core.Framework.BaseFrameworkBE.HRScreenId.EmployeeManagement), "Search", 0, "");
 
             return new Microsoft.AspNetCore.Mvc.JsonResult(clConnObj.DataTableToJSONArray(ds.Tables[0], false));
         }
@@ -201,7 +201,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee
                     }
                 }
 
-                await Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SessionHelper.SecuritySession.UserProfile.OrgId, SessionHelper.SecuritySession.UserProfile.UserId, SessionHelper.SecuritySession.UserProfile.SessionId, (int)(Core.Framework.BaseFrameworkBE.HRScreenId.EmployeeManagement), "Delete", 0, "");
+                await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SessionHelper.SecuritySession.UserProfile.OrgId, SessionHelper.SecuritySession.UserProfile.UserId, SessionHelper.SecuritySession.UserProfile.SessionId, (int)(Core.Framework.BaseFrameworkBE.HRScreenId.EmployeeManagement), "Delete", 0, "");
 
                 return new Microsoft.AspNetCore.Mvc.JsonResult("Ok");
             }

@@ -44,7 +44,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.CalculateHealthIndex
                 // Audit entries are written only when the session has an id.
                 if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
                 {
-                    await Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(
+                    await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(
                         SecuritySession.UserProfile.OrgId,
                         SecuritySession.UserProfile.UserId,
                         SecuritySession.UserProfile.SessionId.ToString(),
@@ -57,7 +57,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.CalculateHealthIndex
                 bool autoUpdateMhi = false;
                 // A missing or non-boolean setting makes TryParse fail, which leaves recalculation
                 // switched off.
-                bool.TryParse(Infrastructure.Helper.ConfigurationHelper.GetUserConfigurationValue("Examination.UpdateMHICategoryAndScoreWIthPublish"), out autoUpdateMhi);
+                bool.TryParse(LordeFen.Infrastructure.Helper.ConfigurationHelper.GetUserConfigurationValue("Examination.UpdateMHICategoryAndScoreWIthPublish"), out autoUpdateMhi);
 
                 if (autoUpdateMhi)
                 {
@@ -94,7 +94,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.CalculateHealthIndex
                         {
                             if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
                             {
-                                await Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(
+                                await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(
                                     SecuritySession.UserProfile.OrgId,
                                     SecuritySession.UserProfile.UserId,
                                     SecuritySession.UserProfile.SessionId.ToString(),

@@ -1,3 +1,4 @@
+using BaseFrameworkBE = LordeFen.Core.Framework.BaseFrameworkBE;
 using Dapper;
 using ITfoxtec.Identity.Saml2;
 using Microsoft.AspNetCore.Mvc;

@@ -1,4 +1,5 @@
 #region Directives
+using BaseFrameworkBE = LordeFen.Core.Framework.BaseFrameworkBE;
 using System;
 
 

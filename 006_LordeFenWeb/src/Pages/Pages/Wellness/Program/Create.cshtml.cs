@@ -1,3 +1,4 @@
+using BaseFrameworkBE = LordeFen.Core.Framework.BaseFrameworkBE;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
@@ -43,7 +44,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.Program
             GetPermission();
             _context = httpContextAccessor;
             _hubContext = hubContext;
-            UploadType = Infrastructure.Helper.ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration").ToString();
+            UploadType = LordeFen.Infrastructure.Helper.ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration").ToString();
         }
         private CommonFunction commonFunction { get => new CommonFunction(_strConnectionString, _config); }
         public ProgramMasterDA _programMasterDA { get => new ProgramMasterDA(_strConnectionString, Environment, _config); }

@@ -1,3 +1,4 @@
+using BaseFrameworkBE = LordeFen.Core.Framework.BaseFrameworkBE;
 using LazyCache;
 using LazyCache.Providers;
 using Microsoft.AspNetCore.Mvc;
@@ -67,9 +68,9 @@ namespace LordeFen.Web.Pages.Pages.Wellness.ProgramSubTypeMaster
 
         #region DataObject
 
-        public Infrastructure.Business.Wellness.ProgramTypeMasterDA _programTypeMasterDA { get { return new Infrastructure.Business.Wellness.ProgramTypeMasterDA(_strConnectionString); } }
+        public LordeFen.Infrastructure.Business.Wellness.ProgramTypeMasterDA _programTypeMasterDA { get { return new LordeFen.Infrastructure.Business.Wellness.ProgramTypeMasterDA(_strConnectionString); } }
 
-        public Infrastructure.Business.Wellness.ProgramSubTypeMasterDA _programSubTypeMasterDA { get { return new Infrastructure.Business.Wellness.ProgramSubTypeMasterDA(_strConnectionString); } }
+        public LordeFen.Infrastructure.Business.Wellness.ProgramSubTypeMasterDA _programSubTypeMasterDA { get { return new LordeFen.Infrastructure.Business.Wellness.ProgramSubTypeMasterDA(_strConnectionString); } }
         #endregion
         public void OnGet()
         {

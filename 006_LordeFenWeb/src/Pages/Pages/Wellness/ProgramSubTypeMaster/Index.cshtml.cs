@@ -1,3 +1,4 @@
+using BaseFrameworkBE = LordeFen.Core.Framework.BaseFrameworkBE;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.RazorPages;
 using Microsoft.AspNetCore.Mvc.Rendering;
@@ -68,9 +69,9 @@ namespace LordeFen.Web.Pages.Pages.Wellness.ProgramSubTypeMaster
 
         #region DataObject
 
-        public Infrastructure.Business.Wellness.ProgramSubTypeMasterDA _programSubTypeMasterDA { get { return new Infrastructure.Business.Wellness.ProgramSubTypeMasterDA(_strConnectionString); } }
+        public LordeFen.Infrastructure.Business.Wellness.ProgramSubTypeMasterDA _programSubTypeMasterDA { get { return new LordeFen.Infrastructure.Business.Wellness.ProgramSubTypeMasterDA(_strConnectionString); } }
 
-        public Infrastructure.Business.Wellness.ProgramTypeMasterDA _programTypeMasterDA { get { return new Infrastructure.Business.Wellness.ProgramTypeMasterDA(_strConnectionString); } }
+        public LordeFen.Infrastructure.Business.Wellness.ProgramTypeMasterDA _programTypeMasterDA { get { return new LordeFen.Infrastructure.Business.Wellness.ProgramTypeMasterDA(_strConnectionString); } }
         #endregion
         public async Task OnGet()
         {

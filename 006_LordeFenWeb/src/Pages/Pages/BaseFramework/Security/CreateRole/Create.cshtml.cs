@@ -21,7 +21,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.CreateRole
         [BindProperty]
         public string Remark { get; set; }
         [BindProperty]
-        public List<Role> _Rolelist { get; set; }
+        public List<LordeFen.Core.Framework.BaseFrameworkBE.Role> _Rolelist { get; set; }
         [BindProperty]
         public int ID { get; set; }
         [BindProperty]

@@ -32,7 +32,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.CreateRole
         [BindProperty]
         public string Role { get; set; }
 
-        public async Task<IDictionary<string, string>> CreateOrUpdateRole(Role CreateRoleObj)
+        public async Task<IDictionary<string, string>> CreateOrUpdateRole(LordeFen.Core.Framework.BaseFrameworkBE.Role CreateRoleObj)
         {
             SecurityDB objSecurity = new SecurityDB(strConnectionString);
             if (CreateRoleObj.Id > 0)

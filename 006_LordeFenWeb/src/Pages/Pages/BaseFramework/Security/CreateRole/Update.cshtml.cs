@@ -30,7 +30,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.CreateRole
         [BindProperty]
         public string Remark { get; set; }
         [BindProperty]
-        public List<Role> _Rolelist { get; set; }
+        public List<LordeFen.Core.Framework.BaseFrameworkBE.Role> _Rolelist { get; set; }
         [BindProperty]
         public int Id { get; set; }
         [BindProperty]

@@ -198,7 +198,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.CreateUser
                 }
                 else if (Result == 1)
                 {
-                    _ = await Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, 122, "Delete", 0, "Id-" + Id + ",Code-" + TempData["Code"]);
+                    _ = await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, 122, "Delete", 0, "Id-" + Id + ",Code-" + TempData["Code"]);
                     TempData["Message"] = "Deleted Successfully";
                     cache.Remove("GetPagelistForSuggestionNg_" + Id);
                     cache.Remove(SecuritySession.UserProfile.OrgId + "_UserLocation");
@@ -324,7 +324,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.CreateUser
                             {
                                 TempData["Message"] = "User Updated Successfully";
                             }
-                            _ = await Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, 122, "Update", 0, "Id-" + Id);
+                            _ = await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, 122, "Update", 0, "Id-" + Id);
                             if (IsObsolete == true)
                                 cache.Remove("GetPagelistForSuggestionNg_" + Id);
                             cache.Remove(SecuritySession.UserProfile.OrgId + "_UserLocation");
@@ -393,7 +393,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.CreateUser
                 TempData["ErrorMessage"] = "Please Enter New Password";
                 return false;
             }
-            else if (ResetPassword == true && bool.Parse(Infrastructure.Helper.ConfigurationHelper.GetUserConfigurationValue("Security.IsEnableStrongPassword")) && ResetPassword == true && NewPassword.ToUpper() == UserName.ToUpper())
+            else if (ResetPassword == true && bool.Parse(LordeFen.Infrastructure.Helper.ConfigurationHelper.GetUserConfigurationValue("Security.IsEnableStrongPassword")) && ResetPassword == true && NewPassword.ToUpper() == UserName.ToUpper())
             {
                 TempData["ErrorMessage"] = "Username and Password should not be same";
                 return false;
@@ -413,7 +413,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.CreateUser
                 TempData["ErrorMessage"] = "Please Enter New Password";
                 return false;
             }
-            else if (ResetPassword == true && NewPassword != null && NewPassword != string.Empty && bool.Parse(Infrastructure.Helper.ConfigurationHelper.GetUserConfigurationValue("Security.IsEnableStrongPassword")))
+            else if (ResetPassword == true && NewPassword != null && NewPassword != string.Empty && bool.Parse(LordeFen.Infrastructure.Helper.ConfigurationHelper.GetUserConfigurationValue("Security.IsEnableStrongPassword")))
             {
                 bool _Status = await ValidatePassword(NewPassword);
                 return _Status;
@@ -423,7 +423,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.CreateUser
                 TempData["ErrorMessage"] = "Please Enter Confirm Password";
                 return false;
             }
-            else if (ResetPassword == true && ConfirmPassword != null && ConfirmPassword != string.Empty && bool.Parse(Infrastructure.Helper.ConfigurationHelper.GetUserConfigurationValue("Security.IsEnableStrongPassword")))
+            else if (ResetPassword == true && ConfirmPassword != null && ConfirmPassword != string.Empty && bool.Parse(LordeFen.Infrastructure.Helper.ConfigurationHelper.GetUserConfigurationValue("Security.IsEnableStrongPassword")))
             {
                 bool _Status = await ValidatePassword(NewPassword);
                 return _Status;

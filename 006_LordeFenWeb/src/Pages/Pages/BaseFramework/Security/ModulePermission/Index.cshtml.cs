@@ -56,7 +56,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.ModulePermission
                 AllowUpdate = SecurityHelper.IsTaskPermissionAllowed(true, PermissionType.Allow);
             }
         }
-        public Infrastructure.Framework.BaseFrameworkDA.Security.SecurityDB securityDBObj => new Infrastructure.Framework.BaseFrameworkDA.Security.SecurityDB(strConnectionString);
+        public LordeFen.Infrastructure.Framework.BaseFrameworkDA.Security.SecurityDB securityDBObj => new LordeFen.Infrastructure.Framework.BaseFrameworkDA.Security.SecurityDB(strConnectionString);
         public async Task<IActionResult> OnGet(int? ModuleTypeId)
         {
             try

@@ -1,5 +1,6 @@
 namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.UserLog
 {
+    using BaseFrameworkBE = LordeFen.Core.Framework.BaseFrameworkBE;
     using System;
     using System.Collections.Generic;
     using System.Data;

@@ -59,7 +59,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportFirstAidMaster
             ScreenName = SetScreenTitle(BaseframeworkScreenId.Utilities, strConnectionString);
             environment = _environment;
             StorageConnection = configuration["appSettings:StorageConnection"];
-            UploadConfiguration = Infrastructure.Helper.ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration").ToString();
+            UploadConfiguration = LordeFen.Infrastructure.Helper.ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration").ToString();
             // Holds "OrgId,CurrentScreenId", for example "12,345".
             hdnSessionid = SessionHelper.SecuritySession.UserProfile.OrgId.ToString() + "," + SessionHelper.SecuritySession.UserProfile.CurrentScreenId.ToString();
         }

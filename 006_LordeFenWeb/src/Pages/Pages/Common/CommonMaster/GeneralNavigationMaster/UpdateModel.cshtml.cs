@@ -208,7 +208,7 @@ namespace LordeFen.Web.Pages.Pages.Common.CommonMaster.GeneralNavigationMaster
                 GeneralMasterObject.MasterID = Convert.ToInt32(this.IdField);
                 CommonSession.GeneralMasterObject = GeneralMasterObject;
                 Core.Framework.BaseFrameworkBE.DeleteInfo DeleteInfoData = new Core.Framework.BaseFrameworkBE.DeleteInfo();
-                Infrastructure.Framework.BaseFrameworkDA.Utilities.DeleteHelper DeleteHelperObject = new Infrastructure.Framework.BaseFrameworkDA.Utilities.DeleteHelper(strConnectionString);
+                LordeFen.Infrastructure.Framework.BaseFrameworkDA.Utilities.DeleteHelper DeleteHelperObject = new LordeFen.Infrastructure.Framework.BaseFrameworkDA.Utilities.DeleteHelper(strConnectionString);
                 if (CommonSession.GeneralMasterObject.RemarkField == null)
                 {
                     GeneralMasterObject = await generalMasterDB.GetMasterDetails(CommonSession.GeneralMasterObject);

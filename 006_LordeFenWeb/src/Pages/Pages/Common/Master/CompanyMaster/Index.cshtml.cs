@@ -374,7 +374,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.CompanyMaster
                 var UpdateResult = await _commonCompanyMaster.InsertUpdateCompanyInfoDetail(commonMaster);
                 if (Result > 0)
                 {
-                    await Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId, LordeFen.SessionHelper.SecuritySession.UserProfile.UserId,
+                    await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId, LordeFen.SessionHelper.SecuritySession.UserProfile.UserId,
                            LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId, 5001, "Update", rUniqueId: 0, rRemark: "Name-" + this.Name, rModuleId: 3, rTaskId: 2023, rIsSystem: false, rIsDBLogAllow: false, pidArr: null);
 
                     cache.Remove(SecuritySession.UserProfile.OrgId + "_LoadDropDownsEmployeeCompanyMaster");

@@ -54,7 +54,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.CountryMaster
                 result = await CountryDBObject.UpdateCountry(SecuritySession.UserProfile.OrgId, CountryMasterData);
                 if (result == 1)
                 {
-                    await Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, 7, "Update", 0, CountryMasterData.Title, 3, 2023, false, false, null);
+                    await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, 7, "Update", 0, CountryMasterData.Title, 3, 2023, false, false, null);
                     return new Dictionary<string, string>() { { "Id", "1" }, { "Tempvalue", "Country Successfully Updated " } };
                 }
             }
@@ -63,7 +63,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.CountryMaster
                 result = await CountryDBObject.CreateCountry(SecuritySession.UserProfile.OrgId, CountryMasterData);
                 if (result == 1)
                 {
-                    await Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, 7, "Create", 0, CountryMasterData.Title, 3, 2023, false, false, null);
+                    await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, 7, "Create", 0, CountryMasterData.Title, 3, 2023, false, false, null);
                     return new Dictionary<string, string>() { { "Id", "1" }, { "Tempvalue", "Country Successfully Created " } };
                 }
             }

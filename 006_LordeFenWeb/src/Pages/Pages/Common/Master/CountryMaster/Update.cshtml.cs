@@ -80,11 +80,11 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.CountryMaster
         }
         private void GetPermission()
         {
-            AllowCreate = Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId.Common.CountryMaster, PermissionType.Create);
+            AllowCreate = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId.Common.CountryMaster, PermissionType.Create);
 
-            AllowEdit = Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId.Common.CountryMaster, PermissionType.Update);
+            AllowEdit = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId.Common.CountryMaster, PermissionType.Update);
 
-            AllowDelete = Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId.Common.CountryMaster, PermissionType.Delete);
+            AllowDelete = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId.Common.CountryMaster, PermissionType.Delete);
         }
         /// <summary>
         /// Onget
@@ -154,7 +154,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.CountryMaster
                             TempData["ErrorMessage"] = "Error on loading data";
                             break;
                         case 1:
-                            await Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, 7, "Delete", 0, Name, 3, 2023, false, false, null);
+                            await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, 7, "Delete", 0, Name, 3, 2023, false, false, null);
                             TempData["Message"] = "Record Deleted";
 
                             return RedirectToPage("./Create", new { hdnNavId = hdnNavId });

@@ -289,7 +289,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.EmployeeSearchMaster
                         DepartmentId = LordeFen.Core.Common.Common.CheckNullInt(parsedObject.DepartmentId.Value.ToString())
                     };
                     //for frontline staff will see records of their substore location
-                    if (Convert.ToBoolean(Infrastructure.Helper.ConfigurationHelper.GetUserConfigurationValue("Hrm.IsFilterEmployeeSubLocationWise")))
+                    if (Convert.ToBoolean(LordeFen.Infrastructure.Helper.ConfigurationHelper.GetUserConfigurationValue("Hrm.IsFilterEmployeeSubLocationWise")))
                     {
                         employee.EmployeeStoreLocationId = SecuritySession.UserProfile.StoreLocationId;
                     }
@@ -338,7 +338,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.EmployeeSearchMaster
                     DepartmentId = DepartmentId
                 };
                 //for frontline staff will see records of their substore location
-                if (Convert.ToBoolean(Infrastructure.Helper.ConfigurationHelper.GetUserConfigurationValue("Hrm.IsFilterEmployeeSubLocationWise")))
+                if (Convert.ToBoolean(LordeFen.Infrastructure.Helper.ConfigurationHelper.GetUserConfigurationValue("Hrm.IsFilterEmployeeSubLocationWise")))
                 {
                     employee.EmployeeStoreLocationId = SecuritySession.UserProfile.StoreLocationId;
                 }
@@ -417,7 +417,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.EmployeeSearchMaster
                 employee.DepartmentId = DepartmentId;
             }
             //for frontline staff will see records of their substore location
-            if (Convert.ToBoolean(Infrastructure.Helper.ConfigurationHelper.GetUserConfigurationValue("Hrm.IsFilterEmployeeSubLocationWise")))
+            if (Convert.ToBoolean(LordeFen.Infrastructure.Helper.ConfigurationHelper.GetUserConfigurationValue("Hrm.IsFilterEmployeeSubLocationWise")))
             {
                 employee.EmployeeStoreLocationId = SecuritySession.UserProfile.StoreLocationId;
             }
@@ -445,7 +445,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.EmployeeSearchMaster
                     // table. It is written before the file is built.
                     if (ds.Tables.Count > 0)
                     {
-                        await Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, 20291, "ExportDependent", 0, "", 3, 2023, false, false);
+                        await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, 20291, "ExportDependent", 0, "", 3, 2023, false, false);
 
                         byte[] dataBytes = GetByteData_FromDataSet_ForExport(ds);
                         return File(dataBytes, "application/text", FileName);
@@ -541,7 +541,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.EmployeeSearchMaster
                 EmployeeData.DepartmentId = DepartmentId;
             }
             //for frontline staff will see records of their substore location
-            if (Convert.ToBoolean(Infrastructure.Helper.ConfigurationHelper.GetUserConfigurationValue("Hrm.IsFilterEmployeeSubLocationWise")))
+            if (Convert.ToBoolean(LordeFen.Infrastructure.Helper.ConfigurationHelper.GetUserConfigurationValue("Hrm.IsFilterEmployeeSubLocationWise")))
             {
                 EmployeeData.EmployeeStoreLocationId = SecuritySession.UserProfile.StoreLocationId;
             }

@@ -1,5 +1,6 @@
 #region Using Directives
 
+using BaseFrameworkBE = LordeFen.Core.Framework.BaseFrameworkBE;
 using LazyCache;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.Data.SqlClient;

@@ -1,3 +1,4 @@
+using BaseFrameworkBE = LordeFen.Core.Framework.BaseFrameworkBE;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Http.Features;
 using Microsoft.AspNetCore.Http;

@@ -1,3 +1,4 @@
+using BaseFrameworkBE = LordeFen.Core.Framework.BaseFrameworkBE;
 using System.ComponentModel.DataAnnotations;
 
 using Microsoft.AspNetCore.Http;

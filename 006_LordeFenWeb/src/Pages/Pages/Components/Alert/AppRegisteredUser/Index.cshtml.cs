@@ -1,3 +1,4 @@
+using BaseFrameworkBE = LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Core;
 using LordeFen.Core.Business.Support.HealthSurveyBE;
 using LordeFen.Core.Common;

@@ -103,12 +103,12 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert.SMSHistory
         /// </summary>
         private Core.Common.clConn clConnObj => new Core.Common.clConn(strConnectionString);
 
-        private Infrastructure.Component.Alert.AlertNotification.AlertNotification alertNotification => new Infrastructure.Component.Alert.AlertNotification.AlertNotification(strConnectionString, configuration, appSetting);
+        private LordeFen.Infrastructure.Component.Alert.AlertNotification.AlertNotification alertNotification => new LordeFen.Infrastructure.Component.Alert.AlertNotification.AlertNotification(strConnectionString, configuration, appSetting);
 
-        private Infrastructure.Component.Alert.AlertScheduler.SendAlertRequest sendAlertrequest => new Infrastructure.Component.Alert.AlertScheduler.SendAlertRequest(strConnectionString, appSetting);
+        private LordeFen.Infrastructure.Component.Alert.AlertScheduler.SendAlertRequest sendAlertrequest => new LordeFen.Infrastructure.Component.Alert.AlertScheduler.SendAlertRequest(strConnectionString, appSetting);
 
-        public Infrastructure.Component.AlertDA.SMSLogDB sMSHistoryDA => new Infrastructure.Component.AlertDA.SMSLogDB(strConnectionString);
-        private Infrastructure.Component.AlertDA.SMSConfigurationDB configurationDb => new(strConnectionString);
+        public LordeFen.Infrastructure.Component.AlertDA.SMSLogDB sMSHistoryDA => new LordeFen.Infrastructure.Component.AlertDA.SMSLogDB(strConnectionString);
+        private LordeFen.Infrastructure.Component.AlertDA.SMSConfigurationDB configurationDb => new(strConnectionString);
 
         #region "On Get"
 

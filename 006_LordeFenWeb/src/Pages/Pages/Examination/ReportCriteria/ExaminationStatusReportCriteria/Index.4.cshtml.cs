@@ -33,13 +33,13 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ExaminationStatusR
                 // The audit entry is written only after the lookup succeeds, so a failed lookup
                 // leaves no audit record. If the audit itself throws, Result is already filled and
                 // is still returned.
-                await Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId,
+                await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId,
                      LordeFen.SessionHelper.SecuritySession.UserProfile.UserId,
                      LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId,
                      (int)LordeFen.SessionHelper.AuditLog.MenuList.View_Report, "View Report",
                      0,
                      "View Report",
-                     (int)Infrastructure.Helper.AuditLogEnums.AuditLogCategory.Info,
+                     (int)LordeFen.Infrastructure.Helper.AuditLogEnums.AuditLogCategory.Info,
                      (int)LordeFen.SessionHelper.MenuEntities.MenuEntitiesMap.Examination);
                 #endregion
             }
@@ -61,13 +61,13 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ExaminationStatusR
                 Result = await commonFunction.getDropDown(Convert.ToInt32(jsonObjdata), 3);
 
                 #region Audit
-                await Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId,
+                await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId,
                      LordeFen.SessionHelper.SecuritySession.UserProfile.UserId,
                      LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId,
                      (int)LordeFen.SessionHelper.AuditLog.MenuList.View_Report, "View Report",
                      0,
                      "View Report",
-                     (int)Infrastructure.Helper.AuditLogEnums.AuditLogCategory.Info,
+                     (int)LordeFen.Infrastructure.Helper.AuditLogEnums.AuditLogCategory.Info,
                      (int)LordeFen.SessionHelper.MenuEntities.MenuEntitiesMap.Examination);
                 #endregion
             }
@@ -87,13 +87,13 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ExaminationStatusR
                 Result = await commonFunction.getDropDown(Convert.ToInt32(jsonObjdata), 4);
 
                 #region Audit
-                await Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId,
+                await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId,
                      LordeFen.SessionHelper.SecuritySession.UserProfile.UserId,
                      LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId,
                      (int)LordeFen.SessionHelper.AuditLog.MenuList.View_Report, "View Report",
                      0,
                      "View Report",
-                     (int)Infrastructure.Helper.AuditLogEnums.AuditLogCategory.Info,
+                     (int)LordeFen.Infrastructure.Helper.AuditLogEnums.AuditLogCategory.Info,
                      (int)LordeFen.SessionHelper.MenuEntities.MenuEntitiesMap.Examination);
                 #endregion
             }
@@ -111,13 +111,13 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ExaminationStatusR
                 object jsonObjData = JsonConvert.DeserializeObject(Obj.ToString());
                 Result = await commonFunction.getDropDown(Convert.ToInt32(jsonObjData), 5);
                 #region Audit
-                await Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId,
+                await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId,
                      LordeFen.SessionHelper.SecuritySession.UserProfile.UserId,
                      LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId,
                      (int)LordeFen.SessionHelper.AuditLog.MenuList.View_Report, "View Report",
                      0,
                      "View Report",
-                     (int)Infrastructure.Helper.AuditLogEnums.AuditLogCategory.Info,
+                     (int)LordeFen.Infrastructure.Helper.AuditLogEnums.AuditLogCategory.Info,
                      (int)LordeFen.SessionHelper.MenuEntities.MenuEntitiesMap.Examination);
                 #endregion
             }
@@ -135,13 +135,13 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ExaminationStatusR
                 object jsonObjData = JsonConvert.DeserializeObject(Obj.ToString());
                 Result = await commonFunction.getDropDown(Convert.ToInt32(jsonObjData), 6);
                 #region Audit
-                await Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId,
+                await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId,
                      LordeFen.SessionHelper.SecuritySession.UserProfile.UserId,
                      LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId,
                      (int)LordeFen.SessionHelper.AuditLog.MenuList.View_Report, "View Report",
                      0,
                      "View Report",
-                     (int)Infrastructure.Helper.AuditLogEnums.AuditLogCategory.Info,
+                     (int)LordeFen.Infrastructure.Helper.AuditLogEnums.AuditLogCategory.Info,
                      (int)LordeFen.SessionHelper.MenuEntities.MenuEntitiesMap.Examination);
                 #endregion
             }
@@ -159,13 +159,13 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ExaminationStatusR
                 object jsonObjData = JsonConvert.DeserializeObject(Obj.ToString());
                 Result = await commonFunction.getDropDown(Convert.ToInt32(jsonObjData), 7);
                 #region Audit
-                await Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId,
+                await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId,
                      LordeFen.SessionHelper.SecuritySession.UserProfile.UserId,
                      LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId,
                      (int)LordeFen.SessionHelper.AuditLog.MenuList.View_Report, "View Report",
                      0,
                      "View Report",
-                     (int)Infrastructure.Helper.AuditLogEnums.AuditLogCategory.Info,
+                     (int)LordeFen.Infrastructure.Helper.AuditLogEnums.AuditLogCategory.Info,
                      (int)LordeFen.SessionHelper.MenuEntities.MenuEntitiesMap.Examination);
                 #endregion
             }
@@ -185,13 +185,13 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ExaminationStatusR
                 Result = await commonFunction.getDropDown(Convert.ToInt32(jsonObjdata), 8);
 
                 #region Audit
-                await Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId,
+                await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId,
                      LordeFen.SessionHelper.SecuritySession.UserProfile.UserId,
                      LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId,
                      (int)LordeFen.SessionHelper.AuditLog.MenuList.View_Report, "View Report",
                      0,
                      "View Report",
-                     (int)Infrastructure.Helper.AuditLogEnums.AuditLogCategory.Info,
+                     (int)LordeFen.Infrastructure.Helper.AuditLogEnums.AuditLogCategory.Info,
                      (int)LordeFen.SessionHelper.MenuEntities.MenuEntitiesMap.Examination);
                 #endregion
             }
@@ -210,13 +210,13 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ExaminationStatusR
                 Result = await commonFunction.getDropDown(Convert.ToInt32(jsonObjData), 9);
 
                 #region Audit
-                await Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId,
+                await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId,
                      LordeFen.SessionHelper.SecuritySession.UserProfile.UserId,
                      LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId,
                      (int)LordeFen.SessionHelper.AuditLog.MenuList.View_Report, "View Report",
                      0,
                      "View Report",
-                     (int)Infrastructure.Helper.AuditLogEnums.AuditLogCategory.Info,
+                     (int)LordeFen.Infrastructure.Helper.AuditLogEnums.AuditLogCategory.Info,
                      (int)LordeFen.SessionHelper.MenuEntities.MenuEntitiesMap.Examination);
                 #endregion
             }
@@ -248,13 +248,13 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ExaminationStatusR
                 Result = await commonFunction.GetReportDetail(reportDetailData, ReportId);
 
                 #region Audit
-                await Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId,
+                await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId,
                          LordeFen.SessionHelper.SecuritySession.UserProfile.UserId,
                          LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId,
                          (int)LordeFen.SessionHelper.AuditLog.MenuList.View_Report, "View Report",
                          0,
                          "View Report",
-                         (int)Infrastructure.Helper.AuditLogEnums.AuditLogCategory.Info,
+                         (int)LordeFen.Infrastructure.Helper.AuditLogEnums.AuditLogCategory.Info,
                          (int)LordeFen.SessionHelper.MenuEntities.MenuEntitiesMap.Examination);
                 #endregion
             }

@@ -181,7 +181,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ExportClinicalRepo
         /// </summary>
         public clConn clConnObj => new clConn(strConnectionString);
         private Common.CommonFunction commonFunction => new Common.CommonFunction(strConnectionString, Configuration);
-        public Infrastructure.Framework.BaseFrameworkDA.Security.SecurityDB SecurityServiceClient => new Infrastructure.Framework.BaseFrameworkDA.Security.SecurityDB(strConnectionString);
+        public LordeFen.Infrastructure.Framework.BaseFrameworkDA.Security.SecurityDB SecurityServiceClient => new LordeFen.Infrastructure.Framework.BaseFrameworkDA.Security.SecurityDB(strConnectionString);
         private Portal.Portal.Service.ExaminationService ExaminationServiceClient => new Portal.Portal.Service.ExaminationService(strConnectionString);
         public ExaminationDB DataAccessObjectExam => new ExaminationDB(strConnectionString, _AppSetting);
 
@@ -440,7 +440,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ExportClinicalRepo
                 // Records Found" or an error. GetHashCode on an int-backed enum returns its
                 // underlying value, and that value is what this argument receives.
                 if (SecuritySession.UserProfile != null)
-                    await Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)ClinicalInformationScreenId.Examination, "Export", 0, "", ExportFormatTypeEnum.EXCEL.GetHashCode(), (int)EventIdEnum.EVE_CLINICAL_ACTIVITY_LOG, false, false);
+                    await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)ClinicalInformationScreenId.Examination, "Export", 0, "", ExportFormatTypeEnum.EXCEL.GetHashCode(), (int)EventIdEnum.EVE_CLINICAL_ACTIVITY_LOG, false, false);
 
                 Core.Business.ClinicalInformationBE.Examination objBe = GetSearchParameter();
 

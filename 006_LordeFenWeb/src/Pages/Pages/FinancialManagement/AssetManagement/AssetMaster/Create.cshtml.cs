@@ -202,9 +202,9 @@ public class CreateModel : MasterPageModel
     private void GetPermission()
     {
 
-        AllowCreate = Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId.AssetManagement.AssetMaster, PermissionType.Create);
-        AllowEdit = Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId.AssetManagement.AssetMaster, PermissionType.Update);
-        AllowDelete = Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId.AssetManagement.AssetMaster, PermissionType.Delete);
+        AllowCreate = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId.AssetManagement.AssetMaster, PermissionType.Create);
+        AllowEdit = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId.AssetManagement.AssetMaster, PermissionType.Update);
+        AllowDelete = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId.AssetManagement.AssetMaster, PermissionType.Delete);
     }
   
 

@@ -610,8 +610,8 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeAllDetail
             {
                 bool exists = false;
                 bool ConfVal = false;
-                ConfVal = Convert.ToBoolean(Infrastructure.Helper.ConfigurationHelper.GetUserConfigurationValue("Employee.UidValidationForDuplicate"));
-                if (!string.IsNullOrEmpty(UID) && Convert.ToBoolean(Infrastructure.Helper.ConfigurationHelper.GetUserConfigurationValue("Employee.UidValidationForDuplicate")) == true)
+                ConfVal = Convert.ToBoolean(LordeFen.Infrastructure.Helper.ConfigurationHelper.GetUserConfigurationValue("Employee.UidValidationForDuplicate"));
+                if (!string.IsNullOrEmpty(UID) && Convert.ToBoolean(LordeFen.Infrastructure.Helper.ConfigurationHelper.GetUserConfigurationValue("Employee.UidValidationForDuplicate")) == true)
                 {
                     List<EmployeePersonalDetail> GetAllUIDNumbers = await DBObject.GetAllUIDNumbers(SecuritySession.UserProfile.OrgId);
                     if (EmployeeId > 0)
@@ -769,7 +769,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeAllDetail
                    
                     if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
                     {
-                        await Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId,
+                        await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId,
                           SecuritySession.UserProfile.SessionId.ToString(), (int)TaskId.EmployeeManagement.EmployeeAllDetail, "Save", 0, "", (int)LookUpTypes.Audit, (int)LookUpValues.Normal);
                     }
 
@@ -816,7 +816,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeAllDetail
                     
                     if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
                     {
-                        await Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId,
+                        await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId,
                           SecuritySession.UserProfile.SessionId.ToString(), (int)TaskId.EmployeeManagement.EmployeeAllDetail, "Save", 0, "", (int)LookUpTypes.Audit, (int)LookUpValues.Normal);
                     }
                 }
@@ -1785,14 +1785,14 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeAllDetail
 
         private bool ValidateForSave()
         {
-            if (!IsTemp && !Convert.ToBoolean(Infrastructure.Helper.ConfigurationHelper.GetUserConfigurationValue("Hrm.IsEmployeeCodeAuto")) && string.IsNullOrEmpty(FindCode))
+            if (!IsTemp && !Convert.ToBoolean(LordeFen.Infrastructure.Helper.ConfigurationHelper.GetUserConfigurationValue("Hrm.IsEmployeeCodeAuto")) && string.IsNullOrEmpty(FindCode))
             {
                 TempData["ErrorMessage"] = "Please enter Code";
 
                 return false;
             }
 
-            if (IsTemp && !IsExistingEmployee && !Convert.ToBoolean(Infrastructure.Helper.ConfigurationHelper.GetUserConfigurationValue("Hrm.IsEmployeeCodeAuto")) && string.IsNullOrEmpty(TempCode))
+            if (IsTemp && !IsExistingEmployee && !Convert.ToBoolean(LordeFen.Infrastructure.Helper.ConfigurationHelper.GetUserConfigurationValue("Hrm.IsEmployeeCodeAuto")) && string.IsNullOrEmpty(TempCode))
             {
                 TempData["ErrorMessage"] = "Please enter Temporary-Code";
 
@@ -1871,7 +1871,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeAllDetail
                         TempData["ErrorMessage"] = "Error on loading data";
                         break;
                     case (int)Status.Deleted:
-                        await Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId,
+                        await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId,
                                 SecuritySession.UserProfile.SessionId.ToString(), (int)TaskId.EmployeeManagement.EmployeeAllDetail, "Delete", 0, codet, (int)LookUpTypes.Audit, (int)LookUpValues.Normal);
                         TempData["Message"] = "Record Deleted";
                         return RedirectToPage("./Index");

@@ -353,7 +353,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeCustomSearch
                         // the success message is set.
                         await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)LordeFen.Core.Common.AuditAction.GenerateReport, "Report Delete", 0 /*Scheudule EventID*/, "", (int)LordeFen.Core.Common.Module.Hrm, (int)LordeFen.Core.Common.Library.Employee);
 
-                        TempData["Message"] = Infrastructure.Framework.BaseFrameworkDA.Utilities.GlobalizationManager.GetStringValue(Infrastructure.Framework.BaseFrameworkDA.Utilities.GlobalizationManager.MessageResourceManager, "COM_0103");
+                        TempData["Message"] = LordeFen.Infrastructure.Framework.BaseFrameworkDA.Utilities.GlobalizationManager.GetStringValue(LordeFen.Infrastructure.Framework.BaseFrameworkDA.Utilities.GlobalizationManager.MessageResourceManager, "COM_0103");
                         _Result = 1;
                         break;
 

@@ -1,3 +1,4 @@
+using BaseFrameworkBE = LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Core.Business.MaterialManagementBE;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework;

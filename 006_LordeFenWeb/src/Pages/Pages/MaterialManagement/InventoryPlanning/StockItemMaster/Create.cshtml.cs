@@ -1,6 +1,7 @@
 #region Namespaces
 #pragma warning disable S3261
 #pragma warning restore
+using BaseFrameworkBE = LordeFen.Core.Framework.BaseFrameworkBE;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;

@@ -1,6 +1,7 @@
 #region Namespaces
 #pragma warning disable S3261
 #pragma warning restore
+using BaseFrameworkBE = LordeFen.Core.Framework.BaseFrameworkBE;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Rendering;

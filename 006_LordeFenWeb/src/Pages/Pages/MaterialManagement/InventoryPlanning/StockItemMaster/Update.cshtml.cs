@@ -1,3 +1,4 @@
+using BaseFrameworkBE = LordeFen.Core.Framework.BaseFrameworkBE;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Rendering;
@@ -227,7 +228,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.StockIte
             try
             {
                 DataSet resultDS = new DataSet();
-                Infrastructure.Business.MaterialManagement.InventoryPlanningDA.StockItemDB ObjStockItemDB = new StockItemDB(strConnectionString);
+                LordeFen.Infrastructure.Business.MaterialManagement.InventoryPlanningDA.StockItemDB ObjStockItemDB = new StockItemDB(strConnectionString);
                 List<StockItem> TempStockItemList = new List<StockItem>();
                 StockItem ObjStockItem = new StockItem();
                 ObjStockItem.Id = Id;
@@ -459,7 +460,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.StockIte
                 CommonUtilityDB ObjCommonUtilityDB = new CommonUtilityDB(strConnectionString);
                 long ReturnCode = 0;
 
-                Infrastructure.Business.MaterialManagement.InventoryPlanningDA.StockItemDB ObjStockItemDB = new StockItemDB(strConnectionString);
+                LordeFen.Infrastructure.Business.MaterialManagement.InventoryPlanningDA.StockItemDB ObjStockItemDB = new StockItemDB(strConnectionString);
 
                 if (LordeFen.Core.Common.Common.CheckNullInt(StockID) > 0)
                 {

@@ -72,7 +72,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.StockIte
         public string ToSerialNo { get; set; }
         // DB Service Class
         private clConn clConnObj => new clConn(strConnectionString);
-        public Infrastructure.Business.MaterialManagement.ProcurementDA.StockTransferRequestDB stockTransferRequestDB => new Infrastructure.Business.MaterialManagement.ProcurementDA.StockTransferRequestDB(strConnectionString);
+        public LordeFen.Infrastructure.Business.MaterialManagement.ProcurementDA.StockTransferRequestDB stockTransferRequestDB => new LordeFen.Infrastructure.Business.MaterialManagement.ProcurementDA.StockTransferRequestDB(strConnectionString);
         public EmployeeUpdateDB EmployeeDataUpdateService()
         {
             return new EmployeeUpdateDB(strConnectionString);

@@ -63,7 +63,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.FirstAidInspec
             this.configuration = configuration;
             environment = _environment;
             #region Upload Configurations
-            UploadConfiguration = Infrastructure.Helper.ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration").ToString();
+            UploadConfiguration = LordeFen.Infrastructure.Helper.ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration").ToString();
             #endregion
             ScreenName = SetScreenTitle(MaterialManagementScreenId.Procurement.FirstAidInspection, strConnectionString);
             GetPermission();
@@ -71,10 +71,10 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.FirstAidInspec
 
         private void GetPermission()
         {
-            AllowCreate = Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId.Procurement.FirstAidInspection, LordeFen.Core.Framework.BaseFrameworkBE.PermissionType.Create);
-            AllowEdit = Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId.Procurement.FirstAidInspection, LordeFen.Core.Framework.BaseFrameworkBE.PermissionType.Update);
-            AllowDelete = Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId.Procurement.FirstAidInspection, LordeFen.Core.Framework.BaseFrameworkBE.PermissionType.Delete);
-            AllowPrint = Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId.Procurement.FirstAidInspection, LordeFen.Core.Framework.BaseFrameworkBE.PermissionType.Print);
+            AllowCreate = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId.Procurement.FirstAidInspection, LordeFen.Core.Framework.BaseFrameworkBE.PermissionType.Create);
+            AllowEdit = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId.Procurement.FirstAidInspection, LordeFen.Core.Framework.BaseFrameworkBE.PermissionType.Update);
+            AllowDelete = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId.Procurement.FirstAidInspection, LordeFen.Core.Framework.BaseFrameworkBE.PermissionType.Delete);
+            AllowPrint = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId.Procurement.FirstAidInspection, LordeFen.Core.Framework.BaseFrameworkBE.PermissionType.Print);
         }
 
         public async Task<IActionResult> OnGet(string Id)
@@ -233,7 +233,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.FirstAidInspec
                     case 1:
                         TempData["Message"] = "Deleted Successfully";
                         if (!string.IsNullOrEmpty(Convert.ToString(SecuritySession.UserProfile.SessionId)))
-                            await Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, 282, "Delete", 0L, "", 3, 2023, false, false, null);
+                            await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, 282, "Delete", 0L, "", 3, 2023, false, false, null);
                         return RedirectToPage("./Index");
                     default:
                         break;

@@ -1,3 +1,4 @@
+using Microsoft.Extensions.Options;
 using System.ComponentModel.DataAnnotations;
 using LordeFen.Core.Common;
 using LordeFen.Core.Business.MaterialManagementBE;

@@ -25,19 +25,19 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.ListValueTy
         /// Each read of this property builds a new ListValueTypeMasterDB from the held connection
         /// options. No instance is shared between calls.
         /// </summary>
-        public Infrastructure.Business.RevenueCycleManagement.OrderEntryDA.ListValueTypeMasterDB listValueTypeMaster
+        public LordeFen.Infrastructure.Business.RevenueCycleManagement.OrderEntryDA.ListValueTypeMasterDB listValueTypeMaster
         {
             get
             {
-                return new Infrastructure.Business.RevenueCycleManagement.OrderEntryDA.ListValueTypeMasterDB(strConnectionString);
+                return new LordeFen.Infrastructure.Business.RevenueCycleManagement.OrderEntryDA.ListValueTypeMasterDB(strConnectionString);
             }
         }
 
-        public Infrastructure.Framework.UtilityDA.CommonUtilityDB commonUtilityDB
+        public LordeFen.Infrastructure.Framework.UtilityDA.CommonUtilityDB commonUtilityDB
         {
             get
             {
-                return new Infrastructure.Framework.UtilityDA.CommonUtilityDB(strConnectionString);
+                return new LordeFen.Infrastructure.Framework.UtilityDA.CommonUtilityDB(strConnectionString);
             }
         }
 
@@ -161,10 +161,10 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.ListValueTy
                 // is written.
                 if (!string.IsNullOrEmpty(SessionHelper.SecuritySession.UserProfile.SessionId))
                 {
-                    await Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SessionHelper.SecuritySession.UserProfile.OrgId,
+                    await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SessionHelper.SecuritySession.UserProfile.OrgId,
                                            SessionHelper.SecuritySession.UserProfile.UserId,
-                                           SessionHelper.SecuritySession.UserProfile.SessionId, (int)Infrastructure.Helper.AuditHelper.AuditEnum.OrderEntry, "Update", ListValueTypeId,
-                                           "", (int)Infrastructure.Helper.AuditHelper.AuditEnum.Framework, (int)Infrastructure.Helper.AuditHelper.AuditTaskEnum.ListValueMaster, false, false, null);
+                                           SessionHelper.SecuritySession.UserProfile.SessionId, (int)LordeFen.Infrastructure.Helper.AuditHelper.AuditEnum.OrderEntry, "Update", ListValueTypeId,
+                                           "", (int)LordeFen.Infrastructure.Helper.AuditHelper.AuditEnum.Framework, (int)LordeFen.Infrastructure.Helper.AuditHelper.AuditTaskEnum.ListValueMaster, false, false, null);
                 }
 
                 return new() { { "Id", "1" }, { "TempData", "Updated Successfully" } };
@@ -175,10 +175,10 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.ListValueTy
                 {
                     // This branch only runs when ListValueTypeId is 0, so the audit entry for a
                     // create carries record id 0.
-                    await Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SessionHelper.SecuritySession.UserProfile.OrgId,
+                    await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SessionHelper.SecuritySession.UserProfile.OrgId,
                                            SessionHelper.SecuritySession.UserProfile.UserId,
-                                           SessionHelper.SecuritySession.UserProfile.SessionId, (int)Infrastructure.Helper.AuditHelper.AuditEnum.OrderEntry, "Save", ListValueTypeId,
-                                           "", (int)Infrastructure.Helper.AuditHelper.AuditEnum.Framework, (int)Infrastructure.Helper.AuditHelper.AuditTaskEnum.ListValueMaster, false, false, null);
+                                           SessionHelper.SecuritySession.UserProfile.SessionId, (int)LordeFen.Infrastructure.Helper.AuditHelper.AuditEnum.OrderEntry, "Save", ListValueTypeId,
+                                           "", (int)LordeFen.Infrastructure.Helper.AuditHelper.AuditEnum.Framework, (int)LordeFen.Infrastructure.Helper.AuditHelper.AuditTaskEnum.ListValueMaster, false, false, null);
                 }
 
                 return new() { { "Id", "1" }, { "TempData", "Created Successfully" } };
@@ -219,11 +219,11 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.ListValueTy
                         // Convert.ToInt32 throws OverflowException for an id above int.MaxValue.
                         // That happens after the delete, and the catch then returns 1 with no
                         // audit entry.
-                        await Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SessionHelper.SecuritySession.UserProfile.OrgId,
+                        await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SessionHelper.SecuritySession.UserProfile.OrgId,
                             SessionHelper.SecuritySession.UserProfile.UserId,
-                            SessionHelper.SecuritySession.UserProfile.SessionId, (int)Infrastructure.Helper.AuditHelper.AuditEnum.OrderEntry, "Delete", Convert.ToInt32(id),
+                            SessionHelper.SecuritySession.UserProfile.SessionId, (int)LordeFen.Infrastructure.Helper.AuditHelper.AuditEnum.OrderEntry, "Delete", Convert.ToInt32(id),
                             "Id-" + id.ToString(),
-                            (int)Infrastructure.Helper.AuditHelper.AuditEnum.Framework, (int)Infrastructure.Helper.AuditHelper.AuditTaskEnum.ListValueMaster, false, false, null);
+                            (int)LordeFen.Infrastructure.Helper.AuditHelper.AuditEnum.Framework, (int)LordeFen.Infrastructure.Helper.AuditHelper.AuditTaskEnum.ListValueMaster, false, false, null);
                     }
                 }
             }
@@ -250,11 +250,11 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.ListValueTy
                 {
                     if (!string.IsNullOrEmpty(SessionHelper.SecuritySession.UserProfile.SessionId) || SessionHelper.SecuritySession.UserProfile.SessionId != null)
                     {
-                        await Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SessionHelper.SecuritySession.UserProfile.OrgId,
+                        await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SessionHelper.SecuritySession.UserProfile.OrgId,
                             SessionHelper.SecuritySession.UserProfile.UserId,
-                            SessionHelper.SecuritySession.UserProfile.SessionId, (int)Infrastructure.Helper.AuditHelper.AuditEnum.OrderEntry, "Delete", Convert.ToInt32(id),
+                            SessionHelper.SecuritySession.UserProfile.SessionId, (int)LordeFen.Infrastructure.Helper.AuditHelper.AuditEnum.OrderEntry, "Delete", Convert.ToInt32(id),
                             "Id-" + id.ToString(),
-                            (int)Infrastructure.Helper.AuditHelper.AuditEnum.Framework, (int)Infrastructure.Helper.AuditHelper.AuditTaskEnum.ListValueMaster, false, false, null);
+                            (int)LordeFen.Infrastructure.Helper.AuditHelper.AuditEnum.Framework, (int)LordeFen.Infrastructure.Helper.AuditHelper.AuditTaskEnum.ListValueMaster, false, false, null);
                     }
                 }
             }

@@ -216,7 +216,7 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.TestMaster
                         cache.Remove(SecuritySession.UserProfile.OrgId.ToString() + "_TestDrpDownListsNg");
                         TempData["Message"] = "Created Successfully";
 
-                        await Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(OrgId, SecuritySession.UserProfile.UserId,
+                        await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(OrgId, SecuritySession.UserProfile.UserId,
                             SecuritySession.UserProfile.SessionId, (int)ClinicalInformationScreenId.Diagnostic.TestMaster, "Save", 0, "Saved",
                             3, 2023,
                             false, false);

@@ -71,11 +71,11 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.TestMasterU
                 Serilog.Log.Error(ex, ex.Message);
             }
         }
-        public Infrastructure.Business.RevenueCycleManagement.OrderEntryDA.TestMasterDB testMasterDB
+        public LordeFen.Infrastructure.Business.RevenueCycleManagement.OrderEntryDA.TestMasterDB testMasterDB
         {
             get
             {
-                return new Infrastructure.Business.RevenueCycleManagement.OrderEntryDA.TestMasterDB(strConnectionString);
+                return new LordeFen.Infrastructure.Business.RevenueCycleManagement.OrderEntryDA.TestMasterDB(strConnectionString);
             }
         }
         private clConn clConnObj

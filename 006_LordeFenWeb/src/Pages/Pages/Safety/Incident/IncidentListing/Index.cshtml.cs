@@ -101,9 +101,9 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.IncidentListing
         }
         private void GetPermission()
         {
-            AllowCreate = Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId.Incident.IncidentListing, PermissionType.Create);
+            AllowCreate = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId.Incident.IncidentListing, PermissionType.Create);
             AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Incident.IncidentListing, PermissionType.Update);
-            AllowDelete = Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId.Incident.IncidentListing, PermissionType.Delete);
+            AllowDelete = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId.Incident.IncidentListing, PermissionType.Delete);
         }
 
         public async Task OnGet()

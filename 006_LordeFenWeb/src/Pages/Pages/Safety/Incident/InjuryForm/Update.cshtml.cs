@@ -96,7 +96,7 @@ public class UpdateModel : MasterPageModel
 
     public Core.Common.clConn clConnObj => new(strConnectionString);
 
-    public Infrastructure.Framework.UtilityDA.CommonUtilityDB commonUtilityDB => new(strConnectionString);
+    public LordeFen.Infrastructure.Framework.UtilityDA.CommonUtilityDB commonUtilityDB => new(strConnectionString);
 
     public InjuryFormCommon InjuryFormCommonObj
     {
@@ -133,8 +133,8 @@ public class UpdateModel : MasterPageModel
 
     private void GetPermission()
     {
-        AllowEdit = Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Incident.InjuryForm, BaseFrameworkBE.PermissionType.Update);
-        AllowDelete = Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Incident.InjuryForm, BaseFrameworkBE.PermissionType.Delete);
+        AllowEdit = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Incident.InjuryForm, BaseFrameworkBE.PermissionType.Update);
+        AllowDelete = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Incident.InjuryForm, BaseFrameworkBE.PermissionType.Delete);
     }
 
     #region "GET Methods"
@@ -308,7 +308,7 @@ public class UpdateModel : MasterPageModel
                 long id = Convert.ToInt64(DetailHiddenField);
                 await InjuryFormCommonObj.SendMailForConfirmation(EmployeeId, id, 0, SecuritySession.UserProfile.LocationId);
                 TempData["Message"] = "Save Successfully";
-                await Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId,
+                await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId,
                     SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.SafetyScreenId.Incident.InjuryForm,
                     UtilityBE.Operation.Update.ToString(), 0, "Id-" + DetailHiddenField + ", Code-" + EmployeeCode, (int)UtilityBE.SourceType.WEB,
                     2023, false, false);
@@ -595,7 +595,7 @@ public class UpdateModel : MasterPageModel
 
             if (ret == 1)
             {
-                await Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId,
+                await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId,
                     SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.SafetyScreenId.Incident.InjuryForm,
                     UtilityBE.Operation.Delete.ToString(), 0, "Id-" + DetailHiddenField, (int)UtilityBE.SourceType.WEB, 2023, false, false);
 

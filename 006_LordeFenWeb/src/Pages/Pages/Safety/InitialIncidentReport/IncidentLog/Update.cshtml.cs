@@ -397,7 +397,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.IncidentLog
             {
                 if (EmployeeCode != string.Empty)
                 {
-                    LordeFen.Infrastructure.Application.SearchDA.EmployeeSearchDB employeeSearchDB = new Infrastructure.Application.SearchDA.EmployeeSearchDB(strConnectionString);
+                    LordeFen.Infrastructure.Application.SearchDA.EmployeeSearchDB employeeSearchDB = new LordeFen.Infrastructure.Application.SearchDA.EmployeeSearchDB(strConnectionString);
                     EmployeeSearchData.EmployeeCode = EmployeeCode;
                     EmployeeSearchData.OrgId = SessionHelper.SecuritySession.UserProfile.OrgId;
                     EmployeeSearchData.EmployeeLocationId = SessionHelper.SecuritySession.UserProfile.LocationId;

@@ -27,7 +27,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.IncidentTeamForm
         private InitialIncidentTeamFormationDB _InitialIncidentTeamFormationDB => new InitialIncidentTeamFormationDB(strConnectionString);
         private CommonIncidentTeamFormation _CommonIncidentTeamFormation => new CommonIncidentTeamFormation(strConnectionString);
         private InitialIncidentLogDB InitialIncidentLog => new InitialIncidentLogDB(strConnectionString);
-        private Infrastructure.Component.Alert.AlertNotification.AlertNotification AlertNotificationClient => new Infrastructure.Component.Alert.AlertNotification.AlertNotification(strConnectionString, Configuration, _appSettings);
+        private LordeFen.Infrastructure.Component.Alert.AlertNotification.AlertNotification AlertNotificationClient => new LordeFen.Infrastructure.Component.Alert.AlertNotification.AlertNotification(strConnectionString, Configuration, _appSettings);
         #endregion
         public UpdateModel(IOptions<ConnectionStrings> _strConnectionString, IHttpContextAccessor httpContextAccessor, IConfiguration configuration)
         {

@@ -109,7 +109,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.InitialProblemDe
                 strConnectionString = _strConnectionString;
                 Configuration = configuration;
                 StorageConnection = (configuration["appSettings:StorageConnection"]);
-                UploadConfiguration = Infrastructure.Helper.ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration").ToString();
+                UploadConfiguration = LordeFen.Infrastructure.Helper.ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration").ToString();
              
                 ScreenName = "Problem Description";
                 GetPermissionAsync();

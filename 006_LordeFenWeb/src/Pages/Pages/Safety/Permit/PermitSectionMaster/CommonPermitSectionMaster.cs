@@ -1,3 +1,4 @@
+using BaseFrameworkBE = LordeFen.Core.Framework.BaseFrameworkBE;
 using Microsoft.Extensions.Options;
 using LordeFen.Core.Business.Safety.PermitBE;
 using LordeFen.Core.Common;

@@ -402,7 +402,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthSurvey.AssignSurveyMaster
                 }
                 else
                 {
-                    LordeFen.Infrastructure.Application.SearchDA.EmployeeSearchDB _EmployeeSearchDB = new Infrastructure.Application.SearchDA.EmployeeSearchDB(strConnectionString);
+                    LordeFen.Infrastructure.Application.SearchDA.EmployeeSearchDB _EmployeeSearchDB = new LordeFen.Infrastructure.Application.SearchDA.EmployeeSearchDB(strConnectionString);
 
                     EmployeeSearchData.EmployeeCode = EmployeeCode;
                     EmployeeSearchData.OrgId = SecuritySession.UserProfile.OrgId;

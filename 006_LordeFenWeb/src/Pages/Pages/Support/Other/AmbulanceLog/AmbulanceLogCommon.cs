@@ -29,7 +29,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AmbulanceLog
         #region Common Objects
         private clConn clConnObj { get => new clConn(strConnectionString); }
         private Common.CommonFunction commonFunction { get => new Common.CommonFunction(this.strConnectionString, this.Configuration); }
-        private Infrastructure.Application.SearchDA.EmployeeSearchDB EmployeeSearchServiceObject { get => new Infrastructure.Application.SearchDA.EmployeeSearchDB(strConnectionString); }
+        private LordeFen.Infrastructure.Application.SearchDA.EmployeeSearchDB EmployeeSearchServiceObject { get => new LordeFen.Infrastructure.Application.SearchDA.EmployeeSearchDB(strConnectionString); }
 
         #endregion
 
@@ -37,9 +37,9 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AmbulanceLog
 
         public Tuple<bool, bool, bool> GetPermission(object TaskId)
         {
-            return new Tuple<bool, bool, bool>(Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId, PermissionType.Create),
-                               Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId, PermissionType.Update),
-                               Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId, PermissionType.Delete));
+            return new Tuple<bool, bool, bool>(LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId, PermissionType.Create),
+                               LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId, PermissionType.Update),
+                               LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId, PermissionType.Delete));
         }
         #endregion
         public async Task<List<SelectListItem>> LoadDropDown()

@@ -73,10 +73,10 @@ namespace LordeFen.Web.Pages.Pages.FrontOffice.ConsultantWorkBench.ReportCriteri
         public clConn clConnObj => new clConn(strConnectionString);
         CommonFunction commonFunction => new CommonFunction(strConnectionString, Configuration);
 
-        public LordeFen.Infrastructure.Framework.BaseFrameworkDA.Security.SecurityDB SecurityServiceClient => new Infrastructure.Framework.BaseFrameworkDA.Security.SecurityDB(strConnectionString);
+        public LordeFen.Infrastructure.Framework.BaseFrameworkDA.Security.SecurityDB SecurityServiceClient => new LordeFen.Infrastructure.Framework.BaseFrameworkDA.Security.SecurityDB(strConnectionString);
 
         private ExaminationService ExaminationServiceClient => new ExaminationService(strConnectionString);
-        public Infrastructure.Business.ClinicalInformation.ExaminationDA.ExaminationDB DataAccessObjectExam => new Infrastructure.Business.ClinicalInformation.ExaminationDA.ExaminationDB(strConnectionString, _AppSetting);
+        public LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA.ExaminationDB DataAccessObjectExam => new LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA.ExaminationDB(strConnectionString, _AppSetting);
 
         /// <summary>
         /// These values match the ids assigned to reportDetailData.Id in GetReportDetail.

@@ -504,7 +504,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.ReportCriteria.CommonReportCrite
 
             // The view is logged only after the report detail call returns. An exception thrown
             // from that call skips the audit entry.
-            await Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, 524, "View Report", 0, "View Report", 3, 2023);
+            await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, 524, "View Report", 0, "View Report", 3, 2023);
 
             return new JsonResult(Result);
 

@@ -44,7 +44,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.ReportCriteria
         {
             get { return new Common.CommonFunction(strConnectionString, Configuration); }
         }
-        public Infrastructure.Framework.BaseFrameworkDA.Security.SecurityDB SecurityServiceClient { get { return new Infrastructure.Framework.BaseFrameworkDA.Security.SecurityDB(strConnectionString); } }
+        public LordeFen.Infrastructure.Framework.BaseFrameworkDA.Security.SecurityDB SecurityServiceClient { get { return new LordeFen.Infrastructure.Framework.BaseFrameworkDA.Security.SecurityDB(strConnectionString); } }
         private ExaminationService ExaminationServiceClient { get { return new ExaminationService(strConnectionString); } }
         public StockTransferRequestDB stockTransferRequestDB { get { return new StockTransferRequestDB(strConnectionString); } }
         public ExaminationDB DataAccessObjectExam { get { return new ExaminationDB(strConnectionString, _AppSetting); } }
@@ -411,7 +411,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.ReportCriteria
         private async Task GetReportDetail(int Report, ReportDetail reportDetailData, string Viewmode, int MainGroup, int Subgroup, int StockItemCategory, string ItemCode, int TranscationNo, string ItemName, string CodeLike, string FromDate, string ToDate, string TagBox, bool Detail, bool InActive)
         {
             reportDetailData.Id = Report;
-            DataSet d = await clConnObj.getDataSetAsync(Infrastructure.Business.Emr._AllClasses.allSProcs.sProc_sProcurement_pRptStockRegisterSPGet, CommandType.Text, clConnObj.GetSqlParam("@rReportId", System.Data.SqlDbType.SmallInt, reportDetailData.Id.ToString()));
+            DataSet d = await clConnObj.getDataSetAsync(LordeFen.Infrastructure.Business.Emr._AllClasses.allSProcs.sProc_sProcurement_pRptStockRegisterSPGet, CommandType.Text, clConnObj.GetSqlParam("@rReportId", System.Data.SqlDbType.SmallInt, reportDetailData.Id.ToString()));
             DataSet data = d;
             // Reads the first row of the first table, so a report id with no row in this lookup
             // throws here. OnGetProcessRequest catches that and returns null.

@@ -137,8 +137,8 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.ReportCriteria
         public SecurityDB SecurityServiceClient { get { return new SecurityDB(strConnectionString); } }
            private ExaminationService ExaminationServiceClient { get { return new ExaminationService(strConnectionString); } }
 
-        public LordeFen.Infrastructure.Business.MaterialManagement.ProcurementDA.StockTransferRequestDB stockTransferRequestDB { get { return new Infrastructure.Business.MaterialManagement.ProcurementDA.StockTransferRequestDB(strConnectionString); } }
-        public Infrastructure.Business.ClinicalInformation.ExaminationDA.ExaminationDB DataAccessObjectExam { get { return new Infrastructure.Business.ClinicalInformation.ExaminationDA.ExaminationDB(strConnectionString, _AppSetting); } }
+        public LordeFen.Infrastructure.Business.MaterialManagement.ProcurementDA.StockTransferRequestDB stockTransferRequestDB { get { return new LordeFen.Infrastructure.Business.MaterialManagement.ProcurementDA.StockTransferRequestDB(strConnectionString); } }
+        public LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA.ExaminationDB DataAccessObjectExam { get { return new LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA.ExaminationDB(strConnectionString, _AppSetting); } }
         IOptions<AppSettings> _AppSetting;
         private readonly StringBuilder builder1 = new StringBuilder();
         private readonly StringBuilder builder2 = new StringBuilder();
