@@ -38,7 +38,7 @@ public class DiagnosisAnalysisReport : MasterPageModel
     public bool AllowCreate { get; set; } = false;
     public bool AllowEdit { get; set; } = false;
     public DataSet Result { get; set; }
-    public LordeFen.Web.Pages.Pages.BaseFramework.Utilities.UploadOrganizationPhoto.IndexModel.GetPhotoList BindPhotoList { get; set; }
+    public LordeFen.Core.Business.WellnessBE.ProgramBE.GetPhotoList BindPhotoList { get; set; }
     public string RoundGroupName { get; set; }
     public string SubLocationName { get; set; }
     public bool IsColumnShown { get; set; } = false;

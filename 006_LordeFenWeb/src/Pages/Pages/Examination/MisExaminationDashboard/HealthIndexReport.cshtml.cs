@@ -35,7 +35,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.MisExaminationDashboard
         public bool AllowEdit { get; set; } = false;
 
         public DataSet Result { get; set; }
-        public LordeFen.Web.Pages.Pages.BaseFramework.Utilities.UploadOrganizationPhoto.IndexModel.GetPhotoList BindPhotoList { get; set; }
+        public LordeFen.Core.Business.WellnessBE.ProgramBE.GetPhotoList BindPhotoList { get; set; }
 
         public string RoundGroupName { get; set; }
         public string SubLocationName { get; set; }

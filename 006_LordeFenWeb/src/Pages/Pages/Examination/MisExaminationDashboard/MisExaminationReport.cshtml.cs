@@ -1,3 +1,4 @@
+using LordeFen.Core.Business.WellnessBE.ProgramBE;
 using BaseFrameworkBE = LordeFen.Core.Framework.BaseFrameworkBE;
 using Microsoft.AspNetCore.Cors;
 using Microsoft.AspNetCore.Http;

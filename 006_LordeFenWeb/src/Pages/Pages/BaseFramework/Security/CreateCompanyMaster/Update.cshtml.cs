@@ -1,3 +1,4 @@
+using LordeFen.Infrastructure.Business.Hrm.EmployeeDA;
 using CoreFramework = LordeFen.Core.Framework.BaseFrameworkBE;
 using DA = LordeFen.Infrastructure.Framework.BaseFrameworkDA;
 using FileAccess = System.IO.FileAccess;

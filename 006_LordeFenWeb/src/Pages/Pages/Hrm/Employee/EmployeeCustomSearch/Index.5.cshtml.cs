@@ -1,3 +1,4 @@
+using LordeFen.Core;
 using LordeFen.SessionHelper;
 using LordeFen.Infrastructure.Framework.BaseFrameworkDA.Utilities;
 namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeCustomSearch
