@@ -12,7 +12,6 @@ using Newtonsoft.Json.Linq;
 using static System.Runtime.InteropServices.JavaScript.JSType;
 using System.Data;
 using DocumentFormat.OpenXml.InkML;
-using Colors = DocumentFormat.OpenXml.Wordprocessing.Colors;
 
 
 namespace LordeFen.Web.Pages.Pages.MIS.EmployeeHealthIndexParameter

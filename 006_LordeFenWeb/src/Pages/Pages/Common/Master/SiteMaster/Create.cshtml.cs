@@ -13,7 +13,6 @@ using Newtonsoft.Json;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
-using OfficeOpenXml.Drawing.Chart.Style;
 using Serilog;
 using System.Security.Cryptography;
 using LordeFen.Core.Application.MasterBE;
