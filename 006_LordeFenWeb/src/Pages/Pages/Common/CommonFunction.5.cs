@@ -1,3 +1,4 @@
+using LordeFen.Core;
 using LazyCache;
 using Microsoft.AspNetCore.Antiforgery;
 using Microsoft.AspNetCore.Authorization;

@@ -1,3 +1,4 @@
+using LordeFen.Infrastructure.Helper;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using LordeFen.Core.Common;

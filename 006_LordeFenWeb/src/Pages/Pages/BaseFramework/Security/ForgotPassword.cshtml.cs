@@ -1,3 +1,4 @@
+using LordeFen.Infrastructure.Component.Alert.AlertNotification;
 using Autofac.Core;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;

@@ -1,3 +1,4 @@
+using LordeFen.Core.Framework.BaseFrameworkBE;
 using Microsoft.Data.SqlClient;
 using Microsoft.Extensions.Options;
 using LordeFen.Core;

@@ -1,3 +1,4 @@
+using LordeFen.Core.Framework.BaseFrameworkBE;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.RazorPages;

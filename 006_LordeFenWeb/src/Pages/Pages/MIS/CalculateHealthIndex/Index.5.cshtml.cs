@@ -1,3 +1,4 @@
+using LordeFen.Portal.Portal.Service;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Newtonsoft.Json;

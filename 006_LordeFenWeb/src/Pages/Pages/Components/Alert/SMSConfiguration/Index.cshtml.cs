@@ -1,5 +1,6 @@
 namespace LordeFen.Web.Pages.Pages.Components.Alert.SMSConfiguration
 {
+    using LordeFen.Infrastructure.Component.Alert.AlertNotification;
     using Microsoft.AspNetCore.Mvc;
     using Microsoft.Extensions.Configuration;
     using Microsoft.Extensions.Options;

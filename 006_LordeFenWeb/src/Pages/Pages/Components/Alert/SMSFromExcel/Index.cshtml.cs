@@ -1,3 +1,4 @@
+using LordeFen.Infrastructure.Component.Alert.AlertNotification;
 using System.Collections.Generic;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Rendering;

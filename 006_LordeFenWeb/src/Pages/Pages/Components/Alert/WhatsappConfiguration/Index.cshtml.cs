@@ -1,3 +1,4 @@
+using LordeFen.Infrastructure.Component.Alert.AlertNotification;
 using System;
 using System.Data;
 using System.Threading.Tasks;

@@ -1,3 +1,5 @@
+using LordeFen.Core.Business.Hrm.EmployeeBE;
+using LordeFen.Portal.Portal.Entity;
 using Microsoft.AspNetCore.Mvc;
 using System.Net;
 using System.Text;

@@ -1,3 +1,5 @@
+using LordeFen.Core.Business.Hrm.EmployeeBE;
+using LordeFen.Portal.Portal.Entity;
 using ClosedXML.Excel;
 using LazyCache;
 using Microsoft.AspNetCore.Mvc;

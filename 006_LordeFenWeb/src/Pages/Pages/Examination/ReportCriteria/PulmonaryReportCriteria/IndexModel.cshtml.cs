@@ -1,3 +1,5 @@
+using LordeFen.Core.Business.Hrm.EmployeeBE;
+using LordeFen.Portal.Portal.Entity;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;

@@ -1,3 +1,4 @@
+using LordeFen.Core.Business.Hrm.EmployeeBE;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Mvc;

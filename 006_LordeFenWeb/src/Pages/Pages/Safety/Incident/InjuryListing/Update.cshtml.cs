@@ -1,3 +1,4 @@
+using LordeFen.Infrastructure.Component.Alert.AlertNotification;
 using LordeFen.Core;
 using LordeFen.Core.Application.MasterBE;
 using LordeFen.Core.Application.SearchBE;

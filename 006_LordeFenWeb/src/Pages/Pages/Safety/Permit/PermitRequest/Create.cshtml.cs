@@ -1,5 +1,6 @@
 namespace LordeFen.Web.Pages.Pages.Safety.Permit.PermitRequest
 {
+    using LordeFen.Infrastructure.Component.Alert.AlertNotification;
     using Microsoft.AspNetCore.Hosting;
     using Microsoft.AspNetCore.Http;
     using Microsoft.AspNetCore.Mvc;
