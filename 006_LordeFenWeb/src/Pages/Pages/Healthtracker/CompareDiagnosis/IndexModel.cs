@@ -12,7 +12,7 @@ using LordeFen.Core.Framework.BaseFrameworkBE;
 #endregion User Namespaces
 
 #region User Namespaces
-namespace LordeFen.Web.Pages.Pages.Healthtracker.CompareDiagnosis
+namespace LordeFen.Web.Pages.Pages.HealthTracker.CompareDiagnosis
 {
     using Microsoft.AspNetCore.Http;
     using Microsoft.Extensions.Configuration;

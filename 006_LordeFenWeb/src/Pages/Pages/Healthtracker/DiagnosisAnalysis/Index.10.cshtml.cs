@@ -5,7 +5,7 @@ using LordeFen.Core.Common;
 using LordeFen.SessionHelper;
 using System.Data;
 
-namespace LordeFen.Web.Pages.Pages.Healthtracker.DiagnosisAnalysis
+namespace LordeFen.Web.Pages.Pages.HealthTracker.DiagnosisAnalysis
 {
     public partial class IndexModel : MasterPageModel
     {

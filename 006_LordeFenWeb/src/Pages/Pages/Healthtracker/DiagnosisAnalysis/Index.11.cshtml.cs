@@ -3,7 +3,7 @@ using System.Data;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Mvc;
 
-namespace LordeFen.Web.Pages.Pages.Healthtracker.DiagnosisAnalysis
+namespace LordeFen.Web.Pages.Pages.HealthTracker.DiagnosisAnalysis
 {
     public partial class IndexModel : MasterPageModel
     {

@@ -9,7 +9,7 @@ using LordeFen.SessionHelper;
 using LordeFen.Web.Pages.Pages.Components.ViewComponents;
 using System.Data;
 
-namespace LordeFen.Web.Pages.Pages.Healthtracker.DiagnosisAnalysis
+namespace LordeFen.Web.Pages.Pages.HealthTracker.DiagnosisAnalysis
 {
     public partial class IndexModel : MasterPageModel
     {

@@ -10,7 +10,7 @@ using System.Threading.Tasks;
 using static LordeFen.Core.Common.Common;
 using Newtonsoft.Json;
 
-namespace LordeFen.Web.Pages.Pages.Healthtracker.DiagnosisAnalysis;
+namespace LordeFen.Web.Pages.Pages.HealthTracker.DiagnosisAnalysis;
 
 public partial class IndexModel : MasterPageModel
 {

@@ -11,7 +11,7 @@ using LordeFen.Web;
 using LordeFen.Web.Pages.Pages.Common;
 using Serilog;
 
-namespace LordeFen.Web.Pages.Pages.Healthtracker.DiagnosisAnalysis
+namespace LordeFen.Web.Pages.Pages.HealthTracker.DiagnosisAnalysis
 {
     public partial class IndexModel : MasterPageModel
     {

@@ -21,7 +21,7 @@ using Microsoft.IdentityModel;
 using Serilog;
 using Newtonsoft.Json.Linq;
 
-namespace LordeFen.Web.Pages.Pages.Healthtracker.DiagnosisAnalysis
+namespace LordeFen.Web.Pages.Pages.HealthTracker.DiagnosisAnalysis
 {
     public partial class IndexModel : MasterPageModel
     {

@@ -2,7 +2,7 @@ using Microsoft.AspNetCore.Mvc;
 using LordeFen.SessionHelper;
 using System.Data;
 
-namespace LordeFen.Web.Pages.Pages.Healthtracker.DiagnosisAnalysis
+namespace LordeFen.Web.Pages.Pages.HealthTracker.DiagnosisAnalysis
 {
     public partial class IndexModel : MasterPageModel
     {

@@ -7,7 +7,7 @@ using System;
 using System.Data;
 using System.Threading.Tasks;
 
-namespace LordeFen.Web.Pages.Pages.Healthtracker.DiagnosisAnalysis
+namespace LordeFen.Web.Pages.Pages.HealthTracker.DiagnosisAnalysis
 {
     public partial class IndexModel : MasterPageModel
     {

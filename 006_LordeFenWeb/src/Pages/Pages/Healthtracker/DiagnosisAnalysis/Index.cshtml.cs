@@ -21,7 +21,7 @@ using LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
 using BaseFrameworkBE = LordeFen.Core.Framework.BaseFrameworkBE;
-namespace LordeFen.Web.Pages.Pages.Healthtracker.DiagnosisAnalysis
+namespace LordeFen.Web.Pages.Pages.HealthTracker.DiagnosisAnalysis
 {
     public partial class IndexModel : MasterPageModel
     {

@@ -3,7 +3,7 @@ using LordeFen.Core.Location.Interfaces;
 using System.Data;
 using System.Text.Json;
 
-namespace LordeFen.Web.Pages.Pages.Healthtracker.DiagnosisAnalysis
+namespace LordeFen.Web.Pages.Pages.HealthTracker.DiagnosisAnalysis
 {
     public partial class IndexModel : MasterPageModel
     {

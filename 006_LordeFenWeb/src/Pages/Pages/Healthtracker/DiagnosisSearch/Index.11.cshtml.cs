@@ -11,7 +11,7 @@ using Newtonsoft.Json.Linq;
 using LordeFen.SessionHelper;
 using Newtonsoft.Json.Serialization;
 
-namespace LordeFen.Web.Pages.Pages.Healthtracker.DiagnosisSearch
+namespace LordeFen.Web.Pages.Pages.HealthTracker.DiagnosisSearch
 {
     public partial class IndexModel : MasterPageModel
     {

@@ -12,7 +12,7 @@ using System.Linq;
 using System.Net.Http;
 using System.Threading.Tasks;
 
-namespace LordeFen.Web.Pages.Pages.Healthtracker.DiagnosisSearch
+namespace LordeFen.Web.Pages.Pages.HealthTracker.DiagnosisSearch
 {
     /// <summary>
     /// Autocomplete lookups that return "code:id" strings, limited to the signed-in user's store

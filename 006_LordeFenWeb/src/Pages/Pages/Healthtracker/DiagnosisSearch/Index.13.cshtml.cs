@@ -9,7 +9,7 @@ using LordeFen.Core.Common;
 using LordeFen.SessionHelper;
 using System.Data;
 
-namespace LordeFen.Web.Pages.Pages.Healthtracker.DiagnosisSearch
+namespace LordeFen.Web.Pages.Pages.HealthTracker.DiagnosisSearch
 {
     public partial class IndexModel : MasterPageModel
     {

@@ -13,7 +13,7 @@ using LordeFen.Web;
 using System.Data;
 using System.Runtime.InteropServices;
 
-namespace LordeFen.Web.Pages.Pages.Healthtracker.DiagnosisSearch
+namespace LordeFen.Web.Pages.Pages.HealthTracker.DiagnosisSearch
 {
     public partial class IndexModel : MasterPageModel
     {

@@ -6,7 +6,7 @@ using Microsoft.AspNetCore.Mvc;
 using LordeFen.Core;
 using LordeFen.Web.Controllers;
 
-namespace LordeFen.Web.Pages.Pages.Healthtracker.DiagnosisSearch;
+namespace LordeFen.Web.Pages.Pages.HealthTracker.DiagnosisSearch;
 
 /// <summary>
 /// Page handler that exports clinic diagnosis search results as an Excel file.

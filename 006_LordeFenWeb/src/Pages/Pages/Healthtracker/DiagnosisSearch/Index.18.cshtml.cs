@@ -7,7 +7,7 @@ using LordeFen.Web.Controllers;
 using System.Data;
 using Serilog;
 
-namespace LordeFen.Web.Pages.Pages.Healthtracker.DiagnosisSearch
+namespace LordeFen.Web.Pages.Pages.HealthTracker.DiagnosisSearch
 {
     public partial class IndexModel : MasterPageModel
     {

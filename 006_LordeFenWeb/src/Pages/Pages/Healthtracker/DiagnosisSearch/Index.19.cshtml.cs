@@ -7,7 +7,7 @@ using LordeFen.SessionHelper;
 using Serilog;
 using Microsoft.Data.SqlClient;
 
-namespace LordeFen.Web.Pages.Pages.Healthtracker.DiagnosisSearch
+namespace LordeFen.Web.Pages.Pages.HealthTracker.DiagnosisSearch
 {
     
     public partial class IndexModel: MasterPageModel

@@ -11,7 +11,7 @@ using System;
 using System.Data;
 using System.Threading.Tasks;
 
-namespace LordeFen.Web.Pages.Pages.Healthtracker.DiagnosisSearch
+namespace LordeFen.Web.Pages.Pages.HealthTracker.DiagnosisSearch
 {
     public partial class IndexModel : MasterPageModel
     {

@@ -7,7 +7,7 @@ using LordeFen.Core.Common;
 using LordeFen.SessionHelper;
 using Serilog;
 
-namespace LordeFen.Web.Pages.Pages.Healthtracker.DiagnosisSearch;
+namespace LordeFen.Web.Pages.Pages.HealthTracker.DiagnosisSearch;
 
 public partial class IndexModel : MasterPageModel
 {

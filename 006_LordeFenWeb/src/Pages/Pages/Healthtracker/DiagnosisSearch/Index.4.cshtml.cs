@@ -9,7 +9,7 @@ using LordeFen.Core.Common;
 using LordeFen.SessionHelper;
 using Microsoft.AspNetCore.Hosting;
 
-namespace LordeFen.Web.Pages.Pages.Healthtracker.DiagnosisSearch
+namespace LordeFen.Web.Pages.Pages.HealthTracker.DiagnosisSearch
 {
     public partial class IndexModel : MasterPageModel
     {

@@ -13,7 +13,7 @@ using System.Windows;
 using Microsoft.Data.SqlClient;
 using Microsoft.AspNetCore.Mvc;
 
-namespace LordeFen.Web.Pages.Pages.Healthtracker.DiagnosisSearch
+namespace LordeFen.Web.Pages.Pages.HealthTracker.DiagnosisSearch
 {
     public partial class IndexModel : MasterPageModel
     {

@@ -23,7 +23,7 @@ using System.Data;
 using System.Threading.Tasks;
 using LordeFen.Infrastructure.Business.Communication.CommunicationDA;
 
-namespace LordeFen.Web.Pages.Pages.Healthtracker.DiagnosisSearch
+namespace LordeFen.Web.Pages.Pages.HealthTracker.DiagnosisSearch
 {
     public partial class IndexModel : MasterPageModel
     {

@@ -17,7 +17,7 @@ using System.Threading.Tasks;
 
 #endregion
 
-namespace LordeFen.Web.Pages.Pages.Healthtracker.DiagnosisSearch
+namespace LordeFen.Web.Pages.Pages.HealthTracker.DiagnosisSearch
 {
     public partial class IndexModel : MasterPageModel
     {

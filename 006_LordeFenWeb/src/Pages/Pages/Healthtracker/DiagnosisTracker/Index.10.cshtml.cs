@@ -14,7 +14,7 @@ using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
 using Serilog;
 
-namespace LordeFen.Web.Pages.Pages.Healthtracker.DiagnosisTracker
+namespace LordeFen.Web.Pages.Pages.HealthTracker.DiagnosisTracker
 {
     public partial class IndexModel : MasterPageModel
     {

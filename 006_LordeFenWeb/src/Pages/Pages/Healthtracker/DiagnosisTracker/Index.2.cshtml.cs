@@ -4,7 +4,7 @@ using LordeFen.SessionHelper;
 using Serilog;
 using System.Data;
 
-namespace LordeFen.Web.Pages.Pages.Healthtracker.DiagnosisTracker;
+namespace LordeFen.Web.Pages.Pages.HealthTracker.DiagnosisTracker;
 
 public partial class IndexModel : MasterPageModel
 {

@@ -11,7 +11,7 @@ using Serilog;
 using System.Data;
 using static LordeFen.Core.Common.clConn;
 
-namespace LordeFen.Web.Pages.Pages.Healthtracker.DiagnosisTracker
+namespace LordeFen.Web.Pages.Pages.HealthTracker.DiagnosisTracker
 {
     public partial class IndexModel : MasterPageModel
     {

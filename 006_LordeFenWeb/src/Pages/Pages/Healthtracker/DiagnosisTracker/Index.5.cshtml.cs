@@ -6,7 +6,7 @@ using Newtonsoft.Json;
 using Microsoft.Data.SqlClient;
 using Newtonsoft.Json.Linq;
 
-namespace LordeFen.Web.Pages.Pages.Healthtracker.DiagnosisTracker
+namespace LordeFen.Web.Pages.Pages.HealthTracker.DiagnosisTracker
 {
     public partial class IndexModel : MasterPageModel
     {

@@ -5,7 +5,7 @@ using LordeFen.SessionHelper;
 using Serilog;
 using LordeFen.Infrastructure.Helper;
 using System.Data;
-namespace LordeFen.Web.Pages.Pages.Healthtracker.DiagnosisTracker
+namespace LordeFen.Web.Pages.Pages.HealthTracker.DiagnosisTracker
 {
     public partial class IndexModel(IDiagnosisTrackerService _service,
         IGroupService _Groupservice, ISetupService _service2, IForCustomDropDownService serviceOptionList) : MasterPageModel

@@ -10,7 +10,7 @@ using LordeFen.Infrastructure.Helper;
 using System.Text.Json;
 using LordeFen.Portal;
 
-namespace LordeFen.Web.Pages.Pages.Healthtracker.DiagnosisTracker;
+namespace LordeFen.Web.Pages.Pages.HealthTracker.DiagnosisTracker;
 
 public partial class IndexModel : MasterPageModel
 {

@@ -14,7 +14,7 @@ using System;
 using System.Data;
 using System.Threading.Tasks;
 #endregion
-namespace LordeFen.Web.Pages.Pages.Healthtracker.DiagnosisTracker
+namespace LordeFen.Web.Pages.Pages.HealthTracker.DiagnosisTracker
 {
     public partial class IndexModel : MasterPageModel
     {

@@ -3,7 +3,7 @@ using System.Threading.Tasks;
 using Microsoft.AspNetCore.Mvc;
 using Serilog;
 
-namespace LordeFen.Web.Pages.Pages.Healthtracker.DiagnosisTracker
+namespace LordeFen.Web.Pages.Pages.HealthTracker.DiagnosisTracker
 {
     public partial class IndexModel : MasterPageModel
     {

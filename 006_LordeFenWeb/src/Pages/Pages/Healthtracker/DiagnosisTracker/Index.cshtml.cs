@@ -11,7 +11,7 @@ using LordeFen.SessionHelper;
 using Serilog;
 using Microsoft.AspNetCore.Mvc.Rendering;
 
-namespace LordeFen.Web.Pages.Pages.Healthtracker.DiagnosisTracker
+namespace LordeFen.Web.Pages.Pages.HealthTracker.DiagnosisTracker
 {
     public partial class IndexModel : MasterPageModel
     {

@@ -19,7 +19,7 @@ using System.Data;
 using System.Threading.Tasks;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 
-namespace LordeFen.Web.Pages.Pages.Healthtracker.DiagnosisTrackerDisplay
+namespace LordeFen.Web.Pages.Pages.HealthTracker.DiagnosisTrackerDisplay
 {
     public class IndexModel : MasterPageModel
     {

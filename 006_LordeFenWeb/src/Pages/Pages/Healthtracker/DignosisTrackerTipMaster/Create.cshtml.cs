@@ -11,7 +11,7 @@ using LordeFen.SessionHelper;
 using Serilog;
 using System.Data;
 
-namespace LordeFen.Web.Pages.Pages.Healthtracker.DignosisTrackerTipMaster
+namespace LordeFen.Web.Pages.Pages.HealthTracker.DignosisTrackerTipMaster
 {
     /// <summary>
     /// Razor Pages model for creating and editing diagnosis tracker tips. Its handlers return JSON

@@ -20,7 +20,7 @@ using System.Data;
 using System.Threading.Tasks;
 #endregion
 
-namespace LordeFen.Web.Pages.Pages.Healthtracker.DignosisTrackerTipMaster
+namespace LordeFen.Web.Pages.Pages.HealthTracker.DignosisTrackerTipMaster
 {
     [AllowAnonymous]
     public class IndexModel : MasterPageModel

@@ -23,7 +23,7 @@ using Microsoft.Data.SqlClient;
 using System.Threading.Tasks;
 using Microsoft.Extensions.Primitives;
 
-namespace LordeFen.Web.Pages.Pages.Healthtracker.DignosisTrackerTipMaster
+namespace LordeFen.Web.Pages.Pages.HealthTracker.DignosisTrackerTipMaster
 {
     public class UpdateModel : MasterPageModel
     {

@@ -13,7 +13,7 @@ using LordeFen.SessionHelper;
 using System.Data;
 using static Newtonsoft.Json.JsonConvert;
 
-namespace LordeFen.Web.Pages.Pages.Healthtracker.LSDDashboard
+namespace LordeFen.Web.Pages.Pages.HealthTracker.LSDDashboard
 {
     public class IndexModel : MasterPageModel
     {

@@ -14,7 +14,7 @@ using System.Data;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Core.Framework;
 
-namespace LordeFen.Web.Pages.Pages.Healthtracker.LSDSearch
+namespace LordeFen.Web.Pages.Pages.HealthTracker.LSDSearch
 {
     public class IndexModel : MasterPageModel
     {
