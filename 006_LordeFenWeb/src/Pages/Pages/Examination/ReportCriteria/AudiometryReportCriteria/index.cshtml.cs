@@ -1,5 +1,4 @@
 using LordeFen.Core.Business.Hrm.EmployeeBE;
-using LordeFen.Portal.Portal.Entity;
 using System.Data;
 using System.Net;
 using Microsoft.AspNetCore.Mvc;

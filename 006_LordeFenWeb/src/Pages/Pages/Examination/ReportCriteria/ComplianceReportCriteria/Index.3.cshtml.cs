@@ -1,5 +1,4 @@
 using LordeFen.Core.Business.Hrm.EmployeeBE;
-using LordeFen.Portal.Portal.Entity;
 using Microsoft.AspNetCore.Mvc;
 using System.Net;
 using System.Text;

@@ -1,5 +1,4 @@
 using LordeFen.Core.Business.Hrm.EmployeeBE;
-using LordeFen.Portal.Portal.Entity;
 using ClosedXML.Excel;
 using LazyCache;
 using Microsoft.AspNetCore.Mvc;

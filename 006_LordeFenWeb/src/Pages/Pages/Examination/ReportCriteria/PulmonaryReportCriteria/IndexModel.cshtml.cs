@@ -1,5 +1,4 @@
 using LordeFen.Core.Business.Hrm.EmployeeBE;
-using LordeFen.Portal.Portal.Entity;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
