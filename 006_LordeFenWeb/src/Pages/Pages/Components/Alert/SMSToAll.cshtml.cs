@@ -157,13 +157,13 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert
 
             try
             {
-                var CustomTemplateMaster = new CustomTemplateMaster();
+                var CustomTemplateMaster = new LordeFen.Core.Components.AlertBE.CustomTemplateMaster();
 
                 CustomTemplateMaster.Id = int.Parse(jObject["CustomEventId"].ToString());
                 CustomTemplateMaster.OrgId = int.Parse(SecuritySession.UserProfile.OrgId.ToString());
                 CustomTemplateMaster.IsSearch = false;
 
-                List<CustomTemplateMaster> ddlCustomEventList = await this._CustomTemplateMasterDB.GetCustomTemplateList(CustomTemplateMaster);
+                List<LordeFen.Core.Components.AlertBE.CustomTemplateMaster> ddlCustomEventList = await this._CustomTemplateMasterDB.GetCustomTemplateList(CustomTemplateMaster);
 
                 if (ddlCustomEventList != null && ddlCustomEventList.Count > 0)
                 {

@@ -16,7 +16,7 @@ namespace LordeFen.Web.Pages.Pages.Healthtracker.LSDDiagnosisSearch
         public async Task<JsonResult> OnGetLoadData(long PatientId)
         {
             StatusInfo objInfo = new StatusInfo();
-            Common objCommon = new Common();
+            LordeFen.Core.Common.Common objCommon = new LordeFen.Core.Common.Common();
             dynamic objData = new { };
             string strStatusCode = "";
             string strResult = "";
@@ -57,7 +57,7 @@ namespace LordeFen.Web.Pages.Pages.Healthtracker.LSDDiagnosisSearch
             StatusInfo objInfo = new StatusInfo();
             StatusInfo objInfo2 = new StatusInfo();
             StatusInfo objInfo3 = new StatusInfo();
-            Common objCommon = new Common();
+            LordeFen.Core.Common.Common objCommon = new LordeFen.Core.Common.Common();
 
             dynamic objData = new { };
             string strStatusCode = "";

@@ -18,7 +18,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.ExaminationAll
             // Every "?" in the employee code becomes a backslash before the search runs.
             string key = stuff.EmpCode.Value.Replace("?", @"\");
 
-            Examination obj = new Examination();
+            LordeFen.Core.Business.ClinicalInformationBE.Examination obj = new LordeFen.Core.Business.ClinicalInformationBE.Examination();
             // Every numeric filter must be present and sent as a numeric string. A missing
             // property, a JSON number or a non-numeric text throws, failing the whole request.
             obj.PageIndex = int.Parse(stuff.PageIndex.Value);

@@ -28,7 +28,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.ExaminationAll
 
             string EmpCode = param.EmpCode.Value.Replace("?", "\\");
 
-            var Data = new Examination();
+            var Data = new LordeFen.Core.Business.ClinicalInformationBE.Examination();
             // Every id must arrive as a JSON string holding an integer. An empty string throws
             // FormatException, and a JSON number yields a long that int.Parse cannot take.
             Data.PageIndex = int.Parse(param.PageIndex.Value);

@@ -20,7 +20,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.ExaminationAll
             dynamic jSearchFilter = JObject.Parse(str.ToString());
             //parsing screen inputs
             string strEmpCode = jSearchFilter.EmpCode.Value.Replace("?", "\\");
-            Examination examination = new Examination();
+            LordeFen.Core.Business.ClinicalInformationBE.Examination examination = new LordeFen.Core.Business.ClinicalInformationBE.Examination();
             //sorting
             if (AjaxPostModel != null)
             {

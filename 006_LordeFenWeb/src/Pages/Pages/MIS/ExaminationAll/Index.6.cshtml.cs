@@ -31,7 +31,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.ExaminationAll
             dynamic json = JObject.Parse(str.ToString());
             // Each "?" in the code becomes a backslash, so "AB?12" is searched as "AB\12".
             string EmpCode = json.EmpCode.Value.Replace("?", "\\");
-            Examination oExamination = new Examination();
+            LordeFen.Core.Business.ClinicalInformationBE.Examination oExamination = new LordeFen.Core.Business.ClinicalInformationBE.Examination();
             // Every filter must be present and sent as a string of digits. A missing field, a JSON
             // number or non-numeric text throws before any export starts.
             oExamination.PageIndex = int.Parse(json.PageIndex.Value);

@@ -20,7 +20,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.ExaminationAll
         {
             Dictionary<string, long> respons = new Dictionary<string, long>();
             dynamic apijson = JObject.Parse(str.ToString());
-            Examination examination = await ExaminationService().GetExaminationDetaile(Convert.ToInt64(apijson.Value.ExaminationId), int.Parse(apijson.Value.MainTypeId));
+            LordeFen.Core.Business.ClinicalInformationBE.Examination examination = await ExaminationService().GetExaminationDetaile(Convert.ToInt64(apijson.Value.ExaminationId), int.Parse(apijson.Value.MainTypeId));
             ExaminationSession.ExaminationDetail = examination;
             ExaminationSession.ExaminationDetail.CurrentId = Convert.ToInt64(apijson.Value.ExaminationId);
 

@@ -232,7 +232,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.ChangeVisitPurpose
                 }
             }
            
-            Examination ex = new Examination();
+            LordeFen.Core.Business.ClinicalInformationBE.Examination ex = new LordeFen.Core.Business.ClinicalInformationBE.Examination();
             ex.OrgId = SessionHelper.SecuritySession.UserProfile.OrgId;
             ex.ParticipantCode = sParticipantCode;
             ex.ParticipantName = sParticipantName;
@@ -264,13 +264,13 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.ChangeVisitPurpose
             }
             if ((iParticipantSourceTypeId == (int)ParticipantSourceType.Dependant) && !(Convert.ToBoolean(ConfigurationHelper.GetUserConfigurationValue("sHrm.IsShowDependent"))))
             {
-                OPDSearchHistorylist = new List<Examination>();
+                OPDSearchHistorylist = new List<LordeFen.Core.Business.ClinicalInformationBE.Examination>();
             }
             else
             {
                 ex.SetupId = IdHelper.GetIntIdForOrg(SessionHelper.SecuritySession.UserProfile.OrgId, (int)IdType.Examination);
 
-                List<Examination> mylist = await _ExaminationDB.GetOPDSearchHistoryList(ex);
+                List<LordeFen.Core.Business.ClinicalInformationBE.Examination> mylist = await _ExaminationDB.GetOPDSearchHistoryList(ex);
                 if (mylist != null)
                 {
                     OPDSearchHistorylist = mylist;

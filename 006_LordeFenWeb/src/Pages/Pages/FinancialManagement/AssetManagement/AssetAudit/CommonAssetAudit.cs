@@ -81,14 +81,14 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetAudi
         /// </summary>
         public async Task<List<LordeFen.Core.Business.FinancialManagementBE.AssetAudit>> GetAssetAuditNoList(string AssetAuditNo)
         {
-            List<AssetAudit> AssetAudit = new List<AssetAudit>();
+            List<LordeFen.Core.Business.FinancialManagementBE.AssetAudit> AssetAudit = new List<LordeFen.Core.Business.FinancialManagementBE.AssetAudit>();
 
             try
             {
 
                 string sql = getAssetAuditNoList;
 
-                var exec = await clConnObj.ExecuteSQLAsync<AssetAudit>(sql, CommandType.Text, new Microsoft.Data.SqlClient.SqlParameter[]
+                var exec = await clConnObj.ExecuteSQLAsync<LordeFen.Core.Business.FinancialManagementBE.AssetAudit>(sql, CommandType.Text, new Microsoft.Data.SqlClient.SqlParameter[]
                     {
                                 clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, SecuritySession.UserProfile.OrgId.ToString()),
                                 clConnObj.GetSqlParam("@rStoreLocationId", SqlDbType.Int, SecuritySession.UserProfile.StoreLocationId.ToString()),

@@ -368,7 +368,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetInch
         public async Task<JsonResult> OnGetAssetDetails(string AssetCodeCode)
         {
 
-            AssetMaster Asset = await AssetMasterDBObject.FetchData(SecuritySession.UserProfile.OrgId,
+            LordeFen.Core.Business.FinancialManagementBE.AssetMaster Asset = await AssetMasterDBObject.FetchData(SecuritySession.UserProfile.OrgId,
                                                                 AssetCodeCode, "", (long)SecuritySession.UserProfile.StoreLocationId);
             return new JsonResult(Asset);
         }
@@ -421,12 +421,12 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetInch
                 else
                 {
                    
-                        List<AssetMaster> AssetData;
-                        AssetMaster Asset = new AssetMaster();
+                        List<LordeFen.Core.Business.FinancialManagementBE.AssetMaster> AssetData;
+                        LordeFen.Core.Business.FinancialManagementBE.AssetMaster Asset = new LordeFen.Core.Business.FinancialManagementBE.AssetMaster();
                         Asset.Id = AssetId;
                         Asset.OrgId = SecuritySession.UserProfile.OrgId;
                         Asset.StoreLocationId = SecuritySession.UserProfile.StoreLocationId;
-                        List<AssetMaster> AssetDatas = await AssetMasterDBObject.Get(short.Parse(SecuritySession.UserProfile.OrgId.ToString()), Asset);
+                        List<LordeFen.Core.Business.FinancialManagementBE.AssetMaster> AssetDatas = await AssetMasterDBObject.Get(short.Parse(SecuritySession.UserProfile.OrgId.ToString()), Asset);
 
                         AssetData = AssetDatas;
 

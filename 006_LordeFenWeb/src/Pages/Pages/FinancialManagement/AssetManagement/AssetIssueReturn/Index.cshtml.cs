@@ -121,7 +121,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetIssu
             dynamic jsonObj = JObject.Parse(Obj.ToString());
             List<AssetIssueReturn> _TrainingSubjectList = new List<AssetIssueReturn>();
 
-            AssetMaster objAssetMaster = new AssetMaster()
+            LordeFen.Core.Business.FinancialManagementBE.AssetMaster objAssetMaster = new LordeFen.Core.Business.FinancialManagementBE.AssetMaster()
             {
                 Code = "*",
                 Title = "*",
@@ -130,10 +130,10 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetIssu
                 OrgId = SecuritySession.UserProfile.OrgId,
                 StoreLocationId = SecuritySession.UserProfile.StoreLocationId
             };
-            List<AssetMaster> Temp = new List<AssetMaster>();
+            List<LordeFen.Core.Business.FinancialManagementBE.AssetMaster> Temp = new List<LordeFen.Core.Business.FinancialManagementBE.AssetMaster>();
 
             AssetMasterDB db = new AssetMasterDB(this.strConnectionString);
-            AssetMaster obj1 = new AssetMaster()
+            LordeFen.Core.Business.FinancialManagementBE.AssetMaster obj1 = new LordeFen.Core.Business.FinancialManagementBE.AssetMaster()
             {
                 OrgId = SecuritySession.UserProfile.OrgId,
                 StoreLocationId = SecuritySession.UserProfile.StoreLocationId
@@ -141,7 +141,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetIssu
 
             var _dbdata = await db.Get(short.Parse(SecuritySession.UserProfile.OrgId.ToString()), objAssetMaster);
 
-            List<AssetMaster> ResultData = _dbdata.AsEnumerable().Where(x => x.IsIssued == false).ToList();
+            List<LordeFen.Core.Business.FinancialManagementBE.AssetMaster> ResultData = _dbdata.AsEnumerable().Where(x => x.IsIssued == false).ToList();
 
             return new JsonResult(new { data = ResultData });
         }

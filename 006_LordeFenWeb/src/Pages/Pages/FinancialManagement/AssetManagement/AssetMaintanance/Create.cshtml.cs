@@ -127,7 +127,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetMain
         public async Task getControlsValue(string _AssetCode)
         {
 
-            AssetMaster _AssetMaster = new AssetMaster();
+            LordeFen.Core.Business.FinancialManagementBE.AssetMaster _AssetMaster = new LordeFen.Core.Business.FinancialManagementBE.AssetMaster();
             _AssetMaster.Code = _AssetCode;
             _AssetMaster.StoreLocationId = SecuritySession.UserProfile.StoreLocationId;
             _AssetMaster.LocationId = 0;
@@ -259,7 +259,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetMain
         #endregion
         public async Task<ActionResult> OnGetBindDependent(int _AssetId)
         {
-            AssetMaster _AssetMaster = new AssetMaster();
+            LordeFen.Core.Business.FinancialManagementBE.AssetMaster _AssetMaster = new LordeFen.Core.Business.FinancialManagementBE.AssetMaster();
             try
             {
                 _AssetMaster.StoreLocationId = SecuritySession.UserProfile.StoreLocationId;

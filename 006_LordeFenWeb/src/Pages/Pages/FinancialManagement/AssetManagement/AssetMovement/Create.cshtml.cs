@@ -219,7 +219,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetMove
                     AssetMovementObject.StoreLocationId = SecuritySession.UserProfile.StoreLocationId;
 
                     AssetMovementDetailObject = new();
-                    AssetMaster _AssetMaster = new AssetMaster();
+                    LordeFen.Core.Business.FinancialManagementBE.AssetMaster _AssetMaster = new LordeFen.Core.Business.FinancialManagementBE.AssetMaster();
                     _AssetMaster.Id = int.Parse(values["AssetId"]);
                     AssetMovementDetailObject.AssetMaster = _AssetMaster;
                     AssetMovementData.AssetMovementDetailList ??= [];
@@ -281,7 +281,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetMove
 
             AssetMovementDetail AssetMovementDetailTempData = new AssetMovementDetail
             {
-                AssetMaster = new AssetMaster()
+                AssetMaster = new LordeFen.Core.Business.FinancialManagementBE.AssetMaster()
             };
             // An empty id string becomes 0, so the lookup then runs on the tag and org and
             // store-location values alone.
@@ -291,7 +291,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetMove
             AssetMovementDetailTempData.AssetMaster.Title = "";
             AssetMovementDetailTempData.AssetMaster.StoreLocationId = SecuritySession.UserProfile.StoreLocationId;
             var LstAssetlist = await AssetMasterDBObject.Get(SecuritySession.UserProfile.OrgId, AssetMovementDetailTempData.AssetMaster);
-            List<AssetMaster> LstAsset = LstAssetlist;
+            List<LordeFen.Core.Business.FinancialManagementBE.AssetMaster> LstAsset = LstAssetlist;
             // With no rows back, the record built above is returned as is, still holding the
             // posted id and tag.
             if (LstAsset.Count > 0)
@@ -305,7 +305,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetMove
                 }
                 else
                 {
-                    AssetMovementDetailTempData.AssetMaster = new AssetMaster();
+                    AssetMovementDetailTempData.AssetMaster = new LordeFen.Core.Business.FinancialManagementBE.AssetMaster();
                 }
             }
 

@@ -134,7 +134,7 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.TestMasterU
         {
             try
             {
-                TestMaster calcEntrySub = new TestMaster();
+                LordeFen.Core.Business.RevenueCycleManagementBE.TestMaster calcEntrySub = new LordeFen.Core.Business.RevenueCycleManagementBE.TestMaster();
                 calcEntrySub.Id = 0;
                 calcEntrySub.OrgId = SecuritySession.UserProfile.OrgId;
                 calcEntrySub.Code = Code != null ? Code : "";

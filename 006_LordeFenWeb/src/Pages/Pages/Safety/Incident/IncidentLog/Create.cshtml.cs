@@ -265,7 +265,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.IncidentLog
                 else
                 {
                     CommonCsrBenefiterMaster Getemployee = new CommonCsrBenefiterMaster(strConnectionString);
-                    IncidentListing objIncident = new IncidentListing();
+                    LordeFen.Core.Business.Safety.IncidentBE.IncidentListing objIncident = new LordeFen.Core.Business.Safety.IncidentBE.IncidentListing();
                     FrontofficeSession.EmployeeId = Int64.Parse(objIncident.EmployeeId.ToString());
                     objeEmployeeDetails.Id = FrontofficeSession.EmployeeId;
                     objeEmployeeDetails.Code = EmployeeCode;
@@ -458,7 +458,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.IncidentLog
             {
                 if (SafetySession.FollowUpList == null)
                 {
-                    IncidentListing objIncident = new IncidentListing();
+                    LordeFen.Core.Business.Safety.IncidentBE.IncidentListing objIncident = new LordeFen.Core.Business.Safety.IncidentBE.IncidentListing();
                     var incidentModel = IncidentListingServiceClient.GetFollowUpList(objIncident);
                     if (incidentModel != null)
                     {
@@ -483,7 +483,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.IncidentLog
         }
         private void GetAvailableFollowUpDetails(long Id)
         {
-            IncidentListing objIncident = new IncidentListing();
+            LordeFen.Core.Business.Safety.IncidentBE.IncidentListing objIncident = new LordeFen.Core.Business.Safety.IncidentBE.IncidentListing();
             objIncident.IncidentId = Id;
             if (!string.IsNullOrEmpty(SourceIdHiddenField))
             {
@@ -518,7 +518,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.IncidentLog
         private long CreateOrUpdateAccidentFollowUp()
         {
             long ID = 0;
-            IncidentListing AccidentDetails = new IncidentListing();
+            LordeFen.Core.Business.Safety.IncidentBE.IncidentListing AccidentDetails = new LordeFen.Core.Business.Safety.IncidentBE.IncidentListing();
             try
             {
                 if (!string.IsNullOrEmpty(DetailHiddenField))
@@ -560,7 +560,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.IncidentLog
 
         public JsonResult OnPostBindFollwupList([FromBody] object str)
         {
-            List<IncidentListing> lstFollowup = new List<IncidentListing>();
+            List<LordeFen.Core.Business.Safety.IncidentBE.IncidentListing> lstFollowup = new List<LordeFen.Core.Business.Safety.IncidentBE.IncidentListing>();
             try
             {
                 dynamic jsonObj = JObject.Parse(str.ToString());
@@ -603,9 +603,9 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.IncidentLog
             dynamic jsonObj = JObject.Parse(str.ToString());
             string FollowUpId = jsonObj.FollowUpId.Value.ToString();
             long Id = long.Parse(FollowUpId);
-            IncidentListing objIncident = new IncidentListing();
+            LordeFen.Core.Business.Safety.IncidentBE.IncidentListing objIncident = new LordeFen.Core.Business.Safety.IncidentBE.IncidentListing();
             objIncident.Id = Id;
-            List<IncidentListing>? FollowUpDetail = IncidentListingServiceClient.GetFollowUpList(objIncident);
+            List<LordeFen.Core.Business.Safety.IncidentBE.IncidentListing>? FollowUpDetail = IncidentListingServiceClient.GetFollowUpList(objIncident);
             return new JsonResult(FollowUpDetail);
         }
         #endregion Detail Page Method
@@ -765,7 +765,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.IncidentLog
         private async Task CreateOrUpdateAccident()
         {
             long accidentId = 0;
-            IncidentListing AccidentDetails = new IncidentListing();
+            LordeFen.Core.Business.Safety.IncidentBE.IncidentListing AccidentDetails = new LordeFen.Core.Business.Safety.IncidentBE.IncidentListing();
             try
             {
                 if (!string.IsNullOrEmpty(DetailHiddenField))

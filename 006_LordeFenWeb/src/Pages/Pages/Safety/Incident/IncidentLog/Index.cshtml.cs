@@ -165,7 +165,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.IncidentLog
         #region Method to Get Available Incident Details
         private void GetAvailableIncidentDetails()
         {
-            IncidentListing oIncident = new IncidentListing();
+            LordeFen.Core.Business.Safety.IncidentBE.IncidentListing oIncident = new LordeFen.Core.Business.Safety.IncidentBE.IncidentListing();
             oIncident.EmployeeCode = EmployeeCode;
             // An id of 0 or less leaves the incident type unfiltered.
             if (IncedentTypeId > 0)
@@ -213,7 +213,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.IncidentLog
             // with a positive id, only sets the error message.
             if (SafetySession.IncidentLogList == null)
             {
-                List<IncidentListing> lstIncident = IncidentLogListServiceClient().GetIncidentLogList(new IncidentListing(), false);
+                List<LordeFen.Core.Business.Safety.IncidentBE.IncidentListing> lstIncident = IncidentLogListServiceClient().GetIncidentLogList(new LordeFen.Core.Business.Safety.IncidentBE.IncidentListing(), false);
 
 
                 if (lstIncident != null && ParticipantTypeId > 0)

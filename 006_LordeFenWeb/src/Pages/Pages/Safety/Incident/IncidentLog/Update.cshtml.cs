@@ -374,7 +374,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.IncidentLog
                         if (isCustomLog)
                         {
                             IsCustomLog = isCustomLog;
-                            var incidentlogListdata = new IncidentListing()
+                            var incidentlogListdata = new LordeFen.Core.Business.Safety.IncidentBE.IncidentListing()
                             {
                                 Id = Convert.ToInt64(Id),
                                 StoreLocationId = SecuritySession.UserProfile.StoreLocationId,
@@ -393,7 +393,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.IncidentLog
                             this.isDeleteFollowUpEnable = true;
 
                             BindDropDownList();
-                            var incidentlogListdata = new IncidentListing()
+                            var incidentlogListdata = new LordeFen.Core.Business.Safety.IncidentBE.IncidentListing()
                             {
                                 Id = Convert.ToInt64(Id),
                                 StoreLocationId = SecuritySession.UserProfile.StoreLocationId,
@@ -553,7 +553,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.IncidentLog
             try
             {
                 //Past Accident
-                List<IncidentListing> listofaccidents = IncidentLogListServiceClient.GetIncidentLogList(IncidentLogListData, isCustomLog);
+                List<LordeFen.Core.Business.Safety.IncidentBE.IncidentListing> listofaccidents = IncidentLogListServiceClient.GetIncidentLogList(IncidentLogListData, isCustomLog);
                 if (listofaccidents.Count >= 1)
                 {
                     this.DetailHiddenField = null; this.SourceIdHiddenField = null;
@@ -807,7 +807,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.IncidentLog
                 else
                 {
                     CommonCsrBenefiterMaster commonCsrBenefiterMasterclass = new CommonCsrBenefiterMaster(strConnectionString);
-                    var IncidentLogListData = new IncidentListing();
+                    var IncidentLogListData = new LordeFen.Core.Business.Safety.IncidentBE.IncidentListing();
                     FrontofficeSession.EmployeeId = long.Parse(IncidentLogListData.EmployeeId.ToString());
                     employeDetailData.Id = FrontofficeSession.EmployeeId;
                     employeDetailData.Code = EmployeeCode;
@@ -843,7 +843,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.IncidentLog
             {
                 if (SafetySession.FollowUpList == null)
                 {
-                    List<IncidentListing> ListData = IncidentListingServiceClient.GetFollowUpList(new IncidentListing());
+                    List<LordeFen.Core.Business.Safety.IncidentBE.IncidentListing> ListData = IncidentListingServiceClient.GetFollowUpList(new LordeFen.Core.Business.Safety.IncidentBE.IncidentListing());
                     if (ListData != null)
                     {
                         this.IncidentLogDataList_Followup = ListData;
@@ -866,7 +866,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.IncidentLog
 
         private void GetAvailableFollowUpDetails(long Id)
         {
-            IncidentListing followup_data = new IncidentListing();
+            LordeFen.Core.Business.Safety.IncidentBE.IncidentListing followup_data = new LordeFen.Core.Business.Safety.IncidentBE.IncidentListing();
             followup_data.IncidentId = Id;
 
             if (!string.IsNullOrEmpty(SourceIdHiddenField))
@@ -899,7 +899,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.IncidentLog
         private long CreateOrUpdateAccidentFollowUp()
         {
             long returnvalue = 0;
-            IncidentListing followup_data = new IncidentListing();
+            LordeFen.Core.Business.Safety.IncidentBE.IncidentListing followup_data = new LordeFen.Core.Business.Safety.IncidentBE.IncidentListing();
             try
             {
                 if (!string.IsNullOrEmpty(DetailHiddenField))
@@ -992,7 +992,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.IncidentLog
 
             long longfollowupid = long.Parse(followupid);
 
-            IncidentListing followup_data = new IncidentListing();
+            LordeFen.Core.Business.Safety.IncidentBE.IncidentListing followup_data = new LordeFen.Core.Business.Safety.IncidentBE.IncidentListing();
             followup_data.Id = longfollowupid;
             followup_data.IncidentId = Int64.Parse(DetailHiddenField);
             if (!string.IsNullOrEmpty(SourceIdHiddenField))
@@ -1000,7 +1000,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.IncidentLog
                 followup_data.SourceId = Int64.Parse(SourceIdHiddenField);
             }
 
-            List<IncidentListing> listofaccidents_followup = IncidentLogListServiceClient.GetFollowUpList(followup_data);
+            List<LordeFen.Core.Business.Safety.IncidentBE.IncidentListing> listofaccidents_followup = IncidentLogListServiceClient.GetFollowUpList(followup_data);
 
             return new JsonResult(listofaccidents_followup);
         }
@@ -1165,7 +1165,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.IncidentLog
         {
             long returnvalue = 0;
 
-            IncidentListing createData = new IncidentListing();
+            LordeFen.Core.Business.Safety.IncidentBE.IncidentListing createData = new LordeFen.Core.Business.Safety.IncidentBE.IncidentListing();
             try
             {
                 if (!string.IsNullOrEmpty(DetailHiddenField))

@@ -121,7 +121,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.InjuryForm
         /// </summary>
         private void GetAvailableIncidentDetails()
         {
-            var data = new IncidentListing();
+            var data = new LordeFen.Core.Business.Safety.IncidentBE.IncidentListing();
             data.EmployeeCode = EmployeeCode;
             data.StoreLocationId = SecuritySession.UserProfile.StoreLocationId;
             SafetySession.InjuryFormList = InjuryFormListServiceClient().GetInjuryFormList(data);
@@ -138,7 +138,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.InjuryForm
             // with a positive type, or any negative type, shows the COM_0130 message instead.
             if (SafetySession.InjuryFormList == null)
             {
-                var InjuryFormListReloadList = (InjuryFormListServiceClient().GetInjuryFormList(new IncidentListing()));
+                var InjuryFormListReloadList = (InjuryFormListServiceClient().GetInjuryFormList(new LordeFen.Core.Business.Safety.IncidentBE.IncidentListing()));
                 if (InjuryFormListReloadList != null && ParticipantTypeId > 0)
                 {
                     lstIncidentListing = InjuryFormListReloadList.Where(s => s.ParticipantSourceTypeId == ParticipantTypeId).ToList();

@@ -194,7 +194,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.InjuryListing
                 {
                     isEnableControls = true;
 
-                    IncidentListing injuryListingListData = new IncidentListing();
+                    LordeFen.Core.Business.Safety.IncidentBE.IncidentListing injuryListingListData = new LordeFen.Core.Business.Safety.IncidentBE.IncidentListing();
                     injuryListingListData.Id = Convert.ToInt64(Id);
                     injuryListingListData.StoreLocationId = LordeFen.SessionHelper.SecuritySession.UserProfile.StoreLocationId;
 
@@ -502,7 +502,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.InjuryListing
                 else
                 {
                     CommonCsrBenefiterMaster CommonCsrBenefiterMaster = new CommonCsrBenefiterMaster(strConnectionString);
-                    IncidentListing iList = new IncidentListing();
+                    LordeFen.Core.Business.Safety.IncidentBE.IncidentListing iList = new LordeFen.Core.Business.Safety.IncidentBE.IncidentListing();
                     LordeFen.SessionHelper.FrontofficeSession.EmployeeId = long.Parse(iList.EmployeeId.ToString());
 
                     EmployeeSearchData.Id = LordeFen.SessionHelper.FrontofficeSession.EmployeeId;
@@ -579,7 +579,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.InjuryListing
         private async Task CreateOrUpdateInjury()
         {
             var ReturnValue = 0L;
-            IncidentListing InjuryListingData = new IncidentListing();
+            LordeFen.Core.Business.Safety.IncidentBE.IncidentListing InjuryListingData = new LordeFen.Core.Business.Safety.IncidentBE.IncidentListing();
             try
             {
                 if (!string.IsNullOrEmpty(DetailHiddenField))

@@ -126,7 +126,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AmbulanceAsset
             {
                 if (ValidateForSaveCopy())
                 {
-                    AmbulanceMaster AmbulanceData = new AmbulanceMaster();
+                    LordeFen.Core.Business.Support.OtherBE.AmbulanceMaster AmbulanceData = new LordeFen.Core.Business.Support.OtherBE.AmbulanceMaster();
 
                     if (int.Parse(ddlCopyToAmbulance) > 0)
                     {
@@ -228,7 +228,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AmbulanceAsset
             {
                 if (Ambulance > 0)
                 {
-                    AmbulanceMaster AmbulanceData = new AmbulanceMaster();
+                    LordeFen.Core.Business.Support.OtherBE.AmbulanceMaster AmbulanceData = new LordeFen.Core.Business.Support.OtherBE.AmbulanceMaster();
                     AmbulanceData.AmbulanceId = Ambulance;
                     AmbulanceAsset_List = await ambulanceAssetDB.GetAmbulanceAssetList(AmbulanceData);
                     AmbulanceAssetMaster_List = AmbulanceAsset_List;
@@ -250,7 +250,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AmbulanceAsset
         {
             if (Convert.ToInt32(AmbulanceId) > 0)
             {
-                var AmbulanceAssetMaster = new AmbulanceMaster();
+                var AmbulanceAssetMaster = new LordeFen.Core.Business.Support.OtherBE.AmbulanceMaster();
                 AmbulanceAssetMaster.AmbulanceId = Convert.ToInt32(AmbulanceId);
                 AmbulanceAsset_List = await ambulanceAssetDB.GetAmbulanceAssetList(AmbulanceAssetMaster);
             }
@@ -258,22 +258,22 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AmbulanceAsset
         }
         public async Task<IActionResult> OnPostSaveOrUpdate([FromBody] Object formData)
         {
-            AmbulanceMaster ambulanceMasterData = new AmbulanceMaster();
-            List<AmbulanceMaster> ambulanceMastersListCurrent = new List<AmbulanceMaster>();
-            List<AmbulanceMaster> ambulanceMastersListOriginal = new List<AmbulanceMaster>();
+            LordeFen.Core.Business.Support.OtherBE.AmbulanceMaster ambulanceMasterData = new LordeFen.Core.Business.Support.OtherBE.AmbulanceMaster();
+            List<LordeFen.Core.Business.Support.OtherBE.AmbulanceMaster> ambulanceMastersListCurrent = new List<LordeFen.Core.Business.Support.OtherBE.AmbulanceMaster>();
+            List<LordeFen.Core.Business.Support.OtherBE.AmbulanceMaster> ambulanceMastersListOriginal = new List<LordeFen.Core.Business.Support.OtherBE.AmbulanceMaster>();
             try
             { 
                 var objectData = JsonConvert.DeserializeObject<dynamic>(formData.ToString());
-                AmbulanceMaster ambulanceMasterFilter = new AmbulanceMaster();
+                LordeFen.Core.Business.Support.OtherBE.AmbulanceMaster ambulanceMasterFilter = new LordeFen.Core.Business.Support.OtherBE.AmbulanceMaster();
                 ambulanceMasterFilter.AmbulanceId = objectData[1][0].AmbulanceId;
                 Ambulance = objectData[1][0].AmbulanceId;
-                List<AmbulanceMaster> ambulanceMastersListTemp = await ambulanceAssetDB.GetAmbulanceAssetList(ambulanceMasterFilter);
+                List<LordeFen.Core.Business.Support.OtherBE.AmbulanceMaster> ambulanceMastersListTemp = await ambulanceAssetDB.GetAmbulanceAssetList(ambulanceMasterFilter);
                 ambulanceMastersListOriginal = ambulanceMastersListTemp;
                 await Task.Run(() =>
                 {
                     foreach (var obj in objectData[0])
                     {
-                        var ambulanceMaster = new AmbulanceMaster();
+                        var ambulanceMaster = new LordeFen.Core.Business.Support.OtherBE.AmbulanceMaster();
                         ambulanceMaster.Id = Convert.ToInt64(obj.AmbulanceDetailId);
                         ambulanceMaster.AmbulanceId = Ambulance;
                         ambulanceMaster.AssetName = Convert.ToString(obj.AssetName);
@@ -281,11 +281,11 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AmbulanceAsset
                         ambulanceMaster.AmbulanceCategoryId = Convert.ToInt32((obj.AmbulanceCategory == null) ? 0 : obj.AmbulanceCategory); 
                         ambulanceMastersListCurrent.Add(ambulanceMaster);
                     }
-                    List<AmbulanceMaster> deletedMasters = ambulanceMastersListOriginal
+                    List<LordeFen.Core.Business.Support.OtherBE.AmbulanceMaster> deletedMasters = ambulanceMastersListOriginal
                     .Where(original => !ambulanceMastersListCurrent.Where(e => e.Id != 0).Any(current => current.Id == original.Id)).ToList();
                     foreach (var ambulanceMaster in deletedMasters)
                     {
-                        AmbulanceMaster ambulanceMasterUpdate = new AmbulanceMaster();
+                        LordeFen.Core.Business.Support.OtherBE.AmbulanceMaster ambulanceMasterUpdate = new LordeFen.Core.Business.Support.OtherBE.AmbulanceMaster();
                         ambulanceMasterUpdate.Id = ambulanceMaster.Id;
                         ambulanceMasterUpdate.AmbulanceId = ambulanceMaster.AmbulanceId;
                         ambulanceMasterUpdate.AssetName = ambulanceMaster.AssetName;
@@ -314,7 +314,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AmbulanceAsset
         private async Task CreateOrUpdateAmbulanceAsset()
         {
             long FinalResult = 0;
-            AmbulanceMaster AmbulanceData = new AmbulanceMaster();
+            LordeFen.Core.Business.Support.OtherBE.AmbulanceMaster AmbulanceData = new LordeFen.Core.Business.Support.OtherBE.AmbulanceMaster();
 
             int ListCount = 0;
 
@@ -440,8 +440,8 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AmbulanceAsset
         }
        public async Task<IActionResult> OnGetImportButton_Click(string AmbulanceId)
         {
-            AmbulanceMaster ambulancMasterObj = new AmbulanceMaster();
-            List<AmbulanceMaster> AmbulanceListObject = new List<LordeFen.Core.Business.Support.OtherBE.AmbulanceMaster>();
+            LordeFen.Core.Business.Support.OtherBE.AmbulanceMaster ambulancMasterObj = new LordeFen.Core.Business.Support.OtherBE.AmbulanceMaster();
+            List<LordeFen.Core.Business.Support.OtherBE.AmbulanceMaster> AmbulanceListObject = new List<LordeFen.Core.Business.Support.OtherBE.AmbulanceMaster>();
             try
             {
                 if (Convert.ToInt32(AmbulanceId) > 0)

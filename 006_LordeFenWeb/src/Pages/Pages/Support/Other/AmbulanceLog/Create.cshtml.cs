@@ -138,7 +138,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AmbulanceLog
                         else
                         {
                             long RecordId = 0;
-                            AmbulanceMaster ambulanceMaster = new AmbulanceMaster();
+                            LordeFen.Core.Business.Support.OtherBE.AmbulanceMaster ambulanceMaster = new LordeFen.Core.Business.Support.OtherBE.AmbulanceMaster();
                             if (!string.IsNullOrEmpty(HiddenId))
                             {
                                 ambulanceMaster.Id = long.Parse(HiddenId);

@@ -99,7 +99,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AmbulanceLog
         private async Task GetAvailableAmbulanceDetails()
         {
             
-            AmbulanceMaster ambulanceMaster = new AmbulanceMaster();
+            LordeFen.Core.Business.Support.OtherBE.AmbulanceMaster ambulanceMaster = new LordeFen.Core.Business.Support.OtherBE.AmbulanceMaster();
             // Zero means no single ambulance is chosen and is passed through unchanged, as is any
             // other id.
             if (Ambulance == 0)

@@ -157,7 +157,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AmbulanceLog
                     ddlTripType = ambulanceLogCommon.LoadTripTypeDropDown(cOrgId, cLocationId).Result;
                 }
 
-                AmbulanceMaster ambulanceLogListData = new AmbulanceMaster();
+                LordeFen.Core.Business.Support.OtherBE.AmbulanceMaster ambulanceLogListData = new LordeFen.Core.Business.Support.OtherBE.AmbulanceMaster();
                 ambulanceLogListData.Id = Convert.ToInt64(Id);
                 ambulanceLogListData.OrgId = SecuritySession.UserProfile.OrgId;
                 ambulanceLogListData.StoreLocationId = SecuritySession.UserProfile.StoreLocationId;
@@ -246,7 +246,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AmbulanceLog
                     goto function;
                 }
                 long status = 0;
-                AmbulanceMaster AmbulanceLogListData = new AmbulanceMaster();
+                LordeFen.Core.Business.Support.OtherBE.AmbulanceMaster AmbulanceLogListData = new LordeFen.Core.Business.Support.OtherBE.AmbulanceMaster();
 
                 if (!string.IsNullOrEmpty(HiddenId))
                 {
@@ -398,7 +398,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AmbulanceLog
             {
                 Id = LordeFen.Core.Common.Common.Decode(Id);
                 long status = 0;
-                AmbulanceMaster AmbulanceLogListData = new AmbulanceMaster();
+                LordeFen.Core.Business.Support.OtherBE.AmbulanceMaster AmbulanceLogListData = new LordeFen.Core.Business.Support.OtherBE.AmbulanceMaster();
                 AmbulanceLogListData.Id = long.Parse(HiddenId);
                 long result = await ambulanceLogDB.DeleteAmbulanceLog(AmbulanceLogListData);
                 status = result;

@@ -111,7 +111,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AmbulanceMedicine
             {
                 if (Ambulance > 0)
                 {
-                    AmbulanceMaster ss = new();
+                    LordeFen.Core.Business.Support.OtherBE.AmbulanceMaster ss = new();
                     ss.AmbulanceId = Ambulance;
 
                     AmbulanceMedicine_List = await ambulanceMedicineDB.GetAmbulanceMedicineList(ss);
@@ -132,7 +132,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AmbulanceMedicine
         {
             if (Convert.ToInt32(AmbulanceId) > 0)
             {
-                AmbulanceMaster ss = new();
+                LordeFen.Core.Business.Support.OtherBE.AmbulanceMaster ss = new();
                 ss.AmbulanceId = Convert.ToInt32(AmbulanceId);
 
                 AmbulanceMedicine_List = await ambulanceMedicineDB.GetAmbulanceMedicineList(ss);
@@ -145,13 +145,13 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AmbulanceMedicine
 
         public async Task<IActionResult> OnPostSaveOrUpdate([FromBody] object formData)
         {
-            List<AmbulanceMaster> ambulanceMastersListCurrent = new();
-            List<AmbulanceMaster> ambulanceMastersListOriginal = new();
+            List<LordeFen.Core.Business.Support.OtherBE.AmbulanceMaster> ambulanceMastersListCurrent = new();
+            List<LordeFen.Core.Business.Support.OtherBE.AmbulanceMaster> ambulanceMastersListOriginal = new();
             try
             {
                 dynamic objectData = JsonConvert.DeserializeObject(formData.ToString());
 
-                AmbulanceMaster ss = new();
+                LordeFen.Core.Business.Support.OtherBE.AmbulanceMaster ss = new();
                 ss.AmbulanceId = objectData[1][0].AmbulanceId;
                 Ambulance = objectData[1][0].AmbulanceId;
 
@@ -161,7 +161,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AmbulanceMedicine
                 {
                     foreach (dynamic item in objectData[0])
                     {
-                        AmbulanceMaster ambulancemaster_bulk = new()
+                        LordeFen.Core.Business.Support.OtherBE.AmbulanceMaster ambulancemaster_bulk = new()
                         {
                             Id = item.Id,
                             AmbulanceId = Ambulance,
@@ -178,7 +178,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AmbulanceMedicine
                     // Mark deleted records as obsolete
                     foreach (var deletedDelivery in deletedAmbulanceMasters)
                     {
-                        AmbulanceMaster ambulanceData_del = new();
+                        LordeFen.Core.Business.Support.OtherBE.AmbulanceMaster ambulanceData_del = new();
                         ambulanceData_del.Id = deletedDelivery.Id;
                         ambulanceData_del.AmbulanceId = deletedDelivery.AmbulanceId;
                         ambulanceData_del.Remark = deletedDelivery.Remark;
@@ -248,7 +248,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AmbulanceMedicine
         private async Task<int> CreateOrUpdateAmbulanceMedicine()
         {
             long result = 0;
-            AmbulanceMaster AmbulanceData = new();
+            LordeFen.Core.Business.Support.OtherBE.AmbulanceMaster AmbulanceData = new();
             int count = 0;
             try
             {

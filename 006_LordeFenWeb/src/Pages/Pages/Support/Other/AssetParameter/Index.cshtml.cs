@@ -137,7 +137,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AssetParameter
             {
                 if (ValidateForSaveCopy())
                 {
-                    AmbulanceMaster AmbulanceData = new AmbulanceMaster();
+                    LordeFen.Core.Business.Support.OtherBE.AmbulanceMaster AmbulanceData = new LordeFen.Core.Business.Support.OtherBE.AmbulanceMaster();
                     if (int.Parse(ddlCopyToAmbulance) > 0)
                     {
                         AmbulanceData.AmbulanceId = int.Parse(ddlCopyToAmbulance);
@@ -234,7 +234,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AssetParameter
             {
                 if (Ambulance > 0)
                 {
-                    var AmbulanceData = new AmbulanceMaster();
+                    var AmbulanceData = new LordeFen.Core.Business.Support.OtherBE.AmbulanceMaster();
                     AmbulanceData.AmbulanceId = Ambulance;
                     AmbulanceAsset_List = await ambulanceAssetDB.GetAmbulanceAssetList(AmbulanceData);
                     AmbulanceAssetMaster_List = AmbulanceAsset_List;
@@ -255,7 +255,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AssetParameter
         {
             if (Convert.ToInt32(AmbulanceId) > 0)
             {
-                var AmbulanceData = new AmbulanceMaster();
+                var AmbulanceData = new LordeFen.Core.Business.Support.OtherBE.AmbulanceMaster();
                 AmbulanceData.AmbulanceId = Convert.ToInt32(AmbulanceId);
                 AmbulanceAsset_List = await ambulanceAssetDB.GetAssetParameterList(AmbulanceData);
             }
@@ -264,14 +264,14 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AssetParameter
 
         public async Task<IActionResult> OnPostSaveOrUpdate([FromBody] object formData)
         {          
-            List<AmbulanceMaster> ambulanceMastersListCurrent = new List<AmbulanceMaster>();  
-            List<AmbulanceMaster> ambulanceMastersListOriginal = new List<AmbulanceMaster>();
+            List<LordeFen.Core.Business.Support.OtherBE.AmbulanceMaster> ambulanceMastersListCurrent = new List<LordeFen.Core.Business.Support.OtherBE.AmbulanceMaster>();  
+            List<LordeFen.Core.Business.Support.OtherBE.AmbulanceMaster> ambulanceMastersListOriginal = new List<LordeFen.Core.Business.Support.OtherBE.AmbulanceMaster>();
          
-            var ambulanceMasterData = new AmbulanceMaster();
+            var ambulanceMasterData = new LordeFen.Core.Business.Support.OtherBE.AmbulanceMaster();
             try
             {
                 dynamic objectData = Newtonsoft.Json.JsonConvert.DeserializeObject(formData.ToString());
-                var ambulanceRequest = new AmbulanceMaster();
+                var ambulanceRequest = new LordeFen.Core.Business.Support.OtherBE.AmbulanceMaster();
                 ambulanceRequest.AmbulanceId = objectData[1][0].AmbulanceId;
                 Ambulance = objectData[1][0].AmbulanceId;
 
@@ -283,7 +283,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AssetParameter
                 {
                     foreach (dynamic itemData in objectData[0])
                     {
-                        AmbulanceMaster ambulanceMaster = new AmbulanceMaster();
+                        LordeFen.Core.Business.Support.OtherBE.AmbulanceMaster ambulanceMaster = new LordeFen.Core.Business.Support.OtherBE.AmbulanceMaster();
 
                         ambulanceMaster.Id = itemData.Id;
                         if (ambulanceMaster.Id != 0 && !ambulanceMastersListOriginal.Any(original => original.Id == ambulanceMaster.Id))
@@ -300,9 +300,9 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AssetParameter
                     .Where(original => !ambulanceMastersListCurrent.Where(e => e.Id != 0).Any(current => current.Id == original.Id))
                     .ToList();
 
-                    foreach (AmbulanceMaster item in removedItems)
+                    foreach (LordeFen.Core.Business.Support.OtherBE.AmbulanceMaster item in removedItems)
                     {
-                        AmbulanceMaster ambulanceMaster = new AmbulanceMaster();
+                        LordeFen.Core.Business.Support.OtherBE.AmbulanceMaster ambulanceMaster = new LordeFen.Core.Business.Support.OtherBE.AmbulanceMaster();
                         ambulanceMaster.Id = item.Id;
                         ambulanceMaster.AmbulanceId = item.AmbulanceId;
                         ambulanceMaster.VehicleParameter = item.VehicleParameter;
@@ -329,7 +329,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AssetParameter
         private async Task CreateOrUpdateAmbulanceAsset()
         {
             long result = 0;
-            AmbulanceMaster AmbulanceData = new AmbulanceMaster();
+            LordeFen.Core.Business.Support.OtherBE.AmbulanceMaster AmbulanceData = new LordeFen.Core.Business.Support.OtherBE.AmbulanceMaster();
             int count = 0;
             try
             {
@@ -445,8 +445,8 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AssetParameter
         #region "Import Click"
         public async Task<IActionResult> OnGetImportButton_Click(string AmbulanceId)
         {
-            var AmbulanceData = new AmbulanceMaster();
-            List<AmbulanceMaster> AmbulanceListObject = new List<AmbulanceMaster>();
+            var AmbulanceData = new LordeFen.Core.Business.Support.OtherBE.AmbulanceMaster();
+            List<LordeFen.Core.Business.Support.OtherBE.AmbulanceMaster> AmbulanceListObject = new List<LordeFen.Core.Business.Support.OtherBE.AmbulanceMaster>();
             try
             {
                 if (Convert.ToInt32(AmbulanceId) > 0)

@@ -119,7 +119,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.BioMedicalWasteDashboard
         {
             try
             {
-                BioMedicalWaste objBioMedicalWaste = new BioMedicalWaste();
+                LordeFen.Core.Business.Support.OtherBE.BioMedicalWaste objBioMedicalWaste = new LordeFen.Core.Business.Support.OtherBE.BioMedicalWaste();
                 // A vendor of 0 means none was selected. Both branches give the same result for 0.
                 if (Vendor == 0)
                 {

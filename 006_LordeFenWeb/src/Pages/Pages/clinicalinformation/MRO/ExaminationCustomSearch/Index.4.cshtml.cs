@@ -226,7 +226,7 @@ namespace LordeFen.Web.Pages.Pages.clinicalinformation.MRO.ExaminationCustomSear
         /// </summary>
         public async Task GetExaminationCustomReportList()
         {
-            var lst = new List<Examination> { };
+            var lst = new List<LordeFen.Core.Business.ClinicalInformationBE.OccupationalBE.Examination> { };
             try
             {
                 var result = await clConnObj.ExecuteSQLAsync<Reportlist>("sMRO.pExaminationCustomReportListGet", CommandType.StoredProcedure,
@@ -283,7 +283,7 @@ namespace LordeFen.Web.Pages.Pages.clinicalinformation.MRO.ExaminationCustomSear
         }
         public async Task OnSearchClick()
         {
-            var result = (await clConnObj.ExecuteSQLAsync<Examination>("[sMro].[pExaminationCustomSearch]", CommandType.StoredProcedure,
+            var result = (await clConnObj.ExecuteSQLAsync<LordeFen.Core.Business.ClinicalInformationBE.OccupationalBE.Examination>("[sMro].[pExaminationCustomSearch]", CommandType.StoredProcedure,
                        clConnObj.GetSqlParam("@rLocationId", SqlDbType.Int, SecuritySession.UserProfile.LocationId.ToString()),
                       clConnObj.GetSqlParam("@rStoreLocationId", SqlDbType.Int, SubLocId.ToString()),
                       clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, SecuritySession.UserProfile.OrgId.ToString()),
