@@ -88,7 +88,7 @@ namespace LordeFen.Web.Pages.Pages.Administration.JSONImported
         {
             try
             {
-                if (SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Administration.JSONImported, (int)PermissionType.Print))
+                if (SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Administration.JSONImported, PermissionType.Print))
                 {
                     AllowPrint = true;
                 }

@@ -122,10 +122,10 @@ namespace LordeFen.Web.Pages.Pages.BI.Document
         private void GetPermission()
         {
 
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.BI.Document, (int)PermissionType.Update);
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.BI.Document, (int)PermissionType.Create);
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.BI.Document, (int)PermissionType.Delete);
-            Print = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.BI.Document, (int)PermissionType.Print);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.BI.Document, PermissionType.Update);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.BI.Document, PermissionType.Create);
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.BI.Document, PermissionType.Delete);
+            Print = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.BI.Document, PermissionType.Print);
         }
 
         public async Task OnGet(long auditId, string number)

@@ -81,9 +81,9 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
 
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Security.ChangePassword, (int)PermissionType.Create);
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Security.ChangePassword, (int)PermissionType.Update);
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Security.ChangePassword, (int)PermissionType.Delete);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Security.ChangePassword, PermissionType.Create);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Security.ChangePassword, PermissionType.Update);
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Security.ChangePassword, PermissionType.Delete);
         }
         public void OnGet()
         {

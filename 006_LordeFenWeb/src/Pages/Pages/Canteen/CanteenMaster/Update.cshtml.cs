@@ -55,8 +55,8 @@ namespace LordeFen.Web.Pages.Pages.Canteen.CanteenMaster
 
         private void GetPermissions()
         {
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Master.CanteenMaster, (int)PermissionType.Update);
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Master.CanteenMaster, (int)PermissionType.Delete);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Master.CanteenMaster, PermissionType.Update);
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Master.CanteenMaster, PermissionType.Delete);
         }
         public async Task OnGet(int id)
         {

@@ -55,9 +55,9 @@ namespace LordeFen.Web.Pages.Pages.Examination.DiseaseMaster
         }
         public Tuple<bool, bool, bool> GetPermission()
         {
-            var allowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Examination.DiseaseMaster, (int)PermissionType.Create);
-            var allowView = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Examination.DiseaseMaster, (int)PermissionType.Read);
-            var allowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Examination.DiseaseMaster, (int)PermissionType.Update);
+            var allowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Examination.DiseaseMaster, PermissionType.Create);
+            var allowView = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Examination.DiseaseMaster, PermissionType.Read);
+            var allowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Examination.DiseaseMaster, PermissionType.Update);
             return new Tuple<bool, bool, bool>(allowCreate, allowView, allowEdit);
         }
         public async Task<Dictionary<string, string>> InsertOrUpdate(Core.Business.ClinicalInformationBE.DiseaseMaster Diseasedata)

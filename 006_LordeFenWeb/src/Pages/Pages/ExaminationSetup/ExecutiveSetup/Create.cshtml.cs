@@ -31,9 +31,9 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.ExecutiveSetup
         /// </summary>
         public Tuple<bool, bool, bool> GetPermission()
         {
-            bool create = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.ExaminationSetup.ExecutiveSetup, (int)PermissionType.Create);
-            bool update = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.ExaminationSetup.ExecutiveSetup, (int)PermissionType.Update);
-            bool delete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.ExaminationSetup.ExecutiveSetup, (int)PermissionType.Delete);
+            bool create = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.ExaminationSetup.ExecutiveSetup, PermissionType.Create);
+            bool update = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.ExaminationSetup.ExecutiveSetup, PermissionType.Update);
+            bool delete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.ExaminationSetup.ExecutiveSetup, PermissionType.Delete);
             return new Tuple<bool, bool, bool>(create, update, delete);
         }
         /// <summary>

@@ -143,7 +143,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.WellnessSessionType
         {
             try 
             {
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)Core.Framework.BaseFrameworkBE.TaskId.Wellness, (int)Core.Framework.BaseFrameworkBE.PermissionType.Create);
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)Core.Framework.BaseFrameworkBE.TaskId.Wellness, Core.Framework.BaseFrameworkBE.PermissionType.Create);
 
             }
             catch (Exception ex)

@@ -96,8 +96,8 @@ namespace LordeFen.Web.Pages.Pages.Wellness.WellnessSessionType
         private void GetPermission()
         {
             
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)Core.Framework.BaseFrameworkBE.TaskId.Wellness, (int)Core.Framework.BaseFrameworkBE.PermissionType.Create);
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)Core.Framework.BaseFrameworkBE.TaskId.Wellness, (int)Core.Framework.BaseFrameworkBE.PermissionType.Update);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)Core.Framework.BaseFrameworkBE.TaskId.Wellness, Core.Framework.BaseFrameworkBE.PermissionType.Create);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)Core.Framework.BaseFrameworkBE.TaskId.Wellness, Core.Framework.BaseFrameworkBE.PermissionType.Update);
 
         }
 

@@ -99,7 +99,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.RestrictLipidAutocalcu
 
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.RestrictLipidAutocalculationSave, (int)PermissionType.Allow);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.RestrictLipidAutocalculationSave, PermissionType.Allow);
         }
 
 

@@ -44,7 +44,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.ClinicMaster
 
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Common.ClinicMaster, (int)PermissionType.create);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Common.ClinicMaster, PermissionType.create);
         }
         public async Task OnGet()
         {

@@ -58,7 +58,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.VaccinationMaster
         {
             try
             {
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Support.VaccinationMaster, (int)PermissionType.Create);
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Support.VaccinationMaster, PermissionType.Create);
             }
             catch (Exception ex)
             {

@@ -96,8 +96,8 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.VaccinedoseMaster
         {
             try
             {
-                AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Support, (int)PermissionType.Update);
-                AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Support, (int)PermissionType.Delete);
+                AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Support, PermissionType.Update);
+                AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Support, PermissionType.Delete);
             }
             catch (Exception ex)
             {

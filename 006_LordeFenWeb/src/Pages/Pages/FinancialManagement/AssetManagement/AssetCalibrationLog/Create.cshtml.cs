@@ -57,7 +57,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetCali
      
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.AssetManagement.AssetCalibrationLog, (int)PermissionType.Create);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.AssetManagement.AssetCalibrationLog, PermissionType.Create);
         }
 
         #endregion

@@ -257,7 +257,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetInch
 
         private void GetPermission()
         {
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.AssetManagement.Agent, (int)PermissionType.Update);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.AssetManagement.Agent, PermissionType.Update);
         }
 
         public async Task OnGet(int id)

@@ -107,9 +107,9 @@ namespace LordeFen.Web.Pages.Pages.FrontOffice.ConsultantWorkBench.DoctorMaster
             try
             {
                 AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.ConsultantWorkBench.DoctorMaster,
-                    (int)PermissionType.Delete);
+                    PermissionType.Delete);
                 AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.ConsultantWorkBench.DoctorMaster,
-                    (int)PermissionType.Update);
+                    PermissionType.Update);
             }
             catch (Exception ex)
             {

@@ -89,8 +89,8 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.VerticalMaster
         {
             try
             {
-                AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Hrm.VerticalMaster, (int)PermissionType.AllowEditandPost);
-                AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Hrm.VerticalMaster, (int)PermissionType.AllowDelete);
+                AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Hrm.VerticalMaster, PermissionType.AllowEditandPost);
+                AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Hrm.VerticalMaster, PermissionType.AllowDelete);
             }
             catch (Exception ex)
             {

@@ -97,10 +97,10 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.FirstAidInspec
         public DateTime? InspectionDate { get; set; }
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Procurement.FirstAidInspection, (int)PermissionType.Create);
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Procurement.FirstAidInspection, (int)PermissionType.Update);
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Procurement.FirstAidInspection, (int)PermissionType.Delete);
-            AllowPrint = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Procurement.FirstAidInspection, (int)PermissionType.Print);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Procurement.FirstAidInspection, PermissionType.Create);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Procurement.FirstAidInspection, PermissionType.Update);
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Procurement.FirstAidInspection, PermissionType.Delete);
+            AllowPrint = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Procurement.FirstAidInspection, PermissionType.Print);
         }
         [BindProperty]
         public List<FirstAidMaster> FirstAidMasterList { get; set; }

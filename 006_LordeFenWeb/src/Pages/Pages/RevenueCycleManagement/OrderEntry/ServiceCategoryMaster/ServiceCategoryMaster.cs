@@ -249,7 +249,7 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.ServiceCate
         }
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.OrderEntry.ServiceCategoryMaster, (int)BaseFrameworkBE.PermissionType.Create);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.OrderEntry.ServiceCategoryMaster, BaseFrameworkBE.PermissionType.Create);
         }
         public async Task OnGet()
         {
@@ -316,9 +316,9 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.ServiceCate
         }
         public void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.OrderEntry.ServiceCategoryMaster, (int)BaseFrameworkBE.PermissionType.Create);
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.OrderEntry.ServiceCategoryMaster, (int)BaseFrameworkBE.PermissionType.Update);
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.OrderEntry.ServiceCategoryMaster, (int)BaseFrameworkBE.PermissionType.Delete);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.OrderEntry.ServiceCategoryMaster, BaseFrameworkBE.PermissionType.Create);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.OrderEntry.ServiceCategoryMaster, BaseFrameworkBE.PermissionType.Update);
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.OrderEntry.ServiceCategoryMaster, BaseFrameworkBE.PermissionType.Delete);
         }
         public async Task<IActionResult> OnGet(string id)
         {

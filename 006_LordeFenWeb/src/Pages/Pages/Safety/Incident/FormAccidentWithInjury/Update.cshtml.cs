@@ -162,9 +162,9 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.FormAccidentWithInjury
         }
         private void GetPermission()
         {
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.Incident.FormAccidentWithInjury, (int)BaseFrameworkBE.PermissionType.Update);
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.Incident.FormAccidentWithInjury, (int)BaseFrameworkBE.PermissionType.Delete);
-            AllowPrint = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.Incident.FormAccidentWithInjury, (int)BaseFrameworkBE.PermissionType.Print);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.Incident.FormAccidentWithInjury, BaseFrameworkBE.PermissionType.Update);
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.Incident.FormAccidentWithInjury, BaseFrameworkBE.PermissionType.Delete);
+            AllowPrint = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.Incident.FormAccidentWithInjury, BaseFrameworkBE.PermissionType.Print);
 
         }
         /// <summary>

@@ -63,8 +63,8 @@ namespace LordeFen.Web.Pages.Pages.Safety.Permit.PermitSectionMaster
 
         private void GetPermission()
         {
-            this.AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.Permit.PermitSectionMaster, (int)BaseFrameworkBE.PermissionType.Update);
-            this.AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.Permit.PermitSectionMaster, (int)BaseFrameworkBE.PermissionType.Delete);
+            this.AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.Permit.PermitSectionMaster, BaseFrameworkBE.PermissionType.Update);
+            this.AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.Permit.PermitSectionMaster, BaseFrameworkBE.PermissionType.Delete);
         }
         public async Task<IActionResult> OnGet(string Id)
         {

@@ -35,9 +35,9 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthSurvey.AssignSurveyMaster
         private LordeFen.Core.Common.clConn clConnObj => new Core.Common.clConn(strConnectionString);
         public Tuple<bool, bool, bool> GetPermission()
         {
-            bool isPermissionSave = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Support.AssignSurveyMaster, (int)PermissionType.Create);
-            bool isPermissionModify = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Support.AssignSurveyMaster, (int)PermissionType.Update);
-            bool isPermissionDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Support.AssignSurveyMaster, (int)PermissionType.Delete);
+            bool isPermissionSave = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Support.AssignSurveyMaster, PermissionType.Create);
+            bool isPermissionModify = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Support.AssignSurveyMaster, PermissionType.Update);
+            bool isPermissionDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Support.AssignSurveyMaster, PermissionType.Delete);
 
 
             return new Tuple<bool, bool, bool>(isPermissionSave, isPermissionModify, isPermissionDelete);

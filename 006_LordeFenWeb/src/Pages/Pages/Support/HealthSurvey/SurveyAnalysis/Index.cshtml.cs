@@ -82,9 +82,9 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthSurvey.SurveyAnalysis
 
         public Tuple<bool, bool,bool>  GetPermission()
         {
-            bool isPermissionSave = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.SurveyAnalysis, (int)PermissionType.Create);
-            bool isPermissionModify = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.SurveyAnalysis, (int)PermissionType.Update);
-            bool isPermissionDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.SurveyAnalysis, (int)PermissionType.Delete);
+            bool isPermissionSave = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.SurveyAnalysis, PermissionType.Create);
+            bool isPermissionModify = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.SurveyAnalysis, PermissionType.Update);
+            bool isPermissionDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.SurveyAnalysis, PermissionType.Delete);
 
 
             return new Tuple<bool, bool, bool>(isPermissionSave, isPermissionModify, isPermissionDelete);

@@ -108,8 +108,8 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AmbulanceAssetChecks
         /// </summary>
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Support.Ambulance_Asset_Checks, (int)PermissionType.Create);
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Support.Ambulance_Asset_Checks, (int)PermissionType.Delete);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Support.Ambulance_Asset_Checks, PermissionType.Create);
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Support.Ambulance_Asset_Checks, PermissionType.Delete);
         }
 
         public void OnGet()

@@ -103,7 +103,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AmbulanceLog
                 this.Configuration = configuration;
                 cOrgId = SecuritySession.UserProfile.OrgId;
                 cLocationId = SecuritySession.UserProfile.StoreLocationId;
-                AllowReadDriverMaster = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Support.AmbulanceLog, (int)PermissionType.Read);
+                AllowReadDriverMaster = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Support.AmbulanceLog, PermissionType.Read);
 
             }
             catch (Exception ex)

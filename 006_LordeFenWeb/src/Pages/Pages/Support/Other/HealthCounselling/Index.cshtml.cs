@@ -86,7 +86,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.HealthCounselling
         }
         private void GetPermission()
         {
-            this.AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.Support.HealthCounselling, (int)BaseFrameworkBE.PermissionType.Create);
+            this.AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.Support.HealthCounselling, BaseFrameworkBE.PermissionType.Create);
         }
         public async Task OnGet()
         {

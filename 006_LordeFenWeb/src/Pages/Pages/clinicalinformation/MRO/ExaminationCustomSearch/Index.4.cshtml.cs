@@ -333,7 +333,7 @@ namespace LordeFen.Web.Pages.Pages.clinicalinformation.MRO.ExaminationCustomSear
         }
         private async Task GetPermission()
         {
-            AllowExecute = SecurityHelper.IsTaskPermissionAllowed((long)TaskId.EmployeePersonalProfile, (int)PermissionType.Execute);
+            AllowExecute = SecurityHelper.IsTaskPermissionAllowed((long)TaskId.EmployeePersonalProfile, PermissionType.Execute);
         }
 
         #endregion Events

@@ -102,7 +102,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.Accounting.ReportCriteria
             try
             {
                 // On any exception AllowPrint keeps its default of false.
-                AllowPrint = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Support, (int)PermissionType.Print);
+                AllowPrint = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Support, PermissionType.Print);
 
             }
             catch (Exception ex) { Serilog.Log.Error(ex, ex.Message); }
