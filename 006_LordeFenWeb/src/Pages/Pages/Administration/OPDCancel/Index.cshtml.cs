@@ -121,7 +121,7 @@ namespace LordeFen.Web.Pages.Pages.Administration.OPDCancel
             // This page's queries use the connection string from configuration, not the injected
             // options handed to the base class.
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(BaseFrameworkBE.ClinicalInformationScreenId.Examination, strConnectionString);
+            ScreenName = SetScreenTitle(BaseFrameworkBE.ClinicalInformationScreenId.Examination.OPD, strConnectionString);
         }
 
         public CommonOPDCancelMaster CommonOPDCancel

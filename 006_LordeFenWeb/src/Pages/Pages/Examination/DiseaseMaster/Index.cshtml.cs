@@ -68,7 +68,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.DiseaseMaster
         }
         public IndexModel(IOptions<ConnectionStrings> _strConnectionString, IHttpContextAccessor httpContextAccessor, IConfiguration configuration) : base(httpContextAccessor, _strConnectionString)
         {
-            ScreenName = SetScreenTitle(Convert.ToInt32(ClinicalInformationScreenId.Examination), _strConnectionString);
+            ScreenName = SetScreenTitle(Convert.ToInt32(ClinicalInformationScreenId.Examination.Disease), _strConnectionString);
             Configuration = configuration;
             hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
             strConnectionString = getconnectionstring(configuration);

@@ -40,7 +40,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.BodyPartMaster
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(ClinicalInformationScreenId.ExaminationSetup, strConnectionString);
+                ScreenName = SetScreenTitle(ClinicalInformationScreenId.ExaminationSetup.BodyPart, strConnectionString);
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
                 GetPermission();
             }
@@ -53,7 +53,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.BodyPartMaster
 
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.ExaminationSetup, PermissionType.Create);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.ExaminationSetup.BodyPart, PermissionType.Create);
         }
         public async Task OnGet()
         {

@@ -36,7 +36,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.BodyPartMaster
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(ClinicalInformationScreenId.ExaminationSetup, strConnectionString);
+                ScreenName = SetScreenTitle(ClinicalInformationScreenId.ExaminationSetup.BodyPart, strConnectionString);
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
                 GetPermission();
             }
@@ -51,7 +51,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.BodyPartMaster
         {
             try
             {
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.ExaminationSetup, PermissionType.Create);
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.ExaminationSetup.BodyPart, PermissionType.Create);
             }
             catch (System.Exception ex) { Log.Error(ex, ex.Message); }
         }
@@ -81,7 +81,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.BodyPartMaster
                 string Code = (SearchCode == null) ? "" : SearchCode.ToString();
                 string Name = (SearchTitle == null) ? "" : SearchTitle.ToString();
                 var details = await GetSearchChangeLogs(PageIndex, Code, Name);
-                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)ClinicalInformationScreenId.ExaminationSetup, "Search", 0, "", 3, 2023, false, false);
+                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)ClinicalInformationScreenId.ExaminationSetup.BodyPart, "Search", 0, "", 3, 2023, false, false);
                 Paging = details.Paging;
                 KnowledgeHub = details.Grid;
             }

@@ -57,7 +57,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.BodyPartMaster
             {
                 Environment = _environment;
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(BaseFrameworkBE.ClinicalInformationScreenId.ExaminationSetup, strConnectionString);
+                ScreenName = SetScreenTitle(BaseFrameworkBE.ClinicalInformationScreenId.ExaminationSetup.BodyPart, strConnectionString);
                 hdnNavId = Convert.ToInt32((string)_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
                 GetPermission();
             }
@@ -73,8 +73,8 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.BodyPartMaster
         {
             try
             {
-                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.ExaminationSetup, BaseFrameworkBE.PermissionType.Update);
-                AllowDelete = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.ExaminationSetup, BaseFrameworkBE.PermissionType.Delete);
+                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.ExaminationSetup.BodyPart, BaseFrameworkBE.PermissionType.Update);
+                AllowDelete = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.ExaminationSetup.BodyPart, BaseFrameworkBE.PermissionType.Delete);
             }
             catch (Exception ex)
             {
@@ -125,7 +125,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.BodyPartMaster
                     Single_Model.EmployeeTypeId = data.GroupCode;
                     Single_Model.IsObsolete = data.IsObsolete;
                     var Results = await _Common.SaveSpecifications(Obj);
-                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.ClinicalInformationScreenId.ExaminationSetup, "Update", 0, "", 3, 2023);
+                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.ClinicalInformationScreenId.ExaminationSetup.BodyPart, "Update", 0, "", 3, 2023);
                     TempData["Message"] = "Specification saved Successfully";
                     return Results;
                 }
@@ -201,7 +201,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.BodyPartMaster
                     TempData["ErrorMessage"] = "Referred Record Can not be Deleted.Please Delete Document First to Proceed Further";
                     return new JsonResult(data.BodyPartMasterId.ToString());
                 }
-                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.ClinicalInformationScreenId.ExaminationSetup, "Delete", 0, "", 3, 2023);
+                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.ClinicalInformationScreenId.ExaminationSetup.BodyPart, "Delete", 0, "", 3, 2023);
                 return new JsonResult("1");
             }
             catch (Exception ex)

@@ -137,7 +137,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.PeriodicSetup_new
             {
                 Configuration = configuration;
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(ClinicalInformationScreenId.ExaminationSetup, strConnectionString);
+                ScreenName = SetScreenTitle(ClinicalInformationScreenId.ExaminationSetup.PeriodicSetup, strConnectionString);
                 env = _env;
                 GetPermission();
             }
@@ -156,7 +156,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.PeriodicSetup_new
         {
             try
             {
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.ExaminationSetup, PermissionType.Create);
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.ExaminationSetup.PeriodicSetup, PermissionType.Create);
             }
             catch (Exception ex)
             {
@@ -302,7 +302,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.PeriodicSetup_new
                         cache.Remove(SecuritySession.UserProfile.OrgId.ToString() + "_CashedSetupMasterDs");
                         if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
                         {
-                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId.ToString(), (int)ClinicalInformationScreenId.ExaminationSetup, "Save", 0, "", (int)PageName.Pages, (int)ModuleType.ClinicalInformation);
+                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId.ToString(), (int)ClinicalInformationScreenId.ExaminationSetup.PeriodicSetup, "Save", 0, "", (int)PageName.Pages, (int)ModuleType.ClinicalInformation);
                         }
 
                         return RedirectToPage("./Create");
@@ -428,7 +428,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.PeriodicSetup_new
                 {
                     return new JsonResult(new { StatusCode = StatusCode, Message = "Provider Health Check up is already selected for one of the Round Group. Please close it first." });
                 }
-                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId.ToString(), (int)ClinicalInformationScreenId.ExaminationSetup, "Saved Setup Group", 0, $"SetupGroupId -{Result}", (int)PageName.Pages, (int)ModuleType.ClinicalInformation);
+                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId.ToString(), (int)ClinicalInformationScreenId.ExaminationSetup.PeriodicSetup, "Saved Setup Group", 0, $"SetupGroupId -{Result}", (int)PageName.Pages, (int)ModuleType.ClinicalInformation);
 
                 foreach (var _data in jsonObject.selecteditems)
                 {
@@ -458,7 +458,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.PeriodicSetup_new
 
                             }
                             strSuccess += "<li> Save successful" + LocationText + "</li>";
-                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId.ToString(), (int)ClinicalInformationScreenId.ExaminationSetup, "Setup Added", 0, $"SetupId -{resultMasterSetup} Location- {LocationName}");
+                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId.ToString(), (int)ClinicalInformationScreenId.ExaminationSetup.PeriodicSetup, "Setup Added", 0, $"SetupId -{resultMasterSetup} Location- {LocationName}");
                         }
                     }
                     else
@@ -482,7 +482,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.PeriodicSetup_new
                                 StatusCode = 1;
 
                             }
-                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId.ToString(), (int)ClinicalInformationScreenId.ExaminationSetup, "Setup Updated", 0, $"SetupId -{resultMasterSetup} Location- {LocationName}");
+                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId.ToString(), (int)ClinicalInformationScreenId.ExaminationSetup.PeriodicSetup, "Setup Updated", 0, $"SetupId -{resultMasterSetup} Location- {LocationName}");
                         }
                     }
                 }
@@ -574,7 +574,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.PeriodicSetup_new
                                     StatusCode = 1;
 
                                 }
-                                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId.ToString(), (int)ClinicalInformationScreenId.ExaminationSetup, "Setup Added", 0, $"SetupId -{resultMasterSetup} Location- {LocationName}", (int)PageName.Pages, (int)ModuleType.ClinicalInformation);
+                                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId.ToString(), (int)ClinicalInformationScreenId.ExaminationSetup.PeriodicSetup, "Setup Added", 0, $"SetupId -{resultMasterSetup} Location- {LocationName}", (int)PageName.Pages, (int)ModuleType.ClinicalInformation);
                             }
                         }
                         else
@@ -602,7 +602,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.PeriodicSetup_new
                                     StatusCode = 1;
 
                                 }
-                                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId.ToString(), (int)ClinicalInformationScreenId.ExaminationSetup, "Setup Updated", 0, $"SetupId -{resultMasterSetup} Location- {LocationName}", (int)PageName.Pages, (int)ModuleType.ClinicalInformation);
+                                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId.ToString(), (int)ClinicalInformationScreenId.ExaminationSetup.PeriodicSetup, "Setup Updated", 0, $"SetupId -{resultMasterSetup} Location- {LocationName}", (int)PageName.Pages, (int)ModuleType.ClinicalInformation);
                             }
                         }
                         strErrorMessage = strName + strRoundNumber + strSuccess;

@@ -102,7 +102,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.PeriodicSetup_new
                 // It must run before the next calls, because the helper getters read
                 // strConnectionString.
                 this.strConnectionString = getconnectionstring(Configuration);
-                ScreenName = SetScreenTitle(ClinicalInformationScreenId.ExaminationSetup, strConnectionString);
+                ScreenName = SetScreenTitle(ClinicalInformationScreenId.ExaminationSetup.PeriodicSetup, strConnectionString);
                 GetPermission();
                 FillDropDown();
                 ddlDepatmentGroup = commonFunction.BindDropDownList().Result;
@@ -124,7 +124,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.PeriodicSetup_new
         {
             try
             {
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.ExaminationSetup, PermissionType.CanCreate);
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.ExaminationSetup.PeriodicSetup, PermissionType.CanCreate);
             }
             catch (Exception ex)
             {

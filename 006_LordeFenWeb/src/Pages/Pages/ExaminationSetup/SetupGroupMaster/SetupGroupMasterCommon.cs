@@ -74,7 +74,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.SetupGroupMaster
                 cache.Remove(SecuritySession.UserProfile.OrgId.ToString() + "_LoadRoundDropDownListsNg");
                 cache.Remove(SecuritySession.UserProfile.OrgId.ToString() + "_LoadSetupGroupDropDownLists");
                 await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId,
-                    (int)BaseFrameworkBE.ClinicalInformationScreenId.ExaminationSetup, "Update", setupGroupMasterEntities.Id, "Id-" + setupGroupMasterEntities.Id.ToString() + "Code-" + setupGroupMasterEntities.Code
+                    (int)BaseFrameworkBE.ClinicalInformationScreenId.ExaminationSetup.SetupGroup, "Update", setupGroupMasterEntities.Id, "Id-" + setupGroupMasterEntities.Id.ToString() + "Code-" + setupGroupMasterEntities.Code
                         + ",Name-" + setupGroupMasterEntities.Title, (int)appAction.Examination, (int)appScreen.ExaminationSetup, false, false);
 
                 return new Dictionary<string, string>()
@@ -85,7 +85,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.SetupGroupMaster
                 cache.Remove(SecuritySession.UserProfile.OrgId.ToString() + "_LoadRoundDropDownListsNg");
                 cache.Remove(SecuritySession.UserProfile.OrgId.ToString() + "_LoadSetupGroupDropDownLists");
                 await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId,
-                    (int)BaseFrameworkBE.ClinicalInformationScreenId.ExaminationSetup, "Create", 0, "Id-" + setupGroupMasterEntities.Id.ToString() + "Code-" + setupGroupMasterEntities.Code
+                    (int)BaseFrameworkBE.ClinicalInformationScreenId.ExaminationSetup.SetupGroup, "Create", 0, "Id-" + setupGroupMasterEntities.Id.ToString() + "Code-" + setupGroupMasterEntities.Code
                         + ",Name-" + setupGroupMasterEntities.Title, (int)appAction.Examination, (int)appScreen.ExaminationSetup, false, false);
 
                 return new Dictionary<string, string>()

@@ -66,7 +66,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.SetupGroupMaster
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(BaseFrameworkBE.ClinicalInformationScreenId.ExaminationSetup, strConnectionString);
+                ScreenName = SetScreenTitle(BaseFrameworkBE.ClinicalInformationScreenId.ExaminationSetup.SetupGroup, strConnectionString);
                 GetPermission();
                 Configuration = configuration;
                 _env = env;
@@ -84,8 +84,8 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.SetupGroupMaster
         {
             try
             {
-                AllowDelete = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.ExaminationSetup, BaseFrameworkBE.PermissionType.Delete);
-                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.ExaminationSetup, BaseFrameworkBE.PermissionType.Update);
+                AllowDelete = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.ExaminationSetup.SetupGroup, BaseFrameworkBE.PermissionType.Delete);
+                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.ExaminationSetup.SetupGroup, BaseFrameworkBE.PermissionType.Update);
             }
             catch (Exception ex)
             {
@@ -208,7 +208,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.SetupGroupMaster
                         if (SecuritySession.UserProfile.SessionId != null || !string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
                         {
                             await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId,
-                            (int)BaseFrameworkBE.ClinicalInformationScreenId.ExaminationSetup, "Delete", Convert.ToInt32(SetupGroupMasterId), "Id-" + SetupGroupMasterId.ToString(), (int)appAction.Examination, (int)appScreen.ExaminationSetup, false, false);
+                            (int)BaseFrameworkBE.ClinicalInformationScreenId.ExaminationSetup.SetupGroup, "Delete", Convert.ToInt32(SetupGroupMasterId), "Id-" + SetupGroupMasterId.ToString(), (int)appAction.Examination, (int)appScreen.ExaminationSetup, false, false);
 
                         }
                         return RedirectToPage("./Create");

@@ -63,7 +63,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.TargetGroupTemplates
             {
 
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(ClinicalInformationScreenId.ExaminationSetup, strConnectionString);
+                ScreenName = SetScreenTitle(ClinicalInformationScreenId.ExaminationSetup.TargetGroupTemplate, strConnectionString);
                 GetPermissions();
                 ddlDepatmentGroup = this.commonFunction.BindDropDownList().Result;
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
@@ -85,7 +85,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.TargetGroupTemplates
 
         public void GetPermissions()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(ClinicalInformationScreenId.ExaminationSetup, LordeFen.Core.Framework.BaseFrameworkBE.PermissionType.Create);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(ClinicalInformationScreenId.ExaminationSetup.TargetGroupTemplate, LordeFen.Core.Framework.BaseFrameworkBE.PermissionType.Create);
           
         }
 
@@ -121,7 +121,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.TargetGroupTemplates
             dynamic jObject = JObject.Parse(_str.ToString());
             this.clConnObj.ExecuteNonQuerySQL("[sExamination].[pSaveTemplateArea]", this.clConnObj.GetSqlParam("@rStrXML", SqlDbType.VarChar, jObject.str.ToString()), this.clConnObj.GetSqlParam("@rSetupId", SqlDbType.Int, jObject.setup.Value.ToString()), this.clConnObj.GetSqlParam("@rTargetGroupId", SqlDbType.Int, jObject.target.Value.ToString()), this.clConnObj.GetSqlParam("@rFlag", SqlDbType.Int, jObject.flag.Value.ToString()));
            
-            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)LordeFen.Core.Framework.BaseFrameworkBE.ClinicalInformationScreenId.ExaminationSetup, AuditActivityType.Save.ToString(), 0, "", (int)AuditLogCategory.Efficiency, (int)AuditScreenID.ExaminationSetup, false, false, _hubContext: null);
+            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)LordeFen.Core.Framework.BaseFrameworkBE.ClinicalInformationScreenId.ExaminationSetup.TargetGroupTemplate, AuditActivityType.Save.ToString(), 0, "", (int)AuditLogCategory.Efficiency, (int)AuditScreenID.ExaminationSetup, false, false, _hubContext: null);
 
             return new JsonResult(1);
         }

@@ -36,7 +36,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.ImportHealthIndexParameters
         {
             strConnectionString = getconnectionstring(configuration);
             _ContextAccessor = httpContextAccessor;
-            ScreenName = SetScreenTitle((int)MISScreenId.MIS, strConnectionString);
+            ScreenName = SetScreenTitle((int)MISScreenId.MIS.ImportHealthIndexParameter, strConnectionString);
             GetPermission();
         }
         private void GetPermission()

@@ -52,7 +52,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.ProgramAttendanceParameter
             try
             {
                 _strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(LordeFen.Core.Framework.BaseFrameworkBE.WellnessScreenId.Program, _strConnectionString);
+                ScreenName = SetScreenTitle(LordeFen.Core.Framework.BaseFrameworkBE.WellnessScreenId.Program.ProgramAttendance, _strConnectionString);
                 httpContextAccessor = httpContextAccessors;
 
                 Environment = _environment;
@@ -92,10 +92,10 @@ namespace LordeFen.Web.Pages.Pages.Wellness.ProgramAttendanceParameter
         {
             try
             {
-                AllowCreate = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(LordeFen.Core.Framework.BaseFrameworkBE.TaskId.Wellness,
+                AllowCreate = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(LordeFen.Core.Framework.BaseFrameworkBE.TaskId.Wellness.ProgramAttendance,
                     LordeFen.Core.Framework.BaseFrameworkBE.PermissionType.Create);
 
-                AllowEdit = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(LordeFen.Core.Framework.BaseFrameworkBE.TaskId.Wellness,
+                AllowEdit = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(LordeFen.Core.Framework.BaseFrameworkBE.TaskId.Wellness.ProgramAttendance,
                    LordeFen.Core.Framework.BaseFrameworkBE.PermissionType.Update);
             }
             catch (Exception err)
@@ -117,7 +117,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.ProgramAttendanceParameter
                     {
                         if (!string.IsNullOrEmpty(LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId) || LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId != null)
                         {
-                            await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId, LordeFen.SessionHelper.SecuritySession.UserProfile.UserId, LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId, LordeFen.Core.Framework.BaseFrameworkBE.WellnessScreenId.Program, "Delete", Convert.ToInt64(Id), "Id-" + Id.ToString(), LordeFen.Core.Framework.BaseFrameworkBE.AuditReferenceType.Wellness);
+                            await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId, LordeFen.SessionHelper.SecuritySession.UserProfile.UserId, LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId, LordeFen.Core.Framework.BaseFrameworkBE.WellnessScreenId.Program.ProgramAttendance, "Delete", Convert.ToInt64(Id), "Id-" + Id.ToString(), LordeFen.Core.Framework.BaseFrameworkBE.AuditReferenceType.Wellness);
                         }
                     }
                 }
@@ -158,7 +158,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.ProgramAttendanceParameter
                     if (result > 0)
                     {
                         TempData["Message"] = "Saved Successfully";
-                        await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId, LordeFen.SessionHelper.SecuritySession.UserProfile.UserId, LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId, LordeFen.Core.Framework.BaseFrameworkBE.WellnessScreenId.Program, "Save", 0, "Saved", LordeFen.Core.Framework.BaseFrameworkBE.AuditReferenceType.Wellness);
+                        await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId, LordeFen.SessionHelper.SecuritySession.UserProfile.UserId, LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId, LordeFen.Core.Framework.BaseFrameworkBE.WellnessScreenId.Program.ProgramAttendance, "Save", 0, "Saved", LordeFen.Core.Framework.BaseFrameworkBE.AuditReferenceType.Wellness);
 
                         ProgramParameterAllList = await GetProgramParameterDetailList(ProgramId);
                         await ProgramMasterList();

@@ -114,7 +114,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.CreateUser
         {
             try
             {
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Security, PermissionType.Create);
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Security.CreateUserList, PermissionType.Create);
             }
             catch (Exception ex)
             {

@@ -116,7 +116,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportContractEmploye
                 // Must come first: every service property below builds its object from this field,
                 // and the next lines already use them.
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(BaseframeworkScreenId.Utilities, strConnectionString);
+                ScreenName = SetScreenTitle(BaseframeworkScreenId.Utilities.ImportContractEmployee, strConnectionString);
                 GetPermission();
                 // Blocks on the async call because a constructor cannot await. The flag ends up
                 // true only when the system configuration marks employees as licensed and the
@@ -2260,7 +2260,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportContractEmploye
                         // An audit entry is written only for a signed-in user id other than 0.
                         if (SecuritySession.UserProfile.UserId != 0)
                         {
-                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseframeworkScreenId.Utilities, "Import", 0, "",3,2023,false,false);
+                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseframeworkScreenId.Utilities.ImportContractEmployee, "Import", 0, "",3,2023,false,false);
                         }
                         // The limit is checked again after the rows are saved. The import is not
                         // undone; the success is only shown under a warning title.

@@ -50,7 +50,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportDocuments
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle((int)BaseframeworkScreenId.Utilities, strConnectionString);
+                ScreenName = SetScreenTitle((int)BaseframeworkScreenId.Utilities.ImportDocument, strConnectionString);
                 appset = _appset;
                 // A missing value reads as false. A value other than true or false throws, is
                 // logged below, and leaves the flag false.
@@ -78,7 +78,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportDocuments
         }
         public JsonResult OnPostLoadPermissions()
         {
-            bool AllowView = SecurityHelper.IsTaskPermissionAllowed((int)BaseframeworkScreenId.Utilities, PermissionType.Read);
+            bool AllowView = SecurityHelper.IsTaskPermissionAllowed((int)BaseframeworkScreenId.Utilities.ImportDocument, PermissionType.Read);
             // The client receives 1 or 0 rather than a JSON boolean.
             return new JsonResult((AllowView == true ? 1 : 0));
         }

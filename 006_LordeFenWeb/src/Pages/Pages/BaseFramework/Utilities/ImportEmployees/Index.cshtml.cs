@@ -92,7 +92,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportEmployees
             // The connection string must be set before GetPermission and GradeObject run, because
             // every data property below builds its object from it.
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle((int)BaseframeworkScreenId.Utilities, strConnectionString);
+            ScreenName = SetScreenTitle((int)BaseframeworkScreenId.Utilities.ImportEmployee, strConnectionString);
 
             context = httpContextAccessor;
             GetPermission();
@@ -168,9 +168,9 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportEmployees
         private void GetPermission()
         {
             //Get Permission Allow For edit
-            AllowEdit = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed((int)LordeFen.Core.Framework.BaseFrameworkBE.TaskId.Utilities, LordeFen.Core.Framework.BaseFrameworkBE.PermissionType.Update);
+            AllowEdit = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed((int)LordeFen.Core.Framework.BaseFrameworkBE.TaskId.Utilities.ImportEmployee, LordeFen.Core.Framework.BaseFrameworkBE.PermissionType.Update);
             //Get Permission Allow For Create
-            AllowCreate = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed((int)LordeFen.Core.Framework.BaseFrameworkBE.TaskId.Utilities, LordeFen.Core.Framework.BaseFrameworkBE.PermissionType.Create);
+            AllowCreate = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed((int)LordeFen.Core.Framework.BaseFrameworkBE.TaskId.Utilities.ImportEmployee, LordeFen.Core.Framework.BaseFrameworkBE.PermissionType.Create);
             // Reads the master-data import restriction setting for the user's store location.
             string resStr = Resource.MasterDataImportRestrction;
             DataSet dsRestrct = clConnObj.pgetDataSet(resStr
@@ -1481,7 +1481,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportEmployees
                         // writes no audit entry.
                         if (SecuritySession.UserProfile.UserId != 0)
                         {
-                            await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)LordeFen.Core.Framework.BaseFrameworkBE.TaskId.Utilities, "Import", 0,
+                            await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)LordeFen.Core.Framework.BaseFrameworkBE.TaskId.Utilities.ImportEmployee, "Import", 0,
                                   "", (int)LordeFen.Core.Framework.BaseFrameworkBE.ActionType.RecordInitiated, (int)LordeFen.Core.Framework.BaseFrameworkBE.ScreenId.Utilities, false, false, null);
 
                         }

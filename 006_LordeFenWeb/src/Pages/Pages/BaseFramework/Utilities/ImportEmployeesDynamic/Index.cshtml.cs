@@ -91,7 +91,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportEmployeesDynami
                 // Connection strings are taken from configuration here; the injected options reach
                 // only the base class.
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(BaseframeworkScreenId.Utilities, strConnectionString);
+                ScreenName = SetScreenTitle(BaseframeworkScreenId.Utilities.ImportEmployee, strConnectionString);
                 context = httpContextAccessor;
                 _ruleEngineProvider = ruleEngineProvider;
             }
@@ -2482,7 +2482,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportEmployeesDynami
                         {
                             await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId,
                                 SecuritySession.UserProfile.SessionId,
-                                (int)BaseframeworkScreenId.Utilities, "Import", 0, "",
+                                (int)BaseframeworkScreenId.Utilities.ImportEmployee, "Import", 0, "",
                                 (int)AuditAction.Add,
                                 2023, false, false, null);
                         }

@@ -35,7 +35,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportEmployeesElvibe
         {
             Environment = _environment;
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(BaseframeworkScreenId.Utilities, strConnectionString);
+            ScreenName = SetScreenTitle(BaseframeworkScreenId.Utilities.ImportEmployee, strConnectionString);
             context = httpContextAccessor;
             GetPermission();
         }
@@ -79,8 +79,8 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportEmployeesElvibe
 
         async Task GetPermission()
         {
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Utilities, PermissionType.Update);
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Utilities, PermissionType.Create);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Utilities.ImportEmployee, PermissionType.Update);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Utilities.ImportEmployee, PermissionType.Create);
 
             string QueryStr = "SET NOCOUNT ON select isnull(ParameterValue,0) from cCompany.tParameter where Context=@rSourceId and ParameterId=@rItemKey SET NOCOUNT OFF";
             DataSet Getdr = await clConnObj.getDataSetAsync(QueryStr, CommandType.Text, new SqlParameter[] {

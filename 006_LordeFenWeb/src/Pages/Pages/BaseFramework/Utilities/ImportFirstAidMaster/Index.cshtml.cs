@@ -56,7 +56,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportFirstAidMaster
             : base(httpContextAccessor, _strConnectionString)
         {
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(BaseframeworkScreenId.Utilities, strConnectionString);
+            ScreenName = SetScreenTitle(BaseframeworkScreenId.Utilities.ImportFirstAid, strConnectionString);
             environment = _environment;
             StorageConnection = configuration["appSettings:StorageConnection"];
             UploadConfiguration = LordeFen.Infrastructure.Helper.ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration").ToString();

@@ -60,7 +60,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.AssetMaintananceAlerts
             {
                 this.strConnectionString = getconnectionstring(configuration);
                 this.hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
-                ScreenName = SetScreenTitle((int)FinancialManagementScreenId.AssetManagement, strConnectionString);
+                ScreenName = SetScreenTitle((int)FinancialManagementScreenId.AssetManagement.AssetMaintananceAlert, strConnectionString);
 
                 GetPermission();
                 Configuration = configuration;
@@ -79,7 +79,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.AssetMaintananceAlerts
         {
             try
             {
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.AssetManagement, PermissionType.Create);
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.AssetManagement.AssetMaintananceAlert, PermissionType.Create);
             }
             catch (Exception e)
             {
@@ -182,7 +182,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.AssetMaintananceAlerts
 
             string Result = await commonFunction.GetReportDetail(reportDetailData, ReportId);
 
-            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)FinancialManagementScreenId.AssetManagement, "View Report", 0, "View Report");
+            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)FinancialManagementScreenId.AssetManagement.AssetMaintananceAlert, "View Report", 0, "View Report");
 
             return new JsonResult(Result);
         }

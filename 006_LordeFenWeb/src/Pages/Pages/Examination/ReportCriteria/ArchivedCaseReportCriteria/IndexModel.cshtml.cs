@@ -206,7 +206,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ArchivedCaseReport
             try
             {
 				strConnectionString = getconnectionstring(configuration);
-				this.ScreenName = SetScreenTitle(ClinicalInformationScreenId.Examination, strConnectionString);
+				this.ScreenName = SetScreenTitle(ClinicalInformationScreenId.Examination.ArchivedCaseReport, strConnectionString);
                 Configuration = configuration; 
             }
             catch (Exception ex)

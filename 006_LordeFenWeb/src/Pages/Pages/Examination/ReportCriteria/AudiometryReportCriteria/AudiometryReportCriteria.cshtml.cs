@@ -191,7 +191,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.AudiometryReportCr
                 // It must be set first, because SetScreenTitle and every helper property below
                 // depend on it.
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(ClinicalInformationScreenId.Examination, strConnectionString);
+                ScreenName = SetScreenTitle(ClinicalInformationScreenId.Examination.AudiometryReport, strConnectionString);
                 Configuration = configuration;
 
                 ddlDepatmentGroup = commonFunction.BindDropDownList().Result;
@@ -358,7 +358,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.AudiometryReportCr
             string Result = await commonFunction.GetReportDetail(ReportDetail, Report);
             // The audit entry is written only after the report is fetched. This handler has no try
             // block, so a failure above skips the audit and propagates.
-            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)ClinicalInformationScreenId.Examination, "View Report", 0, "View Report", 3, 2023);
+            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)ClinicalInformationScreenId.Examination.AudiometryReport, "View Report", 0, "View Report", 3, 2023);
              return new JsonResult(Result);
         }
     }

@@ -211,7 +211,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.CaseReportCriteria
                 // This needs the connection settings assigned on the line above, so it must stay
                 // after that line. If either step throws, the catch only logs it: the page is
                 // still built, and ScreenName stays null.
-                ScreenName = SetScreenTitle(ClinicalInformationScreenId.Examination, strConnectionString);
+                ScreenName = SetScreenTitle(ClinicalInformationScreenId.Examination.CaseReport, strConnectionString);
             }
             catch (Exception ex)
             {

@@ -228,7 +228,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ComplianceReportCr
                 // This page queries through the connection string read from configuration; the
                 // injected options go only to the base constructor.
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle((int)ClinicalInformationScreenId.Examination, strConnectionString);
+                ScreenName = SetScreenTitle((int)ClinicalInformationScreenId.Examination.ComplianceReport, strConnectionString);
                 Configuration = configuration;
                 // Configuration must already be assigned here, because commonFunction builds a new
                 // CommonFunction from strConnectionString and Configuration on every access.
@@ -423,7 +423,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ComplianceReportCr
                 // exception skips it, so failed requests are not logged as viewed.
                 await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId,
                                         SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId,
-                                        (int)ClinicalInformationScreenId.Examination, "View Report",
+                                        (int)ClinicalInformationScreenId.Examination.ComplianceReport, "View Report",
                 0L, "View Report", 3, 2023);
 
                 return new JsonResult(result);

@@ -97,7 +97,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ExaminationSummary
                 // The connection string must be set first, because SetScreenTitle and every helper
                 // property below read it.
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(ClinicalInformationScreenId.Examination, strConnectionString);
+                ScreenName = SetScreenTitle(ClinicalInformationScreenId.Examination.ExaminationSummaryReport, strConnectionString);
                 Configuration = configuration;
                 // Blocks on the async call. An exception here skips the remaining assignments,
                 // leaving hdnNavId and _localizer unset.
@@ -184,7 +184,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ExaminationSummary
 
             // Written only after the report service call returns, so a failed request leaves no
             // "View Report" entry.
-            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)ClinicalInformationScreenId.Examination, "View Report", 0, "View Report", 3, 2023, false, false);
+            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)ClinicalInformationScreenId.Examination.ExaminationSummaryReport, "View Report", 0, "View Report", 3, 2023, false, false);
             return new JsonResult(Result);
         }
 

@@ -192,7 +192,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ExportAudiometryRe
                 // This must run first because SetScreenTitle, commonFunction and the later lookups
                 // all read strConnectionString.
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(ClinicalInformationScreenId.Examination, strConnectionString);
+                ScreenName = SetScreenTitle(ClinicalInformationScreenId.Examination.ExportAudiometryReport, strConnectionString);
                 // This must be assigned before the next line, since commonFunction passes
                 // Configuration to CommonFunction.
                 Configuration = configuration;

@@ -197,7 +197,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ExportClinicalRepo
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(ClinicalInformationScreenId.Examination, strConnectionString);
+                ScreenName = SetScreenTitle(ClinicalInformationScreenId.Examination.ExportClinicalReport, strConnectionString);
                 Configuration = configuration;
                 env = hostingEnvironment;
             }
@@ -440,7 +440,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ExportClinicalRepo
                 // Records Found" or an error. GetHashCode on an int-backed enum returns its
                 // underlying value, and that value is what this argument receives.
                 if (SecuritySession.UserProfile != null)
-                    await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)ClinicalInformationScreenId.Examination, "Export", 0, "", ExportFormatTypeEnum.EXCEL.GetHashCode(), (int)EventIdEnum.EVE_CLINICAL_ACTIVITY_LOG, false, false);
+                    await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)ClinicalInformationScreenId.Examination.ExportClinicalReport, "Export", 0, "", ExportFormatTypeEnum.EXCEL.GetHashCode(), (int)EventIdEnum.EVE_CLINICAL_ACTIVITY_LOG, false, false);
 
                 Core.Business.ClinicalInformationBE.Examination objBe = GetSearchParameter();
 

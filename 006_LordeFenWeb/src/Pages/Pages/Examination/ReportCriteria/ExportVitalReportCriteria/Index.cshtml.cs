@@ -167,7 +167,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ExportVitalReportC
                 // be assigned before anything on the following lines uses them. It comes from
                 // configuration, not from the injected options passed to the base class.
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(ClinicalInformationScreenId.Examination, strConnectionString);
+                ScreenName = SetScreenTitle(ClinicalInformationScreenId.Examination.ExportVitalReport, strConnectionString);
                 // .Result blocks the request thread until the department group list is loaded.
                 ddlDepatmentGroup = commonFunction.BindDropDownList().Result;
                 // The navigation id is read from the query string of whichever request builds this
@@ -291,7 +291,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ExportVitalReportC
                     // The audit entry is written before any query runs, so an attempt that finds
                     // no rows or fails is still logged. No entry is written when the session has
                     // no user profile.
-                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)ClinicalInformationScreenId.Examination, "Export", 0L, "", 3, 2023, false, false, null);
+                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)ClinicalInformationScreenId.Examination.ExportVitalReport, "Export", 0L, "", 3, 2023, false, false, null);
                 }
                 // GetSearchParameter reads SecuritySession.UserProfile without a null check, so a
                 // missing profile throws here and ends in the outer catch.

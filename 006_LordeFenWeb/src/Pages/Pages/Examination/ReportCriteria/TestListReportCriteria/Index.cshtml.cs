@@ -107,7 +107,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.TestListReportCrit
                 strConnectionString = getconnectionstring(configuration);
                 Configuration = configuration;
 
-                ScreenName = SetScreenTitle((int)ClinicalInformationScreenId.Examination, strConnectionString);
+                ScreenName = SetScreenTitle((int)ClinicalInformationScreenId.Examination.TestListReport, strConnectionString);
                 ddlDepatmentGroup = commonFunction.BindDropDownList().Result;
 
                 // A missing hdnNavId query value casts to a null string, which Convert.ToInt32
@@ -205,7 +205,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.TestListReportCrit
                 var Result = await this.commonFunction.GetReportDetail(parameters, Report);
                 // The audit entry is written only after the report result has come back, so a
                 // failed report records no viewing.
-                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)ClinicalInformationScreenId.Examination, "View Report", 0L, "View Report", 3);
+                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)ClinicalInformationScreenId.Examination.TestListReport, "View Report", 0L, "View Report", 3);
                 return new JsonResult(Result);
             }
             catch (Exception ex)

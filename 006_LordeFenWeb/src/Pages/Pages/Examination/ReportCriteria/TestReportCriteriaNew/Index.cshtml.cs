@@ -226,7 +226,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.TestReportCriteria
             try
             {
                 this.strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(ClinicalInformationScreenId.Examination, strConnectionString);
+                ScreenName = SetScreenTitle(ClinicalInformationScreenId.Examination.TestReport, strConnectionString);
                 // Configuration is assigned two lines below, so the CommonFunction built here gets
                 // this.Configuration as it stands at this point. Keep that in mind before moving
                 // these steps.
@@ -379,7 +379,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.TestReportCriteria
                 if (SecuritySession.UserProfile != null)
                 {
                     await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId,
-                    SecuritySession.UserProfile.SessionId, (int)ClinicalInformationScreenId.Examination, "Export", 0,
+                    SecuritySession.UserProfile.SessionId, (int)ClinicalInformationScreenId.Examination.TestReport, "Export", 0,
                     "", 3, 2023, false, false, null);
                 }
 

@@ -268,7 +268,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.VisionReportCriter
                 // getconnectionstring. It must be assigned first because the next lines and
                 // commonFunction read it.
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(ClinicalInformationScreenId.Examination, strConnectionString);
+                ScreenName = SetScreenTitle(ClinicalInformationScreenId.Examination.VisionReport, strConnectionString);
                 Configuration = configuration;
                 // Configuration has to be set on the line above, since commonFunction passes it to
                 // CommonFunction. The call is blocked on with Result because a constructor cannot
@@ -395,7 +395,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.VisionReportCriter
             await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SessionHelper.SecuritySession.UserProfile.OrgId,
                                             SessionHelper.SecuritySession.UserProfile.UserId,
                                             SessionHelper.SecuritySession.UserProfile.SessionId,
-                                            (int)ClinicalInformationScreenId.Examination, "View Report",
+                                            (int)ClinicalInformationScreenId.Examination.VisionReport, "View Report",
                                             0L, "View Report",
                                             3,
                                             2023, false, false, null);

@@ -114,7 +114,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetChec
         {
             strConnectionString = this.getconnectionstring(configuration);
             // Screen Name
-            this.ScreenName = this.SetScreenTitle((int)FinancialManagementScreenId.AssetManagement, strConnectionString);
+            this.ScreenName = this.SetScreenTitle((int)FinancialManagementScreenId.AssetManagement.AssetCheck, strConnectionString);
 
             // Check Permission
             GetPermission();
@@ -144,7 +144,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetChec
         /// </summary>
         private void GetPermission()
         {
-            this.AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.AssetManagement, PermissionType.Create);
+            this.AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.AssetManagement.AssetCheck, PermissionType.Create);
         }
 
         #endregion "GetPermission()"
@@ -190,7 +190,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetChec
                 var result = await CommonObj.CreateExpense(commonAssetCheckLogObject);
                 if (result >= 0)
                 {
-                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (short)FinancialManagementScreenId.AssetManagement, Enum.GetName(typeof(ActionName), ActionName.Create), 0, "", (short)ActivityType.Create, (int)ApplicationCodes.Financials, false, false);
+                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (short)FinancialManagementScreenId.AssetManagement.AssetCheck, Enum.GetName(typeof(ActionName), ActionName.Create), 0, "", (short)ActivityType.Create, (int)ApplicationCodes.Financials, false, false);
 
                     TempData["Message"] = "Asset Check Log Successfully Created";
                     return RedirectToPage("./Create");

@@ -138,7 +138,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetChec
             strConnectionString = this.getconnectionstring(configuration);
 
             // Screen Name
-            this.ScreenName = this.SetScreenTitle((int)FinancialManagementScreenId.AssetManagement, strConnectionString);
+            this.ScreenName = this.SetScreenTitle((int)FinancialManagementScreenId.AssetManagement.AssetCheck, strConnectionString);
 
             // NavId
             this.hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
@@ -175,9 +175,9 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetChec
         #region "GetPermission()" user accessibility of events based on role
         private void GetPermission()
         {
-            this.AllowCreate = SecurityHelper.IsTaskPermissionAllowed((short)TaskId.AssetManagement, PermissionType.Create);
-            this.AllowEdit = SecurityHelper.IsTaskPermissionAllowed((short)TaskId.AssetManagement, PermissionType.Update);
-            this.AllowDelete = SecurityHelper.IsTaskPermissionAllowed((short)TaskId.AssetManagement, PermissionType.Delete);
+            this.AllowCreate = SecurityHelper.IsTaskPermissionAllowed((short)TaskId.AssetManagement.AssetCheck, PermissionType.Create);
+            this.AllowEdit = SecurityHelper.IsTaskPermissionAllowed((short)TaskId.AssetManagement.AssetCheck, PermissionType.Update);
+            this.AllowDelete = SecurityHelper.IsTaskPermissionAllowed((short)TaskId.AssetManagement.AssetCheck, PermissionType.Delete);
         }
 
         #endregion "GetPermission()"

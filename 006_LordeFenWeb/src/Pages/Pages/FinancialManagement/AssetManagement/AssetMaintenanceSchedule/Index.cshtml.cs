@@ -177,7 +177,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetMain
             // from the injected options, which only go to the base class. They must be set before
             // SetScreenTitle, which reads them.
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle((int)FinancialManagementScreenId.AssetManagement, strConnectionString);
+            ScreenName = SetScreenTitle((int)FinancialManagementScreenId.AssetManagement.AssetMaintenance, strConnectionString);
             Configuration = configuration;
             // Permission flags are fixed once per page instance, and all are checked against the
             // AssetManagement task.
@@ -366,7 +366,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetMain
             // entry.
             await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId,
                     SecuritySession.UserProfile.UserId,
-                    SecuritySession.UserProfile.SessionId, (int)FinancialManagementScreenId.AssetManagement, "Search",
+                    SecuritySession.UserProfile.SessionId, (int)FinancialManagementScreenId.AssetManagement.AssetMaintenance, "Search",
                     0, "", (int)LordeFen.Core.Framework.BaseFrameworkBE.EnumAudit.FM, (int)LordeFen.Core.Framework.BaseFrameworkBE.EnumAuditSubEntity.AssetManagement);
 
         }
@@ -390,7 +390,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetMain
             // Report" entry.
             await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId,
                     SecuritySession.UserProfile.UserId,
-                    SecuritySession.UserProfile.SessionId, (int)FinancialManagementScreenId.AssetManagement, "View Report",
+                    SecuritySession.UserProfile.SessionId, (int)FinancialManagementScreenId.AssetManagement.AssetMaintenance, "View Report",
                     0, "View Report", (int)LordeFen.Core.Framework.BaseFrameworkBE.EnumAudit.FM, (int)LordeFen.Core.Framework.BaseFrameworkBE.EnumAuditSubEntity.AssetManagement);
             return new JsonResult(Result);
         }

@@ -59,7 +59,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetRest
         public IndexModel(IOptions<LordeFen.Core.ConnectionStrings> _strConnectionString, IHttpContextAccessor httpContextAccessor, IConfiguration configuration) : base(httpContextAccessor, _strConnectionString)
         {
             this.strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(FinancialManagementScreenId.AssetManagement, strConnectionString);
+            ScreenName = SetScreenTitle(FinancialManagementScreenId.AssetManagement.AssetRestoration, strConnectionString);
             GetPermission();
             
         }
@@ -73,7 +73,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetRest
         }
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.AssetManagement, PermissionType.Create);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.AssetManagement.AssetRestoration, PermissionType.Create);
             
         }
         #endregion

@@ -123,16 +123,16 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetRest
         public UpdateModel(IOptions<LordeFen.Core.ConnectionStrings> _strConnectionString, IHttpContextAccessor httpContextAccessor, IConfiguration configuration) : base(httpContextAccessor, _strConnectionString)
         {
             this.strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(FinancialManagementScreenId.AssetManagement, strConnectionString);
+            ScreenName = SetScreenTitle(FinancialManagementScreenId.AssetManagement.AssetRestoration, strConnectionString);
             this.Configuration = configuration;
                        
             GetPermission();
         }
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.AssetManagement, PermissionType.Create);
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.AssetManagement, PermissionType.Update);
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.AssetManagement, PermissionType.Delete);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.AssetManagement.AssetRestoration, PermissionType.Create);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.AssetManagement.AssetRestoration, PermissionType.Update);
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.AssetManagement.AssetRestoration, PermissionType.Delete);
             // Printing is checked against a separate task id from create, edit and delete. A user
             // may be able to edit but not print, or the reverse.
             AllowPrint = SecurityHelper.IsTaskPermissionAllowed(TaskId.AssetManagement_RestorationDetails, PermissionType.Print);
@@ -227,7 +227,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetRest
             string Result = await commonFunction.GetReportDetail(reportDetailData, ReportId);
 
             await AuditHelper.CreateAuditActivityLog(
-            SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)FinancialManagementScreenId.AssetManagement,
+            SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)FinancialManagementScreenId.AssetManagement.AssetRestoration,
                                 "View Report", 0, "View Report", 3, 2023,
                                 false, false, null);
 

@@ -37,7 +37,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.DepartmentGroup
         public CreateModel(IOptions<ConnectionStrings> _strConnectionString, IHttpContextAccessor httpContextAccessor, IConfiguration configuration) : base(httpContextAccessor, _strConnectionString)
         {
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle((int)HRScreenId.EmployeeManagement, strConnectionString);
+            ScreenName = SetScreenTitle((int)HRScreenId.EmployeeManagement.DepartmentGroupMaster, strConnectionString);
             GetPermission();
             hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
         }
@@ -75,7 +75,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.DepartmentGroup
 
         private void GetPermission()
         {
-            this.AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Hrm, PermissionType.Create);
+            this.AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Hrm.DepartmentGroupMaster, PermissionType.Create);
         }
 
         public async Task OnGet()
@@ -141,7 +141,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.DepartmentGroup
                     }
                     if (Result > 0)
                     {
-                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, Convert.ToInt32(TaskId.Hrm), "Create", 0, "DepartmentGroupName-" + SearchDescriptionValue, Convert.ToInt32(AuditValueType.Update), Convert.ToInt32(HRScreenId.EmployeeManagement));
+                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, Convert.ToInt32(TaskId.Hrm.DepartmentGroupMaster), "Create", 0, "DepartmentGroupName-" + SearchDescriptionValue, Convert.ToInt32(AuditValueType.Update), Convert.ToInt32(HRScreenId.EmployeeManagement.DepartmentGroupMaster));
                         if (Result >= 1)
                         {
                             TempData["Message"] = "Created SuccessFully";

@@ -76,7 +76,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.DepartmentGroup
         public UpdateModel(IOptions<ConnectionStrings> _strConnectionString, IHttpContextAccessor httpContextAccessor, IConfiguration configuration) : base(httpContextAccessor, _strConnectionString)
         {
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle((int)HRScreenId.EmployeeManagement, strConnectionString);
+            ScreenName = SetScreenTitle((int)HRScreenId.EmployeeManagement.DepartmentGroupMaster, strConnectionString);
             GetPermissions();
             hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
 
@@ -84,8 +84,8 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.DepartmentGroup
 
         private void GetPermissions()
         {
-            this.AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Hrm, PermissionType.Update);
-            this.AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Hrm, PermissionType.Delete);
+            this.AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Hrm.DepartmentGroupMaster, PermissionType.Update);
+            this.AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Hrm.DepartmentGroupMaster, PermissionType.Delete);
         }
         public async Task<List<SelectListItem>> BindDropDownList()
         {
@@ -155,7 +155,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.DepartmentGroup
                     switch (Result)
                     {
                         case 1:
-                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, Convert.ToInt32(TaskId.Hrm), "Delete", 0, "DepartmentGroupName-" + SearchDescriptionValue, Convert.ToInt32(AuditValueType.Update), Convert.ToInt32(HRScreenId.EmployeeManagement));
+                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, Convert.ToInt32(TaskId.Hrm.DepartmentGroupMaster), "Delete", 0, "DepartmentGroupName-" + SearchDescriptionValue, Convert.ToInt32(AuditValueType.Update), Convert.ToInt32(HRScreenId.EmployeeManagement.DepartmentGroupMaster));
                             TempData["Message"] = "Record Deleted";
                             cache.Remove(SecuritySession.UserProfile.OrgId.ToString() + "_DepartmentDropDownList");
                             cache.Remove(SecuritySession.UserProfile.OrgId.ToString() + "_LoadDepartmentGroupListsNg");
@@ -215,7 +215,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.DepartmentGroup
                     int Result = await CommonDepartmentGroupObj.CreateUpdate(departmentGroup);
                     if (Result > 0)
                     {
-                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, Convert.ToInt32(TaskId.Hrm), "Update", 0, "DepartmentGroupName-" + SearchDescriptionValue, Convert.ToInt32(AuditValueType.Update), Convert.ToInt32(HRScreenId.EmployeeManagement));
+                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, Convert.ToInt32(TaskId.Hrm.DepartmentGroupMaster), "Update", 0, "DepartmentGroupName-" + SearchDescriptionValue, Convert.ToInt32(AuditValueType.Update), Convert.ToInt32(HRScreenId.EmployeeManagement.DepartmentGroupMaster));
 
                         if (departmentGroup.Id == 0)
                         {

@@ -52,7 +52,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeTransferIn
         {
             try
             {
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Hrm, PermissionType.Create);
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Hrm.EmployeeTransfer, PermissionType.Create);
             }
             catch (Exception e)
             {

@@ -186,7 +186,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.ReportCriteria.MISReportCriteria
                 // The connection options are taken from configuration, not from the injected
                 // options. The injected options go only to the base class.
                 this.strConnectionString = this.getconnectionstring(configuration);
-                this.ScreenName = this.SetScreenTitle(MISScreenId.Report, this.strConnectionString);
+                this.ScreenName = this.SetScreenTitle(MISScreenId.Report.MISReport, this.strConnectionString);
                 this.Configuration = configuration;
                 this.Cache = cache;
             }

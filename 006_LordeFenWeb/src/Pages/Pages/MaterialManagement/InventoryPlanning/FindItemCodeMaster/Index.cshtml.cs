@@ -94,7 +94,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.FindItem
             strConnectionString = getconnectionstring(configuration);
             // The navigation id comes from the query string and is set only here.
             hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
-            ScreenName = SetScreenTitle(MaterialManagementScreenId.InventoryPlanning, strConnectionString);
+            ScreenName = SetScreenTitle(MaterialManagementScreenId.InventoryPlanning.FindItemCode, strConnectionString);
         }
         #endregion Constructor
 

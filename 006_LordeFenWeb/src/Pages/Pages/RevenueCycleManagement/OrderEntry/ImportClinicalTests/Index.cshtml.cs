@@ -53,7 +53,7 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.ImportClini
             _ContextAccessor = httpContextAccessor;
             appSetting = _appSetting;
 
-            ScreenName = SetScreenTitle((int)LordeFen.Core.Framework.BaseFrameworkBE.ClinicalInformationScreenId.Diagnostic, strConnectionString);
+            ScreenName = SetScreenTitle((int)LordeFen.Core.Framework.BaseFrameworkBE.ClinicalInformationScreenId.Diagnostic.ImportClinical, strConnectionString);
         }
 
 
@@ -205,7 +205,7 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.ImportClini
                     await AuditHelper.CreateAuditActivityLog(
                 SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId,
                 SecuritySession.UserProfile.SessionId,
-                (int)LordeFen.Core.Framework.BaseFrameworkBE.ClinicalInformationScreenId.Diagnostic,
+                (int)LordeFen.Core.Framework.BaseFrameworkBE.ClinicalInformationScreenId.Diagnostic.ImportClinical,
                 "Save",
                 0,
                 "",

@@ -113,7 +113,7 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.TestParamet
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(ClinicalInformationScreenId.Diagnostic, strConnectionString);
+                ScreenName = SetScreenTitle(ClinicalInformationScreenId.Diagnostic.TestParameter, strConnectionString);
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
                 GetPermission();
                 ddlDepatmentGroup = commonFunction.BindDropDownList().Result;
@@ -276,7 +276,7 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.TestParamet
 
                     if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
                     {
-                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, ScreenId: (int)ClinicalInformationScreenId.Diagnostic, 
+                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, ScreenId: (int)ClinicalInformationScreenId.Diagnostic.TestParameter, 
                             ActivityType: "Update", 0);
                     }
 
@@ -337,7 +337,7 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.TestParamet
 
                             if (SecuritySession.UserProfile != null)
                             {
-                                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, ScreenId: (int)ClinicalInformationScreenId.Diagnostic,
+                                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, ScreenId: (int)ClinicalInformationScreenId.Diagnostic.TestParameter,
                             ActivityType: "Export", AppId: 0);
                             }
 

@@ -26,7 +26,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.External
             strConnectionString = _strConnectionString;
             _Configuration = configuration;
             Securitysessionservice();
-            ScreenName = SetScreenTitle(SafetyScreenId.Incident, strConnectionString);
+            ScreenName = SetScreenTitle(SafetyScreenId.Incident.ExternalSafety, strConnectionString);
         }
 
         public clConn clOnnObj

@@ -76,7 +76,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.BioMedicalWasteDashboard
             // Must run before SetScreenTitle, which reads this field. The injected options are
             // passed only to the base class.
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(LordeFen.Core.Framework.BaseFrameworkBE.SupportScreenId.Other, strConnectionString);
+            ScreenName = SetScreenTitle(LordeFen.Core.Framework.BaseFrameworkBE.SupportScreenId.Other.BioMedicalWaste, strConnectionString);
             Configuration = configuration;
             GetPermission();
         }
@@ -84,7 +84,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.BioMedicalWasteDashboard
         {
 
             // Only AllowCreate is set. AllowEdit and AllowDelete keep their default of false.
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(LordeFen.Core.Framework.BaseFrameworkBE.TaskId.Support, LordeFen.Core.Framework.BaseFrameworkBE.PermissionType.Create);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(LordeFen.Core.Framework.BaseFrameworkBE.TaskId.Support.BioMedicalWaste, LordeFen.Core.Framework.BaseFrameworkBE.PermissionType.Create);
         }
 
         public async Task OnGet()

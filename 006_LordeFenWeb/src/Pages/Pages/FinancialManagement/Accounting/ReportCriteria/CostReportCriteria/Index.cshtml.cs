@@ -53,7 +53,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.Accounting.ReportCriteria
             {
                 Configuration = configuration;
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(FinancialManagementScreenId.Accounting, strConnectionString);
+                ScreenName = SetScreenTitle(FinancialManagementScreenId.Accounting.CostReport, strConnectionString);
                 ddlDepatmentGroup = commonFunction.BindDropDownList().Result;
                 // This is read from the query string while the page is being constructed, before
                 // any handler runs.
@@ -167,7 +167,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.Accounting.ReportCriteria
                 // The audit entry is written only after the report has been generated. Runs that
                 // throw are logged to Serilog but never audited.
                 await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId,
-                        SecuritySession.UserProfile.SessionId, (int)FinancialManagementScreenId.Accounting, "View Report", 0, "View Report", 3,
+                        SecuritySession.UserProfile.SessionId, (int)FinancialManagementScreenId.Accounting.CostReport, "View Report", 0, "View Report", 3,
                         2023,
                         false, false, null);
                 #endregion

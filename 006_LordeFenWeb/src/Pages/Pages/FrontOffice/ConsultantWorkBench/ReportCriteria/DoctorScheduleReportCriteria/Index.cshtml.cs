@@ -95,7 +95,7 @@ namespace LordeFen.Web.Pages.Pages.FrontOffice.ConsultantWorkBench.ReportCriteri
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(FrontOfficeScreenId.ConsultantWorkBench, strConnectionString);
+                ScreenName = SetScreenTitle(FrontOfficeScreenId.ConsultantWorkBench.DoctorSchedule, strConnectionString);
                 // Configuration must be set before commonFunction is used on the next line,
                 // because each access builds a new CommonFunction from strConnectionString and
                 // Configuration.

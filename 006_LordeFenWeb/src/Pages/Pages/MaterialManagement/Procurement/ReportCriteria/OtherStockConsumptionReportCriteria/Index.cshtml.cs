@@ -145,7 +145,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.ReportCriteria
             try
             {
                 this.strConnectionString = getconnectionstring(configuration);
-                this.ScreenName = SetScreenTitle((int)MaterialManagementScreenId.Procurement, _strConnectionString);
+                this.ScreenName = SetScreenTitle((int)MaterialManagementScreenId.Procurement.OtherStockConsumptionReport, _strConnectionString);
                 this.Configuration = configuration;
             }
             catch (Exception ex) { Serilog.Log.Error(ex, ex.Message); }
@@ -390,7 +390,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.ReportCriteria
 
             string Result = await commonFunction.GetReportDetail(reportDetailData, Report);
 
-            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)MaterialManagementScreenId.Procurement,
+            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)MaterialManagementScreenId.Procurement.OtherStockConsumptionReport,
                                               "View Report", 0, "View Report", 3, 2023, false, false);
 
             return new JsonResult(Result);

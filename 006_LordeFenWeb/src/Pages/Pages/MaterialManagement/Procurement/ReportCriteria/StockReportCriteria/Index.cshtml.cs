@@ -153,7 +153,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.ReportCriteria
                 // The field uses the connection string read from configuration, while the injected
                 // options go only to the base class.
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle((LordeFen.Core.Framework.BaseFrameworkBE.MaterialManagementScreenId)MaterialManagementScreenId.Procurement, strConnectionString);
+                ScreenName = SetScreenTitle((LordeFen.Core.Framework.BaseFrameworkBE.MaterialManagementScreenId)MaterialManagementScreenId.Procurement.StockReport, strConnectionString);
                 // This is set after the two calls above, so it stays null if either of them
                 // throws.
                 Configuration = configuration;

@@ -91,7 +91,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.ReportCriteria.WellnessActivity
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle((int)BaseFrameworkBE.SupportScreenId.Other, strConnectionString);
+                ScreenName = SetScreenTitle((int)BaseFrameworkBE.SupportScreenId.Other.WellnessActivityBeneficiary, strConnectionString);
                 Configuration = configuration;
             }
             catch (Exception ex)
@@ -133,7 +133,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.ReportCriteria.WellnessActivity
             // as given from the query.
             reportDetailData.ViewMode = ViewMode;
             string Result = await commonFunction.GetReportDetail(reportDetailData, ReportId);
-            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.SupportScreenId.Other, "View Report", 0, "View Report");
+            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.SupportScreenId.Other.WellnessActivityBeneficiary, "View Report", 0, "View Report");
             return new JsonResult(Result);
         }
         #endregion
@@ -260,7 +260,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.ReportCriteria.WellnessActivity
             {
                 if (SecuritySession.UserProfile != null)
                 {
-                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.SupportScreenId.Other, "Export", 0, "");
+                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.SupportScreenId.Other.WellnessActivityBeneficiary, "Export", 0, "");
                 }
                 // Uses a different procedure from the on-screen report and sends no detail flag. A
                 // null bound date turns into an empty string through Nullable.ToString(), which
