@@ -31,7 +31,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
                 if (filter.EntityId == 1)
                 {
                     // A DetailId or SubLocationId of zero or less is sent as "0".
-                    ds = await clConnObj.getDataSetAsync(clConnObj, "sSecurity.pUserFirstAidListGet", CommandType.StoredProcedure, clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, SecuritySession.UserProfile.OrgId.ToString()),
+                    ds = await clConnObj.getDataSetAsync("sSecurity.pUserFirstAidListGet", CommandType.StoredProcedure, clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, SecuritySession.UserProfile.OrgId.ToString()),
                     clConnObj.GetSqlParam("@rUserId", SqlDbType.BigInt, filter.UserId.ToString()),
                     ((filter.DetailId > 0) ? clConnObj.GetSqlParam("@rDetailsId", SqlDbType.BigInt, filter.DetailId.ToString()) : clConnObj.GetSqlParam("@rDetailsId", SqlDbType.BigInt, "0")),
                     ((filter.SubLocationId > 0) ? clConnObj.GetSqlParam("@rSublocationId", SqlDbType.BigInt, filter.SubLocationId.ToString()) : clConnObj.GetSqlParam("@rSublocationId", SqlDbType.BigInt, "0"))
@@ -39,7 +39,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
                 }
                 else if (filter.EntityId == 2)
                 {
-                    ds = await clConnObj.getDataSetAsync(clConnObj, "sSecurity.pAmbulanceListGet", CommandType.StoredProcedure,
+                    ds = await clConnObj.getDataSetAsync("sSecurity.pAmbulanceListGet", CommandType.StoredProcedure,
                     clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, SecuritySession.UserProfile.OrgId.ToString()),
                     clConnObj.GetSqlParam("@rUserId", SqlDbType.BigInt, filter.UserId.ToString()),
                     ((filter.DetailId > 0) ? clConnObj.GetSqlParam("@rDetailsId", SqlDbType.BigInt, filter.DetailId.ToString()) : clConnObj.GetSqlParam("@rDetailsId", SqlDbType.BigInt, "0")),
@@ -48,7 +48,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
                 }
                 else if (filter.EntityId == 3)
                 {
-                    ds = await clConnObj.getDataSetAsync(clConnObj, "sSecurity.pUserOtherStockLocationListGet", CommandType.StoredProcedure, clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, SecuritySession.UserProfile.OrgId.ToString()),
+                    ds = await clConnObj.getDataSetAsync("sSecurity.pUserOtherStockLocationListGet", CommandType.StoredProcedure, clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, SecuritySession.UserProfile.OrgId.ToString()),
                     clConnObj.GetSqlParam("@rUserId", SqlDbType.BigInt, filter.UserId.ToString()),
                     ((filter.DetailId > 0) ? clConnObj.GetSqlParam("@rDetailsId", SqlDbType.BigInt, filter.DetailId.ToString()) : clConnObj.GetSqlParam("@rDetailsId", SqlDbType.BigInt, "0")),
                     ((filter.SubLocationId > 0) ? clConnObj.GetSqlParam("@rSublocationId", SqlDbType.BigInt, filter.SubLocationId.ToString()) : clConnObj.GetSqlParam("@rSublocationId", SqlDbType.BigInt, "0"))
@@ -56,7 +56,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
                 }
                 else if (filter.EntityId == 4)
                 {
-                    ds = await clConnObj.getDataSetAsync(clConnObj, "sSecurity.pUserCompanyListGet", CommandType.StoredProcedure, clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, SecuritySession.UserProfile.OrgId.ToString()),
+                    ds = await clConnObj.getDataSetAsync("sSecurity.pUserCompanyListGet", CommandType.StoredProcedure, clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, SecuritySession.UserProfile.OrgId.ToString()),
                     clConnObj.GetSqlParam("@rUserId", SqlDbType.BigInt, filter.UserId.ToString()),
                     ((filter.DetailId > 0) ? clConnObj.GetSqlParam("@rDetailsId", SqlDbType.BigInt, filter.DetailId.ToString()) : clConnObj.GetSqlParam("@rDetailsId", SqlDbType.BigInt, "0")),
                     ((filter.SubLocationId > 0) ? clConnObj.GetSqlParam("@rSublocationId", SqlDbType.BigInt, filter.SubLocationId.ToString()) : clConnObj.GetSqlParam("@rSublocationId", SqlDbType.BigInt, "0"))
@@ -86,7 +86,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
                 {
                     // @rUserId is the signed-in user from the session, not a user from the
                     // request. An empty AidId is sent as 0.
-                    ds = await clConnObj.getDataSetAsync(clConnObj, "sSecurity.pUserFirstAidCrud", CommandType.StoredProcedure,
+                    ds = await clConnObj.getDataSetAsync("sSecurity.pUserFirstAidCrud", CommandType.StoredProcedure,
                     clConnObj.GetSqlParam("@rOrgId", SqlDbType.BigInt, SecuritySession.UserProfile.OrgId.ToString()),
                     clConnObj.GetSqlParam("@rDetailId", SqlDbType.BigInt, dyObj.DetailId.ToString()),
                     clConnObj.GetSqlParam("@rCallId", SqlDbType.BigInt, string.IsNullOrEmpty(dyObj.AidId.ToString()) ? "0" : dyObj.AidId.ToString()),
@@ -98,7 +98,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
                 }
                 else if (dyObj.CallType == 0)
                 {
-                    ds = await clConnObj.getDataSetAsync(clConnObj, "sSecurity.pUserFirstAidCrud", CommandType.StoredProcedure,
+                    ds = await clConnObj.getDataSetAsync("sSecurity.pUserFirstAidCrud", CommandType.StoredProcedure,
                     clConnObj.GetSqlParam("@rOrgId", SqlDbType.BigInt, SecuritySession.UserProfile.OrgId.ToString()),
                     clConnObj.GetSqlParam("@rDetailId", SqlDbType.BigInt, dyObj.DetailId.ToString()),
                     clConnObj.GetSqlParam("@rCallId", SqlDbType.BigInt, string.IsNullOrEmpty(dyObj.AidId.ToString()) ? "0" : dyObj.AidId.ToString()),

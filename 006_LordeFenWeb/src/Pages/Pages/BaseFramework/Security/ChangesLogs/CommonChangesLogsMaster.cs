@@ -32,8 +32,8 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.ChangesLogs
             try
             {
                 changesLogs = (await clConn.ExecuteSQLAsync<ChangesLogsList>
-               (strProcedureName: "[sSecurity].[pGetAllChangesLogs]",
-               cmdType: CommandType.StoredProcedure, param: new[]
+               ("[sSecurity].[pGetAllChangesLogs]",
+               CommandType.StoredProcedure, new[]
                 {
                 clConn.GetSqlParam("@rPageIndex", SqlDbType.Int,pageIndex.ToString()),
                 clConn.GetSqlParam("@rOrgId",SqlDbType.Int,SecuritySession.UserProfile.OrgId.ToString()),
@@ -54,8 +54,8 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.ChangesLogs
             try
             {
                 changeLogs = (await clConn.ExecuteSQLAsync<ChangeLog>
-                (strProcedureName: "[sSecurity].[pChangesLogsRemarkName]",
-                cmdType: CommandType.StoredProcedure,param: new[]
+                ("[sSecurity].[pChangesLogsRemarkName]",
+                CommandType.StoredProcedure,new[]
                 {
                     clConn.GetSqlParam("@rMainId",SqlDbType.Int,mainId.ToString())
                 })).ToList();
@@ -87,9 +87,9 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.ChangesLogs
             int resultNumber = 0;
             try
             {
-                var result = await clConn.ExecuteSQLScalarAsync(strProcedureName: "[sSecurity].[pAddChangesLogs]",
-                    cmdType: CommandType.StoredProcedure,
-                    param: new[]
+                var result = await clConn.ExecuteSQLScalarAsync("[sSecurity].[pAddChangesLogs]",
+                    CommandType.StoredProcedure,
+                    new[]
                     {
                         clConn.GetSqlParam("@rMainId", SqlDbType.Int,changeLog.MainId.ToString()),
                         clConn.GetSqlParam("@rCode", SqlDbType.VarChar,300, changeLog.Code),
