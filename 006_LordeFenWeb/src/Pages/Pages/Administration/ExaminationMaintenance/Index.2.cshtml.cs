@@ -4,13 +4,7 @@ using LordeFen.Portal;
 using LordeFen.SessionHelper;
 using System.Data;
 using Microsoft.AspNetCore.Mvc;
-using LordeFen.Infrastructure.Utilties;
-using LordeFen.Core.RequestC;
 using Newtonsoft.Json;
-using LordeFen.Infrastructure.Service.Portal;
-using LordeFen.Core.Models.Portal;
-using LordeFen.Core.Request;
-using LordeFen.Infrastructure.Service.Request;
 using Microsoft.Data.SqlClient;
 
 namespace LordeFen.Web.Pages.Pages.Administration.ExaminationMaintenance
@@ -30,7 +24,7 @@ namespace LordeFen.Web.Pages.Pages.Administration.ExaminationMaintenance
             // Without a session ID, neither the audit entries nor the deletion run.
             if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
             {
-                await Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId.ToString(), 20459, BtnStr,
+                await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId.ToString(), 20459, BtnStr,
                                                 0, "Start Delete Examination.", 3, 2023, false, false, null);
 
 
@@ -45,7 +39,7 @@ namespace LordeFen.Web.Pages.Pages.Administration.ExaminationMaintenance
             // start entry.
             if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
             {
-                await Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId.ToString(), 20459, BtnStr,
+                await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId.ToString(), 20459, BtnStr,
                                                 0, "", 3, 2023, false, false, null);
             }
                

@@ -11,9 +11,7 @@ using Microsoft.Extensions.Options;
 using Newtonsoft.Json.Linq;
 using LordeFen.Core;
 using LordeFen.Core.Common;
-using LordeFen.Infrastructure.Business.Master.StoreLocationDA;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.Infrastructure.Utility;
 using LordeFen.SessionHelper;
 using LordeFen.Web.Controllers;
 using Serilog;
@@ -27,7 +25,7 @@ using System.Xml.Linq;
 
 namespace LordeFen.Web.Pages.Pages.Administration.ExaminationMaintenance
 {
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
         private readonly IOptions<ConnectionStrings> strConnectionString;
         private readonly IOptions<AppSettings> appSetting;
@@ -50,7 +48,7 @@ namespace LordeFen.Web.Pages.Pages.Administration.ExaminationMaintenance
             // Must run before SetScreenTitle, which reads this connection. The injected connection
             // options are not used here.
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(LordeFen.Core.Framework.BaseFrameworkBE.ClinicalInformationScreenId.Examination, strConnectionString);
+            ScreenName = SetScreenTitle(LordeFen.Core.Framework.BaseFrameworkBE.ClinicalInformationScreenId.Examination.ExaminationMaintenance, strConnectionString);
             _ContextAccessor = httpContextAccessor;
             appSetting = _appSetting;
             _configuration = configuration;
@@ -82,11 +80,11 @@ namespace LordeFen.Web.Pages.Pages.Administration.ExaminationMaintenance
             }
         }
 
-        Infrastructure.Business.ClinicalInformation.ExaminationDA.ExaminationDB ExaminationService
+        LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA.ExaminationDB ExaminationService
         {
             get
             {
-                return new Infrastructure.Business.ClinicalInformation.ExaminationDA.ExaminationDB(strConnectionString, appSetting);
+                return new LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA.ExaminationDB(strConnectionString, appSetting);
             }
         }
         public CommonController _commonController

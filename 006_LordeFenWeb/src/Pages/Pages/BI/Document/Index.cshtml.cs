@@ -2,7 +2,6 @@ using LordeFen.Core;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Core.Framework.BIBE;
 using LordeFen.Infrastructure.Framework.BiDA;
-using LordeFen.Infrastructure.Framework.CommonDA;
 using LordeFen.Infrastructure.Framework.UtilityDA;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Http;
@@ -20,7 +19,6 @@ using LordeFen.Web.Pages.Pages.Common;
 using Microsoft.Azure.Storage.Blob;
 using Microsoft.Azure.Storage;
 using LordeFen.Infrastructure.Helper;
-using static LordeFen.Core.Framework.BaseFrameworkBE.Document;
 using LordeFen.Web.Controllers;
 using Microsoft.AspNetCore.Session;
 using System.Text.Encodings;
@@ -103,7 +101,7 @@ namespace LordeFen.Web.Pages.Pages.BI.Document
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle((int)TaskId.BI, strConnectionString);
+                ScreenName = SetScreenTitle((int)TaskId.BI.Document, strConnectionString);
                 GetPermission();
                 Configuration = configuration;
                 Environment = _env;
@@ -124,10 +122,10 @@ namespace LordeFen.Web.Pages.Pages.BI.Document
         private void GetPermission()
         {
 
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.BI, (int)PermissionType.Edit);
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.BI, (int)PermissionType.New);
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.BI, (int)PermissionType.Delete);
-            Print = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.BI, (int)PermissionType.Print);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.BI.Document, PermissionType.Update);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.BI.Document, PermissionType.Create);
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.BI.Document, PermissionType.Delete);
+            Print = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.BI.Document, PermissionType.Print);
         }
 
         public async Task OnGet(long auditId, string number)
@@ -216,7 +214,7 @@ namespace LordeFen.Web.Pages.Pages.BI.Document
                 }
                 else if (savePageId == 1)
                 {
-                    await AuditHelper.CreateAuditActivityLog(SessionHelper.SecuritySession.UserProfile.OrgId, SessionHelper.SecuritySession.UserProfile.UserId, SessionHelper.SecuritySession.UserProfile.SessionId, (int)TaskId.BI, "Delete", 0, Dnumber, 3, 2023);
+                    await AuditHelper.CreateAuditActivityLog(SessionHelper.SecuritySession.UserProfile.OrgId, SessionHelper.SecuritySession.UserProfile.UserId, SessionHelper.SecuritySession.UserProfile.SessionId, (int)TaskId.BI.Document, "Delete", 0, Dnumber, 3, 2023);
                     TempData["Message"] = "Record Deleted";
                 }
 
@@ -257,7 +255,7 @@ namespace LordeFen.Web.Pages.Pages.BI.Document
                     HttpContext.Session.Remove("FilePath");
                 }
                 TempData["Message"] = "Saved Successfully";
-                await AuditHelper.CreateAuditActivityLog(SessionHelper.SecuritySession.UserProfile.OrgId, SessionHelper.SecuritySession.UserProfile.UserId, SessionHelper.SecuritySession.UserProfile.SessionId, (int)TaskId.BI, "Save", 0, DocumentId.ToString(), 3, 2023);
+                await AuditHelper.CreateAuditActivityLog(SessionHelper.SecuritySession.UserProfile.OrgId, SessionHelper.SecuritySession.UserProfile.UserId, SessionHelper.SecuritySession.UserProfile.SessionId, (int)TaskId.BI.Document, "Save", 0, DocumentId.ToString(), 3, 2023);
 
             }
             else
@@ -507,7 +505,7 @@ namespace LordeFen.Web.Pages.Pages.BI.Document
                             {
                                 System.IO.File.Delete(path);
                                 await AuditHelper.CreateAuditActivityLog(SessionHelper.SecuritySession.UserProfile.OrgId, SessionHelper.SecuritySession.UserProfile.UserId,
-                                                               SessionHelper.SecuritySession.UserProfile.SessionId, (int)TaskId.BI, "DocumentDelete", 0, "DataLogId- " + DataLogId + " Filename- " + FileName, 3, 2023);
+                                                               SessionHelper.SecuritySession.UserProfile.SessionId, (int)TaskId.BI.Document, "DocumentDelete", 0, "DataLogId- " + DataLogId + " Filename- " + FileName, 3, 2023);
                             }
                         }
                         else
@@ -515,7 +513,7 @@ namespace LordeFen.Web.Pages.Pages.BI.Document
                             LordeFen.Web.Controllers.CommonController c = new LordeFen.Web.Controllers.CommonController(strConnectionString, _httpContextAccessor, Configuration, Environment);
                             AzureStorageProvider.DeleteFile("Content/" + orgId.ToString() + "/" + "AuditDocuments" + "/" + DataLogId + "/" + FileName);
                             await AuditHelper.CreateAuditActivityLog(SessionHelper.SecuritySession.UserProfile.OrgId, SessionHelper.SecuritySession.UserProfile.UserId,
-                                                              SessionHelper.SecuritySession.UserProfile.SessionId, (int)TaskId.BI, "DocumentDelete", 0, "DataLogId- " + DataLogId + " Filename- " + FileName, 3, 2023);
+                                                              SessionHelper.SecuritySession.UserProfile.SessionId, (int)TaskId.BI.Document, "DocumentDelete", 0, "DataLogId- " + DataLogId + " Filename- " + FileName, 3, 2023);
                         }
                     }
                 }

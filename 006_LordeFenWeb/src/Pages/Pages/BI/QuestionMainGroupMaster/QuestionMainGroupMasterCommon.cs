@@ -6,13 +6,10 @@ using Microsoft.Extensions.Options;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Core.Framework.BIBE;
-using LordeFen.Infrastructure.Common;
 using LordeFen.Infrastructure.Framework.BiDA;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
 using System.Data;
-using static LordeFen.Core.Common.clCommon;
-using static LordeFen.Core.Framework.EMSBE.clEMSCommon;
 
 namespace LordeFen.Web.Pages.Pages.BI.QuestionMainGroupMaster
 {

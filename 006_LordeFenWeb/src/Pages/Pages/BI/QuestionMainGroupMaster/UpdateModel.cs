@@ -10,15 +10,10 @@ using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Core.Framework.BIBE;
 using LordeFen.Core.Framework.DatabaseBE;
 using LordeFen.Core.Framework.UtilityBE;
-using LordeFen.Infrastructure.Common;
 using LordeFen.Infrastructure.Framework.BiDA;
 using LordeFen.Infrastructure.Framework.UtilityDA;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
-using static LordeFen.Core.Common.clCommon;
-using static LordeFen.Core.Framework.EMSBE.clEMSCommon;
-using static LordeFen.Infrastructure.Framework.BiDA.CommonBiDataFunctions;
-using static LordeFen.Infrastructure.Framework.UtilityDA.CommonUtility;
 using LordeFen.Web.Pages.Pages;
 
 namespace LordeFen.Web.Pages.Pages.BI.QuestionMainGroupMaster
@@ -97,7 +92,7 @@ namespace LordeFen.Web.Pages.Pages.BI.QuestionMainGroupMaster
             try
             {
                 AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.BI.QuestionMainGroupMaster, PermissionType.Create);
-                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.BI.QuestionMainGroupMaster, PermissionType.Edit);
+                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.BI.QuestionMainGroupMaster, PermissionType.Update);
                 AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.BI.QuestionMainGroupMaster, PermissionType.Delete);
             }
             catch (Exception ex)

@@ -15,20 +15,17 @@ using Microsoft.Extensions.Options;
 using LordeFen.Core;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BIBE;
-using LordeFen.Core.Web.Common;
 using LordeFen.Infrastructure.Framework.BiDA;
 using LordeFen.SessionHelper;
 using LordeFen.Web.Pages.Pages.Common;
 using Serilog;
-using CM = LordeFen.Core.Models;
 using CC = LordeFen.Core.Common;
-using LordeFen.Core.Helper;
 using BL = LordeFen.Infrastructure;
 using System.Diagnostics.CodeAnalysis;
 using LordeFen.Infrastructure.Helper;
 using System.Resources;
 using LordeFen.Core.Framework;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 
 namespace LordeFen.Web.Pages.Pages.BI.QuestionMaster
 {

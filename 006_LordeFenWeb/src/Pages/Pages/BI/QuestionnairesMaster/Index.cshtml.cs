@@ -10,7 +10,6 @@ using Microsoft.Data.SqlClient;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Options;
 using System;
-using System.Linq;
 using System.Threading.Tasks;
 using LordeFen.Core.Framework.BIBE;
 using Serilog;
@@ -26,204 +25,124 @@ namespace LordeFen.Web.Pages.Pages.BI.QuestionnairesMaster
 {
     using QuestionnairesMaster = LordeFen.Core.Framework.BIBE.QuestionnairesMaster;
 
-    public class UpdateModel : MasterPageModel
+    public class IndexModel : MasterPageModel
     {
         private readonly IOptions<ConnectionStrings> strConnectionString;
         public string ScreenName { get; set; }
-        public bool AllowEdit { get; set; } = false;
-        public bool AllowDelete { get; set; } = false;
-        public bool AllowCreate { get; set; } = false;
-        [BindProperty] public string Code { get; set; }
+        public bool AllowCreate { get; set; }
+        public bool AllowEdit { get; set; }
+        public bool AllowDelete { get; set; }
         [BindProperty] public int? hdnNavId { get; private set; }
-        [BindProperty] public int Id { get; set; }
+        [BindProperty] public string Code { get; set; }
         [BindProperty] public string Name { get; set; }
         [BindProperty] public int Functionality { get; set; }
         [BindProperty] public int QuestionnairesPurpose { get; set; }
-        [BindProperty] public bool IsObsolete { get; set; }
         [BindProperty] public List<SelectListItem> ddlFunctionality { get; set; }
         [BindProperty] public List<SelectListItem> ddlQuestionnairesPurpose { get; set; }
+        [BindProperty] public List<LordeFen.Core.Framework.BIBE.QuestionnairesMaster> _QuestionnairesMastersList { get; set; }
 
-        public clConn ClConnObj
+        public clConn clConnObj
         {
             get { return new clConn(strConnectionString); }
         }
-
         public QuestionnairesMasterCommon _common
         {
             get { return new QuestionnairesMasterCommon(strConnectionString); }
         }
-        private readonly IAppCache cache = new CachingService();
+        public QuestionDB _QuestionDB
+        {
+            get { return new QuestionDB(strConnectionString); }
+        }
 
-
-        public UpdateModel(IOptions<ConnectionStrings> _strConnectionString, IConfiguration configuration, IHttpContextAccessor httpContextAccessor) : base(httpContextAccessor, _strConnectionString)
+        public IndexModel(IOptions<ConnectionStrings> _strConnectionString, IConfiguration configuration, IHttpContextAccessor httpContextAccessor) : base(httpContextAccessor, _strConnectionString)
         {
             try
             {
                 this.strConnectionString = getconnectionstring(configuration);
-                hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
                 ScreenName = SetScreenTitle(BIScreenId.QuestionnaireMaster, strConnectionString);
+                hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
                 GetPermission();
+            }            
+            catch (Exception ex)
+            {
+                Log.Error(ex, ex.Message);                
+            }
+
+        }
+        private void GetPermission()
+        {
+            try
+            {
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.BI.QuestionnaireMaster, PermissionType.Create);
+            }
+             catch (Exception ex)
+            {
+                Log.Error(ex, ex.Message);                
+            }
+        }
+        public async Task OnGet()
+        {
+            try
+            {               
+                await GetAvailableAmbulanceDetails();
+                ddlFunctionality = await _common.BindDropDownListFunctionality();
+                ddlQuestionnairesPurpose = await _common.BindDropDownListQuestionnairePurpose();
+
             }
              catch (Exception ex)
             {
                 Log.Error(ex, ex.Message);
                 
             }
-        }
-        public void GetPermission()
-        {
-            try
-            {
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.BI.QuestionnaireMaster, PermissionType.Create);
-                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.BI.QuestionnaireMaster, PermissionType.Edit);
-                AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.BI.QuestionnaireMaster, PermissionType.Delete);
-            }
-             catch (Exception ex)
-            {
-                Log.Error(ex, ex.Message);                
-            }
-        }
-
-        public async Task OnGet(int Id)
-        {
-            try
-            {
-                if (Id > 0)
-                {
-                    QuestionDB _QuestionDB = new QuestionDB(strConnectionString);
-                    QuestionnairesMaster _QuestionnairesMasterInfo = new QuestionnairesMaster();
-                     _QuestionnairesMasterInfo.Id = Id;
-                    _QuestionnairesMasterInfo.OrgId = (int)(short.Parse(SecuritySession.UserProfile.OrgId.ToString()));
-
-
-                    List<LordeFen.Core.Framework.BIBE.QuestionnairesMaster> custdetails = await _QuestionDB.GetQuestionnairesMasterList(_QuestionnairesMasterInfo, true);
-                    _QuestionnairesMasterInfo = custdetails.FirstOrDefault();
-
-                    Code = _QuestionnairesMasterInfo.Code;
-                    Name = _QuestionnairesMasterInfo.Title;
-                    Functionality = _QuestionnairesMasterInfo.FunctionalityId;
-                    QuestionnairesPurpose = _QuestionnairesMasterInfo.QuestionnairePurposeId;
-                    IsObsolete = _QuestionnairesMasterInfo.IsObsolete;
-
-
-                    ddlFunctionality = await _common.BindDropDownListFunctionality();
-                    ddlQuestionnairesPurpose = await _common.BindDropDownListQuestionnairePurpose();
-                }               
-            }
-            catch (Exception ex)
-            {
-                Log.Error(ex, ex.Message);                
-                TempData["ErrorMessage"] = "Error on loading data";
-            }
-        }
-        public async Task<IActionResult> OnPostDelete(int Id, int hdnNavId)
-        {
-            try
-            {
-                CommonUtilityDB _CommonUtilityDB = new CommonUtilityDB(strConnectionString);
-                int Result = 0;
-                Result = await _CommonUtilityDB.DeleteRecord(SecuritySession.UserProfile.OrgId,
-                 Id, "sBi.tQuestionnairesMaster");
-
-                switch (Result)
-                {
-                    case 0: TempData["ErrorMessage"] = "Error on loading data";
-                        break;
-                    case 1:
-                        
-                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId,
-                                SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId,
-                                (int)BIScreenId.QuestionnaireMaster,
-                                "Delete", 0,"",(int)MModule.BI,2023,
-                                false);
-                        cache.Remove("LoadQuestionMainGroupDropDowns");
-                        TempData["Message"] = "Record Deleted";
-                        return RedirectToPage("./Create", "", new { hdnNavId = hdnNavId });
-                    case -101:
-                        TempData["ErrorMessage"] = "Referred Record can not be Deleted";
-                        break;
-
-                }
-
-            }
-           catch (Exception ex)
-            {
-             Log.Error(ex, ex.Message);
-               
-            }
-
-            ddlFunctionality = await _common.BindDropDownListFunctionality();
-            ddlQuestionnairesPurpose = await _common.BindDropDownListQuestionnairePurpose();
-
-            return RedirectToPage("./Update", "", new { Id = Id, hdnNavId = hdnNavId });
-
         }
         public async Task<IActionResult> OnPost()
         {
             try
             {
-                QuestionnairesMaster _QuestionnairesMasterInfo = new QuestionnairesMaster();
+                await GetAvailableAmbulanceDetails();
 
-                _QuestionnairesMasterInfo.Id = Id;
-                _QuestionnairesMasterInfo.Code = Code;
-                _QuestionnairesMasterInfo.Title = Name;
-                _QuestionnairesMasterInfo.FunctionalityId = Functionality;
-                _QuestionnairesMasterInfo.QuestionnairePurposeId = QuestionnairesPurpose;
-                _QuestionnairesMasterInfo.IsObsolete = IsObsolete;
-                _QuestionnairesMasterInfo.CreatedUserId = SecuritySession.UserProfile.UserId;
-                _QuestionnairesMasterInfo.OrgId = SecuritySession.UserProfile.OrgId;
-
-                bool IsReferedInTran = false;
-                
-                if (IsObsolete)
-                {
-                    IsReferedInTran = await IsReferedInTransaction(Convert.ToInt32(Id));
-
-                    if (IsReferedInTran)
-                    {
-                        TempData["ErrorMessage"] = "Referred record can not be InActive";
-                        return RedirectToPage("./Update", "", new { Id = Id, hdnNavId = hdnNavId });
-                    }
-
-                }
-
-                IDictionary<string, string> Result = null;
-                Result = await _common.CreateOrUpdateQuestionnaire(_QuestionnairesMasterInfo);
-
-                if (Result != null)
-                {
-                    if (Result["Id"].ToString() == "1")
-                    {
-                        TempData["Message"] = Result["Tempvalue"].ToString();
-                    }
-
-                    if (Result["Id"].ToString() == "2")
-                    {
-                        TempData["ErrorMessage"] = Result["Tempvalue"].ToString();
-                        return RedirectToPage("./Update", "", new { Id = Id, hdnNavId = hdnNavId });
-                    }
-                }
+                ddlFunctionality = await _common.BindDropDownListFunctionality();
+                ddlQuestionnairesPurpose = await _common.BindDropDownListQuestionnairePurpose();
 
             }
-            catch (Exception ex)
+             catch (Exception ex)
             {
                 Log.Error(ex, ex.Message);
-               
+                
+            }
+            return Page();
+        }
+        private async Task<List<LordeFen.Core.Framework.BIBE.QuestionnairesMaster>> LoadData(QuestionnairesMaster QuestionnairesMasterListData, bool IsWildCardSearch)
+        {
+            List<QuestionnairesMaster> custdetails = await _QuestionDB.GetQuestionnairesMasterList(QuestionnairesMasterListData, IsWildCardSearch);
+            return custdetails;
+        }
+
+        private async Task GetAvailableAmbulanceDetails()
+        {
+
+            QuestionnairesMaster QuestionnairesMasterListData = new QuestionnairesMaster();
+            if (!string.IsNullOrEmpty(Code))
+            {
+                QuestionnairesMasterListData.Code = Code.ToString();
+            }
+            if (!string.IsNullOrEmpty(Name))
+            {
+                QuestionnairesMasterListData.Title = Name.ToString();
             }
 
-            return RedirectToPage("./Create", "", new { hdnNavId = hdnNavId });
+            if (Functionality > 0)
+            {
+                QuestionnairesMasterListData.FunctionalityId = Functionality;
+            }
+            if (QuestionnairesPurpose > 0)
+            {
+                QuestionnairesMasterListData.QuestionnairePurposeId = QuestionnairesPurpose;
+            }
+            
+            QuestionnairesMasterListData.OrgId = SecuritySession.UserProfile.OrgId;
+            _QuestionnairesMastersList = await LoadData(QuestionnairesMasterListData, true);
         }
-        public async Task<bool> IsReferedInTransaction(int tableRowId)
-        {
-            bool rIsReferedInTran = false;
-            CommonUtilityDB _CommonUtilityDB = new CommonUtilityDB(strConnectionString);
-            CommonUtility _Critiria = new CommonUtility();
-            _Critiria.TableEnumValue = TableEnum.QuestionnairesMaster;
-            _Critiria.IsScreenNameReturn = false;
-            _Critiria.TableRowId = Convert.ToInt32(tableRowId);
-            rIsReferedInTran = await _CommonUtilityDB.CheckForReferalIntigrity(_Critiria);
-            return rIsReferedInTran;
-        }
-    }
 
+    }
 }

@@ -51,7 +51,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
             this.strConnectionString = getconnectionstring(configuration);
             Configuration = configuration;
             appSettings = _appSettings;
-            ScreenName = SetScreenTitle(LordeFen.Core.Framework.BaseFrameworkBE.BaseframeworkScreenId.Utilities, this.strConnectionString);
+            ScreenName = SetScreenTitle(LordeFen.Core.Framework.BaseFrameworkBE.BaseframeworkScreenId.Utilities.CloudStorage, this.strConnectionString);
             StorageConnection = configuration["appSettings:StorageConnection"];
             AzureFolder = configuration["appSettings:AzureFolder"];
             Environment = webHostEnvironment;
@@ -67,7 +67,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
         {
             try
             {
-                UploadConfiguration = Infrastructure.Helper.ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration").ToString();
+                UploadConfiguration = LordeFen.Infrastructure.Helper.ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration").ToString();
 
                 if (UploadConfiguration == null || UploadConfiguration == "Local Drive")
                 {
@@ -211,7 +211,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
                 string directoryName = data["directoryName"]?.ToString();
                 string inputPath = data["InputPath"]?.ToString();
 
-                string UploadConfiguration = Infrastructure.Helper.ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration").ToString();
+                string UploadConfiguration = LordeFen.Infrastructure.Helper.ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration").ToString();
 
                 if (UploadConfiguration == null || UploadConfiguration == "Local Drive")
                 {
@@ -348,7 +348,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
                 string directoryName = data["directoryName"]?.ToString();
                 string inputPath = data["InputPath"]?.ToString();
 
-                string UploadConfiguration = Infrastructure.Helper.ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration").ToString();
+                string UploadConfiguration = LordeFen.Infrastructure.Helper.ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration").ToString();
 
                 if (UploadConfiguration == null || UploadConfiguration == "Local Drive")
                 {

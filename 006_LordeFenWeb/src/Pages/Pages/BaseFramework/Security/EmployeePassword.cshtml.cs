@@ -1,12 +1,9 @@
+using LordeFen.Infrastructure.Component.Alert.AlertNotification;
 using LordeFen.Core;
-using LordeFen.Core.Application.BaseFramework.IBaseServices;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.Infrastructure.Component.Alert.AlertNotification;
 using LordeFen.Infrastructure.Component.Alert.AlertScheduler;
-using LordeFen.Infrastructure.Component.LayoutPage;
 using LordeFen.Infrastructure.Framework.BaseFrameworkDA.Security;
-using LordeFen.Web.Filters;
 using Microsoft.AspNetCore.Authentication.JwtBearer;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
@@ -17,31 +14,25 @@ using Newtonsoft.Json;
 using System.ComponentModel.DataAnnotations;
 using System.Security.Claims;
 using System.Security.Cryptography;
-using LordeFen.Core.AdminBE;
 using Microsoft.AspNetCore.Authentication;
 using static System.Net.WebRequestMethods;
 using Microsoft.IdentityModel.Tokens;
 using System.IdentityModel.Tokens.Jwt;
 using Microsoft.AspNetCore.Authorization;
 using Newtonsoft.Json.Linq;
-using LordeFen.Infrastructure.Framework.BaseFrameworkDA.SessionDA;
 using System.Text.Json;
-using LordeFen.Core.Backboard.ClinicalProcedure;
 using Microsoft.AspNetCore.Mvc.Filters;
 using System.Data.Common;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.Container;
 using Autofac;
 using Microsoft.AspNetCore.WebUtilities;
-using static LordeFen.Web.Middleware.APISecretKeyMiddleware;
 using System.Net.Http;
-using LordeFen.Application.SettingModel;
 using System;
 using Microsoft.Extensions.Configuration.UserSecrets;
 
 namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
 {
-    public class EmployeePasswordModel : MasterPageModel
+    public partial class EmployeePasswordModel : MasterPageModel
     {
         readonly IOptions<ConnectionStrings> strConnectionString;
         private readonly IConfiguration _configuration;

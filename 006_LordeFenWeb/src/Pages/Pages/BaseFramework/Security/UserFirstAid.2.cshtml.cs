@@ -10,8 +10,6 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
     using Microsoft.AspNetCore.Mvc.Rendering;
     using Microsoft.AspNetCore.Mvc.RazorPages;
     using Microsoft.IdentityModel.Tokens;
-    using static LordeFen.Web.SubSystemHelpers;
-    using static LordeFen.Web.SystemHelpers;
     using System.Data;
     using LordeFen.Web;
     using LordeFen.Core;
@@ -20,7 +18,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
     /// Page model for users' first-aid records. Every result of OnPostRetrieveData carries success
     /// and responseText, so the client can branch on one shape.
     /// </summary>
-    public class UserFirstAidModel : MasterPageModel
+    public partial class UserFirstAidModel : MasterPageModel
     {
         /// <summary>
         /// Shows the session-invalid modal when no session exists; otherwise it returns the browser

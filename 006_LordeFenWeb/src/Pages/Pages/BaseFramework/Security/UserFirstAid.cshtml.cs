@@ -8,27 +8,21 @@ using Microsoft.Extensions.Localization;
 using Microsoft.Extensions.Options;
 using LordeFen.Core;
 using LordeFen.Core.Common;
-using LordeFen.Core.StatementSQL;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
-using LordeFen.UISessionHelper;
-using LordeFen.Web.Pages.Pages.BaseFramework.Common;
 using System.ComponentModel.DataAnnotations;
 using System.Data;
 using System.Security.Claims;
 using System.Security.Cryptography;
 using Microsoft.Data.SqlClient.DataClassification;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Core.Framework;
 using LordeFen.Web.Pages.Pages.Common;
-using LordeFen.Web.Pages.Pages.ClinicRegister;
 using Microsoft.Extensions.Configuration;
-using LordeFen.Core.PreOhRecords;
-using LordeFen.Core.AppConfig;
 
 namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
 {
-    public class UserFirstAidModel : MasterPageModel
+    public partial class UserFirstAidModel : MasterPageModel
     {
         public IOptions<ConnectionStrings> strConnectionStrings;
         private readonly IConfiguration configuration;   
@@ -99,13 +93,13 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
         public UserFirstAidModel(IOptions<ConnectionStrings> _strConnectionString, IHttpContextAccessor httpContextAccessor, IConfiguration configuration) : base(httpContextAccessor, _strConnectionString)
         {
             strConnectionStrings = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(Convert.ToInt64(BaseframeworkScreenId.Security), strConnectionStrings);
+            ScreenName = SetScreenTitle(Convert.ToInt64(BaseframeworkScreenId.Security.UserFirstAid), strConnectionStrings);
             this.configuration = configuration;
             GetPermission();
         }
         private void GetPermission()
         {
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(Convert.ToInt64(TaskId.Security), PermissionType.Edit);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(Convert.ToInt64(TaskId.Security.UserFirstAid), PermissionType.Update);
         }
         public async Task OnGet()
         {

@@ -5,8 +5,6 @@ using LordeFen.Core.Common;
 using LordeFen.Portal;
 using LordeFen.SessionHelper;
 using System.Data;
-using static LordeFen.Core.Helper.ErrorTransactionLogHandler;
-using static LordeFen.Core.Session.SessionContext;
 using Serilog;
 using System.Transactions;
 using Microsoft.Data.SqlClient;
@@ -14,9 +12,8 @@ using Newtonsoft.Json;
 
 namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
 {
-    public class UserFirstAidModel : MasterPageModel
+    public partial class UserFirstAidModel : MasterPageModel
     {
-        public clConn clConnObj { get; }
         #region Event
 
         /// <summary>

@@ -7,21 +7,18 @@ using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Options;
 using LordeFen.Core;
 using LordeFen.Core.Common;
-using LordeFen.Core.Framework.Edoc;
-using LordeFen.Core.Framework.MessageQueue;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.Portal.Pages.Common;
 using LordeFen.SessionHelper;
 using LordeFen.Web.Pages.Common;
 using System.ComponentModel.DataAnnotations;
 using System.Data;
 using System.Xml;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 using static LordeFen.Core.IdHelper;
 
 namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
 {
-    public class UserLocationModel : MasterPageModel
+    public partial class UserLocationModel : MasterPageModel
     {
         public IOptions<ConnectionStrings> strConnectionStrings;
         
@@ -67,14 +64,14 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
            IHttpContextAccessor httpContextAccessor, IConfiguration configuration) : base(httpContextAccessor, _strConnectionString)
         {
             strConnectionStrings = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(BaseframeworkScreenId.Security, strConnectionStrings);
+            ScreenName = SetScreenTitle(BaseframeworkScreenId.Security.UserLocation, strConnectionStrings);
             GetPermission();
 
         }
         private void GetPermission()
         {
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Security, PermissionType.Edit);
-            AllowSiteEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.SecuritySite, PermissionType.Edit);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Security.UserLocation, PermissionType.Update);
+            AllowSiteEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.SecuritySite, PermissionType.Update);
             AllowSiteRead = SecurityHelper.IsTaskPermissionAllowed(TaskId.SecuritySite, PermissionType.Read);
         }
         public async Task OnGet()

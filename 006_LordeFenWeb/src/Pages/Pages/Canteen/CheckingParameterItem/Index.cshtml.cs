@@ -1,3 +1,4 @@
+using BaseFrameworkBE = LordeFen.Core.Framework.BaseFrameworkBE;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.Data.SqlClient;
@@ -8,10 +9,7 @@ using Newtonsoft.Json.Linq;
 using LordeFen.Core;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework;
-using LordeFen.Core.ViewModels;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.Web.Pages.Pages.Shared;
-using LordeFen.Web.Pages.Pages.Shared.Models;
 using System;
 using System.Data;
 using System.Threading.Tasks;
@@ -34,13 +32,13 @@ namespace LordeFen.Web.Pages.Pages.Canteen.CheckingParameterItem
         public IndexModel(IOptions<ConnectionStrings> _strConnectionString, IHttpContextAccessor httpContextAccessor, IConfiguration configuration) : base(httpContextAccessor, _strConnectionString)
         {
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle((int)BaseFrameworkBE.CanteenScreenId.Master, strConnectionString);
+            ScreenName = SetScreenTitle((int)BaseFrameworkBE.CanteenScreenId.Master.CheckingParameterItem, strConnectionString);
             GetPermission();
         }
 
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.CanteenScreenId.Master, BaseFrameworkBE.PermissionType.Add);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.CanteenScreenId.Master.CheckingParameterItem, BaseFrameworkBE.PermissionType.Create);
         }
         public void OnGet()
         {
@@ -97,7 +95,7 @@ namespace LordeFen.Web.Pages.Pages.Canteen.CheckingParameterItem
                      SessionHelper.SecuritySession.UserProfile.OrgId,
                      SessionHelper.SecuritySession.UserProfile.UserId,
                      SessionHelper.SecuritySession.UserProfile.SessionId,//string SessionId
-                     (int)BaseFrameworkBE.CanteenScreenId.Master,
+                     (int)BaseFrameworkBE.CanteenScreenId.Master.CheckingParameterItem,
                      BaseFrameworkBE.AuditTrailEvent.Save.ToString(),//string AuditTrailEvent
                      0,//long ActiveId
                      "",//string ExtraInformation,

@@ -13,8 +13,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
-using static LordeFen.Infrastructure.Helper.AditHelper;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 
 namespace LordeFen.Web.Pages.Pages.Canteen.CheckingParameterMaster
 {
@@ -66,7 +65,7 @@ namespace LordeFen.Web.Pages.Pages.Canteen.CheckingParameterMaster
         {
             try
             {
-                Id = Common.Decode(Id);
+                Id = LordeFen.Core.Common.Common.Decode(Id);
                 CommonCheckingParameterMaster.CheckingParameterMaster SearchData = new CommonCheckingParameterMaster.CheckingParameterMaster
                 {
                     Id = Convert.ToInt32(Id),
@@ -118,7 +117,7 @@ namespace LordeFen.Web.Pages.Pages.Canteen.CheckingParameterMaster
                         TempData["ErrorMessage"] = "Reffered Record Cannot be Inactive";
                         return RedirectToPage("./Update", new
                         {
-                            Id = Common.Encode(HiddenId.ToString()),
+                            Id = LordeFen.Core.Common.Common.Encode(HiddenId.ToString()),
                             hdnNavId = hdnNavId
                         });
                     }
@@ -148,7 +147,7 @@ namespace LordeFen.Web.Pages.Pages.Canteen.CheckingParameterMaster
             }
             return RedirectToPage("./Update", new
             {
-                Id = Common.Encode(HiddenId.ToString()),
+                Id = LordeFen.Core.Common.Common.Encode(HiddenId.ToString()),
                 hdnNavId = hdnNavId
             });
         }
@@ -162,7 +161,7 @@ namespace LordeFen.Web.Pages.Pages.Canteen.CheckingParameterMaster
                 {
                     TempData["Message"] = "Deleted Successfully";
 
-                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)CanteenScreenId.Master, "Delete", 0, "Id-" + HiddenId.ToString(), ApplicationBE.PortalDockingAttuneApplications.OccuPlusCanteen, 2023);
+                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)CanteenScreenId.Master.CheckingParameterMaster, "Delete", 0, "Id-" + HiddenId.ToString(), ApplicationBE.PortalDockingAttuneApplications.OccuPlusCanteen, 2023);
 
                     return RedirectToPage("./Create", new
                     {
@@ -185,7 +184,7 @@ namespace LordeFen.Web.Pages.Pages.Canteen.CheckingParameterMaster
             }
             return RedirectToPage("./Update", new
             {
-                Id = Common.Encode(HiddenId.ToString()),
+                Id = LordeFen.Core.Common.Common.Encode(HiddenId.ToString()),
                 hdnNavId = hdnNavId
             });
         }

@@ -1,3 +1,4 @@
+using BaseFrameworkBE = LordeFen.Core.Framework.BaseFrameworkBE;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.Data.SqlClient;
@@ -9,7 +10,7 @@ using LordeFen.Core.Common;
 using LordeFen.Core.Framework;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 using System.Data;
 
 namespace LordeFen.Web.Pages.Pages.Canteen.PantryInspectionList
@@ -44,7 +45,7 @@ namespace LordeFen.Web.Pages.Pages.Canteen.PantryInspectionList
         }
         private void GetPermissions()
         {
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Master_PantryInspectionList, PermissionType.Edit);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Master_PantryInspectionList, PermissionType.Update);
             AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Master_PantryInspectionList, PermissionType.Delete);
         }
 

@@ -11,7 +11,7 @@ using LordeFen.SessionHelper;
 using System;
 using System.Data;
 using System.Threading.Tasks;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 
 namespace LordeFen.Web.Pages.Pages.Canteen.PentryMaster
 {
@@ -51,7 +51,7 @@ namespace LordeFen.Web.Pages.Pages.Canteen.PentryMaster
         private void GetPermissions()
         {
             // Retrieve scrpermissions
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Master.PantryMaster, PermissionType.Edit);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Master.PantryMaster, PermissionType.Update);
             AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Master.PantryMaster, PermissionType.Delete);
         }
         public async Task OnGet(int id)

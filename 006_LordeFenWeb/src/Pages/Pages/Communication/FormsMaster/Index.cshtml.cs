@@ -1,3 +1,4 @@
+using BaseFrameworkBE = LordeFen.Core.Framework.BaseFrameworkBE;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Rendering;
@@ -13,7 +14,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Threading.Tasks;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 namespace LordeFen.Web.Pages.Pages.Communication.FormsMaster
 {
     public class IndexModel : MasterPageModel
@@ -54,7 +55,7 @@ namespace LordeFen.Web.Pages.Pages.Communication.FormsMaster
             IConfiguration configuration, Microsoft.AspNetCore.Hosting.IWebHostEnvironment _environment) : base(_httpContextAccessor, _strConnectionString)
         {
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(BaseFrameworkBE.CommunicationScreenId.Communication, strConnectionString);
+            ScreenName = SetScreenTitle(BaseFrameworkBE.CommunicationScreenId.Communication.FormsMaster, strConnectionString);
             Environment = _environment;
             httpContextAccessor = _httpContextAccessor;
             GetPermissions();
@@ -71,10 +72,10 @@ namespace LordeFen.Web.Pages.Pages.Communication.FormsMaster
 
         private void GetPermissions()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Communication, PermissionType.Create);
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Communication, PermissionType.Edit);
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Communication, PermissionType.Delete);
-            AllowRead = SecurityHelper.IsTaskPermissionAllowed(TaskId.Communication, PermissionType.Read);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Communication.FormsMaster, PermissionType.Create);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Communication.FormsMaster, PermissionType.Update);
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Communication.FormsMaster, PermissionType.Delete);
+            AllowRead = SecurityHelper.IsTaskPermissionAllowed(TaskId.Communication.FormsMaster, PermissionType.Read);
         }
         public async Task<JsonResult> OnGetFormsTree()
         {
@@ -250,7 +251,7 @@ namespace LordeFen.Web.Pages.Pages.Communication.FormsMaster
                 for (int i = 0; i < selectedFiles.Count; i++)
                 {
                     FormDetails.Title = selectedFiles[i].FileName;
-                    if (Common.ValidateDefaultExtension(selectedFiles[i].FileName))
+                    if (LordeFen.Core.Common.Common.ValidateDefaultExtension(selectedFiles[i].FileName))
                     {
                         FormDetails.ContentLength = selectedFiles[i].Length;
                         FormDetails.ContentType = selectedFiles[i].ContentType;
@@ -412,7 +413,7 @@ namespace LordeFen.Web.Pages.Pages.Communication.FormsMaster
                         }
                     }
                 }
-                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (long)CommunicationScreenId.Communication, "Delete", 0, "", 3, 2023, false);
+                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (long)CommunicationScreenId.Communication.FormsMaster, "Delete", 0, "", 3, 2023, false);
             }
             catch (Exception ex)
             {

@@ -1,3 +1,4 @@
+using BaseFrameworkBE = LordeFen.Core.Framework.BaseFrameworkBE;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.RazorPages;
@@ -7,7 +8,6 @@ using Microsoft.Extensions.Localization;
 using Microsoft.Extensions.Options;
 using LordeFen.Core;
 using LordeFen.Core.Framework;
-using LordeFen.Infrastructure.Services.Examination.CKDU;
 using LordeFen.SessionHelper;
 using LordeFen.Web.Pages.Pages.Common;
 using LordeFen.Web.Resources.Resourcefiles;
@@ -16,8 +16,6 @@ using System;
 using System.Collections.Generic;
 using System.Text.Json;
 using System.Threading.Tasks;
-using static LordeFen.Infrastructure.Services.Examination.DentistryService.DentistryService;
-using static LordeFen.Infrastructure.Services.Examination.PreventiveCare.PreventiveCareServices;
 
 namespace LordeFen.Web.Pages.Pages.Examination.DoctorServiceFavorite
 {
@@ -40,7 +38,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.DoctorServiceFavorite
             IConfiguration configuration, IHttpContextAccessor httpContextAccessor
             ) : base(httpContextAccessor, _strConnectionString)
         {
-            ScreenName = SetScreenTitle(BaseFrameworkBE.ClinicalInformationScreenId.Examination, _strConnectionString);
+            ScreenName = SetScreenTitle(BaseFrameworkBE.ClinicalInformationScreenId.Examination.DoctorServiceFavorite, _strConnectionString);
             // Must run before _Common is first used on the next line, because _Common is built
             // from this field.
             strConnectionString = getconnectionstring(configuration);

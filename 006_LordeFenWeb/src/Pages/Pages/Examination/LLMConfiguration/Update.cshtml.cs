@@ -5,9 +5,7 @@ using Microsoft.Extensions.Options;
 using LordeFen.Core;
 using LordeFen.Core.Business.ClinicalInformationBE;
 using LordeFen.Core.Business.ClinicalInformationBE.OcrBE;
-using LordeFen.Core.Business.MasterData;
 using LordeFen.Core.Common;
-using LordeFen.Core.Data;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA;
 using LordeFen.Infrastructure.Helper;
@@ -64,7 +62,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.LLMConfiguration
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle((int)ClinicalInformationScreenId.Examination, strConnectionString);
+                ScreenName = SetScreenTitle((int)ClinicalInformationScreenId.Examination.LLMConfiguration, strConnectionString);
                 this.configuration = configuration;
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
                 appSettings = _app;
@@ -78,9 +76,9 @@ namespace LordeFen.Web.Pages.Pages.Examination.LLMConfiguration
 
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Examination, PermissionType.Add);
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Examination, PermissionType.Edit);
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Examination, PermissionType.Delete);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Examination.LLMConfiguration, PermissionType.Create);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Examination.LLMConfiguration, PermissionType.Update);
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Examination.LLMConfiguration, PermissionType.Delete);
         }
 
         public async Task OnGet(string Id)
@@ -88,7 +86,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.LLMConfiguration
             try
             {
 
-                Id = Common.Decode(Id);
+                Id = LordeFen.Core.Common.Common.Decode(Id);
                 ModelProviderId = Convert.ToInt32(Id);
                 ddlLLMReference = await DBObject.LLMReferenceDropDownGet();
 
@@ -168,7 +166,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.LLMConfiguration
                 {
                     if (!(string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId)))
                     {
-                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)ClinicalInformationScreenId.Examination, "Update", readerConfig.Id, "", 3, 2023, false, false, null);
+                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)ClinicalInformationScreenId.Examination.LLMConfiguration, "Update", readerConfig.Id, "", 3, 2023, false, false, null);
                     }
 
                     return new Dictionary<string, string> {
@@ -180,7 +178,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.LLMConfiguration
                 {
                     if (!(string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId)))
                     {
-                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)ClinicalInformationScreenId.Examination, "Create", readerConfig.Id, "", 3, 2023, false, false, null);
+                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)ClinicalInformationScreenId.Examination.LLMConfiguration, "Create", readerConfig.Id, "", 3, 2023, false, false, null);
                     }
 
                     return new Dictionary<string, string> {

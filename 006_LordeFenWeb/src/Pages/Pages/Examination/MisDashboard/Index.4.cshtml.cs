@@ -3,18 +3,9 @@ using Microsoft.AspNetCore.CookiePolicy;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.Data.SqlClient;
 using LordeFen.Core.Common;
-using LordeFen.Core.IRepositories.Patient;
-using LordeFen.Core.Models.Admin;
-using LordeFen.Core.Models.Patient;
-using LordeFen.Core.ModelsVw.Patient;
-using LordeFen.Core.Repositories.Admin;
-using LordeFen.Core.Repositories.Patient;
-using LordeFen.Procedure;
 using LordeFen.SessionHelper;
-using LordeFen.Web.Pages.Pages._Base;
 using System.Data;
 using System.Text;
-using static LordeFen.Core.Common.Constants;
 
 namespace LordeFen.Web.Pages.Pages.Examination.MisDashboard
 {

@@ -2,24 +2,17 @@ using Microsoft.AspNetCore.Mvc;
 using LordeFen.Core;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework;
-using LordeFen.Core.LocalizationResources;
 using System.Data;
-using LordeFen.Jobs.Medical;
-using LordeFen.Core.Medical.MisExamination;
 using System.Data;
 using Microsoft.Extensions.Options;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework;
-using LordeFen.Core.LocalizationResources;
 using LordeFen.SessionHelper;
 using LordeFen.Core.Framework;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.Extensions.Primitives;
-using LordeFen.BLL.Framework;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework;
-using LordeFen.Core.LocalizationResources;
-using LordeFen.FrameworkResources;
 using LordeFen.SessionHelper;
 using LordeFen.Core.Framework;
 using Microsoft.AspNetCore.Mvc;
@@ -45,7 +38,7 @@ public class DiagnosisAnalysisReport : MasterPageModel
     public bool AllowCreate { get; set; } = false;
     public bool AllowEdit { get; set; } = false;
     public DataSet Result { get; set; }
-    public LordeFen.Web.Pages.Pages.BaseFramework.Utilities.UploadOrganizationPhoto.IndexModel.GetPhotoList BindPhotoList { get; set; }
+    public LordeFen.Core.Business.WellnessBE.ProgramBE.GetPhotoList BindPhotoList { get; set; }
     public string RoundGroupName { get; set; }
     public string SubLocationName { get; set; }
     public bool IsColumnShown { get; set; } = false;
@@ -57,7 +50,7 @@ public class DiagnosisAnalysisReport : MasterPageModel
         : base(httpContextAccessor, _strConnectionString)
     {
         Environment = _environment;
-        ScreenName = SetScreenTitle(ClinicalInformationScreenId.Examination, _strConnectionString);
+        ScreenName = SetScreenTitle(ClinicalInformationScreenId.Examination.MISExaminationDashboard, _strConnectionString);
         Configuration = configuration;
         // Replaces the injected connection options with ones built from configuration, after the
         // base constructor has already received the injected ones.

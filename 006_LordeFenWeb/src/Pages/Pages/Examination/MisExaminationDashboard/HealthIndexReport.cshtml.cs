@@ -14,16 +14,7 @@ using LordeFen.Core;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.SessionHelper;
-using LordeFen.Web.Classes;
 using LordeFen.Web.Controllers;
-using LordeFen.Web.Pages.Pages.BaseFramework.AlertScreens;
-using LordeFen.Web.Pages.Pages.BaseFramework.Department;
-using LordeFen.Web.Pages.Pages.BaseFramework.EmployeeType;
-using LordeFen.Web.Pages.Pages.BaseFramework.SubclassificationForEmployee;
-using LordeFen.Web.Pages.Pages.BaseFramework.TargetGroup;
-using LordeFen.Web.Pages.Pages.BaseFramework.Utilities.UploadOrganizationPhoto;
-using LordeFen.Web.Pages.Pages.Examination.ExaminationRoundGroup;
-using LordeFen.Web.Pages.Pages.FormsController;
 using Serilog;
 using System.Data;
 
@@ -44,7 +35,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.MisExaminationDashboard
         public bool AllowEdit { get; set; } = false;
 
         public DataSet Result { get; set; }
-        public LordeFen.Web.Pages.Pages.BaseFramework.Utilities.UploadOrganizationPhoto.IndexModel.GetPhotoList BindPhotoList { get; set; }
+        public LordeFen.Core.Business.WellnessBE.ProgramBE.GetPhotoList BindPhotoList { get; set; }
 
         public string RoundGroupName { get; set; }
         public string SubLocationName { get; set; }
@@ -60,7 +51,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.MisExaminationDashboard
         public HealthIndexReport(IWebHostEnvironment _environment, IOptions<ConnectionStrings> _strConnectionString, IHttpContextAccessor httpContextAccessor, IConfiguration configuration) : base(httpContextAccessor, _strConnectionString)
         {
             Environment = _environment;
-            ScreenName = SetScreenTitle(ClinicalInformationScreenId.Examination, _strConnectionString);
+            ScreenName = SetScreenTitle(ClinicalInformationScreenId.Examination.MISExaminationDashboard, _strConnectionString);
             Configuration = configuration;
             strConnectionString = getconnectionstring(configuration);
         }

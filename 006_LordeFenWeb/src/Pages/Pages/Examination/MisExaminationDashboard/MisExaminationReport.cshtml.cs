@@ -1,3 +1,5 @@
+using LordeFen.Core.Business.WellnessBE.ProgramBE;
+using BaseFrameworkBE = LordeFen.Core.Framework.BaseFrameworkBE;
 using Microsoft.AspNetCore.Cors;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
@@ -6,20 +8,14 @@ using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Options;
 using LordeFen.Core;
 using LordeFen.Core.Common;
-using LordeFen.Core.Entities.Examination.Setup;
 using LordeFen.Core.Framework;
 using LordeFen.Infrastructure;
-using LordeFen.Infrastructure.ApplicationData.Account;
-using LordeFen.Infrastructure.ApplicationData.Examination;
 using LordeFen.Infrastructure.Framework;
 using LordeFen.Web;
-using LordeFen.Web.Framework;
-using LordeFen.Web.Pages.Pages.BaseFramework.Utilities.UploadOrganizationPhoto;
 using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Threading.Tasks;
-using static LordeFen.Web.Pages.Pages.BaseFramework.Utilities.UploadOrganizationPhoto.IndexModel;
 
 namespace LordeFen.Web.Pages.Pages.Examination.MisExaminationDashboard
 {
@@ -42,7 +38,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.MisExaminationDashboard
         public MisExaminationReport(IWebHostEnvironment _environment, IOptions<ConnectionStrings> _strConnectionString, IHttpContextAccessor httpContextAccessor, IConfiguration configuration) : base(httpContextAccessor, _strConnectionString)
         {
             Environment = _environment;
-            ScreenName = SetScreenTitle(BaseFrameworkBE.ClinicalInformationScreenId.Examination, _strConnectionString);
+            ScreenName = SetScreenTitle(BaseFrameworkBE.ClinicalInformationScreenId.Examination.MISExaminationDashboard, _strConnectionString);
             Configuration = configuration;
             // From here on, the clConnObj property uses the connection strings read from
             // configuration. The base class receives the injected options instead.

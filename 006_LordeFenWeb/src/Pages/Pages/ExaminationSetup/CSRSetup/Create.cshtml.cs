@@ -1,3 +1,5 @@
+using BaseFrameworkBE = LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.Core;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.RazorPages;
 using Microsoft.AspNetCore.Mvc.Rendering;
@@ -79,7 +81,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.CSRSetup
             {
 
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(BaseFrameworkBE.ClinicalInformationScreenId.ExaminationSetup, strConnectionString);
+                ScreenName = SetScreenTitle(BaseFrameworkBE.ClinicalInformationScreenId.ExaminationSetup.CSRSetup, strConnectionString);
 
                 GetPermission();
             }
@@ -92,7 +94,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.CSRSetup
         {
             try
             {
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.ExaminationSetup, BaseFrameworkBE.PermissionType.Create);
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.ExaminationSetup.CSRSetup, BaseFrameworkBE.PermissionType.Create);
             }
             catch (Exception ex)
             {

@@ -1,3 +1,5 @@
+using BaseFrameworkBE = LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.Core;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.RazorPages;
 using Microsoft.AspNetCore.Mvc.Rendering;
@@ -70,7 +72,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.CSRSetup
             {
 
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(BaseFrameworkBE.ClinicalInformationScreenId.ExaminationSetup, strConnectionString);
+                ScreenName = SetScreenTitle(BaseFrameworkBE.ClinicalInformationScreenId.ExaminationSetup.CSRSetup, strConnectionString);
                 GetPermission();
                 ddlDepatmentGroup = commonFunction.BindDropDownList().Result;
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
@@ -86,7 +88,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.CSRSetup
         {
             try
             {
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.ExaminationSetup, BaseFrameworkBE.PermissionType.Create);
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.ExaminationSetup.CSRSetup, BaseFrameworkBE.PermissionType.Create);
             }
             catch (Exception ex)
             {

@@ -14,11 +14,9 @@ using LordeFen.Core.Common;
 using LordeFen.Core.Framework;
 using LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.Portal.BusinessEntity;
 using System.Data;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.SessionHelper;
-using LordeFen.Portal.ServiceAccess;
 
 namespace LordeFen.Web.Pages.Pages.ExaminationSetup.DataEntryTemplate;
 
@@ -30,14 +28,14 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.DataEntryTemplate;
 public class CreateModel : MasterPageModel
 {
 
-    public CreateModel(Microsoft.Extensions.Localization.IStringLocalizer<LordeFen.Web.Pages.Pages.SharedResources> localizer,
+    public CreateModel(Microsoft.Extensions.Localization.IStringLocalizer<LordeFen.Web.Pages.SharedResources> localizer,
         IOptions<ConnectionStrings> _strConnectionString,
         IHttpContextAccessor httpContextAccessor,
            IOptions<AppSettings> _appSetting, IConfiguration configuration) : base(httpContextAccessor, _strConnectionString)
     {
         strConnectionString = getconnectionstring(configuration);
         appSetting = _appSetting;
-        ScreenName = this.SetScreenTitle(LordeFen.Core.Framework.BaseFrameworkBE.ClinicalInformationScreenId.ExaminationSetup, strConnectionString);
+        ScreenName = this.SetScreenTitle(LordeFen.Core.Framework.BaseFrameworkBE.ClinicalInformationScreenId.ExaminationSetup.DataEntryTemplate, strConnectionString);
         // Constructors cannot await, so this blocks until the dropdown items are loaded.
         ddlDepatmentGroup = commonFunction.BindDropDownList().Result;
         // hdnNavId is read once, at construction, from the query string.
@@ -133,7 +131,7 @@ public class CreateModel : MasterPageModel
                                     clConnObj.GetSqlParam("@rFlag", SqlDbType.Int, jsonObject.flag.Value.ToString()),
                                     clConnObj.GetSqlParam("@rStrXML", SqlDbType.VarChar, jsonObject.str.Value.ToString()));
 
-            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)ClinicalInformationScreenId.ExaminationSetup, "Save", 0, "", 3, 2023);
+            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)ClinicalInformationScreenId.ExaminationSetup.DataEntryTemplate, "Save", 0, "", 3, 2023);
             // The procedure's scalar result is either one of these sentinel codes, which go back
             // to the client unchanged with result false, or the id used for the Update link below.
             // The audit entry above is written before this check, so sentinel results are logged

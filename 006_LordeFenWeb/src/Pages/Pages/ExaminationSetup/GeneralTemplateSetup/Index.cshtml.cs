@@ -12,25 +12,16 @@ using Microsoft.Extensions.Options;
 using Microsoft.Data.SqlClient;
 
 using LordeFen.Core;
-using LordeFen.Core.Business.BoilerPlateParameterBE.BoilerPlateParameter;
-using LordeFen.Core.Business.PortalConfigurationBE.ScreenConfiguration;
-using LordeFen.Core.Business.ServiceResultBE.CaseInformation;
-using LordeFen.Core.Business.ServiceResultBE.Result;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.Core.Helper;
-using LordeFen.Core.Result.BaseFrameworkBE;
 
 
-using LordeFen.Infrastructure.Business.BoilerPlateParameterDA;
-using LordeFen.Infrastructure.Business.PortalConfigurationDA.Screen;
-using LordeFen.Infrastructure.Business.ServiceResultDA;
 using LordeFen.Infrastructure.Framework.BaseFrameworkDA.Security;
 using LordeFen.Infrastructure.Helper;
 
 using LordeFen.SessionHelper;
 using LordeFen.Web.Pages.Pages.Common;
-using LordeFen.Core.Business.ClinicalInformationBE.GeneralTemplateParameter;
+using static LordeFen.Core.Business.ClinicalInformationBE.GeneralTemplateParameter;
 using LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA;
 
 namespace LordeFen.Web.Pages.Pages.ExaminationSetup.GeneralTemplateSetup
@@ -83,7 +74,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.GeneralTemplateSetup
 			try
 			{
 				strConnectionString = getconnectionstring(configuration);
-				ScreenName = SetScreenTitle(ClinicalInformationScreenId.ExaminationSetup, strConnectionString);
+				ScreenName = SetScreenTitle(ClinicalInformationScreenId.ExaminationSetup.GeneralTemplateSetup, strConnectionString);
 				appSetting = _appSetting;
 
 				Configuration = configuration;
@@ -103,7 +94,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.GeneralTemplateSetup
 
 		private void GetPermission()
 		{
-			AllowCreate = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId.ExaminationSetup, PermissionType.Add);
+			AllowCreate = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId.ExaminationSetup.GeneralTemplateSetup, PermissionType.Create);
 		}
 
 
@@ -239,7 +230,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.GeneralTemplateSetup
 		{
 			List<GeneralTemplateParameterList> _GeneralTemplateParameter = await ExaminationServiceClient.GetGeneralTemplateParameterListTypeListGet(Test, 0, SecuritySession.UserProfile.OrgId);
 			TempData["Message"] = "Create Successfully";
-			await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)ClinicalInformationScreenId.ExaminationSetup, "Save", 0, "", 3, 2023);
+			await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)ClinicalInformationScreenId.ExaminationSetup.GeneralTemplateSetup, "Save", 0, "", 3, 2023);
 			ddlTest = await LoadGeneralExaminationTemplateDetailDropdownList();
 		}
 

@@ -8,22 +8,18 @@ using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Options;
 using Newtonsoft.Json;
 using LordeFen.Core;
-using LordeFen.Core.BaseClasses;
 using LordeFen.Core.Business.ClinicalInformationBE;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.Core.Framework.GeneralServices;
 using LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
 using LordeFen.Web.Controllers;
-using LordeFen.Web.Models;
 using LordeFen.Web.Pages.Common;
 using LordeFen.Web.Pages.Pages.Common;
 using System.ComponentModel.DataAnnotations;
 using System.Data;
 using LordeFen.Web.Pages.Pages.ExaminationSetup.PeriodicSetup_new;
-using static LordeFen.Web.Pages.Pages.ExaminationSetup.ExaminationSetup_ReferenceValues.SetupIndex;
 
 namespace LordeFen.Web.Pages.Pages.ExaminationSetup.PeriodicSetup_new
 {
@@ -141,7 +137,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.PeriodicSetup_new
             {
                 Configuration = configuration;
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(ClinicalInformationScreenId.ExaminationSetup, strConnectionString);
+                ScreenName = SetScreenTitle(ClinicalInformationScreenId.ExaminationSetup.PeriodicSetup, strConnectionString);
                 env = _env;
                 GetPermission();
             }
@@ -160,7 +156,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.PeriodicSetup_new
         {
             try
             {
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.ExaminationSetup, PermissionType.Create);
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.ExaminationSetup.PeriodicSetup, PermissionType.Create);
             }
             catch (Exception ex)
             {
@@ -306,7 +302,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.PeriodicSetup_new
                         cache.Remove(SecuritySession.UserProfile.OrgId.ToString() + "_CashedSetupMasterDs");
                         if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
                         {
-                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId.ToString(), (int)ClinicalInformationScreenId.ExaminationSetup, "Save", 0, "", (int)PageName.Pages, (int)ModuleType.ClinicalInformation);
+                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId.ToString(), (int)ClinicalInformationScreenId.ExaminationSetup.PeriodicSetup, "Save", 0, "", (int)PageName.Pages, (int)ModuleType.ClinicalInformation);
                         }
 
                         return RedirectToPage("./Create");
@@ -432,7 +428,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.PeriodicSetup_new
                 {
                     return new JsonResult(new { StatusCode = StatusCode, Message = "Provider Health Check up is already selected for one of the Round Group. Please close it first." });
                 }
-                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId.ToString(), (int)ClinicalInformationScreenId.ExaminationSetup, "Saved Setup Group", 0, $"SetupGroupId -{Result}", (int)PageName.Pages, (int)ModuleType.ClinicalInformation);
+                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId.ToString(), (int)ClinicalInformationScreenId.ExaminationSetup.PeriodicSetup, "Saved Setup Group", 0, $"SetupGroupId -{Result}", (int)PageName.Pages, (int)ModuleType.ClinicalInformation);
 
                 foreach (var _data in jsonObject.selecteditems)
                 {
@@ -462,7 +458,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.PeriodicSetup_new
 
                             }
                             strSuccess += "<li> Save successful" + LocationText + "</li>";
-                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId.ToString(), (int)ClinicalInformationScreenId.ExaminationSetup, "Setup Added", 0, $"SetupId -{resultMasterSetup} Location- {LocationName}");
+                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId.ToString(), (int)ClinicalInformationScreenId.ExaminationSetup.PeriodicSetup, "Setup Added", 0, $"SetupId -{resultMasterSetup} Location- {LocationName}");
                         }
                     }
                     else
@@ -486,7 +482,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.PeriodicSetup_new
                                 StatusCode = 1;
 
                             }
-                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId.ToString(), (int)ClinicalInformationScreenId.ExaminationSetup, "Setup Updated", 0, $"SetupId -{resultMasterSetup} Location- {LocationName}");
+                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId.ToString(), (int)ClinicalInformationScreenId.ExaminationSetup.PeriodicSetup, "Setup Updated", 0, $"SetupId -{resultMasterSetup} Location- {LocationName}");
                         }
                     }
                 }
@@ -578,7 +574,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.PeriodicSetup_new
                                     StatusCode = 1;
 
                                 }
-                                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId.ToString(), (int)ClinicalInformationScreenId.ExaminationSetup, "Setup Added", 0, $"SetupId -{resultMasterSetup} Location- {LocationName}", (int)PageName.Pages, (int)ModuleType.ClinicalInformation);
+                                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId.ToString(), (int)ClinicalInformationScreenId.ExaminationSetup.PeriodicSetup, "Setup Added", 0, $"SetupId -{resultMasterSetup} Location- {LocationName}", (int)PageName.Pages, (int)ModuleType.ClinicalInformation);
                             }
                         }
                         else
@@ -606,7 +602,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.PeriodicSetup_new
                                     StatusCode = 1;
 
                                 }
-                                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId.ToString(), (int)ClinicalInformationScreenId.ExaminationSetup, "Setup Updated", 0, $"SetupId -{resultMasterSetup} Location- {LocationName}", (int)PageName.Pages, (int)ModuleType.ClinicalInformation);
+                                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId.ToString(), (int)ClinicalInformationScreenId.ExaminationSetup.PeriodicSetup, "Setup Updated", 0, $"SetupId -{resultMasterSetup} Location- {LocationName}", (int)PageName.Pages, (int)ModuleType.ClinicalInformation);
                             }
                         }
                         strErrorMessage = strName + strRoundNumber + strSuccess;

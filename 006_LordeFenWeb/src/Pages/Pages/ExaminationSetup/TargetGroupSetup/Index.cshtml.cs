@@ -1,3 +1,4 @@
+using BaseFrameworkBE = LordeFen.Core.Framework.BaseFrameworkBE;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Rendering;
@@ -11,7 +12,6 @@ using LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA;
 using LordeFen.SessionHelper;
 using LordeFen.Web.Pages.Pages.Common;
 using System.Data;
-using LordeFen.Core.View.ClinicalInformation.SetupTemplate;
 using LordeFen.Infrastructure.Helper;
 using Serilog;
 using Newtonsoft.Json;

@@ -1,3 +1,4 @@
+using BaseFrameworkBE = LordeFen.Core.Framework.BaseFrameworkBE;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using Microsoft.Extensions.Configuration;
@@ -14,7 +15,6 @@ using LordeFen.Core.Framework;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.Data.SqlClient;
 using LordeFen.Core.Common;
-using LordeFen.Core.StaticData;
 using Microsoft.AspNetCore.Mvc.RazorPages;
 using Newtonsoft.Json;
 
@@ -55,7 +55,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.TestSpecification
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(BaseFrameworkBE.ClinicalInformationScreenId.ExaminationSetup, strConnectionString);
+                ScreenName = SetScreenTitle(BaseFrameworkBE.ClinicalInformationScreenId.ExaminationSetup.TestSpecification, strConnectionString);
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
                 GetPermission();
             }
@@ -72,7 +72,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.TestSpecification
         {
             try
             {
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.ExaminationSetup, BaseFrameworkBE.PermissionType.Create);
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.ExaminationSetup.TestSpecification, BaseFrameworkBE.PermissionType.Create);
             }
             catch (Exception ex)
             {

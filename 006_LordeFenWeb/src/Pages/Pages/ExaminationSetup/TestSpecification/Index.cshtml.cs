@@ -1,3 +1,4 @@
+using BaseFrameworkBE = LordeFen.Core.Framework.BaseFrameworkBE;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc.Rendering;
 
@@ -13,11 +14,10 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.TestSpecification
     using Newtonsoft.Json;
     using LordeFen.Core;
     using LordeFen.Core.Common;
-    using LordeFen.Core.StaticData;
     using LordeFen.Infrastructure.Helper;
     using Web;
     using LordeFen.SessionHelper;
-    using static LordeFen.Core.Framework.BaseFrameworkBE;
+    using LordeFen.Core.Framework.BaseFrameworkBE;
     using LordeFen.Core.Framework;
 
     public class IndexModel : MasterPageModel
@@ -64,7 +64,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.TestSpecification
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(BaseFrameworkBE.ClinicalInformationScreenId.ExaminationSetup, strConnectionString);
+                ScreenName = SetScreenTitle(BaseFrameworkBE.ClinicalInformationScreenId.ExaminationSetup.TestSpecification, strConnectionString);
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
                 GetPermission();
             }
@@ -87,7 +87,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.TestSpecification
         {
             try
             {
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.ExaminationSetup, BaseFrameworkBE.PermissionType.Create);
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.ExaminationSetup.TestSpecification, BaseFrameworkBE.PermissionType.Create);
             }
             catch (Exception ex)
             {

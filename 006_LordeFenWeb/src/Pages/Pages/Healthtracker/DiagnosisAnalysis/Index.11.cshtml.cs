@@ -5,7 +5,7 @@ using Microsoft.AspNetCore.Mvc;
 
 namespace LordeFen.Web.Pages.Pages.HealthTracker.DiagnosisAnalysis
 {
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
         public async Task<JsonResult> OnGetGetDataToGraph(object _str)
         {

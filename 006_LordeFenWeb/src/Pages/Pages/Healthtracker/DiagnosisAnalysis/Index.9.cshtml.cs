@@ -9,7 +9,7 @@ using System.Threading.Tasks;
 
 namespace LordeFen.Web.Pages.Pages.HealthTracker.DiagnosisAnalysis
 {
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
         public async Task<JsonResult> OnPostGetBindData(object _str)
         {

@@ -1,5 +1,4 @@
-using Azure;
-using Markdig;
+using LordeFen.Core;
 using Microsoft.AspNetCore.Authentication;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using Microsoft.AspNetCore.Mvc;
@@ -19,12 +18,8 @@ using LordeFen.Core.Business.ClinicalInformationBE.OcrBE;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA;
-using LordeFen.Infrastructure.Business.Support.AIDA;
-using LordeFen.Infrastructure.Help;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
-using LordeFen.Web.Pages.Pages.TransactionSafety;
-using static LordeFen.Core.Framework.BaseFrameworkBE.SharedFrameworkBE;
 using BaseFrameworkBE = LordeFen.Core.Framework.BaseFrameworkBE;
 namespace LordeFen.Web.Pages.Pages.HealthTracker.DiagnosisAnalysis
 {
@@ -141,7 +136,7 @@ namespace LordeFen.Web.Pages.Pages.HealthTracker.DiagnosisAnalysis
             {
                 this.strConnectionString = this.getconnectionstring(configuration);
                 _configuration = configuration;
-                this.ScreenName = base.SetScreenTitle(BaseFrameworkBE.MISScreenId.MIS, strConnectionString);
+                this.ScreenName = base.SetScreenTitle(BaseFrameworkBE.MISScreenId.MIS.DiagnosisAnalysis, strConnectionString);
                 GetPermissions();
 
             }
@@ -159,9 +154,9 @@ namespace LordeFen.Web.Pages.Pages.HealthTracker.DiagnosisAnalysis
         {
             // Execute access needs both the task permission and the compliance check for the MIS
             // screen.
-            AllowExecute = SecurityHelper.CheckTaskAndHippaCompliancePermission((int)BaseFrameworkBE.MISScreenId.MIS);
+            AllowExecute = SecurityHelper.CheckTaskAndHippaCompliancePermission((int)BaseFrameworkBE.MISScreenId.MIS.DiagnosisAnalysis);
             // AI insight read and create rights are tied to the OPD task, not to the MIS screen.
-            AllowReadAiInsight = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.OPD, BaseFrameworkBE.PermissionType.View);
+            AllowReadAiInsight = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.OPD, BaseFrameworkBE.PermissionType.Read);
             AllowCreateAiInsight = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.OPD, BaseFrameworkBE.PermissionType.Create);
             return AllowExecute;
         }
@@ -198,7 +193,7 @@ namespace LordeFen.Web.Pages.Pages.HealthTracker.DiagnosisAnalysis
         {
             // The client receives plain flags for the MIS screen. Execute is mapped to the View
             // permission.
-            var _permissionObj = new { Create = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.MISScreenId.MIS, BaseFrameworkBE.PermissionType.Create), Edit = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.MISScreenId.MIS, BaseFrameworkBE.PermissionType.Edit), Delete = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.MISScreenId.MIS, BaseFrameworkBE.PermissionType.Delete), Execute = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.MISScreenId.MIS, BaseFrameworkBE.PermissionType.View) };
+            var _permissionObj = new { Create = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.MISScreenId.MIS.DiagnosisAnalysis, BaseFrameworkBE.PermissionType.Create), Edit = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.MISScreenId.MIS.DiagnosisAnalysis, BaseFrameworkBE.PermissionType.Update), Delete = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.MISScreenId.MIS.DiagnosisAnalysis, BaseFrameworkBE.PermissionType.Delete), Execute = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.MISScreenId.MIS.DiagnosisAnalysis, BaseFrameworkBE.PermissionType.Read) };
             return new JsonResult(_permissionObj);
         }
 

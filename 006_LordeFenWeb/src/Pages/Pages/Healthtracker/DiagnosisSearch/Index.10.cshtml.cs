@@ -5,17 +5,15 @@ using Microsoft.Extensions.Localization;
 using Microsoft.Extensions.Options;
 using Newtonsoft.Json;
 using LordeFen.Core.Common;
-using LordeFen.Core.Infrastructure.Exceptions;
 using LordeFen.Portal;
 using LordeFen.SessionHelper;
 using System;
 using System.ComponentModel.DataAnnotations;
 using System.Data;
-using static LordeFen.Core.Common.Enums;
 
 namespace LordeFen.Web.Pages.Pages.HealthTracker.DiagnosisSearch
 {
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
         public async System.Threading.Tasks.Task<JsonResult> OnGetPopulateSearchGridDetailAsync( object str)
         {

@@ -1,6 +1,5 @@
 using LordeFen.Core;
 using LordeFen.Core.Common;
-using LordeFen.Core.HealthTracker;
 using LordeFen.SessionHelper;
 using Newtonsoft.Json.Linq;
 using Serilog;
@@ -175,7 +174,7 @@ namespace LordeFen.Web.Pages.Pages.HealthTracker.DiagnosisSearch
                 var files = Request.Form.Files[0];
                 dynamic fileName = files.FileName;
 
-                if (Common.ValidateDefaultExtension(fileName))
+                if (LordeFen.Core.Common.Common.ValidateDefaultExtension(fileName))
                 {
                     string strstudentpicture = "";
                     string path = "wwwroot\\Content\\" + SecuritySession.UserProfile.OrgId.ToString() + "\\";
@@ -214,7 +213,7 @@ namespace LordeFen.Web.Pages.Pages.HealthTracker.DiagnosisSearch
                 }
                 var files = Request.Form.Files[0];
                 dynamic fileName = files.FileName;
-                if (Common.ValidateDefaultExtension(fileName))
+                if (LordeFen.Core.Common.Common.ValidateDefaultExtension(fileName))
                 {
                     string strstudentpicture = "";
                     string FileNewName = string.Empty;

@@ -2,24 +2,15 @@ using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Mvc;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using LordeFen.Core.SecurityManagement.Querys;
-using LordeFen.Core.ServiceRequestModule.Querys;
-using LordeFen.Portal.ServiceRequestModule.DbConfig;
 using LordeFen.SessionHelper;
-using LordeFen.Web.Helpers;
 using Serilog;
 using System.Collections.Generic;
 using System.Data;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
-using static LordeFen.Core.Commons.Constants;
-using static LordeFen.Core.ServiceRequestModule.Querys.RequestDataProvider;
-using static LordeFen.Web.HelperMethod;
 using JsonSerializer = System.Text.Json.JsonSerializer;
-using static LordeFen.Core.ServiceRequestModule.Querys.xmlJsonClass;
 using System;
-using LordeFen.Portal.Helper;
 namespace LordeFen.Web.Pages.Pages.HealthTracker.DiagnosisSearch
 {
     public partial class IndexModel : MasterPageModel

@@ -1,7 +1,6 @@
 using System;
 using System.Threading.Tasks;
 using System.Runtime;
-using LordeFen.Core.MasterEntityModel;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.RazorPages;
@@ -9,17 +8,15 @@ using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Configuration.UserSecrets;
 using Newtonsoft.Json.Linq;
 
-using LordeFen.Infrastructure.Common;
 using LordeFen.Core.Common;
 using LordeFen.SessionHelper;
-using static LordeFen.SessionHelper.ApplicationModuleHelper;
 using System.Data;
 using Microsoft.Data.SqlClient;
 using Microsoft.AspNetCore.Authorization;
 
 namespace LordeFen.Web.Pages.Pages.HealthTracker.DiagnosisSearch
 {
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
 
         public async Task<IActionResult> OnPostDiagnosisFulViewAsync(object _object)

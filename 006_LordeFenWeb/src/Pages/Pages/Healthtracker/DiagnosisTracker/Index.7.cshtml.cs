@@ -4,13 +4,9 @@ using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.RazorPages;
 using Microsoft.Data.SqlClient;
 using LordeFen.Core.Common;
-using LordeFen.Core.Helpers;
-using LordeFen.Core.Users;
 using LordeFen.SessionHelper;
 using LordeFen.Core;
-using Converter;
 using LordeFen.Infrastructure.Helper;
-using Constants = LordeFen.Core.Constants;
 using System.Text.Json;
 using LordeFen.Portal;
 

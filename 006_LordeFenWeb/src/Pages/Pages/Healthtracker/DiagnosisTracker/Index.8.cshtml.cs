@@ -8,18 +8,15 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using LordeFen.Core.Common;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.Infrastructure.Security;
 using LordeFen.Portal;
 using LordeFen.SessionHelper;
-using LordeFen.Web.Common;
-using LordeFen.Web.Helpers;
 using System;
 using System.Data;
 using System.Threading.Tasks;
 #endregion
 namespace LordeFen.Web.Pages.Pages.HealthTracker.DiagnosisTracker
 {
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
         #region Update Diagnosis Metabolic Syndrome
         public async Task<JsonResult> OnGetUpdateDiagnosisMetabolicSyndrome(object obj)

@@ -1,5 +1,4 @@
 using Microsoft.AspNetCore.Mvc;
-using LordeFen.Services;
 using LordeFen.Web;
 using LordeFen.Web.Pages;
 using System;
@@ -11,7 +10,7 @@ using System.Threading.Tasks;
 
 namespace LordeFen.Web.Pages.Pages.HealthTracker.DiagnosisTracker
 {
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
         public async Task<JsonResult> OnPostNewSaveCheck(dynamic obj)
         {

@@ -9,17 +9,15 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using LordeFen.Core;
 using LordeFen.Core.Common;
-using LordeFen.Core.ErrorLog;
 using LordeFen.Core.Framework;
 using LordeFen.Infrastructure.Business.RevenueCycleManagement.OrderEntryDA;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
-using LordeFen.Web.Filters;
 using Serilog;
 using System;
 using System.Data;
 using System.Threading.Tasks;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 
 namespace LordeFen.Web.Pages.Pages.HealthTracker.DiagnosisTrackerDisplay
 {
@@ -62,7 +60,7 @@ namespace LordeFen.Web.Pages.Pages.HealthTracker.DiagnosisTrackerDisplay
 
             DataRow dr = dt.NewRow();
             bool blnCreatePermission = SecurityHelper.IsTaskPermissionAllowed(TaskId.OrderEntry.DiagnosisTrackerDisplay, PermissionType.Create);
-            bool blnEditPermission = SecurityHelper.IsTaskPermissionAllowed(TaskId.OrderEntry.DiagnosisTrackerDisplay, PermissionType.Edit);
+            bool blnEditPermission = SecurityHelper.IsTaskPermissionAllowed(TaskId.OrderEntry.DiagnosisTrackerDisplay, PermissionType.Update);
             bool blnDeletePermission = SecurityHelper.IsTaskPermissionAllowed(TaskId.OrderEntry.DiagnosisTrackerDisplay, PermissionType.Delete);
             bool blnPrintPermission = SecurityHelper.IsTaskPermissionAllowed(TaskId.OrderEntry.DiagnosisTrackerDisplay, PermissionType.Print);
             dr["CreatePermission"] = blnCreatePermission;

@@ -1,3 +1,4 @@
+using BaseFrameworkBE = LordeFen.Core.Framework.BaseFrameworkBE;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using Microsoft.Extensions.Options;
@@ -108,7 +109,7 @@ namespace LordeFen.Web.Pages.Pages.HealthTracker.DignosisTrackerTipMaster
 
 
                 bool createPermit = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.CanteenScreenId.Master.DiagnosisTrackerTipsMaster, BaseFrameworkBE.PermissionType.Create);
-                bool editPermit = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.CanteenScreenId.Master.DiagnosisTrackerTipsMaster, BaseFrameworkBE.PermissionType.Edit);
+                bool editPermit = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.CanteenScreenId.Master.DiagnosisTrackerTipsMaster, BaseFrameworkBE.PermissionType.Update);
                 bool deletePermit = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.CanteenScreenId.Master.DiagnosisTrackerTipsMaster, BaseFrameworkBE.PermissionType.Delete);
                 bool printPermit = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.CanteenScreenId.Master.DiagnosisTrackerTipsMaster, BaseFrameworkBE.PermissionType.Print);
 

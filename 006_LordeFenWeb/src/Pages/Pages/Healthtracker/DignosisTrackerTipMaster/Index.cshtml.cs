@@ -9,14 +9,11 @@ using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Options;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using LordeFen.Infrastructure.Extensions;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.Core;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework;
-using LordeFen.Core.Framework.Common;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
-using static LordeFen.Infrastructure.GeneralInfra;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -139,7 +136,7 @@ namespace LordeFen.Web.Pages.Pages.HealthTracker.DignosisTrackerTipMaster
 
                 DataRow dr = dt.NewRow();
                 bool CreatePermAllowed = SecurityHelper.IsTaskPermissionAllowed(CanteenScreenId.Master.DignosisTrackerTipMaster, PermissionType.Create);
-                bool EditPermAllowed = SecurityHelper.IsTaskPermissionAllowed(CanteenScreenId.Master.DignosisTrackerTipMaster, PermissionType.Edit);
+                bool EditPermAllowed = SecurityHelper.IsTaskPermissionAllowed(CanteenScreenId.Master.DignosisTrackerTipMaster, PermissionType.Update);
                 bool DeletePermAllowed = SecurityHelper.IsTaskPermissionAllowed(CanteenScreenId.Master.DignosisTrackerTipMaster, PermissionType.Delete);
                 bool PrintPermAllowed = SecurityHelper.IsTaskPermissionAllowed(CanteenScreenId.Master.DignosisTrackerTipMaster, PermissionType.Print);
 

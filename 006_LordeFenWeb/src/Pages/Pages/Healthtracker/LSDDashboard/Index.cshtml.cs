@@ -1,3 +1,4 @@
+using BaseFrameworkBE = LordeFen.Core.Framework.BaseFrameworkBE;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Rendering;
@@ -8,7 +9,6 @@ using LordeFen.Core;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.Portal.Services;
 using LordeFen.SessionHelper;
 using System.Data;
 using static Newtonsoft.Json.JsonConvert;
@@ -55,7 +55,7 @@ namespace LordeFen.Web.Pages.Pages.HealthTracker.LSDDashboard
                 // The connection string is read from configuration rather than from the injected
                 // options handed to the base class.
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(BaseFrameworkBE.MISScreenId.MIS, strConnectionString);
+                ScreenName = SetScreenTitle(BaseFrameworkBE.MISScreenId.MIS.LSDDashBoard, strConnectionString);
                 GetPermissions();
             }
             catch (Exception ex)
@@ -68,7 +68,7 @@ namespace LordeFen.Web.Pages.Pages.HealthTracker.LSDDashboard
         {
             // Only AllowExecute is assigned, so the other permission flags keep their default
             // false.
-            AllowExecute = SecurityHelper.CheckTaskAndHippaCompliancePermission((int)BaseFrameworkBE.MISScreenId.MIS);
+            AllowExecute = SecurityHelper.CheckTaskAndHippaCompliancePermission((int)BaseFrameworkBE.MISScreenId.MIS.LSDDashBoard);
         }
 
         /// <summary>
@@ -195,7 +195,7 @@ namespace LordeFen.Web.Pages.Pages.HealthTracker.LSDDashboard
                 // The audit entry is written only after the query succeeds. A failed search throws
                 // first and leaves no trace in the audit log.
                 await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId,
-                    (int)BaseFrameworkBE.MISScreenId.MIS, "LSD Trend Search", 0, "", 3, 2023, false, false, null);
+                    (int)BaseFrameworkBE.MISScreenId.MIS.LSDDashBoard, "LSD Trend Search", 0, "", 3, 2023, false, false, null);
 
                 return new JsonResult(clConnObj.DataTableToJSONArray(_ds.Tables[0], false));
             }

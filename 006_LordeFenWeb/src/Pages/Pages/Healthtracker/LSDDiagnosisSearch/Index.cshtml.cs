@@ -5,7 +5,6 @@ using LordeFen.Core.Business.CommunicationBE;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Core.Framework.UtilityBE;
-using LordeFen.Core.SQLConstants;
 using LordeFen.Infrastructure.Business.Communication.CommunicationBL;
 using System;
 using System.Collections.Generic;
@@ -185,9 +184,9 @@ namespace LordeFen.Web.Pages.Pages.Healthtracker.LSDDiagnosisSearch
         {
             var picker = new
             {
-                IsView = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId.MIS__HealthTracker_LSD_DIagnosisSearch, PermissionType.View),
+                IsView = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId.MIS__HealthTracker_LSD_DIagnosisSearch, PermissionType.Read),
                 IsCreate = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId.MIS__HealthTracker_LSD_DIagnosisSearch, PermissionType.Create),
-                IsModify = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId.MIS__HealthTracker_LSD_DIagnosisSearch, PermissionType.Modify),
+                IsModify = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId.MIS__HealthTracker_LSD_DIagnosisSearch, PermissionType.Update),
                 IsDelete = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId.MIS__HealthTracker_LSD_DIagnosisSearch, PermissionType.Delete),
             };
             return new Microsoft.AspNetCore.Mvc.JsonResult(picker);
@@ -287,7 +286,7 @@ namespace LordeFen.Web.Pages.Pages.Healthtracker.LSDDiagnosisSearch
                     {
                         foreach (DataRow row in EmployeeListDataSet.Tables[0].Rows)
                         {
-                            CircularList.Add(new Circular { OrgId = LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId, SourceTypeId = 20, SourceId = Common.CheckNullLongValue(row["EmpId"]) });
+                            CircularList.Add(new Circular { OrgId = LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId, SourceTypeId = 20, SourceId = LordeFen.Core.Common.Common.CheckNullLongValue(row["EmpId"]) });
                         }
                     }
                 }
@@ -406,7 +405,7 @@ namespace LordeFen.Web.Pages.Pages.Healthtracker.LSDDiagnosisSearch
                     _CircularNotifications.Add(obj);
                 }
                 NotificationService _notificationService = new NotificationService(strConnectionString, _Configuration, appSetting);
-                StatusInfo objStatus = await _notificationService.SendNotificationFCM(17, 1, MessageTitle, Message, _CircularNotifications, notificationDetail, CircularId, NotificationTemplate, Common.CheckNullInt(NotificationGroup));
+                StatusInfo objStatus = await _notificationService.SendNotificationFCM(17, 1, MessageTitle, Message, _CircularNotifications, notificationDetail, CircularId, NotificationTemplate, LordeFen.Core.Common.Common.CheckNullInt(NotificationGroup));
                 Status = objStatus;
             }
             else

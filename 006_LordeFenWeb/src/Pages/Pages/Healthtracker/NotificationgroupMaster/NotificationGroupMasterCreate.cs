@@ -1,3 +1,4 @@
+using BaseFrameworkBE = LordeFen.Core.Framework.BaseFrameworkBE;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.Data.SqlClient;
@@ -9,8 +10,6 @@ using LordeFen.Core.Common;
 using LordeFen.Core.Framework;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
-using LordeFen.SessionHelper.SecurityEntities;
-using LordeFen.Web.Models.SharedModels;
 using LordeFen.Web.Pages.Pages.Components.Alert.Health_Tracker;
 using Quartz.Util;
 using System.Data;
@@ -73,7 +72,7 @@ namespace LordeFen.Web.Pages.Pages.Healthtracker.NotificationgroupMaster
 		#region Constructor
 		public CreateModel(IOptions<ConnectionStrings> _strConnectionString, IHttpContextAccessor httpContextAccessor, IConfiguration configuration) : base(httpContextAccessor, _strConnectionString)
 		{
-			ScreenName = SetScreenTitle(BaseFrameworkBE.ComponentsScreenId.Alert, _strConnectionString);
+			ScreenName = SetScreenTitle(BaseFrameworkBE.ComponentsScreenId.Alert.NotificationGroupMaster, _strConnectionString);
 			// The connection options come from configuration. The injected options reach only the
 			// base class and SetScreenTitle.
 			strConnectionStrings = getconnectionstring(configuration); ;
@@ -89,7 +88,7 @@ namespace LordeFen.Web.Pages.Pages.Healthtracker.NotificationgroupMaster
 		public void GetPermission()
 		{
 			// The permission type is cast from the literal 1.
-			CreatePermission = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Alert, (BaseFrameworkBE.PermissionType)1);
+			CreatePermission = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Alert.NotificationGroupMaster, (BaseFrameworkBE.PermissionType)1);
 		}
 		#endregion
 		#region Methodes
@@ -150,7 +149,7 @@ namespace LordeFen.Web.Pages.Pages.Healthtracker.NotificationgroupMaster
 		#region Constructor
 		public IndexModel(IOptions<ConnectionStrings> _strConnectionString, IHttpContextAccessor httpContextAccessor, IConfiguration configuration) : base(httpContextAccessor, _strConnectionString)
 		{
-			ScreenName = SetScreenTitle(BaseFrameworkBE.ComponentsScreenId.Alert, _strConnectionString);
+			ScreenName = SetScreenTitle(BaseFrameworkBE.ComponentsScreenId.Alert.NotificationGroupMaster, _strConnectionString);
 			strConnectionString = getconnectionstring(configuration);
 			this.configuration = configuration;
 			GetPermission();
@@ -164,7 +163,7 @@ namespace LordeFen.Web.Pages.Pages.Healthtracker.NotificationgroupMaster
 
 		public void GetPermission()
 		{
-			CreatePermission = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Alert, (BaseFrameworkBE.PermissionType)1);
+			CreatePermission = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Alert.NotificationGroupMaster, (BaseFrameworkBE.PermissionType)1);
 		}
 		#endregion
 		public JsonResult OnGetOrgId()

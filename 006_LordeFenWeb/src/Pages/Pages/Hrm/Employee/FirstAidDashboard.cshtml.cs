@@ -2,19 +2,15 @@ using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using LordeFen.Core.Common;
 using System.Data;
-using LordeFen.Core.Business.EmployeeBE;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.SessionHelper;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.Web.Pages.Base;
 using Serilog;
 using Microsoft.Extensions.Options;
 using LordeFen.Core;
-using LordeFen.Infrastructure.Common;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Microsoft.Extensions.Configuration;
-using static LordeFen.Core.Business.FrontOfficeBE.EReports;
 using LordeFen.Core.Business.FrontOfficeBE;
 using System.ComponentModel.DataAnnotations;
 
@@ -57,7 +53,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee
                 // This must run before anything else here, because clConnObj reads this field.
                 this.strConnectionString = getconnectionstring(configuration);
 
-                ScreenName = SetScreenTitle(HRScreenId.EmployeeManagement, this.strConnectionString);
+                ScreenName = SetScreenTitle(HRScreenId.EmployeeManagement.FirstAidDashboard, this.strConnectionString);
                 GetPermission();
 
                 // This runs in the constructor, so the employee-type query runs on every request.
@@ -88,7 +84,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee
 
                 // Only Read is resolved here. AllowEdit, AllowDelete and AllowCreate keep their
                 // default of false.
-                AllowRead = SecurityHelper.IsTaskPermissionAllowed(TaskId.EmployeeManagement, PermissionType.Read);
+                AllowRead = SecurityHelper.IsTaskPermissionAllowed(TaskId.EmployeeManagement.FirstAidDashboard, PermissionType.Read);
             }
             catch (Exception ex)
             {
@@ -144,7 +140,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee
                     ObjBE.ToDate = DateTime.MinValue;
                 }
                 ObjBE.StoreLocationId = SecuritySession.UserProfile.LocationId;
-                ObjBE.EmployeeTypeId = Common.CheckNullInt(EmpTypeId);
+                ObjBE.EmployeeTypeId = LordeFen.Core.Common.Common.CheckNullInt(EmpTypeId);
                 // Both dates are sent as MM/dd/yyyy strings, so any time of day is dropped. A
                 // missing date is sent as DateTime.MinValue, and a null TypeId is sent as 0.
                 DataSet dts = await clConnObj.getDataSetAsync("[sHrm].[pFirstAidAnalysisGet]", CommandType.StoredProcedure,
@@ -192,7 +188,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee
                 List<FirstAidDetail> firstAidreport = new List<FirstAidDetail>();
                 // The date strings are parsed with the server's current culture, not the
                 // dd/MM/yyyy display format.
-                var result = await BindDetails(Convert.ToDateTime(FromDt), Convert.ToDateTime(ToDt), Convert.ToInt32(TypeId),Common.CheckNullInt(EmpTypeId));
+                var result = await BindDetails(Convert.ToDateTime(FromDt), Convert.ToDateTime(ToDt), Convert.ToInt32(TypeId),LordeFen.Core.Common.Common.CheckNullInt(EmpTypeId));
                 return new JsonResult(clConnObj.DataTableToJSONArray(result.Tables[0], false));
             }
             catch (Exception ex)

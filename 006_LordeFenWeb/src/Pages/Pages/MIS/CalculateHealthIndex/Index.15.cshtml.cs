@@ -1,5 +1,4 @@
 using Microsoft.AspNetCore.Mvc;
-using LordeFen.Core.Extra;
 using Serilog;
 using System.Data;
 using Microsoft.Data.SqlClient;
@@ -11,7 +10,7 @@ using LordeFen.SessionHelper;
 
 namespace LordeFen.Web.Pages.Pages.MIS.CalculateHealthIndex
 {
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
         public async Task<JsonResult> OnPostGetRowsAsync(object _str)
         {

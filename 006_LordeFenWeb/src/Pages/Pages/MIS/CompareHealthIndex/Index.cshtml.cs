@@ -9,12 +9,11 @@ using Newtonsoft.Json.Linq;
 using LordeFen.Core;
 using LordeFen.Core.Common;
 using LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA;
-using LordeFen.Portal.Controllers;
 using LordeFen.SessionHelper;
 using Serilog;
 using System.ComponentModel.DataAnnotations;
 using System.Data;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 
 namespace LordeFen.Web.Pages.Pages.MIS.CompareHealthIndex
 {
@@ -88,7 +87,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.CompareHealthIndex
             strConnectionString = getconnectionstring(configuration);
             // This must run after the field above is assigned, because the title lookup uses that
             // connection string.
-            ScreenName = SetScreenTitle(MISScreenId.MIS, strConnectionString);
+            ScreenName = SetScreenTitle(MISScreenId.MIS.CompareHealthIndex, strConnectionString);
         }
         /// <summary>
         /// Each access builds a new clConn. One handler call may use several separate instances.
@@ -179,7 +178,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.CompareHealthIndex
             try
             {
                 dynamic data = JObject.Parse(_obj.ToString());//To get the content from ajax
-                var_tblResult_BindCompanyGroup = await DBObject.BindCompanyGroup(Common.Common.CheckNullInt(data.VerticalId.Value), SecuritySession.UserProfile.OrgId);
+                var_tblResult_BindCompanyGroup = await DBObject.BindCompanyGroup(LordeFen.Core.Common.Common.CheckNullInt(data.VerticalId.Value), SecuritySession.UserProfile.OrgId);
             }
             catch (Exception ex)
             {
@@ -196,7 +195,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.CompareHealthIndex
             try
             {
                 dynamic data = JObject.Parse(_obj.ToString());//To get the content from ajax
-                var_tblResult_BindCompany = await DBObject.BindCompany(Common.Common.CheckNullInt(data.CompanyGroupId.Value.ToString()), SecuritySession.UserProfile.OrgId);
+                var_tblResult_BindCompany = await DBObject.BindCompany(LordeFen.Core.Common.Common.CheckNullInt(data.CompanyGroupId.Value.ToString()), SecuritySession.UserProfile.OrgId);
             }
             catch (Exception ex)
             {
@@ -216,7 +215,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.CompareHealthIndex
             {
                 dynamic data = JObject.Parse(_obj.ToString());//To get the content from ajax
                 var_tblResult_BindDepartmentGroup = await clConnObj.getDataSetAsync("[sExamination].[pDepartmentGroupGet]", CommandType.StoredProcedure,
-              clConnObj.GetSqlParam("@rFunctionId", SqlDbType.Int, Common.Common.CheckNullInt(data.FunctionId.Value.ToString())));
+              clConnObj.GetSqlParam("@rFunctionId", SqlDbType.Int, LordeFen.Core.Common.Common.CheckNullInt(data.FunctionId.Value.ToString())));
             }
             catch (Exception ex)
             {
@@ -233,7 +232,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.CompareHealthIndex
             try
             {
                 dynamic data = JObject.Parse(_obj.ToString());//To get the content from ajax
-                var_tblResult_BindDepartment = await DBObject.BindDepartments(Common.Common.CheckNullInt(data.DepartmentGroupId.Value.ToString()), SecuritySession.UserProfile.OrgId);
+                var_tblResult_BindDepartment = await DBObject.BindDepartments(LordeFen.Core.Common.Common.CheckNullInt(data.DepartmentGroupId.Value.ToString()), SecuritySession.UserProfile.OrgId);
             }
             catch (Exception ex)
             {

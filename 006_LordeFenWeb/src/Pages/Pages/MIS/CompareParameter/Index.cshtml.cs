@@ -5,15 +5,12 @@ using Microsoft.Extensions.Options;
 using LordeFen.Core;
 using Microsoft.Extensions.Configuration;
 using System.Linq;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA;
 using LordeFen.Core.Business.ClinicalInformationBE;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.Infrastructure.Business.EMRRecordsDA;
 using SkiaSharp;
 using System.Data;
-using LordeFen.Infrastructure.Business.WorkerDA;
-using LordeFen.Infrastructure.Business.WDA;
 
 using LordeFen.SessionHelper;
 
@@ -77,7 +74,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.CompareParameter
 
                 this.strConnectionString = getconnectionstring(configuration);
                 _appSetting = options;
-                ScreenName = SetScreenTitle(MISScreenId.MIS, strConnectionString);
+                ScreenName = SetScreenTitle(MISScreenId.MIS.CompareParameter, strConnectionString);
                 GetPermission();
             }
             catch (Exception ex)
@@ -90,9 +87,9 @@ namespace LordeFen.Web.Pages.Pages.MIS.CompareParameter
         /// </summary>
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.MIS, PermissionType.Create);
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.MIS, PermissionType.Edit);
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.MIS, PermissionType.Delete);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.MIS.CompareParameter, PermissionType.Create);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.MIS.CompareParameter, PermissionType.Update);
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.MIS.CompareParameter, PermissionType.Delete);
         }
         /// <summary>
         /// Each access builds a new ExaminationDB, so every call in OnPost runs on its own
@@ -149,7 +146,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.CompareParameter
                 List<string> PRList = new List<string>();
                 PRList.Clear();
                 int OrgId = SessionHelper.SecuritySession.UserProfile.OrgId;
-                List<Examination> ExaminationDataList = new List<Examination>();
+                List<LordeFen.Core.Business.ClinicalInformationBE.Examination> ExaminationDataList = new List<LordeFen.Core.Business.ClinicalInformationBE.Examination>();
                 long UserId = SessionHelper.SecuritySession.UserProfile.UserId;
                 int result = 0;
                 var SetupId1 = 0;
@@ -212,7 +209,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.CompareParameter
                             ParameterId = int.Parse(ParameterList[i].ParameterId.ToString());
                             parameter = ParameterList[i].ParameterName;
 
-                            Examination compare = new Examination();
+                            LordeFen.Core.Business.ClinicalInformationBE.Examination compare = new LordeFen.Core.Business.ClinicalInformationBE.Examination();
                             compare.ParameterId = ParameterId;
                             compare.ParameterName = parameter;
                             compare.Setup = Setu1;
@@ -253,7 +250,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.CompareParameter
                     // The audit entry is written only for a signed-in user with a non-zero id.
                     if (SessionHelper.SecuritySession.UserProfile.UserId != 0)
                     {
-                        await AuditHelper.CreateAuditActivityLog(SessionHelper.SecuritySession.UserProfile.OrgId, SessionHelper.SecuritySession.UserProfile.UserId, SessionHelper.SecuritySession.UserProfile.SessionId, (int)MISScreenId.MIS, "Compare", 0, "", (int)AuditActionType.New, (int)TaskAudit.Mis, false);
+                        await AuditHelper.CreateAuditActivityLog(SessionHelper.SecuritySession.UserProfile.OrgId, SessionHelper.SecuritySession.UserProfile.UserId, SessionHelper.SecuritySession.UserProfile.SessionId, (int)MISScreenId.MIS.CompareParameter, "Compare", 0, "", (int)AuditActionType.New, (int)TaskAudit.Mis, false);
                         return;
                     }
                 }

@@ -1,3 +1,4 @@
+using BaseFrameworkBE = LordeFen.Core.Framework.BaseFrameworkBE;
 using Dapper;
 using ITfoxtec.Identity.Saml2;
 using Microsoft.AspNetCore.Mvc;
@@ -6,16 +7,13 @@ using Microsoft.Data.SqlClient;
 using Microsoft.Extensions.Options;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework;
-using LordeFen.Infrastructure.Interfaces;
-using LordeFen.Infrastructure.Services.MIS;
-using LordeFen.Portal.Helpers;
 using LordeFen.SessionHelper;
 using System;
 using System.Data;
 
 namespace LordeFen.Web.Pages.Pages.MIS.EmployeeHealthAnalysisHierarchy
 {
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
         #region Initialization
         

@@ -7,19 +7,17 @@ using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using System.Data;
 using System.Collections.Generic;
-using LordeFen.Model;
 
 using Newtonsoft.Json;
 using System.Dynamic;
 using Microsoft.VisualBasic;
 using Newtonsoft.Json.Linq;
 using Serilog;
-using LordeFen.Core.ConstantValues;
 using LordeFen.SessionHelper;
 
 namespace LordeFen.Web.Pages.Pages.MIS.EmployeeHealthAnalysisHierarchy
 {
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
         public async Task<IActionResult> OnGetEmployeeLookup(Object Obj)
         {

@@ -7,18 +7,16 @@ using Microsoft.AspNetCore.Hosting;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using LordeFen.Core.Common;
-using LordeFen.Portal.InfraManager;
 using Microsoft.AspNetCore.SignalR;
 using LordeFen.SessionHelper;
 using LordeFen.Web.Hubs;
-using LordeFen.Web.Models;
 using Microsoft.Extensions.Configuration;
 using LordeFen.Web.Controllers;
 using ClosedXML.Excel;
 
 namespace LordeFen.Web.Pages.Pages.MIS.EmployeeHealthIndexParameter
 {
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
         /// <summary>
         /// GET handler "EmployeeHealthIndexResult". It reads one page of health-index results for

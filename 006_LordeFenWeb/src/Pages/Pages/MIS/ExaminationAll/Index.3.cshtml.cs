@@ -4,28 +4,13 @@ using Microsoft.AspNetCore.SignalR;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Options;
 using Newtonsoft.Json.Linq;
-using LordeFen.Core.Business.ApplicationControlBE;
-using LordeFen.Core.Business.BusinessPartnerBE;
 using LordeFen.Core.Business.ClinicalInformationBE;
-using LordeFen.Core.Business.CommonData;
-using LordeFen.Core.Business.ContractTypeBE;
-using LordeFen.Core.Business.CoreUserManagementBE;
-using LordeFen.Core.Business.DepartmentBE;
-using LordeFen.Core.Business.ExpatriateManagementBE;
-using LordeFen.Core.Business.FacilityBE;
-using LordeFen.Core.Business.FacilitySessionTimeBE;
-using LordeFen.Core.Business.FacilityTimePackBE;
-using LordeFen.Core.Business.HRMasterBE;
-using LordeFen.Core.Edu.ViewModels;
 using LordeFen.Portal;
-using LordeFen.Portal.Pages;
-using LordeFen.Portal.Pages.Shared;
 using LordeFen.SessionHelper;
 using System;
 using System.Data;
 using System.Security.Cryptography;
 using System.Threading.Tasks;
-using UserRoleModel = LordeFen.Core.Business.CoreUserManagementBE.UserRoleModel;
 
 namespace LordeFen.Web.Pages.Pages.MIS.ExaminationAll
 {
@@ -43,7 +28,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.ExaminationAll
 
             string EmpCode = param.EmpCode.Value.Replace("?", "\\");
 
-            var Data = new Examination();
+            var Data = new LordeFen.Core.Business.ClinicalInformationBE.Examination();
             // Every id must arrive as a JSON string holding an integer. An empty string throws
             // FormatException, and a JSON number yields a long that int.Parse cannot take.
             Data.PageIndex = int.Parse(param.PageIndex.Value);

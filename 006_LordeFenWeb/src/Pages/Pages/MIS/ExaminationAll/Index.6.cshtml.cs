@@ -10,18 +10,13 @@ using System;
 using System.Net.Http;
 using System.Threading.Tasks;
 using LordeFen.Core.Business;
-using LordeFen.Core.Business.BaseBE;
 using LordeFen.Core.Business.ClinicalInformationBE;
-using LordeFen.DataServices;
 using LordeFen.SessionHelper;
 using LordeFen.Web;
 using LordeFen.Web.Controllers;
-using LordeFen.Web.Controllers.Common;
-using LordeFen.Web.Pages.Portal.Configs;
 using Microsoft.AspNetCore.Mvc.RazorPages;
 using LordeFen.Portal;
 using System.Resources;
-using LordeFen.Web.Controllers.MIS;
 using Quartz.Util;
 
 namespace LordeFen.Web.Pages.Pages.MIS.ExaminationAll
@@ -36,7 +31,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.ExaminationAll
             dynamic json = JObject.Parse(str.ToString());
             // Each "?" in the code becomes a backslash, so "AB?12" is searched as "AB\12".
             string EmpCode = json.EmpCode.Value.Replace("?", "\\");
-            Examination oExamination = new Examination();
+            LordeFen.Core.Business.ClinicalInformationBE.Examination oExamination = new LordeFen.Core.Business.ClinicalInformationBE.Examination();
             // Every filter must be present and sent as a string of digits. A missing field, a JSON
             // number or non-numeric text throws before any export starts.
             oExamination.PageIndex = int.Parse(json.PageIndex.Value);

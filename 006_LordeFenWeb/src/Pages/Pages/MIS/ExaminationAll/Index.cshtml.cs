@@ -27,7 +27,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.ExaminationAll
     /// This page opens with today's date and the user's locations. Its dropdowns are filled by the
     /// post handlers below, each scoped to the session's organisation.
     /// </summary>
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
         private readonly IOptions<ConnectionStrings> strConnectionString;
         private readonly IOptions<AppSettings> appSetting;
@@ -213,7 +213,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.ExaminationAll
             // This must run before SetScreenTitle, which reads strConnectionString. The field uses
             // the configuration-derived value, while the base class receives the injected one.
             strConnectionString = getconnectionstring(_Configuration);
-            ScreenName = SetScreenTitle(MISScreenId.MIS, strConnectionString);
+            ScreenName = SetScreenTitle(MISScreenId.MIS.ExaminationAll, strConnectionString);
             _ContextAccessor = httpContextAccessor;
             appSetting = _appSetting;
             configuration = _Configuration;
@@ -224,7 +224,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.ExaminationAll
         }
         private void GetPermissions()
         {
-            AllowExecute = SecurityHelper.CheckTaskAndHippaCompliancePermission((int)MISScreenId.MIS);
+            AllowExecute = SecurityHelper.CheckTaskAndHippaCompliancePermission((int)MISScreenId.MIS.ExaminationAll);
         }
 
         #region Onload Function

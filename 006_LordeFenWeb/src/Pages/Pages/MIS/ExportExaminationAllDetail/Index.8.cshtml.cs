@@ -8,15 +8,12 @@ using System.Linq;
 using System.Threading.Tasks;
 using LordeFen.Core;
 using LordeFen.Core.Common;
-using LordeFen.Core.Common.Models;
 using LordeFen.SessionHelper;
-using LordeFen.Portal.Common;
-using LordeFen.Portal.VM;
 using LordeFen.Web.Controllers;
 
 namespace LordeFen.Web.Pages.Pages.MIS.ExportExaminationAllDetail
 {
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
         public async Task<IActionResult> OnPostSearchAsync(
          object Obj)

@@ -1,3 +1,4 @@
+using BaseFrameworkBE = LordeFen.Core.Framework.BaseFrameworkBE;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.Extensions.Configuration;
@@ -10,7 +11,7 @@ using LordeFen.Infrastructure.Business.RevenueCycleManagement.OrderEntryDA;
 using LordeFen.Infrastructure.Helper;
 using Serilog;
 using System.Data;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 using static LordeFen.Infrastructure.Helper.AuditHelper;
 using static LordeFen.Infrastructure.Helper.SecurityHelper;
 
@@ -35,7 +36,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.ImportHealthIndexParameters
         {
             strConnectionString = getconnectionstring(configuration);
             _ContextAccessor = httpContextAccessor;
-            ScreenName = SetScreenTitle((int)MISScreenId.MIS, strConnectionString);
+            ScreenName = SetScreenTitle((int)MISScreenId.MIS.ImportHealthIndexParameter, strConnectionString);
             GetPermission();
         }
         private void GetPermission()

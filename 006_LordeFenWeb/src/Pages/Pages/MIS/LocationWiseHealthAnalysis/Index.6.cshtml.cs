@@ -1,5 +1,4 @@
 using Asp.Versioning;
-using Joonasw.AspNetCore.SecurityHeaders;
 using Microsoft.AspNetCore;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Rendering;
@@ -8,9 +7,6 @@ using Microsoft.Data.SqlClient;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using LordeFen.Core.Common;
-using LordeFen.Core.Data.OC;
-using LordeFen.Portal.Clinic.Micro.ClinicalAssessment;
-using LordeFen.Web.Common;
 using Serilog;
 using SkiaSharp;
 using System;
@@ -21,7 +17,7 @@ using System.Xml.XPath;
 
 namespace LordeFen.Web.Pages.Pages.MIS.LocationWiseHealthAnalysis
 {
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
         public async Task<JsonResult> OnGetBusinessOnChangeAsync(object Obj)
         {

@@ -8,9 +8,7 @@ using LordeFen.Core;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Core.Framework.UtilityBE;
-using LordeFen.Infrastructure.Common;
 using LordeFen.SessionHelper;
-using LordeFen.Web.Methord;
 using System.Data;
 using System.Web;
 using static LordeFen.SessionHelper.SecuritySession;
@@ -22,7 +20,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.LocationWiseHealthAnalysis
     /// dropdowns, graphs and grid. Organisation and user ids always come from the session profile,
     /// never from the posted body.
     /// </summary>
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
 
         private readonly IOptions<ConnectionStrings> strConnectionString;
@@ -79,7 +77,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.LocationWiseHealthAnalysis
             // The field is built from configuration by getconnectionstring. The injected options
             // are passed only to the base constructor.
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(LordeFen.Core.Framework.BaseFrameworkBE.MISScreenId.MIS, strConnectionString);
+            ScreenName = SetScreenTitle(LordeFen.Core.Framework.BaseFrameworkBE.MISScreenId.MIS.LocationWiseHealthAnalysis, strConnectionString);
         }
 
 

@@ -1,3 +1,4 @@
+using BaseFrameworkBE = LordeFen.Core.Framework.BaseFrameworkBE;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
@@ -14,7 +15,6 @@ using LordeFen.Web.Pages.Pages.Common;
 using LordeFen.SessionHelper;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.Core.Common;
-using LordeFen.Report.Datasets.Safety.Hira;
 using LordeFen.Core;
 
 namespace LordeFen.Web.Pages.Pages.Safety.Hira
@@ -40,7 +40,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Hira
                 // The connection options are rebuilt from configuration and replace the injected
                 // _strConnectionString for every database helper on this page.
                 this.strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle((int)BaseFrameworkBE.SafetyScreenId.Incident, this.strConnectionString);
+                ScreenName = SetScreenTitle((int)BaseFrameworkBE.SafetyScreenId.Incident.Hira, this.strConnectionString);
                 this.Environment = webHostEnvironment;
                 this._configuration = configuration;
                 SetPermissions();
@@ -108,7 +108,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Hira
         public List<SelectListItem> ddlReportViewMode { get; set; }
         void SetPermissions()
         {
-            this.AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.Incident, (BaseFrameworkBE.PermissionType)BaseFrameworkBE.PermissionType.AllowCreate);
+            this.AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.Incident.Hira, (BaseFrameworkBE.PermissionType)BaseFrameworkBE.PermissionType.AllowCreate);
         }
         public async Task OnGet()
         {
@@ -225,7 +225,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Hira
             GetReportDetail(reportDetailData, ReferenceId,ClassificationId, Department, FromDate, ToDate);
             reportDetailData.ViewMode = ViewMode;
             string Result = await commonFunction.GetReportDetail(reportDetailData, (int)BaseFrameworkBE.ReportComponents.HiraReport);
-            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.SafetyScreenId.Incident, "View Report", 0, "View Report", (int)BaseFrameworkBE.DDActionType.NormalStatus, (int)BaseFrameworkBE.TransactionCodes.HIRA, false, false);
+            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.SafetyScreenId.Incident.Hira, "View Report", 0, "View Report", (int)BaseFrameworkBE.DDActionType.NormalStatus, (int)BaseFrameworkBE.TransactionCodes.HIRA, false, false);
             return new JsonResult(Result);
         }
 

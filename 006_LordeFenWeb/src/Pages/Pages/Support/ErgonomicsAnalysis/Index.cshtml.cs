@@ -1,3 +1,4 @@
+using BaseFrameworkBE = LordeFen.Core.Framework.BaseFrameworkBE;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.RazorPages;
 using Microsoft.Extensions.Configuration;
@@ -7,7 +8,6 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.ExceptionServices;
 using System.Threading.Tasks;
-using Braleren.Core.Helper;
 using LordeFen.Core;
 using LordeFen.Core.Framework;
 using LordeFen.Infrastructure;
@@ -15,7 +15,6 @@ using Microsoft.AspNetCore.Mvc.Rendering;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.Core.Business.Support.ErgonomicsBE;
 using LordeFen.Infrastructure.Business.Support.ErgonomicsDA;
-using Pipelines.Permission.Framework;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.Extensions.Primitives;
 using Microsoft.VisualBasic;
@@ -110,7 +109,7 @@ namespace LordeFen.Web.Pages.Pages.Support.ErgonomicsAnalysis
             {
                 strConnectionString = getconnectionstring(configuration);
 
-                ScreenName = SetScreenTitle(BaseFrameworkBE.SupportScreenId.Ergonomics, strConnectionString);
+                ScreenName = SetScreenTitle(BaseFrameworkBE.SupportScreenId.Ergonomics.ErgonomicsAnalysis, strConnectionString);
                 // A missing query value converts to 0. A non-numeric value throws FormatException,
                 // which the catch logs, and GetPermission is then skipped, so AllowCreate stays
                 // false.
@@ -130,7 +129,7 @@ namespace LordeFen.Web.Pages.Pages.Support.ErgonomicsAnalysis
         {
             try
             {
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Ergonomics, BaseFrameworkBE.PermissionType.Create);
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Ergonomics.ErgonomicsAnalysis, BaseFrameworkBE.PermissionType.Create);
             }
             catch (Exception ex)
             {

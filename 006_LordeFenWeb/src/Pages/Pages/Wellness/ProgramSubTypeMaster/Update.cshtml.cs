@@ -1,3 +1,4 @@
+using BaseFrameworkBE = LordeFen.Core.Framework.BaseFrameworkBE;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.RazorPages;
 using Microsoft.AspNetCore.Mvc.Rendering;
@@ -52,7 +53,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.ProgramSubTypeMaster
             try
             {
                 _strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(BaseFrameworkBE.WellnessScreenId.Program, _strConnectionString);
+                ScreenName = SetScreenTitle(BaseFrameworkBE.WellnessScreenId.Program.ProgramSubTypeMaster, _strConnectionString);
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
                 GetPermission();
             }
@@ -66,9 +67,9 @@ namespace LordeFen.Web.Pages.Pages.Wellness.ProgramSubTypeMaster
 
         #region DataObject
 
-        public Infrastructure.Business.Wellness.ProgramTypeMasterDA _programTypeMasterDA { get { return new Infrastructure.Business.Wellness.ProgramTypeMasterDA(_strConnectionString); } }
+        public LordeFen.Infrastructure.Business.Wellness.ProgramTypeMasterDA _programTypeMasterDA { get { return new LordeFen.Infrastructure.Business.Wellness.ProgramTypeMasterDA(_strConnectionString); } }
 
-        public Infrastructure.Business.Wellness.ProgramSubTypeMasterDA _programSubTypeMasterDA { get { return new Infrastructure.Business.Wellness.ProgramSubTypeMasterDA(_strConnectionString); } }
+        public LordeFen.Infrastructure.Business.Wellness.ProgramSubTypeMasterDA _programSubTypeMasterDA { get { return new LordeFen.Infrastructure.Business.Wellness.ProgramSubTypeMasterDA(_strConnectionString); } }
         #endregion
 
         public async Task OnGet(string ProgramSubType)
@@ -76,15 +77,15 @@ namespace LordeFen.Web.Pages.Pages.Wellness.ProgramSubTypeMaster
             try
             {
                 BindDropDownList();
-                ProgramSubType = Common.Decode(ProgramSubType);
-                if (Common.CheckNullInt(ProgramSubType) > 0)
+                ProgramSubType = LordeFen.Core.Common.Common.Decode(ProgramSubType);
+                if (LordeFen.Core.Common.Common.CheckNullInt(ProgramSubType) > 0)
                 {
                     Core.Business.WellnessBE.ProgramBE.ProgramSubTypeMaster result = new Core.Business.WellnessBE.ProgramBE.ProgramSubTypeMaster();
-                    result = await _programSubTypeMasterDA.GetProgramSubTypeMaster(Common.CheckNullInt(ProgramSubType), (short)SecuritySession.UserProfile.OrgId);
+                    result = await _programSubTypeMasterDA.GetProgramSubTypeMaster(LordeFen.Core.Common.Common.CheckNullInt(ProgramSubType), (short)SecuritySession.UserProfile.OrgId);
                     if (result != null)
                     {
-                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId.ToString(), (int)BaseFrameworkBE.WellnessScreenId.Program, AuditActions.View.ToString(), 0, result.Title);
-                        Id = Common.CheckNullInt(result.Id);
+                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId.ToString(), (int)BaseFrameworkBE.WellnessScreenId.Program.ProgramSubTypeMaster, AuditActions.View.ToString(), 0, result.Title);
+                        Id = LordeFen.Core.Common.Common.CheckNullInt(result.Id);
                         Title = result.Title;
                         Code = result.Code;
                         ProgramTypeMasterId = result.ProgramTypeMasterId;
@@ -106,8 +107,8 @@ namespace LordeFen.Web.Pages.Pages.Wellness.ProgramSubTypeMaster
         {
             try
             {
-                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Wellness, BaseFrameworkBE.PermissionType.Edit);
-                AllowDelete = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Wellness, BaseFrameworkBE.PermissionType.Delete);
+                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Wellness.ProgramSubTypeMaster, BaseFrameworkBE.PermissionType.Update);
+                AllowDelete = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Wellness.ProgramSubTypeMaster, BaseFrameworkBE.PermissionType.Delete);
             }
             catch (Exception ex)
             {
@@ -118,7 +119,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.ProgramSubTypeMaster
         {
             try
             {
-                ProgramSubType = Common.Decode(ProgramSubType);
+                ProgramSubType = LordeFen.Core.Common.Common.Decode(ProgramSubType);
                 var convertedProgramId = Convert.ToInt32(ProgramSubType);
                 var Result = 0;
                 var reference = 0;
@@ -139,7 +140,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.ProgramSubTypeMaster
                             TempData["ErrorMessage"] = "Error on Deletion";
                             break;
                         case 1:
-                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.WellnessScreenId.Program, AuditActions.Delete.ToString(), 0, "ProgramSubTypeId - " + ProgramSubType);
+                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.WellnessScreenId.Program.ProgramSubTypeMaster, AuditActions.Delete.ToString(), 0, "ProgramSubTypeId - " + ProgramSubType);
                             TempData["Message"] = "Record has been deleted successfully";
 
                             return RedirectToPage("./Create", "", new { hdnNavId });
@@ -148,7 +149,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.ProgramSubTypeMaster
                 else
                 {
                     TempData["ValidationMessage"] = "Referred Record can not be Deleted";
-                    return RedirectToPage("./Update", "", new { ProgramSubType = Common.Encode(ProgramSubType), hdnNavId });
+                    return RedirectToPage("./Update", "", new { ProgramSubType = LordeFen.Core.Common.Common.Encode(ProgramSubType), hdnNavId });
                 }
             }
             catch (Exception ex)
@@ -163,7 +164,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.ProgramSubTypeMaster
             {
                 TempData["ValidationMessage"] = "Please Fill all Required Field";
                 BindDropDownList();
-                return RedirectToPage("./Update", "", new { ProgramSubType = Common.Encode(Id.ToString()), hdnNavId });
+                return RedirectToPage("./Update", "", new { ProgramSubType = LordeFen.Core.Common.Common.Encode(Id.ToString()), hdnNavId });
             }
             try
             {
@@ -182,14 +183,14 @@ namespace LordeFen.Web.Pages.Pages.Wellness.ProgramSubTypeMaster
                     Result = await _programSubTypeMasterDA.AddOrUpdateProgramSubTypeMaster(_ProgramSubTypeMaster);
                     if (Result > 0)
                     {
-                        Id = Common.CheckNullInt(Result);
+                        Id = LordeFen.Core.Common.Common.CheckNullInt(Result);
                         TempData["Message"] = "Updated Successfully";
                         if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
                         {
-                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId.ToString(), (int)BaseFrameworkBE.WellnessScreenId.Program, AuditActions.Update.ToString(), 0, "Title - " + Title);
+                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId.ToString(), (int)BaseFrameworkBE.WellnessScreenId.Program.ProgramSubTypeMaster, AuditActions.Update.ToString(), 0, "Title - " + Title);
 
                         }
-                        return RedirectToPage("./Update", "", new { ProgramSubType = Common.Encode(Result.ToString()), hdnNavId });
+                        return RedirectToPage("./Update", "", new { ProgramSubType = LordeFen.Core.Common.Common.Encode(Result.ToString()), hdnNavId });
                     }
                     else if (Result == -102)
                         TempData["ErrorMessage"] = "Title Already Exists";
@@ -206,7 +207,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.ProgramSubTypeMaster
                 Serilog.Log.Error(ex, ex.Message);
                 TempData["ErrorMessage"] = "Error On updation";
             }
-            return RedirectToPage("./Update", "", new { ProgramSubType = Common.Encode(Id.ToString()), hdnNavId });
+            return RedirectToPage("./Update", "", new { ProgramSubType = LordeFen.Core.Common.Common.Encode(Id.ToString()), hdnNavId });
         }
 
         //dropdownlist

@@ -1,3 +1,4 @@
+using BaseFrameworkBE = LordeFen.Core.Framework.BaseFrameworkBE;
 using System;
 using Microsoft.AspNetCore.Http;
 
@@ -51,7 +52,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.ProgramTypeMaster
             {
 
                 _strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle((int)WellnessScreenId.Program, _strConnectionString);
+                ScreenName = SetScreenTitle((int)WellnessScreenId.Program.ProgramTypeMaster, _strConnectionString);
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
                 GetPermission();
 
@@ -83,12 +84,12 @@ namespace LordeFen.Web.Pages.Pages.Wellness.ProgramTypeMaster
             try
             {
               
-                if (Common.CheckNullString(Title) == "")
+                if (LordeFen.Core.Common.Common.CheckNullString(Title) == "")
                 {
                     TempData["ValidationMessage"] = "Enter Title";
                     return Page();
                 }
-                if (Common.CheckNullString(Code) == "")
+                if (LordeFen.Core.Common.Common.CheckNullString(Code) == "")
                 {
                     TempData["ValidationMessage"] = "Enter Code";
                     return Page();
@@ -109,14 +110,14 @@ namespace LordeFen.Web.Pages.Pages.Wellness.ProgramTypeMaster
 
                     if (Result > 0)
                     {
-                        Id = Common.CheckNullInt(Result);
+                        Id = LordeFen.Core.Common.Common.CheckNullInt(Result);
                         TempData["Message"] = "Created Successfully";
 
 
                         if (!String.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
                         {
                             await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId,
-                        SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId.ToString(), (int)WellnessScreenId.Program, "Create", 0, "Title - " + Title);
+                        SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId.ToString(), (int)WellnessScreenId.Program.ProgramTypeMaster, "Create", 0, "Title - " + Title);
 
                         }
                         return RedirectToPage("./Create", "", new { hdnNavId = hdnNavId });
@@ -148,7 +149,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.ProgramTypeMaster
             try
             {
                 AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)LordeFen.Core.Framework.
-                    BaseFrameworkBE.TaskId.Wellness, PermissionType.Add);
+                    BaseFrameworkBE.TaskId.Wellness.ProgramTypeMaster, PermissionType.Create);
                
             }
             catch (Exception ex)

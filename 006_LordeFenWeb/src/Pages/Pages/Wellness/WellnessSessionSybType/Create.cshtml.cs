@@ -1,3 +1,4 @@
+using BaseFrameworkBE = LordeFen.Core.Framework.BaseFrameworkBE;
 using LazyCache;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
@@ -6,10 +7,8 @@ using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Options;
 using LordeFen.Core;
 using LordeFen.Core.Business.WellnessBE.ProgramBE;
-using LordeFen.Core.Business.WellnessBE.Referral;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework;
-using LordeFen.Infrastructure.Business.Framework;
 using LordeFen.Infrastructure.Business.Wellness;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
@@ -87,12 +86,12 @@ namespace LordeFen.Web.Pages.Pages.Wellness.WellnessSessionSybType
 
             try
             {
-                if (Common.CheckNullString(Title) == "")
+                if (LordeFen.Core.Common.Common.CheckNullString(Title) == "")
                 {
                     TempData["ValidationMessage"] = "Enter Title";
                     return Page();
                 }
-                if (Common.CheckNullString(Code) == "")
+                if (LordeFen.Core.Common.Common.CheckNullString(Code) == "")
                 {
                     TempData["ValidationMessage"] = "Enter Code";
                     return Page();
@@ -121,7 +120,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.WellnessSessionSybType
 
                 if (Result > 0)
                 {
-                    Id = Common.CheckNullInt(Result);
+                    Id = LordeFen.Core.Common.Common.CheckNullInt(Result);
                     TempData["Message"] = "Created Successfully";
                     if (SecuritySession.UserProfile.SessionId != null && SecuritySession.UserProfile.SessionId != string.Empty)
                     {

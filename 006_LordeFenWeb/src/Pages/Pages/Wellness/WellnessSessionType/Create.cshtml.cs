@@ -6,7 +6,6 @@ using LordeFen.Core;
 using LordeFen.Core.Business.WellnessBE.ProgramBE;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.Core.ReturnValues;
 using LordeFen.Infrastructure.Business.Wellness;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
@@ -72,13 +71,13 @@ namespace LordeFen.Web.Pages.Pages.Wellness.WellnessSessionType
             }
             try
             {
-                if (Common.CheckNullString(Title) == "")
+                if (LordeFen.Core.Common.Common.CheckNullString(Title) == "")
                 {  
                     TempData["ValidationMessage"] = "Enter Title";
                     return Page();
 
                 }
-                if (Common.CheckNullString(Code) == "")
+                if (LordeFen.Core.Common.Common.CheckNullString(Code) == "")
                 {
                     TempData["ValidationMessage"] = "Enter Code";
                     return Page();
@@ -102,7 +101,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.WellnessSessionType
                     Result = await _wellnessSessionTypeDA.AddOrUpdateWellnessSessionType(wellnessSessionType);
                     if (Result > 0)
                     {
-                        Id = Common.CheckNullInt(Result);
+                        Id = LordeFen.Core.Common.Common.CheckNullInt(Result);
                         TempData["Message"] = "Created Successfully";
                         if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
                         {
@@ -144,7 +143,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.WellnessSessionType
         {
             try 
             {
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)Core.Framework.BaseFrameworkBE.TaskId.Wellness, (int)Core.Framework.BaseFrameworkBE.PermissionType.Create);
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)Core.Framework.BaseFrameworkBE.TaskId.Wellness, Core.Framework.BaseFrameworkBE.PermissionType.Create);
 
             }
             catch (Exception ex)

@@ -1,9 +1,6 @@
 using LordeFen.Core;
 using LordeFen.Core.Common;
-using LordeFen.Core.Constants;
-using LordeFen.Core.Exceptions;
 using LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.Infrastructure.Constants;
 using LordeFen.Infrastructure.Helper;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Rendering;
@@ -37,19 +34,19 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Configuration.SelectReportForma
         public IndexModel(IOptions<ConnectionStrings> _strConnectionString, IHttpContextAccessor httpContextAccessor, IConfiguration configuration) : base(httpContextAccessor, _strConnectionString)
         {
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(BaseframeworkScreenId.Configuration, strConnectionString);
+            ScreenName = SetScreenTitle(BaseframeworkScreenId.Configuration.SelectReportFormat, strConnectionString);
             GetPermission();
         }
         public CommonSelectReportFormatMaster commonSelectReportFormat { get { return new CommonSelectReportFormatMaster(strConnectionString); } }
         void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Configuration, PermissionType.EditCreate);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Configuration.SelectReportFormat, PermissionType.EditCreate);
         }
         public async Task OnGet(string id)
         {
             try
             {
-                id = Common.Decode(id);
+                id = LordeFen.Core.Common.Common.Decode(id);
                 ddlReportFormatGroup = await commonSelectReportFormat.GetReportFormatGroupList();
                 ReportFormatGroupId = Convert.ToInt32(id);
                 ReportFormatList = await commonSelectReportFormat.GetReportFormatGroupMasterList(ReportFormatGroupId);
@@ -120,7 +117,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Configuration.SelectReportForma
                     string newValues = ddlReportFormatGroup.Where(m => m.Value == ReportFormatGroupId.ToString()).Select(n => n.Text
                     ).FirstOrDefault();
                    
-                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseframeworkScreenId.Configuration, "Save", 0, newValues, 3, 2023, false, false);
+                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseframeworkScreenId.Configuration.SelectReportFormat, "Save", 0, newValues, 3, 2023, false, false);
 
                     Message = "Success";
                 }

@@ -15,8 +15,6 @@ using System.Net.Http;
 using Microsoft.AspNetCore.Http.Features;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Hosting;
-using LordeFen.Portal.Pages.Pages.Common.SignUp;
-using LordeFen.Portal.Pages;
 using Microsoft.AspNetCore.StaticFiles;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Helper;
@@ -24,11 +22,8 @@ using CRDAO = LordeFen.Infrastructure.Framework.BaseFrameworkDA;
 using LordeFen.Core.Common;
 using Microsoft.Extensions.Options;
 using LordeFen.Core;
-using LordeFen.Core.Infra.INField.Administration.CompanyRegidtrationBE;
 
-using CompanyMasterDAO = LordeFen.Infrastructure.Application.MasterBL.CompanyMasterDB;
 
-using INFieldAdministrationDAO = LordeFen.Infrastructure.Application.INFieldAdministrationBL;
 
 using LordeFen.Core.Application.MasterBE;
 
@@ -95,7 +90,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.CreateCompanyMaster
                 if (LordeFen.SessionHelper.SecuritySession.UserProfile.UserId == 1 && LordeFen.SessionHelper.SecuritySession.UserProfile.DisplayTitle == "SysSuperAdmin")
                 {
                     AllowCreate = SecurityHelper.IsTaskPermissionAllowed(true, CoreFramework.PermissionType.Create);
-                    AllowEdit = SecurityHelper.IsTaskPermissionAllowed(true, CoreFramework.PermissionType.Edit);
+                    AllowEdit = SecurityHelper.IsTaskPermissionAllowed(true, CoreFramework.PermissionType.Update);
                     AllowDelete = SecurityHelper.IsTaskPermissionAllowed(true, CoreFramework.PermissionType.Delete);
                 }
 
@@ -146,8 +141,8 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.CreateCompanyMaster
             {
                 CompanyMasterDAO CompanyMasterServiceClient = new CompanyMasterDAO(this.strConnectionString);
                 CompanyInfoDetail CompanyMasterPara = new CompanyInfoDetail();
-                CompanyMasterPara.Code = Common.CheckNullString(Code);
-                CompanyMasterPara.Name = Common.CheckNullString(Name);
+                CompanyMasterPara.Code = LordeFen.Core.Common.Common.CheckNullString(Code);
+                CompanyMasterPara.Name = LordeFen.Core.Common.Common.CheckNullString(Name);
                 if (LordeFen.SessionHelper.SecuritySession.UserProfile.UserId != 1)
                 {
                     CompanyMasterPara.OrgId = LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId;

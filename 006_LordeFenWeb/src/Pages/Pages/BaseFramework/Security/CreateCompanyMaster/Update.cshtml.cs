@@ -1,3 +1,4 @@
+using LordeFen.Infrastructure.Business.Hrm.EmployeeDA;
 using CoreFramework = LordeFen.Core.Framework.BaseFrameworkBE;
 using DA = LordeFen.Infrastructure.Framework.BaseFrameworkDA;
 using FileAccess = System.IO.FileAccess;
@@ -56,14 +57,14 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.CreateCompanyMaster
 
         void GetPermission()
         {
-            this.AllowEdit = SecurityHelper.IsTaskPermissionAllowed(true, CoreFramework.PermissionType.Edit);
+            this.AllowEdit = SecurityHelper.IsTaskPermissionAllowed(true, CoreFramework.PermissionType.Update);
             this.AllowDelete = SecurityHelper.IsTaskPermissionAllowed(true, CoreFramework.PermissionType.Delete);
 
         }
 
         public async Task OnGet(string Id)
         {
-            Id = Common.Decode(Id);
+            Id = LordeFen.Core.Common.Common.Decode(Id);
             if (int.Parse(Id) > 0)
             {
                 CompanyInfoDetail CompanyInfoDetailData = new CompanyInfoDetail();
@@ -163,7 +164,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.CreateCompanyMaster
         {
             try
             {
-                Id = Common.Decode(Id);
+                Id = LordeFen.Core.Common.Common.Decode(Id);
                 DA.Utilities.DeleteHelper objDelete = new DA.Utilities.DeleteHelper(this.strConnectionString);
                 if (int.Parse(Id) > 0)
                 {

@@ -21,7 +21,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.CreateRole
         [BindProperty]
         public string Remark { get; set; }
         [BindProperty]
-        public List<Role> _Rolelist { get; set; }
+        public List<LordeFen.Core.Framework.BaseFrameworkBE.Role> _Rolelist { get; set; }
         [BindProperty]
         public int ID { get; set; }
         [BindProperty]
@@ -50,7 +50,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.CreateRole
             : base(httpContextAccessor, _strConnectionString)
         {
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(BaseframeworkScreenId.Security, strConnectionString);
+            ScreenName = SetScreenTitle(BaseframeworkScreenId.Security.CreateRole, strConnectionString);
             GetPermission();
         }
 
@@ -134,7 +134,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.CreateRole
                 }
                 else
                 {
-                    var Encode = Common.Encode(FilteredCode.Id.ToString());
+                    var Encode = LordeFen.Core.Common.Common.Encode(FilteredCode.Id.ToString());
                     return new JsonResult(Encode);
                 }
 

@@ -21,7 +21,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.CreateRole
         [BindProperty]
         public string Remark { get; set; }
         [BindProperty]
-        public List<Role> _Rolelist { get; set; }
+        public List<LordeFen.Core.Framework.BaseFrameworkBE.Role> _Rolelist { get; set; }
         public clConn clConnObj
         {
             get { return new clConn(strConnectionString); }
@@ -36,7 +36,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.CreateRole
         : base(httpContextAccessor, _strConnectionString)
         {
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(BaseframeworkScreenId.Security, strConnectionString);
+            ScreenName = SetScreenTitle(BaseframeworkScreenId.Security.CreateRole, strConnectionString);
             GetPermission();
         }
 

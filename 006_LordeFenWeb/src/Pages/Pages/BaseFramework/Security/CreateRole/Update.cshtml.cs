@@ -30,7 +30,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.CreateRole
         [BindProperty]
         public string Remark { get; set; }
         [BindProperty]
-        public List<Role> _Rolelist { get; set; }
+        public List<LordeFen.Core.Framework.BaseFrameworkBE.Role> _Rolelist { get; set; }
         [BindProperty]
         public int Id { get; set; }
         [BindProperty]
@@ -60,7 +60,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.CreateRole
         : base(httpContextAccessor, _strConnectionString)
         {
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(BaseframeworkScreenId.Security, strConnectionString);
+            ScreenName = SetScreenTitle(BaseframeworkScreenId.Security.CreateRole, strConnectionString);
 
             GetPermission();
         }
@@ -69,7 +69,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.CreateRole
             try
             {
                 AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Security, PermissionType.Create);
-                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Security, PermissionType.Modify);
+                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Security, PermissionType.Update);
                 AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Security, PermissionType.Delete);
             }
             catch (Exception e)
@@ -80,7 +80,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.CreateRole
 
         public async Task OnGet(string id)
         {
-            Id = Common.CheckNullInt(Common.Decode(id));
+            Id = LordeFen.Core.Common.Common.CheckNullInt(LordeFen.Core.Common.Common.Decode(id));
             try
             {
                 AccessTypeList = _Common.GetAccessType();
@@ -113,7 +113,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.CreateRole
         {
             try
             {
-                Id = Common.CheckNullInt(Common.Decode(id));
+                Id = LordeFen.Core.Common.Common.CheckNullInt(LordeFen.Core.Common.Common.Decode(id));
                 AccessTypeList = _Common.GetAccessType();
                 CommonUtilityDB objCommonUtilityDB = new CommonUtilityDB(strConnectionString);
                 int Status = 0;
@@ -125,7 +125,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.CreateRole
                         TempData["ErrorMessage"] = "Error on loading data";
                         break;
                     case 1:
-                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseframeworkScreenId.Security, "Delete", 0, "Title -" + Role, 3, 2023);
+                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseframeworkScreenId.Security.CreateRole, "Delete", 0, "Title -" + Role, 3, 2023);
                         TempData["Message"] = "Record Deleted";
                         return RedirectToPage("./Create");
                     case -101:
@@ -139,14 +139,14 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.CreateRole
             {
                 Log.Error(e, e.Message);
             }
-            return RedirectToPage("./Update", "", new { id = Common.Encode(Id.ToString()) });
+            return RedirectToPage("./Update", "", new { id = LordeFen.Core.Common.Common.Encode(Id.ToString()) });
         }
 
         public async Task<IActionResult> OnPost(string id)
         {
             try
             {
-                Id = Common.CheckNullInt(Common.Decode(id));
+                Id = LordeFen.Core.Common.Common.CheckNullInt(LordeFen.Core.Common.Common.Decode(id));
 
                 AccessTypeList = _Common.GetAccessType();
                 Role RoleData = new Role();
@@ -167,7 +167,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.CreateRole
                     if (IsReferd)
                     {
                         TempData["ErrorMessage"] = "Referred record can not be InActive";
-                        return RedirectToPage("./Update", "", new { id = Common.Encode(Id.ToString()) });
+                        return RedirectToPage("./Update", "", new { id = LordeFen.Core.Common.Common.Encode(Id.ToString()) });
                     }
                 }
                 IDictionary<string, string> dictstring = null;
@@ -181,7 +181,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.CreateRole
                     if (dictstring["Id"].ToString() == "2")
                     {
                         TempData["ErrorMessage"] = dictstring["Tempvalue"].ToString();
-                        return RedirectToPage("./Update", "", new { id = Common.Encode(Id.ToString()) });
+                        return RedirectToPage("./Update", "", new { id = LordeFen.Core.Common.Common.Encode(Id.ToString()) });
                     }
                 }
             }

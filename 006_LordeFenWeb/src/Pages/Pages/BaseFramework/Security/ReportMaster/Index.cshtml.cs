@@ -4,9 +4,7 @@ using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Options;
 using LordeFen.Core;
 using LordeFen.Core.Common;
-using LordeFen.Infrastructure.Framework.Security;
 using Serilog;
-using static Common.Enums.SessionEnum;
 
 namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.ReportMaster
 {
@@ -43,7 +41,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.ReportMaster
         {
             try
             {
-                if (Common.CheckNullString(SessionHelper.SecuritySession.UserProfile.OrgId) != "" && Common.CheckNullString(_httpContextAccessor.HttpContext.Session.GetString("DisplayTitle")) != "")
+                if (LordeFen.Core.Common.Common.CheckNullString(SessionHelper.SecuritySession.UserProfile.OrgId) != "" && LordeFen.Core.Common.Common.CheckNullString(_httpContextAccessor.HttpContext.Session.GetString("DisplayTitle")) != "")
                 {
                     await BindDropdownList();
                     // The title is also coalesced inside GetReportMasterData, so both sides agree
@@ -79,7 +77,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.ReportMaster
         {
             try
             {
-                if (Common.CheckNullString(SessionHelper.SecuritySession.UserProfile.OrgId) != "" && Common.CheckNullString(_httpContextAccessor.HttpContext.Session.GetString("DisplayTitle")) != "")
+                if (LordeFen.Core.Common.Common.CheckNullString(SessionHelper.SecuritySession.UserProfile.OrgId) != "" && LordeFen.Core.Common.Common.CheckNullString(_httpContextAccessor.HttpContext.Session.GetString("DisplayTitle")) != "")
                 {
                     this.TaskList = await this.CommonReport.GetTaskList(moduleId);
                 }
@@ -98,7 +96,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.ReportMaster
         {
             try
             {
-                if (Common.CheckNullString(SessionHelper.SecuritySession.UserProfile.OrgId) != "" && Common.CheckNullString(_httpContextAccessor.HttpContext.Session.GetString("DisplayTitle")) != "")
+                if (LordeFen.Core.Common.Common.CheckNullString(SessionHelper.SecuritySession.UserProfile.OrgId) != "" && LordeFen.Core.Common.Common.CheckNullString(_httpContextAccessor.HttpContext.Session.GetString("DisplayTitle")) != "")
                 {
                     // Repeats the OnGet steps with the posted filters. ObsoleteId is overwritten,
                     // so the page is rendered with the mapped value; a posted 2 is shown as 0.

@@ -7,10 +7,8 @@ using Microsoft.Extensions.Options;
 using LordeFen.Core;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.Core.ViewModels.BaseFromework.Security.Permissions;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.Portal;
-using LordeFen.Portal.ReferenceTables;
 using LordeFen.SessionHelper;
 using LordeFen.Web.Controllers;
 using System.Data;
@@ -101,7 +99,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.RestrictLipidAutocalcu
 
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.RestrictLipidAutocalculationSave, (int)PermissionType.Allow);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.RestrictLipidAutocalculationSave, PermissionType.Allow);
         }
 
 

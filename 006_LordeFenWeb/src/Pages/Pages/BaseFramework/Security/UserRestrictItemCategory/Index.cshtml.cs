@@ -7,7 +7,6 @@ using Microsoft.Extensions.Options;
 using Newtonsoft.Json.Linq;
 using LordeFen.Core;
 using LordeFen.Core.Common;
-using LordeFen.Core.Framework.BaseFramework;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
@@ -66,7 +65,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.UserRestrictItemCatego
 
         private void GetPermission()
         {
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Security.ADUsers, PermissionType.Edit);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Security.ADUsers, PermissionType.Update);
         }
 
         public async Task OnGet()

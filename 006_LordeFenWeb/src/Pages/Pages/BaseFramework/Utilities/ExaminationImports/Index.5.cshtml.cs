@@ -7,7 +7,6 @@ using LordeFen.Core.Business.ClinicalInformationBE.OccupationalBE;
 using LordeFen.Core.Common;
 using LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.Infrastructure.Business.Administration.PreferenceSetupDA;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -15,10 +14,7 @@ using System.IO;
 using System.Security;
 using System.Text;
 using System.Threading.Tasks;
-using Utility = LordeFen.Infrastructure.Tools.Utility;
 using LordeFen.SessionHelper;
-using LordeFen.Infrastructure.Business.ManageCommonDocumentDA;
-using NCalc;
 
 namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ExaminationImports
 {
@@ -962,7 +958,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ExaminationImports
 
                 // Database messages are joined with no separator and appended to strFileId. Any
                 // non-empty message keeps the spreadsheet from being archived.
-                if (Common.CheckDsIsNull(Result))
+                if (LordeFen.Core.Common.Common.CheckDsIsNull(Result))
                 {
                     string Message = string.Empty;
                     for (int k = 0; k < Result.Tables[0].Rows.Count; k++)

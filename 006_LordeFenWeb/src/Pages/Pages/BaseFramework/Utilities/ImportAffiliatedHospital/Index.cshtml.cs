@@ -6,7 +6,6 @@ using Microsoft.AspNetCore.Mvc;
 using Microsoft.Extensions.Options;
 using Microsoft.AspNetCore.Http;
 using System.Threading.Tasks;
-using LordeFen.Infrastructure.Business.BaseFramework.Support.OtherDA;
 using System.IO;
 using LordeFen.Core;
 using LordeFen.Core.Framework.BaseFrameworkBE;
@@ -14,8 +13,6 @@ using LordeFen.Infrastructure.Helper;
 using LordeFen.Core.Common;
 using Microsoft.Extensions.Configuration;
 using Microsoft.AspNetCore.Hosting;
-using LordeFen.Infrastructure.Business.Hrm.Master.EmployeeDA;
-using LordeFen.Core.Business.BaseConfiguration.CommunicationMasterBE;
 using System.Linq;
 using LordeFen.Core.Business.Hrm.EmployeeBE;
 using System.Text.RegularExpressions;
@@ -70,8 +67,8 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportAffiliatedHospi
 
         private void GetPermission()
         {
-            this.AllowCreate = SecurityHelper.IsTaskPermissionAllowed(LordeFen.Core.Framework.BaseFrameworkBE.TaskId.Utilities, LordeFen.Core.Framework.BaseFrameworkBE.PermissionType.Add);
-            this.AllowEdit = SecurityHelper.IsTaskPermissionAllowed(LordeFen.Core.Framework.BaseFrameworkBE.TaskId.Utilities, LordeFen.Core.Framework.BaseFrameworkBE.PermissionType.Edit);
+            this.AllowCreate = SecurityHelper.IsTaskPermissionAllowed(LordeFen.Core.Framework.BaseFrameworkBE.TaskId.Utilities, LordeFen.Core.Framework.BaseFrameworkBE.PermissionType.Create);
+            this.AllowEdit = SecurityHelper.IsTaskPermissionAllowed(LordeFen.Core.Framework.BaseFrameworkBE.TaskId.Utilities, LordeFen.Core.Framework.BaseFrameworkBE.PermissionType.Update);
             this.AllowDelete = SecurityHelper.IsTaskPermissionAllowed(LordeFen.Core.Framework.BaseFrameworkBE.TaskId.Utilities, LordeFen.Core.Framework.BaseFrameworkBE.PermissionType.Delete);
         }
 

@@ -11,24 +11,18 @@ using LordeFen.Core.Application.MasterBE;
 using LordeFen.Core.Business.Hrm.EmployeeBE;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.Core.Framework.BaseFrameworkBE.Utilities;
 using LordeFen.Infrastructure.Application.MasterBL;
 using LordeFen.Infrastructure.Business.Hrm.EmployeeDA;
 using LordeFen.Infrastructure.Framework.BaseFrameworkDA.Utilities;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
 using LordeFen.Web.Pages.Pages.Common.Master.ExportToExcel;
-using LordeFen.Web.Pages.Pages.Common.Master.ImportMaster;
-using LordeFen.Web.Pages.Pages.Constants.Master;
-using LordeFen.Web.Pages.Pages.Portal;
 using Serilog;
 using System.Data;
 using System.Data.SqlTypes;
 using System.Globalization;
 using System.IO;
 using System.Text;
-using static LordeFen.Core.Framework.BaseFrameworkBE.BaseFrameworkConstants;
-using static LordeFen.Core.Framework.BaseFrameworkBE.BaseframeworkScreenMaster;
 
 namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportAllContractEmployees;
 

@@ -5,14 +5,9 @@ using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Options;
 using LordeFen.Core;
 using LordeFen.Core.Common;
-using LordeFen.Core.Framework.AdminBaseFrameworkBE.OrganisationBaseFramework;
-using LordeFen.Core.Framework.AdminBaseFrameworkBE.UserBaseFramework;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Core.Framework.UtilityBE;
-using LordeFen.Core.Utility.ContainerBE;
 using LordeFen.Infrastructure.Business;
-using LordeFen.Infrastructure.Business.BaseFrameworkBB.OrganisationBaseFramework;
-using LordeFen.Infrastructure.Business.BaseFrameworkBB.UserBaseFramework;
 using LordeFen.Infrastructure.Business.Hrm.EmployeeDA;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
@@ -85,7 +80,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportDoctor
         /// </summary>
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)BaseframeworkScreenId.ImportDoctor, PermissionType.Add);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)BaseframeworkScreenId.ImportDoctor, PermissionType.Create);
         }
         /// <summary>
         /// Load page information and Clear the TempData

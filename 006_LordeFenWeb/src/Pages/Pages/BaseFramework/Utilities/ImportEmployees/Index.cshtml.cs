@@ -9,13 +9,9 @@ using LordeFen.Core.Framework.BaseFrameworkBE;
 using static LordeFen.Core.Framework.UtilityBE.CommonMaster;
 using System.Data;
 using LordeFen.Core.Application.MasterBE;
-using LordeFen.Core.Business.Documents.DocumentBE;
-using LordeFen.Core.Framework.BaseFrameworkBE.Security;
 using LordeFen.Core.Business.Hrm.EmployeeBE;
-using LordeFen.Infrastructure.Application.FINANCE;
 using LordeFen.Infrastructure.Application.MasterBL;
 using LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA;
-using LordeFen.Infrastructure.Business.Documents.DocumentDA;
 using LordeFen.Infrastructure.Business.Hrm.EmployeeDA;
 using LordeFen.Infrastructure.Framework.BaseFrameworkDA.Security;
 using LordeFen.Infrastructure.Framework.UtilityDA;
@@ -23,12 +19,10 @@ using LordeFen.SessionHelper;
 using Serilog;
 using System.Globalization;
 using LordeFen.Infrastructure.Business.RuleValidation;
-using LordeFen.Infrastructure.Application.BL;
 using System.Xml.XPath;
 using Microsoft.AspNetCore.SignalR;
 using LordeFen.Web.Hubs;
 using LordeFen.Infrastructure.Framework.BaseFrameworkDA.Utilities;
-using LordeFen.Core.Business.ClinicalDataEntry;
 using LordeFen.Core.Framework.UtilityBE;
 using LordeFen.Core.Common;
 using LazyCache;
@@ -98,7 +92,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportEmployees
             // The connection string must be set before GetPermission and GradeObject run, because
             // every data property below builds its object from it.
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle((int)BaseframeworkScreenId.Utilities, strConnectionString);
+            ScreenName = SetScreenTitle((int)BaseframeworkScreenId.Utilities.ImportEmployee, strConnectionString);
 
             context = httpContextAccessor;
             GetPermission();
@@ -174,9 +168,9 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportEmployees
         private void GetPermission()
         {
             //Get Permission Allow For edit
-            AllowEdit = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed((int)LordeFen.Core.Framework.BaseFrameworkBE.TaskId.Utilities, LordeFen.Core.Framework.BaseFrameworkBE.PermissionType.Edit);
+            AllowEdit = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed((int)LordeFen.Core.Framework.BaseFrameworkBE.TaskId.Utilities.ImportEmployee, LordeFen.Core.Framework.BaseFrameworkBE.PermissionType.Update);
             //Get Permission Allow For Create
-            AllowCreate = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed((int)LordeFen.Core.Framework.BaseFrameworkBE.TaskId.Utilities, LordeFen.Core.Framework.BaseFrameworkBE.PermissionType.Create);
+            AllowCreate = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed((int)LordeFen.Core.Framework.BaseFrameworkBE.TaskId.Utilities.ImportEmployee, LordeFen.Core.Framework.BaseFrameworkBE.PermissionType.Create);
             // Reads the master-data import restriction setting for the user's store location.
             string resStr = Resource.MasterDataImportRestrction;
             DataSet dsRestrct = clConnObj.pgetDataSet(resStr
@@ -1487,7 +1481,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportEmployees
                         // writes no audit entry.
                         if (SecuritySession.UserProfile.UserId != 0)
                         {
-                            await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)LordeFen.Core.Framework.BaseFrameworkBE.TaskId.Utilities, "Import", 0,
+                            await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)LordeFen.Core.Framework.BaseFrameworkBE.TaskId.Utilities.ImportEmployee, "Import", 0,
                                   "", (int)LordeFen.Core.Framework.BaseFrameworkBE.ActionType.RecordInitiated, (int)LordeFen.Core.Framework.BaseFrameworkBE.ScreenId.Utilities, false, false, null);
 
                         }

@@ -21,13 +21,10 @@ using LordeFen.Core.Application.MasterBE;
 using LordeFen.Infrastructure.Application.MasterBL;
 using LordeFen.Infrastructure.Framework.UtilityDA;
 using Serilog;
-using LordeFen.Core.To;
-using LordeFen.Infrastructure.Interfaces.Framework;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Framework.BaseFrameworkDA.Utilities;
 using LordeFen.Core.Framework.UtilityBE;
 using LordeFen.Infrastructure.Framework.BaseFrameworkDA.Security;
-using LordeFen.Infrastructure.Interfaces.Business.Hrm;
 using System.Threading.Tasks;
 namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportEmployeesElvibex
 {
@@ -38,7 +35,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportEmployeesElvibe
         {
             Environment = _environment;
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(BaseframeworkScreenId.Utilities, strConnectionString);
+            ScreenName = SetScreenTitle(BaseframeworkScreenId.Utilities.ImportEmployee, strConnectionString);
             context = httpContextAccessor;
             GetPermission();
         }
@@ -82,8 +79,8 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportEmployeesElvibe
 
         async Task GetPermission()
         {
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Utilities, PermissionType.Edit);
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Utilities, PermissionType.Create);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Utilities.ImportEmployee, PermissionType.Update);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Utilities.ImportEmployee, PermissionType.Create);
 
             string QueryStr = "SET NOCOUNT ON select isnull(ParameterValue,0) from cCompany.tParameter where Context=@rSourceId and ParameterId=@rItemKey SET NOCOUNT OFF";
             DataSet Getdr = await clConnObj.getDataSetAsync(QueryStr, CommandType.Text, new SqlParameter[] {

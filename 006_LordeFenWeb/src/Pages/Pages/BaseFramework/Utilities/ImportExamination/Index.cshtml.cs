@@ -9,7 +9,6 @@ using LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA;
 using LordeFen.Infrastructure.Framework.UtilityDA;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
-using LordeFen.Web.Pages.Pages.Common.Master.ImportEmployee;
 using Serilog;
 using System.Collections.Generic;
 using System.Data;
@@ -78,7 +77,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportExamination
         {
             Env = _environment;
             strConnectionString = getconnectionstring(configuration); ;
-            ScreenName = SetScreenTitle(BaseframeworkScreenId.Utilities, this.strConnectionString);
+            ScreenName = SetScreenTitle(BaseframeworkScreenId.Utilities.ImportExamination, this.strConnectionString);
             context = httpContextAccessor;
             appset = _appset;
 

@@ -5,19 +5,12 @@ using Microsoft.Data.SqlClient;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Options;
 using LordeFen.Core;
-using LordeFen.Core.Administration;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Core.Framework.UtilityBE;
-using LordeFen.Core.HRM;
-using LordeFen.Core.Hub;
 using LordeFen.Infrastructure.Business.Administration;
-using LordeFen.Infrastructure.Business.Common;
-using LordeFen.Infrastructure.Business.Framework;
 using LordeFen.Infrastructure.Business.Hrm;
 using LordeFen.Infrastructure.Business.Hrm.EmployeeDA;
-using LordeFen.Infrastructure.Business.Report;
-using LordeFen.Infrastructure.Business.Utilities;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
 using LordeFen.Web.Pages.Pages.Common.Master.ExportToExcel;
@@ -118,8 +111,8 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportOtherMaster
         /// </summary>
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(BaseframeworkScreenId.Utilities.ImportOtherMaster, PermissionType.Add);
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(BaseframeworkScreenId.Utilities.ImportOtherMaster, PermissionType.Modify);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(BaseframeworkScreenId.Utilities.ImportOtherMaster, PermissionType.Create);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(BaseframeworkScreenId.Utilities.ImportOtherMaster, PermissionType.Update);
             AllowDelete = SecurityHelper.IsTaskPermissionAllowed(BaseframeworkScreenId.Utilities.ImportOtherMaster, PermissionType.Delete);
         }
         #endregion

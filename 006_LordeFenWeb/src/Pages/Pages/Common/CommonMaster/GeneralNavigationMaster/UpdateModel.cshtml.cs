@@ -7,20 +7,11 @@ using Microsoft.Extensions.Options;
 using LordeFen.Core;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.Core.Framework.BaseFrameworkBE.Alert;
-using LordeFen.Core.Framework.UserDefinition;
 using LordeFen.Core.Framework.UtilityBE;
-using LordeFen.Core.Framework.UtilityBE.Common;
-using LordeFen.Core.Framework.UtilityBE.Tasks;
-using LordeFen.Core.OrganizationMaster;
-using LordeFen.Infrastructure.BaseFrameworkDA;
-using LordeFen.Infrastructure.Framework.BaseFrameworkDA.Constants;
 using LordeFen.Infrastructure.Framework.BaseFrameworkDA.Security;
-using LordeFen.Infrastructure.Framework.BaseFrameworkDA.Tasks;
 using LordeFen.Infrastructure.Framework.BaseFrameworkDA.Utilities;
 using LordeFen.Infrastructure.Framework.UtilityDA;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.Infrastructure.OrganizationMaster;
 using LordeFen.SessionHelper;
 using LordeFen.Web.Pages.Pages.Common.CommonMaster.CommonNavigationMaster;
 using Serilog;
@@ -217,7 +208,7 @@ namespace LordeFen.Web.Pages.Pages.Common.CommonMaster.GeneralNavigationMaster
                 GeneralMasterObject.MasterID = Convert.ToInt32(this.IdField);
                 CommonSession.GeneralMasterObject = GeneralMasterObject;
                 Core.Framework.BaseFrameworkBE.DeleteInfo DeleteInfoData = new Core.Framework.BaseFrameworkBE.DeleteInfo();
-                Infrastructure.Framework.BaseFrameworkDA.Utilities.DeleteHelper DeleteHelperObject = new Infrastructure.Framework.BaseFrameworkDA.Utilities.DeleteHelper(strConnectionString);
+                LordeFen.Infrastructure.Framework.BaseFrameworkDA.Utilities.DeleteHelper DeleteHelperObject = new LordeFen.Infrastructure.Framework.BaseFrameworkDA.Utilities.DeleteHelper(strConnectionString);
                 if (CommonSession.GeneralMasterObject.RemarkField == null)
                 {
                     GeneralMasterObject = await generalMasterDB.GetMasterDetails(CommonSession.GeneralMasterObject);

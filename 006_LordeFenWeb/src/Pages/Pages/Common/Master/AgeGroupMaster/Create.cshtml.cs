@@ -4,18 +4,15 @@ using Microsoft.AspNetCore.Mvc.RazorPages;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Options;
 using LordeFen.Core;
-using LordeFen.Core.Application.CommonBE;
 using LordeFen.Core.Application.MasterBE;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Application.MasterBL;
-using LordeFen.Infrastructure.Application.CommonBL;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
 using Serilog;
 using System.ComponentModel.DataAnnotations;
 using static System.Runtime.InteropServices.JavaScript.JSType;
-using Joonasw.AspNetCore.SecurityHeaders;
 
 namespace LordeFen.Web.Pages.Pages.Common.Master.AgeGroupMaster
 {
@@ -54,7 +51,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.AgeGroupMaster
             try
             {
                 this.strConnectionString = getconnectionstring(configuration);
-                ScreenName = this.SetScreenTitle(CommonScreenId.Master, this.strConnectionString);
+                ScreenName = this.SetScreenTitle(CommonScreenId.Master.AgeGroupMaster, this.strConnectionString);
                 this.GetPermission();
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
             }
@@ -69,7 +66,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.AgeGroupMaster
         {
             try
             {
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(LordeFen.Core.Framework.BaseFrameworkBE.TaskId.Common, PermissionType.Create);
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(LordeFen.Core.Framework.BaseFrameworkBE.TaskId.Common.AgeGroupMaster, PermissionType.Create);
             }
             catch (Exception ex)
             {
@@ -133,7 +130,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.AgeGroupMaster
                         await AuditHelper.CreateAuditActivityLog((int)SecuritySession.UserProfile.OrgId,
                         SecuritySession.UserProfile.UserId,
                         SecuritySession.UserProfile.SessionId,
-                        (int)CommonScreenId.Master,
+                        (int)CommonScreenId.Master.AgeGroupMaster,
                         "Create",
                         0,
                         $"Code-{AgeGroupMasterCode}",

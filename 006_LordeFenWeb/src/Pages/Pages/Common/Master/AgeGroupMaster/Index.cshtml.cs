@@ -4,12 +4,10 @@ using Microsoft.AspNetCore.Mvc.RazorPages;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Options;
 using LordeFen.Core;
-using LordeFen.Core.Application.CommonBE;
 using LordeFen.Core.Application.MasterBE;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Application.MasterBL;
-using LordeFen.Infrastructure.Application.CommonBL;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
 using LordeFen.Web.Pages.Pages.Common.Master.AgeGroupMaster;
@@ -42,7 +40,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.AgeGroupMaster
             try
             {
                 this.strConnectionString = getconnectionstring(configuration);
-                ScreenName = this.SetScreenTitle(CommonScreenId.Master, this.strConnectionString);
+                ScreenName = this.SetScreenTitle(CommonScreenId.Master.AgeGroupMaster, this.strConnectionString);
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
                 this.GetPermission();
             }
@@ -56,7 +54,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.AgeGroupMaster
 
             try
             {
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(LordeFen.Core.Framework.BaseFrameworkBE.TaskId.Common, PermissionType.Create);
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(LordeFen.Core.Framework.BaseFrameworkBE.TaskId.Common.AgeGroupMaster, PermissionType.Create);
             }
             catch (Exception ex)
             {

@@ -1,3 +1,4 @@
+using BaseFrameworkBE = LordeFen.Core.Framework.BaseFrameworkBE;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc.RazorPages;
@@ -10,7 +11,6 @@ using Microsoft.Extensions.Options;
 using LordeFen.Core;
 using Microsoft.Extensions.Configuration;
 using System.ComponentModel.DataAnnotations;
-using LordeFen.Web.Pages.Shared.PageModel;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;

@@ -1,3 +1,4 @@
+using BaseFrameworkBE = LordeFen.Core.Framework.BaseFrameworkBE;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc.RazorPages;
@@ -8,11 +9,9 @@ using Microsoft.Extensions.Options;
 using LordeFen.Core;
 using Microsoft.Extensions.Configuration;
 using System.ComponentModel.DataAnnotations;
-using LordeFen.Web.Pages.Shared.PageModel;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
-using LordeFen.Report.Datasets.FinancialManagement.AssetManagement;
 using LordeFen.Core.Common;
 using System.Data;
 using LordeFen.Core.Business.FinancialManagementBE;
@@ -61,7 +60,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.AssetMaintananceAlerts
             {
                 this.strConnectionString = getconnectionstring(configuration);
                 this.hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
-                ScreenName = SetScreenTitle((int)FinancialManagementScreenId.AssetManagement, strConnectionString);
+                ScreenName = SetScreenTitle((int)FinancialManagementScreenId.AssetManagement.AssetMaintananceAlert, strConnectionString);
 
                 GetPermission();
                 Configuration = configuration;
@@ -80,7 +79,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.AssetMaintananceAlerts
         {
             try
             {
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.AssetManagement, PermissionType.Create);
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.AssetManagement.AssetMaintananceAlert, PermissionType.Create);
             }
             catch (Exception e)
             {
@@ -183,7 +182,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.AssetMaintananceAlerts
 
             string Result = await commonFunction.GetReportDetail(reportDetailData, ReportId);
 
-            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)FinancialManagementScreenId.AssetManagement, "View Report", 0, "View Report");
+            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)FinancialManagementScreenId.AssetManagement.AssetMaintananceAlert, "View Report", 0, "View Report");
 
             return new JsonResult(Result);
         }

@@ -9,7 +9,6 @@ using LordeFen.Core.Application.MasterBE;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Core.Framework.DatabaseBE;
-using LordeFen.Core.Framework.Exceptions;
 using LordeFen.Core.Framework.UtilityBE;
 using LordeFen.Infrastructure.Framework.UtilityDA;
 using LordeFen.Infrastructure.Helper;
@@ -20,14 +19,8 @@ using System.IdentityModel.Tokens.Jwt;
 using System.Net.Http.Headers;
 using System.Security.Claims;
 using System.Text.Json;
-using LordeFen.Portal.Helper;
-using LordeFen.Infrastructure.Shared.Entities;
-using LordeFen.Infrastructure.Infra.Component;
 using System.Text.Json.Serialization;
-using LordeFen.Portal.DBHelperScreen;
 using Microsoft.IdentityModel.Tokens;
-using static LordeFen.Infrastructure.Infra.Component.InfComponent;
-using LordeFen.Infrastructure.Framework.IDGenerator;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
@@ -68,7 +61,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.ClinicMaster
 
         private void GetPermission()
         {
-            this.AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Common.ClinicMaster, PermissionType.Edit);
+            this.AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Common.ClinicMaster, PermissionType.Update);
             this.AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Common.ClinicMaster, PermissionType.Delete);
         }
         public async Task OnGet(string id)

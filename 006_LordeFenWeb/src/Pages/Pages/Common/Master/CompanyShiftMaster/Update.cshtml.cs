@@ -35,7 +35,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.CompanyShiftMaster
         public TimeSpan ToTime { get; set; }
 
         [BindProperty] public int CompanyShiftId { get; set; }
-        [BindProperty] public List<AgeGroupMaster> CompanyShiftList { get; set; }
+        [BindProperty] public List<LordeFen.Core.Application.MasterBE.AgeGroupMaster> CompanyShiftList { get; set; }
         [BindProperty] public int? hdnNavId { get; private set; }
         [BindProperty] public string ErrorMessage { get; private set; } = "";
         [BindProperty] public string Message { get; private set; } = "";
@@ -51,7 +51,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.CompanyShiftMaster
 
         private void GetPermission()
         {
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Common.CompanyShiftMaster, PermissionType.Edit);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Common.CompanyShiftMaster, PermissionType.Update);
             AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Common.CompanyShiftMaster, PermissionType.Delete);
         }
 

@@ -13,7 +13,6 @@ using LordeFen.Core;
 using LordeFen.Core.Framework.DatabaseBE;
 using LordeFen.SessionHelper;
 using LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.Core.Framework.UIModel;
 using LordeFen.Core.Common;
 using LordeFen.Infrastructure.Application.MasterBL;
 using LordeFen.Core.Application.MasterBE;
@@ -60,7 +59,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.CountryMaster
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(CommonScreenId.Master, strConnectionString);
+                ScreenName = SetScreenTitle(CommonScreenId.Master.CountryMaster, strConnectionString);
                 GetPermission();
                 hdnNavId = Convert.ToInt32((string)_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
 
@@ -74,11 +73,11 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.CountryMaster
 
         private void GetPermission()
         {
-            AllowCreate = Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId.Common, PermissionType.Create);
+            AllowCreate = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId.Common.CountryMaster, PermissionType.Create);
 
-            AllowEdit = Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId.Common, PermissionType.Update);
+            AllowEdit = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId.Common.CountryMaster, PermissionType.Update);
 
-            AllowDelete = Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId.Common, PermissionType.Delete);
+            AllowDelete = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId.Common.CountryMaster, PermissionType.Delete);
         }
         public void OnGet()
         {

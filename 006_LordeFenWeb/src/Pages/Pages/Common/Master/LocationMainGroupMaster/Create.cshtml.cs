@@ -5,7 +5,6 @@ using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Core.Framework.DatabaseBE;
 using LordeFen.Core.Framework.UtilityBE;
 using LordeFen.Infrastructure.Application.MasterBL;
-using LordeFen.Infrastructure.Application.TreatmentFormBL;
 using LordeFen.Infrastructure.Framework.UtilityDA;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
@@ -19,9 +18,6 @@ using System;
 using System.ComponentModel.DataAnnotations;
 using System.Threading.Tasks;
 using Microsoft.Data.SqlClient;
-using LordeFen.Core.Application.PortalBE.MasterBE.BusinessUnitMaster;
-using LordeFen.Infrastructure.Application.PortalBL.MasterBL.BusinessUnitMaster;
-using LordeFen.Core.Application.TreatmentFormBE;
 
 namespace LordeFen.Web.Pages.Pages.Common.Master.LocationMainGroupMaster
 {
@@ -54,7 +50,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.LocationMainGroupMaster
             try
             {
                 strConnectionString = getconnectionstring(configuration); //MultiDB
-                ScreenName = SetScreenTitle((int)CommonScreenId.Master, strConnectionString);
+                ScreenName = SetScreenTitle((int)CommonScreenId.Master.LocationMainGroupMaster, strConnectionString);
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
                 GetPermission();
             }
@@ -68,7 +64,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.LocationMainGroupMaster
         {
             try
             {
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Common, PermissionType.Create);
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Common.LocationMainGroupMaster, PermissionType.Create);
             }
             catch (Exception ex)
             {
@@ -118,7 +114,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.LocationMainGroupMaster
                     }
                     if (retVal > 0)
                     {
-                        await AuditHelper.CreateAuditActivityLog(SessionId: SecuritySession.UserProfile.SessionId, UserId: SecuritySession.UserProfile.UserId, OrgId: SecuritySession.UserProfile.OrgId, TaskId: (int)TaskId.Common, TaskAction: "Create", TaskRecId: 0, TaskItems: "Code-" + LocationMainGroupMasterCode);
+                        await AuditHelper.CreateAuditActivityLog(SessionId: SecuritySession.UserProfile.SessionId, UserId: SecuritySession.UserProfile.UserId, OrgId: SecuritySession.UserProfile.OrgId, TaskId: (int)TaskId.Common.LocationMainGroupMaster, TaskAction: "Create", TaskRecId: 0, TaskItems: "Code-" + LocationMainGroupMasterCode);
                         if (IsUpdate == 0)
                         {
                             TempData["Message"] = "Created SuccessFully";

@@ -18,10 +18,6 @@ using System.ComponentModel.DataAnnotations;
 using System.Linq;
 using System.Threading.Tasks;
 using Microsoft.Data.SqlClient;
-using LordeFen.Infrastructure.Application.TreatmentFormBL;
-using LordeFen.Core.Application.PortalBE.MasterBE.BusinessUnitMaster;
-using LordeFen.Infrastructure.Application.PortalBL.MasterBL.BusinessUnitMaster;
-using LordeFen.Core.Application.TreatmentFormBE;
 
 namespace LordeFen.Web.Pages.Pages.Common.Master.LocationMainGroupMaster
 {
@@ -53,7 +49,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.LocationMainGroupMaster
             try
             {
                 strConnectionString = getconnectionstring(configuration); //MultiDB
-                ScreenName = SetScreenTitle((int)CommonScreenId.Master, strConnectionString);
+                ScreenName = SetScreenTitle((int)CommonScreenId.Master.LocationMainGroupMaster, strConnectionString);
                 GetPermission();
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
             }
@@ -67,8 +63,8 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.LocationMainGroupMaster
         {
             try
             {
-                AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Common, PermissionType.Edit);
-                AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Common, PermissionType.Delete);
+                AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Common.LocationMainGroupMaster, PermissionType.Update);
+                AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Common.LocationMainGroupMaster, PermissionType.Delete);
             }
             catch (Exception ex)
             {
@@ -80,7 +76,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.LocationMainGroupMaster
         {
             try
             {
-                locationmaingroupmasterid = Common.Decode(locationmaingroupmasterid);
+                locationmaingroupmasterid = LordeFen.Core.Common.Common.Decode(locationmaingroupmasterid);
                 if (locationmaingroupmasterid != "")
                 {
                     var utilityDB = new LocationMainGroupMasterDB(strConnectionString);
@@ -121,7 +117,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.LocationMainGroupMaster
                         TempData["ErrorMessage"] = "Error on Deletion";
                         break;
                     case 1:
-                        await AuditHelper.CreateAuditActivityLog(SessionId: SecuritySession.UserProfile.SessionId, UserId: SecuritySession.UserProfile.UserId, OrgId: SecuritySession.UserProfile.OrgId, TaskId: (int)TaskId.Common, TaskAction: "Delete", TaskRecId: 0, TaskItems: "Id-" + Id.ToString() + ",Code-" + TempData["Code"]?.ToString());
+                        await AuditHelper.CreateAuditActivityLog(SessionId: SecuritySession.UserProfile.SessionId, UserId: SecuritySession.UserProfile.UserId, OrgId: SecuritySession.UserProfile.OrgId, TaskId: (int)TaskId.Common.LocationMainGroupMaster, TaskAction: "Delete", TaskRecId: 0, TaskItems: "Id-" + Id.ToString() + ",Code-" + TempData["Code"]?.ToString());
                         TempData["Message"] = "Deleted Successfully";
                         return RedirectToPage("./Create", new { hdnNavId = hdnNavId });
                 }
@@ -132,7 +128,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.LocationMainGroupMaster
                 TempData["ErrorMessage"] = "Error on loading data";
             }
 
-            return RedirectToPage("./Update", "", new { id = Common.Encode(Id.ToString()), hdnNavId = hdnNavId });
+            return RedirectToPage("./Update", "", new { id = LordeFen.Core.Common.Common.Encode(Id.ToString()), hdnNavId = hdnNavId });
         }
 
         public async Task<IActionResult> OnPost()
@@ -140,7 +136,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.LocationMainGroupMaster
             if (!ModelState.IsValid)
             {
                 TempData["ErrorMessage"] = "Please Fill all Required Field";
-                return RedirectToPage("./Update", new { id = Common.Encode(Id.ToString()), hdnNavId = hdnNavId });
+                return RedirectToPage("./Update", new { id = LordeFen.Core.Common.Common.Encode(Id.ToString()), hdnNavId = hdnNavId });
             }
             try
             {
@@ -172,7 +168,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.LocationMainGroupMaster
                         if (isReferdInTransaction == true)
                         {
                             TempData["ErrorMessage"] = "Referred record can not be InActive";
-                            return RedirectToPage("./Update", "", new { id = Common.Encode(Id.ToString()), hdnNavId = hdnNavId });
+                            return RedirectToPage("./Update", "", new { id = LordeFen.Core.Common.Common.Encode(Id.ToString()), hdnNavId = hdnNavId });
                         }
                     }
 
@@ -190,7 +186,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.LocationMainGroupMaster
                     }
                     if (retVal > 0)
                     {
-                        await AuditHelper.CreateAuditActivityLog(SessionId: SecuritySession.UserProfile.SessionId, UserId: SecuritySession.UserProfile.UserId, OrgId: SecuritySession.UserProfile.OrgId, TaskId: (int)TaskId.Common, TaskAction: "Update", TaskRecId: 0, TaskItems: "Code-" + LocationMainGroupMasterCode);
+                        await AuditHelper.CreateAuditActivityLog(SessionId: SecuritySession.UserProfile.SessionId, UserId: SecuritySession.UserProfile.UserId, OrgId: SecuritySession.UserProfile.OrgId, TaskId: (int)TaskId.Common.LocationMainGroupMaster, TaskAction: "Update", TaskRecId: 0, TaskItems: "Code-" + LocationMainGroupMasterCode);
                         if (IsUpdate == 0)
                         {
                             TempData["Message"] = "Created SuccessFully";

@@ -1,5 +1,6 @@
 #region Using Directives
 
+using BaseFrameworkBE = LordeFen.Core.Framework.BaseFrameworkBE;
 using LazyCache;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.Data.SqlClient;
@@ -7,7 +8,6 @@ using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Options;
 using Newtonsoft.Json;
 using LordeFen.Core;
-using LordeFen.Core.Business.Common;
 using LordeFen.Core.Business.MaterialManagementBE;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework;
@@ -167,7 +167,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.OtherStockLocationMaster
         {
             try
             {
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.InventoryManagement + 126, BaseFrameworkBE.PermissionType.Create);
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.InventoryManagement.OtherStockLocationMaster + 126, BaseFrameworkBE.PermissionType.Create);
             }
             catch (Exception ex)
             {
@@ -240,7 +240,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.OtherStockLocationMaster
                 if (status > 0)
                 {
                     Cache.Remove("Common.ItemTitleAll");
-                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.TaskId.InventoryManagement + 126, "Create", 0, "Code-" + System.Convert.ToString(data.Code) + ",Name-" + System.Convert.ToString(data.Title));
+                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.TaskId.InventoryManagement.OtherStockLocationMaster + 126, "Create", 0, "Code-" + System.Convert.ToString(data.Code) + ",Name-" + System.Convert.ToString(data.Title));
                     TempData["Message"] = "Created Successfully";
                 }
             }

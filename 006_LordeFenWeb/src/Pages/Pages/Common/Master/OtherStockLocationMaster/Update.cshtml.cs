@@ -14,18 +14,11 @@ using LordeFen.Core.Business.MaterialManagementBE;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework;
 using LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.Core.Framework.BaseFrameworkBE.Common;
-using LordeFen.Core.Framework.FrameworkBE;
-using LordeFen.Core.OpDirect.ConsultationMessage;
-using LordeFen.Core.OpDirect.OPSystemSetup;
-using LordeFen.Infrastructure.Business.laboratory;
 using LordeFen.Infrastructure.Business.MaterialManagement.ProcurementDA;
-using LordeFen.Infrastructure.Common;
 using LordeFen.Infrastructure.Framework;
 using LordeFen.Infrastructure.Framework.UtilityDA;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
-using static LordeFen.Core.Framework.BaseFrameworkBE.BaseFrameworkBE;
 
 namespace LordeFen.Web.Pages.Pages.Common.Master.OtherStockLocationMaster
 {
@@ -127,15 +120,15 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.OtherStockLocationMaster
             strConnectionString = getconnectionstring(configuration);
             commonUtilityDB = new CommonUtilityDB(strConnectionString);
             Cache = new CachingService();
-            ScreenName = SetScreenTitle((int)MaterialManagementScreenId.InventoryPlanning, strConnectionString);
+            ScreenName = SetScreenTitle((int)MaterialManagementScreenId.InventoryPlanning.OtherStockLocationMaster, strConnectionString);
             hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
             GetPermission();
         }
 
         private void GetPermission()
         {
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Procurement, PermissionType.Update);
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Procurement, PermissionType.Delete);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Procurement.OtherStockLocationMaster, PermissionType.Update);
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Procurement.OtherStockLocationMaster, PermissionType.Delete);
         }
         public async Task<IActionResult> OnGetItemCode(string ItemCode, string ItemTitle)
         {
@@ -223,7 +216,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.OtherStockLocationMaster
                 if (Insert > 0)
                 {
                     Cache.Remove("Common.ItemTitleAll");
-                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.Procurement, "Update", Convert.ToInt64(Datalist.Id), "Id-" + Convert.ToString(Datalist.Id) + ",Code-" + Convert.ToString(Datalist.Code) + ",Name-" + Convert.ToString(Datalist.Title));
+                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.Procurement.OtherStockLocationMaster, "Update", Convert.ToInt64(Datalist.Id), "Id-" + Convert.ToString(Datalist.Id) + ",Code-" + Convert.ToString(Datalist.Code) + ",Name-" + Convert.ToString(Datalist.Title));
                     TempData["Message"] = "Updated Successfully";
                 }
                 else if (Insert == -200)
@@ -260,7 +253,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.OtherStockLocationMaster
                     TempData["Message"] = "Deleted Successsfully";
                     if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId) || SecuritySession.UserProfile.SessionId != null)
                     {
-                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.Procurement, "Delete", Convert.ToInt32(Datalist.Id), "OtherStockLocationMasterId-" + Datalist.Id.ToString());
+                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.Procurement.OtherStockLocationMaster, "Delete", Convert.ToInt32(Datalist.Id), "OtherStockLocationMasterId-" + Datalist.Id.ToString());
                     }
                 }
                 else if (IsDeletechk == 0)

@@ -1,3 +1,4 @@
+using LordeFen.Core;
 using Microsoft.AspNetCore.Mvc;
 
 using Microsoft.AspNetCore.Mvc.Rendering;
@@ -12,7 +13,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.Threading.Tasks;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 
 namespace LordeFen.Web.Pages.Pages.Common.Master.PrefixMaster
 {
@@ -55,7 +56,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.PrefixMaster
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                this.ScreenName = this.SetScreenTitle(CommonScreenId.Master, strConnectionString);
+                this.ScreenName = this.SetScreenTitle(CommonScreenId.Master.PrefixMaster, strConnectionString);
                 GetPermission();
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
                 this.ddlPrefixFunctionality = _Common.BindDropDownList();
@@ -70,7 +71,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.PrefixMaster
         {
             try
             {
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Common, PermissionType.Add);
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Common.PrefixMaster, PermissionType.Create);
             }
             catch (Exception ex)
             {

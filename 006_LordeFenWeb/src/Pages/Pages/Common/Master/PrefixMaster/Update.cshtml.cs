@@ -1,3 +1,4 @@
+using LordeFen.Core;
 using Microsoft.AspNetCore.Mvc;
 
 using Microsoft.AspNetCore.Mvc.Rendering;
@@ -16,7 +17,7 @@ using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.Linq;
 using System.Threading.Tasks;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 
 namespace LordeFen.Web.Pages.Pages.Common.Master.PrefixMaster
 {
@@ -84,7 +85,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.PrefixMaster
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                this.ScreenName = this.SetScreenTitle(CommonScreenId.Master, strConnectionString);
+                this.ScreenName = this.SetScreenTitle(CommonScreenId.Master.PrefixMaster, strConnectionString);
                 GetPermission();
                 this.ddlPrefixFunctionality = _Common.BindDropDownList();
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
@@ -99,8 +100,8 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.PrefixMaster
         {
             try
             {
-                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Common, PermissionType.Edit);
-                AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Common, PermissionType.Delete);
+                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Common.PrefixMaster, PermissionType.Update);
+                AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Common.PrefixMaster, PermissionType.Delete);
             }
             catch (Exception ex)
             {
@@ -112,7 +113,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.PrefixMaster
         {
             try
             {
-                prefixmasterid = Common.Common.Decode(prefixmasterid);
+                prefixmasterid = LordeFen.Core.Common.Common.Decode(prefixmasterid);
                 if (int.Parse(prefixmasterid) > 0)
                 {
                     PrefixMasterDB PrefixServiceClient = new PrefixMasterDB(strConnectionString);
@@ -151,7 +152,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.PrefixMaster
         {
             try
             {
-                prefixmasterid = Common.Common.Decode(prefixmasterid);
+                prefixmasterid = LordeFen.Core.Common.Common.Decode(prefixmasterid);
 
                 CommonUtilityDB UtilityClient = new CommonUtilityDB(strConnectionString);
                 int delResult = 0;
@@ -164,7 +165,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.PrefixMaster
                         TempData["ErrorMessage"] = "Error on Deletion";
                         break;
                     case 1:
-                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)CommonScreenId.Master, "Delete", 0, "Id-" + prefixmasterid + ",PrefixName-" + TempData["PrefixName"]);
+                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)CommonScreenId.Master.PrefixMaster, "Delete", 0, "Id-" + prefixmasterid + ",PrefixName-" + TempData["PrefixName"]);
 
                         TempData["Message"] = "Deleted Successfully";
                         return RedirectToPage("./Create", new { hdnNavId = this.hdnNavId });
@@ -181,7 +182,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.PrefixMaster
             }
 
             this.ddlPrefixFunctionality = _Common.BindDropDownList();
-            return RedirectToPage("./Update", "", new { prefixmasterid = Common.Common.Encode(prefixmasterid.ToString()), hdnNavId = this.hdnNavId });
+            return RedirectToPage("./Update", "", new { prefixmasterid = LordeFen.Core.Common.Common.Encode(prefixmasterid.ToString()), hdnNavId = this.hdnNavId });
         }
 
         public async Task<IActionResult> OnPost()
@@ -192,7 +193,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.PrefixMaster
                 TempData["ErrorMessage"] = "Please Fill all Required Field";
 
                 this.ddlPrefixFunctionality = _Common.BindDropDownList();
-                return RedirectToPage("./Update", "", new { prefixmasterid = Common.Common.Encode(Id.ToString()), hdnNavId = this.hdnNavId });
+                return RedirectToPage("./Update", "", new { prefixmasterid = LordeFen.Core.Common.Common.Encode(Id.ToString()), hdnNavId = this.hdnNavId });
             }
             try
             {
@@ -224,7 +225,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.PrefixMaster
                         TempData["ErrorMessage"] = "Prefix Max Length Should be Less then or Equal to " + PrefixMasterInfo.MaxPrefixLength;
 
                         this.ddlPrefixFunctionality = _Common.BindDropDownList();
-                        return RedirectToPage("./Update", "", new { prefixmasterid = Common.Common.Encode(Id.ToString()), hdnNavId = this.hdnNavId });
+                        return RedirectToPage("./Update", "", new { prefixmasterid = LordeFen.Core.Common.Common.Encode(Id.ToString()), hdnNavId = this.hdnNavId });
                     }
                     bool bIsSuccess = false;
                     PrefixMasterDB MasterServiceClient = new PrefixMasterDB(strConnectionString);
@@ -239,7 +240,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.PrefixMaster
                             TempData["ErrorMessage"] = "Prefix for the selected Effective Date Already Exists";
 
                             this.ddlPrefixFunctionality = _Common.BindDropDownList();
-                            return RedirectToPage("./Update", "", new { prefixmasterid = Common.Common.Encode(Id.ToString()), hdnNavId = this.hdnNavId });
+                            return RedirectToPage("./Update", "", new { prefixmasterid = LordeFen.Core.Common.Common.Encode(Id.ToString()), hdnNavId = this.hdnNavId });
                         }
                         bIsSuccess = await MasterServiceClient.CreatePrefix(PrefixMasterInfo);
                     }
@@ -251,7 +252,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.PrefixMaster
                     }
                     if (bIsSuccess)
                     {
-                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)CommonScreenId.Master, "Update", 0, "Prefix-" + PrefixName);
+                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)CommonScreenId.Master.PrefixMaster, "Update", 0, "Prefix-" + PrefixName);
 
                         if (IsUpdate == 0)
                         {
@@ -283,7 +284,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.PrefixMaster
                 TempData["ErrorMessage"] = "Error On Updation";
             }
 
-            return RedirectToPage("./Update", "", new { prefixmasterid = Common.Common.Encode(Id.ToString()), hdnNavId = this.hdnNavId });
+            return RedirectToPage("./Update", "", new { prefixmasterid = LordeFen.Core.Common.Common.Encode(Id.ToString()), hdnNavId = this.hdnNavId });
         }
     }
 }

@@ -10,35 +10,26 @@ using Microsoft.AspNetCore.Http.Features;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using Microsoft.AspNetCore.Mvc.ViewFeatures;
-using Microsoft.AspNetCore.SpaServices.Extensions.Util;
 using Quartz.Util;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Options;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Mvc.RazorPages;
 using LordeFen.Core.Application.MasterBE;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.Core.SessionHelper;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Core.Common;
 using LordeFen.Infrastructure.Application.MasterBL;
-using LordeFen.Infrastructure.Login;
 using System.Security.Cryptography.X509Certificates;
 using LordeFen.Infrastructure.Helper;
-using static LordeFen.Infrastructure.Database.CommandBase;
-using static LordeFen.Infrastructure.Application.MasterBL.CategoryDB;
-using static LordeFen.Core.Common.clCommandParam;
 using System.Threading.Channels;
-using static LordeFen.Web.Login;
 using System.Text.Json;
 
 using Microsoft.Extensions.Localization;
 
-using static LordeFen.Web.CommonFunction;
 using static System.Runtime.InteropServices.JavaScript.JSType;
 
 
 using Serilog;
-using LordeFen.Infrastructure.Application.CompanyStructure;
 
 namespace LordeFen.Web.Pages.Pages.Common.Master.SiteMaster
 {
@@ -100,7 +91,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.SiteMaster
         public bool isActive { get; set; }
         [BindProperty]
         public List<SelectListItem> ddlDepatmentGroup { get; set; }
-        public List<OrganizationDepartmentMaster> _OrganizationDepartmentDataList { get; set; }
+        public List<LordeFen.Core.Application.MasterBE.OrganizationDepartmentMaster> _OrganizationDepartmentDataList { get; set; }
         public List<SiteMasterModel> _SiteList { get; set; }
         public List<SiteInfo> _AllSiteList { get; set; }
         public IConfiguration Configuration { get; }
@@ -111,7 +102,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.SiteMaster
             : base(httpContextAccessor,_strConnectionString)
         {
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(SafetyScreenId.Master , strConnectionString);
+            ScreenName = SetScreenTitle(SafetyScreenId.Master.Site_Master , strConnectionString);
             SetPermissions();
             ddlUsers = _SiteMasterDB.LoadUsers().Result;
             
@@ -137,9 +128,9 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.SiteMaster
 
         private void SetPermissions()
         {
-            AllowCreate = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId.Common, PermissionType.Add);
-            AllowEdit = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId.Common, PermissionType.Edit);
-            AllowDelete = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId.Common, PermissionType.Delete);
+            AllowCreate = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId.Common.SiteMaster, PermissionType.Create);
+            AllowEdit = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId.Common.SiteMaster, PermissionType.Update);
+            AllowDelete = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId.Common.SiteMaster, PermissionType.Delete);
         }
         private void ShowResponseToast()
         {

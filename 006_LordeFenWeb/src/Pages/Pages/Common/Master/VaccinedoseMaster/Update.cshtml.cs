@@ -15,7 +15,7 @@ using LordeFen.Infrastructure.Framework.UtilityDA;
 using LordeFen.Core;
 using Microsoft.AspNetCore.Http;
 using System.ComponentModel.DataAnnotations;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
 
@@ -96,8 +96,8 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.VaccinedoseMaster
         {
             try
             {
-                AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Support, (int)PermissionType.Edit);
-                AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Support, (int)PermissionType.Delete);
+                AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Support, PermissionType.Update);
+                AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Support, PermissionType.Delete);
             }
             catch (Exception ex)
             {

@@ -1,3 +1,4 @@
+using BaseFrameworkBE = LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Core;
 using LordeFen.Core.Business.Support.HealthSurveyBE;
 using LordeFen.Core.Common;
@@ -14,9 +15,7 @@ using Microsoft.Extensions.Options;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using LordeFen.Infrastructure.Business.Communication.CommunicationDA;
-using LordeFen.Infrastructure.Business.MasterBL;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.Infrastructure.HealthCare;
 using LordeFen.SessionHelper;
 using System.ComponentModel.DataAnnotations;
 using System.Data;
@@ -92,7 +91,7 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert.AppRegisteredUser
             strConnectionString = getconnectionstring(configuration);
             _Configuration = configuration;
             _AppSettings = AppSettings;
-            ScreenName = SetScreenTitle(BaseFrameworkBE.ComponentsScreenId.Alert, strConnectionString);
+            ScreenName = SetScreenTitle(BaseFrameworkBE.ComponentsScreenId.Alert.AppRegisteredUser, strConnectionString);
         }
         private CircularDB CircularServiceClient
         {

@@ -6,7 +6,6 @@ using LordeFen.Core.Common;
 using LordeFen.Core.Components.AlertBE;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.Portal.Pages.Framework.UtilityDA;
 using LordeFen.SessionHelper;
 using Serilog;
 using System.ComponentModel.DataAnnotations;
@@ -45,7 +44,7 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert.CustomTemplateMaster
         {
             strConnectionString = getconnectionstring(configuration); ;
             #region ScreenTitle
-            ScreenName = SetScreenTitle((int)ComponentsScreenId.Alert, strConnectionString);
+            ScreenName = SetScreenTitle((int)ComponentsScreenId.Alert.CustomTemplateMaster, strConnectionString);
             #endregion
             #region TaskPermission
             GetPermission();
@@ -53,7 +52,7 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert.CustomTemplateMaster
         }
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Alert, (int)PermissionType.Create);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Alert.CustomTemplateMaster, PermissionType.Create);
         }
         #endregion
 

@@ -7,8 +7,6 @@ using LordeFen.Core.Components.AlertBE;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Component.AlertDA;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.Infrastructure.Module.ProviderDA;
-using LordeFen.Portal.Pages.Framework.UtilityDA;
 using LordeFen.SessionHelper;
 using Serilog;
 using System.ComponentModel.DataAnnotations;
@@ -42,7 +40,7 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert.CustomTemplateMaster
         {
             strConnectionString = getconnectionstring(configuration);
             #region ScreenTitle
-            ScreenName = SetScreenTitle((int)ComponentsScreenId.Alert, strConnectionString);
+            ScreenName = SetScreenTitle((int)ComponentsScreenId.Alert.CustomTemplateMaster, strConnectionString);
             #endregion
             #region TaskPermission
             GetPermission();
@@ -50,7 +48,7 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert.CustomTemplateMaster
         }
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Alert, (int)PermissionType.Create);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Alert.CustomTemplateMaster, PermissionType.Create);
         }
         #endregion
         #region database object

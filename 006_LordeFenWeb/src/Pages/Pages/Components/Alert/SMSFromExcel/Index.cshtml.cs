@@ -1,9 +1,9 @@
+using LordeFen.Infrastructure.Component.Alert.AlertNotification;
 using System.Collections.Generic;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using Microsoft.Extensions.Options;
 using Microsoft.AspNetCore.Http;
-using LordeFen.Web.Pages.Pages.Common.MasterDataFilter;
 using System;
 using static LordeFen.SessionHelper.SecuritySession;
 using LordeFen.Core;
@@ -19,8 +19,6 @@ using OfficeOpenXml;
 using System.IO.Compression;
 using System.Linq;
 using System.Text;
-using CsvHelper;
-using Excel = Microsoft.Office.Interop.Excel;
 using static LordeFen.Core.Common.Common;
 using System.Threading.Tasks;
 using LordeFen.Infrastructure.Component.AlertDA;
@@ -28,7 +26,6 @@ using LordeFen.Web.Pages.Pages.Common.Master.ExportToExcel;
 using LordeFen.Core.Components.AlertBE;
 using static LordeFen.Infrastructure.Helper.AuditHelper;
 using Newtonsoft.Json;
-using LordeFen.Infrastructure.Component.Alert.AlertNotification;
 using LordeFen.Core.Framework.UtilityBE;
 using Microsoft.Data.SqlClient;
 
@@ -136,7 +133,7 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert.SMSFromExcel
         public List<GetOtherGroup> ListOtherGroup { get; set; }
         public List<list> GetLists { get; set; }
         [BindProperty]
-        public List<OtherGroup> _OtherGroupMasterlist { get; set; }
+        public List<LordeFen.Core.Components.AlertBE.OtherGroup> _OtherGroupMasterlist { get; set; }
         /// <summary>
         /// Each access creates a new OtherGroupMasterDB, so no connection state is shared between
         /// calls.
@@ -354,14 +351,14 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert.SMSFromExcel
         {
             try
             {
-                OtherGroup _OtherGroupMaster = new OtherGroup();
-                List<OtherGroup> OtherGrouplist = new List<OtherGroup>();
+                LordeFen.Core.Components.AlertBE.OtherGroup _OtherGroupMaster = new LordeFen.Core.Components.AlertBE.OtherGroup();
+                List<LordeFen.Core.Components.AlertBE.OtherGroup> OtherGrouplist = new List<LordeFen.Core.Components.AlertBE.OtherGroup>();
                 string xml = String.Empty;
 
                 StringBuilder str_builder = new StringBuilder();
                 str_builder.Append("<Table>" + "\r\n");
                 list GetData = Newtonsoft.Json.JsonConvert.DeserializeObject<list>(str.ToString());
-                OtherGroup Dataobj = new OtherGroup();
+                LordeFen.Core.Components.AlertBE.OtherGroup Dataobj = new LordeFen.Core.Components.AlertBE.OtherGroup();
                 Dataobj.Id = 0;
                 Dataobj.Title = GetData.ExcelName;
                 Dataobj.Code = GetData.ExcelCode;
@@ -372,7 +369,7 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert.SMSFromExcel
 
                 for (int i = 0; i < GetData._list.Count; i++)
                 {
-                    _OtherGroupMaster = new OtherGroup();
+                    _OtherGroupMaster = new LordeFen.Core.Components.AlertBE.OtherGroup();
                     string Title = GetData._list[i].Title.Trim();
                     string MobileNo = GetData._list[i].MobileNo.Trim();
                     string Email = GetData._list[i].Email.Trim();
@@ -500,11 +497,11 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert.SMSFromExcel
                 if (ds.Tables[0].Rows.Count > 0)
                 {
                     List<GetOtherGroup> GetLists = new List<GetOtherGroup>();
-                    List<OtherGroup> GetLists1 = new List<OtherGroup>();
+                    List<LordeFen.Core.Components.AlertBE.OtherGroup> GetLists1 = new List<LordeFen.Core.Components.AlertBE.OtherGroup>();
                     for (int i = 0; i < ds.Tables[0].Rows.Count; i++)
                     {
                         GetOtherGroup data = new GetOtherGroup();
-                        OtherGroup data1 = new OtherGroup();
+                        LordeFen.Core.Components.AlertBE.OtherGroup data1 = new LordeFen.Core.Components.AlertBE.OtherGroup();
                         data.Title = dt.Rows[i]["Name"].ToString();
                         data1.Title = dt.Rows[i]["Name"].ToString();
                         data.MobileNo = dt.Rows[i]["MobileNo"].ToString();

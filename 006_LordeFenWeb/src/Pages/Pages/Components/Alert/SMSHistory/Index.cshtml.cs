@@ -84,7 +84,7 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert.SMSHistory
             this.configuration = configuration;
             appSetting = appsettings;
             //set main class screen name
-            ScreenName = SetScreenTitle(ComponentsScreenId.Alert, strConnectionString);
+            ScreenName = SetScreenTitle(ComponentsScreenId.Alert.Alert, strConnectionString);
             // Runs in the constructor, so AllowUpdate is evaluated from the session on every
             // request.
             GetPermission();
@@ -94,7 +94,7 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert.SMSHistory
         private void GetPermission()
         {
             //user permission
-            AllowUpdate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Alert, PermissionType.Update);
+            AllowUpdate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Alert.Alert, PermissionType.Update);
         }
         #endregion
         /// <summary>
@@ -103,12 +103,12 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert.SMSHistory
         /// </summary>
         private Core.Common.clConn clConnObj => new Core.Common.clConn(strConnectionString);
 
-        private Infrastructure.Component.Alert.AlertNotification.AlertNotification alertNotification => new Infrastructure.Component.Alert.AlertNotification.AlertNotification(strConnectionString, configuration, appSetting);
+        private LordeFen.Infrastructure.Component.Alert.AlertNotification.AlertNotification alertNotification => new LordeFen.Infrastructure.Component.Alert.AlertNotification.AlertNotification(strConnectionString, configuration, appSetting);
 
-        private Infrastructure.Component.Alert.AlertScheduler.SendAlertRequest sendAlertrequest => new Infrastructure.Component.Alert.AlertScheduler.SendAlertRequest(strConnectionString, appSetting);
+        private LordeFen.Infrastructure.Component.Alert.AlertScheduler.SendAlertRequest sendAlertrequest => new LordeFen.Infrastructure.Component.Alert.AlertScheduler.SendAlertRequest(strConnectionString, appSetting);
 
-        public Infrastructure.Component.AlertDA.SMSLogDB sMSHistoryDA => new Infrastructure.Component.AlertDA.SMSLogDB(strConnectionString);
-        private Infrastructure.Component.AlertDA.SMSConfigurationDB configurationDb => new(strConnectionString);
+        public LordeFen.Infrastructure.Component.AlertDA.SMSLogDB sMSHistoryDA => new LordeFen.Infrastructure.Component.AlertDA.SMSLogDB(strConnectionString);
+        private LordeFen.Infrastructure.Component.AlertDA.SMSConfigurationDB configurationDb => new(strConnectionString);
 
         #region "On Get"
 
@@ -323,7 +323,7 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert.SMSHistory
             {
                 // Logged against the Alert screen as an update, with 2023 identifying the SMS
                 // history report.
-                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)ComponentsScreenId.Alert, "Update Status", 0, "", AuditTypeUpdate, SmsHistoryReportScreenId, false, false);
+                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)ComponentsScreenId.Alert.Alert, "Update Status", 0, "", AuditTypeUpdate, SmsHistoryReportScreenId, false, false);
 
                 TempData["Message"] = "Updated Successfully";
             }

@@ -7,11 +7,10 @@ using LordeFen.SessionHelper;
 using System;
 using System.Data;
 using System.Threading.Tasks;
-using LordeFen.Web.common;
 
 namespace LordeFen.Web.Pages.Pages.Components.Alert.SMSPredefine
 {
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
 
         /// <summary>

@@ -1,11 +1,7 @@
-using LordeFen.Core.Business.AppModule.R001.QueryModel;
 using LordeFen.Core.Business.CommunicationBE;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.Infrastructure.DataService.AppModule.R003;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.Infrastructure.Repositories.CommunicationBE.StoreProcedure;
-using LordeFen.Web.Pages.Pages.Com.Schedule;
 using LordeFen.Web.Pages.Pages.Common.Master.ExportToExcel;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Mvc;
@@ -13,11 +9,7 @@ using Microsoft.Azure.Storage.Blob;
 using Microsoft.Data.SqlClient;
 using System.Data;
 using LordeFen.SessionHelper;
-using static LordeFen.Core.Framework.BaseFrameworkBE.BaseFrameworkConstants;
-using LordeFen.Infrastructure.DataService.AppModule.R053;
-using LordeFen.Infrastructure.DataService.AppModule.R008;
 using System.Net.WebSockets;
-using LordeFen.Infrastructure.DataService.AppModule.R022;
 using Newtonsoft.Json.Linq;
 using Serilog;
 namespace LordeFen.Web.Pages.Pages.Components.Alert.SendMobileNotification
@@ -90,7 +82,7 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert.SendMobileNotification
                 IsCreateAllowed = SecurityHelper.IsTaskPermissionAllowed(TaskId.Alert.SendMobileNotification, PermissionType.Create),
                 IsUpdateAllowed = SecurityHelper.IsTaskPermissionAllowed(TaskId.Alert.SendMobileNotification, PermissionType.Update),
                 IsExportAllowed = SecurityHelper.IsTaskPermissionAllowed(TaskId.Alert.SendMobileNotification, PermissionType.Export),
-                IsViewAllowed = SecurityHelper.IsTaskPermissionAllowed(TaskId.Alert.SendMobileNotification, PermissionType.View)
+                IsViewAllowed = SecurityHelper.IsTaskPermissionAllowed(TaskId.Alert.SendMobileNotification, PermissionType.Read)
             };
             return new JsonResult(output);
         }

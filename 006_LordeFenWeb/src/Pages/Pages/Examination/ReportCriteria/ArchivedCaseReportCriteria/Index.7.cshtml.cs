@@ -1,3 +1,4 @@
+using BaseFrameworkBE = LordeFen.Core.Framework.BaseFrameworkBE;
 using System;
 using System.Data;
 using System.Threading.Tasks;
@@ -9,11 +10,7 @@ using Newtonsoft.Json.Linq;
 using Serilog;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework;
-using LordeFen.Core.Model;
-using LordeFen.Infrastructure.CommonHelper;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.Infrastructure.Service;
-using LordeFen.Portal.Framework.Business;
 using LordeFen.SessionHelper;
 
 namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ArchivedCaseReportCriteria

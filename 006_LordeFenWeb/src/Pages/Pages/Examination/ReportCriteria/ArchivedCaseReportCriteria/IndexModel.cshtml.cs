@@ -16,17 +16,12 @@ using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Business.MaterialManagement.ProcurementDA;
 using LordeFen.SessionHelper;
 using LordeFen.Web.Pages.Pages.Common;
-using LordeFen.Web.Pages.Pages.Common.ReportHelper;
-using LordeFen.Web.Pages.Pages.Common.ReportHelper.AutoGenerateForm;
-using LordeFen.Web.Pages.Pages.Examination.TransactionEntry.CaseManagementEntry;
-using LordeFen.Web.Pages.Pages.Examination.Utility.CommonExaminationHandler;
 using Serilog;
-using static LordeFen.Infrastructure.Examination.TransactionEntry.CaseManagementDA.CaseManagementDataAccess;
 using Microsoft.Extensions.Configuration;
 
 namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ArchivedCaseReportCriteria
 {
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
         private readonly IOptions<ConnectionStrings> strConnectionString;
 
@@ -211,7 +206,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ArchivedCaseReport
             try
             {
 				strConnectionString = getconnectionstring(configuration);
-				this.ScreenName = SetScreenTitle(ClinicalInformationScreenId.Examination, strConnectionString);
+				this.ScreenName = SetScreenTitle(ClinicalInformationScreenId.Examination.ArchivedCaseReport, strConnectionString);
                 Configuration = configuration; 
             }
             catch (Exception ex)

@@ -1,20 +1,12 @@
 using LordeFen.Core.Application.MasterBE;
 using LordeFen.Core.Common;
-using LordeFen.ExaminationBE;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using Newtonsoft.Json;
 using System.Data;
-using static LordeFen.Belrilix.MasterData;
 using LordeFen.SessionHelper;
-using static LordeFen.Belrilix.Examination;
 using LazyCache;
-using LordeFen.Core.Application.IpBE;
-using LordeFen.IpBE;
 using Newtonsoft.Json.Linq;
-using LordeFen.Core.Domain;
-using LordeFen.Belrilix;
-using LordeFen.Core.Infrastructure;
 using Microsoft.Data.SqlClient;
 using Serilog;
 
@@ -398,7 +390,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.AudiometryReportCr
              );
                 int result = 0;
 
-                if (Common.CheckDsIsNull(ds))
+                if (LordeFen.Core.Common.Common.CheckDsIsNull(ds))
                 {
                     result = Convert.ToInt32(ds.Tables[0].Rows[0]["LocationId"]);
                 }

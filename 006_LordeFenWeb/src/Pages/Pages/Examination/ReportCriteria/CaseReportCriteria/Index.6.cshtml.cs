@@ -14,12 +14,11 @@ using Microsoft.Data.SqlClient;
 using Microsoft.IdentityModel.Tokens;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using LordeFen.Core.Helpers.cnValues;
 using LordeFen.Core.Common;
 
 namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.CaseReportCriteria;
 
-public class IndexModel : MasterPageModel
+public partial class IndexModel : MasterPageModel
 {
     /// <summary>
     /// Returns the active entries for the posted department group as JSON; the page gets an empty

@@ -1,3 +1,4 @@
+using BaseFrameworkBE = LordeFen.Core.Framework.BaseFrameworkBE;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using Microsoft.AspNetCore.Mvc.RazorPages;
@@ -11,17 +12,12 @@ using LordeFen.Core.Common;
 using LordeFen.Core.Framework;
 using LordeFen.Infrastructure.Business.ClinicalInformation;
 using LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA;
-using LordeFen.Infrastructure.Business.Security;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.Infrastructure.Helper.DataMapper;
 using LordeFen.SessionHelper;
-using LordeFen.Web.Pages.Master;
 using LordeFen.Web.Pages.Pages.Common;
 using LordeFen.Web.Pages.Pages.Common.Master.ExportToExcel;
-using LordeFen.Web.Pages.Pages.Examination.Examination.Select;
 using System.ComponentModel.DataAnnotations;
 using System.Data;
-using static LordeFen.Core.Business.FileUpload;
 using ExaminationBE = LordeFen.Core.Business.ClinicalInformationBE.Examination;
 
 namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.CaseSummaryReportCriteria

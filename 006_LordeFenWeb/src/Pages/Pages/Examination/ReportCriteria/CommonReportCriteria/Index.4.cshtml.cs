@@ -2,13 +2,12 @@ using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using Newtonsoft.Json.Linq;
 using LordeFen.Core.Common;
-using LordeFen.Portal.Common;
 using LordeFen.SessionHelper;
 using Serilog;
 
 namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.CommonReportCriteria
 {
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
 
         /// <summary>

@@ -5,7 +5,6 @@ using Microsoft.IdentityModel.Tokens;
 using Newtonsoft.Json.Linq;
 using LordeFen.Core.Common;
 using LordeFen.Portal;
-using LordeFen.Web.Pages.Pages.BusinessManagement.MasterMgnt.ObsoleteCriteria.Examination;
 using OfficeOpenXml;
 using Serilog;
 using System.Data;
@@ -16,7 +15,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.DiagnosisReportCri
     /// Drop-down data for the diagnosis report criteria; database errors are logged and give an
     /// empty result.
     /// </summary>
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {        
         #region GetSectorList
         public async Task<JsonResult> OnPostGetSectorListAsync(object Obj)

@@ -8,12 +8,11 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Threading.Tasks;
-using static LordeFen.Core.Common.Constants;
 using LordeFen.Core.Application.MasterBE;
 
 namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ExaminationStatusReportCriteria;
 
-public class IndexModel : MasterPageModel
+public partial class IndexModel : MasterPageModel
 {
     public async Task<JsonResult> OnGetDepartmentGrpListAsync(string Obj)
     {

@@ -2,12 +2,10 @@ using System;
 using System.Data;
 using System.Threading.Tasks;
 using LordeFen.Core.Common;
-using LordeFen.Portal.Models;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.RazorPages;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using Microsoft.Data.SqlClient;
-using static LordeFen.Web.Helpers.ApplicationConst;
 
 namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ExportAudiometryReportCriteria
 {

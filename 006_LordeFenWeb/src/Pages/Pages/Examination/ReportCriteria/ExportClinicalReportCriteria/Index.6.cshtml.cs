@@ -5,12 +5,7 @@ using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.RazorPages;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using Newtonsoft.Json.Linq;
-using LordeFen.Binding;
 using LordeFen.Core.Common;
-using LordeFen.Data;
-using LordeFen.Data.ExaminationVms;
-using LordeFen.Infrastructure.Auth;
-using Language = LordeFen.Core.Common.Language;
 using Microsoft.Data.SqlClient;
 using Serilog;
 

@@ -6,8 +6,6 @@ using LordeFen.SessionHelper;
 using LordeFen.Web.Pages;
 using System.Data;
 using System;
-using LordeFen.Core.Entities.Security;
-using LordeFen.Infrastructure.Repository.Security;
 using Newtonsoft.Json;
 using Autofac;
 using Newtonsoft.Json.Linq;
@@ -16,7 +14,7 @@ using LordeFen.Core.Common;
 
 namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ExportPersonalReportCriteria
 {
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
       
         public async Task<JsonResult> OnGetDefaultDepartmentForExchangeData(object Obj)

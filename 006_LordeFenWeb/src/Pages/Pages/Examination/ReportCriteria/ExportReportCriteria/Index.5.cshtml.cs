@@ -3,7 +3,6 @@ using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
-using LordeFen.Web.Common;
 using Microsoft.Extensions.Localization;
 using Quartz;
 using System;
@@ -13,7 +12,7 @@ using System.Threading.Tasks;
 
 namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ExportReportCriteria
 {
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
 
         public async Task<JsonResult> OnPostAllRecords(System.Object Obj)

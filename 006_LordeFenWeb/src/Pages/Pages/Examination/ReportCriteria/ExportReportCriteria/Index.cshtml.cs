@@ -1,14 +1,13 @@
+using LordeFen.Core;
 using LordeFen.Core.Business.ClinicalInformationBE;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA;
 using LordeFen.Infrastructure.Framework.BaseFrameworkDA.Security;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.Web.Campus;
 using LordeFen.Web.Controllers;
 using LordeFen.Web.Hubs;
 using LordeFen.Web.Pages.Pages.Common;
-using LordeFen.Web.Propel;
 using LordeFen.Web.Resources.Resourcefiles;
 using System;
 using System.Collections.Generic;
@@ -24,8 +23,6 @@ using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using Newtonsoft.Json.Linq;
 using Microsoft.Extensions.Configuration;
-using LordeFen.Infrastructure.Business.COSHHGRADATIONMASTERDA;
-using LordeFen.Infrastructure.Business.ClinicalInformation.PatientReferralDA;
 using Microsoft.AspNetCore.SignalR;
 using Microsoft.AspNetCore.Hosting;
 

@@ -2,18 +2,9 @@ using System.Data;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using Newtonsoft.Json.Linq;
-using LordeFen.Core.Application.ClinicBE.ReportCriteriaBLL;
 using LordeFen.Core.Application.MasterBE;
-using LordeFen.Core.Domain.Common;
-using LordeFen.Infrastructure.Web.MasterPageModel;
 using LordeFen.SessionHelper;
 using Serilog;
-using static LordeFen.Core.Application.ClinicBE.MasterBLL.ClinicMasterBLLDto;
-using static LordeFen.Core.Application.ClinicBE.MasterBLL.ProcedureMasterBLLDto;
-using static LordeFen.Core.Application.ClinicBE.ReportCriteriaBLL.ReportCriteriaBLLDto;
-using static LordeFen.Core.Application.OrganizationBLL.OrganizationBLLDto;
-using static LordeFen.Core.Domain.Common.DDLEnum;
-using static LordeFen.Core.Domain.Common.StatusEnum;
 using static System.Net.Mime.MediaTypeNames;
 
 namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ExportVitalReportCriteria

@@ -3,22 +3,16 @@ using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using Microsoft.Extensions.Configuration;
-using LordeFen.Core.DocumentFactory;
-using LordeFen.Portal.Interface;
 using LordeFen.SessionHelper;
-using LordeFen.Infrastructure.Application.Services;
 using Serilog;
 using Microsoft.Data.SqlClient;
-using LordeFen.Core.Document;
-using LordeFen.Portal.Interface.LordeFenX;
-using static LordeFen.Portal.Model.LordeFenX.ReportCriteriaDto;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System.Data; 
 
 namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ExportVitalReportCriteria
 {
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
         public async Task<JsonResult> OnPostExportVital(dynamic Obj)
         {

@@ -2,12 +2,6 @@ using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using Newtonsoft.Json.Linq;
 using LordeFen.Core;
-using LordeFen.Core.ESafety;
-using LordeFen.Core.ESignature;
-using LordeFen.Core.EStock;
-using LordeFen.Core.EStockLite;
-using LordeFen.Infrastructure.EOHSProcesses.ESafety;
-using LordeFen.Infrastructure.EOHSProcesses.ESafety.ViewModels;
 using LordeFen.SessionHelper;
 using Serilog;
 using System.Data;
@@ -15,7 +9,7 @@ using static LordeFen.Core.Common.clConn;
 
 namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ExportVitalReportCriteria
 {
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
         public async Task<JsonResult> OnGetGetComboDataDepartment(dynamic Obj)
         {

@@ -5,11 +5,7 @@ using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using Newtonsoft.Json.Linq;
 using LordeFen.Core.Common;
-using LordeFen.Core.Model;
 using LordeFen.SessionHelper;
-using LordeFen.Web.BasePageModel;
-using LordeFen.Web.DI;
-using static LordeFen.Core.Common.clHelper;
 #endregion Import library
 
 namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.GeneralTemplateReportCriteria
@@ -17,7 +13,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.GeneralTemplateRep
     /// <summary>
     /// This class handles the master related activities
     /// </summary>
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
 
         public async Task<JsonResult> OnPostGetGroupingsAsync(object Obj) 

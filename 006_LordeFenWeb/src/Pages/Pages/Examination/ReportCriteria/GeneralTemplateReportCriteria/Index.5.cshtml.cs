@@ -9,7 +9,6 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using LordeFen.Core.Common;
 using LordeFen.SessionHelper;
-using LordeFen.Web.Helpers;
 using LordeFen.Web.Pages.Pages;
 using System;
 using System.Collections.Generic;
@@ -17,7 +16,7 @@ using System.Data;
 using System.Threading.Tasks;
 namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.GeneralTemplateReportCriteria
 {
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
         public async Task<JsonResult> OnGetEmployeeTypeWhereSupervisor(object Obj)
         {

@@ -1,15 +1,11 @@
 using Microsoft.AspNetCore.Mvc;
-using Helpers.Common;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using Microsoft.AspNetCore.Mvc.RazorPages;
 using Microsoft.Data.SqlClient;
 using LordeFen.Core.Common;
 using LordeFen.Portal;
-using LordeFen.Web.Pages.Components.General;
 using Serilog;
 using System.Data;
-using static LordeFen.Core.Common.clAppConstants;
-using Helpers.Data;
 using Microsoft.AspNetCore.Authorization;
 using LordeFen.SessionHelper;
 using ClosedXML.Excel;

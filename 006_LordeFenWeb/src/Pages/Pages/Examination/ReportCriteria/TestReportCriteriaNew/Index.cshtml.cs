@@ -2,8 +2,6 @@ using Microsoft.AspNetCore.Mvc;
 using LordeFen.Infrastructure.Framework.BaseFrameworkDA.Security;
 using LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA;
 using LordeFen.Core.Common;
-using LordeFen.Infrastructure.Business.BaseBusinessDA;
-using LordeFen.Core.Business.ClinicalInformations;
 using System.Data;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using LordeFen.Core.Business.ClinicalInformationBE;
@@ -17,18 +15,14 @@ using LordeFen.Infrastructure.Framework.BaseFrameworkDA;
 using static LordeFen.Web.Pages.Pages.Common.CommonFunction;
 using Microsoft.Data.SqlClient;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.Core.BaseBusiness;
 using System.ComponentModel.DataAnnotations;
 using LordeFen.Web.Controllers;
 using Microsoft.Extensions.Configuration;
 using LordeFen.Web.Pages.Pages.Common.Master.ExportToExcel;
-using LordeFen.Web.Pages.Pages.Common.Master.ExportToPdf;
 using Microsoft.Extensions.Localization;
 using Microsoft.AspNetCore.Mvc.Infrastructure;
 using Serilog;
-using LordeFen.Web.Common_Component.Extensions;
 using LordeFen.Web.Pages.Pages.Common;
-using LordeFen.Web.Common_Component.TagHelper_Components.Buttons;
 using Microsoft.AspNetCore.Session;
 using Microsoft.AspNetCore.Hosting;
 
@@ -232,7 +226,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.TestReportCriteria
             try
             {
                 this.strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(ClinicalInformationScreenId.Examination, strConnectionString);
+                ScreenName = SetScreenTitle(ClinicalInformationScreenId.Examination.TestReport, strConnectionString);
                 // Configuration is assigned two lines below, so the CommonFunction built here gets
                 // this.Configuration as it stands at this point. Keep that in mind before moving
                 // these steps.
@@ -385,7 +379,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.TestReportCriteria
                 if (SecuritySession.UserProfile != null)
                 {
                     await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId,
-                    SecuritySession.UserProfile.SessionId, (int)ClinicalInformationScreenId.Examination, "Export", 0,
+                    SecuritySession.UserProfile.SessionId, (int)ClinicalInformationScreenId.Examination.TestReport, "Export", 0,
                     "", 3, 2023, false, false, null);
                 }
 

@@ -1,17 +1,12 @@
+using LordeFen.Core;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using Microsoft.Data.SqlClient;
 using Newtonsoft.Json.Linq;
 using LordeFen.Core.Common;
-using LordeFen.Infrastructure.DAC;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.Portal;
 using LordeFen.SessionHelper;
-using LordeFen.Web.Pages.NewWorkdayResource;
-using LordeFen.Web.Pages.Pages.Admin.Access;
-using LordeFen.Web.Pages.Pages.Examination.ScanVaccine;
-using LordeFen.Web.Pages.Pages.LOV.HealthcareProfessional;
-using LordeFen.Web.Pages.Pages.Occupational.ExposureTracking;
 using Serilog;
 using System;
 using System.Data;
@@ -22,7 +17,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.VisionReportCriter
     /// Page model that answers AJAX posts with JSON lists used to fill the report criteria
     /// dropdowns.
     /// </summary>
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
 
         /// <summary>

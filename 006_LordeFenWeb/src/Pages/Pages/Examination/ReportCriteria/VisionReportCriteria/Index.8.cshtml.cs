@@ -4,7 +4,6 @@ using Microsoft.AspNetCore.Mvc.RazorPages;
 using Newtonsoft.Json;
 using LordeFen.Core;
 using LordeFen.Core.Common;
-using LordeFen.Core.Examination;
 using LordeFen.Infrastructure;
 using LordeFen.Portal;
 using Serilog;
@@ -13,7 +12,7 @@ using System.Text.Json;
 
 namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.VisionReportCriteria
 {
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
         public async Task<JsonResult> OnPostGetSector(object Obj)
         {

@@ -1,21 +1,17 @@
+using LordeFen.SessionHelper;
 using Microsoft.Extensions.Options;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using static LordeFen.SessionHelper.SecuritySession;
 using LordeFen.Core;
-using LordeFen.Core.Application.AdminBE;
 using LordeFen.Core.Application.SearchBE;
-using LordeFen.Core.Business.Common;
 using LordeFen.Core.Business.FinancialManagementBE;
 using LordeFen.Core.Business.Hrm.EmployeeBE;
 using LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.Infrastructure.Application.AdminDA;
 using LordeFen.Infrastructure.Application.SearchDA;
-using LordeFen.Infrastructure.Business.Common;
 using LordeFen.Infrastructure.Business.FinancialManagement.AccountingDA;
 using LordeFen.Infrastructure.Business.Hrm.EmployeeDA;
 using LordeFen.Infrastructure.Helper;
 using Serilog;
-using static LordeFen.Core.Framework.DatabaseBE.DBEnums;
 using Microsoft.AspNetCore.Mvc;
 
 namespace LordeFen.Web.Pages.Pages.FinancialManagement.Accounting.EmployeeReimbursement

@@ -1,3 +1,4 @@
+using BaseFrameworkBE = LordeFen.Core.Framework.BaseFrameworkBE;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.RazorPages;
 using System;
@@ -14,7 +15,7 @@ using LordeFen.Infrastructure.Helper;
 using Microsoft.AspNetCore.Http;
 using LordeFen.SessionHelper;
 using Microsoft.Extensions.Configuration;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 
 namespace LordeFen.Web.Pages.Pages.FinancialManagement.Accounting.Expense
 {
@@ -30,7 +31,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.Accounting.Expense
         ) : base(httpContextAccessor, _strConnectionString)
         {
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(BaseFrameworkBE.FinancialManagementScreenId.Accounting, strConnectionString);
+            ScreenName = SetScreenTitle(BaseFrameworkBE.FinancialManagementScreenId.Accounting.Expense, strConnectionString);
             this.configuration = configuration;
             GetPermission();
         }
@@ -97,7 +98,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.Accounting.Expense
         #region "Permission"
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Accounting, PermissionType.View);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Accounting.Expense, PermissionType.Read);
         }
         #endregion
 

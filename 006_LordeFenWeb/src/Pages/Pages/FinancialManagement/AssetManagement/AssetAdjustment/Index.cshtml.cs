@@ -6,7 +6,6 @@ using Microsoft.Extensions.Options;
 using LordeFen.Core.Business.FinancialManagementBE;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Business.FinancialManagement.AssetManagementDA;
-using LordeFen.Infrastructure.Extensions;
 using LordeFen.Infrastructure.Helper;
 using Quartz;
 using Serilog;
@@ -25,7 +24,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetAdju
             // The field is read from configuration, replacing the injected options; the base
             // constructor still receives the injected options.
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(FinancialManagementScreenId.AssetManagement, strConnectionString);
+            ScreenName = SetScreenTitle(FinancialManagementScreenId.AssetManagement.AssetAdjustment, strConnectionString);
             GetPermission();
         }
 
@@ -55,7 +54,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetAdju
 
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.AssetManagement, PermissionType.Create);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.AssetManagement.AssetAdjustment, PermissionType.Create);
         }
 
         public void OnGet()

@@ -1,10 +1,5 @@
-using LordeFen.Core.Business.BasicData;
 using LordeFen.Core.Business.FinancialManagementBE;
-using LordeFen.Core.Constants;
-using LordeFen.Core.Constants.Common;
-using LordeFen.Core.Constants.Modules;
 using LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.Infrastructure.Common;
 using LordeFen.Infrastructure.Helper;
 using System;
 using Microsoft.AspNetCore.Mvc;
@@ -15,7 +10,6 @@ using Microsoft.AspNetCore.Http;
 using System.Threading.Tasks;
 using Serilog;
 using PROJ=LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetAudit;
-using static LordeFen.Core.Constants.BaseData;
 using Microsoft.Extensions.Options;
 
 namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetAudit
@@ -50,13 +44,13 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetAudi
             // getconnectionstring builds from configuration.
             strConnectionString = getconnectionstring(configuration);
             this.configuration = configuration;
-            ScreenName = SetScreenTitle(FinancialManagementScreenId.AssetManagement, strConnectionString);
+            ScreenName = SetScreenTitle(FinancialManagementScreenId.AssetManagement.AssetAudit, strConnectionString);
             GetPermission();
         }
 
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.AssetManagement, PermissionType.Add);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.AssetManagement.AssetAudit, PermissionType.Create);
         }
 
 

@@ -1,171 +1,291 @@
+using System.ComponentModel.DataAnnotations;
+using System.Security;
+using System.Text;
+using Microsoft.AspNetCore.Authorization;
+using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using Microsoft.Data.SqlClient;
 using Microsoft.Extensions.Configuration;
-using Microsoft.Extensions.Options;
-using LordeFen.Core.Application.CommonBE;
-using LordeFen.Core.Application.SearchBE;
-using LordeFen.Core.Business.ApplicationBE;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using LordeFen.Core;
 using LordeFen.Core.Business.FinancialManagementBE;
-using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.Core.Report.FinancialManagement.AssetManagement.BE;
 using LordeFen.Infrastructure.Business.FinancialManagement.AssetManagementDA;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.Report.Datasets.FinancialManagement.AssetManagement;
 using LordeFen.SessionHelper;
-using LordeFen.Web.Pages.Pages.Common;
-using System.Data;
-using PageList = LordeFen.Web.Pages.Pages.Common.PageList;
+using Serilog;
+using SkiaSharp;
+using System.Net.Http;
 
 namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetIssueReturn
 {
-    /// <summary>
-    /// Drop-down and employee lookups for the issue and return page. Queries are scoped to the
-    /// current session's organisation.
-    /// </summary>
-    public class CommonAssetIssueReturn
+    using AssetIssueReturn = LordeFen.Core.Business.FinancialManagementBE.AssetIssueReturn;
+
+    public class IndexModel : MasterPageModel
     {
+        private readonly Microsoft.Extensions.Options.IOptions<LordeFen.Core.ConnectionStrings> strConnectionString;
+        private readonly IConfiguration configuration;
+
+        public bool AllowCreate { get; set; }
+        public bool AllowEdit { get; set; }
+        public bool AllowDelete { get; set; }
+        public string ScreenName { get; set; }
+
         [BindProperty]
-        public string Code { get; set; }
-        #region GlobalDeclaration
-        readonly private IOptions<LordeFen.Core.ConnectionStrings> strConnectionString;
+        public long EmployeeId { get; set; }
+        public string EmployeeCode { get; set; }
+        public string EmployeeName { get; set; }
 
-        readonly private IConfiguration configuration;
+        [BindProperty]
+        public int Id { get; set; }
+        [BindProperty]
+        public int LocationId { get; set; }
+        [BindProperty]
+        [DataType(DataType.DateTime)]
+        [DisplayFormat(DataFormatString = "{0:dd/MM/yyyy}", ApplyFormatInEditMode = true)]
+        public DateTime Date { get; set; }
+        [BindProperty]
+        public string? AssetTag { get; set; }
+        [BindProperty]
+        public int AssetCategoryId { get; set; }
+        [BindProperty]
+        public string? AssetName { get; set; }
+        [BindProperty]
+        public List<SelectListItem> _LocationList { get; set; }
+        [BindProperty]
+        public List<SelectListItem> _AssetCategoryList { get; set; }
+        [BindProperty]
+        public List<AssetIssueReturn> _AssetIssueReturnList { get; set; }
+        [BindProperty]
+        public int? hdnNavId { get; private set; }
+        [BindProperty]
+        public string EmpName { get; set; }
+        [BindProperty]
+        public string txtReference { get; set; }
 
-        #endregion
-
-        #region Constructor
-        public CommonAssetIssueReturn(IOptions<LordeFen.Core.ConnectionStrings> _strConnectionString, IConfiguration configuration)
+        public IndexModel(Microsoft.Extensions.Options.IOptions<LordeFen.Core.ConnectionStrings> _strConnectionString,
+        IHttpContextAccessor httpContextAccessor, IConfiguration configuration) : base(httpContextAccessor, _strConnectionString)
         {
-            this.strConnectionString = _strConnectionString;
+            this.strConnectionString = getconnectionstring(configuration);
             this.configuration = configuration;
+            this.ScreenName = this.SetScreenTitle((int)FinancialManagementScreenId.AssetManagement.AssetIssueReturn, this.strConnectionString);
+            this.hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
+            this.GetPermission();
         }
-        #endregion
 
-        #region Variable declaration
-        /// <summary>
-        /// Each access builds a new clConn, so nothing is cached between calls.
-        /// </summary>
-        clConn clConnObj
+        private CommonAssetIssueReturn CommonObj { get { return new CommonAssetIssueReturn(this.strConnectionString, this.configuration); } }
+        public AssetIssueReturnDB AssetIssueReturnDB { get { return new AssetIssueReturnDB(this.strConnectionString); } }
+
+        private void GetPermission()
         {
-            get
-            {
-                return new clConn(strConnectionString);
-            }
+
+            this.AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.AssetManagement.AssetIssueReturn, PermissionType.Create);
+            this.AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.AssetManagement.AssetIssueReturn, PermissionType.Update);
+            this.AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.AssetManagement.AssetIssueReturn, PermissionType.Delete);
         }
 
-        CommonFunction _CommonFunction
-        {
-            get
-            {
-                return new CommonFunction(strConnectionString, configuration);
-            }
-        }
-
-        #endregion
-
-        public async Task<List<SelectListItem>> LoadLocation()
-        {
-            List<SelectListItem> _LocList = await _CommonFunction.LoadAssetLocationDropDown();
-            return _LocList;
-        }
-
-        public async Task<List<SelectListItem>> LoadAssetCategory()
-        {
-            List<SelectListItem> results = new List<SelectListItem>();
-
-            try
-            {
-                bool isobsolete = false;
-
-                string sqlCmd = "[pGetAllAssetCategory]";
-
-                SqlParameter[] sqlParameter = new SqlParameter[] {
-
-                                 clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.Bit, isobsolete.ToString()),
-                                 clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, SessionHelper.SecuritySession.UserProfile.OrgId.ToString())
-                };
-                IEnumerable<SelectListItem> result = await clConnObj.ExecuteSQLAsync<SelectListItem>(sqlCmd, CommandType.Text, sqlParameter);
-                results = (List<SelectListItem>)result;
-            }
-            catch (Exception ex)
-            {
-                // A failed query is logged and gives an empty list instead of an exception.
-                Serilog.Log.Error(ex, ex.Message);
-            }
-
-            return results;
-        }
-
-        public async Task<JsonResult> EmployeeDetails(string EmployeeCode)
+        public async Task OnGet()
         {
             try
             {
-                List<EmployeeSearch> EmployeeSearchListObject = new List<EmployeeSearch>();
-                // Only the employee code filters. The other search fields are fixed to empty text
-                // or 0, and organisation, store location and location come from the session.
-                DataSet result = await clConnObj.getDataSetAsync("[sExamination].[pBindEmployees]", CommandType.StoredProcedure, new SqlParameter[]
-               {
-                            clConnObj.GetSqlParam("@rEmployeeCode", SqlDbType.VarChar, EmployeeCode??""),
-                            clConnObj.GetSqlParam("@rEmpFirstName", SqlDbType.VarChar, ""),
-                            clConnObj.GetSqlParam("@rEmpLastName", SqlDbType.VarChar, ""),
-                            clConnObj.GetSqlParam("@rEmpType", SqlDbType.Int, "0"),
-                            clConnObj.GetSqlParam("@rOtherType", SqlDbType.Int, "0"),
-                            clConnObj.GetSqlParam("@rPageIndex", SqlDbType.Int, "0"),
-                            clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, SessionHelper.SecuritySession.UserProfile.OrgId.ToString()),
-                            clConnObj.GetSqlParam("@rStoreLocationId", SqlDbType.Int, SessionHelper.SecuritySession.UserProfile.StoreLocationId.ToString()),
-                            clConnObj.GetSqlParam("@rLocationId", SqlDbType.Int,  SessionHelper.SecuritySession.UserProfile.LocationId.ToString()),
-                            clConnObj.GetSqlParam("@rViewFlag", SqlDbType.Int, "0")
-               });
-                DataSet sDataSet;
-                sDataSet = result;
-                // Employee rows are read from the second table of the result.
-                if (sDataSet != null && sDataSet.Tables.Count > 0 && sDataSet.Tables[1].Rows.Count > 0)
-                {
-                    EmployeeSearchListObject = DatasetTolist(sDataSet.Tables[1]);
-                    // Keeps only rows whose Code equals the trimmed EmployeeCode exactly, using a
-                    // case-sensitive ordinal comparison.
-                    EmployeeSearchListObject = EmployeeSearchListObject.AsEnumerable().Where(e => e.EmployeeCode == EmployeeCode.Trim()).ToList();
-                }
+                Date = DateTime.Now;
+                await LoadAsseCheck();
 
-                // Sends the first match, or null when none matches. On any error the handler sends
-                // empty text instead.
-                return new JsonResult(EmployeeSearchListObject.FirstOrDefault());
             }
             catch (Exception ex)
             {
-                Serilog.Log.Error(ex, ex.Message);
+                Log.Error(ex.ToString());
+                TempData["ErrorMessage"] = "Error on loading data";
+            }
+        }
+
+        public async Task<JsonResult> OnGetEmployeeDetails(string EmployeeCode)
+        {
+            try
+            {
+                var result = await CommonObj.EmployeeDetails(EmployeeCode);
+                return result;
+            }
+            catch (Exception ex)
+            {
+                Log.Error(ex, ex.Message);
+                TempData["ErrorMessage"] = "Error on loading page";
                 return new JsonResult("");
             }
-
         }
-        /// <summary>
-        /// Returns null, not an empty list, for a null or empty table. It also returns null when
-        /// any row fails to convert, such as an EmployeeId that is not a whole number, so callers
-        /// never get a partial list.
-        /// </summary>
-        public List<EmployeeSearch> DatasetTolist(DataTable dt)
+
+        public async Task<ActionResult> OnPostAssetCategoryChanged([FromBody] object Obj)
         {
-            List<EmployeeSearch> EmployeeSearchListObject = null;
+            dynamic jsonObj = JObject.Parse(Obj.ToString());
+            List<AssetIssueReturn> _TrainingSubjectList = new List<AssetIssueReturn>();
+
+            LordeFen.Core.Business.FinancialManagementBE.AssetMaster objAssetMaster = new LordeFen.Core.Business.FinancialManagementBE.AssetMaster()
+            {
+                Code = "*",
+                Title = "*",
+                IsWildCard = 1,
+                CategoryId = Convert.ToInt32(jsonObj.AssetCategoryId),
+                OrgId = SecuritySession.UserProfile.OrgId,
+                StoreLocationId = SecuritySession.UserProfile.StoreLocationId
+            };
+            List<LordeFen.Core.Business.FinancialManagementBE.AssetMaster> Temp = new List<LordeFen.Core.Business.FinancialManagementBE.AssetMaster>();
+
+            AssetMasterDB db = new AssetMasterDB(this.strConnectionString);
+            LordeFen.Core.Business.FinancialManagementBE.AssetMaster obj1 = new LordeFen.Core.Business.FinancialManagementBE.AssetMaster()
+            {
+                OrgId = SecuritySession.UserProfile.OrgId,
+                StoreLocationId = SecuritySession.UserProfile.StoreLocationId
+            };
+
+            var _dbdata = await db.Get(short.Parse(SecuritySession.UserProfile.OrgId.ToString()), objAssetMaster);
+
+            List<LordeFen.Core.Business.FinancialManagementBE.AssetMaster> ResultData = _dbdata.AsEnumerable().Where(x => x.IsIssued == false).ToList();
+
+            return new JsonResult(new { data = ResultData });
+        }
+
+        public async Task<ActionResult> OnPostAssetCategoryReturnChanged([FromBody] object Obj)
+        {
+            dynamic jsonObj = JObject.Parse(Obj.ToString());
+
+            AssetIssueReturn obj = new AssetIssueReturn()
+            {
+                CategoryId = Convert.ToInt32(jsonObj.AssetCategoryId),
+                OrgId = SecuritySession.UserProfile.OrgId,
+                StoreLocationId = SecuritySession.UserProfile.StoreLocationId
+
+            };
+
+            var _dbdata = await AssetIssueReturnDB.GetReturnData(obj);
+            List<AssetIssueReturn> ResultData = _dbdata;
+
+            return new JsonResult(new { data = ResultData });
+        }
+
+        public async Task<IActionResult> OnPostIssueClicked([FromBody] object formData)
+        {
+
             try
             {
-                if (dt != null && dt.Rows.Count > 0)
-                {
+                await LoadAsseCheck();
+                var IssueObj = JsonConvert.DeserializeObject(formData.ToString());
+                string resultString = buildString(IssueObj);
 
-                    EmployeeSearchListObject = dt.AsEnumerable().Select(r => new EmployeeSearch
-                    {
-                        EmployeeCode = r["Code"].ToString(),
-                        EmployeeName = r["FullName"].ToString(),
-                        EmployeeId = Convert.ToInt64(r["EmployeeId"].ToString()),
-                    }).ToList();
+                int ResultData = 0;
+
+                AssetIssueReturn Obj = new AssetIssueReturn();
+                Obj.StoreLocationId = SecuritySession.UserProfile.StoreLocationId;
+                Obj.OrgId = SecuritySession.UserProfile.OrgId;
+                Obj.CreatedUserId = SecuritySession.UserProfile.UserId;
+                Obj.AssetIssueXML = resultString;
+
+                ResultData = await AssetIssueReturnDB.CreateIssues(Obj);
+                if (ResultData == 1)
+                {
+                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId,
+             SecuritySession.UserProfile.SessionId, (int)FinancialManagementScreenId.AssetManagement.AssetIssueReturn, "Issue", 0,
+             "Issue", (int)ActivityLogEvents.ActivityType.Add, (int)ActivityLogEvents.AppModule.FinancialManagement);
                 }
+                return new JsonResult(new { data = ResultData });
+
             }
             catch (Exception ex)
             {
-                Serilog.Log.Error(ex, ex.Message);
+                Log.Error(ex.ToString());
+                return new JsonResult(-1);
             }
-            return EmployeeSearchListObject;
         }
+
+        private string buildString(dynamic Object)
+        {
+            StringBuilder xmlBuilder = new StringBuilder();
+            try
+            {
+
+                xmlBuilder.Append("<AssetIssues>");
+                foreach (var item1 in (System.Collections.IEnumerable)Object[0])
+                {
+                    var _date = Convert.ToDateTime(Convert.ToString(item1.IssueDate)).ToString("yyyy-MM-dd");
+                    xmlBuilder.Append("<AssetIssue ");
+                    xmlBuilder.Append(" AssetId = '" + SecurityElement.Escape(Convert.ToString(item1.AssetId)) + "'");
+                    xmlBuilder.Append(" EmployeeId = '" + SecurityElement.Escape(Convert.ToString(item1.EmployeeId)) + "'");
+                    xmlBuilder.Append(" IssueDate = '" + _date + "'");
+                    xmlBuilder.Append(" IsReturned = '" + Convert.ToString(0) + "'");           
+                    xmlBuilder.Append(" />");
+                }
+                xmlBuilder.Append("</AssetIssues>");
+            }
+            catch (Exception ex)
+            {
+                Log.Error(ex.ToString());
+            }
+            return xmlBuilder.ToString();
+        }
+
+        public async Task<IActionResult> OnPostIssueReturnClicked([FromBody] object formData)
+        {
+
+            try
+            {
+                await LoadAsseCheck();
+                var IssueObj = JsonConvert.DeserializeObject(formData.ToString());
+                string resultString = buildStringReturn(IssueObj);
+
+                AssetIssueReturn Obj = new AssetIssueReturn();
+                Obj.StoreLocationId = SecuritySession.UserProfile.StoreLocationId;
+                Obj.CreatedUserId = SecuritySession.UserProfile.UserId;
+                Obj.OrgId = SecuritySession.UserProfile.OrgId;
+                Obj.AssetIssueReturnXML = resultString;
+                int ResultData = await AssetIssueReturnDB.CreateReturns(Obj);
+
+                if (ResultData == 1)
+                {
+                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId,
+             SecuritySession.UserProfile.SessionId, (int)FinancialManagementScreenId.AssetManagement.AssetIssueReturn, "Return", 0,
+             "Return", (int)ActivityLogEvents.ActivityType.Add, (int)ActivityLogEvents.AppModule.FinancialManagement);
+                }
+                return new JsonResult(new { data = ResultData });
+
+            }
+            catch (Exception ex)
+            {
+                Log.Error(ex.ToString());
+                return new JsonResult(-1);
+            }
+        }
+
+        private string buildStringReturn(dynamic Object)
+        {
+            StringBuilder xmlBuilder = new StringBuilder();
+            try
+            {
+
+                xmlBuilder.Append("<AssetIssues>");
+                foreach (var item1 in (System.Collections.IEnumerable)Object[0])
+                {
+                    xmlBuilder.Append("<AssetIssue ");
+                    xmlBuilder.Append(" EmployeeId = '" + SecurityElement.Escape(Convert.ToString(item1.EmployeeId)) + "'");
+                    xmlBuilder.Append(" AssetId = '" + SecurityElement.Escape(Convert.ToString(item1.AssetId)) + "'");
+                    xmlBuilder.Append(" />");
+
+                }
+                xmlBuilder.Append("</AssetIssues>");
+            }
+            catch (Exception ex)
+            {
+                Log.Error(ex.ToString());
+            }
+            return xmlBuilder.ToString();
+        }
+
+
+        private async Task LoadAsseCheck()
+        {
+            this._LocationList = await CommonObj.LoadLocation();
+            this._AssetCategoryList = await CommonObj.LoadAssetCategory();
+        }
+
     }
 }

@@ -1,3 +1,4 @@
+using BaseFrameworkBE = LordeFen.Core.Framework.BaseFrameworkBE;
 using Microsoft.AspNetCore.Mvc;
 using LordeFen.Core.Framework;
 using System.Data;
@@ -6,7 +7,6 @@ using Microsoft.Data.SqlClient;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using Serilog;
 using LordeFen.Core.Common;
-using LordeFen.Portal.Framework;
 using LordeFen.SessionHelper;
 using System;
 using System.Data.Common;
@@ -41,7 +41,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetSetu
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(BaseFrameworkBE.FinancialManagementScreenId.AssetManagement, strConnectionString);
+                ScreenName = SetScreenTitle(BaseFrameworkBE.FinancialManagementScreenId.AssetManagement.AssetSetup, strConnectionString);
                 GetPermission();
             }
             catch (Exception ex)
@@ -51,7 +51,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetSetu
         {
             try
             {
-                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.AssetManagement, BaseFrameworkBE.PermissionType.Edit);
+                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.AssetManagement.AssetSetup, BaseFrameworkBE.PermissionType.Update);
             }
             catch (Exception ex)
             { Log.Error(ex, ex.Message); }
@@ -108,7 +108,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetSetu
                                         clConnObj.GetSqlParam("@rFieldGroup", SqlDbType.NVarChar, item.FieldGroup.Value.ToString()),
                                         clConnObj.GetSqlParam("@rFieldOrder", SqlDbType.SmallInt, item.FieldOrder.Value.ToString())
                                         );
-                    if (Common.CheckDsIsNull(ds))
+                    if (LordeFen.Core.Common.Common.CheckDsIsNull(ds))
                     {
                         if (int.Parse(ds.Tables[0].Rows[0]["Result"].ToString()) > 0)
                         {
@@ -155,7 +155,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetSetu
                 txt += " else begin select -1 as result end";
 				DataSet ds = await clConnObj.getDataSetAsync(txt, CommandType.Text,
                                 clConnObj.GetSqlParam("@rId", SqlDbType.Int, Id.ToString()));
-				if (Common.CheckDsIsNull(ds))
+				if (LordeFen.Core.Common.Common.CheckDsIsNull(ds))
                 {
 					if (int.Parse(ds.Tables[0].Rows[0][0].ToString()) < 0)
 					{

@@ -1,10 +1,10 @@
+using BaseFrameworkBE = LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Core.Business.FrontOfficeBE;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Business.FrontOffice.AppointmentDA;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
-using LordeFen.Web.Pages.Pages.Framework.Common;
 using Microsoft.AspNetCore.Mvc;
 using Serilog;
 using Microsoft.Extensions.Options;
@@ -53,7 +53,7 @@ namespace LordeFen.Web.Pages.Pages.FrontOffice.AppointmentScheduling.MeetingAcco
         public IndexModel(IOptions<ConnectionStrings> _strConnectionString, IHttpContextAccessor httpContextAccessor, IConfiguration configuration) : base(httpContextAccessor, _strConnectionString)
         {
             strConnectionString = getconnectionstring(configuration);
-            this.ScreenName = SetScreenTitle(BaseFrameworkBE.FrontOfficeScreenId.AppointmentScheduling, strConnectionString);
+            this.ScreenName = SetScreenTitle(BaseFrameworkBE.FrontOfficeScreenId.AppointmentScheduling.MeetingAccountMaster, strConnectionString);
             MeetingProvider = ConfigurationHelper.GetUserConfigurationValue("Appointment.MeetingProvider");
             this.hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
             GetPermission();
@@ -62,8 +62,8 @@ namespace LordeFen.Web.Pages.Pages.FrontOffice.AppointmentScheduling.MeetingAcco
 
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((long)TaskId.Appointment, PermissionType.Create);
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((long)TaskId.Appointment, PermissionType.Edit);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((long)TaskId.Appointment.MeetingAccountMaster, PermissionType.Create);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((long)TaskId.Appointment.MeetingAccountMaster, PermissionType.Update);
 
         }
         public async Task OnGet()

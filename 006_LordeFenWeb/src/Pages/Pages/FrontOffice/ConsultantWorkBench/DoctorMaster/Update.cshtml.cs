@@ -3,7 +3,6 @@ using LordeFen.Infrastructure.Helper;
 using System.Data;
 using Microsoft.AspNetCore.Mvc;
 using LordeFen.Core.Common;
-using LordeFen.Core.FrameworkBE;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LazyCache;
 using Microsoft.AspNetCore.Mvc.Rendering;
@@ -14,11 +13,9 @@ using System.ComponentModel.DataAnnotations;
 using LordeFen.Infrastructure.Business.FrontOffice.ConsultantWorkBenchDA;
 using LordeFen.Web.Pages.Pages.Common;
 using Serilog;
-using LordeFen.Quartz;
 using Microsoft.Data.SqlClient;
 using Microsoft.Extensions.Configuration;
 using LordeFen.Infrastructure.Framework.BaseFrameworkDA.Utilities;
-using LordeFen.Infrastructure.Helper.ControlHelper;
 using System.Net.Http.Headers;
 using Microsoft.AspNetCore.Http;
 
@@ -93,7 +90,7 @@ namespace LordeFen.Web.Pages.Pages.FrontOffice.ConsultantWorkBench.DoctorMaster
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle((int)FrontOfficeScreenId.ConsultantWorkBench, _strConnectionString);
+                ScreenName = SetScreenTitle((int)FrontOfficeScreenId.ConsultantWorkBench.DoctorMaster, _strConnectionString);
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
                 _configuration = configuration;
                 GetPermission();
@@ -109,10 +106,10 @@ namespace LordeFen.Web.Pages.Pages.FrontOffice.ConsultantWorkBench.DoctorMaster
         {
             try
             {
-                AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.ConsultantWorkBench,
-                    (int)PermissionType.Delete);
-                AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.ConsultantWorkBench,
-                    (int)PermissionType.Edit);
+                AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.ConsultantWorkBench.DoctorMaster,
+                    PermissionType.Delete);
+                AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.ConsultantWorkBench.DoctorMaster,
+                    PermissionType.Update);
             }
             catch (Exception ex)
             {
@@ -273,7 +270,7 @@ namespace LordeFen.Web.Pages.Pages.FrontOffice.ConsultantWorkBench.DoctorMaster
                             cache.Remove(SecuritySession.UserProfile.OrgId.ToString() + "_LoadDoctorDropDownListsNg");
                             if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId) || (SecuritySession.UserProfile.SessionId != null))
                             {
-                                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)FrontOfficeScreenId.ConsultantWorkBench, "Update", 0, "Id-" + DoctorMasterId.ToString() + ", Title-" + DoctorNamehdn, (int)ModuleName.Master, 2023, false, false);
+                                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)FrontOfficeScreenId.ConsultantWorkBench.DoctorMaster, "Update", 0, "Id-" + DoctorMasterId.ToString() + ", Title-" + DoctorNamehdn, (int)ModuleName.Master, 2023, false, false);
                             }
                             return RedirectToPage("./Create", new { hdnNavId });
 
@@ -316,7 +313,7 @@ namespace LordeFen.Web.Pages.Pages.FrontOffice.ConsultantWorkBench.DoctorMaster
                     cache.Remove(SecuritySession.UserProfile.OrgId.ToString() + "_LoadDoctorDropDownListsNg");
                     if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId) || (SecuritySession.UserProfile.SessionId != null))
                     {
-                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)FrontOfficeScreenId.ConsultantWorkBench, "Delete", 0, "Id-" + DoctorMasterId.ToString(), (int)ModuleName.Master, 2023, false, false);
+                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)FrontOfficeScreenId.ConsultantWorkBench.DoctorMaster, "Delete", 0, "Id-" + DoctorMasterId.ToString(), (int)ModuleName.Master, 2023, false, false);
                     }
                     return RedirectToPage("./Create", new { hdnNavId });
                 }

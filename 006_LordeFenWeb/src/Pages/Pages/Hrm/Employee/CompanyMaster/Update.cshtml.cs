@@ -1,6 +1,5 @@
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Rendering;
-using LordeFen.Core.Bases;
 using LordeFen.Core.Business.Hrm.EmployeeBE;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
@@ -10,7 +9,6 @@ using LordeFen.Portal;
 using LordeFen.SessionHelper;
 using Microsoft.Extensions.Options;
 using System.ComponentModel.DataAnnotations;
-using static LordeFen.Portal.StringsQueryHRM;
 
 namespace LordeFen.Web.Pages.Pages.Hrm.Employee.CompanyMaster
 {
@@ -60,7 +58,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.CompanyMaster
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(HRScreenId.EmployeeManagement, strConnectionString);
+                ScreenName = SetScreenTitle(HRScreenId.EmployeeManagement.CompanyMaster, strConnectionString);
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
                 
                 GetPermission();
@@ -81,8 +79,8 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.CompanyMaster
         {
             try
             {
-                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.EmployeeManagement, PermissionType.Update);
-                AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.EmployeeManagement, PermissionType.Delete);
+                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.EmployeeManagement.CompanyMaster, PermissionType.Update);
+                AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.EmployeeManagement.CompanyMaster, PermissionType.Delete);
             }
             catch (Exception ex)
             {
@@ -109,7 +107,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.CompanyMaster
         {
             try
             {
-                Id = Common.Decode(Id);
+                Id = LordeFen.Core.Common.Common.Decode(Id);
 
                 if (int.Parse(Id) > 0)
                 {
@@ -146,7 +144,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.CompanyMaster
             if (!ModelState.IsValid)
             {
                 TempData["ErrorMessage"] = "Please Fill All Required Fields";
-                return RedirectToPage("./Update", new { Id = Common.Encode(CompanyMasterId.ToString()), hdnNavId = hdnNavId });
+                return RedirectToPage("./Update", new { Id = LordeFen.Core.Common.Common.Encode(CompanyMasterId.ToString()), hdnNavId = hdnNavId });
             }
             try
             {
@@ -168,7 +166,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.CompanyMaster
                     if (RecCount > 0 && IsObsolete == true)
                     {
                         TempData["ErrorMessage"] = "Reference Record Cannot Be InActive";
-                        return RedirectToPage("./Update", new { Id = Common.Encode(CompanyMasterId.ToString()), hdnNavId = hdnNavId });
+                        return RedirectToPage("./Update", new { Id = LordeFen.Core.Common.Common.Encode(CompanyMasterId.ToString()), hdnNavId = hdnNavId });
                     }
                     keyValuePairs = await _Common.InsertOrUpdate(SecuritySession.UserProfile.OrgId, companyMasterBE);
                     if (keyValuePairs["Id"] == "1")
@@ -191,7 +189,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.CompanyMaster
             {
                 Serilog.Log.Error(ex, ex.Message);
             }
-            return RedirectToPage("./Update", new { Id = Common.Encode(CompanyMasterId.ToString()), hdnNavId = hdnNavId });
+            return RedirectToPage("./Update", new { Id = LordeFen.Core.Common.Common.Encode(CompanyMasterId.ToString()), hdnNavId = hdnNavId });
         }
 
         public async Task<IActionResult> OnPostDelete()
@@ -207,7 +205,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.CompanyMaster
                     if (res > 0)
                     {
                         TempData["ErrorMessage"] = "Reference Record Cannot Be Deleted";
-                        return RedirectToPage("./Update", new { Id = Common.Encode(CompanyMasterId.ToString()), hdnNavId = hdnNavId });
+                        return RedirectToPage("./Update", new { Id = LordeFen.Core.Common.Common.Encode(CompanyMasterId.ToString()), hdnNavId = hdnNavId });
                     }
 
                     int Result = 0;
@@ -218,7 +216,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.CompanyMaster
                         TempData["Message"] = "Deleted Successfully";
                         if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
                         {
-                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)HRScreenId.EmployeeManagement, "Delete", CompanyMasterId, "Id-" + CompanyMasterId, 3, 2023);
+                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)HRScreenId.EmployeeManagement.CompanyMaster, "Delete", CompanyMasterId, "Id-" + CompanyMasterId, 3, 2023);
                         }
                         return RedirectToPage("./Create", new { hdnNavId = hdnNavId });
                     }
@@ -228,7 +226,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.CompanyMaster
             {
                 Serilog.Log.Error(ex, ex.Message);
             }
-            return RedirectToPage("./Update", new { Id = Common.Encode(CompanyMasterId.ToString()), hdnNavId = hdnNavId });
+            return RedirectToPage("./Update", new { Id = LordeFen.Core.Common.Common.Encode(CompanyMasterId.ToString()), hdnNavId = hdnNavId });
         }
     }
 }

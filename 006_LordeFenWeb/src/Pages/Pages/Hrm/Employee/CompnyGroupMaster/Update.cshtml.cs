@@ -1,18 +1,13 @@
-extern alias DSO;
-extern alias DSA;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 using Microsoft.AspNetCore.Http;
 using System.Data;
 using System;
 using LordeFen.SessionHelper;
-using LordeFen.Infrastructure.Business.Common.FrameworkDB;
 using LordeFen.Core;
 using LordeFen.Core.Common;
-using LordeFen.Infrastructure.Business.Common.FrameworkDB;
-using LordeFen.Core.Config;
 using Microsoft.Extensions.Logging;
 using LordeFen.Core.Framework;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.Core.Common.SecurityAC;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Mvc.Rendering;
@@ -116,7 +111,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.CompnyGroupMaster
         {
             try
             {
-                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.EmployeeManagement, PermissionType.Edit);
+                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.EmployeeManagement, PermissionType.Update);
                 AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.EmployeeManagement, PermissionType.Delete);
             }
             catch (Exception ex)

@@ -1,3 +1,4 @@
+using LordeFen.Core;
 using LordeFen.Infrastructure.Business.Hrm.EmployeeDA;
 using LordeFen.Infrastructure.Helper;
 using System;
@@ -15,8 +16,6 @@ using LordeFen.Core.Framework.UtilityBE;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using LordeFen.Core.Common;
 using LordeFen.Core.Business.Hrm.EmployeeBE;
-using LordeFen.Core.CommonMessage;
-using LordeFen.Core.Business.Administration.SecurityBE;
 
 namespace LordeFen.Web.Pages.Pages.Hrm.Employee.ConnectTypeMaster
 {
@@ -80,19 +79,19 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.ConnectTypeMaster
             this.strConnectionString = getconnectionstring(configuration);
             this.hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
 
-            this.ScreenName = this.SetScreenTitle((int)HRScreenId.EmployeeManagement, strConnectionString);
+            this.ScreenName = this.SetScreenTitle((int)HRScreenId.EmployeeManagement.ConnectTypeMaster, strConnectionString);
 
             GetPermission();
         }
 
         private void GetPermission()
         {
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.EmployeeManagement, Core.Framework.BaseFrameworkBE.PermissionType.Update);
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.EmployeeManagement, Core.Framework.BaseFrameworkBE.PermissionType.Delete);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.EmployeeManagement.ConnectTypeMaster, Core.Framework.BaseFrameworkBE.PermissionType.Update);
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.EmployeeManagement.ConnectTypeMaster, Core.Framework.BaseFrameworkBE.PermissionType.Delete);
         }
         public async Task OnGet(string connecttypeid)
         {
-            connecttypeid = Common.Decode(connecttypeid);
+            connecttypeid = LordeFen.Core.Common.Common.Decode(connecttypeid);
             try
             {
                 HCMainType = await _Common.FillHealthConnectMainType();
@@ -138,7 +137,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.ConnectTypeMaster
                 TempData["ErrorMessage"] = "Error on loading data";
                 Log.Error(ex, ex.Message);
             }
-            return RedirectToPage("./Update", "", new { connecttypeid = Common.Encode(this.ConnectTypeId.ToString()), hdnNavId = hdnNavId });
+            return RedirectToPage("./Update", "", new { connecttypeid = LordeFen.Core.Common.Common.Encode(this.ConnectTypeId.ToString()), hdnNavId = hdnNavId });
         }
 
         public async Task<IActionResult> OnPostDelete(string Name, string Id)
@@ -155,7 +154,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.ConnectTypeMaster
                              LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId,
                              LordeFen.SessionHelper.SecuritySession.UserProfile.UserId,
                              LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId,
-                             (int)LordeFen.Core.Framework.BaseFrameworkBE.HRScreenId.EmployeeManagement,
+                             (int)LordeFen.Core.Framework.BaseFrameworkBE.HRScreenId.EmployeeManagement.ConnectTypeMaster,
                              LordeFen.Core.Framework.BaseFrameworkBE.PermissionType.Delete.ToString(),
                              0, Name,
                              LordeFen.Infrastructure.Helper.clAuditLog.AuditType.HRM
@@ -174,13 +173,13 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.ConnectTypeMaster
                 Log.Error(ex, ex.Message);
                 TempData["ErrorMessage"] = "Error on loading data";
             }
-            return RedirectToPage("./Update", "", new { connecttypeid = Common.Encode(this.ConnectTypeId.ToString()), hdnNavId = hdnNavId });
+            return RedirectToPage("./Update", "", new { connecttypeid = LordeFen.Core.Common.Common.Encode(this.ConnectTypeId.ToString()), hdnNavId = hdnNavId });
         }
 
         #endregion
         private async Task<int> UpdateConnectTypeMaster()
         {
-            connecttypeid= Common.Decode(connecttypeid);
+            connecttypeid= LordeFen.Core.Common.Common.Decode(connecttypeid);
             bool IsReferedResult = false;
             if (IsObsolete)
             {

@@ -2,14 +2,10 @@ using Microsoft.AspNetCore.Mvc.RazorPages;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Options;
-using LordeFen.Core.Business.Common.CommonBE;
-using LordeFen.Core.Business.Common.CommonBE.Configuration;
 using LordeFen.Core.Business.Hrm.EmployeeBE;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.Infrastructure.Business.Common.CommonDA;
 using LordeFen.Infrastructure.Business.Hrm.EmployeeDA;
-using LordeFen.Infrastructure.DBConfiguration;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
 using Microsoft.AspNetCore.Mvc;
@@ -59,7 +55,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.CsrBenefiterMaster
             {
                 strConnectionString = getconnectionstring(configuration);
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query[nameof(hdnNavId)]);
-                ScreenName = SetScreenTitle(HRScreenId.EmployeeManagement, strConnectionString);
+                ScreenName = SetScreenTitle(HRScreenId.EmployeeManagement.CsrBenefiterMaster, strConnectionString);
                 GetPermission();
             }
             catch (Exception Ex)
@@ -73,7 +69,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.CsrBenefiterMaster
         {
             try
             {
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Hrm, PermissionType.Create);
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Hrm.CsrBenefiterMaster, PermissionType.Create);
             }
             catch (Exception Ex)
             {

@@ -6,23 +6,17 @@ using Microsoft.Extensions.Options;
 using Microsoft.Extensions.Configuration;
 using LordeFen.Core.Business.Hrm.EmployeeBE;
 using LordeFen.Infrastructure.Business.Hrm.EmployeeDA;
-using LordeFen.Infrastructure.Localization;
 using LordeFen.SessionHelper;
-using LordeFen.UI.ViewModel.DatePicker;
-using LordeFen.UI.ViewModel.Status;
-using LordeFen.UI.ViewModel.View;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.Linq;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.Core.Business.Hrm.ReferralBE;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Core.Common;
 using LordeFen.Infrastructure.Helper;
 using System.Threading.Tasks;
 using LordeFen.Infrastructure.Framework.UtilityDA;
 using LordeFen.Core;
-using LordeFen.Core.Ehr;
 
 namespace LordeFen.Web.Pages.Pages.Hrm.Employee.CsrBenefiterMaster;
 public class UpdateModel : MasterPageModel
@@ -83,7 +77,7 @@ public class UpdateModel : MasterPageModel
         try
         {
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle((int)HRScreenId.EmployeeManagement, strConnectionString);
+            ScreenName = SetScreenTitle((int)HRScreenId.EmployeeManagement.CsrBenefiterMaster, strConnectionString);
             hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
             GetPermission();
         }
@@ -124,8 +118,8 @@ public class UpdateModel : MasterPageModel
     {
         try
         {
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Hrm, PermissionType.Update);
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Hrm, PermissionType.Delete);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Hrm.CsrBenefiterMaster, PermissionType.Update);
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Hrm.CsrBenefiterMaster, PermissionType.Delete);
 
             if (!Convert.ToBoolean(ConfigurationHelper.GetUserConfigurationValue("Hrm.IsOtherCodeAuto")))
             {
@@ -153,7 +147,7 @@ public class UpdateModel : MasterPageModel
     {
         try
         {
-            othermasterid = Common.Decode(othermasterid);
+            othermasterid = LordeFen.Core.Common.Common.Decode(othermasterid);
             if (long.Parse(othermasterid) > 0)
             {
                 Dictionary<string, string> employee = new Dictionary<string, string>();
@@ -285,7 +279,7 @@ public class UpdateModel : MasterPageModel
         }
         ddlSearchOtherType = await _commonCsrBenefiterMaster.LoadOtherTypeDropDownList();
         ddlSearchGenderType = await _commonCsrBenefiterMaster.LoadGenderDropDownList();
-        return RedirectToPage("./Update", new { @othermasterid = Common.Encode(EmployeeOtherMasterId.ToString()), @hdnNavId = hdnNavId });
+        return RedirectToPage("./Update", new { @othermasterid = LordeFen.Core.Common.Common.Encode(EmployeeOtherMasterId.ToString()), @hdnNavId = hdnNavId });
     }
 
 
@@ -312,6 +306,6 @@ public class UpdateModel : MasterPageModel
         {
             Serilog.Log.Error(ex, ex.Message);
         }
-        return RedirectToPage("./Update", new { @othermasterid = Common.Encode(EmployeeOtherMasterId.ToString()), @hdnNavId = hdnNavId });
+        return RedirectToPage("./Update", new { @othermasterid = LordeFen.Core.Common.Common.Encode(EmployeeOtherMasterId.ToString()), @hdnNavId = hdnNavId });
     }
 }

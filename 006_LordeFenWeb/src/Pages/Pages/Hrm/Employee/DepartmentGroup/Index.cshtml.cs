@@ -1,6 +1,7 @@
+using LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.Core;
 using LordeFen.Core.Business.Hrm.EmployeeBE;
 using LordeFen.Core.Common;
-using LordeFen.Core.Framework.Constants;
 using LordeFen.Infrastructure.Business.Hrm.EmployeeDA;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
@@ -59,7 +60,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.DepartmentGroup
         public IndexModel(IOptions<ConnectionStrings> _strConnectionString, IHttpContextAccessor httpContextAccessor, IConfiguration configuration) : base(httpContextAccessor, _strConnectionString)
         {
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle((int)HRScreenId.EmployeeManagement, strConnectionString);
+            ScreenName = SetScreenTitle((int)HRScreenId.EmployeeManagement.DepartmentGroupMaster, strConnectionString);
             hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
             GetPermission();
         }
@@ -93,7 +94,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.DepartmentGroup
 
         public void GetPermission()
         {
-            this.AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Hrm, PermissionType.Create);
+            this.AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Hrm.DepartmentGroupMaster, PermissionType.Create);
         }
 
         private async Task GetAvailableReason()

@@ -8,19 +8,12 @@ using Microsoft.Extensions.Options;
 using LordeFen.Core.Business.Hrm.EmployeeBE;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.Core.Helper;
-using LordeFen.Core.Interfaces;
 using LordeFen.Infrastructure.Business.Hrm.EmployeeDA;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
 using Serilog;
 using System.Data;
 using System.Text.Json;
-using LordeFen.Core.Business.Hrm.DepartmentBE;
-using LordeFen.Core.Business.Hrm.EmployeeDependentBE;
-using LordeFen.Core.Business.Hrm.EmployeeExperienceBE;
-using LordeFen.Core.Business.Hrm.EmployeeSkillBE;
-using LordeFen.Infrastructure.Business.Hrm.DepartmentDA;
 
 namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeDataUpdate
 {
@@ -30,7 +23,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeDataUpdate
     /// many grid fields still binds instead of being rejected.
     /// </summary>
     [RequestFormLimits(ValueCountLimit = 10000)]
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
         private readonly Microsoft.AspNetCore.Hosting.IWebHostEnvironment Env;
         private readonly IOptions<LordeFen.Core.ConnectionStrings> strConnectionString;
@@ -92,8 +85,8 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeDataUpdate
             // injected options, which go only to the base class. This line must run before the
             // title, permission and dropdown calls below, because those calls use the field.
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(HRScreenId.EmployeeManagement, strConnectionString);
-            AllowUpdate = SecurityHelper.IsTaskPermissionAllowed(TaskId.EmployeeManagement, PermissionType.Update);
+            ScreenName = SetScreenTitle(HRScreenId.EmployeeManagement.EmployeeDataUpdate, strConnectionString);
+            AllowUpdate = SecurityHelper.IsTaskPermissionAllowed(TaskId.EmployeeManagement.EmployeeDataUpdate, PermissionType.Update);
             BindDropDownList();
         }
 

@@ -8,7 +8,7 @@ using LordeFen.Core;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
 using Serilog;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Core.Business.Hrm.EmployeeBE;
 using LordeFen.Core.Common;
 using LordeFen.Infrastructure.Business.Hrm.EmployeeDA;
@@ -97,7 +97,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeSearchAll
             {
                 strConnectionString = getconnectionstring(configuration);
                 // This must follow the connection-string assignment above, which it depends on.
-                ScreenName = (SetScreenTitle(HRScreenId.EmployeeManagement, strConnectionString));
+                ScreenName = (SetScreenTitle(HRScreenId.EmployeeManagement.EmployeeSearchAll, strConnectionString));
                 GetPermission();
                 // Binding the static lists here means every handler, including the AJAX ones,
                 // loads them.
@@ -151,7 +151,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeSearchAll
         {
             try
             {
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.EmployeeManagement, PermissionType.Create);
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.EmployeeManagement.EmployeeSearchAll, PermissionType.Create);
 
             }
             catch (Exception ex)

@@ -10,7 +10,6 @@ using LordeFen.Infrastructure.Framework.UtilityDA;
 using LordeFen.Infrastructure.Helper;
 using Serilog;
 using System.ComponentModel.DataAnnotations;
-using static LordeFen.Core.Framework.BaseFrameworkBE.BaseFrameworkBE;
 using Microsoft.AspNetCore.Http;
 using Microsoft.Extensions.Configuration;
 using LordeFen.SessionHelper;
@@ -60,22 +59,22 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeTypeGroupMaster
         public UpdateModel(IOptions<ConnectionStrings> _strConnectionString, IHttpContextAccessor httpContextAccessor, IConfiguration configuration) : base(httpContextAccessor, _strConnectionString)
         {
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle((int)HRScreenId.EmployeeManagement, strConnectionString);
+            ScreenName = SetScreenTitle((int)HRScreenId.EmployeeManagement.EmployeeTypeGroupMaster, strConnectionString);
             hdnNavId = Convert.ToInt32((string)_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
             GetPermission();
         }
 
         public void GetPermission()
         {
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Hrm, PermissionType.Edit);
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Hrm, PermissionType.Delete);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Hrm.EmployeeTypeGroupMaster, PermissionType.Update);
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Hrm.EmployeeTypeGroupMaster, PermissionType.Delete);
         }
         public EmployeeTypeGroupMasterCommon employeeTypeGroupObj => new EmployeeTypeGroupMasterCommon(strConnectionString);
         public async Task OnGet(string Id)
         {
             if (Id != "")
             {
-                Id = Common.Decode(Id);
+                Id = LordeFen.Core.Common.Common.Decode(Id);
                 List<EmployeeTypeGroupMasterEntities> employeeTypeMasterEntities = await _Common.GetEmployeeTypeGroupMasterRecords(Code ?? "", Title ?? "", Convert.ToInt32(Id));
                 foreach (EmployeeTypeGroupMasterEntities _Emplotypemaster in employeeTypeMasterEntities)
                 {
@@ -107,7 +106,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeTypeGroupMaster
                     else if (ReturnCode == (int)CustomStaus.RecordExists)
                     {
                         await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)ScreenId.EmployeeTypeGroupMaster,
-                  auditParams.Parameters.Delete.ToString(), Convert.ToInt64(EmployeeTypeGroupMasterId), "Id-" + EmployeeTypeGroupMasterId.ToString(), (int)TaskId.Hrm, (int)ModuleId.Employee, false, false, null);
+                  auditParams.Parameters.Delete.ToString(), Convert.ToInt64(EmployeeTypeGroupMasterId), "Id-" + EmployeeTypeGroupMasterId.ToString(), (int)TaskId.Hrm.EmployeeTypeGroupMaster, (int)ModuleId.Employee, false, false, null);
 
                         TempData["Message"] = "Record Deleted Successfully";
                         return RedirectToPage("./Create", new { hdnNavId = hdnNavId });
@@ -122,7 +121,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeTypeGroupMaster
             {
                 Log.Error(ex, ex.Message);
             }
-            return RedirectToPage("./Update", new { Id = Common.Encode(EmployeeTypeGroupMasterId.ToString()), hdnNavId = hdnNavId });
+            return RedirectToPage("./Update", new { Id = LordeFen.Core.Common.Common.Encode(EmployeeTypeGroupMasterId.ToString()), hdnNavId = hdnNavId });
         }
 
         private async Task<bool> IsReferedInTransaction(int tableRowId)
@@ -140,7 +139,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeTypeGroupMaster
             if (!ModelState.IsValid)
             {
                 TempData["ErrorMessage"] = "Please Fill all required fields";
-                return RedirectToPage("./Update", new { Id = Common.Encode(EmployeeTypeGroupMasterId.ToString()), hdnNavId = hdnNavId });
+                return RedirectToPage("./Update", new { Id = LordeFen.Core.Common.Common.Encode(EmployeeTypeGroupMasterId.ToString()), hdnNavId = hdnNavId });
             }
             try
             {
@@ -161,7 +160,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeTypeGroupMaster
                         if (isReferedInTransaction)
                         {
                             TempData["ErrorMessage"] = "Referred record can not be InActive";
-                            return RedirectToPage("./Update", new { Id = Common.Encode(EmployeeTypeGroupMasterId.ToString()), hdnNavId = hdnNavId });
+                            return RedirectToPage("./Update", new { Id = LordeFen.Core.Common.Common.Encode(EmployeeTypeGroupMasterId.ToString()), hdnNavId = hdnNavId });
                         }
                     }
                     var result = await _Common.CreateOrUpdatePrintTemplate(employeetypegroupmaster);
@@ -185,7 +184,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeTypeGroupMaster
             {
                 Log.Error(ex, ex.Message);
             }
-            return RedirectToPage("./Update", new { Id = Common.Encode(EmployeeTypeGroupMasterId.ToString()), hdnNavId = hdnNavId });
+            return RedirectToPage("./Update", new { Id = LordeFen.Core.Common.Common.Encode(EmployeeTypeGroupMasterId.ToString()), hdnNavId = hdnNavId });
         }
     }
 }

@@ -57,7 +57,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeTypeMaster
             {
                 strConnectionString = getconnectionstring(configuration);
                 commonUtilityDB = new CommonUtilityDB(strConnectionString);
-                ScreenName = SetScreenTitle((int)HRScreenId.EmployeeManagement, strConnectionString);
+                ScreenName = SetScreenTitle((int)HRScreenId.EmployeeManagement.EmployeeTypeMaster, strConnectionString);
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
                 GetPermission();
             }
@@ -70,8 +70,8 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeTypeMaster
         {
             try
             {
-                AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Hrm, PermissionType.Edit);
-                AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Hrm, PermissionType.Delete);
+                AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Hrm.EmployeeTypeMaster, PermissionType.Update);
+                AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Hrm.EmployeeTypeMaster, PermissionType.Delete);
             }
             catch (Exception ex)
             {
@@ -117,7 +117,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeTypeMaster
                 if (Id != "")
                 {
 
-                    Id = Common.Decode(Id);
+                    Id = LordeFen.Core.Common.Common.Decode(Id);
                     ddlSearchEmployeeTypeId = await _Common.LoadGenderDropDownList();
                     await AssignValuesToControls(Convert.ToInt32(Id));
                 }
@@ -137,7 +137,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeTypeMaster
             if (!ModelState.IsValid)
             {
                 TempData["ErrorMessage"] = "Please Fill all required fields";
-                return RedirectToPage("./Update", new { Id = Common.Encode(EmployeeTypeId.ToString()), hdnNavId });
+                return RedirectToPage("./Update", new { Id = LordeFen.Core.Common.Common.Encode(EmployeeTypeId.ToString()), hdnNavId });
             }
             try
             {
@@ -157,7 +157,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeTypeMaster
                     if (isReferredInTransaction)
                     {
                         TempData["ErrorMessage"] = "Referred record can not be InActive";
-                        return RedirectToPage("./Update", new { Id = Common.Encode(EmployeeTypeId.ToString()), hdnNavId });
+                        return RedirectToPage("./Update", new { Id = LordeFen.Core.Common.Common.Encode(EmployeeTypeId.ToString()), hdnNavId });
                     }
                     keyValuePairs = await _Common.CreateOrUpdatePrintTemplate(employeeTypeMasterEntity);
                     if (keyValuePairs != null)
@@ -178,7 +178,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeTypeMaster
             {
                 Log.Error(ex, ex.Message);
             }
-            return RedirectToPage("./Update", new { Id = Common.Encode(EmployeeTypeId.ToString()), hdnNavId });
+            return RedirectToPage("./Update", new { Id = LordeFen.Core.Common.Common.Encode(EmployeeTypeId.ToString()), hdnNavId });
         }
         #endregion
 
@@ -198,7 +198,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeTypeMaster
                         TempData["Message"] = "Deleted Successsfully";
                         if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId) || SecuritySession.UserProfile.SessionId != null)
                         {
-                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)HRScreenId.EmployeeManagement, "Delete", Convert.ToInt32(EmployeeTypeId), "EmployeTypeId-" + EmployeeTypeId.ToString(), 3, 2023, false);
+                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)HRScreenId.EmployeeManagement.EmployeeTypeMaster, "Delete", Convert.ToInt32(EmployeeTypeId), "EmployeTypeId-" + EmployeeTypeId.ToString(), 3, 2023, false);
                         }
                         cache.Remove(SecuritySession.UserProfile.OrgId.ToString() + "_" + "LoadDropDownsEmployeeTypeMaster");
                         return RedirectToPage("./Create", new { hdnNavId });
@@ -218,7 +218,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeTypeMaster
                 Log.Error(ex, ex.Message);
             }
             ddlSearchEmployeeTypeId = await _Common.LoadGenderDropDownList();
-            return RedirectToPage("./Update", new { Id = Common.Encode(EmployeeTypeId.ToString()), hdnNavId });
+            return RedirectToPage("./Update", new { Id = LordeFen.Core.Common.Common.Encode(EmployeeTypeId.ToString()), hdnNavId });
         }
         #endregion
 

@@ -1,12 +1,9 @@
 using Microsoft.Extensions.Options;
 using LordeFen.Core;
 using LordeFen.Core.Business.Hrm.EmployeeBE;
-using LordeFen.Core.Business.ReportBE;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.Infrastructure.Business.Company.LocationDA;
 using LordeFen.Infrastructure.Business.Hrm.EmployeeDA;
-using LordeFen.Infrastructure.Business.Report.ReportDA;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
 using Serilog;
@@ -112,7 +109,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.FirstAidTrainingLog
             }
             if (Result > 0)
             {
-                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)HRScreenId.EmployeeManagement, "Save",
+                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)HRScreenId.EmployeeManagement.FirstAidTrainingLog, "Save",
                     0, "", (int)AuditFormType.Create, 2023);
                 return new Dictionary<string, string>(){
                        {"Id", "1"}, {"Tempvalue", "Created SuccessFully"}
@@ -134,8 +131,8 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.FirstAidTrainingLog
                         clConn.GetSqlParam("@rOrgId", SqlDbType.Int, SecuritySession.UserProfile.OrgId.ToString()),
                         clConn.GetSqlParam("@rStoreLocationId", SqlDbType.Int, SecuritySession.UserProfile.StoreLocationId.ToString()),
                         clConn.GetSqlParam("@rLocationId", SqlDbType.Int, SecuritySession.UserProfile.LocationId.ToString()),
-                        clConn.GetSqlParam("@rFromDate", SqlDbType.DateTime, Common.ConvertDateToStringNull(FromDate)),
-                        clConn.GetSqlParam("@rToDate", SqlDbType.DateTime, Common.ConvertDateToStringNull(ToDate)),
+                        clConn.GetSqlParam("@rFromDate", SqlDbType.DateTime, LordeFen.Core.Common.Common.ConvertDateToStringNull(FromDate)),
+                        clConn.GetSqlParam("@rToDate", SqlDbType.DateTime, LordeFen.Core.Common.Common.ConvertDateToStringNull(ToDate)),
                         clConn.GetSqlParam("@rMultiCode", SqlDbType.NVarChar, employeeIds))
                     ).ToList();
             }

@@ -1,21 +1,17 @@
+using BaseFrameworkBE = LordeFen.Core.Framework.BaseFrameworkBE;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.Infrastructure.Business.Common;
-using LordeFen.Infrastructure.Business.OH;
 using LordeFen.Web.Pages.Pages.Hrm.Employee.FamilyDetails;
-using LordeFen.Web.Pages.Pages.NotificationPage;
 using Serilog;
 using Microsoft.Extensions.Options;
 using LordeFen.Core;
 using LordeFen.Infrastructure.Business.Hrm.EmployeeDA;
 using LordeFen.SessionHelper;
-using static LordeFen.Core.Framework.BaseFrameworkBE.BaseFrameworkDO;
 using LordeFen.Infrastructure.Helper;
 using Microsoft.Extensions.Configuration;
 using LordeFen.Infrastructure.Framework;
-using LordeFen.Infrastructure.Business.OHM;
 using LordeFenMaster = LordeFen.Core.Business.Hrm.EmployeeBE;
 
 namespace LordeFen.Web.Pages.Pages.Hrm.Employee.History
@@ -119,10 +115,10 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.History
         #region Functions
         private void GetPermission()
         {
-            this.AllowCreate = SecurityHelper.IsTaskPermissionAllowed((long)BaseFrameworkBE.TaskId.EmployeeManagement, PermissionType.Add);
-            this.AllowEdit = SecurityHelper.IsTaskPermissionAllowed((long)BaseFrameworkBE.TaskId.EmployeeManagement, PermissionType.Edit);
+            this.AllowCreate = SecurityHelper.IsTaskPermissionAllowed((long)BaseFrameworkBE.TaskId.EmployeeManagement, PermissionType.Create);
+            this.AllowEdit = SecurityHelper.IsTaskPermissionAllowed((long)BaseFrameworkBE.TaskId.EmployeeManagement, PermissionType.Update);
             this.AllowDelete = SecurityHelper.IsTaskPermissionAllowed((long)BaseFrameworkBE.TaskId.EmployeeManagement, PermissionType.Delete);
-            this.AllowRead = SecurityHelper.IsTaskPermissionAllowed((long)BaseFrameworkBE.TaskId.EmployeeManagement_History, PermissionType.View);
+            this.AllowRead = SecurityHelper.IsTaskPermissionAllowed((long)BaseFrameworkBE.TaskId.EmployeeManagement_History, PermissionType.Read);
             var IsHierarchyVisisble = Convert.ToBoolean(ConfigurationHelper.GetUserConfigurationValue("Employee.ManageHierarchyVisible"));
             if (IsHierarchyVisisble==true)
             {
@@ -142,8 +138,8 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.History
         public async Task OnGet(string empid, int? flag)
         {
             EncodehfEmployeeId = empid;
-            this.hfEmployeeId = Convert.ToInt64(Common.Decode(empid));
-            this.hmEmployeeId = Convert.ToInt64(Common.Decode(empid));
+            this.hfEmployeeId = Convert.ToInt64(LordeFen.Core.Common.Common.Decode(empid));
+            this.hmEmployeeId = Convert.ToInt64(LordeFen.Core.Common.Common.Decode(empid));
             await GetEmployeeDetailDataList();
 
             if (flag==1
@@ -227,7 +223,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.History
                  "CompanyDetailList");
             }
             await  SaveCompany();
-            return RedirectToPage("./Index", "", new { empid = Common.Encode(this.hfEmployeeId.ToString()) });
+            return RedirectToPage("./Index", "", new { empid = LordeFen.Core.Common.Common.Encode(this.hfEmployeeId.ToString()) });
         }
 
         public async Task<ActionResult> OnPostAdd()
@@ -304,7 +300,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.History
             {
                 Log.Error(EX, EX.Message);
             }
-            return RedirectToPage("./Index", "", new { empid = Common.Encode(this.hmEmployeeId.ToString()), flag = 1 });
+            return RedirectToPage("./Index", "", new { empid = LordeFen.Core.Common.Common.Encode(this.hmEmployeeId.ToString()), flag = 1 });
         }
         //SAveee here
         public async Task SaveCompany()
@@ -396,7 +392,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.History
                     if (intRisult == -101)
                     {
                         TempData["ErrorMessage"] = "Error in Deletion";
-                        return RedirectToPage("./Index", "", new { empid = Common.Encode(this.hmEmployeeId.ToString()), flag = 1 });
+                        return RedirectToPage("./Index", "", new { empid = LordeFen.Core.Common.Common.Encode(this.hmEmployeeId.ToString()), flag = 1 });
 
                     }
                     else if (intRisult == 1)
@@ -413,7 +409,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.History
                     else if (intRisult == -1)
                     {
                         TempData["ErrorMessage"] = "Referred record cannot be deleted";
-                        return RedirectToPage("./Index", "", new { empid = Common.Encode(this.hmEmployeeId.ToString()), flag = 1 });
+                        return RedirectToPage("./Index", "", new { empid = LordeFen.Core.Common.Common.Encode(this.hmEmployeeId.ToString()), flag = 1 });
                     }
 
                 }
@@ -445,7 +441,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.History
                 TempData["ErrorMessage"] = "Error in loading";
                 Log.Error(EX, EX.Message);
             }
-            return RedirectToPage("./Index", "", new { empid = Common.Encode(this.hmEmployeeId.ToString()), flag = 1 });
+            return RedirectToPage("./Index", "", new { empid = LordeFen.Core.Common.Common.Encode(this.hmEmployeeId.ToString()), flag = 1 });
         }
 
 

@@ -12,8 +12,6 @@ using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
 using Serilog;
 using System.Data;
-using LordeFen.Web.Manager;
-using static LordeFen.Core.Number.Constants;
 
 namespace LordeFen.Web.Pages.Pages.Hrm.Employee.ManagerDetail
 {
@@ -97,8 +95,8 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.ManagerDetail
 
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)(TaskId.EmployeeManagement), (int)PermissionType.Add);
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)(TaskId.EmployeeManagement), (int)PermissionType.Edit);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)(TaskId.EmployeeManagement), (int)PermissionType.Create);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)(TaskId.EmployeeManagement), (int)PermissionType.Update);
             AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)(TaskId.EmployeeManagement), (int)PermissionType.Delete);
             AllowRead = SecurityHelper.IsTaskPermissionAllowed((int)(TaskId.EmployeeManagementCustomField), (int)PermissionType.Read);
 
@@ -111,8 +109,8 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.ManagerDetail
         public async Task OnGet(string empid, int? flag)
         {
             EncodehfEmployeeId = empid;
-            hfEmployeeId = Convert.ToInt64(Common.Decode(empid));
-            hmEmployeeId = Convert.ToInt64(Common.Decode(empid));
+            hfEmployeeId = Convert.ToInt64(LordeFen.Core.Common.Common.Decode(empid));
+            hmEmployeeId = Convert.ToInt64(LordeFen.Core.Common.Common.Decode(empid));
 
             await LoadDropDown();
             await GetEmpDetailDataLis();
@@ -218,7 +216,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.ManagerDetail
             {
                 Log.Error(ex, ex.Message);
             }
-            return RedirectToPage("./Index", new { empid = Common.Encode(hfEmployeeId.ToString()), flag = 1 });
+            return RedirectToPage("./Index", new { empid = LordeFen.Core.Common.Common.Encode(hfEmployeeId.ToString()), flag = 1 });
         }
     }
 }

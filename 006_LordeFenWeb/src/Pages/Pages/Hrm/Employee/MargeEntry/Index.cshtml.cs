@@ -9,7 +9,6 @@ using Microsoft.Extensions.Options;
 using LordeFen.Core;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework;
-using LordeFen.Core.Framework.Config;
 using Serilog;
 
 namespace LordeFen.Web.Pages.Pages.Hrm.Employee.MargeEntry
@@ -56,7 +55,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.MargeEntry
             // passed only to the base class.
             strConnectionString = getconnectionstring(configuration);
             // Uses the Configuration screen id, the same one the merge writes to the audit log.
-            ScreenName = SetScreenTitle((int)BaseframeworkScreenId.Configuration, strConnectionString);
+            ScreenName = SetScreenTitle((int)BaseframeworkScreenId.Configuration.MargeEntry, strConnectionString);
         }
         public CommonMergeEntryMaster CommonMergeEntry
         {

@@ -5,7 +5,6 @@ using Microsoft.Data.SqlClient;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Options;
 using LordeFen.Core;
-using LordeFen.Core.Business.Common;
 using LordeFen.Core.Business.Hrm.EmployeeBE;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
@@ -33,7 +32,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.VerticalMaster
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle((int)HRScreenId.EmployeeManagement, strConnectionString);
+                ScreenName = SetScreenTitle((int)HRScreenId.EmployeeManagement.VerticalMaster, strConnectionString);
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
                 GetPermission();
             }
@@ -90,8 +89,8 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.VerticalMaster
         {
             try
             {
-                AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Hrm, (int)PermissionType.AllowEditandPost);
-                AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Hrm, (int)PermissionType.AllowDelete);
+                AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Hrm.VerticalMaster, PermissionType.AllowEditandPost);
+                AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Hrm.VerticalMaster, PermissionType.AllowDelete);
             }
             catch (Exception ex)
             {
@@ -103,7 +102,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.VerticalMaster
         {
             try
             {  
-                Id = Common.Decode(Id);
+                Id = LordeFen.Core.Common.Common.Decode(Id);
                 await AssignValuesToControls(Convert.ToInt32(Id));
             }
             catch (Exception ex)
@@ -149,7 +148,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.VerticalMaster
             if (!ModelState.IsValid)
             {
                 TempData["ErrorMessage"] = "Please Fill All Required Fields";
-                return RedirectToPage("./Update", new { Id = Common.Encode(VerticalMasterId.ToString()), hdnNavId });
+                return RedirectToPage("./Update", new { Id = LordeFen.Core.Common.Common.Encode(VerticalMasterId.ToString()), hdnNavId });
 
             }
             try
@@ -169,7 +168,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.VerticalMaster
                     if (countresult > 0 && IsObsolete == true)
                     {
                         TempData["ErrorMessage"] = "Reference Record Cannot Be InActive";
-                        return RedirectToPage("./Update", new { Id = Common.Encode(VerticalMasterId.ToString()), hdnNavId });
+                        return RedirectToPage("./Update", new { Id = LordeFen.Core.Common.Common.Encode(VerticalMasterId.ToString()), hdnNavId });
                     }
 
 
@@ -183,7 +182,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.VerticalMaster
 
                         if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
                         {
-                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)HRScreenId.EmployeeManagement,
+                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)HRScreenId.EmployeeManagement.VerticalMaster,
                                 "Update", VerticalMasterId, "Id-" + VerticalMasterId.ToString() + " Code-" + Code + " Title-" + Title, (int)DeviceType.BrowserApp);
                         }
 
@@ -209,7 +208,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.VerticalMaster
                 Log.Error(ex, ex.Message);
             }
 
-            return RedirectToPage("./Update", new { Id = Common.Encode(VerticalMasterId.ToString()), hdnNavId });
+            return RedirectToPage("./Update", new { Id = LordeFen.Core.Common.Common.Encode(VerticalMasterId.ToString()), hdnNavId });
         }
 
         public async Task<IActionResult> OnPostDelete()
@@ -226,7 +225,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.VerticalMaster
                     if (Convert.ToInt32(countresult) > 0)
                     {
                         TempData["ErrorMessage"] = "Reffered Record Cannot be Deleted.";
-                        return RedirectToPage("./Update", new { Id = Common.Encode(VerticalMasterId.ToString()), hdnNavId });
+                        return RedirectToPage("./Update", new { Id = LordeFen.Core.Common.Common.Encode(VerticalMasterId.ToString()), hdnNavId });
                     }
 
                     var result = await _CommonDB.DeleteVerticalMaster(VerticalMasterId);
@@ -235,7 +234,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.VerticalMaster
                     {
                         if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId) || SecuritySession.UserProfile.SessionId != null)
                         {
-                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)HRScreenId.EmployeeManagement,
+                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)HRScreenId.EmployeeManagement.VerticalMaster,
                                 "Delete", VerticalMasterId, "VerticalMasterId-" + VerticalMasterId.ToString(), (int)DeviceType.BrowserApp);
                         }
 
@@ -254,7 +253,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.VerticalMaster
             {
                 Log.Error(ex, ex.Message);
             }
-            return RedirectToPage("./Update", new { Id = Common.Encode(VerticalMasterId.ToString()), hdnNavId });
+            return RedirectToPage("./Update", new { Id = LordeFen.Core.Common.Common.Encode(VerticalMasterId.ToString()), hdnNavId });
         }
         #endregion
     }

@@ -1,6 +1,4 @@
-using LordeFen.Core.Framework.LibraryBE;
 using LordeFen.Infrastructure.Business.Hrm.EmployeeDA;
-using LordeFen.Infrastructure.Framework.LibraryDA;
 using LordeFen.SessionHelper;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.RazorPages;
@@ -10,7 +8,7 @@ using System.ComponentModel.DataAnnotations;
 using Microsoft.Extensions.Options;
 using Microsoft.Extensions.Configuration;
 using LordeFen.Core;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Helper;
 
 namespace LordeFen.Web.Pages.Pages.Hrm.Employee.WorkLocMaster
@@ -58,7 +56,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.WorkLocMaster
             {
                 strConnectionString = getconnectionstring(configuration);
                 hdnNavId = Convert.ToInt32((string?)_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
-                ScreenName = SetScreenTitle(HRScreenId.EmployeeManagement, strConnectionString);
+                ScreenName = SetScreenTitle(HRScreenId.EmployeeManagement.WorkLocMaster, strConnectionString);
                 GetPermission();
             }
             catch (Exception ex)
@@ -71,7 +69,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.WorkLocMaster
         {
             try
             {
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.EmployeeManagement, PermissionType.Create);
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.EmployeeManagement.WorkLocMaster, PermissionType.Create);
 
             }
             catch (Exception ex)

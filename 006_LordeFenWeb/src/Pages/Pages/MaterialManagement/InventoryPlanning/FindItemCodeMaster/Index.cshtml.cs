@@ -2,7 +2,6 @@ using System.Data;
 using Microsoft.AspNetCore.Mvc;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
-using static LordeFen.Core.Common.DynaHelper.DynaConfig;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using LordeFen.Core.Business.MaterialManagementBE;
 using LordeFen.Core;
@@ -95,7 +94,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.FindItem
             strConnectionString = getconnectionstring(configuration);
             // The navigation id comes from the query string and is set only here.
             hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
-            ScreenName = SetScreenTitle(MaterialManagementScreenId.InventoryPlanning, strConnectionString);
+            ScreenName = SetScreenTitle(MaterialManagementScreenId.InventoryPlanning.FindItemCode, strConnectionString);
         }
         #endregion Constructor
 

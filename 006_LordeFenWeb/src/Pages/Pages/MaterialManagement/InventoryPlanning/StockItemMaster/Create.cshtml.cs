@@ -1,6 +1,7 @@
 #region Namespaces
 #pragma warning disable S3261
 #pragma warning restore
+using BaseFrameworkBE = LordeFen.Core.Framework.BaseFrameworkBE;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
@@ -39,7 +40,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.StockIte
             {
                 strConnectionString = getconnectionstring(configuration);
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext!.Request.Query["hdnNavId"]);
-                ScreenName = SetScreenTitle(BaseFrameworkBE.MaterialManagementScreenId.InventoryPlanning,
+                ScreenName = SetScreenTitle(BaseFrameworkBE.MaterialManagementScreenId.InventoryPlanning.StockItemMaster,
                     strConnectionString);
                 GetPermission();
             }
@@ -201,7 +202,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.StockIte
         private void GetPermission()
         {
             #region --Try--
-            try { AllowCreate = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.InventoryManagement, BaseFrameworkBE.PermissionType.Create); }
+            try { AllowCreate = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.InventoryManagement.StockItemMaster, BaseFrameworkBE.PermissionType.Create); }
             #endregion --Try--
 
             #region --Catch--
@@ -268,9 +269,9 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.StockIte
 
                     #region --Create--
                     _StockItem.Id = 0;
-                    _StockItem.Code = Common.CheckNullString(Code).Replace("&#160;", " ").Replace("\u00A0", " ")
+                    _StockItem.Code = LordeFen.Core.Common.Common.CheckNullString(Code).Replace("&#160;", " ").Replace("\u00A0", " ")
                         .Replace(" ", "<>").Replace("><", "").Replace("<>", " ");
-                    _StockItem.Title = Regex.Replace(Common.CheckNullString(Name).Replace("&#160;", " ")
+                    _StockItem.Title = Regex.Replace(LordeFen.Core.Common.Common.CheckNullString(Name).Replace("&#160;", " ")
                                 .Replace("\u00A0", " ")
                                 .Replace(" ", "<>").Replace("><", "").Replace("<>", " "),
                             "\\s{2,}", "")
@@ -284,7 +285,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.StockIte
                     _StockItem.StockItemCategoryId = CategoryId;
                     _StockItem.IssueStockUomId = IssueUOMId;
                     _StockItem.BIN = BinNameId;
-                    _StockItem.VendorId = Common.CheckNullInt(VendorId);
+                    _StockItem.VendorId = LordeFen.Core.Common.Common.CheckNullInt(VendorId);
                     _StockItem.StandardPrice = Convert.ToDecimal(StandardPrice);
                     _StockItem.DrawSize = Convert.ToDecimal(DrawSize);
                     _StockItem.DurgDosageQty = Convert.ToDecimal(DrugDosageQty);

@@ -1,6 +1,7 @@
 #region Namespaces
 #pragma warning disable S3261
 #pragma warning restore
+using BaseFrameworkBE = LordeFen.Core.Framework.BaseFrameworkBE;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Rendering;
@@ -38,7 +39,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.StockIte
             {
                 strConnectionString = getconnectionstring(configuration);
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext!.Request.Query["hdnNavId"]);
-                ScreenName = SetScreenTitle(BaseFrameworkBE.MaterialManagementScreenId.InventoryPlanning,
+                ScreenName = SetScreenTitle(BaseFrameworkBE.MaterialManagementScreenId.InventoryPlanning.StockItemMaster,
                     strConnectionString);
                 GetPermission();
             }
@@ -113,9 +114,9 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.StockIte
             #region --Try--
             try
             {
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.InventoryManagement, BaseFrameworkBE.PermissionType.Create);
-                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.InventoryManagement, BaseFrameworkBE.PermissionType.Edit);
-                AllowDelete = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.InventoryManagement, BaseFrameworkBE.PermissionType.Delete);
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.InventoryManagement.StockItemMaster, BaseFrameworkBE.PermissionType.Create);
+                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.InventoryManagement.StockItemMaster, BaseFrameworkBE.PermissionType.Update);
+                AllowDelete = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.InventoryManagement.StockItemMaster, BaseFrameworkBE.PermissionType.Delete);
             }
             #endregion --Try--
 
@@ -189,9 +190,9 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.StockIte
                 var obj = new StockItem();
                 {
                     #region --Search--
-                    obj.Code = Common.CheckNullString(Code).Replace("&#160;", " ").Replace("\u00A0", " ").Replace(" ", "<>")
+                    obj.Code = LordeFen.Core.Common.Common.CheckNullString(Code).Replace("&#160;", " ").Replace("\u00A0", " ").Replace(" ", "<>")
                                 .Replace("><", "").Replace("<>", " ");
-                    obj.Title = Common.CheckNullString(Name).Replace("&#160;", " ").Replace("\u00A0", " ")
+                    obj.Title = LordeFen.Core.Common.Common.CheckNullString(Name).Replace("&#160;", " ").Replace("\u00A0", " ")
                                 .Replace(" ", "<>").Replace("><", "")
                                 .Replace("<>", " ");
                     obj.LocationId = SecuritySession.UserProfile.LocationId;

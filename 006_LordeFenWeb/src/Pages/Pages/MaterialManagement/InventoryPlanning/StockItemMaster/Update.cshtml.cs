@@ -1,3 +1,4 @@
+using BaseFrameworkBE = LordeFen.Core.Framework.BaseFrameworkBE;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Rendering;
@@ -19,7 +20,6 @@ using LordeFen.Core.Framework;
 using LordeFen.SessionHelper;
 using LazyCache;
 using System.Text.RegularExpressions;
-using LordeFen.Infrastructure.Business.CommonUtility;
 using LordeFen.Infrastructure.Framework.UtilityDA;
 using Serilog;
 
@@ -180,7 +180,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.StockIte
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                this.ScreenName = base.SetScreenTitle(Convert.ToInt32(BaseFrameworkBE.MaterialManagementScreenId.InventoryPlanning), strConnectionString);
+                this.ScreenName = base.SetScreenTitle(Convert.ToInt32(BaseFrameworkBE.MaterialManagementScreenId.InventoryPlanning.StockItemMaster), strConnectionString);
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
                 GetPermission();
             }
@@ -195,9 +195,9 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.StockIte
         {
             try
             {
-                this.AllowCreate = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.InventoryManagement, BaseFrameworkBE.PermissionType.Create);
-                this.AllowEdit = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.InventoryManagement, BaseFrameworkBE.PermissionType.Edit);
-                this.AllowDelete = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.InventoryManagement, BaseFrameworkBE.PermissionType.Delete);
+                this.AllowCreate = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.InventoryManagement.StockItemMaster, BaseFrameworkBE.PermissionType.Create);
+                this.AllowEdit = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.InventoryManagement.StockItemMaster, BaseFrameworkBE.PermissionType.Update);
+                this.AllowDelete = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.InventoryManagement.StockItemMaster, BaseFrameworkBE.PermissionType.Delete);
             }
             catch (Exception e)
             {
@@ -209,7 +209,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.StockIte
         {
             try
             {
-                StockID = Common.Decode(StockID);
+                StockID = LordeFen.Core.Common.Common.Decode(StockID);
                 await BindDropDownList();
                 await GetItamsList(Convert.ToInt32(StockID));
             }
@@ -228,7 +228,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.StockIte
             try
             {
                 DataSet resultDS = new DataSet();
-                Infrastructure.Business.MaterialManagement.InventoryPlanningDA.StockItemDB ObjStockItemDB = new StockItemDB(strConnectionString);
+                LordeFen.Infrastructure.Business.MaterialManagement.InventoryPlanningDA.StockItemDB ObjStockItemDB = new StockItemDB(strConnectionString);
                 List<StockItem> TempStockItemList = new List<StockItem>();
                 StockItem ObjStockItem = new StockItem();
                 ObjStockItem.Id = Id;
@@ -248,11 +248,11 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.StockIte
                     CategoryId = TempStockItemList[0].StockItemCategoryId;
                     IssueUOMId = TempStockItemList[0].IssueStockUomId;
                     BinNameId = TempStockItemList[0].BIN;
-                    VendorId = Common.CheckNullString(TempStockItemList[0].VendorId);
+                    VendorId = LordeFen.Core.Common.Common.CheckNullString(TempStockItemList[0].VendorId);
                     Vendor = TempStockItemList[0].VendorTitle;
-                    StandardPrice = Common.CheckNullString(TempStockItemList[0].StandardPrice);
-                    DrawSize = Common.CheckNullString(TempStockItemList[0].DrawSize);
-                    DrugDosageQty = Common.CheckNullString(TempStockItemList[0].DurgDosageQty);
+                    StandardPrice = LordeFen.Core.Common.Common.CheckNullString(TempStockItemList[0].StandardPrice);
+                    DrawSize = LordeFen.Core.Common.Common.CheckNullString(TempStockItemList[0].DrawSize);
+                    DrugDosageQty = LordeFen.Core.Common.Common.CheckNullString(TempStockItemList[0].DurgDosageQty);
                     DrugDosageFrequencyId = TempStockItemList[0].DosageFrequencyId;
                     DrugDosageScheduleId = TempStockItemList[0].DrugDosageScheduleId;
                     Reminder = TempStockItemList[0].Reminder;
@@ -275,13 +275,13 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.StockIte
                     Remark = TempStockItemList[0].DrugRemark;
 
 
-                    LastPurchasePrice = Common.CheckNullString(TempStockItemList[0].LastPurchasePrice);
-                    WeightedAverageCost = Common.CheckNullString(TempStockItemList[0].WeightedAverage);
-                    MaximumInventory = Common.CheckNullString(TempStockItemList[0].MaximumInventory);
-                    ReorderPoint = Common.CheckNullString(TempStockItemList[0].ReOrderPoint);
-                    SafetyStock = Common.CheckNullString(TempStockItemList[0].SafetyStock);
-                    ReorderQuantity = Common.CheckNullString(TempStockItemList[0].ReOrderQuantity);
-                    DispenseQuantityAlertLimit = Common.CheckNullString(TempStockItemList[0].DispenseQuantityAlertLimit);
+                    LastPurchasePrice = LordeFen.Core.Common.Common.CheckNullString(TempStockItemList[0].LastPurchasePrice);
+                    WeightedAverageCost = LordeFen.Core.Common.Common.CheckNullString(TempStockItemList[0].WeightedAverage);
+                    MaximumInventory = LordeFen.Core.Common.Common.CheckNullString(TempStockItemList[0].MaximumInventory);
+                    ReorderPoint = LordeFen.Core.Common.Common.CheckNullString(TempStockItemList[0].ReOrderPoint);
+                    SafetyStock = LordeFen.Core.Common.Common.CheckNullString(TempStockItemList[0].SafetyStock);
+                    ReorderQuantity = LordeFen.Core.Common.Common.CheckNullString(TempStockItemList[0].ReOrderQuantity);
+                    DispenseQuantityAlertLimit = LordeFen.Core.Common.Common.CheckNullString(TempStockItemList[0].DispenseQuantityAlertLimit);
                     resultDS = GetStockItemTag(Id);
 
                     string Temp = "";
@@ -351,8 +351,8 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.StockIte
                 if (ModelState.IsValid)
                 {
                     ObjstockItem.Id = Id;
-                    ObjstockItem.Code = Common.CheckNullString(Code).Replace("&#160;", " ").Replace("\u00A0", " ").Replace(" ", "<>").Replace("><", "").Replace("<>", " "); ;
-                    ObjstockItem.Title = Regex.Replace(Common.CheckNullString(Name).Replace("&#160;", " ").Replace("\u00A0", " ").Replace(" ", "<>").Replace("><", "").Replace("<>", " "), @"\s{2,}", "").Trim();
+                    ObjstockItem.Code = LordeFen.Core.Common.Common.CheckNullString(Code).Replace("&#160;", " ").Replace("\u00A0", " ").Replace(" ", "<>").Replace("><", "").Replace("<>", " "); ;
+                    ObjstockItem.Title = Regex.Replace(LordeFen.Core.Common.Common.CheckNullString(Name).Replace("&#160;", " ").Replace("\u00A0", " ").Replace(" ", "<>").Replace("><", "").Replace("<>", " "), @"\s{2,}", "").Trim();
                     ObjstockItem.CreatedUserId = SecuritySession.UserProfile.UserId;
                     ObjstockItem.UpdatedUserId = SecuritySession.UserProfile.UserId;
                     ObjstockItem.ItemMainGroupId = MainGroupId;
@@ -360,7 +360,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.StockIte
                     ObjstockItem.StockItemCategoryId = CategoryId;
                     ObjstockItem.IssueStockUomId = IssueUOMId;
                     ObjstockItem.BIN = BinNameId;
-                    ObjstockItem.VendorId = Common.CheckNullInt(VendorId);
+                    ObjstockItem.VendorId = LordeFen.Core.Common.Common.CheckNullInt(VendorId);
                     ObjstockItem.StandardPrice = Convert.ToDecimal(StandardPrice);
                     ObjstockItem.DrawSize = Convert.ToDecimal(DrawSize);
                     ObjstockItem.DurgDosageQty = Convert.ToDecimal(DrugDosageQty);
@@ -460,9 +460,9 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.StockIte
                 CommonUtilityDB ObjCommonUtilityDB = new CommonUtilityDB(strConnectionString);
                 long ReturnCode = 0;
 
-                Infrastructure.Business.MaterialManagement.InventoryPlanningDA.StockItemDB ObjStockItemDB = new StockItemDB(strConnectionString);
+                LordeFen.Infrastructure.Business.MaterialManagement.InventoryPlanningDA.StockItemDB ObjStockItemDB = new StockItemDB(strConnectionString);
 
-                if (Common.CheckNullInt(StockID) > 0)
+                if (LordeFen.Core.Common.Common.CheckNullInt(StockID) > 0)
                 {
                     ReturnCode = await ObjCommonUtilityDB.DeleteRecord(SecuritySession.UserProfile.OrgId, StockID, "sIp.tStockItemMaster");
                 }
@@ -480,7 +480,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.StockIte
                     case 1: //1 = delete                                 
                         cashe.Remove("Ip.StockItemMasterCode");
                         cashe.Remove("InventoryPlanning.ItemTitleAll");
-                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, Convert.ToInt32(BaseFrameworkBE.MaterialManagementScreenId.InventoryPlanning), "Delete", 0, "Id=" + StockID.ToString(), (int)AuditActionType.Delete, (int)AuditTableName.sipTstockItemMaster, false, false, null);
+                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, Convert.ToInt32(BaseFrameworkBE.MaterialManagementScreenId.InventoryPlanning.StockItemMaster), "Delete", 0, "Id=" + StockID.ToString(), (int)AuditActionType.Delete, (int)AuditTableName.sipTstockItemMaster, false, false, null);
                         TempData["Message"] = "Deleted Successfully";
                         return RedirectToPage("./Create", new { hdnNavId = hdnNavId });
                     case -101://Referred
@@ -493,7 +493,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.StockIte
                 Log.Error(e, e.Message);
                 TempData["ErrorMessage"] = "Error on loading data";
             }
-            return RedirectToPage("./Update", new { StockID = Common.Encode(Id.ToString()), hdnNavId = hdnNavId });
+            return RedirectToPage("./Update", new { StockID = LordeFen.Core.Common.Common.Encode(Id.ToString()), hdnNavId = hdnNavId });
 
         }
     }

@@ -15,9 +15,8 @@ using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
 using Microsoft.Extensions.Options;
 using Newtonsoft.Json.Linq;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 using System.Collections.Generic;
-using mr;
 using Microsoft.Extensions.Hosting;
 
 namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.SubLocationMasterBulkUpdate
@@ -75,7 +74,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.SubLocat
         void GetPermission()
         {
             AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.InventoryManagement, PermissionType.Create);
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.InventoryManagement, PermissionType.Edit);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.InventoryManagement, PermissionType.Update);
             AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.InventoryManagement, PermissionType.Delete);
         }
         public async Task OnGet()

@@ -1,7 +1,7 @@
+using BaseFrameworkBE = LordeFen.Core.Framework.BaseFrameworkBE;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.Extensions.Options;
-using LordeFenORG.Web.Models.BIModels;
 using LordeFen.Core.Application.MasterBE;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework;
@@ -51,7 +51,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.FirstAidInspec
             : base(httpContextAccessor, _strConnectionString)
         {
             strConnectionString = getconnectionstring(configuration);
-            this.ScreenName = SetScreenTitle((int)BaseFrameworkBE.MaterialManagementScreenId.Procurement, strConnectionString);
+            this.ScreenName = SetScreenTitle((int)BaseFrameworkBE.MaterialManagementScreenId.Procurement.FirstAidInspection, strConnectionString);
             // Runs in the constructor, so the permission flags are set before any handler
             // executes.
             GetPermission();
@@ -76,8 +76,8 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.FirstAidInspec
         #region PrivateMethod
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.Procurement, BaseFrameworkBE.PermissionType.AddNewData);
-            AllowPrint = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.Procurement, BaseFrameworkBE.PermissionType.PrintData);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.Procurement.FirstAidInspection, BaseFrameworkBE.PermissionType.AddNewData);
+            AllowPrint = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.Procurement.FirstAidInspection, BaseFrameworkBE.PermissionType.PrintData);
         }
 
         public async Task OnGet()

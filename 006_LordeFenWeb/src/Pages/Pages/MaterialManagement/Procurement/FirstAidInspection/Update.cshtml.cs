@@ -21,7 +21,6 @@ using Encode = LordeFen.Core.Common.Common;
 using LordeFen.Core;
 using LordeFen.Core.Application.MasterBE;
 using LordeFen.Core.Application.SearchBE;
-using LordeFen.Core.Business.MaterialManagement.ProcurementBE;
 using LordeFen.Infrastructure.Application.SearchDA;
 using LordeFen.Infrastructure.Business.MaterialManagement.ProcurementDA;
 
@@ -64,18 +63,18 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.FirstAidInspec
             this.configuration = configuration;
             environment = _environment;
             #region Upload Configurations
-            UploadConfiguration = Infrastructure.Helper.ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration").ToString();
+            UploadConfiguration = LordeFen.Infrastructure.Helper.ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration").ToString();
             #endregion
-            ScreenName = SetScreenTitle(MaterialManagementScreenId.Procurement, strConnectionString);
+            ScreenName = SetScreenTitle(MaterialManagementScreenId.Procurement.FirstAidInspection, strConnectionString);
             GetPermission();
         }
 
         private void GetPermission()
         {
-            AllowCreate = Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId.Procurement, LordeFen.Core.Framework.BaseFrameworkBE.PermissionType.Add);
-            AllowEdit = Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId.Procurement, LordeFen.Core.Framework.BaseFrameworkBE.PermissionType.Edit);
-            AllowDelete = Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId.Procurement, LordeFen.Core.Framework.BaseFrameworkBE.PermissionType.Delete);
-            AllowPrint = Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId.Procurement, LordeFen.Core.Framework.BaseFrameworkBE.PermissionType.Print);
+            AllowCreate = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId.Procurement.FirstAidInspection, LordeFen.Core.Framework.BaseFrameworkBE.PermissionType.Create);
+            AllowEdit = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId.Procurement.FirstAidInspection, LordeFen.Core.Framework.BaseFrameworkBE.PermissionType.Update);
+            AllowDelete = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId.Procurement.FirstAidInspection, LordeFen.Core.Framework.BaseFrameworkBE.PermissionType.Delete);
+            AllowPrint = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId.Procurement.FirstAidInspection, LordeFen.Core.Framework.BaseFrameworkBE.PermissionType.Print);
         }
 
         public async Task<IActionResult> OnGet(string Id)
@@ -234,7 +233,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.FirstAidInspec
                     case 1:
                         TempData["Message"] = "Deleted Successfully";
                         if (!string.IsNullOrEmpty(Convert.ToString(SecuritySession.UserProfile.SessionId)))
-                            await Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, 282, "Delete", 0L, "", 3, 2023, false, false, null);
+                            await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, 282, "Delete", 0L, "", 3, 2023, false, false, null);
                         return RedirectToPage("./Index");
                     default:
                         break;

@@ -1,3 +1,4 @@
+using Microsoft.Extensions.Options;
 using System.ComponentModel.DataAnnotations;
 using LordeFen.Core.Common;
 using LordeFen.Core.Business.MaterialManagementBE;
@@ -5,7 +6,6 @@ using LordeFen.SessionHelper;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Helper;
 using Microsoft.AspNetCore.Mvc;
-using LordeFen.Web.Pages.Portal;
 using LordeFen.Core.Framework;
 namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.VendorCategoryMaster
 {
@@ -31,7 +31,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.VendorCategory
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(MaterialManagementScreenId.Procurement, strConnectionString);
+                ScreenName = SetScreenTitle(MaterialManagementScreenId.Procurement.VendorCategoryMaster, strConnectionString);
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
                 GetPermission();
 
@@ -47,7 +47,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.VendorCategory
         {
             try
             {
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Procurement, PermissionType.Create);
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Procurement.VendorCategoryMaster, PermissionType.Create);
 
             }
             catch (Exception ex)

@@ -1,3 +1,4 @@
+using Microsoft.Extensions.Options;
 using System.ComponentModel.DataAnnotations;
 using LordeFen.Core.Common;
 using LordeFen.Core.Business.MaterialManagementBE;
@@ -7,16 +8,10 @@ using LordeFen.Infrastructure.Helper;
 using Microsoft.AspNetCore.Mvc;
 using LordeFen.Infrastructure.Framework.UtilityDA;
 using LordeFen.Core.Framework.UtilityBE;
-using LordeFen.Core.Business.AdminBE;
-using LordeFen.Core.Business.AdminDA;
-using LordeFen.Infrastructure.Framework.DatabaseDA;
 using LordeFen.Core.Framework.DatabaseBE;
 using static System.Net.WebRequestMethods;
-using LordeFen.Core.Business.NotificationBE;
 using System.Diagnostics.CodeAnalysis;
-using LordeFen.Core.Common.Localization;
 using System.ComponentModel.Design;
-using static LordeFen.Core.Business.GlobalData.Permission;
 using Microsoft.Extensions.Localization;
  
 namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.VendorCategoryMaster
@@ -52,7 +47,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.VendorCategory
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(MaterialManagementScreenId.Procurement, strConnectionString);
+                ScreenName = SetScreenTitle(MaterialManagementScreenId.Procurement.VendorCategoryMaster, strConnectionString);
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
 
                 GetPermission();
@@ -69,8 +64,8 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.VendorCategory
         {
             try
             {
-                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Procurement, PermissionType.Modify);
-                AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Procurement, PermissionType.Delete);
+                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Procurement.VendorCategoryMaster, PermissionType.Update);
+                AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Procurement.VendorCategoryMaster, PermissionType.Delete);
 
             }
             catch (Exception ex)
@@ -89,7 +84,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.VendorCategory
 
             try
             {
-                Id = Common.Decode(Id);
+                Id = LordeFen.Core.Common.Common.Decode(Id);
                 if (int.Parse(Id) > 0)
                 {
                     Vendor VendorCategory = new Vendor();
@@ -137,7 +132,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.VendorCategory
                         if (IsReferred)
                         {
                             TempData["ErrorMessage"] = "Referred record cannot be InActive";
-                            return RedirectToPage("./Update", new { Id = Common.Encode(VendorCategoryId.ToString()), hdnNavId });
+                            return RedirectToPage("./Update", new { Id = LordeFen.Core.Common.Common.Encode(VendorCategoryId.ToString()), hdnNavId });
                         }
                     }
 
@@ -184,7 +179,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.VendorCategory
                     if (i == 1)
                     {
                         TempData["Message"] = "Deleted Successsfully";
-                      await  AuditHelper.CreateAuditActivityLog((long)SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, Convert.ToInt32(MaterialManagementScreenId.Procurement), "Delete", Convert.ToInt32(VendorCategoryId), "VendorCategoryMasterId-"+VendorCategoryId.ToString(), 3, 2023, false, false, null);
+                      await  AuditHelper.CreateAuditActivityLog((long)SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, Convert.ToInt32(MaterialManagementScreenId.Procurement.VendorCategoryMaster), "Delete", Convert.ToInt32(VendorCategoryId), "VendorCategoryMasterId-"+VendorCategoryId.ToString(), 3, 2023, false, false, null);
 
                         return RedirectToPage("./Create", new { hdnNavId });
                     }
@@ -204,7 +199,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.VendorCategory
                 Serilog.Log.Error(ex, ex.Message);
             }
 
-            return RedirectToPage("./Update", new { Id = Common.Encode(VendorCategoryId.ToString()), hdnNavId });
+            return RedirectToPage("./Update", new { Id = LordeFen.Core.Common.Common.Encode(VendorCategoryId.ToString()), hdnNavId });
         }
         public async Task<bool> IsReferedInTransaction(int tableRowId)
         {

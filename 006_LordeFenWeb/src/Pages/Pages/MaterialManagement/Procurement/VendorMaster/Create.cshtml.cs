@@ -12,12 +12,10 @@ using LordeFen.Web.Pages.Pages.MaterialManagement;
 using System.ComponentModel.DataAnnotations;
 using Microsoft.Extensions.Options;
 using System.Web;
-using LordeFen.Core.Business.Master;
 using LordeFen.Core.Application.MasterBE;
 using Microsoft.AspNetCore.Server.IIS.Core;
 using LordeFen.Infrastructure.Application.MasterBL;
 using LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.Infrastructure.Application.FrameworkBL;
 using Serilog;
 
 namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.VendorMaster
@@ -40,7 +38,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.VendorMaster
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(MaterialManagementScreenId.Procurement, strConnectionString);
+                ScreenName = SetScreenTitle(MaterialManagementScreenId.Procurement.VendorMaster, strConnectionString);
                 hdnNavId = Convert.ToInt32((string)_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
                 GetPermission();
                 Cache = cache;
@@ -55,7 +53,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.VendorMaster
         {
             try
             {
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Procurement, PermissionType.Create);
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Procurement.VendorMaster, PermissionType.Create);
             }
             catch(Exception ex)
             {

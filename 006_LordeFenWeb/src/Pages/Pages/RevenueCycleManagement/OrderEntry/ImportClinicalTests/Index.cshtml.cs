@@ -7,34 +7,10 @@ using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Localization;
 using Microsoft.Extensions.Options;
 using Newtonsoft.Json.Linq;
-using LordeFen.Application.DataAccess.Extensions;
-using LordeFen.Application.DataAccess.Interface.IFramework.IFSetup;
-using LordeFen.Application.DataAccess.Interface.IPatientAdministration.IPRegistration;
-using LordeFen.Application.DataAccess.UnitOfWork;
 using LordeFen.Core;
 using LordeFen.Core.Common;
-using LordeFen.Core.Entities.ClinicalInformation.ExaminationEN;
-using LordeFen.Core.Entities.ClinicalInformation.OrderEntryEN;
-using LordeFen.Core.Entities.Collaboration.CommunicationEN;
-using LordeFen.Core.Entities.DepartmentalPharmacies;
-using LordeFen.Core.Entities.EPrescription;
-using LordeFen.Core.Entities.EPrescription.HighAlertMedications;
-using LordeFen.Core.Entities.Framework.SetupEN;
-using LordeFen.Core.Entities.Nursing.Inpatient;
-using LordeFen.Core.Entities.PatientAdministation.RegistrationEN;
-using LordeFen.Core.Entities.RadiologyManagement.RadiologyEN;
-using LordeFen.Core.Enums.Nursing.Inpatient;
 using LordeFen.Core.Framework;
-using LordeFen.Core.ViewModels;
-using LordeFen.Infrastructure.Business.ClinicalInformation.AnnotationDA;
 using LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA;
-using LordeFen.Infrastructure.Business.ClinicalInformation.OrderEntryDA;
-using LordeFen.Infrastructure.Business.CloudStorageDA;
-using LordeFen.Infrastructure.Business.Collaboration.PFCommunicationDA;
-using LordeFen.Infrastructure.Business.DepartmentalPharmacies.DepPharmacyControlDA;
-using LordeFen.Infrastructure.Business.PatientAdministration.RegistrationDA;
-using LordeFen.Infrastructure.Business.RadiologyManagement;
-using LordeFen.Infrastructure.Business.RadiologyManagement.RadiologyOrderEntryDA;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
 using System.Data;
@@ -77,7 +53,7 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.ImportClini
             _ContextAccessor = httpContextAccessor;
             appSetting = _appSetting;
 
-            ScreenName = SetScreenTitle((int)LordeFen.Core.Framework.BaseFrameworkBE.ClinicalInformationScreenId.Diagnostic, strConnectionString);
+            ScreenName = SetScreenTitle((int)LordeFen.Core.Framework.BaseFrameworkBE.ClinicalInformationScreenId.Diagnostic.ImportClinical, strConnectionString);
         }
 
 
@@ -140,10 +116,10 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.ImportClini
             DataRow rowPermission = val.NewRow();
 
             //Store permissions in variables
-            bool createPermissionValue = SecurityHelper.IsTaskPermissionAllowed(LordeFen.Core.Framework.BaseFrameworkBE.TaskId.OrderEntry, LordeFen.Core.Framework.BaseFrameworkBE.PermissionType.Create);
-            bool editPermissionValue = SecurityHelper.IsTaskPermissionAllowed(LordeFen.Core.Framework.BaseFrameworkBE.TaskId.OrderEntry, LordeFen.Core.Framework.BaseFrameworkBE.PermissionType.Edit);
-            bool deletePermissionValue = SecurityHelper.IsTaskPermissionAllowed(LordeFen.Core.Framework.BaseFrameworkBE.TaskId.OrderEntry, LordeFen.Core.Framework.BaseFrameworkBE.PermissionType.Delete);
-            bool printPermissionValue= SecurityHelper.IsTaskPermissionAllowed(LordeFen.Core.Framework.BaseFrameworkBE.TaskId.OrderEntry, LordeFen.Core.Framework.BaseFrameworkBE.PermissionType.Print);
+            bool createPermissionValue = SecurityHelper.IsTaskPermissionAllowed(LordeFen.Core.Framework.BaseFrameworkBE.TaskId.OrderEntry.OrderEntry, LordeFen.Core.Framework.BaseFrameworkBE.PermissionType.Create);
+            bool editPermissionValue = SecurityHelper.IsTaskPermissionAllowed(LordeFen.Core.Framework.BaseFrameworkBE.TaskId.OrderEntry.OrderEntry, LordeFen.Core.Framework.BaseFrameworkBE.PermissionType.Update);
+            bool deletePermissionValue = SecurityHelper.IsTaskPermissionAllowed(LordeFen.Core.Framework.BaseFrameworkBE.TaskId.OrderEntry.OrderEntry, LordeFen.Core.Framework.BaseFrameworkBE.PermissionType.Delete);
+            bool printPermissionValue= SecurityHelper.IsTaskPermissionAllowed(LordeFen.Core.Framework.BaseFrameworkBE.TaskId.OrderEntry.OrderEntry, LordeFen.Core.Framework.BaseFrameworkBE.PermissionType.Print);
             //Add permissions in table rows
             rowPermission["CreatePermission"] = createPermissionValue;
             rowPermission["EditPermission"] = editPermissionValue;
@@ -229,7 +205,7 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.ImportClini
                     await AuditHelper.CreateAuditActivityLog(
                 SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId,
                 SecuritySession.UserProfile.SessionId,
-                (int)LordeFen.Core.Framework.BaseFrameworkBE.ClinicalInformationScreenId.Diagnostic,
+                (int)LordeFen.Core.Framework.BaseFrameworkBE.ClinicalInformationScreenId.Diagnostic.ImportClinical,
                 "Save",
                 0,
                 "",

@@ -13,15 +13,12 @@ using System.Data;
 using System.Text.Json.Nodes;
 using Newtonsoft.Json.Linq;
 using Microsoft.Data.SqlClient;
-using LordeFen.Portal.MasterPages;
 using System.Net.NetworkInformation;
 using Microsoft.AspNetCore.Mvc.ViewFeatures;
 using Serilog;
 using LordeFen.Core.Framework;
-using LordeFen.Core.BAL;
 using LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.Core.DBO.ClinicalInformation.Examination;
 
 namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.ImportHealthCardParameters
 {
@@ -34,7 +31,7 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.ImportHealt
         {
 
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(RevenueCycleManagementScreenId.OrderEntry, strConnectionString);
+            ScreenName = SetScreenTitle(RevenueCycleManagementScreenId.OrderEntry.OrderEntry, strConnectionString);
             appSetting = _appSetting;
         }
 
@@ -75,10 +72,10 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.ImportHealt
             dt.Columns.Add(DeletePermission);
             dt.Columns.Add(PrintPermission);
             DataRow row = dt.NewRow();
-            bool blCreateAccess = SecurityHelper.IsTaskPermissionAllowed(TaskId.OrderEntry, PermissionType.Add);
-            bool blUpdateAccess = SecurityHelper.IsTaskPermissionAllowed(TaskId.OrderEntry, PermissionType.Edit);
-            bool blDeleteAccess = SecurityHelper.IsTaskPermissionAllowed(TaskId.OrderEntry, PermissionType.Delete);
-            bool blExportAccess = SecurityHelper.IsTaskPermissionAllowed(TaskId.OrderEntry, PermissionType.Print);
+            bool blCreateAccess = SecurityHelper.IsTaskPermissionAllowed(TaskId.OrderEntry.OrderEntry, PermissionType.Create);
+            bool blUpdateAccess = SecurityHelper.IsTaskPermissionAllowed(TaskId.OrderEntry.OrderEntry, PermissionType.Update);
+            bool blDeleteAccess = SecurityHelper.IsTaskPermissionAllowed(TaskId.OrderEntry.OrderEntry, PermissionType.Delete);
+            bool blExportAccess = SecurityHelper.IsTaskPermissionAllowed(TaskId.OrderEntry.OrderEntry, PermissionType.Print);
 
             row["CreatePermission"] = blCreateAccess;
             row["EditPermission"] = blUpdateAccess;
@@ -156,7 +153,7 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.ImportHealt
 
                 if (!String.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
                 {
-                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, Convert.ToInt32(RevenueCycleManagementScreenId.OrderEntry), "Save");
+                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, Convert.ToInt32(RevenueCycleManagementScreenId.OrderEntry.OrderEntry), "Save");
                 }
 
             }

@@ -6,18 +6,15 @@ using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Options;
 using Newtonsoft.Json;
 using LordeFen.Core;
-using LordeFen.Core.Business.ClinicalBE;
 using LordeFen.Core.Business.RevenueCycleManagementBE;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Core.Framework.DatabaseBE;
 using LordeFen.Core.Framework.UtilityBE;
-using LordeFen.Core.ReadRequest;
 using LordeFen.Infrastructure;
 using LordeFen.Infrastructure.Framework;
 using LordeFen.Infrastructure.Framework.UtilityDA;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.Infrastructure.Request;
 using LordeFen.SessionHelper;
 using Serilog;
 
@@ -57,7 +54,7 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.ListValueTy
         public UpdateModel(IOptions<ConnectionStrings> _strConnectionString, IHttpContextAccessor httpContextAccessor, IConfiguration configuration) : base(httpContextAccessor,_strConnectionString)
         {
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle((int)ClinicalInformationScreenId.Diagnostic, strConnectionString);
+            ScreenName = SetScreenTitle((int)ClinicalInformationScreenId.Diagnostic.ListValueTypeMaster, strConnectionString);
             hdnNavId = Convert.ToInt32((string)_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
             SetPermission();
         }
@@ -67,14 +64,14 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.ListValueTy
 
         public void SetPermission()
         {
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.OrderEntry, PermissionType.AllowEdit);
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.OrderEntry, PermissionType.AllowDelete);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.OrderEntry.ListValueTypeMaster, PermissionType.AllowEdit);
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.OrderEntry.ListValueTypeMaster, PermissionType.AllowDelete);
         }
         public async Task OnGet(string id)
         {
             try
             {
-                id = Common.Decode(id);
+                id = LordeFen.Core.Common.Common.Decode(id);
                 ListValueTypeMasterId = Convert.ToInt64(id);
                 var data = await CommonListViewType.GetListValueTypeMasterData(this.ListValueTypeMasterId);
                 this.ListValueTypeCode = data.Code;
@@ -109,7 +106,7 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.ListValueTy
                     if (isReferImplicit)
                     {
                         this.TempData["ErrorMessage"] = "Reffered Record Cannot be Inactive";
-                        return RedirectToPage("./Update", new { id = Common.Encode(data.Id.ToString()), hdnNavId });
+                        return RedirectToPage("./Update", new { id = LordeFen.Core.Common.Common.Encode(data.Id.ToString()), hdnNavId });
                     }
                     
                 }
@@ -168,7 +165,7 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.ListValueTy
                     if (response == 1)
                     {
                         this.TempData["Message"] = "Deleted Successsfully";
-                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.OrderEntry, "Create");
+                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.OrderEntry.ListValueTypeMaster, "Create");
                         return RedirectToPage("./Create", new { hdnNavId });
                     }
                     else if (response == 0)
@@ -185,7 +182,7 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.ListValueTy
             {
                 Log.Error(e, e.Message);
             }
-            return RedirectToPage("./Update", new { id = Common.Encode(this.ListValueTypeMasterId.ToString()), hdnNavId });
+            return RedirectToPage("./Update", new { id = LordeFen.Core.Common.Common.Encode(this.ListValueTypeMasterId.ToString()), hdnNavId });
         }
 
         public async Task<IActionResult> OnPostDeleteListValueMaster([FromBody] object formData)

@@ -1,3 +1,4 @@
+using BaseFrameworkBE = LordeFen.Core.Framework.BaseFrameworkBE;
 using Autofac;
 using LordeFen.Core.Business.RevenueCycleManagementBE;
 using LordeFen.Core.Common;
@@ -174,7 +175,7 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.ServiceCate
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                this.ScreenName = SetScreenTitle((int)BaseFrameworkBE.RevenueCycleManagementScreenId.OrderEntry, strConnectionString);
+                this.ScreenName = SetScreenTitle((int)BaseFrameworkBE.RevenueCycleManagementScreenId.OrderEntry.ServiceCategoryMaster, strConnectionString);
                 this.hdnNavId = Convert.ToInt32((string)_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
             }
             catch (Exception ex)
@@ -243,12 +244,12 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.ServiceCate
         {
             this.hdnNavId = Convert.ToInt32((string)_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
             strConnectionString = getconnectionstring(configuration);
-            this.ScreenName = SetScreenTitle((int)BaseFrameworkBE.RevenueCycleManagementScreenId.OrderEntry, strConnectionString);
+            this.ScreenName = SetScreenTitle((int)BaseFrameworkBE.RevenueCycleManagementScreenId.OrderEntry.ServiceCategoryMaster, strConnectionString);
             GetPermission();
         }
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.OrderEntry, (int)BaseFrameworkBE.PermissionType.Add);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.OrderEntry.ServiceCategoryMaster, BaseFrameworkBE.PermissionType.Create);
         }
         public async Task OnGet()
         {
@@ -309,21 +310,21 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.ServiceCate
         public UpdateModel(IOptions<LordeFen.Core.ConnectionStrings> _strConnectionString, Microsoft.AspNetCore.Http.IHttpContextAccessor httpContextAccessor, IConfiguration configuration) : base(httpContextAccessor, _strConnectionString)
         {
             strConnectionString = getconnectionstring(configuration);
-            this.ScreenName = SetScreenTitle((int)BaseFrameworkBE.RevenueCycleManagementScreenId.OrderEntry, strConnectionString);
+            this.ScreenName = SetScreenTitle((int)BaseFrameworkBE.RevenueCycleManagementScreenId.OrderEntry.ServiceCategoryMaster, strConnectionString);
             this.hdnNavId = Convert.ToInt32((string)_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
             GetPermission();
         }
         public void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.OrderEntry, (int)BaseFrameworkBE.PermissionType.Add);
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.OrderEntry, (int)BaseFrameworkBE.PermissionType.Edit);
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.OrderEntry, (int)BaseFrameworkBE.PermissionType.Delete);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.OrderEntry.ServiceCategoryMaster, BaseFrameworkBE.PermissionType.Create);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.OrderEntry.ServiceCategoryMaster, BaseFrameworkBE.PermissionType.Update);
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.OrderEntry.ServiceCategoryMaster, BaseFrameworkBE.PermissionType.Delete);
         }
         public async Task<IActionResult> OnGet(string id)
         {
             try
             {
-                id = Common.Decode(id);
+                id = LordeFen.Core.Common.Common.Decode(id);
                 await GetAndAssignValueToControls(Convert.ToInt32(id));
             }
             catch (Exception ex)
@@ -340,7 +341,7 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.ServiceCate
             if (ModelState.IsValid == false)
             {
                 TempData["ErrorMessage"] = "Please Fill All Required Fields";
-                return RedirectToPage("./Update", new { id = Common.Encode(serviceCategoryMasterId.ToString()), hdnNavId = this.hdnNavId });
+                return RedirectToPage("./Update", new { id = LordeFen.Core.Common.Common.Encode(serviceCategoryMasterId.ToString()), hdnNavId = this.hdnNavId });
             }
             try
             {
@@ -355,7 +356,7 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.ServiceCate
                         if (await commonUtilityDB.CheckForReferalIntigrity(commonUtility) == true)
                         {
                             TempData["ErrorMessage"] = "Reffered Record Cannot be Inactive";
-                            return RedirectToPage("./Update", new { id = Common.Encode(serviceCategoryMasterId.ToString()), hdnNavId = this.hdnNavId });
+                            return RedirectToPage("./Update", new { id = LordeFen.Core.Common.Common.Encode(serviceCategoryMasterId.ToString()), hdnNavId = this.hdnNavId });
                         }
                     }
                     if (serviceCategoryMasterId > 0)
@@ -449,7 +450,7 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.ServiceCate
             }
             this.ddlServiceItemType = await commonServiceCategory.GetServiceCategoryTypeList();
 
-            return RedirectToPage("./Update", new { id = Common.Encode(serviceCategoryMasterId.ToString()), hdnNavId = this.hdnNavId });
+            return RedirectToPage("./Update", new { id = LordeFen.Core.Common.Common.Encode(serviceCategoryMasterId.ToString()), hdnNavId = this.hdnNavId });
         }
     }
     #endregion UPDATE

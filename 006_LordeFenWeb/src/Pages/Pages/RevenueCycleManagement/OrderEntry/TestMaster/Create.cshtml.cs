@@ -13,8 +13,7 @@ using Microsoft.AspNetCore.Mvc;
 using Microsoft.Extensions.Options;
 using Microsoft.Extensions.Configuration;
 using LordeFen.Core;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
-using static LordeFen.Core.Business.RevenueCycleManagementBE.CodingSchemeBE;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Helper;
 
 
@@ -132,7 +131,7 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.TestMaster
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(ClinicalInformationScreenId.Diagnostic, strConnectionString);
+                ScreenName = SetScreenTitle(ClinicalInformationScreenId.Diagnostic.TestMaster, strConnectionString);
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
             }
             catch (Exception ex)
@@ -217,8 +216,8 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.TestMaster
                         cache.Remove(SecuritySession.UserProfile.OrgId.ToString() + "_TestDrpDownListsNg");
                         TempData["Message"] = "Created Successfully";
 
-                        await Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(OrgId, SecuritySession.UserProfile.UserId,
-                            SecuritySession.UserProfile.SessionId, (int)ClinicalInformationScreenId.Diagnostic, "Save", 0, "Saved",
+                        await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(OrgId, SecuritySession.UserProfile.UserId,
+                            SecuritySession.UserProfile.SessionId, (int)ClinicalInformationScreenId.Diagnostic.TestMaster, "Save", 0, "Saved",
                             3, 2023,
                             false, false);
 

@@ -6,13 +6,11 @@ using LordeFen.Core.Business.RevenueCycleManagementBE;
 using LordeFen.Infrastructure.Business.RevenueCycleManagement.OrderEntryDA;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 using Microsoft.Extensions.Options;
 using LordeFen.Core;
 using Microsoft.Extensions.Configuration;
-using LordeFen.Core.Business.CMBE;
 using System.Threading.Tasks;
-using static LordeFen.Core.Business.RevenueCycleManagementBE.CodingSchemeBE;
 
 namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.TestMaster
 {
@@ -45,7 +43,7 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.TestMaster
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(ClinicalInformationScreenId.Diagnostic, strConnectionString);
+                ScreenName = SetScreenTitle(ClinicalInformationScreenId.Diagnostic.TestMaster, strConnectionString);
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
                 GetPermission();
             }
@@ -73,7 +71,7 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.TestMaster
         public List<SelectListItem> _SubMainGroup { get; set; }
         public void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.OrderEntry, PermissionType.Create);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.OrderEntry.TestMaster, PermissionType.Create);
         }
         public async Task OnGet()
         {

@@ -5,7 +5,7 @@ using Microsoft.AspNetCore.Mvc;
 using Microsoft.Extensions.Options;
 using LordeFen.Core;
 using LordeFen.Core.Framework;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Core.Common;
 using LordeFen.SessionHelper;
 using Microsoft.Extensions.Configuration;
@@ -26,7 +26,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.External
             strConnectionString = _strConnectionString;
             _Configuration = configuration;
             Securitysessionservice();
-            ScreenName = SetScreenTitle(SafetyScreenId.Incident, strConnectionString);
+            ScreenName = SetScreenTitle(SafetyScreenId.Incident.ExternalSafety, strConnectionString);
         }
 
         public clConn clOnnObj
@@ -63,7 +63,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.External
             param.StoreLocationid = SecuritySession.UserProfile.StoreLocationId;
             param.Token = GenerateRandomString(8);
 
-            string _ParameterString = Common.Encode(Newtonsoft.Json.JsonConvert.SerializeObject(param));
+            string _ParameterString = LordeFen.Core.Common.Common.Encode(Newtonsoft.Json.JsonConvert.SerializeObject(param));
             string _cmd = "INSERT INTO [sCommon].[tUserToken] ([Token],[UserId],[IsObsolete],[CreatedDateTime]) VALUES (@Token, @UserId, 1, @CreatedDateTime)";
             int result = await clOnnObj.ExecuteDMLSQLAsync(_cmd, System.Data.CommandType.Text,
                 new Microsoft.Data.SqlClient.SqlParameter("@Token", param.Token),

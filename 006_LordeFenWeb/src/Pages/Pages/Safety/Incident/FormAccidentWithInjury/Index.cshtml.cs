@@ -9,7 +9,6 @@ using LordeFen.Core;
 using LordeFen.Core.Business.Safety.IncidentBE;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.Infrastructure.Business.Common;
 using LordeFen.Infrastructure.Business.Safety.IncidentDA;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
@@ -69,8 +68,8 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.FormAccidentWithInjury
                                         base(httpContextAccessor, _strConnectionString)
         {
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(SafetyScreenId.Incident, strConnectionString);
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Incident, PermissionType.Create);
+            ScreenName = SetScreenTitle(SafetyScreenId.Incident.FormAccidentWithInjury, strConnectionString);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Incident.FormAccidentWithInjury, PermissionType.Create);
             ddlDepatmentGroup = commonFunction.BindDropDownList().Result;
             hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext!.Request.Query["hdnNavId"]);
             Configuration = configuration;

@@ -170,7 +170,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.IncidentLog
         public List<IncidentGridModel> IncidentLogDataList { get; set; }
 
         [BindProperty]
-        public List<IncidentListing> IncidentLogDataList_Followup { get; set; }
+        public List<LordeFen.Core.Business.Safety.IncidentBE.IncidentListing> IncidentLogDataList_Followup { get; set; }
         [BindProperty]
         public string FollowUpId { get; set; }
 
@@ -324,15 +324,15 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.IncidentLog
         {
             strConnectionString = getconnectionstring(configuration);
             cOrgId = SecuritySession.UserProfile.OrgId;
-            ScreenName = SetScreenTitle(SafetyScreenId.Incident, this.strConnectionString);
+            ScreenName = SetScreenTitle(SafetyScreenId.Incident.IncidentLog, this.strConnectionString);
             GetPermission();
             Configuration = configuration;
         }
 
         void GetPermission()
         {
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Incident, PermissionType.Edit);
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Incident, PermissionType.Delete);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Incident.IncidentLog, PermissionType.Update);
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Incident.IncidentLog, PermissionType.Delete);
         }
 
         public void BindDropDownList()
@@ -374,7 +374,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.IncidentLog
                         if (isCustomLog)
                         {
                             IsCustomLog = isCustomLog;
-                            var incidentlogListdata = new IncidentListing()
+                            var incidentlogListdata = new LordeFen.Core.Business.Safety.IncidentBE.IncidentListing()
                             {
                                 Id = Convert.ToInt64(Id),
                                 StoreLocationId = SecuritySession.UserProfile.StoreLocationId,
@@ -393,7 +393,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.IncidentLog
                             this.isDeleteFollowUpEnable = true;
 
                             BindDropDownList();
-                            var incidentlogListdata = new IncidentListing()
+                            var incidentlogListdata = new LordeFen.Core.Business.Safety.IncidentBE.IncidentListing()
                             {
                                 Id = Convert.ToInt64(Id),
                                 StoreLocationId = SecuritySession.UserProfile.StoreLocationId,
@@ -419,7 +419,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.IncidentLog
 
         public async Task<DataSet> GetScreenValidationList(int OrgId)
         {
-            var screenid = (int)SafetyScreenId.Incident;
+            var screenid = (int)SafetyScreenId.Incident.IncidentLog;
             int _screenId = Convert.ToInt32(screenid);
             DataSet screenvalidationDs = await commonFunction.GetScreenValidationList(_screenId, OrgId);
             return screenvalidationDs;
@@ -548,12 +548,12 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.IncidentLog
         }
 
 
-        private void AssignValuesToControls(IncidentListing IncidentLogListData, bool isCustomLog = false)
+        private void AssignValuesToControls(LordeFen.Core.Business.Safety.IncidentBE.IncidentListing IncidentLogListData, bool isCustomLog = false)
         {
             try
             {
                 //Past Accident
-                List<IncidentListing> listofaccidents = IncidentLogListServiceClient.GetIncidentLogList(IncidentLogListData, isCustomLog);
+                List<LordeFen.Core.Business.Safety.IncidentBE.IncidentListing> listofaccidents = IncidentLogListServiceClient.GetIncidentLogList(IncidentLogListData, isCustomLog);
                 if (listofaccidents.Count >= 1)
                 {
                     this.DetailHiddenField = null; this.SourceIdHiddenField = null;
@@ -677,7 +677,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.IncidentLog
                             FrontofficeSession.EmployeeId = EmployeeId;
                             await UpdateCustomIncident();
                             TempData["Message"] = "Save Successfully";
-                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.Incident, "Update", 0, "Id-" + DetailHiddenField + ", Code-" + EmployeeCode, (int)PermissionType.Edit, (int)TaskId.Safety);
+                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.Incident.IncidentLog, "Update", 0, "Id-" + DetailHiddenField + ", Code-" + EmployeeCode, (int)PermissionType.Update, (int)TaskId.Safety);
                             IncidentLogDataList = await IncidentLogCommonObj.getavilablecustomfields(Convert.ToInt64(DetailHiddenField), Convert.ToInt32(causeId));
                             return RedirectToPage("Update", new { Id = LordeFen.Core.Common.Common.Encode(DetailHiddenField), causeId = causeId, isCustomLog });
                         }
@@ -690,7 +690,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.IncidentLog
                             FrontofficeSession.EmployeeId = EmployeeId;
                             await CreateOrUpdateAccident();
                             TempData["Message"] = "Save Successfully";
-                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.Incident, "Update", 0, "Id-" + DetailHiddenField + ", Code-" + EmployeeCode, (int)PermissionType.Edit, (int)TaskId.Safety);
+                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.Incident.IncidentLog, "Update", 0, "Id-" + DetailHiddenField + ", Code-" + EmployeeCode, (int)PermissionType.Update, (int)TaskId.Safety);
                             BindDropDownList();
                             IncidentLogDataList = await IncidentLogCommonObj.getavilablefields(Convert.ToInt64(DetailHiddenField));
                             return RedirectToPage("Update", new { Id = LordeFen.Core.Common.Common.Encode(DetailHiddenField) });
@@ -807,7 +807,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.IncidentLog
                 else
                 {
                     CommonCsrBenefiterMaster commonCsrBenefiterMasterclass = new CommonCsrBenefiterMaster(strConnectionString);
-                    var IncidentLogListData = new IncidentListing();
+                    var IncidentLogListData = new LordeFen.Core.Business.Safety.IncidentBE.IncidentListing();
                     FrontofficeSession.EmployeeId = long.Parse(IncidentLogListData.EmployeeId.ToString());
                     employeDetailData.Id = FrontofficeSession.EmployeeId;
                     employeDetailData.Code = EmployeeCode;
@@ -843,7 +843,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.IncidentLog
             {
                 if (SafetySession.FollowUpList == null)
                 {
-                    List<IncidentListing> ListData = IncidentListingServiceClient.GetFollowUpList(new IncidentListing());
+                    List<LordeFen.Core.Business.Safety.IncidentBE.IncidentListing> ListData = IncidentListingServiceClient.GetFollowUpList(new LordeFen.Core.Business.Safety.IncidentBE.IncidentListing());
                     if (ListData != null)
                     {
                         this.IncidentLogDataList_Followup = ListData;
@@ -866,7 +866,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.IncidentLog
 
         private void GetAvailableFollowUpDetails(long Id)
         {
-            IncidentListing followup_data = new IncidentListing();
+            LordeFen.Core.Business.Safety.IncidentBE.IncidentListing followup_data = new LordeFen.Core.Business.Safety.IncidentBE.IncidentListing();
             followup_data.IncidentId = Id;
 
             if (!string.IsNullOrEmpty(SourceIdHiddenField))
@@ -899,7 +899,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.IncidentLog
         private long CreateOrUpdateAccidentFollowUp()
         {
             long returnvalue = 0;
-            IncidentListing followup_data = new IncidentListing();
+            LordeFen.Core.Business.Safety.IncidentBE.IncidentListing followup_data = new LordeFen.Core.Business.Safety.IncidentBE.IncidentListing();
             try
             {
                 if (!string.IsNullOrEmpty(DetailHiddenField))
@@ -992,7 +992,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.IncidentLog
 
             long longfollowupid = long.Parse(followupid);
 
-            IncidentListing followup_data = new IncidentListing();
+            LordeFen.Core.Business.Safety.IncidentBE.IncidentListing followup_data = new LordeFen.Core.Business.Safety.IncidentBE.IncidentListing();
             followup_data.Id = longfollowupid;
             followup_data.IncidentId = Int64.Parse(DetailHiddenField);
             if (!string.IsNullOrEmpty(SourceIdHiddenField))
@@ -1000,7 +1000,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.IncidentLog
                 followup_data.SourceId = Int64.Parse(SourceIdHiddenField);
             }
 
-            List<IncidentListing> listofaccidents_followup = IncidentLogListServiceClient.GetFollowUpList(followup_data);
+            List<LordeFen.Core.Business.Safety.IncidentBE.IncidentListing> listofaccidents_followup = IncidentLogListServiceClient.GetFollowUpList(followup_data);
 
             return new JsonResult(listofaccidents_followup);
         }
@@ -1165,7 +1165,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.IncidentLog
         {
             long returnvalue = 0;
 
-            IncidentListing createData = new IncidentListing();
+            LordeFen.Core.Business.Safety.IncidentBE.IncidentListing createData = new LordeFen.Core.Business.Safety.IncidentBE.IncidentListing();
             try
             {
                 if (!string.IsNullOrEmpty(DetailHiddenField))
@@ -1375,7 +1375,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.IncidentLog
                 if (returnvalue == 1)
                 {
                     TempData["Message"] = "Deleted Successsfully";
-                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.Incident, "Delete", 0, "Id-" + DetailHiddenField, (int)PermissionType.Edit, (int)TaskId.Safety);
+                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.Incident.IncidentLog, "Delete", 0, "Id-" + DetailHiddenField, (int)PermissionType.Update, (int)TaskId.Safety);
                     return RedirectToPage("./Create");
                 }
                 else if (returnvalue == 0)
@@ -1421,7 +1421,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.IncidentLog
                 {
                     GetAvailableFollowUpDetails(Int64.Parse(DetailHiddeenId));
                     AvailableFollowUpDataBind();
-                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.Incident, "Delete", 0, "", (int)PermissionType.Edit, (int)TaskId.Safety);
+                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.Incident.IncidentLog, "Delete", 0, "", (int)PermissionType.Update, (int)TaskId.Safety);
 
                 }
             }

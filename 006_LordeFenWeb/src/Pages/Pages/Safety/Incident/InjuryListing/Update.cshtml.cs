@@ -1,3 +1,4 @@
+using LordeFen.Infrastructure.Component.Alert.AlertNotification;
 using LordeFen.Core;
 using LordeFen.Core.Application.MasterBE;
 using LordeFen.Core.Application.SearchBE;
@@ -7,7 +8,6 @@ using LordeFen.Core.Common;
 using LordeFen.Infrastructure;
 using LordeFen.Infrastructure.Application.SearchDA;
 using LordeFen.Infrastructure.Business.Safety.IncidentDA;
-using LordeFen.Infrastructure.Component.Alert.AlertNotification;
 using LordeFen.Infrastructure.Framework.UtilityDA;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.Web.Pages.Pages.Hrm.Employee.CsrBenefiterMaster;
@@ -164,7 +164,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.InjuryListing
             
             this.strConnectionString = getconnectionstring(configuration);
             strConnectionStringSafety = getconnectionstringSaftey(configuration);
-            ScreenName = SetScreenTitle((long)SafetyScreenId.Incident, this.strConnectionString);
+            ScreenName = SetScreenTitle((long)SafetyScreenId.Incident.InjuryListing, this.strConnectionString);
             GetPermission();
             Configuration = configuration;
             Options = options;
@@ -180,21 +180,21 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.InjuryListing
         
         private void GetPermission()
         {
-            this.AllowEdit = SecurityHelper.IsTaskPermissionAllowed((long)TaskId.Incident, PermissionType.Edit);
-            this.AllowDelete = SecurityHelper.IsTaskPermissionAllowed((long)TaskId.Incident, PermissionType.Delete);
+            this.AllowEdit = SecurityHelper.IsTaskPermissionAllowed((long)TaskId.Incident.InjuryListing, PermissionType.Update);
+            this.AllowDelete = SecurityHelper.IsTaskPermissionAllowed((long)TaskId.Incident.InjuryListing, PermissionType.Delete);
         }
 
         public async Task OnGet(string Id)
         {
             try
             {
-                Id = Common.Common.Decode(Id);
+                Id = LordeFen.Core.Common.Common.Decode(Id);
 
                 if (Convert.ToInt64(Id) > 0)
                 {
                     isEnableControls = true;
 
-                    IncidentListing injuryListingListData = new IncidentListing();
+                    LordeFen.Core.Business.Safety.IncidentBE.IncidentListing injuryListingListData = new LordeFen.Core.Business.Safety.IncidentBE.IncidentListing();
                     injuryListingListData.Id = Convert.ToInt64(Id);
                     injuryListingListData.StoreLocationId = LordeFen.SessionHelper.SecuritySession.UserProfile.StoreLocationId;
 
@@ -306,7 +306,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.InjuryListing
         }
 
 
-        private void AssignValuesToControls(IncidentListing InjuryListingListData)
+        private void AssignValuesToControls(LordeFen.Core.Business.Safety.IncidentBE.IncidentListing InjuryListingListData)
         {
             try
             {
@@ -369,11 +369,11 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.InjuryListing
 
                     await AuditHelper.CreateAuditActivityLog(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId,
                                    LordeFen.SessionHelper.SecuritySession.UserProfile.UserId, LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId,
-                                   (long)SafetyScreenId.Incident, "Update", 0, "Id-" + DetailHiddenField + ", Code-" + EmployeeCode, (long)PermissionType.Edit, 2023, false);
+                                   (long)SafetyScreenId.Incident.InjuryListing, "Update", 0, "Id-" + DetailHiddenField + ", Code-" + EmployeeCode, (long)PermissionType.Update, 2023, false);
 
                     InjuryListingDataList = await InjuryListingCommonObj.GetInjuryListingFields(Convert.ToInt64(DetailHiddenField));
                     
-                    return RedirectToPage("Update", new { Id = Common.Common.Encode(DetailHiddenField) });
+                    return RedirectToPage("Update", new { Id = LordeFen.Core.Common.Common.Encode(DetailHiddenField) });
                 }
             }
             catch (Exception e)
@@ -381,10 +381,10 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.InjuryListing
                 Serilog.Log.Error(e, e.Message);
                 TempData["ErrorMessage"] = "Some Error Occur";
             }
-            return RedirectToPage("Update", new { Id = Common.Common.Encode(DetailHiddenField) });
+            return RedirectToPage("Update", new { Id = LordeFen.Core.Common.Common.Encode(DetailHiddenField) });
         }
 
-        public async Task<IActionResult> OnPostIncidentInformationNewFromHealth([FromBody] IncidentListing incidentListingObj)
+        public async Task<IActionResult> OnPostIncidentInformationNewFromHealth([FromBody] LordeFen.Core.Business.Safety.IncidentBE.IncidentListing incidentListingObj)
         {
             DataSet Result = new DataSet();
             Common.Common common = new Common.Common(strConnectionString);
@@ -407,7 +407,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.InjuryListing
                 {
                     await CreateOrUpdateInjury();
                     Result = await InjuryListingCommonObj.IncidentInformationNewFromHealth(Convert.ToInt64(DetailHiddenField));
-                    if (Common.Common.CheckDsIsNull(Result))
+                    if (LordeFen.Core.Common.Common.CheckDsIsNull(Result))
                     {
                         await InjuryListingCommonObj.SendMail(Result, 1);
                     }
@@ -502,7 +502,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.InjuryListing
                 else
                 {
                     CommonCsrBenefiterMaster CommonCsrBenefiterMaster = new CommonCsrBenefiterMaster(strConnectionString);
-                    IncidentListing iList = new IncidentListing();
+                    LordeFen.Core.Business.Safety.IncidentBE.IncidentListing iList = new LordeFen.Core.Business.Safety.IncidentBE.IncidentListing();
                     LordeFen.SessionHelper.FrontofficeSession.EmployeeId = long.Parse(iList.EmployeeId.ToString());
 
                     EmployeeSearchData.Id = LordeFen.SessionHelper.FrontofficeSession.EmployeeId;
@@ -579,7 +579,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.InjuryListing
         private async Task CreateOrUpdateInjury()
         {
             var ReturnValue = 0L;
-            IncidentListing InjuryListingData = new IncidentListing();
+            LordeFen.Core.Business.Safety.IncidentBE.IncidentListing InjuryListingData = new LordeFen.Core.Business.Safety.IncidentBE.IncidentListing();
             try
             {
                 if (!string.IsNullOrEmpty(DetailHiddenField))
@@ -676,7 +676,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.InjuryListing
                 {
                     await AuditHelper.CreateAuditActivityLog(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId,
                                    LordeFen.SessionHelper.SecuritySession.UserProfile.UserId, LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId,
-                               (long)SafetyScreenId.Incident, "Delete", 0, "Id-" + DetailHiddenField, (long)PermissionType.Edit, 2023, false);
+                               (long)SafetyScreenId.Incident.InjuryListing, "Delete", 0, "Id-" + DetailHiddenField, (long)PermissionType.Update, 2023, false);
 
                     TempData["Message"] = "Deleted Successsfully";
                     return RedirectToPage("./Index");
@@ -695,7 +695,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.InjuryListing
                 Serilog.Log.Error(e, e.Message);
                 TempData["ErrorMessage"] = "Error on Deletion";
             }
-            return RedirectToPage("./Update", new { Id = Common.Common.Encode(DetailHiddenField.ToString()) });
+            return RedirectToPage("./Update", new { Id = LordeFen.Core.Common.Common.Encode(DetailHiddenField.ToString()) });
         }
 
         public async Task<IActionResult> OnPostReviseToDepartment()
@@ -719,7 +719,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.InjuryListing
                 Serilog.Log.Error(e, e.Message);
                 TempData["ErrorMessage"] = "Error on Updating";
             }
-            return RedirectToPage("./Update", new { Id = Common.Common.Encode(DetailHiddenField.ToString()) });
+            return RedirectToPage("./Update", new { Id = LordeFen.Core.Common.Common.Encode(DetailHiddenField.ToString()) });
         }
 
         public async Task<JsonResult> OnGetViewURL(string url)

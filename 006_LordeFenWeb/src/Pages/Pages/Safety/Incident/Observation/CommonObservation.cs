@@ -5,7 +5,6 @@ using Microsoft.Data.SqlClient;
 using Microsoft.Extensions.Options;
 using LordeFen.Core.Common;
 using LordeFen.Core.Components.AlertBE;
-using LordeFen.Infrastructure.Component.Alert.AlertNotification;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
 using System;
@@ -14,7 +13,7 @@ using System.Data;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 
 namespace LordeFen.Web.Pages.Pages.Safety.Incident.Observation
 {
@@ -129,11 +128,11 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.Observation
                     int DataLogId = Result;
                     if (isUpdate == true)
                     {
-                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SafetyScreenId.Incident, "Update", 0, Result.ToString(), 3, 2023, false, false, null);
+                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SafetyScreenId.Incident.Observation, "Update", 0, Result.ToString(), 3, 2023, false, false, null);
                     }
                     else
                     {
-                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SafetyScreenId.Incident, "Save", 0, Result.ToString(), 3, 2023, false, false, null);
+                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SafetyScreenId.Incident.Observation, "Save", 0, Result.ToString(), 3, 2023, false, false, null);
                     }
                     if (FilePath != "")
                     {

@@ -8,14 +8,13 @@ using LordeFen.Core.Common;
 using LordeFen.Core.Framework;
 using LordeFen.Infrastructure.Business.Hrm.EmployeeDA;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.Infrastructure.Interface.Common;
 using LordeFen.SessionHelper;
 using Serilog;
 using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Threading.Tasks;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 
 namespace LordeFen.Web.Pages.Pages.Safety.Incident.Observation
 {
@@ -56,7 +55,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.Observation
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(SafetyScreenId.Incident, strConnectionString);
+                ScreenName = SetScreenTitle(SafetyScreenId.Incident.Observation, strConnectionString);
                 env = _env;
                 _configuration = configuration;
                 appSettings = _appSettings;
@@ -74,10 +73,10 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.Observation
         }
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Incident, PermissionType.Create);
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Incident, PermissionType.Edit);
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Incident, PermissionType.Delete);
-            AllowExecute = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Incident, PermissionType.Execute);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Incident.Observation, PermissionType.Create);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Incident.Observation, PermissionType.Update);
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Incident.Observation, PermissionType.Delete);
+            AllowExecute = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Incident.Observation, PermissionType.Execute);
         }
         public async Task OnGet()
         {

@@ -12,16 +12,14 @@ using Microsoft.Extensions.Options;
 using Microsoft.IdentityModel.Tokens;
 using LordeFen.Core.Business.Hrm.EmployeeBE;
 using LordeFen.Core.Common;
-using LordeFen.Core.Entities;
 using LordeFen.Core.Framework;
 using LordeFen.Infrastructure.Business.Hrm.EmployeeDA;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
 using LordeFen.Web.Controllers;
-using LordeFen.Web.Email;
 using System.Data;
 using System.Text;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 
 namespace LordeFen.Web.Pages.Pages.Safety.Incident.Observation
 {
@@ -66,7 +64,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.Observation
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(SafetyScreenId.Incident, strConnectionString);
+                ScreenName = SetScreenTitle(SafetyScreenId.Incident.Observation, strConnectionString);
                 env = _env;
                 _configuration = configuration;
                 appSettings = _appSettings;
@@ -83,17 +81,17 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.Observation
         EmployeeDetailsDB EmployeeDetailsDBObject => new EmployeeDetailsDB(strConnectionString);
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Incident, PermissionType.Create);
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Incident, PermissionType.Edit);
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Incident, PermissionType.Delete);
-            AllowExecute = SecurityHelper.IsTaskPermissionAllowed(TaskId.Incident, PermissionType.Execute);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Incident.Observation, PermissionType.Create);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Incident.Observation, PermissionType.Update);
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Incident.Observation, PermissionType.Delete);
+            AllowExecute = SecurityHelper.IsTaskPermissionAllowed(TaskId.Incident.Observation, PermissionType.Execute);
 
         }
         public async Task OnGet(string Id)
         {
             try
             {
-                Id = Common.Decode(Id);
+                Id = LordeFen.Core.Common.Common.Decode(Id);
                 await LoadDropDown();
                 await AssignValuesToControls(Id);
             }
@@ -160,7 +158,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.Observation
                 await LoadDropDown();
                 IDictionary<string, string> returnvalue = await common.CreateObservation(xmlstr, filePath, false);
 
-                return new JsonResult(new { Id = returnvalue["Id"].ToString(), treeviewId = Common.Encode(returnvalue["Id"].ToString()) });
+                return new JsonResult(new { Id = returnvalue["Id"].ToString(), treeviewId = LordeFen.Core.Common.Common.Encode(returnvalue["Id"].ToString()) });
             }
 
             catch (Exception ex)
@@ -201,7 +199,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.Observation
                 if (Result > 0)
                 {
                     if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
-                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SafetyScreenId.Incident, "Deleted action details", Convert.ToInt32(Result), "ActionId-" + ActionDetailsId.ToString(), (int)AuditActionType.Delete, 2023);
+                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SafetyScreenId.Incident.Observation, "Deleted action details", Convert.ToInt32(Result), "ActionId-" + ActionDetailsId.ToString(), (int)AuditActionType.Delete, 2023);
                 }
                 return new JsonResult(Result);
             }
@@ -216,7 +214,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.Observation
             string encId = id;
             try
             {
-                id = Common.Decode(id);
+                id = LordeFen.Core.Common.Common.Decode(id);
                 int Result = 0;
                 Result = Convert.ToInt32(await clConnObj.ExecuteSQLScalarAsync("[sSafety].[pObservationMasterDelete]", CommandType.StoredProcedure,
                              clConnObj.GetSqlParam("@rId", SqlDbType.Int, id),
@@ -225,7 +223,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.Observation
                             ));
                 if (Result == 1)
                 {
-                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SafetyScreenId.Incident, "Delete", 0, "ObservationId " + id, (int)AuditActionType.Delete, 2023);
+                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SafetyScreenId.Incident.Observation, "Delete", 0, "ObservationId " + id, (int)AuditActionType.Delete, 2023);
                     TempData["Message"] = "Record Deleted";
                     return RedirectToPage("./Create");
                 }
@@ -253,8 +251,8 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.Observation
             try
             {
                 UploadConfiguration = ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration").ToString();
-                bool Readpermission = SecurityHelper.IsTaskPermissionAllowed(TaskId.Incident, PermissionType.Read);
-                bool DeletePermission = SecurityHelper.IsTaskPermissionAllowed(TaskId.Incident, PermissionType.Delete);
+                bool Readpermission = SecurityHelper.IsTaskPermissionAllowed(TaskId.Incident.Observation, PermissionType.Read);
+                bool DeletePermission = SecurityHelper.IsTaskPermissionAllowed(TaskId.Incident.Observation, PermissionType.Delete);
                 string flag;
 
                 if (UploadConfiguration == null)
@@ -327,7 +325,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.Observation
                 DataSet ds = await clConnObj.getDataSetAsync("[sSupport].[pdeleteObservationDatas]", CommandType.StoredProcedure,
                     clConnObj.GetSqlParam("@id", SqlDbType.Int, 4, DELId.ToString()),
                     clConnObj.GetSqlParam("@flag", SqlDbType.SmallInt, flag));
-                if (Common.CheckDsIsNull(ds))
+                if (LordeFen.Core.Common.Common.CheckDsIsNull(ds))
                 {
                     int OrgId = SecuritySession.UserProfile.OrgId;
                     var Document = ds.Tables[0].Rows[0]["DocumentName"].ToString();
@@ -346,14 +344,14 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.Observation
                         if (System.IO.File.Exists(fileName))
                         {
                             System.IO.File.Delete(fileName);
-                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SafetyScreenId.Incident, "DocumentDelete", 0, "DataLogId- " + DataLogId + " Filename- " + Document, (int)AuditActionType.Delete, 2023);
+                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SafetyScreenId.Incident.Observation, "DocumentDelete", 0, "DataLogId- " + DataLogId + " Filename- " + Document, (int)AuditActionType.Delete, 2023);
                         }
                     }
                     else
                     {
                         CommonController cntrl = new CommonController(strConnectionString, _httpContextAccessor, _configuration, env);
                         AzureStorageProvider.DeleteFile("Content/" + OrgId.ToString() + "/ObservationFiles/" + DataLogId + "/" + Document);
-                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SafetyScreenId.Incident, "DocumentDelete", 0, "DataLogId- " + DataLogId + " Filename- " + Document, (int)AuditActionType.Delete, 2023);
+                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SafetyScreenId.Incident.Observation, "DocumentDelete", 0, "DataLogId- " + DataLogId + " Filename- " + Document, (int)AuditActionType.Delete, 2023);
 
                     }
 

@@ -1,3 +1,4 @@
+using LordeFen.Infrastructure.Component.Alert.AlertNotification;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
@@ -8,9 +9,7 @@ using LazyCache;
 using LordeFen.Core.Business.Safety.InitialIncidentReportBE;
 using LordeFen.Core.Common;
 using LordeFen.Core.Components.AlertBE;
-using LordeFen.Infrastructure.Business.User.AccessTokenDA;
 using LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.Core.Security.SecurityBE;
 using LordeFen.Core;
 using LordeFen.Infrastructure.Business.Safety.InitialIncidentReportDA;
 using LordeFen.SessionHelper;
@@ -19,7 +18,6 @@ using System.ComponentModel.DataAnnotations;
 using LordeFen.Infrastructure.Business.Communication.CommunicationDA;
 using Serilog;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.Infrastructure.Component.Alert.AlertNotification;
 using LordeFen.Core.Components;
 
 namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.IncidentLog
@@ -67,7 +65,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.IncidentLog
             // that builds a data object from it. It replaces the value passed to the base
             // constructor.
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle((long)SafetyScreenId.Incident, strConnectionString);
+            ScreenName = SetScreenTitle((long)SafetyScreenId.Incident.IncidentLog, strConnectionString);
             // Permissions are read once, when the page model is built for the request.
             SetPermissions();
             this.configuration = configuration;
@@ -95,9 +93,9 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.IncidentLog
         private CircularDB CircularServiceClient { get { return new CircularDB(strConnectionString); } }
         void SetPermissions()
         {
-            AllowCreate = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed((long)TaskId.Incident, PermissionType.Add);
-            AllowEdit = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed((long)TaskId.Incident, PermissionType.Edit);
-            AllowDelete = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed((long)TaskId.Incident, PermissionType.Delete);
+            AllowCreate = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed((long)TaskId.Incident.IncidentLog, PermissionType.Create);
+            AllowEdit = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed((long)TaskId.Incident.IncidentLog, PermissionType.Update);
+            AllowDelete = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed((long)TaskId.Incident.IncidentLog, PermissionType.Delete);
         }
 
         /// <summary>
@@ -355,7 +353,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.IncidentLog
         /// give one site and one division, with Dep1 holding two units and Dep2 none. An empty
         /// input gives an empty list.
         /// </summary>
-        public List<DropdownItem> ConvertToSiteDropdown(List<SafetySiteModel> sites)
+        public List<DropdownItem> ConvertToSiteDropdown(List<LordeFen.Core.Business.Safety.InitialIncidentReportBE.SafetySiteModel> sites)
         {
             var siteGroups = sites.GroupBy(s => new { s.SiteId, s.SiteName });
 

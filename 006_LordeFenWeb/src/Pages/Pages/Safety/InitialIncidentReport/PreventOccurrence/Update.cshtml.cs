@@ -16,26 +16,12 @@ using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Options;
 using Serilog;
-using LordeFen.Core.Business.Medical.MedicalExamination;
-using LordeFen.Core.Business.Medical;
 
-using LordeFen.Infrastructure.Business.Medical;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Core.Common;
-using LordeFen.Core.AppIntegration;
-using LordeFen.Core.Business.MedicalSurveillance.MedicalMonitoring;
-using LordeFen.Web.Pages.Pages.Medical.MedicalExamination.Ophthalmology;
-using LordeFen.Infrastructure.Business.Medical.MedicalExaminationDA;
 using LordeFen.Core;
-using LordeFen.Core.Business.Security;
-using LordeFen.Web.Pages.Pages.HealthCheck;
 using System.Configuration;
-using LordeFen.Core.Utility;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.Web.Pages.Pages.Occupational.Occupational;
-using LordeFen.Infrastructure.Business.Occupational;
-using LordeFen.Web.Pages.Pages.MedicalTravelClinic;
-using LordeFen.Core.Integration.WebAppService.EmployeeBE;
 using Microsoft.AspNetCore.Mvc.ModelBinding.Validation;
 using LordeFen.Web.Controllers;
 using Microsoft.AspNetCore.Hosting.Server;
@@ -178,7 +164,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.PreventOccurrenc
 
         private void GetPermission()
         {
-            AllowEdit = InitialIncidentLog.GetDesciplinePermission(Disciplines.PreventOccurrence, PermissionType.Edit, InitialIncidentLogSession.IncidentLog_AccessType);
+            AllowEdit = InitialIncidentLog.GetDesciplinePermission(Disciplines.PreventOccurrence, PermissionType.Update, InitialIncidentLogSession.IncidentLog_AccessType);
             AllowDelete = InitialIncidentLog.GetDesciplinePermission(Disciplines.PreventOccurrence, PermissionType.Delete, InitialIncidentLogSession.IncidentLog_AccessType);
         }
 
@@ -190,14 +176,14 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.PreventOccurrenc
             try
             {
                 IdForm = Convert.ToInt32(formno);
-                Id = Common.Decode(Id);
+                Id = LordeFen.Core.Common.Common.Decode(Id);
                 if (!InitialIncidentLog.CheckIfIncidentLogSessionActive())
                 {
                     return RedirectToPage("/Pages/Safety/InitialIncidentReport/IncidentLog/Index");
                 }
                 IncidentId = InitialIncidentLogSession.IncidentLog_Id;
 
-                if (Common.CheckNullInt(Id) > 0 && Common.CheckNullInt(IncidentId) > 0)
+                if (LordeFen.Core.Common.Common.CheckNullInt(Id) > 0 && LordeFen.Core.Common.Common.CheckNullInt(IncidentId) > 0)
                 {
                     HiddenId = Convert.ToInt32(Id);
                     CommonIncidentTeamFormation _common = new CommonIncidentTeamFormation(strConnectionString);
@@ -376,13 +362,13 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.PreventOccurrenc
         {
             try
             {
-                Id = Common.Decode(Id);
+                Id = LordeFen.Core.Common.Common.Decode(Id);
                 if (!InitialIncidentLog.CheckIfIncidentLogSessionActive())
                 {
                     return RedirectToPage("/Pages/Safety/InitialIncidentReport/IncidentLog/Index");
                 }
                 IncidentId = InitialIncidentLogSession.IncidentLog_Id;
-                if (Common.CheckNullInt(Id) > 0 && Common.CheckNullInt(IncidentId) > 0)
+                if (LordeFen.Core.Common.Common.CheckNullInt(Id) > 0 && LordeFen.Core.Common.Common.CheckNullInt(IncidentId) > 0)
                 {
                     HiddenId = Convert.ToInt32(Id);
                     CommonIncidentTeamFormation _common = new CommonIncidentTeamFormation(strConnectionString);
@@ -426,7 +412,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.PreventOccurrenc
             string strData = "";
             try
             {
-                bool lView = InitialIncidentLog.GetDesciplinePermission(Disciplines.PreventOccurrence, PermissionType.View, InitialIncidentLogSession.IncidentLog_AccessType);
+                bool lView = InitialIncidentLog.GetDesciplinePermission(Disciplines.PreventOccurrence, PermissionType.Read, InitialIncidentLogSession.IncidentLog_AccessType);
                 bool lDelete = InitialIncidentLog.GetDesciplinePermission(Disciplines.PreventOccurrence, PermissionType.Delete, InitialIncidentLogSession.IncidentLog_AccessType);
                 string UploadCode = "";
                 if (UploadConfiguration == null)
@@ -493,7 +479,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.PreventOccurrenc
                         clConnObj.GetSqlParam("@flag", SqlDbType.SmallInt, strDocStorage)
                   });
 
-                if (Common.CheckDsIsNull(dsExistingFile))
+                if (LordeFen.Core.Common.Common.CheckDsIsNull(dsExistingFile))
                 {
                     int Orgcode = SecuritySession.UserProfile.OrgId;
                     string strFilename = dsExistingFile.Tables[0].Rows[0]["FileName"].ToString();

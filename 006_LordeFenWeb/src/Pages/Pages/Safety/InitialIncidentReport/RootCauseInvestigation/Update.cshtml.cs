@@ -5,9 +5,7 @@ using Microsoft.AspNetCore.Mvc.RazorPages;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Options;
 using LordeFen.Core;
-using LordeFen.Core.Business.Admin.Security;
 using LordeFen.Core.Business.Safety.InitialIncidentReportBE;
-using LordeFen.Infrastructure.Business.Admin.SecurityDA;
 using LordeFen.Infrastructure.Business.Safety.InitialIncidentReportDA;
 using LordeFen.SessionHelper;
 using LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.IncidentTeamFormation;
@@ -56,20 +54,20 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.RootCauseInvesti
 
         private void GetPermission()
         {
-            AllowEdit = InitialIncidentLog.GetDesciplinePermission(InitialIncidentLogEnums.Disciplines.HSEQ_Deptartments, PermissionType.Edit, InitialIncidentLogSession.IncidentLog_AccessType);
+            AllowEdit = InitialIncidentLog.GetDesciplinePermission(InitialIncidentLogEnums.Disciplines.HSEQ_Deptartments, PermissionType.Update, InitialIncidentLogSession.IncidentLog_AccessType);
             AllowDelete = InitialIncidentLog.GetDesciplinePermission(InitialIncidentLogEnums.Disciplines.HSEQ_Deptartments, PermissionType.Delete, InitialIncidentLogSession.IncidentLog_AccessType);
         }
         public async Task<IActionResult> OnGet(string Id, string IncidentIdr)
         {
             try
             {
-                Id = Common.Decode(Id);
+                Id = LordeFen.Core.Common.Common.Decode(Id);
                 if (!InitialIncidentLog.CheckIfIncidentLogSessionActive())
                 {
                     return RedirectToPage("/Pages/Safety/InitialIncidentReport/IncidentLog/Index");
                 }
                 IncidentId = InitialIncidentLogSession.IncidentLog_Id;
-                if (Common.CheckNullInt(Id) > 0 && Common.CheckNullInt(IncidentId) > 0)
+                if (LordeFen.Core.Common.Common.CheckNullInt(Id) > 0 && LordeFen.Core.Common.Common.CheckNullInt(IncidentId) > 0)
                 {
                     HdnId = Convert.ToInt32(Id);
                     int? OrgId = SecuritySession.UserProfile.OrgId;
@@ -148,7 +146,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.RootCauseInvesti
                 Serilog.Log.Error(ex, ex.Message);
                 TempData["ErrorMessage"] = "Some Error Occur";
             }
-            return RedirectToPage("Update", new { Id = Common.Encode(HdnId.ToString()), IncidentIdr = Common.Encode(IncidentId.ToString()) });
+            return RedirectToPage("Update", new { Id = LordeFen.Core.Common.Common.Encode(HdnId.ToString()), IncidentIdr = LordeFen.Core.Common.Common.Encode(IncidentId.ToString()) });
         }
         private bool ValidateforSave()
         {
@@ -164,9 +162,9 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.RootCauseInvesti
         {
             try
             {
-                Id = Common.Decode(Id);
-                IncidentIdr = Common.Decode(IncidentIdr);
-                if (Common.CheckNullInt(Id) > 0 && Common.CheckNullInt(IncidentIdr) > 0)
+                Id = LordeFen.Core.Common.Common.Decode(Id);
+                IncidentIdr = LordeFen.Core.Common.Common.Decode(IncidentIdr);
+                if (LordeFen.Core.Common.Common.CheckNullInt(Id) > 0 && LordeFen.Core.Common.Common.CheckNullInt(IncidentIdr) > 0)
                 {
                     HdnId = Convert.ToInt32(Id);
                     int? OrgId = SecuritySession.UserProfile.OrgId;

@@ -1,4 +1,3 @@
-using LordeFen.Core.Business.Administration;
 using Microsoft.AspNetCore.Mvc.RazorPages;
 using System;
 using System.Collections.Generic;
@@ -6,7 +5,6 @@ using System.Threading.Tasks;
 using System.Text.Json.Serialization;
 using Microsoft.AspNetCore.Mvc;
 using System.Text.Json;
-using LordeFen.Core.Business.Safety.InitialIncidentReportBE.InitialIncidentLogBE;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Business.Administration;
@@ -14,10 +12,7 @@ using LordeFen.Infrastructure.Business.Safety.InitialIncidentReportDA;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
 using Serilog;
-using static LordeFen.Core.Framework.BaseFrameworkBE.ResponseObject;
-using LordeFen.Portal.BusinessEntity;
-using LordeFen.Core.Business.Safety.InitialIncidentReportBE.ViewIncidentBE;
-using LordeFen.Core.Business.Safety.InitialIncidentReportBE.RootCauseValidationBE;
+using static LordeFen.Core.Business.Safety.InitialIncidentReportBE.RootCauseValidationBE;
 using static LordeFen.Core.Business.Safety.InitialIncidentReportBE.InitialIncidentLogEnums;
 using Microsoft.Extensions.Options;
 using LordeFen.Core;
@@ -83,7 +78,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.RootCauseValidat
                 RootCauseValidation.RootCause = string.Empty;
                 RootCauseValidationResults = new List<RootCauseValidationResult>();
                 IncidentId = InitialIncidentLogSession.IncidentLog_Id;
-                if (Common.CheckNullInt(IncidentId) > 0)
+                if (LordeFen.Core.Common.Common.CheckNullInt(IncidentId) > 0)
                 {
                     int? OrgId = SecuritySession.UserProfile.OrgId;
                     int? StoreLocationId = SecuritySession.UserProfile.StoreLocationId;

@@ -1,15 +1,12 @@
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.RazorPages;
-using LordeFen.Core.Business.Safety.InitialIncidentReportBE.InitialIncidentLogBE;
-using LordeFen.Core.Business.Safety.InitialIncidentReportBE.RootCauseValidationBE;
+using static LordeFen.Core.Business.Safety.InitialIncidentReportBE.RootCauseValidationBE;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Business.Safety.InitialIncidentReportDA;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
 using static LordeFen.Core.Business.Safety.InitialIncidentReportBE.InitialIncidentLogEnums;
-using LordeFen.Core.Business.Safety.InitialIncidentReportBE.RiskManagementBE;
-using static LordeFen.Core.Business.Safety.InitialIncidentReportBE.RiskManagementBE.RootCauseAnalysisResult;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using LordeFen.Core;
 using Microsoft.Extensions.Options;
@@ -77,9 +74,9 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.RootCauseValidat
         {
             int? OrgId = SecuritySession.UserProfile.OrgId;
             int? StoreLocationId = SecuritySession.UserProfile.StoreLocationId;
-            AllowEdit = InitialIncidentLog.GetDesciplinePermission(Disciplines.SafetyOSHA, PermissionType.Edit, InitialIncidentLogSession.IncidentLog_AccessType);
+            AllowEdit = InitialIncidentLog.GetDesciplinePermission(Disciplines.SafetyOSHA, PermissionType.Update, InitialIncidentLogSession.IncidentLog_AccessType);
             AllowDelete = InitialIncidentLog.GetDesciplinePermission(Disciplines.SafetyOSHA, PermissionType.Delete, InitialIncidentLogSession.IncidentLog_AccessType);
-            AllowCreate = InitialIncidentLog.GetDesciplinePermission(Disciplines.SafetyOSHA, PermissionType.Add, InitialIncidentLogSession.IncidentLog_AccessType);
+            AllowCreate = InitialIncidentLog.GetDesciplinePermission(Disciplines.SafetyOSHA, PermissionType.Create, InitialIncidentLogSession.IncidentLog_AccessType);
 
             var rcv = rootCauseValidation.CheckIfValidationExists(InitialIncidentLogSession.IncidentLog_Id, OrgId, StoreLocationId);
             if (rcv.Result == true)

@@ -1,3 +1,4 @@
+using BaseFrameworkBE = LordeFen.Core.Framework.BaseFrameworkBE;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Options;
@@ -7,7 +8,7 @@ using LordeFen.Infrastructure.Business.Safety.PermitDA;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.Infrastructure.Framework.UtilityDA;
 using LordeFen.SessionHelper;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 
 namespace LordeFen.Web.Pages.Pages.Safety.Permit.PermitSectionMaster
 {
@@ -42,7 +43,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Permit.PermitSectionMaster
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = base.SetScreenTitle((int)BaseFrameworkBE.SafetyScreenId.Permit, strConnectionString);
+                ScreenName = base.SetScreenTitle((int)BaseFrameworkBE.SafetyScreenId.Permit.PermitSectionMaster, strConnectionString);
                 // Get Screen Permissions //
                 this.hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
                 GetPermission();
@@ -62,9 +63,9 @@ namespace LordeFen.Web.Pages.Pages.Safety.Permit.PermitSectionMaster
 
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.Permit, (int)BaseFrameworkBE.PermissionType.Create);
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.Permit, (int)BaseFrameworkBE.PermissionType.Update);
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.Permit, (int)BaseFrameworkBE.PermissionType.Delete);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.Permit.PermitSectionMaster, BaseFrameworkBE.PermissionType.Create);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.Permit.PermitSectionMaster, BaseFrameworkBE.PermissionType.Update);
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.Permit.PermitSectionMaster, BaseFrameworkBE.PermissionType.Delete);
         }
         public async Task<ActionResult> OnPost()
         {

@@ -1,3 +1,4 @@
+using BaseFrameworkBE = LordeFen.Core.Framework.BaseFrameworkBE;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Options;
@@ -8,8 +9,8 @@ using LordeFen.Infrastructure.Business.Safety.PermitDA;
 using LordeFen.Infrastructure.Framework.UtilityDA;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
-using static LordeFen.Core.Framework.DatabaseBE;
+using LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.Core.Framework.DatabaseBE;
 
 namespace LordeFen.Web.Pages.Pages.Safety.Permit.PermitSectionMaster
 {
@@ -47,7 +48,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Permit.PermitSectionMaster
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = base.SetScreenTitle((int)BaseFrameworkBE.SafetyScreenId.Permit, strConnectionString);
+                ScreenName = base.SetScreenTitle((int)BaseFrameworkBE.SafetyScreenId.Permit.PermitSectionMaster, strConnectionString);
                 // Get Screen Permissions //
                 this.hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
                 GetPermission();
@@ -62,14 +63,14 @@ namespace LordeFen.Web.Pages.Pages.Safety.Permit.PermitSectionMaster
 
         private void GetPermission()
         {
-            this.AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.Permit, (int)BaseFrameworkBE.PermissionType.Update);
-            this.AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.Permit, (int)BaseFrameworkBE.PermissionType.Delete);
+            this.AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.Permit.PermitSectionMaster, BaseFrameworkBE.PermissionType.Update);
+            this.AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.Permit.PermitSectionMaster, BaseFrameworkBE.PermissionType.Delete);
         }
         public async Task<IActionResult> OnGet(string Id)
         {
             try
             {
-                Id = Common.Decode(Id);
+                Id = LordeFen.Core.Common.Common.Decode(Id);
                 await this.GetSelectedCountryDetails(Id);
             }
             catch (Exception ex)
@@ -94,15 +95,15 @@ namespace LordeFen.Web.Pages.Pages.Safety.Permit.PermitSectionMaster
                 Serilog.Log.Error(ex, ex.Message);
                 TempData["ErrorMessage"] = "Error on loading data";
             }
-            return RedirectToPage("./Update", "", new { Id = Common.Encode(this.PermitId.ToString()), hdnNavId = this.hdnNavId });
+            return RedirectToPage("./Update", "", new { Id = LordeFen.Core.Common.Common.Encode(this.PermitId.ToString()), hdnNavId = this.hdnNavId });
         }
 
         public async Task<IActionResult> OnPostDelete(string Code, string Id)
         {
             try
             {
-                Code = Common.Decode(Code);
-                Id = Common.Decode(Id);
+                Code = LordeFen.Core.Common.Common.Decode(Code);
+                Id = LordeFen.Core.Common.Common.Decode(Id);
                 int returnValue = 0;
                 CommonUtilityDB commonDBObj = new CommonUtilityDB(strConnectionString);
                 returnValue = await commonDBObj.DeleteRecord(SecuritySession.UserProfile.OrgId, Convert.ToInt64(Id), "sPermit.PermitSectionMaster");
@@ -115,7 +116,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Permit.PermitSectionMaster
                         }
                     case 1:
                         {
-                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.SafetyScreenId.Permit, "Delete", 0, Code, (int)BaseFrameworkBE.RefFormOperationP4Elements.Safety, 2023, false, false, null);
+                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.SafetyScreenId.Permit.PermitSectionMaster, "Delete", 0, Code, (int)BaseFrameworkBE.RefFormOperationP4Elements.Safety, 2023, false, false, null);
 
                             TempData["Message"] = "Record Deleted";
                             return RedirectToPage("./Create", new { hdnNavId = this.hdnNavId });
@@ -133,7 +134,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Permit.PermitSectionMaster
                 Serilog.Log.Error(ex, ex.Message);
                 TempData["ErrorMessage"] = "Error on loading data";
             }
-            return RedirectToPage("./Update", "", new { Id = Common.Encode(Id), hdnNavId = this.hdnNavId });
+            return RedirectToPage("./Update", "", new { Id = LordeFen.Core.Common.Common.Encode(Id), hdnNavId = this.hdnNavId });
         }
 
         public async Task<int> CreateOrUpdatePermit()

@@ -1,3 +1,4 @@
+using BaseFrameworkBE = LordeFen.Core.Framework.BaseFrameworkBE;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -22,14 +23,10 @@ using LordeFen.SessionHelper;
 using LordeFen.Core.Business.Safety.PermitBE;
 using LordeFen.Infrastructure.Helper;
 using Microsoft.Extensions.Configuration;
-using LordeFen.Core.Business.Safety.BehaviourBE;
 using System.Security.Claims;
 
-using LordeFen.Core.SupportModelBE;
 
-using LordeFen.Infrastructure.Business.SupportModelDA;
 
-using LordeFen.Core.Business.RegisterBE;
 using LordeFen.Core.Framework;
 
 
@@ -99,7 +96,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Permit.PermitTemplateMaster
 
 
     }
-    public class CreateModel : Web.Pages.Common.MasterPageModel
+    public class CreateModel : MasterPageModel
     {
         public string ScreenName { get; set; }
         public IConfiguration Configuration { get; }
@@ -162,9 +159,9 @@ namespace LordeFen.Web.Pages.Pages.Safety.Permit.PermitTemplateMaster
 
             AllowDelete = SecurityHelper.IsTaskPermissionAllowed(Core.Framework.BaseFrameworkBE.TaskId.Permit, Core.Framework.BaseFrameworkBE.PermissionType.Delete);
 
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(Core.Framework.BaseFrameworkBE.TaskId.Permit, Core.Framework.BaseFrameworkBE.PermissionType.Edit);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(Core.Framework.BaseFrameworkBE.TaskId.Permit, Core.Framework.BaseFrameworkBE.PermissionType.Update);
 
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(Core.Framework.BaseFrameworkBE.TaskId.Permit, Core.Framework.BaseFrameworkBE.PermissionType.Add);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(Core.Framework.BaseFrameworkBE.TaskId.Permit, Core.Framework.BaseFrameworkBE.PermissionType.Create);
 
         }
 
@@ -199,7 +196,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Permit.PermitTemplateMaster
                     {
                         HttpContext.Session.Remove("ThumbnailPhoto");
                         await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId,
-                                                                (int)BaseFrameworkBE.SafetyScreenId.Permit, "Created Template Master", Result, "Code-" + TemplateMaster.Code + "Title-" + TemplateMaster.Title,
+                                                                (int)BaseFrameworkBE.SafetyScreenId.Permit.PermitTemplateMaster, "Created Template Master", Result, "Code-" + TemplateMaster.Code + "Title-" + TemplateMaster.Title,
                                                                  (int)BaseFrameworkBE.AuditTransactionType.Add, (int)BaseFrameworkBE.SafetyTaskId.Permit, false, false, null);
                         TempData["Message"] = "Template saved Successfully";
                     }

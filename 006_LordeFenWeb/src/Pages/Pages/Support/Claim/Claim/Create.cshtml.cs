@@ -5,12 +5,10 @@ using Microsoft.Extensions.Options;
 using LordeFen.Core;
 using LordeFen.Core.Application.MasterBE;
 using LordeFen.Core.Application.SearchBE;
-using LordeFen.Core.Business.MasterDA;
 using LordeFen.Core.Business.Support.ClaimBE;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Core.Framework.DatabaseBE;
-using LordeFen.Infrastructure.Application.MasterDA;
 using LordeFen.Infrastructure.Application.SearchDA;
 using LordeFen.Infrastructure.Business.Support.ClaimDA;
 using LordeFen.Infrastructure.Helper;
@@ -141,7 +139,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Claim.Claim
                 result = await _claimDB.CreateClaim(ClaimMaster);
                 if (result.Code >= 0)
                 {
-                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SupportScreenId.Other, "Update", 0, "", 3, 2023, false, false, null);
+                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SupportScreenId.Other.Claim, "Update", 0, "", 3, 2023, false, false, null);
                     return new Dictionary<string, string>() { { "Id", "1" }, { "Tempvalue", " Successfully Updated " } };
                 }
                 else
@@ -158,7 +156,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Claim.Claim
                 result = await _claimDB.CreateClaim(ClaimMaster);
                 if (result.Code >= 0)
                 {
-                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SupportScreenId.Other, "Create", 0, "", 3, 2023, false, false, null);
+                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SupportScreenId.Other.Claim, "Create", 0, "", 3, 2023, false, false, null);
                     return new Dictionary<string, string>() { { "Id", "1" }, { "Tempvalue", "Successfully Created " } };
                 }
                 else
@@ -217,7 +215,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Claim.Claim
         }
     }
 
-    public class CreateModel : Portal.Common.MasterPageModel
+    public class CreateModel : MasterPageModel
     {
         private readonly IOptions<ConnectionStrings> strConnectionString;
         public string ScreenName { get; set; }
@@ -298,7 +296,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Claim.Claim
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(SupportScreenId.Other, strConnectionString);
+                ScreenName = SetScreenTitle(SupportScreenId.Other.Claim, strConnectionString);
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
                 GetPermission();
             }
@@ -312,7 +310,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Claim.Claim
         {
             try
             {
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support, PermissionType.Create);
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support.Claim, PermissionType.Create);
             }
 
             catch (Exception ex)
@@ -332,7 +330,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Claim.Claim
                 ddlHospital = await _Common.BindDropDownListClaimHospitalMaster();
                 ddlCareType = await _Common.BindDropDownListClaimCareTypeMaster();
                 ddlAilment = await _Common.BindDropDownListClaimAilmentMaster();
-                await OnGetEmployeeDetails(Common.CheckNullString(EmployeeCode));
+                await OnGetEmployeeDetails(LordeFen.Core.Common.Common.CheckNullString(EmployeeCode));
             }
             catch (Exception ex)
             {
@@ -378,7 +376,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Claim.Claim
                     ddlHospital = await _Common.BindDropDownListClaimHospitalMaster();
                     ddlCareType = await _Common.BindDropDownListClaimCareTypeMaster();
                     ddlAilment = await _Common.BindDropDownListClaimAilmentMaster();
-                    await OnGetEmployeeDetails(Common.CheckNullString(EmployeeCode));
+                    await OnGetEmployeeDetails(LordeFen.Core.Common.Common.CheckNullString(EmployeeCode));
                     return Page();
                 }
                 if (decimal.Parse(ApprovedAmount) <= decimal.Parse(ClaimAmount))
@@ -398,7 +396,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Claim.Claim
                     ddlHospital = await _Common.BindDropDownListClaimHospitalMaster();
                     ddlCareType = await _Common.BindDropDownListClaimCareTypeMaster();
                     ddlAilment = await _Common.BindDropDownListClaimAilmentMaster();
-                    await OnGetEmployeeDetails(Common.CheckNullString(EmployeeCode));
+                    await OnGetEmployeeDetails(LordeFen.Core.Common.Common.CheckNullString(EmployeeCode));
                     return Page();
                 }
                 if (decimal.Parse(PaidAmount) <= decimal.Parse(ApprovedAmount))
@@ -418,7 +416,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Claim.Claim
                     ddlHospital = await _Common.BindDropDownListClaimHospitalMaster();
                     ddlCareType = await _Common.BindDropDownListClaimCareTypeMaster();
                     ddlAilment = await _Common.BindDropDownListClaimAilmentMaster();
-                    await OnGetEmployeeDetails(Common.CheckNullString(EmployeeCode));
+                    await OnGetEmployeeDetails(LordeFen.Core.Common.Common.CheckNullString(EmployeeCode));
                     return Page();
                 }
 
@@ -467,8 +465,8 @@ namespace LordeFen.Web.Pages.Pages.Support.Claim.Claim
             ddlHospital = await _Common.BindDropDownListClaimHospitalMaster();
             ddlCareType = await _Common.BindDropDownListClaimCareTypeMaster();
             ddlAilment = await _Common.BindDropDownListClaimAilmentMaster();
-            await OnGetEmployeeDetails(Common.CheckNullString(EmployeeCode));
-            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SupportScreenId.Other, "Create", 0, "", 3, 2023, false, false, null);
+            await OnGetEmployeeDetails(LordeFen.Core.Common.Common.CheckNullString(EmployeeCode));
+            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SupportScreenId.Other.Claim, "Create", 0, "", 3, 2023, false, false, null);
             return RedirectToPage("./create", new { hdnNavId = hdnNavId });
         }
     }

@@ -9,11 +9,9 @@ using LordeFen.Core.Common;
 using LordeFen.Infrastructure.Helper;
 using System.Threading.Tasks;
 using LordeFen.Infrastructure.Framework.UtilityDA;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.SessionHelper;
 using LordeFen.Core.Framework;
-using LordeFen.Core.Framework.SessionBE;
-using LordeFen.Infrastructure.Business.Security;
 using System.ComponentModel.DataAnnotations;
 using System.Collections.Generic;
 using LordeFen.Core.Business.Support.ClaimBE;
@@ -74,7 +72,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Claim.Claim
         {
             try
             {
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support, PermissionType.SearchInsert);
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support.Claim, PermissionType.SearchInsert);
             }
             catch (Exception ex)
             {

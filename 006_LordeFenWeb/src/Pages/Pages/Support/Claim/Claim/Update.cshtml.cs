@@ -9,11 +9,9 @@ using LordeFen.Core.Common;
 using LordeFen.Infrastructure.Helper;
 using System.Threading.Tasks;
 using LordeFen.Infrastructure.Framework.UtilityDA;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.SessionHelper;
 using LordeFen.Core.Framework;
-using LordeFen.Core.Framework.SessionBE;
-using LordeFen.Infrastructure.Business.Security;
 using System.ComponentModel.DataAnnotations;
 using System.Collections.Generic;
 using LordeFen.Core.Business.Support.ClaimBE;
@@ -23,8 +21,6 @@ using LordeFen.Infrastructure.Business.Hrm.EmployeeDA;
 using LordeFen.Core.Business.Hrm.EmployeeBE;
 using LordeFen.Core.Framework.DatabaseBE;
 using LordeFen.Core.Application.SearchBE;
-using LordeFen.Core.Application.HRMBE;
-using LordeFen.Infrastructure.Framework.DalHelper;
 
 namespace LordeFen.Web.Pages.Pages.Support.Claim.Claim
 {
@@ -144,9 +140,9 @@ namespace LordeFen.Web.Pages.Pages.Support.Claim.Claim
         {
             try
             {
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support, PermissionType.SearchInsert);
-                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support, PermissionType.SelectUpdate);
-                AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support, PermissionType.DeleteOnly);
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support.Claim, PermissionType.SearchInsert);
+                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support.Claim, PermissionType.SelectUpdate);
+                AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support.Claim, PermissionType.DeleteOnly);
             }
             catch (Exception ex)
             {

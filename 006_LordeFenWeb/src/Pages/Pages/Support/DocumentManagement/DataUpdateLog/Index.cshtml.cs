@@ -5,11 +5,9 @@ using Microsoft.Data.SqlClient;
 using Microsoft.Extensions.Options;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework;
-using LordeFen.Core.Reports.Helpers;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.Portal;
 using LordeFen.Web.Pages.Pages.Support.DocumentManagement.VersionUpdateLog;
-using LordeFen.WebControls;
 using Quartz.Impl.Triggers;
 using Serilog;
 using System;
@@ -17,7 +15,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Threading.Tasks;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.SessionHelper;
 using Microsoft.AspNetCore.Hosting;
 using LordeFen.Core;
@@ -67,7 +65,7 @@ namespace LordeFen.Web.Pages.Pages.Support.DocumentManagement.DataUpdateLog
                 strConnectionString = getconnectionstring(configuration);
                 // Read from the query string so that navigation state survives page reloads.
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
-                ScreenName = SetScreenTitle((long)SupportScreenId.DocumentManagement, strConnectionString);
+                ScreenName = SetScreenTitle((long)SupportScreenId.DocumentManagement.DataUpdateLog, strConnectionString);
                 GetPermission();
                 Environment = Env;
                 _config = configuration;
@@ -80,9 +78,9 @@ namespace LordeFen.Web.Pages.Pages.Support.DocumentManagement.DataUpdateLog
         private clConn clConnObj { get { return new clConn(strConnectionString); } }
         void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((long)TaskId.Support, PermissionType.Create);
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((long)TaskId.Support, PermissionType.Update);
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((long)TaskId.Support, PermissionType.Delete);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((long)TaskId.Support.DataUpdateLog, PermissionType.Create);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((long)TaskId.Support.DataUpdateLog, PermissionType.Update);
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((long)TaskId.Support.DataUpdateLog, PermissionType.Delete);
         }
         /// <summary>
         /// The version list is not loaded on the first GET. Both filter IDs are still 0, and the

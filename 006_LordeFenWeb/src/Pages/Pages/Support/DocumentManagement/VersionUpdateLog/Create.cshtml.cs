@@ -1,9 +1,8 @@
 #region NameSpace
-using LordeFen.Infrastructure.Extensions;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.Web.ExceptionHandler;
 using LordeFen.Core;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
@@ -16,8 +15,6 @@ using System.Linq;
 using System.Data;
 using System.Threading.Tasks;
 using Microsoft.Extensions.Options;
-using LordeFen.Data;
-using LordeFen.Service;
 using Microsoft.AspNetCore.Hosting;
 using System.IO;
 #region Cloud
@@ -53,7 +50,7 @@ namespace LordeFen.Web.Pages.Pages.Support.DocumentManagement.VersionUpdateLog
                 Environment = _env;
                 StorageConnection = configuration["appSettings:StorageConnection"];
                 DocumentPath = configuration["appSettings:DocumentPath"];
-                UploadConfiguration = Infrastructure.Helper.ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration").ToString();
+                UploadConfiguration = LordeFen.Infrastructure.Helper.ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration").ToString();
             }
             catch (Exception ex)
             {
@@ -175,7 +172,7 @@ namespace LordeFen.Web.Pages.Pages.Support.DocumentManagement.VersionUpdateLog
                 // "a/b/report.pdf" is stored as "report.pdf" and the stored path stays under the
                 // organisation's DocumentManagement folder.
                 FileName = Path.GetFileName(FileName);
-                var ConfigurationVal = Infrastructure.Helper.ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration").ToString();
+                var ConfigurationVal = LordeFen.Infrastructure.Helper.ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration").ToString();
                 // The configured storage decides both the stored path and @rType. "Local Drive" or
                 // null gives 1 with an app-relative "~/Content/" path, "Different Drive" gives 2
                 // under DocumentPath, and "Azure" gives 3 with a blob name that has no "~/". For
@@ -227,12 +224,12 @@ namespace LordeFen.Web.Pages.Pages.Support.DocumentManagement.VersionUpdateLog
                     if (Id > 0)
                     {
                         await AuditHelper.CreateAuditActivityLog(SessionHelper.SecuritySession.UserProfile.OrgId, SessionHelper.SecuritySession.UserProfile.UserId,
-    SessionHelper.SecuritySession.UserProfile.SessionId, (Int32)SupportScreenId.VersionUpdateLog, "Update", 0, Title, (Int32)TaskId.Support, SupportScreen.VersionLog);
+    SessionHelper.SecuritySession.UserProfile.SessionId, (Int32)SupportScreenId.VersionUpdateLog, "Update", 0, Title, (Int32)TaskId.Support.VersionUpdateLog, SupportScreen.VersionLog);
                     }
                     else
                     {
                         await AuditHelper.CreateAuditActivityLog(SessionHelper.SecuritySession.UserProfile.OrgId, SessionHelper.SecuritySession.UserProfile.UserId,
-    SessionHelper.SecuritySession.UserProfile.SessionId, (Int32)SupportScreenId.VersionUpdateLog, "Save", 0, Title, (Int32)TaskId.Support, SupportScreen.VersionLog);
+    SessionHelper.SecuritySession.UserProfile.SessionId, (Int32)SupportScreenId.VersionUpdateLog, "Save", 0, Title, (Int32)TaskId.Support.VersionUpdateLog, SupportScreen.VersionLog);
                     }
                     
                     // Callers read "Id" ("1" success, "2" failure) and show "Tempvalue" to the
@@ -315,12 +312,12 @@ namespace LordeFen.Web.Pages.Pages.Support.DocumentManagement.VersionUpdateLog
                     if (Id > 0)
                     {
                         await AuditHelper.CreateAuditActivityLog(SessionHelper.SecuritySession.UserProfile.OrgId, SessionHelper.SecuritySession.UserProfile.UserId,
-    SessionHelper.SecuritySession.UserProfile.SessionId, (Int32)SupportScreenId.DataUpdateLog, "Update", 0, Title, (Int32)TaskId.Support, SupportScreen.DataLog);
+    SessionHelper.SecuritySession.UserProfile.SessionId, (Int32)SupportScreenId.DataUpdateLog, "Update", 0, Title, (Int32)TaskId.Support.VersionUpdateLog, SupportScreen.DataLog);
                     }
                     else
                     {
                         await AuditHelper.CreateAuditActivityLog(SessionHelper.SecuritySession.UserProfile.OrgId, SessionHelper.SecuritySession.UserProfile.UserId,
-    SessionHelper.SecuritySession.UserProfile.SessionId, (Int32)SupportScreenId.DataUpdateLog, "Save", 0, Title, (Int32)TaskId.Support, SupportScreen.DataLog);
+    SessionHelper.SecuritySession.UserProfile.SessionId, (Int32)SupportScreenId.DataUpdateLog, "Save", 0, Title, (Int32)TaskId.Support.VersionUpdateLog, SupportScreen.DataLog);
                     }
                     
                     // FilePath is a staging folder whose files are copied as attachments. An empty
@@ -331,7 +328,7 @@ namespace LordeFen.Web.Pages.Pages.Support.DocumentManagement.VersionUpdateLog
                         // searched.
                         string[] fileArray = Directory.GetFiles(FilePath);
 
-                        var ConfigurationVal = Infrastructure.Helper.ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration").ToString();
+                        var ConfigurationVal = LordeFen.Infrastructure.Helper.ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration").ToString();
                         try
                         {
                             string destFile = "";
@@ -650,9 +647,9 @@ namespace LordeFen.Web.Pages.Pages.Support.DocumentManagement.VersionUpdateLog
         private void GetPermission()
         {
             // The Create, Edit and Delete flags are all taken from the Support task permissions.
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support, PermissionType.Create);
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support, PermissionType.Edit);
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support, PermissionType.Delete);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support.VersionUpdateLog, PermissionType.Create);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support.VersionUpdateLog, PermissionType.Update);
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support.VersionUpdateLog, PermissionType.Delete);
         }
         #endregion
 
@@ -689,7 +686,7 @@ namespace LordeFen.Web.Pages.Pages.Support.DocumentManagement.VersionUpdateLog
                 // its lists when validation or saving fails.
                 ddlDocumentType = await _Common.DocumentTypeDropDown();
                 ddlVersionType = await _Common.VersionTypeDropDown(DocumentTypeId);
-                var ConfigurationVal = Infrastructure.Helper.ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration").ToString();
+                var ConfigurationVal = LordeFen.Infrastructure.Helper.ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration").ToString();
                 if (ValidateForSave())
                 {
                     string? filename = "";

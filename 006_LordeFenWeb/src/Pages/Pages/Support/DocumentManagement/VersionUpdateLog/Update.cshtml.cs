@@ -1,3 +1,4 @@
+using BaseFrameworkBE = LordeFen.Core.Framework.BaseFrameworkBE;
 using System;
 using System.Data;
 using Microsoft.Data.SqlClient;
@@ -13,13 +14,10 @@ using Microsoft.AspNetCore.Mvc.Rendering;
 using LordeFen.Core.Common;
 using Serilog;
 using LordeFen.Core.Framework;
-using LordeFen.Web.Pages.Pages.Property.Catalogue.Clinical;
 using LordeFen.Core;
 using Microsoft.Extensions.Options;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.Core.Dto.Configuration;
 using LordeFen.Web.Controllers;
-using LordeFen.Web.Models;
 using System.Configuration;
 
 namespace LordeFen.Web.Pages.Pages.Support.DocumentManagement.VersionUpdateLog
@@ -78,7 +76,7 @@ namespace LordeFen.Web.Pages.Pages.Support.DocumentManagement.VersionUpdateLog
                 _httpContextAccessor = httpContextAccessor;
                 strConnectionString = getconnectionstring(configuration);
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
-                ScreenName = SetScreenTitle(BaseFrameworkBE.SupportScreenId.DocumentManagement, strConnectionString);
+                ScreenName = SetScreenTitle(BaseFrameworkBE.SupportScreenId.DocumentManagement.VersionUpdateLog, strConnectionString);
                 Environment = _env;
                 DocumentPath = configuration["appSettings:DocumentPath"];
                 StorageConnection = configuration["appSettings:StorageConnection"];
@@ -92,11 +90,11 @@ namespace LordeFen.Web.Pages.Pages.Support.DocumentManagement.VersionUpdateLog
         }
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Support
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Support.VersionUpdateLog
                 , BaseFrameworkBE.PermissionType.Add_Data);
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Support
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Support.VersionUpdateLog
                 , BaseFrameworkBE.PermissionType.Edit_Data);
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Support
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Support.VersionUpdateLog
                 , BaseFrameworkBE.PermissionType.Delete_Data);
 
         }
@@ -104,7 +102,7 @@ namespace LordeFen.Web.Pages.Pages.Support.DocumentManagement.VersionUpdateLog
         {
             try
             {
-                Id = Common.Decode(Id);
+                Id = LordeFen.Core.Common.Common.Decode(Id);
                 ddlDocumentType = await _Common.DocumentTypeDropDown();
                 await AssignValuesToControls(Convert.ToInt32(Id));
             }
@@ -242,7 +240,7 @@ namespace LordeFen.Web.Pages.Pages.Support.DocumentManagement.VersionUpdateLog
             {
                 Log.Error(ex, ex.Message);
             }
-            return RedirectToPage("./Update", new { Id = Common.Encode(VersionLogId.ToString()), hdnNavId = hdnNavId });
+            return RedirectToPage("./Update", new { Id = LordeFen.Core.Common.Common.Encode(VersionLogId.ToString()), hdnNavId = hdnNavId });
         }
 
         public async Task DeleteFile(int Id)
@@ -310,8 +308,8 @@ namespace LordeFen.Web.Pages.Pages.Support.DocumentManagement.VersionUpdateLog
             var encId = Id;
             try
             {
-                Title = Common.Decode(Title);
-                Id = Common.Decode(Id);
+                Title = LordeFen.Core.Common.Common.Decode(Title);
+                Id = LordeFen.Core.Common.Common.Decode(Id);
                 var result = 0;
                 await DeleteFile(Convert.ToInt32(Id));
                 result = Convert.ToInt32(await clConnObj.ExecuteSQLScalarAsync("[sSupport].[pVersionUpdateLogDelete]",

@@ -1,3 +1,4 @@
+using BaseFrameworkBE = LordeFen.Core.Framework.BaseFrameworkBE;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.Extensions.Options;
@@ -12,7 +13,6 @@ using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
 using System.ComponentModel.DataAnnotations;
 using Serilog;
-using Utility;
 
 namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.CategoryMaster
 {
@@ -39,7 +39,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.CategoryMaster
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle((int)BaseFrameworkBE.SupportScreenId.HealthLibrary, strConnectionString);
+            ScreenName = SetScreenTitle((int)BaseFrameworkBE.SupportScreenId.HealthLibrary.CategoryMaster, strConnectionString);
             GetPermission();
         }
             catch(Exception ex)
@@ -51,9 +51,9 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.CategoryMaster
         {
             try
             {
-                AllowEdit = SecurityHelper.IsTaskPermissionAllowed((long)BaseFrameworkBE.TaskId.HealthLibrary, BaseFrameworkBE.PermissionType.EDIT);
+                AllowEdit = SecurityHelper.IsTaskPermissionAllowed((long)BaseFrameworkBE.TaskId.HealthLibrary.CategoryMaster, BaseFrameworkBE.PermissionType.EDIT);
 
-                AllowDelete = SecurityHelper.IsTaskPermissionAllowed((long)BaseFrameworkBE.TaskId.HealthLibrary, BaseFrameworkBE.PermissionType.DELETE);
+                AllowDelete = SecurityHelper.IsTaskPermissionAllowed((long)BaseFrameworkBE.TaskId.HealthLibrary.CategoryMaster, BaseFrameworkBE.PermissionType.DELETE);
             }
             catch (Exception ex)
             {
@@ -65,7 +65,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.CategoryMaster
         {
             try
             {
-                id = Common.Decode(id);
+                id = LordeFen.Core.Common.Common.Decode(id);
                 if (id != "")
                 {
                     HealthLibraryDB sDB = new HealthLibraryDB(strConnectionString);
@@ -98,7 +98,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.CategoryMaster
             
             try
             {
-                Id = Common.Decode(Id);
+                Id = LordeFen.Core.Common.Common.Decode(Id);
                 LordeFen.Infrastructure.Framework.UtilityDA.CommonUtilityDB comDB = new CommonUtilityDB(strConnectionString);
                 int result = 0;
                 result = await comDB.DeleteRecord(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId, Convert.ToInt32(Id), "sHealth.tHealthLibraryCategoryMaster");
@@ -113,7 +113,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.CategoryMaster
                                         LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId,
                                         LordeFen.SessionHelper.SecuritySession.UserProfile.UserId,
                                         LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId,
-                                        (int)BaseFrameworkBE.SupportScreenId.HealthLibrary, "Delete", (long)0, "Id-" + Id + ",Code-" + TempData["Code"], (int)BaseFrameworkBE.ModuleCategory.Support, (int)BaseFrameworkBE.SubModuleId.HealthLibrary
+                                        (int)BaseFrameworkBE.SupportScreenId.HealthLibrary.CategoryMaster, "Delete", (long)0, "Id-" + Id + ",Code-" + TempData["Code"], (int)BaseFrameworkBE.ModuleCategory.Support, (int)BaseFrameworkBE.SubModuleId.HealthLibrary
                                         , false);
                         TempData["Message"] = "Deleted Successfully";
                         return RedirectToPage("./Create");
@@ -138,7 +138,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.CategoryMaster
 
         public async Task<IActionResult> OnPost()
         {
-            Id = Common.Decode(Id);
+            Id = LordeFen.Core.Common.Common.Decode(Id);
             if (!ModelState.IsValid)
             {
                 TempData["ErrorMessage"] = "Please Fill all Required Field";
@@ -198,7 +198,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.CategoryMaster
                         await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId,
                         LordeFen.SessionHelper.SecuritySession.UserProfile.UserId,
                           LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId,
-                        (int)BaseFrameworkBE.SupportScreenId.HealthLibrary, "Update", (long)0, "Code-" + Code, (int)BaseFrameworkBE.ModuleCategory.Support, (int)BaseFrameworkBE.SubModuleId.HealthLibrary
+                        (int)BaseFrameworkBE.SupportScreenId.HealthLibrary.CategoryMaster, "Update", (long)0, "Code-" + Code, (int)BaseFrameworkBE.ModuleCategory.Support, (int)BaseFrameworkBE.SubModuleId.HealthLibrary
                        , false);
 
                         if (IsUpdate == 0)

@@ -1,3 +1,4 @@
+using LordeFen.Core;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
@@ -16,10 +17,7 @@ using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Business.Support.OtherDA;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
-using LordeFen.Web.Components;
-using LordeFen.Web.Components.Bundling;
 using Serilog;
-using static LordeFen.Core.Framework.BaseFrameworkBE.BaseFramework;
 
 namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.HealthDocumentUpload
 {
@@ -40,7 +38,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.HealthDocumentUpload
       {
         _httpContextAccessor = httpContextAccessor;
         strConnectionString = getconnectionstring(configuration);
-        ScreenName = SetScreenTitle(SupportScreenId.HealthLibrary, strConnectionString);
+        ScreenName = SetScreenTitle(SupportScreenId.HealthLibrary.HealthDocumentUpload, strConnectionString);
         UploadType = ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration").ToString();
         GetPermission();
         env = _env;
@@ -144,7 +142,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.HealthDocumentUpload
     {
       try
       {
-        AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.HealthLibrary, PermissionType.Create);
+        AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.HealthLibrary.HealthDocumentUpload, PermissionType.Create);
       }
       catch (Exception ex)
       {

@@ -1,3 +1,5 @@
+using BaseFrameworkBE = LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.Core;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Rendering;
@@ -13,7 +15,6 @@ using LordeFen.Infrastructure.Framework.UtilityDA;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
 using System.ComponentModel.DataAnnotations;
-using static LordeFen.Core.Framework.AuditBE;
 
 namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.SubCategoryMaster
 {
@@ -53,7 +54,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.SubCategoryMaster
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(BaseFrameworkBE.SupportScreenId.HealthLibrary, strConnectionString);
+                ScreenName = SetScreenTitle(BaseFrameworkBE.SupportScreenId.HealthLibrary.SubCategoryMaster, strConnectionString);
                 GetPermission();
             }
             catch (Exception ex)
@@ -65,8 +66,8 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.SubCategoryMaster
         {
             try
             {
-                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.HealthLibrary, BaseFrameworkBE.PermissionType.Edit);
-                AllowDelete = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.HealthLibrary, BaseFrameworkBE.PermissionType.Delete);
+                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.HealthLibrary.SubCategoryMaster, BaseFrameworkBE.PermissionType.Update);
+                AllowDelete = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.HealthLibrary.SubCategoryMaster, BaseFrameworkBE.PermissionType.Delete);
             }
             catch (Exception ex)
             {
@@ -78,7 +79,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.SubCategoryMaster
             try
             {
                 await BindddlHealthLibraryCategory();
-                id = Common.Decode(id);
+                id = LordeFen.Core.Common.Common.Decode(id);
                 if (id != "")
                 {
                     HealthLibraryDB _HealthLibraryDB = new HealthLibraryDB(strConnectionString);
@@ -110,7 +111,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.SubCategoryMaster
         {
             try
             {
-                Id = Common.Decode(Id);
+                Id = LordeFen.Core.Common.Common.Decode(Id);
                 CommonUtilityDB _commonUtilityDB = new CommonUtilityDB(strConnectionString);
                 int result = 0;
                 result = await _commonUtilityDB.DeleteRecord(SecuritySession.UserProfile.OrgId, Convert.ToInt32(Id), "sHealth.tHealthLibrarySubCategoryMaster");
@@ -119,7 +120,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.SubCategoryMaster
                 {
                     case 1:
                         {
-                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, BaseFrameworkBE.SupportScreenId.HealthLibrary, "Delete", 0, "Id-" + Id + ",Code-" + TempData["Code"], (int)AuditBE.EnumAuditBE.ModuleId.Support, (int)AuditBE.EnumAuditBE.SubModuleId.HumanResource, false, false, null);
+                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, BaseFrameworkBE.SupportScreenId.HealthLibrary.SubCategoryMaster, "Delete", 0, "Id-" + Id + ",Code-" + TempData["Code"], (int)AuditBE.EnumAuditBE.ModuleId.Support, (int)AuditBE.EnumAuditBE.SubModuleId.HumanResource, false, false, null);
                             TempData["Message"] = "Deleted Successfully";
                             return RedirectToPage("./Create");
                         }
@@ -138,16 +139,16 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.SubCategoryMaster
             }
 
             await BindddlHealthLibraryCategory();
-            string id = Common.Encode(Id.ToString());
+            string id = LordeFen.Core.Common.Common.Encode(Id.ToString());
             return RedirectToPage("./Update", "", new dd<string>(id));
         }
         public async Task<IActionResult> OnPost()
         {
-            Id = Common.Decode(Id);
+            Id = LordeFen.Core.Common.Common.Decode(Id);
             if (!ModelState.IsValid)
             {
                 TempData["ErrorMessage"] = "Please Fill all Required Field";
-                return RedirectToPage("./Update", new dd<string>(Common.Encode(Id.ToString())));
+                return RedirectToPage("./Update", new dd<string>(LordeFen.Core.Common.Common.Encode(Id.ToString())));
             }
             try
             {
@@ -175,7 +176,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.SubCategoryMaster
                         if (isref)
                         {
                             TempData["ErrorMessage"] = "Referred record can not be InActive";
-                            return RedirectToPage("./Update", "", new dd<string>(Common.Encode(Id.ToString())));
+                            return RedirectToPage("./Update", "", new dd<string>(LordeFen.Core.Common.Common.Encode(Id.ToString())));
                         }
                     }
 
@@ -196,7 +197,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.SubCategoryMaster
                     }
                     if (AddSubCategoryMasterDetails > 0)
                     {
-                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, BaseFrameworkBE.SupportScreenId.HealthLibrary, "Update", 0, "Code-" + Code, (int)AuditBE.EnumAuditBE.ModuleId.Support, (int)AuditBE.EnumAuditBE.SubModuleId.HumanResource, false, false, null);
+                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, BaseFrameworkBE.SupportScreenId.HealthLibrary.SubCategoryMaster, "Update", 0, "Code-" + Code, (int)AuditBE.EnumAuditBE.ModuleId.Support, (int)AuditBE.EnumAuditBE.SubModuleId.HumanResource, false, false, null);
                         if (IsUpdate == 0)
                         {
                             TempData["Message"] = "Created SuccessFully";
@@ -236,7 +237,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.SubCategoryMaster
                 TempData["ErrorMessage"] = "Error On Updation";
             }
             await BindddlHealthLibraryCategory();
-            return RedirectToPage("./Update", "", new dd<string>(Common.Encode(Id.ToString())));
+            return RedirectToPage("./Update", "", new dd<string>(LordeFen.Core.Common.Common.Encode(Id.ToString())));
         }
 
         private async Task<bool> IsReferedInTransaction(int tableRowId)

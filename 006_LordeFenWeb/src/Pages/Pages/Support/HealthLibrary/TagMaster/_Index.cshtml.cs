@@ -1,3 +1,4 @@
+using BaseFrameworkBE = LordeFen.Core.Framework.BaseFrameworkBE;
 using Microsoft.AspNetCore.Authentication.Cookies;
 using Microsoft.AspNetCore.Authentication;
 using Microsoft.AspNetCore.Http;
@@ -5,13 +6,10 @@ using Microsoft.AspNetCore.Mvc;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Data.SqlClient;
 using LordeFen.Core.Common;
-using LordeFen.Infrastructure.Framework.CommonDA;
 using LordeFen.Core.Framework.UtilityBE;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using Microsoft.Extensions.Options;
-using LordeFen.Web.Pages.Pages.Support.Help.MasterLibrary;
 using LordeFen.Web;
-using LordeFen.Core.Framework.SecurityBE;
 using LordeFen.Core.Framework;
 using LordeFen.Core.Business.Support.OtherBE;
 using LordeFen.Infrastructure.Business.Support.OtherDA;
@@ -43,7 +41,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.TagMaster
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle((int)BaseFrameworkBE.SupportScreenId.HealthLibrary, strConnectionString);
+                ScreenName = SetScreenTitle((int)BaseFrameworkBE.SupportScreenId.HealthLibrary.TagMaster, strConnectionString);
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
                 GetPermission();
             }
@@ -56,7 +54,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.TagMaster
         {
             try
             {
-                AllowCreate = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.HealthLibrary, BaseFrameworkBE.PermissionType.Create);
+                AllowCreate = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.HealthLibrary.TagMaster, BaseFrameworkBE.PermissionType.Create);
             }
             catch (Exception ex)
             {

@@ -7,10 +7,6 @@ using Microsoft.Extensions.Options;
 using LordeFen.Core;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.Core.Framework.BaseFrameworkFE;
-using LordeFen.Infrastructure.Business.Portal.mEmployerDA;
-using LordeFen.Infrastructure.Business.Portal.mHumanResourceDA;
-using LordeFen.Infrastructure.Business.Support.AuditDA;
 using LordeFen.Infrastructure.Business.Support.HealthSurveyDA;
 using LordeFen.Infrastructure.Helper;
 using System.Data;
@@ -51,7 +47,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthSurvey.SurveyAnalysisDashboard
         public ViewEmployerReport(IWebHostEnvironment _environment, IOptions<ConnectionStrings> _strConnectionString, IHttpContextAccessor httpContextAccessor, IConfiguration configuration) : base(httpContextAccessor, _strConnectionString)
         {
             Environment = _environment;
-            ScreenName = SetScreenTitle((int)SupportScreenId.HealthSurvey, _strConnectionString);
+            ScreenName = SetScreenTitle((int)SupportScreenId.HealthSurvey.SurveyAnalysisDashboard, _strConnectionString);
             Configuration = configuration;
             strConnectionString = getconnectionstring(configuration);
             var _screenPermission = GetPermission();
@@ -65,13 +61,13 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthSurvey.SurveyAnalysisDashboard
 
             string Path = this.Environment.WebRootPath;
 
-            Result = await SurveyTemplateMasterDBObj.EmployerViewReport(Convert.ToInt64(Common.Decode(Id)));
+            Result = await SurveyTemplateMasterDBObj.EmployerViewReport(Convert.ToInt64(LordeFen.Core.Common.Common.Decode(Id)));
         }
         public Tuple<bool, bool, bool> GetPermission()
         {
-            var _AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Support, PermissionType.Add);
-            var _AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Support, PermissionType.Edit);
-            var _AllowReopen = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Support, PermissionType.Reopen);
+            var _AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Support.SurveyAnalysisDashboard, PermissionType.Create);
+            var _AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Support.SurveyAnalysisDashboard, PermissionType.Update);
+            var _AllowReopen = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Support.SurveyAnalysisDashboard, PermissionType.Reopen);
             return new Tuple<bool, bool, bool>(_AllowCreate, _AllowEdit, _AllowReopen);
         }
     }

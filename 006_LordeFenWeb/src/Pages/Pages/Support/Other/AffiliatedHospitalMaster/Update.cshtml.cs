@@ -1,6 +1,5 @@
 using LordeFen.Core.Business.Hrm.EmployeeBE;
 using LordeFen.Core.Common;
-using LordeFen.Core.Common.DLMappings;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Framework.UtilityDA;
 using LordeFen.Infrastructure.Helper;
@@ -10,7 +9,6 @@ using Microsoft.Data.SqlClient;
 using Serilog;
 using System.Data;
 using System.Text.RegularExpressions;
-using LordeFen.Core.Framework.DLMappings;
 using Microsoft.Extensions.Options;
 using LordeFen.Core;
 using LordeFen.SessionHelper;
@@ -125,7 +123,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AffiliatedHospitalMaster
         private void GetPermission()
         {
             this.AllowCreate = SecurityHelper.IsTaskPermissionAllowed(Convert.ToInt32(TaskId.Other_AffiliatedHospitalMaster), PermissionType.Create);
-            this.AllowEdit = SecurityHelper.IsTaskPermissionAllowed(Convert.ToInt32(TaskId.Other_AffiliatedHospitalMaster), PermissionType.Edit);
+            this.AllowEdit = SecurityHelper.IsTaskPermissionAllowed(Convert.ToInt32(TaskId.Other_AffiliatedHospitalMaster), PermissionType.Update);
             this.AllowDelete = SecurityHelper.IsTaskPermissionAllowed(Convert.ToInt32(TaskId.Other_AffiliatedHospitalMaster), PermissionType.Delete);
         }
         public async Task<IActionResult> OnGet(string Id)
@@ -134,7 +132,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AffiliatedHospitalMaster
             {
                 if (Id != "")
                 {
-                    Id = Common.Common.Decode(Id);
+                    Id = LordeFen.Core.Common.Common.Decode(Id);
 
                     await LoadAffiliatedHospital();
 
@@ -174,7 +172,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AffiliatedHospitalMaster
         {
             try
             {
-                Id = Common.Common.Decode(Id);
+                Id = LordeFen.Core.Common.Common.Decode(Id);
                 CommonUtilityDB commonUtilityDBobj = new CommonUtilityDB(strConnectionString);
                 Int64 retValue = 0;
                 bool IsReferred = false;
@@ -185,7 +183,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AffiliatedHospitalMaster
                 {
                     TempData["ErrorMessage"] = "Referred Record can not be Deleted";
                     await LoadAffiliatedHospital();
-                    return RedirectToPage("./Update", "", new { Id = Common.Common.Encode(Id.ToString()), hdnNavId });
+                    return RedirectToPage("./Update", "", new { Id = LordeFen.Core.Common.Common.Encode(Id.ToString()), hdnNavId });
                 }
                 else
                 {
@@ -271,7 +269,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AffiliatedHospitalMaster
         }
         private async Task<Int64> ModifyAffiliatedHospital(string Id)
         {
-            Id = Common.Common.Decode(Id);
+            Id = LordeFen.Core.Common.Common.Decode(Id);
             ConnectTypeMaster ConnectTypeInfo = new ConnectTypeMaster();
 
             if (this.Name == null)

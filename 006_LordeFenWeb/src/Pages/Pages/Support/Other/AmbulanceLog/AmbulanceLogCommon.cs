@@ -11,7 +11,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Threading.Tasks;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 
 namespace LordeFen.Web.Pages.Pages.Support.Other.AmbulanceLog
 {
@@ -29,7 +29,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AmbulanceLog
         #region Common Objects
         private clConn clConnObj { get => new clConn(strConnectionString); }
         private Common.CommonFunction commonFunction { get => new Common.CommonFunction(this.strConnectionString, this.Configuration); }
-        private Infrastructure.Application.SearchDA.EmployeeSearchDB EmployeeSearchServiceObject { get => new Infrastructure.Application.SearchDA.EmployeeSearchDB(strConnectionString); }
+        private LordeFen.Infrastructure.Application.SearchDA.EmployeeSearchDB EmployeeSearchServiceObject { get => new LordeFen.Infrastructure.Application.SearchDA.EmployeeSearchDB(strConnectionString); }
 
         #endregion
 
@@ -37,9 +37,9 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AmbulanceLog
 
         public Tuple<bool, bool, bool> GetPermission(object TaskId)
         {
-            return new Tuple<bool, bool, bool>(Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId, PermissionType.Create),
-                               Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId, PermissionType.Edit),
-                               Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId, PermissionType.Delete));
+            return new Tuple<bool, bool, bool>(LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId, PermissionType.Create),
+                               LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId, PermissionType.Update),
+                               LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId, PermissionType.Delete));
         }
         #endregion
         public async Task<List<SelectListItem>> LoadDropDown()
@@ -60,7 +60,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AmbulanceLog
 
         public async Task<DataSet> GetScreenValidationList(Int32 OrgId)
         {
-            var screenIdObj = SupportScreenId.Other;
+            var screenIdObj = SupportScreenId.Other.AmbulanceLog;
             int screenId = Convert.ToInt32(screenIdObj);
             DataSet screenValidationDataset = await commonFunction.GetScreenValidationList(screenId, OrgId);
             return screenValidationDataset;

@@ -5,9 +5,7 @@ using Microsoft.Extensions.Options;
 using Microsoft.Extensions.Configuration;
 using LordeFen.Core.Business.Support.OtherBE;
 using LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.Core.Infrastructure.FrameworkBE;
 using LordeFen.Infrastructure.Business.Support.OtherDA;
-using LordeFen.Infrastructure.Business.Common;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
 using LordeFen.Web;
@@ -16,9 +14,7 @@ using System.ComponentModel.DataAnnotations;
 using System.Data;
 using System.Security.Claims;
 using System.Text;
-using static LordeFen.Core.Framework.BaseFrameworkBE.BaseFrameworkEnum;
 using Microsoft.AspNetCore.Http;
-using static LordeFen.Core.Framework.BaseFrameworkBE.BaseFrameworkConstants;
 
 namespace LordeFen.Web.Pages.Pages.Support.Other.AmbulanceLog
 {
@@ -51,7 +47,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AmbulanceLog
         public DateTime? ToDate { get; set; }
 
         [BindProperty]
-        public List<AmbulanceMaster> ambulanceMastersList { get; set; }
+        public List<LordeFen.Core.Business.Support.OtherBE.AmbulanceMaster> ambulanceMastersList { get; set; }
 
         /// <summary>
         /// Each access builds a new instance from the current connection string and configuration.
@@ -103,7 +99,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AmbulanceLog
         private async Task GetAvailableAmbulanceDetails()
         {
             
-            AmbulanceMaster ambulanceMaster = new AmbulanceMaster();
+            LordeFen.Core.Business.Support.OtherBE.AmbulanceMaster ambulanceMaster = new LordeFen.Core.Business.Support.OtherBE.AmbulanceMaster();
             // Zero means no single ambulance is chosen and is passed through unchanged, as is any
             // other id.
             if (Ambulance == 0)

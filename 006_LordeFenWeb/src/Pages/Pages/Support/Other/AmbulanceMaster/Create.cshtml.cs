@@ -7,7 +7,6 @@ using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Options;
 using LordeFen.Core.Business.Support.OtherBE;
 using LordeFen.Core.Common;
-using LordeFen.Core.ConfigurationBE;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Core.Framework.DatabaseBE;
 using LordeFen.Core.Framework.UtilityBE;
@@ -15,7 +14,6 @@ using LordeFen.Infrastructure.Business.Support.OtherDA;
 using LordeFen.Infrastructure.Framework.UtilityDA;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
-using LordeFen.Web.HelperClasses;
 using LordeFen.Web.Pages.Pages.Support.Other.AmbulanceLog;
 using Serilog;
 using System.ComponentModel.DataAnnotations;
@@ -58,11 +56,11 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AmbulanceMaster
         public CreateModel(IOptions<Core.ConnectionStrings> _strConnectionString, IHttpContextAccessor httpContextAccessor, IConfiguration configuration) : base(httpContextAccessor, _strConnectionString)
         {
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(SupportScreenId.Other, strConnectionString);
+            ScreenName = SetScreenTitle(SupportScreenId.Other.AmbulanceMaster, strConnectionString);
             Configuration = configuration;
             hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
             //Permissions
-            var GetPermission = ambulanceLogCommon.GetPermission((int)TaskId.Support);
+            var GetPermission = ambulanceLogCommon.GetPermission((int)TaskId.Support.AmbulanceMaster);
             AllowCreate = GetPermission.Item1;
             AllowEdit = GetPermission.Item2;
             AllowDelete = GetPermission.Item3;

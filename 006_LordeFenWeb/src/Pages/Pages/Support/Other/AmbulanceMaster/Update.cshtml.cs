@@ -7,17 +7,13 @@ using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Options;
 using LordeFen.Core.Business.Support.OtherBE;
 using LordeFen.Core.Common;
-using LordeFen.Core.ConfigurationBE;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Core.Framework.DatabaseBE;
 using LordeFen.Core.Framework.UtilityBE;
-using LordeFen.Core.Nursing.NursingBE;
 using LordeFen.Infrastructure.Business.Support.OtherDA;
 using LordeFen.Infrastructure.Framework.UtilityDA;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.Infrastructure.Nursing.NursingDA;
 using LordeFen.SessionHelper;
-using LordeFen.Web.HelperClasses;
 using LordeFen.Web.Pages.Pages.Support.Other.AmbulanceLog;
 using Serilog;
 using System.ComponentModel.DataAnnotations;
@@ -66,11 +62,11 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AmbulanceMaster
         public UpdateModel(IOptions<Core.ConnectionStrings> _strConnectionString, IHttpContextAccessor httpContextAccessor, IConfiguration configuration) : base(httpContextAccessor, _strConnectionString)
         {
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(SupportScreenId.Other, _strConnectionString);
+            ScreenName = SetScreenTitle(SupportScreenId.Other.AmbulanceMaster, _strConnectionString);
             Configuration = configuration;
             hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
             //Permissions
-            var GetPermission = ambulanceLogCommon.GetPermission((int)TaskId.Support);
+            var GetPermission = ambulanceLogCommon.GetPermission((int)TaskId.Support.AmbulanceMaster);
             AllowCreate = GetPermission.Item1;
             AllowEdit = GetPermission.Item2;
             AllowDelete = GetPermission.Item3;
@@ -81,7 +77,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AmbulanceMaster
         {
             try
             {
-                Id = Common.Decode(Id);
+                Id = LordeFen.Core.Common.Common.Decode(Id);
                 ddlVehicle = await ambulanceLogCommon.LoadDropDownVehicle();
                 var ambulanceMaster = new Core.Business.Support.OtherBE.AmbulanceMaster()
                 {
@@ -230,7 +226,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AmbulanceMaster
                 Log.Error(ex, ex.Message);
                 TempData["ErrorMessage"] = "Error on loading data";
             }
-            return RedirectToPage("./Update", new { Id = Common.Encode(IdHiddenField.ToString()), hdnNavId = hdnNavId });
+            return RedirectToPage("./Update", new { Id = LordeFen.Core.Common.Common.Encode(IdHiddenField.ToString()), hdnNavId = hdnNavId });
         }
         #endregion
     }

@@ -19,7 +19,7 @@ using System.ComponentModel.DataAnnotations;
 using System.Data;
 using System.Text;
 using LordeFen.Core.Framework;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 
 namespace LordeFen.Web.Pages.Pages.Support.Other.AmbulanceMedicine
 {
@@ -52,13 +52,13 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AmbulanceMedicine
         public List<SelectListItem> ddlAmbulance { get; set; }
 
         [BindProperty]
-        public List<AmbulanceMaster> AmbulanceMedicineMaster_List { get; set; }
+        public List<LordeFen.Core.Business.Support.OtherBE.AmbulanceMaster> AmbulanceMedicineMaster_List { get; set; }
 
        public AmbulanceLog.AmbulanceLogCommon ambulanceLogCommon
         {
             get { return new AmbulanceLog.AmbulanceLogCommon(strConnectionString, Configuration); }
         }
-        private List<AmbulanceMaster> AmbulanceMedicine_List
+        private List<LordeFen.Core.Business.Support.OtherBE.AmbulanceMaster> AmbulanceMedicine_List
         {
             get
             {
@@ -84,10 +84,10 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AmbulanceMedicine
          : base(httpContextAccessor, _strConnectionString)
         {
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(SupportScreenId.Other ,strConnectionString);
+            ScreenName = SetScreenTitle(SupportScreenId.Other.AmbulanceMedicine ,strConnectionString);
             Configuration = configuration;
             hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
-            var (create, edit, delete) = ambulanceLogCommon.GetPermission(TaskId.Support);
+            var (create, edit, delete) = ambulanceLogCommon.GetPermission(TaskId.Support.AmbulanceMedicine);
             AllowCreate = create;
             AllowEdit = edit;
             AllowDelete = delete;
@@ -111,7 +111,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AmbulanceMedicine
             {
                 if (Ambulance > 0)
                 {
-                    AmbulanceMaster ss = new();
+                    LordeFen.Core.Business.Support.OtherBE.AmbulanceMaster ss = new();
                     ss.AmbulanceId = Ambulance;
 
                     AmbulanceMedicine_List = await ambulanceMedicineDB.GetAmbulanceMedicineList(ss);
@@ -132,7 +132,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AmbulanceMedicine
         {
             if (Convert.ToInt32(AmbulanceId) > 0)
             {
-                AmbulanceMaster ss = new();
+                LordeFen.Core.Business.Support.OtherBE.AmbulanceMaster ss = new();
                 ss.AmbulanceId = Convert.ToInt32(AmbulanceId);
 
                 AmbulanceMedicine_List = await ambulanceMedicineDB.GetAmbulanceMedicineList(ss);
@@ -145,13 +145,13 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AmbulanceMedicine
 
         public async Task<IActionResult> OnPostSaveOrUpdate([FromBody] object formData)
         {
-            List<AmbulanceMaster> ambulanceMastersListCurrent = new();
-            List<AmbulanceMaster> ambulanceMastersListOriginal = new();
+            List<LordeFen.Core.Business.Support.OtherBE.AmbulanceMaster> ambulanceMastersListCurrent = new();
+            List<LordeFen.Core.Business.Support.OtherBE.AmbulanceMaster> ambulanceMastersListOriginal = new();
             try
             {
                 dynamic objectData = JsonConvert.DeserializeObject(formData.ToString());
 
-                AmbulanceMaster ss = new();
+                LordeFen.Core.Business.Support.OtherBE.AmbulanceMaster ss = new();
                 ss.AmbulanceId = objectData[1][0].AmbulanceId;
                 Ambulance = objectData[1][0].AmbulanceId;
 
@@ -161,7 +161,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AmbulanceMedicine
                 {
                     foreach (dynamic item in objectData[0])
                     {
-                        AmbulanceMaster ambulancemaster_bulk = new()
+                        LordeFen.Core.Business.Support.OtherBE.AmbulanceMaster ambulancemaster_bulk = new()
                         {
                             Id = item.Id,
                             AmbulanceId = Ambulance,
@@ -178,7 +178,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AmbulanceMedicine
                     // Mark deleted records as obsolete
                     foreach (var deletedDelivery in deletedAmbulanceMasters)
                     {
-                        AmbulanceMaster ambulanceData_del = new();
+                        LordeFen.Core.Business.Support.OtherBE.AmbulanceMaster ambulanceData_del = new();
                         ambulanceData_del.Id = deletedDelivery.Id;
                         ambulanceData_del.AmbulanceId = deletedDelivery.AmbulanceId;
                         ambulanceData_del.Remark = deletedDelivery.Remark;
@@ -248,7 +248,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AmbulanceMedicine
         private async Task<int> CreateOrUpdateAmbulanceMedicine()
         {
             long result = 0;
-            AmbulanceMaster AmbulanceData = new();
+            LordeFen.Core.Business.Support.OtherBE.AmbulanceMaster AmbulanceData = new();
             int count = 0;
             try
             {
@@ -311,7 +311,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AmbulanceMedicine
                         StatusCode = 2;
                     }
 
-                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.Support,
+                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.Support.AmbulanceMedicine,
                   actionName, 0, "", (int)LogLevelType.Transaction, 2023);
                 }
                 else

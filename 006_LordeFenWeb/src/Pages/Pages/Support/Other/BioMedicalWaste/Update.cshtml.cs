@@ -1,12 +1,11 @@
+using LordeFen.SessionHelper;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using Microsoft.Data.SqlClient;
 using Microsoft.Extensions.Options;
-using LordeFen.Core.Business.Config;
 using LordeFen.Core.Common;
-using LordeFen.Infrastructure.Business.Support.SystemsDA;
 using LordeFen.Infrastructure.Framework.UtilityDA;
 using LordeFen.Infrastructure.Helper;
 using Serilog;
@@ -17,7 +16,6 @@ using System.ComponentModel.DataAnnotations;
 using System.Data;
 using System.Linq;
 using System.Threading.Tasks;
-using LordeFen.Core.Business.Support.OtherDA;
 using LordeFen.Core.Business.Support.OtherBE;
 using LordeFen.Infrastructure.Business.Support.OtherDA;
 using Microsoft.Extensions.Configuration;
@@ -111,7 +109,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.BioMedicalWaste
         private void GetPermission()
         {
             AllowCreate = SecurityHelper.IsTaskPermissionAllowed(Core.Framework.BaseFrameworkBE.TaskId.Support, Core.Framework.BaseFrameworkBE.PermissionType.Create);
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(Core.Framework.BaseFrameworkBE.TaskId.Support, Core.Framework.BaseFrameworkBE.PermissionType.Edit);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(Core.Framework.BaseFrameworkBE.TaskId.Support, Core.Framework.BaseFrameworkBE.PermissionType.Update);
             AllowDelete = SecurityHelper.IsTaskPermissionAllowed(Core.Framework.BaseFrameworkBE.TaskId.Support, Core.Framework.BaseFrameworkBE.PermissionType.Delete);
         }
 
@@ -224,7 +222,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.BioMedicalWaste
                             TempData["ErrorMessage"] = "Error on loading data";
                             break;
                         case (int)SysMessage.DeleteRecord:
-                            await AuditHelper.CreateAuditActivityLog(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId, LordeFen.SessionHelper.SecuritySession.UserProfile.UserId, LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId, (int)LordeFen.Core.Framework.BaseFrameworkBE.SupportScreenId.Other, LordeFen.Core.Framework.BaseFrameworkBE.AuditActivityOperation.Delete, 0
+                            await AuditHelper.CreateAuditActivityLog(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId, LordeFen.SessionHelper.SecuritySession.UserProfile.UserId, LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId, (int)LordeFen.Core.Framework.BaseFrameworkBE.SupportScreenId.Other.BioMedicalWaste, LordeFen.Core.Framework.BaseFrameworkBE.AuditActivityOperation.Delete, 0
                             , "", (int)LordeFen.Core.Framework.BaseFrameworkBE.SystemModules.Support, (int)LordeFen.Core.Framework.BaseFrameworkBE.SubSystemModules.Other);
                             TempData["Message"] = "Record Deleted";
                             return RedirectToPage("./Create");
@@ -532,7 +530,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.BioMedicalWaste
                         AzureStorageProvider.DeleteFile("Content/" + orgid.ToString() + "/BioMedicalWaste/" + MaintenenceId + "/" + fileName);
                     }
                 }
-                await AuditHelper.CreateAuditActivityLog(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId, LordeFen.SessionHelper.SecuritySession.UserProfile.UserId, LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId, (int)LordeFen.Core.Framework.BaseFrameworkBE.SupportScreenId.Other,LordeFen.Core.Framework.BaseFrameworkBE.AuditActivityOperation.Delete,0,
+                await AuditHelper.CreateAuditActivityLog(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId, LordeFen.SessionHelper.SecuritySession.UserProfile.UserId, LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId, (int)LordeFen.Core.Framework.BaseFrameworkBE.SupportScreenId.Other.BioMedicalWaste,LordeFen.Core.Framework.BaseFrameworkBE.AuditActivityOperation.Delete,0,
                    "BioMedicalWasteImageId " + DELId.ToString() , (int)LordeFen.Core.Framework.BaseFrameworkBE.SystemModules.Support, (int)LordeFen.Core.Framework.BaseFrameworkBE.SubSystemModules.Other);
                 return new JsonResult(1);
             }

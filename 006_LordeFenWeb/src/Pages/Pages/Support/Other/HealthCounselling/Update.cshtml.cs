@@ -1,3 +1,4 @@
+using BaseFrameworkBE = LordeFen.Core.Framework.BaseFrameworkBE;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
@@ -6,9 +7,7 @@ using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Options;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.Infrastructure.Presentation;
 using LordeFen.Core;
-using static LordeFen.Core.Business.Support.RequestBE;
 using System.Data;
 using System.Threading.Tasks;
 using Serilog;
@@ -16,18 +15,12 @@ using Microsoft.AspNetCore.Mvc.Rendering;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.Core.Framework;
 using LordeFen.Core.Business.Support.OtherBE;
-using static LordeFen.Core.Business.Support.ProtectiveEquipmentIssueBE;
-using LordeFen.Infrastructure.Business.Support.RequestDA;
-using LordeFen.Core.Business.Common;
-using LordeFen.Portal.ProductDesign;
 using Microsoft.Azure.Storage;
 using Microsoft.AspNetCore.Routing;
 using System.Net.Http;
 using Microsoft.Azure.Storage.Blob;
 using Microsoft.Extensions.Primitives;
 using LordeFen.Infrastructure.Business.Support.OtherDA;
-using LordeFen.Infrastructure.Business.Support.OccupationalHealthEquipmentDA;
-using static LordeFen.Web.Pages.Pages.Support.Request.Health_Wellness.HealthWellness.UpdateModel;
 
 namespace LordeFen.Web.Pages.Pages.Support.Other.HealthCounselling
 {
@@ -89,7 +82,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.HealthCounselling
         {
             Environment = _environment;
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle((int)BaseFrameworkBE.SupportScreenId.Other, strConnectionString);
+            ScreenName = SetScreenTitle((int)BaseFrameworkBE.SupportScreenId.Other.HealthCounselling, strConnectionString);
             StorageConnection = configuration["appSettings:StorageConnection"];
             UploadConfiguration = LordeFen.Infrastructure.Helper.ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration").ToString();
             _httpContextAccessor = httpContextAccessor;
@@ -112,8 +105,8 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.HealthCounselling
         }
         private void GetPermission()
         {
-            AllowEdit = Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.Support, (PermissionType)PermissionType.Write);
-            AllowDelete = Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.Support, (PermissionType)PermissionType.Delete);
+            AllowEdit = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.Support.HealthCounselling, (PermissionType)PermissionType.Write);
+            AllowDelete = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.Support.HealthCounselling, (PermissionType)PermissionType.Delete);
         }
         public async Task OnGet()
         {
@@ -190,7 +183,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.HealthCounselling
                     await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId,
                         LordeFen.SessionHelper.SecuritySession.UserProfile.UserId,
                         LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId,
-                        (int)BaseFrameworkBE.TaskId.Support, "Delete", 0, _number, (int)BaseFrameworkBE.AuditAction.Delete, (int)BaseFrameworkBE.AuditEvents.User_Activity, false, false, null);
+                        (int)BaseFrameworkBE.TaskId.Support.HealthCounselling, "Delete", 0, _number, (int)BaseFrameworkBE.AuditAction.Delete, (int)BaseFrameworkBE.AuditEvents.User_Activity, false, false, null);
                 }
                 return new JsonResult(ReturnCode);
             }
@@ -205,8 +198,8 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.HealthCounselling
             string strData = "";
             try
             {
-                var isReadAllowed = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.Support, (PermissionType)PermissionType.Read);
-                var isDeleteAllowed = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.Support, (PermissionType)PermissionType.Delete);
+                var isReadAllowed = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.Support.HealthCounselling, (PermissionType)PermissionType.Read);
+                var isDeleteAllowed = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.Support.HealthCounselling, (PermissionType)PermissionType.Delete);
                 string UploadConfigurationValue;
                 if (UploadConfiguration == null)
                 {
@@ -299,7 +292,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.HealthCounselling
                 await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId,
                                                                                         LordeFen.SessionHelper.SecuritySession.UserProfile.UserId,
                                                                                         LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId,
-                                                                                        (int)BaseFrameworkBE.TaskId.Support, "Delete", 0, "", (int)BaseFrameworkBE.AuditAction.Delete, (int)BaseFrameworkBE.AuditEvents.User_Activity, false, false, null);
+                                                                                        (int)BaseFrameworkBE.TaskId.Support.HealthCounselling, "Delete", 0, "", (int)BaseFrameworkBE.AuditAction.Delete, (int)BaseFrameworkBE.AuditEvents.User_Activity, false, false, null);
                 return new JsonResult(1);
             }
             catch (Exception ex)

@@ -1,4 +1,3 @@
-using Joonasw.AspNetCore.SecurityHeaders;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Rendering;
@@ -101,7 +100,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.VehicleMaintenance
         public int hdnDetailHiddenField { get; set; }
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support.VehicleMaintenancce, PermissionType.Add);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support.VehicleMaintenancce, PermissionType.Create);
         }
         public async Task OnGet()
         {

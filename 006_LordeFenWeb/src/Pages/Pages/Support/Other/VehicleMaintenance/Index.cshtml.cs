@@ -1,4 +1,3 @@
-using Joonasw.AspNetCore.SecurityHeaders;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Rendering;
@@ -94,7 +93,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.VehicleMaintenance
         #region Methods
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support.VehicleMaintenancce, PermissionType.Add);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support.VehicleMaintenancce, PermissionType.Create);
         }
 
         public async Task OnGet()

@@ -5,7 +5,6 @@ using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Options;
 using LordeFen.Core;
-using LordeFen.Core.Business.Portal.File;
 using LordeFen.Core.Business.Support.OtherBE;
 using LordeFen.Core.Common;
 using LordeFen.Infrastructure.Helper;
@@ -14,7 +13,7 @@ using LordeFen.Web.Pages.Pages.Support.Utility.WellnessActivityBeneficiary;
 using Serilog;
 using System;
 using System.Data;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 using Task = System.Threading.Tasks.Task;
 
 namespace LordeFen.Web.Pages.Pages.Support.Utility.WellnessActivityBeneficiary
@@ -60,7 +59,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Utility.WellnessActivityBeneficiary
         public CreateModel(IWebHostEnvironment _environment, IOptions<ConnectionStrings> _strConnectionString, IHttpContextAccessor httpContextAccessor, IConfiguration configuration)
             : base(httpContextAccessor, _strConnectionString)
         {
-            ScreenName = SetScreenTitle((int)SupportScreenId.Other, _strConnectionString);
+            ScreenName = SetScreenTitle((int)SupportScreenId.Other.WellnessActivityBeneficiary, _strConnectionString);
             strConnectionString = getconnectionstring(configuration);
             this.hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
             // The permission flags are set once per request, while the page model is built, before
@@ -70,9 +69,9 @@ namespace LordeFen.Web.Pages.Pages.Support.Utility.WellnessActivityBeneficiary
         private clConn clConnObj => new(strConnectionString);
         private void GetPermission()
         {
-            this.AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Support, (int)PermissionType.EditOnly);
-            this.AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Support, (int)PermissionType.CreateOnly);
-            this.AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Support, (int)PermissionType.DeleteOnly);
+            this.AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Support.WellnessActivityBeneficiary, PermissionType.EditOnly);
+            this.AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Support.WellnessActivityBeneficiary, PermissionType.CreateOnly);
+            this.AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Support.WellnessActivityBeneficiary, PermissionType.DeleteOnly);
         }
 
         public async Task OnGet()
@@ -160,7 +159,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Utility.WellnessActivityBeneficiary
                     TempData["Message"] = "Save Successfully";
                     // The audit entry is written only when neither the master save nor the
                     // beneficiary save returned -104.
-                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SupportScreenId.Other, "Create", 0, ActivityName, (int)CrudOperations.Createscreen, (int)ApplicationLogDetailid.OHServices);
+                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SupportScreenId.Other.WellnessActivityBeneficiary, "Create", 0, ActivityName, (int)CrudOperations.Createscreen, (int)ApplicationLogDetailid.OHServices);
                 }
 
             }

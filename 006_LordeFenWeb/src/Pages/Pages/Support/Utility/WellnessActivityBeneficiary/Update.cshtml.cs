@@ -1,3 +1,5 @@
+using LordeFen.SessionHelper;
+using LordeFen.Core;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
@@ -5,18 +7,14 @@ using Microsoft.AspNetCore.Mvc.RazorPages;
 using Microsoft.Data.SqlClient;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Options;
-using LordeFen.Core.Business.Portal.masg;
 using LordeFen.Core.Business.Support.OtherBE;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.Core.Framework.BaseFrameworkBE.ExceptionHandling;
 using LordeFen.Infrastructure.Business.Support.OtherDA;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.Portal.Pages;
 using LordeFen.Web.Controllers;
 using Serilog;
 using System.Configuration;
-using static LordeFen.Core.Business.Support.OtherBE.CommonMessage;
 
 namespace LordeFen.Web.Pages.Pages.Support.Utility.WellnessActivityBeneficiary
 {
@@ -76,7 +74,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Utility.WellnessActivityBeneficiary
 		private void GetPermission()
 		{
 			AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support.WELLNESSACTIVITYBENEFICIARY, PermissionType.Create);
-			AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support.WELLNESSACTIVITYBENEFICIARY, PermissionType.Modify);
+			AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support.WELLNESSACTIVITYBENEFICIARY, PermissionType.Update);
 			AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support.WELLNESSACTIVITYBENEFICIARY, PermissionType.Delete);
 		}
         #endregion
@@ -86,7 +84,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Utility.WellnessActivityBeneficiary
         {
             try
             {
-                wellnessactivityid = Common.Decode(wellnessactivityid);
+                wellnessactivityid = LordeFen.Core.Common.Common.Decode(wellnessactivityid);
                 await GetControlValues(wellnessactivityid);
             }
             catch (Exception ex)
@@ -102,7 +100,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Utility.WellnessActivityBeneficiary
 		#region OnPost
 		public async Task<IActionResult> OnPost(string wellnessactivityid)
 		{
-            wellnessactivityid = Common.Decode(wellnessactivityid);
+            wellnessactivityid = LordeFen.Core.Common.Common.Decode(wellnessactivityid);
 			try
             {   
 					await CreateWellnessActivityBeneficiary();
@@ -112,7 +110,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Utility.WellnessActivityBeneficiary
 				Log.Error(ex, ex.Message);
 				TempData["ErrorMessage"] = "Error on loading data";
 			}
-			return RedirectToPage("./Update", "", new { wellnessactivityid = Common.Encode(wellnessactivityid.ToString()), hdnNavId });
+			return RedirectToPage("./Update", "", new { wellnessactivityid = LordeFen.Core.Common.Common.Encode(wellnessactivityid.ToString()), hdnNavId });
 
 
 		}
@@ -145,7 +143,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Utility.WellnessActivityBeneficiary
                 Log.Error(ex, ex.Message);
                 TempData["ErrorMessage"] = "Error on loading data";
             }
-            return RedirectToPage("./Update", "", new { wellnessactivityid = Common.Encode(Id.ToString()), hdnNavId });
+            return RedirectToPage("./Update", "", new { wellnessactivityid = LordeFen.Core.Common.Common.Encode(Id.ToString()), hdnNavId });
         }
         #endregion
 
@@ -339,9 +337,9 @@ namespace LordeFen.Web.Pages.Pages.Support.Utility.WellnessActivityBeneficiary
 				string DocumentFolder = FullPath + SecuritySession.UserProfile.OrgId.ToString() + "/WellnessActivityBeneficiary/" + WABId.ToString() + "/";
 				FileName = DocumentFolder + Title;
 				if (!IsInsideFolder(DocumentFolder, FileName))
-					return RedirectToPage("./Update", "", new { wellnessactivityid = Common.Encode(WABId.ToString()), hdnNavId });
+					return RedirectToPage("./Update", "", new { wellnessactivityid = LordeFen.Core.Common.Common.Encode(WABId.ToString()), hdnNavId });
 				if (Ext == "aspx" || Ext == "config" || Ext == "ashx" || Ext == "js" || Ext == "css" || Ext == "ascx" || Ext == "master" || Ext == "rpt" || Ext == "rdlc" || Ext == "cs" || Ext == "dll" || Ext == "asax" || Ext == "xsd")
-					return RedirectToPage("./Update", "", new { wellnessactivityid = Common.Encode(WABId.ToString()), hdnNavId });
+					return RedirectToPage("./Update", "", new { wellnessactivityid = LordeFen.Core.Common.Common.Encode(WABId.ToString()), hdnNavId });
 				else
 				{
 
@@ -364,9 +362,9 @@ namespace LordeFen.Web.Pages.Pages.Support.Utility.WellnessActivityBeneficiary
 			{
 				Log.Error(ex, ex.Message);
 				TempData["ErrorMessage"] = "Error on loading data";
-				return RedirectToPage("./Update", "", new { wellnessactivityid = Common.Encode(WABId.ToString()), hdnNavId });
+				return RedirectToPage("./Update", "", new { wellnessactivityid = LordeFen.Core.Common.Common.Encode(WABId.ToString()), hdnNavId });
 			}
-			return RedirectToPage("./Update", "", new { wellnessactivityid = Common.Encode(WABId.ToString()), hdnNavId });
+			return RedirectToPage("./Update", "", new { wellnessactivityid = LordeFen.Core.Common.Common.Encode(WABId.ToString()), hdnNavId });
 		}
 		#endregion
 

@@ -55,7 +55,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Vaccination.VaccineTypeMaster
             {
                 strConnectionString = getconnectionstring(configuration);
                 commonUtilityDB = new CommonUtilityDB(strConnectionString);
-                ScreenName = SetScreenTitle(SupportScreenId.Vaccination, strConnectionString);
+                ScreenName = SetScreenTitle(SupportScreenId.Vaccination.VaccineTypeMaster, strConnectionString);
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
                 GetPermission();
             }
@@ -65,8 +65,8 @@ namespace LordeFen.Web.Pages.Pages.Support.Vaccination.VaccineTypeMaster
         {
             try
             {
-                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support, PermissionType.Edit);
-                AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support, PermissionType.Delete);
+                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support.VaccineTypeMaster, PermissionType.Update);
+                AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support.VaccineTypeMaster, PermissionType.Delete);
             }
             catch { }
         }
@@ -77,7 +77,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Vaccination.VaccineTypeMaster
             {
                 if (Id != "")
                 {
-                    Id = Common.Decode(Id);
+                    Id = LordeFen.Core.Common.Common.Decode(Id);
                     hdnVaccineTypeMasterId = Convert.ToInt32(Id);
                 }
             }
@@ -148,7 +148,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Vaccination.VaccineTypeMaster
                     if (keyValuePairs["Id"].ToString() == "2")
                     {
                         TempData["ErrorMessage"] = keyValuePairs["Tempvalue"].ToString();
-                        keyValuePairs.Add("hdnVaccineTypeMasterId", Common.Encode(masterEntity.Id.ToString()));
+                        keyValuePairs.Add("hdnVaccineTypeMasterId", LordeFen.Core.Common.Common.Encode(masterEntity.Id.ToString()));
                     }
                     keyValuePairs.Add("hdnNavId", hdnNavId.ToString());
                 }
@@ -174,7 +174,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Vaccination.VaccineTypeMaster
                         if (!string.IsNullOrEmpty(SessionHelper.SecuritySession.UserProfile.SessionId) || SessionHelper.SecuritySession.UserProfile.SessionId != null)
                         {
                             await AuditHelper.CreateAuditActivityLog(SessionHelper.SecuritySession.UserProfile.OrgId, SessionHelper.SecuritySession.UserProfile.UserId, SessionHelper.SecuritySession.UserProfile.SessionId,
-                               (int)SupportScreenId.Vaccination, "Delete", Convert.ToInt32(hdnVaccineTypeMasterId), "EmployeTypeId-" + hdnVaccineTypeMasterId.ToString(), 3, 2023);
+                               (int)SupportScreenId.Vaccination.VaccineTypeMaster, "Delete", Convert.ToInt32(hdnVaccineTypeMasterId), "EmployeTypeId-" + hdnVaccineTypeMasterId.ToString(), 3, 2023);
                         }
                         return RedirectToPage("./Create", new
                         {
@@ -197,7 +197,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Vaccination.VaccineTypeMaster
             }
             return RedirectToPage("./Update", new
             {
-                Id = Common.Encode(hdnVaccineTypeMasterId.ToString()),
+                Id = LordeFen.Core.Common.Common.Encode(hdnVaccineTypeMasterId.ToString()),
                 hdnNavId = hdnNavId
             });
         }

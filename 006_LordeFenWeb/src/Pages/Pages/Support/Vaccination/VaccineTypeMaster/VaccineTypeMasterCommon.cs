@@ -4,16 +4,12 @@ using Microsoft.Extensions.Options;
 using LordeFen.Core;
 using LordeFen.Core.Common;
 using LordeFen.Core.Business.Support.VaccinationBE;
-using LordeFen.Core.Model;
-using LordeFen.Core.Model.Support;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.Infrastructure.Model;
 using LordeFen.SessionHelper;
 using Serilog;
 using System.Data;
 using System.Security;
 using System.Text;
-using mr = LordeFen.Resources.MessageResources;
 namespace LordeFen.Web.Pages.Pages.Support.Vaccination.VaccineTypeMaster;
 
 public class VaccineTypeMasterCommon
@@ -69,7 +65,7 @@ public class VaccineTypeMasterCommon
     /// </summary>
     /// <param name="masterEntity"></param>
     /// <returns></returns>
-    public async Task<Dictionary<string, string>> CreateOrUpdateVaccineTypeMaster(VaccineTypeMaster masterEntity)
+    public async Task<Dictionary<string, string>> CreateOrUpdateVaccineTypeMaster(LordeFen.Core.Business.Support.VaccinationBE.VaccineTypeMaster masterEntity)
     {
         // Stays 0 if the save throws, which falls through to the generic "Error in Saving Data"
         // result.
@@ -221,14 +217,14 @@ public class VaccineTypeMasterCommon
     /// </summary>
     /// <param name="vaccineTypeMaster"></param>
     /// <returns></returns>
-    public async Task<List<VaccineTypeMaster>> GetVaccineTypeList(VaccineTypeMaster vaccineTypeMaster, bool IsUpdate = false)
+    public async Task<List<LordeFen.Core.Business.Support.VaccinationBE.VaccineTypeMaster>> GetVaccineTypeList(LordeFen.Core.Business.Support.VaccinationBE.VaccineTypeMaster vaccineTypeMaster, bool IsUpdate = false)
     {
-        List<VaccineTypeMaster> vaccineTypeMasterList = [];
+        List<LordeFen.Core.Business.Support.VaccinationBE.VaccineTypeMaster> vaccineTypeMasterList = [];
         try
         {
             // A null Code or Title throws on ToString. The exception is logged and an empty list
             // is returned.
-            var VaccineResult = await clConnObj.ExecuteSQLAsync<VaccineTypeMaster>(_vaccineTypeMasterGet, System.Data.CommandType.StoredProcedure,
+            var VaccineResult = await clConnObj.ExecuteSQLAsync<LordeFen.Core.Business.Support.VaccinationBE.VaccineTypeMaster>(_vaccineTypeMasterGet, System.Data.CommandType.StoredProcedure,
            [   clConnObj.GetSqlParam("@rOrgId",SqlDbType.SmallInt, SecuritySession.UserProfile.OrgId.ToString()),
                clConnObj.GetSqlParam("@rId",SqlDbType.NVarChar,vaccineTypeMaster.Id.ToString()),
                clConnObj.GetSqlParam("@rCode",SqlDbType.NVarChar, vaccineTypeMaster.Code.ToString()),
@@ -239,7 +235,7 @@ public class VaccineTypeMasterCommon
             // by the filter's Id, so the caller should pass the Id of the type being edited.
             if (IsUpdate == true &&  vaccineTypeMasterList.Count >0)
             {
-                VaccineTypeMaster vaccineTypeMasters1 =  vaccineTypeMasterList[0];
+                LordeFen.Core.Business.Support.VaccinationBE.VaccineTypeMaster vaccineTypeMasters1 =  vaccineTypeMasterList[0];
                 var VaccineResult1 = await clConnObj.ExecuteSQLAsync<VaccineTypeMasterDetailList>(this._vaccineTypeDetailGet, System.Data.CommandType.StoredProcedure,
                               [clConnObj.GetSqlParam("@rOrgId",SqlDbType.SmallInt, SecuritySession.UserProfile.OrgId.ToString()),
                                clConnObj.GetSqlParam("@rId",SqlDbType.NVarChar,vaccineTypeMaster.Id.ToString())]);

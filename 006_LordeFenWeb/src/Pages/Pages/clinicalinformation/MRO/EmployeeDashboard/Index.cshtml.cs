@@ -19,7 +19,6 @@ using System;
 using System.Threading.Tasks;
 using static LordeFen.Infrastructure.Helper.SecurityHelper;
 using System.Text.Json;
-using LordeFen.Infrastructure.Mail.Framework.UtilityDA;
 using LordeFen.Infrastructure.Framework.UtilityDA;
 using LordeFen.Core.Framework;
 using LordeFen.Core.Framework.UtilityBE;
@@ -81,7 +80,7 @@ namespace LordeFen.Web.Pages.Pages.clinicalinformation.MRO.EmployeeDashboard
 
         private void SetPermissions()
         {
-            AllowRead = Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId.EmployeeCenter, PermissionType.Read);
+            AllowRead = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId.EmployeeCenter, PermissionType.Read);
         }
         public override void OnPageHandlerExecuting(PageHandlerExecutingContext context)
         {
@@ -97,7 +96,7 @@ namespace LordeFen.Web.Pages.Pages.clinicalinformation.MRO.EmployeeDashboard
         {
             // The id in the URL is encoded. It is decoded once here before it is bound to the
             // page.
-            EmployeeId = Common.Decode(Id);
+            EmployeeId = LordeFen.Core.Common.Common.Decode(Id);
             CommonMasterDB objCommon = new CommonMasterDB(strConnectionString);
             IndicatorLabels = objCommon.GetIndicatorConfigurationLabel().Result;
         }

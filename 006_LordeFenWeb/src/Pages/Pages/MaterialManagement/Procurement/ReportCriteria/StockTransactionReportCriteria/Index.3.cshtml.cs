@@ -1,24 +1,17 @@
 using Dapper;
-using DevExpress.Xpo;
-using DevExpress.Xpo.DB;
 using DocumentFormat.OpenXml.Spreadsheet;
 using Microsoft.AspNetCore.Mvc.RazorPages;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using Microsoft.VisualBasic;
 using MimeKit.Encodings;
 using LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.Infrastructure.BaseFrameworkBL;
-using LordeFen.Infrastructure.BaseFrameworkBL.BaseFrameworkBL;
-using LordeFen.Infrastructure.BaseFrameworkBL.Config;
 using LordeFen.SessionHelper;
 using System.Data;
 using System.Text;
 using System.Web;
-using LordeFen.Application.Data;
 using static QRCoder.PayloadGenerator;
 using System.Drawing.Printing;
 
-using Base = LordeFen.Web.Pages.BasePage.BasePageModel;
 namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.ReportCriteria.StockTransactionReportCriteria
 {
     public partial class IndexModel : MasterPageModel

@@ -4,23 +4,14 @@ using System.Data;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
-using LordeFen.Core.Business.MaterialManagementBE.ReportCriteria.StockTransactionReportCriteria;
 using LordeFen.Core.Common;
-using LordeFen.Core.Enums;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Business.MaterialManagement.ProcurementDA;
-using LordeFen.Log;
-using LordeFen.Service.Business.AuthorizationService;
-using LordeFen.Service.Business.BusinessSecurity;
-using LordeFen.Service.Business.Common;
-using LordeFen.Service.Business.GenericService;
-using LordeFen.Service.Business.MaterialManagementService;
 using LordeFen.SessionHelper;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using Microsoft.Data.SqlClient;
 using Serilog;
-using static LordeFen.Web.Pages.Pages.Report.Report;
 
 namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.ReportCriteria.StockTransactionReportCriteria
 {

@@ -1,9 +1,7 @@
-using Fingers10.ExcelExport.ActionResults;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using Newtonsoft.Json;
 using LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.Core.Framework.BaseFrameworkImplementation.ReportDefinitionServices;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
 
