@@ -7,6 +7,7 @@ using Xunit;
 
 namespace LordeFen.Tests.Pages
 {
+    [Collection("Controllers")]
     public class PageEndpointTests : IClassFixture<WebStartFactory>
     {
         private readonly WebStartFactory factory;
