@@ -75,5 +75,10 @@ namespace LordeFen.Core
             return TimeZoneInfo.ConvertTimeToUtc(dateTime, tzi);
 
         }
+
+        public enum CommonType
+        {
+            Setup_Employee = 8
+        }
     }
 }

@@ -413,5 +413,10 @@ ELSE BEGIN SET @q = N'SELECT COUNT(*) FROM (' + STUFF(@q, 1, 11, N'') + N') r'; 
             return item;
         }
         #endregion
+
+        public enum DashletType
+        {
+            OccupationHealthDashlet = -1
+        }
     }
 }

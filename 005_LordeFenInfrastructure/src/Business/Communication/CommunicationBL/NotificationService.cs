@@ -20,10 +20,10 @@ using LordeFen.Infrastructure.Business.Communication.CommunicationDA;
 using Microsoft.Extensions.Options;
 using LordeFen.Core.Framework.UtilityBE;
 using PushSharp.Apple;
-using PushSharp.Common;
 using System.Threading;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using LordeFen.Report.Pages;
 
 namespace LordeFen.Infrastructure.Business.Communication.CommunicationBL
 {

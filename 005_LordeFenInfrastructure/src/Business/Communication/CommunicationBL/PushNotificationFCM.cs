@@ -1,5 +1,3 @@
-using CorePush.Apple;
-using CorePush.Google;
 using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Net.Mime;

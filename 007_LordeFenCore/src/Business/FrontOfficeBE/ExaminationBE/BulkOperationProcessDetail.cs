@@ -26,5 +26,6 @@ namespace LordeFen.Core.Business.FrontOfficeBE.ExaminationBE
         public Int32 Completed { get; set; }
         public Int32 Published { get; set; }
         public Int32 LocationId { get; set; }
+        public bool InProgress { get; set; }
     }
 }

@@ -197,4 +197,5 @@ public class BulkMHIFromAHCAutomationIn
     public long UserId { get; set; }
     public short InsertType { get; set; }
     public int LocationId { get; set; }
+    public bool InProgress { get; set; }
 }
