@@ -1026,5 +1026,13 @@ namespace LordeFen.Core.Common
             return JsonConvert.SerializeObject(tableRows).Replace("[", "").Replace("]", "");
 
         }
+
+        /// <summary>
+        /// Runs a query text without parameters into a DataSet.
+        /// </summary>
+        public Task<DataSet> getDataSetAsync(string query)
+        {
+            return getDataSetAsync(query, CommandType.Text);
+        }
     }
 }

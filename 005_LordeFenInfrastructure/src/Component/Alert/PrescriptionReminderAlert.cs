@@ -4,6 +4,7 @@ using LordeFen.Core.Business.AdministrationBE;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using System.Data;
+using LordeFen.Report.Datasets.ClinicalInformation.Examination;
 
 namespace LordeFen.Infrastructure.Component.Alert
 {

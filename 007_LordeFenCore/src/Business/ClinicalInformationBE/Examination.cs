@@ -1368,5 +1368,13 @@ namespace LordeFen.Core.Business.ClinicalInformationBE
         /// Gets or sets the value of BirthMonth
         /// </summary>
         public int BirthMonth { get; set; }
+        // Result column names that ExaminationDB maps onto the department, designation, status, process and draft count.
+        public int OrganizationDepartmentId { get; set; }
+        public string OrganizationDepartment { get; set; }
+        public int EmployeeDesignationId { get; set; }
+        public string EmployeeDesignation { get; set; }
+        public string StatusName { get; set; }
+        public int ProcessTypeId { get; set; }
+        public int DurationInDays { get; set; }
     }
 }

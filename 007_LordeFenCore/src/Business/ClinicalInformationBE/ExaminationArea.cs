@@ -160,5 +160,7 @@ namespace LordeFen.Core.Business.ClinicalInformationBE
         /// Gets or sets a value indicating whether IsDone
         /// </summary>
         public bool IsDone { get; set; }
+        // Result column name that ExaminationDB maps onto Id.
+        public long EmployeeAreaId { get; set; }
     }
 }

@@ -46,5 +46,6 @@ namespace LordeFen.Core.Business.ClinicalInformationBE
         public string ColorCode4 { get; set; }
         public string ColorCode5 { get; set; }
         public string ColorCode6 { get; set; }
+        public string DiagnosisRemark { get; set; }
     }
 }

@@ -34,5 +34,10 @@ namespace LordeFen.Core.Business.CommunicationBE
         /// </summary>
         public int UserSourceTypeId { get; set; }
         public string Message { get; set; } 
+
+        public enum CircularSourceType
+        {
+            EmployeeSourceType = 95
+        }
     }
 }

@@ -37,6 +37,11 @@ namespace LordeFen.Core.Business.CommunicationBE
         public int OrgId { get; set; }
         public long UserId { get; set; }
         public short UserSourceTypeId { get; set; }        
+
+        public enum UserSourceType
+        {
+            EmployeeSourceType = 95
+        }
     }
 
     /// <summary>

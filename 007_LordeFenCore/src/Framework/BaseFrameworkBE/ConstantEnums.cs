@@ -507,7 +507,8 @@ public enum ReportType
 {
     Internal = 0,
     External = 1,
-    None = 2
+    None = 2,
+    PmrGridViewer = -1
 }
 
 /// <summary>

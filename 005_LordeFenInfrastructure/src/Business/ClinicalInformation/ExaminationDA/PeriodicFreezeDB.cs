@@ -232,7 +232,7 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
                     {
                         if (item.SetupEmployeeId > 0)
                         {
-                            var result = clConnObj.ExecuteNonQuerySQL("[sExamination].[pSaveNotDoneRemark]",
+                            clConnObj.ExecuteNonQuerySQL("[sExamination].[pSaveNotDoneRemark]",
                                                                                 new SqlParameter[] { clConnObj.GetSqlParam("@rSetupEmployeeId", SqlDbType.BigInt, item.SetupEmployeeId.ToString()),
                                                                                 clConnObj.GetSqlParam("@rRemark", SqlDbType.VarChar, 500, item.NotDoneRemark)});
                         }

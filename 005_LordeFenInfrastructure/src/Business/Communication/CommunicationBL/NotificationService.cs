@@ -1227,7 +1227,7 @@ namespace LordeFen.Infrastructure.Business.Communication.CommunicationBL
         /// Used to send push Notifications using FCM to Users
         /// </summary>
         /// <returns></returns>
-        public async Task<StatusInfo> SendNotificationFCM(short EventId, long DocumentId, string MessageTitle, string Message, List<Notification> NotificationList, NotificationDetail NotificationDetailData, long CircularId, string NotificationTemplate, int NotificationGroup)
+        public async Task<StatusInfo> SendNotificationFCM(short EventId, long DocumentId, string MessageTitle, string Message, List<Notification> NotificationList, NotificationDetail NotificationDetailData, long CircularId, string NotificationTemplate, int NotificationGroup = 0)
         {
             StatusInfo StatusInfoData = new StatusInfo();
             try
