@@ -1034,5 +1034,28 @@ namespace LordeFen.Core.Common
         {
             return getDataSetAsync(query, CommandType.Text);
         }
+
+        /// <summary>
+        /// Runs a paging procedure: the first result set holds the page rows, the second the total count.
+        /// </summary>
+        public async Task<LordeFen.Core.Business.FrontOfficeBE.PaginationResult<T>> ExecuteSQLPageAsync<T>(string ProcedureName, params SqlParameter[] sqlParamList)
+        {
+            var page = new LordeFen.Core.Business.FrontOfficeBE.PaginationResult<T>();
+            using (IDbConnection con = new SqlConnection(strConnectionString.Value.DefaultConnection))
+            {
+                var parameters = new DynamicParameters();
+                if (sqlParamList != null)
+                    foreach (SqlParameter sqlParms in sqlParamList)
+                        if (sqlParms != null)
+                            parameters.Add(sqlParms.ParameterName, sqlParms.Value);
+
+                using (SqlMapper.GridReader results = await con.QueryMultipleAsync(ProcedureName, parameters, null, null, CommandType.StoredProcedure))
+                {
+                    page.Data = (await results.ReadAsync<T>()).ToList();
+                    page.Total = results.IsConsumed ? page.Data.Count : (await results.ReadAsync<int>()).LastOrDefault();
+                }
+            }
+            return page;
+        }
     }
 }

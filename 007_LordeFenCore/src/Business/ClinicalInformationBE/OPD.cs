@@ -52,6 +52,12 @@ namespace LordeFen.Core.Business.ClinicalInformationBE
             public string FromOPDDate { get; set; }
             public string ToOPDDate { get; set; }
             public string ExaminationId { get; set; }
+            public int PostingAt { get; set; }
+            public bool IsOutSourceAppointment { get; set; }
+            public bool IsEmployeeVisited { get; set; }
+            public int UnitId { get; set; }
+            public int LocationId { get; set; }
+            public string SearchText { get; set; }
         }
     } 
 }

@@ -43,5 +43,30 @@ namespace LordeFen.Infrastructure.Component.Alert.AlertNotification
         {
             return AlertRequest(OrgId).SendEmail(ds, SourceEvent, EventId);
         }
+
+        /// <summary>
+        /// Pushes each row's MsgText under its Subject to the app users of SourceId/SourceTypeId.
+        /// </summary>
+        public async Task<StatusInfo> SendMobileNotification(DataSet ds, int EventId)
+        {
+            StatusInfo statusInfo = new StatusInfo();
+            if (ds == null || ds.Tables.Count == 0)
+                return statusInfo;
+            var notificationService = new LordeFen.Infrastructure.Business.Communication.CommunicationBL.NotificationService(strConnectionString, configuration, appSettings);
+            foreach (DataRow row in ds.Tables[0].Rows)
+            {
+                var notification = new LordeFen.Core.Business.CommunicationBE.Notification
+                {
+                    SourceId = Convert.ToInt64(row["SourceId"]),
+                    SourceTypeId = Convert.ToInt16(row["SourceTypeId"]),
+                    UserSourceTypeId = Convert.ToInt16(row["SourceTypeId"]),
+                    OrgId = Convert.ToInt32(row["OrgId"]),
+                    SourceMessage = row["MsgText"].ToString()
+                };
+                statusInfo = await notificationService.SendNotificationFCM((short)EventId, 0, row["Subject"].ToString(), row["MsgText"].ToString(),
+                    new List<LordeFen.Core.Business.CommunicationBE.Notification> { notification }, new LordeFen.Core.Business.CommunicationBE.NotificationDetail(), 0, string.Empty);
+            }
+            return statusInfo;
+        }
     }
 }
