@@ -135,7 +135,7 @@ namespace LordeFen.Core.Common
 
     public enum ExaminationType
     {
-        OPD = -1
+        OPD = 8
     }
 
     public enum EventList
