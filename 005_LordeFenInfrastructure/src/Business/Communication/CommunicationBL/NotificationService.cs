@@ -20,10 +20,10 @@ using LordeFen.Infrastructure.Business.Communication.CommunicationDA;
 using Microsoft.Extensions.Options;
 using LordeFen.Core.Framework.UtilityBE;
 using PushSharp.Apple;
-using PushSharp.Common;
 using System.Threading;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using LordeFen.Report.Pages;
 
 namespace LordeFen.Infrastructure.Business.Communication.CommunicationBL
 {
@@ -1227,7 +1227,7 @@ namespace LordeFen.Infrastructure.Business.Communication.CommunicationBL
         /// Used to send push Notifications using FCM to Users
         /// </summary>
         /// <returns></returns>
-        public async Task<StatusInfo> SendNotificationFCM(short EventId, long DocumentId, string MessageTitle, string Message, List<Notification> NotificationList, NotificationDetail NotificationDetailData, long CircularId, string NotificationTemplate, int NotificationGroup)
+        public async Task<StatusInfo> SendNotificationFCM(short EventId, long DocumentId, string MessageTitle, string Message, List<Notification> NotificationList, NotificationDetail NotificationDetailData, long CircularId, string NotificationTemplate, int NotificationGroup = 0)
         {
             StatusInfo StatusInfoData = new StatusInfo();
             try
