@@ -22,7 +22,7 @@ namespace LordeFen.Core.Common
     /// encodings of ids in links and of API payloads, file checks, tenant connection strings and
     /// the mail settings of an organisation.
     /// </summary>
-    public class Common
+    public partial class Common
     {
         private const string EncryptionKey = "YOUR_ENCRYPTION_KEY";
         private static readonly string[] DefaultExtensions = { ".pdf", ".doc", ".docx", ".xls", ".xlsx", ".csv", ".txt", ".jpg", ".jpeg", ".png", ".gif", ".bmp" };

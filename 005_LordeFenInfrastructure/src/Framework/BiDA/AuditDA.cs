@@ -685,8 +685,8 @@ public class AuditDA
             string ConfType = Infrastructure.Helper.ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration").ToString();
             // Read and delete permissions are evaluated for the current user and passed to the
             // procedure, which decides what the result includes.
-            bool isReadAllowed = Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(Core.Framework.BaseFrameworkBE.TaskId.Incident, Core.Framework.BaseFrameworkBE.PermissionType.ReadAllowed);
-            bool isDeleteAllowed = Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(Core.Framework.BaseFrameworkBE.TaskId.Incident, Core.Framework.BaseFrameworkBE.PermissionType.DeleteAllowed);
+            bool isReadAllowed = Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(Core.Framework.BaseFrameworkBE.TaskId.BI.Document, Core.Framework.BaseFrameworkBE.PermissionType.ReadAllowed);
+            bool isDeleteAllowed = Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(Core.Framework.BaseFrameworkBE.TaskId.BI.Document, Core.Framework.BaseFrameworkBE.PermissionType.DeleteAllowed);
             string retStr;
             if (ConfType == "Local Drive")
             {

@@ -115,5 +115,9 @@ namespace LordeFen.Core.Business.ClinicalInformationBE
         public string ParticipantName { get; set; }
         public bool IsClosed { get; set; }
         public int Uid { get; set; }
+        /// <summary>
+        /// Setup and main type of the OPD visit that an other-stock issue records (OPD is main type 8).
+        /// </summary>
+        public const int OtherStockOPDSetup = 8;
     }
 }

@@ -478,8 +478,8 @@ namespace LordeFen.Infrastructure.Business.Support.AccommodationDA
             {
                 var configValue = ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration").ToString();
 
-                bool readPermission = SecurityHelper.IsTaskPermissionAllowed(TaskId.Incident, PermissionType.Read);
-                bool deletePermission = SecurityHelper.IsTaskPermissionAllowed(TaskId.Incident, PermissionType.Delete);
+                bool readPermission = SecurityHelper.IsTaskPermissionAllowed(TaskId.Incident.IncidentLog, PermissionType.Read);
+                bool deletePermission = SecurityHelper.IsTaskPermissionAllowed(TaskId.Incident.IncidentLog, PermissionType.Delete);
 
                 string sConfVal;
                 if (configValue == "Local Drive") { sConfVal = "1"; }

@@ -34,7 +34,7 @@ namespace LordeFen.Infrastructure.Business.Support.ClaimIntimationDA
       InsertHospitalRecordDetailFromSearchScreenNew(List<HospitalRecordRaw> hospitalRecords)
         {
             int OrgId = SecuritySession.UserProfile.OrgId;
-            int CreatedUserId = SecuritySession.UserProfile.UserId;
+            long CreatedUserId = SecuritySession.UserProfile.UserId;
 
             int successCount = 0;
 
