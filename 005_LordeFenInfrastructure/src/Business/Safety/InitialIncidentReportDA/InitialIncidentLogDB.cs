@@ -4,6 +4,7 @@ using Microsoft.Extensions.Options;
 using LordeFen.Core.Business.Safety.InitialIncidentReportBE;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework;
+using BaseFrameworkBE = LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.SessionHelper;
 using System;
 using System.Collections.Generic;
