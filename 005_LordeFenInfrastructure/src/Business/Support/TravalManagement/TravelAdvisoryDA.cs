@@ -4,6 +4,7 @@ using Microsoft.AspNetCore.Mvc.Rendering;
 using Microsoft.Data.SqlClient;
 using Microsoft.Extensions.Options;
 using LordeFen.Core;
+using LordeFen.Core.Business.Support.TravelManagement;
 using LordeFen.Core.Common;
 using LordeFen.SessionHelper;
 using System;

@@ -2,6 +2,7 @@ using LazyCache;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using Microsoft.Extensions.Options;
 using LordeFen.Core;
+using LordeFen.Core.Business.Support.TravelManagement;
 using LordeFen.Core.Common;
 using Serilog;
 using System;

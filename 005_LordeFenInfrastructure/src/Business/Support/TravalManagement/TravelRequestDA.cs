@@ -1,5 +1,6 @@
 using Microsoft.Extensions.Options;
 using LordeFen.Core;
+using LordeFen.Core.Business.Support.TravelManagement;
 using LordeFen.Core.Common;
 using Serilog;
 using System;
