@@ -4,6 +4,7 @@ using LordeFen.Core;
 using LordeFen.Core.Application.SearchBE;
 using LordeFen.Core.Business.FrontOfficeBE;
 using LordeFen.Core.Business.Hrm.EmployeeBE;
+using LordeFen.Core.Business.Support.PandemicManagement;
 using LordeFen.Core.Common;
 using LordeFen.Infrastructure.Application.SearchDA;
 using LordeFen.Infrastructure.Business.Hrm.EmployeeDA;
