@@ -111,13 +111,6 @@ namespace LordeFen.Core.Common
         OutsourceLab = -1
     }
 
-    public enum SourceType
-    {
-        Custom = -1,
-        Predefine = -2,
-        Examination = -3
-    }
-
     public enum ApprovalStatusEnum
     {
         Approved = 548

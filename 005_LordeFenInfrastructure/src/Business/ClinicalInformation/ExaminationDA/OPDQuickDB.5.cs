@@ -3,6 +3,7 @@ using System.Data;
 using System.Net.Mail;
 using Microsoft.Extensions.Options;
 using System.Threading.Tasks;
+using LordeFen.Core;
 using LordeFen.Core.Common;
 using System.Collections;
 using System.Collections.Generic;
