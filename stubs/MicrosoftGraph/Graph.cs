@@ -1,11 +1,11 @@
-// Stands in for Microsoft.Graph 4.x: the members that the mail senders call (a message sent through
-// POST {BaseUrl}/users/{id}/sendMail with the caller's authentication).
+// Stands in for the Microsoft.Graph 4.x client: sends mail and creates calendar events through the
+// Graph REST API (POST {BaseUrl}/users/{id}/sendMail, POST {BaseUrl}/users/{id}/events) with the caller's authentication.
 using System;
-using System.Collections.Generic;
 using System.Net.Http;
 using System.Text;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Converters;
 using Newtonsoft.Json.Serialization;
 
 namespace Microsoft.Graph
@@ -24,15 +24,20 @@ namespace Microsoft.Graph
             authenticate = authenticateRequestAsyncDelegate;
         }
 
-        public Task AuthenticateRequestAsync(HttpRequestMessage request)
-        {
-            return authenticate(request);
-        }
+        public Task AuthenticateRequestAsync(HttpRequestMessage request) => authenticate(request);
     }
 
     public class GraphServiceClient
     {
         private static readonly HttpClient Http = new HttpClient();
+
+        private static readonly JsonSerializerSettings Json = new JsonSerializerSettings
+        {
+            ContractResolver = new CamelCasePropertyNamesContractResolver(),
+            NullValueHandling = NullValueHandling.Ignore,
+            DateParseHandling = DateParseHandling.None,
+            Converters = { new StringEnumConverter(new CamelCaseNamingStrategy()) }
+        };
 
         public GraphServiceClient(IAuthenticationProvider authenticationProvider, string baseUrl = "https://graph.microsoft.com/v1.0")
         {
@@ -43,25 +48,20 @@ namespace Microsoft.Graph
         public IAuthenticationProvider AuthenticationProvider { get; }
         public string BaseUrl { get; }
 
-        public UsersCollectionRequestBuilder Users
-        {
-            get { return new UsersCollectionRequestBuilder(this); }
-        }
+        public UsersCollectionRequestBuilder Users => new UsersCollectionRequestBuilder(this);
 
-        internal async Task PostAsync(string path, object body)
+        internal async Task<T> PostAsync<T>(string path, object body)
         {
-            var settings = new JsonSerializerSettings { ContractResolver = new CamelCasePropertyNamesContractResolver(), NullValueHandling = NullValueHandling.Ignore };
             using (var request = new HttpRequestMessage(HttpMethod.Post, BaseUrl.TrimEnd('/') + path))
             {
-                request.Content = new StringContent(JsonConvert.SerializeObject(body, settings), Encoding.UTF8, "application/json");
+                request.Content = new StringContent(JsonConvert.SerializeObject(body, Json), Encoding.UTF8, "application/json");
                 await AuthenticationProvider.AuthenticateRequestAsync(request).ConfigureAwait(false);
                 using (var response = await Http.SendAsync(request).ConfigureAwait(false))
                 {
+                    string text = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
                     if (!response.IsSuccessStatusCode)
-                    {
-                        string text = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
                         throw new ServiceException((int)response.StatusCode + " " + response.ReasonPhrase + ": " + text);
-                    }
+                    return JsonConvert.DeserializeObject<T>(text, Json);
                 }
             }
         }
@@ -81,10 +81,7 @@ namespace Microsoft.Graph
             this.client = client;
         }
 
-        public UserRequestBuilder this[string id]
-        {
-            get { return new UserRequestBuilder(client, "/users/" + Uri.EscapeDataString(id)); }
-        }
+        public UserRequestBuilder this[string id] => new UserRequestBuilder(client, "/users/" + Uri.EscapeDataString(id));
     }
 
     public class UserRequestBuilder
@@ -98,43 +95,11 @@ namespace Microsoft.Graph
             this.path = path;
         }
 
+        public UserEventsCollectionRequestBuilder Events => new UserEventsCollectionRequestBuilder(client, path + "/events");
+
         public UserSendMailRequestBuilder SendMail(Message Message, bool? SaveToSentItems = null)
         {
             return new UserSendMailRequestBuilder(client, path + "/sendMail", new SendMailBody { Message = Message, SaveToSentItems = SaveToSentItems });
-        }
-    }
-
-    public class UserSendMailRequestBuilder
-    {
-        private readonly UserSendMailRequest request;
-
-        internal UserSendMailRequestBuilder(GraphServiceClient client, string path, SendMailBody body)
-        {
-            request = new UserSendMailRequest(client, path, body);
-        }
-
-        public UserSendMailRequest Request()
-        {
-            return request;
-        }
-    }
-
-    public class UserSendMailRequest
-    {
-        private readonly GraphServiceClient client;
-        private readonly string path;
-        private readonly SendMailBody body;
-
-        internal UserSendMailRequest(GraphServiceClient client, string path, SendMailBody body)
-        {
-            this.client = client;
-            this.path = path;
-            this.body = body;
-        }
-
-        public Task PostAsync()
-        {
-            return client.PostAsync(path, body);
         }
     }
 
@@ -144,53 +109,37 @@ namespace Microsoft.Graph
         public bool? SaveToSentItems { get; set; }
     }
 
-    public class Message
+    public class UserSendMailRequestBuilder
     {
-        public string Subject { get; set; }
-        public ItemBody Body { get; set; }
-        public IEnumerable<Recipient> ToRecipients { get; set; }
-        public IEnumerable<Recipient> CcRecipients { get; set; }
-        public IEnumerable<Recipient> BccRecipients { get; set; }
-        public MessageAttachmentsCollectionPage Attachments { get; set; }
+        private readonly GraphServiceClient client;
+        private readonly string path;
+        private readonly SendMailBody body;
+
+        internal UserSendMailRequestBuilder(GraphServiceClient client, string path, SendMailBody body)
+        {
+            this.client = client;
+            this.path = path;
+            this.body = body;
+        }
+
+        public UserSendMailRequestBuilder Request() => this;
+
+        public Task PostAsync() => client.PostAsync<object>(path, body);
     }
 
-    public enum BodyType
+    public class UserEventsCollectionRequestBuilder
     {
-        Text,
-        Html
-    }
+        private readonly GraphServiceClient client;
+        private readonly string path;
 
-    public class ItemBody
-    {
-        [JsonConverter(typeof(Newtonsoft.Json.Converters.StringEnumConverter), true)]
-        public BodyType? ContentType { get; set; }
-        public string Content { get; set; }
-    }
+        internal UserEventsCollectionRequestBuilder(GraphServiceClient client, string path)
+        {
+            this.client = client;
+            this.path = path;
+        }
 
-    public class Recipient
-    {
-        public EmailAddress EmailAddress { get; set; }
-    }
+        public UserEventsCollectionRequestBuilder Request() => this;
 
-    public class EmailAddress
-    {
-        public string Address { get; set; }
-        public string Name { get; set; }
-    }
-
-    public class Attachment
-    {
-        [JsonProperty("@odata.type")]
-        public string ODataType { get; set; }
-        public string Name { get; set; }
-    }
-
-    public class FileAttachment : Attachment
-    {
-        public byte[] ContentBytes { get; set; }
-    }
-
-    public class MessageAttachmentsCollectionPage : List<Attachment>
-    {
+        public Task<Event> AddAsync(Event eventToAdd) => client.PostAsync<Event>(path, eventToAdd);
     }
 }

@@ -1,5 +1,6 @@
-// Stands in for the Microsoft.Graph 4.x model classes that 005 fills: mail messages and calendar events.
-using System.Text.Json.Serialization;
+// Stands in for the Microsoft.Graph 4.x model classes that the callers fill: mail messages and calendar events.
+using System.Collections.Generic;
+using Newtonsoft.Json;
 
 namespace Microsoft.Graph
 {
@@ -7,7 +8,7 @@ namespace Microsoft.Graph
 
     public enum AttendeeType { Required, Optional, Resource }
 
-    public enum OnlineMeetingProviderType { Unknown, SkypeForBusiness, SkypeForConsumer, TeamsForBusiness }
+    public enum OnlineMeetingProviderType { Unknown, SkypeForBusiness, SkypeForConsumer, TeamsForBusiness, UnknownFutureValue }
 
     public class ItemBody
     {
@@ -26,16 +27,19 @@ namespace Microsoft.Graph
         public EmailAddress EmailAddress { get; set; }
     }
 
-    public class FileAttachment
+    public class Attachment
     {
-        [JsonPropertyName("@odata.type")]
-        public string ODataType { get; set; } = "#microsoft.graph.fileAttachment";
+        [JsonProperty("@odata.type")]
+        public string ODataType { get; set; }
         public string Name { get; set; }
-        public string ContentType { get; set; }
+    }
+
+    public class FileAttachment : Attachment
+    {
         public byte[] ContentBytes { get; set; }
     }
 
-    public class MessageAttachmentsCollectionPage : List<FileAttachment>
+    public class MessageAttachmentsCollectionPage : List<Attachment>
     {
     }
 
