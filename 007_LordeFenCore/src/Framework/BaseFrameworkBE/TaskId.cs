@@ -807,7 +807,11 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
             Observation= 20625,
             Hira= 20626,
             InjuryForm = 20861,
-            InjuryListing = 20862
+            InjuryListing = 20862,
+            /// <summary>
+            /// The incident document task's id is not in the repository: its value matches no task.
+            /// </summary>
+            IncidentDocument = -1
         }
         public enum InstituteManagement
         {
