@@ -14,6 +14,7 @@ using System.Web;
 
 namespace LordeFen.Web.Pages.Pages.Common.Master.ExportToExcel
 {
+    using Common = LordeFen.Core.Common.Common;
     public class ExportToExcelCommon
     {
         private readonly IOptions<ConnectionStrings> strConnectionString;
