@@ -12,5 +12,7 @@ namespace LordeFen.Core.Common
         public static string EncryptString(this string plainText) => Common.EncryptString(plainText);
 
         public static string DecryptString(this string cipherText) => Common.DecryptString(cipherText);
+
+        public static string EncryptAPIData_unicode(this string plainText) => Common.EncryptAPIData_unicode(plainText);
     }
 }

@@ -1026,5 +1026,10 @@ namespace LordeFen.Core.Common
             return JsonConvert.SerializeObject(tableRows).Replace("[", "").Replace("]", "");
 
         }
+
+        public async Task<DataSet> getDataSetAsync(string sql)
+        {
+            return await getDataSetAsync(sql, CommandType.Text);
+        }
     }
 }

@@ -9,5 +9,9 @@ public enum AbnormalLevelEnum
     Normal,
     Low,
     Medium,
-    High
+    High,
+    NORMAL = Normal,
+    MILD = Low,
+    MODERATE = Medium,
+    SEVERE = High
 }

@@ -21,7 +21,8 @@ public enum SortOrder
     DisplayOrder_DESC = SortByFieldNameDescending,
     ID_ASC = SortByKeyFeildNameAscending,
     ID_DESC = SortByKeyFieldNameDescending,
-    None = SortNotRequired
+    None = SortNotRequired,
+    Ascending = SortByFieldNameAscending
 }
 
 /// <summary>
@@ -486,7 +487,10 @@ public enum PermissionType
     DELETE = Delete,
     CanDelete = Delete,
     DeleteAllowed = Delete,
-    DeletePermission = Delete
+    DeletePermission = Delete,
+    Edit = Update,
+    View = Read,
+    Review = Read
 }
 public enum LLMEnum
 {
@@ -507,7 +511,16 @@ public enum ReportType
 {
     Internal = 0,
     External = 1,
-    None = 2
+    None = 2,
+    PDF,
+    Detail,
+    Default,
+    RDLC,
+    Report,
+    Print,
+    PreprintedReport,
+    Activity_Certificate,
+    H
 }
 
 /// <summary>
@@ -516,5 +529,9 @@ public enum ReportType
 public enum ReportOrientation
 {
     Portrait = 0,
-    Landscape = 1
+    Landscape = 1,
+    Vertical = Portrait,
+    P = Portrait,
+    Horizontal = Landscape,
+    Portarait = Portrait
 }
