@@ -24,6 +24,7 @@ using LordeFen.Infrastructure.Component.Alert.AlertProcessor;
 using LordeFen.Infrastructure.Helper;
 using Microsoft.Data.SqlClient;
 using CommonDataOut = LordeFen.Core.Business.ClinicalInformationBE.CommonDataOut;
+using Common = LordeFen.Core.Common;
 
 namespace LordeFen.Web.Controllers
 {

@@ -12,5 +12,7 @@ namespace LordeFen.Core.Business.Support.HealthCheckupBE
         public string ModerateRange { get; set; }
         public string MildRange { get; set; }
         public bool IsObsolete { get; set; }
+        public int StatusCode { get; set; }
+        public string StatusMessage { get; set; }
     }
 }
