@@ -22,7 +22,7 @@ namespace LordeFen.Core.Common
     /// encodings of ids in links and of API payloads, file checks, tenant connection strings and
     /// the mail settings of an organisation.
     /// </summary>
-    public class Common
+    public partial class Common
     {
         private const string EncryptionKey = "YOUR_ENCRYPTION_KEY";
         private static readonly string[] DefaultExtensions = { ".pdf", ".doc", ".docx", ".xls", ".xlsx", ".csv", ".txt", ".jpg", ".jpeg", ".png", ".gif", ".bmp" };
@@ -415,5 +415,10 @@ ELSE BEGIN SET @q = N'SELECT COUNT(*) FROM (' + STUFF(@q, 1, 11, N'') + N') r'; 
             return item;
         }
         #endregion
+
+        public enum DashletType
+        {
+            OccupationHealthDashlet = -1
+        }
     }
 }

@@ -520,7 +520,8 @@ public enum ReportType
     Print,
     PreprintedReport,
     Activity_Certificate,
-    H
+    H,
+    PmrGridViewer = -1
 }
 
 /// <summary>

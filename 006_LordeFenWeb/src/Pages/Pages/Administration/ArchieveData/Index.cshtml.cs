@@ -1,3 +1,4 @@
+using LordeFen.Core.Business.ActivityBE;
 using System;
 using System.Data;
 using System.Threading.Tasks;
@@ -13,7 +14,7 @@ using LordeFen.Infrastructure;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
 using Serilog;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 
 namespace LordeFen.Web.Pages.Pages.Administration.ArchieveData
 {

@@ -1,3 +1,4 @@
+using BaseFrameworkBE = LordeFen.Core.Framework.BaseFrameworkBE;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.RazorPages;
 using Microsoft.Extensions.Configuration;
@@ -10,17 +11,13 @@ using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
-using LordeFen.Web.Pages.Common.Master;
 using LordeFen.Web.Pages.Pages.Administration;
-using LordeFen.Web.Pages.Pages.Administration.PDF;
 using LordeFen.Web.Pages.Pages.Common.Master.ExportToExcel;
-using LordeFen.Web.Pages.Pages.Common.Master.MasterPage;
 using Serilog;
 using System.ComponentModel.DataAnnotations;
 using System.Data;
 using System.Linq;
 using System.Text;
-using static LordeFen.Core.Framework.BaseFrameworkBE.BaseFrameworkBE;
 
 namespace LordeFen.Web.Pages.Pages.Administration.JSONImported
 {
@@ -67,7 +64,7 @@ namespace LordeFen.Web.Pages.Pages.Administration.JSONImported
             // The connection string is rebuilt from configuration, replacing the injected options
             // for every query this page runs.
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(ClinicalInformationScreenId.Examination, strConnectionString);            
+            ScreenName = SetScreenTitle(ClinicalInformationScreenId.Examination.JSONImported, strConnectionString);            
             // Print permission is read once per page instance. If the check throws, AllowPrint
             // stays false.
             GetPermission();
@@ -91,7 +88,7 @@ namespace LordeFen.Web.Pages.Pages.Administration.JSONImported
         {
             try
             {
-                if (SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Administration, (int)PermissionType.Print))
+                if (SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Administration.JSONImported, PermissionType.Print))
                 {
                     AllowPrint = true;
                 }
@@ -115,23 +112,23 @@ namespace LordeFen.Web.Pages.Pages.Administration.JSONImported
                     // Dates go to the lookup as current-culture text, and a null date becomes an
                     // empty string. Tables[0] below throws if no table comes back; the catch still
                     // returns the page.
-                    ImportedJSONList = await commonJSONImported.GetImportedJSONList(SearchFromDate.ToString(), SearchToDate.ToString(), Common.Common.CheckNullString(EmployeeCode));
+                    ImportedJSONList = await commonJSONImported.GetImportedJSONList(SearchFromDate.ToString(), SearchToDate.ToString(), LordeFen.Core.Common.Common.CheckNullString(EmployeeCode));
                     ImportCount = ImportedJSONList.Tables[0].Rows.Count;
                     if (SecuritySession.UserProfile != null)
                     {
                         await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId,
-                        (int)ClinicalInformationScreenId.Examination, "View", 0, " ", (int)BaseFrameworkBE.ModuleID.NUCLEUS, (int)BaseFrameworkBE.FoldersID.IntrayExamination);
+                        (int)ClinicalInformationScreenId.Examination.JSONImported, "View", 0, " ", (int)BaseFrameworkBE.ModuleID.NUCLEUS, (int)BaseFrameworkBE.FoldersID.IntrayExamination);
                     }
                 }
                 else if (Request.Form["Tab2Search"].Count > 0)
                 {
                     TempData["TabId"] = 2;
                     TabId = 2;
-                    MissingDetailList = await commonJSONImported.GetMissingEmployeeDetailList(SearchFromDate1.ToString(), SearchToDate1.ToString(), Common.Common.CheckNullString(EmployeeCode1));
+                    MissingDetailList = await commonJSONImported.GetMissingEmployeeDetailList(SearchFromDate1.ToString(), SearchToDate1.ToString(), LordeFen.Core.Common.Common.CheckNullString(EmployeeCode1));
                     if (SecuritySession.UserProfile != null)
                     {
                         await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId,
-                        (int)ClinicalInformationScreenId.Examination, "Search", 0, " ", (int)BaseFrameworkBE.ModuleID.NUCLEUS, (int)BaseFrameworkBE.FoldersID.IntrayExamination);
+                        (int)ClinicalInformationScreenId.Examination.JSONImported, "Search", 0, " ", (int)BaseFrameworkBE.ModuleID.NUCLEUS, (int)BaseFrameworkBE.FoldersID.IntrayExamination);
                     } 
                 }
             }
@@ -148,7 +145,7 @@ namespace LordeFen.Web.Pages.Pages.Administration.JSONImported
             {
                 string SearchFromDate = Request.Form["SearchFromDate"].ToString();
                 string SearchToDate = Request.Form["SearchToDate"].ToString();
-                string EmployeeCodeees = Common.Common.CheckNullString(Request.Form["EmployeeCode"].ToString());
+                string EmployeeCodeees = LordeFen.Core.Common.Common.CheckNullString(Request.Form["EmployeeCode"].ToString());
                 // Get the dataset from the GetImportedJSONList method
                 DataSet ds = await commonJSONImported.GetImportedJSONList(SearchFromDate, SearchToDate, EmployeeCodeees);
                 List<ImportedJsonRow> fullData = new List<ImportedJsonRow>();
@@ -237,9 +234,9 @@ namespace LordeFen.Web.Pages.Pages.Administration.JSONImported
             {
                 string FileName = "EMPMissingLog" + ".xls";
                 // The tab-one date and employee fields filter this file.
-                DataSet dataSet = await commonJSONImported.GetMissingEmployeeListFile(SearchFromDate.ToString(), SearchToDate.ToString(), Common.Common.CheckNullString(EmployeeCode));
+                DataSet dataSet = await commonJSONImported.GetMissingEmployeeListFile(SearchFromDate.ToString(), SearchToDate.ToString(), LordeFen.Core.Common.Common.CheckNullString(EmployeeCode));
                 
-                if (Common.Common.CheckDsIsNull(dataSet))
+                if (LordeFen.Core.Common.Common.CheckDsIsNull(dataSet))
                 {
                     if (dataSet.Tables.Count > 0)
                     {
@@ -300,7 +297,7 @@ namespace LordeFen.Web.Pages.Pages.Administration.JSONImported
                     if (SecuritySession.UserProfile != null)
                     {
                         AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId,
-                        (int)ClinicalInformationScreenId.Examination, "Export", 0, " ", (int)BaseFrameworkBE.ModuleID.NUCLEUS, (int)BaseFrameworkBE.FoldersID.IntrayExamination);
+                        (int)ClinicalInformationScreenId.Examination.JSONImported, "Export", 0, " ", (int)BaseFrameworkBE.ModuleID.NUCLEUS, (int)BaseFrameworkBE.FoldersID.IntrayExamination);
                     } 
                     string FileName = "EMP-OC" + ".xls";
                     // Wrapping the posted array as the value of "Item" lets the Json.NET DataSet
@@ -333,7 +330,7 @@ namespace LordeFen.Web.Pages.Pages.Administration.JSONImported
                             // One call fetches stored data for all selected personal numbers,
                             // using the comma-joined list.
                             var sqlDataset = commonJSONImported.GetJSONDataFromLordeFenFile(PersonalNumbers);
-                            if (Common.Common.CheckDsIsNull(sqlDataset))
+                            if (LordeFen.Core.Common.Common.CheckDsIsNull(sqlDataset))
                             {
                                 if (sqlDataset.Tables.Count > 0)
                                 {
@@ -393,11 +390,11 @@ namespace LordeFen.Web.Pages.Pages.Administration.JSONImported
                 if (SecuritySession.UserProfile != null)
                 {
                     AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId,
-                    (int)ClinicalInformationScreenId.Examination, "Export", 0, " ", (int)BaseFrameworkBE.ModuleID.NUCLEUS, (int)BaseFrameworkBE.FoldersID.IntrayExamination);
+                    (int)ClinicalInformationScreenId.Examination.JSONImported, "Export", 0, " ", (int)BaseFrameworkBE.ModuleID.NUCLEUS, (int)BaseFrameworkBE.FoldersID.IntrayExamination);
                 }
                 // The dates are passed as nullable values rather than text.
                 var BulkData = commonJSONImported.GetBulkDataFromLordeFenFile(SearchFromDate, SearchToDate);
-                if (Common.Common.CheckDsIsNull(BulkData))
+                if (LordeFen.Core.Common.Common.CheckDsIsNull(BulkData))
                 {
                     if (BulkData.Tables.Count > 0)
                     {
@@ -455,8 +452,8 @@ namespace LordeFen.Web.Pages.Pages.Administration.JSONImported
                 // Every "?" in the posted Code becomes a backslash before the lookup, so "AB?12"
                 // is looked up as "AB\12".
                 var employeeNumber = request.Code.ToString().Replace("?", "\\");
-                DataSet? ds = await commonJSONImported.GetImportDetail(Common.Common.CheckNullString(employeeNumber));
-                if (Common.Common.CheckDsIsNull(ds))
+                DataSet? ds = await commonJSONImported.GetImportDetail(LordeFen.Core.Common.Common.CheckNullString(employeeNumber));
+                if (LordeFen.Core.Common.Common.CheckDsIsNull(ds))
                 {
                     int i = 0;
                     while (i < ds.Tables[0].Rows.Count)
@@ -508,7 +505,7 @@ namespace LordeFen.Web.Pages.Pages.Administration.JSONImported
                     if (SecuritySession.UserProfile != null)
                     {
                         await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId,
-                        (int)ClinicalInformationScreenId.Examination, "Export", 0, " ", (int)BaseFrameworkBE.ModuleID.NUCLEUS, (int)BaseFrameworkBE.FoldersID.IntrayExamination);
+                        (int)ClinicalInformationScreenId.Examination.JSONImported, "Export", 0, " ", (int)BaseFrameworkBE.ModuleID.NUCLEUS, (int)BaseFrameworkBE.FoldersID.IntrayExamination);
                     } 
                     string FileName = "ExportData" + ".xls";
                     string Personalnumbers = await commonJSONImported.GetJSONDataById(id);
@@ -517,7 +514,7 @@ namespace LordeFen.Web.Pages.Pages.Administration.JSONImported
                     string Lis = "{ Item:" + Personalnumbers + "}";
                     DataSet ds = JsonConvert.DeserializeObject<DataSet>(Lis);
                     var PersonalNumbers = string.Empty;
-                    if (Common.Common.CheckDsIsNull(ds))
+                    if (LordeFen.Core.Common.Common.CheckDsIsNull(ds))
                     {
                         for (int row = 0; row < ds.Tables[0].Rows.Count; row++)
                         {

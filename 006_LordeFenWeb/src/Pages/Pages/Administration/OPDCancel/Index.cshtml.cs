@@ -1,3 +1,5 @@
+using BaseFrameworkBE = LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Options;
@@ -5,7 +7,6 @@ using LordeFen.Core;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.Portal.MasterPages;
 using LordeFen.SessionHelper;
 using System;
 using System.ComponentModel.DataAnnotations;
@@ -120,7 +121,7 @@ namespace LordeFen.Web.Pages.Pages.Administration.OPDCancel
             // This page's queries use the connection string from configuration, not the injected
             // options handed to the base class.
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(BaseFrameworkBE.ClinicalInformationScreenId.Examination, strConnectionString);
+            ScreenName = SetScreenTitle(BaseFrameworkBE.ClinicalInformationScreenId.Examination.OPD, strConnectionString);
         }
 
         public CommonOPDCancelMaster CommonOPDCancel

@@ -16,7 +16,6 @@ using LordeFen.Infrastructure.Framework.BiDA;
 using LordeFen.Infrastructure.Framework.UtilityDA;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
-using LordeFen.Web.Helpers;
 
 namespace LordeFen.Web.Pages.Pages.BI.QuestionAnswerTypeMaster
 {
@@ -80,7 +79,7 @@ namespace LordeFen.Web.Pages.Pages.BI.QuestionAnswerTypeMaster
         public void GetPermission()
         {
             AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.BI.AnswerTypeName, PermissionType.Create);
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.BI.AnswerTypeName, PermissionType.Edit);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.BI.AnswerTypeName, PermissionType.Update);
             AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.BI.AnswerTypeName, PermissionType.Delete);
 
         }

@@ -13,14 +13,13 @@ using LordeFen.Core;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework;
 using LordeFen.Core.Framework.BIBE;
-using LordeFen.Core.Web.Common;
 using LordeFen.Infrastructure;
 using LordeFen.Infrastructure.Framework.BiDA;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
 using LordeFen.Web.Pages.Pages.Common;
 using Serilog;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 
 namespace LordeFen.Web.Pages.Pages.BI.QuestionMaster
 {

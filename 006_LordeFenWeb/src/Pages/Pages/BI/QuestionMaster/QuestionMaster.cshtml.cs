@@ -9,8 +9,6 @@ using Microsoft.Extensions.Options;
 using LordeFen.Core;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BIBE;
-using LordeFen.Core.Models;
-using LordeFen.Core.Repository;
 using LordeFen.Infrastructure.Framework.BiDA;
 using LordeFen.SessionHelper;
 using LordeFen.Web.Pages.Pages.Common;
@@ -86,7 +84,7 @@ namespace LordeFen.Web.Pages.Pages.BI.QuestionMaster
 
                 if (responseFromCreateCountry >= 0)
                 {
-                    await Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(
+                    await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(
                         SecuritySession.UserProfile.OrgId,
                         SecuritySession.UserProfile.UserId,
                         SecuritySession.UserProfile.SessionId,
@@ -114,7 +112,7 @@ namespace LordeFen.Web.Pages.Pages.BI.QuestionMaster
                 responseFromCreateCountry = (int)value;
                 if (responseFromCreateCountry >= 0)
                 {
-                    await Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(
+                    await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(
                        SecuritySession.UserProfile.OrgId,
                        SecuritySession.UserProfile.UserId,
                        SecuritySession.UserProfile.SessionId,

@@ -63,7 +63,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
             // Replaces the injected connection options with ones built from configuration. The
             // base class still receives the injected ones.
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle((int)BaseframeworkScreenId.Security, strConnectionString);
+            ScreenName = SetScreenTitle((int)BaseframeworkScreenId.Security.ChangePassword, strConnectionString);
             Configuration = configuration;
             GetPermission();
         }
@@ -81,9 +81,9 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
 
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Security, (int)PermissionType.Add);
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Security, (int)PermissionType.Edit);
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Security, (int)PermissionType.Delete);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Security.ChangePassword, PermissionType.Create);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Security.ChangePassword, PermissionType.Update);
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Security.ChangePassword, PermissionType.Delete);
         }
         public void OnGet()
         {
@@ -113,8 +113,8 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
 
                 // Both passwords are hashed with the same configuration, so ChangePassword
                 // receives only hashes and compares the old one against the stored hash.
-                UserData.ExistingPassword = Common.EncryptToHashString(OldPassword, this.Configuration);
-                UserData.NewPassword = Common.EncryptToHashString(NewPassword, this.Configuration);
+                UserData.ExistingPassword = LordeFen.Core.Common.Common.EncryptToHashString(OldPassword, this.Configuration);
+                UserData.NewPassword = LordeFen.Core.Common.Common.EncryptToHashString(NewPassword, this.Configuration);
                 UserData.Id = SecuritySession.UserProfile.UserId;
 
                 var Output = await SecurityDBObject.ChangePassword(UserData, false);
@@ -124,7 +124,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
                 {
                     TempData["Message"] = "Password is changed Successfully";
                     // The audit entry is written only after a successful update.
-                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId.ToString(), (int)BaseframeworkScreenId.Security, "Change Password", UserData.Id, "Id :" + UserData.Id.ToString(), (int)AuditActionType.Modify, (int)PageName.ChangePassword);
+                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId.ToString(), (int)BaseframeworkScreenId.Security.ChangePassword, "Change Password", UserData.Id, "Id :" + UserData.Id.ToString(), (int)AuditActionType.Modify, (int)PageName.ChangePassword);
                     OnGet();
                 }
                 else if (Output == (int)OPERATION_RESULT.FAILED)
@@ -275,7 +275,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
 
                     DataTable dtPrivateUserDetails = dtPrivateUser.Tables[0];
 
-                    if (Common.CheckDsIsNull(dtPrivateUser))
+                    if (LordeFen.Core.Common.Common.CheckDsIsNull(dtPrivateUser))
                     {
                         // Every column of the first row is tested, and any non-empty value found
                         // inside the password, ignoring case, rejects it. A first name "ANN"
@@ -300,11 +300,11 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
             var dtpassword = await clConnObj.getDataSetAsync(sqlForpassword
                                 , CommandType.Text
                                 , clConnObj.GetSqlParam("@rUserId", SqlDbType.Int, SecuritySession.UserProfile.UserId.ToString()),
-                                clConnObj.GetSqlParam("@rPassword", SqlDbType.Int, Common.EncryptToHashString(password, this.Configuration).ToString()));
+                                clConnObj.GetSqlParam("@rPassword", SqlDbType.Int, LordeFen.Core.Common.Common.EncryptToHashString(password, this.Configuration).ToString()));
 
             // When CheckDsIsNull reports true for the result, the password counts as recently
             // used.
-            if (Common.CheckDsIsNull(dtpassword))
+            if (LordeFen.Core.Common.Common.CheckDsIsNull(dtpassword))
             {
                 TempData["ErrorMessage"] = "You used this password recently. Please choose a different one.";
                 OnGet();

@@ -1,3 +1,4 @@
+using LordeFen.Infrastructure.Component.Alert.AlertNotification;
 using Autofac.Core;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
@@ -10,7 +11,6 @@ using Newtonsoft.Json;
 using LordeFen.Core;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.Infrastructure.Component.Alert.AlertNotification;
 using LordeFen.Infrastructure.Component.Alert.AlertProcessor;
 using LordeFen.Web.Pages.Pages.Common;
 using SkiaSharp;

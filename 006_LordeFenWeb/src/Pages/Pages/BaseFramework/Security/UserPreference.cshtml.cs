@@ -1,5 +1,6 @@
 #region NameSpaces
 
+using LordeFen.SessionHelper;
 using LordeFen.Core;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc.Rendering;
@@ -13,9 +14,7 @@ using Newtonsoft.Json.Linq;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Framework.BaseFrameworkDA.Security;
-using LordeFen.Core.Services.FileServices;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.Web.Pages.Pages.LNE.CaseManagement_A;
 using System.Data;
 using System.Reflection.Metadata.Ecma335;
 using Microsoft.Extensions.Configuration;
@@ -96,14 +95,14 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
             strConnectionStrings = getconnectionstring(configuration);
             _configuration = configuration;
 
-            ScreenName = SetScreenTitle(BaseframeworkScreenId.Security, strConnectionStrings);
+            ScreenName = SetScreenTitle(BaseframeworkScreenId.Security.UserPreference, strConnectionStrings);
             // Permissions are fixed when the model is constructed.
             GetPermission();
         }
         private void GetPermission()
         {
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Security, PermissionType.Create);
-                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Security, PermissionType.Modify);
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Security.UserPreference, PermissionType.Create);
+                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Security.UserPreference, PermissionType.Update);
         }
 
         public async Task OnGet()
@@ -240,7 +239,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
                 {
                     userScreenExists.Add(screenObj);
                     await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId,
-                        (int)BaseframeworkScreenId.Security, "Add", 0, "FavoraiteScreenId-" + Convert.ToInt32(Object.ScreenId.ToString())
+                        (int)BaseframeworkScreenId.Security.UserPreference, "Add", 0, "FavoraiteScreenId-" + Convert.ToInt32(Object.ScreenId.ToString())
                     );
                 }
                 else
@@ -315,7 +314,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
                 if (res > 0)
                 {
                     await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId,
-                        (int)BaseframeworkScreenId.Security, "SaveUserFavoraite", 0, "Screen Inserted", (int)AuditEvent.Modify, (int)AuditSubEvent.Create
+                        (int)BaseframeworkScreenId.Security.UserPreference, "SaveUserFavoraite", 0, "Screen Inserted", (int)AuditEvent.Modify, (int)AuditSubEvent.Create
                     );
                     //get cache and remove 
                     IAppCache cache = new CachingService();

@@ -11,15 +11,11 @@ using LordeFen.Core.Common;
 using Microsoft.AspNetCore.Antiforgery;
 using Serilog;
 using LordeFen.SessionHelper;
-using LordeFen.Infrastructure.Common;
 using LordeFen.Core;
-using LordeFen.Core.BusinessEntities;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.Core.Encryption;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Options;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.Core.BusinessEntities.Security;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 
 namespace LordeFen.Web.Pages.Pages.Canteen.CanteenEmployeeAssign
 {
@@ -45,14 +41,14 @@ namespace LordeFen.Web.Pages.Pages.Canteen.CanteenEmployeeAssign
            
             strConnectionString = base.getconnectionstring(configuration);
             this.configuration = configuration;
-            ScreenName = SetScreenTitle(CanteenScreenId.Master, strConnectionString);
+            ScreenName = SetScreenTitle(CanteenScreenId.Master.CanteenEmployeeAssign, strConnectionString);
             GetPermission();
 
         }
 
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(CanteenScreenId.Master, PermissionType.Add);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(CanteenScreenId.Master.CanteenEmployeeAssign, PermissionType.Create);
 
         }
 

@@ -1,3 +1,4 @@
+using BaseFrameworkBE = LordeFen.Core.Framework.BaseFrameworkBE;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Rendering;
@@ -10,11 +11,9 @@ using LordeFen.Core;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.Report.Datasets.Canteen;
 using LordeFen.SessionHelper;
-using LordeFen.Web.Pages.Pages.Canteen.Common;
 using System.Data;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 
 namespace LordeFen.Web.Pages.Pages.Canteen.CanteenInspectionDetail
 {
@@ -135,7 +134,7 @@ namespace LordeFen.Web.Pages.Pages.Canteen.CanteenInspectionDetail
             // The page's connection strings come from configuration, while the injected options go
             // only to the base class.
             strConnectionStrings = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(BaseFrameworkBE.CanteenScreenId.Master, strConnectionStrings);
+            ScreenName = SetScreenTitle(BaseFrameworkBE.CanteenScreenId.Master.CanteenInspectionDetail, strConnectionStrings);
             this.configuration = configuration;
             // Only AllowCreate is computed, so AllowEdit and AllowDelete keep their default of
             // false.
@@ -159,7 +158,7 @@ namespace LordeFen.Web.Pages.Pages.Canteen.CanteenInspectionDetail
         private void GetPermission()
         {
             #region Security Implementation
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.CanteenScreenId.Master, BaseFrameworkBE.PermissionType.Create);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.CanteenScreenId.Master.CanteenInspectionDetail, BaseFrameworkBE.PermissionType.Create);
 
             #endregion
         }
@@ -330,7 +329,7 @@ namespace LordeFen.Web.Pages.Pages.Canteen.CanteenInspectionDetail
             {
                 // The audit entry is written before the save, so it is recorded even if the insert
                 // then fails, and a failure while auditing skips the save.
-                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.CanteenScreenId.Master, nameof(OperationType.Save), 0, "", 3, 2023);
+                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.CanteenScreenId.Master.CanteenInspectionDetail, nameof(OperationType.Save), 0, "", 3, 2023);
                 return await _common.InsertCanteenInspectionDetail(Obj);
             }
             catch (Exception ex)

@@ -6,11 +6,9 @@ using Microsoft.AspNetCore.Mvc;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Options;
 using LordeFen.Core;
-using LordeFen.Core.Framework.FrameworkEntities;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.Web.Helpers;
 using Serilog;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 
 namespace LordeFen.Web.Pages.Pages.Canteen.CanteenMaster
 {
@@ -27,14 +25,14 @@ namespace LordeFen.Web.Pages.Pages.Canteen.CanteenMaster
         {
             strConnectionStrings = getconnectionstring(configuration);
             hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
-            ScreenName = SetScreenTitle(CanteenScreenId.Master, strConnectionStrings);
+            ScreenName = SetScreenTitle(CanteenScreenId.Master.CanteenMaster, strConnectionStrings);
             GetPermission();
         }
         public CommonCanteenMaster _common => new CommonCanteenMaster(strConnectionStrings);
 
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(CanteenScreenId.Master, PermissionType.Create);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(CanteenScreenId.Master.CanteenMaster, PermissionType.Create);
         }
         public void OnGet()
         {

@@ -10,7 +10,7 @@ using Serilog;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 using static LordeFen.Web.Pages.Pages.Canteen.CheckingParameterItemMaster.CommonCheckingParameterItemMaster;
 
 namespace LordeFen.Web.Pages.Pages.Canteen.CheckingParameterItemMaster
@@ -48,7 +48,7 @@ namespace LordeFen.Web.Pages.Pages.Canteen.CheckingParameterItemMaster
         }
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(Core.Framework.BaseFrameworkBE.TaskId.Master.CheckingParameterItemMaster, PermissionType.Add);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(Core.Framework.BaseFrameworkBE.TaskId.Master.CheckingParameterItemMaster, PermissionType.Create);
         }
         public async Task OnGet()
         {

@@ -1,3 +1,4 @@
+using BaseFrameworkBE = LordeFen.Core.Framework.BaseFrameworkBE;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.Extensions.Configuration;
@@ -18,7 +19,6 @@ using System.Reflection.Emit;
 using Microsoft.IdentityModel.Tokens;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
-using LordeFen.Infrastructure.Models;
 
 namespace LordeFen.Web.Pages.Pages.Canteen.PantryInspectionDetail
 {
@@ -48,7 +48,7 @@ namespace LordeFen.Web.Pages.Pages.Canteen.PantryInspectionDetail
         }
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.CanteenScreenId.Master.PantryInspection, BaseFrameworkBE.PermissionType.New);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.CanteenScreenId.Master.PantryInspection, BaseFrameworkBE.PermissionType.Create);
         }
         public JsonResult? OnPostGetOrgId()
         {

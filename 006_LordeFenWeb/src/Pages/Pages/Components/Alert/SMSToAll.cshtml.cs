@@ -8,9 +8,7 @@ using LordeFen.Core;
 using LordeFen.Core.Common;
 using LordeFen.Core.Components.AlertBE;
 using LordeFen.Core.Framework;
-using LordeFen.Core.Framework.ScreenActionBE;
 using LordeFen.Core.Framework.UtilityBE;
-using LordeFen.Infrastructure.Component.Alert.AlertNotification;
 using LordeFen.Infrastructure.Component.Alert.AlertScheduler;
 using LordeFen.Infrastructure.Component.AlertDA;
 using LordeFen.SessionHelper;
@@ -21,7 +19,7 @@ using System.Data;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 using static LordeFen.Infrastructure.Component.Alert.AlertScheduler.SendAlertRequest;
 
 namespace LordeFen.Web.Pages.Pages.Components.Alert
@@ -81,7 +79,7 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert
 
         public SMSToAllModel(Microsoft.Extensions.Options.IOptions<LordeFen.Core.ConnectionStrings> _strConnectionString, IHttpContextAccessor httpContextAccessor, IConfiguration configuration, Microsoft.Extensions.Options.IOptions<LordeFen.Core.AppSettings> _appSettings) : base(httpContextAccessor, _strConnectionString)
         {
-            ScreenName = SetScreenTitle(ComponentsScreenId.Alert, _strConnectionString);
+            ScreenName = SetScreenTitle(ComponentsScreenId.Alert.SMSToAll, _strConnectionString);
             strConnectionStrings = _strConnectionString;
             this.configuration = configuration;
             appSettings = _appSettings;            
@@ -94,22 +92,22 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert
         }
 
 
-        public Infrastructure.Component.Alert.AlertNotification.AlertNotification SMSHelperObject
+        public LordeFen.Infrastructure.Component.Alert.AlertNotification.AlertNotification SMSHelperObject
         {
-            get { return new Infrastructure.Component.Alert.AlertNotification.AlertNotification( strConnectionStrings, configuration, appSettings); }
+            get { return new LordeFen.Infrastructure.Component.Alert.AlertNotification.AlertNotification( strConnectionStrings, configuration, appSettings); }
         }
 
-        public Infrastructure.Component.Alert.AlertScheduler.SendAlertRequest EmailHelperObject
+        public LordeFen.Infrastructure.Component.Alert.AlertScheduler.SendAlertRequest EmailHelperObject
         {
-            get { return new Infrastructure.Component.Alert.AlertScheduler.SendAlertRequest(strConnectionStrings, appSettings); }
+            get { return new LordeFen.Infrastructure.Component.Alert.AlertScheduler.SendAlertRequest(strConnectionStrings, appSettings); }
         }
 
-        public Infrastructure.Component.AlertDA.CustomTemplateMasterDB _CustomTemplateMasterDB
+        public LordeFen.Infrastructure.Component.AlertDA.CustomTemplateMasterDB _CustomTemplateMasterDB
         {
             get { return new CustomTemplateMasterDB(strConnectionStrings); }
         }
 
-        public Infrastructure.Component.AlertDA.AlertDB _alertDB
+        public LordeFen.Infrastructure.Component.AlertDA.AlertDB _alertDB
         {
             get { return new AlertDB(strConnectionStrings); }
         }
@@ -159,13 +157,13 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert
 
             try
             {
-                var CustomTemplateMaster = new CustomTemplateMaster();
+                var CustomTemplateMaster = new LordeFen.Core.Components.AlertBE.CustomTemplateMaster();
 
                 CustomTemplateMaster.Id = int.Parse(jObject["CustomEventId"].ToString());
                 CustomTemplateMaster.OrgId = int.Parse(SecuritySession.UserProfile.OrgId.ToString());
                 CustomTemplateMaster.IsSearch = false;
 
-                List<CustomTemplateMaster> ddlCustomEventList = await this._CustomTemplateMasterDB.GetCustomTemplateList(CustomTemplateMaster);
+                List<LordeFen.Core.Components.AlertBE.CustomTemplateMaster> ddlCustomEventList = await this._CustomTemplateMasterDB.GetCustomTemplateList(CustomTemplateMaster);
 
                 if (ddlCustomEventList != null && ddlCustomEventList.Count > 0)
                 {

@@ -7,10 +7,8 @@ using LordeFen.Web.Pages.Pages.Common.Master.ExportToExcel;
 using Microsoft.AspNetCore.Http;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.Infrastructure.Business.Common.Master;
 using LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA;
 using LordeFen.Infrastructure.Framework.UtilityDA;
-using LordeFen.Infrastructure.Framework.BusinessLogicLayer;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
 using Serilog;
@@ -19,7 +17,6 @@ using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Options;
 using System.Data;
 using static LordeFen.Core.Common.Common;
-using LordeFen.Infrastructure.Business.Examination;
 using LordeFen.Core.Business.ClinicalInformationBE;
 
 namespace LordeFen.Web.Pages.Pages.Examination.DiseaseMaster
@@ -58,9 +55,9 @@ namespace LordeFen.Web.Pages.Pages.Examination.DiseaseMaster
         }
         public Tuple<bool, bool, bool> GetPermission()
         {
-            var allowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Examination, (int)PermissionType.Create);
-            var allowView = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Examination, (int)PermissionType.View);
-            var allowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Examination, (int)PermissionType.Modify);
+            var allowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Examination.DiseaseMaster, PermissionType.Create);
+            var allowView = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Examination.DiseaseMaster, PermissionType.Read);
+            var allowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Examination.DiseaseMaster, PermissionType.Update);
             return new Tuple<bool, bool, bool>(allowCreate, allowView, allowEdit);
         }
         public async Task<Dictionary<string, string>> InsertOrUpdate(Core.Business.ClinicalInformationBE.DiseaseMaster Diseasedata)
@@ -150,7 +147,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.DiseaseMaster
 
         public CreateModel(IOptions<ConnectionStrings> _strConnectionString, IHttpContextAccessor httpContextAccessor, IConfiguration configuration) : base(httpContextAccessor, _strConnectionString)
         {
-            ScreenName = SetScreenTitle(Convert.ToInt32(ClinicalInformationScreenId.Examination), _strConnectionString);
+            ScreenName = SetScreenTitle(Convert.ToInt32(ClinicalInformationScreenId.Examination.Disease), _strConnectionString);
             Configuration = configuration;
             hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
             strConnectionString = getconnectionstring(configuration);

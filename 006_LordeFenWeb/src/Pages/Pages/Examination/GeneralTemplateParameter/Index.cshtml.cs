@@ -43,7 +43,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.GeneralTemplateParameter
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(ClinicalInformationScreenId.Examination, strConnectionString);
+                ScreenName = SetScreenTitle(ClinicalInformationScreenId.Examination.GeneralTemplateParameter, strConnectionString);
                 appSetting = _appSetting;
                 _ContextAccessor = httpContextAccessor;
                 hdnNavId = Convert.ToInt32((string)_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
@@ -58,7 +58,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.GeneralTemplateParameter
         {
             try
             {
-                this.AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Examination, PermissionType.Add);
+                this.AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Examination.GeneralTemplateParameter, PermissionType.Create);
             }
             catch (Exception ex) { Log.Error(ex, ex.Message); }
         }
@@ -89,7 +89,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.GeneralTemplateParameter
                     LordeFen.Core.Business.ClinicalInformationBE.GeneralTemplateParameter obj = new LordeFen.Core.Business.ClinicalInformationBE.GeneralTemplateParameter();
                     obj.OrgId = SecuritySession.UserProfile.OrgId;
                     obj.ParameterValueTypeId = 0;
-                    obj.GeneralTemplateId = Common.CheckNullInt(GeneralTemplateId);
+                    obj.GeneralTemplateId = LordeFen.Core.Common.Common.CheckNullInt(GeneralTemplateId);
                     var obj_list = await DBObject.GetGeneralTemplateParameterSetup(obj, true);
                     _listParameterRange = obj_list;
                 }
@@ -103,19 +103,19 @@ namespace LordeFen.Web.Pages.Pages.Examination.GeneralTemplateParameter
             try
             {
                 #region AuditActivityLog
-                if (Common.CheckNullInt(SecuritySession.UserProfile.UserId) != 0)
+                if (LordeFen.Core.Common.Common.CheckNullInt(SecuritySession.UserProfile.UserId) != 0)
                 {
                     await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId,
                     SecuritySession.UserProfile.UserId,
                     SecuritySession.UserProfile.SessionId,
-                    ScreenId: (int)ClinicalInformationScreenId.Examination, "Export");
+                    ScreenId: (int)ClinicalInformationScreenId.Examination.GeneralTemplateParameter, "Export");
                 }
                 #endregion
 
                 LordeFen.Core.Business.ClinicalInformationBE.GeneralTemplateParameter obj = new LordeFen.Core.Business.ClinicalInformationBE.GeneralTemplateParameter();
                 obj.OrgId = SecuritySession.UserProfile.OrgId;
                 obj.ParameterValueTypeId = 0;
-                obj.GeneralTemplateId = Common.CheckNullInt(GeneralTemplateId);
+                obj.GeneralTemplateId = LordeFen.Core.Common.Common.CheckNullInt(GeneralTemplateId);
                 var obj_list = await DBObject.GetGeneralTemplateParameterSetup(obj, true);
 
                 if (obj_list != null)
@@ -160,7 +160,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.GeneralTemplateParameter
                                     #region AuditActivityLog
                                     await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId,
                                       SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId,
-                                      ScreenId: (int)ClinicalInformationScreenId.Examination, remarks: "Export");
+                                      ScreenId: (int)ClinicalInformationScreenId.Examination.GeneralTemplateParameter, remarks: "Export");
                                     #endregion
 
                                     return File(FileData, "application/text", "GeneralTemplateList-" + DateTime.Now.ToString("dd_MM_yyyy_hh_mm_ss") + ".xls");
@@ -211,12 +211,12 @@ namespace LordeFen.Web.Pages.Pages.Examination.GeneralTemplateParameter
             try
             {
                 #region AuditActivityLog
-                if (Common.CheckNullInt(SecuritySession.UserProfile.UserId) != 0)
+                if (LordeFen.Core.Common.Common.CheckNullInt(SecuritySession.UserProfile.UserId) != 0)
                 {
                     await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId,
                     SecuritySession.UserProfile.UserId,
                     SecuritySession.UserProfile.SessionId,
-                    ScreenId: (int)ClinicalInformationScreenId.Examination, "Export Static");
+                    ScreenId: (int)ClinicalInformationScreenId.Examination.GeneralTemplateParameter, "Export Static");
                 }
                 #endregion
 
@@ -266,7 +266,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.GeneralTemplateParameter
                                     #region AuditActivityLog
                                     await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId,
                                       SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId,
-                                      ScreenId: (int)ClinicalInformationScreenId.Examination, remarks: "Export Static");
+                                      ScreenId: (int)ClinicalInformationScreenId.Examination.GeneralTemplateParameter, remarks: "Export Static");
                                     #endregion
 
                                     return File(FileData, "application/text", "GeneralTemplateStaticList-" + DateTime.Now.ToString("dd_MM_yyyy_hh_mm_ss") + ".xls");
@@ -321,7 +321,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.GeneralTemplateParameter
                 {
                     for (int i = 0; i < _listParameterRange.Count; i++)
                     {
-                        rStr = rStr + Common.CheckNullString(_listParameterRange[i].Id) + "-" + Common.CheckNullString(_listParameterRange[i].OrderIndex) + ",";
+                        rStr = rStr + LordeFen.Core.Common.Common.CheckNullString(_listParameterRange[i].Id) + "-" + LordeFen.Core.Common.Common.CheckNullString(_listParameterRange[i].OrderIndex) + ",";
                     }
                     if (rStr != "")
                     {
@@ -332,7 +332,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.GeneralTemplateParameter
                         await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId,
                          SecuritySession.UserProfile.UserId,
                          SecuritySession.UserProfile.SessionId,
-                         ScreenId: (int)ClinicalInformationScreenId.Examination, "Update Order Index");
+                         ScreenId: (int)ClinicalInformationScreenId.Examination.GeneralTemplateParameter, "Update Order Index");
                         #endregion
                     }
                     TempData["Message"] = "Update OrderIndex Successfully";
@@ -358,7 +358,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.GeneralTemplateParameter
                 {
                     for (int i = 0; i < _listParameterRange.Count; i++)
                     {
-                        rStr = rStr + Common.CheckNullString(_listParameterRange[i].Id) + "-" + Common.CheckNullString(_listParameterRange[i].IsNotDefault) + ",";
+                        rStr = rStr + LordeFen.Core.Common.Common.CheckNullString(_listParameterRange[i].Id) + "-" + LordeFen.Core.Common.Common.CheckNullString(_listParameterRange[i].IsNotDefault) + ",";
                     }
                     if (rStr != "")
                     {
@@ -372,7 +372,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.GeneralTemplateParameter
                         await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId,
                          SecuritySession.UserProfile.UserId,
                          SecuritySession.UserProfile.SessionId,
-                         ScreenId: (int)ClinicalInformationScreenId.Examination, "Update Not Default");
+                         ScreenId: (int)ClinicalInformationScreenId.Examination.GeneralTemplateParameter, "Update Not Default");
                         #endregion
                     }
                     TempData["Message"] = "Not Default set Successfully";

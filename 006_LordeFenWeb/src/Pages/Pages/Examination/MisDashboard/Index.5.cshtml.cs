@@ -2,16 +2,10 @@ using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.RazorPages;
 using Microsoft.Extensions.Configuration;
-using LordeFen.Application;
-using LordeFen.Application.Data;
-using LordeFen.Domain;
-using LordeFen.Domain.Cache;
-using LordeFen.Domain.QuceryData;
 using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Net;
-using static LordeFen.Application.Features.Master.Task.TaskNotificationResult;
 
 namespace LordeFen.Web.Pages.Pages.Examination.MisDashboard
 {

@@ -6,7 +6,7 @@ using Microsoft.Data.SqlClient;
 
 namespace LordeFen.Web.Pages.Pages.Examination.MisExaminationDashboard
 {
-    public partial class IndexModel : LordeFen.Web.Pages.MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
         /// <summary>
         /// The page model behind the examination dashboard filters. OnGet fills the filter lists in
@@ -232,7 +232,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.MisExaminationDashboard
                 // This must run first, because SetScreenTitle and every clConnObj read depend on
                 // strConnectionString.
                 this.strConnectionString = this.getconnectionstring(configuration);
-                this.ScreenName = this.SetScreenTitle(LordeFen.Core.Framework.BaseFrameworkBE.ClinicalInformationScreenId.Examination, this.strConnectionString);
+                this.ScreenName = this.SetScreenTitle(LordeFen.Core.Framework.BaseFrameworkBE.ClinicalInformationScreenId.Examination.MISExaminationDashboard, this.strConnectionString);
                 this.appSetting = _appSetting;
                 this.GetPermissions();
             }

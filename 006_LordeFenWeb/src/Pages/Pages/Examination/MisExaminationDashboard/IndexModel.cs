@@ -13,19 +13,9 @@ using Microsoft.IdentityModel.Tokens;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using LordeFen.Core.Common;
-using LordeFen.Core.Domain;
-using LordeFen.Infrastructure.Admin;
-using LordeFen.Infrastructure.Clinic;
-using LordeFen.Infrastructure.Common;
-using LordeFen.Infrastructure.Examination;
-using LordeFen.Poco;
 using LordeFen.SessionHelper;
-using LordeFen.Web.Hubs.ModuleHubs;
 using LordeFen.Web.Pages.Common;
-using LordeFen.Web.Pages.Util;
 using Quartz;
-using static LordeFen.Core.Common.AppModules;
-using static LordeFen.Core.Common.CoreAppEnum;
 
 namespace LordeFen.Web.Pages.Pages.Examination.MisExaminationDashboard
 {

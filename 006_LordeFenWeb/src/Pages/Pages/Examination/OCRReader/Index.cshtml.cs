@@ -14,14 +14,12 @@ using LordeFen.Core.Business.OcrBE;
 using LordeFen.Core.Business.RevenueCycleManagementBE;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.Core.General;
 using LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA;
 using LordeFen.Infrastructure.Business.RuleValidation;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.Web.Controllers;
 using LordeFen.Web.Pages.Pages.Common.Master.ExportToExcel;
 using LordeFen.Web.Resources.Resourcefiles;
-using LordeFen.Web.Utility;
 using Quartz.Impl.Triggers;
 using System.Data;
 using System.Net;
@@ -237,7 +235,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.OCRReader
             {
                 httpContextAccessor = _httpContextAccessor;
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(ClinicalInformationScreenId.Examination, strConnectionString);
+                ScreenName = SetScreenTitle(ClinicalInformationScreenId.Examination.OCRReader, strConnectionString);
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
                 StorageConnection = configuration["appSettings:StorageConnection"];
                 DocumentPath = configuration["appSettings:DocumentPath"];

@@ -1,32 +1,17 @@
+using BaseFrameworkBE = LordeFen.Core.Framework.BaseFrameworkBE;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.RazorPages;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using Microsoft.Data.SqlClient;
 using Microsoft.Extensions.Primitives;
 using Newtonsoft.Json;
-using LordeFen.Application.Business.ClinicalInformation.ExaminationBL;
-using LordeFen.Application.Services;
 using LordeFen.Core;
-using LordeFen.Core.Business.CallManagementDL.Pagehelper;
 using LordeFen.Core.Business.ClinicalInformationBE;
-using LordeFen.Core.Business.ClinicalInformationBE.EMRBE;
 using LordeFen.Core.Business.ClinicalInformationBE.OcrBE;
-using LordeFen.Core.Business.ExamAdmin.ExamProgramme.EmployeesBE;
-using LordeFen.Core.Business.MasterRegistry.TermsBE;
-using LordeFen.Core.Business.SecurityBE;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.Core.Framework.HelperDL;
-using LordeFen.Core.Interfaces.Caching;
 using LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA;
-using LordeFen.Infrastructure.Business.ClinicalInformation.PanoramaDA;
-using LordeFen.Infrastructure.Business.MasterRegistry;
-using LordeFen.Infrastructure.Business.Security;
-using LordeFen.Infrastructure.Common;
-using LordeFen.Infrastructure.Common.PrintEngine;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.Web.Core.Authorization;
-using SautinSoft;
 using SkiaSharp;
 using System;
 using System.Buffers;
@@ -36,11 +21,10 @@ using System.Linq;
 using System.Text.Encodings.Web;
 using System.Text.Json;
 using System.Threading.Tasks;
-using static LordeFen.Core.Business.ClinicalInformationBE.OcrBE;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.Core.Business.ClinicalInformationBE.OcrBE;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 using static System.Net.Mime.MediaTypeNames;
 using static System.Runtime.InteropServices.JavaScript.JSType;
-using Document = SautinSoft.Document;
 
 namespace LordeFen.Web.Pages.Pages.Examination.TestParameterMapping
 {
@@ -60,7 +44,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.TestParameterMapping
                 strConnectionString = getconnectionstring(configuration);
 
 
-                this.ScreenName = SetScreenTitle(BaseFrameworkBE.ClinicalInformationScreenId.Examination, strConnectionString);
+                this.ScreenName = SetScreenTitle(BaseFrameworkBE.ClinicalInformationScreenId.Examination.TestParameterMapping, strConnectionString);
                 GetPermission();
             }
             catch (Exception ex)
@@ -73,8 +57,8 @@ namespace LordeFen.Web.Pages.Pages.Examination.TestParameterMapping
         {
 
 
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Security, PermissionType.Create);
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Security, PermissionType.Delete);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Security.TestParameterMapping, PermissionType.Create);
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Security.TestParameterMapping, PermissionType.Delete);
 
         }
         private readonly Microsoft.Extensions.Options.IOptions<ConnectionStrings> strConnectionString;

@@ -1,10 +1,8 @@
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.RazorPages;
 using Microsoft.AspNetCore.Mvc.Rendering;
-using LordeFen.Business.ClinicalInformation;
 using LordeFen.Core;
 using LordeFen.Core.Business.ClinicalInformationBE;
-using LordeFen.Core.Business.OrganizationUsersBE;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework;
 using LordeFen.Core.Framework.BaseFrameworkBE;
@@ -15,8 +13,6 @@ using Microsoft.Extensions.Options;
 using static LordeFen.Web.Pages.Pages.Examination.TestParameterMapping.UpdateModel;
 using LordeFen.Core.Business.ClinicalInformationBE.OcrBE;
 using System.Data;
-using LordeFen.Core.Business.ProviderBE;
-using LordeFen.Core.Business.PatientBE;
 
 namespace LordeFen.Web.Pages.Pages.Examination.TestParameterMapping
 {
@@ -90,7 +86,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.TestParameterMapping
             {
                 httpContextAccessor = _httpContextAccessor;
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(ClinicalInformationScreenId.Examination, strConnectionString);
+                ScreenName = SetScreenTitle(ClinicalInformationScreenId.Examination.TestParameterMapping, strConnectionString);
                 Configuration = configuration;
             }
             catch (Exception ex)
@@ -100,8 +96,8 @@ namespace LordeFen.Web.Pages.Pages.Examination.TestParameterMapping
         }
         private void GetPermission()
         {
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Security, PermissionType.Edit);
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Security, PermissionType.Delete);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Security.TestParameterMapping, PermissionType.Update);
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Security.TestParameterMapping, PermissionType.Delete);
 
         }
         public async Task OnGet(string standardValue, string id)
@@ -109,12 +105,12 @@ namespace LordeFen.Web.Pages.Pages.Examination.TestParameterMapping
             GetPermission();
             StandardValue = await _OCRReaderDB.TestParameterMasterList();
 
-            string decodedId = Common.Common.Decode(id);
+            string decodedId = LordeFen.Core.Common.Common.Decode(id);
             MainId = decodedId;
 
-            if (Common.Common.CheckNullInt(decodedId) > 0)
+            if (LordeFen.Core.Common.Common.CheckNullInt(decodedId) > 0)
             {
-                Id = Common.Common.CheckNullInt(decodedId);
+                Id = LordeFen.Core.Common.Common.CheckNullInt(decodedId);
                 await getSelectTestParameterMaster(Id);
                 
             }

@@ -2,14 +2,13 @@ using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using Microsoft.Extensions.Options;
 using Microsoft.Extensions.Configuration;
-using LordeFen.Core.Y_BaseClass;
 using LordeFen.Core;
 using LordeFen.Core.Framework;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.Portal;
 using LordeFen.SessionHelper;
 using Serilog;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 using Microsoft.AspNetCore.Http;
 using System.ComponentModel.DataAnnotations;
 
@@ -41,7 +40,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.BodyPartMaster
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(ClinicalInformationScreenId.ExaminationSetup, strConnectionString);
+                ScreenName = SetScreenTitle(ClinicalInformationScreenId.ExaminationSetup.BodyPart, strConnectionString);
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
                 GetPermission();
             }
@@ -54,7 +53,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.BodyPartMaster
 
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.ExaminationSetup, PermissionType.Create);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.ExaminationSetup.BodyPart, PermissionType.Create);
         }
         public async Task OnGet()
         {

@@ -4,7 +4,6 @@ using LordeFen.Core;
 using LordeFen.Core.Business.ClinicalInformationBE;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.Infrastructure.Framework.ClinicalInformationDA;
 using LordeFen.Infrastructure.Framework.UtilityDA;
 using LordeFen.Infrastructure.Helper;
 using System;
@@ -77,7 +76,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.CSRSetup
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle((int)ClinicalInformationScreenId.ExaminationSetup, strConnectionString);
+                ScreenName = SetScreenTitle((int)ClinicalInformationScreenId.ExaminationSetup.CSRSetup, strConnectionString);
                 GetPermission();
             }
             catch (Exception ex)
@@ -89,8 +88,8 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.CSRSetup
         {
             try
             {
-                AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.ExaminationSetup, PermissionType.Edit);
-                AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.ExaminationSetup, PermissionType.Delete);
+                AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.ExaminationSetup.CSRSetup, PermissionType.Update);
+                AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.ExaminationSetup.CSRSetup, PermissionType.Delete);
             }
             catch (Exception ex)
             {
@@ -132,7 +131,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.CSRSetup
         {
             try
             {
-                Id = Common.Decode(Id);
+                Id = LordeFen.Core.Common.Common.Decode(Id);
                 await AssignValuesToControls(Convert.ToInt32(Id));
             }
             catch (Exception ex)
@@ -162,14 +161,14 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.CSRSetup
                 {
                     TempData["ErrorMessage"] = "Please enter a valid date range";
 
-                    return RedirectToPage("./Update", new { Id = Common.Encode(SetupId.ToString()) });
+                    return RedirectToPage("./Update", new { Id = LordeFen.Core.Common.Common.Encode(SetupId.ToString()) });
 
                 }
                 if (Convert.ToInt32(AgeFrom) > Convert.ToInt32(AgeTo))
                 {
                     TempData["ErrorMessage"] = "Enter Valid Age";
 
-                    return RedirectToPage("./Update", new { Id = Common.Encode(SetupId.ToString()) });
+                    return RedirectToPage("./Update", new { Id = LordeFen.Core.Common.Common.Encode(SetupId.ToString()) });
                 }
                 if (ModelState.IsValid)
                 {
@@ -216,7 +215,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.CSRSetup
             ddlSubType = await _Common.LoadSubTypeDropDown();
             ddlParticipantType = _Common.LoadParticipantDropDown();
             ddlGender = await _Common.LoadGenderDropDown();
-            return RedirectToPage("./Update", new { Id = Common.Encode(SetupId.ToString()) });
+            return RedirectToPage("./Update", new { Id = LordeFen.Core.Common.Common.Encode(SetupId.ToString()) });
         }
         public async Task<IActionResult> OnPostDelete()
         {
@@ -231,7 +230,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.CSRSetup
                         TempData["Message"] = "Deleted Successsfully";
                         if (!string.IsNullOrEmpty(LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId) || LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId != null)
                             await AuditHelper.CreateAuditActivityLog(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId,
-                         LordeFen.SessionHelper.SecuritySession.UserProfile.UserId, LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId, (int)TaskId.ExaminationSetup, "Delete", Convert.ToInt32(SetupId), "SetupId-" + SetupId.ToString(), 3);
+                         LordeFen.SessionHelper.SecuritySession.UserProfile.UserId, LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId, (int)TaskId.ExaminationSetup.CSRSetup, "Delete", Convert.ToInt32(SetupId), "SetupId-" + SetupId.ToString(), 3);
 
                         return RedirectToPage("./Create");
                     }
@@ -255,7 +254,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.CSRSetup
             ddlParticipantType = _Common.LoadParticipantDropDown();
             ddlGender = await _Common.LoadGenderDropDown();
 
-            return RedirectToPage("./Update",  new { Id = Common.Encode(SetupId.ToString()) });
+            return RedirectToPage("./Update",  new { Id = LordeFen.Core.Common.Common.Encode(SetupId.ToString()) });
 
 
         }
@@ -273,7 +272,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.CSRSetup
                 setup = setups.FirstOrDefault(item => item.Title.ToLower() == Title.ToLower());
                 if (setup != null)
                 {
-                    Exists = Common.Encode((setup.Id).ToString());
+                    Exists = LordeFen.Core.Common.Common.Encode((setup.Id).ToString());
                 }
                 else
                 {

@@ -9,13 +9,8 @@ using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using LordeFen.Core;
-using LordeFen.Core.Business.Common;
-using LordeFen.Core.Business.Setup;
-using LordeFen.Infrastructure.Business.Common;
-using LordeFen.Infrastructure.Business.Setup;
 using LordeFen.SessionHelper;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.Web.Models.Setup;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 using tSqlConnection = Microsoft.Data.SqlClient.SqlConnection;
 using tSqlParameter = Microsoft.Data.SqlClient.SqlParameter;
 using LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA;
@@ -67,7 +62,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.DataEntryTemplate
                 // The connection string comes from configuration, not from the options passed to
                 // the base class.
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(ClinicalInformationScreenId.ExaminationSetup, strConnectionString);
+                ScreenName = SetScreenTitle(ClinicalInformationScreenId.ExaminationSetup.DataEntryTemplate, strConnectionString);
                 // A missing query value converts to 0. A non-numeric one throws, and the catch
                 // then leaves Configuration, env and the department list unset.
                 hdnNavId = Convert.ToInt32((string)_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
@@ -173,7 +168,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.DataEntryTemplate
                 ddlMainType = await _commonController.ExaminationMainTypeMasterGet(false, "0");
                 // This is written only after the list and drop-down load. If either throws, no
                 // audit entry is recorded.
-                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId.ToString(), (int)ClinicalInformationScreenId.ExaminationSetup,
+                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId.ToString(), (int)ClinicalInformationScreenId.ExaminationSetup.DataEntryTemplate,
                        "Search", 0, "", 0, 2023, false, false, null);
             }
             catch (Exception ex) { Serilog.Log.Error(ex, ex.Message); }

@@ -1,3 +1,4 @@
+using BaseFrameworkBE = LordeFen.Core.Framework.BaseFrameworkBE;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Mvc;
@@ -10,13 +11,10 @@ using Microsoft.Extensions.Options;
 using LordeFen.Core;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework;
-using LordeFen.Core.Framework.Filter;
-using LordeFen.Infrastructure.AuditReport;
 using LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
 using LordeFen.Web.Pages.Pages.Common;
-using LordeFen.Web.Pages.Pages.ExaminationSetup.Models;
 using Serilog;
 using System.Data;
 using System.Text.RegularExpressions;
@@ -70,7 +68,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.DataEntryTemplate
             // injected one is only handed to the base class.
             strConnectionString = getconnectionstring(configuration);
             appSetting = _appSetting;
-            ScreenName = SetScreenTitle(BaseFrameworkBE.ClinicalInformationScreenId.ExaminationSetup, strConnectionString);
+            ScreenName = SetScreenTitle(BaseFrameworkBE.ClinicalInformationScreenId.ExaminationSetup.DataEntryTemplate, strConnectionString);
             // .Result blocks the constructor until the dropdown query finishes.
             ddlDepatmentGroup = commonFunction.BindDropDownList().Result;
             hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
@@ -90,7 +88,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.DataEntryTemplate
             var response = await GetExaminationTypesAsync();
             itemList=response;
             ViewData["ExaminationTypes"] = itemList;
-            id = Common.Common.Decode(id);
+            id = LordeFen.Core.Common.Common.Decode(id);
             DetailHiddenField=id;
         }
 
@@ -151,11 +149,11 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.DataEntryTemplate
                 // throwing. If this call throws, the response still reports validate false, even
                 // though the save has already run.
                 await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId,
-                   (int)BaseFrameworkBE.ClinicalInformationScreenId.ExaminationSetup, "Save");
+                   (int)BaseFrameworkBE.ClinicalInformationScreenId.ExaminationSetup.DataEntryTemplate, "Save");
                 bool validate = true;
                 // k is the scalar returned by the save procedure; it is encoded into the id of the
                 // Update link, and OnGet decodes it back into DetailHiddenField.
-                return new JsonResult(new { validate, btn = Url.Page("./Update", new { id = Common.Common.Encode(k.ToString()) }) });
+                return new JsonResult(new { validate, btn = Url.Page("./Update", new { id = LordeFen.Core.Common.Common.Encode(k.ToString()) }) });
             }
             catch (Exception e)
             {

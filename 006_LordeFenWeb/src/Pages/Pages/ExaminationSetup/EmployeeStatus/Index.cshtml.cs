@@ -10,7 +10,7 @@ using LordeFen.Core.Application.MasterBE;
 using Microsoft.Extensions.Options;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using LordeFen.Core.Common;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Core.Business.ClinicalInformationBE;
 using LordeFen.Core.Business.ClinicalInformationBE.OccupationalBE;
 using Serilog;
@@ -24,7 +24,6 @@ using Newtonsoft.Json.Linq;
 using Microsoft.Extensions.Configuration;
 using Microsoft.AspNetCore.Hosting;
 using LordeFen.Core;
-using LordeFen.Core.ConfigurationBE;
 using LordeFen.Web.Pages.Pages.ExaminationSetup.PeriodicSetup_new;
 using System.Text;
 using LordeFen.Infrastructure.Helper;
@@ -138,7 +137,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.EmployeeStatus
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(ClinicalInformationScreenId.ExaminationSetup, strConnectionString);
+                ScreenName = SetScreenTitle(ClinicalInformationScreenId.ExaminationSetup.EmployeeStatus, strConnectionString);
                 GetPermission();
 
                 ddlDepatmentGroup = commonFunction.BindDropDownList().Result;
@@ -161,7 +160,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.EmployeeStatus
         #region Permission
         public void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.ExaminationSetup, PermissionType.Add);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.ExaminationSetup.EmployeeStatus, PermissionType.Create);
         }
         #endregion
 
@@ -393,7 +392,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.EmployeeStatus
                 if (result > 0)
                 {
                     string message = "Update Successfully";
-                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)ClinicalInformationScreenId.ExaminationSetup, ActivityType.Update.ToString(), 0, "", (int)StoreLocationType.SubLocation, (int)MasterModuleId.ExaminationSetup, false);
+                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)ClinicalInformationScreenId.ExaminationSetup.EmployeeStatus, ActivityType.Update.ToString(), 0, "", (int)StoreLocationType.SubLocation, (int)MasterModuleId.ExaminationSetup, false);
                     await BindDropDowns();
                     dicmessage.Add("UpdateSuccessMessage", message);
                     return new JsonResult(dicmessage);
@@ -483,18 +482,18 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.EmployeeStatus
             try
             {
                 int intSubLocationId = 0, intSetupGropId = 0;
-                if (Common.CheckNullInt(tempintSubLocationId) > 0)
+                if (LordeFen.Core.Common.Common.CheckNullInt(tempintSubLocationId) > 0)
                 {
-                    intSubLocationId = Common.CheckNullInt(tempintSubLocationId);
+                    intSubLocationId = LordeFen.Core.Common.Common.CheckNullInt(tempintSubLocationId);
                 }
-                if (Common.CheckNullInt(tempintSetupGroupId) > 0)
+                if (LordeFen.Core.Common.Common.CheckNullInt(tempintSetupGroupId) > 0)
                 {
-                    intSetupGropId = Common.CheckNullInt(tempintSetupGroupId);
+                    intSetupGropId = LordeFen.Core.Common.Common.CheckNullInt(tempintSetupGroupId);
                 }
                 string CommonSP = GenericSP.Clcm.ToString() + GenericSP.Getso.ToString();
 
 
-                if (Common.CheckNullInt(intExaminationTypeId) > 0)
+                if (LordeFen.Core.Common.Common.CheckNullInt(intExaminationTypeId) > 0)
                 {
                     if ((Convert.ToInt32(intExaminationTypeId) == (int)SetupType.Clinical) || (Convert.ToInt32(intExaminationTypeId) == (int)SetupType.Periodic) || (Convert.ToInt32(intExaminationTypeId) == (int)SetupType.PostMedical))
                     {
@@ -511,7 +510,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.EmployeeStatus
                     }
                 }
 
-                if (Common.CheckNullInt(intExaminationTypeId) > 0)
+                if (LordeFen.Core.Common.Common.CheckNullInt(intExaminationTypeId) > 0)
                 {
                     if (!(Convert.ToInt32(intExaminationTypeId) == (int)SetupType.Clinical)
                         && !(Convert.ToInt32(intExaminationTypeId) == (int)SetupType.Periodic)

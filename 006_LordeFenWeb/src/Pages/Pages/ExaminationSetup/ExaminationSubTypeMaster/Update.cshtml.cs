@@ -1,3 +1,4 @@
+using LordeFen.Core;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Rendering;
@@ -7,11 +8,8 @@ using LordeFen.Core.Business.ClinicalInformationBE;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Core.Framework.DatabaseBE;
-using LordeFen.Core.Framework.UserActivity;
 using LordeFen.Core.Framework.UtilityBE;
-using LordeFen.Core.Models.ClinicalInformation;
 using LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA;
-using LordeFen.Infrastructure.Framework.UserActivity;
 using LordeFen.Infrastructure.Framework.UtilityDA;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
@@ -55,7 +53,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.ExaminationSubTypeMaster
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(ClinicalInformationScreenId.ExaminationSetup, strConnectionString);
+                ScreenName = SetScreenTitle(ClinicalInformationScreenId.ExaminationSetup.ExaminationSubTypeMaster, strConnectionString);
                 hdnNavId = Convert.ToInt32((string)_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
                 Tuple<bool, bool, bool> Permission = _Common.GetPermission();
                 AllowEdit = Permission.Item2;
@@ -101,7 +99,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.ExaminationSubTypeMaster
         {
             try
             {
-                this.Id = Convert.ToInt32(Common.Decode(Id));
+                this.Id = Convert.ToInt32(LordeFen.Core.Common.Common.Decode(Id));
                 if (this.Id > 0)
                 {
                     SubTypeMaster _SubTypeMaster = new SubTypeMaster();
@@ -135,7 +133,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.ExaminationSubTypeMaster
                 if (!ModelState.IsValid)
                 {
                     TempData["ErrorMessage"] = "Please Fill All Required Fields";
-                    return RedirectToPage("./Update", new { Id = Common.Encode(ExaminationSubTypeMasterId.ToString()), hdnNavId = hdnNavId });
+                    return RedirectToPage("./Update", new { Id = LordeFen.Core.Common.Common.Encode(ExaminationSubTypeMasterId.ToString()), hdnNavId = hdnNavId });
                 }
 
                 #region Refered In Transaction
@@ -147,7 +145,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.ExaminationSubTypeMaster
                     if (refered == true)
                     {
                         TempData["ErrorMessage"] = "Referred Record Cannot Be InActive";
-                        return RedirectToPage("./Update", new { Id = Common.Encode(ExaminationSubTypeMasterId.ToString()), hdnNavId = hdnNavId });
+                        return RedirectToPage("./Update", new { Id = LordeFen.Core.Common.Common.Encode(ExaminationSubTypeMasterId.ToString()), hdnNavId = hdnNavId });
                     }
                 }
                 #endregion
@@ -175,7 +173,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.ExaminationSubTypeMaster
                 await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId,
                                                          SecuritySession.UserProfile.UserId,
                                                          SecuritySession.UserProfile.SessionId,
-                                                         (int)ClinicalInformationScreenId.ExaminationSetup,
+                                                         (int)ClinicalInformationScreenId.ExaminationSetup.ExaminationSubTypeMaster,
                                                          "Update", 0, "",
                                                          (int)ProjectEnum.LordeFen,
                                                          (int)LordeFenNavigationEnum.LordeFen,
@@ -187,7 +185,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.ExaminationSubTypeMaster
             {
                 Serilog.Log.Error(ex, ex.Message);
             }
-            return RedirectToPage("./Update", new { Id = Common.Encode(ExaminationSubTypeMasterId.ToString()), hdnNavId = hdnNavId });
+            return RedirectToPage("./Update", new { Id = LordeFen.Core.Common.Common.Encode(ExaminationSubTypeMasterId.ToString()), hdnNavId = hdnNavId });
         }
 
 
@@ -204,7 +202,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.ExaminationSubTypeMaster
                         await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId,
                                                          SecuritySession.UserProfile.UserId,
                                                          SecuritySession.UserProfile.SessionId,
-                                                         (int)ClinicalInformationScreenId.ExaminationSetup,
+                                                         (int)ClinicalInformationScreenId.ExaminationSetup.ExaminationSubTypeMaster,
                                                          "Delete", ExaminationSubTypeMasterId, "Id- " + ExaminationSubTypeMasterId,
                                                          (int)ProjectEnum.LordeFen,
                                                          (int)LordeFenNavigationEnum.LordeFen,
@@ -228,7 +226,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.ExaminationSubTypeMaster
             {
                 Serilog.Log.Error(ex, ex.Message);
             }
-            return RedirectToPage("./Update", new { Id = Common.Encode(ExaminationSubTypeMasterId.ToString()), hdnNavId = hdnNavId });
+            return RedirectToPage("./Update", new { Id = LordeFen.Core.Common.Common.Encode(ExaminationSubTypeMasterId.ToString()), hdnNavId = hdnNavId });
         }
 
 
@@ -246,7 +244,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.ExaminationSubTypeMaster
                 {
                     return new JsonResult("");
                 }
-                return new JsonResult(new { Name = Common.Encode(_SubTypeMaster.Id.ToString()), MainTypeId = _SubTypeMaster.MainTypeId });
+                return new JsonResult(new { Name = LordeFen.Core.Common.Common.Encode(_SubTypeMaster.Id.ToString()), MainTypeId = _SubTypeMaster.MainTypeId });
             }
 
             catch
@@ -269,7 +267,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.ExaminationSubTypeMaster
                 {
                     return new JsonResult("");
                 }
-                return new JsonResult(Common.Encode(_SubTypeMaster.Id.ToString()));
+                return new JsonResult(LordeFen.Core.Common.Common.Encode(_SubTypeMaster.Id.ToString()));
             }
 
             catch

@@ -5,13 +5,11 @@ using Microsoft.Extensions.Options;
 using LordeFen.Core;
 using LordeFen.Core.Common;
 using LordeFen.Web.Pages.Pages.Common;
-using DA_ClinicalInformation = LordeFen.Infrastructure.DataAccessModel.DA_ClinicalInformation;
 using Setup = LordeFen.Core.Business.ClinicalInformationBE.Setup;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using Microsoft.Extensions.Configuration;
 using LordeFen.Core.Business.ClinicalInformationBE;
 using LordeFen.SessionHelper;
-using LordeFen.Infrastructure.Framework.SystemMasterDA;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Framework.UtilityDA;
 
@@ -62,7 +60,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.ExecutiveSetup
             {
 
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(ClinicalInformationScreenId.ExaminationSetup, strConnectionString);
+                ScreenName = SetScreenTitle(ClinicalInformationScreenId.ExaminationSetup.ExecutiveSetup, strConnectionString);
                 var permission = _Common.GetPermission();
                 AllowCreate = permission.Item1;
 

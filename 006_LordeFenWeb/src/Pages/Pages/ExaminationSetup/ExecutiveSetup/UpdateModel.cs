@@ -6,19 +6,14 @@ using Microsoft.Extensions.Localization;
 using Microsoft.Extensions.Options;
 using Microsoft.IdentityModel.Tokens;
 using LordeFen.Core;
-using LordeFen.Core.Business.AdministratorBE;
 using LordeFen.Core.Business.ClinicalInformationBE;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.Infrastructure.DataAccessModel;
-using LordeFen.Infrastructure.Framework.SystemMasterDA;
 using LordeFen.Infrastructure.Framework.UtilityDA;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
 using LordeFen.Web.Pages.Pages.Common;
 using System.ComponentModel.DataAnnotations;
-using DA_Administrator = LordeFen.Infrastructure.DataAccessModel.DA_Administrator;
-using DA_ClinicalInformation = LordeFen.Infrastructure.DataAccessModel.DA_ClinicalInformation;
 using Setup = LordeFen.Core.Business.ClinicalInformationBE.Setup;
 
 namespace LordeFen.Web.Pages.Pages.ExaminationSetup.ExecutiveSetup
@@ -105,7 +100,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.ExecutiveSetup
             {
 
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(ClinicalInformationScreenId.ExaminationSetup, strConnectionString);
+                ScreenName = SetScreenTitle(ClinicalInformationScreenId.ExaminationSetup.ExecutiveSetup, strConnectionString);
                 var permission = _Common.GetPermission();
                 AllowEdit = permission.Item2;
                 AllowDelete = permission.Item3;
@@ -174,7 +169,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.ExecutiveSetup
             try
             {
 
-                Id = Common.Decode(Id);
+                Id = LordeFen.Core.Common.Common.Decode(Id);
 
 
 
@@ -210,12 +205,12 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.ExecutiveSetup
                 if (FromDate >= ToDate)
                 {
                     TempData["ErrorMessage"] = "Please enter a valid date range";
-                    return RedirectToPage("./Update", new { Id = Common.Encode(SetupId.ToString()) });
+                    return RedirectToPage("./Update", new { Id = LordeFen.Core.Common.Common.Encode(SetupId.ToString()) });
                 }
                 if (Convert.ToInt32(AgeFrom) > Convert.ToInt32(AgeTo))
                 {
                     TempData["ErrorMessage"] = "Enter Valid Age";
-                    return RedirectToPage("./Update", new { Id = Common.Encode(SetupId.ToString()) });
+                    return RedirectToPage("./Update", new { Id = LordeFen.Core.Common.Common.Encode(SetupId.ToString()) });
                 }
                 if (ModelState.IsValid)
                 {
@@ -266,7 +261,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.ExecutiveSetup
             ddlSubType = await _Common.LoadSubTypeDropDown();
             ddlProcessType = await _Common.LoadProcessTypeDropDown();
             ddlGender = await _Common.LoadGenderDropDown();
-            return RedirectToPage("./Update", new { Id = Common.Encode(SetupId.ToString()) });
+            return RedirectToPage("./Update", new { Id = LordeFen.Core.Common.Common.Encode(SetupId.ToString()) });
         }
 
 
@@ -285,7 +280,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.ExecutiveSetup
                         if (!String.IsNullOrEmpty(SecuritySession.UserProfile.SessionId) || SecuritySession.UserProfile.SessionId != null)
                         {
 
-                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)ClinicalInformationScreenId.ExaminationSetup, "Delete", Convert.ToInt32(SetupId), "SetupId-" + SetupId.ToString(), 3, 2023);
+                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)ClinicalInformationScreenId.ExaminationSetup.ExecutiveSetup, "Delete", Convert.ToInt32(SetupId), "SetupId-" + SetupId.ToString(), 3, 2023);
                         }
 
                         return RedirectToPage("./Create");
@@ -307,7 +302,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.ExecutiveSetup
             ddlSubType = await _Common.LoadSubTypeDropDown();
             ddlProcessType = await _Common.LoadProcessTypeDropDown();
             ddlGender = await _Common.LoadGenderDropDown();
-            return RedirectToPage("./Update", new { Id = Common.Encode(SetupId.ToString()) });
+            return RedirectToPage("./Update", new { Id = LordeFen.Core.Common.Common.Encode(SetupId.ToString()) });
         }
 
 
@@ -330,7 +325,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.ExecutiveSetup
 
                 if (setupBE != null)
                 {
-                    Id = Common.Encode(setupBE.Id.ToString());
+                    Id = LordeFen.Core.Common.Common.Encode(setupBE.Id.ToString());
 
                 }
                 else

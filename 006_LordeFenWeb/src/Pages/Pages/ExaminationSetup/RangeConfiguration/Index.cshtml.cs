@@ -11,14 +11,9 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.RangeConfiguration
     using Microsoft.Extensions.Primitives;
     using Newtonsoft.Json;
     using LordeFen.Core;
-    using LordeFen.Core.BusinessEntities;
     using LordeFen.Core.Common;
     using LordeFen.Core.Framework.BaseFrameworkBE;
-    using LordeFen.Core.Framework.DTO;
     using LordeFen.Infrastructure.Helper;
-    using LordeFen.Infrastructure.Helper.CommonHelper;
-    using LordeFen.Infrastructure.Repository.MasterRepository;
-    using LordeFen.Infrastructure.Services.MasterService;
     using LordeFen.SessionHelper;
 
     public class IndexModel : MasterPageModel
@@ -41,7 +36,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.RangeConfiguration
             try
             {
                 strConnectionString = this.getconnectionstring(configuration);
-                ScreenName = SetScreenTitle((long)CommonScreenId.Master, strConnectionString);
+                ScreenName = SetScreenTitle((long)CommonScreenId.Master.RangeConfiguration, strConnectionString);
                 GetPermissions();
             }
             catch (Exception Ex)
@@ -69,7 +64,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.RangeConfiguration
         /// </summary>
         public void GetPermissions()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((long)CommonScreenId.Master, PermissionType.Create);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((long)CommonScreenId.Master.RangeConfiguration, PermissionType.Create);
         }
         /// <summary>
         /// OnPostLoadPermissions method returns the blood pressure range calculation setting
@@ -111,7 +106,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.RangeConfiguration
                   });
             await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, 
                                                      SecuritySession.UserProfile.UserId, 
-                                                     SecuritySession.UserProfile.SessionId, (long)CommonScreenId.Master, "Save", 
+                                                     SecuritySession.UserProfile.SessionId, (long)CommonScreenId.Master.RangeConfiguration, "Save", 
                                                      0, "", 
                                                      (long)AuditEventEntityTypeId.Tabular, (long)AuditEventTypeCode.Updated, false, false, null);
             return new JsonResult(1);

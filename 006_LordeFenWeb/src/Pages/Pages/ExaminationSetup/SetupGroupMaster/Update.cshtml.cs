@@ -1,3 +1,4 @@
+using BaseFrameworkBE = LordeFen.Core.Framework.BaseFrameworkBE;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.RazorPages;
 using Microsoft.AspNetCore.Mvc.Rendering;
@@ -65,7 +66,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.SetupGroupMaster
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(BaseFrameworkBE.ClinicalInformationScreenId.ExaminationSetup, strConnectionString);
+                ScreenName = SetScreenTitle(BaseFrameworkBE.ClinicalInformationScreenId.ExaminationSetup.SetupGroup, strConnectionString);
                 GetPermission();
                 Configuration = configuration;
                 _env = env;
@@ -83,8 +84,8 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.SetupGroupMaster
         {
             try
             {
-                AllowDelete = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.ExaminationSetup, BaseFrameworkBE.PermissionType.Delete);
-                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.ExaminationSetup, BaseFrameworkBE.PermissionType.Modify);
+                AllowDelete = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.ExaminationSetup.SetupGroup, BaseFrameworkBE.PermissionType.Delete);
+                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.ExaminationSetup.SetupGroup, BaseFrameworkBE.PermissionType.Update);
             }
             catch (Exception ex)
             {
@@ -124,7 +125,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.SetupGroupMaster
         {
             try
             {
-                Id = Common.Decode(Id);
+                Id = LordeFen.Core.Common.Common.Decode(Id);
                 await AssignValuesToControls(Convert.ToInt32(Id));
             }
             catch (Exception ex)
@@ -143,7 +144,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.SetupGroupMaster
                 TempData["ErrorMessage"] = "Please Fill all Required Field";
                 ddlMainTypeGroup = await _Common.LoadMainTypeDropDopDown();
                 ddlSetupGroupType = await _Common.LoadSetupTypeGroupDropDown();
-                return RedirectToPage("./Update", new { Id = Common.Encode(SetupGroupMasterId.ToString()) });
+                return RedirectToPage("./Update", new { Id = LordeFen.Core.Common.Common.Encode(SetupGroupMasterId.ToString()) });
             }
             try
             {
@@ -184,7 +185,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.SetupGroupMaster
             }
             ddlMainTypeGroup = await _Common.LoadMainTypeDropDopDown();
             ddlSetupGroupType = await _Common.LoadSetupTypeGroupDropDown();
-            return RedirectToPage("./Update", new { Id = Common.Encode(SetupGroupMasterId.ToString()) });
+            return RedirectToPage("./Update", new { Id = LordeFen.Core.Common.Common.Encode(SetupGroupMasterId.ToString()) });
         }
 
         public async Task<IActionResult> OnPostDelete()
@@ -207,7 +208,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.SetupGroupMaster
                         if (SecuritySession.UserProfile.SessionId != null || !string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
                         {
                             await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId,
-                            (int)BaseFrameworkBE.ClinicalInformationScreenId.ExaminationSetup, "Delete", Convert.ToInt32(SetupGroupMasterId), "Id-" + SetupGroupMasterId.ToString(), (int)appAction.Examination, (int)appScreen.ExaminationSetup, false, false);
+                            (int)BaseFrameworkBE.ClinicalInformationScreenId.ExaminationSetup.SetupGroup, "Delete", Convert.ToInt32(SetupGroupMasterId), "Id-" + SetupGroupMasterId.ToString(), (int)appAction.Examination, (int)appScreen.ExaminationSetup, false, false);
 
                         }
                         return RedirectToPage("./Create");
@@ -228,7 +229,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.SetupGroupMaster
             }
             ddlMainTypeGroup = await _Common.LoadMainTypeDropDopDown();
             ddlSetupGroupType = await _Common.LoadSetupTypeGroupDropDown();
-            return RedirectToPage("./Update", new { Id = Common.Encode(SetupGroupMasterId.ToString()) });
+            return RedirectToPage("./Update", new { Id = LordeFen.Core.Common.Common.Encode(SetupGroupMasterId.ToString()) });
         }
     }
 }

@@ -1,3 +1,4 @@
+using BaseFrameworkBE = LordeFen.Core.Framework.BaseFrameworkBE;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using LordeFen.Core.Common;
@@ -11,7 +12,6 @@ using Microsoft.Extensions.Configuration;
 using Microsoft.AspNetCore.Http;
 using Serilog;
 using Microsoft.AspNetCore.Hosting;
-using LordeFen.Core.HelperMethod.masterOperation;
 
 namespace LordeFen.Web.Pages.Pages.ExaminationSetup.VisitPurposeMaster
 {
@@ -38,7 +38,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.VisitPurposeMaster
         public UpdateModel(IOptions<ConnectionStrings> _strConnectionString, IHttpContextAccessor httpContextAccessor, IConfiguration configuration) : base(httpContextAccessor, _strConnectionString)
         {
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(BaseFrameworkBE.ClinicalInformationScreenId.ExaminationSetup, strConnectionString);
+            ScreenName = SetScreenTitle(BaseFrameworkBE.ClinicalInformationScreenId.ExaminationSetup.VisitPurposeMaster, strConnectionString);
             GetPermission();
         }
 
@@ -49,8 +49,8 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.VisitPurposeMaster
 
         private void GetPermission()
         {
-            this.AllowEdit = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.ExaminationSetup, BaseFrameworkBE.PermissionType.ModifyInformation);
-            this.AllowDelete = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.ExaminationSetup, BaseFrameworkBE.PermissionType.Delete);
+            this.AllowEdit = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.ExaminationSetup.VisitPurposeMaster, BaseFrameworkBE.PermissionType.ModifyInformation);
+            this.AllowDelete = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.ExaminationSetup.VisitPurposeMaster, BaseFrameworkBE.PermissionType.Delete);
         }
 
         public async Task OnGet(string id)
@@ -60,7 +60,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.VisitPurposeMaster
                 // Get the dropdown lists
                 await GetDropdownLists();
 
-                id = Common.Common.Decode(id);
+                id = LordeFen.Core.Common.Common.Decode(id);
                 VisitPurpose = await CommonVisitPurpose.GetVisitPurposeMaster(Convert.ToInt32(id));
 
                 if (VisitPurpose.DiseaseId <= 0)
@@ -172,7 +172,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.VisitPurposeMaster
             {
                 Log.Error(ex, ex.Message);
             }
-            return RedirectToPage("./Update", new { id = Common.Common.Encode(VisitPurpose.Id.ToString()) });
+            return RedirectToPage("./Update", new { id = LordeFen.Core.Common.Common.Encode(VisitPurpose.Id.ToString()) });
         }
     }
 

@@ -1,6 +1,7 @@
 namespace LordeFen.Web.Pages.Pages.ExaminationSetup.VisitTypeMaster
 {
     #region USING DIRETIVES
+    using BaseFrameworkBE = LordeFen.Core.Framework.BaseFrameworkBE;
     using System;
     using System.Collections.Generic;
     using System.Threading.Tasks;
@@ -29,7 +30,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.VisitTypeMaster
         public UpdateModel(IOptions<ConnectionStrings> _strConnectionString, IHttpContextAccessor httpContextAccessor, IConfiguration configuration) : base(httpContextAccessor, _strConnectionString)
         {
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(BaseFrameworkBE.ClinicalInformationScreenId.ExaminationSetup, strConnectionString);
+            ScreenName = SetScreenTitle(BaseFrameworkBE.ClinicalInformationScreenId.ExaminationSetup.VisitTypeMaster, strConnectionString);
             GetPermission();
         }
         public CommonVisitTypeMaster CommonVisitType
@@ -38,15 +39,15 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.VisitTypeMaster
         }
         private void GetPermission()
         {
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.ExaminationSetup, BaseFrameworkBE.PermissionType.EditDataInEditView);
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.ExaminationSetup, BaseFrameworkBE.PermissionType.DeleteDataInEditView);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.ExaminationSetup.VisitTypeMaster, BaseFrameworkBE.PermissionType.EditDataInEditView);
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.ExaminationSetup.VisitTypeMaster, BaseFrameworkBE.PermissionType.DeleteDataInEditView);
         }
 
         public async Task OnGet(string id)
         {
             try
             {
-                id = Common.Decode(id);
+                id = LordeFen.Core.Common.Common.Decode(id);
                 VisitType = await CommonVisitType.GetVisitTypeMaster(Convert.ToInt32(id));
                 if (VisitType.OrgId == 1)
                 {
@@ -103,7 +104,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.VisitTypeMaster
 
             }
 
-            return RedirectToPage("./Update", new { id = Common.Encode(VisitType.Id.ToString()) });
+            return RedirectToPage("./Update", new { id = LordeFen.Core.Common.Common.Encode(VisitType.Id.ToString()) });
         }
 
         public async Task<ActionResult> OnPostDelete()
@@ -134,7 +135,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.VisitTypeMaster
             {
                 Log.Error(ex, ex.Message);
             }
-            return RedirectToPage("./Update", new { id = Common.Encode(VisitType.Id.ToString()) });
+            return RedirectToPage("./Update", new { id = LordeFen.Core.Common.Common.Encode(VisitType.Id.ToString()) });
         }
     }
 }

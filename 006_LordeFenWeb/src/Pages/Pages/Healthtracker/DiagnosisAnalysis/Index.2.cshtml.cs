@@ -4,9 +4,7 @@ using Newtonsoft.Json.Linq;
 using LordeFen.Core.Business.AIBE;
 using LordeFen.Core.Business.ClinicalInformationBE.OcrBE;
 using LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA;
-using LordeFen.Infrastructure.Business.Support.AIDA;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.Portal.Helper.AIHelper;
 using LordeFen.SessionHelper;
 using LordeFen.Web.Pages.Pages.Components.ViewComponents;
 using System.Data;
@@ -31,7 +29,7 @@ namespace LordeFen.Web.Pages.Pages.HealthTracker.DiagnosisAnalysis
 
             // Logged before the try, so the entry is written even when the analysis fails. An
             // exception thrown here is not caught by this handler.
-            await Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(
+            await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(
         SecuritySession.UserProfile.OrgId,
         SecuritySession.UserProfile.UserId,
         SecuritySession.UserProfile.SessionId,

@@ -1,14 +1,10 @@
-using Code.Components;
 
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc.RazorPages;
 
-using Core.Common;
 
 using LordeFen.Core.Common;
 
-using LordeFen.Web.Pages.Pages.utility_provider;
-using LordeFen.Portal.Filters;
 
 using LordeFen.SessionHelper;
 
@@ -16,11 +12,7 @@ using System.Data;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.Data.SqlClient;
 using System.ComponentModel.Design;
-using LordeFen.Infrastructure.Components.Cache;
-using Code.Components.Export;
-using LordeFen.Core.Components.DateTimeOffset;
 using LordeFen.Portal;
-using Code.Components.NewDatabaseRequest;
 using DocumentFormat.OpenXml.Spreadsheet;
 using Microsoft.IdentityModel.Tokens;
 using DocumentFormat.OpenXml.InkML;
@@ -28,7 +20,6 @@ using System.Dynamic;
 using Microsoft.IdentityModel;
 using Serilog;
 using Newtonsoft.Json.Linq;
-using Code.Components.utility;
 
 namespace LordeFen.Web.Pages.Pages.HealthTracker.DiagnosisAnalysis
 {

@@ -5,7 +5,7 @@ using System.Text.Json;
 
 namespace LordeFen.Web.Pages.Pages.HealthTracker.DiagnosisAnalysis
 {
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
         private readonly ICnF _repository_CnF = new LordeFen.Infrastructure.Repositories.CnF.CnFRepository(new SessionTools().GetConnection(), new SessionTools().GetTrans());
 

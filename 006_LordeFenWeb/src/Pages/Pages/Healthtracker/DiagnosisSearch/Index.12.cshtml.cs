@@ -11,7 +11,6 @@ using System.Data;
 using System.Linq;
 using System.Net.Http;
 using System.Threading.Tasks;
-using static LordeFen.Core.ConstGlobal;
 
 namespace LordeFen.Web.Pages.Pages.HealthTracker.DiagnosisSearch
 {
@@ -19,7 +18,7 @@ namespace LordeFen.Web.Pages.Pages.HealthTracker.DiagnosisSearch
     /// Autocomplete lookups that return "code:id" strings, limited to the signed-in user's store
     /// location with the canteen flag set to 1.
     /// </summary>
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
         public async Task<JsonResult> OnPostGetLocaionDataAsync(object str)
         {

@@ -3,22 +3,15 @@ using System.Collections.Generic;
 using System.Data;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Mvc;
-using LordeFen.Client;
-using LordeFen.Client.DataModel;
-using LordeFen.Client.DataModel.Json.Request;
 using LordeFen.Core;
-using LordeFen.Core.Security;
 using LordeFen.Web.Controllers;
-using LordeFen.Web.DataModel.Json.Response;
-using LordeFen.Web.Models;
-using LordeFen.Web.Models.HealthTracker.DiagnosisSearch;
 
 namespace LordeFen.Web.Pages.Pages.HealthTracker.DiagnosisSearch;
 
 /// <summary>
 /// Page handler that exports clinic diagnosis search results as an Excel file.
 /// </summary>
-public class IndexModel : MasterPageModel
+public partial class IndexModel : MasterPageModel
 {
     #region Route Methods
     public async Task<JsonResult> OnPostExportAsync(string str)

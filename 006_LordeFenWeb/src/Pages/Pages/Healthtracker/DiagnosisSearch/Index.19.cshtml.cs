@@ -10,7 +10,7 @@ using Microsoft.Data.SqlClient;
 namespace LordeFen.Web.Pages.Pages.HealthTracker.DiagnosisSearch
 {
     
-    public class IndexModel: MasterPageModel
+    public partial class IndexModel: MasterPageModel
     {
 
         public async Task<JsonResult> OnPostSearchDataAsync([FromBody] dynamic Data)

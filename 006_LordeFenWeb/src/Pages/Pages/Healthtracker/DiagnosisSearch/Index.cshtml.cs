@@ -1,3 +1,4 @@
+using LordeFen.Infrastructure.Component.Alert.AlertNotification;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
@@ -8,14 +9,11 @@ using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Options;
 using LordeFen.Core;
 using LordeFen.Core.Business.CommunicationBE;
-using LordeFen.Core.Business.DocumentManagementBE;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Core.Framework.UtilityBE;
 using LordeFen.Infrastructure.Business.Communication.CommunicationBL;
-using LordeFen.Infrastructure.Business.DocumentManagement.DocumentManagementBL;
-using LordeFen.Infrastructure.Component.Alert.AlertNotification;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
 using LordeFen.Web.Hubs;
@@ -27,7 +25,7 @@ using LordeFen.Infrastructure.Business.Communication.CommunicationDA;
 
 namespace LordeFen.Web.Pages.Pages.HealthTracker.DiagnosisSearch
 {
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
         private readonly IOptions<ConnectionStrings> strConnectionString;
         public string ScreenName { get; set; }
@@ -183,9 +181,9 @@ namespace LordeFen.Web.Pages.Pages.HealthTracker.DiagnosisSearch
             var data = new
             {
                 isFull = SecurityHelper.IsTaskPermissionAllowed(MISScreenId.MIS.ProgramAdviceV2, PermissionType.Full),
-                isView = SecurityHelper.IsTaskPermissionAllowed(MISScreenId.MIS.ProgramAdviceV2, PermissionType.View),
-                isExport = SecurityHelper.IsTaskPermissionAllowed(MISScreenId.MIS.ProgramAdviceV2, PermissionType.Add),
-                isAdd = SecurityHelper.IsTaskPermissionAllowed(MISScreenId.MIS.ProgramAdviceV2, PermissionType.Edit)
+                isView = SecurityHelper.IsTaskPermissionAllowed(MISScreenId.MIS.ProgramAdviceV2, PermissionType.Read),
+                isExport = SecurityHelper.IsTaskPermissionAllowed(MISScreenId.MIS.ProgramAdviceV2, PermissionType.Create),
+                isAdd = SecurityHelper.IsTaskPermissionAllowed(MISScreenId.MIS.ProgramAdviceV2, PermissionType.Update)
             };
             return new JsonResult(data);
         }

@@ -1,3 +1,4 @@
+using BaseFrameworkBE = LordeFen.Core.Framework.BaseFrameworkBE;
 using System.Data;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.Extensions.Options;
@@ -12,7 +13,7 @@ using Microsoft.AspNetCore.Mvc.Rendering;
 
 namespace LordeFen.Web.Pages.Pages.HealthTracker.DiagnosisTracker
 {
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
         private readonly IOptions<ConnectionStrings> strConnectionString;
 
@@ -50,7 +51,7 @@ namespace LordeFen.Web.Pages.Pages.HealthTracker.DiagnosisTracker
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(BaseFrameworkBE.MISScreenId.MIS, strConnectionString);
+                ScreenName = SetScreenTitle(BaseFrameworkBE.MISScreenId.MIS.DiagnosisTracker, strConnectionString);
             }
             catch (Exception ex)
             {
@@ -66,10 +67,10 @@ namespace LordeFen.Web.Pages.Pages.HealthTracker.DiagnosisTracker
         }
         public void OnPostLoadPermissions()
         {
-            CreatePermission = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.MISScreenId.MIS, BaseFrameworkBE.PermissionType.Create);
-            EditPermission = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.MISScreenId.MIS, BaseFrameworkBE.PermissionType.Update);
-            DeletePermission = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.MISScreenId.MIS, BaseFrameworkBE.PermissionType.Delete);
-            ReadPermission = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.MISScreenId.MIS, BaseFrameworkBE.PermissionType.Read);
+            CreatePermission = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.MISScreenId.MIS.DiagnosisTracker, BaseFrameworkBE.PermissionType.Create);
+            EditPermission = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.MISScreenId.MIS.DiagnosisTracker, BaseFrameworkBE.PermissionType.Update);
+            DeletePermission = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.MISScreenId.MIS.DiagnosisTracker, BaseFrameworkBE.PermissionType.Delete);
+            ReadPermission = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.MISScreenId.MIS.DiagnosisTracker, BaseFrameworkBE.PermissionType.Read);
         }
         public async Task OnGet()
         {

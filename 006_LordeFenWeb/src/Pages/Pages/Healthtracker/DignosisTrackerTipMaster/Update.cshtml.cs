@@ -1,3 +1,4 @@
+using BaseFrameworkBE = LordeFen.Core.Framework.BaseFrameworkBE;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using Newtonsoft.Json.Linq;
@@ -21,7 +22,6 @@ using System.Data;
 using Microsoft.Data.SqlClient;
 using System.Threading.Tasks;
 using Microsoft.Extensions.Primitives;
-using LordeFen.Infrastructure.Components;
 
 namespace LordeFen.Web.Pages.Pages.HealthTracker.DignosisTrackerTipMaster
 {
@@ -126,7 +126,7 @@ namespace LordeFen.Web.Pages.Pages.HealthTracker.DignosisTrackerTipMaster
                 DataRow drPerm = dtPermissions.NewRow();
 
                 var isCreateAllowed = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.CanteenScreenId.Master.ManageDiagnosistipMaster, BaseFrameworkBE.PermissionType.Create);
-                var isEditAllowed = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.CanteenScreenId.Master.ManageDiagnosistipMaster, BaseFrameworkBE.PermissionType.Edit);
+                var isEditAllowed = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.CanteenScreenId.Master.ManageDiagnosistipMaster, BaseFrameworkBE.PermissionType.Update);
                 var isDeleteAllowed = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.CanteenScreenId.Master.ManageDiagnosistipMaster, BaseFrameworkBE.PermissionType.Delete);
                 var isPrintAllowed = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.CanteenScreenId.Master.ManageDiagnosistipMaster, BaseFrameworkBE.PermissionType.Print);
 

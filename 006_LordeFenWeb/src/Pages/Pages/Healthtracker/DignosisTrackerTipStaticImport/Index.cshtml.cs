@@ -5,12 +5,9 @@ using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Helper;
 using Microsoft.AspNetCore.Mvc.RazorPages;
 using Microsoft.Extensions.Options;
-using LordeFen.Infrastructure.Business.CareerPortalDA;
 using LordeFen.Infrastructure.Business.RevenueCycleManagement.OrderEntryDA;
-using LordeFen.Infrastructure.Helper.AtheneIntegration;
 using LordeFen.SessionHelper;
 using Serilog;
-using LordeFen.InfrastructureLayer.Business.HealthRecords.GenericFormAndWorkflowDA;
 using Newtonsoft.Json;
 using System;
 using System.Data;
@@ -76,7 +73,7 @@ namespace LordeFen.Web.Pages.Pages.Healthtracker.DignosisTrackerTipStaticImport
 
             bool Edit = SecurityHelper.IsTaskPermissionAllowed(
                 MISScreenId.MIS.DiagnosisTrackerTipImport,
-                PermissionType.Edit);
+                PermissionType.Update);
 
             bool Delete = SecurityHelper.IsTaskPermissionAllowed(
                 MISScreenId.MIS.DiagnosisTrackerTipImport,

@@ -1,4 +1,3 @@
-using Joonasw.AspNetCore.SecurityHeaders;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Mvc;
@@ -8,7 +7,6 @@ using Newtonsoft.Json.Linq;
 using LordeFen.Core;
 using LordeFen.Core.Business.CommunicationBE;
 using LordeFen.Infrastructure.Component.Alert;
-using LordeFen.Infrastructure.Utility;
 using Serilog;
 using System;
 using System.IO;

@@ -12,12 +12,11 @@ using LordeFen.Core.Common;
 using LordeFen.SessionHelper;
 using Microsoft.Extensions.Configuration;
 using Newtonsoft.Json.Linq;
-using static LordeFen.Web.Portal;
 #endregion
 
 namespace LordeFen.Web.Pages.Pages.Healthtracker.LSDDiagnosisSearch
 {
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
         public async Task<JsonResult> OnPostApprovalSearchAsync([FromBody] JsonElement _str)
         {

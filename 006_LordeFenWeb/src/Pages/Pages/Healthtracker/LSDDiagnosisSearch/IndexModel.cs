@@ -5,12 +5,11 @@ using Microsoft.AspNetCore.Mvc;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using LordeFen.Core.Common;
-using LordeFen.Infrastructure.Common;
 using LordeFen.SessionHelper;
 
 namespace LordeFen.Web.Pages.Pages.Healthtracker.LSDDiagnosisSearch
 {
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
         public async Task<JsonResult> OnPostTrackerTipsAsync([FromBody] object str)
         {

@@ -1,3 +1,4 @@
+using LordeFen.Core;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -12,17 +13,11 @@ using LordeFen.Core.Framework;
 using LordeFen.Infrastructure.Framework.UtilityDA;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
-using LordeFen.SessionHelper.SessionHelper;
 using LordeFen.Web.Pages.Pages.Components.Alert.Health_Tracker;
-using static LordeFen.Core.Common.clEnums;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
-using static LordeFen.Infrastructure.Framework.SecurityDA.SecurityCommonDB;
-using static LordeFen.Infrastructure.Framework.StatusFlagsDA.StatusFlagsDB;
-using static LordeFen.Portal.PortalCaptions;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 using Microsoft.AspNetCore.Http;
 using Microsoft.Extensions.Configuration;
 using Serilog;
-using static LordeFen.Infrastructure.Framework.ValidationCommonDA.ValidationCommonDB;
 using Microsoft.Data.SqlClient;
 
 namespace LordeFen.Web.Pages.Pages.Healthtracker.NotificationgroupMaster
@@ -48,7 +43,7 @@ namespace LordeFen.Web.Pages.Pages.Healthtracker.NotificationgroupMaster
         public UpdateModel(IOptions<ConnectionStrings> _strConnectionString,
                             IHttpContextAccessor httpContextAccessor, IConfiguration configuration) : base(httpContextAccessor, _strConnectionString)
         {
-            ScreenName = SetScreenTitle((int)ComponentsScreenId.Alert, _strConnectionString);
+            ScreenName = SetScreenTitle((int)ComponentsScreenId.Alert.NotificationGroupMaster, _strConnectionString);
             strConnectionString = getconnectionstring(configuration);
             GetPermission();
         }
@@ -72,8 +67,8 @@ namespace LordeFen.Web.Pages.Pages.Healthtracker.NotificationgroupMaster
         }
         public void GetPermission()
         {
-            EditPermission = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Alert, PermissionType.Edit);
-            DeletePermission = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Alert, PermissionType.Delete);
+            EditPermission = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Alert.NotificationGroupMaster, PermissionType.Update);
+            DeletePermission = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Alert.NotificationGroupMaster, PermissionType.Delete);
         }
         public async Task<JsonResult> OnPostGetNotificationGroupDatas([FromBody] object obj)
         {
@@ -108,7 +103,7 @@ namespace LordeFen.Web.Pages.Pages.Healthtracker.NotificationgroupMaster
                             await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId
                                                                                  , SecuritySession.UserProfile.UserId
                                                                                  , SecuritySession.UserProfile.SessionId
-                                                                                 , (int)ComponentsScreenId.Alert
+                                                                                 , (int)ComponentsScreenId.Alert.NotificationGroupMaster
                                                                                  , DBOperations.Delete.ToString()
                                                                                  , Convert.ToInt64(NotificationGroupId)
                                                                                  , "Id-" + NotificationGroupId.ToString()

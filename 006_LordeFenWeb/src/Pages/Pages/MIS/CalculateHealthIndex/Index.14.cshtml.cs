@@ -10,39 +10,17 @@ using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.RazorPages;
 using Microsoft.Extensions.Localization;
 using Microsoft.Extensions.Options;
-using LordeFen.Application.BasePage;
-using LordeFen.Application.FilterAttributes;
 using LordeFen.Infrastructure.Helper;
 using DataTable = System.Data.DataTable;
-using LordeFen.Core.Business.MasterDataBE;
-using LordeFen.Core.Business.SetupBE.ExaminationBM;
-using LordeFen.Core.Business.SetupBE.OccupationalDiseaseBM;
-using LordeFen.Core.Business.SetupBE.NCDBM;
-using LordeFen.Core.Business.SetupBE.ProjectTypeBM;
-using LordeFen.Core.Business.Global;
-using LordeFen.Core.Business.MasterDataBE.Scales;
-using LordeFen.Core.Business.MasterDataBE.Countries;
-using LordeFen.Core.Business.SetupBE.ConfigureCategory;
 using LordeFen.Core.Common;
-using LordeFen.DataAccess.MasterData.Countries;
-using LordeFen.DataAccess.MasterData.Scales;
-using LordeFen.DataAccess.Setup.ConfigureCategory;
 using LordeFen.SessionHelper;
-using LordeFen.SessionHelper.MasterData;
-using LordeFen.Web.Helper;
 using Serilog;
-using static LordeFen.Infrastructure.Shared.Enums;
-using LordeFen.Portal.Interface.Sites.Reward;
-using LordeFen.Infrastructure.Security;
-using LordeFen.Portal.Interface.Setup.HrmsSetup;
-using LordeFen.Infrastructure.Interface.Report;
 using Microsoft.Azure.Storage.Blob;
 using Microsoft.Extensions.Configuration;
 using System.Xml.Linq;
 using Newtonsoft.Json.Linq;
 using Asp.Versioning;
 using LordeFen.Core.Business.WellnessBE.ProgramBE;
-using LordeFen.DataAccess.Wellness;
 
 namespace LordeFen.Web.Pages.Pages.MIS.CalculateHealthIndex
 {
@@ -66,7 +44,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.CalculateHealthIndex
                 // Audit entries are written only when the session has an id.
                 if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
                 {
-                    await Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(
+                    await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(
                         SecuritySession.UserProfile.OrgId,
                         SecuritySession.UserProfile.UserId,
                         SecuritySession.UserProfile.SessionId.ToString(),
@@ -79,7 +57,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.CalculateHealthIndex
                 bool autoUpdateMhi = false;
                 // A missing or non-boolean setting makes TryParse fail, which leaves recalculation
                 // switched off.
-                bool.TryParse(Infrastructure.Helper.ConfigurationHelper.GetUserConfigurationValue("Examination.UpdateMHICategoryAndScoreWIthPublish"), out autoUpdateMhi);
+                bool.TryParse(LordeFen.Infrastructure.Helper.ConfigurationHelper.GetUserConfigurationValue("Examination.UpdateMHICategoryAndScoreWIthPublish"), out autoUpdateMhi);
 
                 if (autoUpdateMhi)
                 {
@@ -116,7 +94,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.CalculateHealthIndex
                         {
                             if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
                             {
-                                await Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(
+                                await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(
                                     SecuritySession.UserProfile.OrgId,
                                     SecuritySession.UserProfile.UserId,
                                     SecuritySession.UserProfile.SessionId.ToString(),

@@ -1,4 +1,4 @@
-using LordeFen.Infrastructure.Business.MIS.CalculateHealthIndexDA;
+using LordeFen.Portal.Portal.Service;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Newtonsoft.Json;
@@ -7,7 +7,6 @@ using System;
 using System.Data;
 using System.Text.Json.Serialization;
 using System.Threading.Tasks;
-using static LordeFen.Core.ICore;
 using LordeFen.Core;
 using LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA;
 

@@ -13,19 +13,15 @@ using System.Threading.Tasks;
 using LordeFen.Core;
 using LordeFen.Core.Business.ClinicalInformationBE;
 using LordeFen.Core.Business.CommunicationBE;
-using LordeFen.Core.Business.PortalBE;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework;
 using LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.Core.Framework.PortalBE;
 using LordeFen.Core.Framework.UtilityBE;
 using LordeFen.Infrastructure;
 using LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA;
 using LordeFen.Infrastructure.Business.Communication.CommunicationBL;
 using LordeFen.Infrastructure.Business.Communication.CommunicationDA;
-using LordeFen.Infrastructure.Business.Portal.PortalBL;
 using LordeFen.Infrastructure.Component;
-using LordeFen.Infrastructure.Component.Alert.AlertNotification;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
 using Serilog;
@@ -44,7 +40,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.CompareParameterForAlert
        : base(httpContextAccessor, _strConnectionString)
         {
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(MISScreenId.MIS, strConnectionString);
+            ScreenName = SetScreenTitle(MISScreenId.MIS.CompareParameterForAlert, strConnectionString);
             appSettings = _appSettings;
             this.configuration = configuration;
         }
@@ -209,7 +205,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.CompareParameterForAlert
                 
 
                 if (SecuritySession.UserProfile.UserId != 0)
-                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (short)MISScreenId.MIS, "Compare", 0, "", (short)clAppModuleNames.MIS, 2023);
+                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (short)MISScreenId.MIS.CompareParameterForAlert, "Compare", 0, "", (short)clAppModuleNames.MIS, 2023);
             }
             catch (Exception ex)
             {
@@ -291,7 +287,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.CompareParameterForAlert
                                               clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, 4, SecuritySession.UserProfile.OrgId.ToString()),
                                               clConnObj.GetSqlParam("@rSubject", SqlDbType.VarChar, -1, Subject));
 
-                    if (Common.CheckDsIsNull(dsEmployee))
+                    if (LordeFen.Core.Common.Common.CheckDsIsNull(dsEmployee))
                     {
                         long SourceId = 0;
                         Circular Header = new Circular();
@@ -435,7 +431,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.CompareParameterForAlert
         public async Task<IActionResult> OnPostExport()
         {
             if (SecuritySession.UserProfile.UserId != 0)
-                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (short)MISScreenId.MIS, "Export", 0, "", (short)clAppModuleNames.MIS, 2023);
+                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (short)MISScreenId.MIS.CompareParameterForAlert, "Export", 0, "", (short)clAppModuleNames.MIS, 2023);
 
             try
             {
@@ -529,7 +525,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.CompareParameterForAlert
                         }
                         byte[] filebytearray;
                         filebytearray = GetByteData_FromDataSet_ForExport(dtTable);
-                        if (Common.CheckNullString(filebytearray) != "" && filebytearray.Length != 0)
+                        if (LordeFen.Core.Common.Common.CheckNullString(filebytearray) != "" && filebytearray.Length != 0)
                         {
                             return File(filebytearray, "application/text", "CompareParameterForAlert" + ".xls");
                         }
@@ -558,7 +554,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.CompareParameterForAlert
         public async Task<IActionResult> OnPostExportDetails()
         {
             if (SecuritySession.UserProfile.UserId != 0)
-                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (short)MISScreenId.MIS, "Export", 0, "", (short)clAppModuleNames.MIS, 2023);
+                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (short)MISScreenId.MIS.CompareParameterForAlert, "Export", 0, "", (short)clAppModuleNames.MIS, 2023);
 
             try
             {
@@ -661,7 +657,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.CompareParameterForAlert
                         }
                         byte[] filebytearray;
                         filebytearray = GetByteData_FromDataSet_ForExport(dtTable);
-                        if (Common.CheckNullString(filebytearray) != "" && filebytearray.Length != 0)
+                        if (LordeFen.Core.Common.Common.CheckNullString(filebytearray) != "" && filebytearray.Length != 0)
                         {
                             return File(filebytearray, "application/text", "CompareParameterForAlertDetails" + ".xls");
                         }
@@ -728,11 +724,11 @@ namespace LordeFen.Web.Pages.Pages.MIS.CompareParameterForAlert
                             RowText = RowText + Convert.ToString(dt.Rows[i][k].ToString().Replace("\r\n", "")) + "\t";
                         }
                     }
-                    if (Common.CheckNullString(RowText) != "")
+                    if (LordeFen.Core.Common.Common.CheckNullString(RowText) != "")
                         stringWrite += RowText + "\r\n";
                 }
 
-                if (Common.CheckNullString(stringWrite) != "")
+                if (LordeFen.Core.Common.Common.CheckNullString(stringWrite) != "")
                     return Encoding.Unicode.GetBytes(stringWrite);
 
                 return null;

@@ -1,23 +1,17 @@
 using ClosedXML.Excel;
 using LordeFen.Core.Common;
-using LordeFen.Core.DataBases;
-using LordeFen.StaticValue;
-using LordeFen.Web.Models;
 using DocumentFormat.OpenXml.Packaging;
 using DocumentFormat.OpenXml.Wordprocessing;
 using DocumentFormat.OpenXml;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.RazorPages;
-using Microsoft.CodeAnalysis.Text;
 using Microsoft.Data.SqlClient;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using static System.Runtime.InteropServices.JavaScript.JSType;
 using System.Data;
 using DocumentFormat.OpenXml.InkML;
-using Colors = DocumentFormat.OpenXml.Wordprocessing.Colors;
-using static iTextSharp.text.pdf.AcroFields;
 
 
 namespace LordeFen.Web.Pages.Pages.MIS.EmployeeHealthIndexParameter

@@ -10,56 +10,14 @@ using Newtonsoft.Json.Linq;
 using LordeFen.Core;
 using LordeFen.Core.Common;
 using LordeFen.Core.Business.ClinicalInformationBE;
-using LordeFen.Core.Business.HealthSurveillanceBE;
-using LordeFen.Core.Business.HealthSurveillanceMiddleEast;
-using LordeFen.Core.Business.HealthWorkplaceManagementBE;
-using LordeFen.Core.Business.HealthWorkplaceManagementBe;
-using LordeFen.Core.Business.MessengerBE;
-using LordeFen.Core.Business.MISBE;
-using LordeFen.Core.Business.MISBE.MISDashboardBE;
-using LordeFen.Core.Business.MISBE.WorkPlaceTherapy;
-using LordeFen.Core.Business.MISBE.ExposureRiskBE;
-using LordeFen.Core.Entity;
-using LordeFen.Core.Entity.ClinicalInformation;
-using LordeFen.Core.Entity.HealthSurveillance;
-using LordeFen.Core.Entity.HealthSurveillanceMiddleEast;
-using LordeFen.Core.Entity.HealthWorkplaceManagement;
-using LordeFen.Core.Entity.MessengerManagement;
-using LordeFen.Core.Entity.MIS;
-using LordeFen.Core.Entity.MIS.WorkPlanTherapyDashboard;
-using LordeFen.Core.Entity.MISEntity.ExposureRiskManagementEntity;
-using LordeFen.Core.Entity.PortalAccess;
-using LordeFen.Core.Repositories;
 using LordeFen.Infrastructure;
-using LordeFen.Infrastructure.Data;
-using LordeFen.Infrastructure.Data.Operations;
-using LordeFen.Infrastructure.Repositories;
-using LordeFen.Infrastructure.Security;
-using LordeFen.Infrastructure.Service;
-using LordeFen.Web.Areas.HealthSurveillance.Models;
-using LordeFen.Web.Areas.Messenger.Models;
 using LordeFen.Web.Controllers;
-using LordeFen.Web.Filters;
-using LordeFen.Services.ViewModels;
-using LordeFen.Web.Models;
-using LordeFen.Web.Pages.Pages.MIS.WorkPlanTherapyDashboard;
-using LordeFen.Web.Pages.Pages.MIS.ExposureDashboard;
-using LordeFen.Core.Business.MISBE.MedicalSurveillance;
-using LordeFen.Core.Entity.MISEntity.MedicalSurveillanceEntity;
-using LordeFen.Core.Business.MIS;
 using LordeFen.Core.Business;
-using LordeFen.Core.Business.GoalSettingModuleBE;
 using LordeFen.SessionHelper;
 using Microsoft.AspNetCore.Mvc.Routing;
-using LordeFen.WebAPI.Controllers;
-using LordeFen.Core.Entity.MISEntity;
 using System.Data;
 using System.Security.Cryptography;
 using SkiaSharp;
-using LordeFen.Core.Business.HealthProtectionBE;
-using LordeFen.Core.Business.MISBE.SPCAuditManagement;
-using LordeFen.Core.Business.Settings;
-using LordeFen.Core.Entity.HealthProtection;
 using Microsoft.AspNetCore.Mvc.ViewFeatures;
 
 namespace LordeFen.Web.Pages.Pages.MIS.EmployeeHealthIndexParameter
@@ -68,7 +26,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.EmployeeHealthIndexParameter
     /// Page model for health index parameters. It binds the rounds for a location and round group,
     /// and exports the parameter list and per-employee results.
     /// </summary>
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
         public async Task<JsonResult> bindRoundByLocationRoundGroup(DataTableAjaxPostModel AjaxPostModel, object str)
         {

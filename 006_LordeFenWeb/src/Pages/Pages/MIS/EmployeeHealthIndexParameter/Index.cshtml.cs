@@ -1,27 +1,21 @@
+using LordeFen.Infrastructure.Component.Alert.AlertNotification;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.RazorPages;
 using Microsoft.AspNetCore.SignalR;
 using Microsoft.Data.SqlClient;
 using Newtonsoft.Json.Linq;
-using LordeFen.Application.Services;
-using LordeFen.Business.CrossCutting.Helper;
 using LordeFen.Core;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework;
 using LordeFen.Infrastructure.Business;
 using LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA;
-using LordeFen.Infrastructure.Business.MasterData.EmployeeDA;
-using LordeFen.Infrastructure.Component.Alert.AlertNotification;
-using LordeFen.Infrastructure.Entities.Component.Report;
-using LordeFen.Infrastructure.Entities.MIS;
 using LordeFen.Portal;
 using LordeFen.SessionHelper;
 using LordeFen.Web.Hubs;
 using Quartz;
 using System.Data;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
-using SessionHelperUserOrgSetting = LordeFen.SessionHelper.SessionHelperUserProfile.UserOrgSetting;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 
 namespace LordeFen.Web.Pages.Pages.MIS.EmployeeHealthIndexParameter
 {
@@ -30,7 +24,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.EmployeeHealthIndexParameter
     /// procedure and returns only its first result table as JSON. The organisation sent to the
     /// database always comes from the session profile, never from the request.
     /// </summary>
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
         #region Define Variables
 
@@ -75,7 +69,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.EmployeeHealthIndexParameter
             strConnectionString = getconnectionstring(configuration);
             // This must stay after the assignment above, or the title lookup gets a null
             // connection string.
-            ScreenName = SetScreenTitle(MISScreenId.MIS, this.strConnectionString);
+            ScreenName = SetScreenTitle(MISScreenId.MIS.EmployeeHealthIndexParameter, this.strConnectionString);
             _ContextAccessor = httpContextAccessor;
             appSetting = _appSetting;
             _Configuration = configuration;

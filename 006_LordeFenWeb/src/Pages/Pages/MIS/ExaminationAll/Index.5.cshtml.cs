@@ -1,14 +1,8 @@
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.RazorPages;
 using Newtonsoft.Json.Linq;
-using LordeFen.Application.Services.ClinicalInformationDomain;
-using LordeFen.Application.Services.EmployeeDomain;
 using LordeFen.Core.Business.ClinicalInformationBE;
-using LordeFen.Core.Business.CommonBE.DCTypeConfig;
-using LordeFen.Core.Business.EmployeeBE;
-using LordeFen.Core.Resources;
 using LordeFen.SessionHelper;
-using LordeFen.Web.Utility;
 using System.Security.Cryptography;
 using LordeFen.Core;
 
@@ -26,7 +20,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.ExaminationAll
             dynamic jSearchFilter = JObject.Parse(str.ToString());
             //parsing screen inputs
             string strEmpCode = jSearchFilter.EmpCode.Value.Replace("?", "\\");
-            Examination examination = new Examination();
+            LordeFen.Core.Business.ClinicalInformationBE.Examination examination = new LordeFen.Core.Business.ClinicalInformationBE.Examination();
             //sorting
             if (AjaxPostModel != null)
             {

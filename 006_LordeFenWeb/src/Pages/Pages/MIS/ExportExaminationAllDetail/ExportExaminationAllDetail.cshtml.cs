@@ -1,9 +1,7 @@
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.ModelBinding;
 using Newtonsoft.Json.Linq;
-using LordeFen.Core.CommonModel;
 using LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA;
-using S = LordeFen.Core.Common.MIS.ExportExaminationAllDetail.Script;
 using System.Data;
 using Microsoft.Data.SqlClient;
 using LordeFen.Core.Common;

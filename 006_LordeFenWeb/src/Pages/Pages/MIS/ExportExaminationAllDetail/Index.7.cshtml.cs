@@ -1,17 +1,14 @@
 using Microsoft.AspNetCore.Mvc.RazorPages;
 using LordeFen.Core.Common;
-using LordeFen.Core.Interfaces;
 using LordeFen.SessionHelper;
 using Microsoft.AspNetCore.Mvc;
-using LordeFen.Web.Controller;
-using LordeFen.Web.Pages.Base;
 using Newtonsoft.Json.Linq;
 using Microsoft.Data.SqlClient;
 using System.Data;
 using Newtonsoft.Json;
 namespace LordeFen.Web.Pages.Pages.MIS.ExportExaminationAllDetail
 {
-    public partial class IndexModel(IHelperServices helperServices) : MasterPageModel(helperServices)
+    public partial class IndexModel : MasterPageModel
     {
 
 

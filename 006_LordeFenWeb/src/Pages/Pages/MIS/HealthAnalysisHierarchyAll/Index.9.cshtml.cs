@@ -3,14 +3,11 @@ using Microsoft.AspNetCore.Mvc.RazorPages;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using LordeFen.Core.Common;
-using LordeFen.Core.DTOs;
-using LordeFen.Infrastructure.Repositories;
 using LordeFen.Portal;
 using System;
 using System.Data;
 using System.Net.Http;
 using System.Threading.Tasks;
-using static LordeFen.Core.Common.clsCommon;
 
 namespace LordeFen.Web.Pages.Pages.MIS.HealthAnalysisHierarchyAll
 {

@@ -1,13 +1,11 @@
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.Data.SqlClient;
 using LordeFen.Core.Common;
-using LordeFen.Core.Models;
-using LordeFen.Filters;
 using System.Data;
 
 namespace LordeFen.Web.Pages.Pages.MIS.HealthAnalysisHierarchyAll
 {
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
         public async Task<JsonResult> OnPostBuildHierarchyAsync(string str)
         {

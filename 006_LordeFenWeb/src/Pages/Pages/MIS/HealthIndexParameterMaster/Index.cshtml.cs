@@ -1,369 +1,181 @@
-using System;
-using System.Collections.Generic;
-using System.Data;
-using System.Linq;
-using System.Security.Cryptography;
-using System.Threading.Tasks;
-using System.Xml.Serialization;
+using Microsoft.AspNetCore.Http;
+using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Rendering;
-using Microsoft.Data.SqlClient;
-using LordeFen.Core;
-using LordeFen.Core.Business.ClinicalInformationBE;
-using Microsoft.Extensions.Options;
+using Microsoft.Azure.Storage.Blob;
 using Microsoft.Extensions.Configuration;
-using LordeFen.Core.Common;
+using Microsoft.Extensions.Options;
+using LordeFen.Core.Business.ClinicalInformationBE;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA;
+using LordeFen.Infrastructure.Helper;
+using LordeFen.SessionHelper;
+using Quartz.Util;
+using Serilog;
+using System.Data;
+using System.Text.Json;
 
 namespace LordeFen.Web.Pages.Pages.MIS.HealthIndexParameterMaster
 {
-    /// <summary>
-    /// Builds the parameter screen's drop-down lists and passes master reads and saves to
-    /// HealthParameterMasterDB. Org and user ids always come from SessionHelper, not from callers.
-    /// </summary>
-    public class CommonHealthIndexParameterMaster
+    public class IndexModel : MasterPageModel
     {
-
-        private readonly IOptions<ConnectionStrings> strConnectionString;
+        private readonly IOptions<LordeFen.Core.ConnectionStrings> strConnectionString;
         private readonly IConfiguration configuration;
+        public string? ScreenName { get; set; }
 
-        public CommonHealthIndexParameterMaster(IOptions<ConnectionStrings> strConnectionString, IConfiguration _configuration)
-        {
-            this.strConnectionString = strConnectionString;
-            configuration = _configuration;
-        }
+        public bool AllowCreate { get; set; }
+        public bool AllowEdit { get; set; }
+        public bool AllowDelete { get; set; }
+
+        public int? hdnNavId { get; private set; }
+
+        [BindProperty]
+        public string Title { get; set; }
+
+        [BindProperty]
+        public string Code { get; set; }
+
+        [BindProperty]
+        public int ParameterTypeId { get; set; }
+
+        [BindProperty]
+        public List<SelectListItem> ParameterTypeList { get; set; }
+
+        [BindProperty]
+        public List<HealthIndexParameter> HealthIndexParameterList { get; set; }
+
         /// <summary>
-        /// Each access creates a new clConn, so every use in a method gets its own instance.
+        /// Each access builds a new instance.
         /// </summary>
-        private clConn clConnObj
+        public CommonHealthIndexParameterMaster _Common
         {
             get
             {
-                return new clConn(this.strConnectionString);
+                return new CommonHealthIndexParameterMaster(strConnectionString, configuration);
             }
         }
-        /// <summary>
-        /// A new HealthParameterMasterDB is created on every access.
-        /// </summary>
-        private HealthParameterMasterDB HealthIndexParameterServiceClient
+        public HealthParameterMasterDB _HealthParameterMasterDB
         {
             get
             {
-                return new HealthParameterMasterDB(strConnectionString,configuration);
+                return new HealthParameterMasterDB(strConnectionString, configuration);
             }
         }
-        /// <summary>
-        /// Any exception is logged and swallowed, so callers get an empty DataSet instead of an
-        /// error and cannot tell a failure from no rows.
-        /// </summary>
-        public async Task<DataSet> LoadAllDropDown(int? TypeId)
+
+        public IndexModel(IOptions<LordeFen.Core.ConnectionStrings> _strConnectionString, Microsoft.AspNetCore.Http.IHttpContextAccessor httpContextAccessor, IConfiguration configuration) : base(httpContextAccessor, _strConnectionString)
         {
-            DataSet ds = new DataSet();
             try
             {
-                // The derived table lets the outer query sort the combined Value/Text rows by
-                // Value.
-                string query = @"select Value, Text from (";
-                query += " select Id as Value,Title as Text from sCommon.tGenderMaster where IsObsolete = @rIsObSolete ";
-                query += @")A order by Value";
-                // Only @rIsObSolete appears in this query text.
-                ds = await clConnObj.getDataSetAsync(query, CommandType.Text, new SqlParameter[] {
-                        clConnObj.GetSqlParam("@rIsObSolete", SqlDbType.Bit, false.ToString()),
-                        clConnObj.GetSqlParam("@rParameterValueTypeId", SqlDbType.Int, !TypeId.HasValue?"0":TypeId.ToString()),
-                        clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, SessionHelper.SecuritySession.UserProfile.OrgId.ToString())
-                        });
+                // The field is rebuilt from configuration rather than kept from the injected
+                // options, which only reach the base class. The data helpers below use this copy.
+                strConnectionString = getconnectionstring(configuration);
+                this.configuration = configuration;
+                this.ScreenName = this.SetScreenTitle(MISScreenId.Master.HealthIndexParameterMaster, strConnectionString);
+                GetPermission();
+                // Any exception in the constructor is only logged, so the page still builds with
+                // whatever the earlier steps had already set.
+                hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
             }
-            catch (Exception ex)
+            catch(Exception ex)
             {
-                Serilog.Log.Error(ex, ex.Message);
+                Log.Error(ex, ex.Message);
             }
-            return ds;
         }
-        /// <summary>
-        /// Unlike LoadAllDropDown, nothing is caught here, so database errors reach the caller. No
-        /// "---Select---" entry is added.
-        /// </summary>
-        public async Task<List<SelectListItem>> LoadFieldNameTestDropDownStatic(int TypeId)
+
+        private void GetPermission()
         {
-
-            string query = @"select Value, Text from (";
-            query += " select Id as Value,Title as Text from sMaster.tMaster where TableName ='tmpHealthIndexParameterMaster' and ColumnName ='ParameterTypeId' and IsActive = @rIsObSolete";
-            // Keeps master rows whose Id is at least TypeId. For example, TypeId 3 keeps Ids 3, 4,
-            // … and drops 1 and 2.
-            query += @") A where A.Value >=@rParameterValueTypeId order by Value";
-
-            var selectlList = await clConnObj.ExecuteSQLAsync<SelectListItem>(query, CommandType.Text, new SqlParameter[] {
-                        clConnObj.GetSqlParam("@rIsObSolete", SqlDbType.Bit, false.ToString()),
-                        clConnObj.GetSqlParam("@rParameterValueTypeId", SqlDbType.Int, TypeId.ToString())
-                        });
-            IEnumerable<SelectListItem> retVal = selectlList;
-            List<SelectListItem> newretVal = retVal.ToList();
-            return newretVal;
+            try
+            {
+                this.AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.MIS.HealthIndexParameterMaster, PermissionType.Allow);
+                this.AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.MIS.HealthIndexParameterMaster, PermissionType.Update);
+                this.AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.MIS.HealthIndexParameterMaster, PermissionType.Delete);
+            }
+            catch(Exception ex)
+            {
+                Log.Error(ex, ex.Message);
+            }
         }
-        /// <summary>
-        /// Picks the field-name list for a parameter type. It never returns null, and an unknown
-        /// type gets only the "---Select---" entry.
-        /// </summary>
-        public async Task<List<SelectListItem>> LoadddlField(int ddlParameterTypeId)
+
+        public async Task OnGet()
         {
-            List<SelectListItem> ddlValue = new List<SelectListItem>();
-            // Types 1, 4 and 5 use lists with a "-1" placeholder. Types 11 to 14 and unknown types
-            // use "0". Types 2 and 3 come from the database with no placeholder.
-            if (ddlParameterTypeId == 1)
+            try
             {
-                ddlValue = LoadFieldNameVitalDropDownList();
+                // Here a failure while loading the type list skips the search and leaves the
+                // results unset.
+                await DropDowns();
+                await SearchClick();
             }
-            else if (ddlParameterTypeId == 2)
+            catch(Exception ex)
             {
-                List<SelectListItem> TestTypeBoolean = await LoadFieldNameTestDropDownStatic(2);
-                ddlValue = TestTypeBoolean;
+                Log.Error(ex, ex.Message);
             }
-            else if (ddlParameterTypeId == 3)
-            {
-                List<SelectListItem> TestTypeLookup = await LoadFieldNameTestDropDownStatic(3);
-                ddlValue = TestTypeLookup;
-            }
-            else if (ddlParameterTypeId == 4 || ddlParameterTypeId == 5)
-            {
-                ddlValue = LoadFieldNameNumberDropDownList();
-            }
-            else if (ddlParameterTypeId == 11)
-            {
-                SelectListItem item1 = new SelectListItem();
-                item1.Text = "Shift Duty";
-                item1.Value = "1";
-                SelectListItem SelectParameterType = new SelectListItem("---Select---", "0");
-                ddlValue.Add(SelectParameterType);
-                ddlValue.Add(item1);
-            }
-            else if (ddlParameterTypeId == 12)
-            {
-                SelectListItem item1 = new SelectListItem();
-                item1.Text = "Hazard Processs";
-                item1.Value = "1";
-                SelectListItem SelectParameterType = new SelectListItem("---Select---", "0");
-                ddlValue.Add(SelectParameterType);
-                ddlValue.Add(item1);
-            }
-            else if (ddlParameterTypeId == 13)
-            {
-                SelectListItem item1 = new SelectListItem();
-                item1.Text = "AUDIOMETRY";
-                // The value is "25" here, not "1" as in types 11 and 12.
-                item1.Value = "25"; ;
-                SelectListItem SelectParameterType = new SelectListItem("---Select---", "0");
-                ddlValue.Add(SelectParameterType);
-                ddlValue.Add(item1);
-            }
-            else if (ddlParameterTypeId == 14)
-            {
-                SelectListItem item1 = new SelectListItem();
-                item1.Text = "PULMONARY";
-                item1.Value = "26"; ;
-                SelectListItem SelectParameterType = new SelectListItem("---Select---", "0");
-                ddlValue.Add(SelectParameterType);
-                ddlValue.Add(item1);
-            }
-            else
-            {
-
-                SelectListItem SelectParameterType = new SelectListItem("---Select---", "0");
-                ddlValue.Add(SelectParameterType);
-            }
-
-
-            return ddlValue;
-
         }
-        /// <summary>
-        /// Each value is the shown number plus one, so value 0 is never a real choice. Text "0"
-        /// maps to "1", and "5" maps to "6".
-        /// </summary>
-        public List<SelectListItem> LoadFieldNameNumberDropDownList()
+
+        public async Task OnPost()
         {
-            List<SelectListItem> Radio = new List<SelectListItem>();
-            // "-1" marks no selection.
-            Microsoft.AspNetCore.Mvc.Rendering.SelectListItem SelectValue = new Microsoft.AspNetCore.Mvc.Rendering.SelectListItem("---Select---", "-1");
-            Radio.Add(SelectValue);
-
-            Microsoft.AspNetCore.Mvc.Rendering.SelectListItem SelectValue1 = new Microsoft.AspNetCore.Mvc.Rendering.SelectListItem();
-            SelectValue1.Text = "0";
-            SelectValue1.Value = "1";
-            Radio.Add(SelectValue1);
-
-            SelectValue1 = new Microsoft.AspNetCore.Mvc.Rendering.SelectListItem();
-            SelectValue1.Text = "1";
-            SelectValue1.Value = "2";
-            Radio.Add(SelectValue1);
-
-            SelectValue1 = new Microsoft.AspNetCore.Mvc.Rendering.SelectListItem();
-            SelectValue1.Text = "2";
-            SelectValue1.Value = "3";
-            Radio.Add(SelectValue1);
-
-            SelectValue1 = new Microsoft.AspNetCore.Mvc.Rendering.SelectListItem();
-            SelectValue1.Text = "3";
-            SelectValue1.Value = "4";
-            Radio.Add(SelectValue1);
-
-            SelectValue1 = new Microsoft.AspNetCore.Mvc.Rendering.SelectListItem();
-            SelectValue1.Text = "4";
-            SelectValue1.Value = "5";
-            Radio.Add(SelectValue1);
-
-            SelectValue1 = new Microsoft.AspNetCore.Mvc.Rendering.SelectListItem();
-            SelectValue1.Text = "5";
-            SelectValue1.Value = "6";
-            Radio.Add(SelectValue1);
-
-            return Radio;
-        }
-        /// <summary>
-        /// Vital field values run from 1 to 8 in this order. Stored selections depend on these
-        /// numbers, so reordering or renumbering changes what they mean.
-        /// </summary>
-        public List<SelectListItem> LoadFieldNameVitalDropDownList()
-        {
-            List<SelectListItem> Radio = new List<SelectListItem>();
-            Microsoft.AspNetCore.Mvc.Rendering.SelectListItem SelectValue = new Microsoft.AspNetCore.Mvc.Rendering.SelectListItem("---Select---", "-1");
-            Radio.Add(SelectValue);
-            Microsoft.AspNetCore.Mvc.Rendering.SelectListItem SelectValue1 = new Microsoft.AspNetCore.Mvc.Rendering.SelectListItem();
-            SelectValue1.Text = "Pulse";
-            SelectValue1.Value = "1";
-            Radio.Add(SelectValue1);
-
-            SelectValue1 = new Microsoft.AspNetCore.Mvc.Rendering.SelectListItem();
-            SelectValue1.Text = "Temperature";
-            SelectValue1.Value = "2";
-            Radio.Add(SelectValue1);
-
-            SelectValue1 = new Microsoft.AspNetCore.Mvc.Rendering.SelectListItem();
-            SelectValue1.Text = "BloodPressureSystolic";
-            SelectValue1.Value = "3";
-            Radio.Add(SelectValue1);
-
-            SelectValue1 = new Microsoft.AspNetCore.Mvc.Rendering.SelectListItem();
-            SelectValue1.Text = "BloodPressureDiastolic";
-            SelectValue1.Value = "4";
-            Radio.Add(SelectValue1);
-
-            SelectValue1 = new Microsoft.AspNetCore.Mvc.Rendering.SelectListItem();
-            SelectValue1.Text = "Respiration";
-            SelectValue1.Value = "5";
-            Radio.Add(SelectValue1);
-
-            SelectValue1 = new Microsoft.AspNetCore.Mvc.Rendering.SelectListItem();
-            SelectValue1.Text = "Height";
-            SelectValue1.Value = "6";
-            Radio.Add(SelectValue1);
-
-            SelectValue1 = new Microsoft.AspNetCore.Mvc.Rendering.SelectListItem();
-            SelectValue1.Text = "BodyWeight";
-            SelectValue1.Value = "7";
-            Radio.Add(SelectValue1);
-
-            SelectValue1 = new Microsoft.AspNetCore.Mvc.Rendering.SelectListItem();
-            SelectValue1.Text = "BMI";
-            SelectValue1.Value = "8";
-            Radio.Add(SelectValue1);
-
-            return Radio;
-        }
-        /// <summary>
-        /// Search is always limited to the signed-in user's organisation.
-        /// </summary>
-        public async Task<List<HealthIndexParameter>> GetHealthIndexParameterMasterdata( string Code, string Name, int ParameterTypeId, Boolean IsWildCardSearch)
-        {
-            HealthIndexParameter HealthIndexParameterObj = new HealthIndexParameter();
-            string PatientCode1 = Code;
-            HealthIndexParameterObj.Code = Code;
-            HealthIndexParameterObj.Name = Name;
-            HealthIndexParameterObj.HealthIndexParameterTypeId = ParameterTypeId;
-            HealthIndexParameterObj.IsWildCardSearch = IsWildCardSearch;
-            HealthIndexParameterObj.OrgId = SessionHelper.SecuritySession.UserProfile.OrgId;
-
-            List<HealthIndexParameter> retVal = await HealthIndexParameterServiceClient.GetHealthIndexParameterMaster(HealthIndexParameterObj);
-            return retVal;
-        }
-        public async Task<List<HealthIndexParameter>> GetHealthIndexParameterDetail(int Id)
-        {
-
-            List<HealthIndexParameter> retVal = await HealthIndexParameterServiceClient.GetHealthIndexParameterDetail(Id);
-            return retVal;
-        }
-        /// <summary>
-        /// Creates the parameter when IdHiddenField is zero or less, and updates it otherwise. The
-        /// result is {"Id": "1"} for success or {"Id": "2"} for failure, with the message in
-        /// "Tempvalue".
-        /// </summary>
-        public async Task<Dictionary<string, string>> SaveOrUpdate(double IdHiddenField, HealthIndexParameter HealthIndexParameter,List<HealthIndexParameter> HealthIndexParameterdataList)
-        {
-            HealthIndexParameter HealthIndexParameterData = new HealthIndexParameter();
-            if (IdHiddenField > 0)
+            try
             {
-                // Convert.ToInt32 rounds to the nearest even integer on a tie (7.5 becomes 8, 6.5
-                // becomes 6). It throws OverflowException above int.MaxValue.
-                HealthIndexParameterData.Id = Convert.ToInt32(IdHiddenField);
+                // On post the search runs first. It logs its own errors, so the type list is still
+                // rebuilt and the select keeps its options.
+                await SearchClick();
+                await DropDowns();
             }
-            else
+            catch(Exception ex)
             {
-                HealthIndexParameterData.Id = 0;
+                Log.Error(ex, ex.Message);
             }
-            HealthIndexParameterData.Code = HealthIndexParameter.Code;
-            HealthIndexParameterData.Name = HealthIndexParameter.Name;
-            HealthIndexParameterData.HealthIndexParameterTypeId = HealthIndexParameter.HealthIndexParameterTypeId;
-           
-            // The creating user and the organisation always come from the session, never from the
-            // submitted parameter.
-            HealthIndexParameterData.CreatedUserId = SessionHelper.SecuritySession.UserProfile.UserId;
-            HealthIndexParameterData.OrgId = SessionHelper.SecuritySession.UserProfile.OrgId;
-            HealthIndexParameterData.IsDelete = HealthIndexParameter.IsObsolete;
-            // A positive result is the saved Id. -200 means a duplicate field name. Any other
-            // value counts as a failure.
-            long Id = await HealthIndexParameterServiceClient.CreateHealthIndexParameterAdd(HealthIndexParameterdataList, HealthIndexParameterData);
-            if (Id > 0)
+        }
+
+        public async Task DropDowns()
+        {
+            List<SelectListItem> listName = new List<SelectListItem>();
+
+            // The first table must carry Value and Text columns. An empty table gives an empty
+            // list.
+            DataSet ds = await _Common.LoadAllDropDown(null);
+            
+            for (int i = 0; i < ds.Tables[0].Rows.Count; i++)
             {
-                // This is used only for the save audit text. The caller's value does not change
-                // because the parameter is passed by value. Convert.ToInt32 throws for a long
-                // above int.MaxValue.
-                IdHiddenField = Convert.ToInt32(Id);
-                // Whether this was an update is decided by the incoming Id, not by the returned
-                // one.
-                if (HealthIndexParameterData.Id > 0)
+                listName.Add(new SelectListItem { Value = ds.Tables[0].Rows[i]["Value"].ToString(), Text = ds.Tables[0].Rows[i]["Text"].ToString() });
+            }
+
+            ParameterTypeList = listName;
+        }
+
+        public async Task SearchClick()
+        {
+            try
+            {
+                HealthIndexParameter healthIndexParameter = new HealthIndexParameter();
+
+                healthIndexParameter.Code = Code;
+                healthIndexParameter.Name = Title;
+                // Results are always limited to the signed-in user's organisation.
+                healthIndexParameter.OrgId = SecuritySession.UserProfile.OrgId;
+
+                // Any id not above zero, including the unbound default, is sent as 0.
+                if (ParameterTypeId > 0)
                 {
-                    // An audit entry is written only after a successful save or update. Failures
-                    // are never audited.
-                    await Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SessionHelper.SecuritySession.UserProfile.OrgId, SessionHelper.SecuritySession.UserProfile.UserId, SessionHelper.SecuritySession.UserProfile.SessionId,(int)AuditScreenEnum.HealthIndexParameterGrid, "Update", 0, "Id-" + HealthIndexParameterData.Id);
-                    return new Dictionary<string, string>
-                    {
-                       { "Id", "1" },
-                       {"Tempvalue", "Updated SuccessFully" }
-                    };
+                    healthIndexParameter.HealthIndexParameterTypeId = ParameterTypeId;
                 }
                 else
                 {
-                    await Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SessionHelper.SecuritySession.UserProfile.OrgId, SessionHelper.SecuritySession.UserProfile.UserId, SessionHelper.SecuritySession.UserProfile.SessionId, (int)AuditScreenEnum.HealthIndexParameterGrid, "Save", 0, "Id-" + IdHiddenField);
-                    return new Dictionary<string, string>
-                    {
-                       { "Id", "1"},
-                       {"Tempvalue", "Create Successfully" }
-                    };
+                    healthIndexParameter.HealthIndexParameterTypeId = 0;
+                }
+
+                healthIndexParameter.IsWildCardSearch = true;
+
+                List<HealthIndexParameter> healthIndexParameterList = await _HealthParameterMasterDB.GetHealthIndexParameterMaster(healthIndexParameter);
+
+                // A null result leaves the list unchanged. On a fresh request that is null, so the
+                // view must cope with null.
+                if (healthIndexParameterList != null)
+                {
+                    HealthIndexParameterList = healthIndexParameterList;
                 }
             }
-            else if (Id == -200)
+            catch(Exception ex)
             {
-                return new Dictionary<string, string>
-                    {
-                      {"Id", "2" },
-                    {"Tempvalue", "Field Name Already Exists" }
-                    };
-            }
-            else
-            {
-                return new Dictionary<string, string>
-                    {
-                       {"Id", "2" },
-                       {"Tempvalue", "Error On Creation" }
-                    };
+                Log.Error(ex, ex.Message);
             }
         }
     }

@@ -5,46 +5,28 @@ using Microsoft.AspNetCore.SignalR;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System.Data;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Core.Common;
-using LordeFen.Core.Business.FrontOffice;
 using LordeFen.SessionHelper;
 using Microsoft.AspNetCore.Mvc.Filters;
 using LordeFen.Core.Business;
-using LordeFen.Core.Business.Registration;
-using static LordeFen.Core.Business.Registration.VaccinationScheduleAdministrationBE;
-using LordeFen.Core.Business.NurseJob;
-using static LordeFen.Core.Business.MedicalSurvilance.MedicalSurvilanceBE;
-using static LordeFen.Core.Framework.BaseFrameworkBE.Audit;
-using static LordeFen.Core.Common.GeneralEnum.GeneralModuleEnum;
-using LordeFen.Core.Business.OccupationalHygiene;
 using Microsoft.Extensions.Options;
-using LordeFen.Core.Common.Log;
-using static LordeFen.Core.Common.Web.GlobalUrlClient;
 using Microsoft.AspNetCore.Mvc.RazorPages;
 using System.Net.Http.Headers;
-using Constant = LordeFen.Core.Common.Constant;
 using LordeFen.Infrastructure.Helper;
 using System.Diagnostics;
 using System.ComponentModel.DataAnnotations;
-using LordeFen.Portal.Portals;
 using LordeFen.Infrastructure.Business.ClinicalInformation;
-using LordeFen.Core.Business.ClinicalInformation.BusinessEntity;
 using System.Reflection.PortableExecutable;
 using LordeFen.Core.Business.ClinicalInformationBE;
-using LordeFen.Portal.OCCUMED;
 using Microsoft.Extensions.Configuration;
-using LordeFen.Core.Common.Web;
 using static System.Runtime.CompilerServices.RuntimeHelpers;
 using Microsoft.Identity.Client;
 using Microsoft.AspNetCore.Components.Forms;
 using LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA;
 using System.Security.Cryptography;
 using System.Web;
-using LordeFen.Core.Common.KeyIn;
 using Microsoft.Data.SqlClient;
-using LordeFen.Core.Common.Library.System;
-using static LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA.MedicalHistoryGeneralVariableDB;
 
 namespace LordeFen.Web.Pages.Pages.MIS.HealthIndexParameterMaster
 {
@@ -160,7 +142,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.HealthIndexParameterMaster
         {
             try
             {
-                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(MISScreenId.Master.HealthIndexParameterMaster, PermissionType.Edit);
+                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(MISScreenId.Master.HealthIndexParameterMaster, PermissionType.Update);
                 AllowDelete = SecurityHelper.IsTaskPermissionAllowed(MISScreenId.Master.HealthIndexParameterMaster, PermissionType.Delete);
 
 
@@ -180,7 +162,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.HealthIndexParameterMaster
                 if (Id != "")
                 {
                     //Decode
-                    Id = Common.Decode(Id);
+                    Id = LordeFen.Core.Common.Common.Decode(Id);
                     IdHiddenField = Convert.ToInt32(Id);
                     string HealthIndexParameterCode = await LoadDetails(Convert.ToInt32(Id));
                     string Type = HealthIndexParameterCode;

@@ -4,20 +4,16 @@ using Microsoft.AspNetCore.Mvc.RazorPages;
 using Microsoft.Data.SqlClient;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using LordeFen.Application.Contract.Application;
-using LordeFen.Application.Dtos.Module.Settings;
 using LordeFen.Core;
 using LordeFen.Core.Common;
-using LordeFen.Core.Interfaces;
 using LordeFen.Infrastructure;
 using LordeFen.SessionHelper;
-using LordeFen.Web.Infrastructure.Helpers;
 using Serilog;
 using System.Data;
 
 namespace LordeFen.Web.Pages.Pages.MIS.LocationWiseHealthAnalysis
 {
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
         public async Task<IActionResult> OnGetLoadEmployeeAutoComplete(object Obj)
         {

@@ -6,15 +6,13 @@ using Microsoft.Extensions.Configuration;
 
 using LordeFen.Core.Common;
 
-using LordeFen.readSQLData;
 using Serilog;
 using Newtonsoft.Json.Linq;
 
-using LordeFen.Infrastructure.Services;
 using System.Data;
 namespace LordeFen.Web.Pages.Pages.MIS.LocationWiseHealthAnalysis
 {
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
         public async Task<IActionResult> OnPostGetCountryNameGraph([FromBody] object Obj)
         {

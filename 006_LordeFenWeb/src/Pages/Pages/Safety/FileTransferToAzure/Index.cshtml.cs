@@ -6,19 +6,15 @@ using Microsoft.Extensions.Options;
 using Newtonsoft.Json.Linq;
 using LordeFen.Core;
 using LordeFen.Core.Common;
-using LordeFen.Core.Exceptions;
 using LordeFen.Core.Framework;
-using LordeFen.Core.Security;
 using LordeFen.Infrastructure.Framework.BaseFrameworkDA.Security;
-using LordeFen.Infrastructure.Framework.BaseFrameworkDA.Wrapper.Common;
-using LordeFen.Portal.Services;
 using System;
 using System.Collections.Generic;
 using System.Data;
 using System.IO;
 using System.Linq;
 using System.Net.Http;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 using BaseframeworkDA = LordeFen.Infrastructure.Framework.BaseFrameworkDA;
 
 

@@ -1,4 +1,5 @@
 #region Directives
+using BaseFrameworkBE = LordeFen.Core.Framework.BaseFrameworkBE;
 using System;
 
 
@@ -34,7 +35,6 @@ using Microsoft.Azure.Storage.Blob;
 
 using Newtonsoft.Json;
 
-using DataAccessLayer.Common;
 
 using LordeFen.Core.Common;
 
@@ -44,7 +44,6 @@ using LordeFen.Core.Framework.BaseFrameworkBE;
 
 using LordeFen.Infrastructure.Helper;
 
-using LordeFen.Report.Datasets.Safety.Hira;
 
 using LordeFen.SessionHelper;
 
@@ -81,7 +80,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Hira
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(BaseFrameworkBE.SafetyScreenId.Incident, strConnectionString);
+                ScreenName = SetScreenTitle(BaseFrameworkBE.SafetyScreenId.Incident.Hira, strConnectionString);
                 GetPermissions();
                 _configuration = configuration;
 
@@ -179,8 +178,8 @@ namespace LordeFen.Web.Pages.Pages.Safety.Hira
         #endregion
         private void GetPermissions()
         {
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Incident, BaseFrameworkBE.PermissionType.CanCreate);
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Incident, BaseFrameworkBE.PermissionType.CanDelete);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Incident.Hira, BaseFrameworkBE.PermissionType.CanCreate);
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Incident.Hira, BaseFrameworkBE.PermissionType.CanDelete);
         }
         #region "Methods"
 
@@ -188,7 +187,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Hira
         {
             try
             {
-                id = Common.Common.Decode(id);
+                id = LordeFen.Core.Common.Common.Decode(id);
                 if (Convert.ToInt32(id) > 0)
                 {
                     await GetHiraData(id);
@@ -313,8 +312,8 @@ namespace LordeFen.Web.Pages.Pages.Safety.Hira
                 IsSpecialCharacterAllowInAttachment = Convert.ToBoolean(helperObj.GetUserConfigurationValueDirect(SecuritySession.UserProfile.OrgId, 0, "Security.IsSpecialCharacterAllowInAttachment"));
                 if(IsSpecialCharacterAllowInAttachment == true)
                 {
-                    if (Common.Common.HasSpecialCharacters(hiraHazardStatement) || Common.Common.HasSpecialCharacters(HiraSession.HiraAvailableControlMeasuresList)
-                        || Common.Common.HasSpecialCharacters(HiraSession.HiraAdditionalControlMeasuresList) || Common.Common.HasSpecialCharacters(HiraSession.HiraTagsList))
+                    if (LordeFen.Core.Common.Common.HasSpecialCharacters(hiraHazardStatement) || LordeFen.Core.Common.Common.HasSpecialCharacters(HiraSession.HiraAvailableControlMeasuresList)
+                        || LordeFen.Core.Common.Common.HasSpecialCharacters(HiraSession.HiraAdditionalControlMeasuresList) || LordeFen.Core.Common.Common.HasSpecialCharacters(HiraSession.HiraTagsList))
                     {
                         TempData["ErrorMessage"] = "Special characters are not allowed in input.";
                         await BindDropdowns();
@@ -618,7 +617,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Hira
                         if (System.IO.File.Exists(path))
                         {
                             System.IO.File.Delete(path);
-                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.SafetyScreenId.Incident, "DocumentDelete", 0, "DataLogId- " + DataLogId + " Filename- " + filename, (int)BaseFrameworkBE.UploadType.TrainingActivity, (int)BaseFrameworkBE.PlugInId.HealthCoreClient);
+                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.SafetyScreenId.Incident.Hira, "DocumentDelete", 0, "DataLogId- " + DataLogId + " Filename- " + filename, (int)BaseFrameworkBE.UploadType.TrainingActivity, (int)BaseFrameworkBE.PlugInId.HealthCoreClient);
                         }
                     }
                     else
@@ -626,7 +625,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Hira
                         //Azure Storage
                         CommonController Common = new CommonController(this.strConnectionString, _httpContextAccessor, _configuration, env);
                         AzureStorageProvider.DeleteFile("Content/" + orgid.ToString() + "/HiraDocuments/" + DataLogId + "/" + filename);
-                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.SafetyScreenId.Incident, "DocumentDelete", 0, "DataLogId- " + DataLogId + " Filename- " + filename, (int)BaseFrameworkBE.UploadType.TrainingActivity, (int)BaseFrameworkBE.PlugInId.HealthCoreClient);
+                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.SafetyScreenId.Incident.Hira, "DocumentDelete", 0, "DataLogId- " + DataLogId + " Filename- " + filename, (int)BaseFrameworkBE.UploadType.TrainingActivity, (int)BaseFrameworkBE.PlugInId.HealthCoreClient);
 
                     }
                 }
@@ -655,7 +654,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Hira
                 {
                    Task<JsonResult> res = OnGetDeleteDocument(HiraHazardStatement.Id);
                     TempData["Message"] = "Deleted Successfully";
-                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.SafetyScreenId.Incident, "Delete", 0, "Id-" + HiraHazardStatement.Id.ToString(), (int)BaseFrameworkBE.UploadType.TrainingActivity, (int)BaseFrameworkBE.PlugInId.HealthCoreClient);
+                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.SafetyScreenId.Incident.Hira, "Delete", 0, "Id-" + HiraHazardStatement.Id.ToString(), (int)BaseFrameworkBE.UploadType.TrainingActivity, (int)BaseFrameworkBE.PlugInId.HealthCoreClient);
                     return RedirectToPage("./Create");
                 }
                 else if (result == 0)
@@ -674,7 +673,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Hira
             }
             await BindDropdowns();
         
-            return RedirectToPage("./Update", new { id = Common.Common.Encode(HiraHazardStatement!.Id.ToString()) });
+            return RedirectToPage("./Update", new { id = LordeFen.Core.Common.Common.Encode(HiraHazardStatement!.Id.ToString()) });
         }
 
         //To get azure file 

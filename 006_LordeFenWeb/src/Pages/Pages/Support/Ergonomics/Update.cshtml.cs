@@ -6,12 +6,10 @@ using Microsoft.Extensions.Options;
 using Microsoft.AspNetCore.Mvc.Rendering;
 
 using LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.Core.Framework.SecurityBE;
 using LordeFen.Core.Application.SearchBE;
 using LordeFen.Core.Business.Support.ErgonomicsBE;
 
 using LordeFen.Infrastructure.Helper;
-using LordeFen.Infrastructure.Framework.SecurityDA;
 using LordeFen.Infrastructure.Application.SearchDA;
 using LordeFen.Infrastructure.Business.Support.ErgonomicsDA;
 using LordeFen.Core.Common;
@@ -123,7 +121,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Ergonomics
         {
             try
             {
-                this.AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Ergonomics, PermissionType.Edit);
+                this.AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Ergonomics, PermissionType.Update);
                 this.AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Ergonomics, PermissionType.Delete);
             }
             catch (Exception ex)
@@ -140,7 +138,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Ergonomics
             try
             {
                 EnCodeRecordId = id;
-                id = Common.Decode(id);
+                id = LordeFen.Core.Common.Common.Decode(id);
                 RecordId = int.Parse(id);
                 GenderList = await _ergonomicsEntryDB.GetGenderDropdown();
                 ergonomics = await _ergonomicsEntryDB.GetErgonomicsEntryById(int.Parse(id));
@@ -349,7 +347,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Ergonomics
 
             try
             {
-                Id = Common.Decode(Id);
+                Id = LordeFen.Core.Common.Common.Decode(Id);
                 var _commonDB = new LordeFen.Infrastructure.Framework.UtilityDA.CommonUtilityDB(strConnectionString);
                 int Result = await _commonDB.DeleteRecord(SessionHelper.SecuritySession.UserProfile.OrgId, Convert.ToInt32(Id), "sSupport.tErgonomicsEntry");
                 switch (Result)

@@ -3,7 +3,6 @@ using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Options;
-using LordeFen.Core.Business.SupportBE.OtherBE;
 using LordeFen.Core.Business.WellnessBE.Enums;
 using LordeFen.Core.Business.WellnessBE.ProgramBE;
 using LordeFen.Core.Common;
@@ -203,7 +202,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.Program
         {
             try
             {
-                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(LordeFen.Core.Framework.BaseFrameworkBE.TaskId.Wellness, LordeFen.Core.Framework.BaseFrameworkBE.PermissionType.Modify);
+                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(LordeFen.Core.Framework.BaseFrameworkBE.TaskId.Wellness, LordeFen.Core.Framework.BaseFrameworkBE.PermissionType.Update);
                 AllowDelete = SecurityHelper.IsTaskPermissionAllowed(LordeFen.Core.Framework.BaseFrameworkBE.TaskId.Wellness, LordeFen.Core.Framework.BaseFrameworkBE.PermissionType.Delete);
             }
             catch (Exception ex)

@@ -1,3 +1,4 @@
+using BaseFrameworkBE = LordeFen.Core.Framework.BaseFrameworkBE;
 using LazyCache;
 using LazyCache.Providers;
 using Microsoft.AspNetCore.Mvc;
@@ -50,7 +51,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.ProgramSubTypeMaster
             try
             {
                 _strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(BaseFrameworkBE.WellnessScreenId.Program, _strConnectionString);
+                ScreenName = SetScreenTitle(BaseFrameworkBE.WellnessScreenId.Program.ProgramSubTypeMaster, _strConnectionString);
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
 
 
@@ -67,9 +68,9 @@ namespace LordeFen.Web.Pages.Pages.Wellness.ProgramSubTypeMaster
 
         #region DataObject
 
-        public Infrastructure.Business.Wellness.ProgramTypeMasterDA _programTypeMasterDA { get { return new Infrastructure.Business.Wellness.ProgramTypeMasterDA(_strConnectionString); } }
+        public LordeFen.Infrastructure.Business.Wellness.ProgramTypeMasterDA _programTypeMasterDA { get { return new LordeFen.Infrastructure.Business.Wellness.ProgramTypeMasterDA(_strConnectionString); } }
 
-        public Infrastructure.Business.Wellness.ProgramSubTypeMasterDA _programSubTypeMasterDA { get { return new Infrastructure.Business.Wellness.ProgramSubTypeMasterDA(_strConnectionString); } }
+        public LordeFen.Infrastructure.Business.Wellness.ProgramSubTypeMasterDA _programSubTypeMasterDA { get { return new LordeFen.Infrastructure.Business.Wellness.ProgramSubTypeMasterDA(_strConnectionString); } }
         #endregion
         public void OnGet()
         {
@@ -86,12 +87,12 @@ namespace LordeFen.Web.Pages.Pages.Wellness.ProgramSubTypeMaster
             }
             try
             {
-                if (Common.CheckNullString(Title) == "")
+                if (LordeFen.Core.Common.Common.CheckNullString(Title) == "")
                 {
                     TempData["ValidationMessage"] = "Enter Title";
                     return Page();
                 }
-                if (Common.CheckNullString(Code) == "")
+                if (LordeFen.Core.Common.Common.CheckNullString(Code) == "")
                 {
                     TempData["ValidationMessage"] = "Enter Code";
                     return Page();
@@ -117,12 +118,12 @@ namespace LordeFen.Web.Pages.Pages.Wellness.ProgramSubTypeMaster
                     Result = await _programSubTypeMasterDA.AddOrUpdateProgramSubTypeMaster(_ProgramSubTypeMaster);
                     if (Result > 0)
                     {
-                        Id = Common.CheckNullInt(Result);
+                        Id = LordeFen.Core.Common.Common.CheckNullInt(Result);
                         TempData["Message"] = "Created Successfully";
 
                         if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
                         {
-                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId.ToString(), (int)BaseFrameworkBE.WellnessScreenId.Program, AuditActions.Create.ToString(), 0, "Title - " + Title);
+                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId.ToString(), (int)BaseFrameworkBE.WellnessScreenId.Program.ProgramSubTypeMaster, AuditActions.Create.ToString(), 0, "Title - " + Title);
                         }
 
                         return RedirectToPage("./Create", "", new { hdnNavId });
@@ -147,7 +148,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.ProgramSubTypeMaster
         {
             try
             {
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Wellness, BaseFrameworkBE.PermissionType.Create);
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Wellness.ProgramSubTypeMaster, BaseFrameworkBE.PermissionType.Create);
             }
             catch (Exception ex)
             {

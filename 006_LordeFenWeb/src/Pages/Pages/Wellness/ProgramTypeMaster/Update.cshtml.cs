@@ -1,3 +1,4 @@
+using BaseFrameworkBE = LordeFen.Core.Framework.BaseFrameworkBE;
 using Microsoft.AspNetCore.Http;
 
 
@@ -55,7 +56,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.ProgramTypeMaster
             try
             {
                 _strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle((int)WellnessScreenId.Program, _strConnectionString);
+                ScreenName = SetScreenTitle((int)WellnessScreenId.Program.ProgramTypeMaster, _strConnectionString);
 
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
                 GetPermission();
@@ -78,20 +79,20 @@ namespace LordeFen.Web.Pages.Pages.Wellness.ProgramTypeMaster
           
             try
             {
-                ProgramTypeMaster = Common.Decode(ProgramTypeMaster);
+                ProgramTypeMaster = LordeFen.Core.Common.Common.Decode(ProgramTypeMaster);
 
 
-                if (Common.CheckNullInt(ProgramTypeMaster) > 0)
+                if (LordeFen.Core.Common.Common.CheckNullInt(ProgramTypeMaster) > 0)
                 {
 
 
-                    LordeFen.Core.Business.WellnessBE.ProgramBE.ProgramTypeMaster programTypeMasterBE = await _programTypeMasterDA.GetProgramTypeMaster(Common.CheckNullInt(ProgramTypeMaster), (short)SecuritySession.UserProfile.OrgId);
+                    LordeFen.Core.Business.WellnessBE.ProgramBE.ProgramTypeMaster programTypeMasterBE = await _programTypeMasterDA.GetProgramTypeMaster(LordeFen.Core.Common.Common.CheckNullInt(ProgramTypeMaster), (short)SecuritySession.UserProfile.OrgId);
 
                     if (programTypeMasterBE != null)
                     {
                         await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId,
-                   SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)WellnessScreenId.Program, "View", 0, programTypeMasterBE.Title);
-                        Id = Common.CheckNullInt(programTypeMasterBE.Id);
+                   SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)WellnessScreenId.Program.ProgramTypeMaster, "View", 0, programTypeMasterBE.Title);
+                        Id = LordeFen.Core.Common.Common.CheckNullInt(programTypeMasterBE.Id);
                         Title = programTypeMasterBE.Title;
                         Code = programTypeMasterBE.Code;
                         IsObsolete = programTypeMasterBE.IsObsolete;
@@ -114,10 +115,10 @@ namespace LordeFen.Web.Pages.Pages.Wellness.ProgramTypeMaster
             try
             {
                 AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)LordeFen.Core.Framework.
-                   BaseFrameworkBE.TaskId.Wellness, PermissionType.Edit);
+                   BaseFrameworkBE.TaskId.Wellness.ProgramTypeMaster, PermissionType.Update);
               
                 AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)LordeFen.Core.Framework.
-                    BaseFrameworkBE.TaskId.Wellness, PermissionType.Delete);
+                    BaseFrameworkBE.TaskId.Wellness.ProgramTypeMaster, PermissionType.Delete);
 
             }
             catch (Exception ex)
@@ -131,7 +132,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.ProgramTypeMaster
 
             try
             {
-                ProgramTypeMaster = Common.Decode(ProgramTypeMaster);
+                ProgramTypeMaster = LordeFen.Core.Common.Common.Decode(ProgramTypeMaster);
                 int convertedProgramTypeMasterId = Convert.ToInt32(ProgramTypeMaster);
 
                 int DeleteStatus = 0;
@@ -159,7 +160,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.ProgramTypeMaster
                             break;
                         case 1:
                             await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId,
-                   SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)WellnessScreenId.Program, "Delete", 0, "Program Type Master -" + convertedProgramTypeMasterId.ToString());
+                   SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)WellnessScreenId.Program.ProgramTypeMaster, "Delete", 0, "Program Type Master -" + convertedProgramTypeMasterId.ToString());
                             TempData["Message"] = "Record has been deleted successfully";
                           
                             return RedirectToPage("./Create", "", new { hdnNavId = hdnNavId });
@@ -168,7 +169,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.ProgramTypeMaster
                 else
                 {
                     TempData["ValidationMessage"] = "Referred Record can not be Deleted";
-                    return RedirectToPage("./Update", "", new { ProgramTypeMaster = Common.Encode(ProgramTypeMaster), hdnNavId = hdnNavId });
+                    return RedirectToPage("./Update", "", new { ProgramTypeMaster = LordeFen.Core.Common.Common.Encode(ProgramTypeMaster), hdnNavId = hdnNavId });
                 }
 
             }
@@ -187,7 +188,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.ProgramTypeMaster
             if (!ModelState.IsValid)//Checking the model is valid.
             {
                 TempData["ValidationMessage"] = "Please Fill all Required Field";
-                return RedirectToPage("./Update", "", new { ProgramTypeMaster = Common.Encode(Id.ToString()) });
+                return RedirectToPage("./Update", "", new { ProgramTypeMaster = LordeFen.Core.Common.Common.Encode(Id.ToString()) });
             }
             try
             {
@@ -208,16 +209,16 @@ namespace LordeFen.Web.Pages.Pages.Wellness.ProgramTypeMaster
 
                     if (Result > 0)
                     {
-                        Id = Common.CheckNullInt(Result);
+                        Id = LordeFen.Core.Common.Common.CheckNullInt(Result);
                         TempData["Message"] = "Updated Successfully";
 
                         if (!String.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
                         {
                             await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId,
-                        SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId.ToString(), (int)WellnessScreenId.Program, "Update", 0, "Title - "+Title);
+                        SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId.ToString(), (int)WellnessScreenId.Program.ProgramTypeMaster, "Update", 0, "Title - "+Title);
 
                         }
-                        return RedirectToPage("./Update", "", new { ProgramTypeMaster = Common.Encode(Result.ToString()), hdnNavId = hdnNavId });
+                        return RedirectToPage("./Update", "", new { ProgramTypeMaster = LordeFen.Core.Common.Common.Encode(Result.ToString()), hdnNavId = hdnNavId });
                     }
                     else if (Result == -102)
                     {
@@ -243,7 +244,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.ProgramTypeMaster
                 TempData["ErrorMessage"] = "Error On updation";
             }
 
-            return RedirectToPage("./Update", "", new { ProgramTypeMaster = Common.Encode(Id.ToString()), hdnNavId = hdnNavId });
+            return RedirectToPage("./Update", "", new { ProgramTypeMaster = LordeFen.Core.Common.Common.Encode(Id.ToString()), hdnNavId = hdnNavId });
         }
 
 

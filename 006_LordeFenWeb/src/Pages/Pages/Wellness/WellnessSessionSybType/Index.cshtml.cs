@@ -1,3 +1,4 @@
+using BaseFrameworkBE = LordeFen.Core.Framework.BaseFrameworkBE;
 using Microsoft.AspNetCore.Cors;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Http;
@@ -9,10 +10,8 @@ using LordeFen.Core;
 using LordeFen.Core.Business.WellnessBE.ProgramBE;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework;
-using LordeFen.Infrastructure.Business.Common;
 using LordeFen.Infrastructure.Business.Wellness;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.Infrastructure.Repository.Common;
 using LordeFen.SessionHelper;
 using Serilog;
 using System;

@@ -20,7 +20,6 @@ using Microsoft.Extensions.Configuration;
 using Newtonsoft.Json;
 using Serilog;
 using System.Collections.Generic;
-using static LordeFen.Core.Business.RiskAssessmentBE.RiskAssessment;
 
 namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.ChangeVisitPurpose
 {
@@ -129,20 +128,20 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.ChangeVisitPurpose
         public int ddlNewVisitPurposeId { get; set; }
         [BindProperty]
         public List<SelectListItem> ddlNewVisitPurposeList { get; set; }
-        public List<Examination> OPDSearchHistorylist { get; set; }
+        public List<LordeFen.Core.Business.ClinicalInformationBE.Examination> OPDSearchHistorylist { get; set; }
 
         public IndexModel(IOptions<ConnectionStrings> _strConnectionString, IHttpContextAccessor httpContextAccessor, IOptions<AppSettings> options, IConfiguration configuration) : base(httpContextAccessor, _strConnectionString)
         {
             strConnectionString = getconnectionstring(configuration);
             this.options = options;
             this.configuration = configuration;
-            ScreenName = SetScreenTitle(ClinicalInformationScreenId.Examination, strConnectionString);
+            ScreenName = SetScreenTitle(ClinicalInformationScreenId.Examination.ChangeVisitPurpose, strConnectionString);
             GetPermission();
         }
 
         private void GetPermission()
         {
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Examination, PermissionType.EditPermission);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Examination.ChangeVisitPurpose, PermissionType.EditPermission);
         }
 
         public async Task OnGet()
@@ -171,7 +170,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.ChangeVisitPurpose
                         clConnObj.GetSqlParam("@rCauseid", SqlDbType.Int, NewVisitId.ToString()));
                     Result = "New Visit Purpose Change Successfully";
 
-                    await AuditHelper.CreateAuditActivityLog(SessionHelper.SecuritySession.UserProfile.OrgId, SessionHelper.SecuritySession.UserProfile.UserId, SessionHelper.SecuritySession.UserProfile.SessionId, (int)ClinicalInformationScreenId.Examination, "Update", 0, "", 3, 2023);
+                    await AuditHelper.CreateAuditActivityLog(SessionHelper.SecuritySession.UserProfile.OrgId, SessionHelper.SecuritySession.UserProfile.UserId, SessionHelper.SecuritySession.UserProfile.SessionId, (int)ClinicalInformationScreenId.Examination.ChangeVisitPurpose, "Update", 0, "", 3, 2023);
                 }
             }
             catch (Exception ex)
@@ -233,7 +232,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.ChangeVisitPurpose
                 }
             }
            
-            Examination ex = new Examination();
+            LordeFen.Core.Business.ClinicalInformationBE.Examination ex = new LordeFen.Core.Business.ClinicalInformationBE.Examination();
             ex.OrgId = SessionHelper.SecuritySession.UserProfile.OrgId;
             ex.ParticipantCode = sParticipantCode;
             ex.ParticipantName = sParticipantName;
@@ -265,13 +264,13 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.ChangeVisitPurpose
             }
             if ((iParticipantSourceTypeId == (int)ParticipantSourceType.Dependant) && !(Convert.ToBoolean(ConfigurationHelper.GetUserConfigurationValue("sHrm.IsShowDependent"))))
             {
-                OPDSearchHistorylist = new List<Examination>();
+                OPDSearchHistorylist = new List<LordeFen.Core.Business.ClinicalInformationBE.Examination>();
             }
             else
             {
                 ex.SetupId = IdHelper.GetIntIdForOrg(SessionHelper.SecuritySession.UserProfile.OrgId, (int)IdType.Examination);
 
-                List<Examination> mylist = await _ExaminationDB.GetOPDSearchHistoryList(ex);
+                List<LordeFen.Core.Business.ClinicalInformationBE.Examination> mylist = await _ExaminationDB.GetOPDSearchHistoryList(ex);
                 if (mylist != null)
                 {
                     OPDSearchHistorylist = mylist;

@@ -49,7 +49,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.HRAdmin
                 // If setup throws, the error is only logged and the connection settings stay
                 // unset. Later database calls then fail.
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle((int)BaseframeworkScreenId.Security, this.strConnectionString);
+                ScreenName = SetScreenTitle((int)BaseframeworkScreenId.Security.HRAdmin, this.strConnectionString);
                 appSetting = _appSetting;
             }
             catch (Exception ex)
@@ -113,15 +113,15 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.HRAdmin
                 }
                
 
-                Examination ObjExamination = new Examination();
+                LordeFen.Core.Business.ClinicalInformationBE.Examination ObjExamination = new LordeFen.Core.Business.ClinicalInformationBE.Examination();
                 
                 // Organisation and location come from the session, not the form, so the update is
                 // limited to the user's own organisation and location.
                 ObjExamination.OrgId = SecuritySession.UserProfile.OrgId;
                 ObjExamination.StoreLocationId = SecuritySession.UserProfile.StoreLocationId;
-                ObjExamination.SetupId = Common.CheckNullInt(RoundId);
+                ObjExamination.SetupId = LordeFen.Core.Common.Common.CheckNullInt(RoundId);
                 // Flag carries the chosen field id, which selects the field the update applies to.
-                ObjExamination.Flag = Common.CheckNullInt(FieldToUpdateId);
+                ObjExamination.Flag = LordeFen.Core.Common.Common.CheckNullInt(FieldToUpdateId);
                 var data = await _ExaminationDB.UpdateEmployeeToExamination(ObjExamination);
                 // A null result means the round had no records to update. Any non-null result
                 // counts as success.
@@ -133,7 +133,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.HRAdmin
                     // FieldToUpdateName are the names posted from the form, not values read back
                     // from the database.
                     if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
-                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, Convert.ToString(SecuritySession.UserProfile.SessionId), (int)BaseframeworkScreenId.Security, "Update", 0L, "  RoundName = " + RoundName+ "  UpdatedField =  "+ FieldToUpdateName, 3, 2023);
+                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, Convert.ToString(SecuritySession.UserProfile.SessionId), (int)BaseframeworkScreenId.Security.HRAdmin, "Update", 0L, "  RoundName = " + RoundName+ "  UpdatedField =  "+ FieldToUpdateName, 3, 2023);
                 }
                 else
                 {

@@ -4,8 +4,6 @@ using Microsoft.AspNetCore.Mvc;
 using LordeFen.Core;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Core.Common;
-using LordeFen.Core.Security;
-using LordeFen.Core.Responses;
 using LordeFen.Infrastructure.Framework.BaseFrameworkDA.Security;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
@@ -13,22 +11,15 @@ using System.ComponentModel.DataAnnotations;
 using Microsoft.AspNetCore.Http;
 using Microsoft.Extensions.Configuration;
 using Serilog;
-using LordeFen.Infrastructure.Common;
 using System.Text;
 using LordeFen.Core.Framework;
 using Microsoft.Extensions.Options;
-using TransmittalCoreDrAPI;
 using System.Data;
 using Microsoft.Data.SqlClient;
-using static LordeFen.Infrastructure.Security.SecurityDS;
 
-using CareMgmtSystem.Web.API.Controllers.coredrapi.transmittals;
 using LordeFen.Core.Common;
-using LordeFen.Core.Security;
 using LordeFen.Infrastructure.Framework.BaseFrameworkDA.Security;
 
-using LordeFen.Infrastructure.Services;
-using LordeFen.Portal.Services;
 using static LordeFen.Infrastructure.Framework.BaseFrameworkDA.Security.SecurityDB;
 
 
@@ -179,14 +170,14 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.OrganizationTaskPermis
         {
             try
             {
-                if (Common.CheckNullInt(_Module) == 0)
+                if (LordeFen.Core.Common.Common.CheckNullInt(_Module) == 0)
                 {
                     SecuritySession.AssignPermissions_TaskPermissionsDataList = null;
                 }
 
-                if (Common.CheckNullString(SecuritySession.UserProfile.OrgId) != "" && Common.CheckNullString(_httpContextAccessor.HttpContext.Session.GetString("DisplayTitle")) != "")
+                if (LordeFen.Core.Common.Common.CheckNullString(SecuritySession.UserProfile.OrgId) != "" && LordeFen.Core.Common.Common.CheckNullString(_httpContextAccessor.HttpContext.Session.GetString("DisplayTitle")) != "")
                 {
-                    DisplayTitle = Common.CheckNullString(_httpContextAccessor.HttpContext.Session.GetString("DisplayTitle"));
+                    DisplayTitle = LordeFen.Core.Common.Common.CheckNullString(_httpContextAccessor.HttpContext.Session.GetString("DisplayTitle"));
                     Organization = DisplayTitle;
                     await BindModuleList();
                     ddlResourceType = await BindResourceTypeList();
@@ -231,12 +222,12 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.OrganizationTaskPermis
             try
             {
                 _UserTaskPermissionsList = null;
-                if (Common.CheckNullString(SecuritySession.UserProfile.OrgId) == "" && Common.CheckNullString(_httpContextAccessor.HttpContext.Session.GetString("DisplayTitle")) == "")
+                if (LordeFen.Core.Common.Common.CheckNullString(SecuritySession.UserProfile.OrgId) == "" && LordeFen.Core.Common.Common.CheckNullString(_httpContextAccessor.HttpContext.Session.GetString("DisplayTitle")) == "")
                 {
                     TempData["ErrorMessage"] = "Please configure organization first";
                     return;
                 }
-                var userpermissions = await securityDBObj.GetOrganizationTaskDetails(SecuritySession.UserProfile.OrgId, ModuleId, Common.CheckNullInt(ResourceTypeId), Common.CheckNullInt(ModulePermissionTypeId));
+                var userpermissions = await securityDBObj.GetOrganizationTaskDetails(SecuritySession.UserProfile.OrgId, ModuleId, LordeFen.Core.Common.Common.CheckNullInt(ResourceTypeId), LordeFen.Core.Common.Common.CheckNullInt(ModulePermissionTypeId));
                 if (userpermissions != null && userpermissions.Count > 0)
                 {
                     SecuritySession.AssignPermissions_TaskPermissionsDataList = userpermissions;
@@ -253,18 +244,18 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.OrganizationTaskPermis
         {
             try
             {
-                if ((Common.CheckNullString(SecuritySession.UserProfile.OrgId) == "" && Common.CheckNullString(_httpContextAccessor.HttpContext.Session.GetString("DisplayTitle")) == ""))
+                if ((LordeFen.Core.Common.Common.CheckNullString(SecuritySession.UserProfile.OrgId) == "" && LordeFen.Core.Common.Common.CheckNullString(_httpContextAccessor.HttpContext.Session.GetString("DisplayTitle")) == ""))
                 {
                     TempData["ErrorMessage"] = "Please configure organization first";
                     return Page();
                 }
-                if (Common.CheckNullInt(ModuleId) <= 0)
+                if (LordeFen.Core.Common.Common.CheckNullInt(ModuleId) <= 0)
                 {
                     TempData["ErrorMessage"] = "Please Select Module";
                     return Page();
                 }
 
-                int _OrgId = Common.CheckNullInt(SecuritySession.UserProfile.OrgId);
+                int _OrgId = LordeFen.Core.Common.Common.CheckNullInt(SecuritySession.UserProfile.OrgId);
                 var lstUserTaskPermissionList = _UserTaskPermissionsList.Where(m => m.IsDefault == false && (m.Read || m.Create || m.Update || m.Delete || m.Execute || m.Print)).ToList();
                 for (int i = 0; i < _UserTaskPermissionsList.Count; i++)
                 {

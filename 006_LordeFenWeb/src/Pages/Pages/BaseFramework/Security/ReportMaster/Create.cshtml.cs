@@ -4,9 +4,7 @@ using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Options;
 using LordeFen.Core;
 using LordeFen.Core.Common;
-using LordeFen.Infrastructure.Framework.Security;
 using Serilog;
-using static Common.Enums.SessionEnum;
 namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.ReportMaster
 {
     /// <summary>
@@ -39,7 +37,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.ReportMaster
             {
                 // Work runs only when the session has an organisation id and a display title.
                 // Otherwise only an error message is set and the lists stay null.
-                if (Common.CheckNullString(SessionHelper.SecuritySession.UserProfile.OrgId) != "" && Common.CheckNullString(_httpContextAccessor.HttpContext.Session.GetString("DisplayTitle")) != "")
+                if (LordeFen.Core.Common.Common.CheckNullString(SessionHelper.SecuritySession.UserProfile.OrgId) != "" && LordeFen.Core.Common.Common.CheckNullString(_httpContextAccessor.HttpContext.Session.GetString("DisplayTitle")) != "")
                 {
                     await BindDropdownList();
                 }
@@ -61,7 +59,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.ReportMaster
         {
             try
             {
-                if (Common.CheckNullString(SessionHelper.SecuritySession.UserProfile.OrgId) != "" && Common.CheckNullString(_httpContextAccessor.HttpContext.Session.GetString("DisplayTitle")) != "")
+                if (LordeFen.Core.Common.Common.CheckNullString(SessionHelper.SecuritySession.UserProfile.OrgId) != "" && LordeFen.Core.Common.Common.CheckNullString(_httpContextAccessor.HttpContext.Session.GetString("DisplayTitle")) != "")
                 {
                     this.TaskList = await this.CommonReport.GetTaskList(moduleId);
                 }
@@ -80,7 +78,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.ReportMaster
         {
             try
             {
-                if (Common.CheckNullString(SessionHelper.SecuritySession.UserProfile.OrgId) != "" && Common.CheckNullString(_httpContextAccessor.HttpContext.Session.GetString("DisplayTitle")) != "")
+                if (LordeFen.Core.Common.Common.CheckNullString(SessionHelper.SecuritySession.UserProfile.OrgId) != "" && LordeFen.Core.Common.Common.CheckNullString(_httpContextAccessor.HttpContext.Session.GetString("DisplayTitle")) != "")
                 {
                     // The new id is the current highest id plus one, so a highest id of 41 gives
                     // 42. It comes back as 0 if the lookup throws.

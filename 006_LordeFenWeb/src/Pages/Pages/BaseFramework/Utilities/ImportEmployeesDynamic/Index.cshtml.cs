@@ -11,7 +11,6 @@ using Microsoft.Extensions.Hosting;
 using Microsoft.Extensions.Options;
 using LordeFen.Core;
 using LordeFen.Core.Application.MasterBE;
-using LordeFen.Core.Business.ClinicalInformation.ExaminationBE;
 using LordeFen.Core.Business.Hrm.EmployeeBE;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
@@ -92,7 +91,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportEmployeesDynami
                 // Connection strings are taken from configuration here; the injected options reach
                 // only the base class.
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(BaseframeworkScreenId.Utilities, strConnectionString);
+                ScreenName = SetScreenTitle(BaseframeworkScreenId.Utilities.ImportEmployee, strConnectionString);
                 context = httpContextAccessor;
                 _ruleEngineProvider = ruleEngineProvider;
             }
@@ -2483,7 +2482,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportEmployeesDynami
                         {
                             await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId,
                                 SecuritySession.UserProfile.SessionId,
-                                (int)BaseframeworkScreenId.Utilities, "Import", 0, "",
+                                (int)BaseframeworkScreenId.Utilities.ImportEmployee, "Import", 0, "",
                                 (int)AuditAction.Add,
                                 2023, false, false, null);
                         }

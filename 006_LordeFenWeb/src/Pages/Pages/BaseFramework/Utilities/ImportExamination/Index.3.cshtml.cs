@@ -3,15 +3,9 @@ using Microsoft.AspNetCore.Mvc;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using LordeFen.Core.Common;
-using LordeFen.Core.Helper;
-using LordeFen.Core.Types;
-using LordeFen.Infrastructure.Business.ApplicationSetup.MasterDA;
-using LordeFen.Infrastructure.Business.ApplicationSetup.SecurityDA;
 using LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA;
-using LordeFen.Infrastructure.Business.CommonDA;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
-using LordeFen.Web.Pages.Pages.Utilities.Report;
 using ArrayList = System.Collections.ArrayList;
 
 namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportExamination
@@ -452,7 +446,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportExamination
                 if (SecuritySession.UserProfile.UserId != 0)
                     await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, 20379, "Import", 0, "", 3, 2023);
                 // Messages are joined with no separator, in the order of the first result table.
-                if (Common.CheckDsIsNull(dsResult))
+                if (LordeFen.Core.Common.Common.CheckDsIsNull(dsResult))
                 {
                     string messageOutput = string.Empty;
                     for (int i = 0; i < dsResult.Tables[0].Rows.Count; i++)

@@ -2,9 +2,7 @@
 #region(Using)
 using Microsoft.AspNetCore.Http;
 using LordeFen.Core.Common;
-using LordeFen.Core.Framework.MVCUtilityBE;
 using LordeFen.Core.Framework.UtilityBE;
-using LordeFen.Web.Pages.ExtMethods;
 using LordeFen.Web.Pages.Pages.Common.Master.ExportToExcel;
 using LordeFen.Core;
 using System;
@@ -17,10 +15,7 @@ using System.Text;
 using System.Threading.Tasks;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using Microsoft.Extensions.Configuration;
-using LordeFen.Core.Business.ISP;
-using LordeFen.Trucks.Business.ISP;
 
-using LordeFen.Trucks.Business.CommonBL;
 using LordeFen.Infrastructure.Business.Hrm.EmployeeDA;
 
 using Microsoft.AspNetCore.Hosting;
@@ -61,10 +56,10 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportFirstAidMaster
             : base(httpContextAccessor, _strConnectionString)
         {
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(BaseframeworkScreenId.Utilities, strConnectionString);
+            ScreenName = SetScreenTitle(BaseframeworkScreenId.Utilities.ImportFirstAid, strConnectionString);
             environment = _environment;
             StorageConnection = configuration["appSettings:StorageConnection"];
-            UploadConfiguration = Infrastructure.Helper.ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration").ToString();
+            UploadConfiguration = LordeFen.Infrastructure.Helper.ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration").ToString();
             // Holds "OrgId,CurrentScreenId", for example "12,345".
             hdnSessionid = SessionHelper.SecuritySession.UserProfile.OrgId.ToString() + "," + SessionHelper.SecuritySession.UserProfile.CurrentScreenId.ToString();
         }

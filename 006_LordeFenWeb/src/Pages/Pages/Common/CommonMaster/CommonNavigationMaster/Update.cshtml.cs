@@ -5,25 +5,17 @@ using Microsoft.Extensions.Options;
 using System.ComponentModel.DataAnnotations;
 using Microsoft.IdentityModel.Tokens;
 using LordeFen.Core;
-using LordeFen.Core.Framework.BaseFrameworkDA.SecurityManagement;
 using LordeFen.Core.Framework.UtilityBE;
-using LordeFen.Core.Framework.UtilityBL;
 using LordeFen.Infrastructure.Framework.UtilityDA;
 using LordeFen.SessionHelper;
 using Microsoft.AspNetCore.Mvc.RazorPages;
 using System.Security.Claims;
-using LordeFen.Web.Pages.Login;
-using LordeFen.Infrastructure.Log;
 using Serilog;
 using LordeFen.Core.Common;
-using MyAssemblyInfo;
-using LordeFen.Infrastructure.Framework.BaseFrameworkDL;
 using LordeFen.Infrastructure.Framework.BaseFrameworkDA.Security;
 using LordeFen.Core.Framework.DatabaseBE;
-using CommonResources.Attributes;
 using LordeFen.Infrastructure.Helper;
 using System.Linq;
-using Foundation.Caching;
 
 namespace LordeFen.Web.Pages.Pages.Common.CommonMaster.CommonNavigationMaster
 {

@@ -11,7 +11,6 @@ using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Core.Framework.DatabaseBE;
 using LordeFen.Core.Framework.UtilityBE;
-using LordeFen.Infrastructure.Framework.DataAccessLayer;
 using LordeFen.Infrastructure.Framework.UtilityDA;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
@@ -36,7 +35,7 @@ namespace LordeFen.Web.Pages.Pages.Common.CommonMaster.GeneralNavigationMaster
         public Tuple<bool, bool, bool> GetPermission(int TaskId)
         {
             // The items are in the order View, Edit, Add for the given task.
-            return new Tuple<bool, bool, bool>(SecurityHelper.IsTaskPermissionAllowed(TaskId, PermissionType.View), SecurityHelper.IsTaskPermissionAllowed(TaskId, PermissionType.Edit), SecurityHelper.IsTaskPermissionAllowed(TaskId, PermissionType.Add));
+            return new Tuple<bool, bool, bool>(SecurityHelper.IsTaskPermissionAllowed(TaskId, PermissionType.Read), SecurityHelper.IsTaskPermissionAllowed(TaskId, PermissionType.Update), SecurityHelper.IsTaskPermissionAllowed(TaskId, PermissionType.Create));
         }
 
         // DI all possible dependencies in constructor parameter.

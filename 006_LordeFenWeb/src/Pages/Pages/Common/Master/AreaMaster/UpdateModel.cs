@@ -1,5 +1,6 @@
 #region Namespaces
 #region General NameSpaces
+using BaseFrameworkBE = LordeFen.Core.Framework.BaseFrameworkBE;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc.RazorPages;
 using Microsoft.Extensions.Configuration;
@@ -21,7 +22,6 @@ using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Application.MasterBL;
 using LordeFen.Core.Framework.DatabaseBE;
 using LordeFen.Core.Framework.UtilityBE;
-using LordeFen.Infrastructure.Framework.UtilityBL;
 using LordeFen.Infrastructure.Framework.UtilityDA;
 #endregion
 #endregion
@@ -83,7 +83,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.AreaMaster
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(CommonScreenId.Master, strConnectionString);
+                ScreenName = SetScreenTitle(CommonScreenId.Master.AreaMaster, strConnectionString);
                 GetPermission();
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
             }
@@ -95,11 +95,11 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.AreaMaster
         #region Security and Audit related
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Common,
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Common.AreaMaster,
                 PermissionType.Create);
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Common,
-                PermissionType.Edit);
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Common,
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Common.AreaMaster,
+                PermissionType.Update);
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Common.AreaMaster,
                 PermissionType.Delete);
         }
         #endregion
@@ -169,7 +169,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.AreaMaster
                         //Auditlog for Updates
                         await AuditHelper.CreateAuditActivityLog(Convert.ToInt32(SecuritySession.UserProfile.OrgId),
                             Convert.ToInt32(SecuritySession.UserProfile.UserId),
-                            Convert.ToInt64(SecuritySession.UserProfile.SessionId), Convert.ToInt16(CommonScreenId.Master),
+                            Convert.ToInt64(SecuritySession.UserProfile.SessionId), Convert.ToInt16(CommonScreenId.Master.AreaMaster),
                             "Delete", 0,
                             Name, (Int16)BaseFrameworkBE.Screen.Common, (int)BaseFrameworkBE.SubScreen.Area,
                             false, false, null);

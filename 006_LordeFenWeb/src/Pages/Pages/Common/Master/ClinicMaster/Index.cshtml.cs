@@ -4,7 +4,6 @@ using Microsoft.AspNetCore.Mvc.RazorPages;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Options;
 using LordeFen.Core.Application.MasterBE;
-using LordeFen.Core.Application.Portal.MasterDA;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Helper;
@@ -31,7 +30,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.ClinicMaster
         public IndexModel(IOptions<Core.ConnectionStrings> _strConnectionString, IHttpContextAccessor httpContextAccessor, IConfiguration configuration) : base(httpContextAccessor, _strConnectionString)
         {
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle((int)CommonScreenId.Master, strConnectionString);
+            ScreenName = SetScreenTitle((int)CommonScreenId.Master.ClinicMaster, strConnectionString);
             GetPermission();
         }
 
@@ -45,7 +44,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.ClinicMaster
 
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Common, (int)PermissionType.create);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Common.ClinicMaster, PermissionType.create);
         }
         public async Task OnGet()
         {

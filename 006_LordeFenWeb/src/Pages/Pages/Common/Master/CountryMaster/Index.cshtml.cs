@@ -13,7 +13,6 @@ using LordeFen.Core;
 using LordeFen.Core.Framework.DatabaseBE;
 using LordeFen.SessionHelper;
 using LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.Core.Framework.UIModel;
 using LordeFen.Core.Common;
 using LordeFen.Infrastructure.Application.MasterBL;
 using LordeFen.Core.Application.MasterBE;
@@ -54,7 +53,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.CountryMaster
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(CommonScreenId.Master, strConnectionString);
+                ScreenName = SetScreenTitle(CommonScreenId.Master.CountryMaster, strConnectionString);
                 hdnNavId = Convert.ToInt32((string)_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
                 GetPermission();
             }
@@ -85,11 +84,11 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.CountryMaster
         /// </summary>
         private void GetPermission()
         {
-            AllowCreate = Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId.Common, PermissionType.Create);
+            AllowCreate = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId.Common.CountryMaster, PermissionType.Create);
 
-            AllowEdit = Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId.Common, PermissionType.Update);
+            AllowEdit = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId.Common.CountryMaster, PermissionType.Update);
 
-            AllowDelete = Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId.Common, PermissionType.Delete);
+            AllowDelete = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId.Common.CountryMaster, PermissionType.Delete);
         }
         /// <summary>
         /// onpost of country

@@ -13,7 +13,6 @@ using LordeFen.Core;
 using LordeFen.Core.Framework.DatabaseBE;
 using LordeFen.SessionHelper;
 using LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.Core.Framework.UIModel;
 using LordeFen.Core.Common;
 using LordeFen.Infrastructure.Application.MasterBL;
 using LordeFen.Core.Application.MasterBE;
@@ -63,7 +62,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.CountryMaster
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(CommonScreenId.Master, strConnectionString);
+                ScreenName = SetScreenTitle(CommonScreenId.Master.CountryMaster, strConnectionString);
                 GetPermission();
                 hdnNavId = Convert.ToInt32((string)_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
             }
@@ -81,11 +80,11 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.CountryMaster
         }
         private void GetPermission()
         {
-            AllowCreate = Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId.Common, PermissionType.Create);
+            AllowCreate = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId.Common.CountryMaster, PermissionType.Create);
 
-            AllowEdit = Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId.Common, PermissionType.Update);
+            AllowEdit = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId.Common.CountryMaster, PermissionType.Update);
 
-            AllowDelete = Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId.Common, PermissionType.Delete);
+            AllowDelete = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId.Common.CountryMaster, PermissionType.Delete);
         }
         /// <summary>
         /// Onget
@@ -95,7 +94,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.CountryMaster
         {
             try
             {
-                Name = Common.Decode(Name);
+                Name = LordeFen.Core.Common.Common.Decode(Name);
                 await GetSelectedCountryDetails(Name);
             }
             catch (Exception emp)
@@ -130,7 +129,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.CountryMaster
                 TempData["ErrorMessage"] = "Error on loading data";
 
             }
-            return RedirectToPage("./Update", "", new { Name = Common.Encode(CountryName), hdnNavId = hdnNavId });
+            return RedirectToPage("./Update", "", new { Name = LordeFen.Core.Common.Common.Encode(CountryName), hdnNavId = hdnNavId });
         }
         /// <summary>
         /// Deletes the selected country and redirects to the Create page on success.
@@ -142,8 +141,8 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.CountryMaster
         {
             try
             {
-                Name = Common.Decode(Name);
-                Id = Common.Decode(Id);
+                Name = LordeFen.Core.Common.Common.Decode(Name);
+                Id = LordeFen.Core.Common.Common.Decode(Id);
                 int result = 0;
                 result = await CountryDBObject.DeleteCountry(SecuritySession.UserProfile.OrgId, int.Parse(Id));
                 if (result != -101)
@@ -155,7 +154,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.CountryMaster
                             TempData["ErrorMessage"] = "Error on loading data";
                             break;
                         case 1:
-                            await Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, 7, "Delete", 0, Name, 3, 2023, false, false, null);
+                            await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, 7, "Delete", 0, Name, 3, 2023, false, false, null);
                             TempData["Message"] = "Record Deleted";
 
                             return RedirectToPage("./Create", new { hdnNavId = hdnNavId });
@@ -172,7 +171,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.CountryMaster
                 TempData["ErrorMessage"] = "Error on loading data";
 
             }
-            return RedirectToPage("./Update", "", new { Name = Common.Encode(Name), hdnNavId = hdnNavId });
+            return RedirectToPage("./Update", "", new { Name = LordeFen.Core.Common.Common.Encode(Name), hdnNavId = hdnNavId });
 
         }
         /// <summary>

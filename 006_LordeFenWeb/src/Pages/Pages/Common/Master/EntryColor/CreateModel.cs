@@ -9,8 +9,6 @@ using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Application.MasterBL;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.Infrastructure.Models;
-using LordeFen.Portal.Middlewares.Exceptionhandling;
 using LordeFen.SessionHelper;
 using Serilog;
 
@@ -90,7 +88,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.EntryColor
         private void GetPermission()
         {
             AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.EntityColor, PermissionType.Create);
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.EntityColor, PermissionType.Edit);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.EntityColor, PermissionType.Update);
             AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.EntityColor, PermissionType.Delete);
         }
 

@@ -7,11 +7,9 @@ using LordeFen.Core;
 using LordeFen.Core.Application.MasterBE;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.Core.Settings;
 using LordeFen.Infrastructure;
 using LordeFen.Infrastructure.Application.MasterBL;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.Web.Pages.Infrastructure.Models;
 using Serilog;
 using LordeFen.SessionHelper;
 using System;
@@ -74,9 +72,9 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.EntryColor
 
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Common, (int)PermissionType.Create);
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Common, (int)PermissionType.Edit);
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Common, (int)PermissionType.Delete);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Common, PermissionType.Create);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Common, PermissionType.Update);
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Common, PermissionType.Delete);
         }
 
         public async Task<IActionResult> OnGet(string entitytype_id, string entity_id, string color)

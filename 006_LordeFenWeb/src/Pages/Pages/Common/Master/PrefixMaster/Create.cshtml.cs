@@ -1,3 +1,4 @@
+using LordeFen.Core;
 using Microsoft.AspNetCore.Mvc;
 
 using Microsoft.AspNetCore.Mvc.Rendering;
@@ -15,7 +16,7 @@ using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.Linq;
 using System.Threading.Tasks;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 
 namespace LordeFen.Web.Pages.Pages.Common.Master.PrefixMaster
 {
@@ -89,7 +90,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.PrefixMaster
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                this.ScreenName = this.SetScreenTitle(CommonScreenId.Master, strConnectionString);
+                this.ScreenName = this.SetScreenTitle(CommonScreenId.Master.PrefixMaster, strConnectionString);
                 GetPermission();
                 ddlPrefixFunctionality = _Common.BindDropDownList();
                 PrefixEffectiveDate = null;
@@ -105,7 +106,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.PrefixMaster
         {
             try
             {
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Common, PermissionType.Add);
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Common.PrefixMaster, PermissionType.Create);
             }
             catch (Exception ex)
             {
@@ -142,7 +143,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.PrefixMaster
                     PrefixMasterInfo.StoreLocationId = SecuritySession.UserProfile.StoreLocationId;
                     PrefixMasterInfo.CreatedBy = (SecuritySession.UserProfile.UserId);
                     PrefixMasterInfo.UpdatedBy = (SecuritySession.UserProfile.UserId);
-                    PrefixMasterInfo.MaxPrefixLength = Common.Common.CheckNullInt(MaxPrefixLength);
+                    PrefixMasterInfo.MaxPrefixLength = LordeFen.Core.Common.Common.CheckNullInt(MaxPrefixLength);
                     PrefixMasterInfo.IsObsolete = IsObsolete;
                     if (PrefixMasterInfo.MaxPrefixLength < PrefixMasterInfo.SpecifiedPrefixLength)
                     {
@@ -171,7 +172,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.PrefixMaster
 
                     if (bIsSuccess)
                     {
-                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)CommonScreenId.Master, "Create", 0, "Prifix-" + PrefixName);
+                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)CommonScreenId.Master.PrefixMaster, "Create", 0, "Prifix-" + PrefixName);
 
                         if (IsUpdate == 0)
                         {

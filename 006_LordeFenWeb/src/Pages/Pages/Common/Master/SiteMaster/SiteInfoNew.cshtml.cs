@@ -19,7 +19,6 @@ using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.Linq;
 using System.Threading.Tasks;
-using static LordeFen.Infrastructure.Helper.CommonHelper;
 
 namespace LordeFen.Web.Pages.Pages.Common.Master.SiteMaster
 {
@@ -73,7 +72,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.SiteMaster
         public List<SelectListItem> ddlDepatmentGroup { get; set; }
         #endregion
 
-        public List<OrganizationDepartmentMaster> _OrganizationDepartmentDataList { get; set; }
+        public List<LordeFen.Core.Application.MasterBE.OrganizationDepartmentMaster> _OrganizationDepartmentDataList { get; set; }
         public List<SiteMasterModel> _SiteList { get; set; }
         public List<SiteInfo> _AllSiteList { get; set; }
         public IConfiguration Configuration { get; }
@@ -86,7 +85,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.SiteMaster
         public SiteInfoNewModel(IStringLocalizer<SharedResources> localizer, Microsoft.Extensions.Options.IOptions<LordeFen.Core.ConnectionStrings> _strConnectionString, IHttpContextAccessor httpContextAccessor, IConfiguration configuration) : base(httpContextAccessor, _strConnectionString)
         {
             this.strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle((int)SafetyScreenId.Master + 1707, strConnectionString);
+            ScreenName = SetScreenTitle((int)SafetyScreenId.Master.Site_Master + 1707, strConnectionString);
             SetPermissions();
             this.ddlUsers = _SiteMasterDB.LoadUsers().Result;
             hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
@@ -109,9 +108,9 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.SiteMaster
         }
         private void SetPermissions()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Safety + 1737, PermissionType.Create);
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Safety + 1737, PermissionType.Edit);
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Safety + 1737, PermissionType.Delete);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Safety.SiteMaster + 1737, PermissionType.Create);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Safety.SiteMaster + 1737, PermissionType.Update);
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Safety.SiteMaster + 1737, PermissionType.Delete);
         }
         private void ShowResponseToast()
         {

@@ -1,3 +1,4 @@
+using BaseFrameworkBE = LordeFen.Core.Framework.BaseFrameworkBE;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Http.Features;
 using Microsoft.AspNetCore.Http;
@@ -11,7 +12,7 @@ using LordeFen.Infrastructure.Helper;
 using Serilog;
 using System.Data;
 using System.Text;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 using Microsoft.Extensions.Options;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using LordeFen.Core.Application.SearchBE;
@@ -21,12 +22,8 @@ using LordeFen.Web.Pages.Common;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Data.SqlClient;
 using static System.Net.Mime.MediaTypeNames;
-using LordeFen.Web.Pages.Pages.Support.Setting.OrgLogoSetting;
-using LordeFen.Core.Application.AppBE;
 
-using static LordeFen.Core.Business.Support.NotificationBE.NotificationEntities;
 using System.ComponentModel.DataAnnotations;
-using LordeFen.Web.Pages.Common.Modals.Hrm.Employee;
 using System.Linq;
 
 namespace LordeFen.Web.Pages.Pages.Common.Master.VaccinationLogMaster
@@ -148,7 +145,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.VaccinationLogMaster
                 // The field takes its value from configuration through getconnectionstring. The
                 // injected options go only to the base constructor.
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(BaseFrameworkBE.SupportScreenId.Vaccination, strConnectionString); 
+                ScreenName = SetScreenTitle(BaseFrameworkBE.SupportScreenId.Vaccination.VaccinationLogMaster, strConnectionString); 
                 // The permission is read once, when the page model is built for the request.
                 GetPermission();
             }
@@ -164,7 +161,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.VaccinationLogMaster
         {
             try
             {
-                AllowCreate = Helper.SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Support, BaseFrameworkBE.PermissionType.Insert);
+                AllowCreate = Helper.SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Support.VaccinationLogMaster, BaseFrameworkBE.PermissionType.Create);
             }
             catch (Exception ex)
             {
@@ -305,7 +302,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.VaccinationLogMaster
                                 // profile.
                                 if (SecuritySession.UserProfile != null)
                                 {
-                                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.SupportScreenId.Vaccination, "Import", 0, "", (int)BaseFrameworkBE.AuditType.Support, (int)BaseFrameworkBE.RecordType.Insert);
+                                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.SupportScreenId.Vaccination.VaccinationLogMaster, "Import", 0, "", (int)BaseFrameworkBE.AuditType.Support, (int)BaseFrameworkBE.RecordType.Insert);
                                 }
                             }
                         }
@@ -359,16 +356,16 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.VaccinationLogMaster
 
                 VaccinationLogMasterEntity objVaccinationLogMasterEntity = new VaccinationLogMasterEntity();
                 var EmployeeCodes = string.Empty;
-                if (Common.CheckNullString(EmployeeCode) != "")
+                if (LordeFen.Core.Common.Common.CheckNullString(EmployeeCode) != "")
                 {
                     EmployeeCodes = EmployeeCodes + EmployeeCode + ",";
                 }
-                if (Common.CheckNullString(MultiCode) != "")
+                if (LordeFen.Core.Common.Common.CheckNullString(MultiCode) != "")
                 {
                     EmployeeCodes = EmployeeCodes + MultiCode + ",";
                 }
 
-                if (Common.CheckNullString(EmployeeCodes) != "")
+                if (LordeFen.Core.Common.Common.CheckNullString(EmployeeCodes) != "")
                 {
                     // Drops the trailing comma added above. For example, EmployeeCode "E1" and
                     // MultiCode "E2,E3" give "E1,E2,E3". The emptiness check must stay, because
@@ -761,7 +758,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.VaccinationLogMaster
 
                                     if (SecuritySession.UserProfile != null)
                                     {
-                                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.SupportScreenId.Vaccination, "Import", 0, "", (int)BaseFrameworkBE.AuditType.Support, (int)BaseFrameworkBE.RecordType.Insert);
+                                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.SupportScreenId.Vaccination.VaccinationLogMaster, "Import", 0, "", (int)BaseFrameworkBE.AuditType.Support, (int)BaseFrameworkBE.RecordType.Insert);
                                     }
                                 }
                             }

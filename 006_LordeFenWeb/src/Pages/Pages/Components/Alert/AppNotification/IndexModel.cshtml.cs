@@ -1,3 +1,4 @@
+using BaseFrameworkBE = LordeFen.Core.Framework.BaseFrameworkBE;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
@@ -42,7 +43,7 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert.AppNotification
             // This field is filled from configuration through getconnectionstring, not from the
             // options passed to the base class.
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(BaseFrameworkBE.ComponentsScreenId.Alert, strConnectionString);
+            ScreenName = SetScreenTitle(BaseFrameworkBE.ComponentsScreenId.Alert.AppNotification, strConnectionString);
         }
 
 

@@ -4,12 +4,10 @@ using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Options;
 using LordeFen.Core.Common;
 using LordeFen.Core.Components.AlertBE;
-using LordeFen.Core.Components.ConfigurationBE;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Component.AlertDA;
 using LordeFen.Infrastructure.Framework.UtilityDA;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.Portal.Pages.Framework.UtilityDA;
 using LordeFen.SessionHelper;
 using Serilog;
 using System.ComponentModel.DataAnnotations;
@@ -52,7 +50,7 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert.CustomTemplateMaster
         {
             strConnectionString = getconnectionstring(configuration);
             #region ScreenTitle
-            ScreenName = SetScreenTitle((int)ComponentsScreenId.Alert, strConnectionString);
+            ScreenName = SetScreenTitle((int)ComponentsScreenId.Alert.CustomTemplateMaster, strConnectionString);
             #endregion
             #region TaskPermission
             GetPermission();
@@ -60,8 +58,8 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert.CustomTemplateMaster
         }
         private void GetPermission()
         {
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Alert, (int)PermissionType.Update);
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Alert, (int)PermissionType.Delete);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Alert.CustomTemplateMaster, PermissionType.Update);
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Alert.CustomTemplateMaster, PermissionType.Delete);
         }
         #endregion
 
@@ -94,7 +92,7 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert.CustomTemplateMaster
         {
             try
             {
-                Id = Common.Decode(Id);
+                Id = LordeFen.Core.Common.Common.Decode(Id);
                 if (int.Parse(Id) > 0)
                 {
                     DBObj.OrgId = SecuritySession.UserProfile.OrgId;
@@ -130,7 +128,7 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert.CustomTemplateMaster
             if (!ModelState.IsValid)
             {
                 TempData["ErrorMessage"] = "Please Fill All Required Fields";
-                return RedirectToPage("./Update", new { Id = Common.Encode(CustomTemplateMasterId.ToString()) });
+                return RedirectToPage("./Update", new { Id = LordeFen.Core.Common.Common.Encode(CustomTemplateMasterId.ToString()) });
             }
             #endregion
             try
@@ -166,7 +164,7 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert.CustomTemplateMaster
             {
                 Log.Error(ex, ex.Message);
             }
-            return RedirectToPage("./Update", new { Id = Common.Encode(CustomTemplateMasterId.ToString()) });
+            return RedirectToPage("./Update", new { Id = LordeFen.Core.Common.Common.Encode(CustomTemplateMasterId.ToString()) });
         }
         #endregion
 
@@ -180,7 +178,7 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert.CustomTemplateMaster
                     var Result = await common.DeleteRecord(SecuritySession.UserProfile.OrgId, CustomTemplateMasterId, "sAlert.tCustomTemplateMaster");
                     if (Result >= 0)
                     {
-                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)ComponentsScreenId.Alert, "Delete", CustomTemplateMasterId, "Id- " + CustomTemplateMasterId.ToString(), (int)PermissionType.Update, 2023, false, false);
+                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)ComponentsScreenId.Alert.CustomTemplateMaster, "Delete", CustomTemplateMasterId, "Id- " + CustomTemplateMasterId.ToString(), (int)PermissionType.Update, 2023, false, false);
                         TempData["Message"] = "Delete Successfully";
                         return RedirectToPage("./Create");
                     }
@@ -194,7 +192,7 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert.CustomTemplateMaster
             {
                 Log.Error(ex, ex.Message);
             }
-            return RedirectToPage("./Update", new { Id = Common.Encode(CustomTemplateMasterId.ToString()) });
+            return RedirectToPage("./Update", new { Id = LordeFen.Core.Common.Common.Encode(CustomTemplateMasterId.ToString()) });
         }
         #endregion
     }

@@ -1,17 +1,12 @@
 using System.Data;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.Extensions.Configuration.UserSecrets;
-using LordeFen.Core.Extensions;
-using LordeFen.Core.Helpers;
-using LordeFen.Core.Http;
 using LordeFen.Portal;
 using LordeFen.SessionHelper;
-using LordeFen.SessionHelper.Main;
-using LordeFen.Web.Http;
 
 namespace LordeFen.Web.Pages.Pages.Components.Alert.SMSPredefine
 {
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
         public async Task<IActionResult> OnPostGetMessage([FromBody] object msgid)
 

@@ -1,3 +1,4 @@
+using LordeFen.Infrastructure.Component.Alert.AlertNotification;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using Microsoft.AspNetCore.Mvc;
@@ -8,20 +9,16 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using LordeFen.Core;
 using LordeFen.Core.Application.SearchBE;
-using LordeFen.Application.Resources.Common;
 using LordeFen.Core.Common;
 using LordeFen.Core.Components.AlertBE;
 using LordeFen.Core.Framework;
-using LordeFen.Framework.UIWeb;
-using LordeFen.Infrastructure.Common;
-using LordeFen.Infrastructure.Component.Alert.AlertNotification;
 using LordeFen.SessionHelper;
 using System.ComponentModel.DataAnnotations;
 using System.Data;
 using LordeFen.Infrastructure.Component.AlertDA;
 namespace LordeFen.Web.Pages.Pages.Components.Alert.SMSPredefine
 {
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
         private readonly IOptions<ConnectionStrings> strConnectionString;
         private readonly IConfiguration configuration;
@@ -188,7 +185,7 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert.SMSPredefine
                         ds.Tables.Add(dataTable);
                         // When this check fails, nothing is sent and the method ends with the
                         // "Error on loading" reply.
-                        if (Common.CheckDsIsNull(ds))
+                        if (LordeFen.Core.Common.Common.CheckDsIsNull(ds))
                         {
                             if (IsSMS)
                                 StatusInfoData1 = await _AlertNotification.SendSMS(ds, "Custom", EventId, int.Parse(configuration.GetSection("appSettings:DefaultOrgId").Value), 1);

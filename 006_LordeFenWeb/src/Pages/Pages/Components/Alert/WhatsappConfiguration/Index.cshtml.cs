@@ -1,3 +1,4 @@
+using LordeFen.Infrastructure.Component.Alert.AlertNotification;
 using System;
 using System.Data;
 using System.Threading.Tasks;
@@ -11,11 +12,10 @@ using LordeFen.Core.Common;
 using LordeFen.Core.Components;
 using LordeFen.Core.Framework;
 using LordeFen.Infrastructure.Component;
-using LordeFen.Infrastructure.Component.Alert.AlertNotification;
 using LordeFen.Infrastructure.Component.AlertDA;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 
 namespace LordeFen.Web.Pages.Pages.Components.Alert.WhatsappConfiguration
 {
@@ -42,7 +42,7 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert.WhatsappConfiguration
             base(httpContextAccessor, _strConnectionString)
         {
             strConnectionString = getconnectionstring(_configuration);
-            this.ScreenName = SetScreenTitle(ComponentsScreenId.Alert, strConnectionString);
+            this.ScreenName = SetScreenTitle(ComponentsScreenId.Alert.WhatsappConfiguration, strConnectionString);
             this.appSettings = _appSettings;
             this.configuration = _configuration;
             GetPermission();
@@ -65,7 +65,7 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert.WhatsappConfiguration
 
         public void GetPermission()
         {
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Alert, PermissionType.AllowEdit);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Alert.WhatsappConfiguration, PermissionType.AllowEdit);
         }
 
         public async Task OnGet()

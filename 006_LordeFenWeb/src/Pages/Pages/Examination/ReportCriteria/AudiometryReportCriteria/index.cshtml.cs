@@ -1,11 +1,10 @@
+using LordeFen.Core.Business.Hrm.EmployeeBE;
 using System.Data;
 using System.Net;
 using Microsoft.AspNetCore.Mvc;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Report.Datasets.ClinicalInformation.Examination;
 using LordeFen.SessionHelper;
-using LordeFen.Web.Helper;
-using Sapphire.Beltavan.Report.ReportDatasets.ClinicalInformation.Examination;
 using System.Linq;
 using System.Text;
 

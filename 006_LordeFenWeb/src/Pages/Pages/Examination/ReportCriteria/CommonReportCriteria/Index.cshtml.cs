@@ -3,14 +3,11 @@ using System.Threading.Tasks;
 using Microsoft.Extensions.Options;
 using LordeFen.Core;
 using LordeFen.SessionHelper;
-using LordeFen.SessionHelper.Sessions;
 using LordeFen.Core.Business.ClinicalInformationBE;
 using System;
-using LordeFen.Infrastructure.Framework.BaseFrameworkDA.OrganizationSetup;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.Linq;
-using LordeFen.Infrastructure.Framework.BaseFrameworkDA.Laboratory;
 using Serilog;
 using LordeFen.Core.Business.FrontOfficeBE;
 using LordeFen.Core.Framework.BaseFrameworkBE;
@@ -22,7 +19,6 @@ using Microsoft.Extensions.Localization;
 using System.Text;
 using LordeFen.Core.Common;
 using LordeFen.Web.Pages.Pages.Common;
-using LordeFen.Web.Pages.Pages.Examination.ReportCriteria.AuditReport;
 using LordeFen.Infrastructure.Framework.BaseFrameworkDA.Security;
 using LordeFen.Web.Controllers;
 using Microsoft.AspNetCore.Http;
@@ -34,7 +30,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.CommonReportCriter
     /// Page model for the report criteria screen. Each chosen value (for example Report) is paired
     /// with a ddlX list that fills its drop-down.
     /// </summary>
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
         #region ReportCriteriaControl
         public string ScreenName { get; set; }

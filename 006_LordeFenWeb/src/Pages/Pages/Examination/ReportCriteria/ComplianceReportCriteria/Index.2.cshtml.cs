@@ -1,31 +1,16 @@
 using Microsoft.AspNetCore.Mvc.Filters;
-using Sapphire.Beltavan.Report.Datasets.Administration.Employee;
-using Sapphire.Beltavan.Report.ReportDatasets.Administration.LocationStructure;
-using Sapphire.Beltavan.Report.ReportDatasets.Administration.Service;
-using Sapphire.Beltavan.Report.ReportDatasets.CommonService;
-using Sapphire.Beltavan.Report.ReportDatasets.Security;
-using LordeFen.Report.Datasets.Administration.Employee;
-using LordeFen.Report.Datasets.Administration.LocationStructure;
-using LordeFen.Report.Datasets.Administration.Service;
-using LordeFen.Report.Datasets.CommonService;
-using LordeFen.Report.Datasets.Security;
 using LordeFen.Core;
 using LordeFen.Core.Business.AdministrationBE;
-using LordeFen.Core.Business.AdministrationBE.JobMatrix;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.SessionHelper;
-using LordeFen.Web.Pages.Administration.Employee.Employee;
 using LordeFen.Web.Pages.Common;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.RazorPages;
-using LordeFen.Web.Pages.Views;
 using LordeFen.Web.Pages.Pages.Common;
 using Microsoft.Extensions.Options;
 using System.Data;
 using System.Text;
-using LordeFen.Web.Pages.Views.Component;
 using Serilog;
-using static LordeFen.Web.Pages.Pages.Common.Constants;
 
 namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ComplianceReportCriteria
 {

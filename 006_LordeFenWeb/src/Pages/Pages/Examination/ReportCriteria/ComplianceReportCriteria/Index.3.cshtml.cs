@@ -1,7 +1,5 @@
+using LordeFen.Core.Business.Hrm.EmployeeBE;
 using Microsoft.AspNetCore.Mvc;
-using LordeFen.Portal.Data.ViewModel;
-using LordeFen.Portal.Model;
-using LordeFen.Portal.Repositories.Interface;
 using System.Net;
 using System.Text;
 

@@ -1,6 +1,4 @@
 using Dapper;
-using Dapper.Contrib.Extensions;
-using Joonasw.AspNetCore.SecurityHeaders;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using Microsoft.AspNetCore.Routing;
@@ -18,27 +16,13 @@ using static System.Net.Mime.MediaTypeNames;
 using Microsoft.AspNetCore.Authorization;
 using Newtonsoft.Json.Converters;
 using LordeFen.Core.Common;
-using LordeFen.Infrastructure.Repositories.Base;
-using LordeFen.Infrastructure.Domain;
 using static System.Net.WebRequestMethods;
-using NSwag;
 using System.Diagnostics.Metrics;
 using Org.BouncyCastle.Crypto.Macs;
 using Quartz.Impl;
 using Microsoft.Extensions.Configuration;
 using static System.Reflection.Metadata.BlobBuilder;
-using Microsoft.EntityFrameworkCore;
-using LordeFen.Core.ViewModels;
 using LordeFen.SessionHelper;
-using LordeFen.Core.ViewModels.SecurityManagement;
-using LordeFen.Core.DataAccessLayer;
-using LordeFen.Core.Entities;
-using LordeFen.Core.Entities.Employeesearch;
-using LordeFen.Infrastructure.Contracts.Dapper;
-using LordeFen.Core.Entities.Examination;
-using static LordeFen.Context.LordeFenContext;
-using LordeFen.Core.Entities.ReportCriteria;
-using LordeFen.Core.Entities.Administration;
 using Serilog;
 
 namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ComplianceReportCriteria

@@ -14,21 +14,14 @@ using LordeFen.Core.Application.MasterBE;
 using LordeFen.Core;
 using LordeFen.Core.Business.FrontOfficeBE;
 using LordeFen.Core.Common;
-using LordeFen.Core.Constant;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA;
-using LordeFen.Infrastructure.Business.FrontOffice.AppointmentProfileDA;
 using LordeFen.Infrastructure.Framework.BaseFrameworkDA.Security;
 using LordeFen.Web.Controllers;
-using LordeFen.Web.Pages.Pages.Clinical_Information;
 using LordeFen.Web.Pages.Pages.Common;
-using LordeFen.Web.Pages.Pages.Examination.Report;
-using LordeFen.Web.Pages.Pages.HealthCare_Management;
-using LordeFen.Web.Pages.Pages.HealthCare_Management.Maps;
 using LordeFen.Web.Resources.Resourcefiles;
 using System.Collections.Generic;
 using System.Text;
-using LordeFen.Web.DataAccess;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
 
@@ -42,7 +35,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ExportAudiometryRe
     /// Each OnPost handler returns the child list for one parent selection as JSON. On any failure
     /// it logs the error and returns an empty list, so the page never gets an error response.
     /// </summary>
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
         private readonly IOptions<ConnectionStrings> strConnectionString;
         private IOptions<AppSettings> _AppSetting;
@@ -199,7 +192,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ExportAudiometryRe
                 // This must run first because SetScreenTitle, commonFunction and the later lookups
                 // all read strConnectionString.
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(ClinicalInformationScreenId.Examination, strConnectionString);
+                ScreenName = SetScreenTitle(ClinicalInformationScreenId.Examination.ExportAudiometryReport, strConnectionString);
                 // This must be assigned before the next line, since commonFunction passes
                 // Configuration to CommonFunction.
                 Configuration = configuration;

@@ -1,19 +1,13 @@
-using Antlr.Runtime;
 using DocumentFormat.OpenXml.Office2010.Excel;
 using DocumentFormat.OpenXml.Presentation;
 using DocumentFormat.OpenXml.Spreadsheet;
 using DocumentFormat.OpenXml.Wordprocessing;
-using iText.Commons.Actions.Contexts;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Abstractions;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using LordeFen.Core.Common;
-using LordeFen.Core.DAL.Service;
-using LordeFen.Core.Utilities;
-using LordeFen.Portal.Models;
-using LordeFen.Web.Pages.Pages.Masters.OH.PreMedical.PreMedicalHealthRequestCriteria;
 using Serilog;
 using System;
 using System.Data;
@@ -21,7 +15,7 @@ using System.Threading.Tasks;
 
 namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ExportAudiometryReportCriteria
 {
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
         public async Task<JsonResult> OnPostGetSector([FromBody] object Obj)
         {

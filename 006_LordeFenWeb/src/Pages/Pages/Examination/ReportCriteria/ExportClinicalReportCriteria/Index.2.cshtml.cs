@@ -5,9 +5,7 @@ using Microsoft.Extensions.Localization;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using LordeFen.Core.Common;
-using static LordeFen.Web.Pages.Pages.Examination.ExportClinicalDataToExternalFormat.IndexModel;
 using System.Data;
-using LordeFen.Core.Security;
 
 namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ExportClinicalReportCriteria
 {

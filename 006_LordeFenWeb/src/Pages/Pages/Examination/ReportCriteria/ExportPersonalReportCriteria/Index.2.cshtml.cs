@@ -5,24 +5,15 @@ using Microsoft.AspNetCore.Mvc.Rendering;
 using Microsoft.Data.SqlClient;
 using Microsoft.OpenApi.Validations;
 using LordeFen.Core.Common;
-using LordeFen.Core.Queries;
-using LordeFen.Core.Security;
-using LordeFen.Core.Services;
-using LordeFen.Infrastructure.Queries;
-using LordeFen.Portal.Services;
-using LordeFen.Portal.Services.DataProtectionServices;
-using LordeFen.Portal.ViewModel;
-using LordeFen.Web.Utilities;
 using Serilog;
 using System.Data;
 using System.Data.Common;
-using static LordeFen.Core.Entities.Constant;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
 namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ExportPersonalReportCriteria
 {
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
         public async Task<JsonResult> OnGetReloadDropdownDepartmentGroupAsync(object Obj)
         {

@@ -3,13 +3,8 @@ using Microsoft.AspNetCore.Mvc.Rendering;
 using Microsoft.Data.SqlClient;
 using Newtonsoft.Json.Linq;
 using LordeFen.Core.Common;
-using LordeFen.Core.Enums;
-using LordeFen.Core.Models;
-using LordeFen.Core.ViewModels;
 using LordeFen.Portal;
 using LordeFen.SessionHelper;
-using LordeFen.Web.Helper;
-using LordeFen.Web.Pages.Master;
 using System;
 using System.Data;
 using System.Data.Common;
@@ -17,7 +12,7 @@ using System.Threading.Tasks;
 
 namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ExportPersonalReportCriteria
 {
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
         public async Task<JsonResult> OnPostGetEmployeeInfoJsonResult(dynamic Obj)
         {

@@ -1,13 +1,10 @@
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using LordeFen.Core.Common;
-using LordeFen.Core.Utilities;
 using System.Data;
-using static LordeFen.Core.Common.GlobalCommonVariables;
 using ClosedXML.Excel;
 using Microsoft.AspNetCore.StaticFiles;
 using Microsoft.AspNetCore.Hosting;
-using static LordeFen.Core.Common.CoreCommon;
 using LordeFen.Infrastructure;
 using Microsoft.Data.SqlClient;
 using Newtonsoft.Json.Linq;

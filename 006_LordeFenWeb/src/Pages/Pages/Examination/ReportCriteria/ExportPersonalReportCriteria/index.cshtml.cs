@@ -12,14 +12,12 @@ using Microsoft.Extensions.Options;
 using Newtonsoft.Json;
 using LordeFen.Core;
 using LordeFen.Core.Business.ClinicalInformationBE;
-using LordeFen.Core.Business.SecurityDA;
 using LordeFen.Core.Common;
 using LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA;
 using LordeFen.Infrastructure.Framework.BaseFrameworkDA.Security;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
 using LordeFen.Web.Controllers;
-using LordeFen.Web.Generic.PaginationTag;
 using LordeFen.Web.Pages.Pages.Common;
 using LordeFen.Web.Pages.Pages.Common.Master.ExportToExcel;
 using LordeFen.Web.Resources.Resourcefiles;
@@ -39,7 +37,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ExportPersonalRepo
     /// parent. The OnPost...DropDown handlers return dependent lists as JSON when a parent
     /// selection changes. OnPostExport builds the spreadsheet.
     /// </summary>
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
         #region --Declarations--
         private readonly IOptions<LordeFen.Core.ConnectionStrings> strConnectionString;

@@ -1,7 +1,6 @@
+using BaseFrameworkBE = LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Core.Common;
-using LordeFen.Core.Ctm;
 using LordeFen.Core.Framework;
-using LordeFen.Core.UA;
 using LordeFen.SessionHelper;
 using Microsoft.AspNetCore.Antiforgery;
 using Microsoft.AspNetCore.Mvc;
@@ -12,7 +11,6 @@ using System.Data;
 using System.Linq;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Mvc.Rendering;
-using LordeFen.Application.Repositories;
 
 namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.GeneralTemplateReportCriteria
 {

@@ -2,16 +2,11 @@ using Microsoft.AspNetCore.Mvc;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using LordeFen.Core;
-using LordeFen.Core.Extension;
-using LordeFen.Core.IRepositories;
-using LordeFen.Core.IServices;
-using LordeFen.Core.Resources;
 using LordeFen.SessionHelper;
 using DocumentFormat.OpenXml.Spreadsheet;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using Serilog;
 using System.Data;
-using static LordeFen.Core.GeneralEnum;
 
 namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.GeneralTemplateReportCriteria
 {

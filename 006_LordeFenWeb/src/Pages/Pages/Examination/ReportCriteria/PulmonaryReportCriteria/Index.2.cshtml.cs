@@ -1,22 +1,17 @@
-using Lab.WebApp.Helper;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using Microsoft.AspNetCore.Routing;
-using Microsoft.Reporting.NETCore;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using LordeFen.Core.Application.EmployeeBE;
 using LordeFen.Core.Application.MasterBE;
 using LordeFen.Core.Common;
 using LordeFen.SessionHelper;
-using LordeFen.SqlIndex;
 using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Dynamic;
 using System.Linq;
 using System.Threading.Tasks;
-using static LordeFen.Core.Common.CommonEnums;
 using LazyCache;
 
 namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.PulmonaryReportCriteria

@@ -1,5 +1,4 @@
 using System.Data;
-using BusinessEntity;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using Newtonsoft.Json.Linq;
@@ -9,7 +8,7 @@ using static Dapper.SqlMapper;
 
 namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.TestDetailsReport
 {
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
         public async Task<JsonResult> OnPostLoadExamTestAsync([FromForm] object Obj)
         {

@@ -2,24 +2,14 @@ using Dapper;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.Data.SqlClient;
 using Newtonsoft.Json;
-using LordeFen.API.GlobalCommon;
-using LordeFen.AuthenticationHelper.Model;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework;
 using LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.Core.Framework.BusinessLogic;
-using LordeFen.Core.Framework.Common;
-using LordeFen.Core.Framework.Exceptions;
-using LordeFen.Core.Framework.Portal.BusinessEntity;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.Infrastructure.Repository.RepositoryBase;
 using LordeFen.Portal;
 using LordeFen.SessionHelper;
 using LordeFen.Web.Pages.Pages.Common;
-using LordeFen.Web.Pages.Pages.Email;
-using LordeFen.Web.Pages.Pages.Patient;
 using Serilog;
-using static LordeFen.Core.Common.BusinessCommon.OCFormsServiceNew;
 
 
 namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.TestDetailsReport

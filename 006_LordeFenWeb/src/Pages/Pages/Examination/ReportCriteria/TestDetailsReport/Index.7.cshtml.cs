@@ -1,5 +1,6 @@
 #region NameSpaces
 
+using LordeFen.SessionHelper;
 using System.Data;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Rendering;
@@ -7,17 +8,14 @@ using Microsoft.CSharp.RuntimeBinder;
 using Newtonsoft.Json.Linq;
 using LordeFen.Core.Common;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.Web.Pages.Master.BusinessRhythm_Data_Entry;
-using LordeFen.Web.Pages.Pages.Examination.Offline.EyeTest.Web.Examination;
 using Serilog;
-using static LordeFen.Web.Resources.AppResource;
 using Binder = Microsoft.CSharp.RuntimeBinder.Binder;
 
 #endregion
 
 namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.TestDetailsReport;
 
-public class IndexModel : MasterPageModel
+public partial class IndexModel : MasterPageModel
 {
     #region Get Function
 

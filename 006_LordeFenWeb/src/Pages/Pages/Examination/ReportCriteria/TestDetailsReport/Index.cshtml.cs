@@ -10,10 +10,8 @@ using Microsoft.Extensions.Options;
 using LordeFen.Core;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationBE;
 using LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA;
 using LordeFen.Infrastructure.Framework.BaseFrameworkDA.Security;
-using LordeFen.SessionHelper.Business.ExaminationSession;
 using LordeFen.Web.Controllers;
 using LordeFen.Web.Pages.Pages.Common;
 using System;
@@ -23,8 +21,6 @@ using System.Data;
 using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
-using static LordeFen.Core.Common.InputParameters;
-using static LordeFen.Core.Framework.BaseFrameworkBE.GlobalCodes;
 
 namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.TestDetailsReport
 {
@@ -33,7 +29,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.TestDetailsReport
     /// the OnPostChange handlers as selections change. The final choice is posted as one positional
     /// list to OnPostProcessRequest.
     /// </summary>
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
         private readonly IOptions<ConnectionStrings> strConnectionString;
         private IOptions<AppSettings> _AppSetting;
@@ -258,7 +254,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.TestDetailsReport
                 strConnectionString = getconnectionstring(configuration);
                 Configuration = configuration;
                
-                ScreenName = SetScreenTitle(ClinicalInformationScreenId.Examination, strConnectionString);
+                ScreenName = SetScreenTitle(ClinicalInformationScreenId.Examination.TestDetailsReport, strConnectionString);
                 env = hostingEnvironment;
             }
             catch (Exception exc)

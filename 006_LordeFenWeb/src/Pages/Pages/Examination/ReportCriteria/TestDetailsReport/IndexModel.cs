@@ -1,6 +1,4 @@
 using Microsoft.AspNetCore.Mvc;
-using Microsoft.Infrastructure.AppBaseService;
-using Microsoft.Infrastructure.CrdFunctions;
 using Serilog;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using LordeFen.Core.Common;
@@ -11,7 +9,7 @@ using Newtonsoft.Json.Linq;
 
 namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.TestDetailsReport
 {
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
         public async Task<JsonResult> OnPostGetWorkType(object Obj)
         {

@@ -4,12 +4,9 @@ using Microsoft.AspNetCore.Mvc.Rendering;
 using Microsoft.Data.SqlClient;
 using Newtonsoft.Json.Linq;
 using LordeFen.Core.Common;
-using LordeFen.Core.Filters;
 using LordeFen.Portal;
-using LordeFen.Web.Services;
 using Serilog;
 using System.Data;
-using static LordeFen.Core.Common.General;
 
 namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.TestReportCriteriaNew;
 

@@ -1,3 +1,4 @@
+using LordeFen.SessionHelper;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Options;
@@ -5,19 +6,12 @@ using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using static LordeFen.SessionHelper.SecuritySession;
 using LordeFen.Core;
-using LordeFen.Core.Application.AdminBE;
-using LordeFen.Core.Business.Common;
 using LordeFen.Core.Business.Hrm.EmployeeBE;
 using System.ComponentModel.DataAnnotations;
-using LordeFen.Infrastructure.Application.AdminDA;
-using LordeFen.Infrastructure.Business.Common;
 using LordeFen.Infrastructure.Business.FinancialManagement.AccountingDA;
-using LordeFen.Infrastructure.Business.FinancialManagement.InventoryDA;
 using LordeFen.Infrastructure.Business.Hrm.EmployeeDA;
 using LordeFen.Infrastructure.Helper;
 using Serilog;
-using static LordeFen.Core.Framework.BaseFrameworkBE.FinancialManagementBE.Accounting;
-using static LordeFen.Core.Framework.DatabaseBE.DBEnums;
 using LordeFen.Core.Business.FinancialManagementBE;
 
 namespace LordeFen.Web.Pages.Pages.FinancialManagement.Accounting.EmployeeReimbursement
@@ -137,7 +131,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.Accounting.EmployeeReimbu
 
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(Core.Framework.BaseFrameworkBE.TaskId.Accounting.ReimbursementRequest, Core.Framework.BaseFrameworkBE.PermissionType.Add);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(Core.Framework.BaseFrameworkBE.TaskId.Accounting.ReimbursementRequest, Core.Framework.BaseFrameworkBE.PermissionType.Create);
         }
 
         public async Task OnGet()

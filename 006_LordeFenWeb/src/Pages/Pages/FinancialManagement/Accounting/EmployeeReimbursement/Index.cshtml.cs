@@ -1,20 +1,15 @@
+using LordeFen.SessionHelper;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Options;
 using static LordeFen.SessionHelper.SecuritySession;
 using LordeFen.Core;
-using LordeFen.Core.Application.AdminBE;
-using LordeFen.Core.Business.Common;
 using LordeFen.Core.Business.FinancialManagementBE;
 using System.ComponentModel.DataAnnotations;
-using LordeFen.Infrastructure.Application.AdminDA;
-using LordeFen.Infrastructure.Business.Common;
 using LordeFen.Infrastructure.Business.FinancialManagement.AccountingDA;
-using LordeFen.Infrastructure.Business.FinancialManagement.InventoryDA;
 using LordeFen.Infrastructure.Helper;
 using Serilog;
-using static LordeFen.Core.Framework.BaseFrameworkBE.FinancialManagementBE.Accounting;
 
 namespace LordeFen.Web.Pages.Pages.FinancialManagement.Accounting.EmployeeReimbursement
 {
@@ -77,7 +72,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.Accounting.EmployeeReimbu
 
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(Core.Framework.BaseFrameworkBE.TaskId.Accounting.ReimbursementRequest, Core.Framework.BaseFrameworkBE.PermissionType.Add);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(Core.Framework.BaseFrameworkBE.TaskId.Accounting.ReimbursementRequest, Core.Framework.BaseFrameworkBE.PermissionType.Create);
         }
         public async Task OnGet()
         {

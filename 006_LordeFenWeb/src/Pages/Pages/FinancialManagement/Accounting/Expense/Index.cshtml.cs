@@ -1,3 +1,4 @@
+using BaseFrameworkBE = LordeFen.Core.Framework.BaseFrameworkBE;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.RazorPages;
 using System;
@@ -14,7 +15,7 @@ using LordeFen.Infrastructure.Helper;
 using Microsoft.AspNetCore.Http;
 using LordeFen.SessionHelper;
 using Microsoft.Extensions.Configuration;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 
 namespace LordeFen.Web.Pages.Pages.FinancialManagement.Accounting.Expense
 {
@@ -31,7 +32,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.Accounting.Expense
 
         {
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(BaseFrameworkBE.FinancialManagementScreenId.Accounting, strConnectionString);
+            ScreenName = SetScreenTitle(BaseFrameworkBE.FinancialManagementScreenId.Accounting.Expense, strConnectionString);
             this.configuration = configuration;
             GetPermission();
         }
@@ -108,9 +109,9 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.Accounting.Expense
         #region "Permission"
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Accounting, PermissionType.View);
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Accounting, PermissionType.Edit);
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Accounting, PermissionType.Delete);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Accounting.Expense, PermissionType.Read);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Accounting.Expense, PermissionType.Update);
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Accounting.Expense, PermissionType.Delete);
         }
 
         #endregion

@@ -10,8 +10,6 @@ using System.Collections.Generic;
 using System.Data;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using System.Threading.Tasks;
-using LordeFen.Core.HumanResources.Nursing.ChronicIllness;
-using LordeFen.Infrastructure.DataAccess;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetCheckLog;
 using LordeFen.Core.Business.FinancialManagementBE;
@@ -140,7 +138,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetChec
             strConnectionString = this.getconnectionstring(configuration);
 
             // Screen Name
-            this.ScreenName = this.SetScreenTitle((int)FinancialManagementScreenId.AssetManagement, strConnectionString);
+            this.ScreenName = this.SetScreenTitle((int)FinancialManagementScreenId.AssetManagement.AssetCheck, strConnectionString);
 
             // NavId
             this.hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
@@ -177,9 +175,9 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetChec
         #region "GetPermission()" user accessibility of events based on role
         private void GetPermission()
         {
-            this.AllowCreate = SecurityHelper.IsTaskPermissionAllowed((short)TaskId.AssetManagement, PermissionType.Create);
-            this.AllowEdit = SecurityHelper.IsTaskPermissionAllowed((short)TaskId.AssetManagement, PermissionType.Edit);
-            this.AllowDelete = SecurityHelper.IsTaskPermissionAllowed((short)TaskId.AssetManagement, PermissionType.Delete);
+            this.AllowCreate = SecurityHelper.IsTaskPermissionAllowed((short)TaskId.AssetManagement.AssetCheck, PermissionType.Create);
+            this.AllowEdit = SecurityHelper.IsTaskPermissionAllowed((short)TaskId.AssetManagement.AssetCheck, PermissionType.Update);
+            this.AllowDelete = SecurityHelper.IsTaskPermissionAllowed((short)TaskId.AssetManagement.AssetCheck, PermissionType.Delete);
         }
 
         #endregion "GetPermission()"

@@ -5,14 +5,10 @@ using Microsoft.Azure.Storage;
 using Microsoft.Azure.Storage.Blob;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Options;
-using LordeFen.Core.Business.ClinicalManagementBE;
 using LordeFen.Core.Business.FinancialManagementBE;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.Infrastructure.Business.ClinicalManagementDA;
-using LordeFen.Infrastructure.Business.FinancialManagementDA.AssetManagementDA;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.Security.Business;
 using LordeFen.SessionHelper;
 using Serilog;
 using System;
@@ -129,7 +125,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetMain
         {
 
             AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.AssetManagement, PermissionType.Create);
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.AssetManagement, PermissionType.Modify);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.AssetManagement, PermissionType.Update);
             AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.AssetManagement, PermissionType.Delete);
             AllowPrint = SecurityHelper.IsTaskPermissionAllowed(TaskId.AssetManagement, PermissionType.Print);
 

@@ -12,22 +12,16 @@ using Microsoft.AspNetCore.Mvc.Rendering;
 using Microsoft.Data.SqlClient;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Options;
-using LordeFen.Core.Business.ApplicationBE;
 using LordeFen.Core.Business.FinancialManagementBE;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.Core.Report.FinancialManagement.AssetManagement.BE;
 using LordeFen.Infrastructure.Business.FinancialManagement.AssetManagementDA;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.Report.Datasets.FinancialManagement.AssetManagement;
 using LordeFen.SessionHelper;
 using LordeFen.Web.Pages.Pages.Common;
 using System.ComponentModel.DataAnnotations;
 using System.Data;
 
-using PageList = LordeFen.Web.Pages.Pages.Common.PageList;
-using static LordeFen.Core.Framework.BaseFrameworkBE.Enumerations;
-using LordeFen.Core.Application.CommonBE;
 #endregion
 
 namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetMaintenanceSchedule
@@ -183,7 +177,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetMain
             // from the injected options, which only go to the base class. They must be set before
             // SetScreenTitle, which reads them.
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle((int)FinancialManagementScreenId.AssetManagement, strConnectionString);
+            ScreenName = SetScreenTitle((int)FinancialManagementScreenId.AssetManagement.AssetMaintenance, strConnectionString);
             Configuration = configuration;
             // Permission flags are fixed once per page instance, and all are checked against the
             // AssetManagement task.
@@ -235,7 +229,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetMain
         private void GetPermission()
         {
             AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.AssetManagement, PermissionType.Create);
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.AssetManagement, PermissionType.Edit);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.AssetManagement, PermissionType.Update);
             AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.AssetManagement, PermissionType.Delete);
             AllowPrint = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.AssetManagement, PermissionType.Print);
         }
@@ -372,7 +366,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetMain
             // entry.
             await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId,
                     SecuritySession.UserProfile.UserId,
-                    SecuritySession.UserProfile.SessionId, (int)FinancialManagementScreenId.AssetManagement, "Search",
+                    SecuritySession.UserProfile.SessionId, (int)FinancialManagementScreenId.AssetManagement.AssetMaintenance, "Search",
                     0, "", (int)LordeFen.Core.Framework.BaseFrameworkBE.EnumAudit.FM, (int)LordeFen.Core.Framework.BaseFrameworkBE.EnumAuditSubEntity.AssetManagement);
 
         }
@@ -396,7 +390,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetMain
             // Report" entry.
             await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId,
                     SecuritySession.UserProfile.UserId,
-                    SecuritySession.UserProfile.SessionId, (int)FinancialManagementScreenId.AssetManagement, "View Report",
+                    SecuritySession.UserProfile.SessionId, (int)FinancialManagementScreenId.AssetManagement.AssetMaintenance, "View Report",
                     0, "View Report", (int)LordeFen.Core.Framework.BaseFrameworkBE.EnumAudit.FM, (int)LordeFen.Core.Framework.BaseFrameworkBE.EnumAuditSubEntity.AssetManagement);
             return new JsonResult(Result);
         }

@@ -23,10 +23,7 @@ using LordeFen.Infrastructure.Framework.UtilityDA;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
 using LordeFen.Web.Controllers;
-using LordeFen.Web.Factory;
-using LordeFen.Web.Helper;
 
-using LordeFen.Web.Pages.Pages.DBStructure.Common;
 using Serilog;
 using System;
 using System.Collections.Generic;
@@ -194,7 +191,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetMast
             strConnectionString = getconnectionstring(configuration);          
             this.configuration = configuration;         
             hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
-            ScreenName = SetScreenTitle((int)FinancialManagementScreenId.AssetManagement, strConnectionString);
+            ScreenName = SetScreenTitle((int)FinancialManagementScreenId.AssetManagement.AssetMaster, strConnectionString);
             UploadType = ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration").ToString();
             StorageConnection = configuration["appSettings:StorageConnection"];
             DocumentPath = configuration["appSettings:DocumentPath"];
@@ -217,9 +214,9 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetMast
 
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.AssetManagement, PermissionType.Add);
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.AssetManagement, PermissionType.Edit);
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.AssetManagement, PermissionType.Delete);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.AssetManagement.AssetMaster, PermissionType.Create);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.AssetManagement.AssetMaster, PermissionType.Update);
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.AssetManagement.AssetMaster, PermissionType.Delete);
         }
 
         /// <summary>
@@ -232,7 +229,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetMast
             try
             {
                  
-                id = Common.Decode(id);
+                id = LordeFen.Core.Common.Common.Decode(id);
                 Id = Convert.ToInt32(id);
                 AssetDocumentId = Convert.ToInt32(id);
                 indexAT = AT;
@@ -371,7 +368,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetMast
                 Result ResultAPI;
 
                 bool IsReferedData = false;
-                Id = Convert.ToInt32(Common.Decode(id));
+                Id = Convert.ToInt32(LordeFen.Core.Common.Common.Decode(id));
                 IsReferedData = await IsReferedInTransaction(Id);
                 if (IsReferedData)
                 {
@@ -391,7 +388,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetMast
 
                     case (int)ErrorCode.Success:
                         await AssetMasterDBObject.DeleteAssetLog(Id);
-                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)ScreenIds.AssetManagement, "Update", DateTime.Now, Common.Decode(id), (int)ActionType.Application, (int)ModuleIds.AssetManagement, false, false, null);
+                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)ScreenIds.AssetManagement, "Update", DateTime.Now, LordeFen.Core.Common.Common.Decode(id), (int)ActionType.Application, (int)ModuleIds.AssetManagement, false, false, null);
                         cache.Remove("LoadAssetTags");
                         TempData["Message"] = "Record Deleted";
                         return RedirectToPage("./Create", new { hdnNavId });
@@ -418,7 +415,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetMast
         {
             try
             {
-                Id = Convert.ToInt32(Common.Decode(id));
+                Id = Convert.ToInt32(LordeFen.Core.Common.Common.Decode(id));
                 await LoadAsseCheck();
 
                 long ReturnResult = await ModifyAsset();
@@ -429,7 +426,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetMast
                 Log.Error(ex, ex.Message);
                 TempData["ErrorMessage"] = "Error on loading data";
             }
-            return RedirectToPage("./Update", "", new { id = Common.Encode(id), hdnNavId });
+            return RedirectToPage("./Update", "", new { id = LordeFen.Core.Common.Common.Encode(id), hdnNavId });
         }
 
         /// <summary>
@@ -443,7 +440,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetMast
             try
             {
                  
-                id = Common.Decode(id);
+                id = LordeFen.Core.Common.Common.Decode(id);
                 Id = Convert.ToInt32(id);
                 LordeFen.Core.Business.FinancialManagementBE.AssetMaster AssetMasterData = new LordeFen.Core.Business.FinancialManagementBE.AssetMaster();
                 

@@ -7,8 +7,6 @@ using LordeFen.Core;
 using Serilog;
 using Microsoft.AspNetCore.Http;
 using Microsoft.Extensions.Configuration;
-using LordeFen.Core.Handler;
-using LordeFen.Core.Models;
 using LordeFen.Infrastructure.Helper;
 
 namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetMovement
@@ -54,7 +52,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetMove
             strConnectionString = getconnectionstring(configuration);
             // This must come after strConnectionString is read from configuration, because the
             // title lookup uses it.
-            ScreenName = SetScreenTitle(FinancialManagementScreenId.AssetManagement, strConnectionString);
+            ScreenName = SetScreenTitle(FinancialManagementScreenId.AssetManagement.AssetMovement, strConnectionString);
 
             // Get permission for the current user
             GetPermission();
@@ -71,7 +69,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetMove
         {
             // This is evaluated once, when the page model is constructed for the request.
             AllowCreate = 
-                SecurityHelper.IsTaskPermissionAllowed(TaskId.AssetManagement, PermissionType.IsCreate);
+                SecurityHelper.IsTaskPermissionAllowed(TaskId.AssetManagement.AssetMovement, PermissionType.IsCreate);
         }
 
 

@@ -7,30 +7,18 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetRest
     using Microsoft.Extensions.Options;
     using LordeFen.Core.Business.FinancialManagementBE;
     using LordeFen.Core.Framework.BaseFrameworkBE;
-    using LordeFen.Core.Utility.Business.SecurityBE;
-    using LordeFen.Infrastructure.Business.CommonBE;
     using LordeFen.Infrastructure.Business.FinancialManagement.AssetManagementDA;
-    using LordeFen.Infrastructure.Business.FinancialManagement.InventoryAndProcurementDA;
-    using LordeFen.Infrastructure.Business.Security;
     using LordeFen.Infrastructure.Helper;
     using LordeFen.Report;
-    using LordeFen.Report.Datasets.Configuration;
-    using LordeFen.Report.Datasets.FinancialManagement.InventoryProcurementPharmacy.MaterialRequisition;
     using LordeFen.SessionHelper;
     using LordeFen.Web.Pages.Pages.Common;
     using System.Security.Cryptography;
     using System.Text.Json;
          using LordeFen.Core.Business.FinancialManagementBE;
          using LordeFen.Core.Framework.BaseFrameworkBE;
-         using LordeFen.Core.Utility.Business.SecurityBE;
-         using LordeFen.Infrastructure.Business.CommonBE;
          using LordeFen.Infrastructure.Business.FinancialManagement.AssetManagementDA;
-         using LordeFen.Infrastructure.Business.FinancialManagement.InventoryAndProcurementDA;
-         using LordeFen.Infrastructure.Business.Security;
          using LordeFen.Infrastructure.Helper;
          using LordeFen.Report;
-         using LordeFen.Report.Datasets.Configuration;
-         using LordeFen.Report.Datasets.FinancialManagement.InventoryProcurementPharmacy.MaterialRequisition;
          using LordeFen.SessionHelper;
          using LordeFen.Web.Pages.Pages.Common;
          using Serilog;
@@ -129,12 +117,12 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetRest
             this.strConnectionString = getconnectionstring(configuration);
             // Page models are built per request, so the title and the create permission are read
             // again for every request.
-            ScreenName = SetScreenTitle(FinancialManagementScreenId.AssetManagement, strConnectionString);
+            ScreenName = SetScreenTitle(FinancialManagementScreenId.AssetManagement.AssetRestoration, strConnectionString);
             GetPermission();
         }
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.AssetManagement, PermissionType.Create);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.AssetManagement.AssetRestoration, PermissionType.Create);
        
         }
         public void OnGet()
@@ -184,7 +172,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetRest
                         
                         await AssetMaintenanceDBObject.SaveAssetRestorationData(_assetmaintenance);
                         await AuditHelper.CreateAuditActivityLog(
-                        SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)FinancialManagementScreenId.AssetManagement,
+                        SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)FinancialManagementScreenId.AssetManagement.AssetRestoration,
                        "Create", 0, "", 3, 2023,
                        false, false, null);
 

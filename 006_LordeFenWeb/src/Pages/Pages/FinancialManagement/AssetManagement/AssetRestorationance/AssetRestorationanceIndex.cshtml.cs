@@ -42,13 +42,13 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetRest
         #region "Constructor" 
 
         /// <summary>
-        /// Each read of this property builds a new CommonAssetRestorationance.
+        /// Each read of this property builds a new AssetMaintanance.CommonAssetMaintanance.
         /// </summary>
-        private CommonAssetRestorationance CommonAssetMaintananceObject
+        private AssetMaintanance.CommonAssetMaintanance CommonAssetMaintananceObject
         {
             get
             {
-                return new CommonAssetRestorationance(strConnectionString);
+                return new AssetMaintanance.CommonAssetMaintanance(strConnectionString);
             }
         }
 
@@ -59,7 +59,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetRest
         public IndexModel(IOptions<LordeFen.Core.ConnectionStrings> _strConnectionString, IHttpContextAccessor httpContextAccessor, IConfiguration configuration) : base(httpContextAccessor, _strConnectionString)
         {
             this.strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(FinancialManagementScreenId.AssetManagement, strConnectionString);
+            ScreenName = SetScreenTitle(FinancialManagementScreenId.AssetManagement.AssetRestoration, strConnectionString);
             GetPermission();
             
         }
@@ -73,7 +73,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetRest
         }
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.AssetManagement, PermissionType.Create);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.AssetManagement.AssetRestoration, PermissionType.Create);
             
         }
         #endregion

@@ -1,18 +1,15 @@
+using BaseFrameworkBE = LordeFen.Core.Framework.BaseFrameworkBE;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Http;
 using LordeFen.SessionHelper;
 using LordeFen.Core.Common;
 using Serilog;
-using LordeFen.Web.Pages.Pages.Framework.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Helper;
 using Microsoft.Extensions.Options;
 using LordeFen.Core;
 using LordeFen.Infrastructure.Business.FrontOffice.AppointmentDA;
 using LordeFen.Core.Business.FrontOfficeBE;
-using LordeFen.Infrastructure.Repositories.FrontOffice.AppointmentScheduling;
-using LordeFen.Web.Pages.Pages.FrontOffice.AppointmentScheduling.AppointmentResource;
-using LordeFen.Web.Pages.Pages.FrontOffice.Reports.TimeAwayFromWork;
 
 namespace LordeFen.Web.Pages.Pages.FrontOffice.AppointmentScheduling.MeetingAccountMaster
 {
@@ -55,7 +52,7 @@ namespace LordeFen.Web.Pages.Pages.FrontOffice.AppointmentScheduling.MeetingAcco
                 result = await DBObject.CreateMeeting(MasterData);
                 if (result > 0)
                 {
-                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)FrontOfficeScreenId.AppointmentScheduling, "Update", 0, MasterData.AccountName);
+                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)FrontOfficeScreenId.AppointmentScheduling.MeetingAccountMaster, "Update", 0, MasterData.AccountName);
 
                     return new Dictionary<string, string>
                     {
@@ -70,7 +67,7 @@ namespace LordeFen.Web.Pages.Pages.FrontOffice.AppointmentScheduling.MeetingAcco
 
                 if (result > 0)
                 {
-                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)FrontOfficeScreenId.AppointmentScheduling, "Create", 0, MasterData.AccountName);
+                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)FrontOfficeScreenId.AppointmentScheduling.MeetingAccountMaster, "Create", 0, MasterData.AccountName);
 
 
                     return new Dictionary<string, string>
@@ -122,7 +119,7 @@ namespace LordeFen.Web.Pages.Pages.FrontOffice.AppointmentScheduling.MeetingAcco
         {
 
             strConnectionString = getconnectionstring(configuration);
-            this.ScreenName = SetScreenTitle(BaseFrameworkBE.FrontOfficeScreenId.AppointmentScheduling, strConnectionString);
+            this.ScreenName = SetScreenTitle(BaseFrameworkBE.FrontOfficeScreenId.AppointmentScheduling.MeetingAccountMaster, strConnectionString);
             this.hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
             GetPermission();
             MeetingProvider = ConfigurationHelper.GetUserConfigurationValue("Appointment.MeetingProvider");
@@ -184,9 +181,9 @@ namespace LordeFen.Web.Pages.Pages.FrontOffice.AppointmentScheduling.MeetingAcco
 
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((long)TaskId.Appointment, PermissionType.Create);
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((long)TaskId.Appointment, PermissionType.Edit);
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((long)TaskId.Appointment, PermissionType.Delete);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((long)TaskId.Appointment.MeetingAccountMaster, PermissionType.Create);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((long)TaskId.Appointment.MeetingAccountMaster, PermissionType.Update);
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((long)TaskId.Appointment.MeetingAccountMaster, PermissionType.Delete);
 
         }
         public void OnGet()

@@ -1,14 +1,11 @@
-using Framework;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Rendering;
-using LordeFen.Core.Bases;
 using LordeFen.Core.Business.Hrm.EmployeeBE;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Business.Hrm.EmployeeDA;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
 using Microsoft.Extensions.Options;
-using static LordeFen.Portal.StringsQueryHRM;
 
 namespace LordeFen.Web.Pages.Pages.Hrm.Employee.CompanyMaster
 {
@@ -40,7 +37,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.CompanyMaster
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(HRScreenId.EmployeeManagement, strConnectionString);
+                ScreenName = SetScreenTitle(HRScreenId.EmployeeManagement.CompanyMaster, strConnectionString);
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
                 GetPermission();
             }
@@ -52,7 +49,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.CompanyMaster
         {
             try
             {
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.EmployeeManagement, PermissionType.Add);
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.EmployeeManagement.CompanyMaster, PermissionType.Create);
             }
             catch (Exception ex)
             {

@@ -9,18 +9,11 @@ using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.SessionHelper;
 using LordeFen.Core.Common;
 using LordeFen.Core.Business.Hrm.EmployeeBE;
-using LordeFen.Core.Business.Common.CommonBE;
-using LordeFen.Core.Business.Common.CommonBE.ScreenEventConfig;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.Infrastructure.Business.Common.CommonDA;
-using LordeFen.Infrastructure.Business.Common.CommonDA.Screen;
 using LordeFen.Infrastructure.Business.Hrm.EmployeeDA;
-using LordeFen.Infrastructure.DBConfiguration;
-using LordeFen.Infrastructure.Business.Common.CommonDA.SMSQueue;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.Extensions.Primitives;
 using Microsoft.AspNetCore.Http;
-using LordeFen.Core.Business.Common.CommonBE.Configuration;
 
 namespace LordeFen.Web.Pages.Pages.Hrm.Employee.CsrBenefiterMaster
 {
@@ -107,7 +100,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.CsrBenefiterMaster
                 // Queries on this page use the connection built from configuration, not the
                 // injected options handed to the base.
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(HRScreenId.EmployeeManagement, strConnectionString);
+                ScreenName = SetScreenTitle(HRScreenId.EmployeeManagement.CsrBenefiterMaster, strConnectionString);
                 // If this line throws, the catch skips GetPermission, so every Allow flag and both
                 // setting flags stay false.
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query[nameof(hdnNavId)]);
@@ -122,9 +115,9 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.CsrBenefiterMaster
         {
             try
             {
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Hrm, PermissionType.Create);
-                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Hrm, PermissionType.Edit);
-                AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Hrm, PermissionType.Delete);
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Hrm.CsrBenefiterMaster, PermissionType.Create);
+                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Hrm.CsrBenefiterMaster, PermissionType.Update);
+                AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Hrm.CsrBenefiterMaster, PermissionType.Delete);
 
                 // When auto-coding is on, the code field is not editable. If the setting is
                 // missing, Convert.ToBoolean(null) gives false, so the code becomes editable.
@@ -251,7 +244,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.CsrBenefiterMaster
                         await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId,
                                 SecuritySession.UserProfile.UserId,
                                 SecuritySession.UserProfile.SessionId,
-                                (short)HRScreenId.EmployeeManagement,
+                                (short)HRScreenId.EmployeeManagement.CsrBenefiterMaster,
                                 "Create",
                                 0,
                                 "Title-" + FirstName,

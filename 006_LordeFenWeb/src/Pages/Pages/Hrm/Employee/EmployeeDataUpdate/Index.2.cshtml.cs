@@ -3,20 +3,15 @@ using Microsoft.AspNetCore.Mvc.ModelBinding;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using LordeFen.Core.Business.CommonBE;
 using LordeFen.Core.Business.Hrm.EmployeeBE;
-using LordeFen.Data.Hrm;
-using LordeFen.Service.Hrm;
 using LordeFen.SessionHelper;
 
 namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeDataUpdate
 {
-  [RequestFormLimits(ValueCountLimit = 10000)]
   public partial class IndexModel : MasterPageModel
   {
     #region Properties
 
-    List<EmployeeData> _lstEmployeeDetails= new();
     public List<EmployeeData> LstEmployeeDetails { get { return _lstEmployeeDetails; } set { _lstEmployeeDetails = value; } }
 
 

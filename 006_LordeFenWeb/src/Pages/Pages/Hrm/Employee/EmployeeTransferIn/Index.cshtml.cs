@@ -7,8 +7,6 @@ using Microsoft.AspNetCore.Mvc.Rendering;
 using Microsoft.Extensions.Options;
 using LordeFen.Core;
 using LordeFen.Infrastructure.Business.Hrm.EmployeeDA;
-using LordeFen.Core.HSEQ;
-using LordeFen.Infrastructure.Repositories.HSEQ;
 using LordeFen.SessionHelper;
 using System;
 using System.Collections.Generic;
@@ -40,7 +38,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeTransferIn
                 // This page's queries use options read from configuration, not the injected
                 // options handed to the base.
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle((HRScreenId.EmployeeManagement), strConnectionString);
+                ScreenName = SetScreenTitle((HRScreenId.EmployeeManagement.EmployeeTransferIn), strConnectionString);
                 GetPermission();
             }
 
@@ -54,7 +52,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeTransferIn
         {
             try
             {
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Hrm, PermissionType.Create);
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Hrm.EmployeeTransfer, PermissionType.Create);
             }
             catch (Exception e)
             {

@@ -1,5 +1,6 @@
 namespace LordeFen.Web.Pages.Pages.Hrm.Employee.FamilyDetails
 {
+    using static LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeAllDetail.IndexModel;
     using System;
     using System.Collections.Generic;
     using System.Data;
@@ -16,7 +17,6 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.FamilyDetails
     using LordeFen.Core.Common;
     using LordeFen.Core.Framework.BaseFrameworkBE;
     using LordeFen.Infrastructure.Business.Hrm.EmployeeDA;
-    using LordeFen.Infrastructure.Common;
     using LordeFen.Infrastructure.Helper;
     using LordeFen.SessionHelper;
     using Serilog;

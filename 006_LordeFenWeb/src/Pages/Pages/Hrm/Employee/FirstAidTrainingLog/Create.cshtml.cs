@@ -13,7 +13,6 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.Infrastructure.Business.Company.LocationDA;
 using static System.Net.Mime.MediaTypeNames;
 using LordeFen.Web.Pages;
 using Serilog;
@@ -51,7 +50,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.FirstAidTrainingLog
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(HRScreenId.EmployeeManagement, strConnectionString);
+                ScreenName = SetScreenTitle(HRScreenId.EmployeeManagement.FirstAidTrainingLog, strConnectionString);
             }
             catch (Exception ex)
             {
@@ -111,8 +110,8 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.FirstAidTrainingLog
                     {
 
                         string empId = string.Join(',', EmployeeList.Where(x => x.IsChecked).Select(x => x.EmployeeId).ToList());
-                        empId = Common.CheckNullString(empId) != "" ? empId : "";
-                        if (Common.CheckNullString(empId) != "")
+                        empId = LordeFen.Core.Common.Common.CheckNullString(empId) != "" ? empId : "";
+                        if (LordeFen.Core.Common.Common.CheckNullString(empId) != "")
                         {
                             IDictionary<string, string>? DictionaryList = null;
                             DictionaryList = await CommonFirstAidTraining.CreateFirstAidTrainingLog(FirstAidTrainingDate, empId);

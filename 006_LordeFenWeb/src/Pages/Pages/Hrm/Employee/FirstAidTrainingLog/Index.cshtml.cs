@@ -12,7 +12,6 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.Infrastructure.Business.Company.LocationDA;
 using static System.Net.Mime.MediaTypeNames;
 using LordeFen.Web.Pages;
 using Serilog;
@@ -46,7 +45,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.FirstAidTrainingLog
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(HRScreenId.EmployeeManagement, strConnectionString);
+                ScreenName = SetScreenTitle(HRScreenId.EmployeeManagement.FirstAidTrainingLog, strConnectionString);
                 GetPermission();
             }
             catch (Exception ex)
@@ -65,7 +64,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.FirstAidTrainingLog
         {
             try
             {
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.EmployeeManagement, PermissionType.Save);
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.EmployeeManagement.FirstAidTrainingLog, PermissionType.Save);
             }
             catch (Exception ex)
             {

@@ -8,14 +8,11 @@ using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Core.Framework.DatabaseBE;
 using LordeFen.Core.Framework.UtilityBE;
 using LordeFen.Infrastructure.Business.Hrm.EmployeeDA;
-using LordeFen.Infrastructure.Business.Hrm.SettingsDA;
-using LordeFen.Infrastructure.Business.V2.UtilityDA;
 using LordeFen.Infrastructure.Framework.UtilityDA;
 using LordeFen.Infrastructure.Helper;
 using System.ComponentModel.DataAnnotations;
 using System.Threading.Tasks;
 using SessionSecurity = LordeFen.SessionHelper.SecuritySession;
-using LordeFen.Infrastructure.Business.Hrm.EmailBusiness;
 
 namespace LordeFen.Web.Pages.Pages.Hrm.Employee.LegalEntityMaster
 {
@@ -74,7 +71,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.LegalEntityMaster
         public UpdateModel(IOptions<ConnectionStrings> _strConnectionString, Microsoft.AspNetCore.Http.IHttpContextAccessor httpContextAccessor, IConfiguration configuration) : base(httpContextAccessor, _strConnectionString)
         {
             strConnectionString = getconnectionstring(configuration);
-         ScreenName = SetScreenTitle((int)HRScreenId.EmployeeManagement, strConnectionString);
+         ScreenName = SetScreenTitle((int)HRScreenId.EmployeeManagement.LegalEntityMaster, strConnectionString);
          hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
          GetPermission();
         }
@@ -82,15 +79,15 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.LegalEntityMaster
 
          public void GetPermission()
          {
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Common,PermissionType.Delete);
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Common,PermissionType.Edit);
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Common.LegalEntityMaster,PermissionType.Delete);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Common.LegalEntityMaster,PermissionType.Update);
          }
 
         public async Task<IActionResult> OnGet(string Id)
         {
             try
             {
-                Id = Common.Decode(Id);   
+                Id = LordeFen.Core.Common.Common.Decode(Id);   
                 if (Id!="")
                 {
                 EmailVisible = LordeFen.Infrastructure.Helper.ConfigurationHelper.GetUserConfigurationValue("sHrm.IsCompanydropdownVisible");
@@ -136,7 +133,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.LegalEntityMaster
             if (!ModelState.IsValid)
             {
                 TempData["ErrorMessage"] = "Fill all required Field";
-                return RedirectToPage("./Update", new { Id = Common.Encode(LegalEntityMasterId.ToString()), hdnNavId });
+                return RedirectToPage("./Update", new { Id = LordeFen.Core.Common.Common.Encode(LegalEntityMasterId.ToString()), hdnNavId });
             }
             try
             {
@@ -162,7 +159,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.LegalEntityMaster
                         if (IsReferred)
                         {
                             TempData["ErrorMessage"] = "Referred record can not be InActive";
-                            return RedirectToPage("./Update", new { Id = Common.Encode(LegalEntityMasterId.ToString()), hdnNavId });
+                            return RedirectToPage("./Update", new { Id = LordeFen.Core.Common.Common.Encode(LegalEntityMasterId.ToString()), hdnNavId });
                         }
                     }
                     
@@ -175,7 +172,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.LegalEntityMaster
 
                         if (!string.IsNullOrEmpty(SessionSecurity.UserProfile.SessionId))
 				        {
-				            await AuditHelper.CreateAuditActivityLog(SessionSecurity.UserProfile.OrgId, SessionSecurity.UserProfile.UserId, SessionSecurity.UserProfile.SessionId, (int)HRScreenId.EmployeeManagement, "Update", LegalEntityMasterId, "Id-" + LegalEntityMasterId.ToString() +"Title - "+Title, 3, 2023, false,false, null);
+				            await AuditHelper.CreateAuditActivityLog(SessionSecurity.UserProfile.OrgId, SessionSecurity.UserProfile.UserId, SessionSecurity.UserProfile.SessionId, (int)HRScreenId.EmployeeManagement.LegalEntityMaster, "Update", LegalEntityMasterId, "Id-" + LegalEntityMasterId.ToString() +"Title - "+Title, 3, 2023, false,false, null);
                         }
                         return RedirectToPage("./Create", new { hdnNavId });
                     }
@@ -217,13 +214,13 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.LegalEntityMaster
 
                         if (!string.IsNullOrEmpty(SessionSecurity.UserProfile.SessionId))
                         {
-                            await AuditHelper.CreateAuditActivityLog(SessionSecurity.UserProfile.OrgId, SessionSecurity.UserProfile.UserId, SessionSecurity.UserProfile.SessionId, (int)HRScreenId.EmployeeManagement, "Delete", LegalEntityMasterId, "Id-" + LegalEntityMasterId.ToString() +"Title - "+Title, 3, 2023, false, false, null);
+                            await AuditHelper.CreateAuditActivityLog(SessionSecurity.UserProfile.OrgId, SessionSecurity.UserProfile.UserId, SessionSecurity.UserProfile.SessionId, (int)HRScreenId.EmployeeManagement.LegalEntityMaster, "Delete", LegalEntityMasterId, "Id-" + LegalEntityMasterId.ToString() +"Title - "+Title, 3, 2023, false, false, null);
                         }
                         return RedirectToPage("./Create", new { hdnNavId });
                     }
                     else{
                         TempData["ErrorMessage"] = "Referred record cannot be Deleted";
-                         return RedirectToPage("./Update", new { Id = Common.Encode(LegalEntityMasterId.ToString()), hdnNavId });
+                         return RedirectToPage("./Update", new { Id = LordeFen.Core.Common.Common.Encode(LegalEntityMasterId.ToString()), hdnNavId });
 
                     }
             }

@@ -14,7 +14,6 @@ using System.Threading.Tasks;
 using System.Collections.Generic;
 using System.Linq;
 using System.Data;
-using LordeFen.Web.Pages.Pages.Hrm.Common;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
 using Microsoft.Extensions.Configuration;
@@ -336,7 +335,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.PreJoineeList
 
                         // The audit entry is written before the file is returned. If logging
                         // throws, the catch below redirects and no file is sent.
-                        await Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)HRScreenId.EmployeeManagement, "Export",
+                        await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)HRScreenId.EmployeeManagement, "Export",
                            0, "Export", 3,
                            2023, false, false, null);
 

@@ -5,7 +5,6 @@ using Microsoft.Data.SqlClient;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Options;
 using LordeFen.Core;
-using LordeFen.Core.Business.Common;
 using LordeFen.Core.Business.Hrm.EmployeeBE;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
@@ -28,7 +27,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.VerticalMaster
         {
             strConnectionString = getconnectionstring(configuration);
             hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
-            ScreenName = SetScreenTitle((int)HRScreenId.EmployeeManagement, strConnectionString);
+            ScreenName = SetScreenTitle((int)HRScreenId.EmployeeManagement.VerticalMaster, strConnectionString);
             GetPermission();
         }
         #endregion
@@ -91,7 +90,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.VerticalMaster
         {
             try
             {
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Hrm, (int)PermissionType.AllowCreateandPost);
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Hrm.VerticalMaster, PermissionType.AllowCreateandPost);
             }
             catch (Exception ex)
             {

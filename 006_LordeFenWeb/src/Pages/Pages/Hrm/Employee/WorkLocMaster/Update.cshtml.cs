@@ -1,10 +1,8 @@
 using LordeFen.Core;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.DatabaseBE;
-using LordeFen.Core.Framework.LibraryBE;
 using LordeFen.Core.Framework.UtilityBE;
 using LordeFen.Infrastructure.Business.Hrm.EmployeeDA;
-using LordeFen.Infrastructure.Framework.LibraryDA;
 using LordeFen.Infrastructure.Framework.UtilityDA;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
@@ -15,7 +13,7 @@ using Microsoft.Extensions.Options;
 using Serilog;
 using System.ComponentModel.DataAnnotations;
 using static LordeFen.Core.Common.Common;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 
 namespace LordeFen.Web.Pages.Pages.Hrm.Employee.WorkLocMaster
 {
@@ -65,7 +63,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.WorkLocMaster
         public UpdateModel(IOptions<ConnectionStrings> _strConnectionString, IConfiguration configuration, IHttpContextAccessor httpContextAccessor) : base(httpContextAccessor, _strConnectionString)
         {
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(HRScreenId.EmployeeManagement, strConnectionString);
+            ScreenName = SetScreenTitle(HRScreenId.EmployeeManagement.WorkLocMaster, strConnectionString);
             hdnNavId = Convert.ToInt32((string?)_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
             GetPermission();
         }
@@ -76,8 +74,8 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.WorkLocMaster
         {
             try
             {
-                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.EmployeeManagement, PermissionType.Update);
-                AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.EmployeeManagement, PermissionType.Delete);
+                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.EmployeeManagement.WorkLocMaster, PermissionType.Update);
+                AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.EmployeeManagement.WorkLocMaster, PermissionType.Delete);
             }
             catch (Exception ex)
             {
@@ -170,7 +168,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.WorkLocMaster
                     {
                         if (!String.IsNullOrEmpty(SecuritySession.UserProfile.SessionId) || SecuritySession.UserProfile.SessionId != null)
                         {
-                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)HRScreenId.EmployeeManagement,
+                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)HRScreenId.EmployeeManagement.WorkLocMaster,
                             AuditActivityType.Update, WorkLocationId,"Id-"+WorkLocationId.ToString() + " Code-"+Code+ " Title-" + Title);
                         }
 
@@ -214,7 +212,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.WorkLocMaster
                             TempData["ErrorMessage"] = "Error on Deletion";
                         break;
                         case 1 :
-                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)HRScreenId.EmployeeManagement,
+                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)HRScreenId.EmployeeManagement.WorkLocMaster,
                             AuditActivityType.Delete, 0,"Id-"+WorkLocationId.ToString());
 
                             TempData["Message"] = "Deleted Successfully";

@@ -5,11 +5,8 @@ using LordeFen.Core;
 using LordeFen.Core.Business.MaterialManagementBE;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.Core.Framework.MasterBE;
-using LordeFen.Infrastructure.Frameworks.MasterBL;
 using LordeFen.SessionHelper;
 using System.ComponentModel.DataAnnotations;
-using WalletDal;
 using LordeFen.Infrastructure.Helper;
 using Microsoft.Extensions.Configuration;
 using BinMasterEntities = LordeFen.Core.Business.MaterialManagementBE;
@@ -40,7 +37,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.BinMaste
             try
             {
                 strConnectionString = getconnectionstring(configuration); 
-                ScreenName = SetScreenTitle((int)MaterialManagementScreenId.InventoryPlanning, strConnectionString);
+                ScreenName = SetScreenTitle((int)MaterialManagementScreenId.InventoryPlanning.BinMaster, strConnectionString);
                 Tuple<bool, bool, bool> Permission = commonBinMaster.GetPermission();
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
                 AllowCreate = Permission.Item1;

@@ -7,11 +7,9 @@ using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Core.Framework.DatabaseBE;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.Infrastructure.Repositories.DatabaseRepository.StoredProcedures;
 using LordeFen.SessionHelper;
 using LordeFen.Web.Pages.Pages.Common;
 using System.ComponentModel.DataAnnotations;
-using WalletDal;
 using Microsoft.Extensions.Configuration;
 using BinMasterEntities = LordeFen.Core.Business.MaterialManagementBE;
 
@@ -50,7 +48,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.BinMaste
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle((int)MaterialManagementScreenId.InventoryPlanning, strConnectionString);
+                ScreenName = SetScreenTitle((int)MaterialManagementScreenId.InventoryPlanning.BinMaster, strConnectionString);
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
                 Tuple<bool, bool, bool> Permission = commonBinMaster.GetPermission();
                 AllowEdit = Permission.Item2;
@@ -84,7 +82,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.BinMaste
         {
             try
             {
-                binmastertid = Common.Decode(binmastertid);
+                binmastertid = LordeFen.Core.Common.Common.Decode(binmastertid);
                 if (int.Parse(binmastertid) > 0)
                 {
                     BinMasterEntities.BinMaster masterEntity = new BinMasterEntities.BinMaster();
@@ -118,7 +116,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.BinMaste
                 if (!ModelState.IsValid)
                 {
                     TempData["ErrorMessage"] = "Please Fill All Required Fields";
-                    return RedirectToPage("./Update", new { binmastertid = Common.Encode((BinMasterId).ToString()), hdnNavId = hdnNavId});
+                    return RedirectToPage("./Update", new { binmastertid = LordeFen.Core.Common.Common.Encode((BinMasterId).ToString()), hdnNavId = hdnNavId});
                 }
 
                 BinMasterEntities.BinMaster masterEntity = new BinMasterEntities.BinMaster();
@@ -136,7 +134,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.BinMaste
                     if (isreferedintransaction)
                     {
                         TempData["ErrorMessage"] = "Referred Record Cannot Be InActive";
-                        return RedirectToPage("./Update", new { binmastertid = Common.Encode((BinMasterId).ToString()), hdnNavId = hdnNavId });
+                        return RedirectToPage("./Update", new { binmastertid = LordeFen.Core.Common.Common.Encode((BinMasterId).ToString()), hdnNavId = hdnNavId });
                     }
                 }
 
@@ -162,7 +160,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.BinMaste
                 Serilog.Log.Error(ex, ex.Message);
             }
 
-            return RedirectToPage("./Update", new { binmastertid = Common.Encode((BinMasterId).ToString()), hdnNavId = hdnNavId });
+            return RedirectToPage("./Update", new { binmastertid = LordeFen.Core.Common.Common.Encode((BinMasterId).ToString()), hdnNavId = hdnNavId });
         }
 
         public async Task<IActionResult> OnPostDelete()
@@ -177,7 +175,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.BinMaste
                     if (IsReferedInTransaction > 0)
                     {
                         TempData["ErrorMessage"] = "Reference Record Cannot Be Deleted";
-                        return RedirectToPage("./Update", new { binmastertid = Common.Encode(BinMasterId.ToString()), hdnNavId = hdnNavId });
+                        return RedirectToPage("./Update", new { binmastertid = LordeFen.Core.Common.Common.Encode(BinMasterId.ToString()), hdnNavId = hdnNavId });
                     }
 
                     int ReturnCode = 0;
@@ -189,7 +187,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.BinMaste
                         //Activity Log
                         if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
                         {
-                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, Convert.ToInt32(MaterialManagementScreenId.InventoryPlanning), "Delete", BinMasterId, "Id-" + BinMasterId.ToString(),
+                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, Convert.ToInt32(MaterialManagementScreenId.InventoryPlanning.BinMaster), "Delete", BinMasterId, "Id-" + BinMasterId.ToString(),
                          Convert.ToInt32(ModuleId.MaterialManagement), 2023, false, false);
                         }
                         return RedirectToPage("./Create", new { hdnNavId = hdnNavId });
@@ -201,7 +199,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.BinMaste
             {
                 Serilog.Log.Error(ex, ex.Message);
             }
-            return RedirectToPage("./Update", new { binmastertid = Common.Encode(BinMasterId.ToString()), hdnNavId = hdnNavId });
+            return RedirectToPage("./Update", new { binmastertid = LordeFen.Core.Common.Common.Encode(BinMasterId.ToString()), hdnNavId = hdnNavId });
         }
         #endregion
     }

@@ -8,8 +8,7 @@ using Microsoft.Data.SqlClient;
 using Microsoft.Extensions.Options;
 using Serilog;
 using System.Data;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.Infrastructure.Requests;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 using Microsoft.AspNetCore.Mvc.Rendering;
 
 namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.ItemSubGroupMaster
@@ -20,9 +19,9 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.ItemSubG
         private const string _CreateOrUpdateItemSubGroup = "sIp.pItemSubGroupMasterUpdate";
         private const string _GetItemSubGroup = "sIp.pItemSubGroupMasterGet";
 
-        readonly IOptions<core.ConnectionStrings> strConnectionString;
+        readonly IOptions<LordeFen.Core.ConnectionStrings> strConnectionString;
 
-        public ItemSubGroupMasterCommon(IOptions<core.ConnectionStrings> _strConnectionString)
+        public ItemSubGroupMasterCommon(IOptions<LordeFen.Core.ConnectionStrings> _strConnectionString)
         {
             this.strConnectionString = _strConnectionString;
         }
@@ -128,7 +127,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.ItemSubG
                 if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
                 {
                     await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId,
-                                                    (int)MaterialManagementScreenId.InventoryPlanning, "Update", itemSubGroup.Id,
+                                                    (int)MaterialManagementScreenId.InventoryPlanning.ItemSubGroupMaster, "Update", itemSubGroup.Id,
                                                     "Id-" + itemSubGroup.Id.ToString() + " Code-" + itemSubGroup.Code + " Title-" + itemSubGroup.Name, (int)ModuleEnum.Home, (int)SubModuleEnum.HomeMaster);
                 }
                 return new Dictionary<string, string>
@@ -142,7 +141,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.ItemSubG
                 if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
                 {
                     await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId,
-                                                    (int)MaterialManagementScreenId.InventoryPlanning, "Create", itemSubGroup.Id,
+                                                    (int)MaterialManagementScreenId.InventoryPlanning.ItemSubGroupMaster, "Create", itemSubGroup.Id,
                                                     " Code-" + itemSubGroup.Code + " Title-" + itemSubGroup.Name, (int)ModuleEnum.Home, (int)SubModuleEnum.HomeMaster);
                 }
                 return new Dictionary<string, string>

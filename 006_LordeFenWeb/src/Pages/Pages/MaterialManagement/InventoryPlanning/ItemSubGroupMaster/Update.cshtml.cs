@@ -1,10 +1,10 @@
+using BaseFrameworkBE = LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Core.Business.MaterialManagementBE;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework;
 using LordeFen.Core.Framework.UtilityBE;
 using LordeFen.Infrastructure.Framework.UtilityDA;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.Infrastructure.Requests;
 using LordeFen.SessionHelper;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
@@ -29,7 +29,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.ItemSubG
         public int? hdnNavId { get; private set; }
 
         // Injected dependencies
-        private readonly IOptions<core.ConnectionStrings> strConnectionString;
+        private readonly IOptions<LordeFen.Core.ConnectionStrings> strConnectionString;
 
         // Bind properties to added fields
         [BindProperty]
@@ -63,13 +63,13 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.ItemSubG
 
         Dictionary<string, string> keyValuePairs = new Dictionary<string, string>();
 
-        public UpdateModel(IOptions<core.ConnectionStrings> _strConnectionString, IConfiguration configuration, IHttpContextAccessor httpContextAccessor) : base(httpContextAccessor, _strConnectionString)
+        public UpdateModel(IOptions<LordeFen.Core.ConnectionStrings> _strConnectionString, IConfiguration configuration, IHttpContextAccessor httpContextAccessor) : base(httpContextAccessor, _strConnectionString)
         {
             try
             {
                 this.strConnectionString = getconnectionstring(configuration);
 
-                ScreenName = SetScreenTitle((Int32)BaseFrameworkBE.MaterialManagementScreenId.InventoryPlanning, strConnectionString);
+                ScreenName = SetScreenTitle((Int32)BaseFrameworkBE.MaterialManagementScreenId.InventoryPlanning.ItemSubGroupMaster, strConnectionString);
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
 
                 GetPermission();
@@ -91,8 +91,8 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.ItemSubG
         {
             try
             {
-                AllowEdit = SecurityHelper.IsTaskPermissionAllowed((Int32)BaseFrameworkBE.TaskId.InventoryManagement, BaseFrameworkBE.PermissionType.Modify);
-                AllowDelete = SecurityHelper.IsTaskPermissionAllowed((Int32)BaseFrameworkBE.TaskId.InventoryManagement, BaseFrameworkBE.PermissionType.Delete);
+                AllowEdit = SecurityHelper.IsTaskPermissionAllowed((Int32)BaseFrameworkBE.TaskId.InventoryManagement.ItemSubGroupMaster, BaseFrameworkBE.PermissionType.Update);
+                AllowDelete = SecurityHelper.IsTaskPermissionAllowed((Int32)BaseFrameworkBE.TaskId.InventoryManagement.ItemSubGroupMaster, BaseFrameworkBE.PermissionType.Delete);
             }
             catch (Exception ex)
             {
@@ -217,7 +217,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.ItemSubG
                     {
                         // For Audit Log Identification
                         await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId,
-                                                        (int)BaseFrameworkBE.MaterialManagementScreenId.InventoryPlanning, "Delete", Convert.ToInt32(ItemSubGropuId),
+                                                        (int)BaseFrameworkBE.MaterialManagementScreenId.InventoryPlanning.ItemSubGroupMaster, "Delete", Convert.ToInt32(ItemSubGropuId),
                                                         "ItemSubGroupMasterId-" + ItemSubGropuId.ToString(), (int)BaseFrameworkBE.ModuleEnum.Home, (int)BaseFrameworkBE.SubModuleEnum.HomeMaster);
                     }
 

@@ -1,3 +1,4 @@
+using BaseFrameworkBE = LordeFen.Core.Framework.BaseFrameworkBE;
 using LazyCache;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
@@ -8,14 +9,12 @@ using Microsoft.Extensions.Options;
 using Newtonsoft.Json.Linq;
 using LordeFen.Core;
 using LordeFen.Core.Common;
-using LordeFen.Core.Constants;
 using LordeFen.Core.Framework;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
-using LordeFen.Web.Helpers;
 using Serilog;
 using System.Data;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 
 namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.StockItemPlanning
 {
@@ -23,7 +22,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.StockIte
     /// Page model for stock item planning: fills the group, category and planning-column lists and
     /// answers type-ahead item code lookups for the user's organisation.
     /// </summary>
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
         List<dynamic> Result;
         public bool AllowCreate { get; set; }
@@ -89,14 +88,14 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.StockIte
             // The connection used by this page comes from configuration, not from the injected
             // options handed to the base class.
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle((int)BaseFrameworkBE.MaterialManagementScreenId.InventoryPlanning, strConnectionString);
+            ScreenName = SetScreenTitle((int)BaseFrameworkBE.MaterialManagementScreenId.InventoryPlanning.StockItemPlanning, strConnectionString);
             GetPermission();           
         }
         private void GetPermission()
         {
             // Only edit permission is read here, so AllowCreate, AllowDelete and AllowPrint stay
             // false.
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.InventoryManagement, PermissionType.Update);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.InventoryManagement.StockItemPlanning, PermissionType.Update);
         }
         public async Task OnGet()
         {

@@ -1,20 +1,5 @@
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.Data.SqlClient;
-using LordeFen.Application.DTOs.MaterialManagement.InventoryPlanning.StockItemPlanning;
-using LordeFen.Application.Services.CommonService;
-using LordeFen.Application.Services.Identifier.Desktop;
-using LordeFen.Application.Services.Identifier.Master;
-using LordeFen.Application.Services.MaterialManagement.InventoryPlanning.StockItemPlanning;
-using LordeFen.Application.Services.MaterialManagement.MasterInfo.StockItem;
-using LordeFen.Application.Services.MaterialManagement.MasterInfo.StockManagement;
-using LordeFen.Application.Services.ResuableServices;
-using LordeFen.Domain.Entities.CommonEntities;
-using LordeFen.Domain.Entities.MaterialManagement;
-using LordeFen.Domain.Entities.MaterialManagement.InventoryPlanning.StockItemPlanning;
-using LordeFen.Domain.Entities.Procurement;
-using LordeFen.Domain.Entities.Screening;
-using LordeFen.Infrastructure.Services.CommonServices;
-using LordeFen.Web.Pages.Pages.Common.Account;
 using LordeFen.Web.Pages.Pages.Common.Master.ExportToExcel;
 using LazyCache;
 using Microsoft.Extensions.Caching.Distributed;
@@ -25,11 +10,8 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Threading.Tasks;
-using LordeFen.Infrastructure.Services.Persistence;
 using LordeFen.SessionHelper;
 using Newtonsoft.Json;
-using LordeFen.Application.DTOs.Common;
-using LordeFen.Infrastructure.Services.Security;
 using Microsoft.AspNetCore.Authorization;
 using Serilog;
 
@@ -40,27 +22,8 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.StockIte
     /// Page handlers for stock item planning: code lookup, search, save and spreadsheet export, all
     /// scoped to the organisation, location and store of the signed-in user.
     /// </summary>
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
-        /// <summary>
-        /// Filters for search and export; the shown handlers never assign them. Null and empty
-        /// strings go to the procedure as "", and group or category ids of zero or below go as 0.
-        /// </summary>
-        public int StockItemId { get; set; }
-        public string ItemNameLike { get; set; }
-        public string ItemCode { get; set; }
-        public string ItemName { get; set; }
-        public int ddlMainGroupId { get; set; }
-        public int ddlSubGroupId { get; set; }
-        public int ddlItemCategoryId { get; set; }
-        public string CodeLike { get; set; }
-        public bool IsCritical { get; set; }
-        public bool IsFirstAid { get; set; }
-
-        private List<Object> Result;
-        private readonly string ObsoletedId;
-        private readonly string ExcludingIds;
-        private clConn clConnObj { get; }
 
         public async Task<IActionResult> OnPostSearchByCode([FromBody] Object Obj)
         {

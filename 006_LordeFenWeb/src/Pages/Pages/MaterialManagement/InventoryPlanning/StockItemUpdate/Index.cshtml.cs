@@ -1,3 +1,4 @@
+using LordeFen.Core;
 using LazyCache;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.ModelBinding.Validation;
@@ -6,15 +7,10 @@ using Microsoft.Extensions.Options;
 using Microsoft.IdentityModel.Tokens;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using LordeFen.Core.Business.HrmBE.Notifications;
-using LordeFen.Core.Business.HrmBE.STAFFCLAIMProcess;
 using LordeFen.Core.Business.MaterialManagementBE;
-using LordeFen.Core.Business.MaterialManagementBE.InventoryPlanning;
 using LordeFen.Core.Common;
-using LordeFen.Core.Framework.AdminFrameworkBE;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Business.Hrm.EmployeeDA;
-using LordeFen.Infrastructure.Business.HrmDA.HrmMasterDA;
 using LordeFen.Infrastructure.Business.MaterialManagement.ProcurementDA;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
@@ -22,9 +18,7 @@ using Serilog;
 using System.Data;
 using System.Xml.Linq;
 using Microsoft.AspNetCore.Mvc.Rendering;
-using LordeFen.Core.Business.MaterialManagementBE.StoreInventoryMgt;
 using LordeFen.Web.Pages.Pages.Common.Master.ExportToExcel;
-using LordeFen.Infrastructure.Business.MaterialManagement.InventoryPlanning.StockInwardDA;
 namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.StockItemUpdate
 {
     public class IndexModel : MasterPageModel
@@ -78,7 +72,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.StockIte
         public string ToSerialNo { get; set; }
         // DB Service Class
         private clConn clConnObj => new clConn(strConnectionString);
-        public Infrastructure.Business.MaterialManagement.ProcurementDA.StockTransferRequestDB stockTransferRequestDB => new Infrastructure.Business.MaterialManagement.ProcurementDA.StockTransferRequestDB(strConnectionString);
+        public LordeFen.Infrastructure.Business.MaterialManagement.ProcurementDA.StockTransferRequestDB stockTransferRequestDB => new LordeFen.Infrastructure.Business.MaterialManagement.ProcurementDA.StockTransferRequestDB(strConnectionString);
         public EmployeeUpdateDB EmployeeDataUpdateService()
         {
             return new EmployeeUpdateDB(strConnectionString);
@@ -87,8 +81,8 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.StockIte
              : base(httpContextAccessor, _strConnectionString)
         {
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle((long)MaterialManagementScreenId.InventoryPlanning, strConnectionString);
-            AllowUpdate = SecurityHelper.IsTaskPermissionAllowed((long)TaskId.EmployeeManagement, PermissionType.Edit);
+            ScreenName = SetScreenTitle((long)MaterialManagementScreenId.InventoryPlanning.StockItemUpdate, strConnectionString);
+            AllowUpdate = SecurityHelper.IsTaskPermissionAllowed((long)TaskId.EmployeeManagement, PermissionType.Update);
         }
         public async Task OnGet()
         {
@@ -126,7 +120,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.StockIte
                 dsExportData.Tables[0].Columns.Remove("StoreLocationId");
                 dsExportData.Tables[0].Columns.Remove("StockItemId");
                 Byte[] result = ExportToExcelCommon.GetByteData_FromDataSet_ForExport(dsExportData);
-                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (long)MaterialManagementScreenId.InventoryPlanning, "Export");
+                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (long)MaterialManagementScreenId.InventoryPlanning.StockItemUpdate, "Export");
                 return File(result, "application/text", "Stock Item Plannig.xls");
             }
             return Page();
@@ -183,7 +177,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.StockIte
                 Cache.Remove($"Common.ItemTitleAll");
                 if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
                 {
-                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (long)MaterialManagementScreenId.InventoryPlanning, "Save");
+                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (long)MaterialManagementScreenId.InventoryPlanning.StockItemUpdate, "Save");
                 }
             }
             catch (Exception ex)

@@ -25,26 +25,15 @@ using LordeFen.Core.Common;
 using LordeFen.Core.Framework;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Framework;
-using LordeFen.Infrastructure.Business.FrameworkDA;
-using LordeFen.Core.Framework.FrameworkBE;
 using LordeFen.Web.Pages.Pages.Common;
 using LordeFen.Core.Business;
-using LordeFen.Infrastructure.Business.OccupationalHealthDA;
-using LordeFen.Core.Application.ESEBE;
-using LordeFen.Infrastructure.Application.WorkFlowDA;
-using LordeFen.Infrastructure.Business.ESE;
-using LordeFen.Infrastructure.Common;
-using LordeFen.Web.Pages.Pages.OccupationalHealth.Common;
 using LordeFen.Infrastructure.Helper;
 using ISESessionHelper = LordeFen.SessionHelper.SecuritySession;
 using LordeFen.SessionHelper;
-using LordeFen.Infrastructure.Business.OccupationalHealth.Common;
 using LordeFen.Infrastructure.Business.MaterialManagement.ProcurementDA;
 using LordeFen.Infrastructure.Application.SearchDA;
 using LordeFen.Core.Application.MasterBE;
-using LordeFen.Web.Hosting.Services.Pages.Masters;
 using LordeFen.Core.Application.SearchBE;
-using LordeFen.Core.Application.MessageBE;
 
 namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.FirstAidInspection
 {
@@ -88,7 +77,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.FirstAidInspec
             strConnectionString = getconnectionstring(configuration);
             this.configuration = configuration;
             this.environment = _environment;
-            ScreenName = SetScreenTitle((int)MaterialManagementScreenId.Procurement, strConnectionString);
+            ScreenName = SetScreenTitle((int)MaterialManagementScreenId.Procurement.FirstAidInspection, strConnectionString);
             GetPermission();
         }
 
@@ -108,10 +97,10 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.FirstAidInspec
         public DateTime? InspectionDate { get; set; }
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Procurement, (int)PermissionType.New);
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Procurement, (int)PermissionType.Edit);
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Procurement, (int)PermissionType.Delete);
-            AllowPrint = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Procurement, (int)PermissionType.Print);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Procurement.FirstAidInspection, PermissionType.Create);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Procurement.FirstAidInspection, PermissionType.Update);
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Procurement.FirstAidInspection, PermissionType.Delete);
+            AllowPrint = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Procurement.FirstAidInspection, PermissionType.Print);
         }
         [BindProperty]
         public List<FirstAidMaster> FirstAidMasterList { get; set; }
@@ -139,7 +128,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.FirstAidInspec
                 dictionary = await _FirstAidInspectionCommon.OnPostSaveDatas(JObject.Parse(Obj.ToString()), FirstAidInspectionHiddenField);
 
                 AuditHelper.CreateAuditActivityLogsync(ESESessionHelper.UserProfile.OrgId, ESESessionHelper.UserProfile.UserId, ESESessionHelper.UserProfile.SessionId,
-                                                 (int)MaterialManagementScreenId.Procurement, "Save", 0, "", (int)FirstAidInspectionDetails.First_Aid_Inspection_Detail);
+                                                 (int)MaterialManagementScreenId.Procurement.FirstAidInspection, "Save", 0, "", (int)FirstAidInspectionDetails.First_Aid_Inspection_Detail);
             }
             catch (Exception ex)
             {

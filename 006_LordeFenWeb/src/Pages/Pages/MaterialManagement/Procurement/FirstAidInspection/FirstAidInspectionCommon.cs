@@ -17,7 +17,6 @@ using LordeFen.Core.Application.MasterBE;
 using LordeFen.Core.Business.AdministrationBE;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.Infrastructure.Business.GeneralMaster;
 using LordeFen.Infrastructure.Business.MaterialManagement.ProcurementDA;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.Web.Pages.Pages.Common;
@@ -133,8 +132,8 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.FirstAidInspec
         public async Task<DataSet> GetDocumentDatas(Int64 id)
         {
             DataSet returnValue;
-            bool readPerm = SecurityHelper.IsTaskPermissionAllowed((TaskId.Procurement)312, PermissionType.Read);
-            bool deletePerm = SecurityHelper.IsTaskPermissionAllowed((TaskId.Procurement)312, PermissionType.Delete);
+            bool readPerm = SecurityHelper.IsTaskPermissionAllowed((TaskId.Procurement.FirstAidInspection)312, PermissionType.Read);
+            bool deletePerm = SecurityHelper.IsTaskPermissionAllowed((TaskId.Procurement.FirstAidInspection)312, PermissionType.Delete);
             // Maps the upload setting to the code the procedure expects: "Local Drive" is 1,
             // "Different Drive" is 2, anything else is 3.
             string ConfVal = "";

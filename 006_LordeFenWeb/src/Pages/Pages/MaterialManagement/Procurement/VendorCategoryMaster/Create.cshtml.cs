@@ -1,3 +1,4 @@
+using Microsoft.Extensions.Options;
 using System.ComponentModel.DataAnnotations;
 using LordeFen.Core.Common;
 using LordeFen.Core.Business.MaterialManagementBE;
@@ -7,12 +8,8 @@ using LordeFen.Infrastructure.Helper;
 using Microsoft.AspNetCore.Mvc;
 using LordeFen.Infrastructure.Framework.UtilityDA;
 using LordeFen.Core.Framework.UtilityBE;
-using LordeFen.Core.Business.AdminBE;
-using LordeFen.Core.Business.AdminDA;
-using LordeFen.Infrastructure.Framework.DatabaseDA;
 using LordeFen.Core.Framework.DatabaseBE;
 using static System.Net.WebRequestMethods;
-using LordeFen.Core.Business.NotificationBE;
 
 using System.Data;
 using Microsoft.Data.SqlClient;
@@ -93,7 +90,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.VendorCategory
             if (Result == 1)
             {
                 if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
-                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, Convert.ToInt32(MaterialManagementScreenId.Procurement), "Create", Convert.ToInt32(vendorEntities.Id), " Code-" + vendorEntities.Code + " Title-" + vendorEntities.Title, 3, 2023, false, false, null);
+                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, Convert.ToInt32(MaterialManagementScreenId.Procurement.VendorCategoryMaster), "Create", Convert.ToInt32(vendorEntities.Id), " Code-" + vendorEntities.Code + " Title-" + vendorEntities.Title, 3, 2023, false, false, null);
 
                 return new Dictionary<string, string> { { "Id", "1" }, { "TempData", "Created Successfully" } };
             }
@@ -173,7 +170,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.VendorCategory
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(MaterialManagementScreenId.Procurement, strConnectionString);
+                ScreenName = SetScreenTitle(MaterialManagementScreenId.Procurement.VendorCategoryMaster, strConnectionString);
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
                 GetPermission();
 
@@ -190,7 +187,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.VendorCategory
         {
             try
             {
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Procurement, PermissionType.Create);
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Procurement.VendorCategoryMaster, PermissionType.Create);
 
             }
             catch (Exception ex)
@@ -275,7 +272,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.VendorCategory
                 }
                 else
                 {
-                    return new JsonResult(Common.Encode(VendorCategory.Id.ToString()));
+                    return new JsonResult(LordeFen.Core.Common.Common.Encode(VendorCategory.Id.ToString()));
 
                 }
             }

@@ -44,14 +44,14 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.TestMasterU
         public List<SelectListItem> ddlMainGroup { get; set; }
         private List<SelectListItem> Result = new List<SelectListItem>();
         [BindProperty]
-        public List<TestMaster> TestMasterList { get; set; }
+        public List<LordeFen.Core.Business.RevenueCycleManagementBE.TestMaster> TestMasterList { get; set; }
         public IndexModel(IOptions<Core.ConnectionStrings> _strConnectionString, Microsoft.AspNetCore.Http.IHttpContextAccessor httpContextAccessor, IConfiguration configuration) : base(httpContextAccessor, _strConnectionString)
         {
             try
             {
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
                 strConnectionString =getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(ClinicalInformationScreenId.Diagnostic, strConnectionString);
+                ScreenName = SetScreenTitle(ClinicalInformationScreenId.Diagnostic.TestMasterUpdate, strConnectionString);
                 GetPermission();
             }
             catch (Exception ex)
@@ -64,18 +64,18 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.TestMasterU
 
             try
             {
-                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.OrderEntry, PermissionType.Edit);
+                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.OrderEntry.OrderEntry, PermissionType.Update);
             }
             catch (Exception ex)
             {
                 Serilog.Log.Error(ex, ex.Message);
             }
         }
-        public Infrastructure.Business.RevenueCycleManagement.OrderEntryDA.TestMasterDB testMasterDB
+        public LordeFen.Infrastructure.Business.RevenueCycleManagement.OrderEntryDA.TestMasterDB testMasterDB
         {
             get
             {
-                return new Infrastructure.Business.RevenueCycleManagement.OrderEntryDA.TestMasterDB(strConnectionString);
+                return new LordeFen.Infrastructure.Business.RevenueCycleManagement.OrderEntryDA.TestMasterDB(strConnectionString);
             }
         }
         private clConn clConnObj
@@ -134,7 +134,7 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.TestMasterU
         {
             try
             {
-                TestMaster calcEntrySub = new TestMaster();
+                LordeFen.Core.Business.RevenueCycleManagementBE.TestMaster calcEntrySub = new LordeFen.Core.Business.RevenueCycleManagementBE.TestMaster();
                 calcEntrySub.Id = 0;
                 calcEntrySub.OrgId = SecuritySession.UserProfile.OrgId;
                 calcEntrySub.Code = Code != null ? Code : "";

@@ -5,35 +5,22 @@ using Microsoft.Data.SqlClient;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Options;
 using Newtonsoft.Json.Linq;
-using LordeFen.Core.Business.Common;
-using LordeFen.Core.Business.Health.ExaminationBE;
-using LordeFen.Core.Business.HR;
 using LordeFen.Core.Business.Safety;
-using LordeFen.Core.Business.Safety.BillingBE;
-using LordeFen.Core.Business.Safety.HomeVisitBE;
 using LordeFen.Core.Business.Safety.IncidentBE;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.UtilityBE;
-using LordeFen.Infrastructure.Business.HR.EmployeeDA;
-using LordeFen.Infrastructure.Business.Health.ExaminationDA;
-using LordeFen.Infrastructure.Business.Safety.BillingDA;
-using LordeFen.Infrastructure.Business.Safety.ConsultationDA;
-using LordeFen.Infrastructure.Business.Safety.HomeVisitDA;
 using LordeFen.Infrastructure.Business.Safety.IncidentDA;
 using LordeFen.Infrastructure.Framework.UtilityDA;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
-using LordeFen.Web.Pages.Pages.Audit;
 using LordeFen.Web.Pages.Pages.Common;
-using LordeFen.Web.Pages.Pages.HR;
-using LordeFen.Web.Pages.Pages.Safety.Billing;
 using Serilog;
 using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Threading.Tasks;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 using IncidentListingBE = LordeFen.Core.Business.Safety.IncidentBE.IncidentListing;
 
 namespace LordeFen.Web.Pages.Pages.Safety.Incident.IncidentListing
@@ -251,7 +238,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.IncidentListing
                 strConnectionString = getconnectionstring(configuration);
                 Configuration = configuration;
                 cOrgId = SecuritySession.UserProfile.OrgId;
-                ScreenName = SetScreenTitle((int)SafetyScreenId.Incident, strConnectionString);
+                ScreenName = SetScreenTitle((int)SafetyScreenId.Incident.IncidentListing, strConnectionString);
                 GetPermission();
 
             }
@@ -270,9 +257,9 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.IncidentListing
         }
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Incident, PermissionType.Create);
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Incident, PermissionType.Write);
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Incident, PermissionType.Delete);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Incident.IncidentListing, PermissionType.Create);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Incident.IncidentListing, PermissionType.Write);
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Incident.IncidentListing, PermissionType.Delete);
 
         }
         public async Task OnGet(string incidentid, int causeId = 0, bool isCustomLog = false)
@@ -684,7 +671,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.IncidentListing
                 ReturnCode = await DBObject.DeleteRecord(SecuritySession.UserProfile.OrgId, followid, "sExamination.tAccidentLogFollowup");
 
                 await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SafetyScreenId.IncidentOHLog, "Delete"
-                    , 0, "followupid -" + followid, (int)TaskId.Incident, (int)LordeFen.Infrastructure.Helper.Common.EntityTypeEnum.OHLog, false, false, null);
+                    , 0, "followupid -" + followid, (int)TaskId.Incident.IncidentListing, (int)LordeFen.Infrastructure.Helper.Common.EntityTypeEnum.OHLog, false, false, null);
 
                 return new JsonResult(ReturnCode);
             }
@@ -722,7 +709,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.IncidentListing
                         TempData["ErrorMessage"] = "Error on loading data"; break;
                     case 1:
                         await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SafetyScreenId.IncidentOHLog, "Delete"
-                  , 0, EmpCode != null ? EmpCode : _Id.ToString(), (int)TaskId.Incident, (int)LordeFen.Infrastructure.Helper.Common.EntityTypeEnum.OHLog, false, false, null);
+                  , 0, EmpCode != null ? EmpCode : _Id.ToString(), (int)TaskId.Incident.IncidentListing, (int)LordeFen.Infrastructure.Helper.Common.EntityTypeEnum.OHLog, false, false, null);
                         TempData["Message"] = "Record Deleted";
                         return RedirectToPage("./Index");
                     case -101:

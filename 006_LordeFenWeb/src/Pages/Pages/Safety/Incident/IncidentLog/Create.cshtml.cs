@@ -13,7 +13,6 @@ using LordeFen.Core.Business.Safety.IncidentBE;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Application.SearchDA;
 using LordeFen.Infrastructure.Business.Safety.IncidentDA;
-using LordeFen.Infrastructure.Domain.Framework.RolePermissionDA;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
 using LordeFen.Web.Pages.Pages.Common;
@@ -88,7 +87,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.IncidentLog
         [BindProperty] public string SourceIdHiddenField { get; set; }
         [BindProperty] public int hdnParticipantSourceTypeId { get; set; }
         [BindProperty] public List<IncidentGridModel> IncidentLogDataList { set; get; }
-        [BindProperty] public List<IncidentListing> IncidentLogDataList_Followup { get; set; }
+        [BindProperty] public List<LordeFen.Core.Business.Safety.IncidentBE.IncidentListing> IncidentLogDataList_Followup { get; set; }
         [BindProperty] public string FollowUpId { get; set; }
         [BindProperty] public bool isFollowUpEnable { get; set; }
         [BindProperty] public bool isEnableControls { get; set; }
@@ -155,7 +154,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.IncidentLog
             cOrgId = SecuritySession.UserProfile.OrgId;
 
             #region Set Screen Name
-            ScreenName = SetScreenTitle(SafetyScreenId.Incident, strConnectionString);
+            ScreenName = SetScreenTitle(SafetyScreenId.Incident.IncidentLog, strConnectionString);
             #endregion Set Screen Name
 
             GetPermission();
@@ -163,7 +162,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.IncidentLog
 
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Incident, PermissionType.Add);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Incident.IncidentLog, PermissionType.Create);
         }
 
         public void BindDropDownList()
@@ -266,7 +265,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.IncidentLog
                 else
                 {
                     CommonCsrBenefiterMaster Getemployee = new CommonCsrBenefiterMaster(strConnectionString);
-                    IncidentListing objIncident = new IncidentListing();
+                    LordeFen.Core.Business.Safety.IncidentBE.IncidentListing objIncident = new LordeFen.Core.Business.Safety.IncidentBE.IncidentListing();
                     FrontofficeSession.EmployeeId = Int64.Parse(objIncident.EmployeeId.ToString());
                     objeEmployeeDetails.Id = FrontofficeSession.EmployeeId;
                     objeEmployeeDetails.Code = EmployeeCode;
@@ -309,7 +308,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.IncidentLog
         #region Screen Validation Code
         public async Task<DataSet?> GetScreenValidationList(int OrgId)
         {
-            var ScreenId = SafetyScreenId.Incident;
+            var ScreenId = SafetyScreenId.Incident.IncidentLog;
             var ScreenIdInt = Convert.ToInt32(ScreenId);
             DataSet ScreenFieldNamesListDS = await commonFunction.GetScreenValidationList(ScreenIdInt, OrgId);
             return ScreenFieldNamesListDS;
@@ -415,7 +414,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.IncidentLog
                         await CreateOrUpdateAccident();
                        
                         TempData["Message"] = "Save Successfully";
-                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (short)TaskId.Incident, "Create", 0, "Code-" + EmployeeCode, 3, 2023, false, false, null);
+                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (short)TaskId.Incident.IncidentLog, "Create", 0, "Code-" + EmployeeCode, 3, 2023, false, false, null);
                         return RedirectToPage("Update", new { id = Core.Common.Common.Encode(DetailHiddenField) });
                     }
                 }
@@ -459,7 +458,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.IncidentLog
             {
                 if (SafetySession.FollowUpList == null)
                 {
-                    IncidentListing objIncident = new IncidentListing();
+                    LordeFen.Core.Business.Safety.IncidentBE.IncidentListing objIncident = new LordeFen.Core.Business.Safety.IncidentBE.IncidentListing();
                     var incidentModel = IncidentListingServiceClient.GetFollowUpList(objIncident);
                     if (incidentModel != null)
                     {
@@ -484,7 +483,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.IncidentLog
         }
         private void GetAvailableFollowUpDetails(long Id)
         {
-            IncidentListing objIncident = new IncidentListing();
+            LordeFen.Core.Business.Safety.IncidentBE.IncidentListing objIncident = new LordeFen.Core.Business.Safety.IncidentBE.IncidentListing();
             objIncident.IncidentId = Id;
             if (!string.IsNullOrEmpty(SourceIdHiddenField))
             {
@@ -519,7 +518,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.IncidentLog
         private long CreateOrUpdateAccidentFollowUp()
         {
             long ID = 0;
-            IncidentListing AccidentDetails = new IncidentListing();
+            LordeFen.Core.Business.Safety.IncidentBE.IncidentListing AccidentDetails = new LordeFen.Core.Business.Safety.IncidentBE.IncidentListing();
             try
             {
                 if (!string.IsNullOrEmpty(DetailHiddenField))
@@ -561,7 +560,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.IncidentLog
 
         public JsonResult OnPostBindFollwupList([FromBody] object str)
         {
-            List<IncidentListing> lstFollowup = new List<IncidentListing>();
+            List<LordeFen.Core.Business.Safety.IncidentBE.IncidentListing> lstFollowup = new List<LordeFen.Core.Business.Safety.IncidentBE.IncidentListing>();
             try
             {
                 dynamic jsonObj = JObject.Parse(str.ToString());
@@ -604,9 +603,9 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.IncidentLog
             dynamic jsonObj = JObject.Parse(str.ToString());
             string FollowUpId = jsonObj.FollowUpId.Value.ToString();
             long Id = long.Parse(FollowUpId);
-            IncidentListing objIncident = new IncidentListing();
+            LordeFen.Core.Business.Safety.IncidentBE.IncidentListing objIncident = new LordeFen.Core.Business.Safety.IncidentBE.IncidentListing();
             objIncident.Id = Id;
-            List<IncidentListing>? FollowUpDetail = IncidentListingServiceClient.GetFollowUpList(objIncident);
+            List<LordeFen.Core.Business.Safety.IncidentBE.IncidentListing>? FollowUpDetail = IncidentListingServiceClient.GetFollowUpList(objIncident);
             return new JsonResult(FollowUpDetail);
         }
         #endregion Detail Page Method
@@ -766,7 +765,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.IncidentLog
         private async Task CreateOrUpdateAccident()
         {
             long accidentId = 0;
-            IncidentListing AccidentDetails = new IncidentListing();
+            LordeFen.Core.Business.Safety.IncidentBE.IncidentListing AccidentDetails = new LordeFen.Core.Business.Safety.IncidentBE.IncidentListing();
             try
             {
                 if (!string.IsNullOrEmpty(DetailHiddenField))

@@ -16,8 +16,6 @@ using LordeFen.Infrastructure.Business.Safety.IncidentDA;
 using LordeFen.Infrastructure.Helper;
 using Microsoft.Extensions.Localization;
 using LordeFen.Core;
-using LordeFen.Core.Business.Core.CompanyManagementBE;
-using LordeFen.Infrastructure.Contract.Core.CompanyManagementDA;
 using System.Data.SqlTypes;
 
 namespace LordeFen.Web.Pages.Pages.Safety.Incident.IncidentLog
@@ -55,7 +53,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.IncidentLog
         public List<SelectListItem> ddlIncedentType { get; set; }
 
         [BindProperty]
-        public List<IncidentListing> lstIncidentListing { get; set; }
+        public List<LordeFen.Core.Business.Safety.IncidentBE.IncidentListing> lstIncidentListing { get; set; }
 
         public int? hdnNavId { get; private set; }
 
@@ -78,8 +76,8 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.IncidentLog
         {
             // The connection string comes from configuration, not from the injected options.
             strConnectionString = getconnectionstring(configuration); 
-            ScreenName = SetScreenTitle(SafetyScreenId.Incident, strConnectionString);
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Incident, PermissionType.Add); 
+            ScreenName = SetScreenTitle(SafetyScreenId.Incident.IncidentLog, strConnectionString);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Incident.IncidentLog, PermissionType.Create); 
             // bool.Parse throws on null, hence the null check. Any value other than true or false
             // still throws here in the constructor.
             if (ConfigurationHelper.GetUserConfigurationValue("sHrm.IsCompanydropdownVisible") != null && bool.Parse(ConfigurationHelper.GetUserConfigurationValue("sHrm.IsCompanydropdownVisible")))
@@ -167,7 +165,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.IncidentLog
         #region Method to Get Available Incident Details
         private void GetAvailableIncidentDetails()
         {
-            IncidentListing oIncident = new IncidentListing();
+            LordeFen.Core.Business.Safety.IncidentBE.IncidentListing oIncident = new LordeFen.Core.Business.Safety.IncidentBE.IncidentListing();
             oIncident.EmployeeCode = EmployeeCode;
             // An id of 0 or less leaves the incident type unfiltered.
             if (IncedentTypeId > 0)
@@ -215,7 +213,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.IncidentLog
             // with a positive id, only sets the error message.
             if (SafetySession.IncidentLogList == null)
             {
-                List<IncidentListing> lstIncident = IncidentLogListServiceClient().GetIncidentLogList(new IncidentListing(), false);
+                List<LordeFen.Core.Business.Safety.IncidentBE.IncidentListing> lstIncident = IncidentLogListServiceClient().GetIncidentLogList(new LordeFen.Core.Business.Safety.IncidentBE.IncidentListing(), false);
 
 
                 if (lstIncident != null && ParticipantTypeId > 0)

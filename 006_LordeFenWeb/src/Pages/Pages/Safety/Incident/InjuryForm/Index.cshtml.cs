@@ -7,9 +7,8 @@ using Microsoft.Extensions.Options;
 using LordeFen.Core;
 using LordeFen.Infrastructure.Business.Safety.IncidentDA;
 using LordeFen.SessionHelper;
-using LordeFen.Web.From_Dispensing_Web;
 using LordeFen.Web.Pages.Pages.Safety.Incident.InjuryListing;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Web.Resources.Resourcefiles;
 using Microsoft.AspNetCore.Mvc;
 using LordeFen.Core.Business.Safety.IncidentBE;
@@ -42,7 +41,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.InjuryForm
         public List<SelectListItem> ddlParticipantType { get; set; }
 
         [BindProperty]
-        public List<IncidentListing> lstIncidentListing { get; set; }
+        public List<LordeFen.Core.Business.Safety.IncidentBE.IncidentListing> lstIncidentListing { get; set; }
         public int? hdnNavId { get; private set; }
         public IStringLocalizer<SafetyResource> _localizer { get; set; }
 
@@ -55,7 +54,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.InjuryForm
         {
             // SetScreenTitle below reads strConnectionString, so it has to be assigned first.
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(SafetyScreenId.Incident, strConnectionString);
+            ScreenName = SetScreenTitle(SafetyScreenId.Incident.InjuryForm, strConnectionString);
             // A missing hdnNavId converts to 0, so the value is never null here. A non-numeric
             // value throws while the page is being constructed.
             hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
@@ -122,7 +121,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.InjuryForm
         /// </summary>
         private void GetAvailableIncidentDetails()
         {
-            var data = new IncidentListing();
+            var data = new LordeFen.Core.Business.Safety.IncidentBE.IncidentListing();
             data.EmployeeCode = EmployeeCode;
             data.StoreLocationId = SecuritySession.UserProfile.StoreLocationId;
             SafetySession.InjuryFormList = InjuryFormListServiceClient().GetInjuryFormList(data);
@@ -139,7 +138,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.InjuryForm
             // with a positive type, or any negative type, shows the COM_0130 message instead.
             if (SafetySession.InjuryFormList == null)
             {
-                var InjuryFormListReloadList = (InjuryFormListServiceClient().GetInjuryFormList(new IncidentListing()));
+                var InjuryFormListReloadList = (InjuryFormListServiceClient().GetInjuryFormList(new LordeFen.Core.Business.Safety.IncidentBE.IncidentListing()));
                 if (InjuryFormListReloadList != null && ParticipantTypeId > 0)
                 {
                     lstIncidentListing = InjuryFormListReloadList.Where(s => s.ParticipantSourceTypeId == ParticipantTypeId).ToList();

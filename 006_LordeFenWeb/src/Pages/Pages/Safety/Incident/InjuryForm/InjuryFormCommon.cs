@@ -11,13 +11,8 @@ using LordeFen.Core;
 using LordeFen.Core.Common;
 using System.Collections;
 using Serilog;
-using static LordeFen.Core.Business.Safety.IncidentBE.ExternalSourceEventType;
-using LordeFen.Core.Business.Safety.ExamBE;
 using static LordeFen.Web.Pages.Pages.Safety.Incident.InjuryListing.InjuryListingCommon;
-using static LordeFen.SessionHelper.ExamSafetySession;
 using LordeFen.SessionHelper;
-using LordeFen.Core.Business.Safety.CommonBE;
-using LordeFen.Core.Business.Safety.InjuryFormBE;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using LordeFen.Infrastructure.Component.Alert.AlertProcessor;
 using LordeFen.Web.Pages.Pages.Safety.Incident.InjuryListing;
@@ -150,7 +145,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.InjuryForm
         /// </summary>
         public async Task SendMail(long EmployeeId, long InjuryId, long ExaminationId, long LocationId)
         {
-            Common _Commonobj = new Common(strConnectionString, null);
+            LordeFen.Core.Common.Common _Commonobj = new LordeFen.Core.Common.Common(strConnectionString, null);
             int OrgId = SecuritySession.UserProfile.OrgId;
             if (EmployeeId > 0)
             {
@@ -165,7 +160,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.InjuryForm
                 // All CompanyEmail values are joined into one comma-separated recipient string and
                 // sent as a single mail. For example, rows A and B give "A,B". A null CompanyEmail
                 // joins as an empty entry.
-                if (Common.CheckDsIsNull(resultDataSet))
+                if (LordeFen.Core.Common.Common.CheckDsIsNull(resultDataSet))
                 {
                     // Extract to list for easier filtering
                     var employees = resultDataSet.Tables[0].AsEnumerable().Select(row => row.Field<string>("CompanyEmail")).ToList();
@@ -187,7 +182,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.InjuryForm
                     JsonResult jsonResult1 = (JsonResult)data1;
                     DataSet resultDataSet1 = (DataSet)jsonResult1.Value;
 
-                    if (Common.CheckDsIsNull(resultDataSet1))
+                    if (LordeFen.Core.Common.Common.CheckDsIsNull(resultDataSet1))
                     {
                         // Only the first detail row is used. The time comes from IncidentDateTime
                         // for injury records or from OPDTime for OPD records. It is written as
@@ -211,7 +206,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.InjuryForm
                         string Designation = row["Designation"].ToString();
                         DataSet DS = await InjuryListingCommonObj.GetEventTemplateData(96); // For ItemID injury form received
 
-                        if (Common.CheckDsIsNull(DS))
+                        if (LordeFen.Core.Common.Common.CheckDsIsNull(DS))
                         {
                             int Id = 0;
                             int MailTypeId = 0;
@@ -229,7 +224,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.InjuryForm
                                 Id = int.Parse(drKeyValue["Id"].ToString());
                                 maildt = await _Commonobj.GetMailConfiguration(OrgId.ToString(), MailTypeId, Id);
                             }
-                            if (Common.CheckDsIsNull(maildt))
+                            if (LordeFen.Core.Common.Common.CheckDsIsNull(maildt))
                             {
                                 // All sender settings come from the first configuration row.
                                 // SMTPPort must parse as an integer and EnableSSL as "True" or
@@ -337,7 +332,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.InjuryForm
         /// </summary>
         public async Task SendMailForConfirmation(long EmployeeId, long InjuryId, long ExaminationId, long LocationId)
         {
-            Common _Commonobj = new Common(strConnectionString, null);
+            LordeFen.Core.Common.Common _Commonobj = new LordeFen.Core.Common.Common(strConnectionString, null);
             int OrgId = SecuritySession.UserProfile.OrgId;
             if (EmployeeId > 0)
             {
@@ -346,7 +341,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.InjuryForm
                 JsonResult jsonResult = (JsonResult)data;
                 DataSet resultDataSet = (DataSet)jsonResult.Value;
 
-                if (Common.CheckDsIsNull(resultDataSet))
+                if (LordeFen.Core.Common.Common.CheckDsIsNull(resultDataSet))
                 {
                     // Extract to list for easier filtering
                     var employees = resultDataSet.Tables[0].AsEnumerable().Select(row => row.Field<string>("CompanyEmail")).ToList();
@@ -368,7 +363,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.InjuryForm
                     JsonResult jsonResult1 = (JsonResult)data1;
                     DataSet resultDataSet1 = (DataSet)jsonResult1.Value;
 
-                    if (Common.CheckDsIsNull(resultDataSet1))
+                    if (LordeFen.Core.Common.Common.CheckDsIsNull(resultDataSet1))
                     {
                         DataRow row = resultDataSet1.Tables[0].Rows[0];
                         string EmployeeName = row["EmployeeName"].ToString();
@@ -391,7 +386,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.InjuryForm
                         string InjuryConfirmedByName = row["InjuryConfirmedByName"].ToString();
                         DataSet DS = await InjuryListingCommonObj.GetEventTemplateData(111);
 
-                        if (Common.CheckDsIsNull(DS))
+                        if (LordeFen.Core.Common.Common.CheckDsIsNull(DS))
                         {
                             int Id = 0;
                             int MailTypeId = 0;
@@ -405,7 +400,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.InjuryForm
                                 Id = int.Parse(drKeyValue["Id"].ToString());
                                 maildt = await _Commonobj.GetMailConfiguration(OrgId.ToString(), MailTypeId, Id);
                             }
-                            if (Common.CheckDsIsNull(maildt))
+                            if (LordeFen.Core.Common.Common.CheckDsIsNull(maildt))
                             {
                                 int SMTPPort = int.Parse(maildt.Tables[0].Rows[0]["SMTPPort"].ToString());
                                 string FromMail = maildt.Tables[0].Rows[0]["FromMail"].ToString();

@@ -1,3 +1,4 @@
+using LordeFen.SessionHelper;
 using BaseFrameworkBE = LordeFen.Core.Framework.BaseFrameworkBE;
 using Common = LordeFen.Core.Common.Common;
 using Configuration = Microsoft.Extensions.Configuration;
@@ -8,7 +9,6 @@ using IncidentDA = LordeFen.Infrastructure.Business.Safety.IncidentDA;
 using InjuryListing = LordeFen.Web.Pages.Pages.Safety.Incident.InjuryListing;
 using MasterBE = LordeFen.Core.Application.MasterBE;
 using SearchBE = LordeFen.Core.Application.SearchBE;
-using UtilityBE = LordeFen.Core.Application.UtilityBE;
 
 namespace LordeFen.Web.Pages.Pages.Safety.Incident.InjuryForm;
 
@@ -96,7 +96,7 @@ public class UpdateModel : MasterPageModel
 
     public Core.Common.clConn clConnObj => new(strConnectionString);
 
-    public Infrastructure.Framework.UtilityDA.CommonUtilityDB commonUtilityDB => new(strConnectionString);
+    public LordeFen.Infrastructure.Framework.UtilityDA.CommonUtilityDB commonUtilityDB => new(strConnectionString);
 
     public InjuryFormCommon InjuryFormCommonObj
     {
@@ -125,7 +125,7 @@ public class UpdateModel : MasterPageModel
         strConnectionString = getconnectionstring(configuration);
         strConnectionStringSafety = getconnectionstringSaftey(configuration);
 
-        ScreenName = SetScreenTitle(BaseFrameworkBE.SafetyScreenId.Incident, strConnectionString);
+        ScreenName = SetScreenTitle(BaseFrameworkBE.SafetyScreenId.Incident.InjuryForm, strConnectionString);
 
         GetPermission();
         Configuration = configuration;
@@ -133,8 +133,8 @@ public class UpdateModel : MasterPageModel
 
     private void GetPermission()
     {
-        AllowEdit = Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Incident, BaseFrameworkBE.PermissionType.Edit);
-        AllowDelete = Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Incident, BaseFrameworkBE.PermissionType.Delete);
+        AllowEdit = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Incident.InjuryForm, BaseFrameworkBE.PermissionType.Update);
+        AllowDelete = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Incident.InjuryForm, BaseFrameworkBE.PermissionType.Delete);
     }
 
     #region "GET Methods"
@@ -143,7 +143,7 @@ public class UpdateModel : MasterPageModel
     {
         try
         {
-            Id = Common.Decode(Id);
+            Id = LordeFen.Core.Common.Common.Decode(Id);
             if (Convert.ToInt64(Id) > 0)
             {
                 isEnableControls = true;
@@ -308,8 +308,8 @@ public class UpdateModel : MasterPageModel
                 long id = Convert.ToInt64(DetailHiddenField);
                 await InjuryFormCommonObj.SendMailForConfirmation(EmployeeId, id, 0, SecuritySession.UserProfile.LocationId);
                 TempData["Message"] = "Save Successfully";
-                await Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId,
-                    SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.SafetyScreenId.Incident,
+                await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId,
+                    SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.SafetyScreenId.Incident.InjuryForm,
                     UtilityBE.Operation.Update.ToString(), 0, "Id-" + DetailHiddenField + ", Code-" + EmployeeCode, (int)UtilityBE.SourceType.WEB,
                     2023, false, false);
 
@@ -325,7 +325,7 @@ public class UpdateModel : MasterPageModel
 
         return RedirectToPage("Update", new
         {
-            Id = Common.Encode(DetailHiddenField) 
+            Id = LordeFen.Core.Common.Common.Encode(DetailHiddenField) 
         });
     }
 
@@ -595,8 +595,8 @@ public class UpdateModel : MasterPageModel
 
             if (ret == 1)
             {
-                await Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId,
-                    SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.SafetyScreenId.Incident,
+                await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId,
+                    SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.SafetyScreenId.Incident.InjuryForm,
                     UtilityBE.Operation.Delete.ToString(), 0, "Id-" + DetailHiddenField, (int)UtilityBE.SourceType.WEB, 2023, false, false);
 
                 TempData["Message"] = "Deleted Successsfully";
@@ -619,7 +619,7 @@ public class UpdateModel : MasterPageModel
 
         return RedirectToPage("./Update", new
         {
-            Id = Common.Encode(DetailHiddenField.ToString())
+            Id = LordeFen.Core.Common.Common.Encode(DetailHiddenField.ToString())
         });
     }
 

@@ -14,16 +14,12 @@ using Microsoft.Extensions.Localization;
 using Microsoft.Extensions.Options;
 using Newtonsoft.Json;
 using LordeFen.Core;
-using LordeFen.Core.Business.Portal;
 using LordeFen.Core.Business.Safety.IncidentBE;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Business.Safety.IncidentDA;
-using LordeFen.Infrastructure.Business.Safety.MasterDA;
-using LordeFen.Infrastructure.Business.Safety.OccupationalHealth;
 using LordeFen.SessionHelper;
 using LordeFen.Web.Resources.Resourcefiles;
-using LordeFen.Web.SeedData;
 
 namespace LordeFen.Web.Pages.Pages.Safety.Incident.InjuryListing
 {
@@ -47,7 +43,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.InjuryListing
         [BindProperty]
         public List<SelectListItem> ddlParticipantType { get; set; }
         [BindProperty]
-        public List<IncidentListing> lstIncidentListing { get; set; }
+        public List<LordeFen.Core.Business.Safety.IncidentBE.IncidentListing> lstIncidentListing { get; set; }
         [BindProperty]
         public DateTime? FromDate { get; set; }
         [BindProperty]
@@ -116,7 +112,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.InjuryListing
         {
             strConnectionString = getconnectionstring(configuration);
             strConnectionStringSafety = getconnectionstringSaftey(configuration);
-            ScreenName = SetScreenTitle(SafetyScreenId.Incident, strConnectionString);
+            ScreenName = SetScreenTitle(SafetyScreenId.Incident.InjuryListing, strConnectionString);
             hdnNavId = Convert.ToInt32(this._httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
             this.Configuration = configuration;
             this._localizer = localizer;
@@ -180,7 +176,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.InjuryListing
             return Page();
         }
 
-        public async Task<IActionResult> OnPostTrafficSearch([FromBody] IncidentListing incidentListingObj)
+        public async Task<IActionResult> OnPostTrafficSearch([FromBody] LordeFen.Core.Business.Safety.IncidentBE.IncidentListing incidentListingObj)
         {
             try
             {
@@ -229,7 +225,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.InjuryListing
             return new JsonResult(new { data = IncList });
         }
 
-        public async Task<IActionResult> OnPostSearchAfterFIR([FromBody] IncidentListing incidentListingObj)
+        public async Task<IActionResult> OnPostSearchAfterFIR([FromBody] LordeFen.Core.Business.Safety.IncidentBE.IncidentListing incidentListingObj)
         {
             try
             {

@@ -6,10 +6,8 @@ using Microsoft.Data.SqlClient;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Options;
 using LordeFen.Core;
-using LordeFen.Core.Business.Common;
 using LordeFen.Core.Business.Safety.InitialIncidentReportBE;
 using LordeFen.Core.Common;
-using LordeFen.Helper;
 using LordeFen.Infrastructure;
 using LordeFen.Infrastructure.Business.Safety.InitialIncidentReportDA;
 using LordeFen.Infrastructure.Helper;
@@ -109,11 +107,11 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.ContainmentActio
         {
             AllowCreate = InitialIncidentLog.GetDesciplinePermission(
            Core.Business.Safety.InitialIncidentReportBE.InitialIncidentLogEnums.Disciplines.Occupational_Health,
-           Core.Framework.BaseFrameworkBE.PermissionType.Add, InitialIncidentLogSession.IncidentLog_AccessType);
+           Core.Framework.BaseFrameworkBE.PermissionType.Create, InitialIncidentLogSession.IncidentLog_AccessType);
 
             AllowEdit = InitialIncidentLog.GetDesciplinePermission(
                  Core.Business.Safety.InitialIncidentReportBE.InitialIncidentLogEnums.Disciplines.Occupational_Health,
-                 Core.Framework.BaseFrameworkBE.PermissionType.Edit, InitialIncidentLogSession.IncidentLog_AccessType);
+                 Core.Framework.BaseFrameworkBE.PermissionType.Update, InitialIncidentLogSession.IncidentLog_AccessType);
 
             AllowDelete = InitialIncidentLog.GetDesciplinePermission(
                  Core.Business.Safety.InitialIncidentReportBE.InitialIncidentLogEnums.Disciplines.Occupational_Health,
@@ -130,13 +128,13 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.ContainmentActio
                 {
                     return RedirectToPage("/Pages/Safety/InitialIncidentReport/IncidentLog/Index");
                 }
-                if (Common.CheckNullInt(accesstype) == 0)
+                if (LordeFen.Core.Common.Common.CheckNullInt(accesstype) == 0)
                 {
                     accesstype = InitialIncidentLogSession.IncidentLog_AccessType.ToString();
                 }
                 else
                 {
-                    accesstype = Common.Decode(accesstype);
+                    accesstype = LordeFen.Core.Common.Common.Decode(accesstype);
                 }
                 hdnAccessType = Convert.ToInt32(accesstype);
                 IncidentId = InitialIncidentLogSession.IncidentLog_Id;
@@ -147,7 +145,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.ContainmentActio
                 var StoreLocationId = SecuritySession.UserProfile.StoreLocationId;
 
 
-                if (Common.CheckNullInt(IncidentId) > 0)
+                if (LordeFen.Core.Common.Common.CheckNullInt(IncidentId) > 0)
                 {
                     CommonIncidentTeamFormation _CommonIncidentTeamFormation = new CommonIncidentTeamFormation(strConnectionString);
                     IncidentNo = await _CommonIncidentTeamFormation.LoadIncidentNo(IncidentId, OrgId);
@@ -201,9 +199,9 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.ContainmentActio
         {
             try
             {
-                Id = Common.Decode(Id);
-                IncidentIdr = Common.Decode(IncidentIdr);
-                if (Common.CheckNullInt(Id) > 0 && Common.CheckNullInt(IncidentIdr) > 0)
+                Id = LordeFen.Core.Common.Common.Decode(Id);
+                IncidentIdr = LordeFen.Core.Common.Common.Decode(IncidentIdr);
+                if (LordeFen.Core.Common.Common.CheckNullInt(Id) > 0 && LordeFen.Core.Common.Common.CheckNullInt(IncidentIdr) > 0)
                 {
                     HdnId = Convert.ToInt32(Id);
                     IncidentId = Convert.ToInt32(IncidentIdr);
@@ -358,9 +356,9 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.ContainmentActio
         {
             try
             {
-                Id = Common.Decode(Id);
-                IncidentIdr = Common.Decode(IncidentIdr);
-                if (Common.CheckNullInt(Id) > 0 && Common.CheckNullInt(IncidentIdr) > 0)
+                Id = LordeFen.Core.Common.Common.Decode(Id);
+                IncidentIdr = LordeFen.Core.Common.Common.Decode(IncidentIdr);
+                if (LordeFen.Core.Common.Common.CheckNullInt(Id) > 0 && LordeFen.Core.Common.Common.CheckNullInt(IncidentIdr) > 0)
                 {
 
                     Core.Business.Safety.InitialIncidentReportBE.ContainmentAction containmentActionObj = new Core.Business.Safety.InitialIncidentReportBE.ContainmentAction

@@ -4,7 +4,6 @@ using Microsoft.AspNetCore.Mvc.Rendering;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Options;
 using LordeFen.Core;
-using LordeFen.Core.Business.Common.WorkRelatedPerformaceBE;
 using LordeFen.Core.Business.Safety.InitialIncidentReportBE;
 using LordeFen.Core.Common;
 using LordeFen.Infrastructure.Business.Safety.InitialIncidentReportDA;
@@ -65,7 +64,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.CorrectiveAction
 
         private void GetPermission()
         {
-            AllowEdit = InitialIncidentLog.GetDesciplinePermission(InitialIncidentLogEnums.Disciplines.CorrectiveActionValidation, Core.Framework.BaseFrameworkBE.PermissionType.Edit, InitialIncidentLogSession.IncidentLog_AccessType);
+            AllowEdit = InitialIncidentLog.GetDesciplinePermission(InitialIncidentLogEnums.Disciplines.CorrectiveActionValidation, Core.Framework.BaseFrameworkBE.PermissionType.Update, InitialIncidentLogSession.IncidentLog_AccessType);
             AllowDelete = InitialIncidentLog.GetDesciplinePermission(InitialIncidentLogEnums.Disciplines.CorrectiveActionValidation, Core.Framework.BaseFrameworkBE.PermissionType.Delete, InitialIncidentLogSession.IncidentLog_AccessType);
         }
 
@@ -76,7 +75,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.CorrectiveAction
         {
             try
             {
-                Id = Common.Decode(Id);
+                Id = LordeFen.Core.Common.Common.Decode(Id);
                 if (InitialIncidentLog.CheckIfIncidentLogSessionActive() == false)
                 {
                     return RedirectToPage("/Pages/Safety/InitialIncidentReport/IncidentLog/Index");
@@ -85,7 +84,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.CorrectiveAction
                 CommonIncidentTeamFormation objCommonIncidentTeamFormation = new CommonIncidentTeamFormation(strConnectionString);
                 int? OrgId = SecuritySession.UserProfile.OrgId;
                 IncidentNo = await objCommonIncidentTeamFormation.LoadIncidentNo(Convert.ToInt32(IncidentId), OrgId);
-                if (Common.CheckNullInt(Id) > 0 && Common.CheckNullInt(IncidentId) > 0)
+                if (LordeFen.Core.Common.Common.CheckNullInt(Id) > 0 && LordeFen.Core.Common.Common.CheckNullInt(IncidentId) > 0)
                 {
                     Core.Business.Safety.InitialIncidentReportBE.CorrectiveActionValidation _CorrectiveValidationEntity = new Core.Business.Safety.InitialIncidentReportBE.CorrectiveActionValidation();
                     _CorrectiveValidationEntity.Id = Convert.ToInt32(Id);
@@ -158,7 +157,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.CorrectiveAction
             {
                 Log.Error(ex, ex.Message);
             }
-            return RedirectToPage("./Update", new { Id = Common.Encode(CorrectiveActionValidationId.ToString()) });
+            return RedirectToPage("./Update", new { Id = LordeFen.Core.Common.Common.Encode(CorrectiveActionValidationId.ToString()) });
         }
         private bool ValidateforSave()
         {
@@ -201,7 +200,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.CorrectiveAction
             ddlStatus = await DBObj.LoadDropDownsStatus();
             int? OrgId = SecuritySession.UserProfile.OrgId;
             ddlEmployeeName = await DBObj.LoadDropDownsEmployee(OrgId);
-            return RedirectToPage("./Update", new { Id = Common.Encode(CorrectiveActionValidationId.ToString()) });
+            return RedirectToPage("./Update", new { Id = LordeFen.Core.Common.Common.Encode(CorrectiveActionValidationId.ToString()) });
         }
     }
 }

@@ -8,7 +8,6 @@ using Newtonsoft.Json;
 using LordeFen.Core.Business.Safety.InitialIncidentReportBE;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.Core.Framework.SecurityBE;
 using LordeFen.Infrastructure.Business.Safety.InitialIncidentReportDA;
 using LordeFen.Infrastructure.Framework.UtilityDA;
 using LordeFen.SessionHelper;
@@ -83,7 +82,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.IncidentCorrecti
         public void GetPermission()
         {
             AllowCreate=InitialIncidentLog.GetDesciplinePermission(Disciplines.CorrectiveAction, PermissionType.Create, InitialIncidentLogSession.IncidentLog_AccessType);
-            AllowEdit=InitialIncidentLog.GetDesciplinePermission(Disciplines.CorrectiveAction, PermissionType.Modify, InitialIncidentLogSession.IncidentLog_AccessType);
+            AllowEdit=InitialIncidentLog.GetDesciplinePermission(Disciplines.CorrectiveAction, PermissionType.Update, InitialIncidentLogSession.IncidentLog_AccessType);
             AllowDelete=InitialIncidentLog.GetDesciplinePermission(Disciplines.CorrectiveAction, PermissionType.Delete, InitialIncidentLogSession.IncidentLog_AccessType);
         }
         private IncidentCorrectiveActionDB DBObj
@@ -109,7 +108,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.IncidentCorrecti
                     return RedirectToPage("/Pages/Safety/InitialIncidentReport/IncidentLog/Index");
                 }
                 IncidentId= InitialIncidentLogSession.IncidentLog_Id;
-                if(Common.CheckNullInt(IncidentId) > 0)
+                if(LordeFen.Core.Common.Common.CheckNullInt(IncidentId) > 0)
                 {
                     await OnSearchClick(IncidentId);
                 }

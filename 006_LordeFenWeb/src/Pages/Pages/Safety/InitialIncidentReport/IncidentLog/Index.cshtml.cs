@@ -7,20 +7,10 @@ using Microsoft.AspNetCore.Mvc.Rendering;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Options;
 using LordeFen.Core;
-using LordeFen.Core.Business.Common;
-using LordeFen.Core.Business.Profile.ProfileBE;
 using LordeFen.Core.Business.Safety.InitialIncidentReportBE;
-using LordeFen.Core.Business.Safety.PSIP;
 using LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.Core.Framework.PaginationBE;
-using LordeFen.Infrastructure.Business.Profile.ProfileDA;
 using LordeFen.Infrastructure.Business.Safety.InitialIncidentReportDA;
-using LordeFen.Infrastructure.Business.Safety.PSIP;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.Infrastructure.Localization;
-using LordeFen.Infrastructure.NotificationHubs;
-using LordeFen.Infrastructure.Services;
-using LordeFen.Portal.Core.Safety.PSIP;
 using LordeFen.SessionHelper;
 using LordeFen.Web.Pages.Pages.Common;
 using Serilog;
@@ -28,7 +18,6 @@ using System.Collections.Generic;
 using System.Data.SqlTypes;
 using System.IdentityModel.Tokens.Jwt;
 using System.Net.Mail;
-using static LordeFen.Core.Framework.BaseFrameworkBE.BaseFrameworkEnum;
 
 namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.IncidentLog
 {
@@ -72,7 +61,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.IncidentLog
             // options go only to the base constructor. This must come before SetScreenTitle, which
             // reads the field.
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(LordeFen.Core.Framework.BaseFrameworkBE.SafetyScreenId.Incident, strConnectionString);
+            ScreenName = SetScreenTitle(LordeFen.Core.Framework.BaseFrameworkBE.SafetyScreenId.Incident.IncidentLog, strConnectionString);
             SetPermissions();
             this.configuration = configuration;
             rOrgID = LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId;
@@ -85,7 +74,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.IncidentLog
         private void SetPermissions()
         {
             // Create is allowed only with Add permission on the Incident task.
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(LordeFen.Core.Framework.BaseFrameworkBE.TaskId.Incident, PermissionType.Add);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(LordeFen.Core.Framework.BaseFrameworkBE.TaskId.Incident.IncidentLog, PermissionType.Create);
         }
         private async Task BindDropdownList()
         {

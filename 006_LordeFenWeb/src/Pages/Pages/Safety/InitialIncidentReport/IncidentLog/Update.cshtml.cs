@@ -15,9 +15,7 @@ using LordeFen.Core.Common;
 using LordeFen.Core.Components.AlertBE;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Business.Safety.InitialIncidentReportDA;
-using LordeFen.Infrastructure.Component.Alert.AlertNotification;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.Report.Datasets.Safety.Incident;
 using LordeFen.Web.Pages.Pages.Common;
 using LordeFen.Web.Controllers;
 using Serilog;
@@ -27,7 +25,6 @@ using System.Data;
 using System.Data.SqlTypes;
 using System.Linq;
 using System.Threading.Tasks;
-using static LordeFen.Core.Framework.BaseFrameworkBE.BaseFrameworkEnumClass;
 
 namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.IncidentLog
 {
@@ -76,14 +73,14 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.IncidentLog
         public bool IsEnableDisableStatusField { get; set; }
         [BindProperty]
         public List<SelectListItem> ddlStatus { get; set; }
-        public SafetySiteModel SiteModel { get; set; }
+        public LordeFen.Core.Business.Safety.InitialIncidentReportBE.SafetySiteModel SiteModel { get; set; }
         public List<DropdownItem> SiteDropDownData { get; set; }
 
         public UpdateModel(IWebHostEnvironment _env, IOptions<LordeFen.Core.ConnectionStrings> _strConnectionString, IHttpContextAccessor httpContextAccessor, Microsoft.Extensions.Configuration.IConfiguration configuration) : base(httpContextAccessor, _strConnectionString)
         {
             strConnectionString = getconnectionstring(configuration);
 
-            ScreenName = SetScreenTitle((int)SafetyScreenId.Incident, strConnectionString);
+            ScreenName = SetScreenTitle((int)SafetyScreenId.Incident.IncidentLog, strConnectionString);
             GetPermissions();
             this.configuration = configuration;
 
@@ -133,8 +130,8 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.IncidentLog
         }
         private void GetPermissions()
         {
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Incident, PermissionType.Update);
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Incident, PermissionType.Delete);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Incident.IncidentLog, PermissionType.Update);
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Incident.IncidentLog, PermissionType.Delete);
         }
 
         public async Task OnGet(string id, string accessTypeId)
@@ -291,7 +288,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.IncidentLog
                                         SessionHelper.SecuritySession.UserProfile.OrgId,
                                         SessionHelper.SecuritySession.UserProfile.UserId,
                                         SessionHelper.SecuritySession.UserProfile.SessionId,
-                                        (int)SafetyScreenId.Incident,
+                                        (int)SafetyScreenId.Incident.IncidentLog,
                                         "Save",
                                         0,
                                         "IIR No-" + InitialIncidentLog.IIRNo,
@@ -361,7 +358,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.IncidentLog
                             SessionHelper.SecuritySession.UserProfile.OrgId,
                             SessionHelper.SecuritySession.UserProfile.UserId,
                             SessionHelper.SecuritySession.UserProfile.SessionId,
-                            (int)SafetyScreenId.Incident,
+                            (int)SafetyScreenId.Incident.IncidentLog,
                             "Save",
                             0,
                             "IIR No-" + InitialIncidentLog.IIRNo,
@@ -400,7 +397,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.IncidentLog
             {
                 if (EmployeeCode != string.Empty)
                 {
-                    LordeFen.Infrastructure.Application.SearchDA.EmployeeSearchDB employeeSearchDB = new Infrastructure.Application.SearchDA.EmployeeSearchDB(strConnectionString);
+                    LordeFen.Infrastructure.Application.SearchDA.EmployeeSearchDB employeeSearchDB = new LordeFen.Infrastructure.Application.SearchDA.EmployeeSearchDB(strConnectionString);
                     EmployeeSearchData.EmployeeCode = EmployeeCode;
                     EmployeeSearchData.OrgId = SessionHelper.SecuritySession.UserProfile.OrgId;
                     EmployeeSearchData.EmployeeLocationId = SessionHelper.SecuritySession.UserProfile.LocationId;
@@ -448,7 +445,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.IncidentLog
                         SessionHelper.SecuritySession.UserProfile.OrgId,
                         SessionHelper.SecuritySession.UserProfile.UserId,
                         SessionHelper.SecuritySession.UserProfile.SessionId,
-                        (int)SafetyScreenId.Incident,
+                        (int)SafetyScreenId.Incident.IncidentLog,
                         "Delete",
                         0,
                         "Id-" + hdnIncidentId.ToString(),
@@ -487,7 +484,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.IncidentLog
                         SessionHelper.SecuritySession.UserProfile.OrgId,
                         SessionHelper.SecuritySession.UserProfile.UserId,
                         SessionHelper.SecuritySession.UserProfile.SessionId,
-                        (int)SafetyScreenId.Incident,
+                        (int)SafetyScreenId.Incident.IncidentLog,
                         "Delete",
                         0,
                         "Injured Person",
@@ -570,7 +567,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.IncidentLog
                                 SessionHelper.SecuritySession.UserProfile.OrgId,
                                 SessionHelper.SecuritySession.UserProfile.UserId,
                                 SessionHelper.SecuritySession.UserProfile.SessionId,
-                                (int)SafetyScreenId.Incident,
+                                (int)SafetyScreenId.Incident.IncidentLog,
                                 "DocumentDelete",
                                 0,
                                 "DataLogId- " + Incidentid + " Filename- " + FileNames,
@@ -582,7 +579,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.IncidentLog
                     {
                         CommonController commoncontroller = new LordeFen.Web.Controllers.CommonController(strConnectionString, _httpContextAccessor,configuration,env);
                         AzureStorageProvider.DeleteFile("Content/" + OrgId.ToString() + "/InitialIncidentReport/" + Incidentid + "/" + FileNames);
-                        await AuditHelper.CreateAuditActivityLog(SessionHelper.SecuritySession.UserProfile.OrgId, SessionHelper.SecuritySession.UserProfile.UserId, SessionHelper.SecuritySession.UserProfile.SessionId, (int)SafetyScreenId.Incident, "DocumentDelete", 0, "DataLogId- " + Incidentid + " Filename- " + FileNames, (int)AuditType.Safety, 2023);
+                        await AuditHelper.CreateAuditActivityLog(SessionHelper.SecuritySession.UserProfile.OrgId, SessionHelper.SecuritySession.UserProfile.UserId, SessionHelper.SecuritySession.UserProfile.SessionId, (int)SafetyScreenId.Incident.IncidentLog, "DocumentDelete", 0, "DataLogId- " + Incidentid + " Filename- " + FileNames, (int)AuditType.Safety, 2023);
                     }
                 }
                 return new JsonResult(1);
@@ -628,7 +625,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.IncidentLog
                 && name.IndexOfAny(new[] { '/', '\\' }) < 0;
         }
 
-        public List<DropdownItem> ConvertToSiteDropdown(List<SafetySiteModel> sites)
+        public List<DropdownItem> ConvertToSiteDropdown(List<LordeFen.Core.Business.Safety.InitialIncidentReportBE.SafetySiteModel> sites)
         {
             var result = new List<DropdownItem>();
 

@@ -6,11 +6,9 @@ using Microsoft.Extensions.Options;
 using LordeFen.Core;
 using LordeFen.Core.Business.Safety.InitialIncidentReportBE;
 using LordeFen.Core.Common;
-using LordeFen.Core.Common.TransferObjectHelper;
 using LordeFen.Core.Components.AlertBE;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Business.Safety.InitialIncidentReportDA;
-using LordeFen.Infrastructure.Component.Alert.AlertNotification;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
 using Serilog;
@@ -29,7 +27,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.IncidentTeamForm
         private InitialIncidentTeamFormationDB _InitialIncidentTeamFormationDB => new InitialIncidentTeamFormationDB(strConnectionString);
         private CommonIncidentTeamFormation _CommonIncidentTeamFormation => new CommonIncidentTeamFormation(strConnectionString);
         private InitialIncidentLogDB InitialIncidentLog => new InitialIncidentLogDB(strConnectionString);
-        private Infrastructure.Component.Alert.AlertNotification.AlertNotification AlertNotificationClient => new Infrastructure.Component.Alert.AlertNotification.AlertNotification(strConnectionString, Configuration, _appSettings);
+        private LordeFen.Infrastructure.Component.Alert.AlertNotification.AlertNotification AlertNotificationClient => new LordeFen.Infrastructure.Component.Alert.AlertNotification.AlertNotification(strConnectionString, Configuration, _appSettings);
         #endregion
         public UpdateModel(IOptions<ConnectionStrings> _strConnectionString, IHttpContextAccessor httpContextAccessor, IConfiguration configuration)
         {
@@ -143,7 +141,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.IncidentTeamForm
         #region Private Method
         private void GetPermission()
         {
-            AllowEdit = InitialIncidentLog.GetDesciplinePermission(InitialIncidentLogEnums.Disciplines.Incident, PermissionType.Edit, InitialIncidentLogSession.IncidentLog_AccessType);
+            AllowEdit = InitialIncidentLog.GetDesciplinePermission(InitialIncidentLogEnums.Disciplines.Incident, PermissionType.Update, InitialIncidentLogSession.IncidentLog_AccessType);
             AllowDelete = InitialIncidentLog.GetDesciplinePermission(InitialIncidentLogEnums.Disciplines.Incident, PermissionType.Delete, InitialIncidentLogSession.IncidentLog_AccessType);
         }
         #endregion
@@ -155,24 +153,24 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.IncidentTeamForm
             {
                 int? OrgId = SecuritySession.UserProfile.OrgId;
 
-                id = Common.Decode(id);
-                accesstype = Common.Decode(accesstype);
+                id = LordeFen.Core.Common.Common.Decode(id);
+                accesstype = LordeFen.Core.Common.Common.Decode(accesstype);
                 if (string.IsNullOrEmpty(id) && string.IsNullOrEmpty(accesstype) && !InitialIncidentLog.CheckIfIncidentLogSessionActive())
                 {
                     return RedirectToPage("/Pages/Safety/InitialIncidentReport/IncidentLog/Index");
                 }
                 //if coming from incident log than do below else not.
-                if (Common.CheckNullInt(id) == 0)
+                if (LordeFen.Core.Common.Common.CheckNullInt(id) == 0)
                 {
                     id = InitialIncidentLogSession.IncidentLog_Id.ToString();
                 }
 
-                if (Common.CheckNullInt(accesstype) == 0)
+                if (LordeFen.Core.Common.Common.CheckNullInt(accesstype) == 0)
                 {
                     accesstype = InitialIncidentLogSession.IncidentLog_AccessType.ToString();
                 }
                 IncidentId = Convert.ToInt32(id);
-                if (Common.CheckNullInt(id) > 0 && Common.CheckNullInt(IncidentId) > 0)
+                if (LordeFen.Core.Common.Common.CheckNullInt(id) > 0 && LordeFen.Core.Common.Common.CheckNullInt(IncidentId) > 0)
                 {                    
                     InitialIncidentLogSession.IncidentLog_Id = IncidentId;
                     var obj = new InitialIncidentTeamFormation
@@ -299,7 +297,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.IncidentTeamForm
                 SMSPredefine.UserId = SecuritySession.UserProfile.UserId;
                 SMSPredefine.OrgId = SecuritySession.UserProfile.OrgId;
                 await AlertNotificationClient.SendAlert((short)AlertConfig.ModuleEnum.InitialIncidentReportTeamFormation, SMSPredefine, SMSPredefine.OrgId, SMSPredefine.UserId);
-                return new JsonResult(new { encid = Common.Encode(IncidentId.ToString()), econ = Common.Encode(hdnAccessTypeId.ToString()) });
+                return new JsonResult(new { encid = LordeFen.Core.Common.Common.Encode(IncidentId.ToString()), econ = LordeFen.Core.Common.Common.Encode(hdnAccessTypeId.ToString()) });
             }
             catch (Exception ex)
             {
@@ -313,9 +311,9 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.IncidentTeamForm
         {
             try
             {
-                Id = Common.Decode(Id);
-                IncidentIdr = Common.Decode(IncidentIdr);
-                if (Common.CheckNullInt(Id) > 0 && Common.CheckNullInt(IncidentIdr) > 0)
+                Id = LordeFen.Core.Common.Common.Decode(Id);
+                IncidentIdr = LordeFen.Core.Common.Common.Decode(IncidentIdr);
+                if (LordeFen.Core.Common.Common.CheckNullInt(Id) > 0 && LordeFen.Core.Common.Common.CheckNullInt(IncidentIdr) > 0)
                 {
                     HdnId = Convert.ToInt32(Id);
                     IncidentId = Convert.ToInt32(IncidentIdr);
@@ -331,7 +329,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.IncidentTeamForm
                     {
                         if (returnvalue == 1)
                         {
-                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId.ToString(), 20297, "Delete", 0, "Id-" + Id + ", IncidentId-" + IncidentId.ToString() + ", IncidentNo-" + IncidentNo, (int)PermissionType.Edit, (int)CustomControlId.Delete, false, false, null);
+                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId.ToString(), 20297, "Delete", 0, "Id-" + Id + ", IncidentId-" + IncidentId.ToString() + ", IncidentNo-" + IncidentNo, (int)PermissionType.Update, (int)CustomControlId.Delete, false, false, null);
                             TempData["Message"] = "Deleted Successfully";
                         }
                         else if (returnvalue == 0)

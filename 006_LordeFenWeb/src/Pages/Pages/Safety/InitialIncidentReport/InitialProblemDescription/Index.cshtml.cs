@@ -3,10 +3,8 @@ using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.Extensions.Options;
 using LordeFen.Core;
-using LordeFen.Core.Business.Administration.ExternalExpert;
 using LordeFen.Core.Business.Safety.InitialIncidentReportBE;
 using LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.CoreJWT;
 using LordeFen.Infrastructure.Business.Safety.InitialIncidentReportDA;
 using LordeFen.SessionHelper;
 using LordeFen.Web.Controllers;
@@ -23,10 +21,6 @@ using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Threading.Tasks;
 using Microsoft.Extensions.Configuration;
-using AccSession = LordeFen.SessionHelper.AccountSessionBaseHelper;
-using ERM = LordeFen.Core.Business.Safety.EmergencyResponseManagementBE;
-using ERMD = LordeFen.Infrastructure.Business.Safety.EmergencyResponesManagementDA;
-using MA = LordeFen.Core.Administration.MasterBE;
 using MHA = LordeFen.Core;
 using Initial = LordeFen.Infrastructure.Business.Safety.InitialIncidentReportDA;
 using static LordeFen.Core.Business.Safety.InitialIncidentReportBE.InitialIncidentLogEnums;
@@ -35,7 +29,6 @@ using String = System.String;
 using CommonConstants = LordeFen.Core.Common.Common;
 using ConfigurationManager = System.Configuration.ConfigurationManager;
 using Common = LordeFen.Core.Common;
-using Administration = LordeFen.Core.Administration;
 using Path = System.IO.Path;
 using Convert = System.Convert;
 using Exception = System.Exception;
@@ -116,7 +109,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.InitialProblemDe
                 strConnectionString = _strConnectionString;
                 Configuration = configuration;
                 StorageConnection = (configuration["appSettings:StorageConnection"]);
-                UploadConfiguration = Infrastructure.Helper.ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration").ToString();
+                UploadConfiguration = LordeFen.Infrastructure.Helper.ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration").ToString();
              
                 ScreenName = "Problem Description";
                 GetPermissionAsync();
@@ -133,7 +126,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.InitialProblemDe
         private void GetPermissionAsync()
         {
             AllowCreate = InitialIncidentLog.GetDesciplinePermission(Disciplines.SI, PermissionType.Create, SessionHelper.InitialIncidentLogSession.IncidentLog_AccessType);
-            AllowEdit = InitialIncidentLog.GetDesciplinePermission(Disciplines.SI, PermissionType.Edit, SessionHelper.InitialIncidentLogSession.IncidentLog_AccessType);
+            AllowEdit = InitialIncidentLog.GetDesciplinePermission(Disciplines.SI, PermissionType.Update, SessionHelper.InitialIncidentLogSession.IncidentLog_AccessType);
             AllowDelete = InitialIncidentLog.GetDesciplinePermission(Disciplines.SI, PermissionType.Delete, SessionHelper.InitialIncidentLogSession.IncidentLog_AccessType);
         }
       
@@ -147,7 +140,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.InitialProblemDe
         {
             try
             {
-                this.Id = Convert.ToInt32(Common.Common.Decode(Id));
+                this.Id = Convert.ToInt32(LordeFen.Core.Common.Common.Decode(Id));
                 if (!InitialIncidentLog.CheckIfIncidentLogSessionActive())
                 {
                     return RedirectToPage("/Pages/Safety/InitialIncidentReport/IncidentLog/Index");
@@ -251,23 +244,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.InitialProblemDe
                 Serilog.Log.Error(ex, ex.Message);
                 TempData["ErrorMessage"] = "Error on loading data";
             }
-            return RedirectToPage("./Index", new { Id = Common.Common.Encode(IncidentId.ToString()) });
-        }
-        public JsonResult OnGetHealthCounselling(int problemdescriptionid)
-        {
-            try
-            {
-                ProblemDescriptionId = problemdescriptionid;
-                InitialProblemDescription Con = new InitialProblemDescription();
-                Con.Id = problemdescriptionid;
-                List<InitialProblemDescription> HealthCounsellings = new List<InitialProblemDescription>();
-                var HealthCounselling = initialproblemDescriptiondb.GetProblemDescriptions(Con);
-
-                return new JsonResult(HealthCounselling);
-            }
-            catch (Exception ex) { Serilog.Log.Error(ex, ex.Message); }
-            return new JsonResult(0);
-
+            return RedirectToPage("./Index", new { Id = LordeFen.Core.Common.Common.Encode(IncidentId.ToString()) });
         }
         public async Task<JsonResult> OnGetDocument(long ExpId)
         {

@@ -5,8 +5,6 @@ using Microsoft.AspNetCore.Mvc.RazorPages;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Options;
 using LordeFen.Core;
-using LordeFen.Core.Business.Admin.Security;
-using LordeFen.Infrastructure.Business.Admin.SecurityDA;
 using LordeFen.Infrastructure.Business.Safety.InitialIncidentReportDA;
 using LordeFen.Infrastructure.Framework.UtilityDA;
 using LordeFen.SessionHelper;
@@ -65,7 +63,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.RootCauseInvesti
         private void GetPermission()
         {
             AllowCreate = InitialIncidentLog.GetDesciplinePermission(InitialIncidentLogEnums.Disciplines.HSEQ_Deptartments, PermissionType.Create, InitialIncidentLogSession.IncidentLog_AccessType);
-            AllowEdit = InitialIncidentLog.GetDesciplinePermission(InitialIncidentLogEnums.Disciplines.HSEQ_Deptartments, PermissionType.Edit, InitialIncidentLogSession.IncidentLog_AccessType);
+            AllowEdit = InitialIncidentLog.GetDesciplinePermission(InitialIncidentLogEnums.Disciplines.HSEQ_Deptartments, PermissionType.Update, InitialIncidentLogSession.IncidentLog_AccessType);
             AllowDelete = InitialIncidentLog.GetDesciplinePermission(InitialIncidentLogEnums.Disciplines.HSEQ_Deptartments, PermissionType.Delete, InitialIncidentLogSession.IncidentLog_AccessType);
         }
         public async Task<IActionResult> OnGet(string id, string accesstype, string IncidentIdr)
@@ -83,13 +81,13 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.RootCauseInvesti
                         return RedirectToPage("/Pages/Safety/InitialIncidentReport/IncidentLog/Index");
                     }
                 }
-                if (Common.CheckNullInt(accesstype) == 0)
+                if (LordeFen.Core.Common.Common.CheckNullInt(accesstype) == 0)
                 {
                     accesstype = InitialIncidentLogSession.IncidentLog_AccessType.ToString();
                 }
                 else
                 {
-                    accesstype = Common.Decode(accesstype);
+                    accesstype = LordeFen.Core.Common.Common.Decode(accesstype);
                 }
                 hdnAccessType = Convert.ToInt32(accesstype);
 
@@ -99,7 +97,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.RootCauseInvesti
                 int? IncidentLog_AccessType = InitialIncidentLogSession.IncidentLog_AccessType;
                 int? EmployeeJobTitleId = SecuritySession.UserProfile.EmployeeJobTitleId;
                 int? StoreLocationId = SecuritySession.UserProfile.StoreLocationId;
-                if (Common.CheckNullInt(IncidentId) > 0)
+                if (LordeFen.Core.Common.Common.CheckNullInt(IncidentId) > 0)
                 {
                     CommonIncidentTeamFormation CommonIncidentTeamFormation = new CommonIncidentTeamFormation(strConnectionString);
                     IncidentNo = await CommonIncidentTeamFormation.LoadIncidentNo(IncidentId, OrgId);
@@ -124,9 +122,9 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.RootCauseInvesti
         {
             try
             {
-                Id = Common.Decode(Id);
-                IncidentIdr = Common.Decode(IncidentIdr);
-                if (Common.CheckNullInt(Id) > 0 && Common.CheckNullInt(IncidentIdr) > 0)
+                Id = LordeFen.Core.Common.Common.Decode(Id);
+                IncidentIdr = LordeFen.Core.Common.Common.Decode(IncidentIdr);
+                if (LordeFen.Core.Common.Common.CheckNullInt(Id) > 0 && LordeFen.Core.Common.Common.CheckNullInt(IncidentIdr) > 0)
                 {
                     HdnId = Convert.ToInt32(Id);
                     IncidentId = Convert.ToInt32(IncidentIdr);
@@ -217,9 +215,9 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.RootCauseInvesti
         {
             try
             {
-                Id = Common.Decode(Id);
-                IncidentIdr = Common.Decode(IncidentIdr);
-                if (Common.CheckNullInt(Id) > 0 && Common.CheckNullInt(IncidentIdr) > 0)
+                Id = LordeFen.Core.Common.Common.Decode(Id);
+                IncidentIdr = LordeFen.Core.Common.Common.Decode(IncidentIdr);
+                if (LordeFen.Core.Common.Common.CheckNullInt(Id) > 0 && LordeFen.Core.Common.Common.CheckNullInt(IncidentIdr) > 0)
                 {
                     HdnId = Convert.ToInt32(Id);
                     IncidentId = Convert.ToInt32(IncidentIdr);

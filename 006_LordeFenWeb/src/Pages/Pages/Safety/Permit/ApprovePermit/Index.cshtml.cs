@@ -1,18 +1,13 @@
 using LordeFen.Core;
 using LordeFen.Core.Application.SearchBE;
-using LordeFen.Core.Business.CPE.ClinicalNote;
-using LordeFen.Core.Business.Framework.TraceabilityBE;
 using LordeFen.Core.Business.Safety.PermitBE;
 using LordeFen.Core.Common;
-using LordeFen.Core.Components.Alert;
 using LordeFen.Core.Components.AlertBE;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Application.SearchDA;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
 using LordeFen.Web.Controllers;
-using LordeFen.Web.Pages.Pages.Safety.Permit.FillOfflinePermitNew;
-using LordeFen.Web.Pages.Pages.Safety.Permit.PermitDashboard;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
@@ -22,7 +17,6 @@ using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
 using System.Threading.Tasks;
-using static LordeFen.Core.Framework.BaseFrameworkBE.BaseFrameworkBE;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
@@ -32,16 +26,13 @@ using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Options;
 using LordeFen.Core;
 using LordeFen.Web.Pages.Pages.Safety.Permit.PermitRequest;
-using LordeFen.Web.Pages.Pages.Safety.Permit.DownloadPermit;
 using Microsoft.AspNetCore.Http.Metadata;
 using System;
-using LordeFen.Core.Business.Safety.PermitBE.ApprovePermit;
 using System.Text.Json;
-using LordeFen.Core.Business.Safety.PermitBE.PermitDashboard;
+using static LordeFen.Core.Business.Safety.PermitBE.PermitDashboard;
 using LordeFen.Core.Application.SearchBE;
 using Microsoft.Azure.Storage;
 using Microsoft.Azure.Storage.Blob;
-using static LordeFen.Web.Controllers.DataAccessController;
 using System.Text.Json;
 using System.IO;
 using System.ComponentModel;
@@ -174,7 +165,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Permit.ApprovePermit
                 _configuration = configuration;
                 _Options = options;
                 _context = context;
-                ScreenName = SetScreenTitle(SafetyScreenId.Permit, strConnectionString);
+                ScreenName = SetScreenTitle(SafetyScreenId.Permit.ApprovePermit, strConnectionString);
                 StorageConnection = configuration["appSettings:StorageConnection"];
                 DocumentPath = configuration["appSettings:DocumentPath"];
                 env = _env;
@@ -212,9 +203,9 @@ namespace LordeFen.Web.Pages.Pages.Safety.Permit.ApprovePermit
 
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Permit, PermissionType.Create);
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Permit, PermissionType.Edit);
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Permit, PermissionType.Delete);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Permit.ApprovePermit, PermissionType.Create);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Permit.ApprovePermit, PermissionType.Update);
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Permit.ApprovePermit, PermissionType.Delete);
         }
         public async Task OnGet(string PermitNum)
         {
@@ -776,7 +767,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Permit.ApprovePermit
                     await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId,
                               SecuritySession.UserProfile.UserId,
                               SecuritySession.UserProfile.SessionId,
-                              (int)SafetyScreenId.Permit, Status, 0, "PermitNumber - " + PermitNum, 3, 2023, false, false);
+                              (int)SafetyScreenId.Permit.ApprovePermit, Status, 0, "PermitNumber - " + PermitNum, 3, 2023, false, false);
                 }
             }
             return new JsonResult(Result);
@@ -834,7 +825,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Permit.ApprovePermit
                                         clConnObj.GetSqlParam("@rEmployeeLocationId", SqlDbType.VarChar, 300, SecuritySession.UserProfile.LocationId.ToString()),
                                         clConnObj.GetSqlParam("@rEmployeeStoreLocationId", SqlDbType.Int, 300, SecuritySession.UserProfile.StoreLocationId.ToString()));
 
-                if (Common.CheckDsIsNull(ds))
+                if (LordeFen.Core.Common.Common.CheckDsIsNull(ds))
                 {
                     for (int i = 0; i < ds.Tables[0].Rows.Count; i++)
                     {
@@ -946,7 +937,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Permit.ApprovePermit
             string Result = await clConnObj.ExecuteSQLScalarAsync("[sPermit].[pExtendPermitRequest]", CommandType.StoredProcedure,
                 clConnObj.GetSqlParam("@rPermitId", SqlDbType.Int, permitId.ToString()),
                 clConnObj.GetSqlParam("@rPermitNumber", SqlDbType.NVarChar, permitNumber),
-                clConnObj.GetSqlParam("@rEndDate", SqlDbType.DateTime, Common.ConvertTimeToString(endDate)),
+                clConnObj.GetSqlParam("@rEndDate", SqlDbType.DateTime, LordeFen.Core.Common.Common.ConvertTimeToString(endDate)),
                 clConnObj.GetSqlParam("@rUserId", SqlDbType.BigInt, SecuritySession.UserProfile.UserId.ToString()),
                 clConnObj.GetSqlParam("@rUserSourceId", SqlDbType.BigInt, SecuritySession.UserProfile.UserSourceId.ToString()),
                 clConnObj.GetSqlParam("@rStatusId", SqlDbType.Int, StatusId.ToString()),
@@ -967,7 +958,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Permit.ApprovePermit
                 await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId,
                               SecuritySession.UserProfile.UserId,
                               SecuritySession.UserProfile.SessionId,
-                              (int)SafetyScreenId.Permit, "Extended", 0, "PermitNumber - " + permitNumber, 3, 2023, false, false);
+                              (int)SafetyScreenId.Permit.ApprovePermit, "Extended", 0, "PermitNumber - " + permitNumber, 3, 2023, false, false);
                 await OnGetStatusChange("app", permitNumber, "New After Extended", permitId,1);
                 //Send Event for extend by Req Issuer
                 SMSPredefine = new SMSPredefine();
@@ -981,7 +972,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Permit.ApprovePermit
                 await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId,
                               SecuritySession.UserProfile.UserId,
                               SecuritySession.UserProfile.SessionId,
-                              (int)SafetyScreenId.Permit, "New", 0, "PermitNumber - " + permitNumber, 3, 2023, false, false);
+                              (int)SafetyScreenId.Permit.ApprovePermit, "New", 0, "PermitNumber - " + permitNumber, 3, 2023, false, false);
             }
             return new JsonResult(Result);
         }

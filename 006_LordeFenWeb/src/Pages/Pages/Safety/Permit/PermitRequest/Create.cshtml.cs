@@ -1,5 +1,6 @@
 namespace LordeFen.Web.Pages.Pages.Safety.Permit.PermitRequest
 {
+    using LordeFen.Infrastructure.Component.Alert.AlertNotification;
     using Microsoft.AspNetCore.Hosting;
     using Microsoft.AspNetCore.Http;
     using Microsoft.AspNetCore.Mvc;
@@ -11,13 +12,9 @@ namespace LordeFen.Web.Pages.Pages.Safety.Permit.PermitRequest
     using Newtonsoft.Json;
     using LordeFen.Core;
     using LordeFen.Core.Business.Safety.PermitBE;
-    using LordeFen.Core.Business.Safety.PermitBE.PermitRequestDetail;
     using LordeFen.Core.Common;
     using LordeFen.Core.Components.AlertBE;
     using LordeFen.Core.Framework.BaseFrameworkBE;
-    using LordeFen.Core.Framework.Identity;
-    using LordeFen.Infrastructure.Business.Administration.OrgEntity;
-    using LordeFen.Infrastructure.Component.Alert.AlertNotification;
     using LordeFen.Infrastructure.Helper;
     using LordeFen.SessionHelper;
     using System;
@@ -32,7 +29,6 @@ namespace LordeFen.Web.Pages.Pages.Safety.Permit.PermitRequest
     using LordeFen.Infrastructure.Business.Safety.InitialIncidentReportDA;
     using LordeFen.Web.Controllers;
     using LordeFen.Web.Pages.Pages.Safety.Permit.WorkerProfile;
-    using static LordeFen.Core.Framework.BaseFrameworkBE.IOrgCategoryValue;
     using Microsoft.AspNetCore.Authorization;
     using Serilog;
     public class CreateModel : MasterPageModel
@@ -224,8 +220,8 @@ namespace LordeFen.Web.Pages.Pages.Safety.Permit.PermitRequest
 
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Permit.PermitRequest, PermissionType.AddNew);
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Permit.PermitRequest, PermissionType.Edit);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Permit.PermitRequest, PermissionType.Create);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Permit.PermitRequest, PermissionType.Update);
             AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Permit.PermitRequest, PermissionType.Delete);
         }
         public async Task GetSiteDropDown()

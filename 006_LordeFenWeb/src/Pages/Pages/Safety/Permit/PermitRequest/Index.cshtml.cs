@@ -1,15 +1,13 @@
+using BaseFrameworkBE = LordeFen.Core.Framework.BaseFrameworkBE;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using Microsoft.Data.SqlClient;
 using Microsoft.Extensions.Options;
 using LordeFen.Core;
 using LordeFen.Core.Common;
-using LordeFen.Core.DB;
 using LordeFen.Core.Framework;
 using LordeFen.Infrastructure;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.Infrastructure.ViewModels;
-using LordeFen.Portal.Core;
 using LordeFen.SessionHelper;
 using System.Data;
 using Task = System.Threading.Tasks.Task;
@@ -79,7 +77,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Permit.PermitRequest
             try
             {
                 this.strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(BaseFrameworkBE.SafetyScreenId.Permit, strConnectionString);
+                ScreenName = SetScreenTitle(BaseFrameworkBE.SafetyScreenId.Permit.PermitRequest, strConnectionString);
                 GetPermission();
             }
             catch (Exception ex)
@@ -99,9 +97,9 @@ namespace LordeFen.Web.Pages.Pages.Safety.Permit.PermitRequest
         }
         private void GetPermission()
         {
-            this.AllowCreate = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Permit, (BaseFrameworkBE.PermissionType)BaseFrameworkBE.PermissionType.Create);
-            this.AllowEdit = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Permit, (BaseFrameworkBE.PermissionType)BaseFrameworkBE.PermissionType.Edit);
-            this.AllowDelete = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Permit, (BaseFrameworkBE.PermissionType)BaseFrameworkBE.PermissionType.Delete);
+            this.AllowCreate = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Permit.PermitRequest, (BaseFrameworkBE.PermissionType)BaseFrameworkBE.PermissionType.Create);
+            this.AllowEdit = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Permit.PermitRequest, (BaseFrameworkBE.PermissionType)BaseFrameworkBE.PermissionType.Update);
+            this.AllowDelete = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Permit.PermitRequest, (BaseFrameworkBE.PermissionType)BaseFrameworkBE.PermissionType.Delete);
         }
         public async Task OnGet()
         {

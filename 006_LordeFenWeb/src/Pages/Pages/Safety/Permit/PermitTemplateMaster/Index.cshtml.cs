@@ -21,14 +21,10 @@ using LordeFen.SessionHelper;
 using LordeFen.Core.Business.Safety.PermitBE;
 using LordeFen.Infrastructure.Helper;
 using Microsoft.Extensions.Configuration;
-using LordeFen.Core.Business.Safety.BehaviourBE;
 using System.Security.Claims;
 
-using LordeFen.Core.SupportModelBE;
 
-using LordeFen.Infrastructure.Business.SupportModelDA;
 
-using LordeFen.Core.Business.RegisterBE;
 using LordeFen.Core.Framework;
 
 
@@ -36,7 +32,7 @@ using LordeFen.Core.Framework;
 
 namespace LordeFen.Web.Pages.Pages.Safety.Permit.PermitTemplateMaster
 {
-    public class IndexModel : Common.MasterPageModel
+    public class IndexModel : MasterPageModel
     {
         public string ScreenName { get; set; }
         public IConfiguration Configuration { get; }
@@ -81,9 +77,9 @@ namespace LordeFen.Web.Pages.Pages.Safety.Permit.PermitTemplateMaster
         private void GetPermission()
         {
 
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(Core.Framework.BaseFrameworkBE.TaskId.Permit, Core.Framework.BaseFrameworkBE.PermissionType.Edit);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(Core.Framework.BaseFrameworkBE.TaskId.Permit, Core.Framework.BaseFrameworkBE.PermissionType.Update);
 
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(Core.Framework.BaseFrameworkBE.TaskId.Permit, Core.Framework.BaseFrameworkBE.PermissionType.Add);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(Core.Framework.BaseFrameworkBE.TaskId.Permit, Core.Framework.BaseFrameworkBE.PermissionType.Create);
 
         }
 

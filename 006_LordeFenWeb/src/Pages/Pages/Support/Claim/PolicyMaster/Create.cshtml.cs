@@ -1,3 +1,4 @@
+using BaseFrameworkBE = LordeFen.Core.Framework.BaseFrameworkBE;
 using LazyCache;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Rendering;
@@ -8,13 +9,9 @@ using LordeFen.Core;
 using LordeFen.Core.Business.Support.ClaimBE;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.Core.Framework.SecurityBE;
 using LordeFen.Infrastructure.Business.Support.ClaimDA;
-using LordeFen.Infrastructure.Framework.QMS;
-using LordeFen.Infrastructure.Framework.SecurityDA;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
-using LordeFen.Web.Pages.Pages.Configure.Medical;
 using System.ComponentModel.DataAnnotations;
 
 namespace LordeFen.Web.Pages.Pages.Support.Claim.PolicyMaster
@@ -83,7 +80,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Claim.PolicyMaster
             {
                 strConnectionString = getconnectionstring(configuration);
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
-                ScreenName = SetScreenTitle((int)BaseFrameworkBE.SupportScreenId.Other, strConnectionString);
+                ScreenName = SetScreenTitle((int)BaseFrameworkBE.SupportScreenId.Other.PolicyMaster, strConnectionString);
                 GetPermission();
             }
             catch (Exception ex)
@@ -95,7 +92,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Claim.PolicyMaster
         {
             try
             {
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.Support, (int)BaseFrameworkBE.PermissionType.New);
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.Support.PolicyMaster, BaseFrameworkBE.PermissionType.Create);
             }
             catch (Exception ex)
             {
@@ -160,7 +157,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Claim.PolicyMaster
                 }                             
                 Policydata.CreatedUserId = SecuritySession.UserProfile.UserId;
                 Policydata.UpdatedUserId = SecuritySession.UserProfile.UserId;
-                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.SupportScreenId.Other, "Create", 0, "", (int)BaseFrameworkBE.LogType.AuditTrail, (int)BaseFrameworkBE.ModuleId.Support);
+                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.SupportScreenId.Other.PolicyMaster, "Create", 0, "", (int)BaseFrameworkBE.LogType.AuditTrail, (int)BaseFrameworkBE.ModuleId.Support);
 
                 if (!string.IsNullOrEmpty(Id))
                 {

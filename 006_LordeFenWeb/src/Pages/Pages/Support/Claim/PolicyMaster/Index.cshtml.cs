@@ -1,12 +1,11 @@
+using BaseFrameworkBE = LordeFen.Core.Framework.BaseFrameworkBE;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.RazorPages;
 using LordeFen.Core;
 using LordeFen.Core.Business.Support.ClaimBE;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.Core.Framework.SecurityBE;
 using LordeFen.Infrastructure.Business.Support.ClaimDA;
-using LordeFen.Infrastructure.Framework.QMS;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Options;
 using LordeFen.Infrastructure.Helper;
@@ -37,7 +36,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Claim.PolicyMaster
             {
                 strConnectionString = getconnectionstring(configuration);
             hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
-                ScreenName = SetScreenTitle((int)BaseFrameworkBE.SupportScreenId.Other, strConnectionString);
+                ScreenName = SetScreenTitle((int)BaseFrameworkBE.SupportScreenId.Other.PolicyMaster, strConnectionString);
                 GetPermission();
             }
             catch (Exception ex)
@@ -49,7 +48,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Claim.PolicyMaster
         {
             try
             {
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.Support, (int)BaseFrameworkBE.PermissionType.New);
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.Support.PolicyMaster, BaseFrameworkBE.PermissionType.Create);
             }
             catch (Exception ex)
             {

@@ -1,3 +1,4 @@
+using BaseFrameworkBE = LordeFen.Core.Framework.BaseFrameworkBE;
 using LazyCache;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Rendering;
@@ -7,11 +8,8 @@ using LordeFen.Core;
 using LordeFen.Core.Business.Support.ClaimBE;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.Core.Framework.SecurityBE;
 using LordeFen.Core.Framework.UtilityBE;
 using LordeFen.Infrastructure.Business.Support.ClaimDA;
-using LordeFen.Infrastructure.Framework.QMS;
-using LordeFen.Infrastructure.Framework.SecurityDA;
 using LordeFen.Infrastructure.Framework.UtilityDA;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
@@ -84,7 +82,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Claim.PolicyMaster
             {
                 strConnectionString = getconnectionstring(configuration);
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
-                ScreenName = SetScreenTitle((int)BaseFrameworkBE.SupportScreenId.Other, strConnectionString);
+                ScreenName = SetScreenTitle((int)BaseFrameworkBE.SupportScreenId.Other.PolicyMaster, strConnectionString);
                 GetPermission();
             }
             catch (Exception ex)
@@ -96,9 +94,9 @@ namespace LordeFen.Web.Pages.Pages.Support.Claim.PolicyMaster
         {
             try
             {
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.Support, (int)BaseFrameworkBE.PermissionType.New);
-                AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.Support, (int)BaseFrameworkBE.PermissionType.View);
-                AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.Support, (int)BaseFrameworkBE.PermissionType.Delete);
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.Support.PolicyMaster, BaseFrameworkBE.PermissionType.Create);
+                AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.Support.PolicyMaster, BaseFrameworkBE.PermissionType.Read);
+                AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.Support.PolicyMaster, BaseFrameworkBE.PermissionType.Delete);
             }
             catch (Exception ex)
             {
@@ -118,7 +116,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Claim.PolicyMaster
             {               
                 if (Id != "")
                 {
-                    Id = Common.Decode(Id);
+                    Id = LordeFen.Core.Common.Common.Decode(Id);
                     var createScreen = new LordeFen.Core.Business.Support.ClaimBE.PolicyMaster();
                     createScreen.Id = Convert.ToInt32(Id);
                     createScreen.OrgId = SecuritySession.UserProfile.OrgId;
@@ -155,7 +153,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Claim.PolicyMaster
             IAppCache cache = new CachingService();
             try
             {
-                Id = Common.Decode(Id);
+                Id = LordeFen.Core.Common.Common.Decode(Id);
                 
                 CommonUtilityDB commonUtilityDB = new CommonUtilityDB(strConnectionString);
                 int result = 0;
@@ -169,7 +167,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Claim.PolicyMaster
                         TempData["ErrorMessage"] = "Error on loading data";
                         break;
                     case 1:
-                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.SupportScreenId.Other, "Delete", 0, "", (int)BaseFrameworkBE.LogType.AuditTrail, (int)BaseFrameworkBE.ModuleId.Support);
+                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.SupportScreenId.Other.PolicyMaster, "Delete", 0, "", (int)BaseFrameworkBE.LogType.AuditTrail, (int)BaseFrameworkBE.ModuleId.Support);
                         cache.Remove("LoadPolicyNumberSearchBox");
                         TempData["Message"] = "Record Deleted";                        
                         return RedirectToPage("./Create", new { hdnNavId = hdnNavId });
@@ -180,14 +178,14 @@ namespace LordeFen.Web.Pages.Pages.Support.Claim.PolicyMaster
                 Serilog.Log.Error(ex, ex.Message);
             }
             ddlPolicyType = await _Common.BindPolicyTypeMaster();
-            return RedirectToPage("./Update", "", new { Id = Common.Encode(Id.ToString()), hdnNavId = hdnNavId });
+            return RedirectToPage("./Update", "", new { Id = LordeFen.Core.Common.Common.Encode(Id.ToString()), hdnNavId = hdnNavId });
         }
         #endregion
 
         #region Save 
         public async Task<IActionResult> OnPost(string Id)
         {
-            Id = Common.Decode(Id);
+            Id = LordeFen.Core.Common.Common.Decode(Id);
             if (!ModelState.IsValid)
             {
                 TempData["ErrorMessage"] = "Please Fill all Required Field";

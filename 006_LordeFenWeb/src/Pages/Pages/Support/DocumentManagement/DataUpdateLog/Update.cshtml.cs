@@ -16,7 +16,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Threading.Tasks;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 
 namespace LordeFen.Web.Pages.Pages.Support.DocumentManagement.DataUpdateLog
 {
@@ -77,7 +77,7 @@ namespace LordeFen.Web.Pages.Pages.Support.DocumentManagement.DataUpdateLog
                 _config = configuration;
                 strConnectionString = getconnectionstring(configuration);
                 hdnNavId = Convert.ToInt32((string)_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
-                ScreenName = SetScreenTitle(SupportScreenId.DocumentManagement, strConnectionString);
+                ScreenName = SetScreenTitle(SupportScreenId.DocumentManagement.DataUpdateLog, strConnectionString);
                 Environment = _environment;
                 GetPermission();
                 StorageConnection = configuration["appSettings:StorageConnection"];
@@ -90,9 +90,9 @@ namespace LordeFen.Web.Pages.Pages.Support.DocumentManagement.DataUpdateLog
         }
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support, PermissionType.Create);
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support, PermissionType.Edit);
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support, PermissionType.Delete);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support.DataUpdateLog, PermissionType.Create);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support.DataUpdateLog, PermissionType.Update);
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support.DataUpdateLog, PermissionType.Delete);
         }
         public VersionUpdateLog.CommonVersionUppdateLog _Common
         {
@@ -102,7 +102,7 @@ namespace LordeFen.Web.Pages.Pages.Support.DocumentManagement.DataUpdateLog
         {
             try
             {
-                Id = Common.Decode(Id);
+                Id = LordeFen.Core.Common.Common.Decode(Id);
                 ddlDocumentType = await _Common.DocumentTypeDropDown();             
                 _Role = await _Common.BindDropDownListRole();
                 _UserList = await _Common.BindDropDownListUserList();
@@ -206,7 +206,7 @@ namespace LordeFen.Web.Pages.Pages.Support.DocumentManagement.DataUpdateLog
             }
             return RedirectToPage("./Update", new
             {
-                Id = Common.Encode(VersionLogId.ToString()),
+                Id = LordeFen.Core.Common.Common.Encode(VersionLogId.ToString()),
                 hdnNavId,
             });
         }
@@ -216,14 +216,14 @@ namespace LordeFen.Web.Pages.Pages.Support.DocumentManagement.DataUpdateLog
             string encId = Id;
             try
             {
-                Title = Common.Decode(Title);
-                Id = Common.Decode(Id);
+                Title = LordeFen.Core.Common.Common.Decode(Title);
+                Id = LordeFen.Core.Common.Common.Decode(Id);
                 var val = 0;
                 string queryStatement = " Delete From sSupport.tDataUpdateLog where Id = @rId Select 1";
                 val = Convert.ToInt32(await clConnObj.ExecuteSQLScalarAsync(queryStatement, CommandType.Text, clConnObj.GetSqlParam("@rId", SqlDbType.Int, Id)));
                 if (val == 1)
                 {
-                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (Int32)SupportScreenId.DocumentManagement, "Delete", 0, Title, 3, 2023, false, false);
+                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (Int32)SupportScreenId.DocumentManagement.DataUpdateLog, "Delete", 0, Title, 3, 2023, false, false);
 
                     TempData["Message"] = "Record Deleted";
                     return RedirectToPage("./Create", new { hdnNavId });
@@ -296,8 +296,8 @@ namespace LordeFen.Web.Pages.Pages.Support.DocumentManagement.DataUpdateLog
             try
             {
                 UploadConfiguration = ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration").ToString();
-                var readpermission = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support, PermissionType.Read);
-                var deletepermission = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support, PermissionType.Delete);
+                var readpermission = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support.DataUpdateLog, PermissionType.Read);
+                var deletepermission = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support.DataUpdateLog, PermissionType.Delete);
                 string a;
                 if (UploadConfiguration == null)
                 {
@@ -371,7 +371,7 @@ namespace LordeFen.Web.Pages.Pages.Support.DocumentManagement.DataUpdateLog
                 clConnObj.GetSqlParam("@id", SqlDbType.Int, 4, DELId.ToString()),
                 clConnObj.GetSqlParam("@flag", SqlDbType.SmallInt, a));
 
-                if (Common.CheckDsIsNull(ds))
+                if (LordeFen.Core.Common.Common.CheckDsIsNull(ds))
                 {
                     int OrgId = SecuritySession.UserProfile.OrgId;
                     string strFileName = ds.Tables[0].Rows[0]["DocumentName"].ToString();
@@ -392,7 +392,7 @@ namespace LordeFen.Web.Pages.Pages.Support.DocumentManagement.DataUpdateLog
                             if (System.IO.File.Exists(downloadpath))
                             {
                                 System.IO.File.Delete(downloadpath);
-                                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (Int32)SupportScreenId.DocumentManagement, "DocumentDelete", 0, "DataLogId- " + DataLogId + " Filename- " + strFileName, 3, 2023, false, false);
+                                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (Int32)SupportScreenId.DocumentManagement.DataUpdateLog, "DocumentDelete", 0, "DataLogId- " + DataLogId + " Filename- " + strFileName, 3, 2023, false, false);
 
                             }
                         }
@@ -400,7 +400,7 @@ namespace LordeFen.Web.Pages.Pages.Support.DocumentManagement.DataUpdateLog
                         {
                             CommonController commonController = new CommonController(strConnectionString, _httpContextAccessor, _config, this.Environment);
                             AzureStorageProvider.DeleteFile("Content/" + OrgId + "/DocumentManagement/" + DataLogId + "/" + CreatedUserId + "/" + strFileName);
-                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (Int32)SupportScreenId.DocumentManagement, "DocumentDelete", 0, "DataLogId- " + DataLogId + " Filename- " + strFileName, 3, 2023, false, false);
+                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (Int32)SupportScreenId.DocumentManagement.DataUpdateLog, "DocumentDelete", 0, "DataLogId- " + DataLogId + " Filename- " + strFileName, 3, 2023, false, false);
 
                         }
 

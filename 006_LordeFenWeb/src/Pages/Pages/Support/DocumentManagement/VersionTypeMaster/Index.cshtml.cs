@@ -7,14 +7,10 @@ using LordeFen.Core.Common;
 using LordeFen.Core.Framework;
 using LordeFen.Infrastructure.Framework.UtilityDA;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.Infrastructure.SessionHelper;
-using LordeFen.Portal.MasterModel;
 using LordeFen.SessionHelper;
-using LordeFen.Web.Pages.Pages.Support.RequestPersonRequestMasterGeneration.TableType;
 using System.Data;
 using System.Threading.Tasks;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
-using clRecords = LordeFen.Core.Framework.BaseFrameworkBE.BackProcess;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 
 namespace LordeFen.Web.Pages.Pages.Support.DocumentManagement.VersionTypeMaster
 {
@@ -59,7 +55,7 @@ namespace LordeFen.Web.Pages.Pages.Support.DocumentManagement.VersionTypeMaster
             {
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(SupportScreenId.DocumentManagement, strConnectionString);
+                ScreenName = SetScreenTitle(SupportScreenId.DocumentManagement.VersionTypeMaster, strConnectionString);
                 GetPermission();
             }
             catch (Exception ex)
@@ -89,7 +85,7 @@ namespace LordeFen.Web.Pages.Pages.Support.DocumentManagement.VersionTypeMaster
         {
             try
             {
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support, PermissionType.CanCreate);
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support.VersionTypeMaster, PermissionType.CanCreate);
             }
             catch (Exception ex)
             {

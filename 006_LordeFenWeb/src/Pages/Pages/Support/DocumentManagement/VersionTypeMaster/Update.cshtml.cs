@@ -7,12 +7,9 @@ using LordeFen.Core.Common;
 using LordeFen.Core.Framework;
 using LordeFen.Infrastructure.Framework.UtilityDA;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.Infrastructure.SessionHelper;
-using LordeFen.Portal.MasterModel;
 using System.Data;
 using System.Threading.Tasks;
-using clRecords = LordeFen.Core.Framework.BaseFrameworkBE.BackProcess;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 
 namespace LordeFen.Web.Pages.Pages.Support.DocumentManagement.VersionTypeMaster
 {
@@ -101,7 +98,7 @@ namespace LordeFen.Web.Pages.Pages.Support.DocumentManagement.VersionTypeMaster
             {
                 strConnectionString = getconnectionstring(configuration);
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
-                ScreenName = SetScreenTitle(SupportScreenId.DocumentManagement, strConnectionString);
+                ScreenName = SetScreenTitle(SupportScreenId.DocumentManagement.VersionTypeMaster, strConnectionString);
                 GetPermission();
             }
             catch (Exception ex)
@@ -130,8 +127,8 @@ namespace LordeFen.Web.Pages.Pages.Support.DocumentManagement.VersionTypeMaster
         {
             try
             {
-                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support, PermissionType.CanEdit);
-                AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support, PermissionType.CanDelete);
+                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support.VersionTypeMaster, PermissionType.CanEdit);
+                AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support.VersionTypeMaster, PermissionType.CanDelete);
             }
             catch (Exception ex)
             {
@@ -144,7 +141,7 @@ namespace LordeFen.Web.Pages.Pages.Support.DocumentManagement.VersionTypeMaster
             {
                 if (Id != null)
                 {
-                    Id = Common.Decode(Id);
+                    Id = LordeFen.Core.Common.Common.Decode(Id);
                     ddlDocumentTypeMaster = await _Common.LoadDocumentTypeDropDown();
                     await AssignValuesToControls(Convert.ToInt32(Id));
                 }
@@ -241,7 +238,7 @@ namespace LordeFen.Web.Pages.Pages.Support.DocumentManagement.VersionTypeMaster
                         TempData["Message"] = "Deleted Successsfully";
                         if (!string.IsNullOrEmpty(LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId) || LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId != null)
                         {
-                            await AuditHelper.CreateAuditActivityLog(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId, LordeFen.SessionHelper.SecuritySession.UserProfile.UserId, LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId, (long)SupportScreenId.DocumentManagement, "Delete", Convert.ToInt32(DocumentTypeId), "DocumentTypeId-" + DocumentTypeId.ToString(), 3, 2023);
+                            await AuditHelper.CreateAuditActivityLog(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId, LordeFen.SessionHelper.SecuritySession.UserProfile.UserId, LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId, (long)SupportScreenId.DocumentManagement.VersionTypeMaster, "Delete", Convert.ToInt32(DocumentTypeId), "DocumentTypeId-" + DocumentTypeId.ToString(), 3, 2023);
                         }
                         cache.Remove(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId.ToString() + "_" + "LoadDropDownsEmployeeTypeMaster");
                         return RedirectToPage("./Create", new { hdnNavId = hdnNavId });

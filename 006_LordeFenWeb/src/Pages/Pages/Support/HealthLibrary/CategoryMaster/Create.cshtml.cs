@@ -1,3 +1,4 @@
+using BaseFrameworkBE = LordeFen.Core.Framework.BaseFrameworkBE;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
@@ -6,16 +7,11 @@ using Microsoft.AspNetCore.Mvc.RazorPages;
 using LordeFen.Infrastructure.Framework.UtilityDA;
 using Microsoft.Extensions.Options;
 using System.ComponentModel.DataAnnotations;
-using LordeFen.Web.Session;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.Core.Business.Support.OtherBE;
 using LordeFen.Infrastructure.Business.Support.OtherDA;
 using LordeFen.Core.Framework.UtilityBE;
-using LordeFen.Core.Business.Support.SupportBE;
-using LordeFen.Infrastructure.Business.Support.SupportDA;
 using LordeFen.Core.Framework;
-using Utility;
-using Service;
 using Serilog;
 
 namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.CategoryMaster
@@ -45,7 +41,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.CategoryMaster
             {
                 strConnectionString = getconnectionstring(configuration);
 
-                ScreenName = SetScreenTitle((int)BaseFrameworkBE.SupportScreenId.HealthLibrary, strConnectionString);
+                ScreenName = SetScreenTitle((int)BaseFrameworkBE.SupportScreenId.HealthLibrary.CategoryMaster, strConnectionString);
                 GetPermission();
             }
             catch(Exception ex)
@@ -57,7 +53,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.CategoryMaster
         {
             try
             {
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed((long)BaseFrameworkBE.TaskId.HealthLibrary, BaseFrameworkBE.PermissionType.ADD);
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed((long)BaseFrameworkBE.TaskId.HealthLibrary.CategoryMaster, BaseFrameworkBE.PermissionType.ADD);
             }
             catch (Exception ex)
             {
@@ -102,7 +98,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.CategoryMaster
                         await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId,
                         LordeFen.SessionHelper.SecuritySession.UserProfile.UserId,
                           LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId,
-                        (int)BaseFrameworkBE.SupportScreenId.HealthLibrary, "Create", (long)0, "Code-" + MasterCode, (int)BaseFrameworkBE.ModuleCategory.Support, (int)BaseFrameworkBE.SubModuleId.HealthLibrary
+                        (int)BaseFrameworkBE.SupportScreenId.HealthLibrary.CategoryMaster, "Create", (long)0, "Code-" + MasterCode, (int)BaseFrameworkBE.ModuleCategory.Support, (int)BaseFrameworkBE.SubModuleId.HealthLibrary
                        , false);
 
                         if (IsUpdate == 0)

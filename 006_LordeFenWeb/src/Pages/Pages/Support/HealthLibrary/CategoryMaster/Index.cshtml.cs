@@ -1,3 +1,4 @@
+using BaseFrameworkBE = LordeFen.Core.Framework.BaseFrameworkBE;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.Extensions.Options;
@@ -7,7 +8,6 @@ using LordeFen.Infrastructure.Business.Support.OtherDA;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
 using Serilog;
-using Utility;
 
 namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.CategoryMaster
 {
@@ -36,7 +36,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.CategoryMaster
             {
                 strConnectionString = getconnectionstring(configuration);
 
-                ScreenName = SetScreenTitle((int)BaseFrameworkBE.SupportScreenId.HealthLibrary, strConnectionString);
+                ScreenName = SetScreenTitle((int)BaseFrameworkBE.SupportScreenId.HealthLibrary.CategoryMaster, strConnectionString);
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
                 GetPermission();
             }
@@ -49,7 +49,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.CategoryMaster
         {
             try
             {
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed((long)BaseFrameworkBE.TaskId.HealthLibrary, BaseFrameworkBE.PermissionType.ADD);
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed((long)BaseFrameworkBE.TaskId.HealthLibrary.CategoryMaster, BaseFrameworkBE.PermissionType.ADD);
             }
             catch (Exception ex)
             {

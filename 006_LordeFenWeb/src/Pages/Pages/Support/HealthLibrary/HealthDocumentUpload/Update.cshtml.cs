@@ -1,3 +1,4 @@
+using BaseFrameworkBE = LordeFen.Core.Framework.BaseFrameworkBE;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
@@ -11,13 +12,10 @@ using LordeFen.Core;
 using LordeFen.Core.Business.Support.OtherBE;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework;
-using LordeFen.Core.Properties;
 using LordeFen.Infrastructure;
-using LordeFen.Infrastructure.Business.Support.OtherBAL;
 using LordeFen.Infrastructure.Business.Support.OtherDA;
 using LordeFen.Infrastructure.Framework.UtilityDA;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.Infrastructure.Interface.Support.OtherInterface;
 using LordeFen.SessionHelper;
 using LordeFen.Web.Controllers;
 using System;
@@ -46,7 +44,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.HealthDocumentUpload
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle((long)BaseFrameworkBE.SupportScreenId.HealthLibrary, strConnectionString);
+                ScreenName = SetScreenTitle((long)BaseFrameworkBE.SupportScreenId.HealthLibrary.HealthDocumentUpload, strConnectionString);
                 GetPermission();
                 env = _env;
                 UploadType = ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration").ToString(); 
@@ -131,8 +129,8 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.HealthDocumentUpload
         {
             try
             {
-                AllowEdit = SecurityHelper.IsTaskPermissionAllowed((long)BaseFrameworkBE.TaskId.HealthLibrary, BaseFrameworkBE.PermissionType.Edit);
-                AllowDelete = SecurityHelper.IsTaskPermissionAllowed((long)BaseFrameworkBE.TaskId.HealthLibrary, BaseFrameworkBE.PermissionType.Delete);
+                AllowEdit = SecurityHelper.IsTaskPermissionAllowed((long)BaseFrameworkBE.TaskId.HealthLibrary.HealthDocumentUpload, BaseFrameworkBE.PermissionType.Update);
+                AllowDelete = SecurityHelper.IsTaskPermissionAllowed((long)BaseFrameworkBE.TaskId.HealthLibrary.HealthDocumentUpload, BaseFrameworkBE.PermissionType.Delete);
 
             }
             catch (Exception ex)
@@ -164,7 +162,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.HealthDocumentUpload
                 await BindDropDownList();
                 Thread.Sleep(2000);
                  
-                id = Common.Decode(id);  
+                id = LordeFen.Core.Common.Common.Decode(id);  
                 HealthDocumentId = Convert.ToInt32(id);     
                 if (id != "")
                 {
@@ -381,7 +379,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.HealthDocumentUpload
                 Serilog.Log.Error(ex, ex.Message);
                 TempData["ErrorMessage"] = "Error On Creation";
             }
-            return RedirectToPage("./Update", "", new { id = Common.Encode(ContentMasterId.ToString()) });
+            return RedirectToPage("./Update", "", new { id = LordeFen.Core.Common.Common.Encode(ContentMasterId.ToString()) });
         }
         public JsonResult OnGetHealthLibraryCategoryChange(string CategoryId)
         {

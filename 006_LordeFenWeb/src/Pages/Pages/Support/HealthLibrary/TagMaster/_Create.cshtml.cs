@@ -1,3 +1,4 @@
+using BaseFrameworkBE = LordeFen.Core.Framework.BaseFrameworkBE;
 using Microsoft.AspNetCore.Authentication.Cookies;
 using Microsoft.AspNetCore.Authentication;
 using Microsoft.AspNetCore.Http;
@@ -8,13 +9,10 @@ using LordeFen.Infrastructure.Framework.UtilityDA;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Data.SqlClient;
 using LordeFen.Core.Common;
-using LordeFen.Infrastructure.Framework.CommonDA;
 using LordeFen.Core.Framework.UtilityBE;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using Microsoft.Extensions.Options;
-using LordeFen.Web.Pages.Pages.Support.Help.MasterLibrary;
 using LordeFen.Web;
-using LordeFen.Core.Framework.SecurityBE;
 
 namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.TagMaster
 {
@@ -44,7 +42,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.TagMaster
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle((int)BaseFrameworkBE.SupportScreenId.HealthLibrary, strConnectionString);
+                ScreenName = SetScreenTitle((int)BaseFrameworkBE.SupportScreenId.HealthLibrary.TagMaster, strConnectionString);
                 GetPermission();
             }
             catch (Exception ex)
@@ -56,7 +54,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.TagMaster
         {
             try
             {
-                AllowCreate = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.HealthLibrary, BaseFrameworkBE.PermissionType.Create);
+                AllowCreate = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.HealthLibrary.TagMaster, BaseFrameworkBE.PermissionType.Create);
             }
             catch (Exception ex)
             {
@@ -94,7 +92,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.TagMaster
                     if (id > 0)
                     {
                         await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SessionHelper.SecuritySession.UserProfile.OrgId, SessionHelper.SecuritySession.UserProfile.UserId, SessionHelper.SecuritySession.UserProfile.SessionId,
-       (int)BaseFrameworkBE.SupportScreenId.HealthLibrary, "Create", 0, "Code-" + MasterCode, (short)BaseFrameworkBE.ActivityType.MasterTag, 2023);
+       (int)BaseFrameworkBE.SupportScreenId.HealthLibrary.TagMaster, "Create", 0, "Code-" + MasterCode, (short)BaseFrameworkBE.ActivityType.MasterTag, 2023);
                         if (IsUpdate == 0)
                         {
                             TempData["Message"] = "Created SuccessFully";

@@ -8,7 +8,6 @@ using LordeFen.Core.Business.Support.OtherBE;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Core.Framework.UtilityBE;
-using LordeFen.Core.Validation;
 using LordeFen.Infrastructure.Business.Support.OtherDA;
 using LordeFen.Infrastructure.Framework.UtilityDA;
 using LordeFen.Infrastructure.Helper;
@@ -51,7 +50,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.TypeMaster
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(SupportScreenId.HealthLibrary, strConnectionString);
+                ScreenName = SetScreenTitle(SupportScreenId.HealthLibrary.TypeMaster, strConnectionString);
                 GetPermission();
 
             }
@@ -66,8 +65,8 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.TypeMaster
         {
             try
             {
-                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.HealthLibrary, PermissionType.Update);
-                AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.HealthLibrary, PermissionType.Delete);
+                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.HealthLibrary.TypeMaster, PermissionType.Update);
+                AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.HealthLibrary.TypeMaster, PermissionType.Delete);
             }
             catch (Exception ex)
             {
@@ -79,7 +78,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.TypeMaster
         {
             try
             {
-                id = Common.Decode(id);
+                id = LordeFen.Core.Common.Common.Decode(id);
                 if (id != "")
                 {
                     HealthLibraryDB healthLibraryDB = new HealthLibraryDB(strConnectionString);
@@ -109,7 +108,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.TypeMaster
         {
             try
             {
-                Id = Common.Decode(Id);
+                Id = LordeFen.Core.Common.Common.Decode(Id);
                 int MethodResult = 0;
                 CommonUtilityDB commonUtilityDB = new CommonUtilityDB(strConnectionString);
                 MethodResult = await commonUtilityDB.DeleteRecord(SecuritySession.UserProfile.OrgId, Convert.ToInt32(Id), "sHealth.tHealthLibraryTypeMaster");
@@ -119,7 +118,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.TypeMaster
                         TempData["ErrorMessage"] = "Error on Deletion";
                         break;
                     case 1:
-                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SupportScreenId.HealthLibrary, "Delete", 0, "Id-" + Id + ",Code-" + TempData["Code"], (int)AuditLogEventType.Masters, 2023, false, false, null);
+                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SupportScreenId.HealthLibrary.TypeMaster, "Delete", 0, "Id-" + Id + ",Code-" + TempData["Code"], (int)AuditLogEventType.Masters, 2023, false, false, null);
                         TempData["Message"] = "Deleted Successfully";
                         return RedirectToPage("./Create");
                     case -101:
@@ -132,16 +131,16 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.TypeMaster
                 Serilog.Log.Error(ex, ex.Message);
                 TempData["ErrorMessage"] = "Error on loading data";
             }
-            return RedirectToPage("./Update", "", new { id = Common.Encode(Id.ToString()) });
+            return RedirectToPage("./Update", "", new { id = LordeFen.Core.Common.Common.Encode(Id.ToString()) });
         }
 
         public async Task<IActionResult> OnPost()
         {
-            Id = Common.Decode(Id);
+            Id = LordeFen.Core.Common.Common.Decode(Id);
             if (!ModelState.IsValid)
             {
                 TempData["ErrorMessage"] = "Please Fill all Required Field";
-                return RedirectToPage("./Update", new { id = Common.Encode(Id.ToString()) });
+                return RedirectToPage("./Update", new { id = LordeFen.Core.Common.Common.Encode(Id.ToString()) });
             }
             try
             {
@@ -170,7 +169,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.TypeMaster
                         if (refer)
                         {
                             TempData["ErrorMessage"] = "Referred record can not be InActive";
-                            return RedirectToPage("./Update", "", new { id = Common.Encode(Id.ToString()) });
+                            return RedirectToPage("./Update", "", new { id = LordeFen.Core.Common.Common.Encode(Id.ToString()) });
                         }
 
                     }
@@ -189,7 +188,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.TypeMaster
 
                     if (MethodResult > 0)
                     {
-                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SupportScreenId.HealthLibrary, "Update", 0, "Code-" + Code, (int)AuditLogEventType.Masters, 2023, false, false, null);
+                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SupportScreenId.HealthLibrary.TypeMaster, "Update", 0, "Code-" + Code, (int)AuditLogEventType.Masters, 2023, false, false, null);
                         if (IsUpdate == 0)
                         {
                             TempData["Message"] = "Created SuccessFully";
@@ -223,7 +222,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.TypeMaster
                 Serilog.Log.Error(ex, ex.Message);
                 TempData["ErrorMessage"] = "Error On Updation";
             }
-            return RedirectToPage("./Update", "", new { id = Common.Encode(Id.ToString()) });
+            return RedirectToPage("./Update", "", new { id = LordeFen.Core.Common.Common.Encode(Id.ToString()) });
         }
 
         /// <summary>

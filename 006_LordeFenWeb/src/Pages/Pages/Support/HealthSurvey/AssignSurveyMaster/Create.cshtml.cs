@@ -12,12 +12,10 @@ using LordeFen.Core;
 using LordeFen.Core.Business.Support.HealthSurveyBE;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.Core.Helper;
 using LordeFen.Infrastructure.Business.Support.HealthSurveyDA;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
 using LordeFen.Web.Pages.Pages.Common.Master.ExportToExcel;
-using LordeFen.Web.SupportModels;
 using Serilog;
 
 namespace LordeFen.Web.Pages.Pages.Support.HealthSurvey.AssignSurveyMaster
@@ -37,9 +35,9 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthSurvey.AssignSurveyMaster
         private LordeFen.Core.Common.clConn clConnObj => new Core.Common.clConn(strConnectionString);
         public Tuple<bool, bool, bool> GetPermission()
         {
-            bool isPermissionSave = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Support, (int)PermissionType.Create);
-            bool isPermissionModify = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Support, (int)PermissionType.Modify);
-            bool isPermissionDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Support, (int)PermissionType.Delete);
+            bool isPermissionSave = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Support.AssignSurveyMaster, PermissionType.Create);
+            bool isPermissionModify = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Support.AssignSurveyMaster, PermissionType.Update);
+            bool isPermissionDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Support.AssignSurveyMaster, PermissionType.Delete);
 
 
             return new Tuple<bool, bool, bool>(isPermissionSave, isPermissionModify, isPermissionDelete);
@@ -116,7 +114,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthSurvey.AssignSurveyMaster
 
         public CreateModel(IOptions<ConnectionStrings> _strConnectionString, IHttpContextAccessor httpContextAccessor, IConfiguration configuration, IOptions<AppSettings> _appSettings) : base(httpContextAccessor, _strConnectionString)
         {
-            ScreenName = SetScreenTitle((int)SupportScreenId.HealthSurvey, _strConnectionString);
+            ScreenName = SetScreenTitle((int)SupportScreenId.HealthSurvey.AssignSurveyMaster, _strConnectionString);
 
             Configuration = configuration;
             appSettings = _appSettings;
@@ -185,7 +183,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthSurvey.AssignSurveyMaster
                 if (Result > 0)
                 {
                     TempData["Message"] = "Assign Survey has been created Successfully";
-                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SupportScreenId.HealthSurvey, "Created Assign Survey Master", Result, "Id - " + Id.ToString() + ", Title - " + Title, (int)AuditTypeId.Create, (int)ModuleId.Support);
+                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SupportScreenId.HealthSurvey.AssignSurveyMaster, "Created Assign Survey Master", Result, "Id - " + Id.ToString() + ", Title - " + Title, (int)AuditTypeId.Create, (int)ModuleId.Support);
                     return new JsonResult(new { issucces = 1, result = Core.Common.Common.Encode(Result.ToString()) });
                 }
                 else
@@ -329,7 +327,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthSurvey.AssignSurveyMaster
                 if (Result > 0)
                 {
                     TempData["Message"] = "Assign Survey has been created Successfully";
-                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SupportScreenId.HealthSurvey, "Created Assign Survey Master", Result, "Id - " + Id.ToString() + ", Title - " + Title, (int)AuditTypeId.Create, (int)ModuleId.Support);
+                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SupportScreenId.HealthSurvey.AssignSurveyMaster, "Created Assign Survey Master", Result, "Id - " + Id.ToString() + ", Title - " + Title, (int)AuditTypeId.Create, (int)ModuleId.Support);
                     return new JsonResult(new { issucces = 1, result = Core.Common.Common.Encode(Result.ToString()) });
                 }
                 else
@@ -404,7 +402,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthSurvey.AssignSurveyMaster
                 }
                 else
                 {
-                    LordeFen.Infrastructure.Application.SearchDA.EmployeeSearchDB _EmployeeSearchDB = new Infrastructure.Application.SearchDA.EmployeeSearchDB(strConnectionString);
+                    LordeFen.Infrastructure.Application.SearchDA.EmployeeSearchDB _EmployeeSearchDB = new LordeFen.Infrastructure.Application.SearchDA.EmployeeSearchDB(strConnectionString);
 
                     EmployeeSearchData.EmployeeCode = EmployeeCode;
                     EmployeeSearchData.OrgId = SecuritySession.UserProfile.OrgId;

@@ -9,11 +9,9 @@ using LordeFen.Core.Application.MasterBE;
 using LordeFen.Core.Business.Support.HealthSurveyBE;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.Core.Helper;
 using LordeFen.Infrastructure.Business.Support.HealthSurveyDA;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
-using LordeFen.Web.SupportModels;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using System.Text.Json;
 using Serilog;
@@ -84,9 +82,9 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthSurvey.SurveyAnalysis
 
         public Tuple<bool, bool,bool>  GetPermission()
         {
-            bool isPermissionSave = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.SurveyAnalysis, (int)PermissionType.Create);
-            bool isPermissionModify = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.SurveyAnalysis, (int)PermissionType.Modify);
-            bool isPermissionDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.SurveyAnalysis, (int)PermissionType.Delete);
+            bool isPermissionSave = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.SurveyAnalysis, PermissionType.Create);
+            bool isPermissionModify = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.SurveyAnalysis, PermissionType.Update);
+            bool isPermissionDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.SurveyAnalysis, PermissionType.Delete);
 
 
             return new Tuple<bool, bool, bool>(isPermissionSave, isPermissionModify, isPermissionDelete);

@@ -8,8 +8,6 @@ using LordeFen.Core;
 using LordeFen.Core.Common;
 using LordeFen.Core.Business.Support.MyDashboardBE;
 using LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.Core.Framework.BaseFrameworkFE;
-using LordeFen.Core.ViewModel.Support.HealthSurveyVM;
 using LordeFen.Infrastructure.Business.Support.HealthSurveyDA;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
@@ -185,7 +183,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthSurvey.SurveyAnalysisDashboard
 
         public IndexModel(IOptions<ConnectionStrings> _strConnectionString, IHttpContextAccessor httpContextAccessor, IConfiguration configuration) : base(httpContextAccessor, _strConnectionString)
         {
-            ScreenName = SetScreenTitle((int)SupportScreenId.HealthSurvey, _strConnectionString);
+            ScreenName = SetScreenTitle((int)SupportScreenId.HealthSurvey.SurveyAnalysisDashboard, _strConnectionString);
             Configuration = configuration;
             strConnectionString = getconnectionstring(configuration);
             var _screenPermission = GetPermission();
@@ -205,9 +203,9 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthSurvey.SurveyAnalysisDashboard
 
         public Tuple<bool, bool, bool> GetPermission()
         {
-            var _AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Support, PermissionType.Add);
-            var _AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Support, PermissionType.Edit);
-            var _AllowReopen = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Support, PermissionType.Reopen);
+            var _AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Support.SurveyAnalysisDashboard, PermissionType.Create);
+            var _AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Support.SurveyAnalysisDashboard, PermissionType.Update);
+            var _AllowReopen = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Support.SurveyAnalysisDashboard, PermissionType.Reopen);
             return new Tuple<bool, bool, bool>(_AllowCreate, _AllowEdit, _AllowReopen);
         }
 
@@ -266,7 +264,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthSurvey.SurveyAnalysisDashboard
         {
             try
             {
-                string result = Common.DecryptAPIString_unicode(cipherText);
+                string result = LordeFen.Core.Common.Common.DecryptAPIString_unicode(cipherText);
                 return new JsonResult(result);
             }
             catch (Exception ex)
@@ -283,7 +281,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthSurvey.SurveyAnalysisDashboard
         {
             try
             {
-                string result = Common.Encode(SurveyTitleID.ToString());
+                string result = LordeFen.Core.Common.Common.Encode(SurveyTitleID.ToString());
 
                 return new JsonResult(result);
             }

@@ -16,7 +16,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Threading.Tasks;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 namespace LordeFen.Web.Pages.Pages.Support.HealthSurvey.SurveyTemplateMaster
 {
     public class UpdateModel : MasterPageModel
@@ -40,7 +40,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthSurvey.SurveyTemplateMaster
         public UpdateModel(IOptions<ConnectionStrings> _strConnectionString, IHttpContextAccessor httpContextAccessor
            , IConfiguration configuration) : base(httpContextAccessor, _strConnectionString)
         {
-            ScreenName = SetScreenTitle(SupportScreenId.HealthSurvey, _strConnectionString);
+            ScreenName = SetScreenTitle(SupportScreenId.HealthSurvey.SurveyTemplateMaster, _strConnectionString);
             Configuration = configuration;
             strConnectionString = getconnectionstring(configuration);
             hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
@@ -52,7 +52,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthSurvey.SurveyTemplateMaster
         }
         public async Task OnGet(string Id)
         {
-            hdnTemplateId = Convert.ToInt32(Common.Decode(Id));
+            hdnTemplateId = Convert.ToInt32(LordeFen.Core.Common.Common.Decode(Id));
             await LoadDropdowns();
         }
         public void OnPost()
@@ -229,7 +229,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthSurvey.SurveyTemplateMaster
                 Result = await SurveyTemplateMasterDBObj.SaveOrUpdateSurveyTemplateMaster(surveyTemplateMaster);
                 if (Result > 0 && !string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
                 {
-                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SupportScreenId.HealthSurvey, "Updated Template Master", Result,
+                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SupportScreenId.HealthSurvey.SurveyTemplateMaster, "Updated Template Master", Result,
                     "Code-" + surveyTemplateMaster.Code + "Title-" + surveyTemplateMaster.Title, 3, 2023, false);
                     TempData["Message"] = "Template updated Successfully";
                 }
@@ -242,7 +242,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthSurvey.SurveyTemplateMaster
             return new JsonResult(new
             {
                 Item1 = Result,
-                Item2 = Common.Encode(Result.ToString())
+                Item2 = LordeFen.Core.Common.Common.Encode(Result.ToString())
             });
         }
         public async Task<IActionResult> OnPostSaveParameterDetails(SurveyParameterDetailsXml SurveyParameterDetailsXmlObj)
@@ -253,7 +253,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthSurvey.SurveyTemplateMaster
                 Result = await SurveyTemplateMasterDBObj.SaveOrUpdateSurveyParameters(SurveyParameterDetailsXmlObj);
                 if (Result > 0 && !string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
                 {
-                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SupportScreenId.HealthSurvey, SurveyParameterDetailsXmlObj.Id == 0 ? "Created Questions Master" : "Updated Questions Master", Result
+                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SupportScreenId.HealthSurvey.SurveyTemplateMaster, SurveyParameterDetailsXmlObj.Id == 0 ? "Created Questions Master" : "Updated Questions Master", Result
                                         , "Id - " + SurveyParameterDetailsXmlObj.Id.ToString()+", Code - "+ SurveyParameterDetailsXmlObj.Code + ", Title - " + SurveyParameterDetailsXmlObj.Title,3, 2023, false);                    
                 }
             }
@@ -272,7 +272,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthSurvey.SurveyTemplateMaster
                 Result = await SurveyTemplateMasterDBObj.SaveOrUpdateHealthSurveySetupIndicator(strXmlSetupIndicator);
                 if (Result > 0 && !string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
                 {
-                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SupportScreenId.HealthSurvey, "Updated Set Indicator" , Result
+                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SupportScreenId.HealthSurvey.SurveyTemplateMaster, "Updated Set Indicator" , Result
                        , "", 3, 2023, false);                  
                 }
             }
@@ -291,7 +291,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthSurvey.SurveyTemplateMaster
                 Result = await SurveyTemplateMasterDBObj.SaveOrUpdateHealthSurveyDescriptionAndGuidelines(HealthSurveyId, Description, strXmlGuidelines);
                 if (Result > 0 && !string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
                 {
-                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SupportScreenId.HealthSurvey, "update Description-" , HealthSurveyId
+                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SupportScreenId.HealthSurvey.SurveyTemplateMaster, "update Description-" , HealthSurveyId
                       ,  Description?? "" , 3, 2023, false);                   
                 }
             }
@@ -354,7 +354,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthSurvey.SurveyTemplateMaster
                         TempData["Message"] = "Record Deleted";
                         if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
                         {
-                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SupportScreenId.HealthSurvey, "Delete", Convert.ToInt32(TemplateMasterId)
+                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SupportScreenId.HealthSurvey.SurveyTemplateMaster, "Delete", Convert.ToInt32(TemplateMasterId)
                           , "Delete-" + TemplateMasterId, 3, 2023, false);                           
                         }
                     }
@@ -382,7 +382,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthSurvey.SurveyTemplateMaster
                     int Result = await SurveyTemplateMasterDBObj.DeleteSurveyParameterMaster(SurveyTemplateId, ParameterMasterId, HealthSurveyAnsTypeId);
                     if (Result > 0 && !string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
                     {
-                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SupportScreenId.HealthSurvey, "Deleted question master", Convert.ToInt32(Result)
+                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SupportScreenId.HealthSurvey.SurveyTemplateMaster, "Deleted question master", Convert.ToInt32(Result)
                       , "QuestionMasterId-" + ParameterMasterId.ToString(), 3, 2023, false);                      
                     }
                     return new JsonResult(Result);
@@ -408,7 +408,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthSurvey.SurveyTemplateMaster
                     int Result = await SurveyTemplateMasterDBObj.DeleteSurveyParameterDetails(ParameterDetailsId);
                     if (Result > 0 && !string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
                     {
-                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SupportScreenId.HealthSurvey, "Deleted question details", Convert.ToInt32(Result)
+                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SupportScreenId.HealthSurvey.SurveyTemplateMaster, "Deleted question details", Convert.ToInt32(Result)
                       , "QuestionDetailsId-" + ParameterDetailsId.ToString(), 3, 2023, false);                       
                     }
                     return new JsonResult(Result);
@@ -434,7 +434,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthSurvey.SurveyTemplateMaster
                     int Result = await SurveyTemplateMasterDBObj.DeleteSurveyDescriptionAndGuidelines(SurveyTemplateId);
                     if (Result > 0 && !string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
                     {
-                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SupportScreenId.HealthSurvey, "Deleted survey guidelines", Convert.ToInt32(Result)
+                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SupportScreenId.HealthSurvey.SurveyTemplateMaster, "Deleted survey guidelines", Convert.ToInt32(Result)
                      ,"Guidelines-" + SurveyTemplateId.ToString(), 3, 2023, false);                        
                     }
                     return new JsonResult(Result);
@@ -463,7 +463,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthSurvey.SurveyTemplateMaster
                     int Result = await SurveyTemplateMasterDBObj.DeleteSurveyGuidelines(Convert.ToInt32(TemplateMasterId), GuidelineId);
                     if (Result > 0 && !string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
                     {
-                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SupportScreenId.HealthSurvey, "Deleted guideline details", Convert.ToInt32(Result)
+                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SupportScreenId.HealthSurvey.SurveyTemplateMaster, "Deleted guideline details", Convert.ToInt32(Result)
                              , "GuidelineId-" + GuidelineId.ToString(), 3, 2023, false);                        
                     }
                     return new JsonResult(Result);
@@ -544,7 +544,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthSurvey.SurveyTemplateMaster
             try
             {
                 model.Mode = 0;
-                model.ReportSetupID = !string.IsNullOrEmpty(model.ReportSetupUID) ? Convert.ToInt64(Common.Decode(model.ReportSetupUID)) : 0;
+                model.ReportSetupID = !string.IsNullOrEmpty(model.ReportSetupUID) ? Convert.ToInt64(LordeFen.Core.Common.Common.Decode(model.ReportSetupUID)) : 0;
                 DataTable dt = await SurveyTemplateMasterDBObj.ReportSetupAllOperation(model);
                 if (dt != null && dt.Rows.Count > 0)
                 {
@@ -564,7 +564,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthSurvey.SurveyTemplateMaster
             try
             {
                 model.Mode = 1;
-                model.ReportSetupID = !string.IsNullOrEmpty(model.ReportSetupUID) ? Convert.ToInt64(Common.Decode(model.ReportSetupUID)) : 0;
+                model.ReportSetupID = !string.IsNullOrEmpty(model.ReportSetupUID) ? Convert.ToInt64(LordeFen.Core.Common.Common.Decode(model.ReportSetupUID)) : 0;
                 DataTable dt = await SurveyTemplateMasterDBObj.ReportSetupAllOperation(model);
                 if (dt != null && dt.Rows.Count > 0)
                 {
@@ -584,7 +584,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthSurvey.SurveyTemplateMaster
             try
             {
                 model.Mode = 2;
-                model.ReportSetupID =Convert.ToInt64(Common.Decode(model.ReportSetupUID));
+                model.ReportSetupID =Convert.ToInt64(LordeFen.Core.Common.Common.Decode(model.ReportSetupUID));
                 DataTable dt = await SurveyTemplateMasterDBObj.ReportSetupAllOperation(model);
                 if (dt != null && dt.Rows.Count > 0)
                 {
@@ -641,7 +641,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthSurvey.SurveyTemplateMaster
                 var SetupReportData = dt.AsEnumerable().Select(x => new
                 {
                     Item1 = x["DisplayTitle"].ToString(),
-                    Item2 = Common.Encode(Convert.ToInt64(x["ReportSetupID"]).ToString()),
+                    Item2 = LordeFen.Core.Common.Common.Encode(Convert.ToInt64(x["ReportSetupID"]).ToString()),
                     Item3 = x["SectionTitle"].ToString(),
                     Item4 = x["SectionDescription"].ToString()
                 });
@@ -666,12 +666,12 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthSurvey.SurveyTemplateMaster
             try
             {
                 model.Mode = 4;
-                model.ReportSetupID = Convert.ToInt64(Common.Decode(model.ReportSetupUID));
+                model.ReportSetupID = Convert.ToInt64(LordeFen.Core.Common.Common.Decode(model.ReportSetupUID));
                 DataTable dt = await SurveyTemplateMasterDBObj.ReportSetupAllOperation(model);
                 var data = dt.AsEnumerable()
                  .Select(x => new
                  {
-                     Item1 = Common.Encode(Convert.ToInt64(x["ReportSetupID"]).ToString()),
+                     Item1 = LordeFen.Core.Common.Common.Encode(Convert.ToInt64(x["ReportSetupID"]).ToString()),
                      Item2 = x["SectionTitle"].ToString(),
                      Item3 = x["SectionDescription"].ToString(),
                      Item4 = x["EmployerDescription"].ToString(),
@@ -773,7 +773,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthSurvey.SurveyTemplateMaster
                 Result = await SurveyTemplateMasterDBObj.SaveOrUpdateProgramMapping(strXmlSetupIndicator);
                 if (Result > 0 && !string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
                 {
-                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SupportScreenId.HealthSurvey, "Updated Set Indicator", Result
+                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SupportScreenId.HealthSurvey.SurveyTemplateMaster, "Updated Set Indicator", Result
                        , "", 3, 2023, false);
                 }
             }

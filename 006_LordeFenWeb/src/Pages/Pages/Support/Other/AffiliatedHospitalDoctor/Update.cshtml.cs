@@ -15,7 +15,6 @@ using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Core.Framework.DatabaseBE;
 using LordeFen.Core.Framework.UtilityBE;
-using LordeFen.Core.Helper;
 using LordeFen.Infrastructure.Business.Hrm.EmployeeDA;
 using LordeFen.Infrastructure.Framework.UtilityDA;
 using LordeFen.Infrastructure.Helper;
@@ -108,7 +107,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AffiliatedHospitalDoctor
         private void GetPermission()
         {
             AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Other.CREATEAFFILLAITEDDOCTORMASTER, PermissionType.Create);
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Other.CREATEAFFILLAITEDDOCTORMASTER, PermissionType.Edit);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Other.CREATEAFFILLAITEDDOCTORMASTER, PermissionType.Update);
             AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Other.CREATEAFFILLAITEDDOCTORMASTER, PermissionType.Delete);
         }
         #endregion
@@ -119,7 +118,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AffiliatedHospitalDoctor
             {
                 if (Id != "")
                 {
-                    Id = Common.Decode(Id);
+                    Id = LordeFen.Core.Common.Common.Decode(Id);
 
                     await LoadAffiliatedHospital();
                     await getControlsValue(Convert.ToInt32(Id));
@@ -153,7 +152,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AffiliatedHospitalDoctor
         {
             try
             {
-                Id = Common.Decode(Id);
+                Id = LordeFen.Core.Common.Common.Decode(Id);
                 CommonUtilityDB CommonUtilityObj = new CommonUtilityDB(strConnectionString);
                 long errorCode = 0;
                 int res = await ConnectTypeObject.DeleteAffiliatedDoctorMaster(SecuritySession.UserProfile.OrgId, Convert.ToInt32(Id));

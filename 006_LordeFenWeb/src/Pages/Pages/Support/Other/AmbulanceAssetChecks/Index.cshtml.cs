@@ -12,24 +12,13 @@ using Newtonsoft.Json.Serialization;
 using LordeFen.Core;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework;
-using LordeFen.Core.Infrastructures;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
-using LordeFen.SessionHelper.Infrastructures;
-using LordeFen.Web.Pages.Pages.Account;
-using LordeFen.Web.Pages.Pages.Claims.Policy;
-using LordeFen.Web.Pages.Pages.Claims.Policy.Iterations;
 using LordeFen.Web.Pages.Pages.Common;
-using LordeFen.Web.Pages.Pages.Emails;
-using LordeFen.Web.Pages.Pages.Module.UICM;
-using LordeFen.Web.Pages.Pages.Module.UICM.Providers;
-using LordeFen.Web.Pages.Pages.Support.Booking;
-using LordeFen.Web.Pages.Pages.Support.Other.FixedAssetChecks;
 using Serilog;
 using SkiaSharp;
 using System.Data;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
-using static LordeFen.Web.Pages.Pages.Account.LogoutModel;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 
 namespace LordeFen.Web.Pages.Pages.Support.Other.AmbulanceAssetChecks
 {
@@ -119,8 +108,8 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AmbulanceAssetChecks
         /// </summary>
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Support.Ambulance_Asset_Checks, (int)PermissionType.Create);
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Support.Ambulance_Asset_Checks, (int)PermissionType.Delete);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Support.Ambulance_Asset_Checks, PermissionType.Create);
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Support.Ambulance_Asset_Checks, PermissionType.Delete);
         }
 
         public void OnGet()

@@ -94,8 +94,8 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AmbulanceLog
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle((int)SupportScreenId.Other, strConnectionString);
-                Tuple<bool, bool, bool> privileges = ambulanceLogCommon.GetPermission((int)TaskId.Support);
+                ScreenName = SetScreenTitle((int)SupportScreenId.Other.AmbulanceLog, strConnectionString);
+                Tuple<bool, bool, bool> privileges = ambulanceLogCommon.GetPermission((int)TaskId.Support.AmbulanceLog);
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
                 AllowCreate = privileges.Item1;
                 AllowEdit = privileges.Item2;
@@ -103,7 +103,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AmbulanceLog
                 this.Configuration = configuration;
                 cOrgId = SecuritySession.UserProfile.OrgId;
                 cLocationId = SecuritySession.UserProfile.StoreLocationId;
-                AllowReadDriverMaster = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Support, (int)PermissionType.Read);
+                AllowReadDriverMaster = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Support.AmbulanceLog, PermissionType.Read);
 
             }
             catch (Exception ex)
@@ -116,9 +116,9 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AmbulanceLog
         {
             try
             {
-                Id = Common.Decode(Id);
+                Id = LordeFen.Core.Common.Common.Decode(Id);
                 ddlAmbulance = ambulanceLogCommon.LoadDropDown().Result;
-                object screenID = SupportScreenId.Other;
+                object screenID = SupportScreenId.Other.AmbulanceLog;
                 int screenId = Convert.ToInt32(screenID);
                 ddlAmbulance = ambulanceLogCommon.LoadDropDown().Result;
                 var screenvalidationresult = await ambulanceLogCommon.GetScreenValidationList(cOrgId);
@@ -157,7 +157,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AmbulanceLog
                     ddlTripType = ambulanceLogCommon.LoadTripTypeDropDown(cOrgId, cLocationId).Result;
                 }
 
-                AmbulanceMaster ambulanceLogListData = new AmbulanceMaster();
+                LordeFen.Core.Business.Support.OtherBE.AmbulanceMaster ambulanceLogListData = new LordeFen.Core.Business.Support.OtherBE.AmbulanceMaster();
                 ambulanceLogListData.Id = Convert.ToInt64(Id);
                 ambulanceLogListData.OrgId = SecuritySession.UserProfile.OrgId;
                 ambulanceLogListData.StoreLocationId = SecuritySession.UserProfile.StoreLocationId;
@@ -174,7 +174,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AmbulanceLog
             return Page();
         }
 
-        private async Task AssignValuesToControls(AmbulanceMaster AmbulanceLogListData)
+        private async Task AssignValuesToControls(LordeFen.Core.Business.Support.OtherBE.AmbulanceMaster AmbulanceLogListData)
         {
             var AmbulanceLogData = await ambulanceLogDB.GetAmbulanceLogList(AmbulanceLogListData);
             var AmbulanceLogs = AmbulanceLogData;
@@ -246,7 +246,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AmbulanceLog
                     goto function;
                 }
                 long status = 0;
-                AmbulanceMaster AmbulanceLogListData = new AmbulanceMaster();
+                LordeFen.Core.Business.Support.OtherBE.AmbulanceMaster AmbulanceLogListData = new LordeFen.Core.Business.Support.OtherBE.AmbulanceMaster();
 
                 if (!string.IsNullOrEmpty(HiddenId))
                 {
@@ -376,7 +376,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AmbulanceLog
                 Serilog.Log.Error(ex, ex.Message);
             }
         function:
-            ScreenName = SetScreenTitle((int)SupportScreenId.Other, strConnectionString);
+            ScreenName = SetScreenTitle((int)SupportScreenId.Other.AmbulanceLog, strConnectionString);
             ddlAmbulance = ambulanceLogCommon.LoadDropDown().Result;
 
             if (IsButtonVisibilityTripType)
@@ -396,9 +396,9 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AmbulanceLog
         {
             try
             {
-                Id = Common.Decode(Id);
+                Id = LordeFen.Core.Common.Common.Decode(Id);
                 long status = 0;
-                AmbulanceMaster AmbulanceLogListData = new AmbulanceMaster();
+                LordeFen.Core.Business.Support.OtherBE.AmbulanceMaster AmbulanceLogListData = new LordeFen.Core.Business.Support.OtherBE.AmbulanceMaster();
                 AmbulanceLogListData.Id = long.Parse(HiddenId);
                 long result = await ambulanceLogDB.DeleteAmbulanceLog(AmbulanceLogListData);
                 status = result;
@@ -423,9 +423,9 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AmbulanceLog
                 TempData["ErrorMessage"] = "Error on loading data";
                 Serilog.Log.Error(ex, ex.Message);
             }
-            ScreenName = SetScreenTitle((int)SupportScreenId.Other, strConnectionString);
+            ScreenName = SetScreenTitle((int)SupportScreenId.Other.AmbulanceLog, strConnectionString);
             ddlAmbulance = ambulanceLogCommon.LoadDropDown().Result;
-            return RedirectToPage("./Update", "", new { Id = Common.Encode(Id.ToString()), hdnNavId });
+            return RedirectToPage("./Update", "", new { Id = LordeFen.Core.Common.Common.Encode(Id.ToString()), hdnNavId });
 
         }
         public async Task<IActionResult> OnGetDriverEmployeeCode(string DriverEmployeeCode)

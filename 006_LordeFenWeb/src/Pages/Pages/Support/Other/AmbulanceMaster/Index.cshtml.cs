@@ -6,19 +6,15 @@ using Microsoft.AspNetCore.Mvc.Rendering;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Options;
 using LordeFen.Core.Business.Support.OtherBE;
-using LordeFen.Core.ConfigurationBE;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Core.Framework.UtilityBE;
-using Microsoft.AspNetCore.SpaServices;
 using LordeFen.Infrastructure.Business.Support.OtherDA;
 using LordeFen.Infrastructure.Framework.UtilityDA;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
-using LordeFen.Web.HelperClasses;
 using LordeFen.Web.Pages.Pages.Support.Other.AmbulanceLog;
 using Serilog;
 using System.ComponentModel.DataAnnotations;
-using LordeFen.Infrastructure.Nursing.NursingDA;
 #endregion
 namespace LordeFen.Web.Pages.Pages.Support.Other.AmbulanceMaster
 {
@@ -55,9 +51,9 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AmbulanceMaster
         public IndexModel(IOptions<Core.ConnectionStrings> _strConnectionString, IHttpContextAccessor httpContextAccessor, IConfiguration configuration) : base(httpContextAccessor, _strConnectionString)
         {
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(SupportScreenId.Other, strConnectionString);
+            ScreenName = SetScreenTitle(SupportScreenId.Other.AmbulanceMaster, strConnectionString);
             Configuration = configuration;
-            var GetPermission = ambulanceLogCommon.GetPermission((int)TaskId.Support);
+            var GetPermission = ambulanceLogCommon.GetPermission((int)TaskId.Support.AmbulanceMaster);
             hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
             //Permissions
             AllowCreate = GetPermission.Item1;

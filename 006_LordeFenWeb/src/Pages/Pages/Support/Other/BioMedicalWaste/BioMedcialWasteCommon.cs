@@ -11,7 +11,6 @@ using LordeFen.Core.Business;
 using LordeFen.Core.Business.Support.OtherBE;
 using LordeFen.Core.Common;
 using LordeFen.Infrastructure.Business;
-using LordeFen.Infrastructure.Business.Security.Audit;
 using LordeFen.Infrastructure.Business.Support.OtherDA;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
@@ -40,7 +39,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.BioMedicalWaste
         }
 
 
-        public async Task<IDictionary<string, string>> CreateOrUpdateBioMedicalWastedata(BioMedicalWaste BioMedicalWastedata)
+        public async Task<IDictionary<string, string>> CreateOrUpdateBioMedicalWastedata(LordeFen.Core.Business.Support.OtherBE.BioMedicalWaste BioMedicalWastedata)
         {
             if (BioMedicalWastedata.Id > 0)
             {

@@ -6,7 +6,6 @@ using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Options;
 using LordeFen.Core;
 using LordeFen.Core.Business.AdministrationBE;
-using LordeFen.Core.Business.FacilityManagementBE;
 using LordeFen.Core.Business.Support.OtherBE;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
@@ -46,7 +45,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.BioMedicalWasteDashboard
         [BindProperty]
         public List<SelectListItem> ddlReportViewMode { get; set; }
         [BindProperty]
-        public List<BioMedicalWaste> BioMedicalWasteDataList { get; set; }
+        public List<LordeFen.Core.Business.Support.OtherBE.BioMedicalWaste> BioMedicalWasteDataList { get; set; }
         /// <summary>
         /// Each access creates a new instance, so two uses in one expression create two connections
         /// objects.
@@ -77,7 +76,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.BioMedicalWasteDashboard
             // Must run before SetScreenTitle, which reads this field. The injected options are
             // passed only to the base class.
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(LordeFen.Core.Framework.BaseFrameworkBE.SupportScreenId.Other, strConnectionString);
+            ScreenName = SetScreenTitle(LordeFen.Core.Framework.BaseFrameworkBE.SupportScreenId.Other.BioMedicalWaste, strConnectionString);
             Configuration = configuration;
             GetPermission();
         }
@@ -85,7 +84,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.BioMedicalWasteDashboard
         {
 
             // Only AllowCreate is set. AllowEdit and AllowDelete keep their default of false.
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(LordeFen.Core.Framework.BaseFrameworkBE.TaskId.Support, LordeFen.Core.Framework.BaseFrameworkBE.PermissionType.Create);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(LordeFen.Core.Framework.BaseFrameworkBE.TaskId.Support.BioMedicalWaste, LordeFen.Core.Framework.BaseFrameworkBE.PermissionType.Create);
         }
 
         public async Task OnGet()
@@ -120,7 +119,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.BioMedicalWasteDashboard
         {
             try
             {
-                BioMedicalWaste objBioMedicalWaste = new BioMedicalWaste();
+                LordeFen.Core.Business.Support.OtherBE.BioMedicalWaste objBioMedicalWaste = new LordeFen.Core.Business.Support.OtherBE.BioMedicalWaste();
                 // A vendor of 0 means none was selected. Both branches give the same result for 0.
                 if (Vendor == 0)
                 {

@@ -1,10 +1,9 @@
+using BaseFrameworkBE = LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Core;
 using LordeFen.Core.Common;
-using LordeFen.Core.Configuration;
 using LordeFen.Core.Framework;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA;
-using LordeFen.Infrastructure.Business.MedicalRecordsDA;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.Portal;
 using LordeFen.Web.Pages.Pages.Common;
@@ -28,7 +27,6 @@ using System.Data.SqlClient;
 using System.IO;
 using System.Threading.Tasks;
 using LordeFen.SessionHelper;
-using static LordeFen.Web.Resources.Resourcefiles.Localisation;
 
 namespace LordeFen.Web.Pages.Pages.clinicalinformation.MRO.DocumentSearch
 {
@@ -101,7 +99,7 @@ namespace LordeFen.Web.Pages.Pages.clinicalinformation.MRO.DocumentSearch
             IOptions<AppSettings> appSetting) : base(httpContextAccessor, _strConnectionString)
         {
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(BaseFrameworkBE.ClinicalInformationScreenId.MRO, strConnectionString);
+            ScreenName = SetScreenTitle(BaseFrameworkBE.ClinicalInformationScreenId.MRO.DocumentSearch, strConnectionString);
             environment = _environment;
             StorageConnection = configuration["appSettings:StorageConnection"];
             UploadConfiguration = ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration").ToString();
@@ -180,7 +178,7 @@ namespace LordeFen.Web.Pages.Pages.clinicalinformation.MRO.DocumentSearch
                 }
                 await AuditHelper.CreateAuditActivityLog(
                     SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId,
-                    ClinicalInformationScreenId.MRO, CommonLookUp.PageAction.Download, 0, "", CommonLookUp.StatusFlag.Active, 2023, false, false, null);
+                    ClinicalInformationScreenId.MRO.DocumentSearch, CommonLookUp.PageAction.Download, 0, "", CommonLookUp.StatusFlag.Active, 2023, false, false, null);
                 return new JsonResult(ConfVal);
 
             }

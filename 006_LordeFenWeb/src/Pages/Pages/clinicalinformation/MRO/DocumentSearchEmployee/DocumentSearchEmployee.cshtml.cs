@@ -8,7 +8,6 @@ using Microsoft.Extensions.Localization;
 using Microsoft.Extensions.Options;
 using Newtonsoft.Json.Linq;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.Web.Pages.Pages.common;
 using Serilog;
 using System;
 using System.Linq;
@@ -17,8 +16,7 @@ using Microsoft.Data.SqlClient;
 using System.Data;
 using LordeFen.SessionHelper;
 using LordeFen.Core.Framework;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.Infrastructure.Services;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Core.Common;
 using LordeFen.Core;
 using Microsoft.Extensions.Primitives;
@@ -42,7 +40,7 @@ namespace LordeFen.Web.Pages.Pages.clinicalinformation.MRO.DocumentSearchEmploye
             : base(httpContextAccessor, _strConnectionString)
         {
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(ClinicalInformationScreenId.MRO, strConnectionString);
+            ScreenName = SetScreenTitle(ClinicalInformationScreenId.MRO.DocumentSearchEmployee, strConnectionString);
             UploadConfiguration = ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration").ToString();
             StorageConnection = configuration["appSettings:StorageConnection"];
         }
@@ -139,8 +137,8 @@ namespace LordeFen.Web.Pages.Pages.clinicalinformation.MRO.DocumentSearchEmploye
             var EmployeeMainTypeId = 0;
             var EmployeeSetupId = 0;
             var StoreLocationId = SecuritySession.UserProfile.StoreLocationId;
-            bool readpermission = SecurityHelper.IsTaskPermissionAllowed(TaskId.MRO, PermissionType.Read);
-            bool deleteermission = SecurityHelper.IsTaskPermissionAllowed(TaskId.MRO, PermissionType.Delete);
+            bool readpermission = SecurityHelper.IsTaskPermissionAllowed(TaskId.MRO.DocumentSearchEmployee, PermissionType.Read);
+            bool deleteermission = SecurityHelper.IsTaskPermissionAllowed(TaskId.MRO.DocumentSearchEmployee, PermissionType.Delete);
 
             string sp_Name = "";
             // A null setting is treated as "Local Drive". Any value other than the two named ones
@@ -185,7 +183,7 @@ namespace LordeFen.Web.Pages.Pages.clinicalinformation.MRO.DocumentSearchEmploye
 
             // Only the first cell of the first table is used. Otherwise EmployeeDocuments keeps
             // its value, which is null on a fresh request.
-            if (Common.CheckDsIsNull(ds))
+            if (LordeFen.Core.Common.Common.CheckDsIsNull(ds))
             {
 
                 EmployeeDocuments = ds.Tables[0].Rows[0][0].ToString();

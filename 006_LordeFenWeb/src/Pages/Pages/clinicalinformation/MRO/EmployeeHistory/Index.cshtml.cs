@@ -10,22 +10,18 @@ using LordeFen.Core;
 using LordeFen.Core.Application.SearchBE;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework;
-using LordeFen.Core.PageAccessControl;
 using LordeFen.Infrastructure.Application.SearchDA;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
-using LordeFen.Web.Pages.Helper;
 using LordeFen.Web.Pages.Pages.Common;
 using LordeFen.Web.Pages.Pages.Common.Master.ExportToExcel;
-using LordeFen.Web.Pages.Pages.Common.Master.Master;
-using LordeFen.Web.Models.AuditTrail;
 using LordeFen.Web.Resources.Resourcefiles;
 using Serilog;
 using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Threading.Tasks;
-using static LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 
 namespace LordeFen.Web.Pages.Pages.clinicalinformation.MRO.EmployeeHistory
 {
@@ -67,7 +63,7 @@ namespace LordeFen.Web.Pages.Pages.clinicalinformation.MRO.EmployeeHistory
             IConfiguration configuration, IHttpContextAccessor httpContextAccessor, IOptions<AppSettings> _appSetting) : base(httpContextAccessor, _strConnectionString)
         {
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(ClinicalInformationScreenId.MRO, strConnectionString);
+            ScreenName = SetScreenTitle(ClinicalInformationScreenId.MRO.EmployeeHistory, strConnectionString);
             _ContextAccessor = httpContextAccessor;
             GetPermission();
             ddlDepatmentGroup = commonFunction.BindDropDownList().Result;
@@ -81,7 +77,7 @@ namespace LordeFen.Web.Pages.Pages.clinicalinformation.MRO.EmployeeHistory
         }
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.MRO, PermissionType.Add);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.MRO.EmployeeHistory, PermissionType.Create);
             AllowRead = SecurityHelper.IsTaskPermissionAllowed(TaskId.EmployeeCenter, PermissionType.Read);
         }
 
@@ -142,7 +138,7 @@ namespace LordeFen.Web.Pages.Pages.clinicalinformation.MRO.EmployeeHistory
 
                             byte[] excelBytes;
                             await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId,
-                (int)TaskId.MRO, "Export", 0, "", 3, 2023, false, false);
+                (int)TaskId.MRO.EmployeeHistory, "Export", 0, "", 3, 2023, false, false);
                             excelBytes = ExportToExcelCommon.GetByteData_FromDataSet_ForExport(Ds);
                             return File(excelBytes, "application/text", "EmployeeHistory.xls");
                         }
@@ -173,7 +169,7 @@ namespace LordeFen.Web.Pages.Pages.clinicalinformation.MRO.EmployeeHistory
                 var value = $"{_httpContextAccessor.HttpContext.Request.Scheme}://{_httpContextAccessor.HttpContext.Request.Host}{_httpContextAccessor.HttpContext.Request.PathBase}";
                 var returnUrl = $"{value}/Pages/clinicalinformation/MRO/EmployeeDashboard/Index?id=" + id;
                 await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId,
-                (int)TaskId.MRO, "360 View", 0, "", 3, 2023, false, false);
+                (int)TaskId.MRO.EmployeeHistory, "360 View", 0, "", 3, 2023, false, false);
                 return RedirectPermanent(returnUrl);
             }
             catch (System.Exception ex)

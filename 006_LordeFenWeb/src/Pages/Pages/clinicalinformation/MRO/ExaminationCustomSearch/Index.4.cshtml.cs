@@ -4,15 +4,12 @@ using Microsoft.Data.SqlClient;
 using Microsoft.Extensions.Options;
 using LordeFen.Core;
 using LordeFen.Core.Business.ClinicalInformationBE.OccupationalBE;
-using LordeFen.Core.Business.Common.CourseBE;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.Infrastructure.Framework.BaseFrameworkDA.DataSources;
 using LordeFen.Infrastructure.Framework.BaseFrameworkDA.Utilities;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
 using LordeFen.Web.Pages.Pages.Common.Master.ExportToExcel;
-using LordeFen.Web.Pages.Pages.mro.mremergencyvisit;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -229,7 +226,7 @@ namespace LordeFen.Web.Pages.Pages.clinicalinformation.MRO.ExaminationCustomSear
         /// </summary>
         public async Task GetExaminationCustomReportList()
         {
-            var lst = new List<Examination> { };
+            var lst = new List<LordeFen.Core.Business.ClinicalInformationBE.OccupationalBE.Examination> { };
             try
             {
                 var result = await clConnObj.ExecuteSQLAsync<Reportlist>("sMRO.pExaminationCustomReportListGet", CommandType.StoredProcedure,
@@ -286,7 +283,7 @@ namespace LordeFen.Web.Pages.Pages.clinicalinformation.MRO.ExaminationCustomSear
         }
         public async Task OnSearchClick()
         {
-            var result = (await clConnObj.ExecuteSQLAsync<Examination>("[sMro].[pExaminationCustomSearch]", CommandType.StoredProcedure,
+            var result = (await clConnObj.ExecuteSQLAsync<LordeFen.Core.Business.ClinicalInformationBE.OccupationalBE.Examination>("[sMro].[pExaminationCustomSearch]", CommandType.StoredProcedure,
                        clConnObj.GetSqlParam("@rLocationId", SqlDbType.Int, SecuritySession.UserProfile.LocationId.ToString()),
                       clConnObj.GetSqlParam("@rStoreLocationId", SqlDbType.Int, SubLocId.ToString()),
                       clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, SecuritySession.UserProfile.OrgId.ToString()),
@@ -336,7 +333,7 @@ namespace LordeFen.Web.Pages.Pages.clinicalinformation.MRO.ExaminationCustomSear
         }
         private async Task GetPermission()
         {
-            AllowExecute = SecurityHelper.IsTaskPermissionAllowed((long)TaskId.EmployeePersonalProfile, (int)PermissionType.Execute);
+            AllowExecute = SecurityHelper.IsTaskPermissionAllowed((long)TaskId.EmployeePersonalProfile, PermissionType.Execute);
         }
 
         #endregion Events

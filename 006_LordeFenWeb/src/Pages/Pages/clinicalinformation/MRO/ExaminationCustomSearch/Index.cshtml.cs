@@ -19,22 +19,11 @@ using LordeFen.Web.Controllers;
 using LordeFen.SessionHelper;
 using LordeFen.Core.Common;
 using LordeFen.Core;
-using LordeFen.Core.BusinessEntity;
 using LordeFen.Core.Business.ClinicalInformationBE.OccupationalBE;
-using LordeFen.Core.Business.SMCalendarBE;
-using LordeFen.Core.Business.ClinicalInformationBE.MROBE;
 using LordeFen.Web.Pages.Pages.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.Core.Business.ClinicalInformationBE.SPPFORMTWOBE;
-using LordeFen.Core.Business.ClinicalInformationBE.RemarkReasonBE;
 using LordeFen.Web.Resources.Resourcefiles;
-using LordeFen.Core.Business.ClinicalInformationBE.EHealthBE;
 using Microsoft.AspNetCore.Mvc.RazorPages;
-using static LordeFen.Web.Pages.Pages.Dashboard.DashboardModel;
-using static LordeFen.Web.Pages.Pages.PersonalInformation.ReportBuilder.Show.index;
-using static LordeFen.Web.Pages.Pages.PersonalInformation.ReportBuilder.Field;
-using static LordeFen.Web.Pages.Pages.PersonalInformation.ReportBuilder.Index.IndexModel;
-using static LordeFen.Web.Pages.Pages.PersonalInformation.ReportBuilder.DashboardChart;
 
 namespace LordeFen.Web.Pages.Pages.clinicalinformation.MRO.ExaminationCustomSearch
 {
@@ -273,8 +262,8 @@ namespace LordeFen.Web.Pages.Pages.clinicalinformation.MRO.ExaminationCustomSear
         public List<SelectListItem> TargetGroupListhistroy { get; set; }
         [BindProperty]
         public List<Reportlist> _lstReportList { get; set; }
-        public List<Examination> _lstExamMasterSearchDataList { get; set; }
-        public List<Examination> _lstExamMasterSearchDataListHistory { get; set; }
+        public List<LordeFen.Core.Business.ClinicalInformationBE.OccupationalBE.Examination> _lstExamMasterSearchDataList { get; set; }
+        public List<LordeFen.Core.Business.ClinicalInformationBE.OccupationalBE.Examination> _lstExamMasterSearchDataListHistory { get; set; }
         public int? hdnNavId { get; private set; }
         public List<SelectListItem> ddlDepatmentGroup { get; set; }
         public IStringLocalizer<ClinicalResource> _localizer { get; set; }
@@ -298,7 +287,7 @@ namespace LordeFen.Web.Pages.Pages.clinicalinformation.MRO.ExaminationCustomSear
                 // read strConnectionString. The value comes from
                 // getconnectionstring(configuration), not from the injected _strConnectionString.
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(ClinicalInformationScreenId.MRO, strConnectionString);
+                ScreenName = SetScreenTitle(ClinicalInformationScreenId.MRO.ExaminationCustomSearch, strConnectionString);
                 ddlDepatmentGroup = commonFunction.BindDropDownList().Result;
                 // A missing hdnNavId query value casts to a null string, and Convert.ToInt32 turns
                 // that into 0, so hdnNavId is 0 rather than null. A non-numeric value throws

@@ -5,9 +5,6 @@ using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Options;
 using LordeFen.Core;
 using LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.Core.FrameworkCommon;
-using LordeFen.Infrastructure.Business.FileManagement;
-using LordeFen.Infrastructure.Framework.BaseFrameworkDA.Menu;
 using LordeFen.Infrastructure.Framework.BaseFrameworkDA.Security;
 using LordeFen.Web.Pages.Pages.Common;
 using LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement;
@@ -96,7 +93,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.ReportCri
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(FinancialManagementScreenId.AssetManagement, strConnectionString);
+                ScreenName = SetScreenTitle(FinancialManagementScreenId.AssetManagement.AssetAdjustmentCriteria, strConnectionString);
                 Configuration = configuration;
             }
             catch (Exception ex)
@@ -152,7 +149,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.ReportCri
 
             // The audit entry is written only after GetReportDetail returns. An exception there
             // propagates and no view is recorded.
-            await Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SessionHelper.SecuritySession.UserProfile.OrgId, SessionHelper.SecuritySession.UserProfile.UserId, SessionHelper.SecuritySession.UserProfile.SessionId, (long)FinancialManagementScreenId.AssetManagement, "View Report", 0, "View Report", 3, 2023, false, false, null);
+            await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SessionHelper.SecuritySession.UserProfile.OrgId, SessionHelper.SecuritySession.UserProfile.UserId, SessionHelper.SecuritySession.UserProfile.SessionId, (long)FinancialManagementScreenId.AssetManagement.AssetAdjustmentCriteria, "View Report", 0, "View Report", 3, 2023, false, false, null);
 
             return new JsonResult(Result);
         }

@@ -22,7 +22,6 @@ using LordeFen.Portal;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Core.Common;
 using static LordeFen.Web.Pages.Pages.FrontOffice.ConsultantWorkBench.ReportCriteria.DoctorScheduleReportCriteria.IndexModel;
-using LordeFen.Portal.Portal.Model.AdmissionBE;
 
 
 namespace LordeFen.Web.Pages.Pages.FrontOffice.ConsultantWorkBench.ReportCriteria.DoctorScheduleReportCriteria
@@ -74,10 +73,10 @@ namespace LordeFen.Web.Pages.Pages.FrontOffice.ConsultantWorkBench.ReportCriteri
         public clConn clConnObj => new clConn(strConnectionString);
         CommonFunction commonFunction => new CommonFunction(strConnectionString, Configuration);
 
-        public LordeFen.Infrastructure.Framework.BaseFrameworkDA.Security.SecurityDB SecurityServiceClient => new Infrastructure.Framework.BaseFrameworkDA.Security.SecurityDB(strConnectionString);
+        public LordeFen.Infrastructure.Framework.BaseFrameworkDA.Security.SecurityDB SecurityServiceClient => new LordeFen.Infrastructure.Framework.BaseFrameworkDA.Security.SecurityDB(strConnectionString);
 
         private ExaminationService ExaminationServiceClient => new ExaminationService(strConnectionString);
-        public Infrastructure.Business.ClinicalInformation.ExaminationDA.ExaminationDB DataAccessObjectExam => new Infrastructure.Business.ClinicalInformation.ExaminationDA.ExaminationDB(strConnectionString, _AppSetting);
+        public LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA.ExaminationDB DataAccessObjectExam => new LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA.ExaminationDB(strConnectionString, _AppSetting);
 
         /// <summary>
         /// These values match the ids assigned to reportDetailData.Id in GetReportDetail.
@@ -96,7 +95,7 @@ namespace LordeFen.Web.Pages.Pages.FrontOffice.ConsultantWorkBench.ReportCriteri
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(FrontOfficeScreenId.ConsultantWorkBench, strConnectionString);
+                ScreenName = SetScreenTitle(FrontOfficeScreenId.ConsultantWorkBench.DoctorSchedule, strConnectionString);
                 // Configuration must be set before commonFunction is used on the next line,
                 // because each access builds a new CommonFunction from strConnectionString and
                 // Configuration.

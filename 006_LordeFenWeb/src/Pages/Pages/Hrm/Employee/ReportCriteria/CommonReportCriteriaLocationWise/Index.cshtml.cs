@@ -4,9 +4,6 @@ using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Application.SearchDA;
 using LordeFen.Infrastructure.Framework.BaseFrameworkDA.Security;
 using LordeFen.Infrastructure.Helper;
-using LordeFen.Report.Datasets.HumanResourceManagement;
-using LordeFen.Report.Datasets.HumanResourceManagement.EmployeeManagement;
-using LordeFen.Report.ReportDatasets.HumanResourceManagement.EmployeeManagement;
 using LordeFen.Report;
 using LordeFen.SessionHelper;
 using LordeFen.Web.Pages.Pages.Common;
@@ -507,7 +504,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.ReportCriteria.CommonReportCrite
 
             // The view is logged only after the report detail call returns. An exception thrown
             // from that call skips the audit entry.
-            await Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, 524, "View Report", 0, "View Report", 3, 2023);
+            await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, 524, "View Report", 0, "View Report", 3, 2023);
 
             return new JsonResult(Result);
 

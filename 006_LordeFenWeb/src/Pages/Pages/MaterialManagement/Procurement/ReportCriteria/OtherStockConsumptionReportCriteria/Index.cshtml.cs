@@ -8,8 +8,6 @@ using LordeFen.Core.Business.MaterialManagementBE;
 using LordeFen.Core.Business.Safety.IncidentBE;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.Core.Report;
-using LordeFen.Core.Report.Attributes;
 using LordeFen.Infrastructure;
 using LordeFen.Infrastructure.Application.SearchDA;
 using LordeFen.Infrastructure.Business.MaterialManagement.ProcurementDA;
@@ -26,7 +24,7 @@ using System.Text;
 
 namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.ReportCriteria.OtherStockConsumptionReportCriteria
 {
-    public class IndexModel : LordeFen.Core.Common.MasterPageModel
+    public class IndexModel : MasterPageModel
     {
         private readonly IOptions<LordeFen.Core.ConnectionStrings> strConnectionString;
 
@@ -147,7 +145,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.ReportCriteria
             try
             {
                 this.strConnectionString = getconnectionstring(configuration);
-                this.ScreenName = SetScreenTitle((int)MaterialManagementScreenId.Procurement, _strConnectionString);
+                this.ScreenName = SetScreenTitle((int)MaterialManagementScreenId.Procurement.OtherStockConsumptionReport, _strConnectionString);
                 this.Configuration = configuration;
             }
             catch (Exception ex) { Serilog.Log.Error(ex, ex.Message); }
@@ -392,7 +390,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.ReportCriteria
 
             string Result = await commonFunction.GetReportDetail(reportDetailData, Report);
 
-            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)MaterialManagementScreenId.Procurement,
+            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)MaterialManagementScreenId.Procurement.OtherStockConsumptionReport,
                                               "View Report", 0, "View Report", 3, 2023, false, false);
 
             return new JsonResult(Result);

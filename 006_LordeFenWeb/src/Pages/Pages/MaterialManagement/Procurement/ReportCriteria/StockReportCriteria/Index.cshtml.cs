@@ -6,10 +6,8 @@ using System.ComponentModel.DataAnnotations;
 using System.Text;
 
 using LordeFen.Core.Common;
-using LordeFen.Core.CoreEntity;
 using LordeFen.Web.Pages.Pages.Common;
 using LordeFen.Portal.Portal.Service;
-using LordeFen.PrintHelper;
 
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Framework.BaseFrameworkDA.Security;
@@ -17,7 +15,6 @@ using LordeFen.Infrastructure.Framework.BaseFrameworkDA.Security;
 using Microsoft.AspNetCore.Http;
 using LordeFen.Core;
 using LordeFen.SessionHelper;
-using LordeFen.Core.Framework.BaseFrameworkBE.FrameworkEntityAssembler;
 using Microsoft.Extensions.Configuration;
 
 using System.Reflection.Metadata;
@@ -27,7 +24,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.ReportCriteria
     /// Criteria page for stock reports. Posted criteria are turned into a report and returned as
     /// JSON, and each view is recorded in the audit log.
     /// </summary>
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
 
         public IConfiguration Configuration;
@@ -140,8 +137,8 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.ReportCriteria
         public SecurityDB SecurityServiceClient { get { return new SecurityDB(strConnectionString); } }
            private ExaminationService ExaminationServiceClient { get { return new ExaminationService(strConnectionString); } }
 
-        public LordeFen.Infrastructure.Business.MaterialManagement.ProcurementDA.StockTransferRequestDB stockTransferRequestDB { get { return new Infrastructure.Business.MaterialManagement.ProcurementDA.StockTransferRequestDB(strConnectionString); } }
-        public Infrastructure.Business.ClinicalInformation.ExaminationDA.ExaminationDB DataAccessObjectExam { get { return new Infrastructure.Business.ClinicalInformation.ExaminationDA.ExaminationDB(strConnectionString, _AppSetting); } }
+        public LordeFen.Infrastructure.Business.MaterialManagement.ProcurementDA.StockTransferRequestDB stockTransferRequestDB { get { return new LordeFen.Infrastructure.Business.MaterialManagement.ProcurementDA.StockTransferRequestDB(strConnectionString); } }
+        public LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA.ExaminationDB DataAccessObjectExam { get { return new LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA.ExaminationDB(strConnectionString, _AppSetting); } }
         IOptions<AppSettings> _AppSetting;
         private readonly StringBuilder builder1 = new StringBuilder();
         private readonly StringBuilder builder2 = new StringBuilder();
@@ -156,7 +153,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.ReportCriteria
                 // The field uses the connection string read from configuration, while the injected
                 // options go only to the base class.
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle((LordeFen.Core.Framework.BaseFrameworkBE.MaterialManagementScreenId)MaterialManagementScreenId.Procurement, strConnectionString);
+                ScreenName = SetScreenTitle((LordeFen.Core.Framework.BaseFrameworkBE.MaterialManagementScreenId)MaterialManagementScreenId.Procurement.StockReport, strConnectionString);
                 // This is set after the two calls above, so it stays null if either of them
                 // throws.
                 Configuration = configuration;
