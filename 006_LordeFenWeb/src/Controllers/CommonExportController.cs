@@ -238,7 +238,7 @@ namespace LordeFen.Web.Controllers
 
             try
             {
-                fileStream = File.Open(filePath, FileMode.Open, FileAccess.ReadWrite, FileShare.None);
+                fileStream = System.IO.File.Open(filePath, FileMode.Open, FileAccess.ReadWrite, FileShare.None);
                 return false;
             }
             catch (IOException)

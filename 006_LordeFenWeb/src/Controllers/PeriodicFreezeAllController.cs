@@ -43,6 +43,7 @@ using Microsoft.AspNetCore.SignalR;
 using Microsoft.AspNetCore.Http;
 using LordeFen.Portal.Portal.Entity;
 using CommonDataOut = LordeFen.Core.Business.ClinicalInformationBE.CommonDataOut;
+using Common = LordeFen.Core.Common;
 using LordeFen.Infrastructure.Component.Alert.AlertNotification;
 
 namespace LordeFen.Web.Controllers
@@ -636,7 +637,7 @@ namespace LordeFen.Web.Controllers
 				string importFolder = Environment.WebRootPath + "\\Content\\" + Convert.ToInt32(jsonData["OrgId"]).ToString();
 				string FileNameFolder = importFolder + "\\" + fileName;
 
-				if (!IsInsideFolder(importFolder, FileNameFolder) || !File.Exists(FileNameFolder))
+				if (!IsInsideFolder(importFolder, FileNameFolder) || !System.IO.File.Exists(FileNameFolder))
 				{
 					oCommonDataOutInsertorUpdate.StatusCode = -1;
 					oCommonDataOutInsertorUpdate.StatusMessage = "Please upload EmployeeFreeze.xls file";
