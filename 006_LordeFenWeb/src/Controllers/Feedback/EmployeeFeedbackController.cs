@@ -1,5 +1,6 @@
 using Asp.Versioning;
 using LordeFen.Core.Business.FeedbackBE;
+using LordeFen.Infrastructure.Business.Feedback;
 using LordeFen.Core;
 using LordeFen.Core.Common;
 using LordeFen.Portal.Portal.Entity;
