@@ -425,7 +425,8 @@ namespace LordeFen.Core.Framework.DatabaseBE
         thiraSubClassification = sSafety_tHiraSubClassificationsMaster,
         // The ids of these tables are not in this repository: values below 0 match no table.
         mstWellnessVisitSubPurpose = -1,
-        sLordeFen_Daily = -2
+        sLordeFen_Daily = -2,
+        tCityMaster = Common_CityMaster
     }
 
     /// <summary>
