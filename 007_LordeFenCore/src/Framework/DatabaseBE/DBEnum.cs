@@ -426,7 +426,8 @@ namespace LordeFen.Core.Framework.DatabaseBE
         // The ids of these tables are not in this repository: values below 0 match no table.
         mstWellnessVisitSubPurpose = -1,
         sLordeFen_Daily = -2,
-        tCityMaster = Common_CityMaster
+        tCityMaster = Common_CityMaster,
+        Countries = Common_CountryMaster
     }
 
     /// <summary>
