@@ -10,5 +10,7 @@ namespace LordeFen.Core.Application.MasterBE
         public int AgeTo { get; set; }
         public bool IsObsolete { get; set; }
         public long CreatedUserId { get; set; }
+        public TimeSpan FromTime { get; set; }
+        public TimeSpan ToTime { get; set; }
     }
 }
