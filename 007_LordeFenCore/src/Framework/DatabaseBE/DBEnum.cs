@@ -428,7 +428,9 @@ namespace LordeFen.Core.Framework.DatabaseBE
         sLordeFen_Daily = -2,
         WellnessRoleMaster = -3,
         Fdf_FoodMacroNutrients = -4,
-        WellnessVisitSubPurposeMaster = mstWellnessVisitSubPurpose
+        WellnessVisitSubPurposeMaster = mstWellnessVisitSubPurpose,
+        tCityMaster = Common_CityMaster,
+        Countries = Common_CountryMaster
     }
 
     /// <summary>
