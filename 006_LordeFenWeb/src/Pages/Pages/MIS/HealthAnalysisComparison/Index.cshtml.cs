@@ -260,7 +260,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.HealthAnalysisComparison
                 sProc.TableName = "pTotalHealthIndexGet"; ;
                 sProc.Parameters = GetParameters();
                 reportDetailData.SProc.Add(sProc);
-                reportDetailData.DataSetType = typeof(ExpenseReport);
+                reportDetailData.DataSetType = typeof(LordeFen.Report.Datasets.FinancialManagement.Accounting.ExpenseReport);
                 reportDetailData.ReportType = ReportType.PDF;
                 reportDetailData.ReportOrientation = ReportOrientation.Landscape;
                 reportDetailData.PrintedBy = SecuritySession.UserProfile.UserId;
@@ -274,7 +274,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.HealthAnalysisComparison
                 sProc.TableName = "pCountHealthIndexGet"; ;
                 sProc.Parameters = GetParameters();
                 reportDetailData.SProc.Add(sProc);
-                reportDetailData.DataSetType = typeof(ExpenseReport);
+                reportDetailData.DataSetType = typeof(LordeFen.Report.Datasets.FinancialManagement.Accounting.ExpenseReport);
                 reportDetailData.ReportType = ReportType.PDF;
                 reportDetailData.ReportOrientation = ReportOrientation.Landscape;
                 reportDetailData.PrintedBy = SecuritySession.UserProfile.UserId;
