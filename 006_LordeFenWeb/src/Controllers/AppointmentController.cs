@@ -94,14 +94,14 @@ namespace LordeFen.Web.Controllers
         [HttpPost]
         public async Task<CommonDataOut> GetAppointmentSearchedList()
         {
-            AppointmentSchedulingNew model = new AppointmentSchedulingNew();
+            AppointmentScheduling model = new AppointmentScheduling();
             try
             {
                 using (var reader = new StreamReader(Request.Body))
                 {
                     var body = await reader.ReadToEndAsync();
                     var appointment = body;
-                    var appointmentSearch = Newtonsoft.Json.JsonConvert.DeserializeObject<AppointmentSchedulingNew>(appointment.ToString());
+                    var appointmentSearch = Newtonsoft.Json.JsonConvert.DeserializeObject<AppointmentScheduling>(appointment.ToString());
                     appointmentSearch.OrgId = SecuritySession.UserProfile.OrgId;
                     appointmentSearch.StoreLocationId = SecuritySession.UserProfile.StoreLocationId;
 

@@ -44,20 +44,20 @@ namespace LordeFen.Web.Controllers
         [HttpPost]
         public async Task<CommonDataOut> GetAppointmentSearchedList()
         {
-            Core.Business.FrontOfficeBE.AppointmentSchedulingNew appointmentSearch = new Core.Business.FrontOfficeBE.AppointmentSchedulingNew();
+            Core.Business.FrontOfficeBE.AppointmentScheduling appointmentSearch = new Core.Business.FrontOfficeBE.AppointmentScheduling();
             try
             {
                 using (StreamReader reader = new StreamReader(Request.Body))
                 {
                     string requestBody = await reader.ReadToEndAsync();
-                    appointmentSearch = JsonConvert.DeserializeObject<Core.Business.FrontOfficeBE.AppointmentSchedulingNew>(requestBody.ToString());
+                    appointmentSearch = JsonConvert.DeserializeObject<Core.Business.FrontOfficeBE.AppointmentScheduling>(requestBody.ToString());
                     appointmentSearch.OrgId = SessionHelper.SecuritySession.UserProfile.OrgId;
                     appointmentSearch.StoreLocationId = SessionHelper.SecuritySession.UserProfile.StoreLocationId;
                     if (Convert.ToBoolean(LordeFen.Infrastructure.Helper.ConfigurationHelper.GetUserConfigurationValue("Hrm.IsFilterEmployeeSubLocationWise")))
                     {
                         appointmentSearch.EmployeeStoreLocationId = SessionHelper.SecuritySession.UserProfile.StoreLocationId;
                     }
-                    List<Core.Business.FrontOfficeBE.AppointmentSchedulingNew> AppointmentSchedulingList = await AppointmentSchedulingClient.GetAppointmentSchedulingList(appointmentSearch);
+                    List<Core.Business.FrontOfficeBE.AppointmentScheduling> AppointmentSchedulingList = await AppointmentSchedulingClient.GetAppointmentSchedulingList(appointmentSearch);
                     return new CommonDataOut { Data = Common.EncryptAPIData_unicode(JsonConvert.SerializeObject(AppointmentSchedulingList)), StatusCode = (AppointmentSchedulingList.Count > 0) ? 1 : 0, StatusMessage = (AppointmentSchedulingList.Count > 0) ? "Success" : "No record found!!!" };
                 }
             }
