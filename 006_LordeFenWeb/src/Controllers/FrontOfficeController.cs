@@ -21,7 +21,7 @@ using System.Net;
 using System.Text;
 using LordeFen.Core.Business;
 using LordeFen.Core.Business.ClinicalInformationBE;
-using CommonDataOut = LordeFen.Core.Business.ClinicalInformationBE.CommonDataOut;
+using CommonDataOut = LordeFen.Portal.Portal.Entity.CommonDataOut;
 
 namespace LordeFen.Web.Controllers
 {
