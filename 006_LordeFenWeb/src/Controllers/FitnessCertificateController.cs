@@ -12,7 +12,6 @@ using Microsoft.Data.SqlClient;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Options;
 using Newtonsoft.Json;
-using ReportTemplateMaster;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -358,7 +357,7 @@ namespace LordeFen.Web.Controllers
             ReportSProcData.Parameters = GetParameters(fitnessReportData);
 
             reportDetailData.SProc.Add(ReportSProcData);
-            reportDetailData.ReportType = ReportType.Pdf;
+            reportDetailData.ReportType = ReportType.PDF;
             reportDetailData.ReportOrientation = ReportOrientation.Portrait;
             reportDetailData.PrintedBy = SecuritySession.UserProfile.UserId;
         }

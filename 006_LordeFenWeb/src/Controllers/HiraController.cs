@@ -15,7 +15,6 @@ using LordeFen.SessionHelper;
 using LordeFen.Web.Pages.Pages.Safety.Hira;
 using Asp.Versioning;
 using Microsoft.AspNetCore.Authorization;
-using Microsoft.Azure.Storage.Common;
 using System.Configuration;
 using System.Data;
 using System.Data.SqlTypes;
