@@ -28,7 +28,7 @@ namespace LordeFen.Web.Controllers
                 dynamic title = _object_new.designationname.Value;
                 // The organization id comes from the session, not the request body, so the caller
                 // cannot pick another organization.
-                var task = clConnObj.getDataSetAsync(clConnObj, "[sCommon].[pCommonControllerGet]", CommandType.StoredProcedure , clConnObj.GetSqlParam("@rCode", SqlDbType.NVarChar, code), clConnObj.GetSqlParam("@rTitle", SqlDbType.NVarChar, title), clConnObj.GetSqlParam("@contextKey", SqlDbType.NVarChar, "DesignationMaster"), clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, (SecuritySession.UserProfile.OrgId).ToString()));
+                var task = clConnObj.getDataSetAsync("[sCommon].[pCommonControllerGet]", CommandType.StoredProcedure , clConnObj.GetSqlParam("@rCode", SqlDbType.NVarChar, code), clConnObj.GetSqlParam("@rTitle", SqlDbType.NVarChar, title), clConnObj.GetSqlParam("@contextKey", SqlDbType.NVarChar, "DesignationMaster"), clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, (SecuritySession.UserProfile.OrgId).ToString()));
                 dynamic resultSet = await task;
 
 

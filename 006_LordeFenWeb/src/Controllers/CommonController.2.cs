@@ -23,7 +23,7 @@ namespace LordeFen.Web.Controllers
             {
                 // Organisation and location ids come from the session, never the request body,
                 // which keeps results scoped to the signed-in user.
-                ds = clConnObj.getDataSet(clConnObj, "[sExamination].[pBindEmployees]",
+                ds = clConnObj.getDataSet("[sExamination].[pBindEmployees]",
                     clConnObj.GetSqlParam("@rEmployeeCode", SqlDbType.VarChar, json.empcode.Value),
                     clConnObj.GetSqlParam("@rEmpFirstName", SqlDbType.VarChar, json.empfname.Value),
                     clConnObj.GetSqlParam("@rEmpLastName", SqlDbType.VarChar, json.emplname.Value),

@@ -48,11 +48,11 @@ namespace LordeFen.Web.Controllers
             dynamic sreturn = JObject.Parse(str.ToString());
             try
             {
-                LordeFen.Core.Common.clConn objconndb = new LordeFen.Core.Common.clConn();
+                LordeFen.Core.Common.clConn objconndb = new LordeFen.Core.Common.clConn(_strConnectionString);
                
                 // Convert.ToString takes each JSON value as text, so pageindex works whether it is
                 // sent as a number or a string.
-                var sqlparams = new IDataParameter[]{
+                var sqlparams = new Microsoft.Data.SqlClient.SqlParameter[]{
                     objconndb.GetSqlParam("@rDesignationCode", System.Data.SqlDbType.NVarChar, Convert.ToString(sreturn.designationcode)),
                     objconndb.GetSqlParam("@rDesignationName", System.Data.SqlDbType.NVarChar, Convert.ToString(sreturn.designationname)),
                     objconndb.GetSqlParam("@rPageIndex", System.Data.SqlDbType.Int, Convert.ToString(sreturn.pageindex)),
@@ -60,7 +60,7 @@ namespace LordeFen.Web.Controllers
                     objconndb.GetSqlParam("@rOrgId", System.Data.SqlDbType.Int, SecuritySession.UserProfile.OrgId.ToString())
                     };
 
-                DataTable dt = await objconndb.getDataSetAsync("[sBadge].[pBindDesignation]", sqlparams);
+                DataTable dt = (await objconndb.getDataSetAsync("[sBadge].[pBindDesignation]", CommandType.StoredProcedure, sqlparams)).Tables[0];
                 return new JsonResult(objconndb.DataTableToJSONArray(dt));
             }
             catch (Exception ex)

@@ -158,7 +158,7 @@ namespace LordeFen.Web.Controllers
             {
                 string fileName = Path.GetFileName(file);
                 string destFile = Path.Combine(destDir, fileName);
-                File.Copy(file, destFile, overwrite: true);
+                System.IO.File.Copy(file, destFile, overwrite: true);
             }
 
             // Copy subdirectories (recursive)
@@ -324,9 +324,9 @@ namespace LordeFen.Web.Controllers
         }
         public async Task<DataSet> GetScreenValidationList()
         {
-            object obj = BaseframeworkScreenId.Security;
+            object obj = BaseframeworkScreenId.Security.CreateUser;
             int ScreenId = Convert.ToInt32(obj);
-            DataSet ds = await commonFunction.GetScreenValidationList(ScreenId, SessionHelper.SecuritySession.UserProfile.OrgId);
+            DataSet ds = await new LordeFen.Infrastructure.Framework.BaseFrameworkDA.Security.ScreenValidationDB(_strConnectionString).GetScreenValidationList(ScreenId, SessionHelper.SecuritySession.UserProfile.OrgId);
             return ds;
         }
     }

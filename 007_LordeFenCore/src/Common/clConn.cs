@@ -1057,5 +1057,25 @@ namespace LordeFen.Core.Common
             }
             return page;
         }
+    
+
+        /// <summary>
+        /// Query text of the lookup named by a context key ("Table", "Table#condition" or "Table@Col:Value/..."):
+        /// every row of that table, for the caller to add its conditions after.
+        /// </summary>
+        public string getSQLFromTable(string contextKey)
+        {
+            string table = contextKey.Split('#', '@')[0];
+            return "SELECT * FROM " + string.Join(".", table.Split('.').Select(p => "[" + p.Replace("]", "]]") + "]")) + " WHERE 1=1";
+        }
+
+        /// <summary>
+        /// Search condition of a lookup: the row's Code or Title holds the text, which the caller passes as @rSearchText.
+        /// </summary>
+        public string getSearchQuery(string contextKey, string text, string alias)
+        {
+            string prefix = string.IsNullOrEmpty(alias) ? "" : alias + ".";
+            return prefix + "Code LIKE @rSearchText OR " + prefix + "Title LIKE @rSearchText";
+        }
     }
 }
