@@ -257,7 +257,7 @@ namespace LordeFen.Web.Controllers
 					EmployeeId = Convert.ToInt64(employeeId),
 					SetupId = setupId.ToString()
 				};
-				DataSet ds = await _commonDocumentUpload.DeleteDocumentFromAHCReportReviewAndExamination(_ds);
+				DataSet ds = await new LordeFen.Infrastructure.Business.Support.HealthCheckupDA.AHCCounsellingDB(strConnectionString, configuration, appSettings).DeleteDocumentFromAHCReportReviewAndExamination(_ds);
 				if (ds != null && ds.Tables.Count > 0)
 				{
 					return new Core.Business.ClinicalInformationBE.CommonDataOut { StatusCode = 1, StatusMessage = "File deleted successfully" };

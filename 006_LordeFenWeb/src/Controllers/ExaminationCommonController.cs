@@ -2137,7 +2137,7 @@ namespace LordeFen.Web.Controllers
                 }
                 else
                 {
-                    List<Microsoft.AspNetCore.Mvc.Rendering.SelectListItem> listitems = await LoadDropDownListValues("sOrderEntry.vExtTestParameterMaster", "Id", "Title", "ParameterValueTypeId = 1 AND OrgId =" + SecuritySession.UserProfile.OrgId, 0, SortOrder.Asc, false);
+                    List<Microsoft.AspNetCore.Mvc.Rendering.SelectListItem> listitems = await LoadDropDownListValues("sOrderEntry.vExtTestParameterMaster", "Id", "Title", "ParameterValueTypeId = 1 AND OrgId =" + SecuritySession.UserProfile.OrgId, 0, LordeFen.Core.Framework.BaseFrameworkBE.SortOrder.Asc, false);
                     foreach (var item in listitems)
                     {
                         CommonIDTitle<string, string> commonIDTitle = new CommonIDTitle<string, string>();
@@ -2165,7 +2165,7 @@ namespace LordeFen.Web.Controllers
             }
             return new CommonDataOut() { StatusCode = 0, StatusMessage = "Please try again" };
         }
-        private async Task<List<Microsoft.AspNetCore.Mvc.Rendering.SelectListItem>> LoadDropDownListValues(string TableName, string KeyFieldName, string FieldName, string Condition, int IncludeId, SortOrder SortOrderObj, Boolean ShowAll)
+        private async Task<List<Microsoft.AspNetCore.Mvc.Rendering.SelectListItem>> LoadDropDownListValues(string TableName, string KeyFieldName, string FieldName, string Condition, int IncludeId, LordeFen.Core.Framework.BaseFrameworkBE.SortOrder SortOrderObj, Boolean ShowAll)
         {
             LoadDropDown _dropDown = new LoadDropDown();
             _dropDown.TableName = TableName;

@@ -46,11 +46,11 @@ namespace LordeFen.Web.Controllers
             }
         }
 
-        public Pages.Common.CommonFunction commonFunction
+        public Pages.Pages.Common.CommonFunction commonFunction
         {
             get
             {
-                return new Pages.Common.CommonFunction(strConnectionString, _Configuration);
+                return new Pages.Pages.Common.CommonFunction(strConnectionString, _Configuration);
             }
         }
         #endregion

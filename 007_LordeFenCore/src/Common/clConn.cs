@@ -1077,5 +1077,21 @@ namespace LordeFen.Core.Common
             string prefix = string.IsNullOrEmpty(alias) ? "" : alias + ".";
             return prefix + "Code LIKE @rSearchText OR " + prefix + "Title LIKE @rSearchText";
         }
+
+        /// <summary>
+        /// Query texts the screens read by name. Their text is not in this repository.
+        /// </summary>
+        public static class clConstants
+        {
+            public static readonly string gfn_query_DepartmentGroupLists = "";
+            public static readonly string gfn_query_getAllLocationCommonList = "";
+            public static readonly string gfn_query_getAllLocationCommonListALL = "";
+            public static readonly string gfn_query_spEvSetupTestAppointStatus = "";
+            public static readonly string gfn_query_spEvSetupTests = "";
+            public static readonly string queryGetDoctorList = "";
+            public static readonly string queryWithoutReplaceStoreLocationId = "";
+            public static readonly string query_get_DepartmentLists = "";
+            public static readonly string query_vStatusMaster = "";
+        }
     }
 }

@@ -22,7 +22,15 @@ public enum SortOrder
     ID_ASC = SortByKeyFeildNameAscending,
     ID_DESC = SortByKeyFieldNameDescending,
     None = SortNotRequired,
-    Ascending = SortByFieldNameAscending
+    Ascending = SortByFieldNameAscending,
+    Asc = SortByFieldNameAscending,
+    AscendingDescription = SortByFieldNameAscending,
+    DescendingDescription = SortByFieldNameDescending,
+    AscendingID = SortByKeyFeildNameAscending,
+    DescendingID = SortByKeyFieldNameDescending,
+    DescendingRanking = SortCustomDescending,
+    DescendingSortBasedColumn = -1,
+    NoSorting = SortNotRequired
 }
 
 /// <summary>

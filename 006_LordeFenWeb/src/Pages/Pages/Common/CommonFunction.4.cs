@@ -61,25 +61,25 @@ namespace LordeFen.Web.Pages.Pages.Common
                         // DescendingSortBasedColumn both sort on SortField, descending.
                         switch (LoadDropDownData.SortOrderObject)
                         {
-                            case SortOrder.AscendingDescription:
+                            case LordeFen.Core.Framework.BaseFrameworkBE.SortOrder.AscendingDescription:
                                 Sorting = LoadDropDownData.FieldName + " ASC ";
                                 break;
-                            case SortOrder.DescendingDescription:
+                            case LordeFen.Core.Framework.BaseFrameworkBE.SortOrder.DescendingDescription:
                                 Sorting = LoadDropDownData.FieldName + " DESC ";
                                 break;
-                            case SortOrder.AscendingID:
+                            case LordeFen.Core.Framework.BaseFrameworkBE.SortOrder.AscendingID:
                                 Sorting = LoadDropDownData.KeyFieldName + " ASC ";
                                 break;
-                            case SortOrder.DescendingID:
+                            case LordeFen.Core.Framework.BaseFrameworkBE.SortOrder.DescendingID:
                                 Sorting = LoadDropDownData.KeyFieldName + " DESC ";
                                 break;
-                            case SortOrder.DescendingRanking:
+                            case LordeFen.Core.Framework.BaseFrameworkBE.SortOrder.DescendingRanking:
                                 Sorting = LoadDropDownData.SortField + " DESC ";
                                 break;
-                            case SortOrder.DescendingSortBasedColumn:
+                            case LordeFen.Core.Framework.BaseFrameworkBE.SortOrder.DescendingSortBasedColumn:
                                 Sorting = LoadDropDownData.SortField + " DESC ";
                                 break;
-                            case SortOrder.NoSorting:
+                            case LordeFen.Core.Framework.BaseFrameworkBE.SortOrder.NoSorting:
                                 break;
                             default:
                                 Sorting = LoadDropDownData.FieldName + " ASC ";

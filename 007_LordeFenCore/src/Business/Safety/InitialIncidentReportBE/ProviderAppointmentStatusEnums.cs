@@ -21,6 +21,9 @@ namespace LordeFen.Core.Business.Safety.InitialIncidentReportBE
             CouncellingRescheduled = 590,
             CouncellingDone = 591,
             HrUploaded = 592,
+            Cancelled = Canceled,
+            Completed = -1,
+            Incomplete = -2,
         }
     }
 }

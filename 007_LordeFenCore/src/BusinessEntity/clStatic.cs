@@ -1,0 +1,15 @@
+namespace LordeFen.Core.BusinessEntity
+{
+    public static class clStatic
+    {
+        public enum eCategory
+        {
+            Vendor = -1
+        }
+
+        public enum ePortalStatus
+        {
+            PEACommitted = -1
+        }
+    }
+}
