@@ -54,7 +54,7 @@ namespace LordeFen.Web.Controllers
                     requestBody = text;
                     requestData = JsonConvert.DeserializeObject<CsrBenefiterOtherSubGroupMaster>(requestBody.ToString());
                 }
-                requestData.OrgId = (int)SecuritySession.UserProfile.OrgId;
+                requestData.OrgId = (short)SecuritySession.UserProfile.OrgId;
                 var dataOut = await _OtherSubGroupMasterDB.GetOtherSubGroupMasterList(requestData);
                 List<CsrBenefiterOtherSubGroupMaster> obj = dataOut;
                 commonDataOut = new CommonDataOut()
@@ -138,7 +138,7 @@ namespace LordeFen.Web.Controllers
                     OtherSubGroupMaster = JsonConvert.DeserializeObject<CsrBenefiterOtherSubGroupMaster>(text.ToString());
                 }
 
-                OtherSubGroupMaster.OrgId = (int)SecuritySession.UserProfile.OrgId;
+                OtherSubGroupMaster.OrgId = (short)SecuritySession.UserProfile.OrgId;
                 var ReferedInTransaction = false;
                 if (OtherSubGroupMaster.Id > 0 && OtherSubGroupMaster.IsObsolete == true)
                 {
@@ -195,7 +195,7 @@ namespace LordeFen.Web.Controllers
                     OtherSubGroupMaster = JsonConvert.DeserializeObject<CsrBenefiterOtherSubGroupMaster>(text.ToString());
                 }
 
-                OtherSubGroupMaster.OrgId = (int)SecuritySession.UserProfile.OrgId;
+                OtherSubGroupMaster.OrgId = (short)SecuritySession.UserProfile.OrgId;
                 var dataDelOut = await _OtherSubGroupMasterDB.IsReffered(OtherSubGroupMaster);
                 var isReffered = dataDelOut;
                 if (!isReffered)

@@ -352,7 +352,7 @@ namespace LordeFen.Web.Controllers
                     json = strData;
                     m_objDiagnosis = JsonConvert.DeserializeObject<ExaminationDiagnosis>(json);
                 }
-                var objList = await DiagnosisServiceClient.UpdateALLResultHealthIndex(m_objDiagnosis);
+                var objList = await DiagnosisServiceClient.UpdateALLResultHealthIndex(new List<ExaminationDiagnosis> { m_objDiagnosis });
                 lngResult = objList;
 
 

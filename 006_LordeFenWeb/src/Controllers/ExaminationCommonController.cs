@@ -196,11 +196,11 @@ namespace LordeFen.Web.Controllers
                 dt.Columns.Add(PrintPermission);
                 dt.Columns.Add(ReadPermission);
                 System.Data.DataRow dr = dt.NewRow();
-                var add = SecurityHelper.IsTaskPermissionAllowed(TaskId.Examination, PermissionType.Create);
-                var Edit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Examination, PermissionType.Edit);
-                var Delete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Examination, PermissionType.Delete);
-                var Print = SecurityHelper.IsTaskPermissionAllowed(TaskId.Examination, PermissionType.Print);
-                var Read = SecurityHelper.IsTaskPermissionAllowed(TaskId.Examination, PermissionType.Read);
+                var add = SecurityHelper.IsTaskPermissionAllowed(TaskId.Examination.GeneralExamination, PermissionType.Create);
+                var Edit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Examination.GeneralExamination, PermissionType.Edit);
+                var Delete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Examination.GeneralExamination, PermissionType.Delete);
+                var Print = SecurityHelper.IsTaskPermissionAllowed(TaskId.Examination.GeneralExamination, PermissionType.Print);
+                var Read = SecurityHelper.IsTaskPermissionAllowed(TaskId.Examination.GeneralExamination, PermissionType.Read);
                 dr["CreatePermission"] = add;
                 dr["EditPermission"] = Edit;
                 dr["DeletePermission"] = Delete;
@@ -243,7 +243,7 @@ namespace LordeFen.Web.Controllers
                     string body = await reader.ReadToEndAsync();
                     Attribute = JsonConvert.DeserializeObject<Dictionary<string, string>>(body);
                 }
-                int bpid = ControllHelper.isKeyExistsDic("bid", Attribute, typeof(int));
+                int bpid = Convert.ToInt32(ControllHelper.isKeyExistsDic("bid", Attribute, typeof(int)));
                 DataSet datas = await _examinationCommonDB.BindBodyPartImages(bpid);
                 commonData.Data = Common.EncryptAPIData_unicode(JsonConvert.SerializeObject(datas));
                 commonData.StatusCode = 1;

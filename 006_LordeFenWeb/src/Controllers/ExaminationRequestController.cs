@@ -128,10 +128,10 @@ namespace LordeFen.Web.Controllers
             try
             {
                 var blockExamination = (
-                      SecurityHelper.IsTaskPermissionAllowed(TaskId.Examination, PermissionType.View),
-                      SecurityHelper.IsTaskPermissionAllowed(TaskId.Examination, PermissionType.Print),
-                      SecurityHelper.IsTaskPermissionAllowed(TaskId.Examination, PermissionType.Review),
-                      SecurityHelper.IsTaskPermissionAllowed(TaskId.Examination, PermissionType.Update));
+                      SecurityHelper.IsTaskPermissionAllowed(TaskId.Examination.GeneralExamination, PermissionType.View),
+                      SecurityHelper.IsTaskPermissionAllowed(TaskId.Examination.GeneralExamination, PermissionType.Print),
+                      SecurityHelper.IsTaskPermissionAllowed(TaskId.Examination.GeneralExamination, PermissionType.Review),
+                      SecurityHelper.IsTaskPermissionAllowed(TaskId.Examination.GeneralExamination, PermissionType.Update));
                 return new CommonDataOut
                 {
                     Data = Common.EncryptAPIData_unicode(JsonConvert.SerializeObject(blockExamination)),
@@ -321,8 +321,8 @@ namespace LordeFen.Web.Controllers
                     var requestBodyJson = await sr.ReadToEndAsync();
                     Id = JsonConvert.DeserializeObject<long>(requestBodyJson.ToString());
                 }
-                bool blnAllowToUpdate = SecurityHelper.IsTaskPermissionAllowed(ClinicalInformationScreenId.Examination, PermissionType.Update);
-                bool blnAllowToView = SecurityHelper.IsTaskPermissionAllowed(ClinicalInformationScreenId.Examination, PermissionType.View);
+                bool blnAllowToUpdate = SecurityHelper.IsTaskPermissionAllowed(ClinicalInformationScreenId.Examination.GeneralExamination, PermissionType.Update);
+                bool blnAllowToView = SecurityHelper.IsTaskPermissionAllowed(ClinicalInformationScreenId.Examination.GeneralExamination, PermissionType.View);
                 var dsDocuments = await _generalExaminationUpdateDB.GetDocuments(blnAllowToUpdate, blnAllowToView, Id);
                 return new CommonDataOut
                 {

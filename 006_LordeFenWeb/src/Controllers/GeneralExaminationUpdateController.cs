@@ -501,7 +501,7 @@ namespace LordeFen.Web.Controllers
 
                 for (int i = 0; i < GeneralTemplateResultLis.Count; i++)
                 {
-                    var GeneralParameterDetail = Framework.BaseFrameworkBE.GeneralTemplateQueries.BindGeneralTemplateChildTable;
+                    var GeneralParameterDetail = LordeFen.Core.Framework.BaseFrameworkBE.GeneralTemplateQueries.BindGeneralTemplateChildTable;
                     var generalTemplateList = (await clConnObj.ExecuteSQLAsync<GeneralTemplateList>(GeneralParameterDetail, System.Data.CommandType.Text, new SqlParameter[]
                         {
                             clConnObj.GetSqlParam("@rGeneralTemplateParameterId", SqlDbType.Int,GeneralTemplateResultLis[i].Id.ToString())

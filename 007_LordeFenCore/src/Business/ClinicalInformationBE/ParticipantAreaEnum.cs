@@ -24,5 +24,6 @@ public enum ParticipantAreaEnum
     GenitorUrinary,
     GenitalOrgansMale,
     GenitalOrgansFemale,
-    Blood
+    Blood,
+    Examination = -1
 }

@@ -529,7 +529,8 @@ public enum ReportType
     PreprintedReport,
     Activity_Certificate,
     H,
-    PmrGridViewer = -1
+    PmrGridViewer = -1,
+    Crystal = -2
 }
 
 /// <summary>

@@ -647,6 +647,7 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
             /// up under this module.
             /// </summary>
             LLMConfiguration = 21025,
+            ExaminationCounselling = -1,
         }
         public enum ExaminationSetup
         {

@@ -1,0 +1,8 @@
+namespace LordeFen.Web.Controllers
+{
+    public enum Enums
+    {
+        Fail = 0,
+        Success = 1
+    }
+}

@@ -1,0 +1,10 @@
+namespace LordeFen.Core.Common
+{
+    public partial class Common
+    {
+        public enum Status
+        {
+            Success = 1
+        }
+    }
+}
