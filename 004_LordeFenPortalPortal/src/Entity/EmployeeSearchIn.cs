@@ -9,6 +9,7 @@ namespace LordeFen.Portal.Portal.Entity
         public int StoreLocationId { get; set; }
         public string EmployeeCode { get; set; }
         public string EmployeeName { get; set; }
+        public int AllowOnlyOPD { get; set; }
     }
 
     public class EmployeeDocumentSearchIn

@@ -94,7 +94,7 @@ namespace LordeFen.Web.Controllers
                 return new CommonDataOut()
                 {
                     Data = ds.Tables[0].Rows.Count > 0 ? Common.EncryptAPIData_unicode(JsonConvert.SerializeObject(ds)) : null,
-                    StatusCode = ds.Tables[0].Rows.Count > 0 ? (int)StatusCode.SUCCESS : 0,
+                    StatusCode = ds.Tables[0].Rows.Count > 0 ? (int)LordeFen.Web.Controllers.StatusCode.SUCCESS : 0,
                     StatusMessage = ds.Tables[0].Rows.Count > 0 ? Constants.Message_Ses_Success : Constants.Message_NO_RECORD_FOUND,
                 };
             }
@@ -129,7 +129,7 @@ namespace LordeFen.Web.Controllers
                 return new CommonDataOut()
                 {
                     Data = ds.Tables[0].Rows.Count > 0 ? Common.EncryptAPIData_unicode(JsonConvert.SerializeObject(ds)) : null,
-                    StatusCode = ds.Tables[0].Rows.Count > 0 ? (int)StatusCode.SUCCESS : 0,
+                    StatusCode = ds.Tables[0].Rows.Count > 0 ? (int)LordeFen.Web.Controllers.StatusCode.SUCCESS : 0,
                     StatusMessage = ds.Tables[0].Rows.Count > 0 ? Constants.Message_Ses_Success : Constants.Message_NO_RECORD_FOUND,
                 };
             }
@@ -163,7 +163,7 @@ namespace LordeFen.Web.Controllers
                 return new CommonDataOut()
                 {
                     Data = Common.EncryptAPIData_unicode(JsonConvert.SerializeObject(ds)),
-                    StatusCode = ds.Count > 0 ? (int)StatusCode.SUCCESS : 0,
+                    StatusCode = ds.Count > 0 ? (int)LordeFen.Web.Controllers.StatusCode.SUCCESS : 0,
                     StatusMessage = ds.Count > 0 ? Constants.Message_Ses_Success : Constants.Message_NO_RECORD_FOUND,
                 };
             }
@@ -197,7 +197,7 @@ namespace LordeFen.Web.Controllers
                 return new CommonDataOut()
                 {
                     Data = Common.EncryptAPIData_unicode(JsonConvert.SerializeObject(ds)),
-                    StatusCode = ds.Count > 0 ? (int)StatusCode.SUCCESS : 0,
+                    StatusCode = ds.Count > 0 ? (int)LordeFen.Web.Controllers.StatusCode.SUCCESS : 0,
                     StatusMessage = ds.Count > 0 ? Constants.Message_Ses_Success : Constants.Message_NO_RECORD_FOUND,
                 };
             }
@@ -260,7 +260,7 @@ namespace LordeFen.Web.Controllers
                         return new CommonDataOut()
                         {
                             Data = LordeFen.Core.Common.Common.EncryptAPIData_unicode(JsonConvert.SerializeObject(HealthIndicatorCount)),
-                            StatusCode = HealthIndicatorCount > 0 ? (int)StatusCode.SUCCESS : 0,
+                            StatusCode = HealthIndicatorCount > 0 ? (int)LordeFen.Web.Controllers.StatusCode.SUCCESS : 0,
                             StatusMessage = HealthIndicatorCount > 0 ? Constants.Message_Ses_Success : Constants.Message_NO_RECORD_FOUND,
                         };
                     }
@@ -299,7 +299,7 @@ namespace LordeFen.Web.Controllers
                 return new CommonDataOut()
                 {
                     Data = Common.EncryptAPIData_unicode(JsonConvert.SerializeObject(result)),
-                    StatusCode = result > 0 ? (int)StatusCode.SUCCESS : 0,
+                    StatusCode = result > 0 ? (int)LordeFen.Web.Controllers.StatusCode.SUCCESS : 0,
                     StatusMessage = result > 0 ? Constants.Message_Ses_Success : "Something Went Wrong!!!",
                 };
             }

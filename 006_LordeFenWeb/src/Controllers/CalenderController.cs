@@ -77,7 +77,7 @@ namespace LordeFen.Web.Controllers
                 return new CommonDataOut()
                 {
                     Data = (CalenderEvent != null && CalenderEvent.Count > 0) ? Common.EncryptAPIData_unicode(JsonConvert.SerializeObject(CalenderEvent)) : null,
-                    StatusCode = (CalenderEvent != null && CalenderEvent.Count > 0) ? (int)StatusCode.SUCCESS : (int)StatusCode.NO_RECORD_FOUND,
+                    StatusCode = (CalenderEvent != null && CalenderEvent.Count > 0) ? (int)LordeFen.Web.Controllers.StatusCode.SUCCESS : (int)LordeFen.Web.Controllers.StatusCode.NO_RECORD_FOUND,
                     StatusMessage = (CalenderEvent != null && CalenderEvent.Count > 0) ? Constants.Message_Ses_Success : Constants.Message_NO_RECORD_FOUND,
                 };
             }
@@ -87,7 +87,7 @@ namespace LordeFen.Web.Controllers
             }
             return new CommonDataOut()
             {
-                StatusCode = (int)StatusCode.FAILURE,
+                StatusCode = (int)LordeFen.Web.Controllers.StatusCode.FAILURE,
                 StatusMessage = Constants.Message_Ses_Failure
             };
         }
@@ -111,12 +111,12 @@ namespace LordeFen.Web.Controllers
                 if (id > 0)
                 {
                     statusMessage = "Registered Successfully";
-                    result = (int)StatusCode.SUCCESS;
+                    result = (int)LordeFen.Web.Controllers.StatusCode.SUCCESS;
                 }
                 else
                 {
                     statusMessage = "Error in Saving";
-                    result = (int)StatusCode.FAILURE;
+                    result = (int)LordeFen.Web.Controllers.StatusCode.FAILURE;
                 }
                 return new CommonDataOut()
                 {
@@ -131,7 +131,7 @@ namespace LordeFen.Web.Controllers
             }
             return new CommonDataOut()
             {
-                StatusCode = (int)StatusCode.FAILURE,
+                StatusCode = (int)LordeFen.Web.Controllers.StatusCode.FAILURE,
                 StatusMessage = Constants.Message_Ses_Failure
             };
         }
@@ -155,12 +155,12 @@ namespace LordeFen.Web.Controllers
                 if (id > 0)
                 {
                     statusMessage = "Updated Successfully";
-                    result = (int)StatusCode.SUCCESS;
+                    result = (int)LordeFen.Web.Controllers.StatusCode.SUCCESS;
                 }
                 else
                 {
                     statusMessage = "Error in Updating";
-                    result = (int)StatusCode.FAILURE;
+                    result = (int)LordeFen.Web.Controllers.StatusCode.FAILURE;
                 }
                 return new CommonDataOut()
                 {
@@ -175,7 +175,7 @@ namespace LordeFen.Web.Controllers
             }
             return new CommonDataOut()
             {
-                StatusCode = (int)StatusCode.FAILURE,
+                StatusCode = (int)LordeFen.Web.Controllers.StatusCode.FAILURE,
                 StatusMessage = Constants.Message_Ses_Failure
             };
         }

@@ -60,7 +60,7 @@ namespace LordeFen.Web.Controllers
 
         private LordeFen.Infrastructure.Business.Support.ClaimIntimationDA.HospitalizationReviewDB hospitalizationReview
         {
-            get { return new LordeFen.Infrastructure.Business.Support.ClaimIntimationDA.HospitalizationReviewDB(strConnectionString, _Configuration, appSettings); }
+            get { return new LordeFen.Infrastructure.Business.Support.ClaimIntimationDA.HospitalizationReviewDB(strConnectionString, _Configuration); }
         }
 
         public LordeFen.Infrastructure.Component.Alert.AlertProcessor.SendAlertRecipient _sendAlertRecipient { get { return new LordeFen.Infrastructure.Component.Alert.AlertProcessor.SendAlertRecipient(strConnectionString, appSettings); } }

@@ -314,7 +314,7 @@ namespace LordeFen.Web.Controllers
 
                     if (string.IsNullOrEmpty(errorMessage) && ds != null && ds.Tables.Count > 0 && ds.Tables[0].Rows.Count > 0 && ds.Tables[0].Rows.Count <= 200)
                     {
-                        var outcome = _importStockItemResticateDB.ImportValidateClicked();
+                        _importStockItemResticateDB.ImportValidateClicked();
 
                         var validate = await _importStockItemResticateDB.ImportClickValidate(ds, strConnectionString, MainGroupId, IsNotInStore);
                         commonDataOut.Data = Common.EncryptAPIData_unicode(JsonConvert.SerializeObject(new
@@ -584,7 +584,7 @@ namespace LordeFen.Web.Controllers
                                     }
                                     else
                                     {
-                                        var outcome = _importStockItemResticateDB.DeleteTempStockItemImport();
+                                        _importStockItemResticateDB.DeleteTempStockItemImport();
                                         commonDataOut.StatusCode = 0;
                                         commonDataOut.StatusMessage = "Please Select Main Group";
                                         return commonDataOut;
@@ -592,7 +592,7 @@ namespace LordeFen.Web.Controllers
                                 }
                                 else
                                 {
-                                    var outcome = _importStockItemResticateDB.DeleteTempStockItemImport();
+                                    _importStockItemResticateDB.DeleteTempStockItemImport();
                                     commonDataOut.StatusCode = 0;
                                     commonDataOut.StatusMessage = errorMessage;
                                     return commonDataOut;

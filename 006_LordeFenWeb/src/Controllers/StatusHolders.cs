@@ -17,4 +17,33 @@ namespace LordeFen.Web.Controllers
     {
         WorkCabin = -1
     }
+
+    public enum status
+    {
+        Error = 0,
+        Success = 1
+    }
+
+    public enum StatusCode
+    {
+        FAILURE = 0,
+        SUCCESS = 1,
+        NO_RECORD_FOUND = -1
+    }
+
+    public enum ReturnType
+    {
+        Failure = 0,
+        Success = 1,
+        Error = -1,
+        DataNotFound = -2,
+        ObsoleteAssociate = -3
+    }
+
+    public static class Constants
+    {
+        public const string Message_Ses_Success = "Success";
+        public const string Message_Ses_Failure = "Please try again";
+        public const string Message_NO_RECORD_FOUND = "No record found!!!";
+    }
 }

@@ -14,5 +14,7 @@ namespace LordeFen.Core.Common
         public static string DecryptString(this string cipherText) => Common.DecryptString(cipherText);
 
         public static string EncryptAPIData_unicode(this string plainText) => Common.EncryptAPIData_unicode(plainText);
+
+        public static int CheckNullInt(this object value) => Common.CheckNullInt(value);
     }
 }

@@ -39,6 +39,14 @@ namespace LordeFen.Infrastructure.Component.Alert.AlertNotification
             return AlertRequest(OrgId).SendSMS(ds, SourceEvent, EventId);
         }
 
+        /// <summary>
+        /// Sends rows whose MsgText is written in another language than English: the gateway takes the text as it stands.
+        /// </summary>
+        public Task<StatusInfo> SendSMSToOtherLanguage(DataSet ds, string SourceEvent, int EventId, int OrgId, long UserId)
+        {
+            return AlertRequest(OrgId).SendSMS(ds, SourceEvent, EventId);
+        }
+
         public Task<StatusInfo> SendEmail(DataSet ds, string SourceEvent, int EventId, int OrgId, long UserId)
         {
             return AlertRequest(OrgId).SendEmail(ds, SourceEvent, EventId);
