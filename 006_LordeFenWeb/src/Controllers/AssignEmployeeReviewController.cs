@@ -134,7 +134,7 @@ namespace LordeFen.Web.Controllers
                             return new CommonDataOut { Data = Common.EncryptAPIData_unicode(JsonConvert.SerializeObject(true)), StatusCode = 0, StatusMessage = result.Value.ToString() };
                         }
 
-                        await _commonDocumentUpload.UploadDocument(0, Id, Type, SetupGroupId.ToString(), "", "", "", false, "", formFilesList);
+                        await _commonDocumentUpload.UploadDocument(0, (int)Id, Type, SetupGroupId.ToString(), "", "", "", false, "", formFilesList);
 
 
                         var statuscode = context.HttpContext.Session.GetInt32("StatusCode") == null ? "200" : context.HttpContext.Session.GetInt32("StatusCode").ToString();
@@ -277,7 +277,7 @@ namespace LordeFen.Web.Controllers
                             if (strres == "")
                             {
                                 var ValidationDetail = new CommonExaminationValidation.ValidateExaminationDetail();
-                                ValidationDetail.ExaminationTypeId = (short)ExaminationTypes.PreEmployment;
+                                ValidationDetail.ExaminationTypeId = (short)ExaminationMainTypeEnum.ExaminationPreEmployeement;
                                 ValidationDetail.OrgId = (short)LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId;
                                 ValidationDetail.Type = (int)CommonExaminationValidation.ValidateExaminationType.Provider;
                                 ValidationDetail.EntryType = Type;

@@ -254,7 +254,7 @@ namespace LordeFen.Web.Controllers
                             sms.OrgId = ExaminationObj.OrgId;
 
                             AlertNotification alerts = new(strConnectionString, _Configuration, appSettingsProperties);
-                            await alerts.SendAlert(Alert.DIAGNOSIS_UPDATE, sms, ExaminationObj.OrgId, ExaminationObj.UserId);
+                            await alerts.SendAlert((short)Alert.DIAGNOSIS_UPDATE, sms, ExaminationObj.OrgId, ExaminationObj.UserId);
                             #endregion
                         }
                         return new CommonDataOut()

@@ -5,6 +5,7 @@ namespace LordeFen.Core.Components.AlertBE
     /// </summary>
     public enum Alert : short
     {
-        MobileOtpgeneration = 35
+        MobileOtpgeneration = 35,
+        DIAGNOSIS_UPDATE = -1
     }
 }

@@ -498,7 +498,9 @@ public enum PermissionType
     DeletePermission = Delete,
     Edit = Update,
     View = Read,
-    Review = Read
+    Review = Read,
+    R = Read,
+    D = Delete
 }
 public enum LLMEnum
 {
