@@ -1057,5 +1057,55 @@ namespace LordeFen.Core.Common
             }
             return page;
         }
+
+        /// <summary>
+        /// Runs a statement or procedure that returns no rows.
+        /// </summary>
+        public void ExecuteSQL(string ProcedureName, CommandType _commandType, params SqlParameter[] sqlParamList)
+        {
+            using (IDbConnection con = new SqlConnection(strConnectionString.Value.DefaultConnection))
+            {
+                var parameters = new DynamicParameters();
+                if (sqlParamList != null)
+                    foreach (SqlParameter sqlParms in sqlParamList)
+                        if (sqlParms != null)
+                            parameters.Add(sqlParms.ParameterName, sqlParms.Value);
+                con.Execute(ProcedureName, parameters, null, null, _commandType);
+            }
+        }
+
+        /// <summary>
+        /// Tells whether the text is written as the given command type: a procedure name has no blanks, query text has.
+        /// </summary>
+        public bool isCommand(string commandText, CommandType commandType)
+        {
+            bool isProcedureName = !string.IsNullOrWhiteSpace(commandText) && !commandText.Trim().Any(char.IsWhiteSpace);
+            return commandType == CommandType.StoredProcedure ? isProcedureName : !isProcedureName;
+        }
+
+        /// <summary>
+        /// Maps the rows of the first table to T, matching columns to properties by name (case ignored).
+        /// </summary>
+        public List<T> DataSetToList<T>(DataSet ds) where T : new()
+        {
+            var list = new List<T>();
+            if (ds == null || ds.Tables.Count == 0)
+                return list;
+            var properties = typeof(T).GetProperties().Where(p => p.CanWrite).ToList();
+            foreach (DataRow row in ds.Tables[0].Rows)
+            {
+                var item = new T();
+                foreach (DataColumn column in ds.Tables[0].Columns)
+                {
+                    var property = properties.FirstOrDefault(p => string.Equals(p.Name, column.ColumnName, StringComparison.OrdinalIgnoreCase));
+                    if (property == null || row[column] == DBNull.Value)
+                        continue;
+                    Type type = Nullable.GetUnderlyingType(property.PropertyType) ?? property.PropertyType;
+                    property.SetValue(item, type.IsEnum ? Enum.ToObject(type, row[column]) : Convert.ChangeType(row[column], type));
+                }
+                list.Add(item);
+            }
+            return list;
+        }
     }
 }

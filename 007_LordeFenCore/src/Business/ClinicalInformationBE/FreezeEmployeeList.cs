@@ -70,6 +70,22 @@ namespace LordeFen.Core.Business.ClinicalInformationBE
             public Int64 CountOverTotalRecord { get; set; }
             public Int64 ROWNUMBER { get; set; }
             public DataTableAjaxPostModel AjaxPostModel { get; set; }
+            public string FromDate { get; set; }
+            public string ToDate { get; set; }
+            public string ItemTitle { get; set; }
+            public string ItemCode { get; set; }
+            public decimal BalanceQty { get; set; }
+            public int ExpiringinInDays { get; set; }
+            public int ItemSubGroupId { get; set; }
+            public int ItemGroupMainId { get; set; }
+            public int ItemCategory { get; set; }
+            public int TagMasterId { get; set; }
+            public int HospitalStoreId { get; set; }
+            public string PrefixText { get; set; }
+            public string SortName { get; set; }
+            public string SortOrder { get; set; }
+            public int? page { get; set; }
+            public int? rows { get; set; }
         }
 
         #endregion
@@ -91,6 +107,7 @@ namespace LordeFen.Core.Business.ClinicalInformationBE
             public string StatusMessage { get; set; }
             public long RecordCount { get; set; }
             public List<StockStatus> StockStatusListOut { get; set; }
+            public StockStatusEntity StockStatusEntity { get; set; }
         }
 
         public class ItemMaster
@@ -112,6 +129,7 @@ namespace LordeFen.Core.Business.ClinicalInformationBE
             public int StatusCode { get; set; }
             public string StatusMessage { get; set; }
             public List<ItemMaster> ItemMasterListOut { get; set; }
+            public List<ItemMasterEntity> ItemMasterEntity { get; set; }
         }
 
         /// <summary>
@@ -166,6 +184,7 @@ namespace LordeFen.Core.Business.ClinicalInformationBE
             public string Description { get; set; }
             public int OtherType { get; set; }
             public bool IsIndividualWithOpd { get; set; }
+            public string commonSearchSQLSP { get; set; }
         }
         /// <summary>
         /// Holds an MVC JsonResult, not plain data, so this type is tied to ASP.NET Core MVC.
@@ -175,6 +194,7 @@ namespace LordeFen.Core.Business.ClinicalInformationBE
             public int StatusCode { get; set; }
             public string StatusMessage { get; set; }
             public JsonResult CommonSearchListOut { get; set; }
+            public CommonSearchEntity CommonSearchEntity { get; set; }
 
         }
 
@@ -200,6 +220,8 @@ namespace LordeFen.Core.Business.ClinicalInformationBE
             public int Othertype { get; set; }
             public string Name { get; set; }
             public int LocationId { get; set; }
+            public int Viewflag { get; set; }
+            public string CommonGetSQLSP { get; set; }
 
         }
         public class PurchaseItemQueryString
@@ -209,6 +231,16 @@ namespace LordeFen.Core.Business.ClinicalInformationBE
             public string ItemTitle { get; set; }
             public int LocationId { get; set; }
             public int StoreLocationId { get; set; }          
+            public string RequestDate { get; set; }
+            public string FromDate { get; set; }
+            public string ToDate { get; set; }
+            public int StoreId { get; set; }
+            public int ItemTagId { get; set; }
+            public int ItemId { get; set; }
+            public int PageNo { get; set; }
+            public int PageSize { get; set; }
+            public string StockItemCode { get; set; }
+            public string StockItemName { get; set; }
         }
 
 
@@ -228,6 +260,7 @@ namespace LordeFen.Core.Business.ClinicalInformationBE
             public int StatusCode { get; set; }
             public string StatusMessage { get; set; }
             public StockTransferRequestDetail StockTransferRequestDetailOut { get; set; }
+            public StockTransferRequestDetailEntity StockTransferRequestDetailEntity { get; set; }
             #endregion
 
            
@@ -274,6 +307,10 @@ namespace LordeFen.Core.Business.ClinicalInformationBE
             /// Unlike the list wrappers, this list starts null, so check it before enumerating.
             /// </summary>
             public List<StockInwardRequestDetail> CheckedStockEnquiryDataList { get; set; }
+            public int HospitalStoreId { get; set; }
+            public long? UserId { get; set; }
+            public int? LocationId { get; set; }
+            public bool IsButtonSubmit { get; set; }
         }
         /// <summary>
         /// The constructor starts StockInwardRequestOut as an empty list.

@@ -12,15 +12,13 @@ namespace LordeFen.Infrastructure.Business.MaterialManagement.ProcurementDA
 	using System.Threading.Tasks;
 	using System.Data;
 	using Microsoft.Data.SqlClient;
-	using CorePush.Google;
 	using Serilog;
 	using System.Data.Common;
 	using Newtonsoft.Json;
-	using CorePush.Apple;
 
 	public partial class StockStatusDB
 	{
-		public async Task<CommonSearchList> GetCommonSearchListByBinding(CommonSearchList bindCommonSearchQueryString)
+		public async Task<CommonSearchList> GetCommonSearchListByBinding(BindCommonSearchQueryString bindCommonSearchQueryString)
 		{
 			var loStockStatusDs = new DataSet();
 			var colNameParameter = String.Empty;

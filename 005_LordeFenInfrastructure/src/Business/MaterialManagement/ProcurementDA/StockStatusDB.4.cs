@@ -104,7 +104,7 @@ public partial class StockStatusDB
                                 clConnObj.GetSqlParam("@rFromStoreLocationId", SqlDbType.Int,stockInwardRequestEntity.FromStoreLocationId.ToString()),
                                 clConnObj.GetSqlParam("@rRequestedByName", SqlDbType.VarChar, stockInwardRequestEntity.RequestedByName),
                                 clConnObj.GetSqlParam("@rCreatedUserId", SqlDbType.BigInt, stockInwardRequestEntity.CreatedUserId.ToString()),
-                                clConnObj.GetSqlParam("@rStockInwardRequestXml", SqlDbType.VarChar, GetXmlForStockInwardRequestDetailWithMail(stockInwardRequestEntity.CheckedStockEnquiryDataList)),
+                                clConnObj.GetSqlParam("@rStockInwardRequestXml", SqlDbType.VarChar, GetXmlForStockInwardRequestDetail(stockInwardRequestEntity.CheckedStockEnquiryDataList)),
                                 clConnObj.GetSqlParam("@rId", SqlDbType.BigInt, "10"),
                                 clConnObj.GetSqlParam("@rStatusId", SqlDbType.SmallInt, stockInwardRequestEntity.StatusId.ToString()),
                                 clConnObj.GetSqlParam("@rVendorId", SqlDbType.Int, stockInwardRequestEntity.VendorId.ToString())

@@ -201,14 +201,14 @@ namespace LordeFen.Infrastructure.Business.MaterialManagement.ProcurementDA
                      clConnObj.GetSqlParam("@rPrefixText", SqlDbType.NVarChar, stockStatusQueryString.PrefixText),
                      clConnObj.GetSqlParam("@rSortExpression", SqlDbType.VarChar, !string.IsNullOrEmpty(stockStatusQueryString.SortName) ? stockStatusQueryString.SortName : null),
                      clConnObj.GetSqlParam("@rSortOrder", SqlDbType.Int, stockStatusQueryString.SortOrder == null ? null : stockStatusQueryString.SortOrder == "-1" ? "0" : stockStatusQueryString.SortOrder.ToString()),
-                     clConnObj.GetSqlParam("@rPageNo", SqlDbType.Int, stockStatusQueryString.PageNumber == null ? Convert.ToString(LordeFen.Report.DatabaseAccess.Common.GetPageNumber(stockStatusQueryString.page, stockStatusQueryString.rows)) : stockStatusQueryString.PageNumber.ToString()),
+                     clConnObj.GetSqlParam("@rPageNo", SqlDbType.Int, stockStatusQueryString.PageNumber == null ? Convert.ToString(LordeFen.Core.Common.Common.GetPageNumber(stockStatusQueryString.page, stockStatusQueryString.rows)) : stockStatusQueryString.PageNumber.ToString()),
                      clConnObj.GetSqlParam("@rPageSize", SqlDbType.Int, stockStatusQueryString.rows == null ? null : stockStatusQueryString.rows.ToString()),
                      clConnObj.GetSqlParam("@rStoreLocationId", SqlDbType.Int, stockStatusQueryString.StoreLocationId == null ? null : stockStatusQueryString.StoreLocationId.ToString())
                     );
 
                 stockStatusList.StatusCode = (int)MaterialSearchStatusCode.Successful;
                 stockStatusList.StatusMessage = MaterialSearchStatusMessage.Successful;
-                stockStatusList.StockStatusListsOut = lstSrc;
+                stockStatusList.StockStatusListOut = lstSrc.ToList();
                 return stockStatusList;
             }
             catch (Exception ex)

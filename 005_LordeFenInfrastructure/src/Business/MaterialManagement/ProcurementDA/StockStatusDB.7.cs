@@ -65,10 +65,10 @@ namespace LordeFen.Infrastructure.Business.MaterialManagement.ProcurementDA
                 // Materialises the query result and builds a DataSet from it off the calling
                 // thread. The DataSet is kept only in a local and is not returned, so the caller
                 // sees only the list.
-                await Task.Run(() =>
+                await Task.Run(async () =>
                 {
                     StockEnquirySearchList = Result.ToList();
-                    StockEnquirySearchData = clConnObj.ToDataSet(StockEnquirySearchList.ToArray());
+                    StockEnquirySearchData = await clConnObj.ToDataSet(StockEnquirySearchList.ToArray());
                 });
 
                 // Success is set before the empty check below. With zero rows the code is then
@@ -142,10 +142,10 @@ namespace LordeFen.Infrastructure.Business.MaterialManagement.ProcurementDA
 
                 // Materialises the result off the calling thread. The DataSet built here is not
                 // used after this block.
-                await Task.Run(() =>
+                await Task.Run(async () =>
                 {
                     StockEnquirySearchList = Result.ToList();
-                    StockEnquirySearchData = clConnObj.ToDataSet(StockEnquirySearchList.ToArray());
+                    StockEnquirySearchData = await clConnObj.ToDataSet(StockEnquirySearchList.ToArray());
                 });
 
                 stockStatusList.StatusCode = 1;

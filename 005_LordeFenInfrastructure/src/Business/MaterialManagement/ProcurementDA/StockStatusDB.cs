@@ -753,7 +753,7 @@ namespace LordeFen.Infrastructure.Business.MaterialManagement.ProcurementDA
 
                 if (stockInwardRequestEntity.IsButtonSubmit == true)
                 {
-                    var StockInwardRequestObj = await GetStockInwardRequest(stockInwardRequestEntity.OrgId, stockInwardRequestEntity.HospitalStoreId);
+                    var StockInwardRequestObj = await GetStockInwardRequest(stockInwardRequestEntity.OrgId ?? 0, stockInwardRequestEntity.HospitalStoreId);
 
                     string subject = "Purchase Request: "+ StockInwardRequestObj.Number;
                     string body = $"Purchase Request at {DateTime.Now}" + Environment.NewLine + $"Purchase Request No. {StockInwardRequestObj.Number}";
@@ -1041,7 +1041,7 @@ namespace LordeFen.Infrastructure.Business.MaterialManagement.ProcurementDA
 
                 if (stockInwardRequestEntity.IsButtonSubmit == true)
                 {
-                    var StockInwardRequestObj = await GetStockInwardRequestWithMail(stockInwardRequestEntity.OrgId, stockInwardRequestEntity.HospitalStoreId);
+                    var StockInwardRequestObj = await GetStockInwardRequestWithMail(stockInwardRequestEntity.OrgId ?? 0, stockInwardRequestEntity.HospitalStoreId);
 
                     string subject = "Purchase Request: " + StockInwardRequestObj.Number;
                     string body = $"Purchase Request at {DateTime.Now}" + Environment.NewLine + $"Purchase Request No. {StockInwardRequestObj.Number}";
