@@ -20,7 +20,6 @@ using Microsoft.Data.SqlClient;
 using System.Net;
 using LordeFen.Core.Business.ClinicalInformationBE;
 using LordeFen.Core.Framework.BaseFrameworkBE;
-using UploadConsoleApp.AzureHelper;
 using LordeFen.Infrastructure.Application.UploadFileDA;
 using LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA;
 using LordeFen.Infrastructure.Helper;

@@ -15,7 +15,6 @@ using LordeFen.Core.Common;
 using LordeFen.Portal.Portal.Entity;
 using LordeFen.Portal.Portal.Service;
 using Serilog;
-using static LordeFen.Core.Common.SecurityHelper;
 
 namespace LordeFen.Web.Controllers
 {

@@ -992,7 +992,7 @@ namespace LordeFen.Web.Controllers
                 var OPDBlankTabObject = JsonConvert.DeserializeObject<OPDBlankTab>(encryptReqObj.ToString());
                 // Only OPDCustomColumnsBlankID is taken from the body. The org always comes from
                 // the session.
-                var response = await _ExaminationDB.DeleteAddBlankTabValue(OPDBlankTabObject.OPDCustomColumnsBlankID, LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId);
+                var response = await _ExaminationDB.DeleteAddBlankTabValue(OPDBlankTabObject.OPDCustomColumnsBlankID, LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId.ToString());
 
                 return new CommonDataOut()
                 {

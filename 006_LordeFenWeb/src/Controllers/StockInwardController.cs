@@ -34,7 +34,7 @@ using LordeFen.Core.Business.MaterialManagementBE;
 using static LordeFen.Core.Common.Common;
 using Microsoft.Data.SqlClient;
 using Microsoft.Extensions.Options;
-using LordeFen.Portal.Portal.Entity;
+using DecryptAPIRequest = LordeFen.Portal.Portal.Entity.DecryptAPIRequest;
 using System.Globalization;
 using static LordeFen.Core.Business.ClinicalInformationBE.FreezeEmployeeList;
 using CommonDataOut = LordeFen.Core.Business.ClinicalInformationBE.CommonDataOut;

@@ -18,7 +18,7 @@ namespace LordeFen.Web.Controllers
     using LordeFen.Core.Framework.BaseFrameworkBE;
     using LordeFen.Infrastructure.Business.MaterialManagement.ProcurementDA;
     using LordeFen.Infrastructure.Helper;
-    using LordeFen.Portal.Portal.Entity;
+    using DecryptAPIRequest = LordeFen.Portal.Portal.Entity.DecryptAPIRequest;
     using LordeFen.SessionHelper;
     using LordeFen.Web.Pages.Pages.Common;
     using Serilog;

@@ -28,6 +28,7 @@ using System.Net.Http.Headers;
 using System.Threading.Tasks;
 using static LordeFen.Core.Common.Common;
 using LordeFen.Core;
+using SortOrder = LordeFen.Core.Framework.BaseFrameworkBE.SortOrder;
 
 namespace LordeFen.Web.Controllers
 {

@@ -346,7 +346,7 @@ select isnull(RIGHT ('00000000'+CAST(max(Code)+1  as Varchar) ,8),'20000001') as
                     cache.Remove("InventoryPlanning.ItemTitleAll");
                     string processType = stockItems.First().Id == 0 ? "Create" : "Update";
                     await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId,
-                    SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, Constants.StockItemMaster, processType, 0,
+                    SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)LordeFen.Core.Framework.BaseFrameworkBE.MaterialManagementScreenId.InventoryPlanning.StockItemMaster, processType, 0,
                     "Code-" + stockItems.First().Code + ", Name-" + stockItems.First().Title, 3, 2023);
                     return new CommonDataOut
                     {

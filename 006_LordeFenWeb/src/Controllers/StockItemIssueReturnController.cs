@@ -20,6 +20,7 @@ using LordeFen.Core.Business.ClinicalInformationBE;
 using LordeFen.Infrastructure.Business.MaterialManagement.ProcurementDA;
 using LordeFen.SessionHelper;
 using LordeFen.Core.Business.Hrm.EmployeeBE;
+using EmployeeBE = LordeFen.Core.Business.Hrm.EmployeeBE;
 using LordeFen.Infrastructure.Helper;
 using System.Collections.Generic;
 using LordeFen.Core.Business.MaterialManagementBE;

@@ -31,6 +31,7 @@ using System.Web;
 using System.Xml.Linq;
 using LordeFen.Core.Application.MasterBE;
 using LordeFen.Report.Datasets.MaterialManagement.Procurement;
+using SortOrder = LordeFen.Core.Framework.BaseFrameworkBE.SortOrder;
 #endregion
 namespace LordeFen.Web.Controllers
 {

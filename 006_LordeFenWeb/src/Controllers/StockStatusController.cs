@@ -20,7 +20,7 @@ using LordeFen.Core.Components.AlertBE;
 using LordeFen.Core;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Business.MaterialManagement.ProcurementDA;
-using LordeFen.Portal.Portal.Entity;
+using DecryptAPIRequest = LordeFen.Portal.Portal.Entity.DecryptAPIRequest;
 using Serilog;
 using LordeFen.Web.Pages.Pages.Common;
 using static LordeFen.Core.Business.Hrm.EmployeeBE.StockInwardentity;
@@ -715,7 +715,7 @@ namespace LordeFen.Web.Controllers
             ReportSProcData.Parameters = await GetParameters(stockInwardQueryString);
             reportDetailData.SProc.Add(ReportSProcData);
             reportDetailData.DataSetType = typeof(LordeFen.Report.Datasets.MaterialManagement.Procurement.StockInwardRequest);
-            reportDetailData.ReportType = ReportType.Pdf;
+            reportDetailData.ReportType = ReportType.PDF;
             reportDetailData.ReportOrientation = ReportOrientation.Portrait;
             reportDetailData.PrintedBy = SecuritySession.UserProfile.UserId;
         }

@@ -664,7 +664,7 @@ namespace LordeFen.Web.Controllers
             formatGroupDetail.ReportFormatGroupId = liststr > 0 ? liststr : Reporttype;
             if (liststr > 0)
             {
-                intResult = await commonFunction.GetReportId(ReportFormatGroupMaster: formatGroupDetail);
+                intResult = await commonFunction.GetReportId(ReportFormatGroupMasterData: formatGroupDetail);
             }
             else
             {

@@ -23,6 +23,7 @@ namespace LordeFen.Report.Datasets.MaterialManagement.Procurement
     public class StockResetData : DataSet { public StockResetData() : base("StockResetData") { Tables.Add("Sheet1"); } }
     public class StockTranferRequest : DataSet { public StockTranferRequest() : base("StockTranferRequest") { Tables.Add("pRptStockTranferRequest"); } }
     public class TranferAdvice1 : DataSet { public TranferAdvice1() : base("TranferAdvice1") { Tables.Add("pRptTransferAdvice"); } }
+    public class StockInwardReturn : DataSet { public StockInwardReturn() : base("StockInwardReturn") { Tables.Add("pRptStockInwardReturn"); } }
 }
 
 namespace LordeFen.Report.ReportDatasets.MaterialManagement.ProcurementManagement

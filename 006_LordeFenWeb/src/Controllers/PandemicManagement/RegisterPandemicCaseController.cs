@@ -10,6 +10,7 @@ using LordeFen.Core.Business.FrontOfficeBE;
 using LordeFen.Core;
 using LordeFen.Core.Common;
 using LordeFen.Infrastructure.Business.Support.PandemicManagementDA;
+using LordeFen.Core.Business.Support.PandemicManagement;
 using LordeFen.SessionHelper;
 using Serilog;
 using System;

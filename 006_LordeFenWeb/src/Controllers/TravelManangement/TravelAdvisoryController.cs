@@ -6,6 +6,7 @@ using Microsoft.AspNetCore.Authorization;
 using LordeFen.Core;
 using LordeFen.Core.Common;
 using LordeFen.Infrastructure.Business.Support.TravalManagement;
+using LordeFen.Core.Business.Support.TravelManagement;
 using Microsoft.Extensions.Options;
 using LordeFen.Portal.Portal.Entity;
 using System.Threading.Tasks;

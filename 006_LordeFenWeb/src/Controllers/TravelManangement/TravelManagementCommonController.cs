@@ -12,6 +12,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Threading.Tasks;
 using LordeFen.Infrastructure.Business.Support.TravalManagement;
+using LordeFen.Core.Business.Support.TravelManagement;
 using Asp.Versioning;
 using Microsoft.AspNetCore.Authorization;
 using LordeFen.Core.Common;

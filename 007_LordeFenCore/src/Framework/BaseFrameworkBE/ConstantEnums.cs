@@ -521,7 +521,9 @@ public enum ReportType
     PreprintedReport,
     Activity_Certificate,
     H,
-    PmrGridViewer = -1
+    PmrGridViewer = -1,
+    View = -5,
+    Tabular = -7
 }
 
 /// <summary>

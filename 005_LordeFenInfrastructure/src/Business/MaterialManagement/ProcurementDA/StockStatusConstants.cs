@@ -49,12 +49,6 @@ namespace LordeFen.Infrastructure.Business.MaterialManagement.ProcurementDA
         public const string REQUEST_FAIL = "Request failure, please contact to system administrator.";
     }
 
-    public enum ActionStatus
-    {
-        Fail = -1,
-        Success = 1
-    }
-
     public enum MaterialSearchStatusCode
     {
         Unsuccessful = -1,

@@ -21,6 +21,8 @@ namespace LordeFen.Core.Business.Safety.InitialIncidentReportBE
             CouncellingRescheduled = 590,
             CouncellingDone = 591,
             HrUploaded = 592,
+            New = Requested,
+            Booked = Confirmed,
         }
     }
 }

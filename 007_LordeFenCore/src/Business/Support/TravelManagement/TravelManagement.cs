@@ -155,6 +155,7 @@ namespace LordeFen.Core.Business.Support.TravelManagement
     /// </summary>
     public class ViewTravelRequest
     {
+        public long Id { get; set; }
     }
 
     /// <summary>

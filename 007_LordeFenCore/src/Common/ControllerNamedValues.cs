@@ -1,0 +1,44 @@
+namespace LordeFen.Core.Components.AlertBE
+{
+    // Alert event ids the controllers hand to AlertNotification.SendAlert; their ids are not in the
+    // repository, so they carry negative placeholders (no alert setting matches them).
+    public enum enumAlertModule
+    {
+        SickLeave = -1,
+        SickLeaveApprovedRequest = -2
+    }
+
+    public enum NotificationAlert
+    {
+        ProviderAppointment = -3
+    }
+
+    public class SMSAlertEventCodeEnum
+    {
+        public enum SMSAlertEventCode
+        {
+            ProviderAppointmentCreate = -4
+        }
+    }
+}
+
+namespace LordeFen.Core.Common
+{
+    public class Enums
+    {
+        /// <summary>
+        /// Appointment main types: OPD is 8 as in ExaminationType; IPD is the other type (7) that the
+        /// dependent lists treat alike.
+        /// </summary>
+        public enum MainType
+        {
+            IPD = 7,
+            OPD = 8
+        }
+    }
+
+    public static class ProcedureMasterSchoolHealth
+    {
+        public const string pMasSchoolGetReportIdMasReportFormatId = "select ISNULL(ReportFormatGroupId,0) as ReportFormatGroupId from sCommon.tReport where Id = @rReportId";
+    }
+}
