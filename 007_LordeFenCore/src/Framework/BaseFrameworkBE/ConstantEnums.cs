@@ -530,7 +530,9 @@ public enum ReportType
     Activity_Certificate,
     H,
     PmrGridViewer = -1,
-    Crystal = -2
+    Crystal = -2,
+    View = -5,
+    Tabular = -7
 }
 
 /// <summary>
