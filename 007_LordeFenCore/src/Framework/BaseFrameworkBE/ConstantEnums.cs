@@ -490,7 +490,11 @@ public enum PermissionType
     DeletePermission = Delete,
     Edit = Update,
     View = Read,
-    Review = Read
+    Review = Read,
+    EditCreate = Create,
+    Save = Create,
+    Write = Update,
+    EditPermission = Update
 }
 public enum LLMEnum
 {

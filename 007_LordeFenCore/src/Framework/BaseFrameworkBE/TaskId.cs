@@ -1156,6 +1156,7 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
             TransferProviderAppointment = 20891,
             TransferProviderAppointmentRound = 20924,
             AdditionalFieldSetup = 20939,
+            ChangesLogs_Task = ChangesLogs,
         }
         public enum StockTakeCycle
         {

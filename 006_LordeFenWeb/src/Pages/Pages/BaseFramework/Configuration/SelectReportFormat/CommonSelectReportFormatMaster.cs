@@ -11,6 +11,7 @@ using System.Threading.Tasks;
 using LordeFen.SessionHelper;
 using Microsoft.Data.SqlClient;
 using LordeFen.Infrastructure;
+using static LordeFen.Web.Pages.Pages.BaseFramework.Configuration.SelectReportFormat.IndexModel;
 namespace LordeFen.Web.Pages.Pages.BaseFramework.Configuration.SelectReportFormat
 {
     public class CommonSelectReportFormatMaster

@@ -105,9 +105,8 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.ChangesLogs
                 if (resultNumber > 0)
                     await AuditHelper.CreateAuditActivityLog(OrgId: SecuritySession.UserProfile.OrgId, UserId: SecuritySession.UserProfile.UserId, SessionId: SecuritySession.UserProfile.SessionId,
                            ScreenId: (int)Core.Framework.BaseFrameworkBE.BaseframeworkScreenId.Security.ChangesLogs,
-                           ActivityDesc: "Save", DocId: Convert.ToInt64(0), ReceiptNo: "",
-                           ActivityCodeValue: (int)Core.PortalBE.PortalUserActivityLog.Save,
-                           ActivityCodenId: 2023);
+                           Activity: "Save", RecordSourceId: Convert.ToInt64(0), RecordDetail: "",
+                           SourceTypeId: 2023);
 
             }
             catch (Exception ex)

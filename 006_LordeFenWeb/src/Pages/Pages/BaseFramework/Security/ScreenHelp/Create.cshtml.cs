@@ -225,7 +225,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.ScreenHelp
              : base(httpContextAccessor, _strConnectionString)
         {
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(Core.Framework.BaseFrameworkBE.BaseframeworkScreenId.Security, strConnectionString);
+            ScreenName = SetScreenTitle(Core.Framework.BaseFrameworkBE.BaseframeworkScreenId.Security.ScreenHelp, strConnectionString);
             GetPermission();
         }
         #endregion
@@ -239,8 +239,8 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.ScreenHelp
         #region Private Methods
         private void GetPermission()
         {
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(Core.Framework.BaseFrameworkBE.TaskId.Security, Core.Framework.BaseFrameworkBE.PermissionType.Update);
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(Core.Framework.BaseFrameworkBE.TaskId.Security, Core.Framework.BaseFrameworkBE.PermissionType.Delete);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(Core.Framework.BaseFrameworkBE.TaskId.Security.ScreenHelp, Core.Framework.BaseFrameworkBE.PermissionType.Update);
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(Core.Framework.BaseFrameworkBE.TaskId.Security.ScreenHelp, Core.Framework.BaseFrameworkBE.PermissionType.Delete);
         }
         #endregion
         #region On Get or Post

@@ -38,7 +38,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.ScreenHelp
              : base(httpContextAccessor, _strConnectionString)
         {
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(Core.Framework.BaseFrameworkBE.BaseframeworkScreenId.Security, strConnectionString);
+            ScreenName = SetScreenTitle(Core.Framework.BaseFrameworkBE.BaseframeworkScreenId.Security.ScreenHelp, strConnectionString);
             GetPermission();
         }
         #endregion
@@ -52,7 +52,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.ScreenHelp
         #region Private Methods
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(Core.Framework.BaseFrameworkBE.TaskId.Security, Core.Framework.BaseFrameworkBE.PermissionType.Create);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(Core.Framework.BaseFrameworkBE.TaskId.Security.ScreenHelp, Core.Framework.BaseFrameworkBE.PermissionType.Create);
         }
         #endregion
         #region On Get or Post

@@ -47,7 +47,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.ScreenHelp
              : base(httpContextAccessor, _strConnectionString)
         {
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(Core.Framework.BaseFrameworkBE.BaseframeworkScreenId.Security, strConnectionString);
+            ScreenName = SetScreenTitle(Core.Framework.BaseFrameworkBE.BaseframeworkScreenId.Security.ScreenHelp, strConnectionString);
             GetPermission();
         }
         #endregion
@@ -61,8 +61,8 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.ScreenHelp
         #region Private Methods
         private void GetPermission()
         {
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(Core.Framework.BaseFrameworkBE.TaskId.Security, Core.Framework.BaseFrameworkBE.PermissionType.Update);
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(Core.Framework.BaseFrameworkBE.TaskId.Security, Core.Framework.BaseFrameworkBE.PermissionType.Delete);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(Core.Framework.BaseFrameworkBE.TaskId.Security.ScreenHelp, Core.Framework.BaseFrameworkBE.PermissionType.Update);
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(Core.Framework.BaseFrameworkBE.TaskId.Security.ScreenHelp, Core.Framework.BaseFrameworkBE.PermissionType.Delete);
         }
         #endregion
         #region On Get or Post
@@ -109,24 +109,24 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.ScreenHelp
                             await AuditHelper.CreateAuditActivityLog(OrgId: SecuritySession.UserProfile.OrgId,
                                                                        UserId: SecuritySession.UserProfile.UserId,
                                                                        SessionId: SecuritySession.UserProfile.SessionId,
-                                                                       ActionScreenId: (int)LordeFen.Core.Framework.BaseFrameworkBE.BaseframeworkScreenId.Security.ScreenHelp,
-                                                                       ActionPerformed: "Update",
-                                                                       ActionDisplayValue: ScreenNameId,
-                                                                       HistoryString: "Id :" + ScreenNameId.ToString(),
-                                                                       auditProfileId: 3,
-                                                                       NavigationId: 2023);
+                                                                       ScreenId: (int)LordeFen.Core.Framework.BaseFrameworkBE.BaseframeworkScreenId.Security.ScreenHelp,
+                                                                       Activity: "Update",
+                                                                       RecordSourceId: ScreenNameId,
+                                                                       RecordDetail: "Id :" + ScreenNameId.ToString(),
+                                                                       OSType: 3,
+                                                                       SourceTypeId: 2023);
                             break;
                         case 1:
                             TempData["Message"] = "Saved Successfully";
                             await AuditHelper.CreateAuditActivityLog(OrgId: SecuritySession.UserProfile.OrgId,
                                                                        UserId: SecuritySession.UserProfile.UserId,
                                                                        SessionId: SecuritySession.UserProfile.SessionId,
-                                                                       ActionScreenId: (int)LordeFen.Core.Framework.BaseFrameworkBE.BaseframeworkScreenId.Security.ScreenHelp,
-                                                                       ActionPerformed: "Save",
-                                                                       ActionDisplayValue: ScreenNameId,
-                                                                       HistoryString: "Id" + ScreenNameId.ToString(),
-                                                                       auditProfileId: 3,
-                                                                       NavigationId: 2023);
+                                                                       ScreenId: (int)LordeFen.Core.Framework.BaseFrameworkBE.BaseframeworkScreenId.Security.ScreenHelp,
+                                                                       Activity: "Save",
+                                                                       RecordSourceId: ScreenNameId,
+                                                                       RecordDetail: "Id" + ScreenNameId.ToString(),
+                                                                       OSType: 3,
+                                                                       SourceTypeId: 2023);
                             break;
                         default:
                             TempData["ErrorMessage"] = "Error in saving data";

@@ -44,7 +44,7 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert.OtherGroup
         public UpdateModel(IOptions<LordeFen.Core.ConnectionStrings> _strConnectionString, Microsoft.Extensions.Configuration.IConfiguration configuration, IHttpContextAccessor httpContextAccessor) : base(httpContextAccessor, _strConnectionString)
         {
             this.strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(Core.Framework.BaseFrameworkBE.ComponentsScreenId.Alert, this.strConnectionString);
+            ScreenName = SetScreenTitle(Core.Framework.BaseFrameworkBE.ComponentsScreenId.Alert.OtherGroup, this.strConnectionString);
             GetPermission();
         }
         private void GetPermission()
