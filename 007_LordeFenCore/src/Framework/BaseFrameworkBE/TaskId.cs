@@ -117,6 +117,7 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
             TimeSlotMaster = 20571,
             AppointmentSetup = 20583,
             MeetingAccountMaster = 20584,
+            FrontOfficeDashboardDashlet = -1,
         }
         public enum Assessment
         {
@@ -1157,6 +1158,7 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
             TransferProviderAppointmentRound = 20924,
             AdditionalFieldSetup = 20939,
             ChangesLogs_Task = ChangesLogs,
+            AssignPermissions = AssignPermission,
         }
         public enum StockTakeCycle
         {
@@ -1239,7 +1241,8 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
             HealthSurveyAnalysis = 20604,
             SurveyAnalysisDashboard = 20606,
             DriverMaster = 20953,
-            DocumentList=21031
+            DocumentList=21031,
+            BioMedicalWasteDashboardDashlet = -1,
         }
         public enum Tax
         {

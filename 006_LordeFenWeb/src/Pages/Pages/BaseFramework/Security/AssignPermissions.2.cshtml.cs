@@ -18,6 +18,7 @@ using System.Threading.Tasks;
 using Microsoft.AspNetCore.Mvc.ViewFeatures;
 using Microsoft.Extensions.Configuration;
 
+using PermissionEnum = LordeFen.Core.Framework.BaseFrameworkBE.PermissionType;
 namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
 {
     public partial class AssignPermissionsModel : MasterPageModel

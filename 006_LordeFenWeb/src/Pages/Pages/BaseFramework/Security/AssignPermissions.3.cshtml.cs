@@ -12,6 +12,7 @@ using System.Text;
 using Serilog;
 
 
+using PermissionEnum = LordeFen.Core.Framework.BaseFrameworkBE.PermissionType;
 namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
 {
     public partial class AssignPermissionsModel : MasterPageModel

@@ -29,6 +29,8 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
         private clConn clConnObj => new clConn(strConnectionString);
 
         public bool AllowEdit;
+        public bool AllowCreate;
+        private readonly IConfiguration _configuration;
         public bool AllowManageDashlet;
         public bool AllowOPDManageDashlet;
         public bool AllowEmployeeDashboardDashlet;

@@ -71,8 +71,8 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
         private void GetPermission()
         {
             AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Security.UserLocation, PermissionType.Update);
-            AllowSiteEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.SecuritySite, PermissionType.Update);
-            AllowSiteRead = SecurityHelper.IsTaskPermissionAllowed(TaskId.SecuritySite, PermissionType.Read);
+            AllowSiteEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Security.UserSite, PermissionType.Update);
+            AllowSiteRead = SecurityHelper.IsTaskPermissionAllowed(TaskId.Security.UserSite, PermissionType.Read);
         }
         public async Task OnGet()
         {
@@ -98,7 +98,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
                 };
 
                 string Query = mr.awvk.s;
-                clConnObj.ExecuteSP(Query, p);
+                clConnObj.ExecuteNonQuerySQL(Query, p);
                 Result = p[4].Value.ToString();
 
                 return new JsonResult(new { m = Result.Split('~')[0], msg = Result.Split('~')[1], Mq = Result.Split('~')[2] });
@@ -124,7 +124,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
                 };
 
                 string Query = mr.awvl.s;
-                clConnObj.ExecuteSP(Query, p);
+                clConnObj.ExecuteNonQuerySQL(Query, p);
                 Result = p[3].Value.ToString();
 
                 return new JsonResult(new { m = Result.Split('~')[0], msg = Result.Split('~')[1] });
@@ -148,7 +148,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
                 };
 
                 string Query = mr.awvm.s;
-                clConnObj.ExecuteSP(Query, p);
+                clConnObj.ExecuteNonQuerySQL(Query, p);
                 Result = p[2].Value.ToString();
 
                 return new JsonResult(new { m = Result.Split('~')[0], msg = Result.Split('~')[1] });
@@ -187,7 +187,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
             };
 
             string Query = mr.avzi.s;
-            clConnObj.ExecuteSP(Query, p);
+            clConnObj.ExecuteNonQuerySQL(Query, p);
 
             hdnListArea = p[1].Value.ToString();
 
