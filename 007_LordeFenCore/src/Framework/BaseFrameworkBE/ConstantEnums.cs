@@ -492,7 +492,7 @@ public enum PermissionType
     View = Read,
     Review = Read,
     EditCreate = Create,
-    Save = Create,
+    Save = Update,
     Write = Update,
     EditPermission = Update
 }

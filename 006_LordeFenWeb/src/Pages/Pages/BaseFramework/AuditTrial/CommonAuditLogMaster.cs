@@ -156,7 +156,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.AuditTrial
                 int? OrgId = SecuritySession.UserProfile == null ? cOrgId : SecuritySession.UserProfile.OrgId;
                 var Configuration = ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration").ToString();
                 // The current user's delete right on the audit task is sent with the query.
-                bool deletePermission = SecurityHelper.IsTaskPermissionAllowed(TaskId.Audit, PermissionType.Delete);
+                bool deletePermission = SecurityHelper.IsTaskPermissionAllowed(TaskId.Audit.AuditLog, PermissionType.Delete);
                 string strconf;
                 // Maps the upload setting to a code: "Local Drive" is 1, "Different Drive" is 2,
                 // and any other value, including an unset one, is 3.

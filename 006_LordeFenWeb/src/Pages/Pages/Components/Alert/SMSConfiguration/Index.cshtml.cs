@@ -243,7 +243,7 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert.SMSConfiguration
                 if (dsEmail .Tables.Count > 0)
                 {
                     long singleAppUserId = SecuritySession.UserProfile.UserId;
-                    oStatusInfo = await AlertNotification.SendSMS(dsEmail, "Excel", (int)CommunicationType.SMS, int.Parse(SecuritySession.UserProfile.OrgId.ToString()), singleAppUserId);
+                    oStatusInfo = await AlertNotification.SendSMS(dsEmail, "Excel", (int)AlertMode.SMS, int.Parse(SecuritySession.UserProfile.OrgId.ToString()), singleAppUserId);
                     if (oStatusInfo.StatusId == 1)
                     {
                         TempData["Message"] = "Successfully Sent";
