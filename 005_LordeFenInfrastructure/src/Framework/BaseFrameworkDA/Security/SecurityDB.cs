@@ -12,7 +12,7 @@ namespace LordeFen.Infrastructure.Framework.BaseFrameworkDA.Security
     /// Sign-in, sign-out, the organisation's system (licence) configuration and the report lists
     /// of a user.
     /// </summary>
-    public class SecurityDB
+    public partial class SecurityDB
     {
         private readonly IOptions<ConnectionStrings> strConnectionString;
 

@@ -9,6 +9,7 @@ using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
 using Serilog;
 
+using Role = LordeFen.Core.Framework.BaseFrameworkBE.Role;
 namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.CreateRole
 {
     public class IndexModel : MasterPageModel
@@ -44,7 +45,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.CreateRole
         {
             try
             {
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Security, PermissionType.Create);
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Security.Role, PermissionType.Create);
 
             }
             catch (Exception e)

@@ -14,6 +14,7 @@ using LordeFen.SessionHelper;
 using Serilog;
 using System.ComponentModel.DataAnnotations;
 
+using Role = LordeFen.Core.Framework.BaseFrameworkBE.Role;
 namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.CreateRole
 {
     public class UpdateModel : MasterPageModel
@@ -68,9 +69,9 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.CreateRole
         {
             try
             {
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Security, PermissionType.Create);
-                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Security, PermissionType.Update);
-                AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Security, PermissionType.Delete);
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Security.Role, PermissionType.Create);
+                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Security.Role, PermissionType.Update);
+                AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Security.Role, PermissionType.Delete);
             }
             catch (Exception e)
             {
