@@ -498,7 +498,11 @@ public enum PermissionType
     DeletePermission = Delete,
     Edit = Update,
     View = Read,
-    Review = Read
+    Review = Read,
+    EditCreate = Create,
+    Save = Update,
+    Write = Update,
+    EditPermission = Update
 }
 public enum LLMEnum
 {
