@@ -12,5 +12,6 @@ namespace LordeFen.Core.Application.MasterBE
         public long CreatedUserId { get; set; }
         public TimeSpan FromTime { get; set; }
         public TimeSpan ToTime { get; set; }
+        public bool IsWildCardSearch { get; set; }
     }
 }

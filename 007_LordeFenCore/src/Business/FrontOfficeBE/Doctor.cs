@@ -127,5 +127,7 @@ namespace LordeFen.Core.Business.FrontOfficeBE
 		public string ImageUrl { get; set; }
 
 		public bool IsWellness { get; set; }
+		public bool IsObsolete { get; set; }
+		public int StatusId { get; set; }
 	}
 }

@@ -65,7 +65,8 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
             ExpenseSubGroupMaster=20528,
             MasterSetup= 20541,
             FormParameterSetup=20559,
-            ConsentForm=20634
+            ConsentForm=20634,
+            BulkSubgroupAdd = -1
         }
 
     }

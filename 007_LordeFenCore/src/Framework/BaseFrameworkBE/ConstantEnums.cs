@@ -490,7 +490,17 @@ public enum PermissionType
     DeletePermission = Delete,
     Edit = Update,
     View = Read,
-    Review = Read
+    Review = Read,
+    Write = Update,
+    EDIT = Update,
+    NEW = Create,
+    EXECUTE = Execute,
+    Save = Create,
+    Use = Execute,
+    isLoad = Read,
+    isAdd = Create,
+    isModify = Update,
+    isDelete = Delete
 }
 public enum LLMEnum
 {

@@ -430,7 +430,14 @@ namespace LordeFen.Core.Framework.DatabaseBE
         Fdf_FoodMacroNutrients = -4,
         WellnessVisitSubPurposeMaster = mstWellnessVisitSubPurpose,
         tCityMaster = Common_CityMaster,
-        Countries = Common_CountryMaster
+        Countries = Common_CountryMaster,
+        LocationMainGroupMaster = sCommon_tLocationMainGroupMaster,
+        OrganizationDepartmentMaster = Common_OrganizationDepartmentMaster,
+        ReasonMaster_REASON = sCommon_tReasonMaster,
+        TableEnumValue_Master_tLocationMaster = sCommon_tLocationMaster,
+        tStateMaster = Common_StateMaster,
+        sCommonAreaMaster = Common_AreaMaster,
+        LocationSubGroupMaster = sCommon_tLocationSubGroupMaster,
     }
 
     /// <summary>

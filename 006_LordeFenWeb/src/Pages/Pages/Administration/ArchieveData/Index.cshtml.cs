@@ -29,7 +29,7 @@ namespace LordeFen.Web.Pages.Pages.Administration.ArchieveData
             // The connection string is read from configuration. The injected options go only to
             // the base class.
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(ClinicalInformationScreenId.Examination, strConnectionString);
+            ScreenName = SetScreenTitle(ClinicalInformationScreenId.Examination.ArchiveData, strConnectionString);
             _ContextAccessor = httpContextAccessor;
             appSetting = _appSetting;
         }
@@ -114,8 +114,8 @@ namespace LordeFen.Web.Pages.Pages.Administration.ArchieveData
                 if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
                 {
                     await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, 
-                        SecuritySession.UserProfile.SessionId.ToString(), Convert.ToInt32(ClinicalInformationScreenId.Examination), 
-                        "Archieve Data", 0, "", (int)ActivityMaster.VIEW, (int)WBEEModules.TOOLS, false, false);
+                        SecuritySession.UserProfile.SessionId.ToString(), Convert.ToInt32(ClinicalInformationScreenId.Examination.ArchiveData), 
+                        "Archieve Data", 0, "", 3, 2023, false, false);
                 }
 
                 return new JsonResult(rResult);
@@ -153,8 +153,8 @@ namespace LordeFen.Web.Pages.Pages.Administration.ArchieveData
                 if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
                 {
                     await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId,SecuritySession.UserProfile.UserId,
-                        SecuritySession.UserProfile.SessionId.ToString(), Convert.ToInt32(ClinicalInformationScreenId.Examination),
-                        "Restore Data", 0, "", (int)ActivityMaster.VIEW, (int)WBEEModules.TOOLS, false, false);
+                        SecuritySession.UserProfile.SessionId.ToString(), Convert.ToInt32(ClinicalInformationScreenId.Examination.ArchiveData),
+                        "Restore Data", 0, "", 3, 2023, false, false);
                 }
 
                 return new JsonResult(rResult);

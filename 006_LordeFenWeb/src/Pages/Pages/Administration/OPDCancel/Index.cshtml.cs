@@ -78,7 +78,7 @@ namespace LordeFen.Web.Pages.Pages.Administration.OPDCancel
 
                 // Reached only if the cancel call returned without throwing, so a failed cancel
                 // leaves no audit entry.
-                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)Audit_Screen.Examination, "Cancel", 0, "" , (int)Audit_Type.UPDATE, (int)Screen.Administration_Examination, false, false, null);
+                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.ClinicalInformationScreenId.Examination.OPD, "Cancel", 0, "" , 3, 2023, false, false, null);
 
             }
             catch (Exception ex)

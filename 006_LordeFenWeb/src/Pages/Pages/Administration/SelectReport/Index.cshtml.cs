@@ -30,7 +30,7 @@ namespace LordeFen.Web.Pages.Pages.Administration.SelectReport
         public IndexModel(IOptions<LordeFen.Core.ConnectionStrings> _strConnectionString, IHttpContextAccessor httpContextAccessor, IConfiguration configuration) : base(httpContextAccessor, _strConnectionString)
         {
             strConnectionString = (IOptions<LordeFen.Core.ConnectionStrings>)getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(BaseframeworkScreenId.Administration_SelectReport, strConnectionString);
+            ScreenName = SetScreenTitle(BaseframeworkScreenId.Administration.SelectReport, strConnectionString);
             GetPermission();
         }
 
@@ -44,7 +44,7 @@ namespace LordeFen.Web.Pages.Pages.Administration.SelectReport
 
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Administration_SelectReport, PermissionType.Create);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Administration.SelectReport, PermissionType.Create);
         }
 
         public async Task OnGet(string id)
@@ -136,7 +136,7 @@ namespace LordeFen.Web.Pages.Pages.Administration.SelectReport
                     var Reportname = ddlReportGroup.Where(m => m.Value == ReportGroupId.ToString()).Select(n => n.Text).FirstOrDefault();
 
                     await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId,
-                                    (int)TaskId.Administration_SelectReport, "Save", 0, Reportname, 3, 2023, false, false, null);
+                                    (int)TaskId.Administration.SelectReport, "Save", 0, Reportname, 3, 2023, false, false, null);
                 }
                 else
                 {

@@ -254,7 +254,7 @@ namespace LordeFen.Web.Pages.Pages.Communication.FormsMaster
             }
             if (resultNumber == 11)
             {
-                await AuditHelper.CreateAuditActivityLog(OrgId: SecuritySession.UserProfile.OrgId, UserId: LordeFen.SessionHelper.SecuritySession.UserProfile.UserId, SessionId: LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId, FormId: 20492, ActionType: "Update", KeyValue: 0);
+                await AuditHelper.CreateAuditActivityLog(OrgId: SecuritySession.UserProfile.OrgId, UserId: LordeFen.SessionHelper.SecuritySession.UserProfile.UserId, SessionId: LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId, ScreenId: 20492, Activity: "Update", RecordSourceId: 0, RecordDetail: "");
                 if (isFolder)
                 {
                     return new Dictionary<string, string> { { "Id", "1" }, { "TempData", "Folder Updated Successfully" } };
@@ -262,7 +262,7 @@ namespace LordeFen.Web.Pages.Pages.Communication.FormsMaster
                 return new Dictionary<string, string> { { "Id", "1" }, { "TempData", "File Updated Successfully" } };
             }
 
-            await AuditHelper.CreateAuditActivityLog(OrgId: SecuritySession.UserProfile.OrgId, UserId: LordeFen.SessionHelper.SecuritySession.UserProfile.UserId, SessionId: LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId, FormId: 20492, ActionType: "Save", KeyValue: 0);
+            await AuditHelper.CreateAuditActivityLog(OrgId: SecuritySession.UserProfile.OrgId, UserId: LordeFen.SessionHelper.SecuritySession.UserProfile.UserId, SessionId: LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId, ScreenId: 20492, Activity: "Save", RecordSourceId: 0, RecordDetail: "");
             if (isFolder)
             {
                 return new Dictionary<string, string> { { "Id", "1" }, { "TempData", "Folder Created Successfully" } };

@@ -413,7 +413,7 @@ namespace LordeFen.Web.Pages.Pages.Communication.FormsMaster
                         }
                     }
                 }
-                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (long)CommunicationScreenId.Communication.FormsMaster, "Delete", 0, "", 3, 2023, false);
+                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)CommunicationScreenId.Communication.FormsMaster, "Delete", 0, "", 3, 2023, false);
             }
             catch (Exception ex)
             {

@@ -37,7 +37,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.Program
                        : base(httpContextAccessor, strConnectionString)
         {
             _strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(BaseFrameworkBE.WellnessScreenId.Program, strConnectionString);
+            ScreenName = SetScreenTitle(BaseFrameworkBE.WellnessScreenId.Program.ProgramMaster, strConnectionString);
             Environment = _environment;
             _config = configuration;
             appSettings = _appSettings;
@@ -125,7 +125,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.Program
         {
             try
             {
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Wellness, BaseFrameworkBE.PermissionType.Create);
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Wellness.ProgramMaster, BaseFrameworkBE.PermissionType.Create);
             }
             catch (Exception ex)
             {

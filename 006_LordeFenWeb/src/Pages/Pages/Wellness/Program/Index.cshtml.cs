@@ -79,7 +79,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.Program
                 strConnectionString = getconnectionstring(configuration);
                 // This runs after the connection string is reassigned from configuration, so the
                 // screen title is read with that value rather than the injected options.
-                ScreenName = SetScreenTitle((int)WellnessScreenId.Program, strConnectionString);
+                ScreenName = SetScreenTitle((int)WellnessScreenId.Program.ProgramMaster, strConnectionString);
                 Environment = _environment;
                 _config = configuration;
                 // Only AllowCreate is set here; AllowEdit and AllowDelete keep their default of
@@ -133,7 +133,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.Program
         {
             try
             {
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Wellness, PermissionType.Create);
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Wellness.ProgramMaster, PermissionType.Create);
                 
             }
             catch (Exception ex) {
@@ -172,7 +172,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.Program
                     SecuritySession.UserProfile.OrgId, 
                     SecuritySession.UserProfile.UserId, 
                     SecuritySession.UserProfile.SessionId, 
-                    (int)WellnessScreenId.Program, 
+                    (int)WellnessScreenId.Program.ProgramMaster, 
                     AuditActionName.Search.ToString(),
                     0,
                     "Program Parameter",

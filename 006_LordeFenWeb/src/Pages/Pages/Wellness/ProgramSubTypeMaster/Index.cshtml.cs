@@ -80,7 +80,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.ProgramSubTypeMaster
 
                 await ListProgramSubTypeMaster();
                 await BindProgramTypeList();
-                await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId.ToString(), (int)BaseFrameworkBE.WellnessScreenId.Program.ProgramSubTypeMaster, AuditActions.View.ToString());
+                await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId.ToString(), (int)BaseFrameworkBE.WellnessScreenId.Program.ProgramSubTypeMaster, AuditActions.View.ToString(), 0, "");
             }
             catch (Exception ex)
             {
@@ -116,7 +116,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.ProgramSubTypeMaster
                 short orgId = (short)SecuritySession.UserProfile.OrgId;
                 ProgramSubTypeMasters = await _programSubTypeMasterDA.ListProgramSubTypeMaster(SearchProgramTypeId, orgId, 2, SearchCode, SearchTitle);
 
-                await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId.ToString(), (int)BaseFrameworkBE.WellnessScreenId.Program.ProgramSubTypeMaster, AuditActions.Search.ToString());
+                await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId.ToString(), (int)BaseFrameworkBE.WellnessScreenId.Program.ProgramSubTypeMaster, AuditActions.Search.ToString(), 0, "");
 
             }
 

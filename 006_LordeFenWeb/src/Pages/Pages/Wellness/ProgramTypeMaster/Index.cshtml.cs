@@ -88,7 +88,7 @@ public IndexModel(IOptions<ConnectionStrings> strConnectionString,
         {
             await ListProgramTypeMaster();
             await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId,
-                     SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId.ToString(), (int)WellnessScreenId.ProgramList, "View", 0, ""); ;
+                     SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId.ToString(), (int)WellnessScreenId.Program.ProgramTypeMaster, "View", 0, ""); ;
         }
         catch (Exception ex)
         {

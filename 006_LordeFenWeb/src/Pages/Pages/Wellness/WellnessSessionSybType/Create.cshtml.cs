@@ -55,7 +55,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.WellnessSessionSybType
             try
             {
                 _strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(BaseFrameworkBE.WellnessScreenId.Program, _strConnectionString);
+                ScreenName = SetScreenTitle(BaseFrameworkBE.WellnessScreenId.Program.SessionSybType, _strConnectionString);
 
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
                 GetPermission();
@@ -125,7 +125,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.WellnessSessionSybType
                     if (SecuritySession.UserProfile.SessionId != null && SecuritySession.UserProfile.SessionId != string.Empty)
                     {
                         await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId.ToString(),
-                           (int)BaseFrameworkBE.WellnessScreenId.Program, "Create", 0, "Title - " + Title, (int)BaseFrameworkBE.Category.Wellness, (int)BaseFrameworkBE.EmployerCodingConfigurationCategory.Wellness);
+                           (int)BaseFrameworkBE.WellnessScreenId.Program.SessionSybType, "Create", 0, "Title - " + Title, (int)BaseFrameworkBE.Category.Wellness, (int)BaseFrameworkBE.EmployerCodingConfigurationCategory.Wellness);
                     }
                     return RedirectToPage("./Create", new { hdnNavId = hdnNavId });
                 }
@@ -154,7 +154,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.WellnessSessionSybType
 
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Wellness,
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Wellness.SessionSybType,
                           BaseFrameworkBE.PermissionType.Create);
         }
 
@@ -163,7 +163,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.WellnessSessionSybType
         {
             try
             {            
-                List<WellnessSessionType> sessionType = new List<WellnessSessionType>();
+                List<LordeFen.Core.Business.WellnessBE.ProgramBE.WellnessSessionType> sessionType = new List<LordeFen.Core.Business.WellnessBE.ProgramBE.WellnessSessionType>();
                 short orgId = (short)SecuritySession.UserProfile.OrgId;
                 sessionType = _wellnessSessionTypeDA.ListWellnessSessionType(orgId, 1, "", "").GetAwaiter().GetResult();
                 sessionTypeList = sessionType.Select(x => new SelectListItem { Value = x.Id.ToString(), Text = x.Title }).ToList();

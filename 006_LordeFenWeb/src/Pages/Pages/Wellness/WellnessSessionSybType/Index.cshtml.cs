@@ -59,7 +59,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.WellnessSessionSybType
             try
             {
                 _strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(BaseFrameworkBE.WellnessScreenId.Program, _strConnectionString);
+                ScreenName = SetScreenTitle(BaseFrameworkBE.WellnessScreenId.Program.SessionSybType, _strConnectionString);
                 this.configuration = configuration;
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
                 appSettings = _app;
@@ -80,7 +80,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.WellnessSessionSybType
                 await ListWellnessSessionSybType();
                 await BindSessionTypeList();
                 await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId.ToString(),
-                   (int)BaseFrameworkBE.WellnessScreenId.Program, "View", 0, "", (int)BaseFrameworkBE.Category.Wellness, (int)BaseFrameworkBE.EmployerCodingConfigurationCategory.Wellness);
+                   (int)BaseFrameworkBE.WellnessScreenId.Program.SessionSybType, "View", 0, "", (int)BaseFrameworkBE.Category.Wellness, (int)BaseFrameworkBE.EmployerCodingConfigurationCategory.Wellness);
             }
             catch (Exception ex)
             {
@@ -105,9 +105,9 @@ namespace LordeFen.Web.Pages.Pages.Wellness.WellnessSessionSybType
         }
         private void GetPermission()
         {
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Wellness,
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Wellness.SessionSybType,
                            BaseFrameworkBE.PermissionType.Update);
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Wellness,
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Wellness.SessionSybType,
                           BaseFrameworkBE.PermissionType.Create);
 
         }
@@ -119,7 +119,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.WellnessSessionSybType
                 short orgId = (short)SecuritySession.UserProfile.OrgId;
                 WellnessSessionSybTypes = await _wellnessSessionSybTypeDA.ListWellnessSessionSybType(SearchSessionTypeId, orgId,2, SearchCode, SearchTitle);
                 await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId.ToString(),
-                   (int)BaseFrameworkBE.WellnessScreenId.Program, "Search", 0, "", (int)BaseFrameworkBE.Category.Wellness, (int)BaseFrameworkBE.EmployerCodingConfigurationCategory.Wellness);
+                   (int)BaseFrameworkBE.WellnessScreenId.Program.SessionSybType, "Search", 0, "", (int)BaseFrameworkBE.Category.Wellness, (int)BaseFrameworkBE.EmployerCodingConfigurationCategory.Wellness);
             }
             catch (Exception ex)
             {
@@ -131,7 +131,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.WellnessSessionSybType
         {
             try
             {
-                List<WellnessSessionType> sessionType = new List<WellnessSessionType>();
+                List<LordeFen.Core.Business.WellnessBE.ProgramBE.WellnessSessionType> sessionType = new List<LordeFen.Core.Business.WellnessBE.ProgramBE.WellnessSessionType>();
                 short orgId = (short)SecuritySession.UserProfile.OrgId;
                 sessionType = await _wellnessSessionTypeDA.ListWellnessSessionType(orgId, 1, "", "");
                 searchSessionTypeList = sessionType.Select(x => new SelectListItem { Value = x.Id.ToString(), Text = x.Title }).ToList();

@@ -59,7 +59,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.WellnessSessionSybType
             try
             {
                 _strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(BaseFrameworkBE.WellnessScreenId.Program, _strConnectionString);
+                ScreenName = SetScreenTitle(BaseFrameworkBE.WellnessScreenId.Program.SessionSybType, _strConnectionString);
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
                 GetPermission();
             }
@@ -85,7 +85,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.WellnessSessionSybType
                     if (wellnessSessionSybType != null)
                     {
                         await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId.ToString(),
-                           (int)BaseFrameworkBE.WellnessScreenId.Program, "View", 0, wellnessSessionSybType.Title, (int)BaseFrameworkBE.Category.Wellness, (int)BaseFrameworkBE.EmployerCodingConfigurationCategory.Wellness);
+                           (int)BaseFrameworkBE.WellnessScreenId.Program.SessionSybType, "View", 0, wellnessSessionSybType.Title, (int)BaseFrameworkBE.Category.Wellness, (int)BaseFrameworkBE.EmployerCodingConfigurationCategory.Wellness);
                         Id = LordeFen.Core.Common.Common.CheckNullInt(wellnessSessionSybType.Id);
                         Title = wellnessSessionSybType.Title;
                         Code = wellnessSessionSybType.Code;
@@ -107,9 +107,9 @@ namespace LordeFen.Web.Pages.Pages.Wellness.WellnessSessionSybType
 
         private void GetPermission()
         {
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Wellness,
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Wellness.SessionSybType,
                         BaseFrameworkBE.PermissionType.Update);
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Wellness,
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Wellness.SessionSybType,
                           BaseFrameworkBE.PermissionType.Delete);
         }
 
@@ -141,7 +141,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.WellnessSessionSybType
                             TempData["ErrorMessage"] = "Error on Deletion";
                             break;
                         case 1:
-                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.WellnessScreenId.Program,
+                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.WellnessScreenId.Program.SessionSybType,
                                 "Delete", 0, "WellnessSessionSybTypeId - " + convertedId.ToString(), (int)BaseFrameworkBE.Category.Wellness, (int)BaseFrameworkBE.EmployerCodingConfigurationCategory.Wellness);
 
                             TempData["Message"] = "Record has been deleted successfully";
@@ -203,7 +203,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.WellnessSessionSybType
                     if (SecuritySession.UserProfile.SessionId != null && SecuritySession.UserProfile.SessionId != string.Empty)
                     {
                         await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId.ToString(),
-                           (int)BaseFrameworkBE.WellnessScreenId.Program, "Update", 0, "Title - " + Title, (int)BaseFrameworkBE.Category.Wellness, (int)BaseFrameworkBE.EmployerCodingConfigurationCategory.Wellness);
+                           (int)BaseFrameworkBE.WellnessScreenId.Program.SessionSybType, "Update", 0, "Title - " + Title, (int)BaseFrameworkBE.Category.Wellness, (int)BaseFrameworkBE.EmployerCodingConfigurationCategory.Wellness);
                     }
                     return RedirectToPage("./Update", new
                     {
@@ -252,7 +252,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.WellnessSessionSybType
         {
             try
             {
-                List<WellnessSessionType> sessionType = new List<WellnessSessionType>();
+                List<LordeFen.Core.Business.WellnessBE.ProgramBE.WellnessSessionType> sessionType = new List<LordeFen.Core.Business.WellnessBE.ProgramBE.WellnessSessionType>();
                 short orgId = (short)SecuritySession.UserProfile.OrgId;
                 sessionType = _wellnessSessionTypeDA.ListWellnessSessionType(orgId, 1, "", "").GetAwaiter().GetResult();
                 sessionTypeList = sessionType.Select(x => new SelectListItem { Value = x.Id.ToString(), Text = x.Title }).ToList();

@@ -40,7 +40,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.WellnessSessionType
             try 
             {
                 _strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle((int)Core.Framework.BaseFrameworkBE.WellnessScreenId.Program, _strConnectionString);
+                ScreenName = SetScreenTitle((int)Core.Framework.BaseFrameworkBE.WellnessScreenId.Program.SessionType, _strConnectionString);
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
                 GetPermission();
             }
@@ -109,8 +109,8 @@ namespace LordeFen.Web.Pages.Pages.Wellness.WellnessSessionType
                             await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId,
                                     SecuritySession.UserProfile.UserId,
                                     SecuritySession.UserProfile.SessionId.ToString(),
-                                    (int)Core.Framework.BaseFrameworkBE.WellnessScreenId.Program,
-                                    ActivityType.Create, 0, "Title - " + Title, (int)Core.Framework.BaseFrameworkBE.ProductType.Wellness, (int)Core.Framework.BaseFrameworkBE.ProductActivityType.Program);
+                                    (int)Core.Framework.BaseFrameworkBE.WellnessScreenId.Program.SessionType,
+                                    AuditActions.Create.ToString(), 0, "Title - " + Title, (int)Core.Framework.BaseFrameworkBE.ProductType.Wellness, (int)Core.Framework.BaseFrameworkBE.ProductActivityType.Program);
                         }
                         return RedirectToPage("./Create", "", new { hdnNavId = hdnNavId });
 
@@ -143,7 +143,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.WellnessSessionType
         {
             try 
             {
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)Core.Framework.BaseFrameworkBE.TaskId.Wellness, Core.Framework.BaseFrameworkBE.PermissionType.Create);
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)Core.Framework.BaseFrameworkBE.TaskId.Wellness.SessionType, Core.Framework.BaseFrameworkBE.PermissionType.Create);
 
             }
             catch (Exception ex)

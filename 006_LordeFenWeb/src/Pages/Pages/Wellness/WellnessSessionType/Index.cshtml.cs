@@ -43,7 +43,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.WellnessSessionType
             try
             {
                 _strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle((int)Core.Framework.BaseFrameworkBE.WellnessScreenId.Program, _strConnectionString);
+                ScreenName = SetScreenTitle((int)Core.Framework.BaseFrameworkBE.WellnessScreenId.Program.SessionType, _strConnectionString);
                 this.configuration = configuration;
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
                 appSettings = _app;
@@ -69,8 +69,8 @@ namespace LordeFen.Web.Pages.Pages.Wellness.WellnessSessionType
                 await ListWellnessSessionType();
                 await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId,
                           SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId.ToString(),
-                          (int)Core.Framework.BaseFrameworkBE.WellnessScreenId.Program,
-                          ActivityType.View, 0, "", (int)Core.Framework.BaseFrameworkBE.ProductType.Wellness, (int)Core.Framework.BaseFrameworkBE.ProductActivityType.Program);
+                          (int)Core.Framework.BaseFrameworkBE.WellnessScreenId.Program.SessionType,
+                          AuditActions.View.ToString(), 0, "", (int)Core.Framework.BaseFrameworkBE.ProductType.Wellness, (int)Core.Framework.BaseFrameworkBE.ProductActivityType.Program);
 
             }
             catch (Exception ex)
@@ -96,8 +96,8 @@ namespace LordeFen.Web.Pages.Pages.Wellness.WellnessSessionType
         private void GetPermission()
         {
             
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)Core.Framework.BaseFrameworkBE.TaskId.Wellness, Core.Framework.BaseFrameworkBE.PermissionType.Create);
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)Core.Framework.BaseFrameworkBE.TaskId.Wellness, Core.Framework.BaseFrameworkBE.PermissionType.Update);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)Core.Framework.BaseFrameworkBE.TaskId.Wellness.SessionType, Core.Framework.BaseFrameworkBE.PermissionType.Create);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)Core.Framework.BaseFrameworkBE.TaskId.Wellness.SessionType, Core.Framework.BaseFrameworkBE.PermissionType.Update);
 
         }
 
@@ -110,8 +110,8 @@ namespace LordeFen.Web.Pages.Pages.Wellness.WellnessSessionType
                 WellnessSessionType = await _wellnessSessionTypeDA.ListWellnessSessionType(OrgId, 2, SearchCode, SearchTitle);
                 await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId,
                           SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId.ToString(),
-                          (int)Core.Framework.BaseFrameworkBE.WellnessScreenId.Program,
-                          ActivityType.Search, 0, "", (int)Core.Framework.BaseFrameworkBE.ProductType.Wellness, (int)Core.Framework.BaseFrameworkBE.ProductActivityType.Program);
+                          (int)Core.Framework.BaseFrameworkBE.WellnessScreenId.Program.SessionType,
+                          AuditActions.Search.ToString(), 0, "", (int)Core.Framework.BaseFrameworkBE.ProductType.Wellness, (int)Core.Framework.BaseFrameworkBE.ProductActivityType.Program);
 
             }
             catch (Exception ex)

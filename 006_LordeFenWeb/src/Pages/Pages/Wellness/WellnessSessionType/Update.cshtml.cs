@@ -54,7 +54,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.WellnessSessionType
             try
             {
                 _strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle((int)Core.Framework.BaseFrameworkBE.WellnessScreenId.Program, _strConnectionString);
+                ScreenName = SetScreenTitle((int)Core.Framework.BaseFrameworkBE.WellnessScreenId.Program.SessionType, _strConnectionString);
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
                 GetPermission();
 
@@ -85,8 +85,8 @@ namespace LordeFen.Web.Pages.Pages.Wellness.WellnessSessionType
                     {
                         await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId,
                         SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId,
-                        (int)Core.Framework.BaseFrameworkBE.WellnessScreenId.Program,
-                        ActivityType.View, 0, wellnessSessionType.Title, (int)Core.Framework.BaseFrameworkBE.ProductType.Wellness, (int)Core.Framework.BaseFrameworkBE.ProductActivityType.Program);
+                        (int)Core.Framework.BaseFrameworkBE.WellnessScreenId.Program.SessionType,
+                        AuditActions.View.ToString(), 0, wellnessSessionType.Title, (int)Core.Framework.BaseFrameworkBE.ProductType.Wellness, (int)Core.Framework.BaseFrameworkBE.ProductActivityType.Program);
 
                         Id = LordeFen.Core.Common.Common.CheckNullInt(wellnessSessionType.Id);
                         Title = wellnessSessionType.Title;
@@ -113,8 +113,8 @@ namespace LordeFen.Web.Pages.Pages.Wellness.WellnessSessionType
         {
             try
             {
-                AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)Core.Framework.BaseFrameworkBE.TaskId.Wellness, Core.Framework.BaseFrameworkBE.PermissionType.Update);
-                AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)Core.Framework.BaseFrameworkBE.TaskId.Wellness, Core.Framework.BaseFrameworkBE.PermissionType.Delete);
+                AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)Core.Framework.BaseFrameworkBE.TaskId.Wellness.SessionType, Core.Framework.BaseFrameworkBE.PermissionType.Update);
+                AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)Core.Framework.BaseFrameworkBE.TaskId.Wellness.SessionType, Core.Framework.BaseFrameworkBE.PermissionType.Delete);
 
             }
             catch (Exception ex)
@@ -157,8 +157,8 @@ namespace LordeFen.Web.Pages.Pages.Wellness.WellnessSessionType
 
                         await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId,
                             SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId,
-                            (int)Core.Framework.BaseFrameworkBE.WellnessScreenId.Program,
-                            ActivityType.Delete, 0, "WellnessSessionTypeId - " + convertedId.ToString(),
+                            (int)Core.Framework.BaseFrameworkBE.WellnessScreenId.Program.SessionType,
+                            AuditActions.Delete.ToString(), 0, "WellnessSessionTypeId - " + convertedId.ToString(),
                             (int)Core.Framework.BaseFrameworkBE.ProductType.Wellness, (int)Core.Framework.BaseFrameworkBE.ProductActivityType.Program);
 
                         TempData["Message"] = "Record has been deleted successfully";
@@ -213,8 +213,8 @@ namespace LordeFen.Web.Pages.Pages.Wellness.WellnessSessionType
                         await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId,
                             SecuritySession.UserProfile.UserId,
                             SecuritySession.UserProfile.SessionId.ToString(),
-                            (int)Core.Framework.BaseFrameworkBE.WellnessScreenId.Program,
-                            ActivityType.Update, 0, "Title - " + Title,(int)Core.Framework.BaseFrameworkBE.ProductType.Wellness,(int)Core.Framework.BaseFrameworkBE.ProductActivityType.Program);
+                            (int)Core.Framework.BaseFrameworkBE.WellnessScreenId.Program.SessionType,
+                            AuditActions.Update.ToString(), 0, "Title - " + Title,(int)Core.Framework.BaseFrameworkBE.ProductType.Wellness,(int)Core.Framework.BaseFrameworkBE.ProductActivityType.Program);
                     }
 
                     return RedirectToPage("./Update", "", new { WellnessSessionType = LordeFen.Core.Common.Common.Encode(Result.ToString()), hdnNavId = hdnNavId });

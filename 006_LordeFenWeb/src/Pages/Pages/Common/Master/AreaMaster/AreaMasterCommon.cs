@@ -108,8 +108,8 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.AreaMaster
 
                     //Auditlog for Updates
                     await AuditHelper.CreateAuditActivityLog(Convert.ToInt32(SecuritySession.UserProfile.OrgId), Convert.ToInt32(SecuritySession.UserProfile.UserId),
-                        Convert.ToInt64(SecuritySession.UserProfile.SessionId), Convert.ToInt16(CommonScreenId.Master.AreaMaster), "Update", 0,
-                     AreaMasterData.Title, (Int16)BaseFrameworkBE.Screen.Common, (int)BaseFrameworkBE.SubScreen.Area,
+                        SecuritySession.UserProfile.SessionId, Convert.ToInt16(CommonScreenId.Master.AreaMaster), "Update", 0,
+                     AreaMasterData.Title, 3, 2023,
                      false, false, null);
 
                    
@@ -133,8 +133,8 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.AreaMaster
                 {
                     //Auditlog
                     await AuditHelper.CreateAuditActivityLog(Convert.ToInt32(SecuritySession.UserProfile.OrgId), Convert.ToInt32(SecuritySession.UserProfile.UserId),
-                        Convert.ToInt64(SecuritySession.UserProfile.SessionId), Convert.ToInt16(CommonScreenId.Master.AreaMaster), "Create", 0,
-                     AreaMasterData.Title, (Int16)BaseFrameworkBE.Screen.Common, (int)BaseFrameworkBE.SubScreen.Area,
+                        SecuritySession.UserProfile.SessionId, Convert.ToInt16(CommonScreenId.Master.AreaMaster), "Create", 0,
+                     AreaMasterData.Title, 3, 2023,
                      false, false, null);
 
                     return new Dictionary<string, string> { { "Id", "1" }, { "Tempvalue", "Area Successfully Created " } };

@@ -169,9 +169,9 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.AreaMaster
                         //Auditlog for Updates
                         await AuditHelper.CreateAuditActivityLog(Convert.ToInt32(SecuritySession.UserProfile.OrgId),
                             Convert.ToInt32(SecuritySession.UserProfile.UserId),
-                            Convert.ToInt64(SecuritySession.UserProfile.SessionId), Convert.ToInt16(CommonScreenId.Master.AreaMaster),
+                            SecuritySession.UserProfile.SessionId, Convert.ToInt16(CommonScreenId.Master.AreaMaster),
                             "Delete", 0,
-                            Name, (Int16)BaseFrameworkBE.Screen.Common, (int)BaseFrameworkBE.SubScreen.Area,
+                            Name, 3, 2023,
                             false, false, null);
 
                         TempData["Message"] = "Record Deleted";

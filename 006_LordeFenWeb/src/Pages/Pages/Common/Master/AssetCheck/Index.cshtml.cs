@@ -43,7 +43,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.AssetCheck
             try
             {
                 this.strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle((int)BaseFrameworkBE.FinancialManagementScreenId.AssetCheck, strConnectionString);
+                ScreenName = SetScreenTitle((int)BaseFrameworkBE.FinancialManagementScreenId.AssetManagement.AssetCheck, strConnectionString);
 
                 GetPermission();
                 this.ddlStatus = BindDropDownList();
@@ -69,7 +69,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.AssetCheck
         {
             try
             {
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.AssetCheck, BaseFrameworkBE.PermissionType.Create);
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.AssetManagement.AssetCheck, BaseFrameworkBE.PermissionType.Create);
             }
             catch (Exception ex)
             {
@@ -184,7 +184,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.AssetCheck
                     if (LordeFen.Core.Common.Common.CheckNullInt(result) > 0)
                     {
                         TempData["Message"] = "Save Successfully";
-                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.FinancialManagementScreenId.AssetCheck, "Create", 0, "CheckedDate-" + Convert.ToDateTime(CheckedDate).ToString("yyyy/MM/dd"));
+                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.FinancialManagementScreenId.AssetManagement.AssetCheck, "Create", 0, "CheckedDate-" + Convert.ToDateTime(CheckedDate).ToString("yyyy/MM/dd"));
 
                     }
                     else

@@ -1,4 +1,5 @@
 using BaseFrameworkBE = LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.Report.Datasets.FinancialManagement.AssetManagement;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc.RazorPages;

@@ -74,7 +74,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.AssetManualEvent
                 await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId
                     , SecuritySession.UserProfile.UserId
                     , SecuritySession.UserProfile.SessionId
-                    , (int)FinancialManagementScreenId.AssetManagement
+                    , (int)FinancialManagementScreenId.AssetManagement.AssetLog
                     , "Create", 0, ("AssetId-" + ObjAssetRecordEventReturn.AssetId.ToString() + ",AssetName-" + ObjAssetRecordEventReturn.AssetName.ToString() + ",Status-" + ObjAssetRecordEventReturn.StatusId.ToString()),
                     (int)ModuleId.FinancialManagement, (int)SubModuleId.FinancialManagement_AssetManagement, false, false);
                 resdic.Add("Id", "1");

@@ -74,7 +74,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.AssetManualEvent
             {
                 strConnectionString = getconnectionstring(configuration);
 
-                ScreenName = SetScreenTitle((int)FinancialManagementScreenId.AssetManagement, strConnectionString);
+                ScreenName = SetScreenTitle((int)FinancialManagementScreenId.AssetManagement.AssetLog, strConnectionString);
                 ddlStatus = _Common.BindDropDownListStatus();
 
                 GetPermission();
@@ -91,7 +91,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.AssetManualEvent
         {
             try
             {
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.AssetManagement, PermissionType.Create);
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.AssetManagement.AssetLog, PermissionType.Create);
             }
             catch (Exception ex)
             {
@@ -198,7 +198,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.AssetManualEvent
                             await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId
                         , SecuritySession.UserProfile.UserId
                         , SecuritySession.UserProfile.SessionId
-                        , (int)FinancialManagementScreenId.AssetManagement
+                        , (int)FinancialManagementScreenId.AssetManagement.AssetLog
                         , "Create", 0, "",
                         (int)ModuleId.FinancialManagement, (int)SubModuleId.FinancialManagement_AssetManagement, false, false);
                             TempData["Message"] = resdic["Tempvalue"].ToString();

@@ -74,7 +74,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.AssetManualEvent
             {
                 strConnectionString = getconnectionstring(configuration);
                 this.configuration = configuration;
-                ScreenName = SetScreenTitle((int)FinancialManagementScreenId.AssetManagement, strConnectionString);
+                ScreenName = SetScreenTitle((int)FinancialManagementScreenId.AssetManagement.AssetLog, strConnectionString);
                 GetPermission();
                 ddlAssetCategory = _Common.BindDropDownListAssetCategory();
                 ddlStatus = _Common.BindDropDownListStatus();
@@ -91,7 +91,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.AssetManualEvent
         {
             try
             {
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.AssetManagement, PermissionType.Create);
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.AssetManagement.AssetLog, PermissionType.Create);
             }
             catch (Exception ex)
             {

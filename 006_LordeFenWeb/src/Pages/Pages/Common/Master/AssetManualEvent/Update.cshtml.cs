@@ -77,7 +77,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.AssetManualEvent
                 this.configuration = configuration;
 
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle((int)FinancialManagementScreenId.AssetManagement, strConnectionString);
+                ScreenName = SetScreenTitle((int)FinancialManagementScreenId.AssetManagement.AssetLog, strConnectionString);
                 ddlStatus = _Common.BindDropDownListStatus();
 
                 

@@ -77,7 +77,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.CompanyShiftMaster
             {
                 try
                 {
-                    AgeGroupMaster objage = new AgeGroupMaster();
+                    LordeFen.Core.Application.MasterBE.AgeGroupMaster objage = new LordeFen.Core.Application.MasterBE.AgeGroupMaster();
                     objage.OrgId = SecuritySession.UserProfile.OrgId;
                     objage.Code = Code.Trim();
                     objage.Name = Name.Trim();
@@ -127,7 +127,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.CompanyShiftMaster
         {
             try
             {
-                AgeGroupMaster objage = new AgeGroupMaster();
+                LordeFen.Core.Application.MasterBE.AgeGroupMaster objage = new LordeFen.Core.Application.MasterBE.AgeGroupMaster();
                 objage.OrgId = (int)short.Parse((SecuritySession.UserProfile.OrgId).ToString());
                 CompanyShiftList = await _CommonAgeGroupObj.GetCompanyShiftMaster(SecuritySession.UserProfile.OrgId, objage);
                 var res = CompanyShiftList.FirstOrDefault(e => e.Code == txtCode);
@@ -152,7 +152,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.CompanyShiftMaster
         {
             try
             {
-                AgeGroupMaster objage = new AgeGroupMaster();
+                LordeFen.Core.Application.MasterBE.AgeGroupMaster objage = new LordeFen.Core.Application.MasterBE.AgeGroupMaster();
                 objage.OrgId = (int)short.Parse((SecuritySession.UserProfile.OrgId).ToString());
                 CompanyShiftList = await _CommonAgeGroupObj.GetCompanyShiftMaster(SecuritySession.UserProfile.OrgId, objage);
                 var res = CompanyShiftList.FirstOrDefault(e => e.Name == txtName);

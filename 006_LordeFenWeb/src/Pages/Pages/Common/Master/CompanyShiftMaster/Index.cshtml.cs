@@ -49,7 +49,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.CompanyShiftMaster
 
         public async Task<IActionResult> OnGet()
         {
-            AgeGroupMaster objage = new AgeGroupMaster();
+            LordeFen.Core.Application.MasterBE.AgeGroupMaster objage = new LordeFen.Core.Application.MasterBE.AgeGroupMaster();
             CompanyShiftList = await _CommonAgeGroupObj.GetCompanyShiftMaster(SecuritySession.UserProfile.OrgId, objage);
             foreach (var item in CompanyShiftList)
             {
@@ -64,7 +64,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.CompanyShiftMaster
 
         public async Task<IActionResult> OnPost()
         {
-            AgeGroupMaster objage = new AgeGroupMaster();
+            LordeFen.Core.Application.MasterBE.AgeGroupMaster objage = new LordeFen.Core.Application.MasterBE.AgeGroupMaster();
             objage.Code = SearchCode;
             objage.Name = SearchName;
             objage.OrgId = SecuritySession.UserProfile.OrgId;

@@ -57,7 +57,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.CompanyShiftMaster
 
         public async Task<IActionResult> OnGet(string companyshiftmasterid)
         {
-            AgeGroupMaster objage = new AgeGroupMaster();
+            LordeFen.Core.Application.MasterBE.AgeGroupMaster objage = new LordeFen.Core.Application.MasterBE.AgeGroupMaster();
             try
             {
                 companyshiftmasterid = LordeFen.Core.Common.Common.Decode(companyshiftmasterid);
@@ -94,7 +94,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.CompanyShiftMaster
 
             try
             {
-                AgeGroupMaster objage = new AgeGroupMaster();
+                LordeFen.Core.Application.MasterBE.AgeGroupMaster objage = new LordeFen.Core.Application.MasterBE.AgeGroupMaster();
                 objage.OrgId = SecuritySession.UserProfile.OrgId;
                 objage.Code = Code.Trim();
                 objage.Name = Name.Trim();

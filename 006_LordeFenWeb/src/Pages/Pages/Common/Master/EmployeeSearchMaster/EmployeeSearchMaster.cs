@@ -14,6 +14,7 @@ using Microsoft.AspNetCore.Mvc.Rendering;
 using LordeFen.Core;
 using Microsoft.Extensions.Options;
 using LordeFen.Core.Business.Hrm.EmployeeBE;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 
 namespace LordeFen.Web.Pages.Pages.Common.Master.EmployeeSearchMaster
 {

@@ -118,7 +118,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.EmployeeSearchMaster
                 // everything this model creates. The base class still receives the injected
                 // options.
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(Core.Framework.BaseFrameworkBE.HRScreenId.EmployeeManagement, strConnectionString);
+                ScreenName = SetScreenTitle(Core.Framework.BaseFrameworkBE.HRScreenId.EmployeeManagement.EmployeeSearch, strConnectionString);
                 GetPermission();
                 BindDropDownList();
 
@@ -147,7 +147,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.EmployeeSearchMaster
             {
                 // Create permission is taken from View rights on the employee management task.
                 // AllowEdit and AllowDelete are not assigned here and so stay false.
-                AllowCreate = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(Core.Framework.BaseFrameworkBE.TaskId.EmployeeManagement, Core.Framework.BaseFrameworkBE.PermissionType.Read);
+                AllowCreate = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(Core.Framework.BaseFrameworkBE.TaskId.EmployeeManagement.EmployeeSearch, Core.Framework.BaseFrameworkBE.PermissionType.Read);
             }
             catch (Exception ex)
             {

@@ -43,7 +43,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.EntryColor
             try
             {
                 this.strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle((int)CommonScreenId.Master, strConnectionString);
+                ScreenName = SetScreenTitle((int)CommonScreenId.Master.EntityColorMaster, strConnectionString);
                 hdnNavId = Convert.ToInt32(this._httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
                 GetPermission();
             }
@@ -68,9 +68,9 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.EntryColor
         }
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Common, PermissionType.Create);
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Common, PermissionType.Update);
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Common, PermissionType.Delete);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Common.EntityColorMaster, PermissionType.Create);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Common.EntityColorMaster, PermissionType.Update);
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Common.EntityColorMaster, PermissionType.Delete);
         }
         public async Task OnGet()
         {

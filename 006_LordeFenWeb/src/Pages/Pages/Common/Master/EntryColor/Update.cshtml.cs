@@ -59,7 +59,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.EntryColor
             try
             {
                 this.strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle((int)CommonScreenId.Master, strConnectionString);
+                ScreenName = SetScreenTitle((int)CommonScreenId.Master.EntityColorMaster, strConnectionString);
                 GetPermission();
                 EntityTypeList = _EntryScreenCommon.GetEntityTypeList(0);
                 hdnNavId = Convert.ToInt32(this._httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
@@ -72,9 +72,9 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.EntryColor
 
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Common, PermissionType.Create);
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Common, PermissionType.Update);
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Common, PermissionType.Delete);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Common.EntityColorMaster, PermissionType.Create);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Common.EntityColorMaster, PermissionType.Update);
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Common.EntityColorMaster, PermissionType.Delete);
         }
 
         public async Task<IActionResult> OnGet(string entitytype_id, string entity_id, string color)
@@ -129,7 +129,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.EntryColor
                 }
                 else if (res == 1)
                 {
-                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, 20431, "Delete");
+                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, 20431, "Delete", 0, "");
                     TempData["Message"] = "Record Deleted";
                     return RedirectToPage("./Create", new { hdnNavId = hdnNavId });
                 }

@@ -117,7 +117,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.LocationMainGroupMaster
                         TempData["ErrorMessage"] = "Error on Deletion";
                         break;
                     case 1:
-                        await AuditHelper.CreateAuditActivityLog(SessionId: SecuritySession.UserProfile.SessionId, UserId: SecuritySession.UserProfile.UserId, OrgId: SecuritySession.UserProfile.OrgId, TaskId: (int)TaskId.Common.LocationMainGroupMaster, TaskAction: "Delete", TaskRecId: 0, TaskItems: "Id-" + Id.ToString() + ",Code-" + TempData["Code"]?.ToString());
+                        await AuditHelper.CreateAuditActivityLog(SessionId: SecuritySession.UserProfile.SessionId, UserId: SecuritySession.UserProfile.UserId, OrgId: SecuritySession.UserProfile.OrgId, ScreenId: (int)TaskId.Common.LocationMainGroupMaster, Activity: "Delete", RecordSourceId: 0, RecordDetail: "Id-" + Id.ToString() + ",Code-" + TempData["Code"]?.ToString());
                         TempData["Message"] = "Deleted Successfully";
                         return RedirectToPage("./Create", new { hdnNavId = hdnNavId });
                 }
@@ -186,7 +186,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.LocationMainGroupMaster
                     }
                     if (retVal > 0)
                     {
-                        await AuditHelper.CreateAuditActivityLog(SessionId: SecuritySession.UserProfile.SessionId, UserId: SecuritySession.UserProfile.UserId, OrgId: SecuritySession.UserProfile.OrgId, TaskId: (int)TaskId.Common.LocationMainGroupMaster, TaskAction: "Update", TaskRecId: 0, TaskItems: "Code-" + LocationMainGroupMasterCode);
+                        await AuditHelper.CreateAuditActivityLog(SessionId: SecuritySession.UserProfile.SessionId, UserId: SecuritySession.UserProfile.UserId, OrgId: SecuritySession.UserProfile.OrgId, ScreenId: (int)TaskId.Common.LocationMainGroupMaster, Activity: "Update", RecordSourceId: 0, RecordDetail: "Code-" + LocationMainGroupMasterCode);
                         if (IsUpdate == 0)
                         {
                             TempData["Message"] = "Created SuccessFully";

@@ -52,7 +52,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.LocationSubGroupMaster
         public CreateModel(IOptions<ConnectionStrings> _strConnectionString, IHttpContextAccessor httpContextAccessor, IConfiguration configuration) : base(httpContextAccessor, _strConnectionString)
         {
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle((int)CommonScreenId.Master.LocSubGroup, strConnectionString);
+            ScreenName = SetScreenTitle((int)CommonScreenId.Master.LocationSubGroupMaster, strConnectionString);
             GetPermission();
             hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
         }
@@ -60,7 +60,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.LocationSubGroupMaster
         #region Method Section
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Common.LocSubGroup, PermissionType.Create);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Common.LocationSubGroupMaster, PermissionType.Create);
         }
         #endregion
 
@@ -92,7 +92,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.LocationSubGroupMaster
 
                 if (Result >= 0)
                 {
-                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)ScreenId.Setup.LocSubGroup, "Create", 0, "", (int)AuditMenuId.Setup, (int)SQLActionType.CREATE, false, false, null);
+                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)CommonScreenId.Master.LocationSubGroupMaster, "Create", 0, "", 3, 2023, false, false, null);
                     TempData["Message"] = "Location SubGroup Successfully Created";
                     return RedirectToPage("./Create", new { hdnNavId = hdnNavId });
                 }

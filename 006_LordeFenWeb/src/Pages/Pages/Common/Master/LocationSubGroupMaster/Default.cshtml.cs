@@ -46,7 +46,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.LocationSubGroupMaster
         public IndexModel(IOptions<ConnectionStrings> _strConnectionString, IHttpContextAccessor httpContextAccessor, IConfiguration configuration) : base(httpContextAccessor, _strConnectionString)
         {
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle((int)CommonScreenId.Master.LocSubGroup, strConnectionString);
+            ScreenName = SetScreenTitle((int)CommonScreenId.Master.LocationSubGroupMaster, strConnectionString);
             hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
             GetPermission();
         }
@@ -62,9 +62,9 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.LocationSubGroupMaster
         {
 
 
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Common.LocSubGroup, PermissionType.Create);
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Common.LocSubGroup, PermissionType.Update);
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Common.LocSubGroup, PermissionType.Delete);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Common.LocationSubGroupMaster, PermissionType.Create);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Common.LocationSubGroupMaster, PermissionType.Update);
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Common.LocationSubGroupMaster, PermissionType.Delete);
         }
         #endregion
         #region Page Execution Section

@@ -64,14 +64,14 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.OrganizationDepartmentMaster
             if (OrganizationDepartmentMasterInfo.Id == 0)
             {
                 Result = await dbOrganizationDepartmentMaster.InsertOrganizationDepartmentInfo(OrganizationDepartmentMasterInfo);
-                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, LordeFen.Core.Framework.BaseFrameworkBE.CommonScreenId.Master.OrganizationDepartmentMaster, "Create", 0, ControllHelper.GetJsonStringFromClass(OrganizationDepartmentMasterInfo_Old, OrganizationDepartmentMasterInfo), LordeFen.Core.Framework.AuditBE.AuditLogDetail.detaildescription);
+                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)LordeFen.Core.Framework.BaseFrameworkBE.CommonScreenId.Master.OrganizationDepartmentMaster, "Create", 0, ControllHelper.GetJsonStringFromClass(OrganizationDepartmentMasterInfo_Old, OrganizationDepartmentMasterInfo), (int)LordeFen.Core.Framework.AuditBE.AuditLogDetail.detaildescription);
             }
             else
             {
                 OrganizationDepartmentMasterInfo.Id = Convert.ToInt32(DocumentId);
                 Result = await dbOrganizationDepartmentMaster.UpdateOrganizationDepartmentInfo(OrganizationDepartmentMasterInfo);
                 IsUpdate = 1;
-                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, LordeFen.Core.Framework.BaseFrameworkBE.CommonScreenId.Master.OrganizationDepartmentMaster, "Update", 0, ControllHelper.GetJsonStringFromClass(OrganizationDepartmentMasterInfo_Old, OrganizationDepartmentMasterInfo), LordeFen.Core.Framework.AuditBE.AuditLogDetail.detaildescription);
+                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)LordeFen.Core.Framework.BaseFrameworkBE.CommonScreenId.Master.OrganizationDepartmentMaster, "Update", 0, ControllHelper.GetJsonStringFromClass(OrganizationDepartmentMasterInfo_Old, OrganizationDepartmentMasterInfo), (int)LordeFen.Core.Framework.AuditBE.AuditLogDetail.detaildescription);
 
             }
 

@@ -43,7 +43,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.OtherStockLocationMaster
         public CreateModel(IOptions<ConnectionStrings> _strConnectionString, IConfiguration configuration, IHttpContextAccessor httpContextAccessor) : base(httpContextAccessor, _strConnectionString)
         {
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(Core.Framework.BaseFrameworkBE.MaterialManagementScreenId.InventoryPlanning + 126, strConnectionString);
+            ScreenName = SetScreenTitle((int)Core.Framework.BaseFrameworkBE.MaterialManagementScreenId.InventoryPlanning.OtherStockLocationMaster, strConnectionString);
 
             hdnNavId = System.Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
             GetPermission();

@@ -350,7 +350,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.OtherStockLocationMaster
                 {
 
 
-                    string storedProc = SqlProvider.ConnectionStrings.Value.ExecutedStoredProcedures;
+                    string storedProc = StoredProceduresConstantsOCC.SpGetCommonMaster;
                     DataSet functionality = await clConnObj.getDataSetAsync(storedProc, CommandType.Text, new SqlParameter[] { clConnObj.GetSqlParam("@rFunctionalityName", SqlDbType.VarChar, "ImportOtherlocation") });
 
                     if (dt.Rows.Count > 0)

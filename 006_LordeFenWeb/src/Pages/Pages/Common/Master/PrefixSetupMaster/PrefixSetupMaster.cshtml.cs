@@ -70,9 +70,9 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.PrefixSetupMaster
         private void GetPermission()
         {
             
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(Convert.ToInt32(TaskId.Common.PrefixSetupMaster), Convert.ToInt32(PermissionType.Update));
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(Convert.ToInt32(TaskId.Common.PrefixSetupMaster), Convert.ToInt32(PermissionType.Save));
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(Convert.ToInt32(TaskId.Common.PrefixSetupMaster), Convert.ToInt32(PermissionType.Delete));
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(Convert.ToInt32(TaskId.Common.PrefixSetupMaster), PermissionType.Update);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(Convert.ToInt32(TaskId.Common.PrefixSetupMaster), PermissionType.Save);
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(Convert.ToInt32(TaskId.Common.PrefixSetupMaster), PermissionType.Delete);
         }
 
         public async Task OnGet()
@@ -83,7 +83,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.PrefixSetupMaster
         {
             try
             {
-                List<PrefixMaster> Result = await PrefixDBObject.GetAvailablePrefix(0, "", 0, false, SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.StoreLocationId);
+                List<LordeFen.Core.Application.MasterBE.PrefixMaster> Result = await PrefixDBObject.GetAvailablePrefix(0, "", 0, false, SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.StoreLocationId);
                 PrefixSetupList = Result.Select(m => new GetSelectList
                 {
                     Id = m.Id,
@@ -150,8 +150,8 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.PrefixSetupMaster
                 sb = new StringBuilder(regex.Replace(sb.ToString(), "Id='$1'"));
 
                 XDocument ss = XDocument.Parse(sb.ToString());
-                List<PrefixMaster> PrefixMasterDataList = ss.Root.Elements("PrefixSetup")
-                                    .Select(r => new PrefixMaster
+                List<LordeFen.Core.Application.MasterBE.PrefixMaster> PrefixMasterDataList = ss.Root.Elements("PrefixSetup")
+                                    .Select(r => new LordeFen.Core.Application.MasterBE.PrefixMaster
                                     {                                        
                                         Prefix = (r.FirstAttribute.Value),
                                         SpecifiedPrefixLength = Convert.ToInt32(r.FirstAttribute.NextAttribute.Value),
@@ -187,7 +187,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.PrefixSetupMaster
                         }
 
                         //start - audit set
-                        var orgRecord = _context.HttpContext.Session.GetObject<List<PrefixMaster>>("PrefixMaster_old");
+                        var orgRecord = _context.HttpContext.Session.GetObject<List<LordeFen.Core.Application.MasterBE.PrefixMaster>>("PrefixMaster_old");
                         var oldRecord = orgRecord?.FirstOrDefault(x => x.Id == PrefixMasterDataList[i].Id);
                         var newRecord = PrefixMasterDataList[i];
 

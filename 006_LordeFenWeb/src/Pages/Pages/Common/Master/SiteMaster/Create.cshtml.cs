@@ -98,7 +98,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.SiteMaster
         public CreateModel(IStringLocalizer<SharedResources> localizer, IOptions<ConnectionStrings> _strConnectionString, IHttpContextAccessor httpContextAccessor, IConfiguration configuration) : base(httpContextAccessor, _strConnectionString)
         {
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(SafetyScreenId.Master.SiteMasterCreate, strConnectionString);
+            ScreenName = SetScreenTitle(SafetyScreenId.Master.SiteMaster, strConnectionString);
             SetPermissions();
             var data = _SiteMasterDB.LoadUsers().Result;
             ddlUsers = data;

@@ -137,9 +137,8 @@ namespace LordeFen.Web.Pages.Pages.FrontOffice.ConsultantWorkBench.DoctorMaster
                 {
                  LocationId.Add(Convert.ToInt32(dr["StoreLocationId"]));
                 }
-                var connectionString = clConn.ConnectionStringSlave;
                 var query1 = "select DoctorSignature as DoctorSign from sCwb.tDoctorMaster where Id = @rDoctorId";
-                var dsDoctor = await clConnObj.getDataSetAsync(connectionString, CommandType.Text, clConnObj.GetSqlParam("@rDoctorId", SqlDbType.BigInt, (int)doctorEntities.DoctorId));
+                var dsDoctor = await clConnObj.getDataSetAsync(query1, CommandType.Text, clConnObj.GetSqlParam("@rDoctorId", SqlDbType.BigInt, (int)doctorEntities.DoctorId));
                 if(dsDoctor != null)
                 {
                     if(dsDoctor.Tables.Count > 0)

@@ -1,0 +1,7 @@
+namespace LordeFen.Web.Pages.Pages.Wellness
+{
+    public enum ProgramTypeIdentity
+    {
+        Program = 1
+    }
+}

@@ -1,0 +1,172 @@
+namespace LordeFen.Core.Framework.BaseFrameworkBE
+{
+    /// <summary>
+    /// The audit log's activity words: a member's name is the text written.
+    /// </summary>
+    public enum AuditActions
+    {
+        View,
+        Search,
+        Create,
+        Update,
+        Delete,
+        Save
+    }
+
+    /// <summary>
+    /// Results the master screens read back from their save and delete procedures.
+    /// </summary>
+    public enum DBStatus
+    {
+        Fail = 0,
+        SuccessTransaction = 1
+    }
+
+    public enum DBOperationStatus
+    {
+        Failed = 0,
+        Success = 1,
+        Updated = 2
+    }
+
+    public enum DBProcedureStatus
+    {
+        Error = 0,
+        Success = 1
+    }
+
+    public enum CustomStatus
+    {
+        RecordReferred = -101,
+        Error = 0,
+        SuccessfullyDeleted = 1
+    }
+
+    public enum CommonErrorState
+    {
+        Error_Referred = -101,
+        Error_Common = 0,
+        Delete = 1
+    }
+
+    public static class CreateUpdateStatus
+    {
+        public enum Status
+        {
+            ExistDescription = -103,
+            ExistCode = -102,
+            Update = 2
+        }
+    }
+
+    // Ids the screens pass to the audit log and the report viewer whose numbers are not in this
+    // repository: negative placeholders.
+    public enum ProductType
+    {
+        Wellness = -1,
+        Utility = -2
+    }
+
+    public enum ProductActivityType
+    {
+        Program = -1
+    }
+
+    public enum Category
+    {
+        Wellness = -1
+    }
+
+    public enum EmployerCodingConfigurationCategory
+    {
+        Wellness = -1
+    }
+
+    public enum FormType
+    {
+        master = -1
+    }
+
+    public enum ModuleId
+    {
+        FinancialManagement = -1
+    }
+
+    public enum SubModuleId
+    {
+        FinancialManagement_AssetManagement = -1
+    }
+
+    public enum ModuleList
+    {
+        Configuration = -1
+    }
+
+    public enum ModuleName
+    {
+        Master = -1
+    }
+
+    public enum AuditCategory
+    {
+        masterdataactivity = -1
+    }
+
+    public enum CommonAuditScreenIds
+    {
+        OrganizationDepartmentMaster = -1
+    }
+
+    public enum LogPage
+    {
+        MasterPages = -1
+    }
+
+    public enum LogModuleMaster
+    {
+        SystemAdmin = -1
+    }
+
+    public enum AuditActivityTypeId
+    {
+        Create = -1
+    }
+
+    public enum AuditActivityId
+    {
+        Create = -1
+    }
+
+    public enum AuditActivityScenario
+    {
+        Support = -1
+    }
+
+    public enum ReferenceType
+    {
+        ColleagueSupport = -1
+    }
+
+    public enum AuditReportScreenId
+    {
+        AssetMaintanance = -1
+    }
+
+    public enum AssetListType
+    {
+        Status = -1
+    }
+
+    public enum UserActionFlag
+    {
+        Update = 3
+    }
+}
+
+namespace LordeFen.Core.Framework.AuditBE
+{
+    public enum AuditLogDetail
+    {
+        detaildescription = -1
+    }
+}
