@@ -502,7 +502,15 @@ public enum PermissionType
     EditCreate = Create,
     Save = Update,
     Write = Update,
-    EditPermission = Update
+    EditPermission = Update,
+    EDIT = Update,
+    NEW = Create,
+    EXECUTE = Execute,
+    Use = Execute,
+    isLoad = Read,
+    isAdd = Create,
+    isModify = Update,
+    isDelete = Delete,
 }
 public enum LLMEnum
 {

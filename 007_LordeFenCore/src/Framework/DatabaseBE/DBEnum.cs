@@ -432,7 +432,14 @@ namespace LordeFen.Core.Framework.DatabaseBE
         tCityMaster = Common_CityMaster,
         Countries = Common_CountryMaster,
         select_providermaster = sSupport_tProviderMaster,
-        RoleSchemaObject = sSecurity_tRole
+        RoleSchemaObject = sSecurity_tRole,
+        LocationMainGroupMaster = sCommon_tLocationMainGroupMaster,
+        OrganizationDepartmentMaster = Common_OrganizationDepartmentMaster,
+        ReasonMaster_REASON = sCommon_tReasonMaster,
+        TableEnumValue_Master_tLocationMaster = sCommon_tLocationMaster,
+        tStateMaster = Common_StateMaster,
+        sCommonAreaMaster = Common_AreaMaster,
+        LocationSubGroupMaster = sCommon_tLocationSubGroupMaster,
     }
 
     /// <summary>
