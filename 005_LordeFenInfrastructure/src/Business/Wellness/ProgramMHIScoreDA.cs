@@ -8,7 +8,7 @@ using Microsoft.Extensions.Options;
 
 namespace LordeFen.Infrastructure.Business.Wellness
 {
-    public class ProgramMHIScoreDA
+    public partial class ProgramMHIScoreDA
     {
         private readonly IOptions<ConnectionStrings> strConnectionString;
 

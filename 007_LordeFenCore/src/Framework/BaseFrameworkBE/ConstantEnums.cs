@@ -490,7 +490,20 @@ public enum PermissionType
     DeletePermission = Delete,
     Edit = Update,
     View = Read,
-    Review = Read
+    Review = Read,
+    // Names under which the Examination and ExaminationSetup pages ask for them.
+    CreateRecord = Create,
+    Creation = Create,
+    CanCreate = Create,
+    CreateNewEntity = Create,
+    Deletion = Delete,
+    DeleteDataInEditView = Delete,
+    ModifyInformation = Update,
+    EditDataInEditView = Update,
+    Save = Update,
+    Post = -101,
+    SuperUser = -102,
+    DeleteSessionData = -103
 }
 public enum LLMEnum
 {
@@ -521,7 +534,9 @@ public enum ReportType
     PreprintedReport,
     Activity_Certificate,
     H,
-    PmrGridViewer = -1
+    PmrGridViewer = -1,
+    pdf = PDF,
+    Pdf = PDF
 }
 
 /// <summary>
@@ -534,5 +549,6 @@ public enum ReportOrientation
     Vertical = Portrait,
     P = Portrait,
     Horizontal = Landscape,
-    Portarait = Portrait
+    Portarait = Portrait,
+    Potrait = Portrait
 }

@@ -430,7 +430,11 @@ namespace LordeFen.Core.Framework.DatabaseBE
         Fdf_FoodMacroNutrients = -4,
         WellnessVisitSubPurposeMaster = mstWellnessVisitSubPurpose,
         tCityMaster = Common_CityMaster,
-        Countries = Common_CountryMaster
+        Countries = Common_CountryMaster,
+        // Names under which the Examination pages read tables listed above.
+        DiseaseMaster = sExamination_tDiseaseMaster,
+        GeneralTemplateMaster = sExamination_tGeneralTemplateMaster,
+        SubTypeMaster = sExamination_tSubTypeMaster
     }
 
     /// <summary>

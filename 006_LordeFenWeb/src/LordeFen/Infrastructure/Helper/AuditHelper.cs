@@ -10,7 +10,7 @@ namespace LordeFen.Infrastructure.Helper
     /// Writes one activity row through the stored procedure sAudit.pActivityLogAdd. Any failure is
     /// logged and rethrown as a plain Exception without the original as inner exception.
     /// </summary>
-    public static class AuditHelper
+    public static partial class AuditHelper
     {
         /// <summary>
         /// Writes nothing when auditing is disabled. Activity and RecordDetail must not be null:

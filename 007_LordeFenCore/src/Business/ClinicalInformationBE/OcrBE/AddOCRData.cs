@@ -14,6 +14,7 @@ namespace LordeFen.Core.Business.ClinicalInformationBE.OcrBE
 		public string? APIKey { get; set; }
 		public bool IsObsolete { get; set; }
 		public int LLMReferenceId { get; set; }
+		public string? BaseURL { get; set; }
 	}
 	public class AddOCRData
 	{

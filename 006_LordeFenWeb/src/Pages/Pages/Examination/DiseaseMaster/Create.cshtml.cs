@@ -76,7 +76,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.DiseaseMaster
                 {
                     if (Diseasedata.IsObsolete == true)
                     {
-                        bool isReferInTransaction = await CommonFunctionObj.IsReferedInTransaction(Convert.ToInt32(Diseasedata.Id), (int)TableEnum.DiseaseMaster, false);
+                        bool isReferInTransaction = await CommonFunctionObj.IsReferedInTransaction(Convert.ToInt32(Diseasedata.Id), TableEnum.DiseaseMaster, false);
                         if (isReferInTransaction == true)
                         {
                             return new Dictionary<string, string>() { { "Id", "2" }, { "TempData", "Record referred can not be Inactive" } };
@@ -90,7 +90,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.DiseaseMaster
                 {
                     if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
                     {
-                        await AuditHelper.CreateAuditActivityLog(orgId: SecuritySession.UserProfile.OrgId, userId: SecuritySession.UserProfile.UserId, sessionId: SecuritySession.UserProfile.SessionId, taskId: Convert.ToInt32(TaskIdType.ExaminationDiseaseMaster), activity: "Update", referenceId: Diseasedata.Id, displayText: "Title-" + Diseasedata.Title, apId: (int)ApIdEnum.OccupationalHealth);
+                        await AuditHelper.CreateAuditActivityLog(orgId: SecuritySession.UserProfile.OrgId, userId: SecuritySession.UserProfile.UserId, sessionId: SecuritySession.UserProfile.SessionId, taskId: Convert.ToInt32(TaskId.Examination.DiseaseMaster), activity: "Update", referenceId: Diseasedata.Id, displayText: "Title-" + Diseasedata.Title, apId: (int)ApIdEnum.OccupationalHealth);
                     }
                     return new Dictionary<string, string>() { { "Id", "1" }, { "TempData", "Updated Successfully" } };
                 }
@@ -98,7 +98,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.DiseaseMaster
                 {
                     if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
                     {
-                        await AuditHelper.CreateAuditActivityLog(orgId: SecuritySession.UserProfile.OrgId, userId: SecuritySession.UserProfile.UserId, sessionId: SecuritySession.UserProfile.SessionId, taskId: Convert.ToInt32(TaskIdType.ExaminationDiseaseMaster), activity: "Create", referenceId: Diseasedata.Id, displayText: " Code-" + Diseasedata.Code + " Title-" + Diseasedata.Title, apId: (int)ApIdEnum.OccupationalHealth);
+                        await AuditHelper.CreateAuditActivityLog(orgId: SecuritySession.UserProfile.OrgId, userId: SecuritySession.UserProfile.UserId, sessionId: SecuritySession.UserProfile.SessionId, taskId: Convert.ToInt32(TaskId.Examination.DiseaseMaster), activity: "Create", referenceId: Diseasedata.Id, displayText: " Code-" + Diseasedata.Code + " Title-" + Diseasedata.Title, apId: (int)ApIdEnum.OccupationalHealth);
                     }
                     return new Dictionary<string, string>() { { "Id", "1" }, { "TempData", "Created Successfully" } };
                 }

@@ -94,7 +94,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.DiseaseMaster
             {
                 await GetAvailableDisease();
                 ddlSearchDiseaseSystem = await CommonDiseaseMasterObj.LoadDiseaseDropDownList();
-                await AuditHelper.CreateAuditActivityLog(orgId: SecuritySession.UserProfile.OrgId, userId: SecuritySession.UserProfile.UserId, sessionId: SecuritySession.UserProfile.SessionId, taskId: Convert.ToInt32(TaskIdType.ExaminationDiseaseMaster), activity: "Search", displayText: "Code-" + SearchCode, apId: (int)ApIdEnum.OccupationalHealth);
+                await AuditHelper.CreateAuditActivityLog(orgId: SecuritySession.UserProfile.OrgId, userId: SecuritySession.UserProfile.UserId, sessionId: SecuritySession.UserProfile.SessionId, taskId: Convert.ToInt32(TaskId.Examination.DiseaseMaster), activity: "Search", displayText: "Code-" + SearchCode, apId: (int)ApIdEnum.OccupationalHealth);
             }
             catch (Exception ex)
             {
@@ -168,7 +168,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.DiseaseMaster
                     {
                         DataSet data = dataSetResult;
                         var dataByteResult = ExportToExcelCommon.GetByteData_FromDataSet_ForExport(data);
-                        await AuditHelper.CreateAuditActivityLog(orgId: SecuritySession.UserProfile.OrgId, userId: SecuritySession.UserProfile.UserId, sessionId: SecuritySession.UserProfile.SessionId, taskId: Convert.ToInt32(TaskIdType.ExaminationDiseaseMaster), activity: "Export", displayText: "", apId: (int)ApIdEnum.OccupationalHealth);
+                        await AuditHelper.CreateAuditActivityLog(orgId: SecuritySession.UserProfile.OrgId, userId: SecuritySession.UserProfile.UserId, sessionId: SecuritySession.UserProfile.SessionId, taskId: Convert.ToInt32(TaskId.Examination.DiseaseMaster), activity: "Export", displayText: "", apId: (int)ApIdEnum.OccupationalHealth);
                         if (dataByteResult != null && dataByteResult.Length > 0)
                         {
                             return File(dataByteResult, "application/text", "DiseaseList" + DateTime.Now.ToString("dd_MM_yyyy_hh_mm_ss") + ".xls");

@@ -121,7 +121,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.DiseaseMaster
                         TempData["Message"] = "Record Deleted";
                         if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
                         {
-                            await AuditHelper.CreateAuditActivityLog(orgId: SecuritySession.UserProfile.OrgId, userId: SecuritySession.UserProfile.UserId, sessionId: SecuritySession.UserProfile.SessionId, taskId: Convert.ToInt32(TaskIdType.ExaminationDiseaseMaster), activity: "Delete", referenceId: int.Parse(Id), displayText: "DiseaseId-" + Id, apId: (int)ApIdEnum.OccupationalHealth);
+                            await AuditHelper.CreateAuditActivityLog(orgId: SecuritySession.UserProfile.OrgId, userId: SecuritySession.UserProfile.UserId, sessionId: SecuritySession.UserProfile.SessionId, taskId: Convert.ToInt32(TaskId.Examination.DiseaseMaster), activity: "Delete", referenceId: int.Parse(Id), displayText: "DiseaseId-" + Id, apId: (int)ApIdEnum.OccupationalHealth);
                         }
 
                         return RedirectToPage("./Create", new { hdnNavId });

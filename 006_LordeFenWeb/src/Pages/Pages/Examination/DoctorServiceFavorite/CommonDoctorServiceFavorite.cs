@@ -48,9 +48,9 @@ namespace LordeFen.Web.Pages.Pages.Examination.DoctorServiceFavorite
         {
             return new Tuple<bool, bool, bool>
             (
-                SecurityHelper.IsTaskPermissionAllowed(TaskId.Examination, PermissionType.Update),
-                SecurityHelper.IsTaskPermissionAllowed(TaskId.Examination, PermissionType.SuperUser),
-                SecurityHelper.IsTaskPermissionAllowed(TaskId.Examination, PermissionType.DeleteSessionData)
+                SecurityHelper.IsTaskPermissionAllowed(ClinicalInformationScreenId.Examination.DoctorServiceFavorite, PermissionType.Update),
+                SecurityHelper.IsTaskPermissionAllowed(ClinicalInformationScreenId.Examination.DoctorServiceFavorite, PermissionType.SuperUser),
+                SecurityHelper.IsTaskPermissionAllowed(ClinicalInformationScreenId.Examination.DoctorServiceFavorite, PermissionType.DeleteSessionData)
             );
         }
 

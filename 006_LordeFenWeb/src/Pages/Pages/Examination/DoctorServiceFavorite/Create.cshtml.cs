@@ -8,6 +8,7 @@ using LordeFen.Web.Pages;
 using Serilog;
 using System.ComponentModel.DataAnnotations;
 using ClinicalInformationScreenId = LordeFen.Core.Framework.BaseFrameworkBE.ClinicalInformationScreenId;
+using static LordeFen.Web.Pages.Pages.Examination.DoctorServiceFavorite.CommonDoctorServiceFavorite;
 
 namespace LordeFen.Web.Pages.Pages.Examination.DoctorServiceFavorite
 {

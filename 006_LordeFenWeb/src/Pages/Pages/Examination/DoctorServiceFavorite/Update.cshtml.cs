@@ -11,6 +11,7 @@ using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework;
+using static LordeFen.Web.Pages.Pages.Examination.DoctorServiceFavorite.CommonDoctorServiceFavorite;
 
 namespace LordeFen.Web.Pages.Pages.Examination.DoctorServiceFavorite
 {

@@ -14,6 +14,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Threading.Tasks;
+using Sapphire.Beltavan.Report.ReportDatasets.ClinicalInformation.Examination;
 
 namespace LordeFen.Web.Pages.Pages.Examination.GeneralTemplateMaster
 {

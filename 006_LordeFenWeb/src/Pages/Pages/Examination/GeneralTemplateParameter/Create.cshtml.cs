@@ -471,7 +471,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.GeneralTemplateParameter
             if (Name != "" && StaticId != "" && OrderIndex != "")
             {
                 long returnValue = 0;
-                LordeFen.Core.Business.ClinicalInformationBE.GeneralTemplateParameter.GeneralTemplateParameter obj = new LordeFen.Core.Business.ClinicalInformationBE.GeneralTemplateParameter.GeneralTemplateParameter();
+                LordeFen.Core.Business.ClinicalInformationBE.GeneralTemplateParameter obj = new LordeFen.Core.Business.ClinicalInformationBE.GeneralTemplateParameter();
                 obj.Title = Name;
                 obj.UOM = UOM;
                 obj.OrderIndex = LordeFen.Core.Common.Common.CheckNullInt(OrderIndex);

@@ -249,7 +249,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.PeriodicSetup
                         TempData["Message"] = "Created Successfully";
                         if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
                         {
-                            _ = await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(
+                            await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(
                                 SecuritySession.UserProfile.OrgId,
                                 SecuritySession.UserProfile.UserId,
                                 SecuritySession.UserProfile.SessionId.ToString(),

@@ -278,26 +278,26 @@ namespace LordeFen.Web.Pages.Pages.Examination.TestParameterMapping
                         }
                         if (similarNameTotal == upsertedSimilarNameTotal && listparamTotal == upsertedlistparamTotal)
                         {
-                            return new JsonResult(new bv<int>(1));
+                            return new JsonResult(new ApiResult<int>(1));
                         }
                     }
                     else
                     {
-                        return new JsonResult(new bv<int>(-1));
+                        return new JsonResult(new ApiResult<int>(-1));
                     }
                 }
                 else
                 {
-                    return new JsonResult(new bv<int>(-2));
+                    return new JsonResult(new ApiResult<int>(-2));
                 }
 
             }
             catch (Exception)
             {
-                return new JsonResult(new bv<int>(-3));
+                return new JsonResult(new ApiResult<int>(-3));
             }
 
-            return new JsonResult(new bv<int>(-3));
+            return new JsonResult(new ApiResult<int>(-3));
         }
         public TestParameter ConvertToTestParameter(ViewOCRTestParameter v)
         {

@@ -146,7 +146,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.ExecutiveSetup
                 };
                 clConnObj.customMapper<Setup>(customMapper);
                 var SetupListData = await clConnObj.ExecuteSQLAsync<Setup>(_GetSetup, CommandType.StoredProcedure,
-                                   clConnObj.GetSqlParam("@rId", SqlDbType.Int, setupObject.Id.CheckNullInt()),
+                                   clConnObj.GetSqlParam("@rId", SqlDbType.Int, setupObject.Id.ToString()),
                                    clConnObj.GetSqlParam("@rTitle", SqlDbType.NVarChar, setupObject.Title),
                                    clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, setupObject.OrgId),
                                    clConnObj.GetSqlParam("@rSubTypeId", SqlDbType.Int, setupObject.SubTypeId),

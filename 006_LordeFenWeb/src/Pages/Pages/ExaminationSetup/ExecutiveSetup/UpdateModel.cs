@@ -233,7 +233,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.ExecutiveSetup
                     setupBE.MainTypeId = 7;
                     setupBE.StoreLocationId = SecuritySession.UserProfile.StoreLocationId;
 
-                    dict1 = await _Common.CreateOrUpdate(setupBE);
+                    dict1 = await _Common.CreateOrUpdate(setupBE, null, null);
 
                     if (dict1["Id"] == "1")
                     {

@@ -98,8 +98,8 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.OPDFitnessStatusMaster
                 if (resultNumber > 0)
                 {
                     var massageType = resultNumber == 11 ? "Update" : "Save";
-                    await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog((OrganizationId)SecuritySession.UserProfile.OrgId,
-                          SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (ScreenId)ClinicalInformationScreenId.ExaminationSetup.OPDFitnessStatusMaster, massageType,
+                    await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog((int)SecuritySession.UserProfile.OrgId,
+                          SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)ClinicalInformationScreenId.ExaminationSetup.OPDFitnessStatusMaster, massageType,
                           OPDFitnessStatusMaster.Id == 0 ? 0 : OPDFitnessStatusMaster.Id, "Id :" + OPDFitnessStatusMaster.Code, 3, 2023,
                           false, false, null);
                 }
@@ -129,8 +129,8 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.OPDFitnessStatusMaster
                 {
                     if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId) || SecuritySession.UserProfile.SessionId != null)
                     {
-                        await AuditHelper.CreateAuditActivityLog((OrganizationId)SecuritySession.UserProfile.OrgId,
-                        SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (ScreenId)ClinicalInformationScreenId.ExaminationSetup.OPDFitnessStatusMaster, "Delete", Convert.ToInt32(id),
+                        await AuditHelper.CreateAuditActivityLog((int)SecuritySession.UserProfile.OrgId,
+                        SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)ClinicalInformationScreenId.ExaminationSetup.OPDFitnessStatusMaster, "Delete", Convert.ToInt32(id),
                         "Id-" + id.ToString(), 3, 2023,
                         false, false, null);
                     }

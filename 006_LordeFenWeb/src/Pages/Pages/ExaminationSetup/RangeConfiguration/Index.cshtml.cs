@@ -36,7 +36,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.RangeConfiguration
             try
             {
                 strConnectionString = this.getconnectionstring(configuration);
-                ScreenName = SetScreenTitle((long)CommonScreenId.Master.RangeConfiguration, strConnectionString);
+                ScreenName = SetScreenTitle((int)CommonScreenId.Master.RangeConfiguration, strConnectionString);
                 GetPermissions();
             }
             catch (Exception Ex)
@@ -64,7 +64,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.RangeConfiguration
         /// </summary>
         public void GetPermissions()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((long)CommonScreenId.Master.RangeConfiguration, PermissionType.Create);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)CommonScreenId.Master.RangeConfiguration, PermissionType.Create);
         }
         /// <summary>
         /// OnPostLoadPermissions method returns the blood pressure range calculation setting
@@ -72,7 +72,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.RangeConfiguration
         public JsonResult OnPostLoadPermissions()
         {
             string bprange = ConfigurationHelper.GetUserConfigurationValue("Examination.BPRangeCalculation");
-            gt<string> result = new gt<string>(bprange);
+            ApiResult<string> result = new ApiResult<string>(bprange);
             return new JsonResult(result);
         }
 
@@ -106,9 +106,9 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.RangeConfiguration
                   });
             await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, 
                                                      SecuritySession.UserProfile.UserId, 
-                                                     SecuritySession.UserProfile.SessionId, (long)CommonScreenId.Master.RangeConfiguration, "Save", 
+                                                     SecuritySession.UserProfile.SessionId, (int)CommonScreenId.Master.RangeConfiguration, "Save", 
                                                      0, "", 
-                                                     (long)AuditEventEntityTypeId.Tabular, (long)AuditEventTypeCode.Updated, false, false, null);
+                                                     (int)AuditEventEntityTypeId.Tabular, (int)AuditEventTypeCode.Updated, false, false, null);
             return new JsonResult(1);
         }
     }

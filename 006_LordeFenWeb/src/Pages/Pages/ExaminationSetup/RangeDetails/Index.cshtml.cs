@@ -60,7 +60,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.RangeDetails
               IConfiguration configuration) : base(httpContextAccessor, _strConnectionString)
         {
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(CommonScreenId.RangeDetails, strConnectionString);
+            ScreenName = SetScreenTitle(CommonScreenId.Master.RangeDetails, strConnectionString);
             ddlDepatmentGroup = commonFunction.BindDropDownList().Result;
             hdnNavId = Convert.ToInt32((string)_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
             Configuration = configuration;
@@ -74,17 +74,17 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.RangeDetails
         /// </summary>
         public void GetPermissions()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(CommonScreenId.RangeDetails, PermissionType.Create);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(CommonScreenId.Master.RangeDetails, PermissionType.Create);
         }
 
         public JsonResult OnPostLoadPermissions()
         {
             var obj = new
             {
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(CommonScreenId.RangeDetails, PermissionType.Create),
-                AllowDelete = SecurityHelper.IsTaskPermissionAllowed(CommonScreenId.RangeDetails, PermissionType.Delete),
-                AllowPost = SecurityHelper.IsTaskPermissionAllowed(CommonScreenId.RangeDetails, PermissionType.Post),
-                AllowUpdate = SecurityHelper.IsTaskPermissionAllowed(CommonScreenId.RangeDetails, PermissionType.Update),
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(CommonScreenId.Master.RangeDetails, PermissionType.Create),
+                AllowDelete = SecurityHelper.IsTaskPermissionAllowed(CommonScreenId.Master.RangeDetails, PermissionType.Delete),
+                AllowPost = SecurityHelper.IsTaskPermissionAllowed(CommonScreenId.Master.RangeDetails, PermissionType.Post),
+                AllowUpdate = SecurityHelper.IsTaskPermissionAllowed(CommonScreenId.Master.RangeDetails, PermissionType.Update),
                 BPRangeCalculation = ConfigurationHelper.GetUserConfigurationValue("Examination.BPRangeCalculation")
             };
             return new JsonResult(obj);
@@ -119,7 +119,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.RangeDetails
             await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId,
                SecuritySession.UserProfile.UserId,
                SecuritySession.UserProfile.SessionId,
-            (long)CommonScreenId.RangeDetails,
+            (int)CommonScreenId.Master.RangeDetails,
                "Export",
                0, string.Empty, 3, 2023);
             return new JsonResult(string.Empty);
@@ -141,7 +141,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.RangeDetails
                 await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId,
                     SecuritySession.UserProfile.UserId,
                     SecuritySession.UserProfile.SessionId,
-                 (long)CommonScreenId.RangeDetails,
+                 (int)CommonScreenId.Master.RangeDetails,
                     "Save",
                     0, string.Empty, 3, 2023);
                 return new JsonResult(Result);

@@ -24,6 +24,7 @@ using System.Net.Http;
 using System.Text.Json;
 using System.Threading.Tasks;
 using System.Xml.Linq;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 namespace LordeFen.Web.Pages.Pages.ExaminationSetup.SetupGroupStatus
 {
     public class IndexModel : MasterPageModel
@@ -83,7 +84,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.SetupGroupStatus
             AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.ExaminationSetup.SetupGroupStatus, PermissionType.Update);
             AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.ExaminationSetup.SetupGroupStatus, PermissionType.Delete);
             AllowRead = SecurityHelper.IsTaskPermissionAllowed(TaskId.ExaminationSetup.SetupGroupStatus, PermissionType.Read);
-            AllowMHIScoreUpdate = SecurityHelper.IsTaskPermissionAllowed(TaskId.ExaminationSetupMHIScore, PermissionType.Update);
+            AllowMHIScoreUpdate = SecurityHelper.IsTaskPermissionAllowed(TaskId.ExaminationSetup.MHIScoreUpdate, PermissionType.Update);
         }
         public JsonResult OnPostFetchOrgId()
         {

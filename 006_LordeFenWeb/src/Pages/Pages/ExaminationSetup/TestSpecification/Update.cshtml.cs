@@ -145,7 +145,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.TestSpecification
                 entity.Id = Convert.ToInt32(json.Id);
                 entity.Title = json.Title.ToString();
                 entity.TestId = json.TestId.ToString();
-                entity.IsObsolete = (json.IsObsolete == false) ? false : true;
+                entity.IsObsolete = (json.IsObsolete == false) ? 0 : 1;
 
                 Result = await _Common.SaveOrUpdate(entity);
                 if (Result > 0)

@@ -100,7 +100,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.VisitTypeMaster
                     string actionstatus = (resultNumber == 11) ? "Update" : "Save";
 
                     await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId,
-                           SecuritySession.UserProfile.SessionId, Convert.ToInt64(BaseFrameworkBE.ClinicalInformationScreenId.ExaminationSetup.VisitTypeMaster),
+                           SecuritySession.UserProfile.SessionId, Convert.ToInt32(BaseFrameworkBE.ClinicalInformationScreenId.ExaminationSetup.VisitTypeMaster),
                            actionstatus, VisitTypeMaster.Id == 0 ? 0 : VisitTypeMaster.Id, "Id :" + VisitTypeMaster.Code, 3, 2023,
                            false, false, null);
                 }
@@ -143,7 +143,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.VisitTypeMaster
                     if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId) || SecuritySession.UserProfile.SessionId != null)
                     {
                         await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId,
-                          SecuritySession.UserProfile.SessionId, Convert.ToInt64(BaseFrameworkBE.ClinicalInformationScreenId.ExaminationSetup.VisitTypeMaster),
+                          SecuritySession.UserProfile.SessionId, Convert.ToInt32(BaseFrameworkBE.ClinicalInformationScreenId.ExaminationSetup.VisitTypeMaster),
                           "Delete", Convert.ToInt32(id), "Id-" + (id).ToString(), 3, 2023,
                           false, false, null);
                     }

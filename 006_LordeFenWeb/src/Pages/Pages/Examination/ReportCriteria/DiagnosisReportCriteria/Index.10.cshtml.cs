@@ -5,7 +5,6 @@ using Microsoft.IdentityModel.Tokens;
 using Newtonsoft.Json.Linq;
 using LordeFen.Core.Common;
 using LordeFen.Portal;
-using OfficeOpenXml;
 using Serilog;
 using System.Data;
 

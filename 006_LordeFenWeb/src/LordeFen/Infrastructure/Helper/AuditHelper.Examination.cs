@@ -1,0 +1,17 @@
+namespace LordeFen.Infrastructure.Helper
+{
+    /// <summary>
+    /// The forms in which the Examination pages call CreateAuditActivityLog; each writes the same row.
+    /// </summary>
+    public static partial class AuditHelper
+    {
+        public static Task CreateAuditActivityLog(int OrgId, long UserId, string SessionId, int ScreenId, string remarks)
+            => CreateAuditActivityLog(OrgId, UserId, SessionId, ScreenId, remarks, 0, "");
+
+        public static Task CreateAuditActivityLog(int orgId, long userId, string sessionId, int taskId, string activity, string displayText, int apId, long referenceId = 0)
+            => CreateAuditActivityLog(orgId, userId, sessionId, taskId, activity, referenceId, displayText, apId);
+
+        public static Task CreateAuditActivityLog(int orgId, long userId, string sessionId, int activityId, string activityType, string description, long recordId, int module, int action)
+            => CreateAuditActivityLog(orgId, userId, sessionId, activityId, activityType, recordId, description, module, action);
+    }
+}

@@ -1,0 +1,76 @@
+namespace LordeFen.Core.Framework.BaseFrameworkBE
+{
+    // Names the Examination and ExaminationSetup pages pass to the audit log and their saves.
+    // Values below 0 are placeholders: the ids are not in this repository.
+    public enum ApIdEnum { OccupationalHealth = -1 }
+
+    public enum AssessmentType { General = -1 }
+
+    public static class APPResources
+    {
+        public enum Report { GeneralTemplateTest = -1 }
+
+        public enum TransactionReturn
+        {
+            CodeAlreadyExist = -102,
+            NameAlreadyExist = -103
+        }
+    }
+
+    public enum BaseScreenId { Examination = -1 }
+
+    public static class AuditActions
+    {
+        public const string Update = "Update";
+        public const string Delete = "Delete";
+    }
+
+    public enum AuditLogClassType { ModuleWise = -1 }
+
+    public enum ApplicationType { OCCUHEALTHAPP = -1 }
+
+    public enum UserActivitytype { Create, Update }
+
+    public enum TaskActionType { Create, Save, Search, Update }
+
+    public enum EnumActionType { Create, Update, Search }
+
+    public enum AuditLoginType { Create = -1 }
+
+    public static class AuditTrailCategory { public const int Administration = -1; }
+
+    public enum Categories { ExaminationSetup = -1 }
+
+    public enum PagePermission { TaskValue = -1 }
+
+    public enum ProjectEnum { LordeFen = -1 }
+
+    public enum LordeFenNavigationEnum { LordeFen = -1 }
+
+    public enum AppplicationId { ClinicalInformation = -1 }
+
+    public enum AuditEventEntityTypeId { Tabular = -1 }
+
+    public enum AuditEventTypeCode { Updated = -1 }
+
+    public enum appScreen { ExaminationSetup = -1 }
+
+    public enum appAction { Examination = -1 }
+
+    public enum AuditScreenID { ExaminationSetup = -1 }
+}
+
+namespace LordeFen.Core
+{
+    public enum ScreenId { Examination = -1 }
+}
+
+namespace LordeFen.Core.Framework.BaseFrameworkBE
+{
+    public enum ReportId
+    {
+        ExaminationSetup_SetupGroupStatus_UpdateMHIScore = -1,
+        Examination_SummaryReport = -2,
+        Examination_SummaryReportIsObsolete = -3
+    }
+}
