@@ -267,7 +267,8 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
             CounsellingRemarkMaster = 20517,
             DataEntryTemplate = 20760,
             VisitTypeMaster = 20924,
-            OPDFitnessStatusMaster = 20925
+            OPDFitnessStatusMaster = 20925,
+            TargetGroupSetup = -1
         }
         /// <summary>
         /// These are medical records screens.

@@ -74,3 +74,23 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
         Examination_SummaryReportIsObsolete = -3
     }
 }
+
+namespace LordeFen.Core.Framework.BaseFrameworkBE
+{
+    public enum ActivityLogType { Insert = -1, Update = -2 }
+
+    public static partial class StoredProcedures
+    {
+        public const string pSite_BindStoreLocationDdlList = "SELECT SLM.Id AS Value, SLM.Title AS Text FROM sIp.tStoreLocationMaster SLM INNER JOIN sSecurity.tUserLocation UL ON UL.StoreLocationId = SLM.Id WHERE UL.UserId = @rUserId AND SLM.OrgId = @rOrgId AND SLM.IsObsolete = @rIsObsolete ORDER BY SLM.Title";
+    }
+}
+
+namespace LordeFen.Core.Data
+{
+    public class Scripts
+    {
+        public string GenericSQL { get; } = "SELECT Id AS Value, Title AS Text FROM sExamination.tGeneralTemplateMaster WHERE IsObsolete = @rIsObsolete AND OrgId = @rOrgId ORDER BY Title";
+
+        public static Scripts GetConnectionString() => new Scripts();
+    }
+}

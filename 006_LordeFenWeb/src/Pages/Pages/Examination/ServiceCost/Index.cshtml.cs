@@ -303,7 +303,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ServiceCost
 
                 if (selectstoredServiceList != null)
                 {
-                    var ds2 = LordeFen.Core.Common.ConvertDatasetFromList.ToDataSet(selectstoredServiceList);
+                    var ds2 = LordeFen.Report.Pages.ConvertDatasetFromList.ToDataSet(selectstoredServiceList);
                     DataView view_ds2 = new DataView(ds2.Tables[0]);
                     DataTable distinctstoredValues = view_ds2.ToTable(false, "Id");
                     string IDs = "";
@@ -330,7 +330,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ServiceCost
                         sqlParam[0] = clConnObj.GetSqlParam("@rIDs", SqlDbType.VarChar, 200, IDs);
                         sqlParam[1] = clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, SecuritySession.UserProfile.OrgId.ToString());
                         sqlParam[2] = clConnObj.GetSqlParam("@rStoreLocationId", SqlDbType.Int, SecuritySession.UserProfile.StoreLocationId.ToString());
-                        var dt = clConnObj.ExecuteNonQuerySQL("[sOrderEntry].[pDeleteServiceCost]", sqlParam);
+                        clConnObj.ExecuteNonQuerySQL("[sOrderEntry].[pDeleteServiceCost]", sqlParam);
                     }
                 }
 
@@ -341,7 +341,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ServiceCost
                     if (selectServiceList != null)
                     {
 
-                        var ds = LordeFen.Core.Common.ConvertDatasetFromList.ToDataSet(selectServiceList);
+                        var ds = LordeFen.Report.Pages.ConvertDatasetFromList.ToDataSet(selectServiceList);
 
                         DataView view = new DataView(ds.Tables[0]);
                         view.RowFilter = "ServiceCost > 0";

@@ -20,6 +20,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Threading.Tasks;
+using LordeFen.Report.Pages;
 
 
 namespace LordeFen.Web.Pages.Pages.Examination.ServiceCostParameterWise
@@ -193,7 +194,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ServiceCostParameterWise
             else if (Request.Form["Apply"].Count > 0)
             {
                 BindDropDownList();
-                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (long)ClinicalInformationScreenId.Examination.ServiceCostParameterWise, "Apply", 0, "", 3, 2023, false, false, null);
+                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)ClinicalInformationScreenId.Examination.ServiceCostParameterWise, "Apply", 0, "", 3, 2023, false, false, null);
                 IsViewCostTab = true;
                 return Page();
             }
@@ -202,7 +203,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ServiceCostParameterWise
                 if (validatesave())
                 {
                     GetServiceList();
-                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (long)ClinicalInformationScreenId.Examination.ServiceCostParameterWise, "Search", 0, "", 3, 2023, false, false, null);
+                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)ClinicalInformationScreenId.Examination.ServiceCostParameterWise, "Search", 0, "", 3, 2023, false, false, null);
                     ModelState.Clear();
                 }
                 IsViewCostTab = false;
@@ -585,7 +586,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ServiceCostParameterWise
                     }
                     GetServiceList();
                     TempData["Message"] = "Saved Successfully";
-                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (long)ClinicalInformationScreenId.Examination.ServiceCostParameterWise, "Save", 0, "", 3, 2023, false, false, null);
+                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)ClinicalInformationScreenId.Examination.ServiceCostParameterWise, "Save", 0, "", 3, 2023, false, false, null);
                     ClearSearchCriteria();
                 
 

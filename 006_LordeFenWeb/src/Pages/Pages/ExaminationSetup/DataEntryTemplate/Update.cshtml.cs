@@ -37,7 +37,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.DataEntryTemplate
         }
         private clConn clConnObj { get { return new clConn(strConnectionString); } }
         [BindProperty]
-        public DataEntryTemplatePurposeMaster dataEntryTemplate { get; set; }
+        public LordeFen.Core.Business.ClinicalInformationBE.DataEntryTemplate dataEntryTemplate { get; set; }
 
         public DataEntryDB DataEntrySubTypeMasterDB
         {
@@ -193,7 +193,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.DataEntryTemplate
                                          clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, SecuritySession.UserProfile.OrgId.ToString()),
                                          clConnObj.GetSqlParam("@rMainTypeId", SqlDbType.Int, Convert.ToInt32(d.ddlExaminationTypeId.Value).ToString())
                     );
-                var result = new JsonResult(clConnObj.DataTableToJSONArray(ds.Tables[0], isDateSpecificFormat: false));
+                var result = new JsonResult(clConnObj.DataTableToJSONArray(ds.Tables[0], isAllowDateTime: false));
                 return result;
             }
             catch (Exception ex)

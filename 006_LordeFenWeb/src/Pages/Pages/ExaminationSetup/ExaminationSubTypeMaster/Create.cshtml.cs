@@ -15,6 +15,7 @@ using LordeFen.SessionHelper;
 using LordeFen.Web.Controllers;
 using LordeFen.Web.Pages.Pages.ExaminationSetup.ExaminationSubTypeMaster;
 using System.Data;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 
 namespace LordeFen.Web.Pages.Pages.ExaminationSetup.ExaminationSubTypeMaster
 {

@@ -50,7 +50,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.ExecutiveSetup
             List<SelectListItem> obj = new List<SelectListItem>();
             try
             {
-                var query = LordeFen.Core.Common.Query.getCommonPickListValue;
+                var query = Query.getCommonPickListValue;
                 var DepartmentList = await clConnObj.ExecuteSQLAsync<SelectListItem>(query, CommandType.Text,
                                          clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.Bit, false.ToString()),
                                          clConnObj.GetSqlParam("@rMainTypeId", SqlDbType.Bit, 4, "6"),
@@ -70,7 +70,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.ExecutiveSetup
             List<SelectListItem> obj = new List<SelectListItem>();
             try
             {
-                var query = LordeFen.Core.Common.Query.getSubType;
+                var query = Query.getSubType;
                 var SubTypeList = await clConnObj.ExecuteSQLAsync<SelectListItem>(query, CommandType.Text,
                                          clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.Bit, false.ToString()),
                                          clConnObj.GetSqlParam("@rMainTypeId", SqlDbType.Bit, 4, "6"),
@@ -90,7 +90,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.ExecutiveSetup
             List<SelectListItem> obj = new List<SelectListItem>();
             try
             {
-                var query = LordeFen.Core.Common.Query.getGender;
+                var query = Query.getGender;
                 var GenderList = await clConnObj.ExecuteSQLAsync<SelectListItem>(query, CommandType.Text,
                                          clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.Bit, false.ToString()),
                                          clConnObj.GetSqlParam("@rMainTypeId", SqlDbType.Bit, 4, "6"),
@@ -110,7 +110,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.ExecutiveSetup
             List<SelectListItem> obj = new List<SelectListItem>();
             try
             {
-                var query = LordeFen.Core.Common.Query.getProcessType;
+                var query = Query.getProcessType;
                 var ProcessTypeList = await clConnObj.ExecuteSQLAsync<SelectListItem>(query, CommandType.Text,
                                          clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.Bit, false.ToString()),
                                          clConnObj.GetSqlParam("@rMainTypeId", SqlDbType.Bit, 4, "6"),

@@ -19,6 +19,7 @@ using LordeFen.Core.Common;
 using System;
 using System.Threading.Tasks;
 using LordeFen.Core;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 
 namespace LordeFen.Web.Pages.Pages.ExaminationSetup.SetupGroupMaster
 {

@@ -19,6 +19,7 @@ using Microsoft.AspNetCore.Http;
 using System.Threading.Tasks;
 using LordeFen.Core.Framework;
 using Microsoft.AspNetCore.Hosting;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 
 namespace LordeFen.Web.Pages.Pages.ExaminationSetup.SetupGroupMaster
 {

@@ -54,7 +54,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.TargetGroupSetup
             // injected options, so every database call on this page uses the configured value.
             strConnectionString = getconnectionstring(configuration);
             appSetting = _appSetting;
-            ScreenName = base.SetScreenTitle(BaseFrameworkBE.ClinicalInformationScreenId.ExaminationSetup, strConnectionString);
+            ScreenName = base.SetScreenTitle(BaseFrameworkBE.ClinicalInformationScreenId.ExaminationSetup.TargetGroupSetup, strConnectionString);
             // This runs in the constructor, so the department group list is loaded synchronously
             // on every request, posts included.
             ddlDepatmentGroup = commonFunction.BindDropDownList().Result;
@@ -150,7 +150,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.TargetGroupSetup
             await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId,
                                                                                 SecuritySession.UserProfile.UserId,
                                                                                 SecuritySession.UserProfile.SessionId,
-                                                                                ((int)BaseFrameworkBE.ClinicalInformationScreenId.ExaminationSetup),
+                                                                                ((int)BaseFrameworkBE.ClinicalInformationScreenId.ExaminationSetup.TargetGroupSetup),
                                                                                 "Save", 0, "",
                                                                                 3,
                                                                                 2023,
@@ -173,7 +173,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.TargetGroupSetup
             await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId,
                                SecuritySession.UserProfile.UserId,
                                SecuritySession.UserProfile.SessionId,
-                               ((int)BaseFrameworkBE.ClinicalInformationScreenId.ExaminationSetup),
+                               ((int)BaseFrameworkBE.ClinicalInformationScreenId.ExaminationSetup.TargetGroupSetup),
                                "Import from template", 0, "",
                                3,
                                2023,
