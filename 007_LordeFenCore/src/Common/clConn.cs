@@ -1127,5 +1127,21 @@ namespace LordeFen.Core.Common
             }
             return list;
         }
+
+        /// <summary>
+        /// Query texts the screens read by name. Their text is not in this repository.
+        /// </summary>
+        public static class clConstants
+        {
+            public static readonly string gfn_query_DepartmentGroupLists = "";
+            public static readonly string gfn_query_getAllLocationCommonList = "";
+            public static readonly string gfn_query_getAllLocationCommonListALL = "";
+            public static readonly string gfn_query_spEvSetupTestAppointStatus = "";
+            public static readonly string gfn_query_spEvSetupTests = "";
+            public static readonly string queryGetDoctorList = "";
+            public static readonly string queryWithoutReplaceStoreLocationId = "";
+            public static readonly string query_get_DepartmentLists = "";
+            public static readonly string query_vStatusMaster = "";
+        }
     }
 }
