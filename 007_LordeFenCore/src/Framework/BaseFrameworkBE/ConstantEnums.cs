@@ -511,6 +511,18 @@ public enum PermissionType
     isAdd = Create,
     isModify = Update,
     isDelete = Delete,
+    // Names under which the Examination and ExaminationSetup pages ask for them.
+    CreateRecord = Create,
+    Creation = Create,
+    CanCreate = Create,
+    CreateNewEntity = Create,
+    Deletion = Delete,
+    DeleteDataInEditView = Delete,
+    ModifyInformation = Update,
+    EditDataInEditView = Update,
+    Post = -101,
+    SuperUser = -102,
+    DeleteSessionData = -103,
 }
 public enum LLMEnum
 {
@@ -544,7 +556,9 @@ public enum ReportType
     PmrGridViewer = -1,
     Crystal = -2,
     View = -5,
-    Tabular = -7
+    Tabular = -7,
+    pdf = PDF,
+    Pdf = PDF,
 }
 
 /// <summary>
@@ -557,5 +571,6 @@ public enum ReportOrientation
     Vertical = Portrait,
     P = Portrait,
     Horizontal = Landscape,
-    Portarait = Portrait
+    Portarait = Portrait,
+    Potrait = Portrait
 }

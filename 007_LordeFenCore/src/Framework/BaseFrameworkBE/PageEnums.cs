@@ -1,19 +1,6 @@
 namespace LordeFen.Core.Framework.BaseFrameworkBE
 {
     /// <summary>
-    /// The audit log's activity words: a member's name is the text written.
-    /// </summary>
-    public enum AuditActions
-    {
-        View,
-        Search,
-        Create,
-        Update,
-        Delete,
-        Save
-    }
-
-    /// <summary>
     /// Results the master screens read back from their save and delete procedures.
     /// </summary>
     public enum DBStatus

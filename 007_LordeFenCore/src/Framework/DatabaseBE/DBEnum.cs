@@ -440,6 +440,10 @@ namespace LordeFen.Core.Framework.DatabaseBE
         tStateMaster = Common_StateMaster,
         sCommonAreaMaster = Common_AreaMaster,
         LocationSubGroupMaster = sCommon_tLocationSubGroupMaster,
+        // Names under which the Examination pages read tables listed above.
+        DiseaseMaster = sExamination_tDiseaseMaster,
+        GeneralTemplateMaster = sExamination_tGeneralTemplateMaster,
+        SubTypeMaster = sExamination_tSubTypeMaster,
     }
 
     /// <summary>
