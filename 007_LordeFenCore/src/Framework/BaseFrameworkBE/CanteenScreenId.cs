@@ -21,7 +21,9 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
             CanteenReport = 20449,
             EmployeeHygieneParameter = 20652,
             CheckingParameterMaster = 20653,
-            CheckingParameterItemMaster = 20654
+            CheckingParameterItemMaster = 20654,
+            DignosisTrackerTipMaster = DiagnosisTrackerTipsMaster,
+            ManageDiagnosistipMaster = DiagnosisTrackerTipsMaster
         }
     }
 }

@@ -977,7 +977,8 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
             /// 20363 is also MIS.ImportHealthIndexParameter.
             /// </summary>
             HealthIndexParameter = 20363,
-            HealthCardParameters = 20499
+            HealthCardParameters = 20499,
+            DiagnosisTrackerDisplay = 20342
         }
         public enum Other
         {

@@ -16,7 +16,7 @@ namespace LordeFen.Infrastructure.Helper
         /// Writes nothing when auditing is disabled. Activity and RecordDetail must not be null:
         /// their ToString calls throw, which surfaces as the generic audit error.
         /// </summary>
-        public static async Task CreateAuditActivityLog(int OrgId, long UserId, string SessionId, int ScreenId, string Activity, long RecordSourceId, string RecordDetail, int OSType = 3, int SourceTypeId = 2023, Boolean _IsEnable = false, Boolean isMobile = false, string? ScreenDetails = null)
+        public static async Task CreateAuditActivityLog(int OrgId, long UserId, string SessionId, int ScreenId, string Activity, long RecordSourceId = 0, string RecordDetail = "", int OSType = 3, int SourceTypeId = 2023, Boolean _IsEnable = false, Boolean isMobile = false, string? ScreenDetails = null)
         {
             try
             {

@@ -25,7 +25,7 @@ namespace LordeFen.Web.Pages.Pages.HealthTracker.DiagnosisTracker
                 dynamic dm = JObject.Parse(Obj.ToString());
 
                 // Organisation comes from the session, never from the request.
-                DataSet result = await clConnObj.getDataSetAsync(CommandType.StoredProcedure, "sExamination.pExaminationRoundGroupGet",
+                DataSet result = await clConnObj.getDataSetAsync("sExamination.pExaminationRoundGroupGet", CommandType.StoredProcedure,
                     clConnObj.GetSqlParam("@rMainTypeId", SqlDbType.Int, dm.ExaminationType.ToString()),
                     clConnObj.GetSqlParam("@rOrgid", SqlDbType.Int, SecuritySession.UserProfile.OrgId.ToString())
                     );

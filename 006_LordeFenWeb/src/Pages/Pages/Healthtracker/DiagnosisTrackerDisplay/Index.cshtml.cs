@@ -120,7 +120,7 @@ namespace LordeFen.Web.Pages.Pages.HealthTracker.DiagnosisTrackerDisplay
                     // The audit entry is written before the save, so a save that then throws still
                     // leaves a "Save" entry in the log. It is skipped when the session has no
                     // SessionId, but the save still runs.
-                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId,SecuritySession.UserProfile.UserId,SecuritySession.UserProfile.SessionId,Convert.ToInt32(MISScreenId.MIS.DiagnosisTrackerDisplay), "Save",0,"",Convert.ToInt32(FormMode.Edit),2023, blnLogDB: false, jsonData: null);
+                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId,SecuritySession.UserProfile.UserId,SecuritySession.UserProfile.SessionId,Convert.ToInt32(MISScreenId.MIS.DiagnosisTrackerDisplay), "Save",0,"",Convert.ToInt32(FormMode.Edit),2023);
                 }
                 // The raw body text is passed on, not the parsed object. The earlier Parse only
                 // makes sure the body is a JSON object; malformed input throws before anything is

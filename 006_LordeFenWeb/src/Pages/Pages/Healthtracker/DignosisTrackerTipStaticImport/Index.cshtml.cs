@@ -16,7 +16,7 @@ using System.Threading.Tasks;
 using Microsoft.Extensions.Configuration;
 using Microsoft.AspNetCore.Http;
 
-namespace LordeFen.Web.Pages.Pages.Healthtracker.DignosisTrackerTipStaticImport
+namespace LordeFen.Web.Pages.Pages.HealthTracker.DignosisTrackerTipStaticImport
 {
     /// <summary>
     /// Page handlers for choosing which diagnosis tracker tips the organisation displays.

@@ -13,7 +13,7 @@ using System.IO;
 using System.Security;
 using System.Security.Cryptography;
 
-namespace LordeFen.Web.Pages.Pages.Healthtracker.LSDDiagnosisSearch
+namespace LordeFen.Web.Pages.Pages.HealthTracker.LSDDiagnosisSearch
 {
     public partial class IndexModel : MasterPageModel
     {

@@ -14,7 +14,7 @@ using Microsoft.Extensions.Configuration;
 using Newtonsoft.Json.Linq;
 #endregion
 
-namespace LordeFen.Web.Pages.Pages.Healthtracker.LSDDiagnosisSearch
+namespace LordeFen.Web.Pages.Pages.HealthTracker.LSDDiagnosisSearch
 {
     public partial class IndexModel : MasterPageModel
     {

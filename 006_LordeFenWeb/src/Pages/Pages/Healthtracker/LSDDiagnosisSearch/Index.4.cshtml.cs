@@ -2,7 +2,7 @@ using System.Data;
 using Microsoft.AspNetCore.Mvc;
 using Newtonsoft.Json.Linq;
 
-namespace LordeFen.Web.Pages.Pages.Healthtracker.LSDDiagnosisSearch
+namespace LordeFen.Web.Pages.Pages.HealthTracker.LSDDiagnosisSearch
 {
     public partial class IndexModel : MasterPageModel
     {

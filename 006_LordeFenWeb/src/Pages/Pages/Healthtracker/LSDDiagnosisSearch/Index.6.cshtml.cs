@@ -6,7 +6,7 @@ using System.Data;
 using System.Threading.Tasks;
 using LordeFen.Core.Common;
 
-namespace LordeFen.Web.Pages.Pages.Healthtracker.LSDDiagnosisSearch
+namespace LordeFen.Web.Pages.Pages.HealthTracker.LSDDiagnosisSearch
 {
     public partial class IndexModel :MasterPageModel
     {

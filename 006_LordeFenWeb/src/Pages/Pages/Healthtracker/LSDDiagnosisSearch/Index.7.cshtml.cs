@@ -9,7 +9,7 @@ using Newtonsoft.Json.Linq;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
 
-namespace LordeFen.Web.Pages.Pages.Healthtracker.LSDDiagnosisSearch
+namespace LordeFen.Web.Pages.Pages.HealthTracker.LSDDiagnosisSearch
 { 
  
     public partial class IndexModel : MasterPageModel

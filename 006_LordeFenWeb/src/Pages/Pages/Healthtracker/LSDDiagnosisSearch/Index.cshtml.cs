@@ -11,7 +11,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Threading.Tasks;
 using LordeFen.Infrastructure.Business.Communication.CommunicationDA;
-namespace LordeFen.Web.Pages.Pages.Healthtracker.LSDDiagnosisSearch
+namespace LordeFen.Web.Pages.Pages.HealthTracker.LSDDiagnosisSearch
 {
     public partial class IndexModel : MasterPageModel
     {

@@ -7,7 +7,7 @@ using Newtonsoft.Json.Linq;
 using LordeFen.Core.Common;
 using LordeFen.SessionHelper;
 
-namespace LordeFen.Web.Pages.Pages.Healthtracker.LSDDiagnosisSearch
+namespace LordeFen.Web.Pages.Pages.HealthTracker.LSDDiagnosisSearch
 {
     public partial class IndexModel : MasterPageModel
     {

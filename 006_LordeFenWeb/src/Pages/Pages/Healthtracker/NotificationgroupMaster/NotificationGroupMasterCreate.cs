@@ -15,7 +15,7 @@ using Quartz.Util;
 using System.Data;
 using System.Diagnostics.Tracing;
 
-namespace LordeFen.Web.Pages.Pages.Healthtracker.NotificationgroupMaster
+namespace LordeFen.Web.Pages.Pages.HealthTracker.NotificationgroupMaster
 {
 	/// <summary>
 	/// Holds the connection options and configuration for callers that need both.

@@ -20,7 +20,7 @@ using Microsoft.Extensions.Configuration;
 using Serilog;
 using Microsoft.Data.SqlClient;
 
-namespace LordeFen.Web.Pages.Pages.Healthtracker.NotificationgroupMaster
+namespace LordeFen.Web.Pages.Pages.HealthTracker.NotificationgroupMaster
 {
     public class UpdateModel : MasterPageModel
     {

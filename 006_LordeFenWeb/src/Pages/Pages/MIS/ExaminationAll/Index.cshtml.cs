@@ -312,7 +312,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.ExaminationAll
             int pStoreLocationId = aData.Value<int?>("StoreLocationId") ?? 0;
             int pRoundGroupId = aData.Value<int?>("RoundGroupId") ?? 0;
 
-            DataSet ds = await ExaminationService().BindRounds(pLocationMainGroupId, SecuritySession.UserProfile.OrgId, pStoreLocationId, pRoundGroupId, 0, false);
+            DataSet ds = await ExaminationService().BindRounds(pLocationMainGroupId, SecuritySession.UserProfile.OrgId, pStoreLocationId, pRoundGroupId, 0);
             return GetJsonResult(ds);
         }
 

@@ -332,7 +332,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.HealthIndexParameterMaster
                 {
                     // An audit entry is written only after a successful save or update. Failures
                     // are never audited.
-                    await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SessionHelper.SecuritySession.UserProfile.OrgId, SessionHelper.SecuritySession.UserProfile.UserId, SessionHelper.SecuritySession.UserProfile.SessionId,(int)AuditScreenEnum.HealthIndexParameterGrid, "Update", 0, "Id-" + HealthIndexParameterData.Id);
+                    await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SessionHelper.SecuritySession.UserProfile.OrgId, SessionHelper.SecuritySession.UserProfile.UserId, SessionHelper.SecuritySession.UserProfile.SessionId,(int)LordeFen.Core.Framework.BaseFrameworkBE.MISScreenId.Master.HealthIndexParameterMaster, "Update", 0, "Id-" + HealthIndexParameterData.Id);
                     return new Dictionary<string, string>
                     {
                        { "Id", "1" },
@@ -341,7 +341,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.HealthIndexParameterMaster
                 }
                 else
                 {
-                    await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SessionHelper.SecuritySession.UserProfile.OrgId, SessionHelper.SecuritySession.UserProfile.UserId, SessionHelper.SecuritySession.UserProfile.SessionId, (int)AuditScreenEnum.HealthIndexParameterGrid, "Save", 0, "Id-" + IdHiddenField);
+                    await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SessionHelper.SecuritySession.UserProfile.OrgId, SessionHelper.SecuritySession.UserProfile.UserId, SessionHelper.SecuritySession.UserProfile.SessionId, (int)LordeFen.Core.Framework.BaseFrameworkBE.MISScreenId.Master.HealthIndexParameterMaster, "Save", 0, "Id-" + IdHiddenField);
                     return new Dictionary<string, string>
                     {
                        { "Id", "1"},

@@ -284,7 +284,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.HealthIndexParameterMaster
             List<SelectListItem> listName = new List<SelectListItem>();
             List<SelectListItem> listName1 = new List<SelectListItem>();
             List<SelectListItem> listName2 = new List<SelectListItem>();
-            DataSet VitalDropdownds = await _Common.LoadAllDropDown();
+            DataSet VitalDropdownds = await _Common.LoadAllDropDown(null);
             for (int i = 0; i < VitalDropdownds.Tables[0].Rows.Count; i++)
             {
                 listName.Add(new SelectListItem

@@ -41,8 +41,8 @@ namespace LordeFen.Web.Pages.Pages.MIS.ImportHealthIndexParameters
         }
         private void GetPermission()
         {
-            AllowRead = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.OrderEntry, PermissionType.Read);
-            AllowUpdate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.OrderEntry, PermissionType.UpdateDelete);
+            AllowRead = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.MIS.ImportHealthIndexParameter, PermissionType.Read);
+            AllowUpdate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.MIS.ImportHealthIndexParameter, PermissionType.UpdateDelete);
         }
         public void OnGet()
         {
@@ -64,10 +64,10 @@ namespace LordeFen.Web.Pages.Pages.MIS.ImportHealthIndexParameters
             dtPermisions.Columns.Add(deletecolumn);
             dtPermisions.Columns.Add(printcolumn);
             DataRow drPermissions = dtPermisions.NewRow();
-            var isCreateAllowed = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.OrderEntry, PermissionType.Create);
-            var isEditAllowed = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.OrderEntry, PermissionType.Update);
-            var isDeleteAllowed = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.OrderEntry, PermissionType.Delete);
-            var isPrintAllowed = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.OrderEntry, PermissionType.Print);
+            var isCreateAllowed = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.MIS.ImportHealthIndexParameter, PermissionType.Create);
+            var isEditAllowed = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.MIS.ImportHealthIndexParameter, PermissionType.Update);
+            var isDeleteAllowed = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.MIS.ImportHealthIndexParameter, PermissionType.Delete);
+            var isPrintAllowed = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.MIS.ImportHealthIndexParameter, PermissionType.Print);
             drPermissions["CreatePermission"] = isCreateAllowed;
             drPermissions["EditPermission"] = isEditAllowed;
             drPermissions["DeletePermission"] = isDeleteAllowed;
@@ -113,7 +113,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.ImportHealthIndexParameters
                 await _TestParameterDB.SaveHealthIndexParametersN(SessionHelper.SecuritySession.UserProfile.OrgId, SessionHelper.SecuritySession.UserProfile.UserId, Indexcode);
                 if (!string.IsNullOrEmpty(SessionHelper.SecuritySession.UserProfile.SessionId))
                 {
-                    await CreateAuditActivityLog(SessionHelper.SecuritySession.UserProfile.OrgId, SessionHelper.SecuritySession.UserProfile.UserId, SessionHelper.SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.TaskId.OrderEntry, "Save", 0, "", 3, 2023, false, false, null);
+                    await CreateAuditActivityLog(SessionHelper.SecuritySession.UserProfile.OrgId, SessionHelper.SecuritySession.UserProfile.UserId, SessionHelper.SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.TaskId.MIS.ImportHealthIndexParameter, "Save", 0, "", 3, 2023, false, false, null);
                 }
                 status = 1;
             }

@@ -57,7 +57,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.ParameterDetails
                 // Any exception from here on is only logged. Later assignments are then skipped,
                 // and hdnNavId stays null.
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(Activity.MISScreenId.MIS, strConnectionString);
+                ScreenName = SetScreenTitle(Activity.MISScreenId.MIS.ParameterDetails, strConnectionString);
                 Configuration = configuration;
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
             }

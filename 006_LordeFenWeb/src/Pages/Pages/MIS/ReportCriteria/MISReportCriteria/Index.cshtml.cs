@@ -200,16 +200,16 @@ namespace LordeFen.Web.Pages.Pages.MIS.ReportCriteria.MISReportCriteria
         public List<SelectListItem> LoadReportDropDown()
         {
             var Result = new List<SelectListItem>();
-            List<ReportDetail> lstReports = new List<ReportDetail>();
+            List<SelectListItem> lstReports = new List<SelectListItem>();
             try
             {
                 // Only reports the current user may see under the MIS screen are listed. A failure
                 // is logged and yields an empty list, so the page still renders.
-                lstReports = SecurityServiceClient.GetReportDropDownData(LordeFen.SessionHelper.SecuritySession.UserProfile.UserId, (int)LordeFen.Core.Framework.BaseFrameworkBE.ScreenName.MIS);
+                lstReports = SecurityServiceClient.GetReportDropDownData(LordeFen.SessionHelper.SecuritySession.UserProfile.UserId, (int)LordeFen.Core.Framework.DatabaseBE.ReportGroup.MISReport);
                 List<SelectListItem> lstselectitem = lstReports.ConvertAll(p => new SelectListItem()
                 {
-                    Text = p.Name.ToString(),
-                    Value = p.Id.ToString(),
+                    Text = p.Text,
+                    Value = p.Value,
                     Selected = false
                 });
                 return lstselectitem;
@@ -346,7 +346,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.ReportCriteria.MISReportCriteria
                     sproc.TableName = @"pRptSummary";
                     sproc.Parameters = GetParameters(Report, FromDate, ToDate, Filter, TargetGroupId, ContractorId, ContractorName);
                     reportDetailData.SProc.Add(sproc);
-                    reportDetailData.DataSetType = typeof(SummaryReport);
+                    reportDetailData.DataSetType = typeof(LordeFen.Report.Datasets.MIS.SummaryReport);
                     reportDetailData.ReportType = ReportType.PDF;
                     reportDetailData.ReportOrientation = ReportOrientation.Portrait;
                     reportDetailData.PrintedBy = LordeFen.SessionHelper.SecuritySession.UserProfile.UserId;
@@ -358,7 +358,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.ReportCriteria.MISReportCriteria
                     sproc.TableName = @"pRptOPDAnalysis";
                     sproc.Parameters = GetParameters(Report, FromDate, ToDate, Filter, TargetGroupId, ContractorId, ContractorName);
                     reportDetailData.SProc.Add(sproc);
-                    reportDetailData.DataSetType = typeof(OpdAnalysis);
+                    reportDetailData.DataSetType = typeof(LordeFen.Report.Datasets.MIS.OpdAnalysis);
                     reportDetailData.ReportType = ReportType.PDF;
                     reportDetailData.ReportOrientation = ReportOrientation.Portrait;
                     reportDetailData.PrintedBy = LordeFen.SessionHelper.SecuritySession.UserProfile.UserId;

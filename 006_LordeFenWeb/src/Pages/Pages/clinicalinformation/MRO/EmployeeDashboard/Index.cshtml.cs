@@ -80,7 +80,7 @@ namespace LordeFen.Web.Pages.Pages.clinicalinformation.MRO.EmployeeDashboard
 
         private void SetPermissions()
         {
-            AllowRead = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId.EmployeeCenter, PermissionType.Read);
+            AllowRead = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(TaskId.EmployeeCenter.EmployeeMedicalRecords, PermissionType.Read);
         }
         public override void OnPageHandlerExecuting(PageHandlerExecutingContext context)
         {

@@ -78,7 +78,7 @@ namespace LordeFen.Web.Pages.Pages.clinicalinformation.MRO.EmployeeHistory
         private void GetPermission()
         {
             AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.MRO.EmployeeHistory, PermissionType.Create);
-            AllowRead = SecurityHelper.IsTaskPermissionAllowed(TaskId.EmployeeCenter, PermissionType.Read);
+            AllowRead = SecurityHelper.IsTaskPermissionAllowed(TaskId.EmployeeCenter.EmployeeMedicalRecords, PermissionType.Read);
         }
 
         public void OnGet()

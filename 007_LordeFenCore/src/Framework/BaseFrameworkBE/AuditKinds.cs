@@ -1,0 +1,32 @@
+namespace LordeFen.Core.Framework.BaseFrameworkBE
+{
+    public enum AuditActionType
+    {
+        New = -1
+    }
+
+    public enum AuditChangeType
+    {
+        Insert = -1
+    }
+
+    public enum TaskAudit
+    {
+        Mis = -1
+    }
+
+    public enum MISModuleEnum
+    {
+        Master = -1
+    }
+
+    public enum FormMode
+    {
+        Edit = -1
+    }
+
+    public static class AdditionalOperationAlias
+    {
+        public const int Order = -1;
+    }
+}
