@@ -1057,5 +1057,10 @@ namespace LordeFen.Core.Common
             }
             return page;
         }
+
+        public string GetToStringFromDynamicObject(object obj)
+        {
+            return obj == null ? string.Empty : JsonConvert.SerializeObject(obj);
+        }
     }
 }

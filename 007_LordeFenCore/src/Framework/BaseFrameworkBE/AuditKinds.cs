@@ -25,6 +25,21 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
         Edit = -1
     }
 
+    public enum clAppModuleNames
+    {
+        MIS = -1
+    }
+
+    public enum EventMaster
+    {
+        DiagnosisParameterTips = -1
+    }
+
+    public enum clStatus
+    {
+        Success = 1
+    }
+
     public static class AdditionalOperationAlias
     {
         public const int Order = -1;

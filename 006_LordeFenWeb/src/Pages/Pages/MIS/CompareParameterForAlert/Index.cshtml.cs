@@ -22,6 +22,7 @@ using LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA;
 using LordeFen.Infrastructure.Business.Communication.CommunicationBL;
 using LordeFen.Infrastructure.Business.Communication.CommunicationDA;
 using LordeFen.Infrastructure.Component;
+using LordeFen.Infrastructure.Component.Alert.AlertNotification;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
 using Serilog;
@@ -116,7 +117,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.CompareParameterForAlert
         }
         public async Task BindPeriodicData()
         {
-            List<Examination> lstTemplateSetup = await DBObject.PeriodicSetupGet(SecuritySession.UserProfile.StoreLocationId);
+            List<LordeFen.Core.Business.ClinicalInformationBE.Examination> lstTemplateSetup = await DBObject.PeriodicSetupGet(SecuritySession.UserProfile.StoreLocationId);
             PeriodicRoundList = lstTemplateSetup.Select(m => new GetPeriodicRoundList {
                 PeriodicId = m.Id,
                 PeriodicName = m.Setup
@@ -124,7 +125,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.CompareParameterForAlert
         }
         public async Task BindParameterData()
         {
-            List<Examination> lstTemplateSetup = await DBObject.ParameterAlertGet(SecuritySession.UserProfile.OrgId);
+            List<LordeFen.Core.Business.ClinicalInformationBE.Examination> lstTemplateSetup = await DBObject.ParameterAlertGet(SecuritySession.UserProfile.OrgId);
             ParameterList = lstTemplateSetup.Select(m => new GetParameterList
             {
                 ParameterId = m.Id,
