@@ -1062,6 +1062,26 @@ namespace LordeFen.Core.Common
         {
             return obj == null ? string.Empty : JsonConvert.SerializeObject(obj);
         }
+
+        /// <summary>
+        /// Runs a procedure (or query text when isStoredProcedure is false) with Dapper parameters and
+        /// reads every result set into a DataSet.
+        /// </summary>
+        public DataSet getDataSetFromSP(string ProcedureName, DynamicParameters parameters, bool isStoredProcedure)
+        {
+            DataSet dataSet = new DataSet();
+            using (IDbConnection con = new SqlConnection(strConnectionString.Value.DefaultConnection))
+            using (IDataReader reader = con.ExecuteReader(ProcedureName, parameters, null, null, isStoredProcedure ? CommandType.StoredProcedure : CommandType.Text))
+            {
+                while (!reader.IsClosed)
+                {
+                    DataTable table = new DataTable();
+                    table.Load(reader);
+                    dataSet.Tables.Add(table);
+                }
+            }
+            return dataSet;
+        }
     
 
         /// <summary>

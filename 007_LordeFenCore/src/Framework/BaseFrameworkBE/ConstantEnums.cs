@@ -427,7 +427,8 @@ public static class MISScreenId
         LSDSearch = 20538,
         LSDDashBoard = 20539,
         DiagnosisTrackerDisplay = HealthTrackerDisplay,
-        DiagnosisTrackerTipImport = DiagnosistrackerImport
+        DiagnosisTrackerTipImport = DiagnosistrackerImport,
+        EmployeeHealthAnalysisHierarchy = EmployeeHealthAnalysis
 
     }
 

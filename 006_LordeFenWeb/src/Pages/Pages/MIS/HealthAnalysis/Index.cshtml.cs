@@ -23,6 +23,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.HealthAnalysis
     using LordeFen.Core.Common;
     using LordeFen.Core.Framework.BaseFrameworkBE;
     using LordeFen.Core.Framework.UtilityBE;
+    using LordeFen.Web.Pages.Pages.MIS.HealthAnalysisComparison;
     using LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA;
     using LordeFen.Infrastructure.Framework.UtilityDA;
     using LordeFen.SessionHelper;

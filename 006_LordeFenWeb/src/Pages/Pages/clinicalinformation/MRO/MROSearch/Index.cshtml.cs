@@ -189,7 +189,7 @@ namespace LordeFen.Web.Pages.Pages.clinicalinformation.MRO.MROSearch
         {
             int TotalRecord = 0;
 
-            List<Examination> EmployeeExaminationList = new List<Examination>();
+            List<LordeFen.Core.Business.ClinicalInformationBE.Examination> EmployeeExaminationList = new List<LordeFen.Core.Business.ClinicalInformationBE.Examination>();
             DataSet ds = new DataSet();
             try
             {
@@ -239,7 +239,7 @@ namespace LordeFen.Web.Pages.Pages.clinicalinformation.MRO.MROSearch
                 {
                     EmployeeCode = LordeFen.Core.Common.Common.CheckNullString(employeeCode);
                 }
-                Examination examination = new Examination();
+                LordeFen.Core.Business.ClinicalInformationBE.Examination examination = new LordeFen.Core.Business.ClinicalInformationBE.Examination();
                 examination.OrgId = SessionHelper.SecuritySession.UserProfile.OrgId;
 
                 examination.ParticipantName = EmployeeName;
@@ -273,7 +273,7 @@ namespace LordeFen.Web.Pages.Pages.clinicalinformation.MRO.MROSearch
 
                 for (int i = 0; i < ds.Tables[0].Rows.Count; i++)
                 {
-                    Examination emp = new Examination();
+                    LordeFen.Core.Business.ClinicalInformationBE.Examination emp = new LordeFen.Core.Business.ClinicalInformationBE.Examination();
                     emp.StoreLocation = Convert.ToString(ds.Tables[0].Rows[i]["StoreLocation"]);
                     emp.ExaminationDate = Convert.ToDateTime(ds.Tables[0].Rows[i]["ExaminationDate"]);
                     emp.ParticipantCode = Convert.ToString(ds.Tables[0].Rows[i]["ParticipantCode"]);
@@ -768,10 +768,10 @@ namespace LordeFen.Web.Pages.Pages.clinicalinformation.MRO.MROSearch
         {
             try
             {
-                Examination popUpEmp = new Examination();
+                LordeFen.Core.Business.ClinicalInformationBE.Examination popUpEmp = new LordeFen.Core.Business.ClinicalInformationBE.Examination();
                 popUpEmp.Id = long.Parse(Id);
                 popUpEmp.MainTypeId = int.Parse(MainTypeId);
-                Examination popUpExaEmp = await DataAccessObjectExam.GetExaminationDetaile(popUpEmp.Id, popUpEmp.MainTypeId);
+                LordeFen.Core.Business.ClinicalInformationBE.Examination popUpExaEmp = await DataAccessObjectExam.GetExaminationDetaile(popUpEmp.Id, popUpEmp.MainTypeId);
 
                 popUpEmp = popUpExaEmp;
                 SessionHelper.ExaminationSession.PopupviewExaminationDetail = popUpEmp;
