@@ -21,6 +21,7 @@ namespace LordeFen.Core
         /// list by position.
         /// </summary>
         public List<Order> order { get; set; }
+        public int SortOrderDir => order != null && order.Count > 0 && order[0].dir == "desc" ? 1 : 0;
     }
 
     public class Column

@@ -79,5 +79,6 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
 		public bool IsCentralSafety { get; set; }
 		public bool IsCoachPortal { get; set; }
 		public string LoginUser => UserId.ToString();
+		public int UserGroupID => RoleId;
 	}
 }

@@ -1,0 +1,11 @@
+namespace LordeFen.Web.Pages.Pages.MIS.EmployeeHealthIndexParameter
+{
+    public static class clEnum
+    {
+        public static class nameOfSP
+        {
+            public const string sprEHExamCategoryGet = "sprEHExamCategoryGet";
+            public const string sprEHCategoryItemsGet = "sprEHCategoryItemsGet";
+        }
+    }
+}
