@@ -433,13 +433,17 @@ public static class MISScreenId
         CompareDiagnosis = 20499,
         LSDDiagnosisSearch = 20536,
         LSDSearch = 20538,
-        LSDDashBoard = 20539
+        LSDDashBoard = 20539,
+        DiagnosisTrackerDisplay = HealthTrackerDisplay,
+        DiagnosisTrackerTipImport = DiagnosistrackerImport,
+        EmployeeHealthAnalysisHierarchy = EmployeeHealthAnalysis
 
     }
 
     public enum Master
     {
         HealthIndexParameterMaster = 9091,
+        HealthIndexParameter = HealthIndexParameterMaster,
     }
 
     public enum Report
@@ -523,6 +527,14 @@ public enum PermissionType
     Post = -101,
     SuperUser = -102,
     DeleteSessionData = -103,
+    Allow = Create,
+    UpdateDelete = Update,
+    DeleteDocument = Delete,
+    CompareDignosis_List = Read,
+    Viewable = Read,
+    Editable = Update,
+    Deletable = Delete,
+    Creatable = Create,
 }
 public enum LLMEnum
 {
