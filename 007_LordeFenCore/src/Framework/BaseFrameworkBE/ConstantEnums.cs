@@ -521,7 +521,13 @@ public enum ReportType
     PreprintedReport,
     Activity_Certificate,
     H,
-    PmrGridViewer = -1
+    PmrGridViewer = -1,
+    Pdf = PDF,
+    QlikView = -2,
+    Matrix = -3,
+    Standard = -4,
+    View = -5,
+    DevExpress = -6
 }
 
 /// <summary>

@@ -78,5 +78,6 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
 		public string Role { get; set; }
 		public bool IsCentralSafety { get; set; }
 		public bool IsCoachPortal { get; set; }
+		public int EmployeeId { get; set; }
 	}
 }

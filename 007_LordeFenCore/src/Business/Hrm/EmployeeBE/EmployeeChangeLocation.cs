@@ -13,5 +13,6 @@ namespace LordeFen.Core.Business.Hrm.EmployeeBE
         public DateTime FromDate { get; set; }
         public DateTime ToDate { get; set; }
         public int EmployeeStoreLocationId { get; set; }
+        public int OrgId { get; set; }
     }
 }

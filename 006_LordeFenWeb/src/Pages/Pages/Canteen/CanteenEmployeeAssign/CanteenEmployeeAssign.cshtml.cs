@@ -72,7 +72,7 @@ namespace LordeFen.Web.Pages.Pages.Canteen.CanteenEmployeeAssign
                 // The "Save" audit entry is written before the procedure runs, so it is recorded
                 // even when the insert then fails. The "Insert" entry below is written only after
                 // the procedure returns.
-                await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, 20392, "Save", 00);
+                await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, 20392, "Save", 00, "");
 
 
                 object dr = await clConnObj.ExecuteSQLScalarAsync("[sCanteen].[pCanteenEmployeeAdd]", CommandType.StoredProcedure, clConnObj.GetSqlParam("@rEmployeeID", SqlDbType.VarChar, modal.EmployeeID.ToString()), clConnObj.GetSqlParam("@rCanteenId", SqlDbType.Int, modal.CanteenId.ToString()));

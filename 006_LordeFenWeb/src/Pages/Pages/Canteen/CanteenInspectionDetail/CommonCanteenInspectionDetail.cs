@@ -3,6 +3,7 @@ using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.RazorPages;
 using Newtonsoft.Json.Linq;
 using LordeFen.Infrastructure.Helper;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.SessionHelper;
 using System;
 using System.Data;

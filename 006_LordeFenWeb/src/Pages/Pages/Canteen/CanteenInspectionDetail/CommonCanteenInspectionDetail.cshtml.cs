@@ -61,7 +61,7 @@ namespace LordeFen.Web.Pages.Pages.Canteen.CanteenInspectionDetail
 
             try
             {
-                Ds = clConnObj.getDataSet("[sCanteen].[pCanteenInspectionAdd]", CommandType.StoredProcedure,
+                Ds = clConnObj.getDataSet("[sCanteen].[pCanteenInspectionAdd]",
                 clConnObj.GetSqlParam("@psInspectionDate", SqlDbType.DateTime2, Obj.psInspectionDate),
                 clConnObj.GetSqlParam("@rOrgID", SqlDbType.Int, objdata.rOrgID),
                 clConnObj.GetSqlParam("@rCanteenID", SqlDbType.Int, Obj.rCanteenID),
@@ -77,7 +77,7 @@ namespace LordeFen.Web.Pages.Pages.Canteen.CanteenInspectionDetail
                 clConnObj.GetSqlParam("@rUserID", SqlDbType.Int, objdata.rUserID.ToString()));
                 // Only the first result table is returned; Ds.Tables[0] throws if the procedure
                 // returns no result set.
-                return new JsonResult(clConnObj.DataTableToJSONArray(Ds.Tables[0], readable: false));
+                return new JsonResult(clConnObj.DataTableToJSONArray(Ds.Tables[0], false));
             }
             catch(Exception ex)
             {
@@ -100,7 +100,7 @@ namespace LordeFen.Web.Pages.Pages.Canteen.CanteenInspectionDetail
             {
                 // Same procedure as InsertCanteenInspectionDetail, but @psEmployeeIDs is not sent,
                 // so any employee list in the body is ignored here.
-                Ds = clConnObj.getDataSet("[sCanteen].[pCanteenInspectionAdd]", CommandType.StoredProcedure,
+                Ds = clConnObj.getDataSet("[sCanteen].[pCanteenInspectionAdd]",
                 clConnObj.GetSqlParam("@psInspectionDate", SqlDbType.DateTime2, Obj.psInspectionDate),
                 clConnObj.GetSqlParam("@rOrgID", SqlDbType.Int, SecuritySession.UserProfile.OrgId),
                 clConnObj.GetSqlParam("@rCanteenID", SqlDbType.Int, Obj.rCanteenID),
@@ -113,7 +113,7 @@ namespace LordeFen.Web.Pages.Pages.Canteen.CanteenInspectionDetail
                 clConnObj.GetSqlParam("@psPIC", SqlDbType.Int, Obj.psPIC),
                 clConnObj.GetSqlParam("@psIsEmployeeGroup", SqlDbType.Bit, Obj.psIsEmployeeGroup),
                 clConnObj.GetSqlParam("@rUserID", SqlDbType.Int, SecuritySession.UserProfile.EmployeeId));
-                return new JsonResult(clConnObj.DataTableToJSONArray(Ds.Tables[0], readable: false));
+                return new JsonResult(clConnObj.DataTableToJSONArray(Ds.Tables[0], false));
             }
             catch (Exception ex)
             {
@@ -127,10 +127,10 @@ namespace LordeFen.Web.Pages.Pages.Canteen.CanteenInspectionDetail
 
             // The organisation filter comes from the session; the request body is not read for
             // this list.
-            Ds = clConnObj.getDataSet("[pCheckBooking].[pCheckedBookingListGet]", CommandType.StoredProcedure,
+            Ds = clConnObj.getDataSet("[pCheckBooking].[pCheckedBookingListGet]",
                 clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, SecuritySession.UserProfile.OrgId));
 
-            return new JsonResult(clConnObj.DataTableToJSONArray(Ds.Tables[0], readable: false));
+            return new JsonResult(clConnObj.DataTableToJSONArray(Ds.Tables[0], false));
         }
 
         public async Task<IActionResult> OnPostBindEmployees([FromBody] dynamic Obj)
@@ -138,10 +138,10 @@ namespace LordeFen.Web.Pages.Pages.Canteen.CanteenInspectionDetail
             DataSet Ds;
 
             // Employees offered for assignment are limited to the session organisation.
-            Ds = clConnObj.getDataSet("[sCanteen].[pCanteenInspectionEmployeeBind]", CommandType.StoredProcedure,
+            Ds = clConnObj.getDataSet("[sCanteen].[pCanteenInspectionEmployeeBind]",
                 clConnObj.GetSqlParam("@rOrgID", SqlDbType.Int, SecuritySession.UserProfile.OrgId));
 
-            return new JsonResult(clConnObj.DataTableToJSONArray(Ds.Tables[0], readable: false));
+            return new JsonResult(clConnObj.DataTableToJSONArray(Ds.Tables[0], false));
 
         }
 
@@ -157,12 +157,12 @@ namespace LordeFen.Web.Pages.Pages.Canteen.CanteenInspectionDetail
             {
                 // Assignments go through the sStorage procedure; psEmployeeIDs is passed as one
                 // NVarChar string, so its list format is whatever that procedure parses.
-                Ds = clConnObj.getDataSet("[sStorage].[pStorageInspectionAssignedEmployeeAdd]", CommandType.StoredProcedure,
+                Ds = clConnObj.getDataSet("[sStorage].[pStorageInspectionAssignedEmployeeAdd]",
                     clConnObj.GetSqlParam("@psEmployeeIDs", SqlDbType.NVarChar, psEmployeeIDs),
                     clConnObj.GetSqlParam("@rOrgID", SqlDbType.Int, rOrgID),
                     clConnObj.GetSqlParam("@rUserID", SqlDbType.Int, rUserID));
 
-                return new JsonResult(clConnObj.DataTableToJSONArray(Ds.Tables[0], readable: false));
+                return new JsonResult(clConnObj.DataTableToJSONArray(Ds.Tables[0], false));
             }
             catch(Exception ex)
             {
@@ -182,7 +182,7 @@ namespace LordeFen.Web.Pages.Pages.Canteen.CanteenInspectionDetail
             Ds = await clConnObj.getDataSetAsync("[sCanteen].[pCheckingParameterItemListBind]", CommandType.StoredProcedure,
                 clConnObj.GetSqlParam("@rOrgID", SqlDbType.Int, SecuritySession.UserProfile.OrgId.ToString()), clConnObj.GetSqlParam("@IsOne", SqlDbType.Int, SecuritySession.UserProfile.OrgId.ToString()));
             
-            return new JsonResult(clConnObj.DataTableToJSONArray(Ds.Tables[0], readable: false));
+            return new JsonResult(clConnObj.DataTableToJSONArray(Ds.Tables[0], false));
         }
 
         public async Task<JsonResult> OnPostGetCanteenInspectionDetail([FromBody] dynamic Obj)
@@ -195,7 +195,7 @@ namespace LordeFen.Web.Pages.Pages.Canteen.CanteenInspectionDetail
             Ds = await clConnObj.getDataSetAsync("[sCanteen].[pCanteenInspectionDetailGet]", CommandType.StoredProcedure,
                 clConnObj.GetSqlParam("@psCheckedBookingIDs", SqlDbType.NVarChar, psCheckedBookingIDs),
                 clConnObj.GetSqlParam("@rOrgId",SqlDbType.Int, rOrgId));
-            return new JsonResult(clConnObj.DataTableToJSONArray(Ds.Tables[0], readable: false));
+            return new JsonResult(clConnObj.DataTableToJSONArray(Ds.Tables[0], false));
         }
 
             /// <summary>

@@ -385,7 +385,7 @@ namespace LordeFen.Web.Pages.Pages.Canteen.CanteenInspectionDetail
 
 
             reportDetailData.DataSetName2 = "CheckingParameterItem";
-            reportDetailData.DataSetType = typeof(CheckingParameterItem);
+            reportDetailData.DataSetType = typeof(LordeFen.Report.Datasets.Canteen.CheckingParameterItem);
 
             // The raw id reaches this procedure without the clamping done in GetParameters, so a
             // negative id is sent unchanged.
@@ -394,7 +394,7 @@ namespace LordeFen.Web.Pages.Pages.Canteen.CanteenInspectionDetail
 
             // This second assignment replaces the CheckingParameterItem type set above, so the
             // report receives CanteenInspectionDetailBlank as its DataSetType.
-            reportDetailData.DataSetType = typeof(CanteenInspectionDetailBlank);
+            reportDetailData.DataSetType = typeof(LordeFen.Report.Datasets.Canteen.CanteenInspectionDetailBlank);
 
             reportDetailData.ReportType = BaseFrameworkBE.ReportType.QlikView;
             reportDetailData.ReportOrientation = BaseFrameworkBE.ReportOrientation.Landscape;

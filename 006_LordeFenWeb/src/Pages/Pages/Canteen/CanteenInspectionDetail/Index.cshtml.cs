@@ -32,14 +32,14 @@ namespace LordeFen.Web.Pages.Pages.Canteen.CanteenInspectionDetail
             // This field is built from configuration through getconnectionstring; the injected
             // options are passed only to the base constructor.
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(CanteenScreenId.Master.Canteen_Inspection_Details, strConnectionString);
+            ScreenName = SetScreenTitle(CanteenScreenId.Master.CanteenInspectionDetail, strConnectionString);
             GetPermission();
         }
         private void GetPermission()
         {
             // Only AllowCreate is assigned, so AllowEdit and AllowDelete keep their default of
             // false.
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(CanteenScreenId.Master.Canteen_Inspection_Details, PermissionType.Create);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(CanteenScreenId.Master.CanteenInspectionDetail, PermissionType.Create);
         }
         public void OnGet()
         {

@@ -107,13 +107,13 @@ namespace LordeFen.Web.Pages.Pages.Canteen.CanteenInspectionDetail
         {
             this.strConnectionString = getconnectionstring(configuration);
             this.configuration = configuration;
-            ScreenName = SetScreenTitle(Core.Framework.BaseFrameworkBE.CanteenScreenId.Master.CanteenInspectionDetailsGet, strConnectionString);
+            ScreenName = SetScreenTitle(Core.Framework.BaseFrameworkBE.CanteenScreenId.Master.CanteenInspectionDetail, strConnectionString);
             GetPermissions();
         }
         private void GetPermissions()
         {
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(Core.Framework.BaseFrameworkBE.TaskId.Master.CanteenInspectionDetails, PermissionType.Update);
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(Core.Framework.BaseFrameworkBE.TaskId.Master.CanteenInspectionDetails, PermissionType.Delete);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(Core.Framework.BaseFrameworkBE.TaskId.Master.CanteenInspectionDetail, PermissionType.Update);
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(Core.Framework.BaseFrameworkBE.TaskId.Master.CanteenInspectionDetail, PermissionType.Delete);
         }
 
 

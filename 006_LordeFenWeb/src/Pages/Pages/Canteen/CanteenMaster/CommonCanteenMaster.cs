@@ -50,7 +50,7 @@ namespace LordeFen.Web.Pages.Pages.Canteen.CanteenMaster
             try
             {
                 dynamic obj = JObject.Parse(Obj.ToString());
-                DataSet setDs = await clConnObj.getDataSetAsync("[sCanteen].[pCanteenMasterGet]", 4, clConnObj.GetSqlParam("@rCode", SqlDbType.NVarChar, obj.Code.ToString()), clConnObj.GetSqlParam("@rTitle", SqlDbType.NVarChar, obj.Title.ToString()), clConnObj.GetSqlParam("@rStoreLocationId", SqlDbType.Int, SecuritySession.UserProfile.StoreLocationId.ToString()));
+                DataSet setDs = await clConnObj.getDataSetAsync("[sCanteen].[pCanteenMasterGet]", CommandType.StoredProcedure, clConnObj.GetSqlParam("@rCode", SqlDbType.NVarChar, obj.Code.ToString()), clConnObj.GetSqlParam("@rTitle", SqlDbType.NVarChar, obj.Title.ToString()), clConnObj.GetSqlParam("@rStoreLocationId", SqlDbType.Int, SecuritySession.UserProfile.StoreLocationId.ToString()));
 
                 // Only the second result set is returned, so the procedure must send at least two
                 // tables.
@@ -73,7 +73,7 @@ namespace LordeFen.Web.Pages.Pages.Canteen.CanteenMaster
             try
             {
                 dynamic obj = JObject.Parse(Obj.ToString());
-                setDs = await clConnObj.getDataSetAsync("[sCanteen].[pCanteenMasterAdd]", 4,
+                setDs = await clConnObj.getDataSetAsync("[sCanteen].[pCanteenMasterAdd]", CommandType.StoredProcedure,
                     clConnObj.GetSqlParam("@rId", SqlDbType.Int, obj.Id.ToString()),
                     clConnObj.GetSqlParam("@rCode", SqlDbType.NVarChar, obj.Code.ToString()),
                     clConnObj.GetSqlParam("@rTitle", SqlDbType.NVarChar, obj.Title.ToString()),
@@ -93,11 +93,11 @@ namespace LordeFen.Web.Pages.Pages.Canteen.CanteenMaster
                     // writes no audit entry.
                     if (dict["Status"] == "1")
                     {
-                        await AuditHelper.CreateAuditActivityLog(typeof(AuditHelper), SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, 20391, "Create", Convert.ToInt32(obj.Id), " Code-" + obj.Code + " Title-" + obj.Title);
+                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, 20391, "Create", Convert.ToInt32(obj.Id), " Code-" + obj.Code + " Title-" + obj.Title);
                     }
                     else if (dict["Status"] == "11")
                     {
-                        await AuditHelper.CreateAuditActivityLog(typeof(AuditHelper), SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, 20391, "Update", Convert.ToInt32(obj.Id), "Id-" + Convert.ToInt32(obj.Id) + " Code-" + obj.Code + " Title-" + obj.Title);
+                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, 20391, "Update", Convert.ToInt32(obj.Id), "Id-" + Convert.ToInt32(obj.Id) + " Code-" + obj.Code + " Title-" + obj.Title);
                     }
                     // Runs whenever a table came back, whatever the status, so the drop-down list
                     // is rebuilt on its next load.

@@ -36,7 +36,7 @@ namespace LordeFen.Web.Pages.Pages.Canteen.CheckingParameterMaster
         {
             strConnectionString = getconnectionstring(configuration);
             // Get Screen Name
-            ScreenName = SetScreenTitle((int)Core.Framework.BaseFrameworkBE.CanteenScreenId.Master, strConnectionString);
+            ScreenName = SetScreenTitle((int)Core.Framework.BaseFrameworkBE.CanteenScreenId.Master.CheckingParameterMaster, strConnectionString);
             hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
             GetPermission();
         }
@@ -50,7 +50,7 @@ namespace LordeFen.Web.Pages.Pages.Canteen.CheckingParameterMaster
         private void GetPermission()
         {
             // To get the permission values
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)Core.Framework.BaseFrameworkBE.TaskId.Master, Core.Framework.BaseFrameworkBE.PermissionType.Create);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)Core.Framework.BaseFrameworkBE.TaskId.Master.CheckingParameterMaster, Core.Framework.BaseFrameworkBE.PermissionType.Create);
         }
 
         public async Task<IActionResult> OnGet()

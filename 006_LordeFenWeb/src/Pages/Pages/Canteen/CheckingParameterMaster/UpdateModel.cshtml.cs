@@ -37,7 +37,7 @@ namespace LordeFen.Web.Pages.Pages.Canteen.CheckingParameterMaster
         {
             strConnectionString = getconnectionstring(configuration);
             // Get Screen Name
-            ScreenName = SetScreenTitle((int)Core.Framework.BaseFrameworkBE.CanteenScreenId.Master, strConnectionString);
+            ScreenName = SetScreenTitle((int)Core.Framework.BaseFrameworkBE.CanteenScreenId.Master.CheckingParameterMaster, strConnectionString);
             hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
             GetPermission();
         }
@@ -57,8 +57,8 @@ namespace LordeFen.Web.Pages.Pages.Canteen.CheckingParameterMaster
         }
         private void GetPermission()
         {
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)Core.Framework.BaseFrameworkBE.TaskId.Master, Core.Framework.BaseFrameworkBE.PermissionType.Update);
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)Core.Framework.BaseFrameworkBE.TaskId.Master, Core.Framework.BaseFrameworkBE.PermissionType.Delete);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)Core.Framework.BaseFrameworkBE.TaskId.Master.CheckingParameterMaster, Core.Framework.BaseFrameworkBE.PermissionType.Update);
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)Core.Framework.BaseFrameworkBE.TaskId.Master.CheckingParameterMaster, Core.Framework.BaseFrameworkBE.PermissionType.Delete);
         }
 
         public async Task OnGet(string Id)
@@ -108,7 +108,7 @@ namespace LordeFen.Web.Pages.Pages.Canteen.CheckingParameterMaster
                 if (IsObsolete == true)
                 {
                     CommonUtility commonUtility = new CommonUtility();
-                    commonUtility.TableEnumValue = Core.Framework.DatabaseBE.TableEnum.tCheckingParameterMaster;
+                    commonUtility.TableEnumValue = Core.Framework.DatabaseBE.TableEnum.sCanteen_tCheckingParameterMaster;
                     commonUtility.IsScreenNameReturn = false;
                     commonUtility.TableRowId = Convert.ToInt32(HiddenId);
                     var referalStatus = await commonUtilityDB.CheckForReferalIntigrity(commonUtility);

@@ -48,7 +48,7 @@ namespace LordeFen.Web.Pages.Pages.Canteen.PantryInspectionDetail
         }
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.CanteenScreenId.Master.PantryInspection, BaseFrameworkBE.PermissionType.Create);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.CanteenScreenId.Master.PantryInspectionDetail, BaseFrameworkBE.PermissionType.Create);
         }
         public JsonResult? OnPostGetOrgId()
         {

@@ -82,7 +82,7 @@ namespace LordeFen.Web.Pages.Pages.Canteen.PantryInspectionDetail
                 dynamic data = Newtonsoft.Json.Linq.JObject.Parse(Obj.ToString());
                 // Store location comes from the session, not the request body; the body must carry
                 // PentryId, FromDate and ToDate, and a missing one fails into the empty result.
-                DataSet Pentry = await clConnObj.getDataSetAsync(CommandType.StoredProcedure, "[sCanteen].[pPentryInspectionGet]",
+                DataSet Pentry = await clConnObj.getDataSetAsync("[sCanteen].[pPentryInspectionGet]", CommandType.StoredProcedure,
                     clConnObj.GetSqlParam("@rPentryId", SqlDbType.Int, data.PentryId.ToString()),
                     clConnObj.GetSqlParam("@rStoreLocationId", SqlDbType.Int, SecuritySession.UserProfile.StoreLocationId.ToString()),
                     clConnObj.GetSqlParam("@rFromDate", SqlDbType.DateTime, data.FromDate.ToString()),

@@ -49,14 +49,14 @@ namespace LordeFen.Web.Pages.Pages.Canteen.PantryInspectionList
             // Must run first: SetScreenTitle and every later _common or clConnObj use read the
             // value stored here, not the injected options.
             strConnectionStrings = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(CanteenScreenId.Master.PantryInspection, strConnectionStrings);
+            ScreenName = SetScreenTitle(CanteenScreenId.Master.PantryInspectionList, strConnectionStrings);
             this.configuration = configuration;
             // Only AllowCreate is set; AllowEdit and AllowDelete stay false.
             GetPermission();
         }
         private void GetPermission()
         {
-             AllowCreate = SecurityHelper.IsTaskPermissionAllowed(CanteenScreenId.Master.PantryInspection, PermissionType.Create);
+             AllowCreate = SecurityHelper.IsTaskPermissionAllowed(CanteenScreenId.Master.PantryInspectionList, PermissionType.Create);
         }
         public void OnGet()
         {
@@ -108,7 +108,7 @@ namespace LordeFen.Web.Pages.Pages.Canteen.PantryInspectionList
                 // and "" is returned.
                 await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, 
                     SecuritySession.UserProfile.UserId,
-                    SecuritySession.UserProfile.SessionId, (int)CanteenScreenId.Master.PantryInspection, "Save", 0L, "", 3, 2023, false, false, null);
+                    SecuritySession.UserProfile.SessionId, (int)CanteenScreenId.Master.PantryInspectionList, "Save", 0L, "", 3, 2023, false, false, null);
                 return await _common.OnPostPentryInspectionGet(Obj);
             }
             catch (Exception ex)

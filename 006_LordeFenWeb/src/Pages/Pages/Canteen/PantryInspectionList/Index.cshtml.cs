@@ -48,12 +48,12 @@ namespace LordeFen.Web.Pages.Pages.Canteen.PantryInspectionList
             // of which read this field.
             strConnectionString = getconnectionstring(configuration);
             this.configuration = configuration;
-            ScreenName = SetScreenTitle(CanteenScreenId.Master.PantryInspection, strConnectionString);
+            ScreenName = SetScreenTitle(CanteenScreenId.Master.PantryInspectionList, strConnectionString);
             GetPermission();
         }
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(CanteenScreenId.Master.PantryInspection, PermissionType.Create);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(CanteenScreenId.Master.PantryInspectionList, PermissionType.Create);
         }
         public void OnGet()
         {

@@ -39,14 +39,14 @@ namespace LordeFen.Web.Pages.Pages.Canteen.PantryInspectionList
         {
             strConnectionString = getconnectionstring(configuration);
             this.configuration = configuration;
-            ScreenName = SetScreenTitle(BaseFrameworkBE.CanteenScreenId.Master_PantryInspectionList, strConnectionString);
+            ScreenName = SetScreenTitle(BaseFrameworkBE.CanteenScreenId.Master.PantryInspectionList, strConnectionString);
             GetPermissions();
 
         }
         private void GetPermissions()
         {
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Master_PantryInspectionList, PermissionType.Update);
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Master_PantryInspectionList, PermissionType.Delete);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Master.PantryInspectionList, PermissionType.Update);
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Master.PantryInspectionList, PermissionType.Delete);
         }
 
         public async Task OnGet(int Id)
@@ -116,7 +116,7 @@ namespace LordeFen.Web.Pages.Pages.Canteen.PantryInspectionList
             {
                 dynamic CompleteRootObj = JObject.Parse(Obj.ToString());
                 DataSet dsResult = await clConnObj.getDataSetAsync("[sCanteen].[pPentryInspectionDelById]", System.Data.CommandType.StoredProcedure, clConnObj.GetSqlParam("@rPentryId", SqlDbType.Int, CompleteRootObj.PentryId.ToString()));
-                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.Master_PantryInspectionList, "Delete", 0L, "", 3, 2023, false, false);
+                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.Master.PantryInspectionList, "Delete", 0L, "", 3, 2023, false, false);
                 return new JsonResult(clConnObj.DataTableToJSONArray(dsResult.Tables[0], false));
             }
             catch (Exception exp)

@@ -38,12 +38,12 @@ namespace LordeFen.Web.Pages.Pages.Canteen.PentryItemAllocation
         {
             strConnectionString = getconnectionstring(configuration);
             this.configuration = configuration;
-            ScreenName = SetScreenTitle((int)CanteenScreenId.PantryItemAllocation, strConnectionString);
+            ScreenName = SetScreenTitle((int)CanteenScreenId.Master.PentryItemAllocation, strConnectionString);
             GetPermission();
         }
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)CanteenScreenId.PantryItemAllocation, PermissionType.Create);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)CanteenScreenId.Master.PentryItemAllocation, PermissionType.Create);
         }
         public void OnGet()
         {
@@ -69,7 +69,7 @@ namespace LordeFen.Web.Pages.Pages.Canteen.PentryItemAllocation
             try
             {
                 DataSet ds = await commonPantryInspectionDetail.LoadDropDowns();
-                return new JsonResult(clConnObj.DataTableToJSONArray(ds.Tables[0], bAddFirstBlankRow: false));
+                return new JsonResult(clConnObj.DataTableToJSONArray(ds.Tables[0], false));
             }
             catch (Exception ex)
             {
@@ -83,7 +83,7 @@ namespace LordeFen.Web.Pages.Pages.Canteen.PentryItemAllocation
             {
                 dynamic ef = JObject.Parse(Obj.ToString());
                 DataSet ds = await clConnObj.getDataSetAsync("[sCanteen].[pPentryItemBind]", CommandType.StoredProcedure, clConnObj.GetSqlParam("@rPentryId", SqlDbType.Int, ef.PentryId.ToString()));
-                return new JsonResult(clConnObj.DataTableToJSONArray(ds.Tables[0], bAddFirstBlankRow: false));
+                return new JsonResult(clConnObj.DataTableToJSONArray(ds.Tables[0], false));
             }
             catch (Exception ex)
             {
@@ -97,8 +97,8 @@ namespace LordeFen.Web.Pages.Pages.Canteen.PentryItemAllocation
             {
                 dynamic ef = JObject.Parse(Obj.ToString());
                 DataSet ds = await clConnObj.getDataSetAsync("[sCanteen].[pPentryAllocatedItemAdd]", CommandType.StoredProcedure, clConnObj.GetSqlParam("@rPentryItemId", SqlDbType.VarChar, ef.PentryItemId.ToString()), clConnObj.GetSqlParam("@rPentryId", SqlDbType.Int, ef.PentryId.ToString()));
-                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)CanteenScreenId.PantryItemAllocation, "Save", 0, "", 3, 2023);
-                return new JsonResult(clConnObj.DataTableToJSONArray(ds.Tables[0], bAddFirstBlankRow: false));
+                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)CanteenScreenId.Master.PentryItemAllocation, "Save", 0, "", 3, 2023);
+                return new JsonResult(clConnObj.DataTableToJSONArray(ds.Tables[0], false));
             }
             catch (Exception ex)
             {

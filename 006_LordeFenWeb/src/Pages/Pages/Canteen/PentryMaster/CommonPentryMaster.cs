@@ -80,15 +80,14 @@ namespace LordeFen.Web.Pages.Pages.Canteen.PentryMaster
                     if (ServiceValue["Status"] == "1")
                     {
                         // The logged record id is the Id sent in the request.
-                        await AuditHelper.CreateAuditActivityLog(typeof(AuditHelper), SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, 20398, "Create", Convert.ToInt32(jdetails.Id), " Code-" + jdetails.Code
+                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, 20398, "Create", Convert.ToInt32(jdetails.Id), " Code-" + jdetails.Code
                                                                                                                                                                                                                                                              + " Title-" + jdetails.Title);
 
 
                     }
                     else if (ServiceValue["Status"] == "11")
                     {
-                        await AuditHelper.CreateAuditActivityLog(typeof(AuditHelper),
-                                                                 SecuritySession.UserProfile.OrgId,
+                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId,
                                                                  SecuritySession.UserProfile.UserId,
                                                                  SecuritySession.UserProfile.SessionId,
                                                                  20398, "Update",

@@ -46,14 +46,14 @@ namespace LordeFen.Web.Pages.Pages.Canteen.PentryMaster
         {
             strConnectionStrings = getconnectionstring(configuration);
             hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
-            ScreenName = SetScreenTitle(CanteenScreenId.Master.CreatePentryMaster, strConnectionStrings);
+            ScreenName = SetScreenTitle(CanteenScreenId.Master.PentryMaster, strConnectionStrings);
             GetPermission();
         }
 
         // Permission Handling
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(CanteenScreenId.Master.CreatePentryMaster, PermissionType.Create);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(CanteenScreenId.Master.PentryMaster, PermissionType.Create);
         }
 
         public void OnGet()

@@ -42,14 +42,14 @@ namespace LordeFen.Web.Pages.Pages.Canteen.PentryMaster
         {
             strConnectionString = getconnectionstring(configuration);
             hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
-            ScreenName = SetScreenTitle(CanteenScreenId.Master.CreatePentryMaster, strConnectionString);
+            ScreenName = SetScreenTitle(CanteenScreenId.Master.PentryMaster, strConnectionString);
             GetPermission();
         }
 
         // Permission Handling
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(CanteenScreenId.Master.CreatePentryMaster, PermissionType.Create);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(CanteenScreenId.Master.PentryMaster, PermissionType.Create);
         }
 
         public JsonResult OnPostGetOrgId()

@@ -22,7 +22,7 @@ namespace LordeFen.Web.Pages.Pages.Canteen.PentryMaster
         {
             strConnectionString = getconnectionstring(configuration);
             hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
-            ScreenName = SetScreenTitle(CanteenScreenId.Master.PantryMaster, _strConnectionString);
+            ScreenName = SetScreenTitle(CanteenScreenId.Master.PentryMaster, _strConnectionString);
             GetPermissions();
         }
         public string ScreenName { get; set; }
@@ -51,8 +51,8 @@ namespace LordeFen.Web.Pages.Pages.Canteen.PentryMaster
         private void GetPermissions()
         {
             // Retrieve scrpermissions
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Master.PantryMaster, PermissionType.Update);
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Master.PantryMaster, PermissionType.Delete);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Master.PentryMaster, PermissionType.Update);
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Master.PentryMaster, PermissionType.Delete);
         }
         public async Task OnGet(int id)
         {
@@ -97,7 +97,7 @@ namespace LordeFen.Web.Pages.Pages.Canteen.PentryMaster
         };
             DataSet res = await clConnectionObj.getDataSetAsync("[sCanteen].[pPentryMasterById]", CommandType.StoredProcedure, sqlParameters);
             // Audit Activity log insert
-            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, Convert.ToInt32(TaskId.Master.PantryMaster), "Delete", Convert.ToInt32(DynamicData.PentryId), "Id-" + Convert.ToInt32(DynamicData.PentryId));
+            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, Convert.ToInt32(TaskId.Master.PentryMaster), "Delete", Convert.ToInt32(DynamicData.PentryId), "Id-" + Convert.ToInt32(DynamicData.PentryId));
 
             _cache.Remove("LoadPantryDropDown");
             return new JsonResult(clConnectionObj.DataTableToJSONArray(res.Tables[0], false));

@@ -46,7 +46,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee
         public EmployeeDocumentSearchModel(Microsoft.Extensions.Options.IOptions<Core.ConnectionStrings> _strConnectionString, Microsoft.AspNetCore.Http.IHttpContextAccessor httpContextAccessor, Microsoft.Extensions.Configuration.IConfiguration configuration, Microsoft.Extensions.Options.IOptions<Core.AppSettings> appSetting, Microsoft.AspNetCore.Hosting.IWebHostEnvironment _environment) : base(httpContextAccessor, _strConnectionString)
         {
             strConnectionStrings = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(Core.Framework.BaseFrameworkBE.HRScreenId.EmployeeManagement, strConnectionStrings);
+            ScreenName = SetScreenTitle(Core.Framework.BaseFrameworkBE.HRScreenId.EmployeeManagement.EmployeeDocumentSearch, strConnectionStrings);
             this.appSetting = appSetting;
             environment = _environment;
             GetPermission();
@@ -56,7 +56,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee
 
         private void GetPermission()
         {
-            AllowCreate = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(Core.Framework.BaseFrameworkBE.TaskId.EmployeeManagement, Core.Framework.BaseFrameworkBE.PermissionType.Allow);
+            AllowCreate = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(Core.Framework.BaseFrameworkBE.TaskId.EmployeeManagement.EmployeeDocumentSearch, Core.Framework.BaseFrameworkBE.PermissionType.Create);
         }
 
         #region Page Handler
@@ -150,8 +150,8 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee
             var sDropDownValue2 = dynamicObj.Name.ToString();
             var sDropDownValue3 = dynamicObj.DocName.ToString();
 
-            bool readpermission = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(Core.Framework.BaseFrameworkBE.TaskId.EmployeeManagement, Core.Framework.BaseFrameworkBE.PermissionType.Read);
-            bool deletepermission = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(Core.Framework.BaseFrameworkBE.TaskId.EmployeeManagement, Core.Framework.BaseFrameworkBE.PermissionType.Delete);
+            bool readpermission = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(Core.Framework.BaseFrameworkBE.TaskId.EmployeeManagement.EmployeeDocumentSearch, Core.Framework.BaseFrameworkBE.PermissionType.Read);
+            bool deletepermission = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(Core.Framework.BaseFrameworkBE.TaskId.EmployeeManagement.EmployeeDocumentSearch, Core.Framework.BaseFrameworkBE.PermissionType.Delete);
 
             System.Data.DataSet ds = await clConnObj.getDataSetAsync("[sHrm].[pGetEmployeeDocuments]", System.Data.CommandType.StoredProcedure,
                                     clConnObj.GetSqlParam("@code", System.Data.SqlDbType.VarChar, 300, sDropDownValue1),
@@ -162,7 +162,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee
                clConnObj.GetSqlParam("@DocName", System.Data.SqlDbType.VarChar, 300, sDropDownValue3),
                 clConnObj.GetSqlParam("@StoreLocationId", System.Data.SqlDbType.Int, 300, SessionHelper.SecuritySession.UserProfile.StoreLocationId.ToString())
                                 );
-            await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SessionHelper.SecuritySession.UserProfile.OrgId, SessionHelper.SecuritySession.UserProfile.UserId, SessionHelper.SecuritySession.UserProfile.SessionId, (int)(Core.Framework.BaseFrameworkBE.HRScreenId.EmployeeManagement), "Search", 0, "");
+            await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SessionHelper.SecuritySession.UserProfile.OrgId, SessionHelper.SecuritySession.UserProfile.UserId, SessionHelper.SecuritySession.UserProfile.SessionId, (int)(Core.Framework.BaseFrameworkBE.HRScreenId.EmployeeManagement.EmployeeDocumentSearch), "Search", 0, "");
 
             return new Microsoft.AspNetCore.Mvc.JsonResult(clConnObj.DataTableToJSONArray(ds.Tables[0], false));
         }
@@ -201,7 +201,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee
                     }
                 }
 
-                await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SessionHelper.SecuritySession.UserProfile.OrgId, SessionHelper.SecuritySession.UserProfile.UserId, SessionHelper.SecuritySession.UserProfile.SessionId, (int)(Core.Framework.BaseFrameworkBE.HRScreenId.EmployeeManagement), "Delete", 0, "");
+                await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SessionHelper.SecuritySession.UserProfile.OrgId, SessionHelper.SecuritySession.UserProfile.UserId, SessionHelper.SecuritySession.UserProfile.SessionId, (int)(Core.Framework.BaseFrameworkBE.HRScreenId.EmployeeManagement.EmployeeDocumentSearch), "Delete", 0, "");
 
                 return new Microsoft.AspNetCore.Mvc.JsonResult("Ok");
             }

@@ -37,7 +37,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(HRScreenId.EmployeeManagement, strConnectionString);
+                ScreenName = SetScreenTitle(HRScreenId.EmployeeManagement.LocationDepartmentHead, strConnectionString);
                 GetPermission();
             }
             catch (Exception Ex)
@@ -49,7 +49,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee
         {
             try
             {
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.EmployeeManagement, PermissionType.Create);                
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.EmployeeManagement.LocationDepartmentHead, PermissionType.Create);                
             }
             catch (Exception Ex)
             {

@@ -87,7 +87,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Hira
             try
             {
                 this.strConnectionString = getconnectionstring(configuration);
-                this.ScreenName = this.SetScreenTitle(SafetyScreenId.AccidentIncidentInvestigationReportList, this.strConnectionString);
+                this.ScreenName = this.SetScreenTitle(SafetyScreenId.Incident.Hira, this.strConnectionString);
                 this._configuration = configuration;
                 this.Environment = webHostEnvironment;
                 GetPermissions();
@@ -140,7 +140,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Hira
 
         public void GetPermissions()
         {
-            this.AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.IncidentReport, PermissionType.Create);
+            this.AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Incident.Hira, PermissionType.Create);
         }
 
         public async Task OnGet()

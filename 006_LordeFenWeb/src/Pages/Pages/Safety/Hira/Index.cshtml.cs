@@ -108,7 +108,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Hira
         public List<SelectListItem> ddlReportViewMode { get; set; }
         void SetPermissions()
         {
-            this.AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.Incident.Hira, (BaseFrameworkBE.PermissionType)BaseFrameworkBE.PermissionType.AllowCreate);
+            this.AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.Incident.Hira, (BaseFrameworkBE.PermissionType)BaseFrameworkBE.PermissionType.Create);
         }
         public async Task OnGet()
         {

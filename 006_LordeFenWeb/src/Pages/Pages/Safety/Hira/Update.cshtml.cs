@@ -178,7 +178,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Hira
         #endregion
         private void GetPermissions()
         {
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Incident.Hira, BaseFrameworkBE.PermissionType.CanCreate);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Incident.Hira, BaseFrameworkBE.PermissionType.Create);
             AllowDelete = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Incident.Hira, BaseFrameworkBE.PermissionType.CanDelete);
         }
         #region "Methods"
@@ -734,7 +734,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Hira
                     GetReportDetail(HiddenFieldId, reportDetailData);
                     reportDetailData.ViewMode = "PDF";
                     String FilePath;
-                    string Result = await commonFunction.GetReportDetail(reportDetailData, (int)BaseFrameworkBE.SafetyScreenId.Hira);
+                    string Result = await commonFunction.GetReportDetail(reportDetailData, (int)BaseFrameworkBE.SafetyScreenId.Incident.Hira);
                     FilePath = Result;
 
                     return new JsonResult(FilePath);
@@ -755,7 +755,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Hira
         {
             try
             {
-                reportDetailData.Id = (int)BaseFrameworkBE.SafetyScreenId.Hira;
+                reportDetailData.Id = (int)BaseFrameworkBE.SafetyScreenId.Incident.Hira;
                 reportDetailData.StoreLocationId = SecuritySession.UserProfile.StoreLocationId;
                 reportDetailData.SProc = new List<ReportSProc>();
                 ReportSProc sProc = new ReportSProc();

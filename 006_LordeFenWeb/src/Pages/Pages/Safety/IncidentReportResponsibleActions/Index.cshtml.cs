@@ -38,7 +38,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.IncidentReportResponsibleActions
         public IndexModel(IOptions<ConnectionStrings> _strConnectionString, IHttpContextAccessor httpContextAccessor, IConfiguration configuration) : base(httpContextAccessor, _strConnectionString)
         {
             this.strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(SafetyScreenId.Incident, this.strConnectionString);
+            ScreenName = SetScreenTitle(SafetyScreenId.Incident.ResponsibleAction, this.strConnectionString);
             GetPermissions();
             this.configuration = configuration;
 
@@ -46,7 +46,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.IncidentReportResponsibleActions
 
         public void GetPermissions()
         {
-            this.AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Incident, PermissionType.Update);
+            this.AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Incident.ResponsibleAction, PermissionType.Update);
         }
 
         public async Task OnGet()

@@ -40,7 +40,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.IncidentReportResponsibleActions
         IConfiguration configuration, IOptions<AppSettings> _appSettings) : base(httpContextAccessor, _strConnectionString)
         {
             this.strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(SafetyScreenId.Incident, this.strConnectionString);
+            ScreenName = SetScreenTitle(SafetyScreenId.Incident.ResponsibleAction, this.strConnectionString);
             GetPermissions();
             this.configuration = configuration;
             this.appSettings = _appSettings;
@@ -48,7 +48,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.IncidentReportResponsibleActions
 
         public void GetPermissions()
         {
-            this.AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Incident, PermissionType.Update);
+            this.AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Incident.ResponsibleAction, PermissionType.Update);
         }
 
         public async Task OnGet(string id)
@@ -99,7 +99,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.IncidentReportResponsibleActions
                     if (Convert.ToInt32(pairs["Id"].ToString()) > 0)
                     {
                         TempData["Message"] = pairs["TempData"].ToString();
-                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)LordeFen.Core.Framework.BaseFrameworkBE.ScreenName.Incident, "Save", 0, "IIR No-" + ResponsibleAction.IIRNo, (int)EntityType.Safety, (int)ModuleName.Safety, false, false, null);
+                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)LordeFen.Core.Framework.BaseFrameworkBE.SafetyScreenId.Incident.ResponsibleAction, "Save", 0, "IIR No-" + ResponsibleAction.IIRNo, (int)EntityType.Safety, (int)ModuleName.Safety, false, false, null);
 
                         if (ResponsibleAction.StatusId == 563 && SendEmail)
                         {

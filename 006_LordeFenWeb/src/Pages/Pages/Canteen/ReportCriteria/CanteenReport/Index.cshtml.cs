@@ -278,12 +278,12 @@ namespace LordeFen.Web.Pages.Pages.Canteen.ReportCriteria.CanteenReport
 
                 //For CheckParameter
                 reportDetailData.DataSetName2 = "CheckingParameterItemDetail";
-                reportDetailData.DataSetType = typeof(CheckingParameterItem);
+                reportDetailData.DataSetType = typeof(LordeFen.Report.Datasets.Canteen.CheckingParameterItem);
                 // The checking-parameter data is loaded separately and passed as a second dataset,
                 // beside the main stored procedure.
                 reportDetailData.DataSet2 = await CheckingParameterItemGet(CanteenId, CanteenInspectionDate);
 
-                reportDetailData.DataSetType = typeof(CanteenInspectionDetailNew);
+                reportDetailData.DataSetType = typeof(LordeFen.Report.Datasets.Canteen.CanteenInspectionDetailNew);
             }
             else if (ReportId == PantryInspectionReportId)
             {
@@ -291,7 +291,7 @@ namespace LordeFen.Web.Pages.Pages.Canteen.ReportCriteria.CanteenReport
                 reportDetailData.DataSetName = "PantryInspection";
                 ReportSProcData.Name = "[sCanteen].[pRptPantryInspectionGet]";
                 ReportSProcData.TableName = "pRptPantryInspectionGet";
-                reportDetailData.DataSetType = typeof(PantryInspection);
+                reportDetailData.DataSetType = typeof(LordeFen.Report.Datasets.Canteen.PantryInspection);
             }
 
 

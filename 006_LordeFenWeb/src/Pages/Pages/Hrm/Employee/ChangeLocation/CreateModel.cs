@@ -66,7 +66,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.ChangeLocation
 
                 strConnectionString = getconnectionstring(configuration);
                
-                ScreenName = SetScreenTitle((int)HRScreenId.EmployeeManagement, strConnectionString);
+                ScreenName = SetScreenTitle((int)HRScreenId.EmployeeManagement.Transfer, strConnectionString);
                 GetPermission();
             }
             catch (Exception ex)
@@ -77,7 +77,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.ChangeLocation
 
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.EmployeeManagement, PermissionType.Create);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.EmployeeManagement.Transfer, PermissionType.Create);
         }
         #endregion
 
@@ -121,7 +121,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.ChangeLocation
                 }
                 else
                 {
-                    AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.EmployeeManagement, PermissionType.Create);
+                    AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.EmployeeManagement.Transfer, PermissionType.Create);
                 }
                
             }
@@ -170,12 +170,12 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.ChangeLocation
                         if(Id == 0)
                         {
                             TempData["Message"] = "Transferred Successfully";
-                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId,SecuritySession.UserProfile.UserId,SecuritySession.UserProfile.SessionId, (int)HRScreenId.EmployeeManagement, "Save", 0, "", (int)AuditActionType.Master, (int)AuditSubActionType.Recruitment);
+                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId,SecuritySession.UserProfile.UserId,SecuritySession.UserProfile.SessionId, (int)HRScreenId.EmployeeManagement.Transfer, "Save", 0, "", (int)AuditActionType.Master, (int)AuditSubActionType.Recruitment);
                         }
                         else
                         {
                             TempData["Message"] = "Transferred Successfully";
-                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId,SecuritySession.UserProfile.UserId,SecuritySession.UserProfile.SessionId,(int)HRScreenId.EmployeeManagement, "Update", 0, "",(int)AuditActionType.Master,(int)AuditSubActionType.Recruitment);
+                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId,SecuritySession.UserProfile.UserId,SecuritySession.UserProfile.SessionId,(int)HRScreenId.EmployeeManagement.Transfer, "Update", 0, "",(int)AuditActionType.Master,(int)AuditSubActionType.Recruitment);
                         }
                     }
                     else

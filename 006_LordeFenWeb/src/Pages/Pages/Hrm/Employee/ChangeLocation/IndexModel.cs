@@ -60,7 +60,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.ChangeLocation
 
                 strConnectionString = getconnectionstring(configuration);
 
-                ScreenName = SetScreenTitle((int)HRScreenId.EmployeeManagement, strConnectionString);
+                ScreenName = SetScreenTitle((int)HRScreenId.EmployeeManagement.Transfer, strConnectionString);
                 GetPermission();
             }
             catch (Exception ex)
@@ -71,7 +71,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.ChangeLocation
 
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.EmployeeManagement, PermissionType.Create);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.EmployeeManagement.Transfer, PermissionType.Create);
         }
         #endregion
 

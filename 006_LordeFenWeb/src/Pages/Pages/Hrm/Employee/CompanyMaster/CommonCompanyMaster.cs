@@ -15,7 +15,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.CompanyMaster
 {
     using CompanyMaster = LordeFen.Core.Business.Hrm.EmployeeBE.CompanyMaster;
 
-    public class CommonCompanyMaster
+    public partial class CommonCompanyMaster
     {
         private readonly IOptions<LordeFen.Core.ConnectionStrings> strConnectionString;
         public CommonCompanyMaster(IOptions<LordeFen.Core.ConnectionStrings>? _strConnectionString)

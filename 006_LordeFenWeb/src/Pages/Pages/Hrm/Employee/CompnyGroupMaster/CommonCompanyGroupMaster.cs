@@ -109,13 +109,13 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.CompnyGroupMaster
             if (Result == 1 && companyGroupMasterBE.Id > 0)
             {
                 if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
-                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.EmployeeManagement, "Update", companyGroupMasterBE.Id, "Id-" + companyGroupMasterBE.Id + " Code-" + companyGroupMasterBE.Code + " Title-" + companyGroupMasterBE.Title, 3, 2023);
+                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.EmployeeManagement.CompanyGroupMaster, "Update", companyGroupMasterBE.Id, "Id-" + companyGroupMasterBE.Id + " Code-" + companyGroupMasterBE.Code + " Title-" + companyGroupMasterBE.Title, 3, 2023);
                 return new Dictionary<string, string>() { { "Id", "1" }, { "TempData", "Updated Successfully" } };
             }
             else if (Result > 1 && companyGroupMasterBE.Id == 0)
             {
                 if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
-                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.EmployeeManagement, "Create", companyGroupMasterBE.Id, " Code-" + companyGroupMasterBE.Code + " Title-" + companyGroupMasterBE.Title, 3, 2023);
+                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.EmployeeManagement.CompanyGroupMaster, "Create", companyGroupMasterBE.Id, " Code-" + companyGroupMasterBE.Code + " Title-" + companyGroupMasterBE.Title, 3, 2023);
                 return new Dictionary<string, string>() { { "Id", "1" }, { "TempData", "Created Successfully" } };
             }
             else if (Result == -102)

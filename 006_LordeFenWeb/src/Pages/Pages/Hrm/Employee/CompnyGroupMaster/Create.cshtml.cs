@@ -68,7 +68,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.CompnyGroupMaster
             try
             {
                strConnectionString = getconnectionstring(configuration);
-               ScreenName = SetScreenTitle(HRScreenId.EmployeeManagement, strConnectionString);
+               ScreenName = SetScreenTitle(HRScreenId.EmployeeManagement.CompanyGroupMaster, strConnectionString);
                hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
                 GetPermission();
             }
@@ -85,7 +85,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.CompnyGroupMaster
             try
             {
                 
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.EmployeeManagement, PermissionType.Create);
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.EmployeeManagement.CompanyGroupMaster, PermissionType.Create);
             }
             catch (Exception ex)
             {

@@ -69,7 +69,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.CompnyGroupMaster
             {
                 strConnectionString = getconnectionstring(configuration);
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
-                ScreenName = SetScreenTitle(HRScreenId.EmployeeManagement, strConnectionString);
+                ScreenName = SetScreenTitle(HRScreenId.EmployeeManagement.CompanyGroupMaster, strConnectionString);
                 GetPermission();
             }
             catch (Exception ex)
@@ -84,7 +84,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.CompnyGroupMaster
         {
             try
             {
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.EmployeeManagement, PermissionType.Create);
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.EmployeeManagement.CompanyGroupMaster, PermissionType.Create);
             }
             catch (Exception ex)
             {

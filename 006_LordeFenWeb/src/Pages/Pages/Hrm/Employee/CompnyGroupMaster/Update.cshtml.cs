@@ -83,7 +83,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.CompnyGroupMaster
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(HRScreenId.EmployeeManagement, strConnectionString);
+                ScreenName = SetScreenTitle(HRScreenId.EmployeeManagement.CompanyGroupMaster, strConnectionString);
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
                 GetPermission();
             }
@@ -111,8 +111,8 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.CompnyGroupMaster
         {
             try
             {
-                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.EmployeeManagement, PermissionType.Update);
-                AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.EmployeeManagement, PermissionType.Delete);
+                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.EmployeeManagement.CompanyGroupMaster, PermissionType.Update);
+                AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.EmployeeManagement.CompanyGroupMaster, PermissionType.Delete);
             }
             catch (Exception ex)
             {
@@ -282,7 +282,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.CompnyGroupMaster
                         TempData["Message"] = "Deleted Successfully";
                        
                         if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
-                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.EmployeeManagement, "Delete", CompanyGroupMasterId, "Id-" + CompanyGroupMasterId, 3, 2023);
+                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.EmployeeManagement.CompanyGroupMaster, "Delete", CompanyGroupMasterId, "Id-" + CompanyGroupMasterId, 3, 2023);
 
                         return RedirectToPage("./Create", new { hdnNavId = hdnNavId });
                     }

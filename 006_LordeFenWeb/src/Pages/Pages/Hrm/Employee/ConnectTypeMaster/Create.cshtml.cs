@@ -108,7 +108,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.ConnectTypeMaster
                     await AuditHelper.CreateAuditActivityLog(SessionHelper.SecuritySession.UserProfile.OrgId,
                                                              SessionHelper.SecuritySession.UserProfile.UserId,
                                                              SessionHelper.SecuritySession.UserProfile.SessionId,
-                                                             (int)Core.Framework.BaseFrameworkBE.HRScreenId.EmployeeManagement, Core.Framework.BaseFrameworkBE.PermissionType.Create.ToString(),
+                                                             (int)Core.Framework.BaseFrameworkBE.HRScreenId.EmployeeManagement.ConnectTypeMaster, Core.Framework.BaseFrameworkBE.PermissionType.Create.ToString(),
                                                              0, "", clAuditLog.AuditType.HRM);
 
                     return RedirectToPage("./Create", new { hdnNavId = hdnNavId });

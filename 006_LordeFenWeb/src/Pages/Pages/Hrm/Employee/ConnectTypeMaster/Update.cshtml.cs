@@ -224,7 +224,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.ConnectTypeMaster
         {
             CommonUtilityDB CommObj = new CommonUtilityDB(strConnectionString);
             CommonUtility com = new CommonUtility();
-            com.TableEnumValue = Core.Framework.DatabaseBE.TableEnum.HealthCounsellingTypeMaster;
+            com.TableEnumValue = Core.Framework.DatabaseBE.TableEnum.sHrm_tEmployeeConnectTypeMaster;
             com.IsScreenNameReturn = false;
             com.TableRowId = Convert.ToInt32(tableRowId);
             bool Isrefered = await CommObj.CheckForReferalIntigrity(com);

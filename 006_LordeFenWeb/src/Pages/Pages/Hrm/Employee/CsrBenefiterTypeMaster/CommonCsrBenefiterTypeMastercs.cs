@@ -26,9 +26,9 @@ public class CommonCsrBenefiterTypeMastercs
     }
     public Tuple<bool, bool, bool> GetPermission()
     {
-        var AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Hrm.CsrBenefiterTypeCategory, PermissionType.Create);
-        var AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Hrm.CsrBenefiterTypeCategory, PermissionType.Update);
-        var AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Hrm.CsrBenefiterTypeCategory, PermissionType.Delete);
+        var AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Hrm.CsrBenefiterTypeMaster, PermissionType.Create);
+        var AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Hrm.CsrBenefiterTypeMaster, PermissionType.Update);
+        var AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Hrm.CsrBenefiterTypeMaster, PermissionType.Delete);
 
         return new Tuple<bool, bool, bool>(AllowCreate, AllowEdit, AllowDelete);
 
@@ -73,7 +73,7 @@ public class CommonCsrBenefiterTypeMastercs
             cache.Remove(SecuritySession.UserProfile.OrgId + "_" + "LoadOthertypeDropDownListOnOtherIdNg");
             if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
             {
-                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.Hrm.CsrBenefiterTypeCategory, ActionTypes.Update, CrsBenefiterMasterEntities.Id, "Id-" + CrsBenefiterMasterEntities.Id.ToString()+ " "+"Code-" + CrsBenefiterMasterEntities.Code + " "+"Title-" + CrsBenefiterMasterEntities.Title, (int)ModuleId.Hrm, (int)ScreenId.EmployeeManagement);
+                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.Hrm.CsrBenefiterTypeMaster, ActionTypes.Update, CrsBenefiterMasterEntities.Id, "Id-" + CrsBenefiterMasterEntities.Id.ToString()+ " "+"Code-" + CrsBenefiterMasterEntities.Code + " "+"Title-" + CrsBenefiterMasterEntities.Title, (int)ModuleId.Hrm, (int)ScreenId.EmployeeManagement);
             }
             return new Dictionary<string, string> { { "Id", "1" }, { "TempData", "Updated Successfully" } };
         }
@@ -83,7 +83,7 @@ public class CommonCsrBenefiterTypeMastercs
             cache.Remove(SecuritySession.UserProfile.OrgId + "_" + "LoadOthertypeDropDownListOnOtherIdNg");
             if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
             {
-                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.Hrm.CsrBenefiterTypeCategory, ActionTypes.Create, CrsBenefiterMasterEntities.Id, "Code-" + CrsBenefiterMasterEntities.Code + " "+"Title-" + CrsBenefiterMasterEntities.Title, (int)ModuleId.Hrm, (int)ScreenId.EmployeeManagement);
+                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.Hrm.CsrBenefiterTypeMaster, ActionTypes.Create, CrsBenefiterMasterEntities.Id, "Code-" + CrsBenefiterMasterEntities.Code + " "+"Title-" + CrsBenefiterMasterEntities.Title, (int)ModuleId.Hrm, (int)ScreenId.EmployeeManagement);
             }
             return new Dictionary<string, string> { { "Id", "1" }, { "TempData", "Created Successfully" } };
         }

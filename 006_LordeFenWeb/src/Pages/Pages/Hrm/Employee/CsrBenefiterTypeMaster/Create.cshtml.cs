@@ -50,7 +50,7 @@ public class CreateModel : MasterPageModel
         try
         {
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(HRScreenId.EmployeeManagement.CsrBenefiterTypeCategory, strConnectionString);
+            ScreenName = SetScreenTitle(HRScreenId.EmployeeManagement.CsrBenefiterTypeMaster, strConnectionString);
             hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
 
             var (AllowCreate, _, _) = _Common.GetPermission();

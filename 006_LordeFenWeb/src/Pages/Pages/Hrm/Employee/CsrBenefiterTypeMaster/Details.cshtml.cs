@@ -40,7 +40,7 @@ public class IndexModel : MasterPageModel
         try
         {
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(HRScreenId.EmployeeManagement.CsrBenefiterTypeCategory, strConnectionString);
+            ScreenName = SetScreenTitle(HRScreenId.EmployeeManagement.CsrBenefiterTypeMaster, strConnectionString);
             var (AllowEdit, _, _) = _Common.GetPermission();
             hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
             this.AllowEdit = AllowEdit;

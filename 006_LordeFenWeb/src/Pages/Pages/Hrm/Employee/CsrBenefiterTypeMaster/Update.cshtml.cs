@@ -57,7 +57,7 @@ public class UpdateModel : MasterPageModel
         try
         {
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(HRScreenId.EmployeeManagement.CsrBenefiterTypeCategory, strConnectionString);
+            ScreenName = SetScreenTitle(HRScreenId.EmployeeManagement.CsrBenefiterTypeMaster, strConnectionString);
             hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
             var (_, AllowEdit, AllowDelete) = _Common.GetPermission();
             this.AllowEdit = AllowEdit;
@@ -152,7 +152,7 @@ public class UpdateModel : MasterPageModel
             bool IsReference = false;
             if (IsObsolete)
             {
-                IsReference = await commonFunction.IsReferedInTransaction(Convert.ToInt32(CrcBenefiterTypeMasterId), TableEnum.tCsrBenefiterTypeMaster, true);
+                IsReference = await commonFunction.IsReferedInTransaction(Convert.ToInt32(CrcBenefiterTypeMasterId), TableEnum.sHrm_tCsrBenefiterTypeMaster, true);
                 if (IsReference)
                 {
                     TempData["ErrorMessage"] = "Referred Record Cannot Be InActive";
@@ -209,7 +209,7 @@ public class UpdateModel : MasterPageModel
                     TempData["Message"] = "Deleted Successsfully";
                     if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
                     {
-                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.Hrm.CsrBenefiterTypeCategory, ActionTypes.Delete, CrsBenefiterMasterEntities.Id, "Id-" + CrcBenefiterTypeMasterId.ToString(), (int)ModuleId.Hrm, (int)ScreenId.EmployeeManagement);
+                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.Hrm.CsrBenefiterTypeMaster, ActionTypes.Delete, CrsBenefiterMasterEntities.Id, "Id-" + CrcBenefiterTypeMasterId.ToString(), (int)ModuleId.Hrm, (int)ScreenId.EmployeeManagement);
                     }
                     cache.Remove(SecuritySession.UserProfile.OrgId + "_" + "LoadOthertypeDropDownListNg");
                     cache.Remove(SecuritySession.UserProfile.OrgId + "_" + "LoadOthertypeDropDownListOnOtherIdNg");

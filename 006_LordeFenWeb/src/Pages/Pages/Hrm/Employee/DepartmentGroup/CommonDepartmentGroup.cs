@@ -66,7 +66,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.DepartmentGroup
             CommonUtilityDB commonUtilityDB = new CommonUtilityDB(strConnectionString);
 
             CommonUtility commonObj = new CommonUtility();
-            commonObj.TableEnumValue = TableEnum.DepartmentGroup;
+            commonObj.TableEnumValue = TableEnum.sCommon_tDepartmentGroupMaster;
             commonObj.TableRowId = Convert.ToInt32(tblRowId);
             commonObj.IsScreenNameReturn = true;
             bool isRefered;

@@ -68,7 +68,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.DesignationMaster
         {
             try
             {
-                AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.EmployeeManagement.DesignationMaster, PermissionType.Save);
+                AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.EmployeeManagement.DesignationMaster, PermissionType.Create);
                 AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.EmployeeManagement.DesignationMaster, PermissionType.Delete);
             }
             catch (Exception ex)
@@ -216,7 +216,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.DesignationMaster
             {
 
                 CommonUtilityDB commonUtilityDB = new CommonUtilityDB(strConnectionString);
-                Core.Framework.UtilityBE.CommonUtility cu = new() { TableEnumValue = TableEnum.EmployeeDesignation, IsScreenNameReturn = false, TableRowId = Convert.ToInt32(tableRowId) };
+                Core.Framework.UtilityBE.CommonUtility cu = new() { TableEnumValue = TableEnum.sHrm_tEmployeeDesignationMaster, IsScreenNameReturn = false, TableRowId = Convert.ToInt32(tableRowId) };
                 isRefferred = await commonUtilityDB.CheckForReferalIntigrity(cu);
                 return isRefferred;
             }

@@ -422,7 +422,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeAllDetail
             AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.EmployeeManagement.EmployeeAllDetail, PermissionType.Create);
             AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.EmployeeManagement.EmployeeAllDetail, PermissionType.Update);
             AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.EmployeeManagement.EmployeeAllDetail, PermissionType.Delete);
-            AllowRead = SecurityHelper.IsTaskPermissionAllowed(TaskId.EmployeeSearch, PermissionType.Read);
+            AllowRead = SecurityHelper.IsTaskPermissionAllowed(TaskId.EmployeeManagement.EmployeeSearch, PermissionType.Read);
             if (!Convert.ToBoolean(ConfigurationHelper.GetUserConfigurationValue("Hrm.IsEmployeeCodeAuto")))
             {
                 IsCodeEnable = true;

@@ -228,7 +228,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeSubTypeMaster
             try
             {
                 CommonUtility utility = new CommonUtility();
-                utility.TableEnumValue = TableEnum.NCAEmployeeSubTypeMaster;
+                utility.TableEnumValue = TableEnum.tEmployeeSubTypeMaster;
                 utility.IsScreenNameReturn = false;
                 utility.TableRowId = Convert.ToInt32(tableRowId);
                 isRefferred = await _CommonDB.CheckForReferalIntigrity(utility);

@@ -88,7 +88,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeTrnferImport
         {
             try
             {
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Hrm, BaseFrameworkBE.PermissionType.CreateAllow);
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Hrm, BaseFrameworkBE.PermissionType.Create);
             }
             catch (Exception ex)
             {

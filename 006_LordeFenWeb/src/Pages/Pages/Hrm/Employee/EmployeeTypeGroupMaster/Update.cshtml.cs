@@ -128,7 +128,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeTypeGroupMaster
         {
             CommonUtilityDB commonUtility = new CommonUtilityDB(strConnectionString);
             CommonUtility commonUtilityObj = new CommonUtility();
-            commonUtilityObj.TableEnumValue = TableEnum.Employeetypegroupmaster;
+            commonUtilityObj.TableEnumValue = TableEnum.tEmployeeTypeGroupMaster;
             commonUtilityObj.IsScreenNameReturn = false;
             commonUtilityObj.OrgId = SecuritySession.UserProfile.OrgId;
             commonUtilityObj.TableRowId = Convert.ToInt32(tableRowId);

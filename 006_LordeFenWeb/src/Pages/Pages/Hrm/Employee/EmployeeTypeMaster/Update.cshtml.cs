@@ -228,7 +228,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeTypeMaster
             CommonUtilityDB commonDBAccess = new(strConnectionString);
             CommonUtility cu = new()
             {
-                TableEnumValue = TableEnum.tEmployeeTypeMaster,
+                TableEnumValue = TableEnum.sHrm_tEmployeeTypeMaster,
                 IsScreenNameReturn = false,
                 OrgId = SecuritySession.UserProfile.OrgId,
                 TableRowId = Convert.ToInt32(tableRowId),

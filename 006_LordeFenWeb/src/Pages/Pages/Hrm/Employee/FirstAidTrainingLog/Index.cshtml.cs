@@ -64,7 +64,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.FirstAidTrainingLog
         {
             try
             {
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.EmployeeManagement.FirstAidTrainingLog, PermissionType.Save);
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.EmployeeManagement.FirstAidTrainingLog, PermissionType.Create);
             }
             catch (Exception ex)
             {

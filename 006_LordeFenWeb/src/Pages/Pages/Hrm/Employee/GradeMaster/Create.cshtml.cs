@@ -60,7 +60,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.GradeMaster
 
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.GradeMaster, PermissionType.Create);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.EmployeeManagement.GradeMaster, PermissionType.Create);
         }
         public void OnGet()
         {

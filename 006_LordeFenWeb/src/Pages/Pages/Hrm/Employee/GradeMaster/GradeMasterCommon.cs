@@ -88,7 +88,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.GradeMaster
                 if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
                 {
                     await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId,
-                        SecuritySession.UserProfile.SessionId, (int)Core.Framework.BaseFrameworkBE.HRScreenId.EmployeeManagement,
+                        SecuritySession.UserProfile.SessionId, (int)Core.Framework.BaseFrameworkBE.HRScreenId.EmployeeManagement.GradeMaster,
                         "Update", gradeMasterEntity.Id, "Id-" + gradeMasterEntity.Id.ToString() + " Code-" + gradeMasterEntity.Code
                         + " Title-" + gradeMasterEntity.Title, Core.Framework.BaseFrameworkBE.UnitType.Hr,
                         (int)Core.Framework.BaseFrameworkBE.HrmSubUnitType.EmployeeManagement, false, false, null);
@@ -101,7 +101,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.GradeMaster
                 if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
                 {
                     await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId,
-                        SecuritySession.UserProfile.SessionId, (int)Core.Framework.BaseFrameworkBE.HRScreenId.EmployeeManagement,
+                        SecuritySession.UserProfile.SessionId, (int)Core.Framework.BaseFrameworkBE.HRScreenId.EmployeeManagement.GradeMaster,
                         "Create", gradeMasterEntity.Id, "" + " Code-" + gradeMasterEntity.Code + " Title-" + gradeMasterEntity.Title,
                         Core.Framework.BaseFrameworkBE.UnitType.Hr, (int)Core.Framework.BaseFrameworkBE.HrmSubUnitType.EmployeeManagement,
                         false, false, null);

@@ -234,7 +234,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.GradeMaster
                     if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
                     {
                         await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId,
-                            SecuritySession.UserProfile.SessionId, (int)Core.Framework.BaseFrameworkBE.HRScreenId.EmployeeManagement,
+                            SecuritySession.UserProfile.SessionId, (int)Core.Framework.BaseFrameworkBE.HRScreenId.EmployeeManagement.GradeMaster,
                             "Delete", GradeMasterId, "Id-" + GradeMasterId.ToString() + " Title-" + Title,
                             Core.Framework.BaseFrameworkBE.UnitType.Hr, (int)Core.Framework.BaseFrameworkBE.HrmSubUnitType.EmployeeManagement,
                             false, false, null);

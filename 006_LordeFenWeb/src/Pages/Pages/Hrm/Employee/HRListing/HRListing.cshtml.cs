@@ -73,7 +73,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.HRListing
             // The connection options are read again from configuration and replace the injected
             // options that were passed to the base class.
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = (string)this.SetScreenTitle(HRScreenId.EmployeeManagement.EmployeeRegistration, strConnectionString);
+            ScreenName = (string)this.SetScreenTitle(HRScreenId.EmployeeManagement.HRListing, strConnectionString);
             // The permission is checked in the constructor, so AllowExecute is set before any
             // handler runs.
             GetPermissions();
@@ -212,7 +212,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.HRListing
                         byte[] content = ExportToExcelCommon.GetByteData_FromDataSet_ForExport(ds);
 
                         //Menu id
-                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)HRScreenId.EmployeeManagement.EmployeeRegistration, "Export", 0, "Export", 3, 2023);
+                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)HRScreenId.EmployeeManagement.HRListing, "Export", 0, "Export", 3, 2023);
 
                         if (CommonUtility.CheckNullString((object)content)!= "" && content.Length > 0)
                         {

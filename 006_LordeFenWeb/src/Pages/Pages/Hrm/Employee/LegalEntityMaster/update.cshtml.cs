@@ -120,7 +120,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.LegalEntityMaster
         {
             CommonUtilityDB commonUtilityDB = new CommonUtilityDB(strConnectionString);
             CommonUtility commonInputs = new CommonUtility();
-            commonInputs.TableEnumValue = TableEnum.LEGALENTITYMASTER;
+            commonInputs.TableEnumValue = TableEnum.sHrm_tEmployeeLegalEntitymaster;
             commonInputs.IsScreenNameReturn = false;
             commonInputs.OrgId = SessionSecurity.UserProfile.OrgId;
             commonInputs.TableRowId = Convert.ToInt32(tableRowId);

@@ -47,7 +47,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.PreJoineeList
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(HRScreenId.EmployeeManagement, strConnectionString);
+                ScreenName = SetScreenTitle(HRScreenId.EmployeeManagement.PreJoinList, strConnectionString);
 
             }
             catch (Exception exe)
@@ -335,7 +335,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.PreJoineeList
 
                         // The audit entry is written before the file is returned. If logging
                         // throws, the catch below redirects and no file is sent.
-                        await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)HRScreenId.EmployeeManagement, "Export",
+                        await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)HRScreenId.EmployeeManagement.PreJoinList, "Export",
                            0, "Export", 3,
                            2023, false, false, null);
 

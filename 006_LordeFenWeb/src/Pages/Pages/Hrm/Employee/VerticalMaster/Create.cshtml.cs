@@ -66,7 +66,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.VerticalMaster
         {
             try
             {
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Hrm.VerticalMaster, PermissionType.AllowCreateandPost);
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Hrm.VerticalMaster, PermissionType.Create);
             }
             catch
             {

@@ -90,7 +90,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.VerticalMaster
         {
             try
             {
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Hrm.VerticalMaster, PermissionType.AllowCreateandPost);
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Hrm.VerticalMaster, PermissionType.Create);
             }
             catch (Exception ex)
             {

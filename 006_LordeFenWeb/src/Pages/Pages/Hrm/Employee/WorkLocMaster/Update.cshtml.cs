@@ -140,7 +140,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.WorkLocMaster
                 {
                      var referalCheck = new CommonUtility
                     {
-                        TableEnumValue = TableEnum.tWorkLocationMaster,
+                        TableEnumValue = TableEnum.sHrm_tWorkLocationMaster,
                         IsScreenNameReturn = false,
                         TableRowId = WorkLocationId
                     };

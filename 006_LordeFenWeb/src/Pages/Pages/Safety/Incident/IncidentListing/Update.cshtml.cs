@@ -258,7 +258,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.IncidentListing
         private void GetPermission()
         {
             AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Incident.IncidentListing, PermissionType.Create);
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Incident.IncidentListing, PermissionType.Write);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Incident.IncidentListing, PermissionType.Update);
             AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Incident.IncidentListing, PermissionType.Delete);
 
         }
@@ -670,7 +670,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.IncidentListing
 
                 ReturnCode = await DBObject.DeleteRecord(SecuritySession.UserProfile.OrgId, followid, "sExamination.tAccidentLogFollowup");
 
-                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SafetyScreenId.IncidentOHLog, "Delete"
+                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SafetyScreenId.Incident.IncidentListing, "Delete"
                     , 0, "followupid -" + followid, (int)TaskId.Incident.IncidentListing, (int)LordeFen.Infrastructure.Helper.Common.EntityTypeEnum.OHLog, false, false, null);
 
                 return new JsonResult(ReturnCode);
@@ -708,7 +708,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.IncidentListing
                     case 0:
                         TempData["ErrorMessage"] = "Error on loading data"; break;
                     case 1:
-                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SafetyScreenId.IncidentOHLog, "Delete"
+                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SafetyScreenId.Incident.IncidentListing, "Delete"
                   , 0, EmpCode != null ? EmpCode : _Id.ToString(), (int)TaskId.Incident.IncidentListing, (int)LordeFen.Infrastructure.Helper.Common.EntityTypeEnum.OHLog, false, false, null);
                         TempData["Message"] = "Record Deleted";
                         return RedirectToPage("./Index");
@@ -731,7 +731,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.IncidentListing
 
         public async Task<DataSet> GetScreenValidationList(int OrgId)
         {
-            int screenId = Convert.ToInt32(SafetyScreenId.AccidentProperties);
+            int screenId = Convert.ToInt32(SafetyScreenId.Incident.IncidentListing);
             var validationList = await commonFunction.GetScreenValidationList(screenId, OrgId);
             return validationList;
         }

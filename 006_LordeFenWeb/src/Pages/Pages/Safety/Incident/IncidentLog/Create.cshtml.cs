@@ -310,7 +310,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.IncidentLog
         {
             var ScreenId = SafetyScreenId.Incident.IncidentLog;
             var ScreenIdInt = Convert.ToInt32(ScreenId);
-            DataSet ScreenFieldNamesListDS = await commonFunction.GetScreenValidationList(ScreenIdInt, OrgId);
+            DataSet ScreenFieldNamesListDS = await new LordeFen.Infrastructure.Framework.BaseFrameworkDA.Security.ScreenValidationDB(strConnectionString).GetScreenValidationList(ScreenIdInt, OrgId);
             return ScreenFieldNamesListDS;
         }
         private async Task AssignScreenValidation()

@@ -421,7 +421,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.IncidentLog
         {
             var screenid = (int)SafetyScreenId.Incident.IncidentLog;
             int _screenId = Convert.ToInt32(screenid);
-            DataSet screenvalidationDs = await commonFunction.GetScreenValidationList(_screenId, OrgId);
+            DataSet screenvalidationDs = await new LordeFen.Infrastructure.Framework.BaseFrameworkDA.Security.ScreenValidationDB(strConnectionString).GetScreenValidationList(_screenId, OrgId);
             return screenvalidationDs;
         }
 
@@ -677,7 +677,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.IncidentLog
                             FrontofficeSession.EmployeeId = EmployeeId;
                             await UpdateCustomIncident();
                             TempData["Message"] = "Save Successfully";
-                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.Incident.IncidentLog, "Update", 0, "Id-" + DetailHiddenField + ", Code-" + EmployeeCode, (int)PermissionType.Update, (int)TaskId.Safety);
+                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.Incident.IncidentLog, "Update", 0, "Id-" + DetailHiddenField + ", Code-" + EmployeeCode, (int)PermissionType.Update, (int)TaskId.Incident.IncidentLog);
                             IncidentLogDataList = await IncidentLogCommonObj.getavilablecustomfields(Convert.ToInt64(DetailHiddenField), Convert.ToInt32(causeId));
                             return RedirectToPage("Update", new { Id = LordeFen.Core.Common.Common.Encode(DetailHiddenField), causeId = causeId, isCustomLog });
                         }
@@ -690,7 +690,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.IncidentLog
                             FrontofficeSession.EmployeeId = EmployeeId;
                             await CreateOrUpdateAccident();
                             TempData["Message"] = "Save Successfully";
-                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.Incident.IncidentLog, "Update", 0, "Id-" + DetailHiddenField + ", Code-" + EmployeeCode, (int)PermissionType.Update, (int)TaskId.Safety);
+                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.Incident.IncidentLog, "Update", 0, "Id-" + DetailHiddenField + ", Code-" + EmployeeCode, (int)PermissionType.Update, (int)TaskId.Incident.IncidentLog);
                             BindDropDownList();
                             IncidentLogDataList = await IncidentLogCommonObj.getavilablefields(Convert.ToInt64(DetailHiddenField));
                             return RedirectToPage("Update", new { Id = LordeFen.Core.Common.Common.Encode(DetailHiddenField) });
@@ -1375,7 +1375,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.IncidentLog
                 if (returnvalue == 1)
                 {
                     TempData["Message"] = "Deleted Successsfully";
-                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.Incident.IncidentLog, "Delete", 0, "Id-" + DetailHiddenField, (int)PermissionType.Update, (int)TaskId.Safety);
+                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.Incident.IncidentLog, "Delete", 0, "Id-" + DetailHiddenField, (int)PermissionType.Update, (int)TaskId.Incident.IncidentLog);
                     return RedirectToPage("./Create");
                 }
                 else if (returnvalue == 0)
@@ -1421,7 +1421,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.IncidentLog
                 {
                     GetAvailableFollowUpDetails(Int64.Parse(DetailHiddeenId));
                     AvailableFollowUpDataBind();
-                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.Incident.IncidentLog, "Delete", 0, "", (int)PermissionType.Update, (int)TaskId.Safety);
+                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.Incident.IncidentLog, "Delete", 0, "", (int)PermissionType.Update, (int)TaskId.Incident.IncidentLog);
 
                 }
             }

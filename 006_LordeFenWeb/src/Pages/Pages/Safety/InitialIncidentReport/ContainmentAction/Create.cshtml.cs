@@ -85,7 +85,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.ContainmentActio
 
         private void GetPermission()
         {
-            AllowCreate = InitialIncidentLog.GetDesciplinePermission(InitialIncidentLogEnums.Disciplines.ContainmentAction, PermissionType.AddRecord, InitialIncidentLogSession.IncidentLog_AccessType);
+            AllowCreate = InitialIncidentLog.GetDesciplinePermission(InitialIncidentLogEnums.Disciplines.D3, PermissionType.Create, InitialIncidentLogSession.IncidentLog_AccessType);
         }
 
         public async Task<IActionResult> OnGet()

@@ -106,15 +106,15 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.ContainmentActio
         private void GetPermission()
         {
             AllowCreate = InitialIncidentLog.GetDesciplinePermission(
-           Core.Business.Safety.InitialIncidentReportBE.InitialIncidentLogEnums.Disciplines.Occupational_Health,
+           Core.Business.Safety.InitialIncidentReportBE.InitialIncidentLogEnums.Disciplines.D3,
            Core.Framework.BaseFrameworkBE.PermissionType.Create, InitialIncidentLogSession.IncidentLog_AccessType);
 
             AllowEdit = InitialIncidentLog.GetDesciplinePermission(
-                 Core.Business.Safety.InitialIncidentReportBE.InitialIncidentLogEnums.Disciplines.Occupational_Health,
+                 Core.Business.Safety.InitialIncidentReportBE.InitialIncidentLogEnums.Disciplines.D3,
                  Core.Framework.BaseFrameworkBE.PermissionType.Update, InitialIncidentLogSession.IncidentLog_AccessType);
 
             AllowDelete = InitialIncidentLog.GetDesciplinePermission(
-                 Core.Business.Safety.InitialIncidentReportBE.InitialIncidentLogEnums.Disciplines.Occupational_Health,
+                 Core.Business.Safety.InitialIncidentReportBE.InitialIncidentLogEnums.Disciplines.D3,
                  Core.Framework.BaseFrameworkBE.PermissionType.Delete, InitialIncidentLogSession.IncidentLog_AccessType);
 
         }

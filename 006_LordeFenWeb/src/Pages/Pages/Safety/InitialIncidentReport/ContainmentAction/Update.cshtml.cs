@@ -78,8 +78,8 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.ContainmentActio
         }
         public void GetPermission()
         {
-            AllowEdit = InitialIncidentLog.GetDesciplinePermission(InitialIncidentLogEnums.Disciplines.ContainmentAction, PermissionType.AllowEdit, InitialIncidentLogSession.IncidentLog_AccessType);
-            AllowDelete = InitialIncidentLog.GetDesciplinePermission(InitialIncidentLogEnums.Disciplines.ContainmentAction, PermissionType.AllowDelete, InitialIncidentLogSession.IncidentLog_AccessType);
+            AllowEdit = InitialIncidentLog.GetDesciplinePermission(InitialIncidentLogEnums.Disciplines.D3, PermissionType.Update, InitialIncidentLogSession.IncidentLog_AccessType);
+            AllowDelete = InitialIncidentLog.GetDesciplinePermission(InitialIncidentLogEnums.Disciplines.D3, PermissionType.Delete, InitialIncidentLogSession.IncidentLog_AccessType);
         }
         public async Task<IActionResult> OnGet(string Id, string IncidentIdr)
         {

@@ -50,7 +50,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.CorrectiveAction
 
         public void GetPermission()
         {
-            AllowCreate = InitialIncidentLog.GetDesciplinePermission(InitialIncidentLogEnums.Disciplines.IncidentSummary,
+            AllowCreate = InitialIncidentLog.GetDesciplinePermission(InitialIncidentLogEnums.Disciplines.D7,
                                           PermissionType.Create, InitialIncidentLogSession.IncidentLog_AccessType);
         }
 

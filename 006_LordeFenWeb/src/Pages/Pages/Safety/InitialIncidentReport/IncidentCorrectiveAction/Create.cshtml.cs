@@ -75,7 +75,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.IncidentCorrecti
 
         public void GetPermission()
         {
-            AllowCreate = InitialIncidentLog.GetDesciplinePermission(InitialIncidentLogEnums.Disciplines.Medication, PermissionType.Create, InitialIncidentLogSession.IncidentLog_AccessType);
+            AllowCreate = InitialIncidentLog.GetDesciplinePermission(InitialIncidentLogEnums.Disciplines.D6, PermissionType.Create, InitialIncidentLogSession.IncidentLog_AccessType);
         }
 
         private IncidentCorrectiveActionDB DBObj

@@ -81,9 +81,9 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.IncidentCorrecti
         }
         public void GetPermission()
         {
-            AllowCreate=InitialIncidentLog.GetDesciplinePermission(Disciplines.CorrectiveAction, PermissionType.Create, InitialIncidentLogSession.IncidentLog_AccessType);
-            AllowEdit=InitialIncidentLog.GetDesciplinePermission(Disciplines.CorrectiveAction, PermissionType.Update, InitialIncidentLogSession.IncidentLog_AccessType);
-            AllowDelete=InitialIncidentLog.GetDesciplinePermission(Disciplines.CorrectiveAction, PermissionType.Delete, InitialIncidentLogSession.IncidentLog_AccessType);
+            AllowCreate=InitialIncidentLog.GetDesciplinePermission(Disciplines.D6, PermissionType.Create, InitialIncidentLogSession.IncidentLog_AccessType);
+            AllowEdit=InitialIncidentLog.GetDesciplinePermission(Disciplines.D6, PermissionType.Update, InitialIncidentLogSession.IncidentLog_AccessType);
+            AllowDelete=InitialIncidentLog.GetDesciplinePermission(Disciplines.D6, PermissionType.Delete, InitialIncidentLogSession.IncidentLog_AccessType);
         }
         private IncidentCorrectiveActionDB DBObj
         {

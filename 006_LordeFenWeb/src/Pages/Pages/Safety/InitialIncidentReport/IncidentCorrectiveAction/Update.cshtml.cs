@@ -88,8 +88,8 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.IncidentCorrecti
 
         private void GetPermission()
         {
-            AllowEdit = InitialIncidentLog.GetDesciplinePermission(InitialIncidentLogEnums.Disciplines.Incident_Management, PermissionType.Update, InitialIncidentLogSession.IncidentLog_AccessType);
-            AllowDelete = InitialIncidentLog.GetDesciplinePermission(InitialIncidentLogEnums.Disciplines.Incident_Management, PermissionType.Delete, InitialIncidentLogSession.IncidentLog_AccessType);
+            AllowEdit = InitialIncidentLog.GetDesciplinePermission(InitialIncidentLogEnums.Disciplines.D6, PermissionType.Update, InitialIncidentLogSession.IncidentLog_AccessType);
+            AllowDelete = InitialIncidentLog.GetDesciplinePermission(InitialIncidentLogEnums.Disciplines.D6, PermissionType.Delete, InitialIncidentLogSession.IncidentLog_AccessType);
         }
 
 

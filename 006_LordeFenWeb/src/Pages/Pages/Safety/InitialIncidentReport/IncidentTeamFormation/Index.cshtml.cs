@@ -70,7 +70,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.IncidentTeamForm
 
         private void GetPermission()
         {
-            AllowCreate = InitialIncidentLog.GetDesciplinePermission(InitialIncidentLogEnums.Disciplines.Safety, PermissionType.Create, InitialIncidentLogSession.IncidentLog_AccessType);
+            AllowCreate = InitialIncidentLog.GetDesciplinePermission(InitialIncidentLogEnums.Disciplines.D1, PermissionType.Create, InitialIncidentLogSession.IncidentLog_AccessType);
         }
 
         public async Task<IActionResult> OnGet(string id, string accesstype)

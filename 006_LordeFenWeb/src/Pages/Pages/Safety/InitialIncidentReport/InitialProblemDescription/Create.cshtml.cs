@@ -87,7 +87,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.InitialProblemDe
        
         public void GetPermission()
         {
-            AllowCreate = InitialIncidentLog.GetDesciplinePermission(Disciplines.SI, PermissionType.Create, SessionHelper.InitialIncidentLogSession.IncidentLog_AccessType);
+            AllowCreate = InitialIncidentLog.GetDesciplinePermission(Disciplines.D2, PermissionType.Create, SessionHelper.InitialIncidentLogSession.IncidentLog_AccessType);
           
         }
         public InitialProblemDA.InitialProblemDescriptionDB IntialProblemDescriptionObject

@@ -125,9 +125,9 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.InitialProblemDe
         }
         private void GetPermissionAsync()
         {
-            AllowCreate = InitialIncidentLog.GetDesciplinePermission(Disciplines.SI, PermissionType.Create, SessionHelper.InitialIncidentLogSession.IncidentLog_AccessType);
-            AllowEdit = InitialIncidentLog.GetDesciplinePermission(Disciplines.SI, PermissionType.Update, SessionHelper.InitialIncidentLogSession.IncidentLog_AccessType);
-            AllowDelete = InitialIncidentLog.GetDesciplinePermission(Disciplines.SI, PermissionType.Delete, SessionHelper.InitialIncidentLogSession.IncidentLog_AccessType);
+            AllowCreate = InitialIncidentLog.GetDesciplinePermission(Disciplines.D2, PermissionType.Create, SessionHelper.InitialIncidentLogSession.IncidentLog_AccessType);
+            AllowEdit = InitialIncidentLog.GetDesciplinePermission(Disciplines.D2, PermissionType.Update, SessionHelper.InitialIncidentLogSession.IncidentLog_AccessType);
+            AllowDelete = InitialIncidentLog.GetDesciplinePermission(Disciplines.D2, PermissionType.Delete, SessionHelper.InitialIncidentLogSession.IncidentLog_AccessType);
         }
       
         public InitialProblemDescriptionDB initialproblemDescriptiondb

@@ -86,8 +86,8 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.InitialProblemDe
         private CommonUtilityDB commonUtilitDa => new CommonUtilityDB(strConnectionString);
         void GetPermission()
         {
-            AllowEdit = InitialIncidentLog.GetDesciplinePermission(Disciplines.DocSector, PermissionType.Update, SessionHelper.InitialIncidentLogSession.IncidentLog_AccessType);
-            AllowDelete = InitialIncidentLog.GetDesciplinePermission(Disciplines.DocSector, PermissionType.Delete, SessionHelper.InitialIncidentLogSession.IncidentLog_AccessType); ;
+            AllowEdit = InitialIncidentLog.GetDesciplinePermission(Disciplines.D2, PermissionType.Update, SessionHelper.InitialIncidentLogSession.IncidentLog_AccessType);
+            AllowDelete = InitialIncidentLog.GetDesciplinePermission(Disciplines.D2, PermissionType.Delete, SessionHelper.InitialIncidentLogSession.IncidentLog_AccessType); ;
         }
 
         #endregion

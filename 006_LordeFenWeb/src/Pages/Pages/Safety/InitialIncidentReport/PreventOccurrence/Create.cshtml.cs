@@ -48,7 +48,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.PreventOccurrenc
 
         private void GetPermission()
         {
-            AllowCreate = InitialIncidentLog.GetDesciplinePermission(Disciplines.PreventOccurrence, PermissionType.Create, InitialIncidentLogSession.IncidentLog_AccessType);
+            AllowCreate = InitialIncidentLog.GetDesciplinePermission(Disciplines.D8, PermissionType.Create, InitialIncidentLogSession.IncidentLog_AccessType);
         }
         public async Task<IActionResult> OnGet()
         {

@@ -164,8 +164,8 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.PreventOccurrenc
 
         private void GetPermission()
         {
-            AllowEdit = InitialIncidentLog.GetDesciplinePermission(Disciplines.PreventOccurrence, PermissionType.Update, InitialIncidentLogSession.IncidentLog_AccessType);
-            AllowDelete = InitialIncidentLog.GetDesciplinePermission(Disciplines.PreventOccurrence, PermissionType.Delete, InitialIncidentLogSession.IncidentLog_AccessType);
+            AllowEdit = InitialIncidentLog.GetDesciplinePermission(Disciplines.D8, PermissionType.Update, InitialIncidentLogSession.IncidentLog_AccessType);
+            AllowDelete = InitialIncidentLog.GetDesciplinePermission(Disciplines.D8, PermissionType.Delete, InitialIncidentLogSession.IncidentLog_AccessType);
         }
 
         #endregion
@@ -412,8 +412,8 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.PreventOccurrenc
             string strData = "";
             try
             {
-                bool lView = InitialIncidentLog.GetDesciplinePermission(Disciplines.PreventOccurrence, PermissionType.Read, InitialIncidentLogSession.IncidentLog_AccessType);
-                bool lDelete = InitialIncidentLog.GetDesciplinePermission(Disciplines.PreventOccurrence, PermissionType.Delete, InitialIncidentLogSession.IncidentLog_AccessType);
+                bool lView = InitialIncidentLog.GetDesciplinePermission(Disciplines.D8, PermissionType.Read, InitialIncidentLogSession.IncidentLog_AccessType);
+                bool lDelete = InitialIncidentLog.GetDesciplinePermission(Disciplines.D8, PermissionType.Delete, InitialIncidentLogSession.IncidentLog_AccessType);
                 string UploadCode = "";
                 if (UploadConfiguration == null)
                 {

@@ -62,9 +62,9 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.RootCauseInvesti
 
         private void GetPermission()
         {
-            AllowCreate = InitialIncidentLog.GetDesciplinePermission(InitialIncidentLogEnums.Disciplines.HSEQ_Deptartments, PermissionType.Create, InitialIncidentLogSession.IncidentLog_AccessType);
-            AllowEdit = InitialIncidentLog.GetDesciplinePermission(InitialIncidentLogEnums.Disciplines.HSEQ_Deptartments, PermissionType.Update, InitialIncidentLogSession.IncidentLog_AccessType);
-            AllowDelete = InitialIncidentLog.GetDesciplinePermission(InitialIncidentLogEnums.Disciplines.HSEQ_Deptartments, PermissionType.Delete, InitialIncidentLogSession.IncidentLog_AccessType);
+            AllowCreate = InitialIncidentLog.GetDesciplinePermission(InitialIncidentLogEnums.Disciplines.D4, PermissionType.Create, InitialIncidentLogSession.IncidentLog_AccessType);
+            AllowEdit = InitialIncidentLog.GetDesciplinePermission(InitialIncidentLogEnums.Disciplines.D4, PermissionType.Update, InitialIncidentLogSession.IncidentLog_AccessType);
+            AllowDelete = InitialIncidentLog.GetDesciplinePermission(InitialIncidentLogEnums.Disciplines.D4, PermissionType.Delete, InitialIncidentLogSession.IncidentLog_AccessType);
         }
         public async Task<IActionResult> OnGet(string id, string accesstype, string IncidentIdr)
         {

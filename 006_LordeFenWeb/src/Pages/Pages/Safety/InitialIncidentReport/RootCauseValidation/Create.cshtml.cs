@@ -47,7 +47,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.RootCauseValidat
 
         public void SetPermissions()
         {
-            AllowCreate = InitialIncidentLog.GetDesciplinePermission(Disciplines.SAF, PermissionType.CanCreate, InitialIncidentLogSession.IncidentLog_AccessType);
+            AllowCreate = InitialIncidentLog.GetDesciplinePermission(Disciplines.D5, PermissionType.Create, InitialIncidentLogSession.IncidentLog_AccessType);
         }
 
         [BindProperty]

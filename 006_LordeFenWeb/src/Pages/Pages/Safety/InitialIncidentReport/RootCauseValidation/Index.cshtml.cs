@@ -58,7 +58,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.RootCauseValidat
         {
             int? OrgId = SecuritySession.UserProfile.OrgId;
             int? StoreLocationId = SecuritySession.UserProfile.StoreLocationId;
-            AllowCreate = InitialIncidentLog.GetDesciplinePermission(Disciplines.SAF, PermissionType.CanCreate, InitialIncidentLogSession.IncidentLog_AccessType);
+            AllowCreate = InitialIncidentLog.GetDesciplinePermission(Disciplines.D5, PermissionType.Create, InitialIncidentLogSession.IncidentLog_AccessType);
             var response = rootCauseValidation.CheckIfValidationExists(InitialIncidentLogSession.IncidentLog_Id, OrgId, StoreLocationId);
             if(response.Result == true)
             {

@@ -74,9 +74,9 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.RootCauseValidat
         {
             int? OrgId = SecuritySession.UserProfile.OrgId;
             int? StoreLocationId = SecuritySession.UserProfile.StoreLocationId;
-            AllowEdit = InitialIncidentLog.GetDesciplinePermission(Disciplines.SafetyOSHA, PermissionType.Update, InitialIncidentLogSession.IncidentLog_AccessType);
-            AllowDelete = InitialIncidentLog.GetDesciplinePermission(Disciplines.SafetyOSHA, PermissionType.Delete, InitialIncidentLogSession.IncidentLog_AccessType);
-            AllowCreate = InitialIncidentLog.GetDesciplinePermission(Disciplines.SafetyOSHA, PermissionType.Create, InitialIncidentLogSession.IncidentLog_AccessType);
+            AllowEdit = InitialIncidentLog.GetDesciplinePermission(Disciplines.D5, PermissionType.Update, InitialIncidentLogSession.IncidentLog_AccessType);
+            AllowDelete = InitialIncidentLog.GetDesciplinePermission(Disciplines.D5, PermissionType.Delete, InitialIncidentLogSession.IncidentLog_AccessType);
+            AllowCreate = InitialIncidentLog.GetDesciplinePermission(Disciplines.D5, PermissionType.Create, InitialIncidentLogSession.IncidentLog_AccessType);
 
             var rcv = rootCauseValidation.CheckIfValidationExists(InitialIncidentLogSession.IncidentLog_Id, OrgId, StoreLocationId);
             if (rcv.Result == true)

@@ -79,9 +79,9 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.TeamRecognition
         //Get permission according to logged-in user
         private void GetPermission()
         {
-            AllowCreate = InitialIncidentLog.GetDesciplinePermission(Disciplines.TeamRecognition, PermissionType.Create, InitialIncidentLogSession.IncidentLog_AccessType);
-            AllowEdit = InitialIncidentLog.GetDesciplinePermission(Disciplines.TeamRecognition, PermissionType.Update, InitialIncidentLogSession.IncidentLog_AccessType);
-            AllowDelete = InitialIncidentLog.GetDesciplinePermission(Disciplines.TeamRecognition, PermissionType.Delete, InitialIncidentLogSession.IncidentLog_AccessType);
+            AllowCreate = InitialIncidentLog.GetDesciplinePermission(Disciplines.D9, PermissionType.Create, InitialIncidentLogSession.IncidentLog_AccessType);
+            AllowEdit = InitialIncidentLog.GetDesciplinePermission(Disciplines.D9, PermissionType.Update, InitialIncidentLogSession.IncidentLog_AccessType);
+            AllowDelete = InitialIncidentLog.GetDesciplinePermission(Disciplines.D9, PermissionType.Delete, InitialIncidentLogSession.IncidentLog_AccessType);
         }
 
         public async Task<IActionResult> OnGet(string Id)

@@ -216,7 +216,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Permit.PermitSectionMaster
             bool blnRefered;
             CommonUtilityDB objCommonUtilityDB = new CommonUtilityDB(strConnectionString);
             CommonUtility patDetails = new CommonUtility();
-            patDetails.TableEnumValue = Core.Framework.DatabaseBE.TableEnum.Permit_PermitSectionMaster__PermitSectionMaster;
+            patDetails.TableEnumValue = Core.Framework.DatabaseBE.TableEnum.sPermit_tPermitSectionMaster;
             patDetails.IsScreenNameReturn = false;
             patDetails.TableRowId = Convert.ToInt32(tableRowId);
             blnRefered = await objCommonUtilityDB.CheckForReferalIntigrity(patDetails);

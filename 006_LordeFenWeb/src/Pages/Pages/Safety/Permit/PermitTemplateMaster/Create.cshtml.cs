@@ -146,7 +146,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Permit.PermitTemplateMaster
         #region "Constructor"
         public CreateModel(IOptions<ConnectionStrings> _strConnectionString, IHttpContextAccessor httpContextAccessor, IConfiguration configuration) : base(httpContextAccessor, _strConnectionString)
         {
-            ScreenName = SetScreenTitle(Core.Framework.BaseFrameworkBE.SafetyScreenId.Permit, _strConnectionString);
+            ScreenName = SetScreenTitle(Core.Framework.BaseFrameworkBE.SafetyScreenId.Permit.PermitTemplateMaster, _strConnectionString);
             hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
             Configuration = configuration;
             strConnectionString = getconnectionstring(configuration);
@@ -157,11 +157,11 @@ namespace LordeFen.Web.Pages.Pages.Safety.Permit.PermitTemplateMaster
         private void GetPermission()
         {
 
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(Core.Framework.BaseFrameworkBE.TaskId.Permit, Core.Framework.BaseFrameworkBE.PermissionType.Delete);
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(Core.Framework.BaseFrameworkBE.TaskId.Permit.PermitTemplateMaster, Core.Framework.BaseFrameworkBE.PermissionType.Delete);
 
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(Core.Framework.BaseFrameworkBE.TaskId.Permit, Core.Framework.BaseFrameworkBE.PermissionType.Update);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(Core.Framework.BaseFrameworkBE.TaskId.Permit.PermitTemplateMaster, Core.Framework.BaseFrameworkBE.PermissionType.Update);
 
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(Core.Framework.BaseFrameworkBE.TaskId.Permit, Core.Framework.BaseFrameworkBE.PermissionType.Create);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(Core.Framework.BaseFrameworkBE.TaskId.Permit.PermitTemplateMaster, Core.Framework.BaseFrameworkBE.PermissionType.Create);
 
         }
 
@@ -197,7 +197,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Permit.PermitTemplateMaster
                         HttpContext.Session.Remove("ThumbnailPhoto");
                         await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId,
                                                                 (int)BaseFrameworkBE.SafetyScreenId.Permit.PermitTemplateMaster, "Created Template Master", Result, "Code-" + TemplateMaster.Code + "Title-" + TemplateMaster.Title,
-                                                                 (int)BaseFrameworkBE.AuditTransactionType.Add, (int)BaseFrameworkBE.SafetyTaskId.Permit, false, false, null);
+                                                                 (int)BaseFrameworkBE.AuditTransactionType.Add, (int)BaseFrameworkBE.SafetyTaskId.Permit.PermitTemplateMaster, false, false, null);
                         TempData["Message"] = "Template saved Successfully";
                     }
                 }

@@ -68,7 +68,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Permit.PermitTemplateMaster
         #region "Constructor"
         public IndexModel(IOptions<ConnectionStrings> _strConnectionString, IHttpContextAccessor httpContextAccessor, IConfiguration configuration) : base(httpContextAccessor, _strConnectionString)
         {
-            ScreenName = SetScreenTitle(Core.Framework.BaseFrameworkBE.SafetyScreenId.Permit, _strConnectionString);
+            ScreenName = SetScreenTitle(Core.Framework.BaseFrameworkBE.SafetyScreenId.Permit.PermitTemplateMaster, _strConnectionString);
             Configuration = configuration;
             strConnectionString = getconnectionstring(configuration);
             hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
@@ -77,9 +77,9 @@ namespace LordeFen.Web.Pages.Pages.Safety.Permit.PermitTemplateMaster
         private void GetPermission()
         {
 
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(Core.Framework.BaseFrameworkBE.TaskId.Permit, Core.Framework.BaseFrameworkBE.PermissionType.Update);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(Core.Framework.BaseFrameworkBE.TaskId.Permit.PermitTemplateMaster, Core.Framework.BaseFrameworkBE.PermissionType.Update);
 
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(Core.Framework.BaseFrameworkBE.TaskId.Permit, Core.Framework.BaseFrameworkBE.PermissionType.Create);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(Core.Framework.BaseFrameworkBE.TaskId.Permit.PermitTemplateMaster, Core.Framework.BaseFrameworkBE.PermissionType.Create);
 
         }
 

@@ -27,7 +27,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Permit.WorkerProfile
             Environment = _environment;
             this.configuration = configuration;
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(Core.Framework.BaseFrameworkBE.SafetyScreenId.Permit, strConnectionString);
+            ScreenName = SetScreenTitle(Core.Framework.BaseFrameworkBE.SafetyScreenId.Permit.WorkerProfile, strConnectionString);
             hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
             StorageConnection = configuration["appSettings:StorageConnection"];
             UploadConfiguration = ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration").ToString();
@@ -91,11 +91,11 @@ namespace LordeFen.Web.Pages.Pages.Safety.Permit.WorkerProfile
             try
             {
                 //get the create permission
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(Core.Framework.BaseFrameworkBE.TaskId.Permit, Core.Framework.BaseFrameworkBE.PermissionType.Create);
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(Core.Framework.BaseFrameworkBE.TaskId.Permit.WorkerProfile, Core.Framework.BaseFrameworkBE.PermissionType.Create);
                 //get the edit permission
-                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(Core.Framework.BaseFrameworkBE.TaskId.Permit, Core.Framework.BaseFrameworkBE.PermissionType.Update);
+                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(Core.Framework.BaseFrameworkBE.TaskId.Permit.WorkerProfile, Core.Framework.BaseFrameworkBE.PermissionType.Update);
                 //get the delete permission
-                AllowDelete = SecurityHelper.IsTaskPermissionAllowed(Core.Framework.BaseFrameworkBE.TaskId.Permit, Core.Framework.BaseFrameworkBE.PermissionType.Delete);
+                AllowDelete = SecurityHelper.IsTaskPermissionAllowed(Core.Framework.BaseFrameworkBE.TaskId.Permit.WorkerProfile, Core.Framework.BaseFrameworkBE.PermissionType.Delete);
             }
             catch (Exception exp)
             {
@@ -160,7 +160,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Permit.WorkerProfile
                 workerProfile.ContractorId = ContractorId;
                 workerProfile.MobileNo = MobileNo;
                 var results = await workerProfileService.CreateOrUpdateWorkerProfile(workerProfile);
-                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)Core.Framework.BaseFrameworkBE.SafetyScreenId.Permit,
+                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)Core.Framework.BaseFrameworkBE.SafetyScreenId.Permit.WorkerProfile,
                             "Save", 0, "", 3, 2023, false);
                 if (results != null)
                 {
@@ -200,7 +200,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Permit.WorkerProfile
                         TempData["Message"] = "Error on loading data";
                         break;
                     case 1:
-                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)Core.Framework.BaseFrameworkBE.SafetyScreenId.Permit,
+                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)Core.Framework.BaseFrameworkBE.SafetyScreenId.Permit.WorkerProfile,
                                "Delete", 0, " Id- " + workerProfile.Id, 3, 2023, false);
 
                         TempData["Message"] = "Record Deleted";
@@ -327,7 +327,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Permit.WorkerProfile
                     }
 
                 }
-                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)Core.Framework.BaseFrameworkBE.SafetyScreenId.Permit,
+                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)Core.Framework.BaseFrameworkBE.SafetyScreenId.Permit.WorkerProfile,
                              "Delete", 0, "WorkerProfileImageId " + DELId, 3, 2023, false);
                 return new JsonResult(1);
             }

@@ -111,7 +111,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Permit.WorkerProfile
 
                 if (ReturnWorkerProfileId >= 0)
                 {
-                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)Core.Framework.BaseFrameworkBE.SafetyScreenId.Permit,
+                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)Core.Framework.BaseFrameworkBE.SafetyScreenId.Permit.WorkerProfile,
                              "Update", 0, "Name- " + workerProfile.FirstName + " " + workerProfile.LastName + " Id- " + workerProfile.Id, 3, 2023, false);
                     return new Dictionary<string, string> { { "Id", "1" }, { "Tempvalue", " Successfully Updated " } };
                 }
@@ -127,7 +127,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Permit.WorkerProfile
                 if (ReturnWorkerProfileId >= 0)
                 {
                    
-                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)Core.Framework.BaseFrameworkBE.SafetyScreenId.Permit,
+                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)Core.Framework.BaseFrameworkBE.SafetyScreenId.Permit.WorkerProfile,
                              "Create", 0, "Name- " + workerProfile.FirstName + " " + workerProfile.LastName + " Id- " + ReturnWorkerProfileId, 3, 2023, false);
                     return new Dictionary<string, string> { { "Id", "1" }, { "Tempvalue", "Successfully Created " } };
                 }

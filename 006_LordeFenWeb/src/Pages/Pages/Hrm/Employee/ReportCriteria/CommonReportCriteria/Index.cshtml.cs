@@ -209,7 +209,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.ReportCriteria.CommonReportCrite
                 // This value is read from configuration and replaces the injected option for every
                 // data access on this page. It is assigned before SetScreenTitle, which needs it.
                 strConnectionString = getconnectionstring(configuration);
-                this.ScreenName = SetScreenTitle(HRScreenId.EmployeeManagement, strConnectionString);
+                this.ScreenName = SetScreenTitle(HRScreenId.EmployeeManagement.EmployeeListReport, strConnectionString);
                 // Assigned last, so if an earlier step throws, Configuration stays null and
                 // commonFunction receives a null configuration.
                 Configuration = configuration;
@@ -477,7 +477,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.ReportCriteria.CommonReportCrite
                               SecuritySession.UserProfile.OrgId,
                               SecuritySession.UserProfile.UserId,
                               SecuritySession.UserProfile.SessionId,
-                              (int)HRScreenId.EmployeeManagement,
+                              (int)HRScreenId.EmployeeManagement.EmployeeListReport,
                               "View Report",
                               0,
                               "View Report",

@@ -190,7 +190,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.ReportCriteria.CommonReportCrite
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(HRScreenId.EmployeeManagement.EmployeeReport, strConnectionString);
+                ScreenName = SetScreenTitle(HRScreenId.EmployeeManagement.EmployeeListReportLocationWise, strConnectionString);
                 Configuration = configuration;
             }
             catch (Exception ex)
@@ -591,7 +591,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.ReportCriteria.CommonReportCrite
                 }
                 else if (Report == (int)HRCommonReportCriteria.Report.FirstAidTrainingwithdueday)
                 {
-                    reportDetailData.DataSetType = typeof(FirstAidTrainingWithDueDay);
+                    reportDetailData.DataSetType = typeof(LordeFen.Report.ReportDatasets.HumanResourceManagement.EmployeeManagement.FirstAidTrainingWithDueDay);
                     reportDetailData.ReportOrientation = ReportOrientation.Landscape;
                 }
                 else if (Report == (int)HRCommonReportCriteria.Report.TrainingReport)

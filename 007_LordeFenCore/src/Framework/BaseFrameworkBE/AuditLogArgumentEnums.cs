@@ -1,0 +1,50 @@
+namespace LordeFen.Core.Framework.BaseFrameworkBE
+{
+    // Names the Hrm, Safety and Canteen screens hand to the audit log and alerts; their ids are not
+    // in the repository, so each carries a negative placeholder.
+    public enum AuditTrailEvent { Save = -1 }
+    public enum ModuleId { Canteen = -1, Hrm = -2 }
+    public static class ApplicationBE
+    {
+        public static class PortalDockingAttuneApplications
+        {
+            public const int OccuPlusCanteen = -1;
+        }
+    }
+    public enum GlobalActions { Save = -1 }
+    public enum CommonMasterScreenId { EmployeeMaster = -1 }
+    public static class UserDefinedAuditJourney
+    {
+        public const string Save = "Save";
+    }
+    public static class AuditActivityType
+    {
+        public const string Create = "Create";
+        public const string Update = "Update";
+        public const string Delete = "Delete";
+    }
+    public enum AuditLogClass { Common = -1 }
+    public enum IntegrationPointId { HRManagement = -1 }
+    public enum AuditFormType { Create = -1 }
+    public enum DeviceType { BrowserApp = -1 }
+    public enum ActionType { Save = -1 }
+    public enum ActivityModuleType { Safety = -1 }
+    public enum ActionsId { Incident_Setup = -1 }
+    public enum FeatureId { GridView = -1 }
+    public enum AuditActivityLogActions { View = -1 }
+    public enum EntityType { Safety = -1, tCanteenInspectionDetail = -2 }
+    public enum ModuleName { Safety = -1, CanteenInspectionEngineeringDetail = -2 }
+    public enum AlertIds { SaveOneDropdown = -1 }
+    public enum SecurityModules { Safety = -1 }
+    public enum ModuleEnum { SafetyModule = -1 }
+    public static class AlertConfig
+    {
+        public enum ModuleEnum { InitialIncidentReportTeamFormation = -1 }
+    }
+    public enum CustomControlId { Delete = -1 }
+    public enum SafetyReport { PermitReport = -1 }
+    public enum RefFormOperationP4Elements { Safety = -1 }
+    public enum OperationType { Save = -1 }
+    public enum DataLogging2 { Delete = -1 }
+    public enum ReportViewType { PDF = -1, Screen = -2 }
+}
