@@ -47,4 +47,11 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
     public enum OperationType { Save = -1 }
     public enum DataLogging2 { Delete = -1 }
     public enum ReportViewType { PDF = -1, Screen = -2 }
+    public enum ApplicationId { HRM = -1 }
+    public enum DatabaseId { HRMaster = -1 }
+    public static class UnitType
+    {
+        public const int Hr = -1;
+    }
+    public enum HrmSubUnitType { EmployeeManagement = -1 }
 }

@@ -79,7 +79,7 @@ namespace LordeFen.Web.Pages.Pages.Canteen.CheckingParameterMaster
                 {
                     if (obj.Id <= 0)
                     {
-                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (long)Core.Framework.BaseFrameworkBE.CanteenScreenId.Master.CheckingParameterMaster, "Create", Convert.ToInt32(obj.Id), " Code-" + obj.Code + " Title-" + obj.Title, ApplicationBE.PortalDockingAttuneApplications.OccuPlusCanteen, 2023);
+                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)Core.Framework.BaseFrameworkBE.CanteenScreenId.Master.CheckingParameterMaster, "Create", Convert.ToInt32(obj.Id), " Code-" + obj.Code + " Title-" + obj.Title, ApplicationBE.PortalDockingAttuneApplications.OccuPlusCanteen, 2023);
 
                         return new Dictionary<string, string> { { "Id", "1" }, {
                      "Tempvalue",
@@ -89,7 +89,7 @@ namespace LordeFen.Web.Pages.Pages.Canteen.CheckingParameterMaster
                     }
                     else
                     {
-                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (long)Core.Framework.BaseFrameworkBE.CanteenScreenId.Master.CheckingParameterMaster, "Update", Convert.ToInt32(obj.Id), "Id-" + Convert.ToInt32(obj.Id).ToString() + " Code-" + obj.Code + " Title-" + obj.Title, ApplicationBE.PortalDockingAttuneApplications.OccuPlusCanteen, 2023);
+                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)Core.Framework.BaseFrameworkBE.CanteenScreenId.Master.CheckingParameterMaster, "Update", Convert.ToInt32(obj.Id), "Id-" + Convert.ToInt32(obj.Id).ToString() + " Code-" + obj.Code + " Title-" + obj.Title, ApplicationBE.PortalDockingAttuneApplications.OccuPlusCanteen, 2023);
 
                         return new Dictionary<string, string> { { "Id", "1" }, {
                      "Tempvalue",

@@ -118,7 +118,7 @@ namespace LordeFen.Web.Pages.Pages.Canteen.ReportCriteria.CanteenReport
         {
             var ddlData = new List<SelectListItem>();
 
-            var lstReportDetail = new List<ReportDetail>();
+            var lstReportDetail = new List<SelectListItem>();
             // Any failure in loading or converting the reports is swallowed, and the dropdown is
             // then empty.
             try
@@ -128,8 +128,8 @@ namespace LordeFen.Web.Pages.Pages.Canteen.ReportCriteria.CanteenReport
 
                 var canteenReportList = lstReportDetail.ConvertAll(x => new SelectListItem
                 {
-                    Text = x.Name.ToString(),
-                    Value = x.Id.ToString(),
+                    Text = x.Text.ToString(),
+                    Value = x.Value.ToString(),
                     Selected = false
                 });
 

@@ -78,7 +78,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeLSDDataUpdate
             try
             {
                 this.strConnectionString = getconnectionstring(configuration);
-                ScreenName = base.SetScreenTitle((long)HRScreenId.EmployeeManagement.EmployeeLSDDataUpdate, this.strConnectionString); ;
+                ScreenName = base.SetScreenTitle((int)HRScreenId.EmployeeManagement.EmployeeLSDDataUpdate, this.strConnectionString); ;
                 GetPermission();
             }
             catch (Exception ex)
@@ -203,7 +203,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeLSDDataUpdate
                 Log.Error(ex, ex.Message);
                 TempData["ErrorMessage"] = "Error on loading data";
             }
-            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId.ToString(), (long)HRScreenId.EmployeeManagement.EmployeeLSDDataUpdate, UserDefinedAuditJourney.Save, 0, "", (int)AuditLogClass.Common, (int)IntegrationPointId.HRManagement, false);
+            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId.ToString(), (int)HRScreenId.EmployeeManagement.EmployeeLSDDataUpdate, UserDefinedAuditJourney.Save, 0, "", (int)AuditLogClass.Common, (int)IntegrationPointId.HRManagement, false);
             return new JsonResult(new { status = 1, Message = statusMessage });
 
         }

@@ -73,7 +73,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeTrnferImport
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(BaseFrameworkBE.HRScreenId.EmployeeManagement, strConnectionString);
+                ScreenName = SetScreenTitle(BaseFrameworkBE.HRScreenId.EmployeeManagement.EmployeeTransferIn, strConnectionString);
                 GetPermission();
             }
             catch (Exception ex)
@@ -88,7 +88,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeTrnferImport
         {
             try
             {
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Hrm, BaseFrameworkBE.PermissionType.Create);
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Hrm.EmployeeTransferImport, BaseFrameworkBE.PermissionType.Create);
             }
             catch (Exception ex)
             {
@@ -186,12 +186,12 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeTrnferImport
                             if (Id == 0)
                             {
                                 TempData["Message"] = "Transferred Successfully";
-                                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.Hrm, "Save", 0, "", 3, 2023);
+                                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.Hrm.EmployeeTransferImport, "Save", 0, "", 3, 2023);
                             }
                             else
                             {
                                 TempData["Message"] = "Transferred Successfully";
-                                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.Hrm, "Update", 0, "", 3, 2023);
+                                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.Hrm.EmployeeTransferImport, "Update", 0, "", 3, 2023);
                             }
                         }
                         else

@@ -3,6 +3,7 @@ using LordeFen.Core;
 using LordeFen.Core.Application.SearchBE;
 using LordeFen.Core.Business.Safety.InitialIncidentReportBE;
 using LordeFen.Core.Common;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Application.SearchDA;
 using LordeFen.Infrastructure.Business.Safety.InitialIncidentReportDA;
 using LordeFen.Infrastructure.Helper;
