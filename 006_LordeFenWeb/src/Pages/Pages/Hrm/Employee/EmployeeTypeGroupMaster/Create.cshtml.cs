@@ -172,7 +172,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeTypeGroupMaster
                 {
                     if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
                     {
-                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)ScreenId.EmployeeTypeGroupMaster,
+                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)HRScreenId.EmployeeManagement.EmployeeTypeGroupMaster,
                        auditParams.Parameters.Create.ToString(), 0, "Title-" + employeeEntity.Title, (int)TaskId.Hrm.EmployeeTypeGroupMaster, (int)ModuleId.Employee, false, false, null);
 
 
@@ -183,7 +183,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeTypeGroupMaster
                 {
                     if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
                     {
-                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)ScreenId.EmployeeTypeGroupMaster,
+                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)HRScreenId.EmployeeManagement.EmployeeTypeGroupMaster,
                         auditParams.Parameters.Update.ToString(), Convert.ToInt64(employeeEntity.Id), "Title-" + employeeEntity.Title, (int)TaskId.Hrm.EmployeeTypeGroupMaster, (int)ModuleId.Employee, false, false, null);
                     }
                     return new Dictionary<string, string>() { { "Id", "11" }, { "Tempvalue", "Updated  SuccessFully" } };

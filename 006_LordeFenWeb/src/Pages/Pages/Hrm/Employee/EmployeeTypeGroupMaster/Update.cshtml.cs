@@ -105,7 +105,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeTypeGroupMaster
                     }
                     else if (ReturnCode == (int)CustomStaus.RecordExists)
                     {
-                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)ScreenId.EmployeeTypeGroupMaster,
+                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)HRScreenId.EmployeeManagement.EmployeeTypeGroupMaster,
                   auditParams.Parameters.Delete.ToString(), Convert.ToInt64(EmployeeTypeGroupMasterId), "Id-" + EmployeeTypeGroupMasterId.ToString(), (int)TaskId.Hrm.EmployeeTypeGroupMaster, (int)ModuleId.Employee, false, false, null);
 
                         TempData["Message"] = "Record Deleted Successfully";

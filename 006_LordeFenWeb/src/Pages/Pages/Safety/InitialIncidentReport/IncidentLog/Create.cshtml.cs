@@ -323,7 +323,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.IncidentLog
             ReportTypeList = await IncidentLogDB.GetIncidentReportTypeList(OrgId);
             SeverityTypeList = await IncidentLogDB.GetSeverityTypeList(OrgId);
             FrequencyTypeList = await IncidentLogDB.GetFrequencyTypeList(OrgId);
-            List<SafetySiteModel> siteRecords = await IncidentLogDB.GetSiteDropdown(UserId);
+            List<LordeFen.Core.Business.Safety.InitialIncidentReportBE.SafetySiteModel> siteRecords = await IncidentLogDB.GetSiteDropdown(UserId);
             SiteDropDownData = ConvertToSiteDropdown(siteRecords);
             ddlStatus=IncidentLogDB.BindStatusDropDownList();
 

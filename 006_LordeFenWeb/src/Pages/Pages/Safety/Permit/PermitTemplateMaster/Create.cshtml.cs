@@ -197,7 +197,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Permit.PermitTemplateMaster
                         HttpContext.Session.Remove("ThumbnailPhoto");
                         await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId,
                                                                 (int)BaseFrameworkBE.SafetyScreenId.Permit.PermitTemplateMaster, "Created Template Master", Result, "Code-" + TemplateMaster.Code + "Title-" + TemplateMaster.Title,
-                                                                 (int)BaseFrameworkBE.AuditTransactionType.Add, (int)BaseFrameworkBE.SafetyTaskId.Permit.PermitTemplateMaster, false, false, null);
+                                                                 (int)BaseFrameworkBE.AuditTransactionType.Add, (int)BaseFrameworkBE.TaskId.Permit.PermitTemplateMaster, false, false, null);
                         TempData["Message"] = "Template saved Successfully";
                     }
                 }
