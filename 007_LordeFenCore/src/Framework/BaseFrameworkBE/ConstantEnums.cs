@@ -571,6 +571,10 @@ public enum ReportType
     Tabular = -7,
     pdf = PDF,
     Pdf = PDF,
+    QlikView = -2,
+    Matrix = -3,
+    Standard = -4,
+    DevExpress = -6,
 }
 
 /// <summary>

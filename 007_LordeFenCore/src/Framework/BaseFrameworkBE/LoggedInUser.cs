@@ -80,5 +80,6 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
 		public bool IsCoachPortal { get; set; }
 		public string LoginUser => UserId.ToString();
 		public int UserGroupID => RoleId;
+		public int EmployeeId { get; set; }
 	}
 }

@@ -74,11 +74,6 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
         master = -1
     }
 
-    public enum ModuleId
-    {
-        FinancialManagement = -1
-    }
-
     public enum SubModuleId
     {
         FinancialManagement_AssetManagement = -1
@@ -87,11 +82,6 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
     public enum ModuleList
     {
         Configuration = -1
-    }
-
-    public enum ModuleName
-    {
-        Master = -1
     }
 
     public enum AuditCategory
