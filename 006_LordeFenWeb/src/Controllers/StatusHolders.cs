@@ -40,7 +40,7 @@ namespace LordeFen.Web.Controllers
         ObsoleteAssociate = -3
     }
 
-    public static class Constants
+    public static partial class Constants
     {
         public const string Message_Ses_Success = "Success";
         public const string Message_Ses_Failure = "Please try again";

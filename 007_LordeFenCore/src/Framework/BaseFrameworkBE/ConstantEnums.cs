@@ -433,13 +433,17 @@ public static class MISScreenId
         CompareDiagnosis = 20499,
         LSDDiagnosisSearch = 20536,
         LSDSearch = 20538,
-        LSDDashBoard = 20539
+        LSDDashBoard = 20539,
+        DiagnosisTrackerDisplay = HealthTrackerDisplay,
+        DiagnosisTrackerTipImport = DiagnosistrackerImport,
+        EmployeeHealthAnalysisHierarchy = EmployeeHealthAnalysis
 
     }
 
     public enum Master
     {
         HealthIndexParameterMaster = 9091,
+        HealthIndexParameter = HealthIndexParameterMaster,
     }
 
     public enum Report
@@ -499,8 +503,40 @@ public enum PermissionType
     Edit = Update,
     View = Read,
     Review = Read,
+    EditCreate = Create,
+    Save = Update,
+    Write = Update,
+    EditPermission = Update,
+    EDIT = Update,
+    NEW = Create,
+    EXECUTE = Execute,
+    Use = Execute,
+    isLoad = Read,
+    isAdd = Create,
+    isModify = Update,
+    isDelete = Delete,
+    // Names under which the Examination and ExaminationSetup pages ask for them.
+    CreateRecord = Create,
+    Creation = Create,
+    CanCreate = Create,
+    CreateNewEntity = Create,
+    Deletion = Delete,
+    DeleteDataInEditView = Delete,
+    ModifyInformation = Update,
+    EditDataInEditView = Update,
+    Post = -101,
+    SuperUser = -102,
+    DeleteSessionData = -103,
+    Allow = Create,
+    UpdateDelete = Update,
+    DeleteDocument = Delete,
+    CompareDignosis_List = Read,
+    Viewable = Read,
+    Editable = Update,
+    Deletable = Delete,
+    Creatable = Create,
     R = Read,
-    D = Delete
+    D = Delete,
 }
 public enum LLMEnum
 {
@@ -532,7 +568,15 @@ public enum ReportType
     Activity_Certificate,
     H,
     PmrGridViewer = -1,
-    Crystal = -2
+    Crystal = -2,
+    View = -5,
+    Tabular = -7,
+    pdf = PDF,
+    Pdf = PDF,
+    QlikView = -2,
+    Matrix = -3,
+    Standard = -4,
+    DevExpress = -6,
 }
 
 /// <summary>
@@ -545,5 +589,6 @@ public enum ReportOrientation
     Vertical = Portrait,
     P = Portrait,
     Horizontal = Landscape,
-    Portarait = Portrait
+    Portarait = Portrait,
+    Potrait = Portrait
 }

@@ -430,7 +430,20 @@ namespace LordeFen.Core.Framework.DatabaseBE
         Fdf_FoodMacroNutrients = -4,
         WellnessVisitSubPurposeMaster = mstWellnessVisitSubPurpose,
         tCityMaster = Common_CityMaster,
-        Countries = Common_CountryMaster
+        Countries = Common_CountryMaster,
+        select_providermaster = sSupport_tProviderMaster,
+        RoleSchemaObject = sSecurity_tRole,
+        LocationMainGroupMaster = sCommon_tLocationMainGroupMaster,
+        OrganizationDepartmentMaster = Common_OrganizationDepartmentMaster,
+        ReasonMaster_REASON = sCommon_tReasonMaster,
+        TableEnumValue_Master_tLocationMaster = sCommon_tLocationMaster,
+        tStateMaster = Common_StateMaster,
+        sCommonAreaMaster = Common_AreaMaster,
+        LocationSubGroupMaster = sCommon_tLocationSubGroupMaster,
+        // Names under which the Examination pages read tables listed above.
+        DiseaseMaster = sExamination_tDiseaseMaster,
+        GeneralTemplateMaster = sExamination_tGeneralTemplateMaster,
+        SubTypeMaster = sExamination_tSubTypeMaster,
     }
 
     /// <summary>
