@@ -70,6 +70,9 @@ namespace LordeFen.Portal.Portal.Entity
         public int StatusCode { get; set; }
         public string StatusMessage { get; set; }
         public string Data { get; set; }
+
+        public static implicit operator LordeFen.Core.Business.ClinicalInformationBE.CommonDataOut(CommonDataOut value) =>
+            value == null ? null : new LordeFen.Core.Business.ClinicalInformationBE.CommonDataOut { StatusCode = value.StatusCode, StatusMessage = value.StatusMessage, Data = value.Data };
     }
     /// <summary>
     /// Carries the three breakdowns of one sickness summary request (by location, by sickness cause

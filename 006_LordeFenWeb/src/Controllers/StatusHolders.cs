@@ -13,6 +13,13 @@ namespace LordeFen.Web.Controllers
         DuplicateTitle = -2
     }
 
+    public enum APIResponseType
+    {
+        Success = 1,
+        NoContent = 3,
+        Error = -1
+    }
+
     public enum StoreLocationEnum
     {
         WorkCabin = -1

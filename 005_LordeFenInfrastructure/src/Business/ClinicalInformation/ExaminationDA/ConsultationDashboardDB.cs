@@ -229,5 +229,26 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
             }
             return Result;
         }    
+
+        /// <summary>
+        /// The consultation list of several sub-locations: one search per sub-location, the rows put together.
+        /// </summary>
+        public async Task<DataSet> GetConsultationSearchList(ConsultationDashboard testRequest, string subLocationIds)
+        {
+            var ids = (subLocationIds ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries).Select(id => Convert.ToInt32(id.Trim())).ToList();
+            if (ids.Count == 0)
+                return await GetConsultationSearchList((OPDDashboard)testRequest);
+            DataSet result = null;
+            foreach (int id in ids)
+            {
+                testRequest.SubLocation = id;
+                DataSet ds = await GetConsultationSearchList((OPDDashboard)testRequest);
+                if (result == null)
+                    result = ds;
+                else
+                    result.Merge(ds);
+            }
+            return result;
+        }
     }
 }
