@@ -15,15 +15,8 @@ using System;
 using System.Collections.Generic;
 using System.Net.Mail;
 using System.Threading.Tasks;
-using ZstdSharp;
-using EVO.Core.EvoLog;
-using EVO.WCCP;
 using System.IO;
-using EVO.WCCP.Response;
 using Microsoft.Extensions.Configuration;
-using EVO.Core.Extensions;
-using EVO.WCCP.Helper;
-using EVO.WCCP.Models;
 using DataSet = System.Data.DataSet;
 using Microsoft.Extensions.DependencyInjection;
 
