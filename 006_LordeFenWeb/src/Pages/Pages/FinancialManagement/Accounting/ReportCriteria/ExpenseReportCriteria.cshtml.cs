@@ -78,16 +78,16 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.Accounting.ReportCriteria
             // The connection string comes from configuration, not from the injected options.
             // ScreenName below depends on it, so this assignment must come first.
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(SupportScreenId.Other.ExpenseReportCriteria, strConnectionString);
+            ScreenName = SetScreenTitle(SupportScreenId.Other.ExpenseReport, strConnectionString);
             GetPermission();
             // commonFunction reads Configuration, so nothing may call it before this line.
             Configuration = configuration;
         }
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support.ExpenseReportCriteria, PermissionType.Create);
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support.ExpenseReportCriteria, PermissionType.Update);
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support.ExpenseReportCriteria, PermissionType.Delete);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support.ExpenseReport, PermissionType.Create);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support.ExpenseReport, PermissionType.Update);
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support.ExpenseReport, PermissionType.Delete);
         }
         public async Task OnGet()
         {

@@ -190,7 +190,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetChec
                 var result = await CommonObj.CreateExpense(commonAssetCheckLogObject);
                 if (result >= 0)
                 {
-                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (short)FinancialManagementScreenId.AssetManagement.AssetCheck, Enum.GetName(typeof(ActionName), ActionName.Create), 0, "", (short)ActivityType.Create, (int)ApplicationCodes.Financials, false, false);
+                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)FinancialManagementScreenId.AssetManagement.AssetCheck, "Create", 0, "", 3, 2023, false, false);
 
                     TempData["Message"] = "Asset Check Log Successfully Created";
                     return RedirectToPage("./Create");

@@ -257,7 +257,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetInch
 
         private void GetPermission()
         {
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.AssetManagement.Agent, PermissionType.Update);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.AssetManagement.AssetIncharge, PermissionType.Update);
         }
 
         public async Task OnGet(int id)
@@ -369,7 +369,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetInch
         {
 
             LordeFen.Core.Business.FinancialManagementBE.AssetMaster Asset = await AssetMasterDBObject.FetchData(SecuritySession.UserProfile.OrgId,
-                                                                AssetCodeCode, "", (long)SecuritySession.UserProfile.StoreLocationId);
+                                                                AssetCodeCode, "", SecuritySession.UserProfile.StoreLocationId);
             return new JsonResult(Asset);
         }
 

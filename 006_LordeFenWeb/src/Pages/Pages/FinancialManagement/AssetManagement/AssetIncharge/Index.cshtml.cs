@@ -73,7 +73,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetInch
         }
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.AssetManagement.AssetIncharge, BaseFrameworkBE.PermissionType.Allow);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.AssetManagement.AssetIncharge, BaseFrameworkBE.PermissionType.Create);
         }
         /// <summary>
         /// Any failure is logged and shown as a message instead of ending the request with an

@@ -69,7 +69,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetMove
         {
             // This is evaluated once, when the page model is constructed for the request.
             AllowCreate = 
-                SecurityHelper.IsTaskPermissionAllowed(TaskId.AssetManagement.AssetMovement, PermissionType.IsCreate);
+                SecurityHelper.IsTaskPermissionAllowed(TaskId.AssetManagement.AssetMovement, PermissionType.Create);
         }
 
 

@@ -135,7 +135,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetRest
             AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.AssetManagement.AssetRestoration, PermissionType.Delete);
             // Printing is checked against a separate task id from create, edit and delete. A user
             // may be able to edit but not print, or the reverse.
-            AllowPrint = SecurityHelper.IsTaskPermissionAllowed(TaskId.AssetManagement_RestorationDetails, PermissionType.Print);
+            AllowPrint = SecurityHelper.IsTaskPermissionAllowed(TaskId.AssetManagement.AssetRestoration, PermissionType.Print);
         }
         /// <summary>
         /// The id in the route is the restoration code. Any failure leaves the fields empty and
@@ -256,8 +256,8 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetRest
 
                 // The typed dataset here and DataSetName must describe the same data the procedure
                 // returns.
-                reportDetailData.DataSetType = typeof(AssetRestoration);
-                reportDetailData.ReportType = ReportType.Landscape;
+                reportDetailData.DataSetType = typeof(LordeFen.Report.Datasets.FinancialManagement.AssetManagement.AssetRestoration);
+                reportDetailData.ReportType = ReportType.PDF;
                 reportDetailData.ReportOrientation = ReportOrientation.Landscape;
                 reportDetailData.PrintedBy = SecuritySession.UserProfile.UserId;
                 reportDetailData.OrgId = SecuritySession.UserProfile.OrgId;

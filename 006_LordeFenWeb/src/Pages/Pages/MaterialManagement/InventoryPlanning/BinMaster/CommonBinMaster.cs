@@ -95,7 +95,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.BinMaste
                 if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
                 {
                     await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, Convert.ToInt32(MaterialManagementScreenId.InventoryPlanning.BinMaster), "Update", BinMasterEntities.Id, "Id-" + BinMasterEntities.Id.ToString() + " Code-" + BinMasterEntities.Code + " Title-" + BinMasterEntities.Title,
-                     Convert.ToInt32(ModuleId.MaterialManagement), 2023, false, false);
+                     3, 2023, false, false);
                 }
                 return new Dictionary<string, string> { { "Id", "1" }, { "TempData", "Updated Successfully" } };
             }
@@ -105,7 +105,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.BinMaste
                 if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
                 {
                     await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, Convert.ToInt32(MaterialManagementScreenId.InventoryPlanning.BinMaster), "Create", BinMasterEntities.Id, " Code-" + BinMasterEntities.Code + " Title-" + BinMasterEntities.Title,
-                     Convert.ToInt32(ModuleId.MaterialManagement), 2023, false, false);
+                     3, 2023, false, false);
                 }
                 return new Dictionary<string, string> { { "Id", "1" }, { "TempData", "Created Successfully" } };
             }

@@ -129,7 +129,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.BinMaste
                 bool isreferedintransaction = false;
                 if (IsObsolete)
                 {
-                    isreferedintransaction = await commonFunction.IsReferedInTransaction(Convert.ToInt32(BinMasterId), LordeFen.Core.Framework.DatabaseBE.TableEnum.tb_BinMaster, true);
+                    isreferedintransaction = await commonFunction.IsReferedInTransaction(Convert.ToInt32(BinMasterId), LordeFen.Core.Framework.DatabaseBE.TableEnum.Ip_BinMaster, true);
 
                     if (isreferedintransaction)
                     {
@@ -170,7 +170,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.BinMaste
                 if (BinMasterId > 0)
                 {
                     int IsReferedInTransaction = 0;
-                    IsReferedInTransaction = Convert.ToInt32(await commonFunction.IsReferedInTransaction(Convert.ToInt32(BinMasterId), LordeFen.Core.Framework.DatabaseBE.TableEnum.tb_BinMaster, true));
+                    IsReferedInTransaction = Convert.ToInt32(await commonFunction.IsReferedInTransaction(Convert.ToInt32(BinMasterId), LordeFen.Core.Framework.DatabaseBE.TableEnum.Ip_BinMaster, true));
 
                     if (IsReferedInTransaction > 0)
                     {
@@ -188,7 +188,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.BinMaste
                         if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
                         {
                             await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, Convert.ToInt32(MaterialManagementScreenId.InventoryPlanning.BinMaster), "Delete", BinMasterId, "Id-" + BinMasterId.ToString(),
-                         Convert.ToInt32(ModuleId.MaterialManagement), 2023, false, false);
+                         3, 2023, false, false);
                         }
                         return RedirectToPage("./Create", new { hdnNavId = hdnNavId });
                     }

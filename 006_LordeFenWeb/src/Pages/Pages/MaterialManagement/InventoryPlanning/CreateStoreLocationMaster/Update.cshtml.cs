@@ -193,7 +193,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.CreateSt
 
                 CommonUtility commonutility = new CommonUtility();
 
-                commonutility.TableEnumValue = LordeFen.Core.Framework.DatabaseBE.TableEnum.tStoreLocationMaster;
+                commonutility.TableEnumValue = LordeFen.Core.Framework.DatabaseBE.TableEnum.Ip_StoreLocationMaster;
                 commonutility.IsScreenNameReturn = false;
                 commonutility.TableRowId = Convert.ToInt32(IdHiddenField);
                 CommonUtilityDB CommonUtilityServiceClient = new CommonUtilityDB(strConnectionString);

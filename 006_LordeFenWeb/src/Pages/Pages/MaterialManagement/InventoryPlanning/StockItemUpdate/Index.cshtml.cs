@@ -82,7 +82,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.StockIte
         {
             strConnectionString = getconnectionstring(configuration);
             ScreenName = SetScreenTitle((long)MaterialManagementScreenId.InventoryPlanning.StockItemUpdate, strConnectionString);
-            AllowUpdate = SecurityHelper.IsTaskPermissionAllowed((long)TaskId.EmployeeManagement, PermissionType.Update);
+            AllowUpdate = SecurityHelper.IsTaskPermissionAllowed((long)TaskId.InventoryManagement.StockItemUpdate, PermissionType.Update);
         }
         public async Task OnGet()
         {
@@ -120,7 +120,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.StockIte
                 dsExportData.Tables[0].Columns.Remove("StoreLocationId");
                 dsExportData.Tables[0].Columns.Remove("StockItemId");
                 Byte[] result = ExportToExcelCommon.GetByteData_FromDataSet_ForExport(dsExportData);
-                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (long)MaterialManagementScreenId.InventoryPlanning.StockItemUpdate, "Export");
+                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)MaterialManagementScreenId.InventoryPlanning.StockItemUpdate, "Export", 0, "");
                 return File(result, "application/text", "Stock Item Plannig.xls");
             }
             return Page();
@@ -177,7 +177,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.StockIte
                 Cache.Remove($"Common.ItemTitleAll");
                 if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
                 {
-                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (long)MaterialManagementScreenId.InventoryPlanning.StockItemUpdate, "Save");
+                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)MaterialManagementScreenId.InventoryPlanning.StockItemUpdate, "Save", 0, "");
                 }
             }
             catch (Exception ex)

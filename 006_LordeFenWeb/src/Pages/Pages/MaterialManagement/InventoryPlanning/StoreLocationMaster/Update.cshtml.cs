@@ -267,7 +267,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.StoreLoc
         {
             CommonUtilityDB CommonUtilityClientNg = new CommonUtilityDB(strConnectionString);
             CommonUtility cuObject = new CommonUtility();
-            cuObject.TableEnumValue = TableEnum.StoreLocationTable;
+            cuObject.TableEnumValue = TableEnum.Ip_StoreLocationMaster;
             cuObject.IsScreenNameReturn = false;
             cuObject.TableRowId = (long)Convert.ToInt32(tableRowId);
             return await CommonUtilityClientNg.CheckForReferalIntigrity(cuObject);

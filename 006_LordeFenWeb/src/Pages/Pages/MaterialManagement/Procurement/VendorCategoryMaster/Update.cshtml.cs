@@ -179,7 +179,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.VendorCategory
                     if (i == 1)
                     {
                         TempData["Message"] = "Deleted Successsfully";
-                      await  AuditHelper.CreateAuditActivityLog((long)SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, Convert.ToInt32(MaterialManagementScreenId.Procurement.VendorCategoryMaster), "Delete", Convert.ToInt32(VendorCategoryId), "VendorCategoryMasterId-"+VendorCategoryId.ToString(), 3, 2023, false, false, null);
+                      await  AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, Convert.ToInt32(MaterialManagementScreenId.Procurement.VendorCategoryMaster), "Delete", Convert.ToInt32(VendorCategoryId), "VendorCategoryMasterId-"+VendorCategoryId.ToString(), 3, 2023, false, false, null);
 
                         return RedirectToPage("./Create", new { hdnNavId });
                     }
@@ -207,7 +207,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.VendorCategory
             try
             {
                 CommonUtility commonUtility = new CommonUtility();
-                commonUtility.TableEnumValue = TableEnum._14EmployeeOnleaveDetail;
+                commonUtility.TableEnumValue = TableEnum.Procurement_VendorCategoryMaster;
                 commonUtility.IsScreenNameReturn = false;
                 commonUtility.TableRowId = Convert.ToInt32(tableRowId);
                 isRefferred = await commonUtilityDB.CheckForReferalIntigrity(commonUtility);

@@ -178,7 +178,7 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.Import_Dise
             // The audit entry is written only when the profile has a session id, and only after
             // the import has completed.
             if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
-                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.OrderEntry.ImportDiseaseSystem, "Save", 0, "", (int)LogType.Debug, 2023, false);
+                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.OrderEntry.ImportDiseaseSystem, "Save", 0, "", 3, 2023, false);
             return new JsonResult("");
         }
         public async Task<JsonResult> OnPostSaveDisease([FromBody] object str)
@@ -186,7 +186,7 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.Import_Dise
             dynamic modelData = JObject.Parse(str.ToString());
             await DiseaseService.SaveDisease(SecuritySession.UserProfile.OrgId, modelData.DiseaseStr.Value.ToString(), int.Parse(modelData.DiseaseSystemId.Value.ToString()), SecuritySession.UserProfile.UserId);
             if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
-                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.OrderEntry.ImportDiseaseSystem, "Save", 0, "", (int)LogType.Debug, 2023, false);
+                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.OrderEntry.ImportDiseaseSystem, "Save", 0, "", 3, 2023, false);
             return new JsonResult("");
 
         }
@@ -197,7 +197,7 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.Import_Dise
             // organisation and the system id.
             await DiseaseService.SaveDiseaseN(SecuritySession.UserProfile.OrgId, int.Parse(modelData.DiseaseSystemId.Value.ToString()));
             if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
-                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.OrderEntry.ImportDiseaseSystem, "Save", 0, "", (int)LogType.Debug, 2023, false);
+                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.OrderEntry.ImportDiseaseSystem, "Save", 0, "", 3, 2023, false);
 
             return new JsonResult("");
         }

@@ -41,7 +41,7 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.ServiceCate
             try
             {
                 string sql = @"select Id as Value,Title as Text from sCommon.tCategory where IsObsolete=@rIsObsolete and OrgId=@rOrgId Order By Title";
-                var dd = await clConnObj.ExecuteSQLAsync<SelectListItem>(sql: sql, param: new[]{
+                var dd = await clConnObj.ExecuteSQLAsync<SelectListItem>(sql, System.Data.CommandType.Text, new[]{
                 clConnObj.GetSqlParam("@rIsObsolete", System.Data.SqlDbType.Bit, false.ToString()), clConnObj.GetSqlParam("@rOrgId", System.Data.SqlDbType.Int, SecuritySession.UserProfile.OrgId.ToString()) });
                 entityTypeList = dd.ToList();
             }
@@ -350,7 +350,7 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.ServiceCate
                     if (IsObsolete == true)
                     {
                         CommonUtility commonUtility = new CommonUtility();
-                        commonUtility.TableEnumValue = TableEnum.sOrderEntry_tServiceCategoryMaster;
+                        commonUtility.TableEnumValue = TableEnum.OrderEntry_ServiceCategoryMaster;
                         commonUtility.IsScreenNameReturn = false;
                         commonUtility.TableRowId = Convert.ToInt32(serviceCategoryMasterId);
                         if (await commonUtilityDB.CheckForReferalIntigrity(commonUtility) == true)

@@ -89,7 +89,7 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.TestMaster
         {
             try
             {
-                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(Core.Framework.BaseFrameworkBE.TaskId.OrderEntry, PermissionType.Update);
+                AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)Core.Framework.BaseFrameworkBE.TaskId.OrderEntry.TestMaster, PermissionType.Update);
             }
             catch (Exception ex)
             {
@@ -226,7 +226,7 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.TestMaster
             try
             {
                 CommonUtility obj = new CommonUtility();
-                obj.TableEnumValue = TableEnum.LvausTestMaster;
+                obj.TableEnumValue = TableEnum.sOrderEntry_tTestMaster;
                 obj.IsScreenNameReturn = false;
                 obj.TableRowId = Convert.ToInt32(tableRowId);
                 isRefferred = await _CommonDB.CheckForReferalIntigrity(obj);

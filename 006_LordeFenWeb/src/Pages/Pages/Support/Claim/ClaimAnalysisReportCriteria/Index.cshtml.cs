@@ -81,7 +81,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Claim.ClaimAnalysisReportCriteria
                 // SecurityServiceClient and commonFunction all read it. Configuration must be set
                 // before commonFunction is used.
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(SupportScreenId.Other.ClaimAnalysisReport, strConnectionString);
+                ScreenName = SetScreenTitle(SupportScreenId.Other.ClaimAnalysis, strConnectionString);
                 Configuration = configuration;
                 GetPermission();
             }
@@ -98,7 +98,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Claim.ClaimAnalysisReportCriteria
             try
             {
                 // If the permission check throws, AllowPrint stays false.
-                AllowPrint = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support.ClaimAnalysisReport, PermissionType.Print);
+                AllowPrint = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support.ClaimAnalysis, PermissionType.Print);
                 
             }
             catch (Exception ex)
@@ -176,7 +176,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Claim.ClaimAnalysisReportCriteria
             try
             {
                 reportDetailData.Id = Int32.Parse(ReportId.ToString());
-                reportDetailData.ReportType = ReportType.Pdf;
+                reportDetailData.ReportType = ReportType.PDF;
                 reportDetailData.ReportOrientation = ReportOrientation.Portrait;
                 reportDetailData.PrintedBy = SecuritySession.UserProfile.UserId;
                 reportDetailData.StoreLocationId = SecuritySession.UserProfile.StoreLocationId;
@@ -187,7 +187,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Claim.ClaimAnalysisReportCriteria
                 sProc.TableName = "pRptClaimAnalysis";
                 sProc.Parameters = GetParameters(FromDate, ToDate, PolicyNumber, ReportId);
                 reportDetailData.SProc.Add(sProc);
-                reportDetailData.DataSetType = typeof(ClaimAnalysis);
+                reportDetailData.DataSetType = typeof(LordeFen.Report.Datasets.Support.ClaimAnalysis);
             }
             catch (Exception ex)
             {

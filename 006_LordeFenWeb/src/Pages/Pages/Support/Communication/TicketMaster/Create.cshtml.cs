@@ -113,7 +113,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Communication.TicketMaster
             // Connection strings are read from configuration. The injected options go only to the
             // base class.
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(CommunicationScreenId.Supporttracker, strConnectionString);
+            ScreenName = SetScreenTitle((int)CommunicationScreenId.Communication.TicketMaster, strConnectionString);
             GetPermission();
             UserName = SecuritySession.UserProfile.LoginTitle;
             // The licence number comes from session and may be null. CheckNullString handles that

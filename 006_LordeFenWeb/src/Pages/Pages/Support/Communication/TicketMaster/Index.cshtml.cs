@@ -96,7 +96,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Communication.TicketMaster
            , IConfiguration configuration) : base(httpContextAccessor, _strConnectionString)
         {
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(CommunicationScreenId.Supporttracker, strConnectionString);
+            ScreenName = SetScreenTitle((int)CommunicationScreenId.Communication.TicketMaster, strConnectionString);
             _configuration = configuration;
             GetPermission();
         }

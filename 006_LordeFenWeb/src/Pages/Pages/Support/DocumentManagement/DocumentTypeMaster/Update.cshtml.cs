@@ -184,10 +184,10 @@ namespace LordeFen.Web.Pages.Pages.Support.DocumentManagement.DocumentTypeMaster
                     switch (result)
                     {
 
-                        case (int)DBResultTypeEnum.ErrorInDBExecution:
+                        case 0:
                             TempData["ErrorMessage"] = "Error on loading data";
                             break;
-                        case (int)DBResultTypeEnum.Success:
+                        case 1:
                             //Audit Trail
 
                             await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId,
@@ -223,7 +223,7 @@ namespace LordeFen.Web.Pages.Pages.Support.DocumentManagement.DocumentTypeMaster
             bool IsTableRefered = false;
             CommonUtilityDB commonUtilityDB = new CommonUtilityDB(strConnectionString);
             CommonUtility commonUtilityBE = new();
-            commonUtilityBE.TableEnumValue = TableEnum.DocumentTypeMaster;
+            commonUtilityBE.TableEnumValue = TableEnum.sSupport_tDocumentTypeMaster;
             commonUtilityBE.IsScreenNameReturn = false;
             commonUtilityBE.TableRowId = Convert.ToInt32(tableRowId);
             IsTableRefered = await commonUtilityDB.CheckForReferalIntigrity

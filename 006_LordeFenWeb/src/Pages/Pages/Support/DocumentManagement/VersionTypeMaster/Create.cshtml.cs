@@ -84,7 +84,7 @@ namespace LordeFen.Web.Pages.Pages.Support.DocumentManagement.VersionTypeMaster
         {
             try
             {
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support.VersionTypeMaster, PermissionType.CanCreate);
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support.VersionTypeMaster, PermissionType.Create);
             }
             catch (Exception ex)
             {
@@ -221,13 +221,13 @@ namespace LordeFen.Web.Pages.Pages.Support.DocumentManagement.VersionTypeMaster
 
             if (Result == 11)
             {
-                await AuditHelper.CreateAuditActivityLog(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId, LordeFen.SessionHelper.SecuritySession.UserProfile.UserId, LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId, (long)SupportScreenId.DocumentManagement.VersionTypeMaster, "Update", 0, "Id-" + versiontypemasterentity.DocumentTypeId.ToString() + ",Name-" + versiontypemasterentity.SearchLocationTitle, 3, 2023);
+                await AuditHelper.CreateAuditActivityLog(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId, LordeFen.SessionHelper.SecuritySession.UserProfile.UserId, LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId, (int)SupportScreenId.DocumentManagement.VersionTypeMaster, "Update", 0, "Id-" + versiontypemasterentity.DocumentTypeId.ToString() + ",Name-" + versiontypemasterentity.SearchLocationTitle, 3, 2023);
                 cache.Remove(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId.ToString() + "_" + "LoadDropDownsEmployeeTypeMaster");
                 return new Dictionary<string, string>() { { "Id", "1" }, { "Tempvalue", "Updated SuccessFully" } };
             }
             else if (Result > 0)
             {
-                await AuditHelper.CreateAuditActivityLog(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId, LordeFen.SessionHelper.SecuritySession.UserProfile.UserId, LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId, (long)SupportScreenId.DocumentManagement.VersionTypeMaster, "Create", 0, "Id-" + versiontypemasterentity.DocumentTypeId.ToString() + ",Name-" + versiontypemasterentity.SearchLocationTitle, 3, 2023);
+                await AuditHelper.CreateAuditActivityLog(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId, LordeFen.SessionHelper.SecuritySession.UserProfile.UserId, LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId, (int)SupportScreenId.DocumentManagement.VersionTypeMaster, "Create", 0, "Id-" + versiontypemasterentity.DocumentTypeId.ToString() + ",Name-" + versiontypemasterentity.SearchLocationTitle, 3, 2023);
                 cache.Remove(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId.ToString() + "_" + "LoadDropDownsEmployeeTypeMaster");
                 return new Dictionary<string, string>() { { "Id", "1" }, { "Tempvalue", "Created SuccessFully" } };
             }

@@ -85,7 +85,7 @@ namespace LordeFen.Web.Pages.Pages.Support.DocumentManagement.VersionTypeMaster
         {
             try
             {
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support.VersionTypeMaster, PermissionType.CanCreate);
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support.VersionTypeMaster, PermissionType.Create);
             }
             catch (Exception ex)
             {

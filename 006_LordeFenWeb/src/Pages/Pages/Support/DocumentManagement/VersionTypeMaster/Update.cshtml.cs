@@ -127,7 +127,7 @@ namespace LordeFen.Web.Pages.Pages.Support.DocumentManagement.VersionTypeMaster
         {
             try
             {
-                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support.VersionTypeMaster, PermissionType.CanEdit);
+                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support.VersionTypeMaster, PermissionType.Update);
                 AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support.VersionTypeMaster, PermissionType.CanDelete);
             }
             catch (Exception ex)
@@ -238,7 +238,7 @@ namespace LordeFen.Web.Pages.Pages.Support.DocumentManagement.VersionTypeMaster
                         TempData["Message"] = "Deleted Successsfully";
                         if (!string.IsNullOrEmpty(LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId) || LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId != null)
                         {
-                            await AuditHelper.CreateAuditActivityLog(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId, LordeFen.SessionHelper.SecuritySession.UserProfile.UserId, LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId, (long)SupportScreenId.DocumentManagement.VersionTypeMaster, "Delete", Convert.ToInt32(DocumentTypeId), "DocumentTypeId-" + DocumentTypeId.ToString(), 3, 2023);
+                            await AuditHelper.CreateAuditActivityLog(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId, LordeFen.SessionHelper.SecuritySession.UserProfile.UserId, LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId, (int)SupportScreenId.DocumentManagement.VersionTypeMaster, "Delete", Convert.ToInt32(DocumentTypeId), "DocumentTypeId-" + DocumentTypeId.ToString(), 3, 2023);
                         }
                         cache.Remove(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId.ToString() + "_" + "LoadDropDownsEmployeeTypeMaster");
                         return RedirectToPage("./Create", new { hdnNavId = hdnNavId });

@@ -92,7 +92,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.TagMaster
                     if (id > 0)
                     {
                         await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SessionHelper.SecuritySession.UserProfile.OrgId, SessionHelper.SecuritySession.UserProfile.UserId, SessionHelper.SecuritySession.UserProfile.SessionId,
-       (int)BaseFrameworkBE.SupportScreenId.HealthLibrary.TagMaster, "Create", 0, "Code-" + MasterCode, (short)BaseFrameworkBE.ActivityType.MasterTag, 2023);
+       (int)BaseFrameworkBE.SupportScreenId.HealthLibrary.TagMaster, "Create", 0, "Code-" + MasterCode, 3, 2023);
                         if (IsUpdate == 0)
                         {
                             TempData["Message"] = "Created SuccessFully";

@@ -108,7 +108,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.TagMaster
                     else if (d == 1)
                     {
                         await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SessionHelper.SecuritySession.UserProfile.OrgId, SessionHelper.SecuritySession.UserProfile.UserId, SessionHelper.SecuritySession.UserProfile.SessionId,
-      (int)BaseFrameworkBE.SupportScreenId.HealthLibrary.TagMaster, "Delete", 0, "Id-" + Id + ",Code-" + TempData["Code"], (short)BaseFrameworkBE.ActivityType.MasterTag, 2023);
+      (int)BaseFrameworkBE.SupportScreenId.HealthLibrary.TagMaster, "Delete", 0, "Id-" + Id + ",Code-" + TempData["Code"], 3, 2023);
                         TempData["Message"] = "Deleted Successfully";
                         return RedirectToPage("./Create");
                     }
@@ -177,7 +177,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.TagMaster
                     if (id > 0)
                     {
                         await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SessionHelper.SecuritySession.UserProfile.OrgId, SessionHelper.SecuritySession.UserProfile.UserId, SessionHelper.SecuritySession.UserProfile.SessionId,
-     (int)BaseFrameworkBE.SupportScreenId.HealthLibrary.TagMaster, "Update", 0, "Code-" + Code, (short)BaseFrameworkBE.ActivityType.MasterTag, 2023);
+     (int)BaseFrameworkBE.SupportScreenId.HealthLibrary.TagMaster, "Update", 0, "Code-" + Code, 3, 2023);
                         if (IsUpdate == 0)
                         {
                             TempData["Message"] = "Created SuccessFully";
@@ -221,7 +221,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.TagMaster
         {
             LordeFen.Infrastructure.Framework.UtilityDA.CommonUtilityDB CommonUtilityDB = new LordeFen.Infrastructure.Framework.UtilityDA.CommonUtilityDB(strConnectionString);
             LordeFen.Core.Framework.UtilityBE.CommonUtility CommonUtility = new LordeFen.Core.Framework.UtilityBE.CommonUtility();
-            CommonUtility.TableEnumValue = LordeFen.Core.Framework.DatabaseBE.TableEnum.HealthLibraryTagMaster;
+            CommonUtility.TableEnumValue = LordeFen.Core.Framework.DatabaseBE.TableEnum.sHealth_tHealthLibraryTagMaster;
             CommonUtility.IsScreenNameReturn = false;
             CommonUtility.TableRowId = Convert.ToInt32(tableRowId);
             bool referedInTxn = await CommonUtilityDB.CheckForReferalIntigrity(CommonUtility);

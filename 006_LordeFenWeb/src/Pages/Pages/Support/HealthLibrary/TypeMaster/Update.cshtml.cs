@@ -118,7 +118,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.TypeMaster
                         TempData["ErrorMessage"] = "Error on Deletion";
                         break;
                     case 1:
-                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SupportScreenId.HealthLibrary.TypeMaster, "Delete", 0, "Id-" + Id + ",Code-" + TempData["Code"], (int)AuditLogEventType.Masters, 2023, false, false, null);
+                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SupportScreenId.HealthLibrary.TypeMaster, "Delete", 0, "Id-" + Id + ",Code-" + TempData["Code"], 3, 2023, false, false, null);
                         TempData["Message"] = "Deleted Successfully";
                         return RedirectToPage("./Create");
                     case -101:
@@ -188,7 +188,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.TypeMaster
 
                     if (MethodResult > 0)
                     {
-                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SupportScreenId.HealthLibrary.TypeMaster, "Update", 0, "Code-" + Code, (int)AuditLogEventType.Masters, 2023, false, false, null);
+                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SupportScreenId.HealthLibrary.TypeMaster, "Update", 0, "Code-" + Code, 3, 2023, false, false, null);
                         if (IsUpdate == 0)
                         {
                             TempData["Message"] = "Created SuccessFully";
@@ -232,7 +232,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.TypeMaster
         {
             CommonUtilityDB commonUtilityDB = new CommonUtilityDB(strConnectionString);
             CommonUtility commonUtility = new CommonUtility();
-            commonUtility.TableEnumValue = TableEnum.sHealthLibraryTypeMaster;
+            commonUtility.TableEnumValue = TableEnum.sHealth_tHealthLibraryTypeMaster;
             commonUtility.IsScreenNameReturn = false;
             commonUtility.TableRowId = Convert.ToInt32(tableRowId);
 

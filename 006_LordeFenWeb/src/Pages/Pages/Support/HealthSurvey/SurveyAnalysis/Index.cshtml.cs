@@ -58,7 +58,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthSurvey.SurveyAnalysis
 
         public IndexModel(IOptions<ConnectionStrings> _strConnectionString, IHttpContextAccessor httpContextAccessor, IConfiguration configuration) : base(httpContextAccessor, _strConnectionString)
         {
-            ScreenName = SetScreenTitle((int)SupportScreenId.SurveyAnalysis, _strConnectionString); 
+            ScreenName = SetScreenTitle((int)SupportScreenId.HealthSurvey.HealthSurveyAnalysis, _strConnectionString); 
 
             Configuration = configuration;
 
@@ -82,9 +82,9 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthSurvey.SurveyAnalysis
 
         public Tuple<bool, bool,bool>  GetPermission()
         {
-            bool isPermissionSave = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.SurveyAnalysis, PermissionType.Create);
-            bool isPermissionModify = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.SurveyAnalysis, PermissionType.Update);
-            bool isPermissionDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.SurveyAnalysis, PermissionType.Delete);
+            bool isPermissionSave = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Support.HealthSurveyAnalysis, PermissionType.Create);
+            bool isPermissionModify = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Support.HealthSurveyAnalysis, PermissionType.Update);
+            bool isPermissionDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Support.HealthSurveyAnalysis, PermissionType.Delete);
 
 
             return new Tuple<bool, bool, bool>(isPermissionSave, isPermissionModify, isPermissionDelete);

@@ -118,7 +118,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AmbulanceMaster
                 if (!String.IsNullOrEmpty(SecuritySession.UserProfile.SessionId) || SecuritySession.UserProfile.SessionId != null)
                 {
                     await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId,
-                        SecuritySession.UserProfile.SessionId, (long)TableEnum.AmbulanceMaster, "Create", 0, "", 3, 2023, false, false, null);
+                        SecuritySession.UserProfile.SessionId, (int)SupportScreenId.Other.AmbulanceMaster, "Create", 0, "", 3, 2023, false, false, null);
                 }
                 var key = SecuritySession.UserProfile.OrgId.ToString() + "_LoadAmbulanceDropDowns";
                 cache.Remove(key);

@@ -127,7 +127,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AmbulanceMaster
             {
                 var referalObj = new CommonUtility()
                 {
-                    TableEnumValue = TableEnum.AmbulanceMaster,
+                    TableEnumValue = TableEnum.sSupport_tAmbulanceMaster,
                     IsScreenNameReturn = false,
                     TableRowId = Convert.ToInt32(IdHiddenField),
                 };
@@ -169,7 +169,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AmbulanceMaster
                 if (!String.IsNullOrEmpty(SecuritySession.UserProfile.SessionId) || SecuritySession.UserProfile.SessionId != null)
                 {
                     await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId,
-                        SecuritySession.UserProfile.SessionId, (long)TableEnum.AmbulanceMaster, "Update", 0, "", 3, 2023, false, false, null);
+                        SecuritySession.UserProfile.SessionId, (int)SupportScreenId.Other.AmbulanceMaster, "Update", 0, "", 3, 2023, false, false, null);
                 }
                 var key = SecuritySession.UserProfile.OrgId.ToString() + "_LoadAmbulanceDropDowns";
                 cache.Remove(key);
@@ -211,7 +211,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AmbulanceMaster
                         if (!String.IsNullOrEmpty(Convert.ToString(SecuritySession.UserProfile.SessionId)))
                         {
                             await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId,
-                                SecuritySession.UserProfile.SessionId, (long)TableEnum.AmbulanceMaster, "Delete", 0, "", 3, 2023, false, false, null);
+                                SecuritySession.UserProfile.SessionId, (int)SupportScreenId.Other.AmbulanceMaster, "Delete", 0, "", 3, 2023, false, false, null);
                         }
                         var key = SecuritySession.UserProfile.OrgId.ToString() + "_LoadAmbulanceDropDowns";
                         cache.Remove(key);

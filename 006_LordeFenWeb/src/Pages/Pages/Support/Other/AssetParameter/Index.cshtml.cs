@@ -386,7 +386,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AssetParameter
                         AuditType = "Update";
                         StatusCode = 2;
                     }
-                    await AuditHelper.CreateAuditActivityLog(orgId: SecuritySession.UserProfile.OrgId, userId: SecuritySession.UserProfile.UserId, sessionId: SecuritySession.UserProfile.SessionId, screenId: (int)SupportScreenId.Other.AssetParameter, auditType: AuditType);
+                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SupportScreenId.Other.AssetParameter, AuditType, 0, "");
                 }
                 else
                 {

@@ -70,7 +70,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Vaccination.VaccinationStatus
                 // The connection settings used by this page are built from configuration. The
                 // injected options are passed only to the base class.
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(Core.Framework.BaseFrameworkBE.SupportScreenId.Vaccination, strConnectionString); // Set screen Title
+                ScreenName = SetScreenTitle((int)Core.Framework.BaseFrameworkBE.SupportScreenId.Vaccination.VaccinationStatus, strConnectionString); // Set screen Title
 
             }
             catch (Exception ex)

@@ -202,7 +202,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.Accounting.ReportCriteria
                 }
                 // These settings apply to every report id, not only 10080.
                 reportDetailData.ReportType = Core.Framework.BaseFrameworkBE.ReportType.PDF;
-                reportDetailData.ReportOrientation = ReportOrientation.Default;
+                reportDetailData.ReportOrientation = ReportOrientation.Portrait;
                 reportDetailData.PrintedBy = SecuritySession.UserProfile.UserId;
                 reportDetailData.OrgId = SecuritySession.UserProfile.OrgId;
                 reportDetailData.StoreLocationId = SecuritySession.UserProfile.StoreLocationId;

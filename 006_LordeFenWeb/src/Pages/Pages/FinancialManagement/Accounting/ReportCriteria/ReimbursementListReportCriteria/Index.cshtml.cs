@@ -89,7 +89,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.Accounting.ReportCriteria
                 // The field is rebuilt from configuration here; the injected options are passed
                 // only to the base class.
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle((int)Core.Framework.BaseFrameworkBE.SupportScreenId.Other, strConnectionString);
+                ScreenName = SetScreenTitle((int)Core.Framework.BaseFrameworkBE.SupportScreenId.Other.ReimbursementReport, strConnectionString);
                 // Permission and title are resolved before Configuration is set; if either throws,
                 // Configuration stays null and CommonFunction receives null.
                 GetPermission();
@@ -102,7 +102,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.Accounting.ReportCriteria
             try
             {
                 // On any exception AllowPrint keeps its default of false.
-                AllowPrint = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Support, PermissionType.Print);
+                AllowPrint = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Support.ReimbursementReport, PermissionType.Print);
 
             }
             catch (Exception ex) { Serilog.Log.Error(ex, ex.Message); }
@@ -164,8 +164,8 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.Accounting.ReportCriteria
             //Audit
             //--------------------------------------
             await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId,
-                           SecuritySession.UserProfile.SessionId, (int)SupportScreenId.Other, "View Report",
-                          0, "View Report", (int)ActivitySource.Ums, (int)ActivityMasterId.Report, false, false);
+                           SecuritySession.UserProfile.SessionId, (int)SupportScreenId.Other.ReimbursementReport, "View Report",
+                          0, "View Report", 3, 2023, false, false);
             //--------------------------------------
             return new JsonResult(Result);
         }
@@ -190,7 +190,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.Accounting.ReportCriteria
                     sProc_Stock.Parameters = GetParameters(FromDate, Todate);
                     reportDetailData.SProc.Add(sProc_Stock);
                     reportDetailData.DataSetName = "ReimbursementReport";
-                    reportDetailData.DataSetType = typeof(ReimbursementReport);
+                    reportDetailData.DataSetType = typeof(LordeFen.Report.Datasets.FinancialManagement.Accounting.ReimbursementReport);
                 }
 
                 // These fields are set for every ReportId, including ones the branch above does

@@ -149,7 +149,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.ReportCri
 
             // The audit entry is written only after GetReportDetail returns. An exception there
             // propagates and no view is recorded.
-            await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SessionHelper.SecuritySession.UserProfile.OrgId, SessionHelper.SecuritySession.UserProfile.UserId, SessionHelper.SecuritySession.UserProfile.SessionId, (long)FinancialManagementScreenId.AssetManagement.AssetAdjustmentCriteria, "View Report", 0, "View Report", 3, 2023, false, false, null);
+            await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SessionHelper.SecuritySession.UserProfile.OrgId, SessionHelper.SecuritySession.UserProfile.UserId, SessionHelper.SecuritySession.UserProfile.SessionId, (int)FinancialManagementScreenId.AssetManagement.AssetAdjustmentCriteria, "View Report", 0, "View Report", 3, 2023, false, false, null);
 
             return new JsonResult(Result);
         }

@@ -201,7 +201,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.ReportCriteria
             GetReportDetail(_ReportDetailData, Report, ViewMode, FromDate, ToDate, TagBox, ItemName, ItemCode, ItemNameLike, FirstAid, ddlDetail, IsObsolete, FirstAidName, DetailName);
             _ReportDetailData.ViewMode = ViewMode;
             var Result = await commonFunction.GetReportDetail(_ReportDetailData, Report);
-            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (long)MaterialManagementScreenId.Procurement.StockIssueReport, "View Report", 0, "View Report", (long)AuditTypeEnum.Control, 2023, false, false);
+            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)MaterialManagementScreenId.Procurement.StockIssueReport, "View Report", 0, "View Report", 3, 2023, false, false);
 
             return new JsonResult(Result);
         }

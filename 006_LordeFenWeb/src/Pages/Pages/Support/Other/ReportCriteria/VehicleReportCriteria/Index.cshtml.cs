@@ -176,7 +176,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.ReportCriteria.VehicleReportCri
 
             // The audit entry is written only after the report has been generated, once per
             // successful view.
-            await AuditHelper.CreateAuditActivityLog(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId, LordeFen.SessionHelper.SecuritySession.UserProfile.UserId, LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId, (int)LordeFen.Core.Framework.BaseFrameworkBE.SupportScreenId.Other.VehicleReportCriteria, "View Report", 0, "View Report", (short)LordeFen.Core.Framework.BaseFrameworkBE.AuditActionMessageType.ViewReport.Value, LordeFen.Core.Framework.FactCodes.ActionFactCode.Custom.Value, false, false, null);
+            await AuditHelper.CreateAuditActivityLog(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId, LordeFen.SessionHelper.SecuritySession.UserProfile.UserId, LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId, (int)LordeFen.Core.Framework.BaseFrameworkBE.SupportScreenId.Other.VehicleReportCriteria, "View Report", 0, "View Report", 3, 2023, false, false, null);
             return new JsonResult(Result);
         }
 
@@ -197,7 +197,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.ReportCriteria.VehicleReportCri
                     proc.Name = "[sSupport].[pVehicleMasterGet]";
                     proc.TableName = "pvehiclemasterget";
                     reportDetailData.DataSetType = typeof(LordeFen.Report.Datasets.Support.Other.Vehiclelist);
-                    reportDetailData.ReportType = ReportType.TableReport;
+                    reportDetailData.ReportType = ReportType.PDF;
                     reportDetailData.ReportOrientation = ReportOrientation.Portrait;
                 }
                 else if (ReportNameID == (int)VehicleReportCriteria.Report.VehicleMaintenance)
@@ -206,7 +206,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.ReportCriteria.VehicleReportCri
                     proc.Name = "[sSupport].[pRptVehicleMaintenanceDetailGet]";
                     proc.TableName = "pRptVehicleMaintenanceDetailGet";
                     reportDetailData.DataSetType = typeof(LordeFen.Report.Datasets.Support.Other.VehicleMaintenance);
-                    reportDetailData.ReportType = ReportType.TableReport;
+                    reportDetailData.ReportType = ReportType.PDF;
                     reportDetailData.ReportOrientation = ReportOrientation.Portrait;
                 }
 
@@ -217,7 +217,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.ReportCriteria.VehicleReportCri
                     proc.Name = "[sSupport].[pRptPerpersonCostGet]";
                     proc.TableName = "pRptPerpersonCostGet";
                     reportDetailData.DataSetType = typeof(LordeFen.Report.Datasets.Support.Other.AmbulanceExpense);
-                    reportDetailData.ReportType = ReportType.TableReport;
+                    reportDetailData.ReportType = ReportType.PDF;
                     reportDetailData.ReportOrientation = ReportOrientation.Portrait;
                 }
 
@@ -228,7 +228,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.ReportCriteria.VehicleReportCri
                     proc.Name = "[sSupport].[pAmbulanceLogGet]";
                     proc.TableName = "pAmbulanceLogGet";
                     reportDetailData.DataSetType = typeof(LordeFen.Report.Datasets.Support.Other.Ambulancelog);
-                    reportDetailData.ReportType = ReportType.TableReport;
+                    reportDetailData.ReportType = ReportType.PDF;
                     // The ambulance log is the only landscape report.
                     reportDetailData.ReportOrientation = ReportOrientation.Landscape;
                 }

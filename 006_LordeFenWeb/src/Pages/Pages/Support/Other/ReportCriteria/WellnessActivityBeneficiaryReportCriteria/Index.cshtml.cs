@@ -158,7 +158,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.ReportCriteria.WellnessActivity
                 sProc.Name = "[sSupport].[pRptWellnessBeneficiaryActivity]";
                 sProc.TableName = "pRptWellnessBeneficiaryActivity";
                 reportDetailData.DataSetType = typeof(Report.Datasets.Support.Other.WellnessActivityBeneficiary);
-                reportDetailData.ReportType = ReportType.LocalReport;
+                reportDetailData.ReportType = ReportType.PDF;
                 reportDetailData.ReportOrientation = ReportOrientation.Portrait;
                 sProc.Parameters = GetParameters(FromDate, ToDate,Title,isDetail);
                 reportDetailData.SProc.Add(sProc);
