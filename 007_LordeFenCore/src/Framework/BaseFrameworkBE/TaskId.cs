@@ -1238,7 +1238,8 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
             HealthSurveyAnalysis = 20604,
             SurveyAnalysisDashboard = 20606,
             DriverMaster = 20953,
-            DocumentList=21031
+            DocumentList=21031,
+            AddOtherTask = -1
         }
         public enum Tax
         {

@@ -131,7 +131,7 @@ namespace LordeFen.Web.Pages.Pages.BI.Audit
         void GetPermission()
         {
             AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.BI.Audit, PermissionType.Update);
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.BI.Audit, PermissionType.Save);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.BI.Audit, PermissionType.Create);
             AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.BI.Audit, PermissionType.Delete);
         }
         public async Task OnGet()
@@ -207,7 +207,7 @@ namespace LordeFen.Web.Pages.Pages.BI.Audit
             if (auditId > 0)
             {
                 TempData["Message"] = "Saved Successfully";
-                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, Convert.ToInt32(BIScreenId.Audit), "Save", 0, auditId.ToString(), Convert.ToInt32(BIActivityTypes.Created), 2023, false, false);
+                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, Convert.ToInt32(BIScreenId.Audit), "Save", 0, auditId.ToString(), 3, 2023, false, false);
             }
             else if (auditId == -300)
             {

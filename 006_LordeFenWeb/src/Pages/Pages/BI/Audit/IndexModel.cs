@@ -58,7 +58,7 @@ namespace LordeFen.Web.Pages.Pages.BI.Audit
         void GetPermission()
         {
 
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.BI.Audit, PermissionType.Save);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.BI.Audit, PermissionType.Create);
         }
         public async Task OnGet()
         {

@@ -205,7 +205,7 @@ namespace LordeFen.Web.Pages.Pages.BI.Audit
             Data.IsObsolete = IsObsolete;
 
             if(IsObsolete){
-				if(await commonFunction.IsReferedInTransaction(AuditId, TableEnum.tAudit, true))
+				if(await commonFunction.IsReferedInTransaction(AuditId, TableEnum.sBi_tAudit, true))
 				{
 					TempData["ErrorMessage"] = "Record referred cannot be InActive";
 					return StatusCode;
@@ -224,7 +224,7 @@ namespace LordeFen.Web.Pages.Pages.BI.Audit
             if (StatusCode > 0)
             {
                 TempData["Message"] = "Updated Successfully";
-                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.BI.Audit, "Save", 0,AuditId.ToString(), (int)TaskIdCategory.QM, (int)QualityManagementAuditEvents.AuditUpdated);
+                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.BI.Audit, "Save", 0,AuditId.ToString(), 3, 2023);
             }
             else if (StatusCode == -300)
             {
@@ -266,7 +266,7 @@ namespace LordeFen.Web.Pages.Pages.BI.Audit
                         TempData["ErrorMessage"] = "Referred record cannot be Deleted";
                         break;
                     case 1:
-                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.BI.Audit, "Delete", 0,Id.ToString(), (int)TaskIdCategory.QM, (int)QualityManagementAuditEvents.AuditUpdated);
+                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.BI.Audit, "Delete", 0,Id.ToString(), 3, 2023);
                         TempData["Message"] = "Record Deleted";
                         return RedirectToPage("./Create", "", new { hdnNavId });
                 }

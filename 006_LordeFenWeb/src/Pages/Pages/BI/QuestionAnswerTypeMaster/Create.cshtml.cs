@@ -74,7 +74,7 @@ namespace LordeFen.Web.Pages.Pages.BI.QuestionAnswerTypeMaster
             {
                 strConnnectionString = getconnectionstring(configuration);
                 hdnNavId = System.Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
-                ScreenName = SetScreenTitle(BIScreenId.AnswerTypeName, strConnnectionString);
+                ScreenName = SetScreenTitle(BIScreenId.QuestionAnswerTypeMaster, strConnnectionString);
                 GetPermission();
 
             }
@@ -89,9 +89,9 @@ namespace LordeFen.Web.Pages.Pages.BI.QuestionAnswerTypeMaster
         {
             try
             {
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.BI.AnswerTypeName, PermissionType.Create);
-                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.BI.AnswerTypeName, PermissionType.Update);
-                AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.BI.AnswerTypeName, PermissionType.Delete);
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.BI.QuestionAnswerTypeMaster, PermissionType.Create);
+                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.BI.QuestionAnswerTypeMaster, PermissionType.Update);
+                AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.BI.QuestionAnswerTypeMaster, PermissionType.Delete);
             }
             catch (Exception ex)
             {

@@ -61,7 +61,7 @@ namespace LordeFen.Web.Pages.Pages.BI.QuestionAnswerTypeMaster
             {
                 strConnnectionString = getconnectionstring(configuration);
                 hdnNavId = System.Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
-                ScreenName = SetScreenTitle(BIScreenId.AnswerTypeName, strConnnectionString);
+                ScreenName = SetScreenTitle(BIScreenId.QuestionAnswerTypeMaster, strConnnectionString);
                 GetPermission();
             }
             catch (Exception ex)
@@ -75,7 +75,7 @@ namespace LordeFen.Web.Pages.Pages.BI.QuestionAnswerTypeMaster
         {
             try
             {
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.BI.AnswerTypeName, PermissionType.Create);
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.BI.QuestionAnswerTypeMaster, PermissionType.Create);
             }
             catch (Exception ex)
             {

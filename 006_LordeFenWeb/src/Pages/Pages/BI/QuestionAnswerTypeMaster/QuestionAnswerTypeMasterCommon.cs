@@ -172,7 +172,7 @@ namespace LordeFen.Web.Pages.Pages.BI.QuestionAnswerTypeMaster
         {
             CommonUtilityDB commonUtilityObj = new CommonUtilityDB(strConnectionString);
             CommonUtility commonUtilityData = new CommonUtility();
-            commonUtilityData.TableEnumValue = TableEnum.QuestionnaireAnswer;
+            commonUtilityData.TableEnumValue = TableEnum.sBi_tQuestionAnswerTypeMaster;
             commonUtilityData.IsScreenNameReturn = false;
             commonUtilityData.TableRowId = Convert.ToInt32(tableRowId);
             bool _isRefer = await commonUtilityObj.CheckForReferalIntigrity(commonUtilityData);

@@ -73,14 +73,14 @@ namespace LordeFen.Web.Pages.Pages.BI.QuestionAnswerTypeMaster
         {
             strConnectionString = getconnectionstring(configuration);
             hdnNavId = System.Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
-            ScreenName = SetScreenTitle(BIScreenId.AnswerTypeName, strConnectionString);
+            ScreenName = SetScreenTitle(BIScreenId.QuestionAnswerTypeMaster, strConnectionString);
             GetPermission();
         }
         public void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.BI.AnswerTypeName, PermissionType.Create);
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.BI.AnswerTypeName, PermissionType.Update);
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.BI.AnswerTypeName, PermissionType.Delete);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.BI.QuestionAnswerTypeMaster, PermissionType.Create);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.BI.QuestionAnswerTypeMaster, PermissionType.Update);
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.BI.QuestionAnswerTypeMaster, PermissionType.Delete);
 
         }
         public async Task<ActionResult> OnPostSaveDetails([FromBody] object str)

@@ -56,7 +56,7 @@ namespace LordeFen.Web.Pages.Pages.BI.QuestionSubGroupMaster
                 result = (int)await _QuestionDB.CreateQuestionSubGroupMaster(_QuestionSubGroupMaster);
                 if (result >= 0)
                 {
-                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, 9100, AuditType.UPDATE, 0, "", 3, (int)TableEnum.Xqs_cQuestionSubGroup, false, false);
+                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, 9100, "Update", 0, "", 3, 2023, false, false);
                     return new Dictionary<string, string>
                     {
                         { "Id", "1" },
@@ -85,7 +85,7 @@ namespace LordeFen.Web.Pages.Pages.BI.QuestionSubGroupMaster
                 result = await _QuestionDB.CreateQuestionSubGroupMaster(_QuestionSubGroupMaster);
                 if (result >= 0)
                 {
-                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, 9101, AuditType.CREATE, 0, "", 3, (int)TableEnum.Xqs_cQuestionSubGroup, false, false);
+                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, 9101, "Create", 0, "", 3, 2023, false, false);
                     return new Dictionary<string, string>
                     {
                         { "Id","1" },

@@ -130,7 +130,7 @@ namespace LordeFen.Web.Pages.Pages.BI.QuestionSubGroupMaster
                         Code = CodeUpdate,
                         OrgId = SecuritySession.UserProfile.OrgId,
                     };
-                    List<QuestionSubGroupMaster>? Questionsubgroup = await _QuestionDB.GetQuestionSubGroupMasterList(questionSubGroupCode);
+                    List<QuestionSubGroupMaster>? Questionsubgroup = await _QuestionDB.GetQuestionSubGroupMasterList(questionSubGroupCode, false);
                     questionSubGroupCode = Questionsubgroup?.FirstOrDefault();
                     CodeUpdate = questionSubGroupCode.Code;
                     TitleUpdate = questionSubGroupCode.Title;
@@ -152,7 +152,7 @@ namespace LordeFen.Web.Pages.Pages.BI.QuestionSubGroupMaster
                 QuestionDB questionDB = new QuestionDB(strConnectionString);
                 QuestionSubGroupMaster _QuestionSubGroupMasters = new QuestionSubGroupMaster();
                 _QuestionSubGroupMasters.OrgId = Convert.ToInt16(SecuritySession.UserProfile.OrgId);
-                _QuestionSubGroupMasterslist = await questionDB.GetQuestionSubGroupMasterList(_QuestionSubGroupMasters);
+                _QuestionSubGroupMasterslist = await questionDB.GetQuestionSubGroupMasterList(_QuestionSubGroupMasters, false);
                 _QuestionSubGroupMasters = _QuestionSubGroupMasterslist.Where(e => e.Code.ToUpper() == Code.Trim().ToUpper()).FirstOrDefault() ?? null;
                 if (_QuestionSubGroupMasters is null)
                 {
@@ -173,15 +173,15 @@ namespace LordeFen.Web.Pages.Pages.BI.QuestionSubGroupMaster
             {
                 var _objdb = new CommonUtilityDB(strConnectionString);
                 var DResult = 0;
-                DResult = await _objdb.DeleteRecord(SecuritySession.UserProfile.OrgId, Id, DBTables.QuestionSubGroupMaster);
+                DResult = await _objdb.DeleteRecord(SecuritySession.UserProfile.OrgId, Id, "sBi.tQuestionSubGroupMaster");
                 switch (DResult)
                 {
-                    case (int)ErrorMessage.False:
+                    case 0:
                         TempData["ErrorMessage"] = "Error on loading data";
                         break;
 
-                    case (int)ErrorMessage.True:
-                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, auditPageCounter.QuestionSubGroupMaster, AuditType.DELETE, 0, "", 3, (int)TableEnum.Xqs_cQuestionSubGroup, false, false);
+                    case 1:
+                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BIScreenId.QuestionSubGroupMaster, "Delete", 0, "", 3, 2023, false, false);
                         TempData["Message"] = "Record Deleted";
                         return RedirectToPage("./Create", "", new { hdnNavId });
                     case -101:
@@ -250,7 +250,7 @@ namespace LordeFen.Web.Pages.Pages.BI.QuestionSubGroupMaster
         {
             var _objdb = new CommonUtilityDB(strConnectionString);
             CommonUtility _common = new CommonUtility();
-            _common.TableEnumValue = TableEnum.Xqs_cQuestionSubGroupMaster;
+            _common.TableEnumValue = TableEnum.sBi_tQuestionSubGroupMaster;
             _common.IsScreenNameReturn = false;
             _common.TableRowId = Convert.ToInt32(tableRowId);
             var result = await _objdb.CheckForReferalIntigrity(_common);

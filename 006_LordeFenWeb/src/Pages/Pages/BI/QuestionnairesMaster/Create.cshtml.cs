@@ -92,8 +92,8 @@ namespace LordeFen.Web.Pages.Pages.BI.QuestionnairesMaster
                 {
                     await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId,
                         SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId,
-                        (int)BIScreenId.QuestionnaireMaster,
-                        "Update", 0, "", (int)MModule.BI, 2023,
+                        (int)BIScreenId.QuestionnairesMaster,
+                        "Update", 0, "", 3, 2023,
                         false);
                     cache.Remove("LoadQuestionMainGroupDropDowns");
                     return new Dictionary<string, string> { { "Id", "1" }, { "Tempvalue", " Successfully Updated " } };
@@ -121,8 +121,8 @@ namespace LordeFen.Web.Pages.Pages.BI.QuestionnairesMaster
                 {
                     await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId,
                         SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId,
-                        (int)BIScreenId.QuestionnaireMaster,
-                        "Create", 0, "", (int)MModule.BI, 2023,
+                        (int)BIScreenId.QuestionnairesMaster,
+                        "Create", 0, "", 3, 2023,
                         false);
                     cache.Remove("LoadQuestionMainGroupDropDowns");
                     return new Dictionary<string, string> { { "Id", "1" }, { "Tempvalue", "Successfully Created " } };
@@ -175,7 +175,7 @@ namespace LordeFen.Web.Pages.Pages.BI.QuestionnairesMaster
             {
                 this.strConnectionString = getconnectionstring(configuration);
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
-                ScreenName = SetScreenTitle(BIScreenId.QuestionnaireMaster, strConnectionString);
+                ScreenName = SetScreenTitle(BIScreenId.QuestionnairesMaster, strConnectionString);
                 GetPermission();
             }
              catch (Exception ex)
@@ -187,7 +187,7 @@ namespace LordeFen.Web.Pages.Pages.BI.QuestionnairesMaster
         {
             try
             {
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.BI.QuestionnaireMaster, PermissionType.Create);
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.BI.QuestionnairesMaster, PermissionType.Create);
             }
              catch (Exception ex)
             {

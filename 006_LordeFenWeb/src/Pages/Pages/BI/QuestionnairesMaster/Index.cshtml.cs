@@ -59,7 +59,7 @@ namespace LordeFen.Web.Pages.Pages.BI.QuestionnairesMaster
             try
             {
                 this.strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(BIScreenId.QuestionnaireMaster, strConnectionString);
+                ScreenName = SetScreenTitle(BIScreenId.QuestionnairesMaster, strConnectionString);
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
                 GetPermission();
             }            
@@ -73,7 +73,7 @@ namespace LordeFen.Web.Pages.Pages.BI.QuestionnairesMaster
         {
             try
             {
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.BI.QuestionnaireMaster, PermissionType.Create);
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.BI.QuestionnairesMaster, PermissionType.Create);
             }
              catch (Exception ex)
             {

@@ -61,7 +61,7 @@ namespace LordeFen.Web.Pages.Pages.BI.QuestionnairesMaster
             {
                 this.strConnectionString = getconnectionstring(configuration);
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
-                ScreenName = SetScreenTitle(BIScreenId.QuestionnaireMaster, strConnectionString);
+                ScreenName = SetScreenTitle(BIScreenId.QuestionnairesMaster, strConnectionString);
                 GetPermission();
             }
              catch (Exception ex)
@@ -74,9 +74,9 @@ namespace LordeFen.Web.Pages.Pages.BI.QuestionnairesMaster
         {
             try
             {
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.BI.QuestionnaireMaster, PermissionType.Create);
-                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.BI.QuestionnaireMaster, PermissionType.Update);
-                AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.BI.QuestionnaireMaster, PermissionType.Delete);
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.BI.QuestionnairesMaster, PermissionType.Create);
+                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.BI.QuestionnairesMaster, PermissionType.Update);
+                AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.BI.QuestionnairesMaster, PermissionType.Delete);
             }
              catch (Exception ex)
             {
@@ -133,8 +133,8 @@ namespace LordeFen.Web.Pages.Pages.BI.QuestionnairesMaster
                         
                         await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId,
                                 SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId,
-                                (int)BIScreenId.QuestionnaireMaster,
-                                "Delete", 0,"",(int)MModule.BI,2023,
+                                (int)BIScreenId.QuestionnairesMaster,
+                                "Delete", 0,"",3,2023,
                                 false);
                         cache.Remove("LoadQuestionMainGroupDropDowns");
                         TempData["Message"] = "Record Deleted";
@@ -218,7 +218,7 @@ namespace LordeFen.Web.Pages.Pages.BI.QuestionnairesMaster
             bool rIsReferedInTran = false;
             CommonUtilityDB _CommonUtilityDB = new CommonUtilityDB(strConnectionString);
             CommonUtility _Critiria = new CommonUtility();
-            _Critiria.TableEnumValue = TableEnum.QuestionnairesMaster;
+            _Critiria.TableEnumValue = TableEnum.sBi_tQuestionnairesMaster;
             _Critiria.IsScreenNameReturn = false;
             _Critiria.TableRowId = Convert.ToInt32(tableRowId);
             rIsReferedInTran = await _CommonUtilityDB.CheckForReferalIntigrity(_Critiria);

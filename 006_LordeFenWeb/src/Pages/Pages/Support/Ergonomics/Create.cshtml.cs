@@ -138,7 +138,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Ergonomics
             {
                 strConnectionString = getconnectionstring(configuration);
 
-                ScreenName = SetScreenTitle(SupportScreenId.Ergonomics, strConnectionString);
+                ScreenName = SetScreenTitle((int)SupportScreenId.Ergonomics.ErgonomicsEntry, strConnectionString);
                 GetPermission();
             }
             catch (Exception ex)
@@ -152,7 +152,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Ergonomics
         {
             try
             {
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Ergonomics, PermissionType.Write);
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Ergonomics.ErgonomicsEntry, PermissionType.Create);
             }
             catch (Exception ex)
             {

@@ -93,7 +93,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Ergonomics
             {
                 strConnectionString = getconnectionstring(configuration);
 
-                ScreenName = SetScreenTitle(SupportScreenId.Ergonomics, strConnectionString);
+                ScreenName = SetScreenTitle((int)SupportScreenId.Ergonomics.ErgonomicsEntry, strConnectionString);
 
                 hdnNavId = Convert.ToInt32((string)_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
                 GetPermission();
@@ -108,7 +108,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Ergonomics
         {
             try
             {
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Ergonomics, PermissionType.Write);
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Ergonomics.ErgonomicsEntry, PermissionType.Create);
             }
             catch (Exception ex)
             {

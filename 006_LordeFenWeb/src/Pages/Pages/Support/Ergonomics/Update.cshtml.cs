@@ -105,7 +105,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Ergonomics
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle((int)SupportScreenId.Ergonomics, strConnectionString);
+                ScreenName = SetScreenTitle((int)SupportScreenId.Ergonomics.ErgonomicsEntry, strConnectionString);
                 GetPermission();
             }
             catch (Exception ex)
@@ -121,8 +121,8 @@ namespace LordeFen.Web.Pages.Pages.Support.Ergonomics
         {
             try
             {
-                this.AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Ergonomics, PermissionType.Update);
-                this.AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Ergonomics, PermissionType.Delete);
+                this.AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Ergonomics.ErgonomicsEntry, PermissionType.Update);
+                this.AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Ergonomics.ErgonomicsEntry, PermissionType.Delete);
             }
             catch (Exception ex)
             {
@@ -301,7 +301,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Ergonomics
                 int res = await _ergonomicsEntryDB.ErgonomicsEntryAddOrUpdate(ergonomicsEntry);
                 if (res > 0)
                 {
-                    if (isUpdate == (int)Status.False)
+                    if (isUpdate == 0)
                     {
                         return new Dictionary<string, string> { { "Id", "1" }, { "Tempvalue", GlobalizationManager.GetStringValue(GlobalizationManager.MessageResourceManager, "COM_0101") }, { "IsUpdate", "false" } };
                     }
@@ -322,7 +322,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Ergonomics
                 }
                 else
                 {
-                    if (isUpdate == (int)Status.False)
+                    if (isUpdate == 0)
                     {
                         return new Dictionary<string, string> { { "Id", "2" }, { "Tempvalue", "Error in Creation" } };
                     }
@@ -352,9 +352,9 @@ namespace LordeFen.Web.Pages.Pages.Support.Ergonomics
                 int Result = await _commonDB.DeleteRecord(SessionHelper.SecuritySession.UserProfile.OrgId, Convert.ToInt32(Id), "sSupport.tErgonomicsEntry");
                 switch (Result)
                 {
-                    case (int)Status.False:
+                    case 0:
                         return new JsonResult(new { success = false, message = "Error on Deletion" });
-                    case (int)Status.True:
+                    case 1:
                         await AuditHelper.CreateAuditActivityLog(
                             SessionHelper.SecuritySession.UserProfile.OrgId,
                             SessionHelper.SecuritySession.UserProfile.UserId,

@@ -28,7 +28,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetIssu
             this.configuration = configuration!;
             // This must run after the field is assigned, because the title lookup reads
             // strConnectionString.
-            ScreenName = SetScreenTitle(FinancialManagementScreenId.AssetManagement.Id, strConnectionString!);
+            ScreenName = SetScreenTitle((int)FinancialManagementScreenId.AssetManagement.AssetIssueReturn, strConnectionString!);
             GetPermission();
         }
         public bool AllowCreate { get; set; }

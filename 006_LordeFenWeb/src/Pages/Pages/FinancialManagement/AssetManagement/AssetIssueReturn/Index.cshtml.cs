@@ -186,7 +186,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetIssu
                 {
                     await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId,
              SecuritySession.UserProfile.SessionId, (int)FinancialManagementScreenId.AssetManagement.AssetIssueReturn, "Issue", 0,
-             "Issue", (int)ActivityLogEvents.ActivityType.Add, (int)ActivityLogEvents.AppModule.FinancialManagement);
+             "Issue", 3, 2023);
                 }
                 return new JsonResult(new { data = ResultData });
 
@@ -205,7 +205,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetIssu
             {
 
                 xmlBuilder.Append("<AssetIssues>");
-                foreach (var item1 in (System.Collections.IEnumerable)Object[0])
+                foreach (dynamic item1 in (System.Collections.IEnumerable)Object[0])
                 {
                     var _date = Convert.ToDateTime(Convert.ToString(item1.IssueDate)).ToString("yyyy-MM-dd");
                     xmlBuilder.Append("<AssetIssue ");
@@ -244,7 +244,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetIssu
                 {
                     await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId,
              SecuritySession.UserProfile.SessionId, (int)FinancialManagementScreenId.AssetManagement.AssetIssueReturn, "Return", 0,
-             "Return", (int)ActivityLogEvents.ActivityType.Add, (int)ActivityLogEvents.AppModule.FinancialManagement);
+             "Return", 3, 2023);
                 }
                 return new JsonResult(new { data = ResultData });
 
@@ -263,7 +263,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetIssu
             {
 
                 xmlBuilder.Append("<AssetIssues>");
-                foreach (var item1 in (System.Collections.IEnumerable)Object[0])
+                foreach (dynamic item1 in (System.Collections.IEnumerable)Object[0])
                 {
                     xmlBuilder.Append("<AssetIssue ");
                     xmlBuilder.Append(" EmployeeId = '" + SecurityElement.Escape(Convert.ToString(item1.EmployeeId)) + "'");

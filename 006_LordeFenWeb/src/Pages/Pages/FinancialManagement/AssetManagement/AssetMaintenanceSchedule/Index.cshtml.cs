@@ -228,10 +228,10 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetMain
 
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.AssetManagement, PermissionType.Create);
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.AssetManagement, PermissionType.Update);
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.AssetManagement, PermissionType.Delete);
-            AllowPrint = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.AssetManagement, PermissionType.Print);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.AssetManagement.AssetMaintananceSchedule, PermissionType.Create);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.AssetManagement.AssetMaintananceSchedule, PermissionType.Update);
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.AssetManagement.AssetMaintananceSchedule, PermissionType.Delete);
+            AllowPrint = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.AssetManagement.AssetMaintananceSchedule, PermissionType.Print);
         }
 
         /// <summary>
@@ -367,7 +367,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetMain
             await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId,
                     SecuritySession.UserProfile.UserId,
                     SecuritySession.UserProfile.SessionId, (int)FinancialManagementScreenId.AssetManagement.AssetMaintenance, "Search",
-                    0, "", (int)LordeFen.Core.Framework.BaseFrameworkBE.EnumAudit.FM, (int)LordeFen.Core.Framework.BaseFrameworkBE.EnumAuditSubEntity.AssetManagement);
+                    0, "", 3, 2023);
 
         }
         #endregion
@@ -391,7 +391,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetMain
             await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId,
                     SecuritySession.UserProfile.UserId,
                     SecuritySession.UserProfile.SessionId, (int)FinancialManagementScreenId.AssetManagement.AssetMaintenance, "View Report",
-                    0, "View Report", (int)LordeFen.Core.Framework.BaseFrameworkBE.EnumAudit.FM, (int)LordeFen.Core.Framework.BaseFrameworkBE.EnumAuditSubEntity.AssetManagement);
+                    0, "View Report", 3, 2023);
             return new JsonResult(Result);
         }
         #endregion
@@ -414,7 +414,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetMain
                 ReportSProc.TableName = "pRptAssetMasterListGet";
                 ReportSProc.Parameters = GetParameters(FromDate, ToDate);
                 reportDetailData.SProc.Add(ReportSProc);
-                reportDetailData.DataSetType = typeof(AssetMaintanance);
+                reportDetailData.DataSetType = typeof(LordeFen.Report.Datasets.FinancialManagement.AssetManagement.AssetMaintanance);
                 reportDetailData.ReportType = ReportType.Report;
                 reportDetailData.ReportOrientation = ReportOrientation.Portrait;
                 reportDetailData.PrintedBy = SecuritySession.UserProfile.UserId;

@@ -128,7 +128,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.ItemSubG
                 {
                     await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId,
                                                     (int)MaterialManagementScreenId.InventoryPlanning.ItemSubGroupMaster, "Update", itemSubGroup.Id,
-                                                    "Id-" + itemSubGroup.Id.ToString() + " Code-" + itemSubGroup.Code + " Title-" + itemSubGroup.Name, (int)ModuleEnum.Home, (int)SubModuleEnum.HomeMaster);
+                                                    "Id-" + itemSubGroup.Id.ToString() + " Code-" + itemSubGroup.Code + " Title-" + itemSubGroup.Name, 3, 2023);
                 }
                 return new Dictionary<string, string>
                 {
@@ -142,7 +142,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.ItemSubG
                 {
                     await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId,
                                                     (int)MaterialManagementScreenId.InventoryPlanning.ItemSubGroupMaster, "Create", itemSubGroup.Id,
-                                                    " Code-" + itemSubGroup.Code + " Title-" + itemSubGroup.Name, (int)ModuleEnum.Home, (int)SubModuleEnum.HomeMaster);
+                                                    " Code-" + itemSubGroup.Code + " Title-" + itemSubGroup.Name, 3, 2023);
                 }
                 return new Dictionary<string, string>
                 {

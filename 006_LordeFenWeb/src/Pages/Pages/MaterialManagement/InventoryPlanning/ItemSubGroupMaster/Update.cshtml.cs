@@ -105,7 +105,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.ItemSubG
         {
             try
             {
-                Id = Id.Decode();
+                Id = LordeFen.Core.Common.Common.Decode(Id);
                 await AssignValueToControls(Convert.ToInt32(Id));
                 this.ItemSubGropuId = Convert.ToInt32(Id);
                 this.ddlItemMainGroup = await _Common.LoadGenderDropDownList();
@@ -152,7 +152,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.ItemSubG
 
             // Referral integrity checks
             CommonUtility commonUtility = new CommonUtility();
-            commonUtility.TableEnumValue = TableEnum.InventoryManagementItemSubGroup;
+            commonUtility.TableEnumValue = TableEnum.Ip_ItemubGroupMaster;
             commonUtility.IsScreenNameReturn = false;
             commonUtility.TableRowId = ItemSubGropuId;
             res = await commonUtilityDB.CheckForReferalIntigrity(commonUtility);
@@ -160,7 +160,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.ItemSubG
             if (res == true && this.IsObsolete == true)
             {
                 TempData["ErrorMessage"] = "Reffered Record Cannont Be InActive";
-                return RedirectToPage("./Update", new { Id = ItemSubGropuId.ToString().Encode(), hdnNavId = this.hdnNavId });
+                return RedirectToPage("./Update", new { Id = LordeFen.Core.Common.Common.Encode(ItemSubGropuId.ToString()), hdnNavId = this.hdnNavId });
             }
             try
             {
@@ -218,7 +218,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.ItemSubG
                         // For Audit Log Identification
                         await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId,
                                                         (int)BaseFrameworkBE.MaterialManagementScreenId.InventoryPlanning.ItemSubGroupMaster, "Delete", Convert.ToInt32(ItemSubGropuId),
-                                                        "ItemSubGroupMasterId-" + ItemSubGropuId.ToString(), (int)BaseFrameworkBE.ModuleEnum.Home, (int)BaseFrameworkBE.SubModuleEnum.HomeMaster);
+                                                        "ItemSubGroupMasterId-" + ItemSubGropuId.ToString(), 3, 2023);
                     }
 
                     return RedirectToPage("./Create", new { hdnNavId = this.hdnNavId });
@@ -237,7 +237,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.ItemSubG
             {
                 Log.Error(ex, ex.Message);
             }
-            return RedirectToPage("./Update", new { Id = ItemSubGropuId.ToString().Encode(), hdnNavId = this.hdnNavId });
+            return RedirectToPage("./Update", new { Id = LordeFen.Core.Common.Common.Encode(ItemSubGropuId.ToString()), hdnNavId = this.hdnNavId });
 
         }
     }

@@ -54,9 +54,9 @@ public class CommonTagMaster
             SecurityHelper.IsTaskPermissionAllowed(TaskId.InventoryManagement.TagMaster,
                 PermissionType.Read),
             SecurityHelper.IsTaskPermissionAllowed(TaskId.InventoryManagement.TagMaster,
-                PermissionType.AllowEdit),
+                PermissionType.Update),
             SecurityHelper.IsTaskPermissionAllowed(TaskId.InventoryManagement.TagMaster,
-                PermissionType.AllowDelete)
+                PermissionType.Delete)
         );
     }
 
@@ -126,7 +126,7 @@ public class CommonTagMaster
                 await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId,
                     SecuritySession.UserProfile.SessionId, (int)MaterialManagementScreenId.InventoryPlanning.TagMaster,
                     "Update", TagMasterEntities.Id, "Id-" + TagMasterEntities.Id + " Code-" + TagMasterEntities.Code + " Title-" + TagMasterEntities.Name,
-                    (int)ModuleId.MMS, (int)TableEnum.tItemTagMaster, false);
+                    3, 2023, false);
             }
             return new Dictionary<string, string> { { "Id", "1" }, { "TempData", "Updated Successfully" } };
         }
@@ -137,7 +137,7 @@ public class CommonTagMaster
                 await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId,
                     SecuritySession.UserProfile.SessionId, (int)MaterialManagementScreenId.InventoryPlanning.TagMaster,
                     "Create", TagMasterEntities.Id, " Code-" + TagMasterEntities.Code + " Title-" + TagMasterEntities.Name,
-                    (int)ModuleId.MMS, (int)TableEnum.tItemTagMaster, false);
+                    3, 2023, false);
             }
             return new Dictionary<string, string> { { "Id", "1" }, { "TempData", "Created Successfully" } };
         }
@@ -442,7 +442,7 @@ public class UpdateModel : MasterPageModel
             var isReferencedalready = false;
             if (IsObsolete)
             {
-                isReferencedalready = await commonFunction.IsReferedInTransaction(Convert.ToInt32(TagMasterId), TableEnum.tItemTagMaster, true);
+                isReferencedalready = await commonFunction.IsReferedInTransaction(Convert.ToInt32(TagMasterId), TableEnum.Ip_TagMaster, true);
                 if (isReferencedalready)
                 {
                     TempData["ErrorMessage"] = "Referred Record Cannot Be InActive";
@@ -480,7 +480,7 @@ public class UpdateModel : MasterPageModel
             {
                 var isReferencedalready = 0;
                 isReferencedalready =
-                    Convert.ToInt32(await commonFunction.IsReferedInTransaction(Convert.ToInt32(TagMasterId), TableEnum.tItemTagMaster, true));
+                    Convert.ToInt32(await commonFunction.IsReferedInTransaction(Convert.ToInt32(TagMasterId), TableEnum.Ip_TagMaster, true));
                 if (isReferencedalready > 0)
                 {
                     TempData["ErrorMessage"] = "Reference Record Cannot Be Deleted";
@@ -495,7 +495,7 @@ public class UpdateModel : MasterPageModel
                     {
                         await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId,
                             SecuritySession.UserProfile.SessionId, (int)MaterialManagementScreenId.InventoryPlanning.TagMaster,
-                            "Delete", TagMasterId, "Id-" + TagMasterId, (int)ModuleId.MMS, (int)TableEnum.tItemTagMaster, false);
+                            "Delete", TagMasterId, "Id-" + TagMasterId, 3, 2023, false);
                     }
                     return RedirectToPage("./Create", new { hdnNavId });
                 }

@@ -181,10 +181,10 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.VendorMaster
                 {
                     // audit trail
                     await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId,
-                                 SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, MaterialManagementScreenId.Procurement.VendorMaster,
+                                 SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)MaterialManagementScreenId.Procurement.VendorMaster,
                                  "Update", vendorEntities.Id,
                                  "Id-" + vendorEntities.Id.ToString() + " Code-" + vendorEntities.Code + " Title-" + vendorEntities.Title,
-                                LordeFen.Core.Business.Master.VendorMaster.VendorMasterTask, ModuleID.Procurement,
+                                3, 2023,
                                  false, false, null);
                 }
                 return new Dictionary<string, string> { { "Id", "1" }, { "TempData", "Updated Successfully" } };
@@ -195,10 +195,10 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.VendorMaster
                 {
                     // audit trail
                     await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId,
-                                 SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, MaterialManagementScreenId.Procurement.VendorMaster,
+                                 SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)MaterialManagementScreenId.Procurement.VendorMaster,
                                  "Create", vendorEntities.Id,
                                  " Code-" + vendorEntities.Code + " Title-" + vendorEntities.Title,
-                                LordeFen.Core.Business.Master.VendorMaster.VendorMasterTask, ModuleID.Procurement,
+                                3, 2023,
                                  false, false, null);
                 }
                 return new Dictionary<string, string> { { "Id", "1" }, { "TempData", "Created Successfully" } };

@@ -88,8 +88,8 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.VendorMaster
         {
             try
             {
-                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(Core.Framework.BaseFrameworkBE.TaskId.Procurement, PermissionType.Update);
-                AllowDelete = SecurityHelper.IsTaskPermissionAllowed(Core.Framework.BaseFrameworkBE.TaskId.Procurement, PermissionType.Delete);
+                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(Core.Framework.BaseFrameworkBE.TaskId.Procurement.VendorMaster, PermissionType.Update);
+                AllowDelete = SecurityHelper.IsTaskPermissionAllowed(Core.Framework.BaseFrameworkBE.TaskId.Procurement.VendorMaster, PermissionType.Delete);
             }
             catch (Exception ex)
             {
@@ -163,7 +163,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.VendorMaster
                     if(IsObsolete)
                     {
                         CommonUtility commonUtility = new CommonUtility();
-                        commonUtility.TableEnumValue = LordeFen.Core.Framework.DatabaseBE.TableEnum.VendorMaster;
+                        commonUtility.TableEnumValue = LordeFen.Core.Framework.DatabaseBE.TableEnum.Procurement_VendorMaster;
                         commonUtility.IsScreenNameReturn = false;
                         commonUtility.TableRowId = Convert.ToInt32(VendorMasterId);
                         bool checkReff = await commonUtilityDB.CheckForReferalIntigrity(commonUtility);
@@ -241,8 +241,8 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.VendorMaster
                         if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId) || SecuritySession.UserProfile.SessionId != null)
                         {
                             await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)MaterialManagementScreenId.Procurement.VendorMaster
-                                , "Delete", Convert.ToInt32(VendorMasterId), "VendorMasterId-" + VendorMasterId.ToString(), (int)AuditHelper.AuditActivitySubTypeEnum.MaterialManagement
-                                , (int)AuditHelper.AuditActivitySubSubTypeEnum.Permanent);
+                                , "Delete", Convert.ToInt32(VendorMasterId), "VendorMasterId-" + VendorMasterId.ToString(), 3
+                                , 2023);
                         }
                         return RedirectToPage("./Create", new { hdnNavId });
                     }

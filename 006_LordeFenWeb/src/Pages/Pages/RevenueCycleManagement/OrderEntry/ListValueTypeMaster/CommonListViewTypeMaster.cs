@@ -163,8 +163,8 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.ListValueTy
                 {
                     await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SessionHelper.SecuritySession.UserProfile.OrgId,
                                            SessionHelper.SecuritySession.UserProfile.UserId,
-                                           SessionHelper.SecuritySession.UserProfile.SessionId, (int)LordeFen.Infrastructure.Helper.AuditHelper.AuditEnum.OrderEntry, "Update", ListValueTypeId,
-                                           "", (int)LordeFen.Infrastructure.Helper.AuditHelper.AuditEnum.Framework, (int)LordeFen.Infrastructure.Helper.AuditHelper.AuditTaskEnum.ListValueMaster, false, false, null);
+                                           SessionHelper.SecuritySession.UserProfile.SessionId, (int)LordeFen.Core.Framework.BaseFrameworkBE.TaskId.OrderEntry.ListValueTypeMaster, "Update", ListValueTypeId,
+                                           "", 3, 2023, false, false, null);
                 }
 
                 return new() { { "Id", "1" }, { "TempData", "Updated Successfully" } };
@@ -177,8 +177,8 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.ListValueTy
                     // create carries record id 0.
                     await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SessionHelper.SecuritySession.UserProfile.OrgId,
                                            SessionHelper.SecuritySession.UserProfile.UserId,
-                                           SessionHelper.SecuritySession.UserProfile.SessionId, (int)LordeFen.Infrastructure.Helper.AuditHelper.AuditEnum.OrderEntry, "Save", ListValueTypeId,
-                                           "", (int)LordeFen.Infrastructure.Helper.AuditHelper.AuditEnum.Framework, (int)LordeFen.Infrastructure.Helper.AuditHelper.AuditTaskEnum.ListValueMaster, false, false, null);
+                                           SessionHelper.SecuritySession.UserProfile.SessionId, (int)LordeFen.Core.Framework.BaseFrameworkBE.TaskId.OrderEntry.ListValueTypeMaster, "Save", ListValueTypeId,
+                                           "", 3, 2023, false, false, null);
                 }
 
                 return new() { { "Id", "1" }, { "TempData", "Created Successfully" } };
@@ -221,9 +221,9 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.ListValueTy
                         // audit entry.
                         await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SessionHelper.SecuritySession.UserProfile.OrgId,
                             SessionHelper.SecuritySession.UserProfile.UserId,
-                            SessionHelper.SecuritySession.UserProfile.SessionId, (int)LordeFen.Infrastructure.Helper.AuditHelper.AuditEnum.OrderEntry, "Delete", Convert.ToInt32(id),
+                            SessionHelper.SecuritySession.UserProfile.SessionId, (int)LordeFen.Core.Framework.BaseFrameworkBE.TaskId.OrderEntry.ListValueTypeMaster, "Delete", Convert.ToInt32(id),
                             "Id-" + id.ToString(),
-                            (int)LordeFen.Infrastructure.Helper.AuditHelper.AuditEnum.Framework, (int)LordeFen.Infrastructure.Helper.AuditHelper.AuditTaskEnum.ListValueMaster, false, false, null);
+                            3, 2023, false, false, null);
                     }
                 }
             }
@@ -252,9 +252,9 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.ListValueTy
                     {
                         await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SessionHelper.SecuritySession.UserProfile.OrgId,
                             SessionHelper.SecuritySession.UserProfile.UserId,
-                            SessionHelper.SecuritySession.UserProfile.SessionId, (int)LordeFen.Infrastructure.Helper.AuditHelper.AuditEnum.OrderEntry, "Delete", Convert.ToInt32(id),
+                            SessionHelper.SecuritySession.UserProfile.SessionId, (int)LordeFen.Core.Framework.BaseFrameworkBE.TaskId.OrderEntry.ListValueTypeMaster, "Delete", Convert.ToInt32(id),
                             "Id-" + id.ToString(),
-                            (int)LordeFen.Infrastructure.Helper.AuditHelper.AuditEnum.Framework, (int)LordeFen.Infrastructure.Helper.AuditHelper.AuditTaskEnum.ListValueMaster, false, false, null);
+                            3, 2023, false, false, null);
                     }
                 }
             }

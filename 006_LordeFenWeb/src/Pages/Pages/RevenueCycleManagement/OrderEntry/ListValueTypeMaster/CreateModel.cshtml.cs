@@ -36,7 +36,7 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.ListValueTy
         public CreateModel(IOptions<ConnectionStrings> _strConnectionString, IHttpContextAccessor httpContextAccessor, Microsoft.Extensions.Configuration.IConfiguration configuration) : base(httpContextAccessor, _strConnectionString)
         {
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle((int)Core.Framework.BaseFrameworkBE.ClinicalInformationScreenId.Diagnostic, strConnectionString);
+            ScreenName = SetScreenTitle((int)Core.Framework.BaseFrameworkBE.ClinicalInformationScreenId.Diagnostic.ListValueTypeMaster, strConnectionString);
             hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
         }
 

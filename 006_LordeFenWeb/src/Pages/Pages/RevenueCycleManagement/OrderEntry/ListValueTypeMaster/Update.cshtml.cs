@@ -64,8 +64,8 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.ListValueTy
 
         public void SetPermission()
         {
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.OrderEntry.ListValueTypeMaster, PermissionType.AllowEdit);
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.OrderEntry.ListValueTypeMaster, PermissionType.AllowDelete);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.OrderEntry.ListValueTypeMaster, PermissionType.Update);
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.OrderEntry.ListValueTypeMaster, PermissionType.Delete);
         }
         public async Task OnGet(string id)
         {
@@ -96,7 +96,7 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.ListValueTy
                 {
                     CommonUtility commonUtility = new()
                     {
-                        TableEnumValue = TableEnum.ListValueTypeMaster,
+                        TableEnumValue = TableEnum.sOrderEntry_tListValueTypeMaster,
                         IsScreenNameReturn = false,
                         TableRowId = Convert.ToInt32(data.Id),
 
@@ -165,7 +165,7 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.ListValueTy
                     if (response == 1)
                     {
                         this.TempData["Message"] = "Deleted Successsfully";
-                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.OrderEntry.ListValueTypeMaster, "Create");
+                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.OrderEntry.ListValueTypeMaster, "Create", 0, "");
                         return RedirectToPage("./Create", new { hdnNavId });
                     }
                     else if (response == 0)

@@ -157,7 +157,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Claim.PolicyMaster
                 }                             
                 Policydata.CreatedUserId = SecuritySession.UserProfile.UserId;
                 Policydata.UpdatedUserId = SecuritySession.UserProfile.UserId;
-                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.SupportScreenId.Other.PolicyMaster, "Create", 0, "", (int)BaseFrameworkBE.LogType.AuditTrail, (int)BaseFrameworkBE.ModuleId.Support);
+                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.SupportScreenId.Other.PolicyMaster, "Create", 0, "", 3, 2023);
 
                 if (!string.IsNullOrEmpty(Id))
                 {

@@ -41,7 +41,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Claim.PolicyMaster
                 if (result >= 0)
                 {
                     //Insert in the Audit Activity Log
-                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)LordeFen.Core.Framework.BaseFrameworkBE.SupportScreenId.Other.PolicyMaster, "Update", 0, "", (int)LordeFen.Core.Framework.BaseFrameworkBE.LogType.AuditTrail, (int)LordeFen.Core.Framework.BaseFrameworkBE.ModuleId.Support);
+                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)LordeFen.Core.Framework.BaseFrameworkBE.SupportScreenId.Other.PolicyMaster, "Update", 0, "", 3, 2023);
                     cache.Remove("LoadPolicyNumberSearchBox");
                     return new Dictionary<string, string>
                     {
@@ -75,7 +75,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Claim.PolicyMaster
                 if (result >= 0)
                 {
                     //Insert in the Audit Activity Log
-                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)LordeFen.Core.Framework.BaseFrameworkBE.SupportScreenId.Other.PolicyMaster, "Create", 0, "", (int)LordeFen.Core.Framework.BaseFrameworkBE.LogType.AuditTrail, (int)LordeFen.Core.Framework.BaseFrameworkBE.ModuleId.Support);
+                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)LordeFen.Core.Framework.BaseFrameworkBE.SupportScreenId.Other.PolicyMaster, "Create", 0, "", 3, 2023);
                     cache.Remove("LoadPolicyNumberSearchBox");                    
                     return new Dictionary<string, string>
                     {

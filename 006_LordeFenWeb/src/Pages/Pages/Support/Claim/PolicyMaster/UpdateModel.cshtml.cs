@@ -167,7 +167,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Claim.PolicyMaster
                         TempData["ErrorMessage"] = "Error on loading data";
                         break;
                     case 1:
-                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.SupportScreenId.Other.PolicyMaster, "Delete", 0, "", (int)BaseFrameworkBE.LogType.AuditTrail, (int)BaseFrameworkBE.ModuleId.Support);
+                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.SupportScreenId.Other.PolicyMaster, "Delete", 0, "", 3, 2023);
                         cache.Remove("LoadPolicyNumberSearchBox");
                         TempData["Message"] = "Record Deleted";                        
                         return RedirectToPage("./Create", new { hdnNavId = hdnNavId });
@@ -276,7 +276,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Claim.PolicyMaster
         {
             CommonUtilityDB commonUtilityDB = new CommonUtilityDB(strConnectionString);
             CommonUtility commonUtility = new CommonUtility();
-            commonUtility.TableEnumValue = LordeFen.Core.Framework.DatabaseBE.TableEnum.tPolicyMaster;
+            commonUtility.TableEnumValue = LordeFen.Core.Framework.DatabaseBE.TableEnum.sSupport_tPolicyMaster;
             commonUtility.IsScreenNameReturn = false;
             commonUtility.TableRowId = Convert.ToInt32(tableRowId);
             bool IsRefered = false;

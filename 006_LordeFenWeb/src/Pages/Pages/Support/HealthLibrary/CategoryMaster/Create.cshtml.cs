@@ -53,7 +53,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.CategoryMaster
         {
             try
             {
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed((long)BaseFrameworkBE.TaskId.HealthLibrary.CategoryMaster, BaseFrameworkBE.PermissionType.ADD);
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed((long)BaseFrameworkBE.TaskId.HealthLibrary.CategoryMaster, BaseFrameworkBE.PermissionType.Create);
             }
             catch (Exception ex)
             {
@@ -98,7 +98,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.CategoryMaster
                         await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId,
                         LordeFen.SessionHelper.SecuritySession.UserProfile.UserId,
                           LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId,
-                        (int)BaseFrameworkBE.SupportScreenId.HealthLibrary.CategoryMaster, "Create", (long)0, "Code-" + MasterCode, (int)BaseFrameworkBE.ModuleCategory.Support, (int)BaseFrameworkBE.SubModuleId.HealthLibrary
+                        (int)BaseFrameworkBE.SupportScreenId.HealthLibrary.CategoryMaster, "Create", (long)0, "Code-" + MasterCode, 3, 2023
                        , false);
 
                         if (IsUpdate == 0)
@@ -117,11 +117,11 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.CategoryMaster
                     }
                     else
                     {
-                        if (value == (int)BaseFrameworkBE.QueryResult.CodeAlreadyExist)
+                        if (value == -102)
                         {
                             TempData["ErrorMessage"] = "Code Already Exists";
                         }
-                        else if (value == (int)BaseFrameworkBE.QueryResult.DescriptionAlreadyExist)
+                        else if (value == -103)
                         {
                             TempData["ErrorMessage"] = "Title already exist";
                         }

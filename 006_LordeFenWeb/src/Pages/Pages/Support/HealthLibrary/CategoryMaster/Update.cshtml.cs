@@ -51,7 +51,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.CategoryMaster
         {
             try
             {
-                AllowEdit = SecurityHelper.IsTaskPermissionAllowed((long)BaseFrameworkBE.TaskId.HealthLibrary.CategoryMaster, BaseFrameworkBE.PermissionType.EDIT);
+                AllowEdit = SecurityHelper.IsTaskPermissionAllowed((long)BaseFrameworkBE.TaskId.HealthLibrary.CategoryMaster, BaseFrameworkBE.PermissionType.Update);
 
                 AllowDelete = SecurityHelper.IsTaskPermissionAllowed((long)BaseFrameworkBE.TaskId.HealthLibrary.CategoryMaster, BaseFrameworkBE.PermissionType.DELETE);
             }
@@ -104,21 +104,21 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.CategoryMaster
                 result = await comDB.DeleteRecord(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId, Convert.ToInt32(Id), "sHealth.tHealthLibraryCategoryMaster");
                 switch (result)
                 {
-                    case (int)QueryResult.Error:
+                    case 0:
                         TempData["ErrorMessage"] = "Error on Deletion";
                         break;
-                    case (int)QueryResult.Success:
+                    case 1:
 
                         await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(
                                         LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId,
                                         LordeFen.SessionHelper.SecuritySession.UserProfile.UserId,
                                         LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId,
-                                        (int)BaseFrameworkBE.SupportScreenId.HealthLibrary.CategoryMaster, "Delete", (long)0, "Id-" + Id + ",Code-" + TempData["Code"], (int)BaseFrameworkBE.ModuleCategory.Support, (int)BaseFrameworkBE.SubModuleId.HealthLibrary
+                                        (int)BaseFrameworkBE.SupportScreenId.HealthLibrary.CategoryMaster, "Delete", (long)0, "Id-" + Id + ",Code-" + TempData["Code"], 3, 2023
                                         , false);
                         TempData["Message"] = "Deleted Successfully";
                         return RedirectToPage("./Create");
 
-                    case (int)QueryResult.ReferedInTransaction:
+                    case -101:
                         TempData["ErrorMessage"] = "Referred Record can not be Deleted";
                         break;
                     default:
@@ -198,7 +198,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.CategoryMaster
                         await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId,
                         LordeFen.SessionHelper.SecuritySession.UserProfile.UserId,
                           LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId,
-                        (int)BaseFrameworkBE.SupportScreenId.HealthLibrary.CategoryMaster, "Update", (long)0, "Code-" + Code, (int)BaseFrameworkBE.ModuleCategory.Support, (int)BaseFrameworkBE.SubModuleId.HealthLibrary
+                        (int)BaseFrameworkBE.SupportScreenId.HealthLibrary.CategoryMaster, "Update", (long)0, "Code-" + Code, 3, 2023
                        , false);
 
                         if (IsUpdate == 0)
@@ -216,11 +216,11 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.CategoryMaster
                     }
                     else
                     {
-                        if (value == (int)BaseFrameworkBE.QueryResult.DescriptionAlreadyExist)
+                        if (value == -103)
                         {
                             TempData["ErrorMessage"] = "Title already exist";
                         }
-                        else if(value == (int)BaseFrameworkBE.QueryResult.CodeAlreadyExist)
+                        else if(value == -102)
                         {
                             TempData["ErrorMessage"] = "Code Already Exists";
                         }
@@ -248,7 +248,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.CategoryMaster
         {
             LordeFen.Infrastructure.Framework.UtilityDA.CommonUtilityDB comDB = new CommonUtilityDB(strConnectionString);
             CommonUtility comModel = new CommonUtility();
-            comModel.TableEnumValue = TableEnum.tHealthLibraryCategoryMaster;
+            comModel.TableEnumValue = TableEnum.sHealth_tHealthLibraryCategoryMaster;
             comModel.IsScreenNameReturn = false;
             comModel.TableRowId = Convert.ToInt32(tableRowId);
 

@@ -106,7 +106,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.SubCategoryMaster
 
                     if (AddSubCategoryMasterDetails > 0)
                     {
-                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, BaseFrameworkBE.SupportScreenId.HealthLibrary.SubCategoryMaster, "Create", 0, "Code-" + MasterCode, (int)AuditBE.EnumAuditBE.ModuleId.Support, (int)AuditBE.EnumAuditBE.SubModuleId.HumanResource, false, false, null);
+                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.SupportScreenId.HealthLibrary.SubCategoryMaster, "Create", 0, "Code-" + MasterCode, 3, 2023, false, false, null);
                         if (IsUpdate == 0)
                         {
                             TempData["Message"] = "Created SuccessFully";

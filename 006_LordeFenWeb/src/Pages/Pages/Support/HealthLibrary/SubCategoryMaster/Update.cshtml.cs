@@ -120,7 +120,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.SubCategoryMaster
                 {
                     case 1:
                         {
-                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, BaseFrameworkBE.SupportScreenId.HealthLibrary.SubCategoryMaster, "Delete", 0, "Id-" + Id + ",Code-" + TempData["Code"], (int)AuditBE.EnumAuditBE.ModuleId.Support, (int)AuditBE.EnumAuditBE.SubModuleId.HumanResource, false, false, null);
+                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.SupportScreenId.HealthLibrary.SubCategoryMaster, "Delete", 0, "Id-" + Id + ",Code-" + TempData["Code"], 3, 2023, false, false, null);
                             TempData["Message"] = "Deleted Successfully";
                             return RedirectToPage("./Create");
                         }
@@ -140,7 +140,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.SubCategoryMaster
 
             await BindddlHealthLibraryCategory();
             string id = LordeFen.Core.Common.Common.Encode(Id.ToString());
-            return RedirectToPage("./Update", "", new dd<string>(id));
+            return RedirectToPage("./Update", "", new { Id = id });
         }
         public async Task<IActionResult> OnPost()
         {
@@ -148,7 +148,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.SubCategoryMaster
             if (!ModelState.IsValid)
             {
                 TempData["ErrorMessage"] = "Please Fill all Required Field";
-                return RedirectToPage("./Update", new dd<string>(LordeFen.Core.Common.Common.Encode(Id.ToString())));
+                return RedirectToPage("./Update", new { Id = LordeFen.Core.Common.Common.Encode(Id.ToString()) });
             }
             try
             {
@@ -176,7 +176,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.SubCategoryMaster
                         if (isref)
                         {
                             TempData["ErrorMessage"] = "Referred record can not be InActive";
-                            return RedirectToPage("./Update", "", new dd<string>(LordeFen.Core.Common.Common.Encode(Id.ToString())));
+                            return RedirectToPage("./Update", "", new { Id = LordeFen.Core.Common.Common.Encode(Id.ToString()) });
                         }
                     }
 
@@ -197,7 +197,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.SubCategoryMaster
                     }
                     if (AddSubCategoryMasterDetails > 0)
                     {
-                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, BaseFrameworkBE.SupportScreenId.HealthLibrary.SubCategoryMaster, "Update", 0, "Code-" + Code, (int)AuditBE.EnumAuditBE.ModuleId.Support, (int)AuditBE.EnumAuditBE.SubModuleId.HumanResource, false, false, null);
+                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.SupportScreenId.HealthLibrary.SubCategoryMaster, "Update", 0, "Code-" + Code, 3, 2023, false, false, null);
                         if (IsUpdate == 0)
                         {
                             TempData["Message"] = "Created SuccessFully";
@@ -237,14 +237,14 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.SubCategoryMaster
                 TempData["ErrorMessage"] = "Error On Updation";
             }
             await BindddlHealthLibraryCategory();
-            return RedirectToPage("./Update", "", new dd<string>(LordeFen.Core.Common.Common.Encode(Id.ToString())));
+            return RedirectToPage("./Update", "", new { Id = LordeFen.Core.Common.Common.Encode(Id.ToString()) });
         }
 
         private async Task<bool> IsReferedInTransaction(int tableRowId)
         {
             CommonUtilityDB _commonUtilityDB = new CommonUtilityDB(strConnectionString);
             CommonUtility _objCommon = new CommonUtility();
-            _objCommon.TableEnumValue = TableEnum.tHealthLibrarySubCategoryMaster;
+            _objCommon.TableEnumValue = TableEnum.sHealth_tHealthLibrarySubCategoryMaster;
             _objCommon.IsScreenNameReturn = false;
             _objCommon.TableRowId = Convert.ToInt32(tableRowId);
             var response = await _commonUtilityDB.CheckForReferalIntigrity(_objCommon);

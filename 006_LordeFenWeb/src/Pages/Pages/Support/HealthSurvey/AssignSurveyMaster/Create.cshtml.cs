@@ -183,7 +183,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthSurvey.AssignSurveyMaster
                 if (Result > 0)
                 {
                     TempData["Message"] = "Assign Survey has been created Successfully";
-                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SupportScreenId.HealthSurvey.AssignSurveyMaster, "Created Assign Survey Master", Result, "Id - " + Id.ToString() + ", Title - " + Title, (int)AuditTypeId.Create, (int)ModuleId.Support);
+                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SupportScreenId.HealthSurvey.AssignSurveyMaster, "Created Assign Survey Master", Result, "Id - " + Id.ToString() + ", Title - " + Title, 3, 2023);
                     return new JsonResult(new { issucces = 1, result = Core.Common.Common.Encode(Result.ToString()) });
                 }
                 else
@@ -246,7 +246,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthSurvey.AssignSurveyMaster
                     imageName = "AssignSurveyMaster_" + string.Format("{0:MMddyyyyhhmmssfffffftt}", DateTime.Now) + Path.GetExtension(FileName);
                     string ExcelPath = Path.Combine(imagePath,imageName);
 
-                    bool UploadImage = await _common.UploadImage(imageName, ExcelFile, imagePath);
+                    bool UploadImage = await _common.UploadImage(imageName, ExcelFile, imagePath) == 200;
 
                     if (UploadImage)
                     {
@@ -327,7 +327,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthSurvey.AssignSurveyMaster
                 if (Result > 0)
                 {
                     TempData["Message"] = "Assign Survey has been created Successfully";
-                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SupportScreenId.HealthSurvey.AssignSurveyMaster, "Created Assign Survey Master", Result, "Id - " + Id.ToString() + ", Title - " + Title, (int)AuditTypeId.Create, (int)ModuleId.Support);
+                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SupportScreenId.HealthSurvey.AssignSurveyMaster, "Created Assign Survey Master", Result, "Id - " + Id.ToString() + ", Title - " + Title, 3, 2023);
                     return new JsonResult(new { issucces = 1, result = Core.Common.Common.Encode(Result.ToString()) });
                 }
                 else

@@ -153,7 +153,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthSurvey.AssignSurveyMaster
                     filepath = "AssignSurveyMaster_" + string.Format("{0:MMddyyyyhhmmssfffffftt}", DateTime.Now) + Path.GetExtension(fileName);
                     string excelPath = Path.Combine(conpath, filepath);
                     var Folder = await _common.UploadImage(filepath, _file, conpath);
-                    if (Folder)
+                    if (Folder == 200)
                     {
                         DataSet importExcelExamEmpBE = Common.Master.ExportToExcel.ExportToExcelCommon.ReadExcelDataSet(excelPath);
                         DataTable dtUploadedTable = importExcelExamEmpBE.Tables[0];

@@ -108,7 +108,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AffiliatedHospitalMaster
         }
         private void GetPermission()
         {
-            this.AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.CashlessAuthorisationAffiliatedHospitalMaster, PermissionType.Create);
+            this.AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Other.AffiliatedHospitalMaster, PermissionType.Create);
         }
 
         public async Task OnGet()

@@ -86,9 +86,9 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AffiliatedHospitalMaster
         }
         private void GetPermission()
         {
-            this.AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.CashlessAuthorisationAffiliatedHospitalMaster, PermissionType.Create);
-            this.AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.CashlessAuthorisationAffiliatedHospitalMaster, PermissionType.Update);
-            this.AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.CashlessAuthorisationAffiliatedHospitalMaster, PermissionType.Delete);
+            this.AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Other.AffiliatedHospitalMaster, PermissionType.Create);
+            this.AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Other.AffiliatedHospitalMaster, PermissionType.Update);
+            this.AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Other.AffiliatedHospitalMaster, PermissionType.Delete);
         }
 
         public async Task OnGet()

@@ -33,7 +33,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AffiliatedHospitalMaster
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle((int)SupportScreenId.Other_AffiliatedHospitalMaster, strConnectionString);
+                ScreenName = SetScreenTitle((int)SupportScreenId.Other.AffiliatedHospitalMaster, strConnectionString);
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
                 GetPermission();
             }
@@ -122,9 +122,9 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AffiliatedHospitalMaster
         #region ..Methods..
         private void GetPermission()
         {
-            this.AllowCreate = SecurityHelper.IsTaskPermissionAllowed(Convert.ToInt32(TaskId.Other_AffiliatedHospitalMaster), PermissionType.Create);
-            this.AllowEdit = SecurityHelper.IsTaskPermissionAllowed(Convert.ToInt32(TaskId.Other_AffiliatedHospitalMaster), PermissionType.Update);
-            this.AllowDelete = SecurityHelper.IsTaskPermissionAllowed(Convert.ToInt32(TaskId.Other_AffiliatedHospitalMaster), PermissionType.Delete);
+            this.AllowCreate = SecurityHelper.IsTaskPermissionAllowed(Convert.ToInt32(TaskId.Other.AffiliatedHospitalMaster), PermissionType.Create);
+            this.AllowEdit = SecurityHelper.IsTaskPermissionAllowed(Convert.ToInt32(TaskId.Other.AffiliatedHospitalMaster), PermissionType.Update);
+            this.AllowDelete = SecurityHelper.IsTaskPermissionAllowed(Convert.ToInt32(TaskId.Other.AffiliatedHospitalMaster), PermissionType.Delete);
         }
         public async Task<IActionResult> OnGet(string Id)
         {
@@ -195,7 +195,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AffiliatedHospitalMaster
                         await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId,
                             SecuritySession.UserProfile.UserId,
                             SecuritySession.UserProfile.SessionId,
-                            Convert.ToInt32(SupportScreenId.Other_AffiliatedHospitalMaster),
+                            Convert.ToInt32(SupportScreenId.Other.AffiliatedHospitalMaster),
                             "Delete",
                             0, "");
                         TempData["Message"] = "Record Deleted";
@@ -354,7 +354,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AffiliatedHospitalMaster
                 await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId,
                     SecuritySession.UserProfile.UserId,
                     SecuritySession.UserProfile.SessionId,
-                    Convert.ToInt32(SupportScreenId.Other_AffiliatedHospitalMaster),
+                    Convert.ToInt32(SupportScreenId.Other.AffiliatedHospitalMaster),
                     "Update",
                     0, "");
                 TempData["Message"] = "Affiliated Hospital Master Successfully Updated";

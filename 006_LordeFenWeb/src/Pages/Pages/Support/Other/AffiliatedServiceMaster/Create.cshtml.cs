@@ -68,7 +68,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AffiliatedServiceMaster
         private void GetPermission()
         {
             #region "Permission Block"
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Other.AffiliatedHospital, PermissionType.Create);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Other.AffiliatedServiceMaster, PermissionType.Create);
             #endregion
         }
         #endregion
@@ -103,7 +103,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AffiliatedServiceMaster
                 errorCode = await ConnectTypeObject.InsertAffiliatedServiceMaster(SecuritySession.UserProfile.OrgId, ConnectTypeInfo);
                 if (errorCode == 1)
                 {
-                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SupportScreenId.Other.AffiliatedServiceMaster, "Create", 0, "", (int)CommonUtilityBE.ModuleName.LordeFen, (int)OtherCollectionIds.ModuleFeature, false, false, null);
+                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SupportScreenId.Other.AffiliatedServiceMaster, "Create", 0, "", 3, 2023, false, false, null);
                     TempData["Message"] = "Affiliated Service Master Successfully Created";
                     return RedirectToPage("./Create", new { hdnNavId = this.hdnNavId });
                 }

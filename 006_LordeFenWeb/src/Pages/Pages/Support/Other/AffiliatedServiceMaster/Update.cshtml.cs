@@ -73,9 +73,9 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AffiliatedServiceMaster
         private void GetPermission()
         {
             #region "Permission Block"
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Other.AffiliatedHospital, PermissionType.Create);
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Other.AffiliatedHospital, PermissionType.Update);
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Other.AffiliatedHospital, PermissionType.Delete);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Other.AffiliatedServiceMaster, PermissionType.Create);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Other.AffiliatedServiceMaster, PermissionType.Update);
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Other.AffiliatedServiceMaster, PermissionType.Delete);
             #endregion
         }
         #endregion
@@ -138,7 +138,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AffiliatedServiceMaster
                 }
                 else if (errorCode == 1)
                 {
-                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SupportScreenId.Other.AffiliatedServiceMaster, "Delete", 0, "", (int)CommonUtilityBE.ModuleName.LordeFen, (int)OtherCollectionIds.ModuleFeature, false, false, null);
+                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SupportScreenId.Other.AffiliatedServiceMaster, "Delete", 0, "", 3, 2023, false, false, null);
                     TempData["Message"] = "Record Deleted";
                 }
             }
@@ -217,7 +217,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AffiliatedServiceMaster
             {
                 if (errorCode == 2)
                 {
-                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SupportScreenId.Other.AffiliatedServiceMaster, "Update", 0, "", (int)CommonUtilityBE.ModuleName.LordeFen, (int)OtherCollectionIds.ModuleFeature, false, false, null);
+                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SupportScreenId.Other.AffiliatedServiceMaster, "Update", 0, "", 3, 2023, false, false, null);
                     TempData["Message"] = "Affiliated Service Master Successfully Updated";
                 }
                 else if (errorCode == 3)

@@ -131,7 +131,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AmbulanceLog
                 EmployeeSearchData.EmployeeLocationId = SessionHelper.SecuritySession.UserProfile.LocationId;
                 if (SourceTypeCheckBoxList.ToUpper() == "OTHER")
                 {
-                    EmployeeSearchData.ParticipantSourceTypeId = (int)SourceType.Others;
+                    EmployeeSearchData.ParticipantSourceTypeId = (int)SourceType.Other;
                 }
                 else
                 {

@@ -106,7 +106,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AmbulanceLog
             Configuration = configuration;
             cOrgId = SessionHelper.SecuritySession.UserProfile.OrgId;
             cLocationId = SessionHelper.SecuritySession.UserProfile.StoreLocationId;
-            AllowReadDriverMaster = SecurityHelper.IsTaskPermissionAllowed(TaskId.EmployeeMaster, PermissionType.Read);
+            AllowReadDriverMaster = SecurityHelper.IsTaskPermissionAllowed(TaskId.Common.EmployeeMaster, PermissionType.Read);
         }
         #region Page Event
         public async Task OnGet()
@@ -193,7 +193,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AmbulanceLog
 
                             if (SourceTypeCheckBoxList == "Other")
                             {
-                                HttpContext.Session.SetString("PatientSourceTypeId", ((int)SourceType.Others).ToString());
+                                HttpContext.Session.SetString("PatientSourceTypeId", ((int)SourceType.Other).ToString());
                             }
                             else if (SourceTypeCheckBoxList == "Employee")
                             {
@@ -253,7 +253,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AmbulanceLog
                                 {
                                     await AuditHelper.CreateAuditActivityLog(
                                             SessionHelper.SecuritySession.UserProfile.OrgId, SessionHelper.SecuritySession.UserProfile.UserId, SessionHelper.SecuritySession.UserProfile.SessionId, Convert.ToInt32(TaskId.Support.AmbulanceLog),
-                                            "Create", 0, "", TypeOfAudit.Activity, 2023, false, false
+                                            "Create", 0, "", 3, 2023, false, false
                                     );
                                 }
                                 #endregion Activity Audit Log

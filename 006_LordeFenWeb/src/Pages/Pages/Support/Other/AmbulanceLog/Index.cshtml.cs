@@ -159,7 +159,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AmbulanceLog
             try {
                 reportDetailData.Id = 1191;
 
-                reportDetailData.ReportType = ReportType.Pdf;
+                reportDetailData.ReportType = ReportType.PDF;
                 reportDetailData.ReportOrientation = ReportOrientation.Landscape;
 
                 //For Printed by

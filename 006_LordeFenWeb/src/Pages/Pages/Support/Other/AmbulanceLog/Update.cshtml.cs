@@ -361,7 +361,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AmbulanceLog
                     TempData["Message"] = "Updated SuccessFully";
                     if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId) || SecuritySession.UserProfile.SessionId != null)
                     {
-                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)ScreenId.SupportObservation, nameof(AuditType.Update), 0, "", (int)RemarkId.Support, (int)AuditLogModuleName.Support);
+                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SupportScreenId.Other.AmbulanceLog, "Update", 0, "", 3, 2023);
                     }
                     return RedirectToPage("./Create", new { hdnNavId });
                 }
@@ -413,7 +413,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AmbulanceLog
                 }
                 else if (status == 1)
                 {
-                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)ScreenId.SupportObservation, nameof(AuditType.Delete), 0, "", (int)RemarkId.Support, (int)AuditLogModuleName.Support);
+                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SupportScreenId.Other.AmbulanceLog, "Delete", 0, "", 3, 2023);
                     TempData["Message"] = "Deleted Successfully";
                     return RedirectToPage("./Create", new { hdnNavId });
                 }

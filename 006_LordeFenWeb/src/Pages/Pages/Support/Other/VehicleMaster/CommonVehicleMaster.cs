@@ -48,7 +48,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.VehicleMaster
         {
             CommonUtilityDB objComTran = new CommonUtilityDB(strConnectionString);
             CommonUtility objCommon = new CommonUtility();
-            objCommon.TableEnumValue = TableEnum.tVehicleMaster;
+            objCommon.TableEnumValue = TableEnum.sSupport_tVehicleMaster;
             objCommon.IsScreenNameReturn = true;
             objCommon.TableRowId = Convert.ToInt32(tableRowId);
             var result = await objComTran.CheckForReferalIntigrity(objCommon);

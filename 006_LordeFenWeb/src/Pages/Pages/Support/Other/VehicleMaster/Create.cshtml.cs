@@ -105,7 +105,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.VehicleMaster
                 long result = await _VehicleMasterDB.CreateVehicleMaster(VehicleMasterData);
                 if (VehicleMasterData.Id == 0 && result > 0)
                 {
-                    await AuditHelper.CreateAuditActivityLog(SessionHelper.SecuritySession.UserProfile.OrgId, SessionHelper.SecuritySession.UserProfile.UserId, SessionHelper.SecuritySession.UserProfile.SessionId, (int)SupportScreenId.Other.VehicleMaster, "Save", 0, "VehicleMasterId - " + result.ToString(), (int)AuditLogCategory.Serving, (int)AuditScreenId.Serving_Overview, false, false);
+                    await AuditHelper.CreateAuditActivityLog(SessionHelper.SecuritySession.UserProfile.OrgId, SessionHelper.SecuritySession.UserProfile.UserId, SessionHelper.SecuritySession.UserProfile.SessionId, (int)SupportScreenId.Other.VehicleMaster, "Save", 0, "VehicleMasterId - " + result.ToString(), 3, 2023, false, false);
                     TempData["Message"] = "Created Successfully";
                     cache.Remove(SessionHelper.SecuritySession.UserProfile.OrgId.ToString() + "_LoadVehicleDropDowns");
                     return RedirectToPage("./Create", new
@@ -119,7 +119,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.VehicleMaster
                 }
                 else if (result == 105)
                 {
-                    await AuditHelper.CreateAuditActivityLog(SessionHelper.SecuritySession.UserProfile.OrgId, SessionHelper.SecuritySession.UserProfile.UserId, SessionHelper.SecuritySession.UserProfile.SessionId, (int)SupportScreenId.Other.VehicleMaster, "Update", 0, "VehicleMasterId - " + result.ToString(), (int)AuditLogCategory.Serving, (int)AuditScreenId.Serving_Overview, false, false);
+                    await AuditHelper.CreateAuditActivityLog(SessionHelper.SecuritySession.UserProfile.OrgId, SessionHelper.SecuritySession.UserProfile.UserId, SessionHelper.SecuritySession.UserProfile.SessionId, (int)SupportScreenId.Other.VehicleMaster, "Update", 0, "VehicleMasterId - " + result.ToString(), 3, 2023, false, false);
                     TempData["ErrorMessage"] = "Updated Successfully";
                     cache.Remove(SessionHelper.SecuritySession.UserProfile.OrgId.ToString() + "_LoadVehicleDropDowns");
                     return RedirectToPage("./Create", new

@@ -193,7 +193,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.VehicleMaster
                 long result = await _VehicleMasterDB.CreateVehicleMaster(VehicleMasterData);
                 if (VehicleMasterData.Id > 0 && result > 0 && result == 105)
                 {
-                    await AuditHelper.CreateAuditActivityLog(SessionHelper.SecuritySession.UserProfile.OrgId, SessionHelper.SecuritySession.UserProfile.UserId, SessionHelper.SecuritySession.UserProfile.SessionId, (int)SupportScreenId.Other.VehicleMaster, "Update", 0, "VehicleMasterId - " + hiddenID.ToString(), (int)AuditLogCategory.Serving, (int)AuditScreenId.Serving_Overview, false, false);
+                    await AuditHelper.CreateAuditActivityLog(SessionHelper.SecuritySession.UserProfile.OrgId, SessionHelper.SecuritySession.UserProfile.UserId, SessionHelper.SecuritySession.UserProfile.SessionId, (int)SupportScreenId.Other.VehicleMaster, "Update", 0, "VehicleMasterId - " + hiddenID.ToString(), 3, 2023, false, false);
                     TempData["Message"] = "Updated Successfully";
                     cache.Remove(SessionHelper.SecuritySession.UserProfile.OrgId.ToString() + "_LoadVehicleDropDowns");
                     return RedirectToPage("./Create", new
@@ -252,18 +252,18 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.VehicleMaster
                     var DeleteInfo = await DeleteHelperObject.DeleteRecord(SessionHelper.SecuritySession.UserProfile.OrgId, hiddenID, "sSupport.tVehicleMaster");
                     switch (DeleteInfo.StatusId)
                     {
-                        case (long)AppStatus.Failed:
+                        case 0:
                             TempData["ErrorMessage"] = "Error on deleteing data";
                             return Page();
-                        case (long)AppStatus.Success:
-                            await AuditHelper.CreateAuditActivityLog(SessionHelper.SecuritySession.UserProfile.OrgId, SessionHelper.SecuritySession.UserProfile.UserId, SessionHelper.SecuritySession.UserProfile.SessionId, (int)SupportScreenId.Other.VehicleMaster, "Delete", 0, "Id - " + hiddenID.ToString(), (int)AuditLogCategory.Serving, (int)AuditScreenId.Serving_Overview, false, false);
+                        case 1:
+                            await AuditHelper.CreateAuditActivityLog(SessionHelper.SecuritySession.UserProfile.OrgId, SessionHelper.SecuritySession.UserProfile.UserId, SessionHelper.SecuritySession.UserProfile.SessionId, (int)SupportScreenId.Other.VehicleMaster, "Delete", 0, "Id - " + hiddenID.ToString(), 3, 2023, false, false);
                             TempData["Message"] = "Record Deleted";
                             cache.Remove(SessionHelper.SecuritySession.UserProfile.OrgId.ToString() + "_LoadVehicleDropDowns");
                             return RedirectToPage("./Create", new
                             {
                                 hdnNavId = hdnNavId
                             });
-                        case (long)AppStatus.AlreadyExist:
+                        case -101:
                             TempData["ErrorMessage"] = "Referred record can not be Delete";
                             return RedirectToPage("./Create", new
                             {

@@ -105,12 +105,12 @@ public class VaccineTypeMasterCommon
         {
             await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId,
                 SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId,
-                ActionType.Update,
-                action: $"Update",
+                (int)LordeFen.Core.Framework.BaseFrameworkBE.SupportScreenId.Vaccination.VaccineTypeMaster,
+                $"Update",
                 masterEntity.Id,
-                activityDescription: "VaccineType-" + masterEntity.Id.ToString() + ",Code-" + masterEntity.Code,
-                pageFlag: 3, screenId: (int)PageModule.VaccineTypeMaster, isSignificantEvent: false,
-                isEhrChangeLog: false);
+                "VaccineType-" + masterEntity.Id.ToString() + ",Code-" + masterEntity.Code,
+                3, 2023, false,
+                false);
             // "Id" 1 marks success and "Id" 2 marks failure. The "Tempvalue" text is shown to the
             // user.
             return new Dictionary<string, string>()
@@ -123,12 +123,12 @@ public class VaccineTypeMasterCommon
         {
             await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId,
                 SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId,
-                ActionType.Update,
-                action: $"Create",
+                (int)LordeFen.Core.Framework.BaseFrameworkBE.SupportScreenId.Vaccination.VaccineTypeMaster,
+                $"Create",
                 0L,
-                activityDescription: "VaccineType-" + masterEntity.Id.ToString() + ",Code-" + masterEntity.Code,
-                pageFlag: 3, screenId: (int)PageModule.VaccineTypeMaster, isSignificantEvent: false,
-                isEhrChangeLog: false);
+                "VaccineType-" + masterEntity.Id.ToString() + ",Code-" + masterEntity.Code,
+                3, 2023, false,
+                false);
             return new Dictionary<string, string>()
                 {
                     { "Id",  "1"},
