@@ -105,7 +105,7 @@ namespace LordeFen.Web.Pages.Pages.BI.Action
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(BIScreenId.BIActionPage, strConnectionString);
+                ScreenName = SetScreenTitle((int)BIScreenId.Action, strConnectionString);
                 GetPermission();
                 Configuration = configuration;
             }
@@ -121,9 +121,9 @@ namespace LordeFen.Web.Pages.Pages.BI.Action
         private CommonFunction commonFunction => new CommonFunction(strConnectionString, Configuration);
         private void GetPermission()
         {
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.BI.BIActionPage, PermissionType.Update);
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.BI.BIActionPage, PermissionType.Create);
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.BI.BIActionPage, PermissionType.Delete);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.BI.Action, PermissionType.Update);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.BI.Action, PermissionType.Create);
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.BI.Action, PermissionType.Delete);
         }
 
         public async Task OnGet(long auditId, string number, long fid, bool isView)
@@ -175,7 +175,7 @@ namespace LordeFen.Web.Pages.Pages.BI.Action
         public async Task GetFindingDetails(long fid, long auditId)
         {
             AuditId = auditId;
-            Finding ft = await AuditDBObject.GetFinding(fid, SecuritySession.UserProfile.StoreLocationId, SecuritySession.UserProfile.OrgId, "", AuditId);
+            LordeFen.Core.Framework.BIBE.Finding ft = await AuditDBObject.GetFinding(fid, SecuritySession.UserProfile.StoreLocationId, SecuritySession.UserProfile.OrgId, "", AuditId);
             FNumber = ft.Number;
             FindingId = fid;
             FDate = ft.FindingDate.ToString("dd/MM/yyyy");
@@ -200,7 +200,7 @@ namespace LordeFen.Web.Pages.Pages.BI.Action
         public async Task GetAuditDetail(long _AuditId, string AuditNumber)
         {
             AuditId = _AuditId;
-            Audit aud = await AuditDBObject.GetAudit(_AuditId, SecuritySession.UserProfile.StoreLocationId, SecuritySession.UserProfile.OrgId, AuditNumber);
+            LordeFen.Core.Framework.BIBE.Audit aud = await AuditDBObject.GetAudit(_AuditId, SecuritySession.UserProfile.StoreLocationId, SecuritySession.UserProfile.OrgId, AuditNumber);
             Number = AuditNumber;
             AuditType = aud.AuditType;
         }
@@ -210,7 +210,7 @@ namespace LordeFen.Web.Pages.Pages.BI.Action
             long id = 0;
             AuditId = auditId;
             Number = number;
-            int sourceId = (int)KnownGlobalTaskId.Audit;
+            int sourceId = (int)LordeFen.Core.Framework.DatabaseBE.SourceTypeMasterEnums.sBi_tAudit;
             bool _isView = isView;
             objSearch.OrgId = SecuritySession.UserProfile.OrgId;
             if (fid != 0)
@@ -267,18 +267,18 @@ namespace LordeFen.Web.Pages.Pages.BI.Action
                 result = await ObjCommonUtilityDB.DeleteRecord(SecuritySession.UserProfile.OrgId, currModifiedDateVal, "sBi.tAction");
                 switch (result)
                 {
-                    case (long)ActionResult_Delete.DataBaseError:
+                    case 0:
                         {
                             TempData["ErrorMessage"] = "Error on loading data";
                             break;
                         }
-                    case (long)ActionResult_Delete.Success:
+                    case 1:
                         {
                             await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, 9124, "Delete", 0, AcNumber);
                             TempData["Message"] = "Record Deleted";
                             break;
                         }
-                    case (long)ActionResult_Delete.ReferredValueCannotbeDeleted:
+                    case -101:
                         {
                             TempData["ErrorMessage"] = "Reffered value cannot be deleted";
                             break;
@@ -302,12 +302,12 @@ namespace LordeFen.Web.Pages.Pages.BI.Action
             NewAction.Number = AcNumber;
             if (FindingId != 0)
             {
-                NewAction.DocumentSourceTypeId = (int)KnownGlobalTaskId.Finding;
+                NewAction.DocumentSourceTypeId = (int)LordeFen.Core.Framework.DatabaseBE.SourceTypeMasterEnums.sBi_tFinding;
                 NewAction.DocumentSourceId = FindingId;
             }
             else
             {
-                NewAction.DocumentSourceTypeId = (int)KnownGlobalTaskId.Audit;
+                NewAction.DocumentSourceTypeId = (int)LordeFen.Core.Framework.DatabaseBE.SourceTypeMasterEnums.sBi_tAudit;
                 NewAction.DocumentSourceId = AuditId;
             }
             NewAction.ActionDueDate = Convert.ToDateTime(this.ActionDueDate);
@@ -325,7 +325,7 @@ namespace LordeFen.Web.Pages.Pages.BI.Action
             if (ret > 0)
             {
                 TempData["Message"] = "Saved Successfully";
-                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.BI.BIActionPage, "Save", 0, ret.ToString());
+                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.BI.Action, "Save", 0, ret.ToString(), 3, 2023);
             }
             else
             {
@@ -377,7 +377,7 @@ namespace LordeFen.Web.Pages.Pages.BI.Action
         {
             try
             {
-                reportDetailData.Id = (long)KnownGlobalTaskId.BIActionReport;
+                reportDetailData.Id = (int)ReportId.BIActionReport;
                 reportDetailData.StoreLocationId = SecuritySession.UserProfile.StoreLocationId;
                 reportDetailData.SProc = new List<ReportSProc>();
                 ReportSProc sproc = new ReportSProc();
@@ -387,7 +387,7 @@ namespace LordeFen.Web.Pages.Pages.BI.Action
                 sproc.Parameters = GetParameters(Number, AuditType, AuditId);
                 reportDetailData.SProc.Add(sproc);
                 reportDetailData.DataSetType = typeof(LordeFen.Report.Datasets.BI.Action);
-                reportDetailData.ReportType = ReportType.FDLReport;
+                reportDetailData.ReportType = ReportType.PDF;
                 reportDetailData.ReportOrientation = ReportOrientation.Portrait;
                 reportDetailData.PrintedBy = SecuritySession.UserProfile.UserId;
             }
@@ -410,7 +410,7 @@ namespace LordeFen.Web.Pages.Pages.BI.Action
 
             param = new ReportParameter();
             param.Name = "@rDocumentSourceTypeId";
-            param.Value = (int)KnownGlobalTaskId.Audit;
+            param.Value = (int)LordeFen.Core.Framework.DatabaseBE.SourceTypeMasterEnums.sBi_tAudit;
             param.Type = DbType.Int32;
             reportParameters.Add(param);
 

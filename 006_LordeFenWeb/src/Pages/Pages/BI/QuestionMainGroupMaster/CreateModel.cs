@@ -77,7 +77,7 @@ namespace LordeFen.Web.Pages.Pages.BI.QuestionMainGroupMaster
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(BIScreenId.QuestionMainGroupMaster, strConnectionString);
+                ScreenName = SetScreenTitle(BIScreenId.QuestionmainGroupMaster, strConnectionString);
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
                 GetPermission();
             }
@@ -91,7 +91,7 @@ namespace LordeFen.Web.Pages.Pages.BI.QuestionMainGroupMaster
         {
             try
             {
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.BI.QuestionMainGroupMaster, PermissionType.Create);
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.BI.QuestionmainGroupMaster, PermissionType.Create);
             }
             catch (Exception ex)
             {

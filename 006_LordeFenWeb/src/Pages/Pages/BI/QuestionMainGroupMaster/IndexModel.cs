@@ -74,7 +74,7 @@ namespace LordeFen.Web.Pages.Pages.BI.QuestionMainGroupMaster
             {
                 strConnectionString = getconnectionstring(configuration);
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
-                ScreenName = SetScreenTitle(BIScreenId.QuestionMainGroupMaster, strConnectionString);
+                ScreenName = SetScreenTitle(BIScreenId.QuestionmainGroupMaster, strConnectionString);
                 GetPermission();
             }
             catch (Exception ex)
@@ -86,7 +86,7 @@ namespace LordeFen.Web.Pages.Pages.BI.QuestionMainGroupMaster
         {
             try
             {
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.BI.QuestionMainGroupMaster, PermissionType.Create);
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.BI.QuestionmainGroupMaster, PermissionType.Create);
             }
             catch (Exception ex)
             {

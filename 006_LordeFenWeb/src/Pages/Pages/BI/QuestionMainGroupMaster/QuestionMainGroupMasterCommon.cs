@@ -70,12 +70,12 @@ Order by Title";
                    SecuritySession.UserProfile.OrgId,
                    SecuritySession.UserProfile.UserId,
                    SecuritySession.UserProfile.SessionId,
-                      (long)BIScreenId.QuestionMainGroupMaster,
+                      (int)BIScreenId.QuestionmainGroupMaster,
                       "Update",
                    0,
                    "",
-                   AuditType.MasterPage,
-                   (long)ModuleId.BI,
+                   3,
+                   2023,
                    false,
                    false, null);
 
@@ -116,12 +116,12 @@ Order by Title";
                    SecuritySession.UserProfile.OrgId,
                    SecuritySession.UserProfile.UserId,
                    SecuritySession.UserProfile.SessionId,
-                      (long)BIScreenId.QuestionMainGroupMaster,
+                      (int)BIScreenId.QuestionmainGroupMaster,
                       "Create",
                    0,
                    "",
-                   AuditType.MasterPage,
-                   (long)ModuleId.BI,
+                   3,
+                   2023,
                    false,
                    false, null);
 

@@ -79,7 +79,7 @@ namespace LordeFen.Web.Pages.Pages.BI.QuestionMainGroupMaster
             {
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(BIScreenId.QuestionMainGroupMaster, strConnectionString);
+                ScreenName = SetScreenTitle(BIScreenId.QuestionmainGroupMaster, strConnectionString);
                 GetPermission();
             }
             catch (Exception ex)
@@ -91,9 +91,9 @@ namespace LordeFen.Web.Pages.Pages.BI.QuestionMainGroupMaster
         {
             try
             {
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.BI.QuestionMainGroupMaster, PermissionType.Create);
-                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.BI.QuestionMainGroupMaster, PermissionType.Update);
-                AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.BI.QuestionMainGroupMaster, PermissionType.Delete);
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.BI.QuestionmainGroupMaster, PermissionType.Create);
+                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.BI.QuestionmainGroupMaster, PermissionType.Update);
+                AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.BI.QuestionmainGroupMaster, PermissionType.Delete);
             }
             catch (Exception ex)
             {
@@ -158,24 +158,24 @@ namespace LordeFen.Web.Pages.Pages.BI.QuestionMainGroupMaster
                 int returnId = 0;
                 {
                     returnId = await auCUDB.DeleteRecord(SecuritySession.UserProfile.OrgId, Id, "sBi.tQuestionMainGroupMaster");
-                    if (returnId != (int)RecordFound.ReferedCode) //// You Don't Delete It.This Code Used By The Other Transaction
+                    if (returnId != -101) //// You Don't Delete It.This Code Used By The Other Transaction
                     {
                         switch (returnId)
                         {
-                            case (int)SqlDataRor.DatabaseQueryError:
+                            case 0:
                                 TempData["ErrorMessage"] = "Error on loading data";
                                 break;
-                            case (int)SqlDataRor.Success:
+                            case 1:
                                 await AuditHelper.CreateAuditActivityLog(
                              SecuritySession.UserProfile.OrgId,
                              SecuritySession.UserProfile.UserId,
                              SecuritySession.UserProfile.SessionId,
-                                 (long)BIScreenId.QuestionMainGroupMaster,
+                                 (int)BIScreenId.QuestionmainGroupMaster,
                                  "Delete",
                              0,
                              "",
-                             AuditType.MasterPage,
-                             (long)ModuleId.BI,
+                             3,
+                             2023,
                              false,
                              false, null);
 
@@ -272,7 +272,7 @@ namespace LordeFen.Web.Pages.Pages.BI.QuestionMainGroupMaster
             CommonUtility objCommonUtility = new CommonUtility();
 
             bool IsReferenced = false;
-            objCommonUtility.TableEnumValue = TableEnum.tStudent;
+            objCommonUtility.TableEnumValue = TableEnum.sBi_tQuestionMainGroupMaster;
             objCommonUtility.IsScreenNameReturn = false;
             objCommonUtility.TableRowId = Convert.ToInt32(tableRowId);
             IsReferenced = await auCUDB.CheckForReferalIntigrity(objCommonUtility);

@@ -1,0 +1,11 @@
+namespace LordeFen.Core.Framework.BaseFrameworkBE
+{
+    /// <summary>
+    /// Report ids the screens print with. Their ids are not in the repository: the values match no
+    /// stored report.
+    /// </summary>
+    public enum ReportId
+    {
+        BIActionReport = -1
+    }
+}
