@@ -5,5 +5,13 @@ namespace LordeFen.Web {
         internal sealed class auma {
             internal static readonly string s = "";
         }
+        
+        internal sealed class auik {
+            internal static readonly string s = "";
+        }
+        
+        internal sealed class avdz {
+            internal static readonly string s = "";
+        }
     }
 }

@@ -6,6 +6,7 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
     /// </summary>
     public enum ReportId
     {
-        BIActionReport = -1
+        BIActionReport = -1,
+        Reimbursement = -2
     }
 }

@@ -430,7 +430,9 @@ namespace LordeFen.Core.Framework.DatabaseBE
         Fdf_FoodMacroNutrients = -4,
         WellnessVisitSubPurposeMaster = mstWellnessVisitSubPurpose,
         tCityMaster = Common_CityMaster,
-        Countries = Common_CountryMaster
+        Countries = Common_CountryMaster,
+        sSupport_tAffiliatedDoctorMaster = -5,
+        sAccounting_tExpense = -6
     }
 
     /// <summary>

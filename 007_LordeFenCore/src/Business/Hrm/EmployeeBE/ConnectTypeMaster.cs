@@ -25,5 +25,6 @@ namespace LordeFen.Core.Business.Hrm.EmployeeBE
         public int AffiliatedServiceId { get; set; }
         public int AffiliatedHospitalId { get; set; }
         public long UpdatedUserId { get; set; }
+        public string HospitalName { get; set; }
     }
 }

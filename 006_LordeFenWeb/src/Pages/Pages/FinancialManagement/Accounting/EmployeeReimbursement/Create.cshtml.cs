@@ -125,13 +125,13 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.Accounting.EmployeeReimbu
         {
             strConnectionString = getconnectionstring(configuration);
             hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
-            ScreenName = SetScreenTitle(Core.Framework.BaseFrameworkBE.FinancialManagementScreenId.Accounting.ReimbursementRequest, strConnectionString);
+            ScreenName = SetScreenTitle(Core.Framework.BaseFrameworkBE.FinancialManagementScreenId.Accounting.EmployeeReimbursement, strConnectionString);
             GetPermission();
         }
 
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(Core.Framework.BaseFrameworkBE.TaskId.Accounting.ReimbursementRequest, Core.Framework.BaseFrameworkBE.PermissionType.Create);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(Core.Framework.BaseFrameworkBE.TaskId.Accounting.EmployeeReimbursement, Core.Framework.BaseFrameworkBE.PermissionType.Create);
         }
 
         public async Task OnGet()
@@ -153,7 +153,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.Accounting.EmployeeReimbu
                         {
                             ReimbursementIdHiddenField = Convert.ToInt32(Result);
                             reimbursementTypeMastersList = await AvailableReimbursementTypeDataBind();
-                            await AuditHelper.CreateAuditActivityLog(pOrgID: SecuritySession.UserProfile.OrgId, pUserId: SecuritySession.UserProfile.UserId, pSessionId: SecuritySession.UserProfile.SessionId, pTaskId: (int)Core.Framework.BaseFrameworkBE.TaskId.Accounting.ReimbursementRequest, pAction: "save", pSessionTransactionId: 0, pValue: "Id - " + ReimbursementIdHiddenField.ToString() + " & Employee Code - " + txtEmployeeCode, pReferenceCategoryId: (int)Core.Framework.BaseFrameworkBE.AuditLogReferenceCategory.FinancialmanagementAccountingReimbursement, pIsAudit: false, pIsAuditValueTrackingRequired: false);
+                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)Core.Framework.BaseFrameworkBE.FinancialManagementScreenId.Accounting.EmployeeReimbursement, "save", 0, "Id - " + ReimbursementIdHiddenField.ToString() + " & Employee Code - " + txtEmployeeCode, 3, 2023, false, false);
                             TempData["Message"] = "Created Successfully";
                             await GetDependent();
                         }
@@ -198,7 +198,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.Accounting.EmployeeReimbu
                 else
                 {
                     reimbursement.Id = 0;
-                    reimbursement.ParticipantSourceTypeId = Convert.ToInt32(hdnDependentNameText.ToUpper().StartsWith("SELF") ? SourceTypeMasterEnums.Employee : SourceTypeMasterEnums.Dependent);
+                    reimbursement.ParticipantSourceTypeId = Convert.ToInt32(hdnDependentNameText.ToUpper().StartsWith("SELF") ? LordeFen.Core.Business.ClinicalInformationBE.ParticipantSourceTypeEnum.Employee : LordeFen.Core.Business.ClinicalInformationBE.ParticipantSourceTypeEnum.Dependent);
                     reimbursement.ParticipantSourceId = long.Parse(hdnDependentNameText.ToUpper().StartsWith("SELF") ? hdnReferenceEmployeeId.ToString() : DependentDropDownListId.ToString());
                 }
                 reimbursement.FromDate = FromDate == null ? Convert.ToDateTime("1900-01-01") : Convert.ToDateTime(FromDate);

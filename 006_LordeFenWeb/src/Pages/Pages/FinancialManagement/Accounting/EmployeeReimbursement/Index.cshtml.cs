@@ -65,14 +65,14 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.Accounting.EmployeeReimbu
         public IndexModel(IOptions<ConnectionStrings> _strConnectionString, IHttpContextAccessor httpContextAccessor, IConfiguration configuration) : base(httpContextAccessor, _strConnectionString)
         {
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(Core.Framework.BaseFrameworkBE.FinancialManagementScreenId.Accounting.ReimbursementRequest, strConnectionString);
+            ScreenName = SetScreenTitle(Core.Framework.BaseFrameworkBE.FinancialManagementScreenId.Accounting.EmployeeReimbursement, strConnectionString);
             hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
             GetPermission();
         }
 
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(Core.Framework.BaseFrameworkBE.TaskId.Accounting.ReimbursementRequest, Core.Framework.BaseFrameworkBE.PermissionType.Create);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(Core.Framework.BaseFrameworkBE.TaskId.Accounting.EmployeeReimbursement, Core.Framework.BaseFrameworkBE.PermissionType.Create);
         }
         public async Task OnGet()
         {

@@ -226,7 +226,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.Accounting.EmployeeReimbu
                             {
                                 ReimbursementIdHiddenField = Convert.ToInt32(createcount);
                                 reimbursementTypeMastersList = await AvailableReimbursementTypeDataBind();
-                                await AuditHelper.CreateAuditActivityLog(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId, LordeFen.SessionHelper.SecuritySession.UserProfile.UserId, LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId, (long)FinancialManagementScreenId.Accounting.EmployeeReimbursement, "Update", 0, "ID - " + ReimbursementIdHiddenField.ToString()+" & Employee Code - " + Code, (long)PermissionType.Update, (long)UserActivityType.ModifyData);
+                                await AuditHelper.CreateAuditActivityLog(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId, LordeFen.SessionHelper.SecuritySession.UserProfile.UserId, LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId, (int)FinancialManagementScreenId.Accounting.EmployeeReimbursement, "Update", 0, "ID - " + ReimbursementIdHiddenField.ToString()+" & Employee Code - " + Code, 3, 2023);
 
                                 TempData["Message"] = "Updated Successfully";
                                 return RedirectToPage("./Create", new { hdnNavId = hdnNavId });
@@ -269,7 +269,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.Accounting.EmployeeReimbu
                 else
                 {
                     ReimbursementObj.Id = 0;
-                    ReimbursementObj.ParticipantSourceTypeId = Convert.ToInt32(hdnDependentNameText.ToUpper().StartsWith("SELF") ? SourceTypeMasterEnums.Employee : SourceTypeMasterEnums.Dependent);
+                    ReimbursementObj.ParticipantSourceTypeId = Convert.ToInt32(hdnDependentNameText.ToUpper().StartsWith("SELF") ? LordeFen.Core.Business.ClinicalInformationBE.ParticipantSourceTypeEnum.Employee : LordeFen.Core.Business.ClinicalInformationBE.ParticipantSourceTypeEnum.Dependent);
                     ReimbursementObj.ParticipantSourceId = long.Parse(hdnDependentNameText.ToUpper().StartsWith("SELF") ? hdnReferenceEmployeeId.ToString() : hdnDependentDropDownListId.ToString());
                 }
                 ReimbursementObj.FromDate = FromDate == null ? Convert.ToDateTime("1900-01-01") : Convert.ToDateTime(FromDate);
@@ -408,7 +408,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.Accounting.EmployeeReimbu
                 deleteResult = result;
                 if (deleteResult == 1)
                 {
-                    await AuditHelper.CreateAuditActivityLog(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId, LordeFen.SessionHelper.SecuritySession.UserProfile.UserId, LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId, (long)FinancialManagementScreenId.Accounting.EmployeeReimbursement, "Delete", 0, "Id - "+ Id.ToString() +" & Employee Code - "+CodeId, (long)PermissionType.Update, (long)UserActivityType.ModifyData);
+                    await AuditHelper.CreateAuditActivityLog(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId, LordeFen.SessionHelper.SecuritySession.UserProfile.UserId, LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId, (int)FinancialManagementScreenId.Accounting.EmployeeReimbursement, "Delete", 0, "Id - "+ Id.ToString() +" & Employee Code - "+CodeId, 3, 2023);
                     TempData["Message"] = "Record Deleted";
                     return RedirectToPage("./Create", new { hdnNavId = hdnNavId });
                 }
@@ -429,7 +429,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.Accounting.EmployeeReimbu
         {
             try
             {
-                int ReportId = (int)CategoryReportListMasterEnums.PReportReimbursement;
+                int ReportId = (int)Core.Framework.BaseFrameworkBE.ReportId.Reimbursement;
                 ReportDetail reportDetailData = new ReportDetail();
                 GetReportDetail(ReimbursementId, reportDetailData);
 
@@ -450,9 +450,9 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.Accounting.EmployeeReimbu
             reportDetailData.SProc = new List<ReportSProc>();
 
             //pick a number from report list master
-            reportDetailData.Id = (int)CategoryReportListMasterEnums.PReportReimbursement;
+            reportDetailData.Id = (int)Core.Framework.BaseFrameworkBE.ReportId.Reimbursement;
             reportDetailData.ReportType = ReportType.PDF;
-            reportDetailData.ReportOrientation = ReportOrientation.Default;
+            reportDetailData.ReportOrientation = ReportOrientation.Portrait;
             reportDetailData.StoreLocationId = LordeFen.SessionHelper.SecuritySession.UserProfile.StoreLocationId;
             reportDetailData.PrintedBy = LordeFen.SessionHelper.SecuritySession.UserProfile.UserId;
             reportDetailData.SProc = new List<ReportSProc>();

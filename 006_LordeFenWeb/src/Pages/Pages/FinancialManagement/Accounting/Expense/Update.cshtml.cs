@@ -6,6 +6,7 @@ using LordeFen.Core.Framework;
 using LordeFen.Core.Business.FinancialManagementBE;
 using LordeFen.Infrastructure.Business.FinancialManagement.AccountingDA;
 using System.Data;
+using Microsoft.Azure.Storage.Blob;
 using Microsoft.Data.SqlClient;
 using LordeFen.SessionHelper;
 using LordeFen.Infrastructure.Helper;
@@ -164,13 +165,13 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.Accounting.Expense
                 }
 
                 await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.TaskId.Accounting.Expense, "delete",
-                               0, "", (int)ModuleOption.Option.Name, (int)BaseFrameworkBE.TaskId.FinancialManagement, false, false);
+                               0, "", 3, 2023, false, false);
                 _ErrorCode = await CommonUtilityClient.DeleteRecord(SecuritySession.UserProfile.OrgId, Id, "sAccounting.tExpense");
                 switch (_ErrorCode)
                 {
                     case 1:
                         await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.TaskId.Accounting.Expense, "Delete",
-                               0, "", (int)ModuleOption.Option.Name, (int)BaseFrameworkBE.TaskId.FinancialManagement, false, false);
+                               0, "", 3, 2023, false, false);
                         TempData["Message"] = "Record Deleted";
                         break;
                     case 0:
@@ -268,7 +269,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.Accounting.Expense
             if (_ErrorCode >= 0)
             {
                 await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.TaskId.Accounting.Expense, "Update",
-                        0, "", (int)ModuleOption.Option.Name, (int)BaseFrameworkBE.TaskId.FinancialManagement, false, false);
+                        0, "", 3, 2023, false, false);
                 TempData["Message"] = "Updated Successfully ";
             }
             else if (_ErrorCode == -101)
@@ -439,7 +440,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.Accounting.Expense
         {
             CommonUtilityDB CommonUtilityClient = new CommonUtilityDB(strConnectionString);
             CommonUtility CommonUtilityBEObject = new CommonUtility();
-            CommonUtilityBEObject.TableEnumValue = TableEnum.sAccountingTable;
+            CommonUtilityBEObject.TableEnumValue = TableEnum.sAccounting_tExpense;
             CommonUtilityBEObject.IsScreenNameReturn = false;
             CommonUtilityBEObject.TableRowId = Convert.ToInt32(tableRowId);
             bool Refered;

@@ -274,7 +274,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.Accounting.ExpenseSubGrou
             Core.Framework.UtilityBE.CommonUtility paraValues =
                    new Core.Framework.UtilityBE.CommonUtility();
 
-            paraValues.TableEnumValue = Core.Framework.DatabaseBE.TableEnum.tExpenseSubGroupMaster;
+            paraValues.TableEnumValue = Core.Framework.DatabaseBE.TableEnum.sAccounting_tExpenseSubGroupMaster;
             paraValues.IsScreenNameReturn = false;
             paraValues.OrgId = SecuritySession.UserProfile.OrgId;
             paraValues.TableRowId = Convert.ToInt64(tableRowId);

@@ -351,7 +351,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Claim.Claim
                 LordeFen.Core.Business.Support.ClaimBE.Claim Claimdata = new LordeFen.Core.Business.Support.ClaimBE.Claim();
                 Claimdata.PolicyId = int.Parse(PolicyNumber);
                 Claimdata.ParticipantSourceId = hdnDependentNameText.ToUpper().StartsWith("SELF") == true ? long.Parse(hdnReferenceEmployeeId!.ToString()) : long.Parse(DependentName);
-                Claimdata.ParticipantSourceTypeId = Convert.ToInt32(hdnDependentNameText.ToUpper().StartsWith("SELF") == true ? SourceTypeMasterEnums.Employee : SourceTypeMasterEnums.Dependent);
+                Claimdata.ParticipantSourceTypeId = Convert.ToInt32(hdnDependentNameText.ToUpper().StartsWith("SELF") == true ? LordeFen.Core.Business.ClinicalInformationBE.ParticipantSourceTypeEnum.Employee : LordeFen.Core.Business.ClinicalInformationBE.ParticipantSourceTypeEnum.Dependent);
                 Claimdata.ClaimTypeId = int.Parse(ClaimType);
                 Claimdata.ClaimStatusId = int.Parse(ClaimStatus);
                 Claimdata.CareTypeId = int.Parse(CareType);
@@ -369,7 +369,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Claim.Claim
                     TempData["ErrorMessage"] = "From Date should be small than To Date";
                     ddlPolicyNumber = await _Common.BindDropDownListPolicyMaster();
                     Claimdata.ParticipantSourceId = hdnDependentNameText.ToUpper().StartsWith("SELF") == true ? long.Parse(hdnReferenceEmployeeId!.ToString()) : long.Parse(DependentName);
-                    Claimdata.ParticipantSourceTypeId = Convert.ToInt32(hdnDependentNameText.ToUpper().StartsWith("SELF") == true ? SourceTypeMasterEnums.Employee : SourceTypeMasterEnums.Dependent);
+                    Claimdata.ParticipantSourceTypeId = Convert.ToInt32(hdnDependentNameText.ToUpper().StartsWith("SELF") == true ? LordeFen.Core.Business.ClinicalInformationBE.ParticipantSourceTypeEnum.Employee : LordeFen.Core.Business.ClinicalInformationBE.ParticipantSourceTypeEnum.Dependent);
                     ddlClaimType = await _Common.BindDropDownListClaimTypeMaster();
                     ddlClaimStatus = await _Common.BindDropDownListClaimStatusMaster();
                     ddlTreatmentType = await _Common.BindDropDownListTreatmentTypeMaster();
@@ -389,7 +389,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Claim.Claim
                     TempData["ErrorMessage"] = "Claim Amount should be greater than Approved Amount";
                     ddlPolicyNumber = await _Common.BindDropDownListPolicyMaster();
                     Claimdata.ParticipantSourceId = hdnDependentNameText.ToUpper().StartsWith("SELF") == true ? long.Parse(hdnReferenceEmployeeId!.ToString()) : long.Parse(DependentName);
-                    Claimdata.ParticipantSourceTypeId = Convert.ToInt32(hdnDependentNameText.ToUpper().StartsWith("SELF") == true ? SourceTypeMasterEnums.Employee : SourceTypeMasterEnums.Dependent);
+                    Claimdata.ParticipantSourceTypeId = Convert.ToInt32(hdnDependentNameText.ToUpper().StartsWith("SELF") == true ? LordeFen.Core.Business.ClinicalInformationBE.ParticipantSourceTypeEnum.Employee : LordeFen.Core.Business.ClinicalInformationBE.ParticipantSourceTypeEnum.Dependent);
                     ddlClaimType = await _Common.BindDropDownListClaimTypeMaster();
                     ddlClaimStatus = await _Common.BindDropDownListClaimStatusMaster();
                     ddlTreatmentType = await _Common.BindDropDownListTreatmentTypeMaster();
@@ -409,7 +409,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Claim.Claim
                     TempData["ErrorMessage"] = "Approved Amount should be greater than paid Amount";
                     ddlPolicyNumber = await _Common.BindDropDownListPolicyMaster();
                     Claimdata.ParticipantSourceId = hdnDependentNameText.ToUpper().StartsWith("SELF") == true ? long.Parse(hdnReferenceEmployeeId!.ToString()) : long.Parse(DependentName);
-                    Claimdata.ParticipantSourceTypeId = Convert.ToInt32(hdnDependentNameText.ToUpper().StartsWith("SELF") == true ? SourceTypeMasterEnums.Employee : SourceTypeMasterEnums.Dependent);
+                    Claimdata.ParticipantSourceTypeId = Convert.ToInt32(hdnDependentNameText.ToUpper().StartsWith("SELF") == true ? LordeFen.Core.Business.ClinicalInformationBE.ParticipantSourceTypeEnum.Employee : LordeFen.Core.Business.ClinicalInformationBE.ParticipantSourceTypeEnum.Dependent);
                     ddlClaimType = await _Common.BindDropDownListClaimTypeMaster();
                     ddlClaimStatus = await _Common.BindDropDownListClaimStatusMaster();
                     ddlTreatmentType = await _Common.BindDropDownListTreatmentTypeMaster();

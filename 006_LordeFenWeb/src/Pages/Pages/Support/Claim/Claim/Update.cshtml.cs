@@ -188,7 +188,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Claim.Claim
                     hdnReferenceEmployeeId = ClaimDataList[0].ParticipantSourceId.ToString();
                     hdnParticipantSourceTypeId = ClaimDataList[0].ParticipantSourceTypeId;
                     await GetDependent();
-                    if (ClaimDataList[0].ParticipantSourceTypeId == (int)SourceTypeMasterEnums.Self)
+                    if (ClaimDataList[0].ParticipantSourceTypeId == (int)LordeFen.Core.Business.ClinicalInformationBE.ParticipantSourceTypeEnum.Employee)
                     {
                         DependentName = "0";
                     }
@@ -287,7 +287,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Claim.Claim
                     LordeFen.Core.Business.Support.ClaimBE.Claim Claimdata = new LordeFen.Core.Business.Support.ClaimBE.Claim();
                     Claimdata.PolicyId = int.Parse(PolicyNumber);
                     Claimdata.ParticipantSourceId = long.Parse(hdnDependentNameText.ToUpper().StartsWith("SELF") ? hdnReferenceEmployeeId.ToString() : DependentName);
-                    Claimdata.ParticipantSourceTypeId = Convert.ToInt32(hdnDependentNameText.ToUpper().StartsWith("SELF") ? SourceTypeMasterEnums.Self : SourceTypeMasterEnums.Dependents);
+                    Claimdata.ParticipantSourceTypeId = Convert.ToInt32(hdnDependentNameText.ToUpper().StartsWith("SELF") ? LordeFen.Core.Business.ClinicalInformationBE.ParticipantSourceTypeEnum.Employee : LordeFen.Core.Business.ClinicalInformationBE.ParticipantSourceTypeEnum.Dependent);
                     Claimdata.ClaimTypeId = int.Parse(ClaimType);
                     Claimdata.ClaimStatusId = int.Parse(ClaimStatus);
                     Claimdata.CareTypeId = int.Parse(CareType);
@@ -304,7 +304,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Claim.Claim
                         TempData["ErrorMessage"] = "From Date should be small than To Date";
                         ddlPolicyNumber = await _Common.BindDropDownListPolicyMaster();
                         Claimdata.ParticipantSourceId = long.Parse(hdnDependentNameText.ToUpper().StartsWith("SELF") ? hdnReferenceEmployeeId.ToString() : DependentName);
-                        Claimdata.ParticipantSourceTypeId = Convert.ToInt32(hdnDependentNameText.ToUpper().StartsWith("SELF") ? SourceTypeMasterEnums.Self : SourceTypeMasterEnums.Dependents);
+                        Claimdata.ParticipantSourceTypeId = Convert.ToInt32(hdnDependentNameText.ToUpper().StartsWith("SELF") ? LordeFen.Core.Business.ClinicalInformationBE.ParticipantSourceTypeEnum.Employee : LordeFen.Core.Business.ClinicalInformationBE.ParticipantSourceTypeEnum.Dependent);
                         ddlClaimType = await _Common.BindDropDownListClaimTypeMaster();
                         ddlClaimStatus = await _Common.BindDropDownListClaimStatusMaster();
                         ddlTreatmentType = await _Common.BindDropDownListTreatmentTypeMaster();
@@ -324,7 +324,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Claim.Claim
                         TempData["ErrorMessage"] = "Claim Amount should be greater than Approved Amount";
                         ddlPolicyNumber = await _Common.BindDropDownListPolicyMaster();
                         Claimdata.ParticipantSourceId = long.Parse(hdnDependentNameText.ToUpper().StartsWith("SELF") ? hdnReferenceEmployeeId.ToString() : DependentName);
-                        Claimdata.ParticipantSourceTypeId = Convert.ToInt32(hdnDependentNameText.ToUpper().StartsWith("SELF") ? SourceTypeMasterEnums.Self : SourceTypeMasterEnums.Dependents);
+                        Claimdata.ParticipantSourceTypeId = Convert.ToInt32(hdnDependentNameText.ToUpper().StartsWith("SELF") ? LordeFen.Core.Business.ClinicalInformationBE.ParticipantSourceTypeEnum.Employee : LordeFen.Core.Business.ClinicalInformationBE.ParticipantSourceTypeEnum.Dependent);
                         ddlClaimType = await _Common.BindDropDownListClaimTypeMaster();
                         ddlClaimStatus = await _Common.BindDropDownListClaimStatusMaster();
                         ddlTreatmentType = await _Common.BindDropDownListTreatmentTypeMaster();
@@ -343,7 +343,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Claim.Claim
                         TempData["ErrorMessage"] = "Approved Amount should be greater than paid Amount";
                         ddlPolicyNumber = await _Common.BindDropDownListPolicyMaster();
                         Claimdata.ParticipantSourceId = long.Parse(hdnDependentNameText.ToUpper().StartsWith("SELF") ? hdnReferenceEmployeeId.ToString() : DependentName);
-                        Claimdata.ParticipantSourceTypeId = Convert.ToInt32(hdnDependentNameText.ToUpper().StartsWith("SELF") ? SourceTypeMasterEnums.Self : SourceTypeMasterEnums.Dependents);
+                        Claimdata.ParticipantSourceTypeId = Convert.ToInt32(hdnDependentNameText.ToUpper().StartsWith("SELF") ? LordeFen.Core.Business.ClinicalInformationBE.ParticipantSourceTypeEnum.Employee : LordeFen.Core.Business.ClinicalInformationBE.ParticipantSourceTypeEnum.Dependent);
                         ddlClaimType = await _Common.BindDropDownListClaimTypeMaster();
                         ddlClaimStatus = await _Common.BindDropDownListClaimStatusMaster();
                         ddlTreatmentType = await _Common.BindDropDownListTreatmentTypeMaster();

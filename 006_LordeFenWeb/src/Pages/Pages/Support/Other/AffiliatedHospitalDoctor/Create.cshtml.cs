@@ -72,7 +72,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AffiliatedHospitalDoctor
             {
                 strConnectionString = getconnectionstring(configuration);
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
-                ScreenName = SetScreenTitle(SupportScreenId.Other.AFFILLAITEDDOCTORMASTER, strConnectionString);
+                ScreenName = SetScreenTitle(SupportScreenId.Other.AffiliatedHospitalDoctor, strConnectionString);
                 GetPermission();
             }
             catch (Exception ex)
@@ -99,7 +99,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AffiliatedHospitalDoctor
         #region Public Methods
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Other.CREATEAFFILLAITEDDOCTORMASTER, PermissionType.Create);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Other.AffiliatedHospitalDoctor, PermissionType.Create);
         }
         #endregion
         public async Task OnGet()
@@ -142,7 +142,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AffiliatedHospitalDoctor
                 errorCode = res;
                 if (errorCode >= 0)
                 {
-                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, Convert.ToInt64(SupportScreenId.Other.AFFILLAITEDDOCTORMASTER), "Create", 0, "", (int)TableEnum.AffiliatedDoctorMaster, (int)AuditEvent.Master);
+                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SupportScreenId.Other.AffiliatedHospitalDoctor, "Create", 0, "", 3, 2023);
                     TempData["Message"] = "Affiliated Hospital Doctor Successfully Created";
                     return RedirectToPage("./Create", new { hdnNavId = hdnNavId });
                 }

@@ -66,7 +66,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AffiliatedHospitalDoctor
             {
                 strConnectionString = getconnectionstring(configuration);
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
-                ScreenName = SetScreenTitle(SupportScreenId.Other.AFFILLAITEDDOCTORMASTER, strConnectionString);
+                ScreenName = SetScreenTitle(SupportScreenId.Other.AffiliatedHospitalDoctor, strConnectionString);
                 GetPermission();
             }
             catch (Exception ex)
@@ -93,9 +93,9 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AffiliatedHospitalDoctor
         #region Public Methods
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Other.CREATEAFFILLAITEDDOCTORMASTER, PermissionType.Create);
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Other.CREATEAFFILLAITEDDOCTORMASTER, PermissionType.Update);
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Other.CREATEAFFILLAITEDDOCTORMASTER, PermissionType.Delete);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Other.AffiliatedHospitalDoctor, PermissionType.Create);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Other.AffiliatedHospitalDoctor, PermissionType.Update);
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Other.AffiliatedHospitalDoctor, PermissionType.Delete);
         }
         #endregion
         public async Task OnGet()

@@ -81,7 +81,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AffiliatedHospitalDoctor
             {
                 strConnectionString = getconnectionstring(configuration);
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
-                ScreenName = SetScreenTitle(SupportScreenId.Other.AFFILLAITEDDOCTORMASTER, strConnectionString);
+                ScreenName = SetScreenTitle(SupportScreenId.Other.AffiliatedHospitalDoctor, strConnectionString);
                 GetPermission();
             }
             catch (Exception ex)
@@ -106,9 +106,9 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AffiliatedHospitalDoctor
         #region Public Methods
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Other.CREATEAFFILLAITEDDOCTORMASTER, PermissionType.Create);
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Other.CREATEAFFILLAITEDDOCTORMASTER, PermissionType.Update);
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Other.CREATEAFFILLAITEDDOCTORMASTER, PermissionType.Delete);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Other.AffiliatedHospitalDoctor, PermissionType.Create);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Other.AffiliatedHospitalDoctor, PermissionType.Update);
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Other.AffiliatedHospitalDoctor, PermissionType.Delete);
         }
         #endregion
 
@@ -167,8 +167,8 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AffiliatedHospitalDoctor
                 }
                 else if (errorCode == 1)
                 {
-                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, Convert.ToInt64(SupportScreenId.Other.AFFILLAITEDDOCTORMASTER), "Delete", 0
-                   , "Id - " + Id, (int)TableEnum.AffiliatedDoctorMaster, (int)AuditEvent.Master);
+                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SupportScreenId.Other.AffiliatedHospitalDoctor, "Delete", 0
+                   , "Id - " + Id, 3, 2023);
                     TempData["Message"] = "Record Deleted";
                     return RedirectToPage("./Create", new { hdnNavId = hdnNavId });
                 }
@@ -262,8 +262,8 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AffiliatedHospitalDoctor
             errorCode = res;
             if (errorCode >= 0)
             {
-                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, Convert.ToInt64(SupportScreenId.Other.AFFILLAITEDDOCTORMASTER), "Update", 0
-               , "", (int)TableEnum.AffiliatedDoctorMaster, (int)AuditEvent.Master);
+                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SupportScreenId.Other.AffiliatedHospitalDoctor, "Update", 0
+               , "", 3, 2023);
                 TempData["Message"] = "Affiliated Hospital Doctor Successfully Updated";
             }
             else if (errorCode == -101)
@@ -303,7 +303,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AffiliatedHospitalDoctor
             CommonUtilityDB CommonUtilityObj = new CommonUtilityDB(strConnectionString);
 
             CommonUtility Util = new CommonUtility();
-            Util.TableEnumValue = TableEnum.MedReferralRequisition;
+            Util.TableEnumValue = TableEnum.sSupport_tAffiliatedDoctorMaster;
             Util.IsScreenNameReturn = false;
             Util.TableRowId = Convert.ToInt32(tableRowId);
 

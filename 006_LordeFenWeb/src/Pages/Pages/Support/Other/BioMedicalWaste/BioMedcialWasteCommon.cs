@@ -46,7 +46,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.BioMedicalWaste
                 long result = await BioMedicalWasteServiceClient.CreateBioMedicalWaste(SecuritySession.UserProfile.StoreLocationId, SecuritySession.UserProfile.OrgId, BioMedicalWastedata);
                 if (result >= 0)
                 {
-                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, Convert.ToInt32(AuditMenuEnum.BioMedicalWaste), "Update", 0, "", 3, 2023, false,false);
+                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)LordeFen.Core.Framework.BaseFrameworkBE.SupportScreenId.Other.BioMedicalWaste, "Update", 0, "", 3, 2023, false,false);
                     return new Dictionary<string, string>() { { "Id", "1" }, { "Tempvalue", " Successfully Updated " } };
                 }
                 else if (result == -102)
@@ -63,7 +63,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.BioMedicalWaste
             long id = await BioMedicalWasteServiceClient.CreateBioMedicalWaste(SecuritySession.UserProfile.StoreLocationId, SecuritySession.UserProfile.OrgId, BioMedicalWastedata);
             if (id >= 0)
             {
-                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, Convert.ToInt32(AuditMenuEnum.BioMedicalWaste), "Create", 0, "", 3, 2023, false,false);
+                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)LordeFen.Core.Framework.BaseFrameworkBE.SupportScreenId.Other.BioMedicalWaste, "Create", 0, "", 3, 2023, false,false);
 
                 return new Dictionary<string, string>() { { "Id", "1" }, { "Tempvalue", "Successfully Created " } };
             }

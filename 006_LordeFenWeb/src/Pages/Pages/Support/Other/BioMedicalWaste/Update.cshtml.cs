@@ -14,6 +14,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.Data;
+using Microsoft.Azure.Storage.Blob;
 using System.Linq;
 using System.Threading.Tasks;
 using LordeFen.Core.Business.Support.OtherBE;
@@ -95,7 +96,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.BioMedicalWaste
                 this.configuration = configuration;
                 Environment = _environment;
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(Core.Framework.BaseFrameworkBE.SupportScreenId.Other,strConnectionString);
+                ScreenName = SetScreenTitle((int)Core.Framework.BaseFrameworkBE.SupportScreenId.Other.BioMedicalWaste,strConnectionString);
                 UploadConfiguration = ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration").ToString();
                 StorageConnection = configuration["appSettings:StorageConnection"];
                 DocumentPath = configuration["appSettings:DocumentPath"];
@@ -108,9 +109,9 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.BioMedicalWaste
         }
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(Core.Framework.BaseFrameworkBE.TaskId.Support, Core.Framework.BaseFrameworkBE.PermissionType.Create);
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(Core.Framework.BaseFrameworkBE.TaskId.Support, Core.Framework.BaseFrameworkBE.PermissionType.Update);
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(Core.Framework.BaseFrameworkBE.TaskId.Support, Core.Framework.BaseFrameworkBE.PermissionType.Delete);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(Core.Framework.BaseFrameworkBE.TaskId.Support.BioMedicalWaste, Core.Framework.BaseFrameworkBE.PermissionType.Create);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(Core.Framework.BaseFrameworkBE.TaskId.Support.BioMedicalWaste, Core.Framework.BaseFrameworkBE.PermissionType.Update);
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(Core.Framework.BaseFrameworkBE.TaskId.Support.BioMedicalWaste, Core.Framework.BaseFrameworkBE.PermissionType.Delete);
         }
 
         public async Task<IActionResult> OnGet(string Id)
@@ -214,16 +215,16 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.BioMedicalWaste
                 CommonUtilityDB CommonUtilityDBObj = new CommonUtilityDB(strConnectionString);
                 int success = 0;
                 success = await BioMedicalWasteServiceClient.DeleteRecord(SecuritySession.UserProfile.OrgId, Convert.ToInt32(Id));
-                if (success != (int)SysMessage.ReferredRecord)
+                if (success != -101)
                 {
                     switch (success)
                     {
-                        case (int)SysMessage.InputProblem:
+                        case 0:
                             TempData["ErrorMessage"] = "Error on loading data";
                             break;
-                        case (int)SysMessage.DeleteRecord:
-                            await AuditHelper.CreateAuditActivityLog(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId, LordeFen.SessionHelper.SecuritySession.UserProfile.UserId, LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId, (int)LordeFen.Core.Framework.BaseFrameworkBE.SupportScreenId.Other.BioMedicalWaste, LordeFen.Core.Framework.BaseFrameworkBE.AuditActivityOperation.Delete, 0
-                            , "", (int)LordeFen.Core.Framework.BaseFrameworkBE.SystemModules.Support, (int)LordeFen.Core.Framework.BaseFrameworkBE.SubSystemModules.Other);
+                        case 1:
+                            await AuditHelper.CreateAuditActivityLog(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId, LordeFen.SessionHelper.SecuritySession.UserProfile.UserId, LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId, (int)LordeFen.Core.Framework.BaseFrameworkBE.SupportScreenId.Other.BioMedicalWaste, "Delete", 0
+                            , "", 3, 2023);
                             TempData["Message"] = "Record Deleted";
                             return RedirectToPage("./Create");
                     }
@@ -530,8 +531,8 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.BioMedicalWaste
                         AzureStorageProvider.DeleteFile("Content/" + orgid.ToString() + "/BioMedicalWaste/" + MaintenenceId + "/" + fileName);
                     }
                 }
-                await AuditHelper.CreateAuditActivityLog(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId, LordeFen.SessionHelper.SecuritySession.UserProfile.UserId, LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId, (int)LordeFen.Core.Framework.BaseFrameworkBE.SupportScreenId.Other.BioMedicalWaste,LordeFen.Core.Framework.BaseFrameworkBE.AuditActivityOperation.Delete,0,
-                   "BioMedicalWasteImageId " + DELId.ToString() , (int)LordeFen.Core.Framework.BaseFrameworkBE.SystemModules.Support, (int)LordeFen.Core.Framework.BaseFrameworkBE.SubSystemModules.Other);
+                await AuditHelper.CreateAuditActivityLog(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId, LordeFen.SessionHelper.SecuritySession.UserProfile.UserId, LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId, (int)LordeFen.Core.Framework.BaseFrameworkBE.SupportScreenId.Other.BioMedicalWaste,"Delete",0,
+                   "BioMedicalWasteImageId " + DELId.ToString() , 3, 2023);
                 return new JsonResult(1);
             }
             catch (Exception ex) {
