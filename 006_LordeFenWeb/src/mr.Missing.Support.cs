@@ -13,5 +13,9 @@ namespace LordeFen.Web {
         internal sealed class avdz {
             internal static readonly string s = "";
         }
+        
+        internal sealed class auuo {
+            internal static readonly string s = "";
+        }
     }
 }

@@ -67,15 +67,15 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.SubLocat
         public IndexModel(IOptions<ConnectionStrings> _strConnectionString, IConfiguration configuration, IHttpContextAccessor httpContextAccessor) : base(httpContextAccessor, _strConnectionString)
         {
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(MaterialManagementScreenId.InventoryPlanning,
+            ScreenName = SetScreenTitle((int)MaterialManagementScreenId.InventoryPlanning.SubLocationBulkUpdate,
             strConnectionString);
             GetPermission();
         }
         void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.InventoryManagement, PermissionType.Create);
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.InventoryManagement, PermissionType.Update);
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.InventoryManagement, PermissionType.Delete);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.InventoryManagement.SubLocationBulkUpdate, PermissionType.Create);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.InventoryManagement.SubLocationBulkUpdate, PermissionType.Update);
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.InventoryManagement.SubLocationBulkUpdate, PermissionType.Delete);
         }
         public async Task OnGet()
         {
@@ -90,7 +90,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.SubLocat
         {
             try
             {
-                string Query = auuo.s;
+                string Query = mr.auuo.s;
 
                 var getddlLocationMainGroupList = await clConnObj.ExecuteSQLAsync<SelectListItem>(Query, System.Data.CommandType.Text,
                 new SqlParameter[] {
@@ -218,7 +218,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.SubLocat
                     if (dtSet.Tables[0].Rows.Count > 0 && dtSet.Tables[0] != null && dtSet.Tables[0].Rows[0][0].ToString() == "1")
                     {
                         await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId,
-                                                           TaskId.InventoryManagement, "Update", Convert.ToInt64(0), "", Convert.ToInt64(ModuleId.MaterialManagement), Convert.ToInt64(ScreenId.InventoryPlanning));
+                                                           (int)MaterialManagementScreenId.InventoryPlanning.SubLocationBulkUpdate, "Update", 0, "", 3, 2023);
                     }
                 }
 

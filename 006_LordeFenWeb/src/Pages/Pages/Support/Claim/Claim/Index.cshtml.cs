@@ -56,7 +56,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Claim.Claim
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(SupportScreenId.ClaimType, strConnectionString);
+                ScreenName = SetScreenTitle((int)SupportScreenId.Other.Claim, strConnectionString);
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query[nameof(hdnNavId)]);
                 GetPermission();
             }
@@ -72,7 +72,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Claim.Claim
         {
             try
             {
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support.Claim, PermissionType.SearchInsert);
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support.Claim, PermissionType.Create);
             }
             catch (Exception ex)
             {

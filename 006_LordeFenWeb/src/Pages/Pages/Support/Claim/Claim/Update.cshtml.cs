@@ -125,7 +125,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Claim.Claim
             {
                 strConnectionString = getconnectionstring(configuration);
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query[nameof(hdnNavId)]);
-                ScreenName = SetScreenTitle(SupportScreenId.ClaimType, strConnectionString);
+                ScreenName = SetScreenTitle((int)SupportScreenId.Other.Claim, strConnectionString);
                 GetPermission();
             }
             catch (Exception ex)
@@ -140,9 +140,9 @@ namespace LordeFen.Web.Pages.Pages.Support.Claim.Claim
         {
             try
             {
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support.Claim, PermissionType.SearchInsert);
-                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support.Claim, PermissionType.SelectUpdate);
-                AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support.Claim, PermissionType.DeleteOnly);
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support.Claim, PermissionType.Create);
+                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support.Claim, PermissionType.Update);
+                AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support.Claim, PermissionType.Delete);
             }
             catch (Exception ex)
             {
@@ -239,7 +239,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Claim.Claim
                 switch (lngReturnValue)
                 {
                     case 1:
-                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SupportScreenId.ClaimType, "Delete", 0, "", (int)AuditAction.Delete, 2023, false, false);
+                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SupportScreenId.Other.Claim, "Delete", 0, "", 3, 2023, false, false);
                         TempData["Message"] = "Record Deleted";
                         return RedirectToPage("./Create", new { hdnNavId = hdnNavId });
                     case -101:

@@ -187,7 +187,7 @@ namespace LordeFen.Web.Pages.Pages.Support.DocumentManagement.DataUpdateLog
 
                 // This runs before validation, so every save attempt is audited, including
                 // rejected ones.
-                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, SupportScreenId.DocumentManagement.DataUpdateLog, "Create", 0, "", (long)AppType.LordeFen360V4, (long)Modules.Support, false, false, null);
+                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SupportScreenId.DocumentManagement.DataUpdateLog, "Create", 0, "", 3, 2023, false, false, null);
                 if (ValidateForSave())
                 {
                    

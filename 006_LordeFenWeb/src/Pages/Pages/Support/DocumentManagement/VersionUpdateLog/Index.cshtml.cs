@@ -76,11 +76,11 @@ namespace LordeFen.Web.Pages.Pages.Support.DocumentManagement.VersionUpdateLog
         private void GetPermission()
         {
             AllowCreate = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Support.VersionUpdateLog
-                , BaseFrameworkBE.PermissionType.Add_Data);
+                , BaseFrameworkBE.PermissionType.Create);
             AllowEdit = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Support.VersionUpdateLog
-                , BaseFrameworkBE.PermissionType.Edit_Data);
+                , BaseFrameworkBE.PermissionType.Update);
             AllowDelete = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Support.VersionUpdateLog
-                , BaseFrameworkBE.PermissionType.Delete_Data);
+                , BaseFrameworkBE.PermissionType.Delete);
 
         }
         public async Task OnGet()

@@ -276,7 +276,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.HealthDocumentUpload
             HttpContext.Session.Remove("FilePath");
           }
 
-          await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, SupportActivityType.HealthLibrary, "Create", 0, "Title - " + Title, (int)OccuLogActivityFileMaster.Name, SupportFunction.HealthLibrary, false, false, null);
+          await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SupportScreenId.HealthLibrary.HealthDocumentUpload, "Create", 0, "Title - " + Title, 3, 2023, false, false, null);
 
           if (IsUpdate == 0)
           {

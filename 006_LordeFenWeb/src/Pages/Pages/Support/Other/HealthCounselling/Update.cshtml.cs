@@ -105,7 +105,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.HealthCounselling
         }
         private void GetPermission()
         {
-            AllowEdit = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.Support.HealthCounselling, (PermissionType)PermissionType.Write);
+            AllowEdit = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.Support.HealthCounselling, PermissionType.Update);
             AllowDelete = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.Support.HealthCounselling, (PermissionType)PermissionType.Delete);
         }
         public async Task OnGet()
@@ -183,7 +183,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.HealthCounselling
                     await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId,
                         LordeFen.SessionHelper.SecuritySession.UserProfile.UserId,
                         LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId,
-                        (int)BaseFrameworkBE.TaskId.Support.HealthCounselling, "Delete", 0, _number, (int)BaseFrameworkBE.AuditAction.Delete, (int)BaseFrameworkBE.AuditEvents.User_Activity, false, false, null);
+                        (int)BaseFrameworkBE.TaskId.Support.HealthCounselling, "Delete", 0, _number, 3, 2023, false, false, null);
                 }
                 return new JsonResult(ReturnCode);
             }
@@ -292,7 +292,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.HealthCounselling
                 await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId,
                                                                                         LordeFen.SessionHelper.SecuritySession.UserProfile.UserId,
                                                                                         LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId,
-                                                                                        (int)BaseFrameworkBE.TaskId.Support.HealthCounselling, "Delete", 0, "", (int)BaseFrameworkBE.AuditAction.Delete, (int)BaseFrameworkBE.AuditEvents.User_Activity, false, false, null);
+                                                                                        (int)BaseFrameworkBE.TaskId.Support.HealthCounselling, "Delete", 0, "", 3, 2023, false, false, null);
                 return new JsonResult(1);
             }
             catch (Exception ex)

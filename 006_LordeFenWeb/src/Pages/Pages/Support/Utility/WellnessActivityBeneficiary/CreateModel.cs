@@ -69,9 +69,9 @@ namespace LordeFen.Web.Pages.Pages.Support.Utility.WellnessActivityBeneficiary
         private clConn clConnObj => new(strConnectionString);
         private void GetPermission()
         {
-            this.AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Support.WellnessActivityBeneficiary, PermissionType.EditOnly);
-            this.AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Support.WellnessActivityBeneficiary, PermissionType.CreateOnly);
-            this.AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Support.WellnessActivityBeneficiary, PermissionType.DeleteOnly);
+            this.AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Support.WellnessActivityBeneficiary, PermissionType.Update);
+            this.AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Support.WellnessActivityBeneficiary, PermissionType.Create);
+            this.AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Support.WellnessActivityBeneficiary, PermissionType.Delete);
         }
 
         public async Task OnGet()

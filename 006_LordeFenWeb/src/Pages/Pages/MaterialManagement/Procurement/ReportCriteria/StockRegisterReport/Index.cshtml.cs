@@ -391,7 +391,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.ReportCriteria
 
                 // The viewing is logged only after the report is produced. A failure above skips
                 // the audit entry.
-                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, 20371, "View Report", 0, "View Report", 3, 2023, IsArchive: false, IsIncludeChild: false);
+                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, 20371, "View Report", 0, "View Report", 3, 2023, false, false);
 
                 return new JsonResult(Result);
             }
@@ -411,7 +411,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.ReportCriteria
         private async Task GetReportDetail(int Report, ReportDetail reportDetailData, string Viewmode, int MainGroup, int Subgroup, int StockItemCategory, string ItemCode, int TranscationNo, string ItemName, string CodeLike, string FromDate, string ToDate, string TagBox, bool Detail, bool InActive)
         {
             reportDetailData.Id = Report;
-            DataSet d = await clConnObj.getDataSetAsync(LordeFen.Infrastructure.Business.Emr._AllClasses.allSProcs.sProc_sProcurement_pRptStockRegisterSPGet, CommandType.Text, clConnObj.GetSqlParam("@rReportId", System.Data.SqlDbType.SmallInt, reportDetailData.Id.ToString()));
+            DataSet d = await clConnObj.getDataSetAsync("[sProcurement].[pRptStockRegisterSPGet]", CommandType.StoredProcedure, clConnObj.GetSqlParam("@rReportId", System.Data.SqlDbType.SmallInt, reportDetailData.Id.ToString()));
             DataSet data = d;
             // Reads the first row of the first table, so a report id with no row in this lookup
             // throws here. OnGetProcessRequest catches that and returns null.
@@ -453,7 +453,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.ReportCriteria
                     sProcList.Parameters = GetParameters(TagBox, Report, Viewmode, MainGroup, Subgroup, StockItemCategory, ItemNameLike, ItemCode, ItemName, CodeLike, FromDate, ToDate, reportDetailData, TranscationNo, Detail);
                     reportDetailData.SProc.Add(sProcList);
                     reportDetailData.DataSetType = typeof(Sapphire.Beltavan.Report.Datasets.MaterialManagement.Procurement.StockInwardRegister);
-                    reportDetailData.ReportType = ReportType.Portrait;
+                    reportDetailData.ReportType = ReportType.PDF;
                     reportDetailData.ReportOrientation = ReportOrientation.Portrait;
                     reportDetailData.PrintedBy = SecuritySession.UserProfile.UserId;
                 }
@@ -467,7 +467,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.ReportCriteria
                     sProcList.Parameters = GetParameters(TagBox, Report, Viewmode, MainGroup, Subgroup, StockItemCategory, ItemNameLike, ItemCode, ItemName, CodeLike, FromDate, ToDate, reportDetailData, TranscationNo, Detail);
                     reportDetailData.SProc.Add(sProcList);
                     reportDetailData.DataSetType = typeof(Sapphire.Beltavan.Report.Datasets.MaterialManagement.Procurement.StockInwardRegister);
-                    reportDetailData.ReportType = ReportType.Portrait;
+                    reportDetailData.ReportType = ReportType.PDF;
                     reportDetailData.ReportOrientation = ReportOrientation.Landscape;
                     reportDetailData.PrintedBy = SecuritySession.UserProfile.UserId;
                 }
@@ -482,7 +482,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.ReportCriteria
                 sProcList.Parameters = GetParameters(TagBox, Report, Viewmode, MainGroup, Subgroup, StockItemCategory, ItemNameLike, ItemCode, ItemName, CodeLike, FromDate, ToDate, reportDetailData, TranscationNo, Detail);
                 reportDetailData.SProc.Add(sProcList);
                 reportDetailData.DataSetType = typeof(Sapphire.Beltavan.Report.Datasets.MaterialManagement.Procurement.StockIssueRegister);
-                reportDetailData.ReportType = ReportType.Portrait;
+                reportDetailData.ReportType = ReportType.PDF;
                 reportDetailData.ReportOrientation = ReportOrientation.Portrait;
                 reportDetailData.PrintedBy = SecuritySession.UserProfile.UserId;
             }
@@ -496,7 +496,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.ReportCriteria
                 sProcList.Parameters = GetParameters(TagBox, Report, Viewmode, MainGroup, Subgroup, StockItemCategory, ItemNameLike, ItemCode, ItemName, CodeLike, FromDate, ToDate, reportDetailData, TranscationNo, Detail);
                 reportDetailData.SProc.Add(sProcList);
                 reportDetailData.DataSetType = typeof(Sapphire.Beltavan.Report.Datasets.MaterialManagement.Procurement.StockTransferRegister);
-                reportDetailData.ReportType = ReportType.Portrait;
+                reportDetailData.ReportType = ReportType.PDF;
                 reportDetailData.ReportOrientation = ReportOrientation.Portrait;
                 reportDetailData.PrintedBy = SecuritySession.UserProfile.UserId;
             }
@@ -510,7 +510,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.ReportCriteria
                 sProcList.Parameters = GetParameters(TagBox, Report, Viewmode, MainGroup, Subgroup, StockItemCategory, ItemNameLike, ItemCode, ItemName, CodeLike, FromDate, ToDate, reportDetailData, TranscationNo, Detail);
                 reportDetailData.SProc.Add(sProcList);
                 reportDetailData.DataSetType = typeof(Sapphire.Beltavan.Report.Datasets.MaterialManagement.Procurement.StockInwardReturnRegister);
-                reportDetailData.ReportType = ReportType.Portrait;
+                reportDetailData.ReportType = ReportType.PDF;
                 reportDetailData.ReportOrientation = ReportOrientation.Portrait;
                 reportDetailData.PrintedBy = SecuritySession.UserProfile.UserId;
             }
@@ -524,7 +524,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.ReportCriteria
                 sProcList.Parameters = GetParameters(TagBox, Report, Viewmode, MainGroup, Subgroup, StockItemCategory, ItemNameLike, ItemCode, ItemName, CodeLike, FromDate, ToDate, reportDetailData, TranscationNo, Detail);
                 reportDetailData.SProc.Add(sProcList);
                 reportDetailData.DataSetType = typeof(Sapphire.Beltavan.Report.Datasets.MaterialManagement.Procurement.StockAdjustmentRegister);
-                reportDetailData.ReportType = ReportType.Portrait;
+                reportDetailData.ReportType = ReportType.PDF;
                 reportDetailData.ReportOrientation = ReportOrientation.Portrait;
                 reportDetailData.PrintedBy = SecuritySession.UserProfile.UserId;
             }
@@ -538,7 +538,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.ReportCriteria
                 sProcList.Parameters = GetParameters(TagBox, Report, Viewmode, MainGroup, Subgroup, StockItemCategory, ItemNameLike, ItemCode, ItemName, CodeLike, FromDate, ToDate, reportDetailData, TranscationNo, Detail);
                 reportDetailData.SProc.Add(sProcList);
                 reportDetailData.DataSetType = typeof(Sapphire.Beltavan.Report.Datasets.MaterialManagement.Procurement.StockIssueReturnRegister);
-                reportDetailData.ReportType = ReportType.Portrait;
+                reportDetailData.ReportType = ReportType.PDF;
                 reportDetailData.ReportOrientation = ReportOrientation.Portrait;
                 reportDetailData.PrintedBy = SecuritySession.UserProfile.UserId;
             }
@@ -551,7 +551,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.ReportCriteria
                 sProcList.Parameters = GetParameters(TagBox, Report, Viewmode, MainGroup, Subgroup, StockItemCategory, ItemNameLike, ItemCode, ItemName, CodeLike, FromDate, ToDate, reportDetailData, TranscationNo, Detail);
                 reportDetailData.SProc.Add(sProcList);
                 reportDetailData.DataSetType = typeof(Sapphire.Beltavan.Report.Datasets.MaterialManagement.Procurement.StockIssueReturnRegisterWithoutPharmecy);
-                reportDetailData.ReportType = ReportType.Portrait;
+                reportDetailData.ReportType = ReportType.PDF;
                 reportDetailData.ReportOrientation = ReportOrientation.Portrait;
                 reportDetailData.PrintedBy = SecuritySession.UserProfile.UserId;
                 
@@ -566,7 +566,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.ReportCriteria
                 sProcList.Parameters = GetParameters(TagBox, Report, Viewmode, MainGroup, Subgroup, StockItemCategory, ItemNameLike, ItemCode, ItemName, CodeLike, FromDate, ToDate, reportDetailData, TranscationNo, Detail);
                 reportDetailData.SProc.Add(sProcList);
                 reportDetailData.DataSetType = typeof(Sapphire.Beltavan.Report.Datasets.MaterialManagement.Procurement.StockDiscardRegister);
-                reportDetailData.ReportType = ReportType.Portrait;
+                reportDetailData.ReportType = ReportType.PDF;
                 reportDetailData.ReportOrientation = ReportOrientation.Portrait;
                 reportDetailData.PrintedBy = SecuritySession.UserProfile.UserId;
             }
@@ -579,7 +579,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.ReportCriteria
                 sProcList.Parameters = GetParameters(TagBox, Report, Viewmode, MainGroup, Subgroup, StockItemCategory, ItemNameLike, ItemCode, ItemName, CodeLike, FromDate, ToDate, reportDetailData, TranscationNo, Detail);
                 reportDetailData.SProc.Add(sProcList);
                 reportDetailData.DataSetType = typeof(Sapphire.Beltavan.Report.Datasets.MaterialManagement.Procurement.StockReset);
-                reportDetailData.ReportType = ReportType.Portrait;
+                reportDetailData.ReportType = ReportType.PDF;
                 reportDetailData.ReportOrientation = ReportOrientation.Portrait;
                 reportDetailData.PrintedBy = SecuritySession.UserProfile.UserId;
             }

@@ -58,7 +58,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.ReportCriteria
 
                     // Every branch uses ReportInOut and Landscape. A new report that needs other
                     // settings must set them in its own branch.
-                    reportDetailData.ReportType = ReportType.ReportInOut;
+                    reportDetailData.ReportType = ReportType.PDF;
                     reportDetailData.ReportOrientation = ReportOrientation.Landscape;
                     // PrintedBy is the current session user, not anyone named in the criteria.
                     reportDetailData.PrintedBy = SecuritySession.UserProfile.UserId;
@@ -82,7 +82,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.ReportCriteria
 
                     reportDetailData.DataSetType = typeof(Sapphire.Beltavan.Report.Datasets.MaterialManagement.Procurement.StockItemListing);
 
-                    reportDetailData.ReportType = ReportType.ReportInOut;
+                    reportDetailData.ReportType = ReportType.PDF;
                     reportDetailData.ReportOrientation = ReportOrientation.Landscape;
                     reportDetailData.PrintedBy = SecuritySession.UserProfile.UserId;
 
@@ -102,7 +102,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.ReportCriteria
 
                     reportDetailData.DataSetType = typeof(Sapphire.Beltavan.Report.Datasets.MaterialManagement.Procurement.StockItemMaxInventory);
 
-                    reportDetailData.ReportType = ReportType.ReportInOut;
+                    reportDetailData.ReportType = ReportType.PDF;
                     reportDetailData.ReportOrientation = ReportOrientation.Landscape;
                     reportDetailData.PrintedBy = SecuritySession.UserProfile.UserId;
 
@@ -122,7 +122,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.ReportCriteria
 
                     reportDetailData.DataSetType = typeof(Sapphire.Beltavan.Report.Datasets.MaterialManagement.Procurement.StockItemBelowReorderLevel);
 
-                    reportDetailData.ReportType = ReportType.ReportInOut;
+                    reportDetailData.ReportType = ReportType.PDF;
                     reportDetailData.ReportOrientation = ReportOrientation.Landscape;
                     reportDetailData.PrintedBy = SecuritySession.UserProfile.UserId;
 
@@ -145,7 +145,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.ReportCriteria
 
                     reportDetailData.DataSetType = typeof(LordeFen.Report.Datasets.MaterialManagement.Procurement.StockItemBatchListing);
 
-                    reportDetailData.ReportType = ReportType.ReportInOut;
+                    reportDetailData.ReportType = ReportType.PDF;
                     reportDetailData.ReportOrientation = ReportOrientation.Landscape;
                     reportDetailData.PrintedBy = SecuritySession.UserProfile.UserId;
                     return;
@@ -166,7 +166,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.ReportCriteria
                     reportDetailData.DataSetType = typeof(LordeFen.Report.Datasets.MaterialManagement.Procurement.StockItemBatchListing);
 
                     reportDetailData.DataSetType = typeof(LordeFen.Report.Datasets.MaterialManagement.Procurement.StockItemBatchListing);
-                    reportDetailData.ReportType = ReportType.ReportInOut;
+                    reportDetailData.ReportType = ReportType.PDF;
                     reportDetailData.ReportOrientation = ReportOrientation.Landscape;
                     reportDetailData.PrintedBy = SecuritySession.UserProfile.UserId;
                     return;
@@ -184,9 +184,9 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.ReportCriteria
 
                     reportDetailData.SProc.Add(proc);
 
-                    reportDetailData.DataSetType = typeof(InwardRegister);
+                    reportDetailData.DataSetType = typeof(Sapphire.Beltavan.Report.ReportDatasets.MaterialManagement.ProcurementManagement.InwardRegister);
 
-                    reportDetailData.ReportType = ReportType.ReportInOut;
+                    reportDetailData.ReportType = ReportType.PDF;
                     reportDetailData.ReportOrientation = ReportOrientation.Landscape;
                     reportDetailData.PrintedBy = SecuritySession.UserProfile.UserId;
                     return;
@@ -203,9 +203,9 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.ReportCriteria
 
                     reportDetailData.SProc.Add(proc);
 
-                    reportDetailData.DataSetType = typeof(StockReset);
+                    reportDetailData.DataSetType = typeof(Sapphire.Beltavan.Report.Datasets.MaterialManagement.Procurement.StockReset);
 
-                    reportDetailData.ReportType = ReportType.ReportInOut;
+                    reportDetailData.ReportType = ReportType.PDF;
                     reportDetailData.ReportOrientation = ReportOrientation.Landscape;
                     reportDetailData.PrintedBy = SecuritySession.UserProfile.UserId;
                     return;
@@ -225,7 +225,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.ReportCriteria
                     reportDetailData.DataSetType = typeof(LordeFen.Report.Datasets.MaterialManagement.Procurement.StockItemCostAnalysis);
                     reportDetailData.DataSetType = typeof(LordeFen.Report.Datasets.MaterialManagement.Procurement.StockItemCostAnalysis);
 
-                    reportDetailData.ReportType = ReportType.ReportInOut;
+                    reportDetailData.ReportType = ReportType.PDF;
                     reportDetailData.ReportOrientation = ReportOrientation.Landscape;
                     reportDetailData.PrintedBy = SecuritySession.UserProfile.UserId;
                     return;
@@ -246,7 +246,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.ReportCriteria
 
                     reportDetailData.DataSetType = typeof(LordeFen.Report.Datasets.MaterialManagement.Procurement.StockIssue);
 
-                    reportDetailData.ReportType = ReportType.ReportInOut;
+                    reportDetailData.ReportType = ReportType.PDF;
                     reportDetailData.ReportOrientation = ReportOrientation.Landscape;
                     reportDetailData.PrintedBy = SecuritySession.UserProfile.UserId;
 

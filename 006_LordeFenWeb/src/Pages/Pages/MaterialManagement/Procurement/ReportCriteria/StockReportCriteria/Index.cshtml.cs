@@ -153,7 +153,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.ReportCriteria
                 // The field uses the connection string read from configuration, while the injected
                 // options go only to the base class.
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle((LordeFen.Core.Framework.BaseFrameworkBE.MaterialManagementScreenId)MaterialManagementScreenId.Procurement.StockReport, strConnectionString);
+                ScreenName = SetScreenTitle((int)MaterialManagementScreenId.Procurement.StockReport, strConnectionString);
                 // This is set after the two calls above, so it stays null if either of them
                 // throws.
                 Configuration = configuration;
@@ -181,7 +181,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.ReportCriteria
             // Runs only after the report call returns, so a failed report leaves no audit entry.
             // The user, organisation and session come from SecuritySession.
             await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId,
- (int)ReportScreenMasterEntity.StockReports, "View Report", 0, "View Report", (int)AuditTrailAction.Report, (int)AuditLogCategory.StockAdjustment
+ (int)MaterialManagementScreenId.Procurement.StockReport, "View Report", 0, "View Report", 3, 2023
  , false, false);
             // The report result is a string, so the client receives it as a JSON string value.
             return new JsonResult(Result);
