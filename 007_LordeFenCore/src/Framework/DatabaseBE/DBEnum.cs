@@ -444,6 +444,8 @@ namespace LordeFen.Core.Framework.DatabaseBE
         DiseaseMaster = sExamination_tDiseaseMaster,
         GeneralTemplateMaster = sExamination_tGeneralTemplateMaster,
         SubTypeMaster = sExamination_tSubTypeMaster,
+        sSupport_tAffiliatedDoctorMaster = -5,
+        sAccounting_tExpense = -6,
     }
 
     /// <summary>
