@@ -78,7 +78,9 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
     {
         ExaminationSetup_SetupGroupStatus_UpdateMHIScore = -1,
         Examination_SummaryReport = -2,
-        Examination_SummaryReportIsObsolete = -3
+        Examination_SummaryReportIsObsolete = -3,
+        BIActionReport = -4,
+        Reimbursement = -5
     }
 }
 
