@@ -6,6 +6,7 @@ using Serilog;
 using LordeFen.Core;
 using LordeFen.Core.Business.FeedbackBE;
 using LordeFen.Core.Common;
+using LordeFen.Infrastructure.Business.Feedback;
 using LordeFen.Portal.Portal.Entity;
 using LordeFen.SessionHelper;
 using Microsoft.Extensions.Options;
