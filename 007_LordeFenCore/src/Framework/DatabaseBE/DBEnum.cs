@@ -431,7 +431,8 @@ namespace LordeFen.Core.Framework.DatabaseBE
         WellnessVisitSubPurposeMaster = mstWellnessVisitSubPurpose,
         tCityMaster = Common_CityMaster,
         Countries = Common_CountryMaster,
-        select_providermaster = sSupport_tProviderMaster
+        select_providermaster = sSupport_tProviderMaster,
+        WellnessActivityMaster = sWellness_tWellnessActivityMaster
     }
 
     /// <summary>
