@@ -19,6 +19,8 @@ using LordeFen.Portal.Portal.Entity;
 using LordeFen.Infrastructure.Business.Wellness;
 using LordeFen.Core.Business.WellnessBE.MHIBE;
 using CommonDataOut = LordeFen.Core.Business.ClinicalInformationBE.CommonDataOut;
+using StoreLocationListIn = LordeFen.Core.Business.WellnessBE.MHIBE.StoreLocationListIn;
+using EmployeeDashboardDetailsOut = LordeFen.Core.Business.WellnessBE.MHIBE.EmployeeDashboardDetailsOut;
 
 namespace LordeFen.Web.Controllers.Wellness
 {
