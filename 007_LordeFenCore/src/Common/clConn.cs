@@ -1057,6 +1057,26 @@ namespace LordeFen.Core.Common
             }
             return page;
         }
+    
+
+        /// <summary>
+        /// Query text of the lookup named by a context key ("Table", "Table#condition" or "Table@Col:Value/..."):
+        /// every row of that table, for the caller to add its conditions after.
+        /// </summary>
+        public string getSQLFromTable(string contextKey)
+        {
+            string table = contextKey.Split('#', '@')[0];
+            return "SELECT * FROM " + string.Join(".", table.Split('.').Select(p => "[" + p.Replace("]", "]]") + "]")) + " WHERE 1=1";
+        }
+
+        /// <summary>
+        /// Search condition of a lookup: the row's Code or Title holds the text, which the caller passes as @rSearchText.
+        /// </summary>
+        public string getSearchQuery(string contextKey, string text, string alias)
+        {
+            string prefix = string.IsNullOrEmpty(alias) ? "" : alias + ".";
+            return prefix + "Code LIKE @rSearchText OR " + prefix + "Title LIKE @rSearchText";
+        }
 
         /// <summary>
         /// Runs a statement or procedure that returns no rows.
@@ -1106,6 +1126,22 @@ namespace LordeFen.Core.Common
                 list.Add(item);
             }
             return list;
+        }
+
+        /// <summary>
+        /// Query texts the screens read by name. Their text is not in this repository.
+        /// </summary>
+        public static class clConstants
+        {
+            public static readonly string gfn_query_DepartmentGroupLists = "";
+            public static readonly string gfn_query_getAllLocationCommonList = "";
+            public static readonly string gfn_query_getAllLocationCommonListALL = "";
+            public static readonly string gfn_query_spEvSetupTestAppointStatus = "";
+            public static readonly string gfn_query_spEvSetupTests = "";
+            public static readonly string queryGetDoctorList = "";
+            public static readonly string queryWithoutReplaceStoreLocationId = "";
+            public static readonly string query_get_DepartmentLists = "";
+            public static readonly string query_vStatusMaster = "";
         }
     }
 }

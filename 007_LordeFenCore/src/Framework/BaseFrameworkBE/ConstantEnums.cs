@@ -22,7 +22,15 @@ public enum SortOrder
     ID_ASC = SortByKeyFeildNameAscending,
     ID_DESC = SortByKeyFieldNameDescending,
     None = SortNotRequired,
-    Ascending = SortByFieldNameAscending
+    Ascending = SortByFieldNameAscending,
+    Asc = SortByFieldNameAscending,
+    AscendingDescription = SortByFieldNameAscending,
+    DescendingDescription = SortByFieldNameDescending,
+    AscendingID = SortByKeyFeildNameAscending,
+    DescendingID = SortByKeyFieldNameDescending,
+    DescendingRanking = SortCustomDescending,
+    DescendingSortBasedColumn = -1,
+    NoSorting = SortNotRequired
 }
 
 /// <summary>
@@ -490,7 +498,19 @@ public enum PermissionType
     DeletePermission = Delete,
     Edit = Update,
     View = Read,
-    Review = Read
+    Review = Read,
+    EditCreate = Create,
+    Save = Update,
+    Write = Update,
+    EditPermission = Update,
+    EDIT = Update,
+    NEW = Create,
+    EXECUTE = Execute,
+    Use = Execute,
+    isLoad = Read,
+    isAdd = Create,
+    isModify = Update,
+    isDelete = Delete,
 }
 public enum LLMEnum
 {
@@ -522,6 +542,7 @@ public enum ReportType
     Activity_Certificate,
     H,
     PmrGridViewer = -1,
+    Crystal = -2,
     View = -5,
     Tabular = -7
 }

@@ -117,6 +117,7 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
             TimeSlotMaster = 20571,
             AppointmentSetup = 20583,
             MeetingAccountMaster = 20584,
+            FrontOfficeDashboardDashlet = -1,
         }
         public enum Assessment
         {
@@ -647,6 +648,7 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
             /// up under this module.
             /// </summary>
             LLMConfiguration = 21025,
+            ExaminationCounselling = -1,
         }
         public enum ExaminationSetup
         {
@@ -1156,6 +1158,8 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
             TransferProviderAppointment = 20891,
             TransferProviderAppointmentRound = 20924,
             AdditionalFieldSetup = 20939,
+            ChangesLogs_Task = ChangesLogs,
+            AssignPermissions = AssignPermission,
         }
         public enum StockTakeCycle
         {
@@ -1238,7 +1242,8 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
             HealthSurveyAnalysis = 20604,
             SurveyAnalysisDashboard = 20606,
             DriverMaster = 20953,
-            DocumentList=21031
+            DocumentList=21031,
+            BioMedicalWasteDashboardDashlet = -1,
         }
         public enum Tax
         {
