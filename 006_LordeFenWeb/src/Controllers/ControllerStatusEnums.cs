@@ -70,4 +70,25 @@ namespace LordeFen.Web.Controllers
             AllTab = 0
         }
     }
+
+    public enum ReportName
+    {
+        StockInwardRequest = -1
+    }
+
+    public static class EnumDefinition
+    {
+        public enum CoreSetupGroupId
+        {
+            PharmacyQueue = -1
+        }
+
+        public enum Report
+        {
+            OPDPrescriptionList = -2,
+            PrescriptionList = -3,
+            PrescriptionListWithFooter12 = -4,
+            OPDPrescriptionListWithLogo = -5
+        }
+    }
 }

@@ -68,7 +68,7 @@ namespace LordeFen.Web.Controllers
             }
             catch (Exception ex)
             {
-                Serilog.Log.Error(ex, message: ex.Message);
+                Serilog.Log.Error(ex, messageTemplate: ex.Message);
             }
             return new CommonDataOut { StatusCode = 0, StatusMessage = "Please try again" };
         }
@@ -100,7 +100,7 @@ namespace LordeFen.Web.Controllers
             }
             catch (Exception ex)
             {
-                Serilog.Log.Error(ex, message: ex.Message);
+                Serilog.Log.Error(ex, messageTemplate: ex.Message);
             }
             return new CommonDataOut { StatusCode = 0, StatusMessage = "Please try again" };
         }
@@ -126,7 +126,7 @@ namespace LordeFen.Web.Controllers
             }
             catch (Exception ex)
             {
-                Serilog.Log.Error(ex, message: ex.Message);
+                Serilog.Log.Error(ex, messageTemplate: ex.Message);
             }
             return new CommonDataOut { StatusCode = 0, StatusMessage = "Please try again" };
         }
@@ -152,7 +152,7 @@ namespace LordeFen.Web.Controllers
             }
             catch (Exception ex)
             {
-                Serilog.Log.Error(ex, message: ex.Message);
+                Serilog.Log.Error(ex, messageTemplate: ex.Message);
             }
             return new CommonDataOut { StatusCode = 0, StatusMessage = "Please try again" };
         }
@@ -172,7 +172,7 @@ namespace LordeFen.Web.Controllers
             }
             catch (Exception ex)
             {
-                Serilog.Log.Error(ex, message: ex.Message);
+                Serilog.Log.Error(ex, messageTemplate: ex.Message);
             }
             return new StockEnquiryDetailList { StatusCode = 0, StatusMessage = "Please try again" };
         }
@@ -197,7 +197,7 @@ namespace LordeFen.Web.Controllers
             }
             catch (Exception ex)
             {
-                Serilog.Log.Error(ex, message: ex.Message);
+                Serilog.Log.Error(ex, messageTemplate: ex.Message);
             }
             return new CommonDataOut { StatusCode = 0, StatusMessage = "Please try again" };
         }
@@ -222,7 +222,7 @@ namespace LordeFen.Web.Controllers
 
             catch (Exception ex)
             {
-                Serilog.Log.Error(ex, message: ex.Message);
+                Serilog.Log.Error(ex, messageTemplate: ex.Message);
                 if (ex.Message == "5000")
                 {
                     return new CommonDataOut { StatusCode = 0, StatusMessage = "Prefix For Stock Inward Request has not beed created" };
@@ -249,7 +249,7 @@ namespace LordeFen.Web.Controllers
             }
             catch (Exception ex)
             {
-                Serilog.Log.Error(ex, message: ex.Message);
+                Serilog.Log.Error(ex, messageTemplate: ex.Message);
             }
             return new CommonDataOut { StatusCode = 0, StatusMessage = "Please try again" };
         }
@@ -277,7 +277,7 @@ namespace LordeFen.Web.Controllers
             }
             catch (Exception ex)
             {
-                Serilog.Log.Error(ex, message: ex.Message);
+                Serilog.Log.Error(ex, messageTemplate: ex.Message);
             }
             return new CommonDataOut { StatusCode = 0, StatusMessage = "Please try again" };
         }
@@ -307,7 +307,7 @@ namespace LordeFen.Web.Controllers
             }
             catch (Exception ex)
             {
-                Serilog.Log.Error(ex, message: ex.Message);
+                Serilog.Log.Error(ex, messageTemplate: ex.Message);
             }
             return new CommonDataOut { StatusCode = 0, StatusMessage = "Please try again" };
         }
@@ -342,7 +342,7 @@ namespace LordeFen.Web.Controllers
             }
             catch (Exception ex)
             {
-                Serilog.Log.Error(ex, message: ex.Message);
+                Serilog.Log.Error(ex, messageTemplate: ex.Message);
             }
             return new CommonDataOut { StatusCode = 0, StatusMessage = "Please try again" };
         }
@@ -354,7 +354,7 @@ namespace LordeFen.Web.Controllers
             }
             catch (Exception ex)
             {
-                Serilog.Log.Error(ex, message: ex.Message);
+                Serilog.Log.Error(ex, messageTemplate: ex.Message);
             }
             return new StockEnquiryDetailList { StatusCode = 0, StatusMessage = "Please try again" };
         }
@@ -381,7 +381,7 @@ namespace LordeFen.Web.Controllers
             }
             catch (Exception ex)
             {
-                Serilog.Log.Error(ex, message: ex.Message);
+                Serilog.Log.Error(ex, messageTemplate: ex.Message);
             }
             return new StockEnquiryDetailList { StatusCode = 0, StatusMessage = "Please try again" };
         }
@@ -407,7 +407,7 @@ namespace LordeFen.Web.Controllers
             }
             catch(Exception ex)
             {
-                Serilog.Log.Error(ex, message: ex.Message);
+                Serilog.Log.Error(ex, messageTemplate: ex.Message);
             }
                 return new CommonDataOut { StatusCode = 0, StatusMessage = "Please try again" };
         }

@@ -755,7 +755,7 @@ namespace LordeFen.Web.Controllers
             reportDetailData.StoreLocationId = SecuritySession.UserProfile.StoreLocationId;
             sProc.Parameters = GetParameters(ResetNoId, ResetNo);
             reportDetailData.SProc.Add(sProc);
-            reportDetailData.ReportType = ReportType.Pdf;
+            reportDetailData.ReportType = ReportType.PDF;
             reportDetailData.ReportOrientation = ReportOrientation.Portarait;
             reportDetailData.PrintedBy = SecuritySession.UserProfile.UserId;
         }

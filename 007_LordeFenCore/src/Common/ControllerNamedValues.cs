@@ -37,6 +37,17 @@ namespace LordeFen.Core.Common
         }
     }
 
+    public partial class Common
+    {
+        /// <summary>
+        /// Report format groups; the stock issue group id is not in the repository (placeholder).
+        /// </summary>
+        public enum ReportFormatGroup
+        {
+            StockIssue = -1
+        }
+    }
+
     public static class ProcedureMasterSchoolHealth
     {
         public const string pMasSchoolGetReportIdMasReportFormatId = "select ISNULL(ReportFormatGroupId,0) as ReportFormatGroupId from sCommon.tReport where Id = @rReportId";

@@ -544,7 +544,8 @@ public enum ReportType
     PmrGridViewer = -1,
     Crystal = -2,
     View = -5,
-    Tabular = -7
+    Tabular = -7,
+    StockInwardRequst = -8
 }
 
 /// <summary>
@@ -557,5 +558,6 @@ public enum ReportOrientation
     Vertical = Portrait,
     P = Portrait,
     Horizontal = Landscape,
-    Portarait = Portrait
+    Portarait = Portrait,
+    None = Portrait
 }

@@ -29,9 +29,10 @@ namespace LordeFen.Infrastructure.Business.MaterialManagement.ProcurementDA
         }
         private clConn clConnObj => new clConn(strConnectionString);
         private StockTransferRequestDB _stockTransferRequestDB => new StockTransferRequestDB(strConnectionString);
-        public async Task<DataSet> CreatedStockTransferRequest(int orgId, StockTransferRequest StockTransferRequestData)
+        public async Task<Tuple<DataSet, int>> CreatedStockTransferRequest(int orgId, StockTransferRequest StockTransferRequestData)
         {
             string StockTransferRequestId = "";
+            int requestId = 0;
             DataSet ds = new DataSet();
             try
             {
@@ -53,7 +54,8 @@ namespace LordeFen.Infrastructure.Business.MaterialManagement.ProcurementDA
                 StockTransferRequestId = await cl.ExecuteSQLScalarAsyncWithOutputParameter("[sProcurement].[pStockTransferRequestAdd]", CommandType.StoredProcedure, "@rId", parameter);
                 // The new request is read back in the context of its source store location, so the
                 // caller gets the saved header and lines in one DataSet.
-                ds = await GetStockTransferRequest(orgId, Convert.ToInt32(StockTransferRequestId), StockTransferRequestData.FromStoreLocationId);
+                requestId = Convert.ToInt32(StockTransferRequestId);
+                ds = await GetStockTransferRequest(orgId, requestId, StockTransferRequestData.FromStoreLocationId);
 
             }
             catch (Exception ex)
@@ -62,7 +64,7 @@ namespace LordeFen.Infrastructure.Business.MaterialManagement.ProcurementDA
             }
             // Callers cannot tell a failed insert from a missing request: both give a DataSet with
             // no tables.
-            return ds;
+            return Tuple.Create(ds, requestId);
         }
         public async Task<StockTransferRequestDetail> FetchStockTransferRequestDetailItemData(int orgId, string ItemCode, string ItemTitle, int StoreLocationId, int LocationId)
         {

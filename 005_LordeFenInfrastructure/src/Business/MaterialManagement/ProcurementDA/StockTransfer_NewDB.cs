@@ -768,5 +768,27 @@ namespace LordeFen.Infrastructure.Business.MaterialManagement.ProcurementDA
             }
             return ds;
         }
+
+        /// <summary>
+        /// The store locations the current user is assigned to within the session's organisation and
+        /// location, the user's own store location included. Returns null if the query fails.
+        /// </summary>
+        public async Task<List<DDlRoundDropDownList>> SubLocationDropDown()
+        {
+            try
+            {
+                var sSql = "select Id,Title from sIp.tStoreLocationMaster inner join sSecurity.tUserLocation on StoreLocationId = Id where UserId = @rUserId ANd IsObsolete = @rIsObsolete AND OrgId =@rOrgId AND LocationId = @rLocationId";
+                return (await clOnnObj.ExecuteSQLAsync<DDlRoundDropDownList>(sSql, CommandType.Text,
+                       clOnnObj.GetSqlParam("@rIsObsolete", SqlDbType.Bit, false.ToString()),
+                       clOnnObj.GetSqlParam("@rUserId", SqlDbType.BigInt, SecuritySession.UserProfile.UserId.ToString()),
+                       clOnnObj.GetSqlParam("@rOrgId", SqlDbType.BigInt, SecuritySession.UserProfile.OrgId.ToString()),
+                       clOnnObj.GetSqlParam("@rLocationId", SqlDbType.BigInt, SecuritySession.UserProfile.LocationId.ToString()))).ToList();
+            }
+            catch (Exception ex)
+            {
+                Log.Error(ex, ex.Message);
+                return null;
+            }
+        }
     }
 }
