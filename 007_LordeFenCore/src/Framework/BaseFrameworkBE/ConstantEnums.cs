@@ -433,13 +433,17 @@ public static class MISScreenId
         CompareDiagnosis = 20499,
         LSDDiagnosisSearch = 20536,
         LSDSearch = 20538,
-        LSDDashBoard = 20539
+        LSDDashBoard = 20539,
+        DiagnosisTrackerDisplay = HealthTrackerDisplay,
+        DiagnosisTrackerTipImport = DiagnosistrackerImport,
+        EmployeeHealthAnalysisHierarchy = EmployeeHealthAnalysis
 
     }
 
     public enum Master
     {
         HealthIndexParameterMaster = 9091,
+        HealthIndexParameter = HealthIndexParameterMaster,
     }
 
     public enum Report
@@ -511,6 +515,26 @@ public enum PermissionType
     isAdd = Create,
     isModify = Update,
     isDelete = Delete,
+    // Names under which the Examination and ExaminationSetup pages ask for them.
+    CreateRecord = Create,
+    Creation = Create,
+    CanCreate = Create,
+    CreateNewEntity = Create,
+    Deletion = Delete,
+    DeleteDataInEditView = Delete,
+    ModifyInformation = Update,
+    EditDataInEditView = Update,
+    Post = -101,
+    SuperUser = -102,
+    DeleteSessionData = -103,
+    Allow = Create,
+    UpdateDelete = Update,
+    DeleteDocument = Delete,
+    CompareDignosis_List = Read,
+    Viewable = Read,
+    Editable = Update,
+    Deletable = Delete,
+    Creatable = Create,
 }
 public enum LLMEnum
 {
@@ -545,6 +569,12 @@ public enum ReportType
     Crystal = -2,
     View = -5,
     Tabular = -7,
+    pdf = PDF,
+    Pdf = PDF,
+    QlikView = -2,
+    Matrix = -3,
+    Standard = -4,
+    DevExpress = -6,
     StockInwardRequst = -8
 }
 
@@ -559,5 +589,6 @@ public enum ReportOrientation
     P = Portrait,
     Horizontal = Landscape,
     Portarait = Portrait,
+    Potrait = Portrait,
     None = Portrait
 }

@@ -1,19 +1,6 @@
 namespace LordeFen.Core.Framework.BaseFrameworkBE
 {
     /// <summary>
-    /// The audit log's activity words: a member's name is the text written.
-    /// </summary>
-    public enum AuditActions
-    {
-        View,
-        Search,
-        Create,
-        Update,
-        Delete,
-        Save
-    }
-
-    /// <summary>
     /// Results the master screens read back from their save and delete procedures.
     /// </summary>
     public enum DBStatus
@@ -87,11 +74,6 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
         master = -1
     }
 
-    public enum ModuleId
-    {
-        FinancialManagement = -1
-    }
-
     public enum SubModuleId
     {
         FinancialManagement_AssetManagement = -1
@@ -100,11 +82,6 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
     public enum ModuleList
     {
         Configuration = -1
-    }
-
-    public enum ModuleName
-    {
-        Master = -1
     }
 
     public enum AuditCategory

@@ -440,6 +440,12 @@ namespace LordeFen.Core.Framework.DatabaseBE
         tStateMaster = Common_StateMaster,
         sCommonAreaMaster = Common_AreaMaster,
         LocationSubGroupMaster = sCommon_tLocationSubGroupMaster,
+        // Names under which the Examination pages read tables listed above.
+        DiseaseMaster = sExamination_tDiseaseMaster,
+        GeneralTemplateMaster = sExamination_tGeneralTemplateMaster,
+        SubTypeMaster = sExamination_tSubTypeMaster,
+        sSupport_tAffiliatedDoctorMaster = -5,
+        sAccounting_tExpense = -6,
         WellnessActivityMaster = sWellness_tWellnessActivityMaster
     }
 

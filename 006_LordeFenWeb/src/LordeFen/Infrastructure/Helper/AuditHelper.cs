@@ -10,13 +10,13 @@ namespace LordeFen.Infrastructure.Helper
     /// Writes one activity row through the stored procedure sAudit.pActivityLogAdd. Any failure is
     /// logged and rethrown as a plain Exception without the original as inner exception.
     /// </summary>
-    public static class AuditHelper
+    public static partial class AuditHelper
     {
         /// <summary>
         /// Writes nothing when auditing is disabled. Activity and RecordDetail must not be null:
         /// their ToString calls throw, which surfaces as the generic audit error.
         /// </summary>
-        public static async Task CreateAuditActivityLog(int OrgId, long UserId, string SessionId, int ScreenId, string Activity, long RecordSourceId, string RecordDetail, int OSType = 3, int SourceTypeId = 2023, Boolean _IsEnable = false, Boolean isMobile = false, string? ScreenDetails = null)
+        public static async Task CreateAuditActivityLog(int OrgId, long UserId, string SessionId, int ScreenId, string Activity, long RecordSourceId = 0, string RecordDetail = "", int OSType = 3, int SourceTypeId = 2023, Boolean _IsEnable = false, Boolean isMobile = false, string? ScreenDetails = null)
         {
             try
             {
