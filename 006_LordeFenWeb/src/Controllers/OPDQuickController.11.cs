@@ -16,6 +16,7 @@ using LordeFen.Report.Datasets.ClinicalInformation.Examination;
 using LordeFen.Core.Business.FrontOfficeBE;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using CommonDataOut = LordeFen.Core.Business.ClinicalInformationBE.CommonDataOut;
+using SortOrder = LordeFen.Core.Framework.BaseFrameworkBE.SortOrder;
 
 namespace LordeFen.Web.Controllers
 {

@@ -7,7 +7,6 @@ using LordeFen.Core.Common;
 using LordeFen.Core.Business.ClinicalInformationBE;
 using LordeFen.Core.Business.FrontOfficeBE;
 using Newtonsoft.Json;
-using PatientAdapterServer.Controllers.Security;
 using Microsoft.Extensions.Primitives;
 using System.Security.Claims;
 using LordeFen.SessionHelper;
