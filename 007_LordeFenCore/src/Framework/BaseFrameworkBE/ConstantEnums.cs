@@ -577,6 +577,7 @@ public enum ReportType
     Matrix = -3,
     Standard = -4,
     DevExpress = -6,
+    StockInwardRequst = -8
 }
 
 /// <summary>
@@ -590,5 +591,6 @@ public enum ReportOrientation
     P = Portrait,
     Horizontal = Landscape,
     Portarait = Portrait,
-    Potrait = Portrait
+    Potrait = Portrait,
+    None = Portrait
 }

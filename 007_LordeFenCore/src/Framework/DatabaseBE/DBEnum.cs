@@ -446,6 +446,7 @@ namespace LordeFen.Core.Framework.DatabaseBE
         SubTypeMaster = sExamination_tSubTypeMaster,
         sSupport_tAffiliatedDoctorMaster = -5,
         sAccounting_tExpense = -6,
+        WellnessActivityMaster = sWellness_tWellnessActivityMaster
     }
 
     /// <summary>
