@@ -494,7 +494,9 @@ public enum PermissionType
     EditCreate = Create,
     Save = Update,
     Write = Update,
-    EditPermission = Update
+    EditPermission = Update,
+    Allow = Read,
+    Search = 5
 }
 public enum LLMEnum
 {

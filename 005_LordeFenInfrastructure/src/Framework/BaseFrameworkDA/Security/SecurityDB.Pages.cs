@@ -1,11 +1,12 @@
 using System.Data;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
+using Microsoft.AspNetCore.Mvc.Rendering;
 
 namespace LordeFen.Infrastructure.Framework.BaseFrameworkDA.Security
 {
     /// <summary>
-    /// Roles, the organisation's licence settings and permission resets of the BaseFramework
+    /// Roles, modules, task permissions, the organisation's licence settings and permission resets of the BaseFramework
     /// security screens.
     /// </summary>
     public partial class SecurityDB
@@ -109,6 +110,66 @@ namespace LordeFen.Infrastructure.Framework.BaseFrameworkDA.Security
             return Convert.ToInt64(await clOnnObj.ExecuteSQLScalarAsync("[sSecurity].[pResetPortalUserPermission]", CommandType.StoredProcedure,
                 clOnnObj.GetSqlParam("@rOrgId", SqlDbType.Int, orgId.ToString()),
                 clOnnObj.GetSqlParam("@rUserType", SqlDbType.VarChar, userType)));
+        }
+
+        public async Task<List<SelectListItem>> GetModuleTypeDDL()
+        {
+            var items = await clOnnObj.ExecuteSQLAsync<SelectListItem>("[sSecurity].[pModulePermissionTypeGet]", CommandType.StoredProcedure);
+            return items.ToList();
+        }
+
+        /// <summary>
+        /// The modules of a module permission type (0: all), each with Selected set when the
+        /// organisation has it.
+        /// </summary>
+        public async Task<List<User>> GetModulePermision(int orgId, int modulePermissionTypeId)
+        {
+            var items = await clOnnObj.ExecuteSQLAsync<User>("[sSecurity].[pModulePermissionGet]", CommandType.StoredProcedure,
+                clOnnObj.GetSqlParam("@rOrgId", SqlDbType.Int, orgId.ToString()),
+                clOnnObj.GetSqlParam("@rModulePermissionTypeId", SqlDbType.Int, modulePermissionTypeId.ToString()));
+            return items.ToList();
+        }
+
+        /// <summary>
+        /// Saves the organisation's module permissions given as RoleDashlet rows of a Table XML; 1 when saved.
+        /// </summary>
+        public async Task<int> CreateModulePermission(int orgId, string permissionXml)
+        {
+            return Convert.ToInt32(await clOnnObj.ExecuteSQLScalarAsync("[sSecurity].[pModulePermissionAdd]", CommandType.StoredProcedure,
+                clOnnObj.GetSqlParam("@rOrgId", SqlDbType.Int, orgId.ToString()),
+                clOnnObj.GetSqlParam("@rXml", SqlDbType.Xml, permissionXml)));
+        }
+
+        /// <summary>
+        /// The organisation's modules (a module id of 0: all).
+        /// </summary>
+        public async Task<List<ModuleBase>> GetModules(int moduleId, int orgId)
+        {
+            var items = await clOnnObj.ExecuteSQLAsync<ModuleBase>("[sSecurity].[pModuleGet]", CommandType.StoredProcedure,
+                clOnnObj.GetSqlParam("@rModuleId", SqlDbType.Int, moduleId.ToString()),
+                clOnnObj.GetSqlParam("@rOrgId", SqlDbType.Int, orgId.ToString()));
+            return items.ToList();
+        }
+
+        public async Task<List<TaskPermissions>> GetOrganizationTaskDetails(int orgId, int moduleId, int resourceTypeId, int modulePermissionTypeId)
+        {
+            var items = await clOnnObj.ExecuteSQLAsync<TaskPermissions>("[sSecurity].[pOrganizationTaskPermissionGet]", CommandType.StoredProcedure,
+                clOnnObj.GetSqlParam("@rOrgId", SqlDbType.Int, orgId.ToString()),
+                clOnnObj.GetSqlParam("@rModuleId", SqlDbType.Int, moduleId.ToString()),
+                clOnnObj.GetSqlParam("@rResourceTypeId", SqlDbType.Int, resourceTypeId.ToString()),
+                clOnnObj.GetSqlParam("@rModulePermissionTypeId", SqlDbType.Int, modulePermissionTypeId.ToString()));
+            return items.ToList();
+        }
+
+        /// <summary>
+        /// Saves the organisation's task permissions given as a Tasks XML (TaskID, Permission).
+        /// </summary>
+        public async Task<bool> ModifyOrganizationTaskPermissions(string taskXml, int orgId)
+        {
+            await clOnnObj.ExecuteNonQuerySQLAsync("[sSecurity].[pOrganizationTaskPermissionModify]",
+                clOnnObj.GetSqlParam("@rOrgId", SqlDbType.Int, orgId.ToString()),
+                clOnnObj.GetSqlParam("@rXml", SqlDbType.Xml, taskXml));
+            return true;
         }
     }
 }

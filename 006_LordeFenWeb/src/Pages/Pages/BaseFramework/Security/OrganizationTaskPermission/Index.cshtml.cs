@@ -26,6 +26,7 @@ using static LordeFen.Infrastructure.Framework.BaseFrameworkDA.Security.Security
 #endregion
 
 
+using PermissionEnum = LordeFen.Core.Framework.BaseFrameworkBE.PermissionType;
 namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.OrganizationTaskPermission
 {
     public class IndexModel : MasterPageModel
