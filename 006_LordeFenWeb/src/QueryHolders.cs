@@ -22,8 +22,8 @@ namespace LordeFen.Web
 
     internal static class SqlQuery
     {
-        internal static readonly string GetModulesbyRoleIdandOrgId = string.Empty;
-        internal static readonly string GetResourceType = string.Empty;
+        internal static readonly string GetModulesbyRoleIdandOrgId = mr.aunm.s;
+        internal static readonly string GetResourceType = mr.avbe.s;
         internal static readonly string GetTasks = string.Empty;
         internal static readonly string GetTask = string.Empty;
     }

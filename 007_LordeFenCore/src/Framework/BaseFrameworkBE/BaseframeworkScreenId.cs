@@ -85,7 +85,9 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
             ViewReport = 20686,
             FavoriteScreenMaster = 20699,
             AdditionalFieldSetup = 20822,
-            GlobalSearch = 20892
+            GlobalSearch = 20892,
+            UserFavouriteMaster = FavoriteScreenMaster,
+            PHIPermissions = PHIAssignPermission
         }
 
         public enum Utilities

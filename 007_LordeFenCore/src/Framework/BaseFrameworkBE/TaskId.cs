@@ -1159,6 +1159,7 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
             AdditionalFieldSetup = 20939,
             ChangesLogs_Task = ChangesLogs,
             AssignPermissions = AssignPermission,
+            UserFavouriteMaster_Create = FavoriteScreenMaster,
         }
         public enum StockTakeCycle
         {

@@ -171,5 +171,57 @@ namespace LordeFen.Infrastructure.Framework.BaseFrameworkDA.Security
                 clOnnObj.GetSqlParam("@rXml", SqlDbType.Xml, taskXml));
             return true;
         }
+
+        /// <summary>
+        /// -104 when the organisation has reached its licensed number of users.
+        /// </summary>
+        public async Task<int> CheckLicencedUserLimit(int orgId)
+        {
+            return Convert.ToInt32(await clOnnObj.ExecuteSQLScalarAsync("[sSecurity].[pLicencedUserLimitCheck]", CommandType.StoredProcedure,
+                clOnnObj.GetSqlParam("@rOrgId", SqlDbType.Int, orgId.ToString())));
+        }
+
+        public async Task<List<Role>> GetRolesOfUser(long userId, int orgId)
+        {
+            var items = await clOnnObj.ExecuteSQLAsync<Role>("[sSecurity].[pUserRoleGet]", CommandType.StoredProcedure,
+                clOnnObj.GetSqlParam("@rUserId", SqlDbType.BigInt, userId.ToString()),
+                clOnnObj.GetSqlParam("@rOrgId", SqlDbType.Int, orgId.ToString()));
+            return items.ToList();
+        }
+
+        /// <summary>
+        /// The favourite screens of a user (0: of every user).
+        /// </summary>
+        public async Task<List<User>> GetUserFavoraiteScreen(long userId)
+        {
+            var items = await clOnnObj.ExecuteSQLAsync<User>("[sSecurity].[pUserFavoriteScreenGet]", CommandType.StoredProcedure,
+                clOnnObj.GetSqlParam("@rUserId", SqlDbType.BigInt, userId.ToString()));
+            return items.ToList();
+        }
+
+        /// <summary>
+        /// Adds each user's favourite screen, or removes it when IsDelete is set.
+        /// </summary>
+        public Task<long> UserFavoraiteScreenCreate(List<User> users)
+        {
+            var xml = new System.Text.StringBuilder("<Users>");
+            foreach (var user in users)
+            {
+                xml.Append("<User UserId='" + user.UserId + "' ScreenId='" + user.FavoraiteScreenId + "' ScreenName='" + System.Security.SecurityElement.Escape(user.UserFavoraiteScreen ?? string.Empty) + "' IsDelete='" + (user.IsDelete ? 1 : 0) + "' />");
+            }
+            xml.Append("</Users>");
+            return MultipleUserFavoraiteScreenCreate(xml.ToString(), 0);
+        }
+
+        /// <summary>
+        /// Adds the favourite screens given as a Users XML (UserId, ScreenId); screenId names the
+        /// screen given to every user (0: each row's own).
+        /// </summary>
+        public async Task<long> MultipleUserFavoraiteScreenCreate(string usersXml, int screenId)
+        {
+            return Convert.ToInt64(await clOnnObj.ExecuteSQLScalarAsync("[sSecurity].[pUserFavoriteScreenAdd]", CommandType.StoredProcedure,
+                clOnnObj.GetSqlParam("@rXml", SqlDbType.Xml, usersXml),
+                clOnnObj.GetSqlParam("@rScreenId", SqlDbType.Int, screenId.ToString())));
+        }
     }
 }

@@ -17,6 +17,7 @@ using System.Threading.Tasks;
 using static LordeFen.Core.Framework.BaseFrameworkBE.BaseframeworkScreenId;
 using static LordeFen.Infrastructure.Helper.AuditHelper;
 
+using Role = LordeFen.Core.Framework.BaseFrameworkBE.Role;
 namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.PHIAssignPermission
 {
     public class IndexModel : MasterPageModel

@@ -244,8 +244,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.UserFavoriteMaster
 
         public async Task<List<SelectListItem>> GetModulebyRole(int roleId)
         {
-            var eQuery = mr.aunm;
-            string strQury = eQuery.s;
+            string strQury = mr.aunm.s;
             IEnumerable<SelectListItem> result = await clConnObj.ExecuteSQLAsync<SelectListItem>(strQury, CommandType.Text
                         , clConnObj.GetSqlParam("@rRoleId", SqlDbType.Int, roleId.ToString())
                         , clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, SecuritySession.UserProfile.OrgId.ToString()));
@@ -254,8 +253,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.UserFavoriteMaster
         public async Task<List<SelectListItem>> GetResourceType()
         {
             bool eFalse = false;
-            var eQuery = mr.avbe;
-            string strQury = eQuery.s;
+            string strQury = mr.avbe.s;
             IEnumerable<SelectListItem> result = await clConnObj.ExecuteSQLAsync<SelectListItem>(strQury, CommandType.Text
                         , clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.Bit, eFalse.ToString()));
             return result.ToList();
