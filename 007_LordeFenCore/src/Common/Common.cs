@@ -338,23 +338,23 @@ namespace LordeFen.Core.Common
             return names.Any(v => v.Type == JTokenType.String && Regex.IsMatch((string)v, @"[^\w\s.\-()]"));
         }
 
-        public async Task<int> UploadImage(string strFileName, IFormFile file, string FolderPath)
+        public async Task<bool> UploadImage(string strFileName, IFormFile file, string FolderPath)
         {
             try
             {
                 if (file == null || file.Length == 0)
-                    return 400;
+                    return false;
                 Directory.CreateDirectory(FolderPath);
                 using (FileStream stream = new FileStream(Path.Combine(FolderPath, Path.GetFileName(strFileName)), FileMode.Create))
                 {
                     await file.CopyToAsync(stream);
                 }
-                return 200;
+                return true;
             }
             catch (Exception ex)
             {
                 Log.Error(ex, ex.Message);
-                return 400;
+                return false;
             }
         }
 

@@ -28,7 +28,8 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
             NotificationImages=20460, 
             NotificationGroupMaster=20484,
             MySetting=20506,
-            SafetyAlertSetting=20563
+            SafetyAlertSetting=20563,
+            Message = SendPredefineAlert
 
         }
 

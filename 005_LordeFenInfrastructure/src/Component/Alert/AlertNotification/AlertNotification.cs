@@ -68,5 +68,25 @@ namespace LordeFen.Infrastructure.Component.Alert.AlertNotification
             }
             return statusInfo;
         }
+
+        /// <summary>
+        /// The SMS credit that the gateway's credit URL answers (the first number in its reply),
+        /// or -101 when the gateway cannot be reached.
+        /// </summary>
+        public async Task<int> GetSMSCredit(string creditUrl, string senderId)
+        {
+            try
+            {
+                using var client = new System.Net.Http.HttpClient();
+                string reply = await client.GetStringAsync(creditUrl);
+                var number = System.Text.RegularExpressions.Regex.Match(reply ?? string.Empty, @"-?\d+");
+                return number.Success ? Convert.ToInt32(number.Value) : 0;
+            }
+            catch (System.Net.Http.HttpRequestException ex)
+            {
+                Serilog.Log.Error(ex, ex.Message);
+                return -101;
+            }
+        }
     }
 }

@@ -1,7 +1,6 @@
 using LordeFen.SessionHelper;
 using global::LordeFen.Core.Common;
 using global::LordeFen.Core.Framework;
-using global::LordeFen.Core.RetryableApi;
 using global::LordeFen.Infrastructure.Helper;
 using global::LordeFen.SessionHelper;
 using Microsoft.AspNetCore.Mvc;

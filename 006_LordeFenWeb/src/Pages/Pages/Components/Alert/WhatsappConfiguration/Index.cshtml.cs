@@ -10,6 +10,7 @@ using Microsoft.Extensions.Options;
 using LordeFen.Core;
 using LordeFen.Core.Common;
 using LordeFen.Core.Components;
+using AlertBE = LordeFen.Core.Components.AlertBE;
 using LordeFen.Core.Framework;
 using LordeFen.Infrastructure.Component;
 using LordeFen.Infrastructure.Component.AlertDA;
