@@ -1,13 +1,18 @@
 namespace LordeFen.Web
 {
     /// <summary>
-    /// SQL holders that the BaseFramework pages read (screen help, assign permissions, HR admin); their text is
-    /// not in the repository, so each holds none.
+    /// SQL holders that the BaseFramework pages (screen help, assign permissions, HR admin) and the
+    /// token hand-off start page read; their text is not in the repository, so each holds none.
     /// </summary>
     internal sealed partial class NSql
     {
         internal sealed class aScreenGroupGetList { internal static readonly string s = string.Empty; }
         internal sealed class aScreenGetList { internal static readonly string s = string.Empty; }
+    }
+
+    internal sealed partial class queries
+    {
+        internal sealed class avgp { internal static readonly string s = string.Empty; }
     }
 
     internal sealed partial class CommonQueries

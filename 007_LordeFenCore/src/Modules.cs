@@ -5,6 +5,7 @@ namespace LordeFen.Core
     /// </summary>
     public enum Modules : short
     {
-        FRONT_OFFICE = 4
+        FRONT_OFFICE = 4,
+        Employee = 2
     }
 }

@@ -223,5 +223,12 @@ namespace LordeFen.Infrastructure.Framework.BaseFrameworkDA.Security
                 clOnnObj.GetSqlParam("@rXml", SqlDbType.Xml, usersXml),
                 clOnnObj.GetSqlParam("@rScreenId", SqlDbType.Int, screenId.ToString())));
         }
+
+        public async Task<DataSet> GetUserPreferenceHomeScreenGet(long userId, int orgId)
+        {
+            return await clOnnObj.getDataSetAsync("[sSecurity].[pUserPreferenceHomeScreenGet]", CommandType.StoredProcedure,
+                clOnnObj.GetSqlParam("@rUserId", SqlDbType.BigInt, userId.ToString()),
+                clOnnObj.GetSqlParam("@rOrgId", SqlDbType.Int, orgId.ToString()));
+        }
     }
 }
