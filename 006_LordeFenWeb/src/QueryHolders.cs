@@ -25,6 +25,11 @@ namespace LordeFen.Web
         internal static readonly string GetRoundList = string.Empty;
     }
 
+    internal static class SelteVexQueries
+    {
+        internal static string PickListGetWithMappingByIdStatus() => mr.avbe.s;
+    }
+
     internal static class SqlQuery
     {
         internal static readonly string GetModulesbyRoleIdandOrgId = mr.aunm.s;

@@ -4,6 +4,8 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
     // repository, so each carries a negative placeholder.
     public enum AuditLogStatus { Success = -1 }
     public enum ActionClass { Workflow = -1 }
+    public enum AuditEvent { Modify = -1 }
+    public enum AuditSubEvent { Create = -1 }
 }
 
 namespace LordeFen.Core.Common

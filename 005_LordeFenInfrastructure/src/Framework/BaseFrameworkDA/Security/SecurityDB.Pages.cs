@@ -230,5 +230,47 @@ namespace LordeFen.Infrastructure.Framework.BaseFrameworkDA.Security
                 clOnnObj.GetSqlParam("@rUserId", SqlDbType.BigInt, userId.ToString()),
                 clOnnObj.GetSqlParam("@rOrgId", SqlDbType.Int, orgId.ToString()));
         }
+
+        /// <summary>
+        /// The user's default location (the given one when none is set).
+        /// </summary>
+        public async Task<int> GetDefaultLocation(long userId, int locationId)
+        {
+            var value = await clOnnObj.ExecuteSQLScalarAsync("[sSecurity].[pUserDefaultLocationGet]", CommandType.StoredProcedure,
+                clOnnObj.GetSqlParam("@rUserId", SqlDbType.BigInt, userId.ToString()));
+            return string.IsNullOrEmpty(value) ? locationId : Convert.ToInt32(value);
+        }
+
+        /// <summary>
+        /// Makes the location the user's default one and answers it.
+        /// </summary>
+        public async Task<int> UpdateDefaultLocation(long userId, int locationId)
+        {
+            return Convert.ToInt32(await clOnnObj.ExecuteSQLScalarAsync("[sSecurity].[pUserDefaultLocationModify]", CommandType.StoredProcedure,
+                clOnnObj.GetSqlParam("@rUserId", SqlDbType.BigInt, userId.ToString()),
+                clOnnObj.GetSqlParam("@rLocationId", SqlDbType.Int, locationId.ToString())));
+        }
+
+        /// <summary>
+        /// The modules whose screens the user may mark as favourites (Id, DisplayTitle).
+        /// </summary>
+        public async Task<List<User>> UserPreferenceModuleGet(long userId)
+        {
+            var items = await clOnnObj.ExecuteSQLAsync<User>("[sSecurity].[pUserPreferenceModuleGet]", CommandType.StoredProcedure,
+                clOnnObj.GetSqlParam("@rUserId", SqlDbType.BigInt, userId.ToString()));
+            return items.ToList();
+        }
+
+        /// <summary>
+        /// The screens of a module (of one resource type, 0: all) that the user may open.
+        /// </summary>
+        public async Task<List<User>> UserPreferenceModuleScreenGet(long userId, int moduleId, int resourceTypeId)
+        {
+            var items = await clOnnObj.ExecuteSQLAsync<User>("[sSecurity].[pUserPreferenceModuleScreenGet]", CommandType.StoredProcedure,
+                clOnnObj.GetSqlParam("@rUserId", SqlDbType.BigInt, userId.ToString()),
+                clOnnObj.GetSqlParam("@rModuleId", SqlDbType.Int, moduleId.ToString()),
+                clOnnObj.GetSqlParam("@rResourceTypeId", SqlDbType.Int, resourceTypeId.ToString()));
+            return items.ToList();
+        }
     }
 }
