@@ -6,6 +6,7 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
     public enum ActionClass { Workflow = -1 }
     public enum AuditEvent { Modify = -1 }
     public enum AuditSubEvent { Create = -1 }
+    public enum AuditActivityMaster { PageMaster = -1 }
 }
 
 namespace LordeFen.Core.Common

@@ -47,7 +47,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportAffiliatedHospi
             strConnectionString = getconnectionstring(configuration);
             // The title and permissions are resolved once per request, because the page model is
             // constructed for each request.
-            ScreenName = SetScreenTitle(BaseframeworkScreenId.Utilities, strConnectionString);
+            ScreenName = SetScreenTitle(BaseframeworkScreenId.Utilities.ImportHospital, strConnectionString);
             _httpContextAccessor = httpContextAccessor;
             GetPermission();
         }
@@ -67,9 +67,9 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportAffiliatedHospi
 
         private void GetPermission()
         {
-            this.AllowCreate = SecurityHelper.IsTaskPermissionAllowed(LordeFen.Core.Framework.BaseFrameworkBE.TaskId.Utilities, LordeFen.Core.Framework.BaseFrameworkBE.PermissionType.Create);
-            this.AllowEdit = SecurityHelper.IsTaskPermissionAllowed(LordeFen.Core.Framework.BaseFrameworkBE.TaskId.Utilities, LordeFen.Core.Framework.BaseFrameworkBE.PermissionType.Update);
-            this.AllowDelete = SecurityHelper.IsTaskPermissionAllowed(LordeFen.Core.Framework.BaseFrameworkBE.TaskId.Utilities, LordeFen.Core.Framework.BaseFrameworkBE.PermissionType.Delete);
+            this.AllowCreate = SecurityHelper.IsTaskPermissionAllowed(LordeFen.Core.Framework.BaseFrameworkBE.TaskId.Utilities.ImportHospital, LordeFen.Core.Framework.BaseFrameworkBE.PermissionType.Create);
+            this.AllowEdit = SecurityHelper.IsTaskPermissionAllowed(LordeFen.Core.Framework.BaseFrameworkBE.TaskId.Utilities.ImportHospital, LordeFen.Core.Framework.BaseFrameworkBE.PermissionType.Update);
+            this.AllowDelete = SecurityHelper.IsTaskPermissionAllowed(LordeFen.Core.Framework.BaseFrameworkBE.TaskId.Utilities.ImportHospital, LordeFen.Core.Framework.BaseFrameworkBE.PermissionType.Delete);
         }
 
         [BindProperty]
@@ -112,7 +112,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportAffiliatedHospi
             try
             {
                 if (SecuritySession.UserProfile.UserId != 0)
-                    await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (long)BaseframeworkScreenId.Utilities, "Validate", 0, "", 3, 2023);
+                    await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseframeworkScreenId.Utilities.ImportHospital, "Validate", 0, "", 3, 2023);
 
                 if (Request.Form.Files.Count > 0)
                 {
@@ -609,7 +609,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportAffiliatedHospi
                 {
                     await ImportAffiliateHospitalObject.ImportHospitals(data, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.OrgId);
                     if (SecuritySession.UserProfile.UserId != 0)
-                        await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (long)BaseframeworkScreenId.Utilities, "Import", 0, "", 3, 2023);
+                        await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseframeworkScreenId.Utilities.ImportHospital, "Import", 0, "", 3, 2023);
                 }
                 catch (Exception ex)
                 {

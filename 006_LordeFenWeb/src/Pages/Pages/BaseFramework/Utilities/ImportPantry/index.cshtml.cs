@@ -79,7 +79,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportPantry
                 if (!string.IsNullOrEmpty(ValidateTemplate))
                 {
                     MainDS = PastToGridView(ValidateTemplate);
-                    await AuditHelper.CreateAuditActivityLog((int)SecuritySession.UserProfile.OrgId, (long)SecuritySession.UserProfile.UserId, (long)SecuritySession.UserProfile.SessionId, (int)BaseframeworkScreenId.Utilities.ImportPantry, "Validate", 0, "", 3, 2023, false, false, null);
+                    await AuditHelper.CreateAuditActivityLog((int)SecuritySession.UserProfile.OrgId, (long)SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseframeworkScreenId.Utilities.ImportPantry, "Validate", 0, "", 3, 2023, false, false, null);
                     if (MainDS != null && MainDS.Tables.Count != 0)
                     {
                         if (MainDS.Tables[0].Rows.Count == 0)
@@ -424,7 +424,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportPantry
                         if (Convert.ToInt32(statusInfo.StatusId) != -101)
                         {
                             _dtAssetObj = dt;
-                            await AuditHelper.CreateAuditActivityLog((int)SecuritySession.UserProfile.OrgId, (long)SecuritySession.UserProfile.UserId, (long)SecuritySession.UserProfile.SessionId, (int)BaseframeworkScreenId.Utilities.ImportPantry, "Import", 0, "", 3, 2023, false, false, null);
+                            await AuditHelper.CreateAuditActivityLog((int)SecuritySession.UserProfile.OrgId, (long)SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseframeworkScreenId.Utilities.ImportPantry, "Import", 0, "", 3, 2023, false, false, null);
                             TotalNoImport = " List- Total Record of Rows " + dt.Rows.Count.ToString() + "  ,  Total No Records Import - " + dt.Rows.Count.ToString();
                             TempData["Message"] = "Pentry Successfully imported into system";
                             MainDS = null;
