@@ -90,8 +90,8 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.CreateUserList
         public void GetPermission()
         {
             AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Security.CreateUserList, PermissionType.Update);
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.CreateUser, PermissionType.Create);
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.CreateUser, PermissionType.Delete);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Security.User, PermissionType.Create);
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Security.User, PermissionType.Delete);
         }
 
         public async Task OnGet()
