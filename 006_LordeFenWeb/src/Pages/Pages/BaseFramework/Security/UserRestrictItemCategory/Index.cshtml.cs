@@ -65,7 +65,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.UserRestrictItemCatego
 
         private void GetPermission()
         {
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Security.ADUsers, PermissionType.Update);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Security.UserRestrictItemCategory, PermissionType.Update);
         }
 
         public async Task OnGet()
@@ -123,7 +123,7 @@ new SqlParameter[] { clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.Bit, strSys
                 if (Ds != null && Ds.Tables[0].Rows.Count > 0 && Convert.ToInt32(Ds.Tables[0].Rows[0][0].ToString()) > 0)
                 {
                     await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId,
-                                    SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.Security.ADUsers,
+                                    SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.Security.UserRestrictItemCategory,
                                     "Save", (int)AuditLogActionType.Save, "UserLocation(UserId) - " + Data.UserId.ToString());
                     return new JsonResult(clConnObj.DataTableToJSONArray(Ds.Tables[0], false));
                 }
