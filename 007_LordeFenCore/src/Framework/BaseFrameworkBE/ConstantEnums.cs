@@ -537,6 +537,7 @@ public enum PermissionType
     Creatable = Create,
     R = Read,
     D = Delete,
+    Search = 5,
 }
 public enum LLMEnum
 {

@@ -1,11 +1,12 @@
 using System.Data;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
+using Microsoft.AspNetCore.Mvc.Rendering;
 
 namespace LordeFen.Infrastructure.Framework.BaseFrameworkDA.Security
 {
     /// <summary>
-    /// Roles, the organisation's licence settings and permission resets of the BaseFramework
+    /// Roles, modules, task permissions, the organisation's licence settings and permission resets of the BaseFramework
     /// security screens.
     /// </summary>
     public partial class SecurityDB
@@ -109,6 +110,167 @@ namespace LordeFen.Infrastructure.Framework.BaseFrameworkDA.Security
             return Convert.ToInt64(await clOnnObj.ExecuteSQLScalarAsync("[sSecurity].[pResetPortalUserPermission]", CommandType.StoredProcedure,
                 clOnnObj.GetSqlParam("@rOrgId", SqlDbType.Int, orgId.ToString()),
                 clOnnObj.GetSqlParam("@rUserType", SqlDbType.VarChar, userType)));
+        }
+
+        public async Task<List<SelectListItem>> GetModuleTypeDDL()
+        {
+            var items = await clOnnObj.ExecuteSQLAsync<SelectListItem>("[sSecurity].[pModulePermissionTypeGet]", CommandType.StoredProcedure);
+            return items.ToList();
+        }
+
+        /// <summary>
+        /// The modules of a module permission type (0: all), each with Selected set when the
+        /// organisation has it.
+        /// </summary>
+        public async Task<List<User>> GetModulePermision(int orgId, int modulePermissionTypeId)
+        {
+            var items = await clOnnObj.ExecuteSQLAsync<User>("[sSecurity].[pModulePermissionGet]", CommandType.StoredProcedure,
+                clOnnObj.GetSqlParam("@rOrgId", SqlDbType.Int, orgId.ToString()),
+                clOnnObj.GetSqlParam("@rModulePermissionTypeId", SqlDbType.Int, modulePermissionTypeId.ToString()));
+            return items.ToList();
+        }
+
+        /// <summary>
+        /// Saves the organisation's module permissions given as RoleDashlet rows of a Table XML; 1 when saved.
+        /// </summary>
+        public async Task<int> CreateModulePermission(int orgId, string permissionXml)
+        {
+            return Convert.ToInt32(await clOnnObj.ExecuteSQLScalarAsync("[sSecurity].[pModulePermissionAdd]", CommandType.StoredProcedure,
+                clOnnObj.GetSqlParam("@rOrgId", SqlDbType.Int, orgId.ToString()),
+                clOnnObj.GetSqlParam("@rXml", SqlDbType.Xml, permissionXml)));
+        }
+
+        /// <summary>
+        /// The organisation's modules (a module id of 0: all).
+        /// </summary>
+        public async Task<List<ModuleBase>> GetModules(int moduleId, int orgId)
+        {
+            var items = await clOnnObj.ExecuteSQLAsync<ModuleBase>("[sSecurity].[pModuleGet]", CommandType.StoredProcedure,
+                clOnnObj.GetSqlParam("@rModuleId", SqlDbType.Int, moduleId.ToString()),
+                clOnnObj.GetSqlParam("@rOrgId", SqlDbType.Int, orgId.ToString()));
+            return items.ToList();
+        }
+
+        public async Task<List<TaskPermissions>> GetOrganizationTaskDetails(int orgId, int moduleId, int resourceTypeId, int modulePermissionTypeId)
+        {
+            var items = await clOnnObj.ExecuteSQLAsync<TaskPermissions>("[sSecurity].[pOrganizationTaskPermissionGet]", CommandType.StoredProcedure,
+                clOnnObj.GetSqlParam("@rOrgId", SqlDbType.Int, orgId.ToString()),
+                clOnnObj.GetSqlParam("@rModuleId", SqlDbType.Int, moduleId.ToString()),
+                clOnnObj.GetSqlParam("@rResourceTypeId", SqlDbType.Int, resourceTypeId.ToString()),
+                clOnnObj.GetSqlParam("@rModulePermissionTypeId", SqlDbType.Int, modulePermissionTypeId.ToString()));
+            return items.ToList();
+        }
+
+        /// <summary>
+        /// Saves the organisation's task permissions given as a Tasks XML (TaskID, Permission).
+        /// </summary>
+        public async Task<bool> ModifyOrganizationTaskPermissions(string taskXml, int orgId)
+        {
+            await clOnnObj.ExecuteNonQuerySQLAsync("[sSecurity].[pOrganizationTaskPermissionModify]",
+                clOnnObj.GetSqlParam("@rOrgId", SqlDbType.Int, orgId.ToString()),
+                clOnnObj.GetSqlParam("@rXml", SqlDbType.Xml, taskXml));
+            return true;
+        }
+
+        /// <summary>
+        /// -104 when the organisation has reached its licensed number of users.
+        /// </summary>
+        public async Task<int> CheckLicencedUserLimit(int orgId)
+        {
+            return Convert.ToInt32(await clOnnObj.ExecuteSQLScalarAsync("[sSecurity].[pLicencedUserLimitCheck]", CommandType.StoredProcedure,
+                clOnnObj.GetSqlParam("@rOrgId", SqlDbType.Int, orgId.ToString())));
+        }
+
+        public async Task<List<Role>> GetRolesOfUser(long userId, int orgId)
+        {
+            var items = await clOnnObj.ExecuteSQLAsync<Role>("[sSecurity].[pUserRoleGet]", CommandType.StoredProcedure,
+                clOnnObj.GetSqlParam("@rUserId", SqlDbType.BigInt, userId.ToString()),
+                clOnnObj.GetSqlParam("@rOrgId", SqlDbType.Int, orgId.ToString()));
+            return items.ToList();
+        }
+
+        /// <summary>
+        /// The favourite screens of a user (0: of every user).
+        /// </summary>
+        public async Task<List<User>> GetUserFavoraiteScreen(long userId)
+        {
+            var items = await clOnnObj.ExecuteSQLAsync<User>("[sSecurity].[pUserFavoriteScreenGet]", CommandType.StoredProcedure,
+                clOnnObj.GetSqlParam("@rUserId", SqlDbType.BigInt, userId.ToString()));
+            return items.ToList();
+        }
+
+        /// <summary>
+        /// Adds each user's favourite screen, or removes it when IsDelete is set.
+        /// </summary>
+        public Task<long> UserFavoraiteScreenCreate(List<User> users)
+        {
+            var xml = new System.Text.StringBuilder("<Users>");
+            foreach (var user in users)
+            {
+                xml.Append("<User UserId='" + user.UserId + "' ScreenId='" + user.FavoraiteScreenId + "' ScreenName='" + System.Security.SecurityElement.Escape(user.UserFavoraiteScreen ?? string.Empty) + "' IsDelete='" + (user.IsDelete ? 1 : 0) + "' />");
+            }
+            xml.Append("</Users>");
+            return MultipleUserFavoraiteScreenCreate(xml.ToString(), 0);
+        }
+
+        /// <summary>
+        /// Adds the favourite screens given as a Users XML (UserId, ScreenId); screenId names the
+        /// screen given to every user (0: each row's own).
+        /// </summary>
+        public async Task<long> MultipleUserFavoraiteScreenCreate(string usersXml, int screenId)
+        {
+            return Convert.ToInt64(await clOnnObj.ExecuteSQLScalarAsync("[sSecurity].[pUserFavoriteScreenAdd]", CommandType.StoredProcedure,
+                clOnnObj.GetSqlParam("@rXml", SqlDbType.Xml, usersXml),
+                clOnnObj.GetSqlParam("@rScreenId", SqlDbType.Int, screenId.ToString())));
+        }
+
+        public async Task<DataSet> GetUserPreferenceHomeScreenGet(long userId, int orgId)
+        {
+            return await clOnnObj.getDataSetAsync("[sSecurity].[pUserPreferenceHomeScreenGet]", CommandType.StoredProcedure,
+                clOnnObj.GetSqlParam("@rUserId", SqlDbType.BigInt, userId.ToString()),
+                clOnnObj.GetSqlParam("@rOrgId", SqlDbType.Int, orgId.ToString()));
+        }
+
+        /// <summary>
+        /// The user's default location (the given one when none is set).
+        /// </summary>
+        public async Task<int> GetDefaultLocation(long userId, int locationId)
+        {
+            var value = await clOnnObj.ExecuteSQLScalarAsync("[sSecurity].[pUserDefaultLocationGet]", CommandType.StoredProcedure,
+                clOnnObj.GetSqlParam("@rUserId", SqlDbType.BigInt, userId.ToString()));
+            return string.IsNullOrEmpty(value) ? locationId : Convert.ToInt32(value);
+        }
+
+        /// <summary>
+        /// Makes the location the user's default one and answers it.
+        /// </summary>
+        public async Task<int> UpdateDefaultLocation(long userId, int locationId)
+        {
+            return Convert.ToInt32(await clOnnObj.ExecuteSQLScalarAsync("[sSecurity].[pUserDefaultLocationModify]", CommandType.StoredProcedure,
+                clOnnObj.GetSqlParam("@rUserId", SqlDbType.BigInt, userId.ToString()),
+                clOnnObj.GetSqlParam("@rLocationId", SqlDbType.Int, locationId.ToString())));
+        }
+
+        /// <summary>
+        /// The modules whose screens the user may mark as favourites (Id, DisplayTitle).
+        /// </summary>
+        public async Task<List<User>> UserPreferenceModuleGet(long userId)
+        {
+            var items = await clOnnObj.ExecuteSQLAsync<User>("[sSecurity].[pUserPreferenceModuleGet]", CommandType.StoredProcedure,
+                clOnnObj.GetSqlParam("@rUserId", SqlDbType.BigInt, userId.ToString()));
+            return items.ToList();
+        }
+
+        /// <summary>
+        /// The screens of a module (of one resource type, 0: all) that the user may open.
+        /// </summary>
+        public async Task<List<User>> UserPreferenceModuleScreenGet(long userId, int moduleId, int resourceTypeId)
+        {
+            var items = await clOnnObj.ExecuteSQLAsync<User>("[sSecurity].[pUserPreferenceModuleScreenGet]", CommandType.StoredProcedure,
+                clOnnObj.GetSqlParam("@rUserId", SqlDbType.BigInt, userId.ToString()),
+                clOnnObj.GetSqlParam("@rModuleId", SqlDbType.Int, moduleId.ToString()),
+                clOnnObj.GetSqlParam("@rResourceTypeId", SqlDbType.Int, resourceTypeId.ToString()));
+            return items.ToList();
         }
     }
 }
