@@ -500,7 +500,8 @@ public enum PermissionType
     isLoad = Read,
     isAdd = Create,
     isModify = Update,
-    isDelete = Delete
+    isDelete = Delete,
+    InsertValue = Create
 }
 public enum LLMEnum
 {

@@ -107,6 +107,16 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
         Master = -1
     }
 
+    public enum CommonModuleId
+    {
+        Masters = -1
+    }
+
+    public enum CommonFunctionalityId
+    {
+        Masters = -1
+    }
+
     public enum AuditCategory
     {
         masterdataactivity = -1

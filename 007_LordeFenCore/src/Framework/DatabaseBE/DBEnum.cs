@@ -438,6 +438,7 @@ namespace LordeFen.Core.Framework.DatabaseBE
         tStateMaster = Common_StateMaster,
         sCommonAreaMaster = Common_AreaMaster,
         LocationSubGroupMaster = sCommon_tLocationSubGroupMaster,
+        tLocationMaster = sCommon_tLocationMaster,
     }
 
     /// <summary>

@@ -26,16 +26,6 @@ namespace LordeFen.Web.Pages.Pages.Common.Master
         public static readonly string GetStatesByCountyId = string.Empty;
     }
 
-    public static class Queries
-    {
-        public static readonly string Common_LoadCountry = string.Empty;
-        public static readonly string Common_LoadStates = string.Empty;
-        public static readonly string Common_LoadStates_ById = string.Empty;
-        public static readonly string Common_LoadLocationMainGroup = string.Empty;
-        public static readonly string Common_LoadLocationSubGroup = string.Empty;
-        public static readonly string Common_LoadLocationSubGroup_ById = string.Empty;
-    }
-
     public static class QueryStrings
     {
         public static readonly string GetDepartmentGroupDropdown = string.Empty;
@@ -56,9 +46,44 @@ namespace LordeFen.Web.Pages.Pages.Common.Master
         public static readonly string getWBeneficiaryTypeUsedInTransaction = string.Empty;
     }
 
+    public static class Query
+    {
+        public static readonly string GetLocation = string.Empty;
+        public static readonly string GetBusiness = string.Empty;
+        public static readonly string GetSubBusiness = string.Empty;
+        public static readonly string GetSublocation = string.Empty;
+        public static readonly string GetGroupsub_Location = string.Empty;
+        public static readonly string GetDepartment = string.Empty;
+        public static readonly string GetGroupsub_Department = string.Empty;
+        public static readonly string GetOccupation = string.Empty;
+        public static readonly string GetCompanyInformation = string.Empty;
+    }
+
+    public static class AppResources
+    {
+        public static readonly string ORGMST_Sp_DepartmentListGet = string.Empty;
+    }
+
     public static class ClsPage
     {
         public static readonly string auyy = string.Empty;
         public static readonly string auus = string.Empty;
+    }
+}
+
+namespace LordeFen.Web
+{
+    /// <summary>
+    /// Named SQL texts that the screens read as LordeFen.Web.Queries. Their text is not in this
+    /// repository, so each holds none.
+    /// </summary>
+    public static partial class Queries
+    {
+        public static readonly string Common_LoadCountry = string.Empty;
+        public static readonly string Common_LoadStates = string.Empty;
+        public static readonly string Common_LoadStates_ById = string.Empty;
+        public static readonly string Common_LoadLocationMainGroup = string.Empty;
+        public static readonly string Common_LoadLocationSubGroup = string.Empty;
+        public static readonly string Common_LoadLocationSubGroup_ById = string.Empty;
     }
 }

@@ -375,7 +375,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.CompanyMaster
                 if (Result > 0)
                 {
                     await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId, LordeFen.SessionHelper.SecuritySession.UserProfile.UserId,
-                           LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId, 5001, "Update", rUniqueId: 0, rRemark: "Name-" + this.Name, rModuleId: 3, rTaskId: 2023, rIsSystem: false, rIsDBLogAllow: false, pidArr: null);
+                           LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId, 5001, "Update", RecordSourceId: 0, RecordDetail: "Name-" + this.Name, OSType: 3, SourceTypeId: 2023, _IsEnable: false, isMobile: false, ScreenDetails: null);
 
                     cache.Remove(SecuritySession.UserProfile.OrgId + "_LoadDropDownsEmployeeCompanyMaster");
                     if (commonMaster.Id > 0)

@@ -171,7 +171,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.CreateLocationMaster
                     }
                     if (ModelState.IsValid)
                     {
-                        LocationMaster LocationMaster_Obj = new LocationMaster();
+                        LordeFen.Core.Application.MasterBE.LocationMaster LocationMaster_Obj = new LordeFen.Core.Application.MasterBE.LocationMaster();
                         LocationMaster_Obj.Code = LordeFen.Core.Common.Common.CheckNullString(Code);
                         LocationMaster_Obj.Title = LordeFen.Core.Common.Common.CheckNullString(Name);
                         LocationMaster_Obj.IsActiveHealth = true;

@@ -125,7 +125,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.CreateLocationMaster
             try
             {
                 LocationMasterDB LocationMasterServiceClient = new LocationMasterDB(strConnectionString);
-                LocationMaster LocationMasterObj = new LocationMaster();
+                LordeFen.Core.Application.MasterBE.LocationMaster LocationMasterObj = new LordeFen.Core.Application.MasterBE.LocationMaster();
                 LocationMasterObj.Code = Code;
                 LocationMasterObj.Title = Name;
                 LocationMasterObj.OrgId = SecuritySession.UserProfile.OrgId;

@@ -136,7 +136,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.CreateLocationMaster
                 if (CreateLocationMasterid != "")
                 {
                     LocationMasterDB MasterServiceClient = new LocationMasterDB(strConnectionString);
-                    LocationMaster CreateLocationMasterInfo = new LocationMaster();
+                    LordeFen.Core.Application.MasterBE.LocationMaster CreateLocationMasterInfo = new LordeFen.Core.Application.MasterBE.LocationMaster();
                     CreateLocationMasterInfo.Id = Int32.Parse(CreateLocationMasterid);
                     CreateLocationMasterInfo.OrgId = Int16.Parse(SecuritySession.UserProfile.OrgId.ToString());
                     var CreateLocationMasterDataList = await MasterServiceClient.GetLocationMasterList(CreateLocationMasterInfo, true);
@@ -226,7 +226,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.CreateLocationMaster
                 }
                 if (ModelState.IsValid)
                 {
-                    LocationMaster LocationMasterObj = new LocationMaster();
+                    LordeFen.Core.Application.MasterBE.LocationMaster LocationMasterObj = new LordeFen.Core.Application.MasterBE.LocationMaster();
                     LocationMasterObj.Code = LordeFen.Core.Common.Common.CheckNullString(Code);
                     LocationMasterObj.Title = LordeFen.Core.Common.Common.CheckNullString(Name);
                     LocationMasterObj.IsActiveHealth = true;

@@ -78,7 +78,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.EntryScreen
 
                 strConnectionString = getconnectionstring(configuration);
 
-                ScreenName = SetScreenTitle(CommonScreenId.Master.EntryScreen, strConnectionString);
+                ScreenName = SetScreenTitle(CommonScreenId.Master.EntityMaster, strConnectionString);
 
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
                 GetPermission();
@@ -129,9 +129,9 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.EntryScreen
         private void GetPermission()
         {
 
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Common.EntryScreen, PermissionType.InsertValue);
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Common.EntryScreen, PermissionType.Update);
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Common.EntryScreen, PermissionType.Delete);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Common.EntityMaster, PermissionType.InsertValue);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Common.EntityMaster, PermissionType.Update);
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Common.EntityMaster, PermissionType.Delete);
 
         }
 

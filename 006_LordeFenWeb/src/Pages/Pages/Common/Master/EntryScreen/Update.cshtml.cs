@@ -79,7 +79,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.EntryScreen
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(CommonScreenId.Master.EntryScreen, strConnectionString);
+                ScreenName = SetScreenTitle(CommonScreenId.Master.EntityMaster, strConnectionString);
                 GetPermission();
                 EntityTypeList = _EntryScreenCommon.GetEntityTypeList(0);
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
@@ -93,9 +93,9 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.EntryScreen
 
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Common.EntryScreen, PermissionType.InsertValue);
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Common.EntryScreen, PermissionType.Update);
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Common.EntryScreen, PermissionType.Delete);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Common.EntityMaster, PermissionType.InsertValue);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Common.EntityMaster, PermissionType.Update);
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Common.EntityMaster, PermissionType.Delete);
         }
 
         public async Task<IActionResult> OnGet(string entitytype_id, string entity_id, string emp_id, string emp_code, string designation_id)
@@ -150,7 +150,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.EntryScreen
                         TempData["ErrorMessage"] = "Error on loading data";
                         break;
                     case 1:
-                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)CommonScreenId.Master.EntryScreen, "Delete", 0, "", (int)ActivityType.DataInsert, (int)AuditSubModules.core_common);
+                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)CommonScreenId.Master.EntityMaster, "Delete", 0, "", 3, 2023);
                         TempData["Message"] = "Record Deleted";
                         return RedirectToPage("./Create", new
                         {
