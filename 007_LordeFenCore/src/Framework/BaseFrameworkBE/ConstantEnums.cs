@@ -22,7 +22,14 @@ public enum SortOrder
     ID_ASC = SortByKeyFeildNameAscending,
     ID_DESC = SortByKeyFieldNameDescending,
     None = SortNotRequired,
-    Ascending = SortByFieldNameAscending
+    Ascending = SortByFieldNameAscending,
+    AscendingDescription = SortByFieldNameAscending,
+    DescendingDescription = SortByFieldNameDescending,
+    AscendingID = SortByKeyFeildNameAscending,
+    DescendingID = SortByKeyFieldNameDescending,
+    DescendingRanking = SortCustomDescending,
+    DescendingSortBasedColumn = -1,
+    NoSorting = SortNotRequired
 }
 
 /// <summary>
@@ -501,7 +508,8 @@ public enum PermissionType
     isAdd = Create,
     isModify = Update,
     isDelete = Delete,
-    InsertValue = Create
+    InsertValue = Create,
+    create = Create
 }
 public enum LLMEnum
 {

@@ -167,6 +167,16 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
         Status = -1
     }
 
+    public enum Org1
+    {
+        Employee_management_365_mobility = -1
+    }
+
+    public enum StatusType
+    {
+        EmployeeType = -1
+    }
+
     public enum UserActionFlag
     {
         Update = 3
@@ -178,5 +188,21 @@ namespace LordeFen.Core.Framework.AuditBE
     public enum AuditLogDetail
     {
         detaildescription = -1
+    }
+}
+
+namespace LordeFen.Core.BusinessEntity
+{
+    public static class clStatic
+    {
+        public enum eCategory
+        {
+            Vendor = -1
+        }
+
+        public enum ePortalStatus
+        {
+            PEACommitted = -1
+        }
     }
 }

@@ -439,6 +439,7 @@ namespace LordeFen.Core.Framework.DatabaseBE
         sCommonAreaMaster = Common_AreaMaster,
         LocationSubGroupMaster = sCommon_tLocationSubGroupMaster,
         tLocationMaster = sCommon_tLocationMaster,
+        DoctorDetail = sCommon_tClinicMaster,
     }
 
     /// <summary>

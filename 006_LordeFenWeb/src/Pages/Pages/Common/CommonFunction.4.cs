@@ -2,6 +2,7 @@ using Microsoft.AspNetCore.Mvc.Rendering;
 using Microsoft.Data.SqlClient;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
+using SortOrder = LordeFen.Core.Framework.BaseFrameworkBE.SortOrder;
 using LordeFen.Infrastructure.Framework.BaseFrameworkDA.Utilities;
 using LordeFen.SessionHelper;
 using System.Data;

@@ -6,6 +6,7 @@ using LordeFen.Core.Common;
 using LordeFen.SessionHelper;
 using Serilog;
 using Newtonsoft.Json.Linq;
+using static LordeFen.Web.Pages.Pages.Administration.JSONImported.IndexModel;
 
 namespace LordeFen.Web.Pages.Pages.Administration.JSONImported
 {

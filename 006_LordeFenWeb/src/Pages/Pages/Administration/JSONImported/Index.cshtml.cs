@@ -117,7 +117,7 @@ namespace LordeFen.Web.Pages.Pages.Administration.JSONImported
                     if (SecuritySession.UserProfile != null)
                     {
                         await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId,
-                        (int)ClinicalInformationScreenId.Examination.JSONImported, "View", 0, " ", (int)BaseFrameworkBE.ModuleID.NUCLEUS, (int)BaseFrameworkBE.FoldersID.IntrayExamination);
+                        (int)ClinicalInformationScreenId.Examination.JSONImported, "View", 0, " ", 3, 2023);
                     }
                 }
                 else if (Request.Form["Tab2Search"].Count > 0)
@@ -128,7 +128,7 @@ namespace LordeFen.Web.Pages.Pages.Administration.JSONImported
                     if (SecuritySession.UserProfile != null)
                     {
                         await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId,
-                        (int)ClinicalInformationScreenId.Examination.JSONImported, "Search", 0, " ", (int)BaseFrameworkBE.ModuleID.NUCLEUS, (int)BaseFrameworkBE.FoldersID.IntrayExamination);
+                        (int)ClinicalInformationScreenId.Examination.JSONImported, "Search", 0, " ", 3, 2023);
                     } 
                 }
             }
@@ -297,7 +297,7 @@ namespace LordeFen.Web.Pages.Pages.Administration.JSONImported
                     if (SecuritySession.UserProfile != null)
                     {
                         AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId,
-                        (int)ClinicalInformationScreenId.Examination.JSONImported, "Export", 0, " ", (int)BaseFrameworkBE.ModuleID.NUCLEUS, (int)BaseFrameworkBE.FoldersID.IntrayExamination);
+                        (int)ClinicalInformationScreenId.Examination.JSONImported, "Export", 0, " ", 3, 2023);
                     } 
                     string FileName = "EMP-OC" + ".xls";
                     // Wrapping the posted array as the value of "Item" lets the Json.NET DataSet
@@ -390,7 +390,7 @@ namespace LordeFen.Web.Pages.Pages.Administration.JSONImported
                 if (SecuritySession.UserProfile != null)
                 {
                     AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId,
-                    (int)ClinicalInformationScreenId.Examination.JSONImported, "Export", 0, " ", (int)BaseFrameworkBE.ModuleID.NUCLEUS, (int)BaseFrameworkBE.FoldersID.IntrayExamination);
+                    (int)ClinicalInformationScreenId.Examination.JSONImported, "Export", 0, " ", 3, 2023);
                 }
                 // The dates are passed as nullable values rather than text.
                 var BulkData = commonJSONImported.GetBulkDataFromLordeFenFile(SearchFromDate, SearchToDate);
@@ -505,7 +505,7 @@ namespace LordeFen.Web.Pages.Pages.Administration.JSONImported
                     if (SecuritySession.UserProfile != null)
                     {
                         await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId,
-                        (int)ClinicalInformationScreenId.Examination.JSONImported, "Export", 0, " ", (int)BaseFrameworkBE.ModuleID.NUCLEUS, (int)BaseFrameworkBE.FoldersID.IntrayExamination);
+                        (int)ClinicalInformationScreenId.Examination.JSONImported, "Export", 0, " ", 3, 2023);
                     } 
                     string FileName = "ExportData" + ".xls";
                     string Personalnumbers = await commonJSONImported.GetJSONDataById(id);

@@ -152,12 +152,12 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.ClinicMaster
                 data.count = 10;
             }
 
-            List<AreaEntity> result = await clConn
+            List<AreaEntity> result = (await clConn
                 .ExecuteSQLAsync<AreaEntity>(
                     "sClinic.pClinicAreaGet",
                     CommandType.StoredProcedure,
                     clConn.GetSqlParam("@rDescription", SqlDbType.NVarChar, ((string)data.prefixText).Trim()),
-                    clConn.GetSqlParam("@rOrgId", SqlDbType.Int, SecuritySession.UserProfile.OrgId.ToString()));
+                    clConn.GetSqlParam("@rOrgId", SqlDbType.Int, SecuritySession.UserProfile.OrgId.ToString()))).ToList();
 
             return result;
         }

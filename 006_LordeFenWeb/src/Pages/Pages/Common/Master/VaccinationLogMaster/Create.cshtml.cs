@@ -161,7 +161,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.VaccinationLogMaster
         {
             try
             {
-                AllowCreate = Helper.SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Support.VaccinationLogMaster, BaseFrameworkBE.PermissionType.Create);
+                AllowCreate = LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.Support.VaccinationLogMaster, BaseFrameworkBE.PermissionType.Create);
             }
             catch (Exception ex)
             {
@@ -302,7 +302,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.VaccinationLogMaster
                                 // profile.
                                 if (SecuritySession.UserProfile != null)
                                 {
-                                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.SupportScreenId.Vaccination.VaccinationLogMaster, "Import", 0, "", (int)BaseFrameworkBE.AuditType.Support, (int)BaseFrameworkBE.RecordType.Insert);
+                                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.SupportScreenId.Vaccination.VaccinationLogMaster, "Import", 0, "", 3, 2023);
                                 }
                             }
                         }
@@ -758,7 +758,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.VaccinationLogMaster
 
                                     if (SecuritySession.UserProfile != null)
                                     {
-                                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.SupportScreenId.Vaccination.VaccinationLogMaster, "Import", 0, "", (int)BaseFrameworkBE.AuditType.Support, (int)BaseFrameworkBE.RecordType.Insert);
+                                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.SupportScreenId.Vaccination.VaccinationLogMaster, "Import", 0, "", 3, 2023);
                                     }
                                 }
                             }

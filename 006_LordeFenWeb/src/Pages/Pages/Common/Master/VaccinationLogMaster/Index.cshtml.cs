@@ -307,8 +307,8 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.VaccinationLogMaster
                                                                         "Delete",
                                                                         0,
                                                                         "Delete (Ids - " + IdToDelete + ")",
-                                                                        (int)AuditActivityLogActivityType.Delete,
-                                                                        (int)AuditClassReference.LordeFen,
+                                                                        3,
+                                                                        2023,
                                                                         false);
                         }
                     }

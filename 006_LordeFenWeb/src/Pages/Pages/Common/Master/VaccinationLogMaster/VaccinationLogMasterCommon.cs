@@ -48,7 +48,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.VaccinationLogMaster
 
 
             var VaccinationLogList = clConnObj.ExecuteSQLAsync<SelectListItem>(
-                commandText: query,
+                ProcedureName: query,
                  CommandType.Text,
                  new SqlParameter[] {
                     clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.Bit, isObsolete.ToString()),
@@ -72,7 +72,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.VaccinationLogMaster
 
 
             var VaccinationLogList = await clConnObj.ExecuteSQLAsync<SelectListItem>(
-                commandText: query,
+                ProcedureName: query,
                  CommandType.Text,
                  new SqlParameter[] {
                     clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.Bit, isObsolete.ToString()),
@@ -98,7 +98,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.VaccinationLogMaster
 
 
             var VaccineTypeMasterNameList = await clConnObj.ExecuteSQLAsync<SelectListItem>(
-                commandText: query,
+                ProcedureName: query,
                  CommandType.Text,
                  new SqlParameter[] {
                     clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.Bit, isObsolete.ToString()),
@@ -124,7 +124,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.VaccinationLogMaster
 
 
             var VaccineTypeMasterNameList = await clConnObj.ExecuteSQLAsync<SelectListItem>(
-                commandText: query,
+                ProcedureName: query,
                  CommandType.Text,
                  new SqlParameter[] {
                     clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.Bit, isObsolete.ToString()),
@@ -152,7 +152,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.VaccinationLogMaster
                 string query = "[sSupport].[pVaccineLogGet]";
 
                 var VaccinationLogList = await clConnObj.ExecuteSQLAsync<VaccinationLogMasterEntity>(
-                     commandText: query,
+                     ProcedureName: query,
                      CommandType.StoredProcedure,
                      new SqlParameter[] {
                     clConnObj.GetSqlParam("@rOrgId", SqlDbType.SmallInt, SecuritySession.UserProfile.OrgId.ToString()),
@@ -194,7 +194,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.VaccinationLogMaster
 
                 var VaccinationLogList = await clConnObj.ExecuteSQLAsync<VaccinationLogMasterEntity>(
 
-                    commandText: query,
+                    ProcedureName: query,
 
                      CommandType.StoredProcedure,
 
@@ -234,7 +234,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.VaccinationLogMaster
 
                 var VaccinationLogList = await clConnObj.ExecuteSQLAsync<VaccinationLogMasterEntity>(
 
-                    commandText: query,
+                    ProcedureName: query,
 
                      CommandType.StoredProcedure,
 
@@ -282,7 +282,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.VaccinationLogMaster
 
 
                 var Result = await clConnObj.ExecuteSQLAsync<ImportLog>(
-                    commandText: query,
+                    ProcedureName: query,
                     CommandType.StoredProcedure,
                     new SqlParameter[] {
                     clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, SecuritySession.UserProfile.OrgId.ToString()),
@@ -334,7 +334,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.VaccinationLogMaster
 
 
                 var returnVal = await clConnObj.ExecuteSQLScalarAsync(
-                    commandText: query,
+                    ProcedureName: query,
                     CommandType.StoredProcedure,
                     new SqlParameter[] {
                     clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, SecuritySession.UserProfile.OrgId.ToString()),
@@ -368,7 +368,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.VaccinationLogMaster
                 // The audit text embeds the raw MasterXML. For example, VaccineDoseId 5 produces
                 // "EmpID-" + MasterXML + ",VaccineDoseId-5, VaccineDate - " followed by
                 // VaccineDate_Insert.
-                _ = await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId,
+                await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId,
                    SecuritySession.UserProfile.SessionId, 20533, "Create", 0, "EmpID-" + strTemp + ",VaccineDoseId-" + objVaccinationLogMasterEntity.VaccineDoseId.ToString() + ", VaccineDate - " + objVaccinationLogMasterEntity.VaccineDate_Insert.ToString());
 
                 return new Dictionary<string, string>
@@ -430,7 +430,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.VaccinationLogMaster
 
 
                 var EmployeeSearchList = await clConnObj.ExecuteSQLAsync<EmployeeSearch>(
-                 commandText: query,
+                 ProcedureName: query,
                  CommandType.Text,
                  new SqlParameter[] {
                     clConnObj.GetSqlParam("@rOrgId", SqlDbType.SmallInt, EmployeeSearch.OrgId.ToString()),
@@ -468,7 +468,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.VaccinationLogMaster
 
 
                 var Result = await clConnObj.ExecuteSQLAsync<ImportLog>(
-                    commandText: query,
+                    ProcedureName: query,
                     CommandType.StoredProcedure,
                     new SqlParameter[] {
                     clConnObj.GetSqlParam("@rVaccineDataXML",SqlDbType.NVarChar, strXmlDoc??""),
@@ -509,7 +509,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.VaccinationLogMaster
                 string query = @"Select Id From sSupport.tVaccineTypeMaster WITH (NOLOCK) Where Title = @rvaccineTypeId and VaccineMasterId = @rVaccineId and OrgId= @rOrgId ";
 
                 var returnVal = await clConnObj.ExecuteSQLScalarAsync(
-                    commandText: query,
+                    ProcedureName: query,
                     CommandType.Text,
                     new SqlParameter[] {
                     clConnObj.GetSqlParam("@rvaccineTypeId", SqlDbType.NVarChar, vaccineTypeId.ToString()),
@@ -549,7 +549,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.VaccinationLogMaster
                                 and OrgId= @rOrgId ";
 
                 var returnVal = await clConnObj.ExecuteSQLScalarAsync(
-                    commandText: query,
+                    ProcedureName: query,
                     CommandType.Text,
                     new SqlParameter[] {
                     clConnObj.GetSqlParam("@rVaccineTypeDetailId", SqlDbType.NVarChar, VaccineTypeDetailId.ToString()),
@@ -587,7 +587,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.VaccinationLogMaster
                 string query = @"select Id from sSupport.tVaccineMaster where Title = @rVaccineDose and OrgId = @rOrgId";
 
                 var returnVal = await clConnObj.ExecuteSQLScalarAsync(
-                    commandText: query,
+                    ProcedureName: query,
                     CommandType.Text,
                     new SqlParameter[] {
                     clConnObj.GetSqlParam("@rVaccineDose", SqlDbType.NVarChar, vaccine??""),
@@ -621,7 +621,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.VaccinationLogMaster
 
 
                 var returnVal = await clConnObj.ExecuteSQLScalarAsync(
-                     commandText: query,
+                     ProcedureName: query,
                      CommandType.StoredProcedure,
                      new SqlParameter[] {
                     clConnObj.GetSqlParam("@VaccineIds", SqlDbType.NVarChar, VaccineIds??""),

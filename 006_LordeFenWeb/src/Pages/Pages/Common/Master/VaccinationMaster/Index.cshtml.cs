@@ -45,7 +45,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.VaccinationMaster
             {
                 strConnectionString = getconnectionstring(configuration);
                 hdnNavId =Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
-                ScreenName = SetScreenTitle((int)SupportScreenId.Vaccine_Master, strConnectionString);
+                ScreenName = SetScreenTitle((int)SupportScreenId.Vaccination.VaccinationMaster, strConnectionString);
                 GetPermission();
             }
             catch (Exception ex)
@@ -116,7 +116,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.VaccinationMaster
                             if (Core.Common.Common.CheckNullInt(queryResult) > 0)
                             {
                                 TempData["Message"] = "Save Successfully";
-                                await AuditHelper.CreateAuditActivityLog(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId, LordeFen.SessionHelper.SecuritySession.UserProfile.UserId, LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId, (int)LordeFen.Core.Framework.BaseFrameworkBE.SupportScreenId.Vaccine_Master, "Create", 0, "Id-" + _listVaccinationMasterObj[i].Id.ToString() + ",Frequency-" + _listVaccinationMasterObj[i].Frequency, (int)LordeFen.Core.Framework.BaseFrameworkBE.SupportArea.Default, (int)LordeFen.Core.Framework.BaseFrameworkBE.Screen.VaccineDoseMaster, false, false);
+                                await AuditHelper.CreateAuditActivityLog(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId, LordeFen.SessionHelper.SecuritySession.UserProfile.UserId, LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId, (int)LordeFen.Core.Framework.BaseFrameworkBE.SupportScreenId.Vaccination.VaccinationMaster, "Create", 0, "Id-" + _listVaccinationMasterObj[i].Id.ToString() + ",Frequency-" + _listVaccinationMasterObj[i].Frequency, 3, 2023, false, false);
                             }
                             else if (Core.Common.Common.CheckNullInt(queryResult) == -11)
                             {

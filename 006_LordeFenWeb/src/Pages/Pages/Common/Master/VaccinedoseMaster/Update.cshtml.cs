@@ -81,7 +81,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.VaccinedoseMaster
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle((int)SupportScreenId.Vaccination, strConnectionString);
+                ScreenName = SetScreenTitle((int)SupportScreenId.Vaccination.VaccinationdoseMaster, strConnectionString);
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
                 GetPermission();
                 ddlVaccine = _Common.BindDropDownList();
@@ -96,8 +96,8 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.VaccinedoseMaster
         {
             try
             {
-                AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Support, PermissionType.Update);
-                AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Support, PermissionType.Delete);
+                AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Support.VaccinationdoseMaster, PermissionType.Update);
+                AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Support.VaccinationdoseMaster, PermissionType.Delete);
             }
             catch (Exception ex)
             {
@@ -165,7 +165,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.VaccinedoseMaster
                         TempData["ErrorMessage"] = "Error on Deletion";
                         break;
                     case 1:
-                        await AuditHelper.CreateAuditActivityLog(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId, LordeFen.SessionHelper.SecuritySession.UserProfile.UserId, LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId, (int)LordeFen.Core.Framework.BaseFrameworkBE.SupportScreenId.Vaccination, "Delete", 0, "Vaccine-" + VaccineId.ToString() + ",DoseDetail-" + DoseDetail, (int)LordeFen.Core.Framework.BaseFrameworkBE.SupportArea.Default, (int)LordeFen.Core.Framework.BaseFrameworkBE.Screen.VaccineDoseMaster, false, false);
+                        await AuditHelper.CreateAuditActivityLog(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId, LordeFen.SessionHelper.SecuritySession.UserProfile.UserId, LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId, (int)LordeFen.Core.Framework.BaseFrameworkBE.SupportScreenId.Vaccination.VaccinationdoseMaster, "Delete", 0, "Vaccine-" + VaccineId.ToString() + ",DoseDetail-" + DoseDetail, 3, 2023, false, false);
                         TempData["Message"] = "Deleted Successfully";
                         return RedirectToPage("./Create", new { hdnNavId });
                     case -101:
@@ -357,13 +357,13 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.VaccinedoseMaster
             }
             if (Result == 11)
             {
-                await AuditHelper.CreateAuditActivityLog(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId, LordeFen.SessionHelper.SecuritySession.UserProfile.UserId, LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId, (int)LordeFen.Core.Framework.BaseFrameworkBE.SupportScreenId.Vaccination, "Update", 0, "Vaccine-" + VaccinedoseMasteData.Vaccine + ",DoseDetail-" + VaccinedoseMasteData.VaccineDose, (int)LordeFen.Core.Framework.BaseFrameworkBE.SupportArea.Default, (int)LordeFen.Core.Framework.BaseFrameworkBE.Screen.VaccineDoseMaster, false, false);
+                await AuditHelper.CreateAuditActivityLog(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId, LordeFen.SessionHelper.SecuritySession.UserProfile.UserId, LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId, (int)LordeFen.Core.Framework.BaseFrameworkBE.SupportScreenId.Vaccination.VaccinationdoseMaster, "Update", 0, "Vaccine-" + VaccinedoseMasteData.Vaccine + ",DoseDetail-" + VaccinedoseMasteData.VaccineDose, 3, 2023, false, false);
 
                 return new Dictionary<string, string>() { { "Id", "1" }, { "Tempvalue", "Updated SuccessFully" } };
             }
             if (Result > 0)
             {
-                await AuditHelper.CreateAuditActivityLog(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId, LordeFen.SessionHelper.SecuritySession.UserProfile.UserId, LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId, (int)LordeFen.Core.Framework.BaseFrameworkBE.SupportScreenId.Vaccination, "Create", 0, "Vaccine-" + VaccinedoseMasteData.Vaccine + ",DoseDetail-" + VaccinedoseMasteData.VaccineDose, (int)LordeFen.Core.Framework.BaseFrameworkBE.SupportArea.Default, (int)LordeFen.Core.Framework.BaseFrameworkBE.Screen.VaccineDoseMaster, false, false);
+                await AuditHelper.CreateAuditActivityLog(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId, LordeFen.SessionHelper.SecuritySession.UserProfile.UserId, LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId, (int)LordeFen.Core.Framework.BaseFrameworkBE.SupportScreenId.Vaccination.VaccinationdoseMaster, "Create", 0, "Vaccine-" + VaccinedoseMasteData.Vaccine + ",DoseDetail-" + VaccinedoseMasteData.VaccineDose, 3, 2023, false, false);
                 return new Dictionary<string, string>() { { "Id", "1" }, { "Tempvalue", "Created SuccessFully" } };
             }
             else if(Result==-102 || Result == -103)
