@@ -177,6 +177,35 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
         EmployeeType = -1
     }
 
+    public enum PrivacyRequestType
+    {
+        DataRequest = -1,
+        DataDeletion = -2,
+        Grievance = -3,
+        DataUpdate = DataRequest
+    }
+
+    public enum PrivacyRequestStatus
+    {
+        All = -1,
+        PENDING = -2,
+        EDIT = -3,
+        RESPONSE_CREATED = -4,
+        Submitted = PENDING,
+        Re_Submitted = EDIT
+    }
+
+    public enum PrivacyLogUserType
+    {
+        HR = -1,
+        Participant = -2
+    }
+
+    public enum PrivacyPolicyType
+    {
+        PrivacyPolicy = -1
+    }
+
     public enum UserActionFlag
     {
         Update = 3

@@ -29,7 +29,7 @@ namespace LordeFen.Web.Pages.Pages.Administration.AdminPrivacyCenter
         public IndexModel(Microsoft.Extensions.Options.IOptions<LordeFen.Core.ConnectionStrings> _strConnectionString, Microsoft.AspNetCore.Http.IHttpContextAccessor httpContextAccessor , Microsoft.Extensions.Configuration.IConfiguration configuration) : base(httpContextAccessor, _strConnectionString)
         {
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(Convert.ToInt32(BaseframeworkScreenId.Administration), strConnectionString);
+            ScreenName = SetScreenTitle(Convert.ToInt32(BaseframeworkScreenId.Administration.PrivacyCenterAdmin), strConnectionString);
             hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
 
         }
@@ -50,10 +50,10 @@ namespace LordeFen.Web.Pages.Pages.Administration.AdminPrivacyCenter
         {
             try
             {
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(Convert.ToInt32(TaskId.Administration), Convert.ToByte(PermissionType.Create));
-                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(Convert.ToInt32(TaskId.Administration), Convert.ToByte(PermissionType.Update));
-                AllowDelete = SecurityHelper.IsTaskPermissionAllowed(Convert.ToInt32(TaskId.Administration), Convert.ToByte(PermissionType.Delete));
-                AllowRead = SecurityHelper.IsTaskPermissionAllowed(Convert.ToInt32(TaskId.Administration), Convert.ToByte(PermissionType.Read));
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(Convert.ToInt32(TaskId.Administration.PrivacyCenterAdmin), PermissionType.Create);
+                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(Convert.ToInt32(TaskId.Administration.PrivacyCenterAdmin), PermissionType.Update);
+                AllowDelete = SecurityHelper.IsTaskPermissionAllowed(Convert.ToInt32(TaskId.Administration.PrivacyCenterAdmin), PermissionType.Delete);
+                AllowRead = SecurityHelper.IsTaskPermissionAllowed(Convert.ToInt32(TaskId.Administration.PrivacyCenterAdmin), PermissionType.Read);
             }
             catch (Exception ex)
             {
@@ -124,8 +124,8 @@ namespace LordeFen.Web.Pages.Pages.Administration.AdminPrivacyCenter
                 if (result > 0)
                 {
                     await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId,
-                     SecuritySession.UserProfile.SessionId, Convert.ToInt32(BaseframeworkScreenId.Administration), OperationType.Update, 0,
-                      successMessage, ApplicationModuleId.BaseframeworkAdmin, Convert.ToInt32(BaseframeworkService.BaseAdmin));
+                     SecuritySession.UserProfile.SessionId, Convert.ToInt32(BaseframeworkScreenId.Administration.PrivacyCenterAdmin), AuditActions.Update.ToString(), 0,
+                      successMessage, 3, 2023);
 
 
                     PrivacyRequestManagementLog privacyRequestManagementLog = new PrivacyRequestManagementLog();
@@ -155,12 +155,12 @@ namespace LordeFen.Web.Pages.Pages.Administration.AdminPrivacyCenter
         {
             string privacyRequestList = string.Empty;
 
-            var operationType = statusId > 0 ? OperationType.Seach : OperationType.View;
+            var operationType = statusId > 0 ? AuditActions.Search.ToString() : AuditActions.View.ToString();
             try
             {
                 await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId,
-                     SecuritySession.UserProfile.SessionId, Convert.ToInt32(BaseframeworkScreenId.Administration), operationType,
-                      0, operationType + " list privacy request", ApplicationModuleId.BaseframeworkAdmin, Convert.ToInt32(BaseframeworkService.BaseAdmin));
+                     SecuritySession.UserProfile.SessionId, Convert.ToInt32(BaseframeworkScreenId.Administration.PrivacyCenterAdmin), operationType,
+                      0, operationType + " list privacy request", 3, 2023);
 
 
 
@@ -193,8 +193,8 @@ namespace LordeFen.Web.Pages.Pages.Administration.AdminPrivacyCenter
             try
             {
                 await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId,
-                     SecuritySession.UserProfile.SessionId, Convert.ToInt32(BaseframeworkScreenId.Administration), OperationType.View,
-                      0, "View list privacy notice", ApplicationModuleId.BaseframeworkAdmin, Convert.ToInt32(BaseframeworkService.BaseAdmin));
+                     SecuritySession.UserProfile.SessionId, Convert.ToInt32(BaseframeworkScreenId.Administration.PrivacyCenterAdmin), AuditActions.View.ToString(),
+                      0, "View list privacy notice", 3, 2023);
 
 
 
@@ -219,8 +219,8 @@ namespace LordeFen.Web.Pages.Pages.Administration.AdminPrivacyCenter
             try
             {
                 await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId,
-                     SecuritySession.UserProfile.SessionId, Convert.ToInt32(BaseframeworkScreenId.Administration), OperationType.View,
-                      0, "View list  privacy consent", ApplicationModuleId.BaseframeworkAdmin, Convert.ToInt32(BaseframeworkService.BaseAdmin));
+                     SecuritySession.UserProfile.SessionId, Convert.ToInt32(BaseframeworkScreenId.Administration.PrivacyCenterAdmin), AuditActions.View.ToString(),
+                      0, "View list  privacy consent", 3, 2023);
 
 
 
@@ -246,8 +246,8 @@ namespace LordeFen.Web.Pages.Pages.Administration.AdminPrivacyCenter
             try
             {
                 await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId,
-                     SecuritySession.UserProfile.SessionId, Convert.ToInt32(BaseframeworkScreenId.Administration), OperationType.View,
-                      0, "View privacy notice", ApplicationModuleId.BaseframeworkAdmin, Convert.ToInt32(BaseframeworkService.BaseAdmin));
+                     SecuritySession.UserProfile.SessionId, Convert.ToInt32(BaseframeworkScreenId.Administration.PrivacyCenterAdmin), AuditActions.View.ToString(),
+                      0, "View privacy notice", 3, 2023);
 
 
 
@@ -272,8 +272,8 @@ namespace LordeFen.Web.Pages.Pages.Administration.AdminPrivacyCenter
             try
             {
                 await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId,
-                     SecuritySession.UserProfile.SessionId, Convert.ToInt32(BaseframeworkScreenId.Administration), OperationType.View,
-                      0, "View privacy consent", ApplicationModuleId.BaseframeworkAdmin, Convert.ToInt32(BaseframeworkService.BaseAdmin));
+                     SecuritySession.UserProfile.SessionId, Convert.ToInt32(BaseframeworkScreenId.Administration.PrivacyCenterAdmin), AuditActions.View.ToString(),
+                      0, "View privacy consent", 3, 2023);
 
 
 
@@ -300,8 +300,8 @@ namespace LordeFen.Web.Pages.Pages.Administration.AdminPrivacyCenter
             try
             {
                 await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId,
-                     SecuritySession.UserProfile.SessionId, Convert.ToInt32(BaseframeworkScreenId.Administration), OperationType.View,
-                      0, "View privacy center request", ApplicationModuleId.BaseframeworkAdmin, Convert.ToInt32(BaseframeworkService.BaseAdmin));
+                     SecuritySession.UserProfile.SessionId, Convert.ToInt32(BaseframeworkScreenId.Administration.PrivacyCenterAdmin), AuditActions.View.ToString(),
+                      0, "View privacy center request", 3, 2023);
 
 
 
@@ -348,8 +348,8 @@ namespace LordeFen.Web.Pages.Pages.Administration.AdminPrivacyCenter
                 if (result > 0)
                 {
                     await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId,
-                     SecuritySession.UserProfile.SessionId, Convert.ToInt32(BaseframeworkScreenId.Administration), OperationType.Save,
-                      0, "Privacy consent saved successfully", ApplicationModuleId.BaseframeworkAdmin, Convert.ToInt32(BaseframeworkService.BaseAdmin));
+                     SecuritySession.UserProfile.SessionId, Convert.ToInt32(BaseframeworkScreenId.Administration.PrivacyCenterAdmin), AuditActions.Save.ToString(),
+                      0, "Privacy consent saved successfully", 3, 2023);
                 }
                 return new JsonResult(new { code = result });
             }
@@ -390,8 +390,8 @@ namespace LordeFen.Web.Pages.Pages.Administration.AdminPrivacyCenter
                 if (result > 0)
                 {
                     await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId,
-                     SecuritySession.UserProfile.SessionId, Convert.ToInt32(BaseframeworkScreenId.Administration), OperationType.Save,
-                      0, "Privacy notice saved successfully", ApplicationModuleId.BaseframeworkAdmin, Convert.ToInt32(BaseframeworkService.BaseAdmin));
+                     SecuritySession.UserProfile.SessionId, Convert.ToInt32(BaseframeworkScreenId.Administration.PrivacyCenterAdmin), AuditActions.Save.ToString(),
+                      0, "Privacy notice saved successfully", 3, 2023);
                 }
                 return new JsonResult(new { code = result });
             }
@@ -450,8 +450,8 @@ namespace LordeFen.Web.Pages.Pages.Administration.AdminPrivacyCenter
                     }
                     var message = @$"Updated {typeFormat} successfully. Id: {updatePrivacyRequest.Id}";
                     await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId,
-                     SecuritySession.UserProfile.SessionId, Convert.ToInt32(BaseframeworkScreenId.Administration), OperationType.Update,
-                      0, message, ApplicationModuleId.BaseframeworkAdmin, Convert.ToInt32(BaseframeworkService.BaseAdmin));
+                     SecuritySession.UserProfile.SessionId, Convert.ToInt32(BaseframeworkScreenId.Administration.PrivacyCenterAdmin), AuditActions.Update.ToString(),
+                      0, message, 3, 2023);
 
 
                     PrivacyRequestManagementLog privacyRequestManagementLog = new PrivacyRequestManagementLog();

@@ -32,7 +32,7 @@ namespace LordeFen.Web.Pages.Pages.Administration.UserPrivacyCenter
             : base(httpContextAccessor, _strConnectionString)
         {
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(BaseframeworkScreenId.Administration, strConnectionString);
+            ScreenName = SetScreenTitle(BaseframeworkScreenId.Administration.PrivacyCenterUser, strConnectionString);
             hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
         }
 
@@ -52,10 +52,10 @@ namespace LordeFen.Web.Pages.Pages.Administration.UserPrivacyCenter
         {
             try
             {
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Administration, PermissionType.Create);
-                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Administration, PermissionType.Update);
-                AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Administration, PermissionType.Delete);
-                AllowRead = SecurityHelper.IsTaskPermissionAllowed(TaskId.Administration, PermissionType.Read);
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Administration.PrivacyCenterUser, PermissionType.Create);
+                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Administration.PrivacyCenterUser, PermissionType.Update);
+                AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Administration.PrivacyCenterUser, PermissionType.Delete);
+                AllowRead = SecurityHelper.IsTaskPermissionAllowed(TaskId.Administration.PrivacyCenterUser, PermissionType.Read);
             }
             catch (Exception ex)
             {
@@ -83,14 +83,14 @@ namespace LordeFen.Web.Pages.Pages.Administration.UserPrivacyCenter
                     return new JsonResult(new { IsSuccess = -102, Message = "Something went wrong" });
                 }
 
-                if (type == (int)RequestType.DataRequest && DataRequestType == 0)
+                if (type == (int)PrivacyRequestType.DataRequest && DataRequestType == 0)
                 {
                     return new JsonResult(new { IsSuccess = -105, Message = "Please select data request type" });
                 }
 
                 if (string.IsNullOrWhiteSpace(requestDescription))
                 {
-                    return new JsonResult(new { IsSuccess = -103, Message = type == (int)RequestType.DataRequest ? "Please add data request description." : type == (int)RequestType.DataDeletionRequest ? "Please add data deletion request description." : type == (int)RequestType.Grievance ? "Please add grievance description." : "Please add request description." });
+                    return new JsonResult(new { IsSuccess = -103, Message = type == (int)PrivacyRequestType.DataRequest ? "Please add data request description." : type == (int)PrivacyRequestType.DataDeletion ? "Please add data deletion request description." : type == (int)PrivacyRequestType.Grievance ? "Please add grievance description." : "Please add request description." });
                 }
 
                 PrivacyRequestManagement PrivacyRequestManagement = new PrivacyRequestManagement();
@@ -100,34 +100,34 @@ namespace LordeFen.Web.Pages.Pages.Administration.UserPrivacyCenter
                 PrivacyRequestManagement.ParticipantSourceId = SecuritySession.UserProfile.UserSourceId;
                 PrivacyRequestManagement.ParticipantSourceTypeId = (short)SecuritySession.UserProfile.UserSourceTypeId;
                 PrivacyRequestManagement.RequestDescription = requestDescription;
-                PrivacyRequestManagement.RequestStatus = (short)RequestStatus.Submitted;
+                PrivacyRequestManagement.RequestStatus = (short)PrivacyRequestStatus.Submitted;
                 PrivacyRequestManagement.DataRequestTypeId = DataRequestType;
                 PrivacyRequestManagement.UserId = SecuritySession.UserProfile.UserId;
 
                 result = await _PrivacyRequestManagementDA.AddOrUpdatePrivacyRequestManagement(PrivacyRequestManagement);
 
-                if (type == (int)RequestType.DataRequest)
+                if (type == (int)PrivacyRequestType.DataRequest)
                 {
                     successMessage = "Data correction submitted successfully.";
                 }
-                else if (type == (int)RequestType.DataDeletionRequest)
+                else if (type == (int)PrivacyRequestType.DataDeletion)
                 {
                     successMessage = "Data deletion submitted successfully.";
                 }
-                else if (type == (int)RequestType.Grievance)
+                else if (type == (int)PrivacyRequestType.Grievance)
                 {
                     successMessage = "Grievance submitted successfully.";
                 }
 
                 if (result > 0)
                 {
-                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.PrivacyCenter, ActionAuditType.Save.ToString(), 0, successMessage, (int)ConstantAuditLog.ProgramType, (int)ConstantAuditLog.ModuleId);
+                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.Administration.PrivacyCenterUser, AuditActions.Save.ToString(), 0, successMessage, 3, 2023);
                     PrivacyRequestManagementLog privacyRequestManagementLog = new PrivacyRequestManagementLog();
                     privacyRequestManagementLog.Id = 0;
                     privacyRequestManagementLog.PrivacyRequestId = result;
                     privacyRequestManagementLog.Remark = requestDescription;
-                    privacyRequestManagementLog.RequestStatusId = Id > 0 ? (short)RequestStatus.Re_Submitted : (short)RequestStatus.Submitted;
-                    privacyRequestManagementLog.UserTypeId = (short)UserType.Participant;
+                    privacyRequestManagementLog.RequestStatusId = Id > 0 ? (short)PrivacyRequestStatus.Re_Submitted : (short)PrivacyRequestStatus.Submitted;
+                    privacyRequestManagementLog.UserTypeId = (short)PrivacyLogUserType.Participant;
                     privacyRequestManagementLog.UserId = SecuritySession.UserProfile.UserId;
 
                     int getRequestLog = await _PrivacyRequestManagementDA.AddPrivacyRequestManagementLog(privacyRequestManagementLog);
@@ -157,7 +157,7 @@ namespace LordeFen.Web.Pages.Pages.Administration.UserPrivacyCenter
             string Response = string.Empty;
             try
             {
-                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.PrivacyCenter, ActionAuditType.View.ToString(), 0, "View list privacy notice", (int)ConstantAuditLog.ProgramType, (int)ConstantAuditLog.ModuleId);
+                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.Administration.PrivacyCenterUser, AuditActions.View.ToString(), 0, "View list privacy notice", 3, 2023);
 
                 DataSet result = await _PrivacyRequestManagementDA.ListPrivacyNotice((short)PrivacyPolicyType.PrivacyPolicy, (short)SecuritySession.UserProfile.OrgId);
                 if (result != null && result.Tables.Count > 0)
@@ -177,7 +177,7 @@ namespace LordeFen.Web.Pages.Pages.Administration.UserPrivacyCenter
             string Response = string.Empty;
             try
             {
-                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.PrivacyCenter, ActionAuditType.View.ToString(), 0, "View privacy notice", (int)ConstantAuditLog.ProgramType, (int)ConstantAuditLog.ModuleId);
+                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.Administration.PrivacyCenterUser, AuditActions.View.ToString(), 0, "View privacy notice", 3, 2023);
 
                 DataSet result = await _PrivacyRequestManagementDA.GetPrivacyNotice(Id, (short)SecuritySession.UserProfile.OrgId);
                 if (result != null && result.Tables.Count > 0)
@@ -196,7 +196,7 @@ namespace LordeFen.Web.Pages.Pages.Administration.UserPrivacyCenter
             string Response = string.Empty;
             try
             {
-                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.PrivacyCenter, ActionAuditType.View.ToString(), 0, "View list Privacy consent", (int)ConstantAuditLog.ProgramType, (int)ConstantAuditLog.ModuleId);
+                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.Administration.PrivacyCenterUser, AuditActions.View.ToString(), 0, "View list Privacy consent", 3, 2023);
 
                 DataSet result = await _PrivacyRequestManagementDA.ListPrivacyConsent((short)PrivacyPolicyType.PrivacyPolicy, (short)SecuritySession.UserProfile.OrgId);
                 if (result != null && result.Tables.Count > 0)
@@ -216,7 +216,7 @@ namespace LordeFen.Web.Pages.Pages.Administration.UserPrivacyCenter
             string Response = string.Empty;
             try
             {
-                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.PrivacyCenter, ActionAuditType.View.ToString(), 0, "View privacy consent", (int)ConstantAuditLog.ProgramType, (int)ConstantAuditLog.ModuleId);
+                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.Administration.PrivacyCenterUser, AuditActions.View.ToString(), 0, "View privacy consent", 3, 2023);
 
                 DataSet result = await _PrivacyRequestManagementDA.GetPrivacyConsent(Id, (short)SecuritySession.UserProfile.OrgId);
                 if (result != null && result.Tables.Count > 0)
@@ -236,13 +236,13 @@ namespace LordeFen.Web.Pages.Pages.Administration.UserPrivacyCenter
             string Response = string.Empty;
             try
             {
-                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.PrivacyCenter, ActionAuditType.View.ToString(), 0, "View list privacy request", (int)ConstantAuditLog.ProgramType, (int)ConstantAuditLog.ModuleId);
+                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.Administration.PrivacyCenterUser, AuditActions.View.ToString(), 0, "View list privacy request", 3, 2023);
 
                 PrivacyRequestSearch privacyRequestSearch = new PrivacyRequestSearch();
                 privacyRequestSearch.RequestId = requestId == null ? string.Empty : requestId;
-                privacyRequestSearch.UserTypeId = (short)UserType.Participant;
+                privacyRequestSearch.UserTypeId = (short)PrivacyLogUserType.Participant;
                 privacyRequestSearch.PrivacyRequestType = privacyRequestType;
-                privacyRequestSearch.RequestStatusId = (short)Status.All;
+                privacyRequestSearch.RequestStatusId = (short)PrivacyRequestStatus.All;
                 privacyRequestSearch.ParticipantSourceId = SecuritySession.UserProfile.UserSourceId;
                 privacyRequestSearch.ParticipantSourceTypeId = (short)SecuritySession.UserProfile.UserSourceTypeId;
 
@@ -265,7 +265,7 @@ namespace LordeFen.Web.Pages.Pages.Administration.UserPrivacyCenter
             string PrivacyRequestLog = string.Empty;
             try
             {
-                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.PrivacyCenter, ActionAuditType.View.ToString(), 0, "View privacy center request", (int)ConstantAuditLog.ProgramType, (int)ConstantAuditLog.ModuleId);
+                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.Administration.PrivacyCenterUser, AuditActions.View.ToString(), 0, "View privacy center request", 3, 2023);
 
                 DataSet PrivacyRequestManagement = await _PrivacyRequestManagementDA.GetPrivacyRequestDetail(Id, (short)SecuritySession.UserProfile.OrgId);
                 if (PrivacyRequestManagement != null && PrivacyRequestManagement.Tables.Count > 0)
@@ -306,23 +306,23 @@ namespace LordeFen.Web.Pages.Pages.Administration.UserPrivacyCenter
                 PrivacyRequestManagement.ParticipantSourceId = SecuritySession.UserProfile.UserSourceId;
                 PrivacyRequestManagement.ParticipantSourceTypeId = (short)SecuritySession.UserProfile.UserSourceTypeId;
                 PrivacyRequestManagement.RequestDescription = updatePrivacyRequest.ResponseRemark;
-                PrivacyRequestManagement.RequestStatus = (short)RequestStatus.Re_Submitted;
+                PrivacyRequestManagement.RequestStatus = (short)PrivacyRequestStatus.Re_Submitted;
                 PrivacyRequestManagement.UserId = SecuritySession.UserProfile.UserId;
 
                 result = await _PrivacyRequestManagementDA.AddOrUpdatePrivacyRequestManagement(PrivacyRequestManagement);
 
                 if (result > 0)
                 {
-                    string requestType = updatePrivacyRequest.RequestTypeId == (short)RequestType.DataRequest ? "Data Request" : updatePrivacyRequest.RequestTypeId == (short)RequestType.DataUpdate ? "Data Correction" : updatePrivacyRequest.RequestTypeId == (short)RequestType.Grievance ? "Grievance Request" : "Privacy Request";
+                    string requestType = updatePrivacyRequest.RequestTypeId == (short)PrivacyRequestType.DataRequest ? "Data Request" : updatePrivacyRequest.RequestTypeId == (short)PrivacyRequestType.DataUpdate ? "Data Correction" : updatePrivacyRequest.RequestTypeId == (short)PrivacyRequestType.Grievance ? "Grievance Request" : "Privacy Request";
                     string successAuditMessage = $"Updated {requestType} successfully. Id: {updatePrivacyRequest.Id}";
 
-                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.PrivacyCenter, ActionAuditType.Update.ToString(), 0, successAuditMessage, (int)ConstantAuditLog.ProgramType, (int)ConstantAuditLog.ModuleId);
+                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.Administration.PrivacyCenterUser, AuditActions.Update.ToString(), 0, successAuditMessage, 3, 2023);
                     PrivacyRequestManagementLog privacyRequestManagementLog = new PrivacyRequestManagementLog();
                     privacyRequestManagementLog.Id = 0;
                     privacyRequestManagementLog.PrivacyRequestId = result;
                     privacyRequestManagementLog.Remark = updatePrivacyRequest.ResponseRemark;
-                    privacyRequestManagementLog.RequestStatusId = (short)RequestStatus.Re_Submitted;
-                    privacyRequestManagementLog.UserTypeId = (short)UserType.Participant;
+                    privacyRequestManagementLog.RequestStatusId = (short)PrivacyRequestStatus.Re_Submitted;
+                    privacyRequestManagementLog.UserTypeId = (short)PrivacyLogUserType.Participant;
                     privacyRequestManagementLog.UserId = SecuritySession.UserProfile.UserId;
 
                     int getRequestLog = await _PrivacyRequestManagementDA.AddPrivacyRequestManagementLog(privacyRequestManagementLog);
@@ -350,7 +350,7 @@ namespace LordeFen.Web.Pages.Pages.Administration.UserPrivacyCenter
             int UserSourceTypeId = SecuritySession.UserProfile.UserSourceTypeId;
             try
             {
-                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.PrivacyCenter, ActionAuditType.View.ToString(), 0, "View privacy center request", (int)ConstantAuditLog.ProgramType, (int)ConstantAuditLog.ModuleId);
+                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.Administration.PrivacyCenterUser, AuditActions.View.ToString(), 0, "View privacy center request", 3, 2023);
 
                 DataSet ConsentFormLog = await _PrivacyRequestManagementDA.GetConsentFormLogDetail(OrgId, UserSourceTypeId, UserSourceId);
                 if (ConsentFormLog != null && ConsentFormLog.Tables.Count > 0)
