@@ -49,7 +49,7 @@ namespace LordeFen.Infrastructure.Business.Wellness
         }
 
         public async Task<int> LoadImport(DataSet ds, string ProgramId, DateTime? ProgramDate,
-             List<ProgramParameterViewModel> parameterList)
+             List<ProgramParameterViewModel> parameterList = null)
         {
             int result = 0;
             if (ds.Tables[0].Rows.Count > 0)

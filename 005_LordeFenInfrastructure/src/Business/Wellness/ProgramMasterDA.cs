@@ -16,7 +16,7 @@ using System.Threading.Tasks;
 
 namespace LordeFen.Infrastructure.Business.Wellness
 {
-    public class ProgramMasterDA
+    public partial class ProgramMasterDA
     {
         private readonly IOptions<ConnectionStrings> _strConnectionString;
         private readonly IWebHostEnvironment Environment;

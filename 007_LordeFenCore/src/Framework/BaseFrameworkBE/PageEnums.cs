@@ -89,7 +89,13 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
 
     public enum ModuleId
     {
-        FinancialManagement = -1
+        FinancialManagement = -1,
+        Wellness = -2
+    }
+
+    public enum AuditReferenceType
+    {
+        Wellness = -1
     }
 
     public enum SubModuleId

@@ -16,6 +16,8 @@ namespace LordeFen.Core.Business.WellnessBE.Enums
         /// <summary>
         /// test paramter
         /// </summary>
-        Test=3
+        Test=3,
+        EmbeddedTest = Test,
+        ExternalTest = General
     }
 }

@@ -153,7 +153,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.Program
         {
             try
             {
-                List<ProgramTypeMaster> programTypeMasterList = new List<ProgramTypeMaster>();
+                List<LordeFen.Core.Business.WellnessBE.ProgramBE.ProgramTypeMaster> programTypeMasterList = new List<LordeFen.Core.Business.WellnessBE.ProgramBE.ProgramTypeMaster>();
 
                 short orgId = (short)SecuritySession.UserProfile.OrgId;
                 var programTypeMastersResult = await _programTypeMasterDA.ListProgramTypeMaster(orgId, 1, "", "");
@@ -204,7 +204,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.Program
 
         public async Task<JsonResult> OnGetChangeProgramType(int ProgramTypeId)
         {
-            List<ProgramSubTypeMaster> programSubTypeMasterList = new List<ProgramSubTypeMaster>();
+            List<LordeFen.Core.Business.WellnessBE.ProgramBE.ProgramSubTypeMaster> programSubTypeMasterList = new List<LordeFen.Core.Business.WellnessBE.ProgramBE.ProgramSubTypeMaster>();
             List<SelectListItem> programSubTypeList = new List<SelectListItem>();
             try
             {
@@ -323,7 +323,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.Program
                         return new JsonResult(new LordeFen.Core.ActionResult<int>(result));
                     }
                     await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId
-                                                  , SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.WellnessScreenId.Program
+                                                  , SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.WellnessScreenId.Program.ProgramMaster
                                                   , "Save", 0, "Created Program Master " + ProgramTitle, (int)BaseFrameworkBE.ProductType.Utility, 2023, false, false, null);
                 }
             }
@@ -368,14 +368,14 @@ namespace LordeFen.Web.Pages.Pages.Wellness.Program
                     if (programParametersCount == programParameterEntries.ProgramParameters.Count)
                     {
                         await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId
-                                                      , SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.WellnessScreenId.Program
+                                                      , SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.WellnessScreenId.Program.ProgramMaster
                                                       , "Save", 0, "Created Program Parameter", (int)BaseFrameworkBE.ProductType.Utility, 2023, false, false, null);
                         return new JsonResult(new LordeFen.Core.ActionResult<int>(1));
                     }
                     else if (programParametersCount != programParameterEntries.ProgramParameters.Count)
                     {
                         await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId
-                                                      , SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.WellnessScreenId.Program
+                                                      , SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.WellnessScreenId.Program.ProgramMaster
                                                       , "Save", 0, "Created Program Parameter", (int)BaseFrameworkBE.ProductType.Utility, 2023, false, false, null);
                         return new JsonResult(new LordeFen.Core.ActionResult<int>(2));
                     }
@@ -425,7 +425,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.Program
                 if (result > 0)
                 {
                     await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId
-                                              , SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.WellnessScreenId.Program
+                                              , SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.WellnessScreenId.Program.ProgramMaster
                                               , "Upload", 0, "Program Document", (int)BaseFrameworkBE.ProductType.Utility, 2023, false, false, null);
                     return new JsonResult(new LordeFen.Core.ActionResult<int>(result));
                 }

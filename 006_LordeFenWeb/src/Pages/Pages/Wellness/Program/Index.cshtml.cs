@@ -173,11 +173,11 @@ namespace LordeFen.Web.Pages.Pages.Wellness.Program
                     SecuritySession.UserProfile.UserId, 
                     SecuritySession.UserProfile.SessionId, 
                     (int)WellnessScreenId.Program.ProgramMaster, 
-                    AuditActionName.Search.ToString(),
+                    AuditActions.Search.ToString(),
                     0,
                     "Program Parameter",
-                    (int)AuditActionType.List,
-                    (int)AuditCategoryType.Module );
+                    3,
+                    2023 );
             
             }
             catch (Exception ex) {

@@ -302,7 +302,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.Program
 
             try
             {
-                List<ProgramTypeMaster> programTypeMasterList = new List<ProgramTypeMaster>();
+                List<LordeFen.Core.Business.WellnessBE.ProgramBE.ProgramTypeMaster> programTypeMasterList = new List<LordeFen.Core.Business.WellnessBE.ProgramBE.ProgramTypeMaster>();
                 short OrgId = (short)SecuritySession.UserProfile.OrgId;
                 programTypeMasterList = await _programTypeMasterDA.ListProgramTypeMaster(OrgId, 1, "", "");
                 programTypeList = programTypeMasterList.Select(x => new SelectListItem
@@ -322,7 +322,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.Program
 
             try
             {
-                List<ProgramSubTypeMaster> programSubTypeMasterList = new List<ProgramSubTypeMaster>();
+                List<LordeFen.Core.Business.WellnessBE.ProgramBE.ProgramSubTypeMaster> programSubTypeMasterList = new List<LordeFen.Core.Business.WellnessBE.ProgramBE.ProgramSubTypeMaster>();
                 short OrgId = (short)SecuritySession.UserProfile.OrgId;
                 programSubTypeMasterList = await _programSubTypeMasterDA.ListProgramSubTypeMaster(ProgramTypeId, OrgId, 1, "", "");
                 programSubTypeList = programSubTypeMasterList.Select(x => new SelectListItem
@@ -498,7 +498,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.Program
 
         public async Task<JsonResult> OnGetChangeProgramType(int ProgramTypeId)
         {
-            List<ProgramSubTypeMaster> programSubTypeMasterList = new List<ProgramSubTypeMaster>();
+            List<LordeFen.Core.Business.WellnessBE.ProgramBE.ProgramSubTypeMaster> programSubTypeMasterList = new List<LordeFen.Core.Business.WellnessBE.ProgramBE.ProgramSubTypeMaster>();
             List<SelectListItem> subTypeLists = new List<SelectListItem>();
             try
             {

@@ -117,7 +117,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.ProgramAttendanceParameter
                     {
                         if (!string.IsNullOrEmpty(LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId) || LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId != null)
                         {
-                            await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId, LordeFen.SessionHelper.SecuritySession.UserProfile.UserId, LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId, LordeFen.Core.Framework.BaseFrameworkBE.WellnessScreenId.Program.ProgramAttendance, "Delete", Convert.ToInt64(Id), "Id-" + Id.ToString(), LordeFen.Core.Framework.BaseFrameworkBE.AuditReferenceType.Wellness);
+                            await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId, LordeFen.SessionHelper.SecuritySession.UserProfile.UserId, LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId, (int)LordeFen.Core.Framework.BaseFrameworkBE.WellnessScreenId.Program.ProgramAttendance, "Delete", Convert.ToInt64(Id), "Id-" + Id.ToString(), (int)LordeFen.Core.Framework.BaseFrameworkBE.AuditReferenceType.Wellness);
                         }
                     }
                 }
@@ -158,7 +158,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.ProgramAttendanceParameter
                     if (result > 0)
                     {
                         TempData["Message"] = "Saved Successfully";
-                        await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId, LordeFen.SessionHelper.SecuritySession.UserProfile.UserId, LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId, LordeFen.Core.Framework.BaseFrameworkBE.WellnessScreenId.Program.ProgramAttendance, "Save", 0, "Saved", LordeFen.Core.Framework.BaseFrameworkBE.AuditReferenceType.Wellness);
+                        await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId, LordeFen.SessionHelper.SecuritySession.UserProfile.UserId, LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId, (int)LordeFen.Core.Framework.BaseFrameworkBE.WellnessScreenId.Program.ProgramAttendance, "Save", 0, "Saved", (int)LordeFen.Core.Framework.BaseFrameworkBE.AuditReferenceType.Wellness);
 
                         ProgramParameterAllList = await GetProgramParameterDetailList(ProgramId);
                         await ProgramMasterList();
@@ -222,13 +222,13 @@ namespace LordeFen.Web.Pages.Pages.Wellness.ProgramAttendanceParameter
         {
             List<Microsoft.AspNetCore.Mvc.Rendering.SelectListItem> MasterList = new List<Microsoft.AspNetCore.Mvc.Rendering.SelectListItem>();
 
-            if (AttendanceDropdownId == ((int)ProgramParameterType.Test).ToString())
+            if (AttendanceDropdownId == ((int)LordeFen.Core.Business.WellnessBE.Enums.ProgramParameterType.Test).ToString())
             {
 
                 var data = await _programAttendanceParameterDA.GetTestMasterList();
                 MasterList = data;
             }
-            else if (AttendanceDropdownId == ((int)ProgramParameterSource.General).ToString())
+            else if (AttendanceDropdownId == ((int)LordeFen.Core.Business.WellnessBE.Enums.ProgramParameterType.General).ToString())
             {
                 var data = await _programAttendanceParameterDA.GetGeneralMasterList();
                 MasterList = data;
@@ -241,13 +241,13 @@ namespace LordeFen.Web.Pages.Pages.Wellness.ProgramAttendanceParameter
         {
             List<Microsoft.AspNetCore.Mvc.Rendering.SelectListItem> ParameterList = new List<Microsoft.AspNetCore.Mvc.Rendering.SelectListItem>();
 
-            if (AttendanceDropdownId == ((int)ProgramParameterType.Test).ToString())
+            if (AttendanceDropdownId == ((int)LordeFen.Core.Business.WellnessBE.Enums.ProgramParameterType.Test).ToString())
             {
 
                 var data = _programAttendanceParameterDA.GetTestDetail(MasterId);
                 ParameterList = data;
             }
-            else if (AttendanceDropdownId == ((int)ProgramParameterSource .General).ToString())
+            else if (AttendanceDropdownId == ((int)LordeFen.Core.Business.WellnessBE.Enums.ProgramParameterType.General).ToString())
             {
                 var data = await _programAttendanceParameterDA.GetTestParameterList(MasterId);
                 ParameterList = data;
