@@ -23,6 +23,7 @@ public enum SortOrder
     ID_DESC = SortByKeyFieldNameDescending,
     None = SortNotRequired,
     Ascending = SortByFieldNameAscending,
+    Asc = SortByFieldNameAscending,
     AscendingDescription = SortByFieldNameAscending,
     DescendingDescription = SortByFieldNameDescending,
     AscendingID = SortByKeyFeildNameAscending,
@@ -432,13 +433,17 @@ public static class MISScreenId
         CompareDiagnosis = 20499,
         LSDDiagnosisSearch = 20536,
         LSDSearch = 20538,
-        LSDDashBoard = 20539
+        LSDDashBoard = 20539,
+        DiagnosisTrackerDisplay = HealthTrackerDisplay,
+        DiagnosisTrackerTipImport = DiagnosistrackerImport,
+        EmployeeHealthAnalysisHierarchy = EmployeeHealthAnalysis
 
     }
 
     public enum Master
     {
         HealthIndexParameterMaster = 9091,
+        HealthIndexParameter = HealthIndexParameterMaster,
     }
 
     public enum Report
@@ -498,18 +503,40 @@ public enum PermissionType
     Edit = Update,
     View = Read,
     Review = Read,
+    EditCreate = Create,
+    Save = Update,
     Write = Update,
+    EditPermission = Update,
     EDIT = Update,
     NEW = Create,
     EXECUTE = Execute,
-    Save = Create,
     Use = Execute,
     isLoad = Read,
     isAdd = Create,
     isModify = Update,
     isDelete = Delete,
     InsertValue = Create,
-    create = Create
+    create = Create,
+    // Names under which the Examination and ExaminationSetup pages ask for them.
+    CreateRecord = Create,
+    Creation = Create,
+    CanCreate = Create,
+    CreateNewEntity = Create,
+    Deletion = Delete,
+    DeleteDataInEditView = Delete,
+    ModifyInformation = Update,
+    EditDataInEditView = Update,
+    Post = -101,
+    SuperUser = -102,
+    DeleteSessionData = -103,
+    Allow = Create,
+    UpdateDelete = Update,
+    DeleteDocument = Delete,
+    CompareDignosis_List = Read,
+    Viewable = Read,
+    Editable = Update,
+    Deletable = Delete,
+    Creatable = Create,
 }
 public enum LLMEnum
 {
@@ -540,7 +567,16 @@ public enum ReportType
     PreprintedReport,
     Activity_Certificate,
     H,
-    PmrGridViewer = -1
+    PmrGridViewer = -1,
+    Crystal = -2,
+    View = -5,
+    Tabular = -7,
+    pdf = PDF,
+    Pdf = PDF,
+    QlikView = -2,
+    Matrix = -3,
+    Standard = -4,
+    DevExpress = -6,
 }
 
 /// <summary>
@@ -553,5 +589,6 @@ public enum ReportOrientation
     Vertical = Portrait,
     P = Portrait,
     Horizontal = Landscape,
-    Portarait = Portrait
+    Portarait = Portrait,
+    Potrait = Portrait
 }

@@ -1,19 +1,6 @@
 namespace LordeFen.Core.Framework.BaseFrameworkBE
 {
     /// <summary>
-    /// The audit log's activity words: a member's name is the text written.
-    /// </summary>
-    public enum AuditActions
-    {
-        View,
-        Search,
-        Create,
-        Update,
-        Delete,
-        Save
-    }
-
-    /// <summary>
     /// Results the master screens read back from their save and delete procedures.
     /// </summary>
     public enum DBStatus
@@ -87,17 +74,6 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
         master = -1
     }
 
-    public enum ModuleId
-    {
-        FinancialManagement = -1,
-        Wellness = -2
-    }
-
-    public enum AuditReferenceType
-    {
-        Wellness = -1
-    }
-
     public enum SubModuleId
     {
         FinancialManagement_AssetManagement = -1
@@ -108,11 +84,6 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
         Configuration = -1
     }
 
-    public enum ModuleName
-    {
-        Master = -1
-    }
-
     public enum CommonModuleId
     {
         Masters = -1
@@ -121,6 +92,11 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
     public enum CommonFunctionalityId
     {
         Masters = -1
+    }
+
+    public enum AuditReferenceType
+    {
+        Wellness = -1
     }
 
     public enum AuditCategory
@@ -173,16 +149,6 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
         Status = -1
     }
 
-    public enum Org1
-    {
-        Employee_management_365_mobility = -1
-    }
-
-    public enum StatusType
-    {
-        EmployeeType = -1
-    }
-
     public enum PrivacyRequestType
     {
         DataRequest = -1,
@@ -223,21 +189,5 @@ namespace LordeFen.Core.Framework.AuditBE
     public enum AuditLogDetail
     {
         detaildescription = -1
-    }
-}
-
-namespace LordeFen.Core.BusinessEntity
-{
-    public static class clStatic
-    {
-        public enum eCategory
-        {
-            Vendor = -1
-        }
-
-        public enum ePortalStatus
-        {
-            PEACommitted = -1
-        }
     }
 }

@@ -431,6 +431,8 @@ namespace LordeFen.Core.Framework.DatabaseBE
         WellnessVisitSubPurposeMaster = mstWellnessVisitSubPurpose,
         tCityMaster = Common_CityMaster,
         Countries = Common_CountryMaster,
+        select_providermaster = sSupport_tProviderMaster,
+        RoleSchemaObject = sSecurity_tRole,
         LocationMainGroupMaster = sCommon_tLocationMainGroupMaster,
         OrganizationDepartmentMaster = Common_OrganizationDepartmentMaster,
         ReasonMaster_REASON = sCommon_tReasonMaster,
@@ -440,6 +442,12 @@ namespace LordeFen.Core.Framework.DatabaseBE
         LocationSubGroupMaster = sCommon_tLocationSubGroupMaster,
         tLocationMaster = sCommon_tLocationMaster,
         DoctorDetail = sCommon_tClinicMaster,
+        // Names under which the Examination pages read tables listed above.
+        DiseaseMaster = sExamination_tDiseaseMaster,
+        GeneralTemplateMaster = sExamination_tGeneralTemplateMaster,
+        SubTypeMaster = sExamination_tSubTypeMaster,
+        sSupport_tAffiliatedDoctorMaster = -5,
+        sAccounting_tExpense = -6,
     }
 
     /// <summary>

@@ -26,6 +26,16 @@ namespace LordeFen.Web.Pages.Pages.Common.Master
         public static readonly string GetStatesByCountyId = string.Empty;
     }
 
+    public static class Queries
+    {
+        public static readonly string Common_LoadCountry = string.Empty;
+        public static readonly string Common_LoadStates = string.Empty;
+        public static readonly string Common_LoadStates_ById = string.Empty;
+        public static readonly string Common_LoadLocationMainGroup = string.Empty;
+        public static readonly string Common_LoadLocationSubGroup = string.Empty;
+        public static readonly string Common_LoadLocationSubGroup_ById = string.Empty;
+    }
+
     public static class QueryStrings
     {
         public static readonly string GetDepartmentGroupDropdown = string.Empty;
@@ -68,22 +78,5 @@ namespace LordeFen.Web.Pages.Pages.Common.Master
     {
         public static readonly string auyy = string.Empty;
         public static readonly string auus = string.Empty;
-    }
-}
-
-namespace LordeFen.Web
-{
-    /// <summary>
-    /// Named SQL texts that the screens read as LordeFen.Web.Queries. Their text is not in this
-    /// repository, so each holds none.
-    /// </summary>
-    public static partial class Queries
-    {
-        public static readonly string Common_LoadCountry = string.Empty;
-        public static readonly string Common_LoadStates = string.Empty;
-        public static readonly string Common_LoadStates_ById = string.Empty;
-        public static readonly string Common_LoadLocationMainGroup = string.Empty;
-        public static readonly string Common_LoadLocationSubGroup = string.Empty;
-        public static readonly string Common_LoadLocationSubGroup_ById = string.Empty;
     }
 }

@@ -118,7 +118,7 @@ namespace LordeFen.Web.Pages.Pages.Canteen.ReportCriteria.CanteenReport
         {
             var ddlData = new List<SelectListItem>();
 
-            var lstReportDetail = new List<ReportDetail>();
+            var lstReportDetail = new List<SelectListItem>();
             // Any failure in loading or converting the reports is swallowed, and the dropdown is
             // then empty.
             try
@@ -128,8 +128,8 @@ namespace LordeFen.Web.Pages.Pages.Canteen.ReportCriteria.CanteenReport
 
                 var canteenReportList = lstReportDetail.ConvertAll(x => new SelectListItem
                 {
-                    Text = x.Name.ToString(),
-                    Value = x.Id.ToString(),
+                    Text = x.Text.ToString(),
+                    Value = x.Value.ToString(),
                     Selected = false
                 });
 
@@ -278,12 +278,12 @@ namespace LordeFen.Web.Pages.Pages.Canteen.ReportCriteria.CanteenReport
 
                 //For CheckParameter
                 reportDetailData.DataSetName2 = "CheckingParameterItemDetail";
-                reportDetailData.DataSetType = typeof(CheckingParameterItem);
+                reportDetailData.DataSetType = typeof(LordeFen.Report.Datasets.Canteen.CheckingParameterItem);
                 // The checking-parameter data is loaded separately and passed as a second dataset,
                 // beside the main stored procedure.
                 reportDetailData.DataSet2 = await CheckingParameterItemGet(CanteenId, CanteenInspectionDate);
 
-                reportDetailData.DataSetType = typeof(CanteenInspectionDetailNew);
+                reportDetailData.DataSetType = typeof(LordeFen.Report.Datasets.Canteen.CanteenInspectionDetailNew);
             }
             else if (ReportId == PantryInspectionReportId)
             {
@@ -291,7 +291,7 @@ namespace LordeFen.Web.Pages.Pages.Canteen.ReportCriteria.CanteenReport
                 reportDetailData.DataSetName = "PantryInspection";
                 ReportSProcData.Name = "[sCanteen].[pRptPantryInspectionGet]";
                 ReportSProcData.TableName = "pRptPantryInspectionGet";
-                reportDetailData.DataSetType = typeof(PantryInspection);
+                reportDetailData.DataSetType = typeof(LordeFen.Report.Datasets.Canteen.PantryInspection);
             }
 
 

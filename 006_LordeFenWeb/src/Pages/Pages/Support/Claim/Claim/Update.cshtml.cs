@@ -125,7 +125,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Claim.Claim
             {
                 strConnectionString = getconnectionstring(configuration);
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query[nameof(hdnNavId)]);
-                ScreenName = SetScreenTitle(SupportScreenId.ClaimType, strConnectionString);
+                ScreenName = SetScreenTitle((int)SupportScreenId.Other.Claim, strConnectionString);
                 GetPermission();
             }
             catch (Exception ex)
@@ -140,9 +140,9 @@ namespace LordeFen.Web.Pages.Pages.Support.Claim.Claim
         {
             try
             {
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support.Claim, PermissionType.SearchInsert);
-                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support.Claim, PermissionType.SelectUpdate);
-                AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support.Claim, PermissionType.DeleteOnly);
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support.Claim, PermissionType.Create);
+                AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support.Claim, PermissionType.Update);
+                AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support.Claim, PermissionType.Delete);
             }
             catch (Exception ex)
             {
@@ -188,7 +188,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Claim.Claim
                     hdnReferenceEmployeeId = ClaimDataList[0].ParticipantSourceId.ToString();
                     hdnParticipantSourceTypeId = ClaimDataList[0].ParticipantSourceTypeId;
                     await GetDependent();
-                    if (ClaimDataList[0].ParticipantSourceTypeId == (int)SourceTypeMasterEnums.Self)
+                    if (ClaimDataList[0].ParticipantSourceTypeId == (int)LordeFen.Core.Business.ClinicalInformationBE.ParticipantSourceTypeEnum.Employee)
                     {
                         DependentName = "0";
                     }
@@ -239,7 +239,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Claim.Claim
                 switch (lngReturnValue)
                 {
                     case 1:
-                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SupportScreenId.ClaimType, "Delete", 0, "", (int)AuditAction.Delete, 2023, false, false);
+                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SupportScreenId.Other.Claim, "Delete", 0, "", 3, 2023, false, false);
                         TempData["Message"] = "Record Deleted";
                         return RedirectToPage("./Create", new { hdnNavId = hdnNavId });
                     case -101:
@@ -287,7 +287,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Claim.Claim
                     LordeFen.Core.Business.Support.ClaimBE.Claim Claimdata = new LordeFen.Core.Business.Support.ClaimBE.Claim();
                     Claimdata.PolicyId = int.Parse(PolicyNumber);
                     Claimdata.ParticipantSourceId = long.Parse(hdnDependentNameText.ToUpper().StartsWith("SELF") ? hdnReferenceEmployeeId.ToString() : DependentName);
-                    Claimdata.ParticipantSourceTypeId = Convert.ToInt32(hdnDependentNameText.ToUpper().StartsWith("SELF") ? SourceTypeMasterEnums.Self : SourceTypeMasterEnums.Dependents);
+                    Claimdata.ParticipantSourceTypeId = Convert.ToInt32(hdnDependentNameText.ToUpper().StartsWith("SELF") ? LordeFen.Core.Business.ClinicalInformationBE.ParticipantSourceTypeEnum.Employee : LordeFen.Core.Business.ClinicalInformationBE.ParticipantSourceTypeEnum.Dependent);
                     Claimdata.ClaimTypeId = int.Parse(ClaimType);
                     Claimdata.ClaimStatusId = int.Parse(ClaimStatus);
                     Claimdata.CareTypeId = int.Parse(CareType);
@@ -304,7 +304,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Claim.Claim
                         TempData["ErrorMessage"] = "From Date should be small than To Date";
                         ddlPolicyNumber = await _Common.BindDropDownListPolicyMaster();
                         Claimdata.ParticipantSourceId = long.Parse(hdnDependentNameText.ToUpper().StartsWith("SELF") ? hdnReferenceEmployeeId.ToString() : DependentName);
-                        Claimdata.ParticipantSourceTypeId = Convert.ToInt32(hdnDependentNameText.ToUpper().StartsWith("SELF") ? SourceTypeMasterEnums.Self : SourceTypeMasterEnums.Dependents);
+                        Claimdata.ParticipantSourceTypeId = Convert.ToInt32(hdnDependentNameText.ToUpper().StartsWith("SELF") ? LordeFen.Core.Business.ClinicalInformationBE.ParticipantSourceTypeEnum.Employee : LordeFen.Core.Business.ClinicalInformationBE.ParticipantSourceTypeEnum.Dependent);
                         ddlClaimType = await _Common.BindDropDownListClaimTypeMaster();
                         ddlClaimStatus = await _Common.BindDropDownListClaimStatusMaster();
                         ddlTreatmentType = await _Common.BindDropDownListTreatmentTypeMaster();
@@ -324,7 +324,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Claim.Claim
                         TempData["ErrorMessage"] = "Claim Amount should be greater than Approved Amount";
                         ddlPolicyNumber = await _Common.BindDropDownListPolicyMaster();
                         Claimdata.ParticipantSourceId = long.Parse(hdnDependentNameText.ToUpper().StartsWith("SELF") ? hdnReferenceEmployeeId.ToString() : DependentName);
-                        Claimdata.ParticipantSourceTypeId = Convert.ToInt32(hdnDependentNameText.ToUpper().StartsWith("SELF") ? SourceTypeMasterEnums.Self : SourceTypeMasterEnums.Dependents);
+                        Claimdata.ParticipantSourceTypeId = Convert.ToInt32(hdnDependentNameText.ToUpper().StartsWith("SELF") ? LordeFen.Core.Business.ClinicalInformationBE.ParticipantSourceTypeEnum.Employee : LordeFen.Core.Business.ClinicalInformationBE.ParticipantSourceTypeEnum.Dependent);
                         ddlClaimType = await _Common.BindDropDownListClaimTypeMaster();
                         ddlClaimStatus = await _Common.BindDropDownListClaimStatusMaster();
                         ddlTreatmentType = await _Common.BindDropDownListTreatmentTypeMaster();
@@ -343,7 +343,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Claim.Claim
                         TempData["ErrorMessage"] = "Approved Amount should be greater than paid Amount";
                         ddlPolicyNumber = await _Common.BindDropDownListPolicyMaster();
                         Claimdata.ParticipantSourceId = long.Parse(hdnDependentNameText.ToUpper().StartsWith("SELF") ? hdnReferenceEmployeeId.ToString() : DependentName);
-                        Claimdata.ParticipantSourceTypeId = Convert.ToInt32(hdnDependentNameText.ToUpper().StartsWith("SELF") ? SourceTypeMasterEnums.Self : SourceTypeMasterEnums.Dependents);
+                        Claimdata.ParticipantSourceTypeId = Convert.ToInt32(hdnDependentNameText.ToUpper().StartsWith("SELF") ? LordeFen.Core.Business.ClinicalInformationBE.ParticipantSourceTypeEnum.Employee : LordeFen.Core.Business.ClinicalInformationBE.ParticipantSourceTypeEnum.Dependent);
                         ddlClaimType = await _Common.BindDropDownListClaimTypeMaster();
                         ddlClaimStatus = await _Common.BindDropDownListClaimStatusMaster();
                         ddlTreatmentType = await _Common.BindDropDownListTreatmentTypeMaster();
