@@ -84,6 +84,21 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
         Configuration = -1
     }
 
+    public enum CommonModuleId
+    {
+        Masters = -1
+    }
+
+    public enum CommonFunctionalityId
+    {
+        Masters = -1
+    }
+
+    public enum AuditReferenceType
+    {
+        Wellness = -1
+    }
+
     public enum AuditCategory
     {
         masterdataactivity = -1
@@ -132,6 +147,35 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
     public enum AssetListType
     {
         Status = -1
+    }
+
+    public enum PrivacyRequestType
+    {
+        DataRequest = -1,
+        DataDeletion = -2,
+        Grievance = -3,
+        DataUpdate = DataRequest
+    }
+
+    public enum PrivacyRequestStatus
+    {
+        All = -1,
+        PENDING = -2,
+        EDIT = -3,
+        RESPONSE_CREATED = -4,
+        Submitted = PENDING,
+        Re_Submitted = EDIT
+    }
+
+    public enum PrivacyLogUserType
+    {
+        HR = -1,
+        Participant = -2
+    }
+
+    public enum PrivacyPolicyType
+    {
+        PrivacyPolicy = -1
     }
 
     public enum UserActionFlag

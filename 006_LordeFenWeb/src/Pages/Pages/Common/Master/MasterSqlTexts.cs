@@ -56,6 +56,24 @@ namespace LordeFen.Web.Pages.Pages.Common.Master
         public static readonly string getWBeneficiaryTypeUsedInTransaction = string.Empty;
     }
 
+    public static class Query
+    {
+        public static readonly string GetLocation = string.Empty;
+        public static readonly string GetBusiness = string.Empty;
+        public static readonly string GetSubBusiness = string.Empty;
+        public static readonly string GetSublocation = string.Empty;
+        public static readonly string GetGroupsub_Location = string.Empty;
+        public static readonly string GetDepartment = string.Empty;
+        public static readonly string GetGroupsub_Department = string.Empty;
+        public static readonly string GetOccupation = string.Empty;
+        public static readonly string GetCompanyInformation = string.Empty;
+    }
+
+    public static class AppResources
+    {
+        public static readonly string ORGMST_Sp_DepartmentListGet = string.Empty;
+    }
+
     public static class ClsPage
     {
         public static readonly string auyy = string.Empty;
