@@ -219,7 +219,9 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
             OCRReader = 20700,
             OCRNew = 20741,
             TestParameterMapping = 20706,
-            LLMConfiguration = 20886
+            LLMConfiguration = 20886,
+            CommonReport = -1,
+            ExaminationStatusReport = -2
         }
         /// <summary>
         /// ExaminationSetup.Diagnosis is 1067, but Examination.Diagnosis is 1063. The shared name

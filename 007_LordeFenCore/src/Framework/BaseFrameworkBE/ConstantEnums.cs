@@ -545,7 +545,13 @@ public enum ReportType
     PmrGridViewer = -1,
     Crystal = -2,
     pdf = PDF,
-    Pdf = PDF
+    Pdf = PDF,
+    A4 = -21,
+    HTML = -22,
+    ReportCriteria = -23,
+    System = -24,
+    Examination = -25,
+    OtherExaminationReports = -26
 }
 
 /// <summary>

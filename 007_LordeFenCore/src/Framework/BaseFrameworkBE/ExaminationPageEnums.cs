@@ -94,3 +94,13 @@ namespace LordeFen.Core.Data
         public static Scripts GetConnectionString() => new Scripts();
     }
 }
+
+namespace LordeFen.Core.Framework.BaseFrameworkBE
+{
+    public enum LogSeverity { Information = -1 }
+}
+
+namespace LordeFen.Core
+{
+    public enum LogAction { View = -1 }
+}

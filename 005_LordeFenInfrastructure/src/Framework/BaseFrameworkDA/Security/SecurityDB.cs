@@ -1,6 +1,7 @@
 using System.Data;
 using LordeFen.Core;
 using LordeFen.Core.Common;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using Microsoft.Data.SqlClient;
 using Microsoft.Extensions.Options;
@@ -69,13 +70,13 @@ namespace LordeFen.Infrastructure.Framework.BaseFrameworkDA.Security
                 clOnnObj.GetSqlParam("@rOrgId", SqlDbType.Int, orgId.ToString()));
         }
 
-        public List<SelectListItem> GetReportDropDownData(long UserId, int ReportGroupId)
+        public List<ReportDetail> GetReportDropDownData(long UserId, int ReportGroupId)
         {
-            List<SelectListItem> items = new List<SelectListItem>();
+            List<ReportDetail> items = new List<ReportDetail>();
             try
             {
-                clOnnObj.customMapper<SelectListItem>(new Dictionary<string, string> { { "ReportId", "Value" }, { "ReportTitle", "Text" } });
-                items = clOnnObj.ExecuteSQLAsync<SelectListItem>("[sSecurity].[pReportGet]", CommandType.StoredProcedure,
+                clOnnObj.customMapper<ReportDetail>(new Dictionary<string, string> { { "ReportId", "Id" }, { "ReportTitle", "Name" } });
+                items = clOnnObj.ExecuteSQLAsync<ReportDetail>("[sSecurity].[pReportGet]", CommandType.StoredProcedure,
                     clOnnObj.GetSqlParam("@rUserId", SqlDbType.Int, UserId.ToString()),
                     clOnnObj.GetSqlParam("@rReportGroupId", SqlDbType.Int, ReportGroupId.ToString())).Result.ToList();
             }

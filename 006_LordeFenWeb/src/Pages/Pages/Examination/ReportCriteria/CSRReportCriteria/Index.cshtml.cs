@@ -147,7 +147,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.CSRReportCriteria
                 // The connection settings are taken from configuration here, replacing the ones
                 // injected into the constructor. Every data-access helper below reads this field.
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(ClinicalInformationScreenId.Examination, strConnectionString);
+                ScreenName = SetScreenTitle(ClinicalInformationScreenId.Examination.CSRList, strConnectionString);
                 Configuration = configuration;
 
                 // The constructor cannot await, so it blocks on the department list until it has

@@ -151,7 +151,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.CaseSummaryReportC
                 // The connection string is read from configuration here. The injected options go
                 // only to the base constructor.
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(BaseFrameworkBE.ClinicalInformationScreenId.Examination, strConnectionString);               
+                ScreenName = SetScreenTitle(BaseFrameworkBE.ClinicalInformationScreenId.Examination.CaseSummeryReport, strConnectionString);               
             }
             catch (Exception ex)
             {
@@ -457,7 +457,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.CaseSummaryReportC
                 // result.
                 if (LordeFen.Core.Common.Common.CheckDsIsNull(DataSetObject))
                 {
-                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.ClinicalInformationScreenId.Examination, "Export", 0, "", 3, (int)BaseFrameworkBE.ModuleId.ClincalInformation, false, false);
+                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.ClinicalInformationScreenId.Examination.CaseSummeryReport, "Export", 0, "", 3, (int)BaseFrameworkBE.ModuleId.ClincalInformation, false, false);
                 }
                 #endregion [SqlParam and Execute DataSet]
             }

@@ -234,7 +234,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.CommonReportCriter
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(ClinicalInformationScreenId.Examination, strConnectionString);
+                ScreenName = SetScreenTitle(ClinicalInformationScreenId.Examination.CommonReport, strConnectionString);
 
                 Configuration = configuration;
 

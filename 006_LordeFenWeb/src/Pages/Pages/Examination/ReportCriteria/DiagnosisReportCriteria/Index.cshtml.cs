@@ -175,7 +175,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.DiagnosisReportCri
                 this.strConnectionString = this.getconnectionstring(configuration);
                 // The title is looked up with the injected connection options, not the ones just
                 // read from configuration.
-                ScreenName = SetScreenTitle(ClinicalInformationScreenId.Examination, _strConnectionString);
+                ScreenName = SetScreenTitle(ClinicalInformationScreenId.Examination.DiagnosisReport, _strConnectionString);
                 this.Configuration = configuration;
                 // Configuration must already be assigned here, because the commonFunction getter
                 // passes it into each new CommonFunction. The call blocks on .Result because a
@@ -251,7 +251,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.DiagnosisReportCri
                 Result = await commonFunction.GetReportDetail(reportDetailData, Report);
                 // The audit entry is written only after the report has been produced, so a failed
                 // request is never logged as viewed.
-                await AuditHelper.CreateAuditActivityLog(SessionHelper.SecuritySession.UserProfile.OrgId, SessionHelper.SecuritySession.UserProfile.UserId, SessionHelper.SecuritySession.UserProfile.SessionId, (int)ClinicalInformationScreenId.Examination, "View Report", 0, "View Report", (int)LogSeverity.Information, (int)Core.LogAction.View, false, false);
+                await AuditHelper.CreateAuditActivityLog(SessionHelper.SecuritySession.UserProfile.OrgId, SessionHelper.SecuritySession.UserProfile.UserId, SessionHelper.SecuritySession.UserProfile.SessionId, (int)ClinicalInformationScreenId.Examination.DiagnosisReport, "View Report", 0, "View Report", (int)LogSeverity.Information, (int)Core.LogAction.View, false, false);
 
             }
             catch (Exception ex)

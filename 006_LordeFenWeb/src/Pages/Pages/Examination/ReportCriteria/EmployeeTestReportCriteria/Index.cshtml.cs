@@ -107,7 +107,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.EmployeeTestReport
             {
                 strConnectionString = this.getconnectionstring(configuration);
                 Configuration = configuration;
-                this.ScreenName = this.SetScreenTitle(LordeFen.Core.Framework.BaseFrameworkBE.ClinicalInformationScreenId.Diagnostic, strConnectionString);
+                this.ScreenName = this.SetScreenTitle(LordeFen.Core.Framework.BaseFrameworkBE.ClinicalInformationScreenId.Diagnostic.TestReport, strConnectionString);
                 // .Result blocks the constructor until the department groups have loaded.
                 this.ddlDepatmentGroup = commonFunction.BindDropDownList().Result;
                 // A missing hdnNavId query value converts to 0. A non-numeric value throws, and
@@ -237,7 +237,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.EmployeeTestReport
 
             // The audit entry is written only after the report detail has been built. Any
             // exception thrown earlier in this handler is not caught, so no view is logged for it.
-            await AuditHelper.CreateAuditActivityLog(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId, LordeFen.SessionHelper.SecuritySession.UserProfile.UserId, LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId, (int)LordeFen.Core.Framework.BaseFrameworkBE.ClinicalInformationScreenId.Diagnostic, "View Report", 0, "View Report", 3, 2023, false, false, null);
+            await AuditHelper.CreateAuditActivityLog(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId, LordeFen.SessionHelper.SecuritySession.UserProfile.UserId, LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId, (int)LordeFen.Core.Framework.BaseFrameworkBE.ClinicalInformationScreenId.Diagnostic.TestReport, "View Report", 0, "View Report", 3, 2023, false, false, null);
 
             return new JsonResult(Result);
         }

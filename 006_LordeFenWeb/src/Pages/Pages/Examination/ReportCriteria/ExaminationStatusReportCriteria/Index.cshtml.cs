@@ -205,7 +205,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ExaminationStatusR
                 // The page's own connection settings come from configuration. The base class still
                 // gets the injected options.
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(ClinicalInformationScreenId.Examination, strConnectionString);
+                ScreenName = SetScreenTitle(ClinicalInformationScreenId.Examination.ExaminationStatusReport, strConnectionString);
                 Configuration = configuration;
                 // Configuration must already be assigned above, because commonFunction builds a
                 // new CommonFunction from it on every access. The .Result blocks the constructor

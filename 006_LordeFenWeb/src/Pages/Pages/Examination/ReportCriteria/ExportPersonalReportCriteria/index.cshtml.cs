@@ -231,7 +231,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ExportPersonalRepo
                 // This must come first, because the screen title, commonFunction and every
                 // data-access getter read strConnectionString.
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(Core.Framework.BaseFrameworkBE.ClinicalInformationScreenId.Examination, strConnectionString);
+                ScreenName = SetScreenTitle(Core.Framework.BaseFrameworkBE.ClinicalInformationScreenId.Examination.ExportPersonalDetailReport, strConnectionString);
                 ddlDepatmentGroup = commonFunction.BindDropDownList().Result;
                 // Read from the query string on every request, POSTs included.
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
@@ -472,7 +472,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ExportPersonalRepo
                     // rows or fails is still logged. It is skipped when there is no user profile.
                     await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId,
                     SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId,
-                    (int)Core.Framework.BaseFrameworkBE.ClinicalInformationScreenId.Examination, "Export", 0, "", 3,
+                    (int)Core.Framework.BaseFrameworkBE.ClinicalInformationScreenId.Examination.ExportPersonalDetailReport, "Export", 0, "", 3,
                     (int)Core.Framework.BaseFrameworkBE.AuditActionType.View, false, false, null);
 
                 }

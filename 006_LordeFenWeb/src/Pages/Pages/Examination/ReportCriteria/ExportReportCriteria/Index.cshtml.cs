@@ -204,7 +204,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ExportReportCriter
                 // anything else, because ScreenName, commonFunction and the other helper
                 // properties all read this field when they are built.
                 this.strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(ClinicalInformationScreenId.Examination, strConnectionString);
+                ScreenName = SetScreenTitle(ClinicalInformationScreenId.Examination.ExportReports, strConnectionString);
                 Configuration = configuration;
                 // Configuration must be assigned first, since commonFunction reads it. This list
                 // is filled each time the page model is created, and the call blocks on .Result.
@@ -351,7 +351,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ExportReportCriter
             {
                 // The audit entry is written before the export starts, and only when a user
                 // profile is present.
-                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)ClinicalInformationScreenId.Examination, "Export", 0, "", 3, 2023);
+                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)ClinicalInformationScreenId.Examination.ExportReports, "Export", 0, "", 3, 2023);
             }
             CommonExportController xCommonExportController1 = new CommonExportController(strConnectionString, _AppSetting, hubContext, Configuration, _ContextAccessor);
             LordeFen.Core.Business.ClinicalInformationBE.Examination obj = GetSearchParameter(_tempPara);

@@ -237,7 +237,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.GeneralTemplateRep
             // _localizer null.
             try
             {
-                ScreenName = base.SetScreenTitle(ClinicalInformationScreenId.Examination, strConnectionString);
+                ScreenName = base.SetScreenTitle(ClinicalInformationScreenId.Examination.GeneralTemplateReport, strConnectionString);
                 strConnectionString = base.getconnectionstring(configuration);
                 Configuration = configuration;
                 // Constructors cannot await, so .Result blocks until the list has loaded.
@@ -344,7 +344,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.GeneralTemplateRep
                 // The audit entry is written only after the report has been produced. A failed
                 // build therefore logs no view.
                 await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId,
-                  Convert.ToInt32(ClinicalInformationScreenId.Examination), "View Report", Convert.ToInt64("0"), "View Report", 3, 2023);
+                  Convert.ToInt32(ClinicalInformationScreenId.Examination.GeneralTemplateReport), "View Report", Convert.ToInt64("0"), "View Report", 3, 2023);
             }
             catch (Exception ex)
             {

@@ -72,7 +72,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.PulmonaryReportCri
                 // so it has to be set first.
                 strConnectionString = getconnectionstring(configuration);
                 // This needs strConnectionString, so it must come after the line above.
-                ScreenName = SetScreenTitle(LordeFen.Core.Framework.BaseFrameworkBE.ClinicalInformationScreenId.Examination, strConnectionString);
+                ScreenName = SetScreenTitle(LordeFen.Core.Framework.BaseFrameworkBE.ClinicalInformationScreenId.Examination.PulmonaryReport, strConnectionString);
                 // commonFunction passes this.Configuration to each new CommonFunction, so
                 // Configuration must be assigned before the next line uses it.
                 Configuration = configuration;
@@ -382,7 +382,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.PulmonaryReportCri
             // The audit entry is written only after the report call returns. This method has no
             // catch, so a failure in either call reaches the framework and no audit row is
             // written.
-            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)ClinicalInformationScreenId.Examination, "View Report", 0, "View Report", 3, 2023);
+            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)ClinicalInformationScreenId.Examination.PulmonaryReport, "View Report", 0, "View Report", 3, 2023);
             return new JsonResult(result);
         }
 

@@ -91,7 +91,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ServiceCostAnalysi
             {
                 strConnectionString = getconnectionstring(configuration);
                 Configuration = configuration;
-                ScreenName = SetScreenTitle(ClinicalInformationScreenId.Examination, strConnectionString);
+                ScreenName = SetScreenTitle(ClinicalInformationScreenId.Examination.ServiceCostAnalysis, strConnectionString);
                 ddlDepatmentGroup = commonFunction.BindDropDownList().Result;
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
                 env = hostingEnvironment;
@@ -236,7 +236,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ServiceCostAnalysi
             GetReportDetail(reportDetail, Report, FromDate, ToDate, Service, ExaminationType, Round, IsObsolete);
             reportDetail.ViewMode = ViewMode;
             var Result = await commonFunction.GetReportDetail(reportDetail, Report);
-            await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)ClinicalInformationScreenId.Examination
+            await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)ClinicalInformationScreenId.Examination.ServiceCostAnalysis
               , "View Report", 0, "View Report", 3, 2023, false);
             return new JsonResult(Result);
         }

@@ -300,7 +300,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.VisionReportCriter
 
         private List<SelectListItem> LoadReportViewModeDropDownList()
         {
-            LordeFen.Report.Core.StaticModels.StaticDataHelper obj = new LordeFen.Report.Core.StaticModels.StaticDataHelper();
+            StaticDataHelper obj = new StaticDataHelper();
             List<SelectListItem> items = new List<SelectListItem>();
 
             items = obj.FillReportViewModeDropDownList();
