@@ -433,13 +433,17 @@ public static class MISScreenId
         CompareDiagnosis = 20499,
         LSDDiagnosisSearch = 20536,
         LSDSearch = 20538,
-        LSDDashBoard = 20539
+        LSDDashBoard = 20539,
+        DiagnosisTrackerDisplay = HealthTrackerDisplay,
+        DiagnosisTrackerTipImport = DiagnosistrackerImport,
+        EmployeeHealthAnalysisHierarchy = EmployeeHealthAnalysis
 
     }
 
     public enum Master
     {
         HealthIndexParameterMaster = 9091,
+        HealthIndexParameter = HealthIndexParameterMaster,
     }
 
     public enum Report
@@ -499,6 +503,18 @@ public enum PermissionType
     Edit = Update,
     View = Read,
     Review = Read,
+    EditCreate = Create,
+    Save = Update,
+    Write = Update,
+    EditPermission = Update,
+    EDIT = Update,
+    NEW = Create,
+    EXECUTE = Execute,
+    Use = Execute,
+    isLoad = Read,
+    isAdd = Create,
+    isModify = Update,
+    isDelete = Delete,
     // Names under which the Examination and ExaminationSetup pages ask for them.
     CreateRecord = Create,
     Creation = Create,
@@ -508,10 +524,17 @@ public enum PermissionType
     DeleteDataInEditView = Delete,
     ModifyInformation = Update,
     EditDataInEditView = Update,
-    Save = Update,
     Post = -101,
     SuperUser = -102,
-    DeleteSessionData = -103
+    DeleteSessionData = -103,
+    Allow = Create,
+    UpdateDelete = Update,
+    DeleteDocument = Delete,
+    CompareDignosis_List = Read,
+    Viewable = Read,
+    Editable = Update,
+    Deletable = Delete,
+    Creatable = Create,
 }
 public enum LLMEnum
 {
@@ -544,6 +567,8 @@ public enum ReportType
     H,
     PmrGridViewer = -1,
     Crystal = -2,
+    View = -5,
+    Tabular = -7,
     pdf = PDF,
     Pdf = PDF,
     A4 = -21,

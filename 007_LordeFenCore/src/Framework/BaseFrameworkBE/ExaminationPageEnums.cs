@@ -19,10 +19,17 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
 
     public enum BaseScreenId { Examination = -1 }
 
+    /// <summary>
+    /// The audit log's activity words.
+    /// </summary>
     public static class AuditActions
     {
+        public const string View = "View";
+        public const string Search = "Search";
+        public const string Create = "Create";
         public const string Update = "Update";
         public const string Delete = "Delete";
+        public const string Save = "Save";
     }
 
     public enum AuditLogClassType { ModuleWise = -1 }

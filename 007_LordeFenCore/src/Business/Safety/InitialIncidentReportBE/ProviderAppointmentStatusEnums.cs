@@ -24,6 +24,8 @@ namespace LordeFen.Core.Business.Safety.InitialIncidentReportBE
             Cancelled = Canceled,
             Completed = -1,
             Incomplete = -2,
+            New = Requested,
+            Booked = Confirmed,
         }
     }
 }
