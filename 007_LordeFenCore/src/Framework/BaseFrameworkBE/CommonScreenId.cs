@@ -66,7 +66,8 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
             MasterSetup= 20541,
             FormParameterSetup=20559,
             ConsentForm=20634,
-            BulkSubgroupAdd = -1
+            BulkSubgroupAdd = -1,
+            Examination_HealthCardReportCriteria = HealthCardReport
         }
 
     }

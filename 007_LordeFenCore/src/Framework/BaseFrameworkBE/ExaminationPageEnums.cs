@@ -111,3 +111,10 @@ namespace LordeFen.Core
 {
     public enum LogAction { View = -1 }
 }
+
+namespace LordeFen.Core.Framework.BaseFrameworkBE
+{
+    public enum CommonFormName { VIEW = -1 }
+
+    public enum CommonEventId { HealthCardReportCriteria_View_Report = -1 }
+}

@@ -76,7 +76,8 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
 
     public enum ModuleId
     {
-        FinancialManagement = -1
+        FinancialManagement = -1,
+        ClincalInformation = -2
     }
 
     public enum SubModuleId

@@ -1,7 +1,6 @@
 using System.Data;
 using LordeFen.Core;
 using LordeFen.Core.Common;
-using LordeFen.Core.Framework.BaseFrameworkBE;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using Microsoft.Data.SqlClient;
 using Microsoft.Extensions.Options;
@@ -70,13 +69,13 @@ namespace LordeFen.Infrastructure.Framework.BaseFrameworkDA.Security
                 clOnnObj.GetSqlParam("@rOrgId", SqlDbType.Int, orgId.ToString()));
         }
 
-        public List<ReportDetail> GetReportDropDownData(long UserId, int ReportGroupId)
+        public List<SelectListItem> GetReportDropDownData(long UserId, int ReportGroupId)
         {
-            List<ReportDetail> items = new List<ReportDetail>();
+            List<SelectListItem> items = new List<SelectListItem>();
             try
             {
-                clOnnObj.customMapper<ReportDetail>(new Dictionary<string, string> { { "ReportId", "Id" }, { "ReportTitle", "Name" } });
-                items = clOnnObj.ExecuteSQLAsync<ReportDetail>("[sSecurity].[pReportGet]", CommandType.StoredProcedure,
+                clOnnObj.customMapper<SelectListItem>(new Dictionary<string, string> { { "ReportId", "Value" }, { "ReportTitle", "Text" } });
+                items = clOnnObj.ExecuteSQLAsync<SelectListItem>("[sSecurity].[pReportGet]", CommandType.StoredProcedure,
                     clOnnObj.GetSqlParam("@rUserId", SqlDbType.Int, UserId.ToString()),
                     clOnnObj.GetSqlParam("@rReportGroupId", SqlDbType.Int, ReportGroupId.ToString())).Result.ToList();
             }

@@ -13,5 +13,8 @@ namespace LordeFen.Infrastructure.Helper
 
         public static Task CreateAuditActivityLog(int orgId, long userId, string sessionId, int activityId, string activityType, string description, long recordId, int module, int action)
             => CreateAuditActivityLog(orgId, userId, sessionId, activityId, activityType, recordId, description, module, action);
+
+        public static Task CreateAuditActivityLog(int OrgId, long UserId, string SessionId, int ScreenId, string Activity, long RecordSourceId, string RecordDetail, int OSType, int SourceTypeId, bool _IsEnable, bool isMobile, object _hubContext)
+            => CreateAuditActivityLog(OrgId, UserId, SessionId, ScreenId, Activity, RecordSourceId, RecordDetail, OSType, SourceTypeId, _IsEnable, isMobile);
     }
 }

@@ -6,6 +6,7 @@ using LordeFen.Core.Common;
 using Microsoft.Data.SqlClient;
 using LordeFen.SessionHelper;
 using Serilog;
+using ClinicalInformationBE = LordeFen.Core.Business.ClinicalInformationBE;
 
 namespace LordeFen.Web.Pages.Pages.Examination.MisExaminationDashboard;
 
@@ -38,7 +39,7 @@ public partial class IndexModel : MasterPageModel
             TempData["MISExaminitionReportDetails"] = _str;
             return await Task.Run(() =>
             {
-                var data = new fr<bool>(true);
+                var data = new ApiResult<bool>(true);
                 return new JsonResult(data);
             });
         }
@@ -47,7 +48,7 @@ public partial class IndexModel : MasterPageModel
             Log.Error(exc, exc.Message);
             return await Task.Run(() =>
             {
-                var data = new fr<bool>(false);
+                var data = new ApiResult<bool>(false);
                 return new JsonResult(data);
             });
         }

@@ -194,7 +194,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.CSRReportCriteria
         public List<SelectListItem> GetReportDropDownData()
         {
             List<SelectListItem> lstDropDown = new List<SelectListItem>();
-            List<ReportDetail> reportdetail = new List<ReportDetail>();
+            List<SelectListItem> reportdetail = new List<SelectListItem>();
             try
             {
                 // The report list depends on the current user, so it is never cached here.
@@ -203,8 +203,8 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.CSRReportCriteria
                 {
                     return new SelectListItem()
                     {
-                        Text = a.Name.ToString(),
-                        Value = a.Id.ToString(),
+                        Text = a.Text,
+                        Value = a.Value,
                         Selected = false
                     };
                 });

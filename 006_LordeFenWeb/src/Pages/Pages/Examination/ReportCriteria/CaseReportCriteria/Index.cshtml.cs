@@ -227,7 +227,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.CaseReportCriteria
         public List<SelectListItem> LoadReportDropDown()
         {
             List<SelectListItem> lstStatusDetails = new List<SelectListItem>();
-            List<ReportDetail> objReport = new List<ReportDetail>();
+            List<SelectListItem> objReport = new List<SelectListItem>();
 
             try
             {
@@ -238,8 +238,8 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.CaseReportCriteria
                 {
                     return new SelectListItem()
                     {
-                        Text = a.Name.ToString(),
-                        Value = a.Id.ToString(),
+                        Text = a.Text,
+                        Value = a.Value,
                         Selected = false
                     };
                 });

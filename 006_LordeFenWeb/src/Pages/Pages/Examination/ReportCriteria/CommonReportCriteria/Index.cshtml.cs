@@ -276,7 +276,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.CommonReportCriter
         {
             List<SelectListItem> rerportLoadBOEList = new List<SelectListItem>();
 
-            List<ReportDetail> ReportDetailList = new List<ReportDetail>();
+            List<SelectListItem> ReportDetailList = new List<SelectListItem>();
             try
             {
                 // Reads the user id from the session. A missing profile throws here and ends up as
@@ -289,8 +289,8 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.CommonReportCriter
                 {
                     return new SelectListItem()
                     {
-                        Text = a.Name.ToString(),
-                        Value = a.Id.ToString(),
+                        Text = a.Text,
+                        Value = a.Value,
                         Selected = false
                     };
                 });

@@ -245,7 +245,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ExaminationStatusR
         public List<SelectListItem> LoadReportDropDown()
         {
             List<SelectListItem> items = [];
-            List<ReportDetail> list = [];
+            List<SelectListItem> list = [];
             try
             {
                 list = SecurityServiceClient.GetReportDropDownData(SecuritySession.UserProfile.UserId, 9);
@@ -253,8 +253,8 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ExaminationStatusR
                 {
                     return new SelectListItem()
                     {
-                        Text = a.Name.ToString(),
-                        Value = a.Id.ToString(),
+                        Text = a.Text,
+                        Value = a.Value,
                         Selected = false
                     };
                 });

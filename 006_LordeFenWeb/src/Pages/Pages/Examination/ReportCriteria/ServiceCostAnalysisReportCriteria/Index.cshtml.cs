@@ -109,14 +109,14 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ServiceCostAnalysi
         public List<SelectListItem> LoadReportDropDown()
         {
             var lstResult = new List<SelectListItem>();
-            var lst = new List<ReportDetail>();
+            var lst = new List<SelectListItem>();
             try
             {
                 lst = SecurityServiceClient.GetReportDropDownData(SecuritySession.UserProfile.UserId, 27);
 
                 var lstReportDetail = lst.ConvertAll(a =>
                 {
-                    return new SelectListItem() { Text = a.Name.ToString(), Value = a.Id.ToString(), Selected = false };
+                    return new SelectListItem() { Text = a.Text, Value = a.Value, Selected = false };
                 });
 
                 return lstReportDetail;

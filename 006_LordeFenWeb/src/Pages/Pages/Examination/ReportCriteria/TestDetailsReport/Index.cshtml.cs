@@ -700,7 +700,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.TestDetailsReport
         public List<SelectListItem> LoadReportDropDown()
         {
             List<SelectListItem> selectListItems = new List<SelectListItem>();
-            List<ReportDetail> reportDetails = new List<ReportDetail>();
+            List<SelectListItem> reportDetails = new List<SelectListItem>();
             try
             {
                 reportDetails = SecurityServiceClient.GetReportDropDownData(SessionHelper.SecuritySession.UserProfile.UserId, 40);
@@ -709,8 +709,8 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.TestDetailsReport
                 {
                     return new SelectListItem()
                     {
-                        Text = a.Name.ToString(),
-                        Value = a.Id.ToString(),
+                        Text = a.Text,
+                        Value = a.Value,
                         Selected = false
                     };
                 });
