@@ -104,6 +104,18 @@ namespace LordeFen.Web.Controllers
         public async Task<JsonResult> LoadDropDownRoundListForFilter(object Obj) => new JsonResult(await Lookup("sExamination.tSetupMaster", "SetupGroupId", SelectedId(Obj)));
 
         /// <summary>
+        /// The rounds (setups) of the searched examination type.
+        /// </summary>
+        [NonAction]
+        public Task<List<SelectListItem>> LoadDropDownsExaminationRound(LordeFen.Core.Business.ClinicalInformationBE.Examination search) => Lookup("sExamination.tSetupMaster", "MainTypeId", search.TypeId);
+
+        /// <summary>
+        /// The tests of the organisation (the search does not narrow them).
+        /// </summary>
+        [NonAction]
+        public Task<List<SelectListItem>> LoadDropDownsExaminationTest(LordeFen.Core.Business.ClinicalInformationBE.Examination search) => Lookup("sOrderEntry.tTestMaster", null, 0);
+
+        /// <summary>
         /// Rounds (setups) of a round group, or the setup categories of an examination type.
         /// </summary>
         [NonAction]

@@ -1154,6 +1154,11 @@ namespace LordeFen.Core.Common
         }
 
         /// <summary>
+        /// A posted value as a number; 0 when it is missing or not a number.
+        /// </summary>
+        public int getIntValue(object value) => int.TryParse(Convert.ToString(value), out int number) ? number : 0;
+
+        /// <summary>
         /// Query texts the screens read by name. Their text is not in this repository.
         /// </summary>
         public static class clConstants

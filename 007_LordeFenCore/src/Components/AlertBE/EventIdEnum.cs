@@ -6,5 +6,6 @@ namespace LordeFen.Core.Components.AlertBE
     public enum EventIdEnum
     {
         Send_HealthReportToEmployee = 1,
+        EVE_CLINICAL_ACTIVITY_LOG = -1,
     }
 }

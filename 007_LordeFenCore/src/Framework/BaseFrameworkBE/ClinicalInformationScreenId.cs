@@ -221,7 +221,8 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
             TestParameterMapping = 20706,
             LLMConfiguration = 20886,
             CommonReport = -1,
-            ExaminationStatusReport = -2
+            ExaminationStatusReport = -2,
+            ExaminationDashboard = MISExaminationDashboard
         }
         /// <summary>
         /// ExaminationSetup.Diagnosis is 1067, but Examination.Diagnosis is 1063. The shared name

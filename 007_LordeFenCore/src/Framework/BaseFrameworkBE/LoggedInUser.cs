@@ -80,5 +80,9 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
 		public bool IsCoachPortal { get; set; }
 		public string LoginUser => UserId.ToString();
 		public int UserGroupID => RoleId;
+		/// <summary>
+		/// The user's line-of-business code ("VAC" switches the pulmonary criteria to test categories); empty when none is set.
+		/// </summary>
+		public string ApplicationCodeLob { get; set; } = string.Empty;
 	}
 }

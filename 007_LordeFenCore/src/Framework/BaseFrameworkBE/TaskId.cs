@@ -933,6 +933,8 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
             AIInsight = 21026,
             EmployeeCountBasedOnVisitTypeWise = 21088,
             EmployeeCountBasedOnShiftWise = 21089,
+            VisitType = EmployeeCountBasedOnVisitTypeWise,
+            Shift = EmployeeCountBasedOnShiftWise,
         }
         public enum OrderEntry
         {

@@ -40,6 +40,35 @@ namespace LordeFen.Web.Pages.Pages.Common
 
         public Task<List<SelectListItem>> LoadDropDownsEmployeeSubType(int employeeTypeId) => BindChildren("sHrm.tEmployeeSubTypeMaster", "EmployeeTypeId", employeeTypeId);
 
+        public Task<List<SelectListItem>> LoadDropDownsVertical(int sectorId) => BindChildren("sHrm.tVerticalMaster", "SectorId", sectorId);
+
+        public Task<List<SelectListItem>> LoadDropDownsCompanyGroup(int verticalId) => BindChildren("sHrm.tCompanyGroupMaster", "VerticalId", verticalId);
+
+        public Task<List<SelectListItem>> LoadDropDownsDepartmentMaster(int departmentGroupId) => BindChildren("sCommon.tOrganizationDepartmentMaster", "DepartmentGroupId", departmentGroupId);
+
+        public Task<List<SelectListItem>> LoadDropDownsEmployeeTypeMaster(int employeeTypeGroupId) => BindChildren("sHrm.tEmployeeTypeMaster", "EmployeeTypeGroupId", employeeTypeGroupId);
+
+        /// <summary>
+        /// The companies under the chosen sector, vertical and company group (0 leaves a level open).
+        /// </summary>
+        public Task<List<SelectListItem>> LoadDropDownsEmployeeCompanyMaster(int sectorId, int verticalId = 0, int companyGroupId = 0)
+            => BindDropDown("SELECT Id AS Value, Title AS Text FROM sHrm.tEmployeeCompanyMaster WHERE IsObsolete = @rIsObsolete AND OrgId = @rOrgId"
+                + " AND (@rSectorId = 0 OR SectorId = @rSectorId) AND (@rVerticalId = 0 OR VerticalId = @rVerticalId) AND (@rCompanyGroupId = 0 OR CompanyGroupId = @rCompanyGroupId) ORDER BY Title",
+                clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.Bit, false.ToString()),
+                clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, SecuritySession.UserProfile.OrgId.ToString()),
+                clConnObj.GetSqlParam("@rSectorId", SqlDbType.Int, sectorId.ToString()),
+                clConnObj.GetSqlParam("@rVerticalId", SqlDbType.Int, verticalId.ToString()),
+                clConnObj.GetSqlParam("@rCompanyGroupId", SqlDbType.Int, companyGroupId.ToString()));
+
+        /// <summary>
+        /// The designations of a function; the grade and the chosen designation do not narrow them.
+        /// </summary>
+        public Task<List<SelectListItem>> LoadDropDownsEmployeeDesignationMasterbyFunction(int functionId, int gradeId, int designationId) => BindChildren("sHrm.tEmployeeDesignationMaster", "FunctionId", functionId);
+
+        public Task<List<SelectListItem>> LoadDropDownsEmployeeSubTypeMasterbyEmployeeTypeGroup(int employeeTypeGroupId, int employeeSubTypeId) => BindChildren("sHrm.tEmployeeSubTypeMaster", "EmployeeTypeGroupId", employeeTypeGroupId);
+
+        public Task<List<SelectListItem>> LoadDropDownsEmployeeTypeMasterByEmployeeTypeGroup(int employeeTypeGroupId, int employeeTypeId) => BindChildren("sHrm.tEmployeeTypeMaster", "EmployeeTypeGroupId", employeeTypeGroupId);
+
         /// <summary>
         /// The user's store locations of one type (2: sub-locations) in the current location.
         /// </summary>

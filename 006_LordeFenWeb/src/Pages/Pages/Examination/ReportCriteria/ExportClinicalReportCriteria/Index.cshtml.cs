@@ -14,6 +14,7 @@ using LordeFen.SessionHelper;
 using LordeFen.Web.Pages.Pages.Common;
 using System.ComponentModel.DataAnnotations;
 using System.Data;
+using LordeFen.Core.Components.AlertBE;
 
 namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ExportClinicalReportCriteria
 {
