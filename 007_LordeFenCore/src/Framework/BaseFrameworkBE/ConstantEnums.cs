@@ -535,6 +535,9 @@ public enum PermissionType
     Editable = Update,
     Deletable = Delete,
     Creatable = Create,
+    R = Read,
+    D = Delete,
+    Search = 5,
 }
 public enum LLMEnum
 {
@@ -576,7 +579,12 @@ public enum ReportType
     ReportCriteria = -23,
     System = -24,
     Examination = -25,
-    OtherExaminationReports = -26
+    OtherExaminationReports = -26,
+    QlikView = -2,
+    Matrix = -3,
+    Standard = -4,
+    DevExpress = -6,
+    StockInwardRequst = -8
 }
 
 /// <summary>
@@ -590,5 +598,6 @@ public enum ReportOrientation
     P = Portrait,
     Horizontal = Landscape,
     Portarait = Portrait,
-    Potrait = Portrait
+    Potrait = Portrait,
+    None = Portrait
 }

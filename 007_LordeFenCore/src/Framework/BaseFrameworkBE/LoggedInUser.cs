@@ -80,6 +80,7 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
 		public bool IsCoachPortal { get; set; }
 		public string LoginUser => UserId.ToString();
 		public int UserGroupID => RoleId;
+		public int EmployeeId { get; set; }
 		/// <summary>
 		/// The user's line-of-business code ("VAC" switches the pulmonary criteria to test categories); empty when none is set.
 		/// </summary>

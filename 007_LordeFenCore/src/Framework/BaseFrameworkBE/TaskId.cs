@@ -1163,6 +1163,7 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
             AdditionalFieldSetup = 20939,
             ChangesLogs_Task = ChangesLogs,
             AssignPermissions = AssignPermission,
+            UserFavouriteMaster_Create = FavoriteScreenMaster,
         }
         public enum StockTakeCycle
         {
@@ -1247,6 +1248,7 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
             DriverMaster = 20953,
             DocumentList=21031,
             BioMedicalWasteDashboardDashlet = -1,
+            AddOtherTask = -1,
         }
         public enum Tax
         {

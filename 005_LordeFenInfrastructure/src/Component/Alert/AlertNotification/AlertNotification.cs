@@ -39,6 +39,14 @@ namespace LordeFen.Infrastructure.Component.Alert.AlertNotification
             return AlertRequest(OrgId).SendSMS(ds, SourceEvent, EventId);
         }
 
+        /// <summary>
+        /// Sends rows whose MsgText is written in another language than English: the gateway takes the text as it stands.
+        /// </summary>
+        public Task<StatusInfo> SendSMSToOtherLanguage(DataSet ds, string SourceEvent, int EventId, int OrgId, long UserId)
+        {
+            return AlertRequest(OrgId).SendSMS(ds, SourceEvent, EventId);
+        }
+
         public Task<StatusInfo> SendEmail(DataSet ds, string SourceEvent, int EventId, int OrgId, long UserId)
         {
             return AlertRequest(OrgId).SendEmail(ds, SourceEvent, EventId);
@@ -67,6 +75,26 @@ namespace LordeFen.Infrastructure.Component.Alert.AlertNotification
                     new List<LordeFen.Core.Business.CommunicationBE.Notification> { notification }, new LordeFen.Core.Business.CommunicationBE.NotificationDetail(), 0, string.Empty);
             }
             return statusInfo;
+        }
+
+        /// <summary>
+        /// The SMS credit that the gateway's credit URL answers (the first number in its reply),
+        /// or -101 when the gateway cannot be reached.
+        /// </summary>
+        public async Task<int> GetSMSCredit(string creditUrl, string senderId)
+        {
+            try
+            {
+                using var client = new System.Net.Http.HttpClient();
+                string reply = await client.GetStringAsync(creditUrl);
+                var number = System.Text.RegularExpressions.Regex.Match(reply ?? string.Empty, @"-?\d+");
+                return number.Success ? Convert.ToInt32(number.Value) : 0;
+            }
+            catch (System.Net.Http.HttpRequestException ex)
+            {
+                Serilog.Log.Error(ex, ex.Message);
+                return -101;
+            }
         }
     }
 }
