@@ -103,3 +103,20 @@ namespace LordeFen.Core.Data
         public static Scripts GetConnectionString() => new Scripts();
     }
 }
+
+namespace LordeFen.Core.Framework.BaseFrameworkBE
+{
+    public enum LogSeverity { Information = -1 }
+}
+
+namespace LordeFen.Core
+{
+    public enum LogAction { View = -1 }
+}
+
+namespace LordeFen.Core.Framework.BaseFrameworkBE
+{
+    public enum CommonFormName { VIEW = -1 }
+
+    public enum CommonEventId { HealthCardReportCriteria_View_Report = -1 }
+}

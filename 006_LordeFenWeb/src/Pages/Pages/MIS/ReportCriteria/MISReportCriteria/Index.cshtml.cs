@@ -200,7 +200,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.ReportCriteria.MISReportCriteria
         public List<SelectListItem> LoadReportDropDown()
         {
             var Result = new List<SelectListItem>();
-            List<SelectListItem> lstReports = new List<SelectListItem>();
+            List<ReportDetail> lstReports = new List<ReportDetail>();
             try
             {
                 // Only reports the current user may see under the MIS screen are listed. A failure
@@ -208,8 +208,8 @@ namespace LordeFen.Web.Pages.Pages.MIS.ReportCriteria.MISReportCriteria
                 lstReports = SecurityServiceClient.GetReportDropDownData(LordeFen.SessionHelper.SecuritySession.UserProfile.UserId, (int)LordeFen.Core.Framework.DatabaseBE.ReportGroup.MISReport);
                 List<SelectListItem> lstselectitem = lstReports.ConvertAll(p => new SelectListItem()
                 {
-                    Text = p.Text,
-                    Value = p.Value,
+                    Text = p.Name.ToString(),
+                    Value = p.Id.ToString(),
                     Selected = false
                 });
                 return lstselectitem;
