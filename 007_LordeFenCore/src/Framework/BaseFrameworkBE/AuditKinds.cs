@@ -40,6 +40,16 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
         Success = 1
     }
 
+    public enum AuditResourceGroup
+    {
+        Portal = -1
+    }
+
+    public enum AuditOperation
+    {
+        Search = -1
+    }
+
     public static class AdditionalOperationAlias
     {
         public const int Order = -1;

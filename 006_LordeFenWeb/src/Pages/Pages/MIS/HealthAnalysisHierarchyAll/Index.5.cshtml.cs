@@ -20,7 +20,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.HealthAnalysisHierarchyAll
 
             // The user id comes from the session, not the posted body, so results follow the
             // signed-in user.
-            DataSet ds = await clConnObj.getDataSetAsync(CommandType.StoredProcedure, "[sExamination].[pHealthAnalysisHierarchyEmployeeGet]",
+            DataSet ds = await clConnObj.getDataSetAsync("[sExamination].[pHealthAnalysisHierarchyEmployeeGet]", CommandType.StoredProcedure,
                 clConnObj.GetSqlParam("@rMainTypeId", System.Data.SqlDbType.Int, oDataObj.ExaminationMainTypeId.Value.ToString()),
                 clConnObj.GetSqlParam("@rOrgId", System.Data.SqlDbType.Int, oDataObj.VerticalId.Value.ToString()),
                 clConnObj.GetSqlParam("@rTotalEmployee", System.Data.SqlDbType.Int, oDataObj.TotalEmployee.Value.ToString()),

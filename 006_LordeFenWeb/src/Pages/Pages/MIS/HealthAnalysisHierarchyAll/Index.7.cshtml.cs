@@ -21,7 +21,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.HealthAnalysisHierarchyAll
             dynamic Added = JObject.Parse(str.ToString());
 
             // VerticalId feeds @rOrgId, and the user id comes from the session, not the request.
-            DataSet dsResult = await this.clConnObj.getDataSetAsync(System.Data.CommandType.StoredProcedure, "[sExamination].[pHealthAnalysisHierarchyEmployeeHealthIndexGet]",
+            DataSet dsResult = await this.clConnObj.getDataSetAsync("[sExamination].[pHealthAnalysisHierarchyEmployeeHealthIndexGet]", System.Data.CommandType.StoredProcedure,
                       this.clConnObj.GetSqlParam("@rMainTypeId", SqlDbType.Int, Added.ExaminationMainTypeId.Value.ToString()),
                       this.clConnObj.GetSqlParam("@rOrgId", SqlDbType.BigInt, Added.VerticalId.Value.ToString()),
                       this.clConnObj.GetSqlParam("@rSetupGroupId", SqlDbType.Int, Added.SetupGroupId.Value.ToString()),

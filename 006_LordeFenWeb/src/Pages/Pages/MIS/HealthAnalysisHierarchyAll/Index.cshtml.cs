@@ -65,7 +65,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.HealthAnalysisHierarchyAll
             // The connection string built from configuration replaces the injected one. It must be
             // set before SetScreenTitle, which reads it.
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(BaseFrameworkBE.MISScreenId.MIS, strConnectionString);
+            ScreenName = SetScreenTitle(BaseFrameworkBE.MISScreenId.MIS.HealthAnalysisHierarchy, strConnectionString);
             Configuration = configuration;
             // Permission is worked out once, when the page model is built for the request.
             GetPermissions();
@@ -73,7 +73,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.HealthAnalysisHierarchyAll
 
         private void GetPermissions()
         {
-            AllowExecute = SecurityHelper.CheckTaskAndHippaCompliancePermission((int)BaseFrameworkBE.MISScreenId.MIS);
+            AllowExecute = SecurityHelper.CheckTaskAndHippaCompliancePermission((int)BaseFrameworkBE.MISScreenId.MIS.HealthAnalysisHierarchy);
         }
 
         public async Task OnGet()

@@ -122,12 +122,12 @@ namespace LordeFen.Web.Pages.Pages.clinicalinformation.MRO.ExaminationCustomSear
                                  (SecuritySession.UserProfile.OrgId
                                  , SecuritySession.UserProfile.UserId
                                  , SecuritySession.UserProfile.SessionId
-                                 , (int)AuditResource.ExaminationCustomSearch
+                                 , (int)LordeFen.Core.Framework.BaseFrameworkBE.ClinicalInformationScreenId.MRO.ExaminationCustomSearch
                                  , "Search"
                                  , 0
                                  , ""
-                                 , (int)AuditResourceGroup.Portal
-                                 , (int)AuditOperation.Search
+                                 , (int)LordeFen.Core.Framework.BaseFrameworkBE.AuditResourceGroup.Portal
+                                 , (int)LordeFen.Core.Framework.BaseFrameworkBE.AuditOperation.Search
                                  );
 
                 // Only the first result table is returned; any further tables from the procedure

@@ -92,7 +92,7 @@ namespace LordeFen.Web.Pages.Pages.clinicalinformation.MRO.ExaminationCustomSear
 
                     // The audit entry is written before the file is built, whether or not the
                     // report has any rows.
-                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.Examination, "GenerateReport");
+                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.MRO.ExaminationCustomSearch, "GenerateReport");
 
                     var formatedbytearray = GetByteData_FromDataSet_ForExport(ds);
                     await GetExaminationCustomReportList();
@@ -139,7 +139,7 @@ namespace LordeFen.Web.Pages.Pages.clinicalinformation.MRO.ExaminationCustomSear
                             {
                                 DataTable dataTable = ds.Tables[0];
 
-                                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.Examination, "Export Examination Details");
+                                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.MRO.ExaminationCustomSearch, "Export Examination Details");
 
                                 var fArray = ExportToExcelCommon.GetByteData_FromDataSet_ForExport(ds);
                                 return File(fArray, "application/text", "Export_Examination_Details.xls");
@@ -315,7 +315,7 @@ namespace LordeFen.Web.Pages.Pages.clinicalinformation.MRO.ExaminationCustomSear
 
             // The search audit entry is written only after the results load. If the procedure
             // throws, no entry is recorded.
-            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.Examination, "Search");
+            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.MRO.ExaminationCustomSearch, "Search");
         }
         /// <summary>
         /// Joins a sequence of objects with commas, so new object[] { 1, 2 } gives "1,2". A string
@@ -333,7 +333,7 @@ namespace LordeFen.Web.Pages.Pages.clinicalinformation.MRO.ExaminationCustomSear
         }
         private async Task GetPermission()
         {
-            AllowExecute = SecurityHelper.IsTaskPermissionAllowed((long)TaskId.EmployeePersonalProfile, PermissionType.Execute);
+            AllowExecute = SecurityHelper.IsTaskPermissionAllowed((long)TaskId.MRO.ExaminationCustomSearch, PermissionType.Execute);
         }
 
         #endregion Events

@@ -1,0 +1,7 @@
+namespace LordeFen.Web.Pages.Pages.MIS.HealthAnalysis
+{
+    public enum ReportGenerationMode
+    {
+        PDF
+    }
+}
