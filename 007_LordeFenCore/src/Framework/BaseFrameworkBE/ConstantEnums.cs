@@ -503,6 +503,30 @@ public enum PermissionType
     Edit = Update,
     View = Read,
     Review = Read,
+    EditCreate = Create,
+    Save = Update,
+    Write = Update,
+    EditPermission = Update,
+    EDIT = Update,
+    NEW = Create,
+    EXECUTE = Execute,
+    Use = Execute,
+    isLoad = Read,
+    isAdd = Create,
+    isModify = Update,
+    isDelete = Delete,
+    // Names under which the Examination and ExaminationSetup pages ask for them.
+    CreateRecord = Create,
+    Creation = Create,
+    CanCreate = Create,
+    CreateNewEntity = Create,
+    Deletion = Delete,
+    DeleteDataInEditView = Delete,
+    ModifyInformation = Update,
+    EditDataInEditView = Update,
+    Post = -101,
+    SuperUser = -102,
+    DeleteSessionData = -103,
     Allow = Create,
     UpdateDelete = Update,
     DeleteDocument = Delete,
@@ -510,7 +534,7 @@ public enum PermissionType
     Viewable = Read,
     Editable = Update,
     Deletable = Delete,
-    Creatable = Create
+    Creatable = Create,
 }
 public enum LLMEnum
 {
@@ -542,7 +566,11 @@ public enum ReportType
     Activity_Certificate,
     H,
     PmrGridViewer = -1,
-    Crystal = -2
+    Crystal = -2,
+    View = -5,
+    Tabular = -7,
+    pdf = PDF,
+    Pdf = PDF,
 }
 
 /// <summary>
@@ -555,5 +583,6 @@ public enum ReportOrientation
     Vertical = Portrait,
     P = Portrait,
     Horizontal = Landscape,
-    Portarait = Portrait
+    Portarait = Portrait,
+    Potrait = Portrait
 }
