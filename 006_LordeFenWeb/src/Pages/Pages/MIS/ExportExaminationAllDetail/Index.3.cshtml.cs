@@ -218,8 +218,8 @@ namespace LordeFen.Web.Pages.Pages.MIS.ExportExaminationAllDetail
                     if (SecuritySession.UserProfile.UserId > 0)
                     {
                         await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId
-                       , (long)AuditStatus.ExportExamination, "Export Examination Counselling Details"
-                       , EntityId: 0, Remarks: "", (int)AuditSubModuleType.Examination, (int)AuditModuleType.WPMFieldExamination
+                       , (int)AuditStatus.ExportExamination, "Export Examination Counselling Details"
+                       , 0, "", (int)AuditSubModuleType.Examination, (int)AuditModuleType.WPMFieldExamination
                        );
 
                     }
@@ -279,7 +279,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.ExportExaminationAllDetail
                 // a TempData message.
                 if (ddlRoundId <= 0 && ddlExaminationtypeId != (int)MainType.field)
                 {
-                    return new JsonResult(new hx<bool, string>(false, "Select Round"));
+                    return new JsonResult(new Response<bool, string>(false, "Select Round"));
                 }
 
                 // When no round is chosen, at least one round-group location must be ticked.
@@ -355,8 +355,8 @@ namespace LordeFen.Web.Pages.Pages.MIS.ExportExaminationAllDetail
                     if (SecuritySession.UserProfile.UserId != 0)
                     {
                         await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId
-                       , (long)AuditStatus.ExportExamination, "Export Calterio"
-                       , EntityId: 0, Remarks: "", (int)AuditSubModuleType.Examination, (int)AuditModuleType.WPMFieldExamination
+                       , (int)AuditStatus.ExportExamination, "Export Calterio"
+                       , 0, "", (int)AuditSubModuleType.Examination, (int)AuditModuleType.WPMFieldExamination
                        );
 
                     }
@@ -403,7 +403,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.ExportExaminationAllDetail
                 }
                 if (ddlRoundId <= 0 && ddlExaminationtypeId != (int)MainType.field)
                 {
-                    return new JsonResult(new hx<bool, string>(false, "Select Round"));
+                    return new JsonResult(new Response<bool, string>(false, "Select Round"));
                 }
 
                 // A single location is required here even when round-group locations are already
@@ -484,7 +484,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.ExportExaminationAllDetail
             {
                 if (ddlExaminationtypeId <= 0)
                 {
-                    return new JsonResult(new hx<bool, string>(false, "Select Examination Type"));
+                    return new JsonResult(new Response<bool, string>(false, "Select Examination Type"));
                 }
 
 
@@ -493,12 +493,12 @@ namespace LordeFen.Web.Pages.Pages.MIS.ExportExaminationAllDetail
 
                     if (ddlRoundGroupId <= 0 && string.IsNullOrWhiteSpace(Code))
                     {
-                        return new JsonResult(new hx<bool, string>(false, "Select Round Group or Code"));
+                        return new JsonResult(new Response<bool, string>(false, "Select Round Group or Code"));
                     }
                 }
                 if (ddlRoundId <= 0 && ddlExaminationtypeId != (int)MainType.field)
                 {
-                    return new JsonResult(new hx<bool, string>(false, "Select Round"));
+                    return new JsonResult(new Response<bool, string>(false, "Select Round"));
                 }
                 GetExaminationAllData();
                 string data = string.Empty;
@@ -510,8 +510,8 @@ namespace LordeFen.Web.Pages.Pages.MIS.ExportExaminationAllDetail
                     if (SecuritySession.UserProfile.UserId > 0)
                     {
                         await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId
-                        , (long)AuditStatus.ExportExamination, "Export"
-                        , EntityId: 0, Remarks: "", (int)AuditSubModuleType.Examination, (int)AuditModuleType.WPMFieldExamination
+                        , (int)AuditStatus.ExportExamination, "Export"
+                        , 0, "", (int)AuditSubModuleType.Examination, (int)AuditModuleType.WPMFieldExamination
                         );
                     }
 
@@ -530,7 +530,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.ExportExaminationAllDetail
                 Log.Error(ex, ex.Message); // Serilog logging
                 ErrorMessage = "Error on loading data";
             }
-            hx<bool, string> hx = new hx<bool, string>(false, ErrorMessage);
+            Response<bool, string> hx = new Response<bool, string>(false, ErrorMessage);
             return new JsonResult(hx);
         }
 
@@ -547,7 +547,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.ExportExaminationAllDetail
             {
                 if (ddlExaminationtypeId <= 0)
                 {
-                    return new JsonResult(new hx<bool, string>(false, "Select Examination Type"));
+                    return new JsonResult(new Response<bool, string>(false, "Select Examination Type"));
                 }
 
 
@@ -556,12 +556,12 @@ namespace LordeFen.Web.Pages.Pages.MIS.ExportExaminationAllDetail
 
                     if (ddlRoundGroupId <= 0 && string.IsNullOrWhiteSpace(Code))
                     {
-                        return new JsonResult(new hx<bool, string>(false, "Select Round Group or Code"));
+                        return new JsonResult(new Response<bool, string>(false, "Select Round Group or Code"));
                     }
                 }
                 if (ddlRoundId <= 0 && ddlExaminationtypeId != (int)MainType.field)
                 {
-                    return new JsonResult(new hx<bool, string>(false, "Select Round"));
+                    return new JsonResult(new Response<bool, string>(false, "Select Round"));
                 }
 
                 // StatusId applies only to the background exports. GetExaminationAllData does not
@@ -586,7 +586,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.ExportExaminationAllDetail
 
             // Success is true only when ErrorMessage is still empty, meaning no exception reached
             // the catch.
-            hx<bool, string> hx = new hx<bool, string>(ErrorMessage == "" ? true : false, ErrorMessage);
+            Response<bool, string> hx = new Response<bool, string>(ErrorMessage == "" ? true : false, ErrorMessage);
             return new JsonResult(hx);
         }
 
@@ -602,7 +602,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.ExportExaminationAllDetail
             {
                 if (ddlExaminationtypeId <= 0)
                 {
-                    return new JsonResult(new hx<bool, string>(false, "Select Examination Type"));
+                    return new JsonResult(new Response<bool, string>(false, "Select Examination Type"));
                 }
 
 
@@ -611,12 +611,12 @@ namespace LordeFen.Web.Pages.Pages.MIS.ExportExaminationAllDetail
 
                     if (ddlRoundGroupId <= 0 && string.IsNullOrWhiteSpace(Code))
                     {
-                        return new JsonResult(new hx<bool, string>(false, "Select Round Group or Code"));
+                        return new JsonResult(new Response<bool, string>(false, "Select Round Group or Code"));
                     }
                 }
                 if (ddlRoundId < 1 && ddlExaminationtypeId != (int)MainType.field)
                 {
-                    return new JsonResult(new hx<bool, string>(false, "Select Round"));
+                    return new JsonResult(new Response<bool, string>(false, "Select Round"));
                 }
 
                 GetExaminationAllData();
@@ -670,7 +670,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.ExportExaminationAllDetail
                 Log.Error(ex, ex.Message); // Serilog logging
                 ErrorMessage = "Error on loading data";
             }
-            hx<bool, string> hx = new hx<bool, string>(ErrorMessage == "" ? true : false, ErrorMessage);
+            Response<bool, string> hx = new Response<bool, string>(ErrorMessage == "" ? true : false, ErrorMessage);
             return new JsonResult(hx);
         }
 

@@ -94,8 +94,8 @@ namespace LordeFen.Web.Pages.Pages.MIS.ExportExaminationAllDetail
                         // Rows are audited only for a positive user id. The page id and
                         // EventType.EXPORT group this entry with the other exports of this screen.
                         await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId,
-                            SecuritySession.UserProfile.SessionId, (int)ConfigPages.ExportExaminationAllDetails, "Export Examination Counselling Details", 0,
-                            "", (int)EventType.EXPORT, Const.APP_OccupationalProduct, transactionStateChange: false);
+                            SecuritySession.UserProfile.SessionId, (int)LordeFen.Core.Framework.BaseFrameworkBE.ClinicalInformationScreenId.Examination.ExportExaminationAllData, "Export Examination Counselling Details", 0,
+                            "", (int)EventType.EXPORT, Const.APP_OccupationalProduct);
                     }
                     // The procedure returns the whole result as one string, and the helper turns
                     // that string into the workbook bytes.
@@ -388,8 +388,8 @@ namespace LordeFen.Web.Pages.Pages.MIS.ExportExaminationAllDetail
                     if (SecuritySession.UserProfile.UserId != 0)
                     {
                         await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId,
-                            SecuritySession.UserProfile.SessionId, (int)ConfigPages.ExportExaminationAllDetails, "Export Calterio", 0,
-                            "", (int)EventType.EXPORT, Const.APP_OccupationalProduct, transactionStateChange: false);
+                            SecuritySession.UserProfile.SessionId, (int)LordeFen.Core.Framework.BaseFrameworkBE.ClinicalInformationScreenId.Examination.ExportExaminationAllData, "Export Calterio", 0,
+                            "", (int)EventType.EXPORT, Const.APP_OccupationalProduct);
                     }
                     byte[] objFile = ExportToExcelCommon.GetByteData_FromDataSet_ForExportFromString(Data);
                     return File(objFile, "application/vnd.ms-excel", "ExaminationALLDATA-" + DateTime.Now.ToString("dd_MM_yyyy_hh_mm_ss") + ".xls");

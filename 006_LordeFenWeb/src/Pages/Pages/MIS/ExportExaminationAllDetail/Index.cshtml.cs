@@ -165,7 +165,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.ExportExaminationAllDetail
             // connection string read from configuration. The injected options value is passed only
             // to the base class.
             strConnectionString = getconnectionstring(_Configuration);
-            ScreenName = SetScreenTitle(Core.Framework.BaseFrameworkBE.ClinicalInformationScreenId.Examination, strConnectionString);
+            ScreenName = SetScreenTitle(Core.Framework.BaseFrameworkBE.ClinicalInformationScreenId.Examination.ExportExaminationAllData, strConnectionString);
             appSetting = _appSetting;
             configuration = _Configuration;
             Context = httpContextAccessor;
