@@ -1245,6 +1245,7 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
             DriverMaster = 20953,
             DocumentList=21031,
             BioMedicalWasteDashboardDashlet = -1,
+            AddOtherTask = -1,
         }
         public enum Tax
         {
