@@ -55,4 +55,9 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
     }
     public enum HrmSubUnitType { EmployeeManagement = -1 }
     public enum AuditTransactionType { Add = -1 }
+    public enum ReportComponents { HiraReport = -1 }
+    public enum DDActionType { NormalStatus = -1 }
+    public enum TransactionCodes { HIRA = -1 }
+    public enum UploadType { TrainingActivity = -1 }
+    public enum PlugInId { HealthCore = -1 }
 }

@@ -78,7 +78,8 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
             FirstAidDashboard = 20527,
             EmployeeLSDDataUpdate = 20537,
             FirstAidTrainingLog=20556,
-            ImportEmployeeAPI= 20656  
+            ImportEmployeeAPI= 20656,
+            ManagerDetail = -1
         }
     }
 }

@@ -430,7 +430,8 @@ namespace LordeFen.Core.Framework.DatabaseBE
         Fdf_FoodMacroNutrients = -4,
         WellnessVisitSubPurposeMaster = mstWellnessVisitSubPurpose,
         tCityMaster = Common_CityMaster,
-        Countries = Common_CountryMaster
+        Countries = Common_CountryMaster,
+        sHrm_tEmployeeGroupMaster = -5
     }
 
     /// <summary>

@@ -248,7 +248,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Hira
                 reportDetailData.DataSetName = "HiraReport_New";
                 sProc.Name = "[sSafety].[pRptHiraGet_New]";
                 sProc.TableName = "pRptHiraGet";
-                reportDetailData.DataSetType = typeof(HiraReport_New);
+                reportDetailData.DataSetType = typeof(LordeFen.Report.Datasets.Safety.Hira.HiraReport_New);
                 sProc.Parameters = GetParameters(ReferenceId,ClassificationId, Department, FromDate, ToDate);
                 reportDetailData.SProc.Add(sProc);
 

@@ -764,7 +764,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Hira
                 sProc.TableName = "pRptHiraGet";
                 sProc.Parameters = GetParameters(HiddenFieldId);
                 reportDetailData.SProc.Add(sProc);
-                reportDetailData.DataSetType = typeof(HiraReporGet);
+                reportDetailData.DataSetType = typeof(LordeFen.Report.Datasets.Safety.Hira.HiraReporGet);
                 reportDetailData.ReportType = BaseFrameworkBE.ReportType.Standard;
                 reportDetailData.ReportOrientation = BaseFrameworkBE.ReportOrientation.Portrait;
             }

@@ -181,7 +181,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeGroupMaster
             try
             {
                 CommonUtility commonUtility = new CommonUtility();
-                commonUtility.TableEnumValue = TableEnum.EmployeeGroupMaster;
+                commonUtility.TableEnumValue = TableEnum.sHrm_tEmployeeGroupMaster;
                 commonUtility.IsScreenNameReturn = false;
                 commonUtility.TableRowId = Convert.ToInt32(tableRowId);
                 isRefferred = await _CommonDB.CheckForReferalIntigrity(commonUtility);

@@ -122,7 +122,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeSubTypeMaster
             // otherwise be reported as a create.
             if (result == Convert.ToInt16(StatusEnum.Update))
             {
-                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (long)HRScreenId.EmployeeSubTypeMaster, AuditAction.Update.ToString(), employeeDetails.Id, "Id- " + employeeDetails.Id + ", Title- " + employeeDetails.Title, (int)LordeFen.Core.EnumBE.ApplicationID.Hrm_App, (int)ModuleID.EmployeeManagement, false);
+                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)HRScreenId.EmployeeManagement.EmployeeSubTypeMaster, AuditAction.Update.ToString(), employeeDetails.Id, "Id- " + employeeDetails.Id + ", Title- " + employeeDetails.Title, (int)LordeFen.Core.EnumBE.ApplicationID.Hrm_App, (int)ModuleID.EmployeeManagement, false);
                 // The key is per org, e.g. OrgId 12 gives "12_LoadDropDownsEmployeeSubTypeMaster".
                 // Duplicates and failures leave the cache untouched.
                 cache.Remove(SecuritySession.UserProfile.OrgId.ToString() + "_" + "LoadDropDownsEmployeeSubTypeMaster");
@@ -132,7 +132,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeSubTypeMaster
             else if (result > 0)
             {
                 // A create is audited with entity id 0 because the new id is not read back.
-                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (long)HRScreenId.EmployeeSubTypeMaster, AuditAction.Create.ToString(), 0, "Title- " + employeeDetails.Title, (int)LordeFen.Core.EnumBE.ApplicationID.Hrm_App, (int)ModuleID.EmployeeManagement, false);
+                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)HRScreenId.EmployeeManagement.EmployeeSubTypeMaster, AuditAction.Create.ToString(), 0, "Title- " + employeeDetails.Title, (int)LordeFen.Core.EnumBE.ApplicationID.Hrm_App, (int)ModuleID.EmployeeManagement, false);
                 cache.Remove(SecuritySession.UserProfile.OrgId.ToString() + "_" + "LoadDropDownsEmployeeSubTypeMaster");
 
                 temp = "Created Successfully";

@@ -148,14 +148,14 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeTransferIn
             // otherwise be reported as a create.
             if (Result == Convert.ToInt16(StatusEnum.Update))
             {
-                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (long)HRScreenId.EmployeeGroupMaster, AuditAction.Update.ToString(), employeeDetails.Id, "Id- " + employeeDetails.Id + ", Title-" + employeeDetails.Title, (int)LordeFen.Core.EnumBE.ApplicationID.Hrm_App, (int)ModuleID.EmployeeManagement, false);
+                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)HRScreenId.EmployeeManagement.EmployeeTransferIn, AuditAction.Update.ToString(), employeeDetails.Id, "Id- " + employeeDetails.Id + ", Title-" + employeeDetails.Title, (int)LordeFen.Core.EnumBE.ApplicationID.Hrm_App, (int)ModuleID.EmployeeManagement, false);
 
                 return new Dictionary<string, string>() { { "Id", "1" }, { "Tempvalue", "Updated SuccessFully" } };
             }
             else if (Result > 0)
             {
                 // A create is audited with entity id 0 because the new id is not read back.
-                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (long)HRScreenId.EmployeeGroupMaster, AuditAction.Create.ToString(), 0, "Title" + employeeDetails.Title, (int)LordeFen.Core.EnumBE.ApplicationID.Hrm_App, (int)ModuleID.EmployeeManagement, false);
+                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)HRScreenId.EmployeeManagement.EmployeeTransferIn, AuditAction.Create.ToString(), 0, "Title" + employeeDetails.Title, (int)LordeFen.Core.EnumBE.ApplicationID.Hrm_App, (int)ModuleID.EmployeeManagement, false);
 
                 temp = "Created SuccessFully";
                 return new Dictionary<string, string>() { { "Id", "1" }, { "Tempvalue", temp } };

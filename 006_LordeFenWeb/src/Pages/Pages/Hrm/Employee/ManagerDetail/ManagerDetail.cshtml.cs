@@ -87,7 +87,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.ManagerDetail
             : base(httpContextAccessor, _strConnectionString)
         {
             strConnectionString = getconnectionstring(configuration);
-            this.ScreenName = SetScreenTitle((int)Core.Framework.BaseFrameworkBE.HRScreenId.EmployeeManagement, this.strConnectionString);
+            this.ScreenName = SetScreenTitle((int)Core.Framework.BaseFrameworkBE.HRScreenId.EmployeeManagement.ManagerDetail, this.strConnectionString);
             GetPermission();
         }
         private clConn clConnObj => new(strConnectionString);
@@ -95,10 +95,10 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.ManagerDetail
 
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)(TaskId.EmployeeManagement), (int)PermissionType.Create);
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)(TaskId.EmployeeManagement), (int)PermissionType.Update);
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)(TaskId.EmployeeManagement), (int)PermissionType.Delete);
-            AllowRead = SecurityHelper.IsTaskPermissionAllowed((int)(TaskId.EmployeeManagementCustomField), (int)PermissionType.Read);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)(TaskId.EmployeeManagement.ManagerHierarchy), (int)PermissionType.Create);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)(TaskId.EmployeeManagement.ManagerHierarchy), (int)PermissionType.Update);
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)(TaskId.EmployeeManagement.ManagerHierarchy), (int)PermissionType.Delete);
+            AllowRead = SecurityHelper.IsTaskPermissionAllowed((int)(TaskId.EmployeeManagement.ManagerHierarchy), (int)PermissionType.Read);
 
             if (Convert.ToBoolean(ConfigurationHelper.GetUserConfigurationValue("Employee.ManageHierarchyVisible")))
                 IsHierarchyVisible = true;
@@ -125,11 +125,11 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.ManagerDetail
                 EmployeeDetails? result;
                 if (HttpContext.Session.GetString("SearchAll") != null && HttpContext.Session.GetString("SearchAll") == "EmployeeSearchAll")
                 {
-                    result = await DBObject.GetEmployeeDetails(UserProfile.OrgId, hfEmployeeId, string.Empty);
+                    result = await DBObject.GetEmployeeDetails(SecuritySession.UserProfile.OrgId, hfEmployeeId, string.Empty);
                 }
                 else
                 {
-                    result = await DBObject.GetEmployeeDetails(UserProfile.OrgId, hfEmployeeId, string.Empty, UserProfile.LocationId);
+                    result = await DBObject.GetEmployeeDetails(SecuritySession.UserProfile.OrgId, hfEmployeeId, string.Empty, SecuritySession.UserProfile.LocationId);
                 }
                 CodeT = result.Code;
                 NameT = result.FirstName + " " + result.MiddleName + " " + result.LastName;
@@ -147,7 +147,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.ManagerDetail
                 var lstEmployeeManagerType = await clConnObj.ExecuteSQLAsync<SelectListItem>
                                                                         (query, CommandType.Text,
                                                                         clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.Bit, rIsObsolete.ToString()),
-                                                                        clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, UserProfile.OrgId.ToString())
+                                                                        clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, SecuritySession.UserProfile.OrgId.ToString())
                                                                         );
 
                 this.EmployeeManagerType = lstEmployeeManagerType.ToList();
@@ -167,7 +167,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.ManagerDetail
             {
                 if (hfEmployeeId > 0)
                 {
-                    var result = await DBObject.GetManagerDetail(UserProfile.OrgId, hfEmployeeId);
+                    var result = await DBObject.GetManagerDetail(SecuritySession.UserProfile.OrgId, hfEmployeeId);
                     if (result != null && result.Count > 0)
                     {
                         managerObj = result.Select(m => new ManagerDetail
@@ -195,8 +195,8 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.ManagerDetail
             {
                 if (hfEmployeeId != 0 && EmployeeManagerId > 0)
                 {
-                    await AuditHelper.CreateAuditActivityLog(UserProfile.OrgId, UserProfile.UserId, UserProfile.SessionId.ToString(), (int)TaskId.EmployeeManagement, "ManagerDetail Add", 0, string.Empty, (int)Core.ActivityTypeEnum.Add, 2023);
-                    var result = await DBObject.AddManagerDetail(UserProfile.OrgId, hfEmployeeId, EmployeeManagerId, EmployeeManagerTypeId);
+                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId.ToString(), (int)TaskId.EmployeeManagement.ManagerHierarchy, "ManagerDetail Add", 0, string.Empty, (int)Core.ActivityTypeEnum.Add, 2023);
+                    var result = await DBObject.AddManagerDetail(SecuritySession.UserProfile.OrgId, hfEmployeeId, EmployeeManagerId, EmployeeManagerTypeId);
 
                     if (result > 0)
                     {

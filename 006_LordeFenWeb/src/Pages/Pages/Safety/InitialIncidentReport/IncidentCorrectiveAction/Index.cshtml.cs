@@ -248,7 +248,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.IncidentCorrecti
                 int val = 0;
                 if (deleteid.Id > 0)
                 {
-                    val = await commonUtilityDB.DeleteRecord("Safety.tIncidentCorrectiveAction", SecuritySession.UserProfile.OrgId, Convert.ToInt64(deleteid.Id), "Id");
+                    val = await commonUtilityDB.DeleteRecord(SecuritySession.UserProfile.OrgId, Convert.ToInt64(deleteid.Id), "Safety.tIncidentCorrectiveAction");
                     if (val == 1)
                     {
                         TempData["Message"] = "Deleted Successfully";
