@@ -3,7 +3,7 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
     // Names the Hrm, Safety and Canteen screens hand to the audit log and alerts; their ids are not
     // in the repository, so each carries a negative placeholder.
     public enum AuditTrailEvent { Save = -1 }
-    public enum ModuleId { Canteen = -1, Hrm = -2, Employee = -3 }
+    public enum ModuleId { Canteen = -1, Hrm = -2, Employee = -3, FinancialManagement = -4 }
     public static class ApplicationBE
     {
         public static class PortalDockingAttuneApplications
@@ -33,7 +33,7 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
     public enum FeatureId { GridView = -1 }
     public enum AuditActivityLogActions { View = -1 }
     public enum EntityType { Safety = -1, tCanteenInspectionDetail = -2 }
-    public enum ModuleName { Safety = -1, CanteenInspectionEngineeringDetail = -2 }
+    public enum ModuleName { Safety = -1, CanteenInspectionEngineeringDetail = -2, Master = -3 }
     public enum AlertIds { SaveOneDropdown = -1 }
     public enum SecurityModules { Safety = -1 }
     public enum ModuleEnum { SafetyModule = -1 }

@@ -22,7 +22,15 @@ public enum SortOrder
     ID_ASC = SortByKeyFeildNameAscending,
     ID_DESC = SortByKeyFieldNameDescending,
     None = SortNotRequired,
-    Ascending = SortByFieldNameAscending
+    Ascending = SortByFieldNameAscending,
+    Asc = SortByFieldNameAscending,
+    AscendingDescription = SortByFieldNameAscending,
+    DescendingDescription = SortByFieldNameDescending,
+    AscendingID = SortByKeyFeildNameAscending,
+    DescendingID = SortByKeyFieldNameDescending,
+    DescendingRanking = SortCustomDescending,
+    DescendingSortBasedColumn = -1,
+    NoSorting = SortNotRequired
 }
 
 /// <summary>
@@ -425,13 +433,17 @@ public static class MISScreenId
         CompareDiagnosis = 20499,
         LSDDiagnosisSearch = 20536,
         LSDSearch = 20538,
-        LSDDashBoard = 20539
+        LSDDashBoard = 20539,
+        DiagnosisTrackerDisplay = HealthTrackerDisplay,
+        DiagnosisTrackerTipImport = DiagnosistrackerImport,
+        EmployeeHealthAnalysisHierarchy = EmployeeHealthAnalysis
 
     }
 
     public enum Master
     {
         HealthIndexParameterMaster = 9091,
+        HealthIndexParameter = HealthIndexParameterMaster,
     }
 
     public enum Report
@@ -490,7 +502,39 @@ public enum PermissionType
     DeletePermission = Delete,
     Edit = Update,
     View = Read,
-    Review = Read
+    Review = Read,
+    EditCreate = Create,
+    Save = Update,
+    Write = Update,
+    EditPermission = Update,
+    EDIT = Update,
+    NEW = Create,
+    EXECUTE = Execute,
+    Use = Execute,
+    isLoad = Read,
+    isAdd = Create,
+    isModify = Update,
+    isDelete = Delete,
+    // Names under which the Examination and ExaminationSetup pages ask for them.
+    CreateRecord = Create,
+    Creation = Create,
+    CanCreate = Create,
+    CreateNewEntity = Create,
+    Deletion = Delete,
+    DeleteDataInEditView = Delete,
+    ModifyInformation = Update,
+    EditDataInEditView = Update,
+    Post = -101,
+    SuperUser = -102,
+    DeleteSessionData = -103,
+    Allow = Create,
+    UpdateDelete = Update,
+    DeleteDocument = Delete,
+    CompareDignosis_List = Read,
+    Viewable = Read,
+    Editable = Update,
+    Deletable = Delete,
+    Creatable = Create,
 }
 public enum LLMEnum
 {
@@ -522,12 +566,15 @@ public enum ReportType
     Activity_Certificate,
     H,
     PmrGridViewer = -1,
+    Crystal = -2,
+    View = -5,
+    Tabular = -7,
+    pdf = PDF,
     Pdf = PDF,
     QlikView = -2,
     Matrix = -3,
     Standard = -4,
-    View = -5,
-    DevExpress = -6
+    DevExpress = -6,
 }
 
 /// <summary>
@@ -540,5 +587,6 @@ public enum ReportOrientation
     Vertical = Portrait,
     P = Portrait,
     Horizontal = Landscape,
-    Portarait = Portrait
+    Portarait = Portrait,
+    Potrait = Portrait
 }
