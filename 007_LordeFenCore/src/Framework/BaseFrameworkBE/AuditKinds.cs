@@ -2,7 +2,8 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
 {
     public enum AuditActionType
     {
-        New = -1
+        New = -1,
+        Delete = -2
     }
 
     public enum AuditChangeType

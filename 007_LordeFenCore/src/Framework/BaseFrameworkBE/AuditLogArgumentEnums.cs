@@ -59,5 +59,5 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
     public enum DDActionType { NormalStatus = -1 }
     public enum TransactionCodes { HIRA = -1 }
     public enum UploadType { TrainingActivity = -1 }
-    public enum PlugInId { HealthCore = -1 }
+    public enum PlugInId { HealthCoreClient = -1 }
 }

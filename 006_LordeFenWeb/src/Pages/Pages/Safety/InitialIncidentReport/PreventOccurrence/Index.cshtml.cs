@@ -169,9 +169,9 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.PreventOccurrenc
         }
         private void GetPermission()
         {
-            AllowCreate = InitialIncidentLog.GetDesciplinePermission((InitialIncidentLogEnums.Disciplines)(Sessions.PreventOccurrence), (PermissionType)(Sessions.Create), LordeFen.SessionHelper.InitialIncidentLogSession.IncidentLog_AccessType);
-            AllowEdit = InitialIncidentLog.GetDesciplinePermission((InitialIncidentLogEnums.Disciplines)(Sessions.PreventOccurrence), (PermissionType)(Sessions.Update), LordeFen.SessionHelper.InitialIncidentLogSession.IncidentLog_AccessType);
-            AllowDelete = InitialIncidentLog.GetDesciplinePermission((InitialIncidentLogEnums.Disciplines)(Sessions.PreventOccurrence), (PermissionType)(Sessions.Delete), LordeFen.SessionHelper.InitialIncidentLogSession.IncidentLog_AccessType);
+            AllowCreate = InitialIncidentLog.GetDesciplinePermission((InitialIncidentLogEnums.Disciplines)(Sessions.PreventOccurrence), (LordeFen.Core.Framework.BaseFrameworkBE.PermissionType)(Sessions.Create), LordeFen.SessionHelper.InitialIncidentLogSession.IncidentLog_AccessType);
+            AllowEdit = InitialIncidentLog.GetDesciplinePermission((InitialIncidentLogEnums.Disciplines)(Sessions.PreventOccurrence), (LordeFen.Core.Framework.BaseFrameworkBE.PermissionType)(Sessions.Update), LordeFen.SessionHelper.InitialIncidentLogSession.IncidentLog_AccessType);
+            AllowDelete = InitialIncidentLog.GetDesciplinePermission((InitialIncidentLogEnums.Disciplines)(Sessions.PreventOccurrence), (LordeFen.Core.Framework.BaseFrameworkBE.PermissionType)(Sessions.Delete), LordeFen.SessionHelper.InitialIncidentLogSession.IncidentLog_AccessType);
         }
         public JsonResult OnGetOrgId()
         {
@@ -402,8 +402,8 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.PreventOccurrenc
             string strData = "";
             try
             {
-                bool blnViewPermission = InitialIncidentLog.GetDesciplinePermission((InitialIncidentLogEnums.Disciplines)(Sessions.PreventOccurrenceDocuments), (PermissionType)(Sessions.View), LordeFen.SessionHelper.InitialIncidentLogSession.IncidentLog_AccessType);
-                bool blnDeletePermission = InitialIncidentLog.GetDesciplinePermission((InitialIncidentLogEnums.Disciplines)(Sessions.PreventOccurrenceDocuments), (PermissionType)(Sessions.Delete), LordeFen.SessionHelper.InitialIncidentLogSession.IncidentLog_AccessType);
+                bool blnViewPermission = InitialIncidentLog.GetDesciplinePermission((InitialIncidentLogEnums.Disciplines)(Sessions.PreventOccurrenceDocuments), (LordeFen.Core.Framework.BaseFrameworkBE.PermissionType)(Sessions.View), LordeFen.SessionHelper.InitialIncidentLogSession.IncidentLog_AccessType);
+                bool blnDeletePermission = InitialIncidentLog.GetDesciplinePermission((InitialIncidentLogEnums.Disciplines)(Sessions.PreventOccurrenceDocuments), (LordeFen.Core.Framework.BaseFrameworkBE.PermissionType)(Sessions.Delete), LordeFen.SessionHelper.InitialIncidentLogSession.IncidentLog_AccessType);
                 string strUploadConfig = "";
                 if (UploadConfiguration == null)
                 {
