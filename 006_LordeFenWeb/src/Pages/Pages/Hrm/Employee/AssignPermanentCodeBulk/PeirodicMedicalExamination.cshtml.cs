@@ -121,7 +121,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.AssignPermanentCodeBulk
         IHttpContextAccessor httpContextAccessor, IConfiguration configuration, IWebHostEnvironment _env) : base(httpContextAccessor, _strConnectionString)
         {
             strConnectionString = getconnectionstring(configuration);
-            this.ScreenName = SetScreenTitle(Core.Framework.BaseFrameworkBE.HRScreenId.EmployeeManagement, strConnectionString);
+            this.ScreenName = SetScreenTitle(Core.Framework.BaseFrameworkBE.HRScreenId.EmployeeManagement.AssignPermanentCodeBulk, strConnectionString);
             this.Environment = _env;
             this.options = options;
             this._Configuration = configuration;
@@ -237,7 +237,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.AssignPermanentCodeBulk
                 // already run either way.
                 if (!string.IsNullOrEmpty(LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId))
                 {
-                    await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId, (int)Core.Framework.BaseFrameworkBE.HRScreenId.EmployeeManagement, "Save", default,
+                    await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId, (int)Core.Framework.BaseFrameworkBE.HRScreenId.EmployeeManagement.AssignPermanentCodeBulk, "Save", default,
                     "", (int)LordeFen.Core.AuditActivityLog.AuditScreenEnum.HRScreens, (int)LordeFen.Core.AuditActivityLog.ScreenOperationEnum.EmployeeManagement, false, false, null);
                 }
 

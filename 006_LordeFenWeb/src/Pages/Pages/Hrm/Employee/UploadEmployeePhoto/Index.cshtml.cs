@@ -331,7 +331,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.UploadEmployeePhoto
                                         long result = dbObject().AddBulkPhoto(EmployeeListData);
                                         if (result == 1)
                                         {
-                                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, TaskId.EmployeeManagement.UploadEmployeePhoto, "Upload", 0, filename, LogType.UpdateLog);
+                                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.EmployeeManagement.UploadEmployeePhoto, "Upload", 0, filename, LogType.UpdateLog);
                                             TempData["Message"] = "Photo uploaded Successfully";
                                         }
                                         else if (result == 101)
@@ -422,7 +422,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.UploadEmployeePhoto
                                                     {
                                                         if (ds.Tables[0].Rows[0][0].ToString() == "1")
                                                         {
-                                                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, TaskId.EmployeeManagement.UploadEmployeePhoto, "Certificate Upload", 0, "", LogType.UpdateLog);
+                                                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.EmployeeManagement.UploadEmployeePhoto, "Certificate Upload", 0, "", LogType.UpdateLog);
                                                             TempData["Message"] = "uploaded Successfully";
                                                         }
                                                         else
@@ -770,7 +770,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.UploadEmployeePhoto
                                     await clConnObj.ExecuteDMLSQLAsync(
                                      Del_Query, CommandType.Text, new SqlParameter[0]);
                                 }
-                                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, TaskId.EmployeeManagement.UploadEmployeePhoto, "Remove Photo", 0, Photo, LogType.UpdateLog);
+                                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.EmployeeManagement.UploadEmployeePhoto, "Remove Photo", 0, Photo, LogType.UpdateLog);
                                 TempData["Message"] = "Remove Successfully";
                             }
                         }
@@ -911,7 +911,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.UploadEmployeePhoto
                     }
                 }
 
-                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, TaskId.EmployeeManagement.UploadEmployeePhoto, "Search Document", 0, "", LogType.UpdateLog);
+                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.EmployeeManagement.UploadEmployeePhoto, "Search Document", 0, "", LogType.UpdateLog);
                 _Result = new JsonResult(clConnObj.DataTableToJSONArray(ds.Tables[0]));
             }
             catch (Exception ex)
