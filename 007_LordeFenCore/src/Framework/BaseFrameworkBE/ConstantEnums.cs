@@ -515,6 +515,8 @@ public enum PermissionType
     isAdd = Create,
     isModify = Update,
     isDelete = Delete,
+    InsertValue = Create,
+    create = Create,
     // Names under which the Examination and ExaminationSetup pages ask for them.
     CreateRecord = Create,
     Creation = Create,
@@ -535,6 +537,9 @@ public enum PermissionType
     Editable = Update,
     Deletable = Delete,
     Creatable = Create,
+    R = Read,
+    D = Delete,
+    Search = 5,
 }
 public enum LLMEnum
 {
@@ -575,6 +580,7 @@ public enum ReportType
     Matrix = -3,
     Standard = -4,
     DevExpress = -6,
+    StockInwardRequst = -8
 }
 
 /// <summary>
@@ -588,5 +594,6 @@ public enum ReportOrientation
     P = Portrait,
     Horizontal = Landscape,
     Portarait = Portrait,
-    Potrait = Portrait
+    Potrait = Portrait,
+    None = Portrait
 }

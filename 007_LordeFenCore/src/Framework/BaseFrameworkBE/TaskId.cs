@@ -1161,6 +1161,7 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
             AdditionalFieldSetup = 20939,
             ChangesLogs_Task = ChangesLogs,
             AssignPermissions = AssignPermission,
+            UserFavouriteMaster_Create = FavoriteScreenMaster,
         }
         public enum StockTakeCycle
         {
@@ -1245,6 +1246,7 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
             DriverMaster = 20953,
             DocumentList=21031,
             BioMedicalWasteDashboardDashlet = -1,
+            AddOtherTask = -1,
         }
         public enum Tax
         {

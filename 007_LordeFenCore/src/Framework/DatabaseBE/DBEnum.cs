@@ -440,11 +440,16 @@ namespace LordeFen.Core.Framework.DatabaseBE
         tStateMaster = Common_StateMaster,
         sCommonAreaMaster = Common_AreaMaster,
         LocationSubGroupMaster = sCommon_tLocationSubGroupMaster,
+        tLocationMaster = sCommon_tLocationMaster,
+        DoctorDetail = sCommon_tClinicMaster,
         // Names under which the Examination pages read tables listed above.
         DiseaseMaster = sExamination_tDiseaseMaster,
         GeneralTemplateMaster = sExamination_tGeneralTemplateMaster,
         SubTypeMaster = sExamination_tSubTypeMaster,
-        sHrm_tEmployeeGroupMaster = -5
+        sSupport_tAffiliatedDoctorMaster = -5,
+        sAccounting_tExpense = -6,
+        WellnessActivityMaster = sWellness_tWellnessActivityMaster,
+        sHrm_tEmployeeGroupMaster = -7
     }
 
     /// <summary>
