@@ -3,7 +3,8 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
     public enum AuditActionType
     {
         New = -1,
-        View = -2
+        View = -2,
+        Delete = -3
     }
 
     public enum AuditChangeType

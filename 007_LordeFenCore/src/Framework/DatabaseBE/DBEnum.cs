@@ -448,7 +448,8 @@ namespace LordeFen.Core.Framework.DatabaseBE
         SubTypeMaster = sExamination_tSubTypeMaster,
         sSupport_tAffiliatedDoctorMaster = -5,
         sAccounting_tExpense = -6,
-        WellnessActivityMaster = sWellness_tWellnessActivityMaster
+        WellnessActivityMaster = sWellness_tWellnessActivityMaster,
+        sHrm_tEmployeeGroupMaster = -7
     }
 
     /// <summary>
