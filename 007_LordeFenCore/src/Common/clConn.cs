@@ -1057,6 +1057,31 @@ namespace LordeFen.Core.Common
             }
             return page;
         }
+
+        public string GetToStringFromDynamicObject(object obj)
+        {
+            return obj == null ? string.Empty : JsonConvert.SerializeObject(obj);
+        }
+
+        /// <summary>
+        /// Runs a procedure (or query text when isStoredProcedure is false) with Dapper parameters and
+        /// reads every result set into a DataSet.
+        /// </summary>
+        public DataSet getDataSetFromSP(string ProcedureName, DynamicParameters parameters, bool isStoredProcedure)
+        {
+            DataSet dataSet = new DataSet();
+            using (IDbConnection con = new SqlConnection(strConnectionString.Value.DefaultConnection))
+            using (IDataReader reader = con.ExecuteReader(ProcedureName, parameters, null, null, isStoredProcedure ? CommandType.StoredProcedure : CommandType.Text))
+            {
+                while (!reader.IsClosed)
+                {
+                    DataTable table = new DataTable();
+                    table.Load(reader);
+                    dataSet.Tables.Add(table);
+                }
+            }
+            return dataSet;
+        }
     
 
         /// <summary>
@@ -1126,6 +1151,22 @@ namespace LordeFen.Core.Common
                 list.Add(item);
             }
             return list;
+        }
+
+        /// <summary>
+        /// Query texts the screens read by name. Their text is not in this repository.
+        /// </summary>
+        public static class clConstants
+        {
+            public static readonly string gfn_query_DepartmentGroupLists = "";
+            public static readonly string gfn_query_getAllLocationCommonList = "";
+            public static readonly string gfn_query_getAllLocationCommonListALL = "";
+            public static readonly string gfn_query_spEvSetupTestAppointStatus = "";
+            public static readonly string gfn_query_spEvSetupTests = "";
+            public static readonly string queryGetDoctorList = "";
+            public static readonly string queryWithoutReplaceStoreLocationId = "";
+            public static readonly string query_get_DepartmentLists = "";
+            public static readonly string query_vStatusMaster = "";
         }
     }
 }

@@ -117,6 +117,7 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
             TimeSlotMaster = 20571,
             AppointmentSetup = 20583,
             MeetingAccountMaster = 20584,
+            FrontOfficeDashboardDashlet = -1,
         }
         public enum Assessment
         {
@@ -647,6 +648,7 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
             /// up under this module.
             /// </summary>
             LLMConfiguration = 21025,
+            ExaminationCounselling = -1,
         }
         public enum ExaminationSetup
         {
@@ -977,7 +979,8 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
             /// 20363 is also MIS.ImportHealthIndexParameter.
             /// </summary>
             HealthIndexParameter = 20363,
-            HealthCardParameters = 20499
+            HealthCardParameters = 20499,
+            DiagnosisTrackerDisplay = 20342
         }
         public enum Other
         {
@@ -1156,6 +1159,8 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
             TransferProviderAppointment = 20891,
             TransferProviderAppointmentRound = 20924,
             AdditionalFieldSetup = 20939,
+            ChangesLogs_Task = ChangesLogs,
+            AssignPermissions = AssignPermission,
         }
         public enum StockTakeCycle
         {
@@ -1239,6 +1244,7 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
             SurveyAnalysisDashboard = 20606,
             DriverMaster = 20953,
             DocumentList=21031,
+            BioMedicalWasteDashboardDashlet = -1,
             AddOtherTask = -1
         }
         public enum Tax
