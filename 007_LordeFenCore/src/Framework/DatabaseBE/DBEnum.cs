@@ -445,7 +445,7 @@ namespace LordeFen.Core.Framework.DatabaseBE
         GeneralTemplateMaster = sExamination_tGeneralTemplateMaster,
         SubTypeMaster = sExamination_tSubTypeMaster,
         sSupport_tAffiliatedDoctorMaster = -5,
-        sAccounting_tExpense = -6
+        sAccounting_tExpense = -6,
     }
 
     /// <summary>
