@@ -76,7 +76,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetMain
         {
 
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle((int)FinancialManagementScreenId.AssetManagement, strConnectionString);
+            ScreenName = SetScreenTitle((int)FinancialManagementScreenId.AssetManagement.AssetMaintenance, strConnectionString);
             GetPermission();
         }
         #endregion
@@ -109,7 +109,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetMain
 
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.AssetManagement, PermissionType.Create);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.AssetManagement.AssetMaintainance, PermissionType.Create);
             AllowCreate = true;
         }
 

@@ -39,7 +39,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetMain
         {
 
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle((int)FinancialManagementScreenId.AssetManagement, strConnectionString);
+            ScreenName = SetScreenTitle((int)FinancialManagementScreenId.AssetManagement.AssetMaintenance, strConnectionString);
             GetPermission();
         }
         #endregion
@@ -62,7 +62,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetMain
         }
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.AssetManagement, PermissionType.Create);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.AssetManagement.AssetMaintainance, PermissionType.Create);
         }
         #endregion
         #region Event Function

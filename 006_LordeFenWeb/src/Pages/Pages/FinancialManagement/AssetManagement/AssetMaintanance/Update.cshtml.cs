@@ -90,7 +90,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetMain
             strConnectionString = getconnectionstring(configuration);
             Env = _environment;
             Configuration = configuration;
-            ScreenName = SetScreenTitle(FinancialManagementScreenId.AssetManagement, strConnectionString);
+            ScreenName = SetScreenTitle((int)FinancialManagementScreenId.AssetManagement.AssetMaintenance, strConnectionString);
             StorageConnection = configuration["appSettings:StorageConnection"];
             DocumentPath = configuration["appSettings:DocumentPath"];
             GetPermission();
@@ -124,10 +124,10 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetMain
         private void GetPermission()
         {
 
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.AssetManagement, PermissionType.Create);
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.AssetManagement, PermissionType.Update);
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.AssetManagement, PermissionType.Delete);
-            AllowPrint = SecurityHelper.IsTaskPermissionAllowed(TaskId.AssetManagement, PermissionType.Print);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.AssetManagement.AssetMaintainance, PermissionType.Create);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.AssetManagement.AssetMaintainance, PermissionType.Update);
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.AssetManagement.AssetMaintainance, PermissionType.Delete);
+            AllowPrint = SecurityHelper.IsTaskPermissionAllowed(TaskId.AssetManagement.AssetMaintainance, PermissionType.Print);
 
         }
         public async Task OnGet(int id)
@@ -197,8 +197,8 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetMain
 
             try
             {
-                bool readpermission = SecurityHelper.IsTaskPermissionAllowed(TaskId.AssetManagement, PermissionType.Read);
-                bool deletepermission = SecurityHelper.IsTaskPermissionAllowed(TaskId.AssetManagement, PermissionType.Delete);
+                bool readpermission = SecurityHelper.IsTaskPermissionAllowed(TaskId.AssetManagement.AssetMaintainance, PermissionType.Read);
+                bool deletepermission = SecurityHelper.IsTaskPermissionAllowed(TaskId.AssetManagement.AssetMaintainance, PermissionType.Delete);
 
 
                 string UploadConfiguration = ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration").ToString();
@@ -377,7 +377,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetMain
 
 
             await AuditHelper.CreateAuditActivityLog(SessionHelper.SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId,
-          SecuritySession.UserProfile.SessionId, (int)FinancialManagementScreenId.AssetManagement, "View Report", 0,
+          SecuritySession.UserProfile.SessionId, (int)FinancialManagementScreenId.AssetManagement.AssetMaintenance, "View Report", 0,
           "View Report", 3, 2023, false);
 
             return new JsonResult(Result);
@@ -396,8 +396,8 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetMain
                 reportSProc.Parameters = GetParameters(AssetMaintainanceNo);
                 reportDetailData.SProc.Add(reportSProc);
                 reportDetailData.DataSetType = typeof(LordeFen.Report.Datasets.FinancialManagement.AssetManagement.AssetMaintenanceSchedule);
-                reportDetailData.ReportType = ReportType.Document;
-                reportDetailData.ReportOrientation = ReportOrientation.A4Vertical;
+                reportDetailData.ReportType = ReportType.PDF;
+                reportDetailData.ReportOrientation = ReportOrientation.Portrait;
                 reportDetailData.PrintedBy = SessionHelper.SecuritySession.UserProfile.UserId;
                 reportDetailData.OrgId = LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId;
                 reportDetailData.StoreLocationId = LordeFen.SessionHelper.SecuritySession.UserProfile.StoreLocationId;
