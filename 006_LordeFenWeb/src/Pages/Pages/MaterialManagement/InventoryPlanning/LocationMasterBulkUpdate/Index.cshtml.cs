@@ -51,7 +51,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.Location
         public IndexModel(IOptions<LordeFen.Core.ConnectionStrings> _strConnectionString, IConfiguration configuration, Microsoft.AspNetCore.Http.IHttpContextAccessor httpContextAccessor) : base(httpContextAccessor, _strConnectionString)
         {
           strConnectionString = getconnectionstring(configuration);
-          ScreenName = SetScreenTitle(MaterialManagementScreenId.InventoryPlanning, strConnectionString);
+          ScreenName = SetScreenTitle((int)MaterialManagementScreenId.InventoryPlanning.LocationBulkUpdate, strConnectionString);
           GetPermission();
           
         }
@@ -63,9 +63,9 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.Location
 
         private void GetPermission()
         {
-          AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.InventoryManagement, PermissionType.Create);
-          AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.InventoryManagement, PermissionType.Update);
-          AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.InventoryManagement, PermissionType.Delete);
+          AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.InventoryManagement.LocationBulkUpdate, PermissionType.Create);
+          AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.InventoryManagement.LocationBulkUpdate, PermissionType.Update);
+          AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.InventoryManagement.LocationBulkUpdate, PermissionType.Delete);
         }
 
 
@@ -226,7 +226,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.Location
                 
                 if (lds != null && lds.Tables[0].Rows.Count > 0 && lds.Tables[0] != null && lds.Tables[0].Rows[0][0].ToString() == "1")
                 {
-                    await AuditHelper.CreateAuditActivityLog(SessionHelper.SecuritySession.UserProfile.OrgId, SessionHelper.SecuritySession.UserProfile.UserId, SessionHelper.SecuritySession.UserProfile.SessionId, (Int32)TaskId.InventoryManagement, "Update", 0, "", 3, 2023, false, false);
+                    await AuditHelper.CreateAuditActivityLog(SessionHelper.SecuritySession.UserProfile.OrgId, SessionHelper.SecuritySession.UserProfile.UserId, SessionHelper.SecuritySession.UserProfile.SessionId, (Int32)MaterialManagementScreenId.InventoryPlanning.LocationBulkUpdate, "Update", 0, "", 3, 2023, false, false);
                 }
 
                 await LoadddlLocationMainGroup();
