@@ -535,6 +535,8 @@ public enum PermissionType
     Editable = Update,
     Deletable = Delete,
     Creatable = Create,
+    R = Read,
+    D = Delete,
 }
 public enum LLMEnum
 {
@@ -575,6 +577,7 @@ public enum ReportType
     Matrix = -3,
     Standard = -4,
     DevExpress = -6,
+    StockInwardRequst = -8
 }
 
 /// <summary>
@@ -588,5 +591,6 @@ public enum ReportOrientation
     P = Portrait,
     Horizontal = Landscape,
     Portarait = Portrait,
-    Potrait = Portrait
+    Potrait = Portrait,
+    None = Portrait
 }
