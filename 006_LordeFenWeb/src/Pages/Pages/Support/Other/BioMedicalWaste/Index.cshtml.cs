@@ -218,7 +218,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.BioMedicalWaste
                 }               
                 reportDetailData.StoreLocationId = SecuritySession.UserProfile.StoreLocationId;
                 reportDetailData.SProc = new List<ReportSProc>();
-                reportDetailData.ReportType = Core.Framework.BaseFrameworkBE.ReportType.Pdf;
+                reportDetailData.ReportType = Core.Framework.BaseFrameworkBE.ReportType.PDF;
                 reportDetailData.ReportOrientation = Core.Framework.BaseFrameworkBE.ReportOrientation.Portrait;
                 reportDetailData.PrintedBy = SecuritySession.UserProfile.UserId;
 
