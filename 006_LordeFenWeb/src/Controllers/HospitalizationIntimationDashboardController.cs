@@ -12,6 +12,7 @@ using LordeFen.Core.Business.Support.ClaimIntimationBE;
 using LordeFen.Core.Common;
 using LordeFen.Portal.Portal.Entity;
 using LordeFen.Infrastructure.Business.Support.AccommodationDA;
+using LordeFen.Infrastructure.Business.Support.ClaimIntimationDA;
 using LordeFen.SessionHelper;
 using System;
 using System.Collections.Generic;
@@ -131,7 +132,7 @@ namespace LordeFen.Web.Controllers
             {
                 var BussinessList = new List<CommonIDTitle<string, string>>();
                 CommonIDTitle<string, string> obj;
-                var outData = await hospitalizationIntimationDashboardDB.LoadDropDownsBussiness();
+                var outData = await new Pages.Pages.Common.CommonFunction(_strConnectionString, _Configuration).LoadDropDownsBussiness();
 
                 foreach (var itm in outData)
                 {
