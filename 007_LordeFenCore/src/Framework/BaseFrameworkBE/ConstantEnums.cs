@@ -535,6 +535,8 @@ public enum PermissionType
     Editable = Update,
     Deletable = Delete,
     Creatable = Create,
+    R = Read,
+    D = Delete,
 }
 public enum LLMEnum
 {
