@@ -577,7 +577,8 @@ public enum ReportType
     Matrix = -3,
     Standard = -4,
     DevExpress = -6,
-    StockInwardRequst = -8
+    StockInwardRequst = -8,
+    MaterialManagement = -9
 }
 
 /// <summary>
