@@ -515,6 +515,8 @@ public enum PermissionType
     isAdd = Create,
     isModify = Update,
     isDelete = Delete,
+    InsertValue = Create,
+    create = Create,
     // Names under which the Examination and ExaminationSetup pages ask for them.
     CreateRecord = Create,
     Creation = Create,
@@ -537,6 +539,7 @@ public enum PermissionType
     Creatable = Create,
     R = Read,
     D = Delete,
+    Search = 5,
 }
 public enum LLMEnum
 {

@@ -440,6 +440,8 @@ namespace LordeFen.Core.Framework.DatabaseBE
         tStateMaster = Common_StateMaster,
         sCommonAreaMaster = Common_AreaMaster,
         LocationSubGroupMaster = sCommon_tLocationSubGroupMaster,
+        tLocationMaster = sCommon_tLocationMaster,
+        DoctorDetail = sCommon_tClinicMaster,
         // Names under which the Examination pages read tables listed above.
         DiseaseMaster = sExamination_tDiseaseMaster,
         GeneralTemplateMaster = sExamination_tGeneralTemplateMaster,
