@@ -30,8 +30,8 @@ namespace LordeFen.Web.Pages.Pages.Administration.ExaminationMaintenance
             // its message.
             if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
             {
-                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId.ToString(), ActivityType.UPDATE_PER_FACILITY, Msg, 0, "",
-                   (int)ActivityPage.ADMINISTRATION, (int)ActivityMessage.EXAMINATION, false, false);
+                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId.ToString(), (int)LordeFen.Core.Framework.BaseFrameworkBE.ClinicalInformationScreenId.Examination.ExaminationMaintenance, Msg, 0, "",
+                   3, 2023, false, false);
             }
             #endregion ActivityLog
             // 1 is returned whenever the update call completes without throwing.

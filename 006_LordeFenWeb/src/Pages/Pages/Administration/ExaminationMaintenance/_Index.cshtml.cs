@@ -26,8 +26,8 @@ namespace LordeFen.Web.Pages.Pages.Administration.ExaminationMaintenance
             if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
             {
                 // The client's BtnStr text becomes the audit action text.
-                await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId.ToString(), (int)SecurityHelper.MenuMasterID.ExaminationMaintenance,
-                    strBtnStr, 0, "", (int)AuditTypeMain.Maintenance, (int)SubmoduleTypeMain.MaintenanceExamination);
+                await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId.ToString(), (int)LordeFen.Core.Framework.BaseFrameworkBE.ClinicalInformationScreenId.Examination.ExaminationMaintenance,
+                    strBtnStr, 0, "", 3, 2023);
             }
             // Returns 1 no matter how many examinations were changed.
             return new JsonResult(1);
@@ -48,8 +48,8 @@ namespace LordeFen.Web.Pages.Pages.Administration.ExaminationMaintenance
             );
             if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
             {
-                await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId.ToString(), (int)SecurityHelper.MenuMasterID.ExaminationMaintenance,
-                    strBtnStr, 0, "", (int)AuditTypeMain.Maintenance, (int)SubmoduleTypeMain.MaintenanceExamination);
+                await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId.ToString(), (int)LordeFen.Core.Framework.BaseFrameworkBE.ClinicalInformationScreenId.Examination.ExaminationMaintenance,
+                    strBtnStr, 0, "", 3, 2023);
             }
             return new JsonResult(1);
         }

@@ -219,7 +219,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.Program
                 programMasterAllDetail = await _programMasterDA.GetAllDetailForProgramMaster(Id);
                 if (programMasterAllDetail != null)
                 {
-                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, 20898, AuditActions.View.ToString(), 0, "Program Master", 3, LordeFen.Core.Framework.BaseFrameworkBE.ModuleId.Wellness);
+                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, 20898, AuditActions.View.ToString(), 0, "Program Master", 3, (int)LordeFen.Core.Framework.BaseFrameworkBE.ModuleId.Wellness);
                     ProgramId = programMasterAllDetail.programMaster.Id;
                     ProgramTitle = programMasterAllDetail.programMaster.Title;
                     ProgramModeId = programMasterAllDetail.programMaster.ModeId;
@@ -445,7 +445,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.Program
 
                     if (result > 0)/*success*/
                     {
-                        AuditHelper.CreateAuditActivityLogsync(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, 20898, AuditActions.Delete.ToString(), 0, "Program Master - " + convertedProgramId.ToString(), ModuleId.Wellness);
+                        AuditHelper.CreateAuditActivityLogsync(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, 20898, AuditActions.Delete.ToString(), 0, "Program Master - " + convertedProgramId.ToString(), (int)ModuleId.Wellness);
                         return new JsonResult(new { success = result });
                     }
                     else
@@ -478,7 +478,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.Program
                 int result = await _programMasterDA.DeleteProgramParameter(id);
                 if (result > 0)/*success*/
                 {
-                    AuditHelper.CreateAuditActivityLogsync(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, 20898, "delete", 0, "program parameter - " + id.ToString(), ModuleId.Wellness);
+                    AuditHelper.CreateAuditActivityLogsync(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, 20898, "delete", 0, "program parameter - " + id.ToString(), (int)ModuleId.Wellness);
                     return new JsonResult(new { success = 1 });
                 }
                 else
@@ -670,14 +670,14 @@ namespace LordeFen.Web.Pages.Pages.Wellness.Program
                         if (System.IO.File.Exists(physicalPath))
                         {
                             System.IO.File.Delete(physicalPath);
-                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, 20898, AuditActions.Delete.ToString(), 0, "Program Document Filename- " + fileName, 3, LordeFen.Core.Framework.BaseFrameworkBE.ModuleId.Wellness);
+                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, 20898, AuditActions.Delete.ToString(), 0, "Program Document Filename- " + fileName, 3, (int)LordeFen.Core.Framework.BaseFrameworkBE.ModuleId.Wellness);
                         }
                     }
                     else
                     {
                         CommonController commonController = new CommonController(_strConnectionString, _httpContextAccessor, _config, Environment);
                         commonController.DeleteBlobFile("Content/" + orgid.ToString() + "/WellnessProgramDocuments/" + fileName);
-                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, 20898, AuditActions.Delete.ToString(), 0, "Program Document Filename - " + fileName, 3, LordeFen.Core.Framework.BaseFrameworkBE.ModuleId.Wellness);
+                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, 20898, AuditActions.Delete.ToString(), 0, "Program Document Filename - " + fileName, 3, (int)LordeFen.Core.Framework.BaseFrameworkBE.ModuleId.Wellness);
                     }
                 }
                 return new JsonResult(1);
