@@ -537,6 +537,9 @@ public enum PermissionType
     Editable = Update,
     Deletable = Delete,
     Creatable = Create,
+    R = Read,
+    D = Delete,
+    Search = 5,
 }
 public enum LLMEnum
 {
@@ -577,6 +580,7 @@ public enum ReportType
     Matrix = -3,
     Standard = -4,
     DevExpress = -6,
+    StockInwardRequst = -8
 }
 
 /// <summary>
@@ -590,5 +594,6 @@ public enum ReportOrientation
     P = Portrait,
     Horizontal = Landscape,
     Portarait = Portrait,
-    Potrait = Portrait
+    Potrait = Portrait,
+    None = Portrait
 }

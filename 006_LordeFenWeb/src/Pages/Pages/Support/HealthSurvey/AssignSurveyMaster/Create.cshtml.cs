@@ -246,7 +246,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthSurvey.AssignSurveyMaster
                     imageName = "AssignSurveyMaster_" + string.Format("{0:MMddyyyyhhmmssfffffftt}", DateTime.Now) + Path.GetExtension(FileName);
                     string ExcelPath = Path.Combine(imagePath,imageName);
 
-                    bool UploadImage = await _common.UploadImage(imageName, ExcelFile, imagePath) == 200;
+                    bool UploadImage = await _common.UploadImage(imageName, ExcelFile, imagePath);
 
                     if (UploadImage)
                     {
