@@ -52,3 +52,15 @@ namespace LordeFen.Web.Pages.Pages.Common
         }
     }
 }
+
+namespace LordeFen.Web.Pages.Pages.Common.Properties
+{
+    /// <summary>
+    /// The SQL text CommonFunction.12 reads as Properties.Resources. Its text is not in this
+    /// repository, so it holds none.
+    /// </summary>
+    public static class Resources
+    {
+        public static readonly string insert_DepartmentGroup = string.Empty;
+    }
+}
