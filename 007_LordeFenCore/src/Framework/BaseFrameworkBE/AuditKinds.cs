@@ -2,7 +2,8 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
 {
     public enum AuditActionType
     {
-        New = -1
+        New = -1,
+        View = -2
     }
 
     public enum AuditChangeType
@@ -38,6 +39,16 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
     public enum clStatus
     {
         Success = 1
+    }
+
+    public enum AuditResourceGroup
+    {
+        Portal = -1
+    }
+
+    public enum AuditOperation
+    {
+        Search = -1
     }
 
     public static class AdditionalOperationAlias

@@ -81,5 +81,9 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
 		public string LoginUser => UserId.ToString();
 		public int UserGroupID => RoleId;
 		public int EmployeeId { get; set; }
+		/// <summary>
+		/// The user's line-of-business code ("VAC" switches the pulmonary criteria to test categories); empty when none is set.
+		/// </summary>
+		public string ApplicationCodeLob { get; set; } = string.Empty;
 	}
 }
