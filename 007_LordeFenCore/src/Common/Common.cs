@@ -338,23 +338,23 @@ namespace LordeFen.Core.Common
             return names.Any(v => v.Type == JTokenType.String && Regex.IsMatch((string)v, @"[^\w\s.\-()]"));
         }
 
-        public async Task<bool> UploadImage(string strFileName, IFormFile file, string FolderPath)
+        public async Task<int> UploadImage(string strFileName, IFormFile file, string FolderPath)
         {
             try
             {
                 if (file == null || file.Length == 0)
-                    return false;
+                    return 400;
                 Directory.CreateDirectory(FolderPath);
                 using (FileStream stream = new FileStream(Path.Combine(FolderPath, Path.GetFileName(strFileName)), FileMode.Create))
                 {
                     await file.CopyToAsync(stream);
                 }
-                return true;
+                return 200;
             }
             catch (Exception ex)
             {
                 Log.Error(ex, ex.Message);
-                return false;
+                return 400;
             }
         }
 

@@ -1057,5 +1057,116 @@ namespace LordeFen.Core.Common
             }
             return page;
         }
+
+        public string GetToStringFromDynamicObject(object obj)
+        {
+            return obj == null ? string.Empty : JsonConvert.SerializeObject(obj);
+        }
+
+        /// <summary>
+        /// Runs a procedure (or query text when isStoredProcedure is false) with Dapper parameters and
+        /// reads every result set into a DataSet.
+        /// </summary>
+        public DataSet getDataSetFromSP(string ProcedureName, DynamicParameters parameters, bool isStoredProcedure)
+        {
+            DataSet dataSet = new DataSet();
+            using (IDbConnection con = new SqlConnection(strConnectionString.Value.DefaultConnection))
+            using (IDataReader reader = con.ExecuteReader(ProcedureName, parameters, null, null, isStoredProcedure ? CommandType.StoredProcedure : CommandType.Text))
+            {
+                while (!reader.IsClosed)
+                {
+                    DataTable table = new DataTable();
+                    table.Load(reader);
+                    dataSet.Tables.Add(table);
+                }
+            }
+            return dataSet;
+        }
+    
+
+        /// <summary>
+        /// Query text of the lookup named by a context key ("Table", "Table#condition" or "Table@Col:Value/..."):
+        /// every row of that table, for the caller to add its conditions after.
+        /// </summary>
+        public string getSQLFromTable(string contextKey)
+        {
+            string table = contextKey.Split('#', '@')[0];
+            return "SELECT * FROM " + string.Join(".", table.Split('.').Select(p => "[" + p.Replace("]", "]]") + "]")) + " WHERE 1=1";
+        }
+
+        /// <summary>
+        /// Search condition of a lookup: the row's Code or Title holds the text, which the caller passes as @rSearchText.
+        /// </summary>
+        public string getSearchQuery(string contextKey, string text, string alias)
+        {
+            string prefix = string.IsNullOrEmpty(alias) ? "" : alias + ".";
+            return prefix + "Code LIKE @rSearchText OR " + prefix + "Title LIKE @rSearchText";
+        }
+
+        /// <summary>
+        /// Runs a statement or procedure that returns no rows.
+        /// </summary>
+        public void ExecuteSQL(string ProcedureName, CommandType _commandType, params SqlParameter[] sqlParamList)
+        {
+            using (IDbConnection con = new SqlConnection(strConnectionString.Value.DefaultConnection))
+            {
+                var parameters = new DynamicParameters();
+                if (sqlParamList != null)
+                    foreach (SqlParameter sqlParms in sqlParamList)
+                        if (sqlParms != null)
+                            parameters.Add(sqlParms.ParameterName, sqlParms.Value);
+                con.Execute(ProcedureName, parameters, null, null, _commandType);
+            }
+        }
+
+        /// <summary>
+        /// Tells whether the text is written as the given command type: a procedure name has no blanks, query text has.
+        /// </summary>
+        public bool isCommand(string commandText, CommandType commandType)
+        {
+            bool isProcedureName = !string.IsNullOrWhiteSpace(commandText) && !commandText.Trim().Any(char.IsWhiteSpace);
+            return commandType == CommandType.StoredProcedure ? isProcedureName : !isProcedureName;
+        }
+
+        /// <summary>
+        /// Maps the rows of the first table to T, matching columns to properties by name (case ignored).
+        /// </summary>
+        public List<T> DataSetToList<T>(DataSet ds) where T : new()
+        {
+            var list = new List<T>();
+            if (ds == null || ds.Tables.Count == 0)
+                return list;
+            var properties = typeof(T).GetProperties().Where(p => p.CanWrite).ToList();
+            foreach (DataRow row in ds.Tables[0].Rows)
+            {
+                var item = new T();
+                foreach (DataColumn column in ds.Tables[0].Columns)
+                {
+                    var property = properties.FirstOrDefault(p => string.Equals(p.Name, column.ColumnName, StringComparison.OrdinalIgnoreCase));
+                    if (property == null || row[column] == DBNull.Value)
+                        continue;
+                    Type type = Nullable.GetUnderlyingType(property.PropertyType) ?? property.PropertyType;
+                    property.SetValue(item, type.IsEnum ? Enum.ToObject(type, row[column]) : Convert.ChangeType(row[column], type));
+                }
+                list.Add(item);
+            }
+            return list;
+        }
+
+        /// <summary>
+        /// Query texts the screens read by name. Their text is not in this repository.
+        /// </summary>
+        public static class clConstants
+        {
+            public static readonly string gfn_query_DepartmentGroupLists = "";
+            public static readonly string gfn_query_getAllLocationCommonList = "";
+            public static readonly string gfn_query_getAllLocationCommonListALL = "";
+            public static readonly string gfn_query_spEvSetupTestAppointStatus = "";
+            public static readonly string gfn_query_spEvSetupTests = "";
+            public static readonly string queryGetDoctorList = "";
+            public static readonly string queryWithoutReplaceStoreLocationId = "";
+            public static readonly string query_get_DepartmentLists = "";
+            public static readonly string query_vStatusMaster = "";
+        }
     }
 }

@@ -78,5 +78,8 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
 		public string Role { get; set; }
 		public bool IsCentralSafety { get; set; }
 		public bool IsCoachPortal { get; set; }
+		public string LoginUser => UserId.ToString();
+		public int UserGroupID => RoleId;
+		public int EmployeeId { get; set; }
 	}
 }

@@ -648,6 +648,7 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
             /// up under this module.
             /// </summary>
             LLMConfiguration = 21025,
+            ExaminationCounselling = -1,
         }
         public enum ExaminationSetup
         {
@@ -978,7 +979,8 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
             /// 20363 is also MIS.ImportHealthIndexParameter.
             /// </summary>
             HealthIndexParameter = 20363,
-            HealthCardParameters = 20499
+            HealthCardParameters = 20499,
+            DiagnosisTrackerDisplay = 20342
         }
         public enum Other
         {
@@ -1244,6 +1246,7 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
             DriverMaster = 20953,
             DocumentList=21031,
             BioMedicalWasteDashboardDashlet = -1,
+            AddOtherTask = -1,
         }
         public enum Tax
         {

@@ -83,7 +83,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.AuditTrial
             this.configuration = configuration;
             strConnectionString = getconnectionstring(configuration);
             env = _env;
-            ScreenName = SetScreenTitle((int)BaseframeworkScreenId.audit, strConnectionString);
+            ScreenName = SetScreenTitle((int)BaseframeworkScreenId.audit.AuditLog, strConnectionString);
             StorageConnection = configuration["appSettings:StorageConnection"];
             DocumentPath = configuration["appSettings:DocumentPath"];
         }
@@ -113,8 +113,8 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.AuditTrial
         #region GetPermission
         private async Task GetPermission()
         {
-            AllowRead = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Audit, PermissionType.Read);
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Audit, PermissionType.Delete);
+            AllowRead = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Audit.AuditLog, PermissionType.Read);
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Audit.AuditLog, PermissionType.Delete);
         }
 
         #endregion
@@ -166,7 +166,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.AuditTrial
 
                 List<ActivityMaster> ActivityMasterList = new List<ActivityMaster>();
                 ActivityMasterList = await commonAuditLogMaster.GetAuditLogList(activityMasterFilter);
-                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseframeworkScreenId.audit, "Search", 0, "", 3, 2023, false);
+                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseframeworkScreenId.audit.AuditLog, "Search", 0, "", 3, 2023, false);
                 count = ActivityMasterList.FirstOrDefault() != null
                             ? ActivityMasterList.FirstOrDefault().RecordCount
                             : 0;
@@ -237,7 +237,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.AuditTrial
                 activityMasterFilter.UserId = SecuritySession.UserProfile.UserId;
                 List<ActivityMaster> ActivityMasterList = new List<ActivityMaster>();
                 ActivityMasterList = await commonAuditLogMaster.GetAuditLogListArchive(activityMasterFilter);
-                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseframeworkScreenId.audit, "Audit History Search", 0, "", 3, 2023, false);
+                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseframeworkScreenId.audit.AuditLog, "Audit History Search", 0, "", 3, 2023, false);
                 count = ActivityMasterList.FirstOrDefault() != null
                             ? ActivityMasterList.FirstOrDefault().RecordCount
                             : 0;
@@ -345,14 +345,14 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.AuditTrial
                         if (System.IO.File.Exists(distFile))
                         {
                             System.IO.File.Delete(distFile);
-                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseframeworkScreenId.audit, "DocumentDelete", 0, "DataLogId- " + docId + " Filename- " + Title, 3, 2023, false);
+                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseframeworkScreenId.audit.AuditLog, "DocumentDelete", 0, "DataLogId- " + docId + " Filename- " + Title, 3, 2023, false);
                         }
                     }
                     else
                     {
                         CommonController Common = new CommonController(strConnectionString, _httpContextAccessor, configuration, env);
                         AzureStorageProvider.DeleteFile("Content/" + OrgId + "/AuditLogHistory/" + Title);
-                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseframeworkScreenId.audit, "DocumentDelete", 0, "DataLogId- " + docId + " Filename- " + Title, 3, 2023, false);
+                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseframeworkScreenId.audit.AuditLog, "DocumentDelete", 0, "DataLogId- " + docId + " Filename- " + Title, 3, 2023, false);
                     }
                 }
                 return new JsonResult(1);

@@ -150,7 +150,7 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert.NotificationImages
 
                         var commonobj = new LordeFen.Core.Common.Common(strConnectionString, null);
                         strstudentpicture = FileNameMain + '_' + string.Format("{0:MMddyyyyhhmmssfffffftt}", DateTime.Now) + Path.GetExtension(filename);
-                        bool upload = await commonobj.UploadImage(strstudentpicture, file, strFilePath);
+                        bool upload = await commonobj.UploadImage(strstudentpicture, file, strFilePath) == 200;
                         if (upload)
                         {
                             return new JsonResult(new { error = 1, success = "File Imported Successfully", filepath = strstudentpicture });
