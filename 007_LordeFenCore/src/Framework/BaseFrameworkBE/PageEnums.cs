@@ -86,7 +86,8 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
 
     public enum AuditCategory
     {
-        masterdataactivity = -1
+        masterdataactivity = -1,
+        Others = -2
     }
 
     public enum CommonAuditScreenIds

@@ -1169,7 +1169,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportAsset
                 CommonMasterDB CommonMasterService = new CommonMasterDB(strConnectionString);
                 CommonMaster CommonMasterObj = new CommonMaster();
                 // .Result blocks the request thread until the screen lookup finishes.
-                Screen objRole = SecurityCommonFunctionsDBObj.GetScreenByMenuId(19181016).Result;
+                Screen objRole = SecurityCommonFunctionsDBObj.GetScreenByMenuId(19181016, 0).Result;
                 CommonMasterObj.MenuID = objRole.ScreenId;
                 CommonMasterObj = await CommonMasterService.GetMasterDetails(CommonMasterObj);
                 if (CommonMasterObj != null)
@@ -1251,7 +1251,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportAsset
                 List<CommonMaster> obj = new List<CommonMaster>();
                 CommonMasterDB CommonMasterService = new CommonMasterDB(strConnectionString);
                 CommonMaster CommonMasterObj = new CommonMaster();
-                Screen objRole = SecurityCommonFunctionsDBObj.GetScreenByMenuId(19181015).Result;
+                Screen objRole = SecurityCommonFunctionsDBObj.GetScreenByMenuId(19181015, 0).Result;
                 CommonMasterObj.MenuID = objRole.ScreenId;
                 CommonMasterObj = await CommonMasterService.GetMasterDetails(CommonMasterObj);
                 if (CommonMasterObj != null)

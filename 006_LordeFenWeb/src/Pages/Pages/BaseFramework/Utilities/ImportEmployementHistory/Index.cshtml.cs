@@ -56,7 +56,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportEmployementHist
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(BaseframeworkScreenId.Utilities, strConnectionString);
+                ScreenName = SetScreenTitle(BaseframeworkScreenId.Utilities.ImportEmployeementHistory, strConnectionString);
                 _httpContextAccessor = httpContextAccessor;
                 Env = environment;
             }
