@@ -440,12 +440,15 @@ namespace LordeFen.Core.Framework.DatabaseBE
         tStateMaster = Common_StateMaster,
         sCommonAreaMaster = Common_AreaMaster,
         LocationSubGroupMaster = sCommon_tLocationSubGroupMaster,
+        tLocationMaster = sCommon_tLocationMaster,
+        DoctorDetail = sCommon_tClinicMaster,
         // Names under which the Examination pages read tables listed above.
         DiseaseMaster = sExamination_tDiseaseMaster,
         GeneralTemplateMaster = sExamination_tGeneralTemplateMaster,
         SubTypeMaster = sExamination_tSubTypeMaster,
         sSupport_tAffiliatedDoctorMaster = -5,
         sAccounting_tExpense = -6,
+        WellnessActivityMaster = sWellness_tWellnessActivityMaster
     }
 
     /// <summary>

@@ -50,7 +50,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.LocationMaster
             // Only non-obsolete rows are requested, and they are limited to the signed-in user's
             // organisation.
             bool isObsolete = false;
-            string sqlstr = Web.Queries.Common_LoadCountry;
+            string sqlstr = Queries.Common_LoadCountry;
             return (await clConnObj.ExecuteSQLAsync<SelectListItem>(sqlstr, CommandType.Text,
                 clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.Bit, isObsolete.ToString()),
                 clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, SecuritySession.UserProfile.OrgId.ToString())
@@ -60,7 +60,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.LocationMaster
         public async Task<List<SelectListItem>> LoadStates(int includeId)
         {
             bool isObsolete = false;
-            string sqlstr = Web.Queries.Common_LoadStates;
+            string sqlstr = Queries.Common_LoadStates;
             return (await clConnObj.ExecuteSQLAsync<SelectListItem>(sqlstr, CommandType.Text,
                 clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.Bit, isObsolete.ToString()),
                 clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, SecuritySession.UserProfile.OrgId.ToString())
@@ -72,7 +72,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.LocationMaster
             bool isObsolete = false;
             // As with sub-groups, the country id is appended to the query text, so the constant
             // must end where an integer can follow.
-            string sqlstr = Web.Queries.Common_LoadStates_ById + CountryId + " order by Title";
+            string sqlstr = Queries.Common_LoadStates_ById + CountryId + " order by Title";
             return (await clConnObj.ExecuteSQLAsync<SelectListItem>(sqlstr, CommandType.Text,
                 clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.Bit, isObsolete.ToString()),
                 clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, SecuritySession.UserProfile.OrgId.ToString())
@@ -81,7 +81,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.LocationMaster
         public async Task<List<SelectListItem>> LoadLocationMainGroup()
         {
             bool isObsolete = false;
-            string sqlstr = Web.Queries.Common_LoadLocationMainGroup;
+            string sqlstr = Queries.Common_LoadLocationMainGroup;
             return (await clConnObj.ExecuteSQLAsync<SelectListItem>(sqlstr, CommandType.Text,
                 clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.Int, isObsolete.ToString()),
                 clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, SecuritySession.UserProfile.OrgId.ToString())
@@ -91,7 +91,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.LocationMaster
         public async Task<List<SelectListItem>> LoadLocationSubGroup(int includeId)
         {
             bool isObsolete = false;
-            string sqlstr = Web.Queries.Common_LoadLocationSubGroup;
+            string sqlstr = Queries.Common_LoadLocationSubGroup;
             return (await clConnObj.ExecuteSQLAsync<SelectListItem>(sqlstr, CommandType.Text,
                 clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.Bit, isObsolete.ToString()),
                 clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, SecuritySession.UserProfile.OrgId.ToString())
@@ -102,7 +102,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.LocationMaster
             bool isObsolete = false;
             // The id is appended directly to the query text, followed by ordering on Title. The
             // query constant must end where an integer can follow.
-            string sqlstr = Web.Queries.Common_LoadLocationSubGroup_ById + LocationMainGroupId + " order by Title";
+            string sqlstr = Queries.Common_LoadLocationSubGroup_ById + LocationMainGroupId + " order by Title";
             return (await clConnObj.ExecuteSQLAsync<SelectListItem>(sqlstr, CommandType.Text,
                 clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.Bit, isObsolete.ToString()),
                 clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, SecuritySession.UserProfile.OrgId.ToString())
