@@ -18,6 +18,7 @@ using Serilog;
 using LordeFen.Core;
 
 
+using CompanyMasterDB = LordeFen.Infrastructure.Application.MasterBL.CompanyMasterDB;
 namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.CreateCompanyMaster
 {
     public class CreateModel : MasterPageModel

@@ -27,6 +27,7 @@ using LordeFen.Core;
 
 using LordeFen.Core.Application.MasterBE;
 
+using CompanyMasterDAO = LordeFen.Infrastructure.Application.MasterBL.CompanyMasterDB;
 namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.CreateCompanyMaster
 {
     public class IndexModel : MasterPageModel

@@ -19,6 +19,7 @@ using Serilog;
 using LordeFen.Core;
 
 
+using CompanyMasterDB = LordeFen.Infrastructure.Application.MasterBL.CompanyMasterDB;
 namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.CreateCompanyMaster
 {
     public class UpdateModel : MasterPageModel
