@@ -16,7 +16,8 @@ namespace LordeFen.Core
         ExternalStore = 10170,
         OtherStockIssue = -1,
         Custom = -2,
-        Predefine = -3
+        Predefine = -3,
+        Patient = -4
     }
 
     /// <summary>

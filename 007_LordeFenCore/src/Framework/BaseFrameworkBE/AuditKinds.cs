@@ -4,7 +4,8 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
     {
         New = -1,
         View = -2,
-        Delete = -3
+        Delete = -3,
+        Modify = -4
     }
 
     public enum AuditChangeType

@@ -7,6 +7,15 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
     public enum AuditEvent { Modify = -1 }
     public enum AuditSubEvent { Create = -1 }
     public enum AuditActivityMaster { PageMaster = -1 }
+    public enum PageName { ChangePassword = -1 }
+
+    // The results SecurityDB.ChangePassword answers.
+    public enum OPERATION_RESULT
+    {
+        SUCCESSFULLY_UPDATED = 1,
+        FAILED = 0,
+        INVALID_OLD_PASSWORD = -201
+    }
 }
 
 namespace LordeFen.Core.Common

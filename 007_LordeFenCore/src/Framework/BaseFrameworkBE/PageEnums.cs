@@ -101,7 +101,8 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
 
     public enum AuditCategory
     {
-        masterdataactivity = -1
+        masterdataactivity = -1,
+        Others = -2
     }
 
     public enum CommonAuditScreenIds

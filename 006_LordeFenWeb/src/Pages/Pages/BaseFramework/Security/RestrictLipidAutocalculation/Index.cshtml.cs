@@ -73,7 +73,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.RestrictLipidAutocalcu
 
 
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle((int)BaseframeworkScreenId.RestrictLipidAutocalculation, _strConnectionString);
+            ScreenName = SetScreenTitle((int)BaseframeworkScreenId.Security.RestrictLipidAutocalculation, _strConnectionString);
             GetPermission();
             _configuration = configuration;
             env = _env;
@@ -99,7 +99,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.RestrictLipidAutocalcu
 
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.RestrictLipidAutocalculationSave, PermissionType.Allow);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Security.RestrictLipidAutocalculation, PermissionType.Allow);
         }
 
 
@@ -205,7 +205,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.RestrictLipidAutocalcu
 
                         if (SecuritySession.UserProfile.SessionId != null)
                         {
-                            _ = await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId.ToString(), (int)BaseframeworkScreenId.RestrictLipidAutocalculation, "Saved", 0, "", 3, (int)AuditPendingFrom.Lordefen);
+                            await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId.ToString(), (int)BaseframeworkScreenId.Security.RestrictLipidAutocalculation, "Saved", 0, "", 3, (int)AuditPendingFrom.Lordefen);
                         }
                         
                         _list = null;
