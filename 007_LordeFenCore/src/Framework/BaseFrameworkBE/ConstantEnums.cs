@@ -539,7 +539,7 @@ public enum PermissionType
     Creatable = Create,
     R = Read,
     D = Delete,
-    Search = 5,
+    Search = -104,
 }
 public enum LLMEnum
 {
