@@ -16,20 +16,15 @@ namespace LordeFen.Tests.Pages
         }
 
         /// <summary>
-        /// A page model of these modules is built by dependency injection when its route is opened:
-        /// it has one public constructor and every parameter of it is a registered service.
+        /// A page model is built by dependency injection when its route is opened: it has one public
+        /// constructor and every parameter of it is a registered service.
         /// </summary>
-        [Theory]
-        [InlineData("Support")]
-        [InlineData("MaterialManagement")]
-        [InlineData("FinancialManagement")]
-        [InlineData("RevenueCycleManagement")]
-        [InlineData("BI")]
-        public void Page_models_of_the_module_have_one_constructor_that_dependency_injection_can_call(string module)
+        [Fact]
+        public void Page_models_have_one_constructor_that_dependency_injection_can_call()
         {
             var isService = factory.Services.GetRequiredService<IServiceProviderIsService>();
             var pageModels = typeof(LordeFen.Web.Startup).Assembly.GetTypes()
-                .Where(t => !t.IsAbstract && typeof(PageModel).IsAssignableFrom(t) && t.Namespace != null && t.Namespace.StartsWith("LordeFen.Web.Pages.Pages." + module + "."))
+                .Where(t => !t.IsAbstract && typeof(PageModel).IsAssignableFrom(t) && t.Namespace != null && t.Namespace.StartsWith("LordeFen.Web.Pages"))
                 .ToList();
 
             Assert.NotEmpty(pageModels);
