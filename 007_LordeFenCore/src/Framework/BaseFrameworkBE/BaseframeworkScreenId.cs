@@ -122,7 +122,8 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
             ImportHospital = 20490,
             ImportStockItemAndInward = 20516,
             FileTransferToAzure = 20752,
-            CloudStorage = 20761
+            CloudStorage = 20761,
+            UploadFilesToAzure = FileTransferToAzure
 
         }
         /// <summary>

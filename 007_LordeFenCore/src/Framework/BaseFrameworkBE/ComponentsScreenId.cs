@@ -29,7 +29,8 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
             NotificationGroupMaster=20484,
             MySetting=20506,
             SafetyAlertSetting=20563,
-            Message = SendPredefineAlert
+            Message = SendPredefineAlert,
+            SMSFromExcel = -1
 
         }
 

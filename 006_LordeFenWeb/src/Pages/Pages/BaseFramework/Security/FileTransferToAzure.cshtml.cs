@@ -267,7 +267,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
 
                         string azureStorageFilePath = string.IsNullOrEmpty(AzureFolder) ? filePathWithFileName.Replace("\\", "/") : AzureFolder + "/" + filePathWithFileName.Replace("\\", "/");
                         var blobClient = containerClient.GetBlobClient(azureStorageFilePath);
-                        using var fileStream = File.OpenRead(fileInFolder);
+                        using var fileStream = System.IO.File.OpenRead(fileInFolder);
                         await blobClient.UploadAsync(fileStream, true);
 
                         uploadedFileUrl = blobClient.Uri.AbsoluteUri;

@@ -59,7 +59,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportPreJoinEmployee
         {
             Env = _environment;
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(Core.Framework.BaseFrameworkBE.HRScreenId.EmployeeManagement, strConnectionString);
+            ScreenName = SetScreenTitle(Core.Framework.BaseFrameworkBE.HRScreenId.EmployeeManagement.ImportPreJOIN, strConnectionString);
             IsLicensedEmployee = GetLicensedEmployee().Result;
             var licenseDetails = GradeObject.CheckLicencedEmployeeLimit(SecuritySession.UserProfile.OrgId).Result;
             if (licenseDetails == -104 && IsLicensedEmployee)
@@ -629,7 +629,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportPreJoinEmployee
                         {
                             TempData["Message"] = "Save Successfully";
                         }
-                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId,SecuritySession.UserProfile.SessionId, (int)Core.Framework.BaseFrameworkBE.HRScreenId.EmployeeManagement, "Import", 0, "", 3, 2023);
+                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId,SecuritySession.UserProfile.SessionId, (int)Core.Framework.BaseFrameworkBE.HRScreenId.EmployeeManagement.ImportPreJOIN, "Import", 0, "", 3, 2023);
                         HttpContext.Session.Remove("FileName");
                         // Clearing isHidden after a successful save resets the flag that was set
                         // before the merge.

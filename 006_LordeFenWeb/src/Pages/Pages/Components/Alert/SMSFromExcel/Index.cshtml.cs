@@ -155,7 +155,7 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert.SMSFromExcel
                 // This field is read from configuration here. The injected options go only to the
                 // base class.
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(Core.Framework.BaseFrameworkBE.ComponentsScreenId.Alert, strConnectionString);
+                ScreenName = SetScreenTitle(Core.Framework.BaseFrameworkBE.ComponentsScreenId.Alert.SMSFromExcel, strConnectionString);
 
                 Environment = _Environment;
                 _configuration = configuration;
