@@ -1,3 +1,4 @@
+using Joonasw.AspNetCore.SecurityHeaders;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Rendering;
@@ -34,7 +35,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.VehicleMaintenance
         {
             this.configuration = configuration;
             this.strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle((int)TaskId.Support.VehicleMaintenancce, strConnectionString);
+            ScreenName = SetScreenTitle((int)TaskId.Support.VehicleMaintenance, strConnectionString);
             hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
             GetPermission();
         }
@@ -100,7 +101,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.VehicleMaintenance
         public int hdnDetailHiddenField { get; set; }
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support.VehicleMaintenancce, PermissionType.Create);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support.VehicleMaintenance, PermissionType.Create);
         }
         public async Task OnGet()
         {

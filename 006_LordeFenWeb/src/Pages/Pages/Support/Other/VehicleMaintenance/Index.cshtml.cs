@@ -1,3 +1,4 @@
+using Joonasw.AspNetCore.SecurityHeaders;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Rendering;
@@ -35,7 +36,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.VehicleMaintenance
             this.configuration = configuration;
             hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle((int)TaskId.Support.VehicleMaintenancce, strConnectionString);
+            ScreenName = SetScreenTitle((int)TaskId.Support.VehicleMaintenance, strConnectionString);
             GetPermission();
         }
 
@@ -93,7 +94,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.VehicleMaintenance
         #region Methods
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support.VehicleMaintenancce, PermissionType.Create);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support.VehicleMaintenance, PermissionType.Create);
         }
 
         public async Task OnGet()

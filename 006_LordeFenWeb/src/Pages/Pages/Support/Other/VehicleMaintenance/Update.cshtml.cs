@@ -1,3 +1,4 @@
+using Joonasw.AspNetCore.SecurityHeaders;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Rendering;
@@ -37,7 +38,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.VehicleMaintenance
             this.configuration = configuration;
             strConnectionString = getconnectionstring(configuration);
             hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
-            ScreenName = SetScreenTitle((int)TaskId.Support.VehicleMaintenancce, strConnectionString);
+            ScreenName = SetScreenTitle((int)TaskId.Support.VehicleMaintenance, strConnectionString);
             GetPermission();
         }
         #endregion
@@ -112,9 +113,9 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.VehicleMaintenance
         public DateTime? ToMaintenanceDate { get; set; }
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support.VehicleMaintenanceMaster, PermissionType.Create);
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support.VehicleMaintenanceMaster, PermissionType.Update);
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support.VehicleMaintenanceMaster, PermissionType.Delete);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support.VehicleMaintenance, PermissionType.Create);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support.VehicleMaintenance, PermissionType.Update);
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support.VehicleMaintenance, PermissionType.Delete);
         }
 
         public async Task<IActionResult> OnGet(string Id)
