@@ -8,7 +8,9 @@ using IncidentBE = LordeFen.Core.Business.Safety.IncidentBE;
 using IncidentDA = LordeFen.Infrastructure.Business.Safety.IncidentDA;
 using InjuryListing = LordeFen.Web.Pages.Pages.Safety.Incident.InjuryListing;
 using MasterBE = LordeFen.Core.Application.MasterBE;
+using Serilog;
 using SearchBE = LordeFen.Core.Application.SearchBE;
+using UtilityBE = LordeFen.Core.Framework.BaseFrameworkBE.UtilityBE;
 
 namespace LordeFen.Web.Pages.Pages.Safety.Incident.InjuryForm;
 

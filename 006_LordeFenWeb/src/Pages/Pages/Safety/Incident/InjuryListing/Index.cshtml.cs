@@ -276,7 +276,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.InjuryListing
 
         private void GetAvailableIncidentDetails()
         {
-            IncidentListing IncidentListingObj = new IncidentListing();
+            LordeFen.Core.Business.Safety.IncidentBE.IncidentListing IncidentListingObj = new LordeFen.Core.Business.Safety.IncidentBE.IncidentListing();
             IncidentListingObj.EmployeeCode = EmployeeCode;
             IncidentListingObj.StoreLocationId = LordeFen.SessionHelper.SecuritySession.UserProfile.StoreLocationId;
             IncidentListingObj.UserId = LordeFen.SessionHelper.SecuritySession.UserProfile.UserId;
@@ -287,7 +287,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.InjuryListing
         {
             if (SafetySession.InjuryListingList == null)
             {
-                List<IncidentListing> IncidentListingList = InjuryListingListServiceClient().GetInjuryListingList(new IncidentListing());
+                List<LordeFen.Core.Business.Safety.IncidentBE.IncidentListing> IncidentListingList = InjuryListingListServiceClient().GetInjuryListingList(new LordeFen.Core.Business.Safety.IncidentBE.IncidentListing());
                 if (IncidentListingList != null && ParticipantTypeId > 0)
                 {
                     lstIncidentListing = IncidentListingList.Where(s => s.ParticipantSourceTypeId == ParticipantTypeId).ToList();
@@ -1746,7 +1746,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.InjuryListing
 
                 if (isEncryption)
                 {
-                    response.data = Helper.GetEncrypted(JsonConvert.SerializeObject(response.data));
+                    response.data = Core.Common.Common.EncryptAPIData_unicode(JsonConvert.SerializeObject(response.data));
                 }
                 if (validationErrors != null && validationErrors.Count > 0)
                 {

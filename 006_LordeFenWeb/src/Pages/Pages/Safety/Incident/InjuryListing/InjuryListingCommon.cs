@@ -19,6 +19,7 @@ using System.Net;
 using System.Threading.Tasks;
 using static System.Net.Mime.MediaTypeNames;
 using LordeFen.Core;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 using System.Text.Json;
 using System.Reflection;
 
@@ -1090,7 +1091,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.InjuryListing
 
                             // The email goes out first and the log row is written after it. A send
                             // that throws therefore leaves no log entry.
-                            AlertProcessor.SendAlertRecipient NotificationServiceClient = new AlertProcessor.SendAlertRecipient(strConnectionString, appSetting);
+                            SendAlertRecipient NotificationServiceClient = new SendAlertRecipient(strConnectionString, appSetting);
                             string fileName = String.Empty;
                             await NotificationServiceClient.SendExternalEmail(id, CompanyEmail, FromMail, Subject, Body
                                     , fileName, string.Empty, fileName, APIKey, SecretKey, SMTPPort, SMTPServer, SendPassword, true, IsEnable, SendUserName);
@@ -1323,7 +1324,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.InjuryListing
                                 // Sending is skipped when the joined address list is empty.
                                 if (DataEmailId != string.Empty)
                                 {
-                                    AlertProcessor.SendAlertRecipient NotificationServiceClient = new AlertProcessor.SendAlertRecipient(strConnectionString, appSetting);
+                                    SendAlertRecipient NotificationServiceClient = new SendAlertRecipient(strConnectionString, appSetting);
                                     string fileName = string.Empty;
                                     await NotificationServiceClient.SendExternalEmail(Id, DataEmailId, FromMail, Subject, Body
                                             , fileName, string.Empty, fileName, APIKey, SecretKey, SMTPPort, SMTPServer, SendPassword, true, IsEnable, SendUserName);

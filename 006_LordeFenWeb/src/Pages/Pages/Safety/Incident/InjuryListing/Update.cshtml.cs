@@ -5,6 +5,7 @@ using LordeFen.Core.Application.SearchBE;
 using LordeFen.Core.Business.Hrm.EmployeeBE;
 using LordeFen.Core.Business.Safety.IncidentBE;
 using LordeFen.Core.Common;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure;
 using LordeFen.Infrastructure.Application.SearchDA;
 using LordeFen.Infrastructure.Business.Safety.IncidentDA;
@@ -337,7 +338,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.InjuryListing
                     InjuryConfirmedByName = InjuryListingData[0].InjuryConfirmedByName.ToString();
                     InjuryConfirmedMailId = InjuryListingData[0].InjuryConfirmedMailId.ToString();
 
-                    if (InjuryListingData[0].ParticipantSourceTypeId == (long)ParticipantSourceType.Other)
+                    if (InjuryListingData[0].ParticipantSourceTypeId == (long)LordeFen.Core.Business.ClinicalInformationBE.ParticipantSourceTypeEnum.Other)
                     {
                         IsOther = true;
                         IsOtherChange = true;
@@ -369,7 +370,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.InjuryListing
 
                     await AuditHelper.CreateAuditActivityLog(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId,
                                    LordeFen.SessionHelper.SecuritySession.UserProfile.UserId, LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId,
-                                   (long)SafetyScreenId.Incident.InjuryListing, "Update", 0, "Id-" + DetailHiddenField + ", Code-" + EmployeeCode, (long)PermissionType.Update, 2023, false);
+                                   (int)SafetyScreenId.Incident.InjuryListing, "Update", 0, "Id-" + DetailHiddenField + ", Code-" + EmployeeCode, (int)PermissionType.Update, 2023, false);
 
                     InjuryListingDataList = await InjuryListingCommonObj.GetInjuryListingFields(Convert.ToInt64(DetailHiddenField));
                     
@@ -387,7 +388,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.InjuryListing
         public async Task<IActionResult> OnPostIncidentInformationNewFromHealth([FromBody] LordeFen.Core.Business.Safety.IncidentBE.IncidentListing incidentListingObj)
         {
             DataSet Result = new DataSet();
-            Common.Common common = new Common.Common(strConnectionString);
+            LordeFen.Core.Common.Common common = new LordeFen.Core.Common.Common(strConnectionString);
 
             try
             {
@@ -676,7 +677,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.InjuryListing
                 {
                     await AuditHelper.CreateAuditActivityLog(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId,
                                    LordeFen.SessionHelper.SecuritySession.UserProfile.UserId, LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId,
-                               (long)SafetyScreenId.Incident.InjuryListing, "Delete", 0, "Id-" + DetailHiddenField, (long)PermissionType.Update, 2023, false);
+                               (int)SafetyScreenId.Incident.InjuryListing, "Delete", 0, "Id-" + DetailHiddenField, (int)PermissionType.Update, 2023, false);
 
                     TempData["Message"] = "Deleted Successsfully";
                     return RedirectToPage("./Index");
