@@ -1376,5 +1376,7 @@ namespace LordeFen.Core.Business.ClinicalInformationBE
         public string StatusName { get; set; }
         public int ProcessTypeId { get; set; }
         public int DurationInDays { get; set; }
+        public bool IsPrescriptionMailConfirm { get; set; }
+        public bool IsDocumentMailConfirm { get; set; }
     }
 }
