@@ -19,4 +19,8 @@ public class ConfigurationHelper
         
         return val;
     }
+
+    public enum enumNotificationEvents { Circular = -1 }
+    public enum enumNotificationModeType { Push = -1 }
+    public enum enumNotificationPriorityType { Normal = -1 }
 }

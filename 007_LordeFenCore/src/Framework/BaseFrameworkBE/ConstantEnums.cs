@@ -540,6 +540,7 @@ public enum PermissionType
     R = Read,
     D = Delete,
     Search = -104,
+    AllowEdit = Update,
 }
 public enum LLMEnum
 {

@@ -69,7 +69,7 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
 
 namespace LordeFen.Core
 {
-    public enum ScreenId { Examination = -1 }
+    public enum ScreenId { Examination = -1, AlertConfiguration = -2, HealthTracker = -3 }
 }
 
 namespace LordeFen.Core.Framework.BaseFrameworkBE

@@ -3,7 +3,7 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
     // Names the injury form hands to the audit log; the source type id is not in the repository.
     public static class UtilityBE
     {
-        public enum Operation { Update = -1, Delete = -2 }
+        public enum Operation { Update = -1, Delete = -2, Create = -3 }
         public enum SourceType { WEB = -1 }
     }
 

@@ -1306,5 +1306,6 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
             DoctorMaster=31,
 
         }
+        public const int AlertTemplate = (int)Alert.TemplateMaster;
     }
 }

@@ -78,6 +78,51 @@ namespace LordeFen.Infrastructure.Component.Alert.AlertNotification
         }
 
         /// <summary>
+        /// Sends each row's MsgText to its WhatsAppContactNo through the organisation's WhatsApp gateway:
+        /// 1 when every message went out, -1 when no contact number is valid, 0 otherwise.
+        /// </summary>
+        public async Task<int> SendWhatsAppAlertWithoutTemplate(DataSet ds, string SourceEvent, int EventId, int OrgId, long UserId, string MediaUrl = "", bool SendMedia = false)
+        {
+            if (ds == null || ds.Tables.Count == 0)
+                return -1;
+            var rows = ds.Tables[0].Rows.Cast<DataRow>()
+                .Select(r => new { No = new string((r["WhatsAppContactNo"]?.ToString() ?? string.Empty).Where(char.IsDigit).ToArray()), Text = r["MsgText"]?.ToString() })
+                .Where(r => r.No.Length >= 8).ToList();
+            if (rows.Count == 0)
+                return -1;
+            var config = await new LordeFen.Infrastructure.Component.AlertDA.WhatsappConfigurationDB(strConnectionString).GetWhatsAppConfigurationList(OrgId);
+            if (config == null || string.IsNullOrEmpty(config.URL))
+                return 0;
+            try
+            {
+                using var client = new System.Net.Http.HttpClient();
+                foreach (var row in rows)
+                {
+                    var fields = new Dictionary<string, string>
+                    {
+                        ["username"] = config.Username ?? string.Empty,
+                        ["password"] = config.AdminPassword ?? string.Empty,
+                        ["namespace"] = config.WhatsappNamespace ?? string.Empty,
+                        ["from"] = config.ContactNo ?? string.Empty,
+                        ["to"] = row.No,
+                        ["message"] = row.Text ?? string.Empty
+                    };
+                    if (SendMedia)
+                        fields["mediaurl"] = MediaUrl ?? string.Empty;
+                    var response = await client.PostAsync(config.URL, new System.Net.Http.FormUrlEncodedContent(fields));
+                    if (!response.IsSuccessStatusCode)
+                        return 0;
+                }
+                return 1;
+            }
+            catch (Exception ex)
+            {
+                Serilog.Log.Error(ex, ex.Message);
+                return 0;
+            }
+        }
+
+        /// <summary>
         /// The SMS credit that the gateway's credit URL answers (the first number in its reply),
         /// or -101 when the gateway cannot be reached.
         /// </summary>

@@ -210,7 +210,7 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert.AppRegisteredUser
                     {
                         try
                         {
-                            byte[] fileContent = ExportToExcel.ExportToExcelCommon.GetByteData_FromDataSet_ForExport(dataSet);
+                            byte[] fileContent = Web.Pages.Pages.Common.Master.ExportToExcel.ExportToExcelCommon.GetByteData_FromDataSet_ForExport(dataSet);
                             if (fileContent != null)
                             {
                                 if (fileContent.Length > 0)
@@ -242,7 +242,7 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert.AppRegisteredUser
             {
                 await AuditHelper.CreateAuditActivityLog(OrgId: SecuritySession.UserProfile.OrgId, 
                     UserId: SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, 
-                    ScreenId.AlertConfiguration, 
+                    (int)ScreenId.AlertConfiguration, 
                     "Update Order Index", 0, "", 3, 2023, false, false);
                 appRegisteredUserList = ParseXmlToAppRegisteredUserList(SurveyParameterDetailsXmlObj.StrXmlParameterDetail.ToString());
 
@@ -392,7 +392,7 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert.AppRegisteredUser
                 }
                 NotificationService NotificationServicesObj = new NotificationService(strConnectionString, _Configuration, _AppSettings);
 
-                StatusInfoData = await NotificationServicesObj.SendNotificationFCM(EventTypeId: (short)ConfigurationHelper.enumNotificationEvents.Circular, NotificationTemplateID: 1, MessageTitle, Message, NotificationList, NotificationDetailObj, SourceId: CircularId
+                StatusInfoData = await NotificationServicesObj.SendNotificationFCM(EventId: (short)ConfigurationHelper.enumNotificationEvents.Circular, DocumentId: 1, MessageTitle, Message, NotificationList, NotificationDetailObj, CircularId: CircularId
                                                   , NotificationTemplate, (int)ConfigurationHelper.enumNotificationPriorityType.Normal);
                 #endregion
             }
@@ -423,7 +423,7 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert.AppRegisteredUser
                         TempData["ErrorMessage"] = "Please select atleast one checkbox";
                         return RedirectToPage("./Index");
                     }
-                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, ScreenId.AlertConfiguration,
+                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)ScreenId.AlertConfiguration,
                                                "Delete Token", 0, "", 3, 2023, false, false);
 
                     query1 = appRegisteredUserList

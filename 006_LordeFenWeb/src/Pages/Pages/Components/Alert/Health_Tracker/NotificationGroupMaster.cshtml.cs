@@ -18,6 +18,7 @@ using System.Threading.Tasks;
 using Serilog;
 using Microsoft.Extensions.Options;
 using LordeFen.Infrastructure.Component.Alert;
+using static LordeFen.Core.Framework.BaseFrameworkBE.UtilityBE;
 
 
 
