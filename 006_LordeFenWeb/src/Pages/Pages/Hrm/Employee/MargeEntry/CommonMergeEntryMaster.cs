@@ -177,7 +177,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.MargeEntry
                     
                 // The detail text is groupAId + "-" + groupBId, so the ids picked in bulk mode are
                 // not part of it.
-                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)Core.Framework.BaseFrameworkBE.BaseframeworkScreenId.Configuration, "Update", 0, groupAId + "-" + groupBId, 3, 2023, false, false, null);
+                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)Core.Framework.BaseFrameworkBE.BaseframeworkScreenId.Configuration.Configuration, "Update", 0, groupAId + "-" + groupBId, 3, 2023, false, false, null);
                 return new Dictionary<string, string>() {
                             { "Id", "1" },
                             { "TempData", "Updated Successfully"},
