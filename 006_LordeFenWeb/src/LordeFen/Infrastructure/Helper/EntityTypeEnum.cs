@@ -1,0 +1,7 @@
+namespace LordeFen.Infrastructure.Helper.Common
+{
+    public enum EntityTypeEnum
+    {
+        OHLog = -1
+    }
+}
