@@ -33,7 +33,7 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
     public enum FeatureId { GridView = -1 }
     public enum AuditActivityLogActions { View = -1 }
     public enum EntityType { Safety = -1, tCanteenInspectionDetail = -2 }
-    public enum ModuleName { Safety = -1, CanteenInspectionEngineeringDetail = -2, Master = -3 }
+    public enum ModuleName { Safety = -1, CanteenInspectionEngineeringDetail = -2, Master = -3, BaseFramework = -4 }
     public enum AlertIds { SaveOneDropdown = -1 }
     public enum SecurityModules { Safety = -1 }
     public enum ModuleEnum { SafetyModule = -1 }

@@ -134,5 +134,6 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
             AuditLog = 469,
             Configuration = 468,
         }
+        public const int ImportDoctor = (int)Utilities.Importdoctor;
     }
 }

@@ -1307,5 +1307,9 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
 
         }
         public const int AlertTemplate = (int)Alert.TemplateMaster;
+        public const int ConfigurationBackup = (int)Configuration.Backup;
+        public const int OrganizationConfiguration = (int)Configuration.OrganizationConfiguration;
+        public const int LocationConfiguration = (int)Configuration.LocationConfiguration;
+        public const int SubLocationConfiguration = (int)Configuration.SubLocationConfiguration;
     }
 }

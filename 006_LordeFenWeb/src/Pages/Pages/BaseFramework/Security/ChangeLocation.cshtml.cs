@@ -186,7 +186,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
         private void SetUserSession(int orgId, long userid)
         {
             LoggedInUser loggedInUser = new LoggedInUser();
-            if (userid > IdHelper.GetBigIntIdForOrg(orgId))
+            if (userid > IdHelper.GetBigIntIdForOrg(orgId, 0))
             {
                 SecurityCommonFunctionsDB securityCommonFunctionsDB = new SecurityCommonFunctionsDB(strConnectionString, _httpContextAccessor);
                  loggedInUser = securityCommonFunctionsDB.GetLoggedInUser(orgId, userid, SubLocationId).Result;

@@ -11,6 +11,7 @@ using LordeFen.Core;
 using LordeFen.SessionHelper;
 using System.Data;
 using Serilog;
+using static LordeFen.Web.Pages.Pages.BaseFramework.Security.TransferEmployeeRound.IndexModel;
 
 namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.TransferEmployeeRound
 {

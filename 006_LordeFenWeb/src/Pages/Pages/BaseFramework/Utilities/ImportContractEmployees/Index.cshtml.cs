@@ -21,6 +21,7 @@ using Serilog;
 
 namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportContractEmployees
 {
+    using ImportEmployees = LordeFen.Core.Business.Hrm.EmployeeBE.ImportEmployees;
     public class IndexModel : MasterPageModel
     {
         #region Properties

@@ -27,6 +27,7 @@ using LordeFen.Core.Framework.UtilityBE;
 using LordeFen.Core.Common;
 using LazyCache;
 using CommonClass = LordeFen.Core.Common.Common;
+using CommonExaminationValidation = LordeFen.Web.Controllers.CommonExaminationValidation;
 using Master = LordeFen.Web.Pages.Pages.Common.Master;
 
 namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportEmployees
@@ -236,8 +237,8 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportEmployees
             try
             {
                 string Messages = string.Empty;
-                LordeFen.Core.Framework.BaseFrameworkBE.ImportEmployees objImp = new LordeFen.Core.Framework.BaseFrameworkBE.ImportEmployees();
-                List<LordeFen.Core.Framework.BaseFrameworkBE.ImportEmployees> objEmp = new List<LordeFen.Core.Framework.BaseFrameworkBE.ImportEmployees>();
+                LordeFen.Core.Business.Hrm.EmployeeBE.ImportEmployees objImp = new LordeFen.Core.Business.Hrm.EmployeeBE.ImportEmployees();
+                List<LordeFen.Core.Business.Hrm.EmployeeBE.ImportEmployees> objEmp = new List<LordeFen.Core.Business.Hrm.EmployeeBE.ImportEmployees>();
                 if (HttpContext.Session.GetString("FileName") != null) // Check Sheet is empty Upload
                 {
                     // The limit is checked again only when the constructor found it already
@@ -376,8 +377,8 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportEmployees
             try
             {
                 string Messages = string.Empty;
-                LordeFen.Core.Framework.BaseFrameworkBE.ImportEmployees objImp = new LordeFen.Core.Framework.BaseFrameworkBE.ImportEmployees();
-                List<LordeFen.Core.Framework.BaseFrameworkBE.ImportEmployees> objEmp = new List<LordeFen.Core.Framework.BaseFrameworkBE.ImportEmployees>();
+                LordeFen.Core.Business.Hrm.EmployeeBE.ImportEmployees objImp = new LordeFen.Core.Business.Hrm.EmployeeBE.ImportEmployees();
+                List<LordeFen.Core.Business.Hrm.EmployeeBE.ImportEmployees> objEmp = new List<LordeFen.Core.Business.Hrm.EmployeeBE.ImportEmployees>();
                 if (HttpContext.Session.GetString("FileName") != null) // Check Sheet is empty Upload
                 {
                     if (IsLicensedEmployee == true)
@@ -617,8 +618,8 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportEmployees
                 // Runs before any check, so every length limit and comparison below sees the
                 // values after this pass.
                 commonObjExam.TrimAllStringFields(objDs);
-                LordeFen.Core.Framework.BaseFrameworkBE.ImportEmployees objImport = new LordeFen.Core.Framework.BaseFrameworkBE.ImportEmployees();
-                List<LordeFen.Core.Framework.BaseFrameworkBE.ImportEmployees> objEmp = new List<LordeFen.Core.Framework.BaseFrameworkBE.ImportEmployees>();
+                LordeFen.Core.Business.Hrm.EmployeeBE.ImportEmployees objImport = new LordeFen.Core.Business.Hrm.EmployeeBE.ImportEmployees();
+                List<LordeFen.Core.Business.Hrm.EmployeeBE.ImportEmployees> objEmp = new List<LordeFen.Core.Business.Hrm.EmployeeBE.ImportEmployees>();
                 bool isactive = false;
 
                 int Row = 1;
@@ -663,7 +664,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportEmployees
                     Row = Row + 1;
                     flag = flag + 1;
 
-                    objImport = new LordeFen.Core.Framework.BaseFrameworkBE.ImportEmployees();
+                    objImport = new LordeFen.Core.Business.Hrm.EmployeeBE.ImportEmployees();
                     objImport.OrgId = SecuritySession.UserProfile.OrgId;
                     objImport.CreatedUserId = SecuritySession.UserProfile.UserId;
                     #endregion
@@ -1525,8 +1526,8 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportEmployees
                 // No trimming pass runs here, unlike GetEmployeesDatas. Each lookup trims its own
                 // input, but length checks and stored text use the raw cell.
                 DataSet ds = new DataSet();
-                LordeFen.Core.Framework.BaseFrameworkBE.ImportEmployees objImport = new LordeFen.Core.Framework.BaseFrameworkBE.ImportEmployees();
-                List<LordeFen.Core.Framework.BaseFrameworkBE.ImportEmployees> objEmp = new List<LordeFen.Core.Framework.BaseFrameworkBE.ImportEmployees>();
+                LordeFen.Core.Business.Hrm.EmployeeBE.ImportEmployees objImport = new LordeFen.Core.Business.Hrm.EmployeeBE.ImportEmployees();
+                List<LordeFen.Core.Business.Hrm.EmployeeBE.ImportEmployees> objEmp = new List<LordeFen.Core.Business.Hrm.EmployeeBE.ImportEmployees>();
                 bool isactive = false;
 
                 int Row = 1;
@@ -1583,7 +1584,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportEmployees
                     Row = Row + 1;
                     flag = flag + 1;
 
-                    objImport = new LordeFen.Core.Framework.BaseFrameworkBE.ImportEmployees();
+                    objImport = new LordeFen.Core.Business.Hrm.EmployeeBE.ImportEmployees();
                     objImport.OrgId = SecuritySession.UserProfile.OrgId;
                     objImport.CreatedUserId = SecuritySession.UserProfile.UserId;
                     #endregion

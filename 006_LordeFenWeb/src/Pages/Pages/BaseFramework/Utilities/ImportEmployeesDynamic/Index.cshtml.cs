@@ -34,6 +34,7 @@ using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using System.Xml.Linq;
+using CommonExaminationValidation = LordeFen.Web.Controllers.CommonExaminationValidation;
 
 namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportEmployeesDynamic
 {

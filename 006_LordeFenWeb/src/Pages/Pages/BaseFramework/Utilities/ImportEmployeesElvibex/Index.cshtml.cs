@@ -28,6 +28,7 @@ using LordeFen.Infrastructure.Framework.BaseFrameworkDA.Security;
 using System.Threading.Tasks;
 namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportEmployeesElvibex
 {
+    using ImportEmployees = LordeFen.Core.Business.Hrm.EmployeeBE.ImportEmployees;
     public class IndexModel : MasterPageModel
     {
         public IndexModel(Microsoft.AspNetCore.Hosting.IWebHostEnvironment _environment, IOptions<ConnectionStrings> _strConnectionString,

@@ -1409,7 +1409,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportStockItem
                 CommonMasterDB CommonMasterService = new CommonMasterDB(strConnectionString);
                 CommonMaster _data = new CommonMaster();
 
-                Screen screen = SecurityCommonFunctionsDBObj.GetScreenByMenuId(15101055).Result;
+                Screen screen = SecurityCommonFunctionsDBObj.GetScreenByMenuId(15101055, 0).Result;
                 _data.MenuID = screen.ScreenId;
                 CommonMaster Getdata = await CommonMasterService.GetMasterDetails(_data);
                 _data = Getdata;
@@ -1563,7 +1563,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportStockItem
             {
                 List<CommonMaster> _CommonMaster = new List<CommonMaster>();
                 CommonMasterDB CommonMasterService = new CommonMasterDB(strConnectionString);
-                Screen screen = SecurityCommonFunctionsDBObj.GetScreenByMenuId(15101014).Result;
+                Screen screen = SecurityCommonFunctionsDBObj.GetScreenByMenuId(15101014, 0).Result;
                 CommonMaster _data = new CommonMaster();
                 _data.MenuID = screen.ScreenId;
                 CommonMaster Getdata = await CommonMasterService.GetMasterDetails(_data);

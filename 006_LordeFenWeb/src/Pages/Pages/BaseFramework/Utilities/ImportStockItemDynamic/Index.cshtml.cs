@@ -44,6 +44,7 @@ using BaseframeworkScreenId = LordeFen.Core.Framework.BaseFrameworkBE.Baseframew
 
 namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportStockItemDynamic
 {
+    using ImportEmployees = LordeFen.Core.Business.Hrm.EmployeeBE.ImportEmployees;
     public class IndexModel : MasterPageModel
     {
         /// <summary>
