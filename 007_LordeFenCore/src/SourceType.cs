@@ -17,7 +17,8 @@ namespace LordeFen.Core
         OtherStockIssue = -1,
         Custom = -2,
         Predefine = -3,
-        Patient = -4
+        Patient = -4,
+        Others = Other
     }
 
     /// <summary>

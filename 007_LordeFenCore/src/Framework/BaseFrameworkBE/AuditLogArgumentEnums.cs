@@ -27,7 +27,7 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
     public enum IntegrationPointId { HRManagement = -1 }
     public enum AuditFormType { Create = -1 }
     public enum DeviceType { BrowserApp = -1 }
-    public enum ActionType { Save = -1 }
+    public enum ActionType { Save = -1, RecordInitiated = -2 }
     public enum ActivityModuleType { Safety = -1 }
     public enum ActionsId { Incident_Setup = -1 }
     public enum FeatureId { GridView = -1 }

@@ -4,6 +4,7 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
     // repository, so each carries a negative placeholder.
     public enum LogTypes { CRUD = -1 }
     public enum LogFeatures { User = -1 }
+    public enum SystemMasterTypeId { UserStatus = -1 }
 }
 
 namespace LordeFen.Core.HRMS.EmployeeMasterBE

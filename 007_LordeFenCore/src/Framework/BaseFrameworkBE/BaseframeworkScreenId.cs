@@ -87,7 +87,8 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
             AdditionalFieldSetup = 20822,
             GlobalSearch = 20892,
             UserFavouriteMaster = FavoriteScreenMaster,
-            PHIPermissions = PHIAssignPermission
+            PHIPermissions = PHIAssignPermission,
+            User = CreateUser
         }
 
         public enum Utilities

@@ -69,7 +69,7 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
 
 namespace LordeFen.Core
 {
-    public enum ScreenId { Examination = -1, AlertConfiguration = -2, HealthTracker = -3 }
+    public enum ScreenId { Examination = -1, AlertConfiguration = -2, HealthTracker = -3, Utilities = -4 }
 }
 
 namespace LordeFen.Core.Framework.BaseFrameworkBE
@@ -86,7 +86,7 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
 
 namespace LordeFen.Core.Framework.BaseFrameworkBE
 {
-    public enum ActivityLogType { Insert = -1, Update = -2 }
+    public enum ActivityLogType { Insert = -1, Update = -2, Administration = -3 }
 
     public static partial class StoredProcedures
     {

@@ -1164,6 +1164,7 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
             ChangesLogs_Task = ChangesLogs,
             AssignPermissions = AssignPermission,
             UserFavouriteMaster_Create = FavoriteScreenMaster,
+            Create = User,
         }
         public enum StockTakeCycle
         {
@@ -1311,5 +1312,6 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
         public const int OrganizationConfiguration = (int)Configuration.OrganizationConfiguration;
         public const int LocationConfiguration = (int)Configuration.LocationConfiguration;
         public const int SubLocationConfiguration = (int)Configuration.SubLocationConfiguration;
+        public const int Security_Password_Reset_Master = -1;
     }
 }

@@ -7,6 +7,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework
     // repository carry negative placeholders.
     public enum AuditType { Update = -1 }
     public enum AuditAction { Add = -1 }
+    public enum AuditLogType { Create = -1 }
     public enum BaseFrameworkActivity { Create = -1 }
     public enum BaseFrameworkScreen { Security = -1 }
     public enum Screens { ImportFirtAidMaster = BaseframeworkScreenId.Utilities.ImportFirstAid }

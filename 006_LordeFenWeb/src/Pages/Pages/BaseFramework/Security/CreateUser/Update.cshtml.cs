@@ -198,7 +198,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.CreateUser
                 }
                 else if (Result == 1)
                 {
-                    _ = await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, 122, "Delete", 0, "Id-" + Id + ",Code-" + TempData["Code"]);
+                    await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, 122, "Delete", 0, "Id-" + Id + ",Code-" + TempData["Code"]);
                     TempData["Message"] = "Deleted Successfully";
                     cache.Remove("GetPagelistForSuggestionNg_" + Id);
                     cache.Remove(SecuritySession.UserProfile.OrgId + "_UserLocation");
@@ -324,7 +324,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.CreateUser
                             {
                                 TempData["Message"] = "User Updated Successfully";
                             }
-                            _ = await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, 122, "Update", 0, "Id-" + Id);
+                            await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, 122, "Update", 0, "Id-" + Id);
                             if (IsObsolete == true)
                                 cache.Remove("GetPagelistForSuggestionNg_" + Id);
                             cache.Remove(SecuritySession.UserProfile.OrgId + "_UserLocation");

@@ -1483,7 +1483,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportEmployees
                         if (SecuritySession.UserProfile.UserId != 0)
                         {
                             await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)LordeFen.Core.Framework.BaseFrameworkBE.TaskId.Utilities.ImportEmployee, "Import", 0,
-                                  "", (int)LordeFen.Core.Framework.BaseFrameworkBE.ActionType.RecordInitiated, (int)LordeFen.Core.Framework.BaseFrameworkBE.ScreenId.Utilities, false, false, null);
+                                  "", (int)LordeFen.Core.Framework.BaseFrameworkBE.ActionType.RecordInitiated, (int)LordeFen.Core.ScreenId.Utilities, false, false, null);
 
                         }
                         // The limit is checked after saving, so this warning appears together with
