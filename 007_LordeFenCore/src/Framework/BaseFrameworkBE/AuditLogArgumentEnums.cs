@@ -3,7 +3,7 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
     // Names the Hrm, Safety and Canteen screens hand to the audit log and alerts; their ids are not
     // in the repository, so each carries a negative placeholder.
     public enum AuditTrailEvent { Save = -1 }
-    public enum ModuleId { Canteen = -1, Hrm = -2, Employee = -3, FinancialManagement = -4, Wellness = -5, ClincalInformation = -6 }
+    public enum ModuleId { Canteen = -1, Hrm = -2, Employee = -3, FinancialManagement = -4, Wellness = -5, ClincalInformation = -6, BaseFramework = -7 }
     public static class ApplicationBE
     {
         public static class PortalDockingAttuneApplications

@@ -69,7 +69,7 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
 
 namespace LordeFen.Core
 {
-    public enum ScreenId { Examination = -1, AlertConfiguration = -2, HealthTracker = -3, Utilities = -4 }
+    public enum ScreenId { Examination = -1, AlertConfiguration = -2, HealthTracker = -3, Utilities = -4, Employee_Selection = -5 }
 }
 
 namespace LordeFen.Core.Framework.BaseFrameworkBE
