@@ -19,6 +19,7 @@ using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Core.Framework;
 using LordeFen.Web.Pages.Pages.Common;
 using Microsoft.Extensions.Configuration;
+using LordeFen.Core.StatementSQL;
 
 namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
 {
