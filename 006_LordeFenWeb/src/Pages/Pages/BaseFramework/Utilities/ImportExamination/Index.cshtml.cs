@@ -27,6 +27,7 @@ using LordeFen.Web.Pages.Pages.Common.Master.ExportToExcel;
 
 namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportExamination
 {
+    using ExaminationImports = LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ExaminationImports.ExaminationImports;
     public partial class IndexModel : MasterPageModel
     {
         #region Constructors
