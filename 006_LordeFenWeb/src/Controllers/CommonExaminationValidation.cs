@@ -27,7 +27,7 @@ namespace LordeFen.Web.Controllers
     /// Checks the rows of an examination sheet before import. The answer's Value holds ErrorList
     /// (one "Line No: n - ..." line per fault) and ExcelBase64 (the faulty rows with their faults, as a workbook).
     /// </summary>
-    public class CommonExaminationValidation
+    public partial class CommonExaminationValidation
     {
         public class ValidateExaminationDetail : LordeFen.Web.Controllers.ValidateExaminationDetail
         {

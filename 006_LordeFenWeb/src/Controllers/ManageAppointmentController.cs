@@ -2,6 +2,7 @@
 
 using LordeFen.Core;
 using LordeFen.Core.Common;
+using LordeFen.Core.Business.FrontOfficeBE;
 using LordeFen.Infrastructure;
 using LordeFen.Portal.Portal.Entity;
 using LordeFen.Portal.Portal.Service;

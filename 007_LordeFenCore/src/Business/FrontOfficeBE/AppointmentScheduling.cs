@@ -5,7 +5,7 @@ namespace LordeFen.Core.Business.FrontOfficeBE
     /// <summary>
     /// Full appointment record shared by the front office screens; AppointmentDate may be null.
     /// </summary>
-    public class AppointmentScheduling
+    public partial class AppointmentScheduling
     {
         public long Id { get; set; }
         public int OrgId { get; set; }

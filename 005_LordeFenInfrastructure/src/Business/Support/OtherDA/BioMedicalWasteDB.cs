@@ -15,7 +15,7 @@ namespace LordeFen.Infrastructure.Business.Support.OtherDA
     /// Data access for biomedical waste collections, recorded as weights per bag colour, barcodes
     /// and an amount, per store location and organisation.
     /// </summary>
-    public class BioMedicalWasteDB 
+    public partial class BioMedicalWasteDB 
     {
         private readonly IOptions<ConnectionStrings> strConnectionString;
         const string _BioMedicalWasteAdd = "sSupport.pBioMedicalWasteAdd";
