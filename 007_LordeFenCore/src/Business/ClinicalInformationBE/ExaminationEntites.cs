@@ -398,7 +398,7 @@ namespace LordeFen.Core.Business.ClinicalInformationBE
     /// <summary>
     /// The result travels as one string in Data; the caller decides how to read it.
     /// </summary>
-    public class CommonDataOut
+    public partial class CommonDataOut
     {
 
         #region mandatory properties

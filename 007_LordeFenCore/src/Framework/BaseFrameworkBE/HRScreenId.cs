@@ -79,7 +79,9 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
             EmployeeLSDDataUpdate = 20537,
             FirstAidTrainingLog=20556,
             ImportEmployeeAPI= 20656,
-            ManagerDetail = -1
+            ManagerDetail = -1,
+            Other = -2,
+            Dependent = -3
         }
     }
 }

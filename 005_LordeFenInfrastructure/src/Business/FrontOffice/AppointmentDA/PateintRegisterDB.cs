@@ -13,7 +13,7 @@ using System.Threading.Tasks;
 
 namespace LordeFen.Infrastructure.Business.FrontOffice.AppointmentDA
 {
-    public class PateintRegisterDB
+    public partial class PateintRegisterDB
     {
         readonly IOptions<ConnectionStrings> strConnectionString;
         public PateintRegisterDB(IOptions<ConnectionStrings> _strConnectionString)
