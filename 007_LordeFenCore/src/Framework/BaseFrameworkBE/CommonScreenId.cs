@@ -69,6 +69,7 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
             BulkSubgroupAdd = -1,
             Examination_HealthCardReportCriteria = HealthCardReport
         }
+        public const int Master_Company_List = (int)Master.CompanyMaster;
 
     }
 }

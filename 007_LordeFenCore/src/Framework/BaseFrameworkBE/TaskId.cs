@@ -1307,5 +1307,6 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
 
         }
         public const int AlertTemplate = (int)Alert.TemplateMaster;
+        public const int Company_List = (int)Common.CompanyMaster;
     }
 }
