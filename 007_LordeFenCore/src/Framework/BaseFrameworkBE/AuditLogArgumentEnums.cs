@@ -22,6 +22,7 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
         public const string Create = "Create";
         public const string Update = "Update";
         public const string Delete = "Delete";
+        public const int Insert = (int)AuditActivityTypeId.Create;
     }
     public enum AuditLogClass { Common = -1 }
     public enum IntegrationPointId { HRManagement = -1 }

@@ -70,6 +70,7 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
             Examination_HealthCardReportCriteria = HealthCardReport
         }
         public const int Master_Company_List = (int)Master.CompanyMaster;
+        public const int EntityColor = (int)Master.EntityColorMaster;
 
     }
 }

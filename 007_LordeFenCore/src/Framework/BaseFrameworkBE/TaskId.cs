@@ -1308,5 +1308,7 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
         }
         public const int AlertTemplate = (int)Alert.TemplateMaster;
         public const int Company_List = (int)Common.CompanyMaster;
+        public const int EntityColor = (int)Common.EntityColorMaster;
+        public const int EntryScreen = (int)Common.EntityMaster;
     }
 }

@@ -21,7 +21,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.EntryColor
         {
             strConnectionString = _strConnectionString;
         }
-        public List<SelectListItem> GetEntityTypeList(int flag)
+        public List<SelectListItem> GetEntityTypeList(int flag = 0)
         {
             var EntityTypeID = new List<SelectListItem>()
             {
