@@ -541,6 +541,7 @@ public enum PermissionType
     D = Delete,
     Search = -104,
     AllowEdit = Update,
+    Obsolete = Delete,
 }
 public enum LLMEnum
 {

@@ -81,7 +81,8 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
 
     public enum ModuleList
     {
-        Configuration = -1
+        Configuration = -1,
+        CommonFramework = -2
     }
 
     public enum CommonModuleId

@@ -19,6 +19,7 @@ using System.Data;
 using System.Linq;
 using System.Threading.Tasks;
 using static LordeFen.Web.Pages.Pages.Common.Master.ExportToExcel.ExportToExcelCommon;
+using LordeFen.Web.Pages.Pages.Common.Master.ExportToExcel;
 using Microsoft.Extensions.Options;
 using Microsoft.AspNetCore.Http;
 

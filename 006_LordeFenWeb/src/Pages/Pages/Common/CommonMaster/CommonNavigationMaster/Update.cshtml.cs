@@ -16,6 +16,7 @@ using LordeFen.Infrastructure.Framework.BaseFrameworkDA.Security;
 using LordeFen.Core.Framework.DatabaseBE;
 using LordeFen.Infrastructure.Helper;
 using System.Linq;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 
 namespace LordeFen.Web.Pages.Pages.Common.CommonMaster.CommonNavigationMaster
 {
@@ -126,7 +127,7 @@ namespace LordeFen.Web.Pages.Pages.Common.CommonMaster.CommonNavigationMaster
 			this.httpContextAccessor = httpContextAccessor;
 
 			MenuID_ = (string)_httpContextAccessor.HttpContext.Request.Query["MenuID"];
-            if (MenuID_.IsNullOrEmpty())
+            if (string.IsNullOrEmpty(MenuID_))
             {
                 MenuID_ = commonNavigationMaster.GetMenuIdByScreenId(CommonSession.ScreenID).Result;
             }
