@@ -6,6 +6,8 @@ namespace LordeFen.Core
     public enum Modules : short
     {
         FRONT_OFFICE = 4,
-        Employee = 2
+        Employee = 2,
+        // The id of this module is not in the repository: a value below 0 matches none.
+        Common = -1
     }
 }

@@ -33,7 +33,16 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
     public enum ActionsId { Incident_Setup = -1 }
     public enum FeatureId { GridView = -1 }
     public enum AuditActivityLogActions { View = -1 }
-    public enum EntityType { Safety = -1, tCanteenInspectionDetail = -2 }
+    public enum EntityType
+    {
+        Safety = -1, tCanteenInspectionDetail = -2,
+        // Entity types of the entry screen, with the ids its lists give them (EntryColorCommon,
+        // EntryScreenCommon); the ids of SubDepartment, JobPosition and Designation are not in the
+        // repository.
+        Company = 2010, Business = 2012, Vertical = 2013, Division = 2014, SubLocation = 1014,
+        DepartmentMaster = 2004, Grade = 2018, AgeGroup = 2019,
+        SubDepartment = -3, JobPosition = -4, Designation = -5
+    }
     public enum ModuleName { Safety = -1, CanteenInspectionEngineeringDetail = -2, Master = -3 }
     public enum AlertIds { SaveOneDropdown = -1 }
     public enum SecurityModules { Safety = -1 }

@@ -88,7 +88,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.EntryScreen
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle(CommonScreenId.Master, strConnectionString);
+                ScreenName = SetScreenTitle(CommonScreenId.Master.EntityMaster, strConnectionString);
                 LocationId = SecuritySession.UserProfile.LocationId;
                 GetPermission();
 
@@ -119,9 +119,9 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.EntryScreen
 
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Common, PermissionType.Create);
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Common, PermissionType.Update);
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Common, PermissionType.Delete);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Common.EntityMaster, PermissionType.Create);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Common.EntityMaster, PermissionType.Update);
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.Common.EntityMaster, PermissionType.Delete);
         }
         #endregion
         public async Task OnGet()
