@@ -542,6 +542,7 @@ public enum PermissionType
     Search = -104,
     AllowEdit = Update,
     Obsolete = Delete,
+    Export = -105,
 }
 public enum LLMEnum
 {

@@ -28,9 +28,9 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert.SendMobileNotification
                 string filePath = folderPath + "//" + rquestParameters.Value.FileName;
                 // Containment is checked before the disk is touched, so a name that resolves
                 // outside this organisation's DiagnosisTemp folder is never deleted.
-                if (IsInsideFolder(baseFolder, filePath) && Directory.Exists(folderPath) && File.Exists(filePath))
+                if (IsInsideFolder(baseFolder, filePath) && Directory.Exists(folderPath) && System.IO.File.Exists(filePath))
                 {
-                    File.Delete(filePath);
+                    System.IO.File.Delete(filePath);
                 }
                 // 1 is returned whether or not a file existed to delete. Only an exception yields
                 // -101.
@@ -63,7 +63,7 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert.SendMobileNotification
             {
                 // Overwrite is true, so a file with the same name already under this CircularId is
                 // replaced.
-                File.Copy(file, Path.Combine(destinationPath, Path.GetFileName(file)), true);
+                System.IO.File.Copy(file, Path.Combine(destinationPath, Path.GetFileName(file)), true);
             }
             // The temp folder is removed only after every copy has succeeded. If a copy throws,
             // the source stays in place.
@@ -180,7 +180,7 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert.SendMobileNotification
                 // DiagnosisTemp.
                 string baseFolder = environment.WebRootPath + "\\Content\\" + SecuritySession.UserProfile.OrgId.ToString() + "\\";
                 string filePath = baseFolder + FileName;
-                if (IsInsideFolder(baseFolder, filePath) && File.Exists(filePath) && filePath != null)
+                if (IsInsideFolder(baseFolder, filePath) && System.IO.File.Exists(filePath) && filePath != null)
                 {
                     var EmployeeListTable = ExportToExcelCommon.ReadExcelDataSet(filePath);
                     var result = EmployeeListTable.Tables[0];

@@ -67,7 +67,7 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert.SendMobileNotification
                     long CircularId = _object.circularId;
 
                     short NotificationTemplate = _object.notificationTemplate;
-                    StatusInfo StatusInfoData = await SendNotification(circularjList, MessageTitle, Message, CircularId, NotificationTemplate);
+                    StatusInfo StatusInfoData = await SendMobileNotification(circularjList, MessageTitle, Message, CircularId, NotificationTemplate.ToString(), 0);
 
                     if (StatusInfoData.StatusId == 1)
                     {
@@ -179,7 +179,7 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert.SendMobileNotification
                 {
                     var strstudentpicture = "";
                     var RelativeFolderPath = "wwwroot\\Content\\" + SecuritySession.UserProfile.OrgId.ToString() + "\\";
-                    Common.Common _common = new Common.Common(_strConnectionString);
+                    LordeFen.Core.Common.Common _common = new LordeFen.Core.Common.Common(_strConnectionString);
                     strstudentpicture = "SendMobileNotification_" + string.Format("{0:MMddyyyyhhmmssfffffftt}", DateTime.Now) + System.IO.Path.GetExtension(Filename);
                     bool gen = await _common.UploadImage(strstudentpicture, file, RelativeFolderPath);
 
@@ -231,7 +231,7 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert.SendMobileNotification
                     {
                         return new JsonResult(new { Result = -1, Message = "File is not valid" });
                     }
-                    Common.Common _common = new Common.Common(_strConnectionString);
+                    LordeFen.Core.Common.Common _common = new LordeFen.Core.Common.Common(_strConnectionString);
                     strstudentpicture = Name + "_DiagnosisTips" + string.Format("{0:MMddyyyyhhmmssfffffftt}", DateTime.Now) + System.IO.Path.GetExtension(Filename);
                     bool gen = await _common.UploadImage(strstudentpicture, file, RelativeFolderPath);
 
