@@ -24,8 +24,8 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.CaseReportCriteria
 {
     public partial class IndexModel : MasterPageModel
     {
-        private List<object> Result;
-        private List<object> filteredResult;
+        private List<dynamic> Result;
+        private List<dynamic> filteredResult;
         private readonly IOptions<ConnectionStrings> strConnectionString;
 
         /// <summary>

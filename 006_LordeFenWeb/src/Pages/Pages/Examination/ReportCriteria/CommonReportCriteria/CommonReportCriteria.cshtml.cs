@@ -273,7 +273,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.CommonReportCriter
 
             string sqlCmd = mr.atsw.s;
             var sqlQuery = "SELECT Id, Title FROM sExamination.vExtDepartmentGroup WHERE " + $"{sqlCmd}";
-            var sqlParams1 = new[]
+            var sqlParams1 = new SqlParameter[]
                 {
                     clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.Bit, "0"),
                     clConnObj.GetSqlParam("@orgId", SqlDbType.SmallInt, SecuritySession.UserProfile.OrgId.ToString()),

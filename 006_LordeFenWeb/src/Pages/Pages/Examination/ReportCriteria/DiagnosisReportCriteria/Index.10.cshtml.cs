@@ -65,14 +65,14 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.DiagnosisReportCri
                 if (jsonObj.ExamYear > 0)
                 {
                     string sqlInputCompanyList = clstblCompanylib.uspGetCompanyListForDiagReport_SQL;
-                    var sqlCoParameter = new[]
+                    var sqlCoParameter = new SqlParameter[]
                     {
                         clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.Bit, false.ToString()),
                         clConnObj.GetSqlParam("@rSectorId", SqlDbType.BigInt, jsonObj.Business.ToString()),
                         clConnObj.GetSqlParam("@rExamYear", SqlDbType.SmallInt, jsonObj.ExamYear.ToString())
                     };
 
-                    List<SelectListItem> CompanyListData = await clConnObj.ExecuteSQLAsync<SelectListItem>(sqlInputCompanyList, CommandType.StoredProcedure, sqlCoParameter);
+                    List<SelectListItem> CompanyListData = (await clConnObj.ExecuteSQLAsync<SelectListItem>(sqlInputCompanyList, CommandType.StoredProcedure, sqlCoParameter)).ToList();
 
                     return new JsonResult(CompanyListData);
                 }

@@ -45,7 +45,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.DiagnosisReportCri
                 {
                     string strExec = "sqlCPD003l4";
                     // Passing false for @rIsObsolete requests only rows not marked obsolete.
-                    var lstgroup = await clConnObj.ExecuteSQLAsync<SelectListItem>(clConnObj, strExec, CommandType.Text, clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.Bit, false.ToString()), clConnObj.GetSqlParam("@rDepartmentGroupId", SqlDbType.Int, userData.DepartmentGroup.ToString()));
+                    var lstgroup = await clConnObj.ExecuteSQLAsync<SelectListItem>(strExec, CommandType.Text, clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.Bit, false.ToString()), clConnObj.GetSqlParam("@rDepartmentGroupId", SqlDbType.Int, userData.DepartmentGroup.ToString()));
                     return new JsonResult(lstgroup);
                 }
                 else

@@ -11,7 +11,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ExportVitalReportC
 {
 	public partial class IndexModel : MasterPageModel
 	{
-        public async Task<JsonResult> OnGetGetDepartmentGroupDDLAsync()
+        public async Task<JsonResult> OnGetGetDepartmentGroupDDLAsync(object Obj)
         {
             // The parse sits outside the try, so an unparsable request body does not reach the
             // catch and does not yield the empty result.

@@ -11,7 +11,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ExportVitalReportC
 
 public partial class IndexModel : MasterPageModel
 {
-    public async Task<JsonResult> OnPostGetDDLExportVitalReport()
+    public async Task<JsonResult> OnPostGetDDLExportVitalReport([FromBody] object Obj)
     {
         try
         {

@@ -39,7 +39,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ExportVitalReportC
                         qry = mr.aung.s + SecuritySession.UserProfile.LocationId + " WHERE IsObsolete=0 AND FunctionId=@rFunctionId order by title";
                     // Both parameters are always sent, whichever query text was chosen.
                     response = await clConnObj.ExecuteSQLAsync<SelectListItem>(
-                                        CommandType.Text, qry,
+                                        qry, CommandType.Text,
                                         clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.Bit, false.ToString()),
                                         clConnObj.GetSqlParam("@rFunctionId", SqlDbType.Int, rbObj.Function.ToString()));
 

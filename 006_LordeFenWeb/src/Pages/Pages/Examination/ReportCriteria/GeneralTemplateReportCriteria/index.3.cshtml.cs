@@ -29,22 +29,22 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.GeneralTemplateRep
                 dynamic _obj = JObject.Parse(Obj.ToString());
                 if (_obj.FilterType == "PeriodProfileComparison")
                 {
-                    var result = await clConnObj.ExecuteSQLAsync<SelectListItem>(CommandType.StoredProcedure, "sp_GetLookupCompnayGroup", clConnObj.GetSqlParam("@rDepartmentGroupId", SqlDbType.BigInt, _obj.DepartmentGroup.ToString()));
+                    var result = await clConnObj.ExecuteSQLAsync<SelectListItem>("sp_GetLookupCompnayGroup", CommandType.StoredProcedure, clConnObj.GetSqlParam("@rDepartmentGroupId", SqlDbType.BigInt, _obj.DepartmentGroup.ToString()));
                     return new JsonResult(result);
                 }
                 else if (_obj.FilterType == "PeriodComparison")
                 {
-                    var result = await clConnObj.ExecuteSQLAsync<SelectListItem>(CommandType.StoredProcedure, "sp_GetLookupCompnayGroup", clConnObj.GetSqlParam("@rDepartmentGroupId", SqlDbType.BigInt, _obj.DepartmentGroup.ToString()));
+                    var result = await clConnObj.ExecuteSQLAsync<SelectListItem>("sp_GetLookupCompnayGroup", CommandType.StoredProcedure, clConnObj.GetSqlParam("@rDepartmentGroupId", SqlDbType.BigInt, _obj.DepartmentGroup.ToString()));
                     return new JsonResult(result);
                 }
                 else if (_obj.FilterType == "Audiogram")
                 {
-                    var result = await clConnObj.ExecuteSQLAsync<SelectListItem>(CommandType.StoredProcedure, "sp_GetLookupCompnayGroup", clConnObj.GetSqlParam("@rDepartmentGroupId", SqlDbType.BigInt, _obj.DepartmentGroup.ToString()));
+                    var result = await clConnObj.ExecuteSQLAsync<SelectListItem>("sp_GetLookupCompnayGroup", CommandType.StoredProcedure, clConnObj.GetSqlParam("@rDepartmentGroupId", SqlDbType.BigInt, _obj.DepartmentGroup.ToString()));
                     return new JsonResult(result);
                 }
                 else if (_obj.FilterType == "ExaminationComparison")
                 {
-                    var result = await clConnObj.ExecuteSQLAsync<SelectListItem>(CommandType.StoredProcedure, "sp_GetLookupCompnayGroup", clConnObj.GetSqlParam("@rDepartmentGroupId", SqlDbType.BigInt, _obj.DepartmentGroup.ToString()));
+                    var result = await clConnObj.ExecuteSQLAsync<SelectListItem>("sp_GetLookupCompnayGroup", CommandType.StoredProcedure, clConnObj.GetSqlParam("@rDepartmentGroupId", SqlDbType.BigInt, _obj.DepartmentGroup.ToString()));
                     return new JsonResult(result);
                 }
                 else
@@ -76,17 +76,17 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.GeneralTemplateRep
                 dynamic _obj = JObject.Parse(Obj.ToString());
                 if (_obj.FilterType == "PeriodProfileComparison")
                 {
-                    var result = await clConnObj.ExecuteSQLAsync<SelectListItem>(CommandType.StoredProcedure, "sp_GetWorkStationType");
+                    var result = await clConnObj.ExecuteSQLAsync<SelectListItem>("sp_GetWorkStationType", CommandType.StoredProcedure);
                     return new JsonResult(result);
                 }
                 else if (_obj.FilterType == "PeriodComparison")
                 {
-                    var result = await clConnObj.ExecuteSQLAsync<SelectListItem>(CommandType.StoredProcedure, "sp_GetWorkStationType");
+                    var result = await clConnObj.ExecuteSQLAsync<SelectListItem>("sp_GetWorkStationType", CommandType.StoredProcedure);
                     return new JsonResult(result);
                 }
                 else if (_obj.FilterType == "Audiogram")
                 {
-                    var result = await clConnObj.ExecuteSQLAsync<SelectListItem>(CommandType.StoredProcedure, "sp_GetWorkStationType");
+                    var result = await clConnObj.ExecuteSQLAsync<SelectListItem>("sp_GetWorkStationType", CommandType.StoredProcedure);
                     return new JsonResult(result);
                 }
                 else if (_obj.FilterType == "ExaminationComparison")
@@ -94,7 +94,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.GeneralTemplateRep
                     // For ExaminationComparison this list holds examination types, not work
                     // station types. Both group ids are sent empty, so the list does not depend on
                     // the current department or employee type group.
-                    var result = await clConnObj.ExecuteSQLAsync<SelectListItem>(CommandType.StoredProcedure, "sp_GetExaminationTypeCompnayGroup", clConnObj.GetSqlParam("@rFilterType", SqlDbType.BigInt, "1"),
+                    var result = await clConnObj.ExecuteSQLAsync<SelectListItem>("sp_GetExaminationTypeCompnayGroup", CommandType.StoredProcedure, clConnObj.GetSqlParam("@rFilterType", SqlDbType.BigInt, "1"),
                      clConnObj.GetSqlParam("@rEmployeeTypeGroupId", SqlDbType.VarChar, ""),
                      clConnObj.GetSqlParam("@rDepartmentGroupId", SqlDbType.VarChar, ""),
                      clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.Int, false.ToString()));
@@ -123,24 +123,24 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.GeneralTemplateRep
                 dynamic _obj = JObject.Parse(Obj.ToString());
                 if (_obj.FilterType == "PeriodProfileComparison")
                 {
-                    var result = await clConnObj.ExecuteSQLAsync<SelectListItem>(CommandType.StoredProcedure, "sp_GetRound");
+                    var result = await clConnObj.ExecuteSQLAsync<SelectListItem>("sp_GetRound", CommandType.StoredProcedure);
                     return new JsonResult(result);
                 }
                 else if (_obj.FilterType == "PeriodComparison")
                 {
-                    var result = await clConnObj.ExecuteSQLAsync<SelectListItem>(CommandType.StoredProcedure, "sp_GetRound");
+                    var result = await clConnObj.ExecuteSQLAsync<SelectListItem>("sp_GetRound", CommandType.StoredProcedure);
                     return new JsonResult(result);
                 }
                 else if (_obj.FilterType == "Audiogram")
                 {
-                    var result = await clConnObj.ExecuteSQLAsync<SelectListItem>(CommandType.StoredProcedure, "sp_GetRound");
+                    var result = await clConnObj.ExecuteSQLAsync<SelectListItem>("sp_GetRound", CommandType.StoredProcedure);
                     return new JsonResult(result);
                 }
                 else if (_obj.FilterType == "ExaminationComparison")
                 {
                     // For ExaminationComparison this list is filled from sp_GetVertical. The three
                     // other report types get rounds.
-                    var result = await clConnObj.ExecuteSQLAsync<SelectListItem>(CommandType.StoredProcedure, "sp_GetVertical");
+                    var result = await clConnObj.ExecuteSQLAsync<SelectListItem>("sp_GetVertical", CommandType.StoredProcedure);
                     return new JsonResult(result);
                 }
                 else
@@ -170,7 +170,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.GeneralTemplateRep
                     // The @rFilterType code is "1" for PeriodProfileComparison and "2" for
                     // Audiogram and ExaminationComparison. The rest of the call is the same, so
                     // this code alone decides which employee types come back.
-                    var result = await clConnObj.ExecuteSQLAsync<SelectListItem>(CommandType.StoredProcedure, "sp_GetEmployeeType",
+                    var result = await clConnObj.ExecuteSQLAsync<SelectListItem>("sp_GetEmployeeType", CommandType.StoredProcedure,
                     clConnObj.GetSqlParam("@rFilterType", SqlDbType.VarChar, "1"),
                     clConnObj.GetSqlParam("@rEmployeeTypeGroupstId", SqlDbType.VarChar, _obj.EmployeeTypeGroup.ToString()),
                     clConnObj.GetSqlParam("@rDepartmentGroupId", SqlDbType.VarChar, _obj.DepartmentGroup.ToString()),
@@ -181,14 +181,14 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.GeneralTemplateRep
                 {
                     // PeriodComparison skips the employee type list here and goes straight to
                     // departments. This is the same call its vertical handler makes.
-                    var result = await clConnObj.ExecuteSQLAsync<SelectListItem>(CommandType.StoredProcedure, "sp_GetDepartment",
+                    var result = await clConnObj.ExecuteSQLAsync<SelectListItem>("sp_GetDepartment", CommandType.StoredProcedure,
                     clConnObj.GetSqlParam("@rEmployeeTypeGroupId", SqlDbType.BigInt, _obj.EmployeeTypeGroup.ToString()),
                     clConnObj.GetSqlParam("@rDepartmentGroupId", SqlDbType.BigInt, _obj.DepartmentGroup.ToString()));
                     return new JsonResult(result);
                 }
                 else if (_obj.FilterType == "Audiogram")
                 {
-                    var result = await clConnObj.ExecuteSQLAsync<SelectListItem>(CommandType.StoredProcedure, "sp_GetEmployeeType",
+                    var result = await clConnObj.ExecuteSQLAsync<SelectListItem>("sp_GetEmployeeType", CommandType.StoredProcedure,
                     clConnObj.GetSqlParam("@rFilterType", SqlDbType.VarChar, "2"),
                      clConnObj.GetSqlParam("@rEmployeeTypeGroupstId", SqlDbType.VarChar, _obj.EmployeeTypeGroup.ToString()),
                      clConnObj.GetSqlParam("@rDepartmentGroupId", SqlDbType.VarChar, _obj.DepartmentGroup.ToString()),
@@ -197,7 +197,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.GeneralTemplateRep
                 }
                 else if (_obj.FilterType == "ExaminationComparison")
                 {
-                    var result = await clConnObj.ExecuteSQLAsync<SelectListItem>(CommandType.StoredProcedure, "sp_GetEmployeeType",
+                    var result = await clConnObj.ExecuteSQLAsync<SelectListItem>("sp_GetEmployeeType", CommandType.StoredProcedure,
                     clConnObj.GetSqlParam("@rFilterType", SqlDbType.Int, "2"),
                     clConnObj.GetSqlParam("@rEmployeeTypeGroupId", SqlDbType.VarChar, _obj.EmployeeTypeGroup.ToString()),
                      clConnObj.GetSqlParam("@rDepartmentGroupId", SqlDbType.VarChar, _obj.DepartmentGroup.ToString()),
@@ -227,21 +227,21 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.GeneralTemplateRep
                 dynamic _obj = JObject.Parse(Obj.ToString());
                 if (_obj.FilterType == "PeriodProfileComparison")
                 {
-                    var result = await clConnObj.ExecuteSQLAsync<SelectListItem>(CommandType.StoredProcedure, "sp_GetDepartment",
+                    var result = await clConnObj.ExecuteSQLAsync<SelectListItem>("sp_GetDepartment", CommandType.StoredProcedure,
                      clConnObj.GetSqlParam("@rEmployeeTypeGroupId", SqlDbType.BigInt, _obj.EmployeeTypeGroup.ToString()),
                      clConnObj.GetSqlParam("@rDepartmentGroupId", SqlDbType.BigInt, _obj.DepartmentGroup.ToString()));
                     return new JsonResult(result);
                 }
                 else if (_obj.FilterType == "PeriodComparison")
                 {
-                    var result = await clConnObj.ExecuteSQLAsync<SelectListItem>(CommandType.StoredProcedure, "sp_GetDepartment",
+                    var result = await clConnObj.ExecuteSQLAsync<SelectListItem>("sp_GetDepartment", CommandType.StoredProcedure,
                      clConnObj.GetSqlParam("@rEmployeeTypeGroupId", SqlDbType.BigInt, _obj.EmployeeTypeGroup.ToString()),
                      clConnObj.GetSqlParam("@rDepartmentGroupId", SqlDbType.BigInt, _obj.DepartmentGroup.ToString()));
                     return new JsonResult(result);
                 }
                 else if (_obj.FilterType == "Audiogram")
                 {
-                    var result = await clConnObj.ExecuteSQLAsync<SelectListItem>(CommandType.StoredProcedure, "sp_GetDepartment",
+                    var result = await clConnObj.ExecuteSQLAsync<SelectListItem>("sp_GetDepartment", CommandType.StoredProcedure,
                     clConnObj.GetSqlParam("@rEmployeeTypeGroupId", SqlDbType.BigInt, _obj.EmployeeTypeGroup.ToString()),
                     clConnObj.GetSqlParam("@rDepartmentGroupId", SqlDbType.BigInt, _obj.DepartmentGroup.ToString()));
                     return new JsonResult(result);
@@ -250,7 +250,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.GeneralTemplateRep
                 {
                     // For ExaminationComparison the list below the vertical holds functions. The
                     // three other report types get departments.
-                    var result = await clConnObj.ExecuteSQLAsync<SelectListItem>(CommandType.StoredProcedure, "sp_GetFunction",
+                    var result = await clConnObj.ExecuteSQLAsync<SelectListItem>("sp_GetFunction", CommandType.StoredProcedure,
                     clConnObj.GetSqlParam("@rEmployeeTypeGroupId", SqlDbType.BigInt, _obj.EmployeeTypeGroup.ToString()),
                     clConnObj.GetSqlParam("@rDepartmentGroupId", SqlDbType.BigInt, _obj.DepartmentGroup.ToString()));
                     return new JsonResult(result);
@@ -285,7 +285,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.GeneralTemplateRep
                 }
                 else
                 {
-                    var result = await clConnObj.ExecuteSQLAsync<SelectListItem>(CommandType.StoredProcedure, "sp_GetLookupCompnayGroup", clConnObj.GetSqlParam("@rDepartmentGroupId", SqlDbType.BigInt, _obj.DepartmentGroup.ToString()));
+                    var result = await clConnObj.ExecuteSQLAsync<SelectListItem>("sp_GetLookupCompnayGroup", CommandType.StoredProcedure, clConnObj.GetSqlParam("@rDepartmentGroupId", SqlDbType.BigInt, _obj.DepartmentGroup.ToString()));
                     return new JsonResult(result);
                 }
 
@@ -311,7 +311,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.GeneralTemplateRep
                     // The period reports send filter code "1", and Audiogram and
                     // ExaminationComparison send "2". The department group is passed as text even
                     // though other handlers send it as BigInt.
-                    var result = await clConnObj.ExecuteSQLAsync<SelectListItem>(CommandType.StoredProcedure, "sp_GetEmployeeTypeGroup",
+                    var result = await clConnObj.ExecuteSQLAsync<SelectListItem>("sp_GetEmployeeTypeGroup", CommandType.StoredProcedure,
                     clConnObj.GetSqlParam("@rFilterType", SqlDbType.VarChar, "1"),
                     clConnObj.GetSqlParam("@rDepartmentGroupId", SqlDbType.VarChar, _obj.DepartmentGroup.ToString()),
                     clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.Int, false.ToString()));
@@ -319,7 +319,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.GeneralTemplateRep
                 }
                 else if (_obj.FilterType == "PeriodComparison")
                 {
-                    var result = await clConnObj.ExecuteSQLAsync<SelectListItem>(CommandType.StoredProcedure, "sp_GetEmployeeTypeGroup",
+                    var result = await clConnObj.ExecuteSQLAsync<SelectListItem>("sp_GetEmployeeTypeGroup", CommandType.StoredProcedure,
                     clConnObj.GetSqlParam("@rFilterType", SqlDbType.VarChar, "1"),
                     clConnObj.GetSqlParam("@rDepartmentGroupId", SqlDbType.VarChar, _obj.DepartmentGroup.ToString()),
                     clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.Int, false.ToString()));
@@ -327,7 +327,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.GeneralTemplateRep
                 }
                 else if (_obj.FilterType == "Audiogram")
                 {
-                    var result = await clConnObj.ExecuteSQLAsync<SelectListItem>(CommandType.StoredProcedure, "sp_GetEmployeeTypeGroup",
+                    var result = await clConnObj.ExecuteSQLAsync<SelectListItem>("sp_GetEmployeeTypeGroup", CommandType.StoredProcedure,
                     clConnObj.GetSqlParam("@rFilterType", SqlDbType.VarChar, "2"),
                     clConnObj.GetSqlParam("@rDepartmentGroupId", SqlDbType.VarChar, _obj.DepartmentGroup.ToString()),
                     clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.Int, false.ToString()));
@@ -335,7 +335,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.GeneralTemplateRep
                 }
                 else if (_obj.FilterType == "ExaminationComparison")
                 {
-                    var result = await clConnObj.ExecuteSQLAsync<SelectListItem>(CommandType.StoredProcedure, "sp_GetEmployeeTypeGroup",
+                    var result = await clConnObj.ExecuteSQLAsync<SelectListItem>("sp_GetEmployeeTypeGroup", CommandType.StoredProcedure,
                     clConnObj.GetSqlParam("@rFilterType", SqlDbType.VarChar, "2"),
                     clConnObj.GetSqlParam("@rDepartmentGroupId", SqlDbType.VarChar, _obj.DepartmentGroup.ToString()),
                         clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.Int, false.ToString()));
@@ -363,7 +363,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.GeneralTemplateRep
             {
                 dynamic _obj = JObject.Parse(Obj.ToString());
 
-                var result = await clConnObj.ExecuteSQLAsync<SelectListItem>(CommandType.StoredProcedure, "sp_GetCR_FunctionDepartmentGroup",
+                var result = await clConnObj.ExecuteSQLAsync<SelectListItem>("sp_GetCR_FunctionDepartmentGroup", CommandType.StoredProcedure,
                 clConnObj.GetSqlParam("@rDepartmentGroupId", SqlDbType.VarChar, _obj.DepartmentGroup.ToString()),
                 clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.Int, false.ToString()));
                 return new JsonResult(result);
@@ -387,7 +387,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.GeneralTemplateRep
                 // EmployeeTypeGroup. The client must send the suffixed names here. FilterType is
                 // passed through unchanged, so the procedure receives the report name itself, not
                 // the "1" or "2" codes used elsewhere.
-                var result = await clConnObj.ExecuteSQLAsync<SelectListItem>(CommandType.StoredProcedure, "sp_GetCR_EmployeeTypeDropDownList",
+                var result = await clConnObj.ExecuteSQLAsync<SelectListItem>("sp_GetCR_EmployeeTypeDropDownList", CommandType.StoredProcedure,
                 clConnObj.GetSqlParam("@rFilterType", SqlDbType.VarChar, _obj.FilterType.ToString()),
                 clConnObj.GetSqlParam("@rEmployeeTypeGroupId", SqlDbType.VarChar, _obj.EmployeeTypeGroupId.ToString()),
                 clConnObj.GetSqlParam("@rDepartmentGroupId", SqlDbType.VarChar, _obj.DepartmentGroupId.ToString()),
@@ -411,7 +411,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.GeneralTemplateRep
             {
                 dynamic _obj = JObject.Parse(Obj.ToString());
 
-                var result = await clConnObj.ExecuteSQLAsync<SelectListItem>(CommandType.StoredProcedure, "sp_ExaminationTypeBy_SectorDepartmentGroup_EmpTypeGrp",
+                var result = await clConnObj.ExecuteSQLAsync<SelectListItem>("sp_ExaminationTypeBy_SectorDepartmentGroup_EmpTypeGrp", CommandType.StoredProcedure,
                 clConnObj.GetSqlParam("@rFilterType", SqlDbType.VarChar, _obj.FilterType.ToString()),
                 clConnObj.GetSqlParam("@rEmployeeTypeGroupId", SqlDbType.VarChar, _obj.EmployeeTypeGroupId.ToString()),
                 clConnObj.GetSqlParam("@rDepartmentGroupId", SqlDbType.VarChar, _obj.DepartmentGroupId.ToString()),
@@ -434,7 +434,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.GeneralTemplateRep
             {
                 dynamic _obj = JObject.Parse(Obj.ToString());
 
-                var result = await clConnObj.ExecuteSQLAsync<SelectListItem>(CommandType.StoredProcedure, "sp_GetRoundDropDownList", clConnObj.GetSqlParam("@rDepartmentGroupId", SqlDbType.VarChar, _obj.DepartmentGroup.ToString()));
+                var result = await clConnObj.ExecuteSQLAsync<SelectListItem>("sp_GetRoundDropDownList", CommandType.StoredProcedure, clConnObj.GetSqlParam("@rDepartmentGroupId", SqlDbType.VarChar, _obj.DepartmentGroup.ToString()));
                 return new JsonResult(result);
             }
             catch (Exception ex)

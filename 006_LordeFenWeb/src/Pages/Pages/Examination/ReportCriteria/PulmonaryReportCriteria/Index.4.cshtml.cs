@@ -41,7 +41,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.PulmonaryReportCri
                     string sSql = mr.spProSel_Doctor;
 
                     var result = await clConnObj.ExecuteSQLAsync<SelectListItem>(sSql,
-                        sqlParams: new[] {
+                        CommandType.Text, new[] {
                         clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.Bit, false.ToString()),
                         clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, SecuritySession.UserProfile.OrgId.ToString())
                         }

@@ -17,7 +17,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.TestReportCriteria
 {
     public partial class IndexModel : MasterPageModel
     {
-        public async Task<JsonResult> OnPostFetchExaminationTypeAsync()
+        public async Task<JsonResult> OnPostFetchExaminationTypeAsync([FromBody] object Obj)
         {
             dynamic bodyS = Newtonsoft.Json.Linq.JObject.Parse(Obj.ToString());
             try

@@ -1,0 +1,16 @@
+namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.CommonReportCriteria
+{
+    /// <summary>
+    /// Query holders the criteria pieces of this screen read, found nowhere in this repository:
+    /// their texts are not here, so each holds none, but where the holder names a procedure the
+    /// caller runs (its name, or a call passing exactly the caller's parameters).
+    /// </summary>
+    public static class CriteriaInstance
+    {
+        public static readonly string popRptCFCompany = "";
+    }
+    public static class DbSql
+    {
+        public static readonly string mr001_0067_List = "";
+    }
+}
