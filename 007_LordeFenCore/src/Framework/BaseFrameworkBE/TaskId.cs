@@ -897,7 +897,8 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
             DocumentSearch = 20339,
             EmployeeHistory = 20388,
             ExaminationCustomSearch = 20592,
-            DocumentSearchEmployee = 20598
+            DocumentSearchEmployee = 20598,
+            OCRReader = -1
         }
         public enum Master
         {

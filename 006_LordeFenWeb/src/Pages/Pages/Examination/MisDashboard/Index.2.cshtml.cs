@@ -38,7 +38,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.MisDashboard
                     clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.Bit, false.ToString()),
                      clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, SecuritySession.UserProfile.OrgId.ToString()),
                     clConnObj.GetSqlParam("@rLocationId", SqlDbType.Int, SecuritySession.UserProfile.LocationId.ToString()),
-                    clConnObj.GetSqlParam("@rVenderCategoryId", SqlDbType.Int, IdHelper.GetIntIdForOrg(SecuritySession.UserProfile.OrgId).ToString())
+                    clConnObj.GetSqlParam("@rVenderCategoryId", SqlDbType.Int, IdHelper.GetIntIdForOrg(SecuritySession.UserProfile.OrgId, (int)EnumVendorCategory.Self).ToString())
                     ).Result;
 
 
@@ -56,7 +56,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.MisDashboard
                     clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.Bit, false.ToString()),
                      clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, SecuritySession.UserProfile.OrgId.ToString()),
                     clConnObj.GetSqlParam("@rLocationId", SqlDbType.Int, SecuritySession.UserProfile.LocationId.ToString()),
-                    clConnObj.GetSqlParam("@rVenderCategoryId", SqlDbType.Int, IdHelper.GetIntIdForOrg(SecuritySession.UserProfile.OrgId).ToString())
+                    clConnObj.GetSqlParam("@rVenderCategoryId", SqlDbType.Int, IdHelper.GetIntIdForOrg(SecuritySession.UserProfile.OrgId, (int)EnumVendorCategory.Self).ToString())
                     ).Result;
 
             return allParams.ToList();
@@ -79,7 +79,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.MisDashboard
                     clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.Bit, false.ToString()),
                      clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, SecuritySession.UserProfile.OrgId.ToString()),
                     clConnObj.GetSqlParam("@rLocationId", SqlDbType.Int, SecuritySession.UserProfile.LocationId.ToString()),
-                    clConnObj.GetSqlParam("@rVenderCategoryId", SqlDbType.Int, IdHelper.GetIntIdForOrg(SecuritySession.UserProfile.OrgId).ToString())
+                    clConnObj.GetSqlParam("@rVenderCategoryId", SqlDbType.Int, IdHelper.GetIntIdForOrg(SecuritySession.UserProfile.OrgId, (int)EnumVendorCategory.Self).ToString())
                     ).Result;
 
             return allParams.ToList();
@@ -96,7 +96,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.MisDashboard
                     clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.Bit, false.ToString()),
                      clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, SecuritySession.UserProfile.OrgId.ToString()),
                     clConnObj.GetSqlParam("@rLocationId", SqlDbType.Int, SecuritySession.UserProfile.LocationId.ToString()),
-                    clConnObj.GetSqlParam("@rVenderCategoryId", SqlDbType.Int, IdHelper.GetIntIdForOrg(SecuritySession.UserProfile.OrgId).ToString())
+                    clConnObj.GetSqlParam("@rVenderCategoryId", SqlDbType.Int, IdHelper.GetIntIdForOrg(SecuritySession.UserProfile.OrgId, (int)EnumVendorCategory.Self).ToString())
                     ).Result;
 
             // When a company group is set, this fills ddlCompany as a side effect. The method
@@ -121,7 +121,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.MisDashboard
                     clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.Bit, false.ToString()),
                      clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, SecuritySession.UserProfile.OrgId.ToString()),
                     clConnObj.GetSqlParam("@rLocationId", SqlDbType.Int, SecuritySession.UserProfile.LocationId.ToString()),
-                    clConnObj.GetSqlParam("@rVenderCategoryId", SqlDbType.Int, IdHelper.GetIntIdForOrg(SecuritySession.UserProfile.OrgId).ToString())
+                    clConnObj.GetSqlParam("@rVenderCategoryId", SqlDbType.Int, IdHelper.GetIntIdForOrg(SecuritySession.UserProfile.OrgId, (int)EnumVendorCategory.Self).ToString())
                     ).Result;
 
             // Verticals load only when a business is set. Company groups load only when a vertical
@@ -169,7 +169,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.MisDashboard
                     clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.Bit, false.ToString()),
                      clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, SecuritySession.UserProfile.OrgId.ToString()),
                     clConnObj.GetSqlParam("@rLocationId", SqlDbType.Int, SecuritySession.UserProfile.LocationId.ToString()),
-                    clConnObj.GetSqlParam("@rVenderCategoryId", SqlDbType.Int, IdHelper.GetIntIdForOrg(SecuritySession.UserProfile.OrgId).ToString())
+                    clConnObj.GetSqlParam("@rVenderCategoryId", SqlDbType.Int, IdHelper.GetIntIdForOrg(SecuritySession.UserProfile.OrgId, (int)EnumVendorCategory.Self).ToString())
                     ).Result;
 
 
@@ -189,7 +189,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.MisDashboard
                     clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.Bit, false.ToString()),
                      clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, SecuritySession.UserProfile.OrgId.ToString()),
                     clConnObj.GetSqlParam("@rLocationId", SqlDbType.Int, SecuritySession.UserProfile.LocationId.ToString()),
-                    clConnObj.GetSqlParam("@rVenderCategoryId", SqlDbType.Int, IdHelper.GetIntIdForOrg(SecuritySession.UserProfile.OrgId).ToString())
+                    clConnObj.GetSqlParam("@rVenderCategoryId", SqlDbType.Int, IdHelper.GetIntIdForOrg(SecuritySession.UserProfile.OrgId, (int)EnumVendorCategory.Self).ToString())
                     ).Result;
 
             return allParams.ToList();

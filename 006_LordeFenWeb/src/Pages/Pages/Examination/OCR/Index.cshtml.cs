@@ -109,7 +109,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.OCR
                 _strConnectionString = getconnectionstring(configuration);
                 _configuration = configuration;
 
-                ScreenName = SetScreenTitle(LordeFen.Core.Framework.BaseFrameworkBE.ClinicalInformationScreenId.Examination, _strConnectionString);
+                ScreenName = SetScreenTitle(LordeFen.Core.Framework.BaseFrameworkBE.ClinicalInformationScreenId.Examination.OCRReader, _strConnectionString);
                 hdnNavId = Convert.ToInt32((string)_httpContextAccessors.HttpContext.Request.Query["hdnNavId"]);
                 StorageConnection = configuration["appSettings:StorageConnection"];
                 DocumentPath = configuration["appSettings:DocumentPath"];
@@ -199,7 +199,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.OCR
                 if (LLMReferenceId > 0)
                 {
                     int isLLMConfigurationValidVariable;
-                    int llmCount = await DataAccessObjectLLMConfiguration.LLMConfigurationCount((int)LLMReferenceIdEnum.OCR);
+                    int llmCount = await DataAccessObjectLLMConfiguration.LLMConfigurationCount((int)LLMEnum.OCRReader);
                     isLLMConfigurationValidVariable = llmCount;
                     if (isLLMConfigurationValidVariable > 0)
                     {
@@ -612,7 +612,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.OCR
         {
             try
             {
-                int llmCount = await DataAccessObjectLLMConfiguration.LLMConfigurationCount((int)LLMReferenceIdEnum.OCR);
+                int llmCount = await DataAccessObjectLLMConfiguration.LLMConfigurationCount((int)LLMEnum.OCRReader);
                 if (llmCount > 0)
                 {
                     ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls13;
@@ -793,7 +793,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.OCR
                                         Log.Error(ex.Message);
                                     }
                                     LLMConfig bLlm = new LLMConfig();
-                                    bLlm = await DataAccessObjectLLMConfiguration.LLMConfigurationGetByReferenceId((int)LLMReferenceIdEnum.OCR);
+                                    bLlm = await DataAccessObjectLLMConfiguration.LLMConfigurationGetByReferenceId((int)LLMEnum.OCRReader);
                                     // Add parameters to the content
                                     content.Add(new StringContent(reqId.ToString()), "request_id");
                                     var currentDomain = $"{Request.Scheme}://{Request.Host}{Request.PathBase}";
