@@ -15,6 +15,8 @@ namespace LordeFen.Core.Common
 
         public static string EncryptAPIData_unicode(this string plainText) => Common.EncryptAPIData_unicode(plainText);
 
+        public static bool CheckNullOrEmptyString(this string value) => Common.CheckNullOrEmptyString(value);
+
         public static int CheckNullInt(this object value) => Common.CheckNullInt(value);
     }
 }

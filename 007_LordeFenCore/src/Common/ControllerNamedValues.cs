@@ -35,6 +35,22 @@ namespace LordeFen.Core.Common
             IPD = 7,
             OPD = 8
         }
+
+        /// <summary>
+        /// Audit activities, logged under their screen id.
+        /// </summary>
+        public enum AuditActivityTypeList
+        {
+            ExportExamination = (int)LordeFen.Core.Framework.BaseFrameworkBE.ClinicalInformationScreenId.Examination.ExportExaminationAllData
+        }
+
+        /// <summary>
+        /// Portal actions, logged by name; their ids are not in the repository (placeholders).
+        /// </summary>
+        public enum PortalActionTypeList
+        {
+            Export = -1
+        }
     }
 
     public partial class Common

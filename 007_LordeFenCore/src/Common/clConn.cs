@@ -1158,6 +1158,19 @@ namespace LordeFen.Core.Common
         /// </summary>
         public int getIntValue(object value) => int.TryParse(Convert.ToString(value), out int number) ? number : 0;
 
+        public string CheckNullString(object value) => Common.CheckNullString(value);
+
+        /// <summary>
+        /// Runs a text command or a stored procedure as the command type says.
+        /// </summary>
+        public DataSet getDataSet(string ProcedureName, CommandType _commandType, params SqlParameter[] sqlParamList) =>
+            _commandType == CommandType.Text ? pgetDataSet(ProcedureName, sqlParamList) : getDataSet(ProcedureName, sqlParamList);
+
+        /// <summary>
+        /// Query text the health index parameter screen reads by name. Its text is not in this repository.
+        /// </summary>
+        public static readonly string mstrEmployeeHealthIndexParameter = "";
+
         /// <summary>
         /// Query texts the screens read by name. Their text is not in this repository.
         /// </summary>

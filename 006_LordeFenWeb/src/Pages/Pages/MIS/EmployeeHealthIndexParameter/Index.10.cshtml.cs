@@ -19,6 +19,9 @@ namespace LordeFen.Web.Pages.Pages.MIS.EmployeeHealthIndexParameter
 {
     public partial class IndexModel : MasterPageModel
     {
+        [BindProperty(SupportsGet = true)]
+        public DataTableAjaxPostModel AjaxPostModel { get; set; }
+
         /// <summary>
         /// Returns one page of health index rows in the shape the data table expects. The filter
         /// values come from the JSON body, while paging, sorting and search come from

@@ -99,7 +99,7 @@ namespace LordeFen.Web.Pages.Pages.clinicalinformation.MRO.DocumentSearch
                 dynamic arrcls = JObject.Parse(Obj.ToString());
                 int id = arrcls.id.Value;
 
-                var dsEmployee = await _AuthorizeClaimDA.GetAllEmployeeDetailById(id);
+                var dsEmployee = await ExaminationService.GetAllEmployeeDetailById(id, SecuritySession.UserProfile.OrgId);
 
                 return new JsonResult(clConnObj.DataTableToJSONArray(dsEmployee.Tables[0], false));
 

@@ -50,7 +50,7 @@ namespace LordeFen.Web.Pages.Pages.clinicalinformation.MRO.DocumentSearch
                 if (UploadConfiguration == null || UploadConfiguration == "Local Drive")
                     fileWithPath = "/Content/";
                 else if (UploadConfiguration == "Different Drive")
-                    fileWithPath = ConfigurationManager.AppSettings["DocumentPath"] + "/";
+                    fileWithPath = System.Configuration.ConfigurationManager.AppSettings["DocumentPath"] + "/";
 
                 string[] arrSplitPath = file_name.Split(new Char[] { '.' });
                 string FileExtensionName = arrSplitPath[1];

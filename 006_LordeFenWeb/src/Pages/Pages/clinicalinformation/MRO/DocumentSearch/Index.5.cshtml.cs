@@ -17,7 +17,7 @@ namespace LordeFen.Web.Pages.Pages.clinicalinformation.MRO.DocumentSearch
                 dynamic param = Newtonsoft.Json.Linq.JObject.Parse(Obj.ToString());
                 // The organisation comes from the session, not the posted body.
                 DataSet lstPatients = await ExaminationService.GetAllEmployeeDetailById(Convert.ToInt32(param.empid.Value), SecuritySession.UserProfile.OrgId);
-                return new JsonResult(clConnObj.DataTableToJSONArray(lstPatients.Tables[0], firstLetterLowerCase: false));
+                return new JsonResult(clConnObj.DataTableToJSONArray(lstPatients.Tables[0], false));
             }
             catch (Exception ex)
             {

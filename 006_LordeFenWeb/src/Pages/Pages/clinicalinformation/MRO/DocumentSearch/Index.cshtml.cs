@@ -178,7 +178,7 @@ namespace LordeFen.Web.Pages.Pages.clinicalinformation.MRO.DocumentSearch
                 }
                 await AuditHelper.CreateAuditActivityLog(
                     SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId,
-                    ClinicalInformationScreenId.MRO.DocumentSearch, CommonLookUp.PageAction.Download, 0, "", CommonLookUp.StatusFlag.Active, 2023, false, false, null);
+                    (int)ClinicalInformationScreenId.MRO.DocumentSearch, CommonLookUp.PageAction.Download, 0, "", CommonLookUp.StatusFlag.Active, 2023, false, false, null);
                 return new JsonResult(ConfVal);
 
             }
@@ -277,9 +277,9 @@ namespace LordeFen.Web.Pages.Pages.clinicalinformation.MRO.DocumentSearch
             try
             {
                 int OrgId = SecuritySession.UserProfile.OrgId;
-                int UserId = SecuritySession.UserProfile.UserId;
+                long UserId = SecuritySession.UserProfile.UserId;
                 int? LocationId = SecuritySession.UserProfile.StoreLocationId;
-                DataSet dsst = await ExaminationService.BindDropDownsExaminationNWantOpd(OrgId, UserId, LocationId);
+                DataSet dsst = await ExaminationService.BindDropDownsExaminationNWantOpd(OrgId, UserId, LocationId ?? 0);
                 return new JsonResult(clConnObj.DataTableToJSONArray(dsst.Tables[0], false));
             }
             catch (Exception ex)
