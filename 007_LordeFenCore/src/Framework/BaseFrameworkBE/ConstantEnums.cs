@@ -541,6 +541,7 @@ public enum PermissionType
     D = Delete,
     Search = -104,
     AllowEdit = Update,
+    CreatePermission = Create,
 }
 public enum LLMEnum
 {

@@ -692,6 +692,7 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
             MHIScoreUpdate = 21067,
             VisitTypeMaster = 21072,
             OPDFitnessStatusMaster = 21074,
+            CalculateHealthIndex = -1,
         }
         public enum FeeManagement
         {
@@ -888,6 +889,7 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
             LSDSearch = 20577,
             LSDDashBoard = 20578,
             AutoScheduleTips = 20847,
+            CalculateHealthIndex = HealthIndex,
         }
         public enum MRO
         {

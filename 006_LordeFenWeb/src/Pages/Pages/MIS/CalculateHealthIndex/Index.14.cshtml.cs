@@ -36,7 +36,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.CalculateHealthIndex
                 dynamic o = JObject.Parse(Obj.ToString());
                 // The status change runs first, so its result set is what the page gets back,
                 // whatever the recalculation does.
-                DataSet dsSetupGroupStatus = await clConnObj.getDataSetAsync(CommandType.StoredProcedure, "[sExamination].[pSetupGroupStatusChange_new]"
+                DataSet dsSetupGroupStatus = await clConnObj.getDataSetAsync("[sExamination].[pSetupGroupStatusChange_new]", CommandType.StoredProcedure
                     , clConnObj.GetSqlParam("@OrgId", SqlDbType.Int, SecuritySession.UserProfile.OrgId.ToString())
                     , clConnObj.GetSqlParam("@rUserId", SqlDbType.BigInt, SecuritySession.UserProfile.UserId.ToString())
                     , clConnObj.GetSqlParam("@rSetupGroupStatusStringOne", SqlDbType.NVarChar, Convert.ToString(o.str.Value)));

@@ -89,7 +89,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.CalculateHealthIndex
                 // this page uses the string resolved from configuration here.
                 strConnectionString = getconnectionstring(_configuration);
                 configuration = _configuration;
-                ScreenName = SetScreenTitle(MISScreenId.MIS, strConnectionString);
+                ScreenName = SetScreenTitle(MISScreenId.MIS.HealthIndex, strConnectionString);
                 AppSetting = _appSetting;
                 env = _env;
                 Context = httpContextAccessor;
@@ -297,7 +297,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.CalculateHealthIndex
                     // only when the session has an id.
                     if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId ))
                         await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId
-                        , (int)MISScreenId.MIS, "Calculate", 0, "", (int)ActivityTask.Create, (int)ApplicationTask.MIS, false);
+                        , (int)MISScreenId.MIS.HealthIndex, "Calculate", 0, "", (int)ActivityTask.Create, (int)ApplicationTask.MIS, false);
 
 
                     // The examination back-navigation detail is cleared only after a successful
@@ -513,7 +513,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.CalculateHealthIndex
 
                     if (!string.IsNullOrEmpty( SecuritySession.UserProfile.SessionId))
                         await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId
-                     , (int)MISScreenId.MIS, "Calculate", 0, "", (int)ActivityTask.Create, (int)ApplicationTask.MIS, false);
+                     , (int)MISScreenId.MIS.HealthIndex, "Calculate", 0, "", (int)ActivityTask.Create, (int)ApplicationTask.MIS, false);
 
 
                     ExaminationSession.ExaminationBackDetail = null;
@@ -561,10 +561,10 @@ namespace LordeFen.Web.Pages.Pages.MIS.CalculateHealthIndex
 
             DataRow dtPermissionRow = dtPermission.NewRow();
 
-            bool createChecked = SecurityHelper.IsTaskPermissionAllowed(TaskId.ExaminationSetup, PermissionType.CreatePermission);
-            bool editChecked = SecurityHelper.IsTaskPermissionAllowed(TaskId.ExaminationSetup, PermissionType.EditPermission);
-            bool deleteChecked = SecurityHelper.IsTaskPermissionAllowed(TaskId.ExaminationSetup, PermissionType.DeletePermission);
-            bool readChecked = SecurityHelper.IsTaskPermissionAllowed(TaskId.ExaminationSetup, PermissionType.ReadPermission);
+            bool createChecked = SecurityHelper.IsTaskPermissionAllowed(TaskId.ExaminationSetup.CalculateHealthIndex, PermissionType.CreatePermission);
+            bool editChecked = SecurityHelper.IsTaskPermissionAllowed(TaskId.ExaminationSetup.CalculateHealthIndex, PermissionType.EditPermission);
+            bool deleteChecked = SecurityHelper.IsTaskPermissionAllowed(TaskId.ExaminationSetup.CalculateHealthIndex, PermissionType.DeletePermission);
+            bool readChecked = SecurityHelper.IsTaskPermissionAllowed(TaskId.ExaminationSetup.CalculateHealthIndex, PermissionType.ReadPermission);
 
             dtPermissionRow["CreatePermission"] = createChecked;
             dtPermissionRow["EditPermission"] = editChecked;
