@@ -1161,6 +1161,12 @@ namespace LordeFen.Core.Common
         public string CheckNullString(object value) => Common.CheckNullString(value);
 
         /// <summary>
+        /// The text of one property of a posted JSON body; null when the body lacks it.
+        /// </summary>
+        public string GetDataValueFromObject(object value, string key) =>
+            Newtonsoft.Json.Linq.JObject.Parse(Convert.ToString(value))[key]?.ToString();
+
+        /// <summary>
         /// Runs a text command or a stored procedure as the command type says.
         /// </summary>
         public DataSet getDataSet(string ProcedureName, CommandType _commandType, params SqlParameter[] sqlParamList) =>

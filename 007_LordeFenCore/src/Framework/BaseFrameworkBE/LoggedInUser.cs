@@ -85,5 +85,12 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
 		/// The user's line-of-business code ("VAC" switches the pulmonary criteria to test categories); empty when none is set.
 		/// </summary>
 		public string ApplicationCodeLob { get; set; } = string.Empty;
+		/// <summary>
+		/// The business (sector) chosen for the session, the health-location task and the store
+		/// sub-locations that the health tracker reports filter by; empty until sign-in sets them.
+		/// </summary>
+		public int? SelectedBusinessId { get; set; }
+		public int HealthLocationTaskId { get; set; }
+		public List<int> StoreSubLocationObj { get; set; } = new List<int>();
 	}
 }

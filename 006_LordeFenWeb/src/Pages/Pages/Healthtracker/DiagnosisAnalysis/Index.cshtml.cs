@@ -21,6 +21,8 @@ using LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
 using BaseFrameworkBE = LordeFen.Core.Framework.BaseFrameworkBE;
+using SharedFrameworkBE = LordeFen.Core.Framework.SharedFrameworkBE;
+using Markdig;
 namespace LordeFen.Web.Pages.Pages.HealthTracker.DiagnosisAnalysis
 {
     public partial class IndexModel : MasterPageModel
@@ -156,8 +158,8 @@ namespace LordeFen.Web.Pages.Pages.HealthTracker.DiagnosisAnalysis
             // screen.
             AllowExecute = SecurityHelper.CheckTaskAndHippaCompliancePermission((int)BaseFrameworkBE.MISScreenId.MIS.DiagnosisAnalysis);
             // AI insight read and create rights are tied to the OPD task, not to the MIS screen.
-            AllowReadAiInsight = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.OPD, BaseFrameworkBE.PermissionType.Read);
-            AllowCreateAiInsight = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.OPD, BaseFrameworkBE.PermissionType.Create);
+            AllowReadAiInsight = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.OPD.AIInsight, BaseFrameworkBE.PermissionType.Read);
+            AllowCreateAiInsight = SecurityHelper.IsTaskPermissionAllowed(BaseFrameworkBE.TaskId.OPD.AIInsight, BaseFrameworkBE.PermissionType.Create);
             return AllowExecute;
         }
 
