@@ -543,6 +543,7 @@ public enum PermissionType
     AllowEdit = Update,
     Obsolete = Delete,
     Export = -105,
+    CreatePermission = Create,
 }
 public enum LLMEnum
 {
