@@ -35,6 +35,12 @@ namespace LordeFen.Core.Common
             IPD = 7,
             OPD = 8
         }
+
+        // Audit arguments of the safety problem-description screen; their ids are not in the
+        // repository (placeholders).
+        public enum AuditEvents { Delete = -1 }
+        public enum Access { Incident = -1 }
+        public enum Feature { ProblemDescription = -1 }
     }
 
     public partial class Common

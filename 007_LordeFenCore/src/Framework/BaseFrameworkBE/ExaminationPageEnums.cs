@@ -69,7 +69,7 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
 
 namespace LordeFen.Core
 {
-    public enum ScreenId { Examination = -1, AlertConfiguration = -2, HealthTracker = -3 }
+    public enum ScreenId { Examination = -1, AlertConfiguration = -2, HealthTracker = -3, EmployeeManagement = -4 }
 }
 
 namespace LordeFen.Core.Framework.BaseFrameworkBE

@@ -79,7 +79,8 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
             EmployeeLSDDataUpdate = 20537,
             FirstAidTrainingLog=20556,
             ImportEmployeeAPI= 20656,
-            ManagerDetail = -1
+            ManagerDetail = -1,
+            FamilyDetails = -2
         }
     }
 }

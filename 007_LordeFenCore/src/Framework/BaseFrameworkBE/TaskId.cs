@@ -446,7 +446,9 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
             /// </summary>
             EmployeeTransferOut = 9027,
             EmployeeDashboardDashlet = 20790,
-            ManagerHierarchy = 20886
+            ManagerHierarchy = 20886,
+            FamilyDetails = -1,
+            EmployeePersonalDetails = -2
         }
         public enum Ergonomics
         {

@@ -127,7 +127,7 @@ namespace LordeFen.Infrastructure.Business.Hrm.EmployeeDA
             }
             return Result;
         }
-        public async Task<EmployeeDetails> GetEmployeeDetails(int orgId, long EmployeeId, string Code, int LocationId)
+        public async Task<EmployeeDetails> GetEmployeeDetails(int orgId, long EmployeeId, string Code, int LocationId = 0)
         {
             // The empty instance set here survives only if the call throws. If the procedure
             // returns no rows, FirstOrDefault replaces it with null.

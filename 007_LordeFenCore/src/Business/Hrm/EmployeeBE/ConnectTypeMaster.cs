@@ -26,5 +26,6 @@ namespace LordeFen.Core.Business.Hrm.EmployeeBE
         public int AffiliatedHospitalId { get; set; }
         public long UpdatedUserId { get; set; }
         public string HospitalName { get; set; }
+        public string HelthConnectType { get; set; }
     }
 }

@@ -10,5 +10,11 @@ namespace LordeFen.Core.Business.Hrm.EmployeeBE
         public long EmployeeId { get; set; }
         public long ManagerEmployeeId { get; set; }
         public int ManagerEmployeeTypeId { get; set; }
+        public string Name { get; set; }
+        public string Code { get; set; }
+        public string Email { get; set; }
+        public string MobileNo { get; set; }
+        public int ManagerTypeId { get; set; }
+        public string EmployeeManager { get; set; }
     }
 }

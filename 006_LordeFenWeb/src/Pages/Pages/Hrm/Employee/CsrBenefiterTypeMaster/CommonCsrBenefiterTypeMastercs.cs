@@ -15,6 +15,7 @@ using System.Linq;
 namespace LordeFen.Web.Pages.Pages.Hrm.Employee.CsrBenefiterTypeMaster;
 
 using CsrBenefiterTypeMaster = LordeFen.Core.Business.Hrm.EmployeeBE.CsrBenefiterTypeMaster;
+using ActionTypes = LordeFen.Core.Framework.BaseFrameworkBE.AuditActivityType;
 
 public class CommonCsrBenefiterTypeMastercs
 {

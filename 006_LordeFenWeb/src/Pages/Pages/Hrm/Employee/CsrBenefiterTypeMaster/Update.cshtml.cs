@@ -20,6 +20,7 @@ using System.Threading.Tasks;
 namespace LordeFen.Web.Pages.Pages.Hrm.Employee.CsrBenefiterTypeMaster;
 
 using CsrBenefiterTypeMaster = LordeFen.Core.Business.Hrm.EmployeeBE.CsrBenefiterTypeMaster;
+using ActionTypes = LordeFen.Core.Framework.BaseFrameworkBE.AuditActivityType;
 using Common = LordeFen.Core.Common.Common;
 
 public class UpdateModel : MasterPageModel

@@ -1905,6 +1905,9 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeAllDetail
             public string Age { get; set; }
             public bool InActive { get; set; }
             public bool IsObsolete { get; set; }
+            public long EmployeeId { get; set; }
+            public long familyId { get; set; }
+            public int TempId { get; set; }
         }
     }
 

@@ -352,9 +352,9 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeCustomSearch
                     case 1:
                         // The audit entry is written only after a successful delete, and before
                         // the success message is set.
-                        await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)LordeFen.Core.Common.AuditAction.GenerateReport, "Report Delete", 0 /*Scheudule EventID*/, "", (int)LordeFen.Core.Common.Module.Hrm, (int)LordeFen.Core.Common.Library.Employee);
+                        await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)LordeFen.Core.Common.AuditAction.GenerateReport, "Report Delete", 0 /*Scheudule EventID*/, "", (int)LordeFen.Core.Framework.BaseFrameworkBE.ModuleId.Hrm, (int)LordeFen.Core.Common.Library.Employee);
 
-                        TempData["Message"] = LordeFen.Infrastructure.Framework.BaseFrameworkDA.Utilities.GlobalizationManager.GetStringValue(LordeFen.Infrastructure.Framework.BaseFrameworkDA.Utilities.GlobalizationManager.MessageResourceManager, "COM_0103");
+                        TempData["Message"] = GlobalizationManager.GetStringValue(GlobalizationManager.MessageResourceManager, "COM_0103");
                         _Result = 1;
                         break;
 
@@ -500,7 +500,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeCustomSearch
 
                 if (!LordeFen.Core.Common.Common.CheckNullOrEmptyString(result))
                 {
-                    await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)LordeFen.Core.Common.AuditAction.GenerateReport, "GenerateReport", 0 /*Scheudule EventID*/, "", (int)LordeFen.Core.Common.Module.Hrm, (int)LordeFen.Core.Common.Library.Employee);
+                    await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)LordeFen.Core.Common.AuditAction.GenerateReport, "GenerateReport", 0 /*Scheudule EventID*/, "", (int)LordeFen.Core.Framework.BaseFrameworkBE.ModuleId.Hrm, (int)LordeFen.Core.Common.Library.Employee);
 
                     var content = LordeFen.Web.Pages.Pages.Common.Master.ExportToExcel.ExportToExcelCommon.GetByteData_FromDataSet_ForExportFromString(result);
                     return File(content, "application/vnd.ms-excel", FileName + ".xls");
@@ -563,7 +563,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeCustomSearch
                         , clConnObj.GetSqlParam("@rNationalityId", SqlDbType.NVarChar, LordeFen.Core.Common.ControllHelper.GetStringFromCheckBoxList(NationalityId)) });
                 if (!LordeFen.Core.Common.Common.CheckNullOrEmptyString(result))
                 {
-                    await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)LordeFen.Core.Common.AuditAction.GenerateReport, "contractFormate", 0 /*Scheudule EventID*/, "", (int)LordeFen.Core.Common.Module.Hrm, (int)LordeFen.Core.Common.Library.Employee);
+                    await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)LordeFen.Core.Common.AuditAction.GenerateReport, "contractFormate", 0 /*Scheudule EventID*/, "", (int)LordeFen.Core.Framework.BaseFrameworkBE.ModuleId.Hrm, (int)LordeFen.Core.Common.Library.Employee);
 
                     var content = LordeFen.Web.Pages.Pages.Common.Master.ExportToExcel.ExportToExcelCommon.GetByteData_FromDataSet_ForExportFromString(result);
                     return File(content, "application/vnd.ms-excel", "ExportContractorDetail.xls");
@@ -624,7 +624,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeCustomSearch
                         , clConnObj.GetSqlParam("@rUserId", SqlDbType.BigInt, LordeFen.SessionHelper.SecuritySession.UserProfile.UserId.ToString())});
                 if (!LordeFen.Core.Common.Common.CheckNullOrEmptyString(result))
                 {
-                    await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)LordeFen.Core.Common.AuditAction.GenerateReport, "Export Employee", 0 /*Scheudule EventID*/, "", (int)LordeFen.Core.Common.Module.Hrm, (int)LordeFen.Core.Common.Library.Employee);
+                    await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)LordeFen.Core.Common.AuditAction.GenerateReport, "Export Employee", 0 /*Scheudule EventID*/, "", (int)LordeFen.Core.Framework.BaseFrameworkBE.ModuleId.Hrm, (int)LordeFen.Core.Common.Library.Employee);
 
                     var content = LordeFen.Web.Pages.Pages.Common.Master.ExportToExcel.ExportToExcelCommon.GetByteData_FromDataSet_ForExportFromString(result);
                     return File(content, "application/vnd.ms-excel", "ExportEmployeeDetail.xls");

@@ -270,9 +270,9 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeCustomSearch
                 // one goes only to the base class. This has to come before SetScreenTitle and
                 // before any helper property below, since they all read this field.
                 strConnectionString = getconnectionstring(configuration);
-                this.ScreenName = SetScreenTitle(LordeFen.Core.Framework.BaseFrameworkBE.HRScreenId.EmployeeManagement.GetEnumValue(), strConnectionString);
+                this.ScreenName = SetScreenTitle(LordeFen.Core.Framework.BaseFrameworkBE.HRScreenId.EmployeeManagement.EmployeeCustomSearch, strConnectionString);
                 // Read permission is decided once per page instance, when it is constructed.
-                this.AllowRead = SecurityHelper.IsTaskPermissionAllowed(LordeFen.Core.Framework.BaseFrameworkBE.TaskId.Hrm.GetEnumValue(), Core.Framework.BaseFrameworkBE.PermissionType.Read.GetEnumValue());
+                this.AllowRead = SecurityHelper.IsTaskPermissionAllowed(LordeFen.Core.Framework.BaseFrameworkBE.TaskId.Hrm.EmployeeCustomSearch, Core.Framework.BaseFrameworkBE.PermissionType.Read);
                 // Runs last, so an earlier failure in this block leaves the UID-number section
                 // hidden.
                 CheckConfiguration();

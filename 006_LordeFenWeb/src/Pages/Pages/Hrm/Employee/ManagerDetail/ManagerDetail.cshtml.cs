@@ -95,10 +95,10 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.ManagerDetail
 
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)(TaskId.EmployeeManagement.ManagerHierarchy), (int)PermissionType.Create);
-            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)(TaskId.EmployeeManagement.ManagerHierarchy), (int)PermissionType.Update);
-            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)(TaskId.EmployeeManagement.ManagerHierarchy), (int)PermissionType.Delete);
-            AllowRead = SecurityHelper.IsTaskPermissionAllowed((int)(TaskId.EmployeeManagement.ManagerHierarchy), (int)PermissionType.Read);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)(TaskId.EmployeeManagement.ManagerHierarchy), PermissionType.Create);
+            AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)(TaskId.EmployeeManagement.ManagerHierarchy), PermissionType.Update);
+            AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)(TaskId.EmployeeManagement.ManagerHierarchy), PermissionType.Delete);
+            AllowRead = SecurityHelper.IsTaskPermissionAllowed((int)(TaskId.EmployeeManagement.ManagerHierarchy), PermissionType.Read);
 
             if (Convert.ToBoolean(ConfigurationHelper.GetUserConfigurationValue("Employee.ManageHierarchyVisible")))
                 IsHierarchyVisible = true;

@@ -20,6 +20,9 @@ using static LordeFen.Core.Business.Safety.InitialIncidentReportBE.InitialIncide
 using LordeFen.Web.Controllers;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.Infrastructure.Framework.UtilityDA;
+using Microsoft.Azure.Storage.Blob;
+using ConfigurationManager = System.Configuration.ConfigurationManager;
+using Enums = LordeFen.Core.Common.Enums;
 
 namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.InitialProblemDescription
 {
@@ -176,7 +179,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.InitialProblemDe
 
                         case 1:
                             await AuditHelper.CreateAuditActivityLog(SessionHelper.SecuritySession.UserProfile.OrgId, SessionHelper.SecuritySession.UserProfile.UserId, SessionHelper.SecuritySession.UserProfile.SessionId,
-                                   (int)LordeFen.Framework.AuditTrail.ActivityLog.ActivityEvents.CansafetyIncidentProblem,
+                                   (int)ActivityLog.ActivityEvents.CansafetyIncidentProblem,
                                     Enums.AuditEvents.Delete.ToString(), Convert.ToInt64(Id), "Id-" + Id, (int)Enums.Access.Incident, (int)Enums.Feature.ProblemDescription, false, false, null);
                             TempData["Message"] = "Record Deleted Successfully";
                             return RedirectToPage("./Create");
