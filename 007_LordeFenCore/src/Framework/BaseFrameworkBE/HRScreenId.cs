@@ -80,7 +80,9 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
             FirstAidTrainingLog=20556,
             ImportEmployeeAPI= 20656,
             ManagerDetail = -1,
-            FamilyDetails = -2
+            Other = -2,
+            Dependent = -3,
+            FamilyDetails = -4
         }
     }
 }

@@ -1166,6 +1166,7 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
             ChangesLogs_Task = ChangesLogs,
             AssignPermissions = AssignPermission,
             UserFavouriteMaster_Create = FavoriteScreenMaster,
+            Create = User,
         }
         public enum StockTakeCycle
         {
@@ -1309,5 +1310,10 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
 
         }
         public const int AlertTemplate = (int)Alert.TemplateMaster;
+        public const int ConfigurationBackup = (int)Configuration.Backup;
+        public const int OrganizationConfiguration = (int)Configuration.OrganizationConfiguration;
+        public const int LocationConfiguration = (int)Configuration.LocationConfiguration;
+        public const int SubLocationConfiguration = (int)Configuration.SubLocationConfiguration;
+        public const int Security_Password_Reset_Master = -1;
     }
 }
