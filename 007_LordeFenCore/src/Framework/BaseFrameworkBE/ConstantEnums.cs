@@ -541,6 +541,8 @@ public enum PermissionType
     D = Delete,
     Search = -104,
     AllowEdit = Update,
+    Obsolete = Delete,
+    Export = -105,
 }
 public enum LLMEnum
 {

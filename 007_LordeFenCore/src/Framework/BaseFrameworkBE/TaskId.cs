@@ -899,7 +899,8 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
             DocumentSearch = 20339,
             EmployeeHistory = 20388,
             ExaminationCustomSearch = 20592,
-            DocumentSearchEmployee = 20598
+            DocumentSearchEmployee = 20598,
+            OCRReader = -1
         }
         public enum Master
         {
@@ -1315,5 +1316,8 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
         public const int LocationConfiguration = (int)Configuration.LocationConfiguration;
         public const int SubLocationConfiguration = (int)Configuration.SubLocationConfiguration;
         public const int Security_Password_Reset_Master = -1;
+        public const int Company_List = (int)Common.CompanyMaster;
+        public const int EntityColor = (int)Common.EntityColorMaster;
+        public const int EntryScreen = (int)Common.EntityMaster;
     }
 }
