@@ -51,6 +51,11 @@ namespace LordeFen.Core.Common
         {
             Export = -1
         }
+        // Audit arguments of the safety problem-description screen; their ids are not in the
+        // repository (placeholders).
+        public enum AuditEvents { Delete = -1 }
+        public enum Access { Incident = -1 }
+        public enum Feature { ProblemDescription = -1 }
     }
 
     public partial class Common

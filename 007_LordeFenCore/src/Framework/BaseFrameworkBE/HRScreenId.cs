@@ -81,7 +81,8 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
             ImportEmployeeAPI= 20656,
             ManagerDetail = -1,
             Other = -2,
-            Dependent = -3
+            Dependent = -3,
+            FamilyDetails = -4
         }
     }
 }
