@@ -21,5 +21,8 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
             ViewEvent = 20199,
             Calender = 20054,
         }
+
+        public const int HealthLibraryUpload = (int)SupportScreenId.HealthLibrary.HealthDocumentUpload;
+        public const int HealthDocumentUpload = (int)SupportScreenId.HealthLibrary.HealthDocumentUpload;
     }
 }

@@ -284,6 +284,8 @@ public static class SupportScreenId
         AffiliatedHospitalMaster = 20480,
         AffiliatedHospitalDoctor = 20483,
         AffiliatedServiceMaster = 20488,
+        Ambulance_Asset_Checks = AmbulanceAssetCheck,
+        WELLNESSACTIVITYBENEFICIARY = WellnessActivityBeneficiary,
     }
 
     public enum Utility
@@ -588,7 +590,10 @@ public enum ReportType
     Standard = -4,
     DevExpress = -6,
     StockInwardRequst = -8,
-    MaterialManagement = -9
+    MaterialManagement = -9,
+    Application = -27,
+    PDFReport = PDF,
+    Support = -28
 }
 
 /// <summary>

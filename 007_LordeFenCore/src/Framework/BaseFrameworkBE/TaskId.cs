@@ -1249,6 +1249,8 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
             DocumentList=21031,
             BioMedicalWasteDashboardDashlet = -1,
             AddOtherTask = -1,
+            Ambulance_Asset_Checks = AmbulanceAssetCheck,
+            WELLNESSACTIVITYBENEFICIARY = WellnessActivityBeneficiary,
         }
         public enum Tax
         {

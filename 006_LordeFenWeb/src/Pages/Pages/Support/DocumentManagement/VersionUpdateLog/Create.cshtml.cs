@@ -224,12 +224,12 @@ namespace LordeFen.Web.Pages.Pages.Support.DocumentManagement.VersionUpdateLog
                     if (Id > 0)
                     {
                         await AuditHelper.CreateAuditActivityLog(SessionHelper.SecuritySession.UserProfile.OrgId, SessionHelper.SecuritySession.UserProfile.UserId,
-    SessionHelper.SecuritySession.UserProfile.SessionId, (Int32)SupportScreenId.VersionUpdateLog, "Update", 0, Title, (Int32)TaskId.Support.VersionUpdateLog, SupportScreen.VersionLog);
+    SessionHelper.SecuritySession.UserProfile.SessionId, (Int32)SupportScreenId.DocumentManagement.VersionUpdateLog, "Update", 0, Title, (Int32)TaskId.Support.VersionUpdateLog, SupportScreen.VersionLog);
                     }
                     else
                     {
                         await AuditHelper.CreateAuditActivityLog(SessionHelper.SecuritySession.UserProfile.OrgId, SessionHelper.SecuritySession.UserProfile.UserId,
-    SessionHelper.SecuritySession.UserProfile.SessionId, (Int32)SupportScreenId.VersionUpdateLog, "Save", 0, Title, (Int32)TaskId.Support.VersionUpdateLog, SupportScreen.VersionLog);
+    SessionHelper.SecuritySession.UserProfile.SessionId, (Int32)SupportScreenId.DocumentManagement.VersionUpdateLog, "Save", 0, Title, (Int32)TaskId.Support.VersionUpdateLog, SupportScreen.VersionLog);
                     }
                     
                     // Callers read "Id" ("1" success, "2" failure) and show "Tempvalue" to the
@@ -312,12 +312,12 @@ namespace LordeFen.Web.Pages.Pages.Support.DocumentManagement.VersionUpdateLog
                     if (Id > 0)
                     {
                         await AuditHelper.CreateAuditActivityLog(SessionHelper.SecuritySession.UserProfile.OrgId, SessionHelper.SecuritySession.UserProfile.UserId,
-    SessionHelper.SecuritySession.UserProfile.SessionId, (Int32)SupportScreenId.DataUpdateLog, "Update", 0, Title, (Int32)TaskId.Support.VersionUpdateLog, SupportScreen.DataLog);
+    SessionHelper.SecuritySession.UserProfile.SessionId, (Int32)SupportScreenId.DocumentManagement.DataUpdateLog, "Update", 0, Title, (Int32)TaskId.Support.VersionUpdateLog, SupportScreen.DataLog);
                     }
                     else
                     {
                         await AuditHelper.CreateAuditActivityLog(SessionHelper.SecuritySession.UserProfile.OrgId, SessionHelper.SecuritySession.UserProfile.UserId,
-    SessionHelper.SecuritySession.UserProfile.SessionId, (Int32)SupportScreenId.DataUpdateLog, "Save", 0, Title, (Int32)TaskId.Support.VersionUpdateLog, SupportScreen.DataLog);
+    SessionHelper.SecuritySession.UserProfile.SessionId, (Int32)SupportScreenId.DocumentManagement.DataUpdateLog, "Save", 0, Title, (Int32)TaskId.Support.VersionUpdateLog, SupportScreen.DataLog);
                     }
                     
                     // FilePath is a staging folder whose files are copied as attachments. An empty
@@ -626,7 +626,7 @@ namespace LordeFen.Web.Pages.Pages.Support.DocumentManagement.VersionUpdateLog
                 // The navigation id from the query string is kept so that the post-save redirect
                 // returns to the same navigation context.
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
-                ScreenName = SetScreenTitle(SupportScreenId.VersionUpdateLog, strConnectionString);
+                ScreenName = SetScreenTitle(SupportScreenId.DocumentManagement.VersionUpdateLog, strConnectionString);
                 Environment = _env;
                 _config = configuration;
                 DocumentPath = configuration["appSettings:DocumentPath"];

@@ -36,6 +36,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.HealthDocumentUpload
     public readonly string DocumentPath;
     public readonly string StorageConnection;
     public readonly string UploadConfiguration;
+    public static readonly string _sTableName = "sHealth.tHealthLibrarySubCategoryMaster";
 
     public HealthLibraryDocumentMaster(IOptions<ConnectionStrings> _strConnectionString, IHttpContextAccessor httpContextAccessor, IWebHostEnvironment _env, IConfiguration configuration)
     {

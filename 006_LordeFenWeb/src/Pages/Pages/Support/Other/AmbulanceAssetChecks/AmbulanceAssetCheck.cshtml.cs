@@ -9,6 +9,7 @@ using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
 using System.Data;
+using LordeFen.Report.Datasets.Support.Other;
 
 namespace LordeFen.Web.Pages.Pages.Support.Other.AmbulanceAssetChecks
 {
@@ -36,7 +37,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AmbulanceAssetChecks
 
 
                 // Reached only when the delete call returns without throwing.
-                var _r = await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, 9097, "Delete All Ambulance Asset", 0, "Delete All Ambulance Asset", 3, 2023, false, false, null);
+                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, 9097, "Delete All Ambulance Asset", 0, "Delete All Ambulance Asset", 3, 2023, false, false, null);
             }
             catch (Exception ex)
             {
@@ -77,11 +78,11 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AmbulanceAssetChecks
             // view, and every other id as a template view.
             if (ReportId == 1175)
             {
-                var _r = await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, 9097, "View Report", 0, "View Report", 3, 2023, false, false, null);
+                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, 9097, "View Report", 0, "View Report", 3, 2023, false, false, null);
             }
             else
             {
-                var _r = await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, 9097, "View Template", 0, "View Template", 3, 2023, false, false, null);
+                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, 9097, "View Template", 0, "View Template", 3, 2023, false, false, null);
             }
 
             return new JsonResult(Result);

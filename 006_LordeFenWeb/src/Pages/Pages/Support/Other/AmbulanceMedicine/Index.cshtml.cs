@@ -23,7 +23,7 @@ using LordeFen.Core.Framework.BaseFrameworkBE;
 
 namespace LordeFen.Web.Pages.Pages.Support.Other.AmbulanceMedicine
 {
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
         public int StatusCode = 0;
         private readonly IOptions<ConnectionStrings> strConnectionString;

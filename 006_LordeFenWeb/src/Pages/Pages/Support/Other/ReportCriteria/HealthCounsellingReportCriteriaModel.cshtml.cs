@@ -227,7 +227,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.ReportCriteria
                     reportSP.TableName = "pRptHealthCounselling";
                     reportSP.Parameters = GetParameters(FromDate, ToDate, DoctorId, ReportId,ViewMode,HCTypeId, isDetail);
                     reportDetailData.SProc.Add(reportSP);
-                    reportDetailData.DataSetType = typeof(HealthCounselling);
+                    reportDetailData.DataSetType = typeof(global::LordeFen.Report.Datasets.Support.HealthCounselling);
             }
             reportDetailData.ReportType = ReportType.Support;
             reportDetailData.ReportOrientation = ReportOrientation.Portrait;

@@ -15,6 +15,7 @@ using LordeFen.Infrastructure.Helper;
 using LordeFen.Web.Controllers;
 using Serilog;
 using System.Configuration;
+using ConfigurationManager = System.Configuration.ConfigurationManager;
 
 namespace LordeFen.Web.Pages.Pages.Support.Utility.WellnessActivityBeneficiary
 {
