@@ -543,6 +543,7 @@ public enum PermissionType
     D = Delete,
     Search = -104,
     AllowEdit = Update,
+    Reopen = -105,
 }
 public enum LLMEnum
 {

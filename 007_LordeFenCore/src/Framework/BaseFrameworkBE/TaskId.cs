@@ -1251,6 +1251,7 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
             AddOtherTask = -1,
             Ambulance_Asset_Checks = AmbulanceAssetCheck,
             WELLNESSACTIVITYBENEFICIARY = WellnessActivityBeneficiary,
+            HealthSurveyMaster = SurveyTemplateMaster,
         }
         public enum Tax
         {

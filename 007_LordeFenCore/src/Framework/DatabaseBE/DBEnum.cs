@@ -449,7 +449,8 @@ namespace LordeFen.Core.Framework.DatabaseBE
         sSupport_tAffiliatedDoctorMaster = -5,
         sAccounting_tExpense = -6,
         WellnessActivityMaster = sWellness_tWellnessActivityMaster,
-        sHrm_tEmployeeGroupMaster = -7
+        sHrm_tEmployeeGroupMaster = -7,
+        tHealthSurveyTemplateMaster = sSupport_tHealthSurveyMaster,
     }
 
     /// <summary>
