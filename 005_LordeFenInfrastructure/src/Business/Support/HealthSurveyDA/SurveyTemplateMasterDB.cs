@@ -10,7 +10,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using System.Text;
 using System.Threading.Tasks;
 
 namespace LordeFen.Infrastructure.Business.Support.HealthSurveyDA
@@ -31,18 +30,31 @@ namespace LordeFen.Infrastructure.Business.Support.HealthSurveyDA
         public clConn clConnObj => new clConn(strConnectionString);
 
         private SqlParameter OrgIdParam => clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, SecuritySession.UserProfile.OrgId);
+        private SqlParameter StoreLocationIdParam => clConnObj.GetSqlParam("@rStoreLocationId", SqlDbType.Int, SecuritySession.UserProfile.StoreLocationId);
         private SqlParameter UserIdParam => clConnObj.GetSqlParam("@rUserId", SqlDbType.BigInt, SecuritySession.UserProfile.UserId);
 
         public async Task<List<SelectListItem>> GetSurveyTemplateMasterDropdown()
         {
-            return await List<SelectListItem>("[sSupport].[pSurveyTemplateMasterDropdownGet]", OrgIdParam);
+            string strQuery = "select Id as Value,Title as Text from sSupport.tHealthSurveyMaster where IsObsolete=0 and OrgId=@rOrgId order by Title";
+            List<SelectListItem> list = new List<SelectListItem>();
+            try
+            {
+                list = (await clConnObj.ExecuteSQLAsync<SelectListItem>(strQuery, CommandType.Text, OrgIdParam)).ToList();
+            }
+            catch (Exception ex)
+            {
+                Log.Error(ex, ex.Message);
+            }
+            return list;
         }
 
         public async Task<List<SurveyTemplateMaster>> GetSurveyTemplateMasterList(SurveyTemplateMaster surveyTemplateMaster)
         {
-            return await List<SurveyTemplateMaster>("[sSupport].[pSurveyTemplateMasterListGet]",
+            return await List<SurveyTemplateMaster>("[sSupport].[pSurveyTemplateMasterGet]",
+                OrgIdParam,
+                StoreLocationIdParam,
                 clConnObj.GetSqlParam("@rId", SqlDbType.Int, surveyTemplateMaster.Id),
-                OrgIdParam);
+                clConnObj.GetSqlParam("@rTitle", SqlDbType.NVarChar, 100, surveyTemplateMaster.Title));
         }
 
         public async Task<SurveyTemplateMaster> GetSurveyTemplateMaster(int SurveyTemplateId)
@@ -60,25 +72,55 @@ namespace LordeFen.Infrastructure.Business.Support.HealthSurveyDA
 
         public async Task<string> GetTemplateMasterDropdown()
         {
-            return await Text("[sSupport].[pTemplateMasterDropdownGet]", OrgIdParam);
+            return await Text("[sSupport].[pSurveyTemplateMasterDropdownGet]",
+                OrgIdParam,
+                StoreLocationIdParam,
+                clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.Bit, false.ToString()));
         }
 
         public async Task<List<string>> GetSurveyParameterMaster(int SurveyTemplateId)
         {
-            return await Texts("[sSupport].[pSurveyParameterMasterGet]",
+            return await List<string>("[sSupport].[pSurveyParameterMasterGet]",
+                OrgIdParam,
                 clConnObj.GetSqlParam("@rSurveyTemplateId", SqlDbType.Int, SurveyTemplateId),
-                OrgIdParam);
+                StoreLocationIdParam);
         }
 
         public async Task<Tuple<SurveyParameterMaster, string>> GetSurveyParameterDetails(SurveyParameterMaster surveyParameterMaster)
         {
-            SurveyParameterMaster master = (await List<SurveyParameterMaster>("[sSupport].[pSurveyParameterMasterByIdGet]",
-                clConnObj.GetSqlParam("@rId", SqlDbType.Int, surveyParameterMaster.Id),
-                OrgIdParam)).FirstOrDefault();
-            string details = await Text("[sSupport].[pSurveyParameterDetailsGet]",
-                clConnObj.GetSqlParam("@rHealthSurveyParameterMasterId", SqlDbType.Int, surveyParameterMaster.Id),
-                OrgIdParam);
-            return new Tuple<SurveyParameterMaster, string>(master, details);
+            string tbodyhtml = "";
+            SurveyParameterMaster parameterMaster = new SurveyParameterMaster();
+            try
+            {
+                DataSet ds = await clConnObj.getDataSetAsync("[sSupport].[pSurveyParameterDetailsGet]", CommandType.StoredProcedure,
+                    clConnObj.GetSqlParam("@rParameterMasterId", SqlDbType.Int, surveyParameterMaster.Id),
+                    clConnObj.GetSqlParam("@rSurveyTemplateId", SqlDbType.Int, surveyParameterMaster.HealthSurveyId),
+                    OrgIdParam,
+                    StoreLocationIdParam);
+                if (ds != null && ds.Tables.Count > 0)
+                {
+                    foreach (DataRow row in ds.Tables[0].Rows)
+                    {
+                        parameterMaster.Id = Convert.ToInt32(row["Id"]);
+                        parameterMaster.Code = Convert.ToString(row["Code"]);
+                        parameterMaster.Title = Convert.ToString(row["Title"]);
+                        parameterMaster.HealthSurveyId = Convert.ToInt32(row["HealthSurveyId"]);
+                        parameterMaster.HealthSurveyAnsTypeId = Convert.ToInt32(row["HealthSurveyAnsTypeId"]);
+                        parameterMaster.OrderIndex = Convert.ToInt16(row["OrderIndex"]);
+                        parameterMaster.IsMandatory = Convert.ToBoolean(row["IsMandatory"]);
+                        parameterMaster.IsObsolete = Convert.ToBoolean(row["IsObsolete"]);
+                    }
+                    if (ds.Tables.Count > 1 && ds.Tables[1].Rows.Count > 0)
+                    {
+                        tbodyhtml = Convert.ToString(ds.Tables[1].Rows[0]["Result"]);
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                Log.Error(ex, ex.Message);
+            }
+            return new Tuple<SurveyParameterMaster, string>(parameterMaster, tbodyhtml);
         }
 
         public async Task<string> GetSurveyParameterMasterList(int SurveyTemplateId)
@@ -132,14 +174,12 @@ namespace LordeFen.Infrastructure.Business.Support.HealthSurveyDA
 
         public async Task<int> SaveOrUpdateSurveyParameters(SurveyParameterDetailsXml surveyParameterDetailsXml)
         {
-            return await Scalar("[sSupport].[pSurveyParametersSaveOrUpdate]",
-                clConnObj.GetSqlParam("@rId", SqlDbType.Int, surveyParameterDetailsXml.Id),
-                clConnObj.GetSqlParam("@rHealthSurveyId", SqlDbType.Int, surveyParameterDetailsXml.HealthSurveyId),
-                clConnObj.GetSqlParam("@rAssignSurveyId", SqlDbType.Int, surveyParameterDetailsXml.AssignSurveyID),
-                clConnObj.GetSqlParam("@rStrXmlParameterMaster", SqlDbType.NVarChar, (object)surveyParameterDetailsXml.StrXmlParameterMaster ?? DBNull.Value),
-                clConnObj.GetSqlParam("@rStrXmlParameterDetail", SqlDbType.NVarChar, (object)surveyParameterDetailsXml.StrXmlParameterDetail ?? DBNull.Value),
+            return await Scalar("[sSupport].[pSurveyParameterDetailsSaveOrUpdate]",
                 OrgIdParam,
-                UserIdParam);
+                StoreLocationIdParam,
+                UserIdParam,
+                clConnObj.GetSqlParam("@rstrParameterMasterXML", SqlDbType.NVarChar, (object)surveyParameterDetailsXml.StrXmlParameterMaster ?? DBNull.Value),
+                clConnObj.GetSqlParam("@rstrParameterDetailsXML", SqlDbType.NVarChar, (object)surveyParameterDetailsXml.StrXmlParameterDetail ?? DBNull.Value));
         }
 
         public async Task<int> UpdateOrderIndex(SurveyParameterDetailsXml surveyParameterDetailsXml)
@@ -195,13 +235,14 @@ namespace LordeFen.Infrastructure.Business.Support.HealthSurveyDA
 
         public async Task<DataSet> GetHealthSurveyTemplateMasterCopy(int FromSurveyTemplateId, int ToSurveyTemplateId, string strParameterMasterIdList, string strReportSetupIdList)
         {
-            return await DataSet("[sSupport].[pHealthSurveyTemplateMasterCopy]",
+            return await DataSet("[sSupport].[pSurveyTemplateMasterCopy]",
+                OrgIdParam,
+                StoreLocationIdParam,
+                clConnObj.GetSqlParam("@rCreatedUserId", SqlDbType.BigInt, SecuritySession.UserProfile.UserId),
                 clConnObj.GetSqlParam("@rFromSurveyTemplateId", SqlDbType.Int, FromSurveyTemplateId),
                 clConnObj.GetSqlParam("@rToSurveyTemplateId", SqlDbType.Int, ToSurveyTemplateId),
-                clConnObj.GetSqlParam("@rParameterMasterIdList", SqlDbType.NVarChar, (object)strParameterMasterIdList ?? DBNull.Value),
-                clConnObj.GetSqlParam("@rReportSetupIdList", SqlDbType.NVarChar, (object)strReportSetupIdList ?? DBNull.Value),
-                OrgIdParam,
-                UserIdParam);
+                clConnObj.GetSqlParam("@rstrParameterMasterIdList", SqlDbType.NVarChar, (object)strParameterMasterIdList ?? DBNull.Value),
+                clConnObj.GetSqlParam("@rstrReportSetupIdList", SqlDbType.NVarChar, (object)strReportSetupIdList ?? DBNull.Value));
         }
 
         public async Task<int> DeleteSurveyTemplateMaster(int TemplateMasterId)
@@ -276,7 +317,7 @@ namespace LordeFen.Infrastructure.Business.Support.HealthSurveyDA
 
         public async Task<List<string>> BindQuestionList(int SurveyTemplateId, string ReportSetupIDs)
         {
-            return await Texts("[sSupport].[pHealthSurveyQuestionListGet]",
+            return await List<string>("[sSupport].[pHealthSurveyQuestionListGet]",
                 clConnObj.GetSqlParam("@rSurveyTemplateId", SqlDbType.Int, SurveyTemplateId),
                 clConnObj.GetSqlParam("@rReportSetupIds", SqlDbType.NVarChar, (object)ReportSetupIDs ?? DBNull.Value),
                 OrgIdParam);
@@ -319,52 +360,36 @@ namespace LordeFen.Infrastructure.Business.Support.HealthSurveyDA
             return ds;
         }
 
+        /// <summary>
+        /// The procedure's scalar result, or -101 when the call throws.
+        /// </summary>
         private async Task<int> Scalar(string procedure, params SqlParameter[] parameters)
         {
-            int result = 0;
             try
             {
-                int.TryParse(await clConnObj.ExecuteSQLScalarAsync(procedure, CommandType.StoredProcedure, parameters), out result);
+                return Convert.ToInt32(await clConnObj.ExecuteSQLScalarAsync(procedure, CommandType.StoredProcedure, parameters));
             }
             catch (Exception ex)
             {
                 Log.Error(ex, ex.Message);
+                return -101;
             }
-            return result;
-        }
-
-        private async Task<string> Text(string procedure, params SqlParameter[] parameters)
-        {
-            List<string> texts = await Texts(procedure, parameters);
-            return texts.Count > 0 ? texts[0] : "";
         }
 
         /// <summary>
-        /// One text per result set: the rows of its first column joined, as a long JSON text comes
-        /// back split over several rows.
+        /// The markup or JSON text the procedure returns as its scalar, or "" when the call throws.
         /// </summary>
-        private async Task<List<string>> Texts(string procedure, params SqlParameter[] parameters)
+        private async Task<string> Text(string procedure, params SqlParameter[] parameters)
         {
-            DataSet ds = await DataSet(procedure, parameters);
-            return JoinResultTexts(ds);
-        }
-
-        private static List<string> JoinResultTexts(DataSet ds)
-        {
-            List<string> texts = new List<string>();
-            foreach (DataTable table in ds.Tables)
+            try
             {
-                StringBuilder text = new StringBuilder();
-                if (table.Columns.Count > 0)
-                {
-                    foreach (DataRow row in table.Rows)
-                    {
-                        text.Append(Convert.ToString(row[0]));
-                    }
-                }
-                texts.Add(text.ToString());
+                return await clConnObj.ExecuteSQLScalarAsync(procedure, CommandType.StoredProcedure, parameters);
             }
-            return texts;
+            catch (Exception ex)
+            {
+                Log.Error(ex, ex.Message);
+                return "";
+            }
         }
     }
 }
