@@ -10,7 +10,8 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
 
     public enum AuditChangeType
     {
-        Insert = -1
+        Insert = -1,
+        ActivityLog = -2
     }
 
     public enum TaskAudit

@@ -3,7 +3,7 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
     // Names the Hrm, Safety and Canteen screens hand to the audit log and alerts; their ids are not
     // in the repository, so each carries a negative placeholder.
     public enum AuditTrailEvent { Save = -1 }
-    public enum ModuleId { Canteen = -1, Hrm = -2, Employee = -3, FinancialManagement = -4, Wellness = -5, ClincalInformation = -6 }
+    public enum ModuleId { Canteen = -1, Hrm = -2, Employee = -3, FinancialManagement = -4, Wellness = -5, ClincalInformation = -6, BI = -7 }
     public static class ApplicationBE
     {
         public static class PortalDockingAttuneApplications
@@ -27,7 +27,7 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
     public enum IntegrationPointId { HRManagement = -1 }
     public enum AuditFormType { Create = -1 }
     public enum DeviceType { BrowserApp = -1 }
-    public enum ActionType { Save = -1 }
+    public enum ActionType { Save = -1, Application = -2 }
     public enum ActivityModuleType { Safety = -1 }
     public enum ActionsId { Incident_Setup = -1 }
     public enum FeatureId { GridView = -1 }
@@ -44,7 +44,7 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
     public enum CustomControlId { Delete = -1 }
     public enum SafetyReport { PermitReport = -1 }
     public enum RefFormOperationP4Elements { Safety = -1 }
-    public enum OperationType { Save = -1 }
+    public enum OperationType { Save = -1, Export = -2 }
     public enum DataLogging2 { Delete = -1 }
     public enum ReportViewType { PDF = -1, Screen = -2 }
     public enum ApplicationId { HRM = -1 }

@@ -30,7 +30,8 @@ public enum SortOrder
     DescendingID = SortByKeyFieldNameDescending,
     DescendingRanking = SortCustomDescending,
     DescendingSortBasedColumn = -1,
-    NoSorting = SortNotRequired
+    NoSorting = SortNotRequired,
+    OrderByAsc = SortByFieldNameAscending
 }
 
 /// <summary>
@@ -177,6 +178,7 @@ public static class MaterialManagementScreenId
         StockRegisterReport = 20371,
         StockItemIssueReturn = 20381,
         StockIssueReport = 20382,
+        StockItemDataUpdate = -1,
 
     }
 
@@ -541,6 +543,10 @@ public enum PermissionType
     D = Delete,
     Search = -104,
     AllowEdit = Update,
+    AddNewData = Create,
+    PrintData = Print,
+    ModifyPermission = Update,
+    InactivePermission = Delete,
 }
 public enum LLMEnum
 {
@@ -588,7 +594,11 @@ public enum ReportType
     Standard = -4,
     DevExpress = -6,
     StockInwardRequst = -8,
-    MaterialManagement = -9
+    MaterialManagement = -9,
+    Landscape = -27,
+    Normal = -28,
+    Document = -29,
+    DocumentandAudit = -30
 }
 
 /// <summary>

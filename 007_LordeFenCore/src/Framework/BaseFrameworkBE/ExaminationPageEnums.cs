@@ -80,7 +80,8 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
         Examination_SummaryReport = -2,
         Examination_SummaryReportIsObsolete = -3,
         BIActionReport = -4,
-        Reimbursement = -5
+        Reimbursement = -5,
+        FindingDetail = -6
     }
 }
 

@@ -449,7 +449,9 @@ namespace LordeFen.Core.Framework.DatabaseBE
         sSupport_tAffiliatedDoctorMaster = -5,
         sAccounting_tExpense = -6,
         WellnessActivityMaster = sWellness_tWellnessActivityMaster,
-        sHrm_tEmployeeGroupMaster = -7
+        sHrm_tEmployeeGroupMaster = -7,
+        em_AssetMaster = sAssetManagement_tAssetMaster,
+        QuestionMaster = sBi_tQuestionMaster
     }
 
     /// <summary>

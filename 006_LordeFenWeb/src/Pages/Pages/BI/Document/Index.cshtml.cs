@@ -149,7 +149,7 @@ namespace LordeFen.Web.Pages.Pages.BI.Document
         public async Task GetAuditDetail(long _AuditId, string AuditNumber)
         {
             AuditId = _AuditId;
-            Audit aud = new Audit();
+            LordeFen.Core.Framework.BIBE.Audit aud = new LordeFen.Core.Framework.BIBE.Audit();
             aud = await AuditDBObject.GetAudit(_AuditId, SessionHelper.SecuritySession.UserProfile.StoreLocationId, SessionHelper.SecuritySession.UserProfile.OrgId, AuditNumber);
             Number = AuditNumber;
             AuditType = aud.AuditType;
@@ -481,7 +481,7 @@ namespace LordeFen.Web.Pages.Pages.BI.Document
                     Id = "3";
                 }
 
-                Audit result = await AuditDBObject.GetAuditDocument(docId, Convert.ToInt32(Id));
+                LordeFen.Core.Framework.BIBE.Audit result = await AuditDBObject.GetAuditDocument(docId, Convert.ToInt32(Id));
                 int retId = await AuditDBObject.DeleteAuditDocument(docId);
                 if (result != null)
                 {

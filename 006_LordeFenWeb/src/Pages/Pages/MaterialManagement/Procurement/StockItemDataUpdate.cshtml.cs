@@ -80,7 +80,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement
             {
                 strConnectionString = getconnectionstring(configuration);
 
-                ScreenName = SetScreenTitle(MaterialManagementScreenId.Procurement, strConnectionString);
+                ScreenName = SetScreenTitle(MaterialManagementScreenId.Procurement.StockItemDataUpdate, strConnectionString);
                 GetPermission();
             }
             catch (Exception ex)
@@ -93,7 +93,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement
         {
             try
             {
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(MaterialManagementScreenId.Procurement, PermissionType.Create);
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(MaterialManagementScreenId.Procurement.StockItemDataUpdate, PermissionType.Create);
             }
             catch (Exception ex)
             {

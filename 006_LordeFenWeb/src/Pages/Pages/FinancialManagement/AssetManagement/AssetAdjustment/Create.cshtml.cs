@@ -323,7 +323,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetAdju
 
         public async Task<JsonResult> OnGetAssetDetails(string AssetCodeCode)
         {
-            AssetMaster AssetObj = await AssetMasterDBObject.FetchData(SecuritySession.UserProfile.OrgId, AssetCodeCode, "",SecuritySession.UserProfile.StoreLocationId);
+            Core.Business.FinancialManagementBE.AssetMaster AssetObj = await AssetMasterDBObject.FetchData(SecuritySession.UserProfile.OrgId, AssetCodeCode, "",SecuritySession.UserProfile.StoreLocationId);
             return new JsonResult(AssetObj);
         }
 

@@ -480,7 +480,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.StockIte
                     case 1: //1 = delete                                 
                         cashe.Remove("Ip.StockItemMasterCode");
                         cashe.Remove("InventoryPlanning.ItemTitleAll");
-                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, Convert.ToInt32(BaseFrameworkBE.MaterialManagementScreenId.InventoryPlanning.StockItemMaster), "Delete", 0, "Id=" + StockID.ToString(), (int)AuditActionType.Delete, (int)AuditTableName.sipTstockItemMaster, false, false, null);
+                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, Convert.ToInt32(BaseFrameworkBE.MaterialManagementScreenId.InventoryPlanning.StockItemMaster), "Delete", 0, "Id=" + StockID.ToString(), (int)BaseFrameworkBE.AuditActionType.Delete, (int)AuditTableName.sipTstockItemMaster, false, false, null);
                         TempData["Message"] = "Deleted Successfully";
                         return RedirectToPage("./Create", new { hdnNavId = hdnNavId });
                     case -101://Referred

@@ -132,8 +132,8 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.FirstAidInspec
         public async Task<DataSet> GetDocumentDatas(Int64 id)
         {
             DataSet returnValue;
-            bool readPerm = SecurityHelper.IsTaskPermissionAllowed((TaskId.Procurement.FirstAidInspection)312, PermissionType.Read);
-            bool deletePerm = SecurityHelper.IsTaskPermissionAllowed((TaskId.Procurement.FirstAidInspection)312, PermissionType.Delete);
+            bool readPerm = SecurityHelper.IsTaskPermissionAllowed((TaskId.Procurement)312, PermissionType.Read);
+            bool deletePerm = SecurityHelper.IsTaskPermissionAllowed((TaskId.Procurement)312, PermissionType.Delete);
             // Maps the upload setting to the code the procedure expects: "Local Drive" is 1,
             // "Different Drive" is 2, anything else is 3.
             string ConfVal = "";

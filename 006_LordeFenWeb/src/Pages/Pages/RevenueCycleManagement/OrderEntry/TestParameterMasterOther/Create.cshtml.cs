@@ -33,7 +33,7 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.TestParamet
                 // The connection string comes from configuration here; the injected option is
                 // passed only to the base class.
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle((int)ClinicalInformationScreenId.Diagnostic, strConnectionString);
+                ScreenName = SetScreenTitle((int)ClinicalInformationScreenId.Diagnostic.TestParameterMaster, strConnectionString);
                 // A missing hdnNavId becomes 0. A non-numeric one throws and is only logged,
                 // leaving hdnNavId null while ScreenName has already been set.
                 hdnNavId = Convert.ToInt32((string)_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
@@ -157,7 +157,7 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.TestParamet
                 {
                     TempData["Message"] = "Created Successfully";
                     await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId,
-                           (int)ClinicalInformationScreenId.Diagnostic, "Save", 0, "Saved", 3, 2023);
+                           (int)ClinicalInformationScreenId.Diagnostic.TestParameterMaster, "Save", 0, "Saved", 3, 2023);
                     return RedirectToPage("./Index", new { hdnNavId = hdnNavId });
                 }
                 else if (testParameterId == -102)

@@ -107,7 +107,7 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.TestParamet
                 // If this conversion throws, the catch below skips ScreenName and GetPermission,
                 // and AllowCreate stays false.
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
-                ScreenName = SetScreenTitle(ClinicalInformationScreenId.Diagnostic, strConnectionString);
+                ScreenName = SetScreenTitle(ClinicalInformationScreenId.Diagnostic.TestParameterMaster, strConnectionString);
                 GetPermission();
             }
             catch (Exception ex)
@@ -149,7 +149,7 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.TestParamet
         {
             try
             {
-                AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)ClinicalInformationScreenId.Diagnostic, PermissionType.Create);
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)ClinicalInformationScreenId.Diagnostic.TestParameterMaster, PermissionType.Create);
             }
             catch (Exception ex)
             {
@@ -411,7 +411,7 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.TestParamet
                                     // A failure in GetByteData_FromDataSet_ForExport therefore
                                     // still leaves an Export entry in the audit log, even though
                                     // no file was returned.
-                                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)ClinicalInformationScreenId.Diagnostic, "Export", 0, "", (int)OperationType.Export, (int)AuditChangeType.ActivityLog, false, false);
+                                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)ClinicalInformationScreenId.Diagnostic.TestParameterMaster, "Export", 0, "", (int)OperationType.Export, (int)AuditChangeType.ActivityLog, false, false);
                                     var fileContent = LordeFen.Web.Pages.Pages.Common.Master.ExportToExcel.ExportToExcelCommon.GetByteData_FromDataSet_ForExport(ds);
                                     // The file name uses a 12-hour clock without AM/PM ("hh"). An
                                     // export at 14:05:09 and one at 02:05:09 on the same day get
@@ -547,7 +547,7 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.TestParamet
                             {
                                 try
                                 {
-                                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)ClinicalInformationScreenId.Diagnostic, "ExportStatic", 0, "", (int)OperationType.Export, (int)AuditChangeType.ActivityLog, false, false);
+                                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)ClinicalInformationScreenId.Diagnostic.TestParameterMaster, "ExportStatic", 0, "", (int)OperationType.Export, (int)AuditChangeType.ActivityLog, false, false);
                                     var fileContent = LordeFen.Web.Pages.Pages.Common.Master.ExportToExcel.ExportToExcelCommon.GetByteData_FromDataSet_ForExport(ds);
                                     // This branch and the fallback below both return the file.
                                     // They differ only in the name, which has spaces around the
@@ -718,7 +718,7 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.TestParamet
                             {
                                 try
                                 {
-                                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)ClinicalInformationScreenId.Diagnostic, "ExportStaticParameterWithRange", 0, "", (int)OperationType.Export, (int)AuditChangeType.ActivityLog, false, false);
+                                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)ClinicalInformationScreenId.Diagnostic.TestParameterMaster, "ExportStaticParameterWithRange", 0, "", (int)OperationType.Export, (int)AuditChangeType.ActivityLog, false, false);
                                     var fileContent = LordeFen.Web.Pages.Pages.Common.Master.ExportToExcel.ExportToExcelCommon.GetByteData_FromDataSet_ForExport(ds);
                                     return File(fileContent, "application/text", "TestStaticParameterWithRangeList-" + DateTime.Now.ToString("dd_MM_yyyy_hh_mm_ss") + ".csv");
 
@@ -871,7 +871,7 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.TestParamet
                             {
                                 try
                                 {
-                                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)ClinicalInformationScreenId.Diagnostic, "ExportParameterWithRange", 0, "", (int)OperationType.Export, (int)AuditChangeType.ActivityLog, false, false);
+                                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)ClinicalInformationScreenId.Diagnostic.TestParameterMaster, "ExportParameterWithRange", 0, "", (int)OperationType.Export, (int)AuditChangeType.ActivityLog, false, false);
                                     var fileContent = LordeFen.Web.Pages.Pages.Common.Master.ExportToExcel.ExportToExcelCommon.GetByteData_FromDataSet_ForExport(ds);
                                     // Both paths return the same file with the same name. The
                                     // checks do not change the outcome.

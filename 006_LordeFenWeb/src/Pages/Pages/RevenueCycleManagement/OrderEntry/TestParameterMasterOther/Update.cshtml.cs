@@ -27,7 +27,7 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.TestParamet
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle((int)ClinicalInformationScreenId.Diagnostic, strConnectionString);
+                ScreenName = SetScreenTitle((int)ClinicalInformationScreenId.Diagnostic.TestParameterMaster, strConnectionString);
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
                 GetPermission();
             }
@@ -157,8 +157,8 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.TestParamet
         {
             try
             {
-                AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)ClinicalInformationScreenId.Diagnostic, PermissionType.ModifyPermission);
-                AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)ClinicalInformationScreenId.Diagnostic, PermissionType.InactivePermission);
+                AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)ClinicalInformationScreenId.Diagnostic.TestParameterMaster, PermissionType.ModifyPermission);
+                AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)ClinicalInformationScreenId.Diagnostic.TestParameterMaster, PermissionType.InactivePermission);
             }
             catch (Exception lobjErr)
             {
@@ -348,7 +348,7 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.TestParamet
                     if (lintResult > 0)
                     {
                         TempData["Message"] = "Updated Successfully";
-                        await AuditHelper.CreateAuditActivityLog(SessionHelper.SecuritySession.UserProfile.OrgId, SessionHelper.SecuritySession.UserProfile.UserId, SessionHelper.SecuritySession.UserProfile.SessionId, (int)ClinicalInformationScreenId.Diagnostic, "Update", 0, "Updated", (int)AuditActivityType.Update, (int)ScreenMenuId.ClinicalInformationScreenMenu, false, false, null);
+                        await AuditHelper.CreateAuditActivityLog(SessionHelper.SecuritySession.UserProfile.OrgId, SessionHelper.SecuritySession.UserProfile.UserId, SessionHelper.SecuritySession.UserProfile.SessionId, (int)ClinicalInformationScreenId.Diagnostic.TestParameterMaster, "Update", 0, "Updated", (int)AuditActivityType.Update, (int)ScreenMenuId.ClinicalInformationScreenMenu, false, false, null);
                         return RedirectToPage("./Index", new { hdnNavId = hdnNavId });
                     }
                     else
@@ -378,7 +378,7 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.TestParamet
                 if (testParameterId > 0)
                 {
                     TempData["Message"] = "Updated Successfully";
-                    await AuditHelper.CreateAuditActivityLog(SessionHelper.SecuritySession.UserProfile.OrgId, SessionHelper.SecuritySession.UserProfile.UserId, SessionHelper.SecuritySession.UserProfile.SessionId, (int)ClinicalInformationScreenId.Diagnostic, "Save", 0, "Saved", (int)AuditActivityType.Update, (int)ScreenMenuId.ClinicalInformationScreenMenu, false, false, null);
+                    await AuditHelper.CreateAuditActivityLog(SessionHelper.SecuritySession.UserProfile.OrgId, SessionHelper.SecuritySession.UserProfile.UserId, SessionHelper.SecuritySession.UserProfile.SessionId, (int)ClinicalInformationScreenId.Diagnostic.TestParameterMaster, "Save", 0, "Saved", (int)AuditActivityType.Update, (int)ScreenMenuId.ClinicalInformationScreenMenu, false, false, null);
                     return RedirectToPage("./Index", new { hdnNavId = hdnNavId });
                 }
                 else
@@ -555,7 +555,7 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.TestParamet
                                 break;
 
                             case 1:
-                                await AuditHelper.CreateAuditActivityLog(SessionHelper.SecuritySession.UserProfile.OrgId, SessionHelper.SecuritySession.UserProfile.UserId, SessionHelper.SecuritySession.UserProfile.SessionId, (int)ClinicalInformationScreenId.Diagnostic, "Delete", 0, "", (int)AuditActivityType.Update, (int)ScreenMenuId.ClinicalInformationScreenMenu, false, false, null);
+                                await AuditHelper.CreateAuditActivityLog(SessionHelper.SecuritySession.UserProfile.OrgId, SessionHelper.SecuritySession.UserProfile.UserId, SessionHelper.SecuritySession.UserProfile.SessionId, (int)ClinicalInformationScreenId.Diagnostic.TestParameterMaster, "Delete", 0, "", (int)AuditActivityType.Update, (int)ScreenMenuId.ClinicalInformationScreenMenu, false, false, null);
                                 TempData["Message"] = "Record Deleted";
                                 return RedirectToPage("./Index", new { hdnNavId = hdnNavId });
                         }

@@ -175,8 +175,8 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.TestParamet
             {
 
                 string strSQL = "select Id as Value,Title as Text from sExamination.tSampleMaster where IsObsolete = @rIsObsolete";
-                strSQL = strSQL + global::LordeFen.Web.Pages.Resources.SQLStringsResource.IsObsoleteFalse;
-                strSQL = strSQL + global::LordeFen.Web.Pages.Resources.SQLStringsResource.OrgIdCheckWithParam;
+                strSQL = strSQL + global::LordeFen.Web.Resources.SQLStringsResource.IsObsoleteFalse;
+                strSQL = strSQL + global::LordeFen.Web.Resources.SQLStringsResource.OrgIdCheckWithParam;
 
                 var ds = await clConnObj.getDataSetAsync(
                                            strSQL,
@@ -277,7 +277,7 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.TestParamet
                     if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
                     {
                         await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, ScreenId: (int)ClinicalInformationScreenId.Diagnostic.TestParameter, 
-                            ActivityType: "Update", 0);
+                            Activity: "Update", 0);
                     }
 
                 }
@@ -338,7 +338,7 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.TestParamet
                             if (SecuritySession.UserProfile != null)
                             {
                                 await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, ScreenId: (int)ClinicalInformationScreenId.Diagnostic.TestParameter,
-                            ActivityType: "Export", AppId: 0);
+                            Activity: "Export", 0);
                             }
 
                             if (LordeFen.Core.Common.Common.CheckNullString(ObjData) != string.Empty)
@@ -390,7 +390,7 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.TestParamet
 
             if (ddlMainGroupId > 0)
             {
-                var list = await LoadDropDownListValues("sOrderEntry.tServiceSubGroupMaster", "Id", "Title", "IsObsolete = 0 AND OrgId = " + SecuritySession.UserProfile.OrgId + " AND ServiceMainGroupId = " + ddlMainGroupId, 0, SortOrder.OrderByAsc, true);
+                var list = await LoadDropDownListValues("sOrderEntry.tServiceSubGroupMaster", "Id", "Title", "IsObsolete = 0 AND OrgId = " + SecuritySession.UserProfile.OrgId + " AND ServiceMainGroupId = " + ddlMainGroupId, 0, LordeFen.Core.Framework.BaseFrameworkBE.SortOrder.OrderByAsc, true);
 
                 lstTemplateList = list;
             }

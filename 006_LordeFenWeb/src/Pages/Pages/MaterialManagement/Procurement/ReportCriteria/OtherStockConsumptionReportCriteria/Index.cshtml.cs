@@ -24,7 +24,7 @@ using System.Text;
 
 namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.ReportCriteria.OtherStockConsumptionReportCriteria
 {
-    public class IndexModel : MasterPageModel
+    public partial class IndexModel : MasterPageModel
     {
         private readonly IOptions<LordeFen.Core.ConnectionStrings> strConnectionString;
 
