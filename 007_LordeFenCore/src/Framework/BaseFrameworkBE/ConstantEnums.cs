@@ -30,7 +30,8 @@ public enum SortOrder
     DescendingID = SortByKeyFieldNameDescending,
     DescendingRanking = SortCustomDescending,
     DescendingSortBasedColumn = -1,
-    NoSorting = SortNotRequired
+    NoSorting = SortNotRequired,
+    OrderByAsc = SortByFieldNameAscending
 }
 
 /// <summary>
@@ -177,6 +178,7 @@ public static class MaterialManagementScreenId
         StockRegisterReport = 20371,
         StockItemIssueReturn = 20381,
         StockIssueReport = 20382,
+        StockItemDataUpdate = -1,
 
     }
 
@@ -547,6 +549,10 @@ public enum PermissionType
     Export = -105,
     CreatePermission = Create,
     Reopen = -105,
+    AddNewData = Create,
+    PrintData = Print,
+    ModifyPermission = Update,
+    InactivePermission = Delete,
 }
 public enum LLMEnum
 {
@@ -597,7 +603,11 @@ public enum ReportType
     MaterialManagement = -9,
     Application = -27,
     PDFReport = PDF,
-    Support = -28
+    Support = -28,
+    Landscape = -27,
+    Normal = -28,
+    Document = -29,
+    DocumentandAudit = -30,
 }
 
 /// <summary>

@@ -533,6 +533,8 @@ namespace LordeFen.Core.Framework.DatabaseBE
         VisitTypeMaster = -87,
         VisitorAccompaniedby = -88,
         tHealthSurveyTemplateMaster = sSupport_tHealthSurveyMaster,
+        em_AssetMaster = sAssetManagement_tAssetMaster,
+        QuestionMaster = sBi_tQuestionMaster,
     }
 
     /// <summary>
