@@ -69,7 +69,7 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
 
 namespace LordeFen.Core
 {
-    public enum ScreenId { Examination = -1, AlertConfiguration = -2, HealthTracker = -3, Utilities = -4, Employee_Selection = -5 }
+    public enum ScreenId { Examination = -1, AlertConfiguration = -2, HealthTracker = -3, Utilities = -4, EmployeeManagement = -5, Employee_Selection = -6 }
 }
 
 namespace LordeFen.Core.Framework.BaseFrameworkBE
@@ -80,7 +80,8 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
         Examination_SummaryReport = -2,
         Examination_SummaryReportIsObsolete = -3,
         BIActionReport = -4,
-        Reimbursement = -5
+        Reimbursement = -5,
+        FindingDetail = -6
     }
 }
 
