@@ -6,6 +6,7 @@ namespace LordeFen.Core.Components.AlertBE
     public enum AlertMode
     {
         Email = 1,
-        SMS = 2
+        SMS = 2,
+        Counselling = -1
     }
 }

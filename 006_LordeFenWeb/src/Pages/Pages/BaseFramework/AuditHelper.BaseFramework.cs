@@ -14,6 +14,9 @@ namespace LordeFen.Infrastructure.Helper
         public static Task CreateAuditActivityLog(int orgId, long userId, string sessionId, Enum screenId, string activity, long recordId, string recordDetail, int osType, int sourceTypeId, bool isEnable, bool isMobile)
             => CreateAuditActivityLog(orgId, userId, sessionId, Convert.ToInt32(screenId), activity, recordId, recordDetail, osType, sourceTypeId, isEnable, isMobile);
 
+        public static Task CreateAuditActivityLog(int orgId, long userProfileId, string sessionId, int taskId, string tableName, long tableRowId, string newValue, short syncDateTime)
+            => CreateAuditActivityLog(orgId, userProfileId, sessionId, taskId, tableName, tableRowId, newValue, (int)syncDateTime);
+
         public static void CreateAuditActivityLogsync(int orgId, long userId, string sessionId, long screenId, string activity, long recordId, string recordDetail, long sourceTypeId)
             => CreateAuditActivityLogsync(orgId, userId, sessionId, (int)screenId, activity, recordId, recordDetail, (int)sourceTypeId);
     }

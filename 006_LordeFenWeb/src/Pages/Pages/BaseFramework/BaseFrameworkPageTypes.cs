@@ -14,6 +14,8 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework
     public enum DropDown { Yes = -1, No = -2 }
     public enum FilterMainType { Participant = -1 }
     public enum IdType { Examination = -1 }
+    public enum ExaminationTypeStatic { PreEmployment = -1 }
+    public enum SearchEntityStatusTypesEnum { ProviderAppointment = -1 }
 
     // The levels the configuration screen saves at (1 organisation, 2 location, 3 sub-location, 4 user).
     public enum ConfigurationLevelMaster { Organization = 1, Location = 2, SubLocation = 3, User = 4 }
