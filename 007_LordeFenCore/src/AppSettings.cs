@@ -22,6 +22,7 @@ namespace LordeFen.Core
         public int CommandTimeOut { get; set; }
         public int LongCommandTimeOut { get; set; }
         public string AllowLessCreditMail { get; set; }
+        public string Urlvalidation { get; set; }
     }
 
 }

@@ -136,5 +136,6 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
             Configuration = 468,
         }
         public const int ImportDoctor = (int)Utilities.Importdoctor;
+        public const int Employee = (int)Security.ManageEmployeeLogin;
     }
 }

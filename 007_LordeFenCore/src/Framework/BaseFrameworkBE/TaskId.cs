@@ -1321,6 +1321,7 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
         public const int LocationConfiguration = (int)Configuration.LocationConfiguration;
         public const int SubLocationConfiguration = (int)Configuration.SubLocationConfiguration;
         public const int Security_Password_Reset_Master = -1;
+        public const int Employee = (int)Security.ManageEmployeeLogin;
         public const int Company_List = (int)Common.CompanyMaster;
         public const int EntityColor = (int)Common.EntityColorMaster;
         public const int EntryScreen = (int)Common.EntityMaster;

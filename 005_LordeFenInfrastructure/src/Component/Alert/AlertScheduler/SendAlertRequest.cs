@@ -32,7 +32,7 @@ namespace LordeFen.Infrastructure.Component.Alert.AlertScheduler
     /// method catches its own exceptions and logs them, so callers never see a failure except
     /// through the returned StatusInfo.
     /// </summary>
-    public class SendAlertRequest
+    public partial class SendAlertRequest
     {
         private readonly IOptions<ConnectionStrings> strConnectionString;
         public List<SMSConfiguration> SMSConfigurationList;

@@ -17,7 +17,7 @@ using System.Threading.Tasks;
 
 namespace LordeFen.Infrastructure.Framework.BaseFrameworkDA.Security
 {
-    public class EmployeePasswordDB
+    public partial class EmployeePasswordDB
     {
         private readonly IOptions<ConnectionStrings> strConnectionString;
 

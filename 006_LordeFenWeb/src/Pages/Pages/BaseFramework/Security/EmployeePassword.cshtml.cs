@@ -24,6 +24,7 @@ using System.Text.Json;
 using Microsoft.AspNetCore.Mvc.Filters;
 using System.Data.Common;
 using LordeFen.Infrastructure.Helper;
+using LordeFen.Core.AdminBE;
 using Autofac;
 using Microsoft.AspNetCore.WebUtilities;
 using System.Net.Http;
@@ -212,7 +213,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
                 {
                     if (sType.ToLower() == "passwordsend")
                     {
-                        var resetLink = $"{appSetting.Value.Domain}/Authentication?id=" + item.Password;
+                        var resetLink = $"{appSetting.Value.DomainName}/Authentication?id=" + item.Password;
 
                         var urlSection = appSetting.Value.Urlvalidation;
                      
@@ -233,7 +234,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
                     }
                     else if (sType.ToLower() == "passwordresend")
                     {
-                        var resetLink = $"{appSetting.Value.Domain}/Authentication?id=" + item.Password;
+                        var resetLink = $"{appSetting.Value.DomainName}/Authentication?id=" + item.Password;
                         var urlSection = appSetting.Value.Urlvalidation;
 
 
