@@ -124,7 +124,8 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
             ImportStockItemAndInward = 20516,
             FileTransferToAzure = 20752,
             CloudStorage = 20761,
-            UploadFilesToAzure = FileTransferToAzure
+            UploadFilesToAzure = FileTransferToAzure,
+            ExaminationImport = ImportExaminationAll
 
         }
         /// <summary>
@@ -137,5 +138,6 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
         }
         public const int ImportDoctor = (int)Utilities.Importdoctor;
         public const int Employee = (int)Security.ManageEmployeeLogin;
+        public const int General = -1;
     }
 }

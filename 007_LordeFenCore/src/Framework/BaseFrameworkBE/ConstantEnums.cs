@@ -553,6 +553,7 @@ public enum PermissionType
     PrintData = Print,
     ModifyPermission = Update,
     InactivePermission = Delete,
+    Views = Read,
 }
 public enum LLMEnum
 {

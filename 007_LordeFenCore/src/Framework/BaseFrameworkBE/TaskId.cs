@@ -1289,7 +1289,8 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
             ImportDocument= 20340,
             ImportStockItemAndInward = 20547,
             ImportExaminationAll= 20379,
-            ViewImportfile=21009
+            ViewImportfile=21009,
+            ImportExamination = -1
         }
         public enum Wellness
         {
@@ -1322,6 +1323,7 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
         public const int SubLocationConfiguration = (int)Configuration.SubLocationConfiguration;
         public const int Security_Password_Reset_Master = -1;
         public const int Employee = (int)Security.ManageEmployeeLogin;
+        public enum General { GeneralSection = -1 }
         public const int Company_List = (int)Common.CompanyMaster;
         public const int EntityColor = (int)Common.EntityColorMaster;
         public const int EntryScreen = (int)Common.EntityMaster;

@@ -6,7 +6,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework
     // Names the BaseFramework screens hand to the audit log and their lists; ids that are not in the
     // repository carry negative placeholders.
     public enum AuditType { Update = -1 }
-    public enum AuditAction { Add = -1 }
+    public enum AuditAction { Add = -1, Delete = -2 }
     public enum AuditLogType { Create = -1 }
     public enum BaseFrameworkActivity { Create = -1 }
     public enum BaseFrameworkScreen { Security = -1 }

@@ -9,6 +9,7 @@ using Microsoft.IdentityModel.Tokens;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using LordeFen.Core.Common;
+using LordeFen.Infrastructure.Business.RuleValidation;
 using LordeFen.SessionHelper;
 using LordeFen.Web.Pages.Pages.Common.Master;
 using LordeFen.Web.Pages.Pages.Common.Master.ExportToExcel;
@@ -3253,7 +3254,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ExaminationImports
                                      .Select(line => new
                                      {
                                          Text = line,
-                                         LineNumber = ExtractLineNumber(line) // Extract line number dynamically
+                                         LineNumber = GetLineNumber(line) // Extract line number dynamically
                                      })
                                      .OrderBy(x => x.LineNumber) // Order by extracted line number
                                      .Select(x => x.Text) // Select only the text after sorting

@@ -844,7 +844,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ExaminationImports
             string strData = "";
             try
             {
-                bool resultReadPermission = SecurityHelper.IsTaskPermissionAllowed(TaskId.Utilities, PermissionType.Read);
+                bool resultReadPermission = SecurityHelper.IsTaskPermissionAllowed(TaskId.Utilities.ImportExaminationAll, PermissionType.Read);
                 string uploadConfValue = "";
                 // A null value or "Local Drive" maps to "1", "Different Drive" to "2", and any
                 // other value to "3".

@@ -24,7 +24,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ExaminationImports
                 dynamic dt = JObject.Parse(str.ToString());
 
                 DataSet hDataHraIndexMissingParameter = await clConnObj.getLongDataSetAsync(
-                    "sExamination.PHelathIndexMissingParameterNew", CommandType.StoredProcedure, base.appset.Value.LongCommandTimeOut,
+                    "sExamination.PHelathIndexMissingParameterNew", CommandType.StoredProcedure, appset.Value.LongCommandTimeOut,
                     clConnObj.GetSqlParam("@rSetupId", SqlDbType.BigInt, dt.SetupId.Value.ToString()),
                     clConnObj.GetSqlParam("@rSetupGroupId", SqlDbType.BigInt, dt.RoundGroupId.Value.ToString()),
                     clConnObj.GetSqlParam("@rStorelocation", SqlDbType.Int, dt.StoreLocationId.Value.ToString()));

@@ -88,7 +88,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ExaminationImports
 
             Env = _environment;
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(BaseframeworkScreenId.Utilities, strConnectionString);
+            ScreenName = SetScreenTitle(BaseframeworkScreenId.Utilities.ImportExaminationAll, strConnectionString);
             context = httpContextAccessor;
             appset = _appset;
             // These parses run on every page construction. A missing or non-numeric setting throws
@@ -165,8 +165,8 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ExaminationImports
 
         private void GetPermission()
         {
-            AllowRead = SecurityHelper.IsTaskPermissionAllowed(Core.Framework.BaseFrameworkBE.TaskId.Utilities, PermissionType.Read);
-            AllowExecute = SecurityHelper.IsTaskPermissionAllowed(Core.Framework.BaseFrameworkBE.TaskId.Utilities, PermissionType.Execute);
+            AllowRead = SecurityHelper.IsTaskPermissionAllowed(Core.Framework.BaseFrameworkBE.TaskId.Utilities.ImportExaminationAll, PermissionType.Read);
+            AllowExecute = SecurityHelper.IsTaskPermissionAllowed(Core.Framework.BaseFrameworkBE.TaskId.Utilities.ImportExaminationAll, PermissionType.Execute);
             // Users without Execute permission are tied to their own store location. With Execute
             // permission the value is set to 0.
             if (!AllowExecute)
@@ -284,11 +284,11 @@ else 'Females' end +')' +CONVERT(VARCHAR, cast(FromDate as date), 103)+ ' To '+C
                         {
                             if (document.Length > 0)
                             {
-                                return File(document, "application/text", fileName: "TestParameter-" + DateTime.Now.ToString("dd_MM_yyyy_hh_mm_ss") + ".xls");
+                                return File(document, "application/text", fileDownloadName: "TestParameter-" + DateTime.Now.ToString("dd_MM_yyyy_hh_mm_ss") + ".xls");
                             }
                         }
 
-                        return File(document, "application/text", fileName: "TestParameter-" + DateTime.Now.ToString("dd_MM_yyyy_hh_mm_ss") + ".xls");
+                        return File(document, "application/text", fileDownloadName: "TestParameter-" + DateTime.Now.ToString("dd_MM_yyyy_hh_mm_ss") + ".xls");
                     }
                     catch (Exception ex)
                     {
