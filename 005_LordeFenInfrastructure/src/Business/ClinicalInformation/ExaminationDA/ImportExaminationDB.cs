@@ -12,7 +12,7 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA;
 /// <summary>
 /// Import ExaminationData DB for CRUD and list another extra method declare
 /// </summary>
-public class ImportExaminationDB
+public partial class ImportExaminationDB
 {
     #region private member
     private readonly IOptions<ConnectionStrings> strConnectionString;

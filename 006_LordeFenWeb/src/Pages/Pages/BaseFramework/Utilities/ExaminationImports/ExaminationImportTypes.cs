@@ -1,5 +1,3 @@
-using System.Data;
-
 namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ExaminationImports
 {
     // A two-part answer of the import handlers: a message and its workbook (or other value).
@@ -14,18 +12,6 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ExaminationImports
         public TId id { get; }
 
         public TValue value { get; }
-    }
-
-    public static class DataTableColumnOrder
-    {
-        /// <summary>
-        /// Puts the named columns first, in the given order; the others follow.
-        /// </summary>
-        public static void SetColumnsOrder(this DataTable table, params string[] columnNames)
-        {
-            for (int i = 0; i < columnNames.Length; i++)
-                table.Columns[columnNames[i]].SetOrdinal(i);
-        }
     }
 }
 
