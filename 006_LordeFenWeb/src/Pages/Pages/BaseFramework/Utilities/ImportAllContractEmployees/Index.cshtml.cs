@@ -25,13 +25,14 @@ using System.IO;
 using System.Text;
 
 namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportAllContractEmployees;
+using ImportEmployees = LordeFen.Core.Business.Hrm.EmployeeBE.ImportEmployees;
 
 /// <summary>
 /// Page model for importing contract employees. It saves per-location defaults and exports the
 /// department, designation and grade lists. It validates an uploaded sheet in two passes and
 /// imports up to 200 rows in one batch.
 /// </summary>
-public class IndexModel : MasterPageModel
+public partial class IndexModel : MasterPageModel
 {
     public bool AllowEdit;
     public bool AllowCreate;
@@ -89,7 +90,7 @@ public class IndexModel : MasterPageModel
             // here, not the options given to the base class. Errors here are logged and not
             // rethrown.
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle(BaseframeworkScreenId.Utilities, strConnectionString);
+            ScreenName = SetScreenTitle(BaseframeworkScreenId.Utilities.ImportAllLocationContract, strConnectionString);
             context = httpContextAccessor;
             Env = _environment;
             GetPermission();
