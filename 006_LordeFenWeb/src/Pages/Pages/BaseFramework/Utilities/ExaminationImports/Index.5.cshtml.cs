@@ -15,6 +15,7 @@ using System.Security;
 using System.Text;
 using System.Threading.Tasks;
 using LordeFen.SessionHelper;
+using NCalc;
 
 namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ExaminationImports
 {
