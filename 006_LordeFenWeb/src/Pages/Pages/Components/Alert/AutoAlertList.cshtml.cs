@@ -125,7 +125,7 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert
         }
         private void GetPermission()
         {
-            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.Alert.AutoAlertList, (short)BaseFrameworkBE.PermissionType.Create);
+            AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.Alert.AutoAlertList, BaseFrameworkBE.PermissionType.Create);
         }
 
         public async Task<IActionResult> OnPostClearButtonClicked()
