@@ -284,6 +284,8 @@ public static class SupportScreenId
         AffiliatedHospitalMaster = 20480,
         AffiliatedHospitalDoctor = 20483,
         AffiliatedServiceMaster = 20488,
+        Ambulance_Asset_Checks = AmbulanceAssetCheck,
+        WELLNESSACTIVITYBENEFICIARY = WellnessActivityBeneficiary,
     }
 
     public enum Utility
@@ -543,6 +545,8 @@ public enum PermissionType
     AllowEdit = Update,
     Obsolete = Delete,
     Export = -105,
+    CreatePermission = Create,
+    Reopen = -105,
 }
 public enum LLMEnum
 {
@@ -590,7 +594,10 @@ public enum ReportType
     Standard = -4,
     DevExpress = -6,
     StockInwardRequst = -8,
-    MaterialManagement = -9
+    MaterialManagement = -9,
+    Application = -27,
+    PDFReport = PDF,
+    Support = -28
 }
 
 /// <summary>

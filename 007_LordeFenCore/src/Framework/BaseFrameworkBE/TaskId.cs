@@ -446,7 +446,9 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
             /// </summary>
             EmployeeTransferOut = 9027,
             EmployeeDashboardDashlet = 20790,
-            ManagerHierarchy = 20886
+            ManagerHierarchy = 20886,
+            FamilyDetails = -1,
+            EmployeePersonalDetails = -2
         }
         public enum Ergonomics
         {
@@ -692,6 +694,7 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
             MHIScoreUpdate = 21067,
             VisitTypeMaster = 21072,
             OPDFitnessStatusMaster = 21074,
+            CalculateHealthIndex = -1,
         }
         public enum FeeManagement
         {
@@ -888,6 +891,7 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
             LSDSearch = 20577,
             LSDDashBoard = 20578,
             AutoScheduleTips = 20847,
+            CalculateHealthIndex = HealthIndex,
         }
         public enum MRO
         {
@@ -1251,6 +1255,9 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
             DocumentList=21031,
             BioMedicalWasteDashboardDashlet = -1,
             AddOtherTask = -1,
+            Ambulance_Asset_Checks = AmbulanceAssetCheck,
+            WELLNESSACTIVITYBENEFICIARY = WellnessActivityBeneficiary,
+            HealthSurveyMaster = SurveyTemplateMaster,
         }
         public enum Tax
         {

@@ -531,7 +531,8 @@ namespace LordeFen.Core.Framework.DatabaseBE
         StudyMasterType = -85,
         TimeZone = -86,
         VisitTypeMaster = -87,
-        VisitorAccompaniedby = -88
+        VisitorAccompaniedby = -88,
+        tHealthSurveyTemplateMaster = sSupport_tHealthSurveyMaster,
     }
 
     /// <summary>

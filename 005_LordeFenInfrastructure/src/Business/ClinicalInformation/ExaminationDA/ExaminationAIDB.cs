@@ -20,7 +20,7 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
     /// configuration of reference "IntegrationAI:ExaminationAiSuggestionReferenceId"); the endpoint
     /// holds the prompt. Each answer is saved with its request so that it can be fetched again.
     /// </summary>
-    public class ExaminationAIDB
+    public partial class ExaminationAIDB
     {
         private readonly IOptions<ConnectionStrings> strConnectionString;
         private readonly IConfiguration configuration;
