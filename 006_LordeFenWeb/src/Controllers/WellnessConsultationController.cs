@@ -994,7 +994,7 @@ namespace LordeFen.Web.Controllers
                 string extention = Path.GetExtension(fileName).Replace(".", "");
                 blobfilename = blobfilename.Replace("." + extention, "");
                 blobfilename = blobfilename + String.Format("{0:MMddyyyyhhmmssfffffftt}", DateTime.Now) + "." + extention.ToString();
-                LordeFen.Infrastructure.Helper.AzureStorageProvider.DeleteFile("Content/" +
+                AzureStorageProvider.DeleteFile("Content/" +
                        orgId + "/" + "WellnessConsultationDocuments" + "/" + wellnessConsultationDocuments.ConsultationId.ToString() + "/" + blobfilename);
             }
             else if ((wellnessConsultationDocuments.ConfigId == (int)AttachmentType.Local || wellnessConsultationDocuments.ConfigId == (int)AttachmentType.Different))
