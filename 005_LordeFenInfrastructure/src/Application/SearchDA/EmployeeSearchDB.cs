@@ -59,5 +59,15 @@ namespace LordeFen.Infrastructure.Application.SearchDA
         {
             return GetEmployeeDetails(search);
         }
+
+        /// <summary>
+        /// The examination made from a provider appointment (its type, setup and employee), to file the appointment's report with it; empty when none.
+        /// </summary>
+        public async Task<List<LordeFen.Core.Business.Support.HealthCheckupBE.ProviderAppointment>> GetAppointmentIdForexaminationUpload(long providerAppointmentId)
+        {
+            var response = await clConnObj.ExecuteSQLAsync<LordeFen.Core.Business.Support.HealthCheckupBE.ProviderAppointment>("[sSupport].[pProviderAppointmentExaminationGet]", CommandType.StoredProcedure,
+                clConnObj.GetSqlParam("@rProviderAppointmentId", SqlDbType.BigInt, (object)providerAppointmentId));
+            return response?.ToList() ?? new List<LordeFen.Core.Business.Support.HealthCheckupBE.ProviderAppointment>();
+        }
     }
 }
