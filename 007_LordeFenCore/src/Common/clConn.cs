@@ -1158,6 +1158,25 @@ namespace LordeFen.Core.Common
         /// </summary>
         public int getIntValue(object value) => int.TryParse(Convert.ToString(value), out int number) ? number : 0;
 
+        public string CheckNullString(object value) => Common.CheckNullString(value);
+
+        /// <summary>
+        /// The text of one property of a posted JSON body; null when the body lacks it.
+        /// </summary>
+        public string GetDataValueFromObject(object value, string key) =>
+            Newtonsoft.Json.Linq.JObject.Parse(Convert.ToString(value))[key]?.ToString();
+
+        /// <summary>
+        /// Runs a text command or a stored procedure as the command type says.
+        /// </summary>
+        public DataSet getDataSet(string ProcedureName, CommandType _commandType, params SqlParameter[] sqlParamList) =>
+            _commandType == CommandType.Text ? pgetDataSet(ProcedureName, sqlParamList) : getDataSet(ProcedureName, sqlParamList);
+
+        /// <summary>
+        /// Query text the health index parameter screen reads by name. Its text is not in this repository.
+        /// </summary>
+        public static readonly string mstrEmployeeHealthIndexParameter = "";
+
         /// <summary>
         /// Query texts the screens read by name. Their text is not in this repository.
         /// </summary>

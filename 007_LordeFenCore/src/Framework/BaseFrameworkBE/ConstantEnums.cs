@@ -541,6 +541,9 @@ public enum PermissionType
     D = Delete,
     Search = -104,
     AllowEdit = Update,
+    Obsolete = Delete,
+    Export = -105,
+    CreatePermission = Create,
 }
 public enum LLMEnum
 {

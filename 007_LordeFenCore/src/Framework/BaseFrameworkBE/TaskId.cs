@@ -446,7 +446,9 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
             /// </summary>
             EmployeeTransferOut = 9027,
             EmployeeDashboardDashlet = 20790,
-            ManagerHierarchy = 20886
+            ManagerHierarchy = 20886,
+            FamilyDetails = -1,
+            EmployeePersonalDetails = -2
         }
         public enum Ergonomics
         {
@@ -692,6 +694,7 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
             MHIScoreUpdate = 21067,
             VisitTypeMaster = 21072,
             OPDFitnessStatusMaster = 21074,
+            CalculateHealthIndex = -1,
         }
         public enum FeeManagement
         {
@@ -888,6 +891,7 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
             LSDSearch = 20577,
             LSDDashBoard = 20578,
             AutoScheduleTips = 20847,
+            CalculateHealthIndex = HealthIndex,
         }
         public enum MRO
         {
@@ -897,7 +901,8 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
             DocumentSearch = 20339,
             EmployeeHistory = 20388,
             ExaminationCustomSearch = 20592,
-            DocumentSearchEmployee = 20598
+            DocumentSearchEmployee = 20598,
+            OCRReader = -1
         }
         public enum Master
         {
@@ -1164,6 +1169,7 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
             ChangesLogs_Task = ChangesLogs,
             AssignPermissions = AssignPermission,
             UserFavouriteMaster_Create = FavoriteScreenMaster,
+            Create = User,
         }
         public enum StockTakeCycle
         {
@@ -1307,5 +1313,13 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
 
         }
         public const int AlertTemplate = (int)Alert.TemplateMaster;
+        public const int ConfigurationBackup = (int)Configuration.Backup;
+        public const int OrganizationConfiguration = (int)Configuration.OrganizationConfiguration;
+        public const int LocationConfiguration = (int)Configuration.LocationConfiguration;
+        public const int SubLocationConfiguration = (int)Configuration.SubLocationConfiguration;
+        public const int Security_Password_Reset_Master = -1;
+        public const int Company_List = (int)Common.CompanyMaster;
+        public const int EntityColor = (int)Common.EntityColorMaster;
+        public const int EntryScreen = (int)Common.EntityMaster;
     }
 }
