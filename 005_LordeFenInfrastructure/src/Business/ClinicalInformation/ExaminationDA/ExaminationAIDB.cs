@@ -41,7 +41,7 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
             if (string.IsNullOrWhiteSpace(endpoint) || llmConfig == null)
                 return new ExaminationAiSuggestionResponse { ErrorMessage = "The AI suggestion service is not configured." };
 
-            DataSet examinationData = await clConnObj.getDataSetAsync("[sLLM].[pExaminationDataForAIGet]", CommandType.StoredProcedure,
+            DataSet examinationData = await clConnObj.getDataSetAsync("[sExamination].[pExaminationDataForAIGet]", CommandType.StoredProcedure,
                 clConnObj.GetSqlParam("@rEmployeeId", SqlDbType.BigInt, (object)request.EmployeeId),
                 clConnObj.GetSqlParam("@rSourceTypeId", SqlDbType.SmallInt, (object)request.SourceTypeId),
                 clConnObj.GetSqlParam("@rSearchBySourceId", SqlDbType.BigInt, (object)request.SearchBySourceId),
@@ -68,15 +68,15 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
             if (response == null)
                 return new ExaminationAiSuggestionResponse { ErrorMessage = "The AI suggestion service gave no answer." };
 
-            await clConnObj.ExecuteSQLScalarAsync("[sLLM].[pExaminationAISuggestionUpsert]", CommandType.StoredProcedure,
-                clConnObj.GetSqlParam("@rId", SqlDbType.Int, (object)0),
-                clConnObj.GetSqlParam("@rSourceId", SqlDbType.BigInt, (object)request.EmployeeId),
-                clConnObj.GetSqlParam("@rSourceTypeId", SqlDbType.SmallInt, (object)request.SourceTypeId),
-                clConnObj.GetSqlParam("@rSearchBySourceId", SqlDbType.BigInt, (object)request.SearchBySourceId),
-                clConnObj.GetSqlParam("@rSearchType", SqlDbType.SmallInt, (object)request.SearchType),
-                clConnObj.GetSqlParam("@rRequest", SqlDbType.NVarChar, requestJson),
-                clConnObj.GetSqlParam("@rResponse", SqlDbType.NVarChar, responseJson),
-                clConnObj.GetSqlParam("@rOrgId", SqlDbType.SmallInt, (object)request.OrgId));
+            await UpsertAISuggestion(new ExaminationAISuggestion
+            {
+                SourceId = request.EmployeeId,
+                SourceTypeId = request.SourceTypeId,
+                SearchBySourceId = request.SearchBySourceId,
+                SearchType = request.SearchType,
+                Request = requestJson,
+                Response = responseJson
+            });
             return response;
         }
 
@@ -85,7 +85,7 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
         /// </summary>
         public async Task<List<FetchExaminationAiSuggestionResponse>> FetchExaminationAiSuggestionResponses(FetchExaminationAiSuggestionRequest filter)
         {
-            var list = (await clConnObj.ExecuteSQLAsync<FetchExaminationAiSuggestionResponse>("[sLLM].[pExaminationAISuggestionGet]", CommandType.StoredProcedure,
+            var list = (await clConnObj.ExecuteSQLAsync<FetchExaminationAiSuggestionResponse>("[sExamination].[pExaminationAISuggestionGet]", CommandType.StoredProcedure,
                 clConnObj.GetSqlParam("@rEmployeeId", SqlDbType.BigInt, (object)filter.EmployeeId),
                 clConnObj.GetSqlParam("@rOrgId", SqlDbType.SmallInt, (object)filter.OrgId))).ToList();
             foreach (var item in list.Where(i => !string.IsNullOrWhiteSpace(i.ResponseJson)))
