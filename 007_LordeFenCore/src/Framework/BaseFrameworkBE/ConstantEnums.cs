@@ -30,7 +30,8 @@ public enum SortOrder
     DescendingID = SortByKeyFieldNameDescending,
     DescendingRanking = SortCustomDescending,
     DescendingSortBasedColumn = -1,
-    NoSorting = SortNotRequired
+    NoSorting = SortNotRequired,
+    OrderByAsc = SortByFieldNameAscending
 }
 
 /// <summary>
@@ -177,6 +178,7 @@ public static class MaterialManagementScreenId
         StockRegisterReport = 20371,
         StockItemIssueReturn = 20381,
         StockIssueReport = 20382,
+        StockItemDataUpdate = -1,
 
     }
 
@@ -284,6 +286,8 @@ public static class SupportScreenId
         AffiliatedHospitalMaster = 20480,
         AffiliatedHospitalDoctor = 20483,
         AffiliatedServiceMaster = 20488,
+        Ambulance_Asset_Checks = AmbulanceAssetCheck,
+        WELLNESSACTIVITYBENEFICIARY = WellnessActivityBeneficiary,
     }
 
     public enum Utility
@@ -544,6 +548,11 @@ public enum PermissionType
     Obsolete = Delete,
     Export = -105,
     CreatePermission = Create,
+    Reopen = -105,
+    AddNewData = Create,
+    PrintData = Print,
+    ModifyPermission = Update,
+    InactivePermission = Delete,
 }
 public enum LLMEnum
 {
@@ -591,7 +600,14 @@ public enum ReportType
     Standard = -4,
     DevExpress = -6,
     StockInwardRequst = -8,
-    MaterialManagement = -9
+    MaterialManagement = -9,
+    Application = -27,
+    PDFReport = PDF,
+    Support = -28,
+    Landscape = -27,
+    Normal = -28,
+    Document = -29,
+    DocumentandAudit = -30,
 }
 
 /// <summary>

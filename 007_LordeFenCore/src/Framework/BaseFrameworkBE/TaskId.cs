@@ -1255,6 +1255,9 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
             DocumentList=21031,
             BioMedicalWasteDashboardDashlet = -1,
             AddOtherTask = -1,
+            Ambulance_Asset_Checks = AmbulanceAssetCheck,
+            WELLNESSACTIVITYBENEFICIARY = WellnessActivityBeneficiary,
+            HealthSurveyMaster = SurveyTemplateMaster,
         }
         public enum Tax
         {
