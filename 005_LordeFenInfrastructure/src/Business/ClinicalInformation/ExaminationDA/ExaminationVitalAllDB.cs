@@ -59,7 +59,7 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
         }
 
         /// <summary>
-        /// Links a test request to the examination made from it; answers the rows updated.
+        /// Links a test request to the examination made from it; answers what the procedure gives (above 0 when linked).
         /// </summary>
         public int UpdateExaminationRequestById(long ExaminationId, long RequestId)
         {
@@ -77,7 +77,7 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
         }
 
         /// <summary>
-        /// Deletes an examination document (the file and its row, as the upload configuration keeps it); answers the rows removed.
+        /// Deletes an examination document (the file and its row, as the upload configuration keeps it); answers what the procedure gives (above 0 when removed).
         /// </summary>
         public int deleteDocs(int id)
         {
@@ -100,7 +100,7 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
         }
 
         /// <summary>
-        /// Creates the examination's test result rows of its setup and target group before the results are entered; answers the rows made.
+        /// Creates the examination's test result rows of its setup and target group before the results are entered; answers what the procedure gives (above 0 when made).
         /// </summary>
         public int SaveTestResultsFirst(long examid, int MainType, int setup, int processid, int targetgroupid)
         {
@@ -230,7 +230,7 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
         {
             try
             {
-                return clConnObj.ExecuteDMLSQLQuery(procedure, parameters);
+                return int.TryParse(clConnObj.ExecuteSQLScalar(procedure, parameters), out int result) ? result : 0;
             }
             catch (Exception ex)
             {

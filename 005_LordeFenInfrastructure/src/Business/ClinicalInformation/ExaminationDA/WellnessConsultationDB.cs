@@ -86,6 +86,7 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
         /// </summary>
         public async Task<Tuple<CommonDataOut, ConsultationDetails>> SaveBtnClicked(Dictionary<string, object> keyValuePairs, ConsultationDetails details)
         {
+            long userId = details.Id > 0 ? details.UpdatedUserId : details.CreatedUserId;
             string id = await Conn.ExecuteSQLScalarAsync("[sWellness].[pWellnessConsultationAddOrUpdate]", CommandType.StoredProcedure,
                 P("@rId", SqlDbType.BigInt, details.Id), P("@rOrgId", SqlDbType.SmallInt, details.OrgId),
                 P("@rParticipantSourceTypeId", SqlDbType.Int, details.ParticipantSourceTypeId), P("@rParticipantSourceId", SqlDbType.BigInt, details.ParticipantSourceId),
@@ -101,14 +102,14 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
                 P("@rOtherAge", SqlDbType.Int, details.OtherAge), P("@rOtherMonth", SqlDbType.Int, details.OtherMonth),
                 P("@rOtherGenderId", SqlDbType.Int, details.OtherGenderId), P("@rEmailAddress", SqlDbType.NVarChar, details.EmailAddress),
                 P("@rMobileNumber", SqlDbType.NVarChar, details.MobileNumber),
-                P("@rUserId", SqlDbType.BigInt, details.Id > 0 ? details.UpdatedUserId : details.CreatedUserId));
+                P("@rUserId", SqlDbType.BigInt, userId));
             if (!long.TryParse(id, out long consultationId) || consultationId <= 0)
                 return Tuple.Create(new CommonDataOut { StatusCode = 0, StatusMessage = "Couldn't save the consultation" }, details);
             details.Id = consultationId;
             details.CurrentId = consultationId;
             string saved = await Conn.ExecuteSQLScalarAsync("[sWellness].[pWellnessConsultationDetailSave]", CommandType.StoredProcedure,
                 P("@rConsultationId", SqlDbType.BigInt, consultationId), P("@rJson", SqlDbType.NVarChar, JsonConvert.SerializeObject(keyValuePairs ?? new Dictionary<string, object>())),
-                P("@rOrgId", SqlDbType.SmallInt, details.OrgId), P("@rUserId", SqlDbType.BigInt, details.Id > 0 ? details.UpdatedUserId : details.CreatedUserId));
+                P("@rOrgId", SqlDbType.SmallInt, details.OrgId), P("@rUserId", SqlDbType.BigInt, userId));
             if (!long.TryParse(saved, out long savedCount) || savedCount < 0)
                 return Tuple.Create(new CommonDataOut { StatusCode = -1, StatusMessage = "Couldn't save the consultation details" }, details);
             return Tuple.Create(new CommonDataOut { StatusCode = 1, StatusMessage = "Saved successfully", Data = Common.EncryptAPIData_unicode(JsonConvert.SerializeObject(details)) }, details);
