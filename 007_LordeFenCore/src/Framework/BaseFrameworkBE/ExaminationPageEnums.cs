@@ -69,7 +69,7 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
 
 namespace LordeFen.Core
 {
-    public enum ScreenId { Examination = -1, AlertConfiguration = -2, HealthTracker = -3 }
+    public enum ScreenId { Examination = -1, AlertConfiguration = -2, HealthTracker = -3, Utilities = -4, EmployeeManagement = -5 }
 }
 
 namespace LordeFen.Core.Framework.BaseFrameworkBE
@@ -80,13 +80,14 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
         Examination_SummaryReport = -2,
         Examination_SummaryReportIsObsolete = -3,
         BIActionReport = -4,
-        Reimbursement = -5
+        Reimbursement = -5,
+        FindingDetail = -6
     }
 }
 
 namespace LordeFen.Core.Framework.BaseFrameworkBE
 {
-    public enum ActivityLogType { Insert = -1, Update = -2 }
+    public enum ActivityLogType { Insert = -1, Update = -2, Administration = -3 }
 
     public static partial class StoredProcedures
     {
