@@ -245,7 +245,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.CaseReportCriteria
                 {
                     // This local connection hides the class member of the same name for the rest
                     // of the method.
-                    clConn clConnObj = new(strConnString);
+                    clConn clConnObj = new(strConnectionString);
                     var mySql = mr.apcs.s;
                     // .Result blocks the request thread until the query ends, because nothing in
                     // this handler is awaited.
@@ -299,7 +299,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.CaseReportCriteria
                 // tableData reply without a query.
                 if ((returnData.IdTitleId != "" && returnData.IdTitleId != "0" && returnData.IdTitleId != null))
                 {
-                    clConn clConnObj = new(strConnString);
+                    clConn clConnObj = new(strConnectionString);
                     var mySql = mr.apcc.s;
                     DataTable dt = clConnObj
                         .ExecuteSQLAsync<DataTable>(mySql, System.Data.CommandType.Text,
