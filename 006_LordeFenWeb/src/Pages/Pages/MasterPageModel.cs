@@ -42,6 +42,8 @@ namespace LordeFen.Web.Pages.Pages
         public readonly bool IsSSOLoginOn = Startup.IsSSOLoginOn;
         public string DialogHeader { get; set; }
         public string ScrName { get; set; }
+        // The schema of the procedures a page names by SPName; its text is not in the repository.
+        public string SPName => string.Empty;
         public MasterPageModel(IHttpContextAccessor httpContextAccessor, IOptions<ConnectionStrings> _strConnectionString)
         {
             _httpContextAccessor = httpContextAccessor;

@@ -448,7 +448,8 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
             EmployeeDashboardDashlet = 20790,
             ManagerHierarchy = 20886,
             FamilyDetails = -1,
-            EmployeePersonalDetails = -2
+            EmployeePersonalDetails = -2,
+            EmploymentHistory = -3
         }
         public enum Ergonomics
         {

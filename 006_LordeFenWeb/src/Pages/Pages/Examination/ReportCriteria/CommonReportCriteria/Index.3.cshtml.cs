@@ -39,7 +39,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.CommonReportCriter
                 // If the audit call itself throws, the already-built result is still returned.
                 await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId,
                                                          Convert.ToInt32(AuditCaptionEnum.View), "View Report", 0, Convert.ToString(AuditCaptionEnum.View) + " Report"
-                                                        , (int)PrimaryProfileTypeEnum.Patient, (int)FormCodeEnum.ExaminationClinicalHome, false, false, sAuditActivity: null);
+                                                        , (int)PrimaryProfileTypeEnum.Patient, (int)FormCodeEnum.ExaminationClinicalHome, false, false, ScreenDetails: null);
 
                 #endregion
             }

@@ -23,7 +23,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ExportPersonalRepo
                 // A sector of zero or below means none was chosen, so no query runs.
                 if (data.Business > 0)
                 {
-                    string mstrSP = cFun.ChkStoreProc(GlobalCommonVariables.ExamStoreProc.sprptGetIndividualForm);
+                    string mstrSP = commonFunction.ChkStoreProc(GlobalCommonVariables.ExamStoreProc.sprptGetIndividualForm);
                     // Passing false for @rIsObsolete limits the list to forms still in use.
                     SqlParameter[] mParam = { clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.Bit, false.ToString())
                                             ,clConnObj.GetSqlParam("@rSectorId", SqlDbType.Int, data.Business.ToString()) };

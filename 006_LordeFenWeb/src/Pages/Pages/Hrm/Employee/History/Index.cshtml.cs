@@ -45,7 +45,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.History
         public IndexModel(IOptions<ConnectionStrings> _strConnectionString, IHttpContextAccessor httpContextAccessor, IConfiguration configuration) : base(httpContextAccessor, _strConnectionString)
         {
             strConnectionString = getconnectionstring(configuration);
-            ScreenName = SetScreenTitle((long)BaseFrameworkBE.HRScreenId.EmployeeManagement, strConnectionString);
+            ScreenName = SetScreenTitle((long)BaseFrameworkBE.HRScreenId.EmployeeManagement.EmployeeGeneral, strConnectionString);
             GetPermission();
         }
         #endregion End Of Constructor
@@ -115,10 +115,10 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.History
         #region Functions
         private void GetPermission()
         {
-            this.AllowCreate = SecurityHelper.IsTaskPermissionAllowed((long)BaseFrameworkBE.TaskId.EmployeeManagement, PermissionType.Create);
-            this.AllowEdit = SecurityHelper.IsTaskPermissionAllowed((long)BaseFrameworkBE.TaskId.EmployeeManagement, PermissionType.Update);
-            this.AllowDelete = SecurityHelper.IsTaskPermissionAllowed((long)BaseFrameworkBE.TaskId.EmployeeManagement, PermissionType.Delete);
-            this.AllowRead = SecurityHelper.IsTaskPermissionAllowed((long)BaseFrameworkBE.TaskId.EmployeeManagement_History, PermissionType.Read);
+            this.AllowCreate = SecurityHelper.IsTaskPermissionAllowed((long)BaseFrameworkBE.TaskId.EmployeeManagement.EmployeeGeneral, PermissionType.Create);
+            this.AllowEdit = SecurityHelper.IsTaskPermissionAllowed((long)BaseFrameworkBE.TaskId.EmployeeManagement.EmployeeGeneral, PermissionType.Update);
+            this.AllowDelete = SecurityHelper.IsTaskPermissionAllowed((long)BaseFrameworkBE.TaskId.EmployeeManagement.EmployeeGeneral, PermissionType.Delete);
+            this.AllowRead = SecurityHelper.IsTaskPermissionAllowed((long)BaseFrameworkBE.TaskId.EmployeeManagement.EmploymentHistory, PermissionType.Read);
             var IsHierarchyVisisble = Convert.ToBoolean(ConfigurationHelper.GetUserConfigurationValue("Employee.ManageHierarchyVisible"));
             if (IsHierarchyVisisble==true)
             {
@@ -238,7 +238,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.History
                     {
                         await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId,
                             SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId.ToString(),
-                            (long)BaseFrameworkBE.TaskId.EmployeeManagement, "Employeement Add",0,"",
+                            (long)BaseFrameworkBE.TaskId.EmployeeManagement.EmployeeGeneral, "Employeement Add",0,"",
                             (long)CommonBE.LogModule.Occuhealth,2023);
                         for (int i = 0; i < data.Count; i++)
                         {
@@ -266,7 +266,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.History
                         _dataobj.companyId = this.EmployeeFamilyId;
                         await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId,
                             SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId.ToString(),
-                            (long)BaseFrameworkBE.TaskId.EmployeeManagement, "Employeement Update",0,"",
+                            (long)BaseFrameworkBE.TaskId.EmployeeManagement.EmployeeGeneral, "Employeement Update",0,"",
                             (long)CommonBE.LogModule.Occuhealth,2023);
                         if (data != null && data.Count > 0)
                         {
@@ -337,7 +337,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.History
                             {
                                 await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId,
                                 SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId.ToString(),
-                                (long)BaseFrameworkBE.TaskId.EmployeeManagement, "Employeement Save",0,"",
+                                (long)BaseFrameworkBE.TaskId.EmployeeManagement.EmployeeGeneral, "Employeement Save",0,"",
                                 (long)CommonBE.LogModule.Occuhealth,2023);
                             }
                         }
@@ -402,7 +402,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.History
                             await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId,
                                                         SecuritySession.UserProfile.UserId,
                                                         SecuritySession.UserProfile.SessionId,
-                                                        (long)BaseFrameworkBE.TaskId.Appointment, "Delete", 0, this.CompanyName,
+                                                        (long)BaseFrameworkBE.TaskId.Appointment.AppointmentScheduling, "Delete", 0, this.CompanyName,
                                                         (long)CommonBE.LogModule.Occuhealth, 2023);
 
                     }
@@ -422,7 +422,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.History
                         await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId,
                                                         SecuritySession.UserProfile.UserId,
                                                         SecuritySession.UserProfile.SessionId,
-                                                        (long)BaseFrameworkBE.TaskId.Appointment, "Delete", 0, this.CompanyName,
+                                                        (long)BaseFrameworkBE.TaskId.Appointment.AppointmentScheduling, "Delete", 0, this.CompanyName,
                                                         (long)CommonBE.LogModule.Occuhealth, 2023);
                     }
 
