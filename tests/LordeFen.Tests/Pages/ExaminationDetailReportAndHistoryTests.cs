@@ -1,0 +1,95 @@
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.SessionHelper;
+using Microsoft.AspNetCore.Http;
+using Microsoft.AspNetCore.Mvc.RazorPages;
+using Microsoft.AspNetCore.Mvc.ViewFeatures;
+using Newtonsoft.Json.Linq;
+using Xunit;
+using CommonCriteria = LordeFen.Web.Pages.Pages.Examination.ReportCriteria.CommonReportCriteria;
+using FamilyDetails = LordeFen.Web.Pages.Pages.Hrm.Employee.FamilyDetails;
+using History = LordeFen.Web.Pages.Pages.Hrm.Employee.History;
+
+namespace LordeFen.Tests.Pages
+{
+    [Collection("Controllers")]
+    public class ExaminationDetailReportAndHistoryTests
+    {
+        private class MemorySession : ISession
+        {
+            private readonly Dictionary<string, byte[]> store = new Dictionary<string, byte[]>();
+            public bool IsAvailable => true;
+            public string Id => "history";
+            public IEnumerable<string> Keys => store.Keys.ToList();
+            public void Clear() => store.Clear();
+            public Task CommitAsync(CancellationToken cancellationToken = default) => Task.CompletedTask;
+            public Task LoadAsync(CancellationToken cancellationToken = default) => Task.CompletedTask;
+            public void Remove(string key) => store.Remove(key);
+            public void Set(string key, byte[] value) => store[key] = value;
+            public bool TryGetValue(string key, out byte[] value) => store.TryGetValue(key, out value);
+        }
+
+        private sealed class NoTempDataProvider : ITempDataProvider
+        {
+            public IDictionary<string, object> LoadTempData(HttpContext context) => new Dictionary<string, object>();
+            public void SaveTempData(HttpContext context, IDictionary<string, object> values) { }
+        }
+
+        private static DefaultHttpContext SignIn()
+        {
+            var context = new DefaultHttpContext { Session = new MemorySession() };
+            new SecuritySession(new HttpContextAccessor { HttpContext = context });
+            SecuritySession.UserProfile = new LoggedInUser { OrgId = 7, StoreLocationId = 3 };
+            return context;
+        }
+
+        /// <summary>
+        /// The examination detail reports pick their procedure and layout from the report id: disease
+        /// detail and past history have their own, past history alone is landscape, any other id is the
+        /// examination detail form.
+        /// </summary>
+        [Theory]
+        [InlineData((int)CommonCriteria.ReportFormIdEnum.DiseaseDetail, "sExamination.pRptExaminationDiseaseDetail", "DiseaseDetail", ReportOrientation.Portrait)]
+        [InlineData((int)CommonCriteria.ReportFormIdEnum.PastHistoryDetail, "sExamination.pRptExaminationPastHistoryDetail", "PastHistoryDetail", ReportOrientation.Landscape)]
+        [InlineData(20500, "[sExamination].[pRptExaminationDetail]", "ExaminationDetailForm", ReportOrientation.Portrait)]
+        public void Examination_detail_report_picks_its_procedure_by_report_id(int report, string procedure, string dataSet, ReportOrientation orientation)
+        {
+            SignIn();
+            var page = (CommonCriteria.IndexModel)RuntimeHelpers.GetUninitializedObject(typeof(CommonCriteria.IndexModel));
+            var detail = new ReportDetail();
+
+            typeof(CommonCriteria.IndexModel).GetMethod("GetReportDetail", BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(page, new object[] { detail, JObject.Parse("{\"Report\":" + report + "}") });
+
+            var sProc = Assert.Single(detail.SProc);
+            Assert.Equal((procedure, dataSet, orientation, 3), (sProc.Name, detail.DataSetName, detail.ReportOrientation, detail.StoreLocationId));
+        }
+
+        /// <summary>
+        /// A row of the employment history not saved yet is taken off the list by its temporary number,
+        /// without touching the saved rows.
+        /// </summary>
+        [Fact]
+        public async Task Unsaved_employment_history_row_is_deleted_from_the_list_by_its_temporary_number()
+        {
+            var context = SignIn();
+            FamilyDetails.SessionExtensions.SetComplexData(context.Session, "CompanyDetailList", new List<History.GetCompanyList>
+            {
+                new History.GetCompanyList { companyId = 11, CompanyName = "Saved" },
+                new History.GetCompanyList { TempId = 1, CompanyName = "First" },
+                new History.GetCompanyList { TempId = 2, CompanyName = "Second" }
+            });
+            var page = (History.IndexModel)RuntimeHelpers.GetUninitializedObject(typeof(History.IndexModel));
+            page.PageContext = new PageContext { HttpContext = context };
+            page.TempData = new TempDataDictionary(context, new NoTempDataProvider());
+            page.TempoId = 2;
+
+            await page.OnPostDelete(0);
+
+            var left = FamilyDetails.SessionExtensions.GetComplexData<List<History.GetCompanyList>>(context.Session, "CompanyDetailList");
+            Assert.Equal(new[] { "Saved", "First" }, left.Select(r => r.CompanyName));
+            Assert.Equal("Deleted Successfully", page.TempData["Message"]);
+        }
+    }
+}
