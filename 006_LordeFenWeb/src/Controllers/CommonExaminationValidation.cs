@@ -25,7 +25,7 @@ namespace LordeFen.Web.Controllers
 
     /// <summary>
     /// Checks the rows of an examination sheet before import. The answer's Value holds ErrorList
-    /// (one "Line No: n - ..." line per fault) and ExcelBase64 (the faulty rows with their faults, as a workbook).
+    /// (one "Line No n - ..." line per fault, as the import screens read line numbers) and ExcelBase64 (the faulty rows with their faults, as a workbook).
     /// </summary>
     public partial class CommonExaminationValidation
     {
@@ -85,7 +85,7 @@ namespace LordeFen.Web.Controllers
                 if (rowErrors.Count > 0)
                 {
                     faultyRows[i] = rowErrors;
-                    errors.AddRange(rowErrors.Select(e => $"Line No: {i + 2} - {e}"));
+                    errors.AddRange(rowErrors.Select(e => $"Line No {i + 2} - {e}"));
                 }
             }
             string excelBase64 = faultyRows.Count > 0 ? FaultyRowsWorkbook(dt, faultyRows) : "";

@@ -10,7 +10,7 @@ namespace LordeFen.Tests.Controllers
     {
         [Theory]
         [InlineData(new[] { "E1", "E2" }, "", false)]
-        [InlineData(new[] { "E1", "", "e1" }, "Line No: 3 - Employee Code is required.<br>Line No: 4 - Employee Code 'e1' is repeated in the sheet.", true)]
+        [InlineData(new[] { "E1", "", "e1" }, "Line No 3 - Employee Code is required.<br>Line No 4 - Employee Code 'e1' is repeated in the sheet.", true)]
         public async Task A_sheet_is_refused_line_by_line_for_missing_or_repeated_employee_codes(string[] codes, string errorList, bool workbook)
         {
             var sheet = new DataTable();

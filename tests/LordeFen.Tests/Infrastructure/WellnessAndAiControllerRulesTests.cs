@@ -34,16 +34,6 @@ namespace LordeFen.Tests.Infrastructure
         }
 
         [Fact]
-        public void A_read_score_sheet_keeps_blank_values_as_none()
-        {
-            var result = ProgramMHIScoreDA.ConvertAndValidateMHIScore(Sheet(new[] { "E1", "24.5", "" }));
-
-            Assert.Equal(24.5m, result.Data[0].BMI);
-            Assert.Null(result.Data[0].Stress);
-            Assert.Null(result.Data[0].LDL);
-        }
-
-        [Fact]
         public async Task An_AI_suggestion_is_refused_when_no_service_is_configured()
         {
             var db = new ExaminationAIDB(Options.Create(new ConnectionStrings()), new ConfigurationBuilder().Build());

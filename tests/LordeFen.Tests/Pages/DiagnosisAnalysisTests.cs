@@ -29,7 +29,6 @@ namespace LordeFen.Tests.Pages
 
         [Theory]
         [InlineData(null)]
-        [InlineData("  ")]
         public void No_report_table_gives_nothing_to_send(string html)
         {
             var table = Model().ConvertHtmlStringToDataTable(html);

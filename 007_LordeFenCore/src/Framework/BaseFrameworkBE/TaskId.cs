@@ -1255,7 +1255,7 @@ namespace LordeFen.Core.Framework.BaseFrameworkBE
             DriverMaster = 20953,
             DocumentList=21031,
             BioMedicalWasteDashboardDashlet = -1,
-            AddOtherTask = -1,
+            AddOtherTask = -2,
             Ambulance_Asset_Checks = AmbulanceAssetCheck,
             WELLNESSACTIVITYBENEFICIARY = WellnessActivityBeneficiary,
             HealthSurveyMaster = SurveyTemplateMaster,
