@@ -1,3 +1,4 @@
+using LordeFen.Tests.Web;
 using LordeFen.Core;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.SessionHelper;
@@ -12,20 +13,6 @@ namespace LordeFen.Tests.Pages
     [Collection("Controllers")]
     public class CanteenScreenTests
     {
-        private class MemorySession : ISession
-        {
-            private readonly Dictionary<string, byte[]> store = new Dictionary<string, byte[]>();
-            public bool IsAvailable => true;
-            public string Id => "canteen";
-            public IEnumerable<string> Keys => store.Keys.ToList();
-            public void Clear() => store.Clear();
-            public Task CommitAsync(CancellationToken cancellationToken = default) => Task.CompletedTask;
-            public Task LoadAsync(CancellationToken cancellationToken = default) => Task.CompletedTask;
-            public void Remove(string key) => store.Remove(key);
-            public void Set(string key, byte[] value) => store[key] = value;
-            public bool TryGetValue(string key, out byte[] value) => store.TryGetValue(key, out value);
-        }
-
         /// <summary>
         /// The pantry screens ask for the organisation of the signed-in user; without a profile in
         /// the session they get "0".

@@ -1,3 +1,4 @@
+using LordeFen.Tests.Web;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using LordeFen.Core.Framework.BaseFrameworkBE;
@@ -16,20 +17,6 @@ namespace LordeFen.Tests.Pages
     [Collection("Controllers")]
     public class ExaminationDetailReportAndHistoryTests
     {
-        private class MemorySession : ISession
-        {
-            private readonly Dictionary<string, byte[]> store = new Dictionary<string, byte[]>();
-            public bool IsAvailable => true;
-            public string Id => "history";
-            public IEnumerable<string> Keys => store.Keys.ToList();
-            public void Clear() => store.Clear();
-            public Task CommitAsync(CancellationToken cancellationToken = default) => Task.CompletedTask;
-            public Task LoadAsync(CancellationToken cancellationToken = default) => Task.CompletedTask;
-            public void Remove(string key) => store.Remove(key);
-            public void Set(string key, byte[] value) => store[key] = value;
-            public bool TryGetValue(string key, out byte[] value) => store.TryGetValue(key, out value);
-        }
-
         private sealed class NoTempDataProvider : ITempDataProvider
         {
             public IDictionary<string, object> LoadTempData(HttpContext context) => new Dictionary<string, object>();

@@ -1,3 +1,4 @@
+using LordeFen.Tests.Web;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using LordeFen.Core;
@@ -14,20 +15,6 @@ namespace LordeFen.Tests.Pages
     [Collection("Controllers")]
     public class StoresAndAssetsReportTests
     {
-        private class MemorySession : ISession
-        {
-            private readonly Dictionary<string, byte[]> store = new Dictionary<string, byte[]>();
-            public bool IsAvailable => true;
-            public string Id => "stores";
-            public IEnumerable<string> Keys => store.Keys.ToList();
-            public void Clear() => store.Clear();
-            public Task CommitAsync(CancellationToken cancellationToken = default) => Task.CompletedTask;
-            public Task LoadAsync(CancellationToken cancellationToken = default) => Task.CompletedTask;
-            public void Remove(string key) => store.Remove(key);
-            public void Set(string key, byte[] value) => store[key] = value;
-            public bool TryGetValue(string key, out byte[] value) => store.TryGetValue(key, out value);
-        }
-
         private static void SignIn()
         {
             new SecuritySession(new HttpContextAccessor { HttpContext = new DefaultHttpContext { Session = new MemorySession() } });

@@ -1,3 +1,4 @@
+using LordeFen.Tests.Web;
 using LordeFen.SessionHelper;
 using Microsoft.AspNetCore.Http;
 using Xunit;
@@ -6,20 +7,6 @@ namespace LordeFen.Tests.SessionHelper
 {
     public class SessionWrapperTests
     {
-        private class MemorySession : ISession
-        {
-            private readonly Dictionary<string, byte[]> store = new Dictionary<string, byte[]>();
-            public bool IsAvailable => true;
-            public string Id => "test";
-            public IEnumerable<string> Keys => store.Keys.ToList();
-            public void Clear() => store.Clear();
-            public Task CommitAsync(CancellationToken cancellationToken = default) => Task.CompletedTask;
-            public Task LoadAsync(CancellationToken cancellationToken = default) => Task.CompletedTask;
-            public void Remove(string key) => store.Remove(key);
-            public void Set(string key, byte[] value) => store[key] = value;
-            public bool TryGetValue(string key, out byte[] value) => store.TryGetValue(key, out value);
-        }
-
         private static void NewSession()
         {
             DefaultHttpContext context = new DefaultHttpContext { Session = new MemorySession() };

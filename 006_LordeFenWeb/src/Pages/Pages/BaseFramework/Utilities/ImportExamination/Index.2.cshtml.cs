@@ -515,7 +515,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportExamination
             DataSet ColorVisionDs = new DataSet();
             DataSet RemarkDs = new DataSet();
 
-            var p = await objExam.GetProgramDS();
+            var p = await objExam.GetExaminationParameterList();
             ListDs = p;
             var pds = await objExam.GetParameterDS();
             TableDs = pds;
