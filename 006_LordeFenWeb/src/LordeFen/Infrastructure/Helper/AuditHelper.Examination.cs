@@ -17,4 +17,7 @@ namespace LordeFen.Infrastructure.Helper
         public static Task CreateAuditActivityLog(int OrgId, long UserId, string SessionId, int ScreenId, string Activity, long RecordSourceId, string RecordDetail, int OSType, int SourceTypeId, bool _IsEnable, bool isMobile, object _hubContext)
             => CreateAuditActivityLog(OrgId, UserId, SessionId, ScreenId, Activity, RecordSourceId, RecordDetail, OSType, SourceTypeId, _IsEnable, isMobile);
     }
+
+    // The module the audiometry export logs under; its id is not in the repository: a value below 0 matches none.
+    public enum ApplicationModule { AudiometryTest = -1 }
 }

@@ -372,7 +372,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ExportAudiometryRe
             {
                 dynamic data = JObject.Parse(Obj.ToString());
                 BusinessMaster businessMasterReq = new BusinessMaster() { BusinessGroupId = Convert.ToInt32(data.Business.ToString()) };
-                result = await commonFunction.LoadDropDownsVertical(businessMasterReq);
+                result = await commonFunction.LoadDropDownsVertical(businessMasterReq.BusinessGroupId);
             }
             catch (System.Exception ex)
             {
@@ -394,7 +394,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ExportAudiometryRe
             {
                 dynamic data = JObject.Parse(Obj.ToString());
                 BusinessMaster businessMasterReq = new BusinessMaster() { BusinessVerticalId = Convert.ToInt32(data.Business.ToString()) };
-                result = await commonFunction.LoadDropDownsEmployeeCompanyMaster(businessMasterReq);
+                result = await commonFunction.LoadDropDownsEmployeeCompanyMaster(0, businessMasterReq.BusinessVerticalId);
             }
             catch (System.Exception ex)
             {
@@ -416,7 +416,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ExportAudiometryRe
             {
                 dynamic data = JObject.Parse(Obj.ToString());
                 BusinessMaster businessMasterReq = new BusinessMaster() { BusinessVerticalId = Convert.ToInt32(data.CompanyGroup.ToString()) };
-                result = await commonFunction.LoadDropDownsEmployeeCompanyMaster(businessMasterReq);
+                result = await commonFunction.LoadDropDownsEmployeeCompanyMaster(0, businessMasterReq.BusinessVerticalId);
             }
             catch (System.Exception ex)
             {
@@ -439,7 +439,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ExportAudiometryRe
             {
                 dynamic data = JObject.Parse(Obj.ToString());
                 DepartmentMaster departmentMaster = new DepartmentMaster() { DepartmentGroupId = Convert.ToInt32(data.DepartmentGroup.ToString()) };
-                result = await commonFunction.LoadDropDownsDepartment(departmentMaster);
+                result = await commonFunction.LoadDropDownsDepartmentMaster(departmentMaster.DepartmentGroupId);
             }
             catch (System.Exception ex)
             {
@@ -459,7 +459,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ExportAudiometryRe
             {
                 dynamic data = JObject.Parse(Obj.ToString());
                 BusinessMaster businessMaster = new BusinessMaster() { BusinessFunctionId = Convert.ToInt32(data.function.ToString()) };
-                result = await commonFunction.LoadDropDownsDepartmentwithFunctionid(businessMaster);
+                result = await commonFunction.LoadDropDownsDepartmentGroup(businessMaster.BusinessFunctionId);
             }
             catch (System.Exception ex)
             {
