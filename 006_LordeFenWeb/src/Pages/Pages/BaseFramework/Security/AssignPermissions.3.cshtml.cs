@@ -91,6 +91,20 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
 
             return RedirectToPage("./AssignPermissions", routeValues: new { a = LordeFen.Core.Common.Common.Encode(ExistingRoleId.ToString()), b = LordeFen.Core.Common.Common.Encode(NewRoleId.ToString()), c = LordeFen.Core.Common.Common.Encode(UserId.ToString()), d = 3 });
         }
+        public async Task<ActionResult> OnPostResetAdminPermission()
+        {
+            try
+            {
+                await CreateOrUpdateConfiguration(SecuritySession.UserProfile.OrgId.ToString(), "Admin");
+            }
+            catch (Exception ex)
+            {
+                TempData["ErrorMessage"] = "Error on Loading data";
+                Log.Error(ex, ex.Message);
+            }
+
+            return RedirectToPage("./AssignPermissions", routeValues: new { a = LordeFen.Core.Common.Common.Encode(ExistingRoleId.ToString()), b = LordeFen.Core.Common.Common.Encode(NewRoleId.ToString()), c = LordeFen.Core.Common.Common.Encode(UserId.ToString()), d = 3 });
+        }
         public async Task CreateOrUpdateConfiguration(string OrgId, string name)
         {
             long i = Convert.ToInt64(await clConnObj.ExecuteSQLScalarAsync("[sSecurity].[pResetPortalUserPermission]", CommandType.StoredProcedure, new SqlParameter[] { clConnObj.GetSqlParam("@rOrgId", System.Data.SqlDbType.Int, OrgId), clConnObj.GetSqlParam("@rUserType", System.Data.SqlDbType.VarChar, name) }));

@@ -188,7 +188,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.ModulePermission
                 TempData["ErrorMessage"] = "Error In Saving";
                 await SearchModulePermissionList(ModulePermissionTypeId);
             }
-            return RedirectToPage("./Index", new { ModulePermissionTypeId = this.ModulePermissionTypeId });
+            return RedirectToPage("./Index", new { ModuleTypeId = this.ModulePermissionTypeId });
         }
 
         public async Task SearchModulePermissionList(int ModuleTypeId)
