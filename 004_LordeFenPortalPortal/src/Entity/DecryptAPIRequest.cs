@@ -26,6 +26,15 @@ namespace LordeFen.Portal.Portal.Entity
         {
             RolePermission = "-1";
         }
+        /// <summary>
+        /// The form the form-data controllers use ({ false, false, true }): no role list, and each field of a
+        /// posted form decrypted into a JSON body, which the actions read as they read a decrypted JSON body.
+        /// </summary>
+        public bool DecryptFormData { get; set; }
+        public DecryptAPIRequest(bool _CheckRole, bool _DecryptBody, bool _DecryptFormData) : this()
+        {
+            DecryptFormData = _DecryptFormData;
+        }
         public void OnAuthorization(AuthorizationFilterContext context)
         {
             try
@@ -72,7 +81,13 @@ namespace LordeFen.Portal.Portal.Entity
                     }
                 }
 
-                if (Authorized == true)
+                if (Authorized == true && DecryptFormData && context.HttpContext.Request.HasFormContentType)
+                {
+                    var Form = context.HttpContext.Request.Form;
+                    var PlainText = JsonConvert.SerializeObject(Form.Keys.ToDictionary(Key => Key, Key => Common.DecryptAPIString_unicode(Form[Key].ToString())));
+                    context.HttpContext.Request.Body = new MemoryStream(Encoding.UTF8.GetBytes(PlainText));
+                }
+                else if (Authorized == true)
                 {
                     using (StreamReader stream = new StreamReader(context.HttpContext.Request.Body))
                     {

@@ -164,7 +164,7 @@ namespace LordeFen.Core.Common
         }
 
         /// <summary>
-        /// Encrypts an API response (UTF-16 text) with AES; the random IV leads the Base64 result.
+        /// Encrypts an API response (UTF-16 text) with AES; the IV leads the Base64 result.
         /// </summary>
         public static string EncryptAPIData_unicode(string plainText)
         {
@@ -197,6 +197,9 @@ namespace LordeFen.Core.Common
                 return null;
             using Aes aes = Aes.Create();
             aes.Key = SHA256.HashData(Encoding.UTF8.GetBytes(EncryptionKey));
+            // A fixed IV drawn from the key, so that the same text always gives the same cipher text: the
+            // RoleId claim and header are compared as sent, and stored encrypted values are matched as parameters.
+            aes.IV = SHA256.HashData(aes.Key)[..16];
             byte[] cipher = aes.EncryptCbc(encoding.GetBytes(plainText), aes.IV);
             return Convert.ToBase64String(aes.IV.Concat(cipher).ToArray());
         }
@@ -225,15 +228,14 @@ namespace LordeFen.Core.Common
         #region Tokens and permissions
         /// <summary>
         /// Reads one claim of a JWT without validating it; "" when the token or claim is missing.
-        /// The token service writes the RoleId claim encrypted, so its value is decrypted.
+        /// The value is given as the token carries it (the RoleId claim stays encrypted, as the RoleId header is sent).
         /// </summary>
         public static string ReadClaims(string token, string claimType)
         {
             try
             {
                 JwtSecurityToken jwt = new JwtSecurityTokenHandler().ReadJwtToken(token);
-                string value = jwt.Claims.FirstOrDefault(c => c.Type == claimType)?.Value ?? "";
-                return claimType.Equals("RoleId", StringComparison.OrdinalIgnoreCase) && value != "" ? DecryptAPIString_unicode(value) : value;
+                return jwt.Claims.FirstOrDefault(c => c.Type == claimType)?.Value ?? "";
             }
             catch (Exception ex)
             {
@@ -243,11 +245,13 @@ namespace LordeFen.Core.Common
         }
 
         /// <summary>
-        /// True when the role id is one of the comma-separated role ids that an API allows.
+        /// True when the role is one of the comma-separated role ids that an API allows. The role comes
+        /// encrypted and org-scoped (IdHelper.GetIntIdForOrg), so the organisation's part is taken off.
         /// </summary>
         public static bool CheckUserPermission(string roleId, string rolePermission, string orgId)
         {
-            return CheckNullString(rolePermission).Split(',', StringSplitOptions.RemoveEmptyEntries).Contains(CheckNullString(roleId));
+            long role = CheckNullInt64(DecryptAPIString_unicode(roleId)) - IdHelper.GetIntIdForOrg(CheckNullInt(orgId), 0);
+            return CheckNullString(rolePermission).Split(',', StringSplitOptions.RemoveEmptyEntries).Contains(role.ToString());
         }
 
         /// <summary>
@@ -406,7 +410,7 @@ SELECT @q = @q + N' UNION ALL SELECT 1 FROM ' + QUOTENAME(OBJECT_SCHEMA_NAME(fc.
     + N' WHERE ' + QUOTENAME(COL_NAME(fc.parent_object_id, fc.parent_column_id)) + N' = @rId'
 FROM sys.foreign_key_columns fc WHERE fc.referenced_object_id = OBJECT_ID(@rTableName);
 IF @q = N'' SELECT 0;
-ELSE BEGIN SET @q = N'SELECT COUNT(*) FROM (' + STUFF(@q, 1, 11, N'') + N') r'; EXEC sp_executesql @q, N'@rId bigint', @rId; END";
+ELSE BEGIN SET @q = N'SELECT COUNT(*) FROM (' + STUFF(@q, 1, 11, N'') + N') r(n)'; EXEC sp_executesql @q, N'@rId bigint', @rId; END";
             clConn conn = new clConn(strConnectionString);
             object count = await conn.ExecuteSQLScalarAsync(query, CommandType.Text,
                 conn.GetSqlParam("@rTableName", SqlDbType.NVarChar, item.TableName),

@@ -28,11 +28,11 @@ namespace LordeFen.Tests.Core
         }
 
         [Fact]
-        public void Api_payloads_round_trip_and_differ_each_time()
+        public void Api_payloads_round_trip_and_the_same_text_encrypts_the_same()
         {
             string json = "{\"EmployeeName\":\"Ünal\"}";
             string first = Common.EncryptAPIData_unicode(json);
-            Assert.NotEqual(first, Common.EncryptAPIData_unicode(json));
+            Assert.Equal(first, Common.EncryptAPIData_unicode(json));
             Assert.Equal(json, Common.DecryptAPIString_unicode(first));
             Assert.Equal("True", Common.DecryptString(Common.EncryptString("True")));
         }
@@ -105,10 +105,10 @@ namespace LordeFen.Tests.Core
         }
 
         [Fact]
-        public void A_role_passes_only_when_the_api_lists_it()
+        public void An_encrypted_org_scoped_role_passes_only_when_the_api_lists_its_plain_id()
         {
-            Assert.True(Common.CheckUserPermission("2", "1,2,4,", "1"));
-            Assert.False(Common.CheckUserPermission("3", "1,2,4,", "1"));
+            Assert.True(Common.CheckUserPermission(Common.EncryptAPIData_unicode("300002"), "1,2,4,", "3"));
+            Assert.False(Common.CheckUserPermission(Common.EncryptAPIData_unicode("300003"), "1,2,4,", "3"));
         }
 
         [Fact]

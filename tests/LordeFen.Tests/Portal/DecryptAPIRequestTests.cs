@@ -35,6 +35,20 @@ namespace LordeFen.Tests.Portal
             Assert.Equal(json, new StreamReader(context.HttpContext.Request.Body).ReadToEnd());
         }
 
+        [Fact]
+        public void The_form_data_form_decrypts_each_posted_field_into_a_json_body()
+        {
+            var context = Context("");
+            context.HttpContext.Request.ContentType = "application/x-www-form-urlencoded";
+            context.HttpContext.Request.Body = new MemoryStream(Encoding.UTF8.GetBytes("Id=" + Uri.EscapeDataString(Common.EncryptAPIData_unicode("12"))
+                + "&Title=" + Uri.EscapeDataString(Common.EncryptAPIData_unicode("Fruits"))));
+
+            new DecryptAPIRequest(false, false, true).OnAuthorization(context);
+
+            Assert.Null(context.Result);
+            Assert.Equal("{\"Id\":\"12\",\"Title\":\"Fruits\"}", new StreamReader(context.HttpContext.Request.Body).ReadToEnd());
+        }
+
         [Theory]
         [InlineData(false, null, null, 401, 22, "OrgId not Found")]
         [InlineData(true, "9", null, 401, 22, "RoleId not Found")]
