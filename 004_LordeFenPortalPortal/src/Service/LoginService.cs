@@ -217,20 +217,26 @@ namespace LordeFen.Portal.Portal.Service
 
         /// <summary>
         /// 1 when changed, -201 when the existing password does not match (not checked on a reset),
-        /// 0 on failure. Both passwords come hashed.
+        /// 0 on failure. Both passwords come hashed. The change goes through [sSecurity].[pMobChangePassword] for
+        /// the user's employee code and organisation, as ForgotPasswordService changes passwords; its Res is the answer.
         /// </summary>
         public async Task<int> ChangePassword(User user, bool isReset)
         {
             try
             {
                 string sql = "if exists (select 1 from sSecurity.tUser where Id = @rUserId and (@rIsReset = 1 or LoginPassword = @rExistingPassword)) " +
-                             "begin update sSecurity.tUser set LoginPassword = @rNewPassword where Id = @rUserId select 1 end " +
-                             "else select -201";
-                return Convert.ToInt32(await clOnnObj.ExecuteSQLScalarAsync(sql, CommandType.Text,
+                             "begin declare @rEmployeeCode nvarchar(100), @rOrgId int " +
+                             "select @rEmployeeCode = e.Code, @rOrgId = u.OrgId from sSecurity.tUser u left join sHrm.tEmployeeMaster e on e.Id = u.SourceId where u.Id = @rUserId " +
+                             "exec [sSecurity].[pMobChangePassword] @rEmployeeCode = @rEmployeeCode, @rUserPassword = @rNewPassword, @rOrgId = @rOrgId end " +
+                             "else select -201 as Res";
+                var dataSet = await clOnnObj.getDataSetAsync(sql, CommandType.Text, new SqlParameter[]
+                {
                     clOnnObj.GetSqlParam("@rUserId", SqlDbType.BigInt, user.Id.ToString()),
                     clOnnObj.GetSqlParam("@rIsReset", SqlDbType.Bit, isReset.ToString()),
                     clOnnObj.GetSqlParam("@rExistingPassword", SqlDbType.NVarChar, user.ExistingPassword ?? ""),
-                    clOnnObj.GetSqlParam("@rNewPassword", SqlDbType.NVarChar, user.NewPassword)));
+                    clOnnObj.GetSqlParam("@rNewPassword", SqlDbType.NVarChar, user.NewPassword)
+                });
+                return Common.CheckDsIsNull(dataSet) ? Convert.ToInt32(dataSet.Tables[0].Rows[0]["Res"]) : 0;
             }
             catch (Exception ex)
             {

@@ -59,6 +59,7 @@ namespace LordeFen.Infrastructure.Application.MasterBL
             catch (Exception Exp)
             {
                 Log.Error(Exp, Exp.Message);
+                return -1;
             }
             return Result;
         }
@@ -117,6 +118,7 @@ namespace LordeFen.Infrastructure.Application.MasterBL
             catch (Exception Exp)
             {
                 Log.Error(Exp, Exp.Message);
+                return -1;
             }
             return Result;
         }

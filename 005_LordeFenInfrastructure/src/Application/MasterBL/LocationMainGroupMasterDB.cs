@@ -73,6 +73,7 @@ namespace LordeFen.Infrastructure.Application.MasterBL
             catch (Exception Exp)
             {
                 Log.Error(Exp, Exp.Message);
+                return -1;
             }
             return Result;
         }

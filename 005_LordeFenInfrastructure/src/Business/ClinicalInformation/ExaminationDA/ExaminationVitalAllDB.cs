@@ -77,13 +77,23 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
         }
 
         /// <summary>
-        /// Deletes an examination document (the file and its row, as the upload configuration keeps it); answers what the procedure gives (above 0 when removed).
+        /// Deletes an examination document's row through the procedure of the upload configuration; answers the rows
+        /// the procedure gives back for the removed document (above 0 when removed).
         /// </summary>
         public int deleteDocs(int id)
         {
             string upload = Convert.ToString(Helper.ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration"));
             string procedure = upload == "Local Drive" || string.IsNullOrEmpty(upload) ? "prc_deleteDocsById" : upload == "Different Drive" ? "prc_deleteoutsideDocsById" : "prc_deleteDocsAzureById";
-            return Execute(procedure, P("@sourcetypeid", SqlDbType.VarChar, ((int)SourceType.Examination).ToString()), P("@id", SqlDbType.Int, id));
+            try
+            {
+                DataSet ds = clConnObj.getDataSet(procedure, P("@sourcetypeid", SqlDbType.VarChar, ((int)SourceType.Examination).ToString()), P("@id", SqlDbType.Int, id));
+                return ds.Tables.Count > 0 ? ds.Tables[0].Rows.Count : 0;
+            }
+            catch (Exception ex)
+            {
+                Log.Error(ex, ex.Message);
+                return 0;
+            }
         }
 
         public async Task<long> SaveDiagnosis(long ExamId, string DiagnosisRemark, string DiagnosisEng, int tStatus, int Status, int Restriction, int actRestriction, string ActualDate, string DiagnosisReason, string duration, string fitnessdate, string pendingReason, int scope, string scopeRemark)

@@ -159,7 +159,7 @@ namespace LordeFen.Infrastructure.Business.Support.HealthCheckupDA
             return await GetDataSet("[sSupport].[pDeleteDocumentFromAHCReportReviewAndExamination]",
                 clConnObj.GetSqlParam("@rProviderAppointmentId", SqlDbType.BigInt, aHCCounselling.Id.ToString()),
                 clConnObj.GetSqlParam("@rSetupId", SqlDbType.NVarChar, aHCCounselling.SetupId),
-                clConnObj.GetSqlParam("@rEmployeeCode", SqlDbType.NVarChar, aHCCounselling.EmployeeCode),
+                clConnObj.GetSqlParam("@rEmployeeId", SqlDbType.BigInt, aHCCounselling.EmployeeId.ToString()),
                 clConnObj.GetSqlParam("@rUpdatedUserId", SqlDbType.BigInt, SecuritySession.UserProfile.UserId.ToString()));
         }
 

@@ -75,18 +75,22 @@ namespace LordeFen.Infrastructure.Framework.BaseFrameworkDA.Security
 
         /// <summary>
         /// 1 when changed, -201 when the existing password does not match (not checked on a reset).
-        /// Both passwords come hashed.
+        /// Both passwords come hashed. The change goes through [sSecurity].[pMobChangePassword] for the
+        /// user's employee code and organisation, as ForgotPasswordService changes passwords; its Res is the answer.
         /// </summary>
         public async Task<long> ChangePassword(User user, bool isReset)
         {
             string sql = "if exists (select 1 from sSecurity.tUser where Id = @rUserId and (@rIsReset = 1 or LoginPassword = @rExistingPassword)) " +
-                         "begin update sSecurity.tUser set LoginPassword = @rNewPassword where Id = @rUserId select 1 end " +
-                         "else select -201";
-            return Convert.ToInt64(await clOnnObj.ExecuteSQLScalarAsync(sql, CommandType.Text,
+                         "begin declare @rEmployeeCode nvarchar(100), @rOrgId int " +
+                         "select @rEmployeeCode = e.Code, @rOrgId = u.OrgId from sSecurity.tUser u left join sHrm.tEmployeeMaster e on e.Id = u.SourceId where u.Id = @rUserId " +
+                         "exec [sSecurity].[pMobChangePassword] @rEmployeeCode = @rEmployeeCode, @rUserPassword = @rNewPassword, @rOrgId = @rOrgId end " +
+                         "else select -201 as Res";
+            DataSet ds = await clOnnObj.getDataSetAsync(sql, CommandType.Text,
                 clOnnObj.GetSqlParam("@rUserId", SqlDbType.BigInt, user.Id.ToString()),
                 clOnnObj.GetSqlParam("@rIsReset", SqlDbType.Bit, isReset.ToString()),
                 clOnnObj.GetSqlParam("@rExistingPassword", SqlDbType.NVarChar, user.ExistingPassword ?? string.Empty),
-                clOnnObj.GetSqlParam("@rNewPassword", SqlDbType.NVarChar, user.NewPassword)));
+                clOnnObj.GetSqlParam("@rNewPassword", SqlDbType.NVarChar, user.NewPassword));
+            return Common.CheckDsIsNull(ds) ? Convert.ToInt64(ds.Tables[0].Rows[0]["Res"]) : 0;
         }
 
         /// <summary>
