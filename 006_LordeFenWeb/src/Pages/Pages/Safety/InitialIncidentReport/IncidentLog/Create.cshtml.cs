@@ -176,7 +176,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.IncidentLog
                                 // posting the form again. TempData carries the message across the
                                 // redirect. The Id and type are encoded for the Update page's
                                 // query string.
-                                return RedirectToPage("./Update", new { encrId = LordeFen.Core.Common.Common.Encode(resultDictionary["Id"].ToString()), encrsafetyType = LordeFen.Core.Common.Common.Encode(InitialIncidentLog.TypeId.ToString()) });
+                                return RedirectToPage("./Update", new { id = LordeFen.Core.Common.Common.Encode(resultDictionary["Id"].ToString()), encrsafetyType = LordeFen.Core.Common.Common.Encode(InitialIncidentLog.TypeId.ToString()) });
                             }
                             else if (resultDictionary["Id"].ToString() == "2")
                             {

@@ -125,7 +125,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.RootCauseValidat
                             }
                             else
                             {
-                                return RedirectToPage("./Update", new { Reference = LordeFen.Core.Common.Common.Encode(rootValidationId.ToString()) });
+                                return RedirectToPage("./Update", new { id = LordeFen.Core.Common.Common.Encode(rootValidationId.ToString()) });
                             }
                         }
                         if (Convert.ToInt32(response["Id"].ToString()) < 0)
