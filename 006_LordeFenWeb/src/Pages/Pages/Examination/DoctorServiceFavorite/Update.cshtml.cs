@@ -156,5 +156,17 @@ namespace LordeFen.Web.Pages.Pages.Examination.DoctorServiceFavorite
             catch (Exception ex) { Serilog.Log.Error(ex, ex.Message); }
             return new JsonResult(Result);
         }
+        public async Task<JsonResult> OnPostDelete(int Id)
+        {
+            int Result = await new LordeFen.Infrastructure.Framework.UtilityDA.CommonUtilityDB(strConnectionString).DeleteRecord(SecuritySession.UserProfile.OrgId, Id, "sExamination.tDoctorServiceFavorite");
+            var jsonResponse = new
+            {
+                Status = Result == 1 ? "OK" : "Error",
+                Message = Result == 1 ? "Deleted Successfully" : Result == -101 ? "Record referred can not be deleted" : "Error on Deletion",
+                TotalRows = Result
+            };
+
+            return new JsonResult(jsonResponse);
+        }
     }
 }

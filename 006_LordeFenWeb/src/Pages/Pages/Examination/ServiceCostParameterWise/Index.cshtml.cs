@@ -194,7 +194,10 @@ namespace LordeFen.Web.Pages.Pages.Examination.ServiceCostParameterWise
             else if (Request.Form["Apply"].Count > 0)
             {
                 BindDropDownList();
-                await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)ClinicalInformationScreenId.Examination.ServiceCostParameterWise, "Apply", 0, "", 3, 2023, false, false, null);
+                if (SaveCal())
+                {
+                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)ClinicalInformationScreenId.Examination.ServiceCostParameterWise, "Apply", 0, "", 3, 2023, false, false, null);
+                }
                 IsViewCostTab = true;
                 return Page();
             }
