@@ -108,9 +108,9 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.TestSetup
                 }
                 else
                 {
-                    _NumericSetupList.Clear();
-                    _ListSetupList.Clear();
-                    _ParameterList.Clear();
+                    _NumericSetupList?.Clear();
+                    _ListSetupList?.Clear();
+                    _ParameterList?.Clear();
 
                     if (IsSetOrder == false)
                     {
@@ -142,7 +142,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.TestSetup
 
                         else
                         {
-                            _ParameterList.Clear();
+                            _ParameterList?.Clear();
                         }
 
                     }
@@ -157,7 +157,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.TestSetup
         }
         private async Task<IActionResult> GetnumericSetupList()
         {
-            _NumericSetupList.Clear();
+            _NumericSetupList?.Clear();
             List<TestParameterDetail> _result = await ExaminationSetupDBObj.GetNumericSetupList(
                 LordeFen.Core.Common.Common.CheckNullInt(TestId), SecuritySession.UserProfile.OrgId, IsNormal);
             _NumericSetupList = _result;
@@ -174,7 +174,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.TestSetup
         }
         private async Task<IActionResult> GetTestListSetupList()
         {
-            _ListSetupList.Clear();
+            _ListSetupList?.Clear();
             List<TestParameter> _result = await ExaminationSetupDBObj.GetTestListSetupList(
                 LordeFen.Core.Common.Common.CheckNullInt(TestId), SecuritySession.UserProfile.OrgId);
             _ListSetupList = _result;
@@ -190,7 +190,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.TestSetup
         }
         private async Task<IActionResult> GetTestParameterOrderIndexGet()
         {
-            _ParameterList.Clear();
+            _ParameterList?.Clear();
             List<TestParameterDetail> _result = await ExaminationSetupDBObj.GetTestParameterOrderIndex(
                 LordeFen.Core.Common.Common.CheckNullInt(TestId));
             _ParameterList = _result;
