@@ -3,18 +3,11 @@ using System.Text;
 using LordeFen.Core;
 using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.SessionHelper;
 using LordeFen.Tests.Web;
 using LordeFen.Web.Middleware;
-using Microsoft.AspNetCore.Http;
-using Microsoft.AspNetCore.Session;
-using Microsoft.AspNetCore.TestHost;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Options;
 using Newtonsoft.Json;
-using Serilog;
-using Serilog.Core;
-using Serilog.Events;
 using Xunit;
 
 namespace LordeFen.Tests.Controllers
@@ -46,9 +39,8 @@ namespace LordeFen.Tests.Controllers
             request.Headers.Add("RoleId", Common.EncryptAPIData_unicode(accessTypeId));
             request.Headers.Add("Authorization", "Bearer " + token);
             // The web client calls the API in the session of its sign-in, which holds the user's profile.
-            var client = factory.WithWebHostBuilder(b => b.ConfigureTestServices(s => s.AddSingleton<ISessionStore>(new SignedInSessionStore()))).CreateClient();
-            var errors = new ErrorSink();
-            Log.Logger = new LoggerConfiguration().WriteTo.Sink(errors).CreateLogger();
+            var client = new SignedInSessionStore(new LoggedInUser { OrgId = 1, LocationId = 1 }).Client(factory);
+            var errors = ErrorSink.Capture();
             var response = await client.SendAsync(request);
 
             Assert.Equal(status, response.StatusCode);
@@ -56,22 +48,6 @@ namespace LordeFen.Tests.Controllers
                 && e.Exception.StackTrace.Contains("clConn.ExecuteSQLScalarAsync")));
             if (status != HttpStatusCode.OK)
                 Assert.Contains("Access denied", await response.Content.ReadAsStringAsync());
-        }
-
-        private sealed class SignedInSessionStore : ISessionStore
-        {
-            public ISession Create(string sessionKey, TimeSpan idleTimeout, TimeSpan ioTimeout, Func<bool> tryEstablishSession, bool isNewSessionKey)
-            {
-                var session = new MemorySession();
-                session.SetObject("Security_UserProfile", new LoggedInUser { OrgId = 1, LocationId = 1 });
-                return session;
-            }
-        }
-
-        private sealed class ErrorSink : ILogEventSink
-        {
-            public List<LogEvent> Events { get; } = new();
-            public void Emit(LogEvent logEvent) { lock (Events) Events.Add(logEvent); }
         }
     }
 }

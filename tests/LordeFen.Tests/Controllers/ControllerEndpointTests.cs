@@ -11,9 +11,6 @@ using Microsoft.AspNetCore.Routing;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Options;
 using Newtonsoft.Json;
-using Serilog;
-using Serilog.Core;
-using Serilog.Events;
 using Xunit;
 
 namespace LordeFen.Tests.Controllers
@@ -98,8 +95,7 @@ namespace LordeFen.Tests.Controllers
             };
             request.Headers.Add("OrgId", "1");
             request.Headers.Add("Authorization", "Bearer " + token);
-            var errors = new ErrorSink();
-            Log.Logger = new LoggerConfiguration().WriteTo.Sink(errors).CreateLogger();
+            var errors = ErrorSink.Capture();
 
             var response = await client.SendAsync(request);
             var body = JsonConvert.DeserializeObject<Dictionary<string, object>>(await response.Content.ReadAsStringAsync());
@@ -107,16 +103,10 @@ namespace LordeFen.Tests.Controllers
 
             Assert.Equal(HttpStatusCode.OK, response.StatusCode);
             Assert.Equal("Please try again", body["StatusMessage"]);
-            Assert.Contains(errors.Events, e => e.Exception?.StackTrace?.Contains("EmployeeSearchViewDB.BindEmployeeDetails") == true);
+            Assert.True(errors.Reached("EmployeeSearchViewDB.BindEmployeeDetails"));
         }
 
         private static StringContent EncryptedBody(string json) =>
             new StringContent(JsonConvert.SerializeObject(Common.EncryptAPIData_unicode(json)), Encoding.UTF8, "application/json");
-
-        private sealed class ErrorSink : ILogEventSink
-        {
-            public List<LogEvent> Events { get; } = new();
-            public void Emit(LogEvent logEvent) { lock (Events) Events.Add(logEvent); }
-        }
     }
 }
