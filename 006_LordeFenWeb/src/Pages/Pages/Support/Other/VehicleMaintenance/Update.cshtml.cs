@@ -267,7 +267,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.VehicleMaintenance
 
             }
 
-            return RedirectToPage("./Update", "", new { Id = hdnDetailHiddenField, hdnNavId = hdnNavId });
+            return RedirectToPage("./Update", "", new { Id = LordeFen.Core.Common.Common.Encode(hdnDetailHiddenField.ToString()), hdnNavId = hdnNavId });
 
         }
 
