@@ -244,7 +244,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Claim.PolicyMaster
                     if (IsReferedRecord)
                     {
                         TempData["ErrorMessage"] = "Referred record can not be InActive";
-                        return RedirectToPage("./Update", "", new { Id = Id, hdnNavId = hdnNavId });
+                        return RedirectToPage("./Update", "", new { Id = LordeFen.Core.Common.Common.Encode(Id), hdnNavId = hdnNavId });
                     }
                 }
                
