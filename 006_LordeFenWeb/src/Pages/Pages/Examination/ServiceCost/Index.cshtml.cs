@@ -155,9 +155,9 @@ namespace LordeFen.Web.Pages.Pages.Examination.ServiceCost
                 return new ServiceCostDB(strConnectionString);
             }
         }
-        public void OnGet()
+        public async Task OnGet()
         {
-            BindDropDownList();
+            await BindDropDownList();
         }
         public async Task<IActionResult> OnPost()
         {
@@ -165,7 +165,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ServiceCost
             {
 
                 IsViewCostTab = false;
-                BindDropDownList();
+                await BindDropDownList();
 
                 var result = await SaveData();
                 if (result)
@@ -178,7 +178,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ServiceCost
             {
                 if (Request.Form["Apply"].Count > 0)
                 {
-                    BindDropDownList();
+                    await BindDropDownList();
                     if (SaveCal())
                     {
                         await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)ClinicalInformationScreenId.Examination.ServiceCost, "Apply", 0, "", (int)PermissionType.Save, 2023, false, false);
@@ -195,7 +195,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ServiceCost
                         ModelState.Clear();
                     }
                     IsViewCostTab = false;
-                    BindDropDownList();
+                    await BindDropDownList();
                     return Page();
                 }
             }
@@ -602,7 +602,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ServiceCost
             List<ServiceItem> LstServiceItemList = SessionHelper.OrderEntrySession.TestItemMaster_TestItemDataList;
             LstServiceItemData = LstServiceItemList;
         }
-        public async void BindDropDownList()
+        public async Task BindDropDownList()
         {
 
             ddlSCMainType = await _commonController.ExaminationMainTypeMasterGet(false, "0,1,2,3,4,5,6,7,9");

@@ -171,16 +171,16 @@ namespace LordeFen.Web.Pages.Pages.Examination.ServiceCostParameterWise
             }
         }
 
-        public void OnGet()
+        public async Task OnGet()
         {
-            BindDropDownList();
+            await BindDropDownList();
         }
         public async Task<IActionResult> OnPost()
         {
             if (Request.Form["Save"].Count > 0)
             {
                 IsViewCostTab = false;
-                BindDropDownList();
+                await BindDropDownList();
                 var data = await SaveData();
                 if (data)
                 {
@@ -193,7 +193,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ServiceCostParameterWise
             }
             else if (Request.Form["Apply"].Count > 0)
             {
-                BindDropDownList();
+                await BindDropDownList();
                 if (SaveCal())
                 {
                     await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)ClinicalInformationScreenId.Examination.ServiceCostParameterWise, "Apply", 0, "", 3, 2023, false, false, null);
@@ -210,7 +210,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ServiceCostParameterWise
                     ModelState.Clear();
                 }
                 IsViewCostTab = false;
-                BindDropDownList();
+                await BindDropDownList();
                 return Page();
             }
         }
@@ -662,7 +662,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ServiceCostParameterWise
             LstServiceItemData = LstOvAllServiceTestItem;
         }
 
-        public async void BindDropDownList()
+        public async Task BindDropDownList()
         {
             ddlSCMainType = await BindMainTypeDropDownList();
             ddlFromMainType = await BindMainTypeDropDownList();
