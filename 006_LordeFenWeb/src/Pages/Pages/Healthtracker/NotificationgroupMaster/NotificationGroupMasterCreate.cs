@@ -185,7 +185,9 @@ namespace LordeFen.Web.Pages.Pages.HealthTracker.NotificationgroupMaster
 		{
 			try
 			{
-				await _common.SearchData(notificationGroupMasterEntities);
+				var common = _common;
+				await common.SearchData(notificationGroupMasterEntities);
+				Notificationentity = common.NotificationResult;
 			}
 			catch (Exception ex)
 			{
@@ -200,7 +202,9 @@ namespace LordeFen.Web.Pages.Pages.HealthTracker.NotificationgroupMaster
 				// strings.
 				notificationGroupMasterEntities.Code = Code ?? "";
 				notificationGroupMasterEntities.Title = Title ?? "";
-				await _common.SearchData(notificationGroupMasterEntities);
+				var common = _common;
+				await common.SearchData(notificationGroupMasterEntities);
+				Notificationentity = common.NotificationResult;
 			}
 			catch (Exception ex)
 			{
