@@ -174,6 +174,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.EntryScreen
                 entity_id = LordeFen.Core.Common.Common.Encode(entity_id),
                 emp_id = LordeFen.Core.Common.Common.Encode(emp_id),
                 emp_code = LordeFen.Core.Common.Common.Encode(emp_code),
+                designation_id = LordeFen.Core.Common.Common.Encode(DesignationId),
                 hdnNavId = hdnNavId
             });
 
