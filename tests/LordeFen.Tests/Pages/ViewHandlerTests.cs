@@ -1,6 +1,7 @@
 using System.Reflection;
 using System.Text.RegularExpressions;
 using LordeFen.Tests.Web;
+using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Razor.Hosting;
 using Xunit;
 
@@ -8,22 +9,28 @@ namespace LordeFen.Tests.Pages
 {
     public class ViewHandlerTests
     {
+        /// <summary>The folders whose views call every JSON-body handler of their page models.</summary>
+        private static readonly string[] ScriptedFolders = { "/Pages/Pages/Examination/ReportCriteria/DiagnosisReportCriteria/" };
+
+        private static Dictionary<string, Type> BuiltPages() => new RazorCompiledItemLoader().LoadItems(typeof(LordeFen.Web.Startup).Assembly)
+            .Where(i => i.Kind == "mvc.1.0.razor-page" && i.Identifier.StartsWith("/Pages/Pages/"))
+            .ToDictionary(i => i.Identifier, i => i.Type.GetProperty("Model", BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly)?.PropertyType, StringComparer.OrdinalIgnoreCase);
+
         /// <summary>
-        /// Every handler that a built view names (asp-page-handler, or ?handler= in a link), on its own page or on the
-        /// page its asp-page names, is a handler method of that page's model; otherwise its button or link does nothing.
+        /// Every handler that a built view names (asp-page-handler, data-handler for the shared script, or ?handler= in a
+        /// link), on its own page or on the page its asp-page names, is a handler method of that page's model; otherwise
+        /// its button, control or link does nothing.
         /// </summary>
         [Fact]
         public void Every_handler_a_built_view_names_is_a_handler_of_its_page_model()
         {
-            var pages = new RazorCompiledItemLoader().LoadItems(typeof(LordeFen.Web.Startup).Assembly)
-                .Where(i => i.Kind == "mvc.1.0.razor-page" && i.Identifier.StartsWith("/Pages/Pages/"))
-                .ToDictionary(i => i.Identifier, i => i.Type.GetProperty("Model", BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly)?.PropertyType, StringComparer.OrdinalIgnoreCase);
+            var pages = BuiltPages();
             var missing = new List<string>();
             foreach (var (identifier, model) in pages)
             {
                 string view = File.ReadAllText(WebStartFactory.ContentRoot + identifier);
                 string folder = identifier.Substring(0, identifier.LastIndexOf('/'));
-                foreach (Match tag in Regex.Matches(view, "<[a-z]+[^<>]*?(?:asp-page-handler=\"(?<h>\\w+)\"|[?&]handler=(?<h>\\w+))[^<>]*>", RegexOptions.IgnoreCase))
+                foreach (Match tag in Regex.Matches(view, "<[a-z]+[^<>]*?(?:asp-page-handler=\"(?<h>\\w+)\"|data-handler=\"(?<h>\\w+)\"|[?&]handler=(?<h>\\w+))[^<>]*>", RegexOptions.IgnoreCase))
                 {
                     string handler = tag.Groups["h"].Value;
                     var target = Regex.Match(tag.Value, "asp-page=\"([^\"@]+)\"");
@@ -41,6 +48,27 @@ namespace LordeFen.Tests.Pages
 
             Assert.NotEmpty(pages);
             Assert.True(missing.Count == 0, "Named with no handler: " + string.Join(", ", missing.Distinct()));
+        }
+
+        /// <summary>
+        /// In the folders whose screens have their script, every handler of a built page model that takes a JSON body
+        /// ([FromBody]) is named by a data-handler of its view; otherwise no user can reach it.
+        /// </summary>
+        [Fact]
+        public void Every_json_handler_is_called_from_its_view()
+        {
+            var missing = new List<string>();
+            foreach (var (identifier, model) in BuiltPages().Where(p => p.Value != null && ScriptedFolders.Any(f => p.Key.StartsWith(f, StringComparison.OrdinalIgnoreCase))))
+            {
+                var named = Regex.Matches(File.ReadAllText(WebStartFactory.ContentRoot + identifier), "data-handler=\"(\\w+)\"").Select(m => m.Groups[1].Value.ToLowerInvariant()).ToHashSet();
+                foreach (var method in model.GetMethods(BindingFlags.Public | BindingFlags.Instance))
+                {
+                    var handler = Regex.Match(method.Name, "^On(?:Get|Post)(\\w*?)(?:Async)?$", RegexOptions.IgnoreCase);
+                    if (handler.Success && method.GetParameters().Any(p => p.IsDefined(typeof(FromBodyAttribute))) && !named.Contains(handler.Groups[1].Value.ToLowerInvariant()))
+                        missing.Add(identifier + ": " + handler.Groups[1].Value);
+                }
+            }
+            Assert.True(missing.Count == 0, "JSON handlers no view calls: " + string.Join(", ", missing.Distinct()));
         }
     }
 }

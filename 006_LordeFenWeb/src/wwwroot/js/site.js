@@ -1,0 +1,260 @@
+// The screens' shared script, loaded by Pages/Pages/Shared/_Layout.cshtml (plain JavaScript, no library).
+//
+// 1. An input marked data-encrypt (the login's password) is encrypted before its form posts, in
+//    Common.Encrypt's scheme, so that Common.DecryptStringAES gives back what was typed.
+// 2. A control marked data-handler="Name" calls the page's JSON handler OnPostName (?handler=Name of
+//    the page), with the form's antiforgery token in the RequestVerificationToken header:
+//    - when: a button or link on click, any other control on change; data-on="load" when the page
+//      opens, or names another event; data-from="Field" when that field (id or name) changes, for a
+//      second handler of one select (the control is then a hidden input without a name);
+//    - the body: the named fields of the control's form as one JSON object (a checkbox true/false, a
+//      multiple select a list, every other value as its text); a field with data-key="K" goes under K
+//      too, and the control's own value (or its data-from field's) goes under its data-key last; the fields inside an element data-rows="Key" go as the list Key, one object a row (each
+//      data-row element, else each table row), named without their "List[i]." prefix; a control inside
+//      a data-row also sends its own row's fields; data-body="Key" sends the member Key alone;
+//    - the answer: a link opens; each element that data-target names (ids or names, space-separated)
+//      shows it, or its member that the element's data-field names: a select takes a value/text list
+//      as its options, a checkbox a true/false, another input a value, any other element a record
+//      list as a table, its messages (Message, ErrorMessage, Tempvalue...), or shows itself for true;
+//      with no target it is shown after the control.
+(function (global) {
+    'use strict';
+
+    // Common.Encrypt: AES-CBC with PKCS#7 padding; the key is SHA-256 of the key text, the IV the first
+    // 16 bytes of SHA-256 of the key; the result is Base64 of IV + cipher text (UTF-8 plain text).
+    var encryptionKey = 'YOUR_ENCRYPTION_KEY';
+
+    async function encryptString(plainText) {
+        var subtle = global.crypto.subtle;
+        var keyBytes = new Uint8Array(await subtle.digest('SHA-256', new TextEncoder().encode(encryptionKey)));
+        var iv = new Uint8Array(await subtle.digest('SHA-256', keyBytes)).slice(0, 16);
+        var key = await subtle.importKey('raw', keyBytes, { name: 'AES-CBC' }, false, ['encrypt']);
+        var cipher = new Uint8Array(await subtle.encrypt({ name: 'AES-CBC', iv: iv }, key, new TextEncoder().encode(plainText)));
+        var text = '';
+        iv.forEach(function (b) { text += String.fromCharCode(b); });
+        cipher.forEach(function (b) { text += String.fromCharCode(b); });
+        return global.btoa(text);
+    }
+    global.encryptString = encryptString;
+
+    if (typeof global.document === 'undefined') return;
+    var document = global.document;
+
+    document.addEventListener('submit', function (event) {
+        var form = event.target;
+        var inputs = form.querySelectorAll('input[data-encrypt]');
+        if (!inputs.length || form.dataset.encrypted === 'true') return;
+        event.preventDefault();
+        Promise.all(Array.prototype.map.call(inputs, function (input) {
+            return input.value ? encryptString(input.value).then(function (cipher) { input.value = cipher; }) : null;
+        })).then(function () {
+            form.dataset.encrypted = 'true';
+            form.requestSubmit(event.submitter);
+        });
+    }, true);
+
+    function fieldValue(el) {
+        if (el.type === 'checkbox') return el.checked;
+        if (el.tagName === 'SELECT' && el.multiple) {
+            return Array.prototype.filter.call(el.options, function (o) { return o.selected; }).map(function (o) { return o.value; });
+        }
+        return el.value;
+    }
+
+    // The named fields as one object: the hidden "false" that asp-for writes after a checkbox is left out.
+    function collect(fields, keyOf) {
+        var body = {}, checkboxes = {};
+        fields.forEach(function (el) {
+            var name = el.name;
+            if (!name || name === '__RequestVerificationToken' || /^(file|submit|button|reset|image)$/.test(el.type)) return;
+            if ((el.type === 'radio' && !el.checked) || (el.type === 'hidden' && checkboxes[name])) return;
+            if (el.type === 'checkbox') checkboxes[name] = true;
+            var value = fieldValue(el);
+            body[keyOf(name)] = value;
+            if (el.dataset.key) body[el.dataset.key] = value;
+        });
+        return body;
+    }
+
+    function fieldsOf(scope) {
+        return Array.prototype.slice.call(scope.querySelectorAll('input,select,textarea'));
+    }
+
+    function rowKey(name) {
+        return name.replace(/^.*\]\./, '');
+    }
+
+    function rowsOf(grid) {
+        var rows = grid.querySelectorAll('[data-row]');
+        if (!rows.length) rows = grid.querySelectorAll('tr');
+        return Array.prototype.filter.call(rows, function (row) { return row.querySelector('[name]'); })
+            .map(function (row) { return collect(fieldsOf(row), rowKey); });
+    }
+
+    function bodyOf(control) {
+        var scope = control.form || control.closest('form') || document;
+        var body = collect(fieldsOf(scope).filter(function (el) { return !el.closest('[data-rows]'); }), function (name) { return name; });
+        scope.querySelectorAll('[data-rows]').forEach(function (grid) { body[grid.dataset.rows] = rowsOf(grid); });
+        var row = control.closest('[data-row]');
+        if (row) Object.assign(body, collect(fieldsOf(row), rowKey));
+        var source = control.dataset.from ? fieldNamed(control.dataset.from) : control;
+        if (control.dataset.key && source) body[control.dataset.key] = isClicked(source) ? source.getAttribute('value') : fieldValue(source);
+        return control.dataset.body ? body[control.dataset.body] : body;
+    }
+
+    function fieldNamed(idOrName) {
+        return document.getElementById(idOrName) || document.getElementsByName(idOrName)[0];
+    }
+
+    function member(answer, name) {
+        if (!answer || typeof answer !== 'object' || Array.isArray(answer)) return answer;
+        var key = Object.keys(answer).filter(function (k) { return k.toLowerCase() === name.toLowerCase(); })[0];
+        return key === undefined ? undefined : answer[key];
+    }
+
+    function messagesOf(answer) {
+        return Object.keys(answer).filter(function (k) {
+            var v = answer[k];
+            return /message|msg|tempvalue/i.test(k) && typeof v === 'string' && v.trim() !== '' && isNaN(Number(v));
+        }).map(function (k) { return answer[k]; });
+    }
+
+    function cellText(value) {
+        return value === null || value === undefined ? '' : typeof value === 'object' ? JSON.stringify(value) : String(value);
+    }
+
+    function table(records) {
+        var result = document.createElement('table');
+        result.className = 'table table-bordered';
+        var columns = [];
+        records.forEach(function (r) { Object.keys(r).forEach(function (k) { if (columns.indexOf(k) < 0) columns.push(k); }); });
+        var head = result.createTHead().insertRow();
+        columns.forEach(function (c) { head.appendChild(document.createElement('th')).textContent = c; });
+        var body = result.createTBody();
+        records.forEach(function (r) {
+            var row = body.insertRow();
+            columns.forEach(function (c) { row.insertCell().textContent = cellText(r[c]); });
+        });
+        return result;
+    }
+
+    function fillSelect(select, items) {
+        var first = select.options[0];
+        var keep = first && (first.value === '' || first.value === '0') ? first : null;
+        select.innerHTML = '';
+        if (keep) select.appendChild(keep);
+        (Array.isArray(items) ? items : []).forEach(function (item) {
+            var option = document.createElement('option');
+            if (item && typeof item === 'object') {
+                var keys = Object.keys(item);
+                var value = member(item, 'value'), text = member(item, 'text');
+                option.value = cellText(value !== undefined ? value : item[keys[0]]);
+                option.textContent = cellText(text !== undefined ? text : item[keys[1] || keys[0]]);
+            } else {
+                option.value = option.textContent = cellText(item);
+            }
+            select.appendChild(option);
+        });
+    }
+
+    function show(place, answer) {
+        if (place.tagName === 'SELECT') {
+            if (Array.isArray(answer) || answer === '' || answer === null) fillSelect(place, answer);
+            else place.value = cellText(answer);
+        } else if (place.type === 'checkbox') {
+            place.checked = answer === true || answer === 'true';
+        } else if (/^(INPUT|TEXTAREA)$/.test(place.tagName)) {
+            place.value = cellText(answer);
+        } else if (typeof answer === 'boolean') {
+            place.hidden = !answer;
+        } else if (Array.isArray(answer)) {
+            place.innerHTML = '';
+            if (answer.length && answer.every(function (r) { return r && typeof r === 'object'; })) place.appendChild(table(answer));
+            else place.textContent = answer.map(cellText).join(', ');
+        } else if (answer && typeof answer === 'object') {
+            var messages = messagesOf(answer);
+            place.innerHTML = '';
+            if (messages.length) place.textContent = messages.join(' ');
+            else place.appendChild(table([answer]));
+        } else {
+            place.textContent = cellText(answer);
+        }
+    }
+
+    function placesOf(control) {
+        var places = (control.dataset.target || '').split(/\s+/).filter(Boolean).map(fieldNamed).filter(Boolean);
+        if (places.length) return places;
+        if (!control.answerPlace) {
+            control.answerPlace = document.createElement('div');
+            control.answerPlace.className = 'handler-answer';
+            control.insertAdjacentElement('afterend', control.answerPlace);
+        }
+        return [control.answerPlace];
+    }
+
+    function parse(text) {
+        try { return JSON.parse(text); } catch (e) { return text; }
+    }
+
+    async function callHandler(control) {
+        var url = new URL(global.location.href);
+        url.searchParams.set('handler', control.dataset.handler);
+        var scope = control.form || control.closest('form') || document;
+        var token = scope.querySelector('input[name="__RequestVerificationToken"]') || document.querySelector('input[name="__RequestVerificationToken"]');
+        var body = bodyOf(control);
+        var response = await global.fetch(url.toString(), {
+            method: 'POST',
+            headers: { 'Content-Type': 'application/json', 'RequestVerificationToken': token ? token.value : '' },
+            body: JSON.stringify(body === undefined ? null : body)
+        });
+        var text = await response.text();
+        if (response.redirected) {
+            global.location.assign(response.url);
+            return;
+        }
+        if (!response.ok) {
+            placesOf(control).forEach(function (place) { show(place, 'Request failed (' + response.status + ')'); });
+            return;
+        }
+        if (/text\/html/.test(response.headers.get('Content-Type') || '')) {
+            document.open();
+            document.write(text);
+            document.close();
+            return;
+        }
+        var answer = parse(text);
+        if (typeof answer === 'string') answer = parse(answer);
+        if (typeof answer === 'string' && /^(https?:\/\/|\/)/i.test(answer)) {
+            if (!global.open(answer, '_blank')) global.location.assign(answer);
+            return;
+        }
+        placesOf(control).forEach(function (place) {
+            show(place, place.dataset.field ? member(answer, place.dataset.field) : answer);
+        });
+    }
+    global.callHandler = callHandler;
+
+    function isClicked(el) {
+        return /^(BUTTON|A)$/.test(el.tagName) || /^(button|submit|image)$/.test(el.type);
+    }
+
+    function listen(event) {
+        var field = event.target;
+        if (event.type === 'change' && (field.id || field.name)) {
+            document.querySelectorAll('[data-handler][data-from]').forEach(function (control) {
+                if (control.dataset.from === field.id || control.dataset.from === field.name) callHandler(control);
+            });
+        }
+        var control = field.closest && field.closest('[data-handler]');
+        if (!control || control.dataset.from) return;
+        var on = control.dataset.on || (isClicked(control) ? 'click' : 'change');
+        if (on !== event.type) return;
+        if (event.type === 'click') event.preventDefault();
+        callHandler(control);
+    }
+
+    ['click', 'change', 'input'].forEach(function (type) { document.addEventListener(type, listen); });
+    document.addEventListener('DOMContentLoaded', function () {
+        document.querySelectorAll('[data-handler][data-on="load"]').forEach(function (control) { callHandler(control); });
+    });
+})(typeof window !== 'undefined' ? window : globalThis);

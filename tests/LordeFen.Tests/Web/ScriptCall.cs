@@ -1,0 +1,83 @@
+using System.Text;
+using HtmlAgilityPack;
+using Newtonsoft.Json.Linq;
+
+namespace LordeFen.Tests.Web
+{
+    /// <summary>
+    /// Sends what the screens' script (wwwroot/js/site.js) sends for a data-handler control of a rendered page:
+    /// the named fields of its form as one JSON object (a checkbox true/false, a select its chosen or first
+    /// option, a field's data-key too, the fields of a data-rows grid as that list), posted to ?handler=Name
+    /// with the form's antiforgery token in the RequestVerificationToken header.
+    /// </summary>
+    internal sealed class ScriptCall
+    {
+        private readonly HtmlDocument page = new HtmlDocument();
+
+        public ScriptCall(string html) => page.LoadHtml(html);
+
+        public string Token => System.Net.WebUtility.HtmlDecode(page.DocumentNode.SelectSingleNode("//input[@name='__RequestVerificationToken']")?.GetAttributeValue("value", ""));
+
+        /// <summary>The control that names the handler (data-handler="Name"), or null.</summary>
+        public HtmlNode Control(string handler) =>
+            page.DocumentNode.Descendants().FirstOrDefault(n => string.Equals(n.GetAttributeValue("data-handler", null), handler, StringComparison.OrdinalIgnoreCase));
+
+        public JObject Body()
+        {
+            var body = Collect(Fields(page.DocumentNode).Where(f => !f.Ancestors().Any(a => a.Attributes.Contains("data-rows"))), name => name);
+            foreach (var grid in page.DocumentNode.Descendants().Where(n => n.Attributes.Contains("data-rows")))
+            {
+                var rows = grid.Descendants().Where(n => n.Attributes.Contains("data-row")).ToList();
+                if (rows.Count == 0) rows = grid.Descendants("tr").ToList();
+                body[grid.GetAttributeValue("data-rows", "")] = new JArray(rows.Where(r => Fields(r).Any())
+                    .Select(r => Collect(Fields(r), name => name.Substring(name.LastIndexOf("].", StringComparison.Ordinal) + 1).TrimStart('.'))));
+            }
+            return body;
+        }
+
+        public Task<HttpResponseMessage> Post(HttpClient client, string url, string handler, JToken body)
+        {
+            var request = new HttpRequestMessage(HttpMethod.Post, url + (url.Contains('?') ? "&" : "?") + "handler=" + handler)
+            {
+                Content = new StringContent(body.ToString(), Encoding.UTF8, "application/json")
+            };
+            request.Headers.Add("RequestVerificationToken", Token);
+            return client.SendAsync(request);
+        }
+
+        private static IEnumerable<HtmlNode> Fields(HtmlNode scope) =>
+            scope.Descendants().Where(n => (n.Name == "input" || n.Name == "select" || n.Name == "textarea") && n.GetAttributeValue("name", "") != "");
+
+        private static JObject Collect(IEnumerable<HtmlNode> fields, Func<string, string> keyOf)
+        {
+            var body = new JObject();
+            var checkboxes = new HashSet<string>();
+            foreach (var field in fields)
+            {
+                string name = field.GetAttributeValue("name", ""), type = field.GetAttributeValue("type", "text");
+                if (name == "__RequestVerificationToken" || type is "file" or "submit" or "button" or "reset" or "image") continue;
+                if ((type == "radio" && !field.Attributes.Contains("checked")) || (type == "hidden" && checkboxes.Contains(name))) continue;
+                JToken value;
+                if (type == "checkbox")
+                {
+                    checkboxes.Add(name);
+                    value = field.Attributes.Contains("checked");
+                }
+                else if (field.Name == "select")
+                {
+                    var options = field.Descendants("option").ToList();
+                    var chosen = options.FirstOrDefault(o => o.Attributes.Contains("selected")) ?? options.FirstOrDefault();
+                    value = chosen == null ? "" : System.Net.WebUtility.HtmlDecode(chosen.GetAttributeValue("value", chosen.InnerText));
+                }
+                else
+                {
+                    value = System.Net.WebUtility.HtmlDecode(field.Name == "textarea" ? field.InnerText : field.GetAttributeValue("value", ""));
+                }
+                body[keyOf(name)] = value;
+                string key = field.GetAttributeValue("data-key", null);
+                if (key != null) body[key] = value;
+            }
+            return body;
+        }
+    }
+}
