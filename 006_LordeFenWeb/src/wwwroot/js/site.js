@@ -48,8 +48,16 @@
         Promise.all(Array.prototype.map.call(inputs, function (input) {
             return input.value ? encryptString(input.value).then(function (cipher) { input.value = cipher; }) : null;
         })).then(function () {
+            var submitter = event.submitter;
+            if (submitter && submitter.name) {
+                var pressed = document.createElement('input');
+                pressed.type = 'hidden';
+                pressed.name = submitter.name;
+                pressed.value = submitter.value;
+                form.appendChild(pressed);
+            }
             form.dataset.encrypted = 'true';
-            form.requestSubmit(event.submitter);
+            form.submit();
         });
     }, true);
 
