@@ -415,7 +415,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Hira
             var ControlMeasures = (int)formValue.ControlMeasureId == (int)ControlMeasureType.Available
                                    ? HiraSession.HiraAvailableControlMeasuresList.ToList()
                                    : HiraSession.HiraAdditionalControlMeasuresList.ToList();
-            HiraControlMeasures data = ControlMeasures.Where(x => x.Id == formValue.Id.Value).FirstOrDefault();
+            HiraControlMeasures data = ControlMeasures.Where(x => x.Id == (int)formValue.Id).FirstOrDefault();
 
             return new JsonResult(new { data = data });
         }

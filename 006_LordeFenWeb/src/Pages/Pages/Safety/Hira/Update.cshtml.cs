@@ -489,7 +489,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Hira
             {
                 list = HiraSession.HiraAdditionalControlMeasuresList.ToList();
             }
-            var obj = list.FirstOrDefault(x => x.Id == data.Id.Value);
+            var obj = list.FirstOrDefault(x => x.Id == (int)data.Id);
             return new JsonResult(new { data = obj });
         }
         public IActionResult OnPostAddTag([FromBody]object formData)
