@@ -12,7 +12,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.EmployeeHealthAnalysisHierarchy
 {
     public partial class IndexModel : MasterPageModel
     {
-        public async Task<IActionResult> OnGetEmployeeHealthAnalysisHierarchyAsync([FromBody] dynamic Obj)
+        public async Task<IActionResult> OnPostEmployeeHealthAnalysisHierarchyAsync([FromBody] dynamic Obj)
         {
             try
             {

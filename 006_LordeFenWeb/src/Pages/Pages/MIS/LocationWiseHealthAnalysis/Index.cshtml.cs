@@ -259,7 +259,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.LocationWiseHealthAnalysis
         public async Task<IActionResult> OnPostBindEmployeeHealth([FromBody] dynamic Obj)
         {
 
-            dynamic dynamicObject = Obj;
+            dynamic dynamicObject = ((Newtonsoft.Json.Linq.JObject)Obj).ToObject<Dictionary<string, object>>(); // the body is a JObject, read below as a dictionary
             // The whole posted object goes to the procedure as one string in @rFilters. The keys
             // below are also read one by one into typed parameters, so a client field name must
             // match both the key used here and what the procedure expects inside @rFilters.
@@ -312,7 +312,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.LocationWiseHealthAnalysis
         public async Task<JsonResult> OnPostgetSectorData([FromBody] dynamic Obj)
         {
             string s = clConnObj.GetToStringFromDynamicObject(Obj);
-            dynamic dynamicObject = Obj;
+            dynamic dynamicObject = ((Newtonsoft.Json.Linq.JObject)Obj).ToObject<Dictionary<string, object>>(); // the body is a JObject, read below as a dictionary
 
             try
             {
@@ -362,7 +362,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.LocationWiseHealthAnalysis
             {
                 // The full posted object goes to @rFilters, the same way as in the grid handler.
                 string Filter = clConnObj.GetToStringFromDynamicObject(Obj);
-                dynamic dynamicObject = Obj;
+                dynamic dynamicObject = ((Newtonsoft.Json.Linq.JObject)Obj).ToObject<Dictionary<string, object>>(); // the body is a JObject, read below as a dictionary
                
 
                 SqlParameter[] parms = new SqlParameter[14];
