@@ -1,0 +1,40 @@
+using System.Net;
+using LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.Tests.Web;
+using Xunit;
+
+namespace LordeFen.Tests.Pages
+{
+    [Collection("Controllers")]
+    public class MISScriptTests : IClassFixture<WebStartFactory>
+    {
+        private readonly WebStartFactory factory;
+
+        public MISScriptTests(WebStartFactory factory)
+        {
+            this.factory = factory;
+        }
+
+        /// <summary>
+        /// The location-wise health analysis, posted from its rendered filters as the script sends them for "View
+        /// Details", has every period, hierarchy and paging key its handler reads, and reaches the report's SQL call
+        /// (clConn.getDataSetAsync, which fails here for want of a SQL Server).
+        /// </summary>
+        [Fact]
+        public async Task Location_wise_view_details_sends_the_filters_to_the_analysis_query()
+        {
+            var client = new SignedInSessionStore(new LoggedInUser { OrgId = 1, UserId = 2, StoreLocationId = 1, LocationId = 1 }).Client(factory);
+            const string url = "/Pages/MIS/LocationWiseHealthAnalysis/Index";
+            var page = new ScriptCall(await (await client.GetAsync(url)).Content.ReadAsStringAsync());
+            var body = page.Body();
+            body["fromDate"] = "2026-01-01";
+            body["toDate"] = "2026-06-30";
+            var errors = ErrorSink.Capture();
+
+            var response = await page.Post(client, url, page.Control("HealthAnalysisEmployeeGet").GetAttributeValue("data-handler", ""), body);
+
+            Assert.Equal(HttpStatusCode.OK, response.StatusCode);
+            Assert.True(errors.Reached("clConn.getDataSetAsync"), string.Join(" | ", errors.Events.Select(e => e.Exception?.Message)));
+        }
+    }
+}
