@@ -30,9 +30,21 @@ namespace LordeFen.Tests.Web
                 var rows = grid.Descendants().Where(n => n.Attributes.Contains("data-row")).ToList();
                 if (rows.Count == 0) rows = grid.Descendants("tr").ToList();
                 body[grid.GetAttributeValue("data-rows", "")] = new JArray(rows.Where(r => Fields(r).Any())
-                    .Select(r => Collect(Fields(r), name => name.Substring(name.LastIndexOf("].", StringComparison.Ordinal) + 1).TrimStart('.'))));
+                    .Select(r => Collect(Fields(r), name => name.Substring(name.LastIndexOf("].", StringComparison.Ordinal) + 1).TrimStart('.')))
+                    .Where(r => r.Properties().Any(p => p.Value.Type != JTokenType.Boolean && p.Value.ToString() != "")));
             }
             return body;
+        }
+
+        /// <summary>The body for the control of the handler: its data-key and data-body applied to the form's.</summary>
+        public JToken BodyFor(string handler, JObject body)
+        {
+            var control = Control(handler);
+            string key = control.GetAttributeValue("data-key", null), members = control.GetAttributeValue("data-body", null);
+            if (key != null && control.Name != "input" && control.Name != "select") body[key] = System.Net.WebUtility.HtmlDecode(control.GetAttributeValue("value", ""));
+            if (members == null) return body;
+            var parts = members.Split(' ', StringSplitOptions.RemoveEmptyEntries).Select(m => m == "." ? body : body[m]).ToList();
+            return parts.Count == 1 ? parts[0] : new JArray(parts.Select(p => p is JArray ? p : new JArray(p)));
         }
 
         public Task<HttpResponseMessage> Post(HttpClient client, string url, string handler, JToken body)

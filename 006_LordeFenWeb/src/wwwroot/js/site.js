@@ -10,8 +10,10 @@
 //    - the body: the named fields of the control's form as one JSON object (a checkbox true/false, a
 //      multiple select a list, every other value as its text); a field with data-key="K" goes under K
 //      too, and the control's own value (or its data-from field's) goes under its data-key last; the fields inside an element data-rows="Key" go as the list Key, one object a row (each
-//      data-row element, else each table row), named without their "List[i]." prefix; a control inside
-//      a data-row also sends its own row's fields; data-body="Key" sends the member Key alone;
+//      data-row element, else each table row, a row with nothing filled in left out), named without
+//      their "List[i]." prefix; a control inside a data-row also sends its own row's fields;
+//      data-body="Key" sends the member Key alone, data-body="A B" the list [A, B] of those members
+//      as lists ("." names the form's own fields, an object goes as a list of one);
 //    - the answer: a link opens; each element that data-target names (ids or names, space-separated)
 //      shows it, or its member that the element's data-field names: a select takes a value/text list
 //      as its options, a checkbox a true/false, another input a value, any other element a record
@@ -96,7 +98,8 @@
         var rows = grid.querySelectorAll('[data-row]');
         if (!rows.length) rows = grid.querySelectorAll('tr');
         return Array.prototype.filter.call(rows, function (row) { return row.querySelector('[name]'); })
-            .map(function (row) { return collect(fieldsOf(row), rowKey); });
+            .map(function (row) { return collect(fieldsOf(row), rowKey); })
+            .filter(function (row) { return Object.keys(row).some(function (k) { return typeof row[k] !== 'boolean' && String(row[k]) !== ''; }); });
     }
 
     function bodyOf(control) {
@@ -107,7 +110,9 @@
         if (row) Object.assign(body, collect(fieldsOf(row), rowKey));
         var source = control.dataset.from ? fieldNamed(control.dataset.from) : control;
         if (control.dataset.key && source) body[control.dataset.key] = isClicked(source) ? source.getAttribute('value') : fieldValue(source);
-        return control.dataset.body ? body[control.dataset.body] : body;
+        if (!control.dataset.body) return body;
+        var members = control.dataset.body.split(/\s+/).map(function (key) { return key === '.' ? body : body[key]; });
+        return members.length === 1 ? members[0] : members.map(function (m) { return Array.isArray(m) ? m : [m]; });
     }
 
     function fieldNamed(idOrName) {
@@ -167,6 +172,7 @@
 
     function show(place, answer) {
         if (place.tagName === 'SELECT') {
+            if (answer && typeof answer === 'object' && !Array.isArray(answer)) answer = [answer];
             if (Array.isArray(answer) || answer === '' || answer === null) fillSelect(place, answer);
             else place.value = cellText(answer);
         } else if (place.type === 'checkbox') {
@@ -200,8 +206,10 @@
         return [control.answerPlace];
     }
 
+    // A JSON text, or rows joined without their brackets (clConn.DataTableToJSON), or the text itself.
     function parse(text) {
-        try { return JSON.parse(text); } catch (e) { return text; }
+        try { return JSON.parse(text); } catch (e) { }
+        try { return /^\s*\{/.test(text) ? JSON.parse('[' + text + ']') : text; } catch (e) { return text; }
     }
 
     async function callHandler(control) {
