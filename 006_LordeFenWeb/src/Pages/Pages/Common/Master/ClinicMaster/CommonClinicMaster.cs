@@ -141,9 +141,9 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.ClinicMaster
         public async Task<List<AreaEntity>> GetAreaList(dynamic data)
         {
             // Input containing "%%" returns null without querying.
-            if (data.prefixText.Contains("%%"))
+            if (((string)data.prefixText).Contains("%%"))
             {
-                data.prefixText.Replace("%%", "%");
+                ((string)data.prefixText).Replace("%%", "%");
                 return null;
             }
 
