@@ -144,7 +144,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeLSDDataUpdate
                 this.Code = jsonData["Code"].Value ?? "";
                 this.FromValue = jsonData["FromValue"].Value != "" ? Convert.ToInt64(jsonData["FromValue"].Value) : 0;
                 this.ToValue = jsonData["ToValue"].Value != "" ? Convert.ToInt64(jsonData["ToValue"].Value) : 0;
-                this.PageNumber = jsonData["PageNumber"].Value ?? 0;
+                this.PageNumber = Convert.ToInt64(jsonData["PageNumber"].Value ?? 0);
 
 
                 ds = await _Common.GetEmployeeDetails(this.DepartmentId, this.DesignationId, this.CompanyId, this.FromDate, this.ToDate, this.Code, this.PageNumber, Convert.ToInt64(this.FromValue), Convert.ToInt64(this.ToValue));
