@@ -1,0 +1,37 @@
+using LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.Tests.Web;
+using Xunit;
+
+namespace LordeFen.Tests.Pages
+{
+    [Collection("Controllers")]
+    public class AdministrationScriptTests : IClassFixture<WebStartFactory>
+    {
+        private readonly WebStartFactory factory;
+
+        public AdministrationScriptTests(WebStartFactory factory) => this.factory = factory;
+
+        /// <summary>
+        /// Archive Data's "Archive" sends the type, main type, round and dates that ArchieveExaminationDatas parses
+        /// (a missing key fails before the query), so the archive reaches its procedure call.
+        /// </summary>
+        [Fact]
+        public async Task Archive_sends_its_type_round_and_dates_to_the_archive_procedure()
+        {
+            var client = new SignedInSessionStore(new LoggedInUser { OrgId = 1, UserId = 2, StoreLocationId = 1, LocationId = 1 }).Client(factory);
+            const string url = "/Pages/Administration/ArchieveData/Index";
+            var page = new ScriptCall(await (await client.GetAsync(url)).Content.ReadAsStringAsync());
+            var body = page.Body();
+            foreach (var (key, value) in new[] { ("Type", "1"), ("MainType", "1"), ("Round", "5"), ("FromDate", "2026-01-01"), ("ToDate", "2026-01-31") })
+            {
+                Assert.True(body.ContainsKey(key), key);
+                body[key] = value;
+            }
+            var errors = ErrorSink.Capture();
+
+            await page.Post(client, url, page.Control("ArchieveExaminationDatas").GetAttributeValue("data-handler", ""), body);
+
+            Assert.Contains(errors.Events, e => e.Exception?.StackTrace is string s && s.Contains("ExecuteLongSQLScalarAsync") && s.Contains("OnPostArchieveExaminationDatas"));
+        }
+    }
+}
