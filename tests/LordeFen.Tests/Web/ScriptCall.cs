@@ -41,7 +41,9 @@ namespace LordeFen.Tests.Web
         {
             var control = Control(handler);
             string key = control.GetAttributeValue("data-key", null), members = control.GetAttributeValue("data-body", null);
-            if (key != null && control.Name != "input" && control.Name != "select") body[key] = System.Net.WebUtility.HtmlDecode(control.GetAttributeValue("value", ""));
+            if (key != null && control.Name != "input" && control.Name != "select")
+                foreach (string k in key.Split(' ', StringSplitOptions.RemoveEmptyEntries))
+                    Put(body, k, System.Net.WebUtility.HtmlDecode(control.GetAttributeValue("value", "")));
             if (members == null) return body;
             var parts = members.Split(' ', StringSplitOptions.RemoveEmptyEntries).Select(m => m == "." ? body : body[m]).ToList();
             return parts.Count == 1 ? parts[0] : new JArray(parts.Select(p => p is JArray ? p : new JArray(p)));
@@ -55,6 +57,14 @@ namespace LordeFen.Tests.Web
             };
             request.Headers.Add("RequestVerificationToken", Token);
             return client.SendAsync(request);
+        }
+
+        private static void Put(JObject body, string key, JToken value)
+        {
+            var path = key.Split('.');
+            foreach (string part in path[..^1])
+                body = body[part] as JObject ?? (JObject)(body[part] = new JObject());
+            body[path[^1]] = value;
         }
 
         private static IEnumerable<HtmlNode> Fields(HtmlNode scope) =>
@@ -86,8 +96,8 @@ namespace LordeFen.Tests.Web
                     value = System.Net.WebUtility.HtmlDecode(field.Name == "textarea" ? field.InnerText : field.GetAttributeValue("value", ""));
                 }
                 body[keyOf(name)] = value;
-                string key = field.GetAttributeValue("data-key", null);
-                if (key != null) body[key] = value;
+                foreach (string key in field.GetAttributeValue("data-key", "").Split(' ', StringSplitOptions.RemoveEmptyEntries))
+                    Put(body, key, value);
             }
             return body;
         }

@@ -9,16 +9,19 @@
 //      second handler of one select (the control is then a hidden input without a name);
 //    - the body: the named fields of the control's form as one JSON object (a checkbox true/false, a
 //      multiple select a list, every other value as its text); a field with data-key="K" goes under K
-//      too, and the control's own value (or its data-from field's) goes under its data-key last; the fields inside an element data-rows="Key" go as the list Key, one object a row (each
-//      data-row element, else each table row, a row with nothing filled in left out), named without
-//      their "List[i]." prefix; a control inside a data-row also sends its own row's fields;
-//      data-body="Key" sends the member Key alone, data-body="A B" the list [A, B] of those members
-//      as lists ("." names the form's own fields, an object goes as a list of one);
+//      too (several keys space-separated; "A.B" puts it in the member B of the object A), and the
+//      control's own value (or its data-from field's) goes under its data-key last; the fields inside
+//      an element data-rows="Key" go as the list Key, one object a row (each data-row element, else
+//      each table row, a row with nothing filled in left out), named without their "List[i]." prefix;
+//      a control inside a data-row also sends its own row's fields; data-body="Key" sends the member
+//      Key alone, data-body="A B" the list [A, B] of those members as lists ("." names the form's own
+//      fields, an object goes as a list of one);
 //    - the answer: a link opens; each element that data-target names (ids or names, space-separated)
-//      shows it, or its member that the element's data-field names: a select takes a value/text list
-//      as its options, a checkbox a true/false, another input a value, any other element a record
-//      list as a table, its messages (Message, ErrorMessage, Tempvalue...), or shows itself for true;
-//      with no target it is shown after the control.
+//      shows it, or its member that the element's data-field names ("A.B" reaches into A): a select
+//      takes a value/text list as its options, a checkbox a true/false, another input a value, any
+//      other element a record list as a table (in a data-rows grid with a field a value, so that the
+//      rows go back as its list), its messages (Message, ErrorMessage, Tempvalue...), or shows itself
+//      for true; with no target it is shown after the control.
 (function (global) {
     'use strict';
 
@@ -81,9 +84,17 @@
             if (el.type === 'checkbox') checkboxes[name] = true;
             var value = fieldValue(el);
             body[keyOf(name)] = value;
-            if (el.dataset.key) body[el.dataset.key] = value;
+            if (el.dataset.key) el.dataset.key.split(/\s+/).forEach(function (key) { put(body, key, value); });
         });
         return body;
+    }
+
+    // A key "A.B" puts the value in the member B of the object A.
+    function put(body, key, value) {
+        var path = key.split('.');
+        var last = path.pop();
+        path.forEach(function (part) { body = body[part] && typeof body[part] === 'object' ? body[part] : (body[part] = {}); });
+        body[last] = value;
     }
 
     function fieldsOf(scope) {
@@ -109,7 +120,9 @@
         var row = control.closest('[data-row]');
         if (row) Object.assign(body, collect(fieldsOf(row), rowKey));
         var source = control.dataset.from ? fieldNamed(control.dataset.from) : control;
-        if (control.dataset.key && source) body[control.dataset.key] = isClicked(source) ? source.getAttribute('value') : fieldValue(source);
+        if (control.dataset.key && source) control.dataset.key.split(/\s+/).forEach(function (key) {
+            put(body, key, isClicked(source) ? source.getAttribute('value') : fieldValue(source));
+        });
         if (!control.dataset.body) return body;
         var members = control.dataset.body.split(/\s+/).map(function (key) { return key === '.' ? body : body[key]; });
         return members.length === 1 ? members[0] : members.map(function (m) { return Array.isArray(m) ? m : [m]; });
@@ -119,10 +132,13 @@
         return document.getElementById(idOrName) || document.getElementsByName(idOrName)[0];
     }
 
+    // The member of an object answer by name, whatever its case ("A.B": the member B of its member A).
     function member(answer, name) {
-        if (!answer || typeof answer !== 'object' || Array.isArray(answer)) return answer;
-        var key = Object.keys(answer).filter(function (k) { return k.toLowerCase() === name.toLowerCase(); })[0];
-        return key === undefined ? undefined : answer[key];
+        return name.split('.').reduce(function (value, part) {
+            if (!value || typeof value !== 'object' || Array.isArray(value)) return value === answer ? answer : undefined;
+            var key = Object.keys(value).filter(function (k) { return k.toLowerCase() === part.toLowerCase(); })[0];
+            return key === undefined ? undefined : value[key];
+        }, answer);
     }
 
     function messagesOf(answer) {
@@ -136,7 +152,9 @@
         return value === null || value === undefined ? '' : typeof value === 'object' ? JSON.stringify(value) : String(value);
     }
 
-    function table(records) {
+    // A record list as a table; in a data-rows grid each value is a field named after its column, so the
+    // rows can be changed and go back as that grid's list.
+    function table(records, editable) {
         var result = document.createElement('table');
         result.className = 'table table-bordered';
         var columns = [];
@@ -146,7 +164,14 @@
         var body = result.createTBody();
         records.forEach(function (r) {
             var row = body.insertRow();
-            columns.forEach(function (c) { row.insertCell().textContent = cellText(r[c]); });
+            columns.forEach(function (c) {
+                var cell = row.insertCell();
+                if (!editable) return void (cell.textContent = cellText(r[c]));
+                var input = cell.appendChild(document.createElement('input'));
+                input.name = c;
+                if (typeof r[c] === 'boolean') { input.type = 'checkbox'; input.checked = r[c]; }
+                else input.value = cellText(r[c]);
+            });
         });
         return result;
     }
@@ -183,7 +208,7 @@
             place.hidden = !answer;
         } else if (Array.isArray(answer)) {
             place.innerHTML = '';
-            if (answer.length && answer.every(function (r) { return r && typeof r === 'object'; })) place.appendChild(table(answer));
+            if (answer.length && answer.every(function (r) { return r && typeof r === 'object'; })) place.appendChild(table(answer, 'rows' in place.dataset));
             else place.textContent = answer.map(cellText).join(', ');
         } else if (answer && typeof answer === 'object') {
             var messages = messagesOf(answer);
