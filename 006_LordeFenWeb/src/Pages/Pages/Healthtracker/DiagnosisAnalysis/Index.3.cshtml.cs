@@ -15,9 +15,11 @@ namespace LordeFen.Web.Pages.Pages.HealthTracker.DiagnosisAnalysis;
 public partial class IndexModel : MasterPageModel
 {
     /// <summary>
-    /// Handler for the search post: takes the filter set as one JSON string and returns the
-    /// procedure's result set.
+    /// The search: takes the filter set as one JSON string and returns the procedure's result
+    /// set. Not a page handler (Razor Pages can't answer a DataSet, and would refuse the whole
+    /// page); HealthAnalysisEmployeeGet and the AI insight call it with their posted JSON.
     /// </summary>
+    [Microsoft.AspNetCore.Mvc.RazorPages.NonHandler]
     public async Task<DataSet> OnPostGetDxDetails([FromForm] string _str)
     {
         // Starts empty so that any failure below still returns a DataSet, with no tables, rather
