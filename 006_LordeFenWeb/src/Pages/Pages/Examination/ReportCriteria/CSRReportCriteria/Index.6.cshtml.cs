@@ -16,7 +16,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.CSRReportCriteria
 
     public partial class IndexModel : MasterPageModel
     {
-        public async Task<JsonResult> OnGetPrintSummaryPrepareAsync([FromBody] object Obj)
+        public async Task<JsonResult> OnPostPrintSummaryPrepareAsync([FromBody] object Obj)
         {
             // Convert the received data to a manageable object
             dynamic jsonData = Newtonsoft.Json.Linq.JObject.Parse(Obj.ToString());

@@ -12,7 +12,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ExportClinicalRepo
 {
     public partial class IndexModel : MasterPageModel
     {
-        public async Task<JsonResult> OnGetDoctorSel([FromBody] dynamic Obj)
+        public async Task<JsonResult> OnPostDoctorSel([FromBody] dynamic Obj)
         {
             try
             {
