@@ -23,12 +23,10 @@ namespace LordeFen.Tests.Pages
             var client = new SignedInSessionStore(new LoggedInUser { OrgId = 1, UserId = 2, StoreLocationId = 1, LocationId = 1 }).Client(factory);
             const string url = "/Pages/BI/QuestionAnswerTypeMaster/Create?hdnNavId=1";
             var page = new ScriptCall(await (await client.GetAsync(url)).Content.ReadAsStringAsync());
-            var body = page.Body();
+            var body = page.Fill("Codes", "Y").Fill("Names", "Yes").Body();
             body["Name"] = body["_name"] = "Yes/No";
             body["Code"] = body["_code"] = "YN";
-            var answer = (JObject)body["_list"]![0]!;
-            answer["code"] = "Y";
-            answer["name"] = "Yes";
+            Assert.Equal("Yes", body["_list"]![0]!["name"]);
             var errors = ErrorSink.Capture();
 
             var response = await page.Post(client, url, page.Control("SaveDetails").GetAttributeValue("data-handler", ""), body);

@@ -22,6 +22,13 @@ namespace LordeFen.Tests.Web
         public HtmlNode Control(string handler) =>
             page.DocumentNode.Descendants().FirstOrDefault(n => string.Equals(n.GetAttributeValue("data-handler", null), handler, StringComparison.OrdinalIgnoreCase));
 
+        /// <summary>Types a value into the rendered page's first input of that name, as a user would.</summary>
+        public ScriptCall Fill(string name, string value)
+        {
+            page.DocumentNode.Descendants("input").First(n => n.GetAttributeValue("name", "") == name).SetAttributeValue("value", value);
+            return this;
+        }
+
         public JObject Body()
         {
             var body = Collect(Fields(page.DocumentNode).Where(f => !f.Ancestors().Any(a => a.Attributes.Contains("data-rows"))), name => name);
