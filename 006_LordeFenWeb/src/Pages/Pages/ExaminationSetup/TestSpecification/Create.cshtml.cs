@@ -87,7 +87,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.TestSpecification
 
 
         }
-        public async Task<IActionResult> OnGetBindDropDownList([FromBody] object DataList)
+        public async Task<IActionResult> OnPostBindDropDownList([FromBody] object DataList)
         {
             string Result = "";
             try

@@ -127,7 +127,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.TestSpecification
         #endregion
 
         #region Bind DropDownList 
-        public async Task<IActionResult> OnGetBindDropDownList([FromBody] object DataList)
+        public async Task<IActionResult> OnPostBindDropDownList([FromBody] object DataList)
         {
             string Result = "";
             try

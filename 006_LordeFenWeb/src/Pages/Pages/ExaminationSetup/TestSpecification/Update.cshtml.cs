@@ -101,7 +101,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.TestSpecification
             return;
         }
 
-        public async Task<IActionResult> OnGetBindDropDownList([FromBody] Object DataList)
+        public async Task<IActionResult> OnPostBindDropDownList([FromBody] Object DataList)
         {
             string Result = "";
             try
