@@ -15,6 +15,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.MisExaminationDashboard
         /// <summary>
         /// Takes the dashboard filters as a JSON string and returns the procedure's data set.
         /// </summary>
+        [Microsoft.AspNetCore.Mvc.RazorPages.NonHandler]
         public async Task<DataSet> OnGetExaminationDashBoardDetail(string _str)
         {
             // Every property read below must be present in the JSON and spelled exactly as used,

@@ -21,6 +21,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.MisExaminationDashboard
 {
     public partial class IndexModel : MasterPageModel
     {
+        [Microsoft.AspNetCore.Mvc.RazorPages.NonHandler]
         public async Task<DataSet> OnPostHealthSummaryEmpGetAsync(string _str)
         {
             // The posted body must be valid JSON carrying every property read below. A missing
