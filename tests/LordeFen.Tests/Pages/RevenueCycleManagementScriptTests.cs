@@ -25,9 +25,10 @@ namespace LordeFen.Tests.Pages
             var client = new SignedInSessionStore(new LoggedInUser { OrgId = 1, UserId = 2, StoreLocationId = 1, LocationId = 1 }).Client(factory);
             const string url = "/Pages/RevenueCycleManagement/OrderEntry/ListValueTypeMaster/Create?hdnNavId=1";
             var page = new ScriptCall(await (await client.GetAsync(url)).Content.ReadAsStringAsync());
-            var body = page.Body();
+            var body = page.Fill("ListValueCode", "A").Fill("ListValueName", "A positive").Body();
             var row = (JObject)body["ListValueMasterList"]![0]!;
-            foreach (var (scope, key, value) in new[] { (body, "Code", "BG"), (body, "Name", "Blood group"), (row, "Code", "A"), (row, "Name", "A positive") })
+            Assert.Equal(("A", "A positive"), ((string)row["Code"], (string)row["Name"]));
+            foreach (var (scope, key, value) in new[] { (body, "Code", "BG"), (body, "Name", "Blood group") })
             {
                 Assert.NotNull(scope.Property(key));
                 scope[key] = value;

@@ -9,9 +9,6 @@ namespace LordeFen.Tests.Pages
 {
     public class ViewHandlerTests
     {
-        /// <summary>The folders whose views call every JSON-body handler of their page models.</summary>
-        private static readonly string[] ScriptedFolders = { "/Pages/Pages/Examination/ReportCriteria/DiagnosisReportCriteria/" };
-
         private static Dictionary<string, Type> BuiltPages() => new RazorCompiledItemLoader().LoadItems(typeof(LordeFen.Web.Startup).Assembly)
             .Where(i => i.Kind == "mvc.1.0.razor-page" && i.Identifier.StartsWith("/Pages/Pages/"))
             .ToDictionary(i => i.Identifier, i => i.Type.GetProperty("Model", BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly)?.PropertyType, StringComparer.OrdinalIgnoreCase);
@@ -51,16 +48,16 @@ namespace LordeFen.Tests.Pages
         }
 
         /// <summary>
-        /// In the folders whose screens have their script, every handler of a built page model that takes a JSON body
-        /// ([FromBody]) is named by a data-handler of its view; otherwise no user can reach it.
+        /// Every handler of a built page model that takes a JSON body ([FromBody]) is named by a data-handler of its
+        /// view, which the shared script calls; otherwise no user can reach it.
         /// </summary>
         [Fact]
         public void Every_json_handler_is_called_from_its_view()
         {
             var missing = new List<string>();
-            foreach (var (identifier, model) in BuiltPages().Where(p => p.Value != null && ScriptedFolders.Any(f => p.Key.StartsWith(f, StringComparison.OrdinalIgnoreCase))))
+            foreach (var (identifier, model) in BuiltPages().Where(p => p.Value != null))
             {
-                var named = Regex.Matches(File.ReadAllText(WebStartFactory.ContentRoot + identifier), "data-handler=\"(\\w+)\"").Select(m => m.Groups[1].Value.ToLowerInvariant()).ToHashSet();
+                var named = Regex.Matches(File.ReadAllText(WebStartFactory.ContentRoot + identifier), "data-handler=\"(\\w*)\"").Select(m => m.Groups[1].Value.ToLowerInvariant()).ToHashSet();
                 foreach (var method in model.GetMethods(BindingFlags.Public | BindingFlags.Instance))
                 {
                     var handler = Regex.Match(method.Name, "^On(?:Get|Post)(\\w*?)(?:Async)?$", RegexOptions.IgnoreCase);

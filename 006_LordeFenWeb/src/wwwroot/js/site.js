@@ -17,11 +17,12 @@
 //      Key alone, data-body="A B" the list [A, B] of those members as lists ("." names the form's own
 //      fields, an object goes as a list of one);
 //    - the answer: a link opens; each element that data-target names (ids or names, space-separated)
-//      shows it, or its member that the element's data-field names ("A.B" reaches into A): a select
-//      takes a value/text list as its options, a checkbox a true/false, another input a value, any
-//      other element a record list as a table (in a data-rows grid with a field a value, so that the
-//      rows go back as its list), its messages (Message, ErrorMessage, Tempvalue...), or shows itself
-//      for true; with no target it is shown after the control.
+//      shows it, or its member that the element's data-field names ("A.B" reaches into A; a JSON text
+//      is read): a select takes a value/text list (or option markup) as its options, a checkbox a
+//      true/false, another input a value, any other element a record list as a table (in a data-rows
+//      grid with a field a value, so that the rows go back as its list), its messages (Message,
+//      ErrorMessage, Tempvalue...), or shows itself for true; with no target it is shown after the
+//      control.
 (function (global) {
     'use strict';
 
@@ -196,9 +197,11 @@
     }
 
     function show(place, answer) {
+        if (typeof answer === 'string' && place.tagName !== 'INPUT' && place.tagName !== 'TEXTAREA') answer = parse(answer);
         if (place.tagName === 'SELECT') {
             if (answer && typeof answer === 'object' && !Array.isArray(answer)) answer = [answer];
-            if (Array.isArray(answer) || answer === '' || answer === null) fillSelect(place, answer);
+            if (typeof answer === 'string' && /<option/i.test(answer)) place.innerHTML = answer;
+            else if (Array.isArray(answer) || answer === '' || answer === null) fillSelect(place, answer);
             else place.value = cellText(answer);
         } else if (place.type === 'checkbox') {
             place.checked = answer === true || answer === 'true';
