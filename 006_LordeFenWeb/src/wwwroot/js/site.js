@@ -20,7 +20,8 @@
 //      shows it, or its member that the element's data-field names ("A.B" reaches into A; a JSON text
 //      is read): a select takes a value/text list (or option markup) as its options, a checkbox a
 //      true/false, another input a value, any other element a record list as a table (in a data-rows
-//      grid with a field a value, so that the rows go back as its list), its messages (Message,
+//      grid with a field a value, so that the rows go back as its list, and each row the buttons of
+//      the grid's <template>, which send their row's fields), its messages (Message,
 //      ErrorMessage, Tempvalue...), or shows itself for true; with no target it is shown after the
 //      control.
 (function (global) {
@@ -155,7 +156,7 @@
 
     // A record list as a table; in a data-rows grid each value is a field named after its column, so the
     // rows can be changed and go back as that grid's list.
-    function table(records, editable) {
+    function table(records, editable, actions) {
         var result = document.createElement('table');
         result.className = 'table table-bordered';
         var columns = [];
@@ -165,6 +166,7 @@
         var body = result.createTBody();
         records.forEach(function (r) {
             var row = body.insertRow();
+            if (actions) row.setAttribute('data-row', '');
             columns.forEach(function (c) {
                 var cell = row.insertCell();
                 if (!editable) return void (cell.textContent = cellText(r[c]));
@@ -173,6 +175,7 @@
                 if (typeof r[c] === 'boolean') { input.type = 'checkbox'; input.checked = r[c]; }
                 else input.value = cellText(r[c]);
             });
+            if (actions) row.insertCell().appendChild(actions.content.cloneNode(true));
         });
         return result;
     }
@@ -210,8 +213,10 @@
         } else if (typeof answer === 'boolean') {
             place.hidden = !answer;
         } else if (Array.isArray(answer)) {
+            var actions = 'rows' in place.dataset ? place.querySelector('template') : null;
             place.innerHTML = '';
-            if (answer.length && answer.every(function (r) { return r && typeof r === 'object'; })) place.appendChild(table(answer, 'rows' in place.dataset));
+            if (actions) place.appendChild(actions);
+            if (answer.length && answer.every(function (r) { return r && typeof r === 'object'; })) place.appendChild(table(answer, 'rows' in place.dataset, actions));
             else place.textContent = answer.map(cellText).join(', ');
         } else if (answer && typeof answer === 'object') {
             var messages = messagesOf(answer);
