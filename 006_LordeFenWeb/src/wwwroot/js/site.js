@@ -17,7 +17,8 @@
 //      Key alone, data-body="A B" the list [A, B] of those members as lists ("." names the form's own
 //      fields, an object goes as a list of one);
 //    - the answer: a link opens; each element that data-target names (ids or names, space-separated)
-//      shows it, or its member that the element's data-field names ("A.B" reaches into A; a JSON text
+//      shows it, or its member that the element's data-field names ("A.B" reaches into A, "0.B" into
+//      a list's first record; a JSON text
 //      is read): a select takes a value/text list (or option markup) as its options, a checkbox a
 //      true/false, another input a value, any other element a record list as a table (in a data-rows
 //      grid with a field a value, so that the rows go back as its list, and each row the buttons of
@@ -134,9 +135,11 @@
         return document.getElementById(idOrName) || document.getElementsByName(idOrName)[0];
     }
 
-    // The member of an object answer by name, whatever its case ("A.B": the member B of its member A).
+    // The member of an object answer by name, whatever its case ("A.B": the member B of its member A;
+    // "0.B": the member B of a list's first record).
     function member(answer, name) {
         return name.split('.').reduce(function (value, part) {
+            if (Array.isArray(value) && /^\d+$/.test(part)) return value[Number(part)];
             if (!value || typeof value !== 'object' || Array.isArray(value)) return value === answer ? answer : undefined;
             var key = Object.keys(value).filter(function (k) { return k.toLowerCase() === part.toLowerCase(); })[0];
             return key === undefined ? undefined : value[key];
