@@ -125,7 +125,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.FirstAidInspec
             Dictionary<String, String> dictionary = new Dictionary<string, string>();
             try
             {
-                dictionary = await _FirstAidInspectionCommon.OnPostSaveDatas(JObject.Parse(Obj.ToString()), FirstAidInspectionHiddenField);
+                dictionary = await _FirstAidInspectionCommon.OnPostSaveDatas(JArray.Parse(Obj.ToString()), FirstAidInspectionHiddenField);
 
                 AuditHelper.CreateAuditActivityLogsync(ESESessionHelper.UserProfile.OrgId, ESESessionHelper.UserProfile.UserId, ESESessionHelper.UserProfile.SessionId,
                                                  (int)MaterialManagementScreenId.Procurement.FirstAidInspection, "Save", 0, "", (int)FirstAidInspectionDetails.First_Aid_Inspection_Detail);
