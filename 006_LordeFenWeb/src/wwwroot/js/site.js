@@ -18,13 +18,12 @@
 //      fields, an object goes as a list of one);
 //    - the answer: a link opens; each element that data-target names (ids or names, space-separated)
 //      shows it, or its member that the element's data-field names ("A.B" reaches into A, "0.B" into
-//      a list's first record; a JSON text
-//      is read): a select takes a value/text list (or option markup) as its options, a checkbox a
-//      true/false, another input a value, any other element a record list as a table (in a data-rows
-//      grid with a field a value, so that the rows go back as its list, and each row the buttons of
-//      the grid's <template>, which send their row's fields), its messages (Message,
-//      ErrorMessage, Tempvalue...), or shows itself for true; with no target it is shown after the
-//      control.
+//      a list's first record; a JSON text is read): a select takes a value/text list (or option
+//      markup) as its options, a checkbox a true/false, another input a value, any other element a
+//      record list as a table (in a data-rows grid with a field a value, so that the rows go back as
+//      its list, and each row the buttons of the grid's <template>, which send their row's fields),
+//      its messages (Message, ErrorMessage, Tempvalue...), or shows itself for true; with no target it
+//      is shown after the control.
 (function (global) {
     'use strict';
 
