@@ -36,5 +36,27 @@ namespace LordeFen.Tests.Pages
             Assert.Equal(HttpStatusCode.OK, response.StatusCode);
             Assert.True(errors.Reached("OtherGroupMasterDB.CreateOtherGroupMaster"), string.Join(" | ", errors.Events.Select(e => e.Exception?.Message)));
         }
+
+        /// <summary>
+        /// Event Template's Save sends [template rows, [form]] (data-body "Templates .") with the alert mode under
+        /// ddlAlertModeId, as SaveDatas reads data[0] and data[1][0].ddlAlertModeId, and reaches TemplateDB.CreateEventTemplate.
+        /// </summary>
+        [Fact]
+        public async Task Event_template_save_sends_its_rows_and_the_alert_mode()
+        {
+            var client = new SignedInSessionStore(new LoggedInUser { OrgId = 1, UserId = 2, StoreLocationId = 1, LocationId = 1 }).Client(factory);
+            const string url = "/Pages/Components/Alert/EventTemplate";
+            var page = new ScriptCall(await (await client.GetAsync(url)).Content.ReadAsStringAsync());
+            var body = page.Body();
+            Assert.True(body.ContainsKey("ddlAlertModeId"));
+            body["ddlAlertModeId"] = "2";
+            string handler = page.Control("SaveDatas").GetAttributeValue("data-handler", "");
+            var errors = ErrorSink.Capture();
+
+            var response = await page.Post(client, url, handler, page.BodyFor(handler, body));
+
+            Assert.Equal(HttpStatusCode.OK, response.StatusCode);
+            Assert.True(errors.Reached("TemplateDB.CreateEventTemplate"), string.Join(" | ", errors.Events.Select(e => e.Exception?.Message)));
+        }
     }
 }

@@ -236,7 +236,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AssetParameter
                 {
                     var AmbulanceData = new LordeFen.Core.Business.Support.OtherBE.AmbulanceMaster();
                     AmbulanceData.AmbulanceId = Ambulance;
-                    AmbulanceAsset_List = await ambulanceAssetDB.GetAmbulanceAssetList(AmbulanceData);
+                    AmbulanceAsset_List = await ambulanceAssetDB.GetAssetParameterList(AmbulanceData);
                     AmbulanceAssetMaster_List = AmbulanceAsset_List;
                 }
             }
