@@ -1,6 +1,7 @@
 using System.Net;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Tests.Web;
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace LordeFen.Tests.Pages
@@ -35,6 +36,32 @@ namespace LordeFen.Tests.Pages
 
             Assert.Equal(HttpStatusCode.OK, response.StatusCode);
             Assert.True(errors.Reached("clConn.getDataSetAsync"), string.Join(" | ", errors.Events.Select(e => e.Exception?.Message)));
+        }
+
+        /// <summary>
+        /// The health index parameter's Save sends the header, the IdHiddenField and the band grid as the three lists
+        /// SaveDatas reads (Values[0], Values[1][0], Values[2]); with a type and a band typed in, the save reaches
+        /// HealthParameterMasterDB.CreateHealthIndexParameterAdd.
+        /// </summary>
+        [Fact]
+        public async Task Health_index_parameter_save_sends_header_and_bands_to_the_parameter_add()
+        {
+            var client = new SignedInSessionStore(new LoggedInUser { OrgId = 1, UserId = 2, StoreLocationId = 1, LocationId = 1 }).Client(factory);
+            const string url = "/Pages/MIS/HealthIndexParameterMaster/Create";
+            var page = new ScriptCall(await (await client.GetAsync(url)).Content.ReadAsStringAsync());
+            var body = page.Fill("Code", "HI1").Fill("FieldName", "Pulse").Fill("Points", "3").Body();
+            Assert.True(body.ContainsKey("ddlParameterType"));
+            body["ddlParameterType"] = "1";
+            var band = (JObject)body["Details"][0];
+            Assert.True(band.ContainsKey("Gender"));
+            band["Gender"] = "1";
+            string handler = page.Control("SaveDatas").GetAttributeValue("data-handler", "");
+            var errors = ErrorSink.Capture();
+
+            var response = await page.Post(client, url, handler, page.BodyFor(handler, body));
+
+            Assert.Equal(HttpStatusCode.OK, response.StatusCode);
+            Assert.True(errors.Reached("HealthParameterMasterDB.CreateHealthIndexParameterAdd"), string.Join(" | ", errors.Events.Select(e => e.Exception?.Message)));
         }
     }
 }
