@@ -214,19 +214,21 @@
             place.value = cellText(answer);
         } else if (typeof answer === 'boolean') {
             place.hidden = !answer;
-        } else if (Array.isArray(answer)) {
+        } else {
             var actions = 'rows' in place.dataset ? place.querySelector('template') : null;
             place.innerHTML = '';
-            if (actions) place.appendChild(actions);
-            if (answer.length && answer.every(function (r) { return r && typeof r === 'object'; })) place.appendChild(table(answer, 'rows' in place.dataset, actions));
-            else place.textContent = answer.map(cellText).join(', ');
-        } else if (answer && typeof answer === 'object') {
-            var messages = messagesOf(answer);
-            place.innerHTML = '';
-            if (messages.length) place.textContent = messages.join(' ');
-            else place.appendChild(table([answer]));
-        } else {
-            place.textContent = cellText(answer);
+            if (Array.isArray(answer) && answer.length && answer.every(function (r) { return r && typeof r === 'object'; })) {
+                place.appendChild(table(answer, 'rows' in place.dataset, actions));
+            } else if (Array.isArray(answer)) {
+                place.textContent = answer.map(cellText).join(', ');
+            } else if (answer && typeof answer === 'object') {
+                var messages = messagesOf(answer);
+                if (messages.length) place.textContent = messages.join(' ');
+                else place.appendChild(table([answer]));
+            } else {
+                place.textContent = cellText(answer);
+            }
+            if (actions) place.insertBefore(actions, place.firstChild);
         }
     }
 
