@@ -67,5 +67,28 @@ namespace LordeFen.Tests.Pages
             }
             Assert.True(missing.Count == 0, "JSON handlers no view calls: " + string.Join(", ", missing.Distinct()));
         }
+
+        /// <summary>
+        /// A control marked data-method="get" names a GET handler (OnGetName) and one marked "form" a POST handler, and
+        /// neither a handler that reads a JSON body ([FromBody]), which the script sends such a call without.
+        /// </summary>
+        [Fact]
+        public void Get_and_form_controls_name_handlers_of_that_form_without_a_json_body()
+        {
+            var wrong = new List<string>();
+            foreach (var (identifier, model) in BuiltPages().Where(p => p.Value != null))
+            {
+                string view = File.ReadAllText(WebStartFactory.ContentRoot + identifier);
+                foreach (Match tag in Regex.Matches(view, "<[a-z]+(?=[^<>]*data-method=\"(?<m>\\w+)\")(?=[^<>]*data-handler=\"(?<h>\\w+)\")[^<>]*>", RegexOptions.IgnoreCase))
+                {
+                    string verb = tag.Groups["m"].Value == "get" ? "Get" : "Post";
+                    var handlers = model.GetMethods(BindingFlags.Public | BindingFlags.Instance)
+                        .Where(m => Regex.IsMatch(m.Name, "^On" + verb + tag.Groups["h"].Value + "(Async)?$", RegexOptions.IgnoreCase)).ToList();
+                    if (handlers.Count == 0 || handlers.Any(m => m.GetParameters().Any(p => p.IsDefined(typeof(FromBodyAttribute)))))
+                        wrong.Add(identifier + ": " + tag.Groups["m"].Value + " " + tag.Groups["h"].Value);
+                }
+            }
+            Assert.True(wrong.Count == 0, "get/form controls with no such handler, or on a JSON handler: " + string.Join(", ", wrong.Distinct()));
+        }
     }
 }

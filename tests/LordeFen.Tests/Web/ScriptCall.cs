@@ -8,7 +8,8 @@ namespace LordeFen.Tests.Web
     /// Sends what the screens' script (wwwroot/js/site.js) sends for a data-handler control of a rendered page:
     /// the named fields of its form as one JSON object (a checkbox true/false, a select its chosen or first
     /// option, a field's data-key too, the fields of a data-rows grid as that list), posted to ?handler=Name
-    /// with the form's antiforgery token in the RequestVerificationToken header.
+    /// with the form's antiforgery token in the RequestVerificationToken header; or, for data-method="get" and
+    /// "form", that body as a query string or a multipart form.
     /// </summary>
     internal sealed class ScriptCall
     {
@@ -64,6 +65,37 @@ namespace LordeFen.Tests.Web
             };
             request.Headers.Add("RequestVerificationToken", Token);
             return client.SendAsync(request);
+        }
+
+        /// <summary>
+        /// Sends the body as the script does for the handler's control: data-method="get" as the query string of a
+        /// GET, data-method="form" as multipart/form-data with the token field and the files, else as JSON.
+        /// </summary>
+        public Task<HttpResponseMessage> Send(HttpClient client, string url, string handler, JToken body, params (string Field, string Name, byte[] Content)[] files)
+        {
+            string method = Control(handler)?.GetAttributeValue("data-method", null);
+            if (method != "get" && method != "form")
+                return Post(client, url, handler, body);
+            url += (url.Contains('?') ? "&" : "?") + "handler=" + handler;
+            if (method == "get")
+                return client.GetAsync(url + string.Concat(Pairs(body, "").Select(p => "&" + Uri.EscapeDataString(p.Key) + "=" + Uri.EscapeDataString(p.Value))));
+            var form = new MultipartFormDataContent();
+            foreach (var pair in Pairs(body, ""))
+                form.Add(new StringContent(pair.Value), pair.Key);
+            foreach (var file in files)
+                form.Add(new ByteArrayContent(file.Content), file.Field, file.Name);
+            form.Add(new StringContent(Token), "__RequestVerificationToken");
+            return client.PostAsync(url, form);
+        }
+
+        /// <summary>The body as name/value pairs: a list's records as Key[i].Field, an object's members as A.B.</summary>
+        private static IEnumerable<KeyValuePair<string, string>> Pairs(JToken value, string prefix)
+        {
+            if (value is JArray list)
+                return list.SelectMany((v, i) => Pairs(v, list.Any(r => r is JObject) ? prefix + "[" + i + "]" : prefix));
+            if (value is JObject record)
+                return record.Properties().SelectMany(p => Pairs(p.Value, prefix == "" ? p.Name : prefix + "." + p.Name));
+            return new[] { new KeyValuePair<string, string>(prefix, value?.Type == JTokenType.Boolean ? value.ToString().ToLowerInvariant() : value?.ToString() ?? "") };
         }
 
         private static void Put(JObject body, string key, JToken value)

@@ -1,6 +1,7 @@
 using System.Diagnostics;
 using System.Net;
 using LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.SessionHelper;
 using Newtonsoft.Json.Linq;
 using Xunit;
 using Common = LordeFen.Core.Common.Common;
@@ -60,6 +61,52 @@ namespace LordeFen.Tests.Web
             var texts = errors.Events.Select(e => e.MessageTemplate.Text).ToList();
             int handOff = texts.IndexOf("---------Report.Log------");
             Assert.True(handOff >= 0 && texts.Skip(handOff).Any(t => t.Contains("SQL Server")), string.Join(" | ", texts));
+        }
+
+        /// <summary>
+        /// Pulmonary's "View Report" (data-method="get") sends the rendered criteria as the query of a GET, which
+        /// OnGetProcessRequest binds (no error from GetParameters) and hands to CommonFunction.GetReportDetail's SQL call.
+        /// </summary>
+        [Fact]
+        public async Task Pulmonary_view_report_sends_the_criteria_as_a_query_to_the_report_hand_off()
+        {
+            var client = new SignedInSessionStore(new LoggedInUser { OrgId = 1, UserId = 2, StoreLocationId = 1, LocationId = 1 }).Client(factory);
+            const string url = "/Pages/Examination/ReportCriteria/PulmonaryReportCriteria/Index?hdnNavId=1";
+            var page = new ScriptCall(await (await client.GetAsync(url)).Content.ReadAsStringAsync());
+            var body = page.Fill("EmployeeCode", "E100").Fill("SubLocationId", "3").Body();
+            body["Report"] = "10033";
+            var errors = ErrorSink.Capture();
+
+            await page.Send(client, url, "ProcessRequest", page.BodyFor("ProcessRequest", body));
+
+            Assert.False(errors.Reached("GetParameters"));
+            var texts = errors.Events.Select(e => e.MessageTemplate.Text).ToList();
+            int handOff = texts.IndexOf("---------Report.Log------");
+            Assert.True(handOff >= 0 && texts.Skip(handOff).Any(t => t.Contains("SQL Server")), string.Join(" | ", texts));
+        }
+
+        /// <summary>
+        /// Import Asset's "Upload" (data-method="form") posts the chosen sheet with the form's token; a sheet with no
+        /// rows under its header is refused with the handler's own message (the organisation's Excel engine setting,
+        /// which the login loads from SQL Server, set to the ExcelDataReader engine).
+        /// </summary>
+        [Fact]
+        public async Task Import_asset_upload_of_an_empty_sheet_answers_sheet_is_empty()
+        {
+            var store = new SignedInSessionStore(new LoggedInUser { OrgId = 1, UserId = 2, StoreLocationId = 1, LocationId = 1 });
+            store.Session.SetObject("Configuration_ConfigurationItemList", new Dictionary<string, string> { ["Common.ExcelImportEngineOleDb"] = "EXTERNAL" });
+            var client = store.Client(factory);
+            const string url = "/Pages/BaseFramework/Utilities/ImportAsset/Index";
+            var page = new ScriptCall(await (await client.GetAsync(url)).Content.ReadAsStringAsync());
+            using var book = new ClosedXML.Excel.XLWorkbook();
+            book.AddWorksheet("Sheet1").Cell(1, 1).Value = "AssetCode";
+            using var sheet = new MemoryStream();
+            book.SaveAs(sheet);
+
+            var response = await page.Send(client, url, "UploadExcel", page.Body(), ("Upload", "assets.xlsx", sheet.ToArray()));
+
+            var answer = JObject.Parse(await response.Content.ReadAsStringAsync());
+            Assert.Equal("Sheet is Empty, Please Import Valid File", (string)answer["data"]);
         }
     }
 }

@@ -24,6 +24,11 @@
 //      its list, and each row the buttons of the grid's <template>, which send their row's fields),
 //      its messages (Message, ErrorMessage, Tempvalue...), or shows itself for true; with no target it
 //      is shown after the control.
+// 3. data-method="get" on such a control sends that body as the query string of a GET to ?handler=Name
+//    (a list's records as Key[i].Field, an object's members as A.B); data-method="form" posts the form's
+//    fields, files included, as multipart/form-data (the antiforgery token as its field), the body's
+//    data-keys added as fields. An answer that is a file (Content-Disposition: attachment, or neither
+//    JSON, HTML nor text) is downloaded under its name; any other answer is shown as above.
 (function (global) {
     'use strict';
 
@@ -249,17 +254,68 @@
         try { return /^\s*\{/.test(text) ? JSON.parse('[' + text + ']') : text; } catch (e) { return text; }
     }
 
+    // The body as name/value pairs, as model binding reads them: a list's records as Key[i].Field, an
+    // object's members as A.B, a list of values as one pair a value.
+    function pairsOf(value, prefix, pairs) {
+        if (Array.isArray(value)) {
+            var records = value.some(function (v) { return v && typeof v === 'object'; });
+            value.forEach(function (v, i) { pairsOf(v, records ? prefix + '[' + i + ']' : prefix, pairs); });
+        } else if (value && typeof value === 'object') {
+            Object.keys(value).forEach(function (k) { pairsOf(value[k], prefix ? prefix + '.' + k : k, pairs); });
+        } else if (prefix) {
+            pairs.push([prefix, value === null || value === undefined ? '' : String(value)]);
+        }
+        return pairs;
+    }
+
+    function requestOf(control, url, token) {
+        var method = control.dataset.method, body = bodyOf(control);
+        if (method === 'get') {
+            pairsOf(body, '', []).forEach(function (p) { url.searchParams.delete(p[0]); });
+            pairsOf(body, '', []).forEach(function (p) { url.searchParams.append(p[0], p[1]); });
+            return { method: 'GET' };
+        }
+        if (method === 'form') {
+            var data = new FormData();
+            pairsOf(body, '', []).forEach(function (p) { data.append(p[0], p[1]); });
+            fieldsOf(control.form || control.closest('form') || document).forEach(function (el) {
+                if (el.type === 'file' && el.name) Array.prototype.forEach.call(el.files, function (f) { data.append(el.name, f); });
+            });
+            data.append('__RequestVerificationToken', token);
+            return { method: 'POST', body: data };
+        }
+        return {
+            method: 'POST',
+            headers: { 'Content-Type': 'application/json', 'RequestVerificationToken': token },
+            body: JSON.stringify(body === undefined ? null : body)
+        };
+    }
+
+    // A file answer is saved under the name its Content-Disposition gives.
+    async function download(response) {
+        var disposition = response.headers.get('Content-Disposition') || '';
+        var name = /filename\*=UTF-8''([^;]+)/i.exec(disposition) || /filename="?([^";]+)"?/i.exec(disposition);
+        var link = document.createElement('a');
+        link.href = URL.createObjectURL(await response.blob());
+        link.download = name ? decodeURIComponent(name[1]) : 'download';
+        document.body.appendChild(link);
+        link.click();
+        link.remove();
+    }
+
+    function isFile(response) {
+        var type = response.headers.get('Content-Type') || '';
+        return /attachment/i.test(response.headers.get('Content-Disposition') || '') || (type !== '' && !/json|html|^text\//i.test(type));
+    }
+
     async function callHandler(control) {
         var url = new URL(global.location.href);
         url.searchParams.set('handler', control.dataset.handler);
         var scope = control.form || control.closest('form') || document;
         var token = scope.querySelector('input[name="__RequestVerificationToken"]') || document.querySelector('input[name="__RequestVerificationToken"]');
-        var body = bodyOf(control);
-        var response = await global.fetch(url.toString(), {
-            method: 'POST',
-            headers: { 'Content-Type': 'application/json', 'RequestVerificationToken': token ? token.value : '' },
-            body: JSON.stringify(body === undefined ? null : body)
-        });
+        var request = requestOf(control, url, token ? token.value : '');
+        var response = await global.fetch(url.toString(), request);
+        if (response.ok && isFile(response)) return download(response);
         var text = await response.text();
         if (response.redirected) {
             global.location.assign(response.url);

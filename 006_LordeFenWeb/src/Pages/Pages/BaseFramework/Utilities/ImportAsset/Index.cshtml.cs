@@ -1339,7 +1339,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportAsset
                     {
                         string strstudentpicture = "";
                         // A relative folder, so it resolves against the process working directory.
-                        string FolderPath = "wwwroot\\Content\\" + SecuritySession.UserProfile.OrgId.ToString() + "\\";
+                        string FolderPath = "wwwroot/Content/" + SecuritySession.UserProfile.OrgId.ToString() + "/";
                         Common CommonObj = new Common(strConnectionString);
                         strstudentpicture = "Asset_" + string.Format("{0:MMddyyyyhhmmssfffffftt}", DateTime.Now) + Path.GetExtension(filename);
                         await CommonObj.UploadImage(strstudentpicture, file, FolderPath);
