@@ -356,7 +356,7 @@ namespace LordeFen.Web.Pages.Pages.Support.DocumentManagement.DataUpdateLog
                 String rootPath = this.Environment.WebRootPath;
                 if (UploadConfiguration == null || UploadConfiguration == "Local Drive")
                 {
-                    strPath = rootPath + "\\Content\\";
+                    strPath = rootPath + "/Content/";
                     a = "1";
                 }
                 else if (UploadConfiguration == "Different Drive")

@@ -466,11 +466,11 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.HealthDocumentUpload
                 string path = env.WebRootPath;
                 if (UploadConfiguration == null || UploadConfiguration == "Local Drive")
                 {
-                    strPath = path + ("\\Content\\"); ConfigStatus = "1";
+                    strPath = path + ("/Content/"); ConfigStatus = "1";
                 }
                 else if (UploadConfiguration == "Different Drive")
                 {
-                    strPath = DocumentPath + ("\\"); ConfigStatus = "2";
+                    strPath = DocumentPath + ("/"); ConfigStatus = "2";
                 }
                 else { ConfigStatus = "3"; }
                 HealthDocuments result = await _healthLibraryContent.GetHealthDetailsDocument(docId, System.Convert.ToInt32(ConfigStatus));
@@ -482,7 +482,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.HealthDocumentUpload
                     string createUser = result.CreatedUserId.ToString(); 
                     string FileExt = FileName.Split('.')[1];
                     var file = ""; 
-                    file = strPath + Convert.ToString(OrgID) + "\\HealthLibraryFiles" + "\\" + FileName;
+                    file = strPath + Convert.ToString(OrgID) + "/HealthLibraryFiles" + "/" + FileName;
                     if (FileExt == "aspx" || FileExt == "config" || FileExt == "ashx" || FileExt == "js" || FileExt == "css" || FileExt == "ascx" || FileExt == "master" || FileExt == "rpt" || FileExt == "rdlc" || FileExt == "cs" || FileExt == "dll" || FileExt == "asax" || FileExt == "xsd")
                     {
                         return new JsonResult(0);

@@ -240,7 +240,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthSurvey.AssignSurveyMaster
 
                     string EmployeeListString = "";
                     bool hasData = false;
-                    string imagePath = @"wwwroot\Content\" + SecuritySession.UserProfile.OrgId.ToString() + @"\";
+                    string imagePath = @"wwwroot/Content/" + SecuritySession.UserProfile.OrgId.ToString() + @"/";
                     Core.Common.Common _common = new Core.Common.Common(strConnectionString, null);
 
                     imageName = "AssignSurveyMaster_" + string.Format("{0:MMddyyyyhhmmssfffffftt}", DateTime.Now) + Path.GetExtension(FileName);

@@ -148,7 +148,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthSurvey.AssignSurveyMaster
                     String filepath = "";
                     var EmployeeListString = "";
                     Boolean hasData = false;
-                    String conpath = "wwwroot\\Content\\" + SecuritySession.UserProfile.OrgId.ToString() + "\\";
+                    String conpath = "wwwroot/Content/" + SecuritySession.UserProfile.OrgId.ToString() + "/";
                     LordeFen.Core.Common.Common _common = new LordeFen.Core.Common.Common(strConnectionString, null);
                     filepath = "AssignSurveyMaster_" + string.Format("{0:MMddyyyyhhmmssfffffftt}", DateTime.Now) + Path.GetExtension(fileName);
                     string excelPath = Path.Combine(conpath, filepath);

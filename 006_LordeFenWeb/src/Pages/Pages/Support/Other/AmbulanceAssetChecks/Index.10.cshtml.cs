@@ -10,7 +10,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AmbulanceAssetChecks
 {
     public partial class IndexModel : MasterPageModel
     {
-        public async Task<JsonResult> OnGetAmbulanceAssetCheck(object str)
+        public async Task<JsonResult> OnPostAmbulanceAssetCheck([FromBody] object str)
         {
             try
             {

@@ -17,7 +17,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AmbulanceAssetChecks
         /// Takes a JSON body with AmbulanceId, Year and Month. All three are required because each
         /// is read with .Value.
         /// </summary>
-        public async Task<JsonResult> OnPostAmbulanceAssetChecksMedicinesWithPeriod(object str)
+        public async Task<JsonResult> OnPostAmbulanceAssetChecksMedicinesWithPeriod([FromBody] object str)
         {
             try
             {
@@ -44,7 +44,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AmbulanceAssetChecks
         /// Same input and error handling as the medicines handler. Only the stored procedure
         /// differs.
         /// </summary>
-        public async Task<JsonResult> OnPostAmbulanceAssetChecksRoutineCheckWithPeriod(object str)
+        public async Task<JsonResult> OnPostAmbulanceAssetChecksRoutineCheckWithPeriod([FromBody] object str)
         {
             try
             {

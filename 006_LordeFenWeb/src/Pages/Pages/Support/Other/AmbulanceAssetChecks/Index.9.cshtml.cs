@@ -8,7 +8,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AmbulanceAssetChecks
 {
     public partial class IndexModel : MasterPageModel
     {
-        public async Task<JsonResult> OnPostGetAssetDetailsOut(dynamic str)
+        public async Task<JsonResult> OnPostGetAssetDetailsOut([FromBody] dynamic str)
         {
             try
             {

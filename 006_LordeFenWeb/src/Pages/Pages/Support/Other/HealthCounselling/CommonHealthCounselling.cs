@@ -67,9 +67,9 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.HealthCounselling
             {
                 string strstudentpicture = "";
                 string str = "";
-                // This is a relative, backslash-separated path: wwwroot\Content\{OrgId}\.
-                string rootPath = @"wwwroot\" + "Content" + "\\";
-                string FolderPath = rootPath + SecuritySession.UserProfile.OrgId + "\\";                
+                // This is a relative path: wwwroot/Content/{OrgId}/.
+                string rootPath = @"wwwroot/" + "Content" + "/";
+                string FolderPath = rootPath + SecuritySession.UserProfile.OrgId + "/";                
                 var objFileCommon = new LordeFen.Core.Common.Common(strConnectionString, null);
                 // hh is a 12-hour clock, so tt is appended to keep AM and PM uploads distinct. The
                 // seven fractional-second digits separate uploads made within the same second.
