@@ -19,7 +19,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.StockIte
         /// atleast one record" or "Error". Org and user ids come from the session, never from the
         /// posted rows.
         /// </summary>
-        public async Task<IActionResult> OnPostSaveGridData(string Obj)
+        public async Task<IActionResult> OnPostSaveGridData([FromBody] object Obj)
         {                       
                 try
                 {

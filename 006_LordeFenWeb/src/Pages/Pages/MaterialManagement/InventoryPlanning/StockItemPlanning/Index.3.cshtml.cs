@@ -9,7 +9,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.StockIte
 
 public partial class IndexModel : MasterPageModel
 {
-    public async Task<IActionResult> OnPostSearchStockItem(Object Obj)
+    public async Task<IActionResult> OnPostSearchStockItem([FromBody] Object Obj)
     {
         try
         {

@@ -16,7 +16,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.StockIte
 {
     public partial class IndexModel : MasterPageModel
     {
-        public async Task<IActionResult> OnPostLoadGrid(string Obj)
+        public async Task<IActionResult> OnPostLoadGrid([FromBody] object Obj)
         {
             try
             {

@@ -15,7 +15,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.ReportCriteria
         /// Returns dropdown items for the chosen main group, or an empty JSON string when none is
         /// chosen or lookup throws.
         /// </summary>
-        public async Task<JsonResult> OnGetDirectorateListWRAsync(object Obj)
+        public async Task<JsonResult> OnPostDirectorateListWRAsync([FromBody] object Obj)
         {
             dynamic json = Newtonsoft.Json.Linq.JObject.Parse(Obj.ToString());
             try
