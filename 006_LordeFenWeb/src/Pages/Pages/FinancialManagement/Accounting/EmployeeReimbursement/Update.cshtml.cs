@@ -459,23 +459,23 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.Accounting.EmployeeReimbu
             ReportSProc sProc = new ReportSProc();
             sProc.Name = "[sAccounting].[pRptReimbursement]";
             sProc.TableName = "pRptReimbursement";
-            sProc.Parameters = GetParameters();
+            sProc.Parameters = GetParameters(ReimbursementId);
             reportDetailData.SProc.Add(sProc);
             reportDetailData.OrgId = SecuritySession.UserProfile.OrgId;
             reportDetailData.SProc.Add(sProc);
         }
-        private List<ReportParameter> GetParameters()
+        private List<ReportParameter> GetParameters(int ReimbursementId)
         {
             List<ReportParameter> reportParameters = new List<ReportParameter>();
             ReportParameter reportParameter = null;
 
             // ReimbursementId
             reportParameter = new ReportParameter();
-            if (ReimbursementIdHiddenField > 0)
+            if (ReimbursementId > 0)
             {
 
                 reportParameter.Name = "@rId";
-                reportParameter.Value = ReimbursementIdHiddenField;
+                reportParameter.Value = ReimbursementId;
                 reportParameter.Type = DbType.String;
                 reportParameters.Add(reportParameter);
             }

@@ -977,12 +977,12 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetMast
                 string hostingEnvironment = env.WebRootPath;
                 if (UploadConfiguration == null || UploadConfiguration == "Local Drive") 
                 {
-                    strPath = hostingEnvironment + "\\Content\\";
+                    strPath = hostingEnvironment + "/Content/";
                     docType = "1";
                 }
                 else if (UploadConfiguration == "Different Drive")
                 {
-                    strPath = DocumentPath + "\\";
+                    strPath = DocumentPath + "/";
                     docType = "2";
                 }
                 else
@@ -1000,7 +1000,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetMast
                     string userId = result.CreatedUserId.ToString();
                     string ext = fileName.Split('.')[1];
                     string filePath = "";
-                    filePath = strPath + orgId + "\\AssetMasterFiles\\" + fileName;
+                    filePath = strPath + orgId + "/AssetMasterFiles/" + fileName;
                     if (ext == "aspx" || ext == "config" || ext == "ashx" || ext == "js" || ext == "css" || ext == "ascx" || ext == "master"||ext =="rpt"
                         ||ext == "rdlc"||ext=="cs"||ext=="dll"|| ext == "asax"|| ext == "xsd")
                     {
