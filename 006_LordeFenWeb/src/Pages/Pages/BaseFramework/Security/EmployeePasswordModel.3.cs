@@ -19,7 +19,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
         /// Validates every row first and saves the whole batch only if no row fails; the reply is
         /// always a JSON StatusInfo, with StatusId 0 meaning failure.
         /// </summary>
-        public async Task<IActionResult> OnPostSaveData(object DataList)
+        public async Task<IActionResult> OnPostSaveData([FromBody] object DataList)
         {
             dynamic Data = JsonConvert.DeserializeObject(DataList.ToString());
             StatusInfo objStatusInfo = new StatusInfo();

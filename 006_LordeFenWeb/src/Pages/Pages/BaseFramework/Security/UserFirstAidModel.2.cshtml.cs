@@ -14,7 +14,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
         /// Lists one kind of record for the user named in the request. The organisation always
         /// comes from the session and never from the request body.
         /// </summary>
-        public async Task<IActionResult> OnPostFillUserFirstAid(object Obj)
+        public async Task<IActionResult> OnPostFillUserFirstAid([FromBody] object Obj)
         {
             try
             {

@@ -101,8 +101,8 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.ChangesLogs
             CommonChangesLogsMaster.ChangesLogsList details = new();
             try
             {
-                code = SearchCode == null ? "" : SearchCode.ToString();
-                title = SearchTitle == null ? "" : SearchTitle.ToString();
+                code = code == null ? "" : code.ToString();
+                title = title == null ? "" : title.ToString();
                 details = await GetSearchChangeLogs(code, title, pageIndex);
 
             }

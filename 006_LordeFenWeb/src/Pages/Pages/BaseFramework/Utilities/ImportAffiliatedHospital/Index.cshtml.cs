@@ -123,7 +123,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportAffiliatedHospi
                     {
                         string strstudentpicture = "";
 
-                        string FolderPath = "wwwroot\\Content\\" + SecuritySession.UserProfile.OrgId.ToString() + "\\";
+                        string FolderPath = "wwwroot/Content/" + SecuritySession.UserProfile.OrgId.ToString() + "/";
                         LordeFen.Core.Common.Common objComm = new LordeFen.Core.Common.Common(strConnectionString);
 
                         // The name is "Asset_", then month, day, four-digit year, 12-hour hour,
@@ -745,9 +745,9 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportAffiliatedHospi
             try
             {
                 string wwwpath = System.IO.Directory.GetCurrentDirectory() + "/wwwroot/Content/";
-                if (System.IO.File.Exists(wwwpath + SecuritySession.UserProfile.OrgId.ToString() + "\\" + _httpContextAccessor.HttpContext.Session.GetString("FileName")))
+                if (System.IO.File.Exists(wwwpath + SecuritySession.UserProfile.OrgId.ToString() + "/" + _httpContextAccessor.HttpContext.Session.GetString("FileName")))
                 {
-                    System.IO.File.Delete(wwwpath + SecuritySession.UserProfile.OrgId.ToString() + "\\" + _httpContextAccessor.HttpContext.Session.GetString("FileName"));
+                    System.IO.File.Delete(wwwpath + SecuritySession.UserProfile.OrgId.ToString() + "/" + _httpContextAccessor.HttpContext.Session.GetString("FileName"));
                 }
             }
             catch (Exception ex)

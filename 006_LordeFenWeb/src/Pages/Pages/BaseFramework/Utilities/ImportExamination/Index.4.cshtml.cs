@@ -13,7 +13,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportExamination;
 
 public partial class IndexModel : MasterPageModel
 {
-    public async Task<JsonResult> OnPostGetDataSetAsync(object str)
+    public async Task<JsonResult> OnPostGetDataSetAsync([FromBody] object str)
     {
         try
         {
