@@ -14,6 +14,11 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
 {
     public partial class EmployeePasswordModel : MasterPageModel
     {
+        /// <summary>
+        /// Not a page handler (Razor Pages can't answer a long, and would refuse the whole page);
+        /// UpdatePassword saves the rows' passwords from the screen.
+        /// </summary>
+        [Microsoft.AspNetCore.Mvc.RazorPages.NonHandler]
         public async Task<long> OnGetSavePassword(dynamic ObjectData)
         {
             long result = 0;
