@@ -18,7 +18,7 @@ namespace LordeFen.Web.Pages.Pages.Canteen.CanteenInspectionDetail
 		/// Saves one inspection through the stored procedure and always answers with JSON: the
 		/// result rows, an error object, or an empty string.
 		/// </summary>
-		public async Task<IActionResult> OnPostAdd(object Obj)
+		public async Task<IActionResult> OnPostAdd([FromBody] object Obj)
         {
 
             // Parsing runs outside the try, so a body that is not valid JSON is not turned into
