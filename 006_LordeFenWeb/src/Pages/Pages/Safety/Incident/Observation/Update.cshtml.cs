@@ -310,7 +310,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.Observation
                 string RootPath = env.WebRootPath;
                 if (UploadConfiguration == null || UploadConfiguration == "Local Drive")
                 {
-                    strPath = RootPath + "\\Content\\";
+                    strPath = RootPath + "/Content/";
                     flag = "1";
                 }
                 else if (UploadConfiguration == "Different Drive")
