@@ -526,12 +526,12 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.IncidentLog
                 string rootPath = env.WebRootPath;
                 if (UploadConfiguration == null || UploadConfiguration == "Local Drive")
                 {
-                    strPath = rootPath + "\\Content\\";
+                    strPath = rootPath + "/Content/";
                     folderpath = "1";
                 }
                 else if (UploadConfiguration == "Different Drive")
                 {
-                    strPath = DocumentPath + "\\";
+                    strPath = DocumentPath + "/";
                     folderpath = "2";
                 }
                 else
@@ -552,7 +552,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.IncidentLog
                     string FileExtension = FileNames.Split('.')[1];
                     string strPathLog = "";
 
-                    strPathLog = strPath + OrgId.ToString() + "\\InitialIncidentReport\\" + Incidentid + "\\" + FileNames;
+                    strPathLog = strPath + OrgId.ToString() + "/InitialIncidentReport/" + Incidentid + "/" + FileNames;
                     if (FileExtension == "aspx" || FileExtension == "config" || FileExtension == "ashx" || FileExtension == "js" || FileExtension == "css" || FileExtension == "ascx" || FileExtension == "master" || FileExtension == "rpt" || FileExtension == "rdlc" || FileExtension == "cs" || FileExtension == "dll" || FileExtension == "asax" || FileExtension == "xsd")
                     {
                         return new JsonResult(0);
