@@ -102,8 +102,8 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.BodyPartMaster
 
             try
             {
-                Code = (SearchCode == null) ? "" : SearchCode.ToString();
-                Name = (SearchTitle == null) ? "" : SearchTitle.ToString();
+                Code = (Code == null) ? "" : Code.ToString();
+                Name = (Name == null) ? "" : Name.ToString();
 
                 objDetails = await GetSearchChangeLogs(PageIndex, Code,Name);
             }

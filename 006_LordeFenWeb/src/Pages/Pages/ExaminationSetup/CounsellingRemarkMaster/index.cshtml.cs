@@ -137,8 +137,8 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.CounsellingRemarkMaster
             var details = new CounsellingRemarkMasterList();
             try
             {
-                code = Code == null ? "" : Code.ToString();
-                title = Title == null ? "" : Title.ToString();
+                code = code == null ? "" : code.ToString();
+                title = title == null ? "" : title.ToString();
 
                  details = await GetSearchCounsellingRemark(code, title, pageIndex);
 
