@@ -16,7 +16,7 @@ namespace LordeFen.Web.Pages.Pages.clinicalinformation.MRO.ExaminationCustomSear
 {
     public partial class IndexModel : MasterPageModel
     {
-        public async Task<JsonResult> OnGetPageModelMethodDataAsync(object str)
+        public async Task<JsonResult> OnPostPageModelMethodDataAsync([FromBody] object str)
         {
             // Parsing happens outside the try, so malformed JSON is not turned into a null result
             // by the catch below.
