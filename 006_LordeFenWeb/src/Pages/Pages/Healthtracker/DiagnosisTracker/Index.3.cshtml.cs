@@ -16,7 +16,7 @@ namespace LordeFen.Web.Pages.Pages.HealthTracker.DiagnosisTracker
 {
     public partial class IndexModel : MasterPageModel
     {
-        public async Task<JsonResult> OnGetRoundGroup(object Obj)
+        public async Task<JsonResult> OnPostRoundGroup([FromBody] object Obj)
         {
             try
             {

@@ -15,7 +15,7 @@ namespace LordeFen.Web.Pages.Pages.HealthTracker.DiagnosisTracker
 {
     public partial class IndexModel : MasterPageModel
     {
-        public async Task<JsonResult> OnPostUpdate(object obj)
+        public async Task<JsonResult> OnPostUpdate([FromBody] object obj)
         {
             try
             {
