@@ -990,7 +990,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.OCR
                             fileDir = fileDir + "/" + sid;
                         string finalOnpremlocation = "";
                         if (UploadConfiguration == null || UploadConfiguration == "Local Drive")
-                            finalOnpremlocation = "wwwroot\\Content\\" + SecuritySession.UserProfile.OrgId + "\\OCRData\\" + etype + "\\" + sid + "\\";
+                            finalOnpremlocation = "wwwroot/Content/" + SecuritySession.UserProfile.OrgId + "/OCRData/" + etype + "/" + sid + "/";
                         else if (UploadConfiguration == "Different Drive")
                             finalOnpremlocation = DocumentPath + "\\" + SecuritySession.UserProfile.OrgId + "\\OCRData\\" + etype + "\\" + sid + "\\";
                         String emp = "";
@@ -1016,7 +1016,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.OCR
                             }
 
                             if (UploadConfiguration == null || UploadConfiguration == "Local Drive")
-                                finalOnpremlocation = "wwwroot\\Content\\" + SecuritySession.UserProfile.OrgId + "\\OCRData\\" + etype + "\\" + sid + "\\" + emp + "\\";
+                                finalOnpremlocation = "wwwroot/Content/" + SecuritySession.UserProfile.OrgId + "/OCRData/" + etype + "/" + sid + "/" + emp + "/";
                             else if (UploadConfiguration == "Different Drive")
                                 finalOnpremlocation = DocumentPath + "\\" + SecuritySession.UserProfile.OrgId + "\\OCRData\\" + etype + "\\" + sid + "\\" + emp + "\\";
                         }
@@ -1028,7 +1028,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.OCR
                             }
 
                             if (UploadConfiguration == null || UploadConfiguration == "Local Drive")
-                                finalOnpremlocation = "wwwroot\\Content\\" + SecuritySession.UserProfile.OrgId + "\\OCRData\\" + etype + "\\" + sid + "\\" + code + "\\";
+                                finalOnpremlocation = "wwwroot/Content/" + SecuritySession.UserProfile.OrgId + "/OCRData/" + etype + "/" + sid + "/" + code + "/";
                             else if (UploadConfiguration == "Different Drive")
                                 finalOnpremlocation = DocumentPath + "\\" + SecuritySession.UserProfile.OrgId + "\\OCRData\\" + etype + "\\" + sid + "\\" + code + "\\";
                         }
@@ -1038,7 +1038,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.OCR
                         fileName = fileName.Replace("." + extension, "");
                         int fcount = 0;
                         if (UploadConfiguration == null || UploadConfiguration == "Local Drive")
-                            fcount = System.IO.Directory.GetFiles(_environment.ContentRootPath + "\\" + finalOnpremlocation).Length;
+                            fcount = System.IO.Directory.GetFiles(_environment.ContentRootPath + "/" + finalOnpremlocation).Length;
                        
                         else
                         {

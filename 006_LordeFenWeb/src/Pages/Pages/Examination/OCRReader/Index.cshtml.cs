@@ -302,7 +302,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.OCRReader
                         if (response.IsSuccessStatusCode)
                         {
                             var responseData = await response.Content.ReadAsStringAsync();
-                            var directory = "wwwroot\\Content\\" + LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId.ToString() + "\\OCRReader\\" + hdnGUID + "\\";
+                            var directory = "wwwroot/Content/" + LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId.ToString() + "/OCRReader/" + hdnGUID + "/";
 
 
                             if (Directory.Exists(directory))
@@ -318,7 +318,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.OCRReader
                             }
 
                             var result = JsonConvert.DeserializeObject<ImageData>(responseData);
-                            var folderPath = "wwwroot\\Content\\" + LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId.ToString() + "\\OCRReader\\" + hdnGUID + "\\";
+                            var folderPath = "wwwroot/Content/" + LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId.ToString() + "/OCRReader/" + hdnGUID + "/";
 
                             Directory.CreateDirectory(folderPath);
                             var path = "";
@@ -465,7 +465,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.OCRReader
         public JsonResult OnGetRetrieveImagePath(string imageName, string hdnGUID)
         {
             // Return the image path back to the view
-            var imagePath = "wwwroot\\Content\\" + LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId.ToString() + "\\OCRReader\\" + hdnGUID + "\\" + imageName + ".jpg";
+            var imagePath = "wwwroot/Content/" + LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId.ToString() + "/OCRReader/" + hdnGUID + "/" + imageName + ".jpg";
             return new JsonResult(new { imagePath, hdnGUID });
         }
 
@@ -481,7 +481,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.OCRReader
                     {
                         using (var formData = new MultipartFormDataContent())
                         {
-                            var imageFolder = "wwwroot\\Content\\" + LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId.ToString() + "\\OCRReader\\";
+                            var imageFolder = "wwwroot/Content/" + LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId.ToString() + "/OCRReader/";
                             if (!IsPathInsideFolder(imageData, imageFolder))
                             {
                                 return new JsonResult($"Error: {HttpStatusCode.BadRequest}");
@@ -799,7 +799,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.OCRReader
                     }
                     else
                     {
-                        path1 = "wwwroot\\Content\\";
+                        path1 = "wwwroot/Content/";
                         if (!Directory.Exists(path1 + LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId))
                         {
                             Directory.CreateDirectory(path1 + LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId);
@@ -845,7 +845,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.OCRReader
                         string directoryPath = "";
                         if (UploadConfiguration == null || UploadConfiguration == "Local Drive")
                         {
-                            directoryPath = "wwwroot\\Content\\" + LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId + "\\OCRData\\" + etype + "\\" + sid + "\\";
+                            directoryPath = "wwwroot/Content/" + LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId + "/OCRData/" + etype + "/" + sid + "/";
                         }
                         else if (UploadConfiguration == "Different Drive")
                         {
@@ -878,7 +878,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.OCRReader
                             }
                             if (UploadConfiguration == null || UploadConfiguration == "Local Drive")
                             {
-                                directoryPath = "wwwroot\\Content\\" + LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId + "\\OCRData\\" + etype + "\\" + sid + "\\" + OrgId + "\\";
+                                directoryPath = "wwwroot/Content/" + LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId + "/OCRData/" + etype + "/" + sid + "/" + OrgId + "/";
                             }
                             else if (UploadConfiguration == "Different Drive")
                             {
@@ -895,7 +895,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.OCRReader
                             }
                             if (UploadConfiguration == null || UploadConfiguration == "Local Drive")
                             {
-                                directoryPath = "wwwroot\\Content\\" + LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId + "\\OCRData\\" + etype + "\\" + sid + "\\" + code + "\\";
+                                directoryPath = "wwwroot/Content/" + LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId + "/OCRData/" + etype + "/" + sid + "/" + code + "/";
                             }
                             else if (UploadConfiguration == "Different Drive")
                             {
@@ -911,7 +911,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.OCRReader
                         int fcount = 0;
                         if (UploadConfiguration == null || UploadConfiguration == "Local Drive")
                         {
-                            fcount = Directory.GetFiles(env.ContentRootPath + "\\" + directoryPath).Length;
+                            fcount = Directory.GetFiles(env.ContentRootPath + "/" + directoryPath).Length;
                         }
                         else
                         {
@@ -1543,7 +1543,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.OCRReader
                                 foreach (DataRow row in ds.Tables[0].Rows)
                                 {
                                     var fileName = row["FileName"].ToString();
-                                    string directoryPath = "wwwroot\\Content\\" + LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId + "\\OCRData\\" + row["MainType"]?.ToString() + "\\" + row["SetupId"].ToString() + "\\" + row["EmployeeCode"].ToString();
+                                    string directoryPath = "wwwroot/Content/" + LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId + "/OCRData/" + row["MainType"]?.ToString() + "/" + row["SetupId"].ToString() + "/" + row["EmployeeCode"].ToString();
                                     string filePath = Path.Combine(Directory.GetCurrentDirectory(), directoryPath, fileName);
                                     if (System.IO.File.Exists(filePath))
                                     {

@@ -13,7 +13,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.CaseReportCriteria
     public partial class IndexModel : MasterPageModel
     {
 
-        public async Task<IActionResult> OnPostSearchItemAsync(object Obj)
+        public async Task<IActionResult> OnPostSearchItemAsync([FromBody] object Obj)
         {
             try
             {

@@ -17,7 +17,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.CaseReportCriteria
         /// <summary>
         /// Returns active items for the signed-in user's organisation as dropdown options.
         /// </summary>
-        public async Task<JsonResult> OnGetListEmployeeType(object Obj)
+        public async Task<JsonResult> OnPostListEmployeeType([FromBody] object Obj)
         {
             // Parsing happens outside the try, so a malformed payload throws out of the handler
             // instead of being logged and answered with an empty result.

@@ -59,7 +59,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.CommonReportCriter
             }
         }
 
-        public async Task<JsonResult> OnGetLoadDepartmentFilter(object Obj)
+        public async Task<JsonResult> OnPostLoadDepartmentFilter([FromBody] object Obj)
         {
             try
             {

@@ -14,7 +14,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.CommonReportCriter
         /// Answers the dropdown request with SelectListItem rows as JSON, or an empty string when
         /// there is no group.
         /// </summary>
-        public async Task<JsonResult> OnPostGetReportCriteriaList(object Obj)
+        public async Task<JsonResult> OnPostGetReportCriteriaList([FromBody] object Obj)
         {
             dynamic oJson = Newtonsoft.Json.Linq.JObject.Parse(Obj.ToString());
             try

@@ -12,7 +12,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ComplianceReportCr
   public partial class IndexModel : MasterPageModel
   {
     // get list of company
-    public async Task<JsonResult> OnPostGetListOfCompanyAsync(object Obj)
+    public async Task<JsonResult> OnPostGetListOfCompanyAsync([FromBody] object Obj)
     {
       dynamic JObj = JObject.Parse(Obj.ToString());
       try

@@ -18,7 +18,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.DiagnosisReportCri
 {
     public partial class IndexModel : MasterPageModel
     {
-        public async Task<JsonResult> OnPostLoadEmployeeTypeGroup(object Obj)
+        public async Task<JsonResult> OnPostLoadEmployeeTypeGroup([FromBody] object Obj)
         {
             try
             {

@@ -14,7 +14,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ExportReportCriter
         /// Returns active criteria for one company group as select list items, or an empty string
         /// otherwise.
         /// </summary>
-        public async Task<JsonResult> OnGetExportRiskExamReportCriteriaAsync([FromQuery] object Obj)
+        public async Task<JsonResult> OnPostExportRiskExamReportCriteriaAsync([FromBody] object Obj)
         {
             dynamic oJson = JObject.Parse(Obj.ToString());
             try

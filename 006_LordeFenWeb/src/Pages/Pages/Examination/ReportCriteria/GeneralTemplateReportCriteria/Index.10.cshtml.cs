@@ -28,7 +28,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.GeneralTemplateRep
 {
     public partial class IndexModel : MasterPageModel
     {
-        public async Task<JsonResult> OnPostGetClientList(object Obj)
+        public async Task<JsonResult> OnPostGetClientList([FromBody] object Obj)
         {
             // Parsing runs before the try, so a body that is not valid JSON is not caught or
             // logged here.

@@ -8,7 +8,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.GeneralTemplateRep
 
 public partial class IndexModel : MasterPageModel
 {
-  public async Task<JsonResult> OnGetFillDepartmentItem([FromQuery] object Obj)
+  public async Task<JsonResult> OnPostFillDepartmentItem([FromBody] object Obj)
   {
     dynamic objDic = Newtonsoft.Json.Linq.JObject.Parse(Obj.ToString());
     try
