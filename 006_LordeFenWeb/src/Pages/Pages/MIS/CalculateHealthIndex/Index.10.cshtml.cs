@@ -19,7 +19,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.CalculateHealthIndex;
 
 public partial class IndexModel : MasterPageModel
 {
-    public async Task<IActionResult> OnPostCalculateMhi(string Obj)
+    public async Task<IActionResult> OnPostCalculateMhi([FromBody] object Obj)
     {
         try
         {

@@ -3,7 +3,6 @@ using Serilog;
 
 namespace LordeFen.Web.Pages.Pages.MIS.CalculateHealthIndex;
 
-[Microsoft.AspNetCore.Authorization.Authorize(AuthenticationSchemes = "Cookies")]
 public partial class IndexModel : MasterPageModel
 {
     #region "Get Ddl Item"

@@ -10,7 +10,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.EmployeeHealthAnalysisHierarchy
 {
     public partial class IndexModel : MasterPageModel
     {
-        public async Task<IActionResult> OnPostGetEmployeeHealthIndexAsync(Object Obj)
+        public async Task<IActionResult> OnPostGetEmployeeHealthIndexAsync([FromBody] Object Obj)
         {
             try
             {

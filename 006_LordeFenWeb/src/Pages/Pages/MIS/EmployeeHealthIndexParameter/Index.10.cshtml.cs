@@ -27,7 +27,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.EmployeeHealthIndexParameter
         /// values come from the JSON body, while paging, sorting and search come from
         /// AjaxPostModel.
         /// </summary>
-        public async Task<JsonResult> OnGetAllHealthIndexParameter([FromBody] object str)
+        public async Task<JsonResult> OnPostAllHealthIndexParameter([FromBody] object str)
         {
             // These defaults are sent as they are when AjaxPostModel is null: no sort column,
             // descending order, page -1 and 10 rows.

@@ -6,7 +6,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.EmployeeHealthIndexParameter
 {
     public partial class IndexModel : MasterPageModel
     {
-        public async Task<JsonResult> OnGetEmpHealthIndexParamDataAsync(object? str)
+        public async Task<JsonResult> OnPostEmpHealthIndexParamDataAsync([FromBody] object? str)
         {
 
             // A null str, or a missing ExaminationMainTypeId, VerticalId or SetupGroupId, fails

@@ -23,7 +23,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.EmployeeHealthIndexParameter
         /// the user's organisation, starts an Excel export of them, and returns the rows together
         /// with the export outcome.
         /// </summary>
-        public async Task<JsonResult> OnGetEmployeeHealthIndexResultAsync(dynamic jsonData)
+        public async Task<JsonResult> OnPostEmployeeHealthIndexResultAsync([FromBody] dynamic jsonData)
         {
             try
             {

@@ -54,7 +54,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.HealthAnalysisComparison
 
         public string ScreenName { get; set; }
 
-        [BindProperty]
+        [BindProperty(SupportsGet = true)]
         [Required]
         public int ExaminationTypeId { get; set; }
 
@@ -87,7 +87,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.HealthAnalysisComparison
         [BindProperty]
         public List<SelectListItem>? ddlDepartment { get; set; }
 
-        [BindProperty]
+        [BindProperty(SupportsGet = true)]
         public int TypeId { get; set; }
 
         [BindProperty]

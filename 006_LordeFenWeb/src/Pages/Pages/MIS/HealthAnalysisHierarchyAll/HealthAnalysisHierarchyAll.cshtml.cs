@@ -8,7 +8,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.HealthAnalysisHierarchyAll
 {
     public partial class IndexModel : MasterPageModel
     {
-        public async Task<JsonResult> OnGetDetails1Async(object str)
+        public async Task<JsonResult> OnPostDetails1Async([FromBody] object str)
         {
             dynamic item = Newtonsoft.Json.Linq.JObject.Parse(str.ToString()); //Converting string to dynamic object 
 

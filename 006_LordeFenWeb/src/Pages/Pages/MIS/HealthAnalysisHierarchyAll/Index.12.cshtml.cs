@@ -13,7 +13,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.HealthAnalysisHierarchyAll
 {
     public partial class IndexModel : MasterPageModel
     {
-        public async Task<JsonResult> OnGetMainTypeId(object str)
+        public async Task<JsonResult> OnPostMainTypeId([FromBody] object str)
         {
             // The JSON must hold ExaminationMainTypeId, SetupGroupId and TargetGroupId, or the
             // .Value reads below fail.

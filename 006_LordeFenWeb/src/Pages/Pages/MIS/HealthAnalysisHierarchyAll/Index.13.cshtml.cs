@@ -7,7 +7,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.HealthAnalysisHierarchyAll
 {
     public partial class IndexModel : MasterPageModel
     {
-        public async Task<JsonResult> OnGetHealthAnalysisHierarchyAllPersonList(dynamic str)
+        public async Task<JsonResult> OnPostHealthAnalysisHierarchyAllPersonList([FromBody] dynamic str)
         {
             // The request carries a JSON string. A missing ExaminationMainTypeId, SetupGroupId or
             // TargetGroupId field makes the .Value access below throw.

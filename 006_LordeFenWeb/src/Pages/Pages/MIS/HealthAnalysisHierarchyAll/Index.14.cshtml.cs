@@ -15,7 +15,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.HealthAnalysisHierarchyAll
     public partial class IndexModel : MasterPageModel
     {
         #region FetchUnitOfMeasurementByTestGroup
-        public async Task<JsonResult> OnPostFetchUnitOfMeasurementByTestGroupAsync(object str)
+        public async Task<JsonResult> OnPostFetchUnitOfMeasurementByTestGroupAsync([FromBody] object str)
         {
             // All three keys must be present, because a missing one gives null and the following
             // .Value access throws. Malformed JSON throws here.

@@ -11,7 +11,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.HealthAnalysisHierarchyAll
 {
     public partial class IndexModel : MasterPageModel
     {
-        public async Task<JsonResult> OnPostGetHealthAnalysisHierarchyVerticalDetails(string? str)
+        public async Task<JsonResult> OnPostGetHealthAnalysisHierarchyVerticalDetails([FromBody] object str)
         {
             // str must be a JSON object holding all four filter ids. A null str or a missing key
             // throws.

@@ -9,7 +9,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.HealthAnalysisHierarchyAll;
 
 public partial class IndexModel : MasterPageModel
 {
-    public async Task<JsonResult> OnGetEmployeeByDepartment(string str)
+    public async Task<JsonResult> OnPostEmployeeByDepartment([FromBody] object str)
     {
         // Null or malformed JSON throws here. A missing filter property throws at its .Value
         // below.

@@ -27,7 +27,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.HealthAnalysisHierarchyAll
         /// Razor Pages serves this GET handler as "RenderHealthAnalysisHierarchyAll", without the
         /// Async suffix. The str argument holds the JSON filter.
         /// </summary>
-        public async Task<JsonResult> OnGetRenderHealthAnalysisHierarchyAllAsync(string str)
+        public async Task<JsonResult> OnPostRenderHealthAnalysisHierarchyAllAsync([FromBody] object str)
         {
             // A missing property binds to null, so its .Value throws RuntimeBinderException.
             dynamic temp = JObject.Parse(str.ToString());

@@ -10,7 +10,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.HealthAnalysisHierarchyAll
 {
     public partial class IndexModel : MasterPageModel
     {
-        public async Task<JsonResult> OnGetGetHealthAnalysisHierarchyCompanyGroupReportAsync(string str)
+        public async Task<JsonResult> OnPostGetHealthAnalysisHierarchyCompanyGroupReportAsync([FromBody] object str)
         {
             // Invalid JSON throws here. Each filter key read below must be present, or its .Value
             // access fails at run time.

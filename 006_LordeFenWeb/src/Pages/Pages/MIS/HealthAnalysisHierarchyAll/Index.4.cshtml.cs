@@ -17,7 +17,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.HealthAnalysisHierarchyAll
 {
     public partial class IndexModel : MasterPageModel
     {
-        public async Task<JsonResult> OnPostSubmitData(object str)
+        public async Task<JsonResult> OnPostSubmitData([FromBody] object str)
         {
 
 

@@ -8,7 +8,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.HealthAnalysisHierarchyAll
 {
     public partial class IndexModel : MasterPageModel
     {
-        public async Task<JsonResult> OnPostGetEmployeeByStoreLocationAsync(string floor, string room, string locate, string str, CancellationToken cancellationToken) {
+        public async Task<JsonResult> OnPostGetEmployeeByStoreLocationAsync(string floor, string room, string locate, [FromBody] object str, CancellationToken cancellationToken) {
             // All four filter ids must be in the posted JSON; a missing one throws when its Value
             // is read.
             dynamic body = JObject.Parse(str.ToString());

@@ -14,7 +14,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.HealthAnalysisHierarchyAll
     public partial class IndexModel : MasterPageModel
     {
 
-        public async Task<JsonResult> OnGetEmployeeHealthIndexJoinDataGet(String str)
+        public async Task<JsonResult> OnPostEmployeeHealthIndexJoinDataGet([FromBody] object str)
         {
             // A null str throws here, and each of the four ids read below must be present as a
             // key, or the dynamic .Value access throws.

@@ -14,7 +14,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.HealthAnalysisHierarchyAll
     public partial class IndexModel : MasterPageModel
     {
 
-        public async Task<ActionResult> OnPostGetHealthAnalysisHierarchy(object str)
+        public async Task<ActionResult> OnPostGetHealthAnalysisHierarchy([FromBody] object str)
         {
             // Every field read below must be present in the posted JSON, because calling .Value on
             // a missing property throws.

@@ -17,7 +17,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.HealthAnalysisHierarchyAll
 
     public partial class IndexModel : MasterPageModel
     {
-        public async Task<JsonResult> OnPostItemsGet(object str)
+        public async Task<JsonResult> OnPostItemsGet([FromBody] object str)
         {
             // Throws unless the posted text is a JSON object.
             dynamic jsonObj = Newtonsoft.Json.Linq.JObject.Parse(str.ToString());

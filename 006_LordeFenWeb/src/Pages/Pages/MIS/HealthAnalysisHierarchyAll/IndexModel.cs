@@ -7,7 +7,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.HealthAnalysisHierarchyAll
 {
     public partial class IndexModel : MasterPageModel
     {
-        public async Task<JsonResult> OnPostBuildHierarchyAsync(string str)
+        public async Task<JsonResult> OnPostBuildHierarchyAsync([FromBody] object str)
         {
             // Every field read below must be present in the JSON.
             dynamic data = Newtonsoft.Json.Linq.JObject.Parse(str.ToString());

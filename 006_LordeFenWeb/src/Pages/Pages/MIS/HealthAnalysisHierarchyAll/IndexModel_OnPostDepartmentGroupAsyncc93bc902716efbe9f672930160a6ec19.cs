@@ -2,7 +2,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.HealthAnalysisHierarchyAll;
 
 public partial class IndexModel : MasterPageModel
 {
-    public async global::System.Threading.Tasks.Task<global::Microsoft.AspNetCore.Mvc.JsonResult> OnPostDepartmentGroupAsync(string str)
+    public async global::System.Threading.Tasks.Task<global::Microsoft.AspNetCore.Mvc.JsonResult> OnPostDepartmentGroupAsync([global::Microsoft.AspNetCore.Mvc.FromBody] object str)
     {
         // A null or non-object body throws before any database call.
         dynamic oJson = Newtonsoft.Json.Linq.JObject.Parse(str.ToString());
