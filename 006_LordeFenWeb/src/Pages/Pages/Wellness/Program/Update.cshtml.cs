@@ -637,14 +637,14 @@ namespace LordeFen.Web.Pages.Pages.Wellness.Program
                 if ((UploadConfiguration == null) || (UploadConfiguration == "Local Drive"))
                 {
                     //host root path
-                    strPath = webpath + "\\Content\\";
+                    strPath = webpath + "/Content/";
                     strconfig = "1";
 
                 }
                 else if (UploadConfiguration == "Different Drive")
                 {
                     //DocumentPath from config
-                    strPath = DocumentPath + "\\";
+                    strPath = DocumentPath + "/";
                     strconfig = "2";
                 }
                 else
@@ -660,7 +660,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.Program
                     string userid = programDocument.UserId.ToString();
                     var exts = fileName.Split('.')[1];
                     string physicalPath = "";
-                    physicalPath = strPath + (orgid).ToString() + "\\WellnessProgramDocuments\\" + fileName;
+                    physicalPath = strPath + (orgid).ToString() + "/WellnessProgramDocuments/" + fileName;
                     if (exts == "aspx" || exts == "config" || exts == "ashx" || exts == "js" || exts == "css" || exts == "ascx" || exts == "master" || exts == "rpt" || exts == "rdlc" || exts == "cs" || exts == "dll" || exts == "asax" || exts == "xsd")
                     {
                         return new JsonResult(0);
