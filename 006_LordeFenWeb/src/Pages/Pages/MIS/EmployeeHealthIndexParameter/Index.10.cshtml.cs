@@ -29,8 +29,8 @@ namespace LordeFen.Web.Pages.Pages.MIS.EmployeeHealthIndexParameter
         /// </summary>
         public async Task<JsonResult> OnPostAllHealthIndexParameter([FromBody] object str)
         {
-            // These defaults are sent as they are when AjaxPostModel is null: no sort column,
-            // descending order, page -1 and 10 rows.
+            // These defaults are sent as they are when no grid paging request came (no length in
+            // AjaxPostModel): no sort column, descending order, page -1 and 10 rows.
             var colName = string.Empty;
             var IsAsc = false;
             var PageNo = -1;
@@ -40,7 +40,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.EmployeeHealthIndexParameter
             // Each filter property read below must be present in the body, because .Value is taken
             // on every one of them.
             dynamic jsonData = JObject.Parse(str.ToString());
-            if (AjaxPostModel != null)
+            if (AjaxPostModel?.length != null)
             {
                 // Only the first sort entry is used, so sorting on more than one column is not
                 // passed on.
