@@ -19,7 +19,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.EmployeeHealthIndexParameter
     public partial class IndexModel : MasterPageModel
     {
         /// <summary>
-        /// GET handler "EmployeeHealthIndexResult". It reads one page of health-index results for
+        /// JSON POST handler "EmployeeHealthIndexResult". It reads one page of health-index results for
         /// the user's organisation, starts an Excel export of them, and returns the rows together
         /// with the export outcome.
         /// </summary>

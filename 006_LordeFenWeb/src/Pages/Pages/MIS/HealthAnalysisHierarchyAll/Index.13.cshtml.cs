@@ -9,7 +9,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.HealthAnalysisHierarchyAll
     {
         public async Task<JsonResult> OnPostHealthAnalysisHierarchyAllPersonList([FromBody] dynamic str)
         {
-            // The request carries a JSON string. A missing ExaminationMainTypeId, SetupGroupId or
+            // The request body carries the JSON. A missing ExaminationMainTypeId, SetupGroupId or
             // TargetGroupId field makes the .Value access below throw.
             dynamic obj = Newtonsoft.Json.Linq.JObject.Parse(str.ToString());
             // The organisation and user ids come from the session, not from the request.

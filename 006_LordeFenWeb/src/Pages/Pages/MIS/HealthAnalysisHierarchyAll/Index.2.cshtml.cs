@@ -24,7 +24,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.HealthAnalysisHierarchyAll
         #region RenderHealthAnalysisHierarchyAll...
 
         /// <summary>
-        /// Razor Pages serves this GET handler as "RenderHealthAnalysisHierarchyAll", without the
+        /// Razor Pages serves this POST handler as "RenderHealthAnalysisHierarchyAll", without the
         /// Async suffix. The str argument holds the JSON filter.
         /// </summary>
         public async Task<JsonResult> OnPostRenderHealthAnalysisHierarchyAllAsync([FromBody] object str)
