@@ -19,11 +19,11 @@ namespace LordeFen.Web.Pages.Pages.MIS.EmployeeHealthIndexParameter
     public partial class IndexModel : MasterPageModel
     {
         /// <summary>
-        /// GET handler "EmployeeHealthIndexResult". It reads one page of health-index results for
+        /// JSON POST handler "EmployeeHealthIndexResult". It reads one page of health-index results for
         /// the user's organisation, starts an Excel export of them, and returns the rows together
         /// with the export outcome.
         /// </summary>
-        public async Task<JsonResult> OnGetEmployeeHealthIndexResultAsync(dynamic jsonData)
+        public async Task<JsonResult> OnPostEmployeeHealthIndexResultAsync([FromBody] dynamic jsonData)
         {
             try
             {
