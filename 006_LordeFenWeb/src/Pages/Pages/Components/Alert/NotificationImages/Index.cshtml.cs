@@ -117,10 +117,7 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert.NotificationImages
             {
                 #region Get Request Parameters
                 string FolderName = string.Empty;
-                foreach (var key in Request.Form)
-                {
-                    FolderName = key.Value.ToString();
-                }
+                FolderName = Request.Form["FolderName"].ToString();
 
                 IFormFile file = Request.Form.Files[0];
                 string filename = file.FileName;
@@ -141,8 +138,8 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert.NotificationImages
                         }
 
                         await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.Alert.NotificationImages, "Import", 0, string.Empty, 3, 2023);
-                        var strOrgFolder = "wwwroot\\Content\\" + SecuritySession.UserProfile.OrgId;
-                        var strFilePath = strOrgFolder + "\\" + FolderName + "\\";
+                        var strOrgFolder = "wwwroot/Content/" + SecuritySession.UserProfile.OrgId;
+                        var strFilePath = strOrgFolder + "/" + FolderName + "/";
                         if (!IsWithinFolder(strOrgFolder, strFilePath))
                         {
                             return new JsonResult(new { error = -1, success = "Error in file uploading" });

@@ -439,7 +439,7 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert.SMSFromExcel
                     {
                         string fileExtension = Path.GetExtension(filename);
                         // A folder per OrgId keeps uploads from different organisations apart.
-                        string existingPath = "wwwroot\\Content\\" + UserProfile.OrgId.ToString() + "\\";
+                        string existingPath = "wwwroot/Content/" + UserProfile.OrgId.ToString() + "/";
                         Core.Common.Common _Common = new Core.Common.Common(strConnectionString);
                         if ((fileExtension.ToLower() == ".xls") || (fileExtension.ToLower() == ".xlsx"))
                         {
@@ -484,7 +484,7 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert.SMSFromExcel
         /// </summary>
         public JsonResult OnGetImportFile()
         {
-            string file = Environment.WebRootPath + "\\Content\\" + UserProfile.OrgId.ToString() + "\\Send_Alert_Template.xls";
+            string file = Environment.WebRootPath + "/Content/" + UserProfile.OrgId.ToString() + "/Send_Alert_Template.xls";
             bool status = System.IO.File.Exists(file);
             try
             {
@@ -533,9 +533,9 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert.SMSFromExcel
             try
             {
                 string existingPath = Directory.GetCurrentDirectory() + "/wwwroot/Content/";
-                if (System.IO.File.Exists(existingPath + UserProfile.OrgId.ToString() + "\\Send_Alert_Template.xls"))
+                if (System.IO.File.Exists(existingPath + UserProfile.OrgId.ToString() + "/Send_Alert_Template.xls"))
                 {
-                    System.IO.File.Delete(existingPath + UserProfile.OrgId.ToString() + "\\Send_Alert_Template.xls");
+                    System.IO.File.Delete(existingPath + UserProfile.OrgId.ToString() + "/Send_Alert_Template.xls");
                 }
             }
             catch (Exception ex)

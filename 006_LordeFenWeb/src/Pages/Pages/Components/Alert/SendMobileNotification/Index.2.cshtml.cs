@@ -23,7 +23,7 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert.SendMobileNotification
                 dynamic rquestParameters = JObject.Parse(_object.ToString());
                 // The path is scoped by the session OrgId, so each organisation only reaches its
                 // own folder.
-                string baseFolder = environment.WebRootPath + "\\Content\\" + SecuritySession.UserProfile.OrgId.ToString() + "\\DiagnosisTemp\\";
+                string baseFolder = environment.WebRootPath + "/Content/" + SecuritySession.UserProfile.OrgId.ToString() + "/DiagnosisTemp/";
                 string folderPath = baseFolder + rquestParameters.Value.FolderName;
                 string filePath = folderPath + "//" + rquestParameters.Value.FileName;
                 // Containment is checked before the disk is touched, so a name that resolves
@@ -46,7 +46,7 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert.SendMobileNotification
         public void SimpleFileCopy(string FolderName, long CircularId)
         {
 
-            string sourceBase = environment.WebRootPath + "\\Content\\" + SecuritySession.UserProfile.OrgId.ToString() + "\\DiagnosisTemp\\";
+            string sourceBase = environment.WebRootPath + "/Content/" + SecuritySession.UserProfile.OrgId.ToString() + "/DiagnosisTemp/";
             string sourcePath = sourceBase + FolderName;
             // A folder name that resolves outside the temp base makes the method return without
             // copying or deleting anything.
@@ -54,7 +54,7 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert.SendMobileNotification
             {
                 return;
             }
-            string destinationPath = environment.WebRootPath + "\\Content\\" + SecuritySession.UserProfile.OrgId.ToString() + "\\DiagnosisParameterTips\\" + CircularId;
+            string destinationPath = environment.WebRootPath + "/Content/" + SecuritySession.UserProfile.OrgId.ToString() + "/DiagnosisParameterTips/" + CircularId;
             if (!Directory.Exists(destinationPath))
             {
                 Directory.CreateDirectory(destinationPath);
@@ -178,7 +178,7 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert.SendMobileNotification
             {
                 // The spreadsheet is looked up under the organisation's Content root, not under
                 // DiagnosisTemp.
-                string baseFolder = environment.WebRootPath + "\\Content\\" + SecuritySession.UserProfile.OrgId.ToString() + "\\";
+                string baseFolder = environment.WebRootPath + "/Content/" + SecuritySession.UserProfile.OrgId.ToString() + "/";
                 string filePath = baseFolder + FileName;
                 if (IsInsideFolder(baseFolder, filePath) && System.IO.File.Exists(filePath) && filePath != null)
                 {

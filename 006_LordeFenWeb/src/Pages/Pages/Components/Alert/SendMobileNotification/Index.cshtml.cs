@@ -178,7 +178,7 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert.SendMobileNotification
                 if (LordeFen.Core.Common.Common.ValidateDefaultExtension(Filename))
                 {
                     var strstudentpicture = "";
-                    var RelativeFolderPath = "wwwroot\\Content\\" + SecuritySession.UserProfile.OrgId.ToString() + "\\";
+                    var RelativeFolderPath = "wwwroot/Content/" + SecuritySession.UserProfile.OrgId.ToString() + "/";
                     LordeFen.Core.Common.Common _common = new LordeFen.Core.Common.Common(_strConnectionString);
                     strstudentpicture = "SendMobileNotification_" + string.Format("{0:MMddyyyyhhmmssfffffftt}", DateTime.Now) + System.IO.Path.GetExtension(Filename);
                     bool gen = await _common.UploadImage(strstudentpicture, file, RelativeFolderPath);
@@ -209,10 +209,7 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert.SendMobileNotification
             try
             {
                 var FolderName = string.Empty;
-                foreach (var item in Request.Form)
-                {
-                    FolderName = item.Value.ToString();
-                }
+                FolderName = Request.Form["FolderName"].ToString();
                 var file = Request.Form.Files[0];
                 string Filename = file.FileName;
 
@@ -225,8 +222,8 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert.SendMobileNotification
                     {
                         Name = splitFileName[0];
                     }
-                    var TempFolderPath = "wwwroot\\Content\\" + SecuritySession.UserProfile.OrgId.ToString() + "\\DiagnosisTemp\\";
-                    var RelativeFolderPath = TempFolderPath + FolderName + "\\";
+                    var TempFolderPath = "wwwroot/Content/" + SecuritySession.UserProfile.OrgId.ToString() + "/DiagnosisTemp/";
+                    var RelativeFolderPath = TempFolderPath + FolderName + "/";
                     if (!IsInsideFolder(TempFolderPath, RelativeFolderPath))
                     {
                         return new JsonResult(new { Result = -1, Message = "File is not valid" });
@@ -261,7 +258,7 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert.SendMobileNotification
             var text = string.Empty;
             //Convert to JObject
             dynamic data = JObject.Parse(_object.ToString());
-            string tempFolderPath = this._environment.WebRootPath + "\\Content\\" + SecuritySession.UserProfile.OrgId.ToString() + "\\DiagnosisTemp\\";
+            string tempFolderPath = this._environment.WebRootPath + "/Content/" + SecuritySession.UserProfile.OrgId.ToString() + "/DiagnosisTemp/";
             string folderpath = tempFolderPath + data.FolderName.Value;
             if (IsInsideFolder(tempFolderPath, folderpath) && System.IO.Directory.Exists(folderpath))
             {
