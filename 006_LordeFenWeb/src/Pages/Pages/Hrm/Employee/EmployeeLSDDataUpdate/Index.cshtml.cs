@@ -227,7 +227,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeLSDDataUpdate
                     var isvalid = LordeFen.Core.Common.Common.ValidateDefaultExtension(fileName);
                     if (isvalid == true)
                     {
-                        var FolderPath = "wwwroot\\Content\\" + SecuritySession.UserProfile.OrgId + "\\";
+                        var FolderPath = "wwwroot/Content/" + SecuritySession.UserProfile.OrgId + "/";
                         var common = new LordeFen.Core.Common.Common(strConnectionString, null);
                         string EmployeeLSDUpdate = "EmployeeLSDUpdate" + string.Format("{0:MMddyyyyhhmmssfffffftt}", DateTime.Now) + System.IO.Path.GetExtension(fileName);
 
