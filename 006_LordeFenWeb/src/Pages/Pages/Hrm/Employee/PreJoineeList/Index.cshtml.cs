@@ -227,10 +227,8 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.PreJoineeList
             EmployeeData.EmployeeLocationId = SecuritySession.UserProfile.LocationId;
             EmployeeData.StatusId = StatusId;
             // A missing date becomes an open bound so the procedure does not narrow the range.
-            // Convert.ToDateTime parses with the current culture, so these day-first literals only
-            // parse under a day-first culture.
-            EmployeeData.DOJFromDate = DOJFromDate.HasValue == false ? Convert.ToDateTime("01/01/0001") : DOJFromDate.Value;
-            EmployeeData.DOJToDate = DOJToDate.HasValue == false ? Convert.ToDateTime("31/12/9999") : DOJToDate.Value;
+            EmployeeData.DOJFromDate = DOJFromDate.HasValue == false ? new DateTime(1, 1, 1) : DOJFromDate.Value;
+            EmployeeData.DOJToDate = DOJToDate.HasValue == false ? new DateTime(9999, 12, 31) : DOJToDate.Value;
             _ListEmployeeSearch = await GetEmployeeMasterSearchData(EmployeeData);
 
             // Every row carries the same RecordCount, the number of matches before paging, so the
