@@ -1,3 +1,4 @@
+using Newtonsoft.Json.Linq;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Tests.Web;
 using Xunit;
@@ -15,23 +16,23 @@ namespace LordeFen.Tests.Pages
         }
 
         /// <summary>
-        /// The Employee Test report's Employee Code field looks the employee up on change (data-method="get"):
-        /// the typed code goes as the query of OnGetEmployeeDetails, which hands it to EmployeeSearchDB's
-        /// employee search (no SQL Server here), whose answer fills the employee's id and name.
+        /// The OCR screen asks on opening whether its reader's LLM is configured (data-on="load", data-method="form"):
+        /// the hidden field's reference id goes as a multipart form field to OnPostLLMConfiguration, which asks
+        /// LLMConfigurationDB for the configuration (no SQL Server here, so that look-up fails and answers 0).
         /// </summary>
         [Fact]
-        public async Task Employee_test_report_code_field_looks_the_employee_up_in_the_employee_search()
+        public async Task Ocr_opening_asks_the_llm_configuration_by_form_post()
         {
             var client = new SignedInSessionStore(new LoggedInUser { OrgId = 1, UserId = 2, StoreLocationId = 1, LocationId = 1 }).Client(factory);
-            const string url = "/Pages/Examination/ReportCriteria/EmployeeTestReportCriteria/Index?hdnNavId=1";
+            const string url = "/Pages/Examination/OCR/Index";
             var page = new ScriptCall(await (await client.GetAsync(url)).Content.ReadAsStringAsync());
-            var body = page.Fill("EmployeeCode", "E100").Body();
             var errors = ErrorSink.Capture();
 
-            await page.Send(client, url, "EmployeeDetails", page.BodyFor("EmployeeDetails", body));
+            var response = await page.Send(client, url, "LLMConfiguration", page.BodyFor("LLMConfiguration", page.Body()));
 
-            Assert.Equal("get", page.Control("EmployeeDetails")?.GetAttributeValue("data-method", null));
-            Assert.True(errors.Reached("EmployeeSearchDB.GetEmployeeDetails"), string.Join(" | ", errors.Events.Select(e => e.Exception?.Message)));
+            Assert.Equal("form", page.Control("LLMConfiguration")?.GetAttributeValue("data-method", null));
+            Assert.Equal(0, (int)JObject.Parse(await response.Content.ReadAsStringAsync())["isLLMConfigurationValid"]);
+            Assert.True(errors.Reached("LLMConfigurationDB.LLMConfigurationGetByReferenceId"), string.Join(" | ", errors.Events.Select(e => e.Exception?.Message)));
         }
     }
 }

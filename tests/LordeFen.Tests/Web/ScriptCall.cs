@@ -49,9 +49,11 @@ namespace LordeFen.Tests.Web
         {
             var control = Control(handler);
             string key = control.GetAttributeValue("data-key", null), members = control.GetAttributeValue("data-body", null);
-            if (key != null && control.Name != "input" && control.Name != "select")
+            string from = control.GetAttributeValue("data-from", null);
+            var source = from == null ? control : page.DocumentNode.Descendants().FirstOrDefault(n => n.Id == from || n.GetAttributeValue("name", null) == from);
+            if (key != null && source != null)
                 foreach (string k in key.Split(' ', StringSplitOptions.RemoveEmptyEntries))
-                    Put(body, k, System.Net.WebUtility.HtmlDecode(control.GetAttributeValue("value", "")));
+                    Put(body, k, Value(source));
             if (members == null) return body;
             var parts = members.Split(' ', StringSplitOptions.RemoveEmptyEntries).Select(m => m == "." ? body : body[m]).ToList();
             return parts.Count == 1 ? parts[0] : new JArray(parts.Select(p => p is JArray ? p : new JArray(p)));
@@ -109,6 +111,20 @@ namespace LordeFen.Tests.Web
         private static IEnumerable<HtmlNode> Fields(HtmlNode scope) =>
             scope.Descendants().Where(n => (n.Name == "input" || n.Name == "select" || n.Name == "textarea") && n.GetAttributeValue("name", "") != "");
 
+        /// <summary>A field's value as the script reads it: a checkbox true/false, a select its chosen or first option.</summary>
+        private static JToken Value(HtmlNode field)
+        {
+            if (field.GetAttributeValue("type", "") == "checkbox")
+                return field.Attributes.Contains("checked");
+            if (field.Name == "select")
+            {
+                var options = field.Descendants("option").ToList();
+                var chosen = options.FirstOrDefault(o => o.Attributes.Contains("selected")) ?? options.FirstOrDefault();
+                return chosen == null ? "" : System.Net.WebUtility.HtmlDecode(chosen.GetAttributeValue("value", chosen.InnerText));
+            }
+            return System.Net.WebUtility.HtmlDecode(field.Name == "textarea" ? field.InnerText : field.GetAttributeValue("value", ""));
+        }
+
         private static JObject Collect(IEnumerable<HtmlNode> fields, Func<string, string> keyOf)
         {
             var body = new JObject();
@@ -118,22 +134,9 @@ namespace LordeFen.Tests.Web
                 string name = field.GetAttributeValue("name", ""), type = field.GetAttributeValue("type", "text");
                 if (name == "__RequestVerificationToken" || type is "file" or "submit" or "button" or "reset" or "image") continue;
                 if ((type == "radio" && !field.Attributes.Contains("checked")) || (type == "hidden" && checkboxes.Contains(name))) continue;
-                JToken value;
                 if (type == "checkbox")
-                {
                     checkboxes.Add(name);
-                    value = field.Attributes.Contains("checked");
-                }
-                else if (field.Name == "select")
-                {
-                    var options = field.Descendants("option").ToList();
-                    var chosen = options.FirstOrDefault(o => o.Attributes.Contains("selected")) ?? options.FirstOrDefault();
-                    value = chosen == null ? "" : System.Net.WebUtility.HtmlDecode(chosen.GetAttributeValue("value", chosen.InnerText));
-                }
-                else
-                {
-                    value = System.Net.WebUtility.HtmlDecode(field.Name == "textarea" ? field.InnerText : field.GetAttributeValue("value", ""));
-                }
+                var value = Value(field);
                 body[keyOf(name)] = value;
                 foreach (string key in field.GetAttributeValue("data-key", "").Split(' ', StringSplitOptions.RemoveEmptyEntries))
                     Put(body, key, value);
