@@ -15,7 +15,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ExportReportCriter
         /// Returns the organisation's non-obsolete employee types as dropdown items, filtered to
         /// one employee type group when the request gives a positive group id.
         /// </summary>
-        public async Task<JsonResult> OnPostEmployeeTypeListItemsAsync([FromBody] object Obj)
+        public async Task<JsonResult> OnPostEmployeeTypeListItemsAsync([ModelBinder(BinderType = typeof(JsonStringModelBinder))] object Obj)
         {
             dynamic requestBodyParameters = JObject.Parse(Obj.ToString());
 
