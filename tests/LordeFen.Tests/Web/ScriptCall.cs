@@ -9,7 +9,8 @@ namespace LordeFen.Tests.Web
     /// the named fields of its form as one JSON object (a checkbox true/false, a select its chosen or first
     /// option, a field's data-key too, the fields of a data-rows grid as that list), posted to ?handler=Name
     /// with the form's antiforgery token in the RequestVerificationToken header; or, for data-method="get" and
-    /// "form", that body as a query string or a multipart form.
+    /// "form", that body as a query string or a multipart form (with data-text="Name" the body as one JSON text
+    /// under Name too).
     /// </summary>
     internal sealed class ScriptCall
     {
@@ -79,10 +80,13 @@ namespace LordeFen.Tests.Web
             if (method != "get" && method != "form")
                 return Post(client, url, handler, body);
             url += (url.Contains('?') ? "&" : "?") + "handler=" + handler;
+            // data-text="Name": the body also goes as one JSON text under each name.
+            var pairs = Pairs(body, "").Concat(Control(handler).GetAttributeValue("data-text", "").Split(' ', StringSplitOptions.RemoveEmptyEntries)
+                .Select(name => new KeyValuePair<string, string>(name, body.ToString(Newtonsoft.Json.Formatting.None)))).ToList();
             if (method == "get")
-                return client.GetAsync(url + string.Concat(Pairs(body, "").Select(p => "&" + Uri.EscapeDataString(p.Key) + "=" + Uri.EscapeDataString(p.Value))));
+                return client.GetAsync(url + string.Concat(pairs.Select(p => "&" + Uri.EscapeDataString(p.Key) + "=" + Uri.EscapeDataString(p.Value))));
             var form = new MultipartFormDataContent();
-            foreach (var pair in Pairs(body, ""))
+            foreach (var pair in pairs)
                 form.Add(new StringContent(pair.Value), pair.Key);
             foreach (var file in files)
                 form.Add(new ByteArrayContent(file.Content), file.Field, file.Name);

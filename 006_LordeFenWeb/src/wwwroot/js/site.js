@@ -29,6 +29,9 @@
 //    fields, files included, as multipart/form-data (the antiforgery token as its field), the body's
 //    data-keys added as fields. An answer that is a file (Content-Disposition: attachment, or neither
 //    JSON, HTML nor text) is downloaded under its name; any other answer is shown as above.
+//    data-text="Name" (a second name for a second parameter) sends that body as one JSON text under
+//    Name too, as a query value or form field, for the handlers that parse one text (string str).
+// 4. An answer (or its data-field member) that is HTML markup is placed as markup in its target.
 (function (global) {
     'use strict';
 
@@ -219,6 +222,8 @@
             place.value = cellText(answer);
         } else if (typeof answer === 'boolean') {
             place.hidden = !answer;
+        } else if (typeof answer === 'string' && /^\s*<[a-z!]/i.test(answer)) {
+            place.innerHTML = answer;
         } else {
             var actions = 'rows' in place.dataset ? place.querySelector('template') : null;
             place.innerHTML = '';
@@ -268,16 +273,22 @@
         return pairs;
     }
 
+    // The body's pairs, and under each name of data-text the body as one JSON text.
+    function textPairsOf(control, body) {
+        var texts = (control.dataset.text || '').split(/\s+/).filter(Boolean);
+        return pairsOf(body, '', []).concat(texts.map(function (name) { return [name, JSON.stringify(body === undefined ? null : body)]; }));
+    }
+
     function requestOf(control, url, token) {
         var method = control.dataset.method, body = bodyOf(control);
         if (method === 'get') {
-            pairsOf(body, '', []).forEach(function (p) { url.searchParams.delete(p[0]); });
-            pairsOf(body, '', []).forEach(function (p) { url.searchParams.append(p[0], p[1]); });
+            textPairsOf(control, body).forEach(function (p) { url.searchParams.delete(p[0]); });
+            textPairsOf(control, body).forEach(function (p) { url.searchParams.append(p[0], p[1]); });
             return { method: 'GET' };
         }
         if (method === 'form') {
             var data = new FormData();
-            pairsOf(body, '', []).forEach(function (p) { data.append(p[0], p[1]); });
+            textPairsOf(control, body).forEach(function (p) { data.append(p[0], p[1]); });
             fieldsOf(control.form || control.closest('form') || document).forEach(function (el) {
                 if (el.type === 'file' && el.name) Array.prototype.forEach.call(el.files, function (f) { data.append(el.name, f); });
             });
