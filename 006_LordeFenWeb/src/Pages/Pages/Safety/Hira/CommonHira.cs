@@ -139,9 +139,9 @@ namespace LordeFen.Web.Pages.Pages.Safety.Hira
                     }
                     // On success the temp folder is resolved against the working directory and
                     // removed with its contents.
-                    if (System.IO.Directory.Exists(System.IO.Directory.GetCurrentDirectory() + "\\" + filePath))
+                    if (System.IO.Directory.Exists(System.IO.Directory.GetCurrentDirectory() + "/" + filePath))
                     {
-                        System.IO.Directory.Delete(System.IO.Directory.GetCurrentDirectory() + "\\" + filePath, true);
+                        System.IO.Directory.Delete(System.IO.Directory.GetCurrentDirectory() + "/" + filePath, true);
                     }
                     // "Id" is "1" only on success. Every failure path returns "2" with a message.
                     return new Dictionary<string, string> { { "Id", "1" }, { "Tempvalue", "File Uploaded Successfully" } };

@@ -584,12 +584,12 @@ namespace LordeFen.Web.Pages.Pages.Safety.Hira
                 var WebRoot = env.WebRootPath;
                 if (UploadConfiguration == null || UploadConfiguration == "Local Drive")
                 {
-                    strPath = WebRoot + "\\Content\\";
+                    strPath = WebRoot + "/Content/";
                     id = "1";
                 }
                 else if (UploadConfiguration == "Different Drive")
                 {
-                    strPath = DocumentPath + "\\";
+                    strPath = DocumentPath + "/";
                     id = "2";
                 }
                 else
@@ -607,7 +607,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Hira
                     String CreatedUserId = result.CreatedUserId.ToString();
                     string ext = filename.Split('.')[1];
                     String path = "";
-                    path = strPath + orgid.ToString() + "\\HiraDocuments\\" + DataLogId + "\\" + filename;
+                    path = strPath + orgid.ToString() + "/HiraDocuments/" + DataLogId + "/" + filename;
                     if (ext == "aspx" || ext == "config" || ext == "ashx" || ext == "js" || ext == "css" || ext == "ascx" || ext == "master" || ext == "rpt" || ext == "rdlc" || ext == "cs" || ext == "dll" || ext == "asax" || ext == "xsd")
                     {
                         return new JsonResult(0);

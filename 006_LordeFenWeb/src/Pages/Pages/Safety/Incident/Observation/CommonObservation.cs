@@ -242,9 +242,9 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.Observation
                             return new Dictionary<string, string> { { "Id", "2" }, { "Tempvalue", "Error in Uploading file" } };
 
                         }
-                        if (Directory.Exists(Directory.GetCurrentDirectory() + "\\" + FilePath))
+                        if (Directory.Exists(Directory.GetCurrentDirectory() + "/" + FilePath))
                         {
-                            Directory.Delete(Directory.GetCurrentDirectory() + "\\" + FilePath, true);
+                            Directory.Delete(Directory.GetCurrentDirectory() + "/" + FilePath, true);
                         }
                     }
                     if (xmlstr.IsSendMail == true)

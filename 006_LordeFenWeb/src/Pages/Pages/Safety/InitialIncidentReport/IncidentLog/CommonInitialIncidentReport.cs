@@ -162,9 +162,9 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.IncidentLog
                     }
                     // On success, the temporary folder is removed relative to the current
                     // directory. The catch block instead deletes filePath as given.
-                    if (Directory.Exists(Directory.GetCurrentDirectory() + "\\" + filePath))
+                    if (Directory.Exists(Directory.GetCurrentDirectory() + "/" + filePath))
                     {
-                        Directory.Delete(Directory.GetCurrentDirectory() + "\\" + filePath, true);
+                        Directory.Delete(Directory.GetCurrentDirectory() + "/" + filePath, true);
                     }
                     // Callers read "Id": "1" means uploaded, and "2" means an error or an empty
                     // path.

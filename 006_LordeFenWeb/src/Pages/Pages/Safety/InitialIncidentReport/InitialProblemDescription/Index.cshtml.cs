@@ -327,7 +327,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.InitialProblemDe
                 var environment = Environment.WebRootPath;
                 if (UploadConfiguration == null || UploadConfiguration == "Local Drive")
                 {
-                    strPath = environment + "\\Content\\";
+                    strPath = environment + "/Content/";
                     UploadType = "1";
                 }
                 else if (UploadConfiguration == "Different Drive")

@@ -340,7 +340,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.InitialProblemDe
                 if (UploadConfiguration == null || UploadConfiguration == "Local Drive")
                 {
 
-                    strPath = delpath + "\\Content\\";
+                    strPath = delpath + "/Content/";
                     conf = "1";
                 }
 

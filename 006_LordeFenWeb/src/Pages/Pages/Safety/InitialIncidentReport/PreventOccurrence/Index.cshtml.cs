@@ -439,12 +439,12 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.PreventOccurrenc
                 string strRootPath = Environment.WebRootPath;
                 if (UploadConfiguration == null)
                 {
-                    strPath = strRootPath + "\\Content\\";
+                    strPath = strRootPath + "/Content/";
                     strUploadConfig = "1";
                 }
                 else if (UploadConfiguration == "Local Drive")
                 {
-                    strPath = strRootPath + "\\Content\\";
+                    strPath = strRootPath + "/Content/";
                     strUploadConfig = "1";
                 }
                 else if (UploadConfiguration == "Different Drive")

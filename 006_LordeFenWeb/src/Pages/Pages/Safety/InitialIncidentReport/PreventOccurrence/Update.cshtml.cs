@@ -454,12 +454,12 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.PreventOccurrenc
                 var WebRoot = Environment.WebRootPath;
                 if (UploadConfiguration == null)
                 {
-                    strPath = WebRoot + "\\Content\\";
+                    strPath = WebRoot + "/Content/";
                     strDocStorage = "1";
                 }
                 else if (UploadConfiguration == "Local Drive")
                 {
-                    strPath = WebRoot + "\\Content\\";
+                    strPath = WebRoot + "/Content/";
                     strDocStorage = "1";
                 }
                 else if (UploadConfiguration == "Different Drive")

@@ -273,9 +273,9 @@ namespace LordeFen.Web.Pages.Pages.Safety.Permit.ApprovePermit
                         }
                         else if (type == 2)
                         {
-                            FilePath = DocumentPath + "\\"
-                                    + SecuritySession.UserProfile.OrgId.ToString() + "\\WorkerProfile\\"
-                                    + workerProfile.Id.ToString() + "\\"
+                            FilePath = DocumentPath + "/"
+                                    + SecuritySession.UserProfile.OrgId.ToString() + "/WorkerProfile/"
+                                    + workerProfile.Id.ToString() + "/"
                                     + FileName;
                             if (System.IO.File.Exists(FilePath))
                             {
@@ -289,9 +289,9 @@ namespace LordeFen.Web.Pages.Pages.Safety.Permit.ApprovePermit
 
                         else
                         {
-                            FilePath = env.WebRootPath + "\\Content\\"
+                            FilePath = env.WebRootPath + "/Content/"
                                     + SecuritySession.UserProfile.OrgId.ToString()
-                                    + "\\WorkerProfile\\" + workerProfile.Id.ToString() + "\\"
+                                    + "/WorkerProfile/" + workerProfile.Id.ToString() + "/"
                                     + FileName;
 
                             if (System.IO.File.Exists(FilePath))

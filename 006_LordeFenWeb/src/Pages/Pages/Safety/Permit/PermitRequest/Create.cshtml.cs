@@ -446,7 +446,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Permit.PermitRequest
                         }
                         else if (argAttachTypeId == 2)
                         {
-                            serverpath = DocumentPath + "\\" + SecuritySession.UserProfile.OrgId.ToString() + "\\" + "WorkerProfile" + "\\" + WorkerProfileId.ToString() + "\\" + FullPath;
+                            serverpath = DocumentPath + "/" + SecuritySession.UserProfile.OrgId.ToString() + "/" + "WorkerProfile" + "/" + WorkerProfileId.ToString() + "/" + FullPath;
                             if (System.IO.File.Exists(serverpath))
                             {
                                 System.Drawing.Image imageIn = System.Drawing.Image.FromFile(serverpath);
@@ -458,7 +458,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Permit.PermitRequest
                         }
                         else
                         {
-                            serverpath = env.WebRootPath + "\\Content\\" + SecuritySession.UserProfile.OrgId.ToString() + "\\" + "WorkerProfile" + "\\" + WorkerProfileId.ToString() + "\\" + FullPath;
+                            serverpath = env.WebRootPath + "/Content/" + SecuritySession.UserProfile.OrgId.ToString() + "/" + "WorkerProfile" + "/" + WorkerProfileId.ToString() + "/" + FullPath;
                             if (System.IO.File.Exists(serverpath))
                             {
                                 System.Drawing.Image imageIn = System.Drawing.Image.FromFile("wwwroot" + serverpath.Substring(env.WebRootPath.Length).Replace("\\", "/"));

@@ -241,7 +241,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Permit.PermitTemplateMaster
 
                     if (LordeFen.Core.Common.Common.ValidateDefaultExtension(fileName))
                     {
-                        String FilePath = "wwwroot\\Content\\" + LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId.ToString() + "\\ThumbnailPhoto";
+                        String FilePath = "wwwroot/Content/" + LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId.ToString() + "/ThumbnailPhoto";
                         byte[] bytes;
                         
                         using (BinaryReader br1 = new BinaryReader(postedFile.OpenReadStream()))

@@ -357,7 +357,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Permit.PermitTemplateMaster
                     string extension = Path.GetExtension(fileName);
                     if (LordeFen.Core.Common.Common.ValidateDefaultExtension(fileName))
                     {
-                        var filePlc = "wwwroot\\Content\\" + (SecuritySession.UserProfile.OrgId) + "\\ThumbnailPhoto";
+                        var filePlc = "wwwroot/Content/" + (SecuritySession.UserProfile.OrgId) + "/ThumbnailPhoto";
                         byte[] Imgbytes; string url;
                         using (BinaryReader br = new BinaryReader(postedFile.OpenReadStream()))
                         {

@@ -285,12 +285,12 @@ namespace LordeFen.Web.Pages.Pages.Safety.Permit.WorkerProfile
                 string RootFolderValue = Environment.WebRootPath;
                 if (UploadConfiguration == null || UploadConfiguration == "Local Drive")
                 {
-                    strPath = RootFolderValue + "\\Content\\";
+                    strPath = RootFolderValue + "/Content/";
                     RConfVal = "1";
                 }
                 else if (UploadConfiguration == "Different Drive")
                 {
-                    strPath = DocumentPath + "\\";
+                    strPath = DocumentPath + "/";
                     RConfVal = "2";
                 }
                 else
@@ -308,7 +308,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Permit.WorkerProfile
                     PermitNo = dataSet.Tables[0].Rows[0]["MaintenenceId"].ToString();
                     var strSplit = DocumentName.Split('.');
                     string FilePath = "";
-                    FilePath = strPath + OrgId + "\\WorkerProfile\\" + PermitNo + "\\" + DocumentName;
+                    FilePath = strPath + OrgId + "/WorkerProfile/" + PermitNo + "/" + DocumentName;
                     if (strSplit[1] == "aspx" || strSplit[1] == "config" || strSplit[1] == "ashx" || strSplit[1] == "js" || strSplit[1] == "css" || strSplit[1] == "ascx" || strSplit[1] == "master" || strSplit[1] == "rpt" || strSplit[1] == "rdlc" || strSplit[1] == "cs" || strSplit[1] == "dll" || strSplit[1] == "asax" || strSplit[1] == "xsd")
                     {
                         return new JsonResult(0);
