@@ -31,7 +31,8 @@
 //    JSON, HTML nor text) is downloaded under its name; any other answer is shown as above.
 //    data-text="Name" (a second name for a second parameter) sends that body as one JSON text under
 //    Name too, as a query value or form field, for the handlers that parse one text (string str).
-// 4. An answer (or its data-field member) that is HTML markup is placed as markup in its target.
+// 4. An answer (or its data-field member) that is HTML markup, as a partial view's fragment, is placed as
+//    markup in its target; a whole HTML page replaces the screen.
 (function (global) {
     'use strict';
 
@@ -336,7 +337,7 @@
             placesOf(control).forEach(function (place) { show(place, 'Request failed (' + response.status + ')'); });
             return;
         }
-        if (/text\/html/.test(response.headers.get('Content-Type') || '')) {
+        if (/text\/html/.test(response.headers.get('Content-Type') || '') && /^\s*<(!doctype|html)/i.test(text)) {
             document.open();
             document.write(text);
             document.close();
