@@ -1597,7 +1597,7 @@ namespace LordeFen.Web.Controllers
                             {
                                 if (UploadConfiguration == null)
                                 {
-                                    string ImagePath = "wwwroot\\Content\\" + cOrgId + "\\WellnessActivityBeneficiary\\" + _IdVal.ToString();
+                                    string ImagePath = "wwwroot/Content/" + cOrgId + "/WellnessActivityBeneficiary/" + _IdVal.ToString();
                                     StatusCode = await UploadImage(Filename1, file[i], ImagePath);
                                     if (StatusCode == 400)
                                     {
@@ -1607,7 +1607,7 @@ namespace LordeFen.Web.Controllers
                                 }
                                 else if (UploadConfiguration == "Different Drive")
                                 {
-                                    string ImagePath = DocumentPath + "\\" + cOrgId + "\\WellnessActivityBeneficiary\\" + _IdVal.ToString();
+                                    string ImagePath = DocumentPath + "/" + cOrgId + "/WellnessActivityBeneficiary/" + _IdVal.ToString();
                                     StatusCode = await UploadImage(Filename1, file[i], ImagePath);
                                     if (StatusCode == 400)
                                     {
@@ -1617,7 +1617,7 @@ namespace LordeFen.Web.Controllers
                                 }
                                 else
                                 {
-                                    string ImagePath = "wwwroot\\Content\\" + cOrgId + "\\WellnessActivityBeneficiary\\" + _IdVal.ToString();
+                                    string ImagePath = "wwwroot/Content/" + cOrgId + "/WellnessActivityBeneficiary/" + _IdVal.ToString();
                                     StatusCode = await UploadImage(Filename1, file[i], ImagePath);
                                     if (StatusCode == 400)
                                     {
@@ -1644,7 +1644,7 @@ namespace LordeFen.Web.Controllers
                             Filename1 = "AMdoc_" + DateTime.UtcNow.ToString("MMddyyyyhhmmssfffffftt", CultureInfo.InvariantCulture) + Path.GetExtension(file[i].FileName);
                             if (UploadConfiguration == "Different Drive")
                             {
-                                string ImagePath = DocumentPath + "\\" + cOrgId + "\\AssetMaintainanceDocuments\\" + _IdVal.ToString();
+                                string ImagePath = DocumentPath + "/" + cOrgId + "/AssetMaintainanceDocuments/" + _IdVal.ToString();
                                 if (StatusCode == 200)
                                 {
                                     StatusCode = await UploadImage(Filename1, file[i], ImagePath);
@@ -1657,7 +1657,7 @@ namespace LordeFen.Web.Controllers
                             }
                             else
                             {
-                                string ImagePath = "wwwroot\\Content\\" + cOrgId + "\\AssetMaintainanceDocuments\\" + _IdVal.ToString();
+                                string ImagePath = "wwwroot/Content/" + cOrgId + "/AssetMaintainanceDocuments/" + _IdVal.ToString();
                                 if (StatusCode == 200)
                                 {
                                     StatusCode = await UploadImage(Filename1, file[i], ImagePath);
@@ -1678,7 +1678,7 @@ namespace LordeFen.Web.Controllers
                             Filename1 = "Reqdoc_" + DateTime.UtcNow.ToString("MMddyyyyhhmmssfffffftt", CultureInfo.InvariantCulture) + Path.GetExtension(file[i].FileName);
                             if (UploadConfiguration == null)
                             {
-                                string ImagePath = "wwwroot\\Content\\" + cOrgId + "\\ExaminationRequestDocuments\\" + _IdVal.ToString();
+                                string ImagePath = "wwwroot/Content/" + cOrgId + "/ExaminationRequestDocuments/" + _IdVal.ToString();
                                 if (StatusCode == 200)
                                 {
                                     StatusCode = await UploadImage(Filename1, file[i], ImagePath);
@@ -1691,7 +1691,7 @@ namespace LordeFen.Web.Controllers
                             }
                             else if (UploadConfiguration == "Different Drive")
                             {
-                                string ImagePath = DocumentPath + "\\" + cOrgId + "\\ExaminationRequestDocuments\\" + _IdVal.ToString();
+                                string ImagePath = DocumentPath + "/" + cOrgId + "/ExaminationRequestDocuments/" + _IdVal.ToString();
                                 if (StatusCode == 200)
                                 {
                                     StatusCode = await UploadImage(Filename1, file[i], ImagePath);
@@ -1704,7 +1704,7 @@ namespace LordeFen.Web.Controllers
                             }
                             else
                             {
-                                string ImagePath = "wwwroot\\Content\\" + cOrgId + "\\ExaminationRequestDocuments\\" + _IdVal.ToString();
+                                string ImagePath = "wwwroot/Content/" + cOrgId + "/ExaminationRequestDocuments/" + _IdVal.ToString();
                                 if (StatusCode == 200)
                                 {
                                     StatusCode = await UploadImage(Filename1, file[i], ImagePath);
@@ -1725,7 +1725,7 @@ namespace LordeFen.Web.Controllers
                             Filename1 = "Expdoc_" + DateTime.UtcNow.ToString("MMddyyyyhhmmssfffffftt", CultureInfo.InvariantCulture) + Path.GetExtension(file[i].FileName);
                             if (UploadConfiguration == null)
                             {
-                                string ImagePath = "wwwroot\\Content\\" + cOrgId + "\\ExpenseDocuments\\" + _IdVal.ToString();
+                                string ImagePath = "wwwroot/Content/" + cOrgId + "/ExpenseDocuments/" + _IdVal.ToString();
                                 if (StatusCode == 200)
                                 {
                                     StatusCode = await UploadImage(Filename1, file[i], ImagePath);
@@ -1738,7 +1738,7 @@ namespace LordeFen.Web.Controllers
                             }
                             else if (UploadConfiguration == "Different Drive")
                             {
-                                string ImagePath = DocumentPath + "\\" + cOrgId + "\\ExpenseDocuments\\" + _IdVal.ToString();
+                                string ImagePath = DocumentPath + "/" + cOrgId + "/ExpenseDocuments/" + _IdVal.ToString();
                                 if (StatusCode == 200)
                                 {
                                     StatusCode = await UploadImage(Filename1, file[i], ImagePath);
@@ -1751,7 +1751,7 @@ namespace LordeFen.Web.Controllers
                             }
                             else
                             {
-                                string ImagePath = "wwwroot\\Content\\" + cOrgId + "\\ExpenseDocuments\\" + _IdVal.ToString();
+                                string ImagePath = "wwwroot/Content/" + cOrgId + "/ExpenseDocuments/" + _IdVal.ToString();
                                 if (StatusCode == 200)
                                 {
                                     StatusCode = await UploadImage(Filename1, file[i], ImagePath);
@@ -1772,7 +1772,7 @@ namespace LordeFen.Web.Controllers
                             Filename1 = "HealthConnectdoc_" + DateTime.UtcNow.ToString("MMddyyyyhhmmssfffffftt", CultureInfo.InvariantCulture) + Path.GetExtension(file[i].FileName);
                             if (UploadConfiguration == null)
                             {
-                                string ImagePath = "wwwroot\\Content\\" + cOrgId + "\\HealthConnectDocuments\\" + _IdVal.ToString();
+                                string ImagePath = "wwwroot/Content/" + cOrgId + "/HealthConnectDocuments/" + _IdVal.ToString();
                                 if (StatusCode == 200)
                                 {
                                     StatusCode = await UploadImage(Filename1, file[i], ImagePath);
@@ -1785,7 +1785,7 @@ namespace LordeFen.Web.Controllers
                             }
                             else if (UploadConfiguration == "Different Drive")
                             {
-                                string ImagePath = DocumentPath + "\\" + cOrgId + "\\HealthConnectDocuments\\" + _IdVal.ToString();
+                                string ImagePath = DocumentPath + "/" + cOrgId + "/HealthConnectDocuments/" + _IdVal.ToString();
                                 if (StatusCode == 200)
                                 {
                                     StatusCode = await UploadImage(Filename1, file[i], ImagePath);
@@ -1798,7 +1798,7 @@ namespace LordeFen.Web.Controllers
                             }
                             else
                             {
-                                string ImagePath = "wwwroot\\Content\\" + cOrgId + "\\HealthConnectDocuments\\" + _IdVal.ToString();
+                                string ImagePath = "wwwroot/Content/" + cOrgId + "/HealthConnectDocuments/" + _IdVal.ToString();
                                 if (StatusCode == 200)
                                 {
                                     StatusCode = await UploadImage(Filename1, file[i], ImagePath);
@@ -1823,7 +1823,7 @@ namespace LordeFen.Web.Controllers
                             {
                                 if (UploadConfiguration == null)
                                 {
-                                    string ImagePath = "wwwroot\\Content\\" + cOrgId + "\\EmployeeMedicalDocuments\\" + sid;
+                                    string ImagePath = "wwwroot/Content/" + cOrgId + "/EmployeeMedicalDocuments/" + sid;
                                     StatusCode = await UploadImage(Filename1, file[i], ImagePath);
                                     if (StatusCode == 400)
                                     {
@@ -1838,7 +1838,7 @@ namespace LordeFen.Web.Controllers
                                 }
                                 else if (UploadConfiguration == "Different Drive")
                                 {
-                                    string ImagePath = DocumentPath + "\\" + cOrgId + "\\EmployeeMedicalDocuments\\" + sid;
+                                    string ImagePath = DocumentPath + "/" + cOrgId + "/EmployeeMedicalDocuments/" + sid;
                                     StatusCode = await UploadImage(Filename1, file[i], ImagePath);
                                     if (StatusCode == 400)
                                     {
@@ -1853,7 +1853,7 @@ namespace LordeFen.Web.Controllers
                                 }
                                 else
                                 {
-                                    string ImagePath = "wwwroot\\Content\\" + cOrgId + "\\EmployeeMedicalDocuments\\" + sid;
+                                    string ImagePath = "wwwroot/Content/" + cOrgId + "/EmployeeMedicalDocuments/" + sid;
                                     StatusCode = await UploadImage(Filename1, file[i], ImagePath);
                                     if (StatusCode == 400)
                                     {
@@ -1888,7 +1888,7 @@ namespace LordeFen.Web.Controllers
                             {
                                 if (UploadConfiguration == null)
                                 {
-                                    string ImagePath = "wwwroot\\Content\\" + cOrgId + "\\FirstAidInspectionDocuments\\" + firstAidInspectionId;
+                                    string ImagePath = "wwwroot/Content/" + cOrgId + "/FirstAidInspectionDocuments/" + firstAidInspectionId;
                                     StatusCode = await UploadImage(Filename1, file[i], ImagePath);
                                     if (StatusCode == 400)
                                     {
@@ -1898,7 +1898,7 @@ namespace LordeFen.Web.Controllers
                                 }
                                 else if (UploadConfiguration == "Different Drive")
                                 {
-                                    string ImagePath = DocumentPath + "\\" + cOrgId + "\\FirstAidInspectionDocuments\\" + firstAidInspectionId;
+                                    string ImagePath = DocumentPath + "/" + cOrgId + "/FirstAidInspectionDocuments/" + firstAidInspectionId;
                                     StatusCode = await UploadImage(Filename1, file[i], ImagePath);
                                     if (StatusCode == 400)
                                     {
@@ -1908,7 +1908,7 @@ namespace LordeFen.Web.Controllers
                                 }
                                 else
                                 {
-                                    string ImagePath = "wwwroot\\Content\\" + cOrgId + "\\FirstAidInspectionDocuments\\" + firstAidInspectionId;
+                                    string ImagePath = "wwwroot/Content/" + cOrgId + "/FirstAidInspectionDocuments/" + firstAidInspectionId;
                                     StatusCode = await UploadImage(Filename1, file[i], ImagePath);
                                     if (StatusCode == 400)
                                     {
@@ -2151,7 +2151,7 @@ namespace LordeFen.Web.Controllers
                             Filename1 = "InitialProblemDescriptiondoc_" + DateTime.UtcNow.ToString("MMddyyyyhhmmssfffffftt", CultureInfo.InvariantCulture) + Path.GetExtension(file[i].FileName);
                             if (UploadConfiguration == null)
                             {
-                                string ImagePath = DocumentPath + "\\" + OrgId + "\\InitialProblemDescriptionDocuments\\" + _IdVal.ToString();
+                                string ImagePath = DocumentPath + "/" + OrgId + "/InitialProblemDescriptionDocuments/" + _IdVal.ToString();
                                 if (StatusCode == 200)
                                 {
                                     StatusCode = await UploadImage(Filename1, file[i], ImagePath);
@@ -2164,7 +2164,7 @@ namespace LordeFen.Web.Controllers
                             }
                             else if (UploadConfiguration == "Different Drive")
                             {
-                                string ImagePath = DocumentPath + "\\" + OrgId + "\\InitialProblemDescriptionDocuments\\" + _IdVal.ToString();
+                                string ImagePath = DocumentPath + "/" + OrgId + "/InitialProblemDescriptionDocuments/" + _IdVal.ToString();
                                 if (StatusCode == 200)
                                 {
                                     StatusCode = await UploadImage(Filename1, file[i], ImagePath);
@@ -2177,7 +2177,7 @@ namespace LordeFen.Web.Controllers
                             }
                             else
                             {
-                                string ImagePath = "wwwroot\\Content\\" + OrgId + "\\InitialProblemDescriptionDocuments\\" + _IdVal.ToString();
+                                string ImagePath = "wwwroot/Content/" + OrgId + "/InitialProblemDescriptionDocuments/" + _IdVal.ToString();
                                 if (StatusCode == 200)
                                 {
                                     StatusCode = await UploadImage(Filename1, file[i], ImagePath);
@@ -2198,7 +2198,7 @@ namespace LordeFen.Web.Controllers
                             Filename1 = "PreventOccurrencedoc_" + DateTime.UtcNow.ToString("MMddyyyyhhmmssfffffftt", CultureInfo.InvariantCulture) + Path.GetExtension(file[i].FileName);
                             if (UploadConfiguration == null)
                             {
-                                string ImagePath = "wwwroot\\Content\\" + OrgId + "\\PreventOccurrence\\" + _IdVal.ToString();
+                                string ImagePath = "wwwroot/Content/" + OrgId + "/PreventOccurrence/" + _IdVal.ToString();
                                 if (StatusCode == 200)
                                 {
                                     StatusCode = await UploadImage(Filename1, file[i], ImagePath);
@@ -2211,7 +2211,7 @@ namespace LordeFen.Web.Controllers
                             }
                             else if (UploadConfiguration == "Different Drive")
                             {
-                                string ImagePath = DocumentPath + "\\" + OrgId + "\\PreventOccurrence\\" + _IdVal.ToString();
+                                string ImagePath = DocumentPath + "/" + OrgId + "/PreventOccurrence/" + _IdVal.ToString();
                                 if (StatusCode == 200)
                                 {
                                     StatusCode = await UploadImage(Filename1, file[i], ImagePath);
@@ -2224,7 +2224,7 @@ namespace LordeFen.Web.Controllers
                             }
                             else
                             {
-                                string ImagePath = "wwwroot\\Content\\" + OrgId + "\\PreventOccurrence\\" + _IdVal.ToString();
+                                string ImagePath = "wwwroot/Content/" + OrgId + "/PreventOccurrence/" + _IdVal.ToString();
                                 if (StatusCode == 200)
                                 {
                                     StatusCode = await UploadImage(Filename1, file[i], ImagePath);
@@ -2245,7 +2245,7 @@ namespace LordeFen.Web.Controllers
                             Filename1 = "WorkerProfile_" + DateTime.UtcNow.ToString("MMddyyyyhhmmssfffffftt", CultureInfo.InvariantCulture) + Path.GetExtension(file[i].FileName);
                             if (UploadConfiguration == null)
                             {
-                                string ImagePath = "wwwroot\\Content\\" + cOrgId + "\\WorkerProfile\\" + _IdVal.ToString();
+                                string ImagePath = "wwwroot/Content/" + cOrgId + "/WorkerProfile/" + _IdVal.ToString();
                                 if (StatusCode == 200)
                                 {
                                     StatusCode = await UploadImage(Filename1, file[i], ImagePath);
@@ -2262,7 +2262,7 @@ namespace LordeFen.Web.Controllers
                             }
                             else if (UploadConfiguration == "Different Drive")
                             {
-                                string ImagePath = DocumentPath + "\\" + cOrgId + "\\WorkerProfile\\" + _IdVal.ToString();
+                                string ImagePath = DocumentPath + "/" + cOrgId + "/WorkerProfile/" + _IdVal.ToString();
                                 if (StatusCode == 200)
                                 {
                                     StatusCode = await UploadImage(Filename1, file[i], ImagePath);
@@ -2279,7 +2279,7 @@ namespace LordeFen.Web.Controllers
                             }
                             else
                             {
-                                string ImagePath = "wwwroot\\Content\\" + cOrgId + "\\WorkerProfile\\" + _IdVal.ToString();
+                                string ImagePath = "wwwroot/Content/" + cOrgId + "/WorkerProfile/" + _IdVal.ToString();
                                 if (StatusCode == 200)
                                 {
                                     StatusCode = await UploadImage(Filename1, file[i], ImagePath);
@@ -2387,7 +2387,7 @@ namespace LordeFen.Web.Controllers
                             string accidentFileName = "AccidentLog_" + DateTime.UtcNow.ToString("MMddyyyyhhmmssfffffftt", CultureInfo.InvariantCulture) + Path.GetExtension(file[i].FileName);
                             if (UploadConfiguration == null)
                             {
-                                string accidentPath = "wwwroot\\Content\\" + cOrgId + "\\AccidentLog\\" + _IdVal.ToString();
+                                string accidentPath = "wwwroot/Content/" + cOrgId + "/AccidentLog/" + _IdVal.ToString();
                                 if (StatusCode == 200)
                                 {
                                     StatusCode = await UploadImage(accidentFileName, file[i], accidentPath);
@@ -2414,7 +2414,7 @@ namespace LordeFen.Web.Controllers
                             }
                             else if (UploadConfiguration == "Different Drive")
                             {
-                                string accidentPath = DocumentPath + "\\" + cOrgId + "\\AccidentLog\\" + _IdVal.ToString();
+                                string accidentPath = DocumentPath + "/" + cOrgId + "/AccidentLog/" + _IdVal.ToString();
                                 if (StatusCode == 200)
                                 {
                                     StatusCode = await UploadImage(accidentFileName, file[i], accidentPath);
@@ -2769,8 +2769,8 @@ namespace LordeFen.Web.Controllers
                             if (StatusCode == 200)
                             {
                                 Filename1 = code + "_" + sid + "_" + String.Format("{0:MMddyyyyhhmmssfffffftt}", DateTime.Now) + Path.GetExtension(file[i].FileName);
-                                string basePath = !string.IsNullOrEmpty(UploadConfiguration) ? (UploadConfiguration == "Different Drive" ? DocumentPath + "\\" : "wwwroot\\Content\\") : "wwwroot\\Content\\";
-                                string ImagePath = basePath + cOrgId + "\\ProviderAppointmentDocuments\\" + _IdVal.ToString();
+                                string basePath = !string.IsNullOrEmpty(UploadConfiguration) ? (UploadConfiguration == "Different Drive" ? DocumentPath + "/" : "wwwroot/Content/") : "wwwroot/Content/";
+                                string ImagePath = basePath + cOrgId + "/ProviderAppointmentDocuments/" + _IdVal.ToString();
                                 StatusCode = await UploadImage(Filename1, file[i], ImagePath);
                                 if (IsWithinContentFolder(eid) && System.IO.File.Exists(eid))
                                 {
@@ -2788,11 +2788,11 @@ namespace LordeFen.Web.Controllers
                             if (StatusCode == 200)
                             {
                                 Filename1 = file[i].FileName;
-                                string basePath = !string.IsNullOrEmpty(UploadConfiguration) ? (UploadConfiguration == "Different Drive" ? DocumentPath + "\\" : "wwwroot\\Content\\") : "wwwroot\\Content\\";
+                                string basePath = !string.IsNullOrEmpty(UploadConfiguration) ? (UploadConfiguration == "Different Drive" ? DocumentPath + "/" : "wwwroot/Content/") : "wwwroot/Content/";
                                 int StatusId = 594;//Submitted
                                 DataSet ds = await clConnObj.getDataSetAsync("[sSupport].[pAppointmentExaminationTemplateSave]", System.Data.CommandType.StoredProcedure, clConnObj.GetSqlParam("@rConfigId", SqlDbType.Int, UploadConfiguration == "Different Drive" ? 2 : 1), clConnObj.GetSqlParam("@rCreatedUserId", SqlDbType.BigInt, UserId.ToString()), clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, OrgId.ToString()), clConnObj.GetSqlParam("@rName", SqlDbType.VarChar, Filename1), clConnObj.GetSqlParam("@rStatusId", SqlDbType.Int, StatusId), clConnObj.GetSqlParam("@rType", SqlDbType.VarChar, eid.ToString()), clConnObj.GetSqlParam("@rSetUpGroupId", SqlDbType.Int, sid.ToString()));
                                 DataTable dt1 = ds.Tables[0];
-                                string ImagePath = basePath + cOrgId + "\\AppoinmentExaminationTemplate\\" + dt1.Rows[i][1].ToString() + "\\" + dt1.Rows[i][0].ToString();
+                                string ImagePath = basePath + cOrgId + "/AppoinmentExaminationTemplate/" + dt1.Rows[i][1].ToString() + "/" + dt1.Rows[i][0].ToString();
                                 StatusCode = await UploadImage(Filename1, file[i], ImagePath);
                                 return new JsonResult(1);
                             }
@@ -2852,7 +2852,7 @@ namespace LordeFen.Web.Controllers
                             Filename1 = file[i].FileName;
                             if (UploadConfiguration == null)
                             {
-                                string ImagePath = "wwwroot\\Content\\" + cOrgId + "\\Examinationtemplates\\";
+                                string ImagePath = "wwwroot/Content/" + cOrgId + "/Examinationtemplates/";
                                 if (StatusCode == 200)
                                 {
                                     StatusCode = await UploadImage(Filename1, file[i], ImagePath);
@@ -2865,7 +2865,7 @@ namespace LordeFen.Web.Controllers
                             }
                             else if (UploadConfiguration == "Different Drive")
                             {
-                                string ImagePath = DocumentPath + "\\" + cOrgId + "\\Examinationtemplates\\";
+                                string ImagePath = DocumentPath + "/" + cOrgId + "/Examinationtemplates/";
                                 if (StatusCode == 200)
                                 {
                                     StatusCode = await UploadImage(Filename1, file[i], ImagePath);
@@ -2878,7 +2878,7 @@ namespace LordeFen.Web.Controllers
                             }
                             else
                             {
-                                string ImagePath = "wwwroot\\Content\\" + cOrgId + "\\Examinationtemplates\\";
+                                string ImagePath = "wwwroot/Content/" + cOrgId + "/Examinationtemplates/";
                                 if (StatusCode == 200)
                                 {
                                     StatusCode = await UploadImage(Filename1, file[i], ImagePath);
@@ -2899,7 +2899,7 @@ namespace LordeFen.Web.Controllers
                             Filename1 = "BioMedicalWaste_" + DateTime.UtcNow.ToString("MMddyyyyhhmmssfffffftt", CultureInfo.InvariantCulture) + Path.GetExtension(file[i].FileName);
                             if (UploadConfiguration == null)
                             {
-                                string ImagePath = "wwwroot\\Content\\" + cOrgId + "\\BioMedicalWaste\\" + _IdVal.ToString();
+                                string ImagePath = "wwwroot/Content/" + cOrgId + "/BioMedicalWaste/" + _IdVal.ToString();
                                 if (StatusCode == 200)
                                 {
                                     StatusCode = await UploadImage(Filename1, file[i], ImagePath);
@@ -2912,7 +2912,7 @@ namespace LordeFen.Web.Controllers
                             }
                             else if (UploadConfiguration == "Different Drive")
                             {
-                                string ImagePath = DocumentPath + "\\" + cOrgId + "\\BioMedicalWaste\\" + _IdVal.ToString();
+                                string ImagePath = DocumentPath + "/" + cOrgId + "/BioMedicalWaste/" + _IdVal.ToString();
                                 if (StatusCode == 200)
                                 {
                                     StatusCode = await UploadImage(Filename1, file[i], ImagePath);
@@ -2925,7 +2925,7 @@ namespace LordeFen.Web.Controllers
                             }
                             else
                             {
-                                string ImagePath = "wwwroot\\Content\\" + cOrgId + "\\BioMedicalWaste\\" + _IdVal.ToString();
+                                string ImagePath = "wwwroot/Content/" + cOrgId + "/BioMedicalWaste/" + _IdVal.ToString();
                                 if (StatusCode == 200)
                                 {
                                     StatusCode = await UploadImage(Filename1, file[i], ImagePath);
@@ -3053,7 +3053,7 @@ namespace LordeFen.Web.Controllers
                             Filename1 = file[i].FileName;
                             if (UploadConfiguration == null)
                             {
-                                string ImagePath = "wwwroot\\Content\\" + cOrgId + "\\ImportExaminationAllSheets\\";
+                                string ImagePath = "wwwroot/Content/" + cOrgId + "/ImportExaminationAllSheets/";
                                 if (StatusCode == 200)
                                 {
                                     StatusCode = await UploadImage(Filename1, file[i], ImagePath);
@@ -3066,7 +3066,7 @@ namespace LordeFen.Web.Controllers
                             }
                             else if (UploadConfiguration == "Different Drive")
                             {
-                                string ImagePath = DocumentPath + "\\" + cOrgId + "\\ImportExaminationAllSheets\\";
+                                string ImagePath = DocumentPath + "/" + cOrgId + "/ImportExaminationAllSheets/";
                                 if (StatusCode == 200)
                                 {
                                     StatusCode = await UploadImage(Filename1, file[i], ImagePath);
@@ -3079,7 +3079,7 @@ namespace LordeFen.Web.Controllers
                             }
                             else
                             {
-                                string ImagePath = "wwwroot\\Content\\" + cOrgId + "\\ImportExaminationAllSheets\\";
+                                string ImagePath = "wwwroot/Content/" + cOrgId + "/ImportExaminationAllSheets/";
                                 if (StatusCode == 200)
                                 {
                                     StatusCode = await UploadImage(Filename1, file[i], ImagePath);
@@ -3316,7 +3316,7 @@ namespace LordeFen.Web.Controllers
                             empid = long.Parse(await clConnObj.ExecuteSQLScalarAsync("prc_getemployeeidfromcode", CommandType.StoredProcedure, clConnObj.GetSqlParam("@code", SqlDbType.VarChar, 300, code), clConnObj.GetSqlParam("@orgId", SqlDbType.Int, cOrgId)));
                             if (UploadConfiguration == null)
                             {
-                                string ImagePath = "wwwroot\\Content\\" + cOrgId + "\\LetterIssue\\" + letter + "\\" + code + "\\";
+                                string ImagePath = "wwwroot/Content/" + cOrgId + "/LetterIssue/" + letter + "/" + code + "/";
                                 if (StatusCode == 200)
                                 {
                                     StatusCode = await UploadImage(Filename1, file[i], ImagePath);
@@ -3330,7 +3330,7 @@ namespace LordeFen.Web.Controllers
                             }
                             else if (UploadConfiguration == "Different Drive")
                             {
-                                string ImagePath = DocumentPath + "\\" + cOrgId + "\\LetterIssue\\" + letter + "\\" + code + "\\";
+                                string ImagePath = DocumentPath + "/" + cOrgId + "/LetterIssue/" + letter + "/" + code + "/";
                                 if (StatusCode == 200)
                                 {
                                     StatusCode = await UploadImage(Filename1, file[i], ImagePath);
@@ -3344,7 +3344,7 @@ namespace LordeFen.Web.Controllers
                             }
                             else
                             {
-                                string ImagePath = "wwwroot\\Content\\" + cOrgId + "\\HealthConnectDocuments\\" + letter + "\\" + code + "\\";
+                                string ImagePath = "wwwroot/Content/" + cOrgId + "/HealthConnectDocuments/" + letter + "/" + code + "/";
                                 if (StatusCode == 200)
                                 {
                                     StatusCode = await UploadImage(Filename1, file[i], ImagePath);
@@ -3365,7 +3365,7 @@ namespace LordeFen.Web.Controllers
                     else
                     {
                         string oldFullPath = "";
-                        string pathAndFile = "wwwroot\\Content\\";
+                        string pathAndFile = "wwwroot/Content/";
 
                         if (!Directory.Exists(pathAndFile + cOrgId))
                         {
@@ -3411,11 +3411,11 @@ namespace LordeFen.Web.Controllers
                         string Path1 = "";
                         if (UploadConfiguration == null || UploadConfiguration == "Local Drive")
                         {
-                            Path1 = "wwwroot\\Content\\" + cOrgId + "\\HistoryData\\" + etype + "\\" + sid + "\\";
+                            Path1 = "wwwroot/Content/" + cOrgId + "/HistoryData/" + etype + "/" + sid + "/";
                         }
                         else if (UploadConfiguration == "Different Drive")
                         {
-                            Path1 = DocumentPath + "\\" + cOrgId + "\\HistoryData\\" + etype + "\\" + sid + "\\";
+                            Path1 = DocumentPath + "/" + cOrgId + "/HistoryData/" + etype + "/" + sid + "/";
                         }
 
                         string fileName1 = "";
@@ -3442,11 +3442,11 @@ namespace LordeFen.Web.Controllers
 
                             if (UploadConfiguration == null || UploadConfiguration == "Local Drive")
                             {
-                                Path1 = "wwwroot\\Content\\" + cOrgId + "\\HistoryData\\" + etype + "\\" + sid + "\\" + fileName1 + "\\";
+                                Path1 = "wwwroot/Content/" + cOrgId + "/HistoryData/" + etype + "/" + sid + "/" + fileName1 + "/";
                             }
                             else if (UploadConfiguration == "Different Drive")
                             {
-                                Path1 = DocumentPath + "\\" + cOrgId + "\\HistoryData\\" + etype + "\\" + sid + "\\" + fileName1 + "\\";
+                                Path1 = DocumentPath + "/" + cOrgId + "/HistoryData/" + etype + "/" + sid + "/" + fileName1 + "/";
                             }
                         }
                         else
@@ -3477,22 +3477,22 @@ namespace LordeFen.Web.Controllers
                             {
                                 if (UploadConfiguration == null || UploadConfiguration == "Local Drive")
                                 {
-                                    Path1 = "wwwroot\\Content\\" + cOrgId + "\\HistoryData\\" + etype + "\\" + sid + "\\" + OpdId.ToString() + "\\";
-                                    oldFullPath = "wwwroot\\Content\\" + cOrgId + "\\HistoryData\\" + etype + "\\" + sid + "\\" + code + "\\";
+                                    Path1 = "wwwroot/Content/" + cOrgId + "/HistoryData/" + etype + "/" + sid + "/" + OpdId.ToString() + "/";
+                                    oldFullPath = "wwwroot/Content/" + cOrgId + "/HistoryData/" + etype + "/" + sid + "/" + code + "/";
                                 }
                                 else if (UploadConfiguration == "Different Drive")
                                 {
-                                    Path1 = DocumentPath + "\\" + cOrgId + "\\HistoryData\\" + etype + "\\" + sid + "\\" + OpdId.ToString() + "\\";
-                                    oldFullPath = DocumentPath + "\\" + cOrgId + "\\HistoryData\\" + etype + "\\" + sid + "\\" + code + "\\";
+                                    Path1 = DocumentPath + "/" + cOrgId + "/HistoryData/" + etype + "/" + sid + "/" + OpdId.ToString() + "/";
+                                    oldFullPath = DocumentPath + "/" + cOrgId + "/HistoryData/" + etype + "/" + sid + "/" + code + "/";
                                 }
                             }
                             else if (UploadConfiguration == null || UploadConfiguration == "Local Drive")
                             {
-                                Path1 = "wwwroot\\Content\\" + cOrgId + "\\HistoryData\\" + etype + "\\" + sid + "\\" + code + "\\";
+                                Path1 = "wwwroot/Content/" + cOrgId + "/HistoryData/" + etype + "/" + sid + "/" + code + "/";
                             }
                             else if (UploadConfiguration == "Different Drive")
                             {
-                                Path1 = DocumentPath + "\\" + cOrgId + "\\HistoryData\\" + etype + "\\" + sid + "\\" + code + "\\";
+                                Path1 = DocumentPath + "/" + cOrgId + "/HistoryData/" + etype + "/" + sid + "/" + code + "/";
                             }
                         }
                         string fileName = file[i].FileName;
@@ -3504,7 +3504,7 @@ namespace LordeFen.Web.Controllers
                         //if already file exist then only check the filesCount
                         if (UploadConfiguration == null || UploadConfiguration == "Local Drive")
                         {
-                            ExtensionTypeFlag = System.IO.Directory.GetFiles(env.ContentRootPath + "\\" + Path1).Length;
+                            ExtensionTypeFlag = System.IO.Directory.GetFiles(env.ContentRootPath + "/" + Path1).Length;
                             if (OpdId > 0 && letter == "1")
                             {
                                 //if opd Overwrite
@@ -3543,11 +3543,11 @@ namespace LordeFen.Web.Controllers
                             {
                                 if (OpdId > 0 && letter == "1")
                                 {
-                                    if (System.IO.File.Exists(env.ContentRootPath + "\\" + oldFullPath + "\\" + fileName))
+                                    if (System.IO.File.Exists(env.ContentRootPath + "/" + oldFullPath + "/" + fileName))
                                     {
                                         string str2 = Path.GetDirectoryName(Path1);
-                                        str2 = env.ContentRootPath + "\\" + str2 + "\\" + fileName;
-                                        string str3 = env.ContentRootPath + "\\" + oldFullPath + "\\" + fileName;
+                                        str2 = env.ContentRootPath + "/" + str2 + "/" + fileName;
+                                        string str3 = env.ContentRootPath + "/" + oldFullPath + "/" + fileName;
                                         System.IO.File.Move(str3, str2);
                                     }
                                 }
