@@ -172,7 +172,7 @@ namespace LordeFen.Web.Controllers
 
         public void TransferDocuments(string sourcePath, string desPath, string UploadConfiguration, string fileName)
         {
-            string sPath = sourcePath + "\\";
+            string sPath = sourcePath + "/";
 
             try
             {

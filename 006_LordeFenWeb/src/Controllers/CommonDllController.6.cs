@@ -177,7 +177,7 @@ namespace LordeFen.Web.Controllers
                     {
                         var file = body.Files[i];
                         #region Converting Images in PDF
-                        var path = Environment.WebRootPath + "\\Content\\" +SecuritySession.UserProfile.OrgId.ToString() + "\\ImageToPdfDocument\\" + SecuritySession.UserProfile.UserId.ToString();
+                        var path = Environment.WebRootPath + "/Content/" +SecuritySession.UserProfile.OrgId.ToString() + "/ImageToPdfDocument/" + SecuritySession.UserProfile.UserId.ToString();
                         var sourceImagePath = path;
                         await _commonDocumentUpload.UploadImage(EnsureFileName(file.FileName), file, sourceImagePath);
                         string fileName = file.FileName;
@@ -206,7 +206,7 @@ namespace LordeFen.Web.Controllers
                     }
                     if (formFilesList.Count > 0)
                     {
-                        var mergeFilePath = Environment.WebRootPath + "\\Content\\" + SecuritySession.UserProfile.OrgId.ToString() + "\\MergeDocument\\" + SecuritySession.UserProfile.UserId.ToString();
+                        var mergeFilePath = Environment.WebRootPath + "/Content/" + SecuritySession.UserProfile.OrgId.ToString() + "/MergeDocument/" + SecuritySession.UserProfile.UserId.ToString();
                         var sourceImagePath = mergeFilePath;
                         if (isAppend)
                         {
@@ -343,7 +343,7 @@ namespace LordeFen.Web.Controllers
         private async Task<string> TempUploadFiles(List<IFormFile> formFile, string sourcePath, string employeeName, string code, bool isAppend = false)
         {
             List<string> pdfList = new List<string>();
-            var targetPath = sourcePath + "\\" + EnsureFileName(code + "_ " + employeeName + ".pdf");
+            var targetPath = sourcePath + "/" + EnsureFileName(code + "_ " + employeeName + ".pdf");
             try
             {
                 if (isAppend)
@@ -351,7 +351,7 @@ namespace LordeFen.Web.Controllers
                     string[] files = System.IO.Directory.GetFiles(sourcePath);
                     if (files.Length != 0)
                     {
-                        var filesPath = files.Select(file => sourcePath + "\\" + System.IO.Path.GetFileName(file));
+                        var filesPath = files.Select(file => sourcePath + "/" + System.IO.Path.GetFileName(file));
                         pdfList.AddRange(filesPath);
                     }
                 }
@@ -360,7 +360,7 @@ namespace LordeFen.Web.Controllers
                 {
                     string uploadFileName = EnsureFileName(file.FileName);
                     await _commonDocumentUpload.UploadImage(uploadFileName, file, sourcePath);
-                    pdfList.Add(sourcePath + "\\" + uploadFileName);
+                    pdfList.Add(sourcePath + "/" + uploadFileName);
                 }
 
                 MergePdfs(targetPath, pdfList);
@@ -430,7 +430,7 @@ namespace LordeFen.Web.Controllers
                     }
 
                     var targetDirectory = Path.GetDirectoryName(targetPath);
-                    if (!Directory.Exists("wwwroot\\Content\\" + SecuritySession.UserProfile.OrgId.ToString() + "\\MergeDocument\\" + SecuritySession.UserProfile.UserId.ToString()))
+                    if (!Directory.Exists("wwwroot/Content/" + SecuritySession.UserProfile.OrgId.ToString() + "/MergeDocument/" + SecuritySession.UserProfile.UserId.ToString()))
                     {
                         System.IO.Directory.CreateDirectory(targetDirectory);
                     }

@@ -85,25 +85,25 @@ namespace LordeFen.Web.Controllers
                     }
                 }
 
-                string directory = (Directory.GetCurrentDirectory() + "\\wwwroot\\Content\\" + OrgId);
-                if (!Directory.Exists(directory + "\\" + "CommonExportFiles"))
+                string directory = (Directory.GetCurrentDirectory() + "/wwwroot/Content/" + OrgId);
+                if (!Directory.Exists(directory + "/" + "CommonExportFiles"))
                 {
-                    Directory.CreateDirectory(directory + "\\" + "CommonExportFiles");
-                    directory = directory + "\\" + "CommonExportFiles";
+                    Directory.CreateDirectory(directory + "/" + "CommonExportFiles");
+                    directory = directory + "/" + "CommonExportFiles";
                 }
                 else
                 {
-                    directory = directory + "\\" + "CommonExportFiles";
+                    directory = directory + "/" + "CommonExportFiles";
                 }
 
-                if (!Directory.Exists(directory + "\\" + CurrentScreenId))
+                if (!Directory.Exists(directory + "/" + CurrentScreenId))
                 {
-                    Directory.CreateDirectory(directory + "\\" + CurrentScreenId);
-                    directory = directory + "\\" + CurrentScreenId + "\\";
+                    Directory.CreateDirectory(directory + "/" + CurrentScreenId);
+                    directory = directory + "/" + CurrentScreenId + "/";
                 }
                 else
                 {
-                    directory = directory + "\\" + CurrentScreenId + "\\";
+                    directory = directory + "/" + CurrentScreenId + "/";
                 }
 
                 if (CurrentScreenId == 20440)

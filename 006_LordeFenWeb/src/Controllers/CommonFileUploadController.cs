@@ -1117,7 +1117,7 @@ namespace LordeFen.Web.Controllers
                                 {
                                     renamefile = "ImportExamination_" + String.Format("{0:MMddyyyyhhmmssfffffftt}", DateTime.Now) + Path.GetExtension(postedFile.FileName);
                                 }
-                                using (var stream = new FileStream(myPath + "\\" + renamefile, FileMode.Create))
+                                using (var stream = new FileStream(myPath + "/" + renamefile, FileMode.Create))
                                 {
                                     await postedFile.CopyToAsync(stream);
                                 }
@@ -1127,7 +1127,7 @@ namespace LordeFen.Web.Controllers
                             }
                             else
                             {
-                                using (var stream = new FileStream(myPath + "\\" + filename, FileMode.Create))
+                                using (var stream = new FileStream(myPath + "/" + filename, FileMode.Create))
                                 {
                                     postedFile.CopyTo(stream);
                                 }
@@ -1624,7 +1624,7 @@ namespace LordeFen.Web.Controllers
                                 {
                                     filename = "ImportOCR_" + String.Format("{0:MMddyyyyhhmmssfffffftt}", DateTime.Now) + Path.GetExtension(postedFile.FileName);
                                 }
-                                using (var stream = new FileStream(myPath + "\\" + filename, FileMode.Create))
+                                using (var stream = new FileStream(myPath + "/" + filename, FileMode.Create))
                                 {
                                     await postedFile.CopyToAsync(stream);
                                 }
@@ -1634,7 +1634,7 @@ namespace LordeFen.Web.Controllers
                             }
                             else
                             {
-                                using (var stream = new FileStream(myPath + "\\" + renamefile, FileMode.Create))
+                                using (var stream = new FileStream(myPath + "/" + renamefile, FileMode.Create))
                                 {
                                     postedFile.CopyTo(stream);
                                 }

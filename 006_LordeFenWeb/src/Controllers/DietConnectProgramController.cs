@@ -253,11 +253,11 @@ namespace LordeFen.Web.Controllers
                 string strstudentpicture = "";
                 String retresult = "";
                 Dictionary<string, dynamic> keyValuePairs = new Dictionary<string, dynamic>();
-                string FolderPath = "wwwroot\\Content\\" + dietConnectProgramBE.OrgId.ToString() + "\\";
+                string FolderPath = "wwwroot/Content/" + dietConnectProgramBE.OrgId.ToString() + "/";
                 Common aesObj = new Common(_strConnectionString, Configuration: null);
                 strstudentpicture = "DietPlanner" + "_" + string.Format("{0:MMddyyyyhhmmssfffffftt}", DateTime.Now) + Path.GetExtension(filename);
                 await aesObj.UploadImage(strstudentpicture, file, FolderPath);
-                var FolderPath1 = "wwwroot\\Content\\" + dietConnectProgramBE.OrgId.ToString() + "\\" + strstudentpicture;
+                var FolderPath1 = "wwwroot/Content/" + dietConnectProgramBE.OrgId.ToString() + "/" + strstudentpicture;
 
                 DataSet ds = new DataSet();
                 DataTable dt = new DataTable();

@@ -94,7 +94,7 @@ namespace LordeFen.Web.Controllers
                     string identifier = appSettingsProperties.Value.DefaultOrgId;
                     string pathToRemove = Path.Combine("..", "..", "..", "Content", identifier);
 
-                    string normalizedPath = file.FilePath.Replace("/", "\\");
+                    string normalizedPath = file.FilePath.Replace("\\", "/");
                     string newPath = normalizedPath.Replace(pathToRemove, "").TrimStart('\\', '/');
                     physicalDbFilePath = Path.Combine(contentPath, newPath);
 
@@ -203,7 +203,7 @@ namespace LordeFen.Web.Controllers
                     string identifier = appSettingsProperties.Value.DefaultOrgId;
                     string pathToRemove = Path.Combine("..", "..", "..", "Content", identifier);
 
-                    string normalizedPath = file.FilePath.Replace("/", "\\");
+                    string normalizedPath = file.FilePath.Replace("\\", "/");
                     string newPath = normalizedPath.Replace(pathToRemove, "").TrimStart('\\', '/');
                     var physicalDbFilePath = Path.Combine(contentPath, newPath); // Use direct file path
 
@@ -298,7 +298,7 @@ namespace LordeFen.Web.Controllers
                     string identifier = appSettingsProperties.Value.DefaultOrgId;
                     string pathToRemove = Path.Combine("..", "..", "..", "Content", identifier);
 
-                    string normalizedPath = file.FilePath.Replace("/", "\\");
+                    string normalizedPath = file.FilePath.Replace("\\", "/");
                     string newPath = normalizedPath.Replace(pathToRemove, "").TrimStart('\\', '/');
                     var physicalDbFilePath = Path.Combine(contentPath, newPath);
 

@@ -58,7 +58,7 @@ namespace LordeFen.Web.Controllers
                     }
                     else if (ConfigurationValue == "Different Drive")
                     {
-                        string photopath = DocumentPath + "\\" + SessionHelper.SecuritySession.UserProfile.OrgId.ToString() + "\\AccidentLog\\" + Id + "\\" + reportName + ""; ;
+                        string photopath = DocumentPath + "/" + SessionHelper.SecuritySession.UserProfile.OrgId.ToString() + "/AccidentLog/" + Id + "/" + reportName + ""; ;
                         string url = photopath.TrimStart('~').Replace("/", Path.DirectorySeparatorChar.ToString());
                         if (System.IO.File.Exists(url))
                         {

@@ -501,7 +501,7 @@ namespace LordeFen.Web.Controllers
                         var Filename1 = "Reqdoc_" + DateTime.UtcNow.ToString("MMddyyyyhhmmssfffffftt", CultureInfo.InvariantCulture) + System.IO.Path.GetExtension(file[i].FileName);
                         if (UploadConfiguration == "Different Drive")
                         {
-                            string path = DocumentPath + "\\" + SecuritySession.UserProfile.OrgId + "\\ExaminationRequestDocuments\\" + _IdVal.ToString();
+                            string path = DocumentPath + "/" + SecuritySession.UserProfile.OrgId + "/ExaminationRequestDocuments/" + _IdVal.ToString();
                             string filePath = Path.Combine(Directory.GetCurrentDirectory(), path, Filename1);
                             if (!System.IO.Directory.Exists(path))
                             {
@@ -515,7 +515,7 @@ namespace LordeFen.Web.Controllers
                         }
                         else
                         {
-                            string path = "wwwroot\\Content\\" + SecuritySession.UserProfile.OrgId + "\\ExaminationRequestDocuments\\" + _IdVal.ToString();
+                            string path = "wwwroot/Content/" + SecuritySession.UserProfile.OrgId + "/ExaminationRequestDocuments/" + _IdVal.ToString();
                             string filePath = Path.Combine(Directory.GetCurrentDirectory(), path, Filename1);
                             if (!System.IO.Directory.Exists(path))
                             {

@@ -394,7 +394,7 @@ namespace LordeFen.Web.Controllers
                 string UploadConfiguration = Path.Combine(helperObj.GetUserConfigurationValueDirect(cOrgId, 0, "Utility.UploadConfiguration", 0));
                 string wwwrootPath = env.WebRootPath;
                 string ProdCode = "";
-                if (UploadConfiguration == null || UploadConfiguration == "Local Drive") { imagePath = wwwrootPath + "\\Content\\"; ProdCode = "1"; } else if (UploadConfiguration == "Different Drive") { imagePath = DocumentPath + "\\"; ProdCode = "2"; } else { ProdCode = "3"; }
+                if (UploadConfiguration == null || UploadConfiguration == "Local Drive") { imagePath = wwwrootPath + "/Content/"; ProdCode = "1"; } else if (UploadConfiguration == "Different Drive") { imagePath = DocumentPath + "/"; ProdCode = "2"; } else { ProdCode = "3"; }
 
                 var result = await CommonHira.GetHiraDocument(HiraHazardId, Convert.ToInt32(ProdCode));
                 Int32 Count = await HiraDB.DeleteHiraDocument(HiraHazardId);
@@ -408,7 +408,7 @@ namespace LordeFen.Web.Controllers
                     var fileExtn = strPathArray[1];
                     string filePath = "";
 
-                    filePath = imagePath + OrgId.ToString() + "\\" + "HiraDocuments\\" + CBRTransactionDetailsId + "\\" + fileName;
+                    filePath = imagePath + OrgId.ToString() + "/" + "HiraDocuments/" + CBRTransactionDetailsId + "/" + fileName;
 
                     if (UploadConfiguration != "Azure")
                     {

@@ -108,7 +108,7 @@ namespace LordeFen.Web.Controllers
                 else if (configuration == "Different Drive")
                 {
                     ds = new DataSet();
-                    string BasePath = _Configuration["appSettings:DocumentPath"] + "\\" + LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId.ToString() + "\\AccidentLog\\" + AccidentId.ToString() + "\\";
+                    string BasePath = _Configuration["appSettings:DocumentPath"] + "/" + LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId.ToString() + "/AccidentLog/" + AccidentId.ToString() + "/";
                     if (Directory.Exists(BasePath))
                     {
                         string[] Files = Directory.GetFiles(BasePath);

@@ -634,8 +634,8 @@ namespace LordeFen.Web.Controllers
 				string strres = "";
 				string strXML = string.Empty;
 				string fileName = jsonData["FileName"].ToString();
-				string importFolder = Environment.WebRootPath + "\\Content\\" + Convert.ToInt32(jsonData["OrgId"]).ToString();
-				string FileNameFolder = importFolder + "\\" + fileName;
+				string importFolder = Environment.WebRootPath + "/Content/" + Convert.ToInt32(jsonData["OrgId"]).ToString();
+				string FileNameFolder = importFolder + "/" + fileName;
 
 				if (!IsInsideFolder(importFolder, FileNameFolder) || !System.IO.File.Exists(FileNameFolder))
 				{

@@ -461,7 +461,7 @@ namespace LordeFen.Web.Controllers
                 string strXML = string.Empty;
                 String filename = Path.GetFileName(file.FileName);
 
-                string directory = Environment.WebRootPath + "\\Content\\" + Convert.ToInt32(Request.Form["OrgId"].ToString()).ToString();
+                string directory = Environment.WebRootPath + "/Content/" + Convert.ToInt32(Request.Form["OrgId"].ToString()).ToString();
 
                 Common.Common clobj = new Common.Common(strConnectionString, null);
                 string directorDestPath = Common.Common.CommonUploadDirectory();

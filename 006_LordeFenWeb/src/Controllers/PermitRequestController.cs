@@ -141,8 +141,8 @@ namespace LordeFen.Web.Controllers
                     }
                     else if (type == 2)
                     {
-                        ImagePath = $"{DocumentPath}\\{permitRequest.OrgId}\\WorkerProfile\\{permitRequest.WorkProfileId}\\{fileName}";
-                        if (IsInsideFolder($"{DocumentPath}\\", ImagePath) && System.IO.File.Exists(ImagePath))
+                        ImagePath = $"{DocumentPath}/{permitRequest.OrgId}/WorkerProfile/{permitRequest.WorkProfileId}/{fileName}";
+                        if (IsInsideFolder($"{DocumentPath}/", ImagePath) && System.IO.File.Exists(ImagePath))
                         {
                             using (var newfile = System.Drawing.Image.FromFile(ImagePath))
                             {
@@ -154,8 +154,8 @@ namespace LordeFen.Web.Controllers
                     }
                     else
                     {
-                        ImagePath = $"{env.WebRootPath}\\Content\\{permitRequest.OrgId}\\WorkerProfile\\{permitRequest.WorkProfileId}\\{fileName}";
-                        if (IsInsideFolder($"{env.WebRootPath}\\Content\\", ImagePath) && System.IO.File.Exists(ImagePath))
+                        ImagePath = $"{env.WebRootPath}/Content/{permitRequest.OrgId}/WorkerProfile/{permitRequest.WorkProfileId}/{fileName}";
+                        if (IsInsideFolder($"{env.WebRootPath}/Content/", ImagePath) && System.IO.File.Exists(ImagePath))
                         {
                             using (var newfile = System.Drawing.Image.FromFile("wwwroot" + ImagePath.Substring(env.WebRootPath.Length).Replace("\\", "/")))
                             {

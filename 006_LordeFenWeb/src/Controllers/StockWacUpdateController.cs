@@ -143,7 +143,7 @@ namespace LordeFen.Web.Controllers
                 Dictionary<string, string> data = new Dictionary<string, string>();
                 string OrgId = SecuritySession.UserProfile.OrgId.ToString();
                 string WebRootPath = Environment.WebRootPath;
-                string strPath = System.IO.Path.Combine(WebRootPath + "\\Content\\", OrgId);
+                string strPath = System.IO.Path.Combine(WebRootPath + "/Content/", OrgId);
                 var file = Request.Form.Files[0];
                 string uploadFileName = System.IO.Path.GetFileName((file.FileName ?? string.Empty).Replace('\\', '/'));
                 if (Common.ValidateDefaultExtension(uploadFileName))
@@ -154,7 +154,7 @@ namespace LordeFen.Web.Controllers
                     if (!string.IsNullOrEmpty(uploadFileName))
                     {
                         string strResult = "";
-                        string fileName = Environment.WebRootPath + "\\Content\\" + SecuritySession.UserProfile.OrgId.ToString() + "\\" + uploadFileName;
+                        string fileName = Environment.WebRootPath + "/Content/" + SecuritySession.UserProfile.OrgId.ToString() + "/" + uploadFileName;
                         bool exists = System.IO.File.Exists(fileName);
                         if (exists)
                         {
