@@ -100,7 +100,7 @@ namespace LordeFen.Portal.Portal.Service
                         string setupid = item.setupid;
                         string title = item.title;
 
-                        var filePath = DocumentPath + @"\Content\" + item.OrgId + "\\" + item.FolderName + "\\" + item.OrgId + "\\" + item.FileName;
+                        var filePath = DocumentPath + @"/Content/" + item.OrgId + "/" + item.FolderName + "/" + item.OrgId + "/" + item.FileName;
 
                         string destinationFile;
                         if (modeType == 1)
@@ -143,7 +143,7 @@ namespace LordeFen.Portal.Portal.Service
                     foreach (var item in MobDocumentViewListin)
                     {
 
-                        var filePath = Directory.GetCurrentDirectory() + @"\wwwroot\Content\" + item.OrgId.ToString() + "\\" + item.FolderName + "\\" + item.EmployeeId.ToString() + "\\" + item.FileName;
+                        var filePath = Directory.GetCurrentDirectory() + @"/wwwroot/Content/" + item.OrgId.ToString() + "/" + item.FolderName + "/" + item.EmployeeId.ToString() + "/" + item.FileName;
 
                         if (System.IO.File.Exists(filePath))
                         {

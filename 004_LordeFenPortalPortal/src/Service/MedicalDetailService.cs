@@ -412,7 +412,7 @@ namespace LordeFen.Portal.Portal.Service
                 {
                     foreach (var i in homeChildDocumentListin)
                     {
-                        string pathToFile = DocumentPath + "\\" + i.OrgId + "\\EmployeeMedicalDocuments\\" + i.EmployeeId + "\\" + i.FileName;
+                        string pathToFile = DocumentPath + "/" + i.OrgId + "/EmployeeMedicalDocuments/" + i.EmployeeId + "/" + i.FileName;
                         var pathToServe = i.OrgId.ToString() + "//EmployeeMedicalDocuments//" + i.EmployeeId.ToString() + "//" + Path.GetFileName(i.FileName);
                         if (System.IO.File.Exists(pathToFile))
                         {
@@ -441,7 +441,7 @@ namespace LordeFen.Portal.Portal.Service
                 {
                     foreach (var i in homeChildDocumentListin)
                     {
-                        string pathToFile = Directory.GetCurrentDirectory() + "\\wwwroot\\Content\\" + i.OrgId + "\\EmployeeMedicalDocuments\\" + i.EmployeeId + "\\" + i.FileName;
+                        string pathToFile = Directory.GetCurrentDirectory() + "/wwwroot/Content/" + i.OrgId + "/EmployeeMedicalDocuments/" + i.EmployeeId + "/" + i.FileName;
                         var pathToServe = "Content//" + i.OrgId.ToString() + "//EmployeeMedicalDocuments//" + i.EmployeeId.ToString() + "//" + i.FileName;
                         if (System.IO.File.Exists(pathToFile))
                         {
@@ -555,7 +555,7 @@ namespace LordeFen.Portal.Portal.Service
                     {
                         try
                         {
-                            string pathToFile = DocumentPath + "\\" + i.OrgId + "\\EmployeeMedicalDocuments\\" + i.EmployeeId + "\\" + i.FileName;
+                            string pathToFile = DocumentPath + "/" + i.OrgId + "/EmployeeMedicalDocuments/" + i.EmployeeId + "/" + i.FileName;
                             DeleteDocumentListOut deleteDocumentListOut = new DeleteDocumentListOut();
                             if (System.IO.File.Exists(pathToFile))
                             {
@@ -591,7 +591,7 @@ namespace LordeFen.Portal.Portal.Service
                     {
                         try
                         {
-                            string pathToFile = Directory.GetCurrentDirectory() + "\\wwwroot\\Content\\" + i.OrgId + "\\EmployeeMedicalDocuments\\" + i.EmployeeId + "\\" + i.FileName;
+                            string pathToFile = Directory.GetCurrentDirectory() + "/wwwroot/Content/" + i.OrgId + "/EmployeeMedicalDocuments/" + i.EmployeeId + "/" + i.FileName;
                             DeleteDocumentListOut deleteDocumentListOut = new DeleteDocumentListOut();
                             if (System.IO.File.Exists(pathToFile))
                             {
@@ -742,11 +742,11 @@ namespace LordeFen.Portal.Portal.Service
                                     try
                                     {
                                         string ext = Path.GetExtension(ds2.Tables[0].Rows[i]["FileName"].ToString()).Replace(".", "");
-                                        string strPath1 = DocumentPath + "\\" + ds2.Tables[0].Rows[i]["OrgId"].ToString() + "\\EmployeeMedicalDocuments\\" + ds2.Tables[0].Rows[i]["EmployeeId"] + "\\" + ds2.Tables[0].Rows[i]["FileName"].ToString();
+                                        string strPath1 = DocumentPath + "/" + ds2.Tables[0].Rows[i]["OrgId"].ToString() + "/EmployeeMedicalDocuments/" + ds2.Tables[0].Rows[i]["EmployeeId"] + "/" + ds2.Tables[0].Rows[i]["FileName"].ToString();
                                         if (System.IO.File.Exists(strPath1))
                                         {
                                             DateTimeStamp = ds2.Tables[0].Rows[i]["FileName"].ToString();
-                                            string strPath2 = DocumentPath + "\\" + ds1.Tables[0].Rows[0]["OrgId"].ToString() + "\\EmployeeMedicalDocuments\\" + ds1.Tables[0].Rows[0]["EmployeeId"];
+                                            string strPath2 = DocumentPath + "/" + ds1.Tables[0].Rows[0]["OrgId"].ToString() + "/EmployeeMedicalDocuments/" + ds1.Tables[0].Rows[0]["EmployeeId"];
                                             if (!System.IO.Directory.Exists(strPath2))
                                             {
                                                 System.IO.Directory.CreateDirectory(strPath2);
@@ -797,11 +797,11 @@ namespace LordeFen.Portal.Portal.Service
                                     try
                                     {
                                         string ext = Path.GetExtension(ds2.Tables[0].Rows[i]["FileName"].ToString()).Replace(".", "");
-                                        string strPath1 = Directory.GetCurrentDirectory() + "\\wwwroot\\Content\\" + ds2.Tables[0].Rows[i]["OrgId"].ToString() + "\\EmployeeMedicalDocuments\\" + ds2.Tables[0].Rows[i]["EmployeeId"] + "\\" + ds2.Tables[0].Rows[i]["FileName"].ToString();
+                                        string strPath1 = Directory.GetCurrentDirectory() + "/wwwroot/Content/" + ds2.Tables[0].Rows[i]["OrgId"].ToString() + "/EmployeeMedicalDocuments/" + ds2.Tables[0].Rows[i]["EmployeeId"] + "/" + ds2.Tables[0].Rows[i]["FileName"].ToString();
                                         if (System.IO.File.Exists(strPath1))
                                         {
                                             DateTimeStamp = "EmployeeMedicaldoc_" + string.Format("{0:MMddyyyyhhmmssfffffftt}", DateTime.Now) + "." + ext.ToString();
-                                            string strPath2 = Directory.GetCurrentDirectory() + "\\wwwroot\\Content\\" + ds1.Tables[0].Rows[0]["OrgId"].ToString() + "\\EmployeeMedicalDocuments\\" + ds1.Tables[0].Rows[0]["EmployeeId"];
+                                            string strPath2 = Directory.GetCurrentDirectory() + "/wwwroot/Content/" + ds1.Tables[0].Rows[0]["OrgId"].ToString() + "/EmployeeMedicalDocuments/" + ds1.Tables[0].Rows[0]["EmployeeId"];
                                             if (!System.IO.Directory.Exists(strPath2))
                                             {
                                                 System.IO.Directory.CreateDirectory(strPath2);

@@ -80,10 +80,10 @@ namespace LordeFen.Portal.Portal.Service
                         OrgID = data.OrgID.ToString();
 
                         // With OrgID 7 and DocumentId 42 the folder is
-                        // AbsolutePath\Content\7\DiagnosisParameterTips\42. Every file directly
+                        // AbsolutePath/Content/7/DiagnosisParameterTips/42. Every file directly
                         // inside it becomes one document entry.
-                        string strDocumentPath = appSettingProperties.Value.AbsolutePath + @"\" + "Content" +
-                        @"\" + OrgID + @"\" + "DiagnosisParameterTips" + @"\" + data.DocumentId.ToString();
+                        string strDocumentPath = appSettingProperties.Value.AbsolutePath + @"/" + "Content" +
+                        @"/" + OrgID + @"/" + "DiagnosisParameterTips" + @"/" + data.DocumentId.ToString();
 
                         // A missing folder is not an error. The row is kept with an empty
                         // DocumentList.
@@ -98,10 +98,10 @@ namespace LordeFen.Portal.Portal.Service
                                 var setAppPath = appSettingProperties.Value.ApplicationPath;
                                 DocumentListOut objDocOut = new DocumentListOut();
 
-                                // For "report.pdf" the extension ".pdf" gives FolderIcon\pdf.png.
+                                // For "report.pdf" the extension ".pdf" gives FolderIcon/pdf.png.
                                 // A file with no extension checks for ".png". Any icon not on disk
                                 // falls back to unknown.png.
-                                if (System.IO.File.Exists(setJsonAlertPage + @"\Images\FolderIcon\" + extName.Replace(".", "") + ".png") == true)
+                                if (System.IO.File.Exists(setJsonAlertPage + @"/Images/FolderIcon/" + extName.Replace(".", "") + ".png") == true)
                                 {
                                     strExtPath = "Images//FolderIcon//" + extName.Replace(".", "") + ".png";
                                 }
@@ -374,9 +374,9 @@ namespace LordeFen.Portal.Portal.Service
 
 
                         // Same layout as in NotificationListGet:
-                        // AbsolutePath\Content\{OrgID}\DiagnosisParameterTips\{DocumentId}, using
+                        // AbsolutePath/Content/{OrgID}/DiagnosisParameterTips/{DocumentId}, using
                         // each row's own OrgID.
-                        string strDocumentPath = appSettingProperties.Value.AbsolutePath + @"\" + "Content" + @"\" + OrgID + @"\" + "DiagnosisParameterTips" + @"\" + data.DocumentId.ToString();
+                        string strDocumentPath = appSettingProperties.Value.AbsolutePath + @"/" + "Content" + @"/" + OrgID + @"/" + "DiagnosisParameterTips" + @"/" + data.DocumentId.ToString();
 
                         if (System.IO.Directory.Exists(strDocumentPath))
                         {
@@ -391,8 +391,8 @@ namespace LordeFen.Portal.Portal.Service
 
 
                                 // An icon is used only if a matching png exists under
-                                // Images\FolderIcon. Otherwise unknown.png is used.
-                                if (System.IO.File.Exists(setJsonAlertPage + @"\Images\FolderIcon\" + extName.Replace(".", "") + ".png") == true)
+                                // Images/FolderIcon. Otherwise unknown.png is used.
+                                if (System.IO.File.Exists(setJsonAlertPage + @"/Images/FolderIcon/" + extName.Replace(".", "") + ".png") == true)
                                 {
                                     strExtPath = "Images//FolderIcon//" + extName.Replace(".", "") + ".png";
                                 }
@@ -480,9 +480,9 @@ namespace LordeFen.Portal.Portal.Service
 
 
                         // With OrgID 7 and DocumentId 42 this gives
-                        // AbsolutePath\Content\7\DiagnosisParameterTips\42. A missing folder
+                        // AbsolutePath/Content/7/DiagnosisParameterTips/42. A missing folder
                         // leaves DocumentList empty.
-                        string strDocumentPath = appSettingProperties.Value.AbsolutePath + @"\" + "Content" + @"\" + OrgID + @"\" + "DiagnosisParameterTips" + @"\" + data.DocumentId.ToString();
+                        string strDocumentPath = appSettingProperties.Value.AbsolutePath + @"/" + "Content" + @"/" + OrgID + @"/" + "DiagnosisParameterTips" + @"/" + data.DocumentId.ToString();
 
                         if (System.IO.Directory.Exists(strDocumentPath))
                         {
@@ -496,7 +496,7 @@ namespace LordeFen.Portal.Portal.Service
                                 DocumentListOut objDocOut = new DocumentListOut();
 
 
-                                if (System.IO.File.Exists(setJsonAlertPage + @"\Images\FolderIcon\" + extName.Replace(".", "") + ".png") == true)
+                                if (System.IO.File.Exists(setJsonAlertPage + @"/Images/FolderIcon/" + extName.Replace(".", "") + ".png") == true)
                                 {
                                     strExtPath = "Images//FolderIcon//" + extName.Replace(".", "") + ".png";
                                 }

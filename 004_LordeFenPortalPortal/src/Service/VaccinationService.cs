@@ -168,7 +168,7 @@ namespace LordeFen.Portal.Portal.Service
                 if (employeeVaccineIn.EmployeeId > 0)
                 {
 
-                    string SubPath = @"\Content\" + employeeVaccineIn.OrgId.ToString() + @"\" + "VaccinationCertificate\\" + employeeVaccineIn.EmployeeId.ToString() + "";
+                    string SubPath = @"/Content/" + employeeVaccineIn.OrgId.ToString() + @"/" + "VaccinationCertificate/" + employeeVaccineIn.EmployeeId.ToString() + "";
                     DirectoryInfo di = new DirectoryInfo(AbsolutePath + SubPath);
                     if (!di.Exists)
                     {
@@ -246,7 +246,7 @@ namespace LordeFen.Portal.Portal.Service
                         return Result;
                     }
 
-                    string SubPath = @"\Content\" + employeeVaccineIn.OrgId.ToString() + @"\" + "VaccinationCertificate\\" + employeeVaccineIn.EmployeeId.ToString() + "";
+                    string SubPath = @"/Content/" + employeeVaccineIn.OrgId.ToString() + @"/" + "VaccinationCertificate/" + employeeVaccineIn.EmployeeId.ToString() + "";
                     DirectoryInfo di = new DirectoryInfo(AbsolutePath + SubPath);
 
                     // An empty or escaping file name resolves to null, so no file is deleted, but
@@ -345,7 +345,7 @@ namespace LordeFen.Portal.Portal.Service
                         {
                             // The file is written only after the row was updated. If the write
                             // then throws, the row already holds the new FileName.
-                            string SubPath = @"\Content\" + employeeVaccineIn.OrgId.ToString() + @"\" + "VaccinationCertificate\\" + employeeVaccineIn.EmployeeId.ToString() + "";
+                            string SubPath = @"/Content/" + employeeVaccineIn.OrgId.ToString() + @"/" + "VaccinationCertificate/" + employeeVaccineIn.EmployeeId.ToString() + "";
 
                             DirectoryInfo di = new DirectoryInfo(AbsolutePath + SubPath);
                             if (!di.Exists)

@@ -677,9 +677,9 @@ namespace LordeFen.Infrastructure.Business.Communication.CommunicationBL
                     }
                     certificatePath = certificatePath.Replace("~", "");
                     // Certificate paths are resolved under the wwwroot folder of the working
-                    // directory with a Windows separator, unlike SendNotificationiOS, which uses
+                    // directory with a / separator, unlike SendNotificationiOS, which uses
                     // AppSettings.AbsolutePath.
-                    certificatePath = Directory.GetCurrentDirectory() + @"\wwwroot" + certificatePath;
+                    certificatePath = Directory.GetCurrentDirectory() + @"/wwwroot" + certificatePath;
                     var config = new ApnsConfiguration(ApnsConfiguration.ApnsServerEnvironment.Production, certificatePath, certificatePassword);
                     var apnsBroker = new ApnsServiceBroker(config);
 
@@ -1695,7 +1695,7 @@ namespace LordeFen.Infrastructure.Business.Communication.CommunicationBL
                     certificatePassword = helperObj.GetUserConfigurationValue("Alert.iOSAppCertificatePassword");
                 }
                 certificatePath = certificatePath.Replace("~", "");
-                certificatePath = Directory.GetCurrentDirectory() + @"\wwwroot" + certificatePath;
+                certificatePath = Directory.GetCurrentDirectory() + @"/wwwroot" + certificatePath;
                 var hostName = helperObj.GetUserConfigurationValue("Alert.HostNamePushNotificationAPNS");
                 var certificate = new X509Certificate2(certificatePath, certificatePassword, X509KeyStorageFlags.MachineKeySet);
 
