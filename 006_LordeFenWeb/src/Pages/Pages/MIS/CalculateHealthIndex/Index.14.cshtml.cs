@@ -26,7 +26,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.CalculateHealthIndex
 {
     public partial class IndexModel : MasterPageModel
     {
-        public async Task<IActionResult> OnPostGetSetupGroupStatusListAsync(JsonElement Obj)
+        public async Task<IActionResult> OnPostGetSetupGroupStatusListAsync([FromBody] object Obj)
         {
             try
             {

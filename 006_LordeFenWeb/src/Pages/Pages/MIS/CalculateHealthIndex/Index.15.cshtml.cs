@@ -12,7 +12,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.CalculateHealthIndex
 {
     public partial class IndexModel : MasterPageModel
     {
-        public async Task<JsonResult> OnPostGetRowsAsync(object _str)
+        public async Task<JsonResult> OnPostGetRowsAsync([FromBody] object _str)
         {
             try
             {

@@ -8,7 +8,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.CalculateHealthIndex
 {
     public partial class IndexModel : MasterPageModel
     {
-        public async Task<JsonResult> OnGetGetEmployeeHelathFindings(object _str)
+        public async Task<JsonResult> OnPostGetEmployeeHelathFindings([FromBody] object _str)
         {
             try
             {

@@ -18,7 +18,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.CalculateHealthIndex
         /// Expects a JSON body with Id and Action fields. The user id comes from the session, not
         /// from the post.
         /// </summary>
-        public async Task<IActionResult> OnPostSaveTipsActionAsync(object Obj)
+        public async Task<IActionResult> OnPostSaveTipsActionAsync([FromBody] object Obj)
         {
             try
             {
