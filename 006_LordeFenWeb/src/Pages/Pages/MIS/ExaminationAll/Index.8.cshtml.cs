@@ -16,11 +16,11 @@ namespace LordeFen.Web.Pages.Pages.MIS.ExaminationAll
 {
     public partial class IndexModel : MasterPageModel
     {
-        public async Task<JsonResult> OnGetEncodeExaminationJson(object str)
+        public async Task<JsonResult> OnPostEncodeExaminationJson([FromBody] object str)
         {
             Dictionary<string, long> respons = new Dictionary<string, long>();
             dynamic apijson = JObject.Parse(str.ToString());
-            LordeFen.Core.Business.ClinicalInformationBE.Examination examination = await ExaminationService().GetExaminationDetaile(Convert.ToInt64(apijson.Value.ExaminationId), int.Parse(apijson.Value.MainTypeId));
+            LordeFen.Core.Business.ClinicalInformationBE.Examination examination = await ExaminationService().GetExaminationDetaile(Convert.ToInt64(apijson.Value.ExaminationId), int.Parse((string)apijson.Value.MainTypeId));
             ExaminationSession.ExaminationDetail = examination;
             ExaminationSession.ExaminationDetail.CurrentId = Convert.ToInt64(apijson.Value.ExaminationId);
 
