@@ -13,7 +13,7 @@ using static LordeFen.SessionHelper.SecuritySession;
 namespace LordeFen.Web.Pages.Pages.MIS.ExportExaminationAllDetail;
 public partial class IndexModel : MasterPageModel
 {
-    public async Task<IActionResult> OnGetDetailListAsync([FromQuery] object Obj)
+    public async Task<IActionResult> OnPostDetailListAsync([FromBody] object Obj)
     {
         try
         {

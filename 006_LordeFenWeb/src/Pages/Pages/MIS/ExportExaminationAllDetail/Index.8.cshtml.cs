@@ -16,7 +16,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.ExportExaminationAllDetail
     public partial class IndexModel : MasterPageModel
     {
         public async Task<IActionResult> OnPostSearchAsync(
-         object Obj)
+         [FromBody] object Obj)
         {
             try
             {
@@ -60,7 +60,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.ExportExaminationAllDetail
         /// OnPostSearchAsync.
         /// </summary>
         public async Task<IActionResult> OnPostSearchNoActiveHealthAsync(
-         object Obj)
+         [FromBody] object Obj)
         {
             try
             {
