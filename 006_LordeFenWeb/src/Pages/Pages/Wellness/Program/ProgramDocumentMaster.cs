@@ -235,8 +235,8 @@ namespace LordeFen.Web.Pages.Pages.Wellness.Program
 
                     // On success the source folder, resolved under the process working directory,
                     // is deleted with everything in it.
-                    if (Directory.Exists(Directory.GetCurrentDirectory() + "\\" + filePath))
-                        Directory.Delete(Directory.GetCurrentDirectory() + "\\" + filePath, true);
+                    if (Directory.Exists(Directory.GetCurrentDirectory() + "/" + filePath))
+                        Directory.Delete(Directory.GetCurrentDirectory() + "/" + filePath, true);
 
                     return 1;
                 }

@@ -246,7 +246,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.ProgramAttendance
                     postedFile = Request.Form.Files[0];
                     string filename = postedFile.FileName;
                     string fileExtension = Path.GetExtension(filename);
-                    string FileBasepath = "wwwroot" + "\\Content\\" + SecuritySession.UserProfile.OrgId.ToString() + "\\ProgramAttendance";
+                    string FileBasepath = "wwwroot" + "/Content/" + SecuritySession.UserProfile.OrgId.ToString() + "/ProgramAttendance";
                     filename = "Attendance_" + String.Format("{0:MMddyyyyhhmmssfffffftt}", DateTime.Now) + fileExtension.ToString();
                     HttpContext.Session.SetString("ProgramAttendance", postedFile.FileName == null ? "" : postedFile.FileName);
                     LordeFen.Core.Common.Common com = new LordeFen.Core.Common.Common(_strConnectionString, null);
@@ -277,7 +277,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.ProgramAttendance
                 int Result = 0;
                 if (HttpContext.Session.GetString("ProgramAttendance") != null && HttpContext.Session.GetString("ProgramAttendance").Length > 0)
                 {
-                    string fileName = "" + Environment.WebRootPath + "\\" + "Content\\" + SecuritySession.UserProfile.OrgId + "\\ProgramAttendance\\" + HttpContext.Session.GetString("ProgramAttendance") + "";
+                    string fileName = "" + Environment.WebRootPath + "/" + "Content/" + SecuritySession.UserProfile.OrgId + "/ProgramAttendance/" + HttpContext.Session.GetString("ProgramAttendance") + "";
                     bool haveFile = System.IO.File.Exists(fileName);
                     if (haveFile)
                     {

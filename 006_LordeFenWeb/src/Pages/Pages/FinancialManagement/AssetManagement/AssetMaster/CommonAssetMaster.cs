@@ -236,8 +236,8 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetMast
                     }
                     // On success the folder is looked up under the working directory, while the
                     // catch block below uses filePath as given.
-                    if (Directory.Exists(System.IO.Directory.GetCurrentDirectory() + "\\" + filePath))
-                    { Directory.Delete(System.IO.Directory.GetCurrentDirectory() + "\\" + filePath, true); }
+                    if (Directory.Exists(System.IO.Directory.GetCurrentDirectory() + "/" + filePath))
+                    { Directory.Delete(System.IO.Directory.GetCurrentDirectory() + "/" + filePath, true); }
                     return new Dictionary<string, string>() { { "Id", "1" }, { "Tempvalue", "File Uploaded Successfully" } };
                 }
                 catch (Exception ex)

@@ -491,8 +491,8 @@ namespace LordeFen.Web.Pages.Pages.Support.DocumentManagement.VersionUpdateLog
                         }
                         // On success the staging folder is removed, with the path resolved here
                         // against the process working directory.
-                        if (Directory.Exists(Directory.GetCurrentDirectory() + "\\" + FilePath))
-                            Directory.Delete(Directory.GetCurrentDirectory() + "\\" + FilePath, true);
+                        if (Directory.Exists(Directory.GetCurrentDirectory() + "/" + FilePath))
+                            Directory.Delete(Directory.GetCurrentDirectory() + "/" + FilePath, true);
                     };
                     IDictionary<string, string> dictret = new Dictionary<string, string>();
                     dictret.Add("Id", "1");

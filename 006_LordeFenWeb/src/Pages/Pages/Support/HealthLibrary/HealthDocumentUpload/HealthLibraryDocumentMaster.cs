@@ -269,9 +269,9 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.HealthDocumentUpload
             }
 
           }
-          if (Directory.Exists(Directory.GetCurrentDirectory() + "\\" + filePath))
+          if (Directory.Exists(Directory.GetCurrentDirectory() + "/" + filePath))
           {
-            Directory.Delete(Directory.GetCurrentDirectory() + "\\" + filePath, true);
+            Directory.Delete(Directory.GetCurrentDirectory() + "/" + filePath, true);
           }
           var Output = new Dictionary<string, string> { { "Id", "1" }, { "Tempvalue", "File Uploaded Successfully" } };
           return Output;

@@ -484,12 +484,12 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.BioMedicalWaste
                 string strWebRootPath = Environment.WebRootPath;
                 if (UploadConfiguration == null || UploadConfiguration== "Local Drive")
                 {
-                    strPath = strWebRootPath + "\\Content\\";
+                    strPath = strWebRootPath + "/Content/";
                     rconfval = "1";
                 }
                 else if (UploadConfiguration == "Different Drive")
                 {
-                    strPath = DocumentPath + "\\";
+                    strPath = DocumentPath + "/";
                     rconfval = "2";
                 }
                 else
@@ -509,7 +509,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.BioMedicalWaste
                     string[] imgname = fileName.Split('.');
                     string[] filedet = imgname[1].Split('.');
                     string FilePath = "";
-                    FilePath = strPath + orgid.ToString() + "\\BioMedicalWaste\\" + MaintenenceId + "\\" + fileName;
+                    FilePath = strPath + orgid.ToString() + "/BioMedicalWaste/" + MaintenenceId + "/" + fileName;
 
                     if (filedet[0] == "aspx" || filedet[0] == "config" || filedet[0] == "ashx" || filedet[0] == "js" ||
                     filedet[0] == "css" || filedet[0] == "ascx" || filedet[0] == "master" || filedet[0] == "rpt" ||

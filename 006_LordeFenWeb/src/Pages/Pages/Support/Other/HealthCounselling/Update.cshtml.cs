@@ -239,7 +239,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.HealthCounselling
                 var WebRootPath = Environment.WebRootPath;
                 if (UploadConfiguration == null || UploadConfiguration == "Local Drive")
                 {
-                    strPath = WebRootPath + "\\Content\\";
+                    strPath = WebRootPath + "/Content/";
                     UploadConfigurationValue = "1";
                 }
                 else if (UploadConfiguration == "Different Drive")
