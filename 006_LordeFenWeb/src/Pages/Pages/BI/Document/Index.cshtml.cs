@@ -426,9 +426,9 @@ namespace LordeFen.Web.Pages.Pages.BI.Document
                         }
                     }
 
-                    if (System.IO.Directory.Exists(System.IO.Directory.GetCurrentDirectory() + "\\" + filePath))
+                    if (System.IO.Directory.Exists(System.IO.Directory.GetCurrentDirectory() + "/" + filePath))
                     {
-                        System.IO.Directory.Delete(System.IO.Directory.GetCurrentDirectory() + "\\" + filePath, true);
+                        System.IO.Directory.Delete(System.IO.Directory.GetCurrentDirectory() + "/" + filePath, true);
                     }
 
                     return new Dictionary<string, string> { { "Id", "1" }, { "Tempvalue", "File Uploaded Successfully" }, };
@@ -468,12 +468,12 @@ namespace LordeFen.Web.Pages.Pages.BI.Document
                 string WebPath = this.Environment.WebRootPath;
                 if (UploadConfiguration == null || UploadConfiguration == "Local Drive")
                 {
-                    strPath = WebPath + "\\" + "Content" + "\\";
+                    strPath = WebPath + "/" + "Content" + "/";
                     Id = "1";
                 }
                 else if (UploadConfiguration == "Different Drive")
                 {
-                    strPath = DocumentPath + "\\";
+                    strPath = DocumentPath + "/";
                     Id = "2";
                 }
                 else
@@ -490,7 +490,7 @@ namespace LordeFen.Web.Pages.Pages.BI.Document
                     string DataLogId = result.DocumentId.ToString();
                     var FileNameType = FileName.Split('.')[1];
                     string path = "";
-                    path = strPath + orgId.ToString() + "\\" + "AuditDocuments" + "\\" + DataLogId + "\\" + FileName;
+                    path = strPath + orgId.ToString() + "/" + "AuditDocuments" + "/" + DataLogId + "/" + FileName;
                     if ((FileNameType == "aspx") || (FileNameType == "config") || FileNameType == "ashx" || FileNameType == "js" || FileNameType == "css"
                         || FileNameType == "ascx" || FileNameType == "master" || FileNameType == "rpt" || FileNameType == "rdlc" || FileNameType == "cs" || FileNameType == "dll"
                         || FileNameType == "asax" || FileNameType == "xsd")

@@ -569,7 +569,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.VaccinationLogMaster
                     // This reads from WebRootPath, while OnPostProcessRequest writes under the
                     // current directory's wwwroot. The two must be the same folder for the upload
                     // to be found. The file name comes from session and is set at upload.
-                    string path = Environment.WebRootPath + "\\Content\\" + SecuritySession.UserProfile.OrgId.ToString() + "\\" + HttpContext.Session.GetString("VaccinationLogMasterFileName");
+                    string path = Environment.WebRootPath + "/Content/" + SecuritySession.UserProfile.OrgId.ToString() + "/" + HttpContext.Session.GetString("VaccinationLogMasterFileName");
 
                     var isExists = System.IO.File.Exists(path);
 
@@ -1249,10 +1249,10 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.VaccinationLogMaster
         {
             try
             {
-                string path = Environment.WebRootPath + "\\Content\\";
-                if (System.IO.File.Exists(path + SecuritySession.UserProfile.OrgId.ToString() + "\\" + HttpContext.Session.GetString("VaccinationLogMasterFileName")))
+                string path = Environment.WebRootPath + "/Content/";
+                if (System.IO.File.Exists(path + SecuritySession.UserProfile.OrgId.ToString() + "/" + HttpContext.Session.GetString("VaccinationLogMasterFileName")))
                 {
-                    System.IO.File.Delete(path + SecuritySession.UserProfile.OrgId.ToString() + "\\" + HttpContext.Session.GetString("VaccinationLogMasterFileName"));
+                    System.IO.File.Delete(path + SecuritySession.UserProfile.OrgId.ToString() + "/" + HttpContext.Session.GetString("VaccinationLogMasterFileName"));
                 }
             }
             catch (Exception ex)

@@ -876,8 +876,8 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeAllDetail
                 {
                     int Id = Convert.ToInt32(dsEmployeeDocsDetails.Tables[1].Rows[i]["Id"].ToString());
                     string mediCertName = dsEmployeeDocsDetails.Tables[1].Rows[i]["name"].ToString();
-                    string BeforePath = SecuritySession.UserProfile.OrgId + "\\LetterIssue\\Medical Certificate\\" + OldCode;
-                    string afterPath = SecuritySession.UserProfile.OrgId + "\\LetterIssue\\Medical Certificate\\" + newCode;
+                    string BeforePath = SecuritySession.UserProfile.OrgId + "/LetterIssue/Medical Certificate/" + OldCode;
+                    string afterPath = SecuritySession.UserProfile.OrgId + "/LetterIssue/Medical Certificate/" + newCode;
 
                     if (UploadConfiguration == "Local Drive")
                     {

@@ -172,7 +172,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeDataUpdate
                 if (ds2 == true)
                 {
                     String? strstudentpicture = "";
-                    string FolderPath = "wwwroot\\Content\\" + SecuritySession.UserProfile.OrgId.ToString() + "\\";
+                    string FolderPath = "wwwroot/Content/" + SecuritySession.UserProfile.OrgId.ToString() + "/";
                     LordeFen.Core.Common.Common objCommon = new LordeFen.Core.Common.Common(strConnectionString, null);
                     // The timestamp keeps repeated uploads from overwriting each other. The
                     // original extension is kept so the reader can tell the file type.
@@ -222,7 +222,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeDataUpdate
                 {
                     // The file name comes from session state, so this handler depends on an
                     // earlier upload in the same session.
-                    string filePath = Env.WebRootPath + "\\Content\\" + SecuritySession.UserProfile.OrgId + "\\" + HttpContext.Session.GetString("FileName");
+                    string filePath = Env.WebRootPath + "/Content/" + SecuritySession.UserProfile.OrgId + "/" + HttpContext.Session.GetString("FileName");
                     bool ds5 = System.IO.File.Exists(filePath);
                     if (ds5 == false)
                     {

@@ -395,7 +395,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.UploadEmployeePhoto
                                                     }
                                                     return RedirectToPage("./Index", "", new { formno = _Id });
                                                 }
-                                                string ImageDirectory = @"\Content\" + SecuritySession.UserProfile.OrgId + "\\EmployeeAllDocuments\\" + ds1.Tables[0].Rows[0]["Id"].ToString();
+                                                string ImageDirectory = @"/Content/" + SecuritySession.UserProfile.OrgId + "/EmployeeAllDocuments/" + ds1.Tables[0].Rows[0]["Id"].ToString();
                                                 DirectoryInfo di1 = new DirectoryInfo(Environment.WebRootPath + ImageDirectory);
                                                 if (!di1.Exists)
                                                 {
@@ -404,7 +404,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.UploadEmployeePhoto
                                                 var extension1 = System.IO.Path.GetExtension(file).Replace(".", "");
                                                 FileName = FileName.Replace("." + extension1, "");
                                                 FileName = FileName + "_" + string.Format("{0:MMddyyyyhhmmssfffffftt}", DateTime.Now) + "." + extension1.ToString();
-                                                bool resultcopy = CopyDirectory(FileName, dir, Environment.WebRootPath + ImageDirectory + "\\", true);
+                                                bool resultcopy = CopyDirectory(FileName, dir, Environment.WebRootPath + ImageDirectory + "/", true);
                                                 if (resultcopy)
                                                 {
                                                     long _employeedocumentId = Convert.ToInt64(ds1.Tables[0].Rows[0]["Id"].ToString());
@@ -791,8 +791,8 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.UploadEmployeePhoto
             bool ret = true;
             try
             {
-                SourcePath = SourcePath.EndsWith(@"\") ? SourcePath : SourcePath + @"\";
-                DestinationPath = DestinationPath.EndsWith(@"\") ? DestinationPath : DestinationPath + @"\";
+                SourcePath = SourcePath.EndsWith(@"/") ? SourcePath : SourcePath + @"/";
+                DestinationPath = DestinationPath.EndsWith(@"/") ? DestinationPath : DestinationPath + @"/";
 
                 if (Directory.Exists(SourcePath))
                 {
