@@ -493,8 +493,8 @@ namespace LordeFen.Web.Pages.Pages.Examination.OCR
                             }
                             else
                             {
-                                baseFolder = DocumentPath + "\\" + SecuritySession.UserProfile.OrgId.ToString() + "\\OCRData";
-                                path = baseFolder + "\\" + title + "\\" + setupid + "\\" + code + "\\" + name;
+                                baseFolder = DocumentPath + "/" + SecuritySession.UserProfile.OrgId.ToString() + "/OCRData";
+                                path = baseFolder + "/" + title + "/" + setupid + "/" + code + "/" + name;
                             }
                             if (!IsPathInsideFolder(baseFolder, path))
                             {
@@ -748,7 +748,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.OCR
 
 
 
-                                            var folderPath = "wwwroot\\Content\\" + SessionHelper.SecuritySession.UserProfile.OrgId + "\\OCRData\\" + dataRow["MainType"]?.ToString() + "\\" + dataRow["SetupId"] + "\\" + dataRow["EmployeeCode"];
+                                            var folderPath = "wwwroot/Content/" + SessionHelper.SecuritySession.UserProfile.OrgId + "/OCRData/" + dataRow["MainType"]?.ToString() + "/" + dataRow["SetupId"] + "/" + dataRow["EmployeeCode"];
 
                                             var fullPath = Path.Combine(Directory.GetCurrentDirectory(), folderPath, fileNameWithExtension);
 
@@ -958,7 +958,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.OCR
                     }
                     else
                     {
-                        var fileDir = "wwwroot\\Content\\";
+                        var fileDir = "wwwroot/Content/";
 
                         if (!System.IO.Directory.Exists(fileDir + SecuritySession.UserProfile.OrgId))
                         {
@@ -992,7 +992,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.OCR
                         if (UploadConfiguration == null || UploadConfiguration == "Local Drive")
                             finalOnpremlocation = "wwwroot/Content/" + SecuritySession.UserProfile.OrgId + "/OCRData/" + etype + "/" + sid + "/";
                         else if (UploadConfiguration == "Different Drive")
-                            finalOnpremlocation = DocumentPath + "\\" + SecuritySession.UserProfile.OrgId + "\\OCRData\\" + etype + "\\" + sid + "\\";
+                            finalOnpremlocation = DocumentPath + "/" + SecuritySession.UserProfile.OrgId + "/OCRData/" + etype + "/" + sid + "/";
                         String emp = "";
                         bool validA = false;
                         if (code == null || code == "")
@@ -1018,7 +1018,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.OCR
                             if (UploadConfiguration == null || UploadConfiguration == "Local Drive")
                                 finalOnpremlocation = "wwwroot/Content/" + SecuritySession.UserProfile.OrgId + "/OCRData/" + etype + "/" + sid + "/" + emp + "/";
                             else if (UploadConfiguration == "Different Drive")
-                                finalOnpremlocation = DocumentPath + "\\" + SecuritySession.UserProfile.OrgId + "\\OCRData\\" + etype + "\\" + sid + "\\" + emp + "\\";
+                                finalOnpremlocation = DocumentPath + "/" + SecuritySession.UserProfile.OrgId + "/OCRData/" + etype + "/" + sid + "/" + emp + "/";
                         }
                         else
                         {
@@ -1030,7 +1030,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.OCR
                             if (UploadConfiguration == null || UploadConfiguration == "Local Drive")
                                 finalOnpremlocation = "wwwroot/Content/" + SecuritySession.UserProfile.OrgId + "/OCRData/" + etype + "/" + sid + "/" + code + "/";
                             else if (UploadConfiguration == "Different Drive")
-                                finalOnpremlocation = DocumentPath + "\\" + SecuritySession.UserProfile.OrgId + "\\OCRData\\" + etype + "\\" + sid + "\\" + code + "\\";
+                                finalOnpremlocation = DocumentPath + "/" + SecuritySession.UserProfile.OrgId + "/OCRData/" + etype + "/" + sid + "/" + code + "/";
                         }
 
                         var fileName = FileArray[i].FileName;
@@ -1277,7 +1277,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.OCR
                 dynamic data = JObject.Parse(_str.ToString());
                 if (HttpContext.Session.GetString("ImagePath") != null)
                 {
-                    string path = _environment.WebRootPath + "\\" + HttpContext.Session.GetString("ImagePath");
+                    string path = _environment.WebRootPath + "/" + HttpContext.Session.GetString("ImagePath");
                     var fileExists = System.IO.File.Exists(path);
                     if (fileExists)
                     {

@@ -849,7 +849,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.OCRReader
                         }
                         else if (UploadConfiguration == "Different Drive")
                         {
-                            directoryPath = DocumentPath + "\\" + LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId + "\\OCRData\\" + etype + "\\" + sid + "\\";
+                            directoryPath = DocumentPath + "/" + LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId + "/OCRData/" + etype + "/" + sid + "/";
                         }
                         OrgId = "";
                         bool validA = false;
@@ -883,7 +883,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.OCRReader
                             else if (UploadConfiguration == "Different Drive")
                             {
 
-                                directoryPath = DocumentPath + "\\" + LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId + "\\OCRData\\" + etype + "\\" + sid + "\\" + OrgId + "\\";
+                                directoryPath = DocumentPath + "/" + LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId + "/OCRData/" + etype + "/" + sid + "/" + OrgId + "/";
                             }
                         }
                         else
@@ -899,7 +899,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.OCRReader
                             }
                             else if (UploadConfiguration == "Different Drive")
                             {
-                                directoryPath = DocumentPath + "\\" + LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId + "\\OCRData\\" + etype + "\\" + sid + "\\" + code + "\\";
+                                directoryPath = DocumentPath + "/" + LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId + "/OCRData/" + etype + "/" + sid + "/" + code + "/";
                             }
                         }
                         fileName = FileArray[i].FileName;
@@ -1273,8 +1273,8 @@ namespace LordeFen.Web.Pages.Pages.Examination.OCRReader
                             }
                             else
                             {
-                                baseFolder = DocumentPath + "\\" + LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId.ToString() + "\\" + "OCRData";
-                                filePath = DocumentPath + "\\" + LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId.ToString() + "\\" + "OCRData" + "\\" + title + "\\" + setupid + "\\" + code + "\\" + name;
+                                baseFolder = DocumentPath + "/" + LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId.ToString() + "/" + "OCRData";
+                                filePath = DocumentPath + "/" + LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId.ToString() + "/" + "OCRData" + "/" + title + "/" + setupid + "/" + code + "/" + name;
                             }
                         }
                         if (LordeFen.Core.Common.Common.ValidateDefaultExtension(fileName))
@@ -1739,7 +1739,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.OCRReader
                 dynamic _object = JObject.Parse(_str.ToString());
                 if (HttpContext.Session.GetString("ImagePath") != null)
                 {
-                    string filePath = env.WebRootPath + "\\" + HttpContext.Session.GetString("ImagePath");
+                    string filePath = env.WebRootPath + "/" + HttpContext.Session.GetString("ImagePath");
 
                     bool exists = System.IO.File.Exists(filePath);
                     if (exists)

@@ -172,10 +172,10 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.BodyPartMaster
                     int OrgId = SecuritySession.UserProfile.OrgId;
                     string Name = ds.Tables[0].Rows[0]["Name"].ToString();
                     string Title = ds.Tables[0].Rows[0]["Title"].ToString();
-                    root = rootPath + "\\Content\\";
+                    root = rootPath + "/Content/";
 
                     string path = "";
-                    path = root + OrgId + "\\BodyPart\\" + Title + "\\" + Name;
+                    path = root + OrgId + "/BodyPart/" + Title + "/" + Name;
                     if (System.IO.File.Exists(path))
                         System.IO.File.Delete(path);
 
