@@ -125,7 +125,8 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportLocation
             UploadConfiguration = ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration")
                 .ToString();
 
-            System.IO.File.Delete(environment.WebRootPath + "/Content/" + SecuritySession.UserProfile.OrgId.ToString() + "/Location.xls");
+            if (System.IO.File.Exists(environment.WebRootPath + "/Content/" + SecuritySession.UserProfile.OrgId.ToString() + "/Location.xls"))
+                System.IO.File.Delete(environment.WebRootPath + "/Content/" + SecuritySession.UserProfile.OrgId.ToString() + "/Location.xls");
 
             IsLicencedLocation = GetLicensedLocation().Result;
             LocationMasterDB LocationDBObj = new LocationMasterDB(strConnectionString);
