@@ -308,12 +308,12 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.AuditTrial
 
                 if (UploadConfiguration is null or "Local Drive")
                 {
-                    strPath = contentRootPath + "\\Content\\";
+                    strPath = contentRootPath + "/Content/";
                     AzureConfiguration = "1";
                 }
                 else if (UploadConfiguration == "Different Drive")
                 {
-                    strPath = DocumentPath + "\\";
+                    strPath = DocumentPath + "/";
                     AzureConfiguration = "2";
                 }
                 else
@@ -332,7 +332,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.AuditTrial
                     string[] Exten = Title.Split('.');
                     string ExtenRemove = Exten[1];
                     string distFile = "";
-                    distFile = strPath + OrgId + "\\AuditLogHistory\\" + Title;
+                    distFile = strPath + OrgId + "/AuditLogHistory/" + Title;
 
                     if (ExtenRemove == "aspx" || ExtenRemove == "config" || ExtenRemove == "ashx" || ExtenRemove == "js" || ExtenRemove == "css" || ExtenRemove == "ascx" || ExtenRemove == "master" || ExtenRemove == "rpt" || ExtenRemove == "rdlc" || ExtenRemove == "cs" || ExtenRemove == "dll" || ExtenRemove == "asax" || ExtenRemove == "xsd")
                     {

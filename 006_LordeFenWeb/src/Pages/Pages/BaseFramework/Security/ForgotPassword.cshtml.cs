@@ -728,7 +728,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
                         {
                             if (System.IO.Path.GetFileNameWithoutExtension(file).ToLower().Contains("loginbg"))
                             {
-                                string fileName = file.Split("\\wwwroot")[1].Replace("\\", "/");
+                                string fileName = file.Split("/wwwroot")[1].Replace("\\", "/");
                                 ViewData["background-image"] = Url.Content(fileName);
                                 return;
                             }

@@ -156,11 +156,11 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
                             // "myLoginBG2.png" qualifies. The first match in GetFiles order wins.
                             if (Path.GetFileNameWithoutExtension(extension).ToLower().Contains("loginbg"))
                             {
-                                // The text after "\wwwroot" becomes the URL:
-                                // "...\wwwroot\ContentTemplates\Brand\login\LoginBG.png" gives
+                                // The text after "/wwwroot" becomes the URL:
+                                // ".../wwwroot/ContentTemplates/Brand/login/LoginBG.png" gives
                                 // "/ContentTemplates/Brand/login/LoginBG.png". Without that marker
                                 // the index throws and no background is set.
-                                string path1 = extension.Split("\\wwwroot")[1].Replace("\\", "/");
+                                string path1 = extension.Split("/wwwroot")[1].Replace("\\", "/");
 
                                 ViewData["background-image"] = Url.Content(path1);
 

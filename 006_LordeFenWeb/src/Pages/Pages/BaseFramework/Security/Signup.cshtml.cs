@@ -672,7 +672,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
                         {
                             if (System.IO.Path.GetFileNameWithoutExtension(filename).ToLower().Contains("loginbg"))
                             {
-                                string logoname = (filename.Split("\\wwwroot")[1]).Replace("\\", "/");
+                                string logoname = (filename.Split("/wwwroot")[1]).Replace("\\", "/");
                                 ViewData["background-image"] = Url.Content(logoname);
                                 return;
                             }

@@ -167,11 +167,11 @@ namespace LordeFen.Web.Pages.Pages.Communication.FormsMaster
                         string ServerPath = GetServerPath();
                         if (FormDetails.ParentFolderId == 0)
                         {
-                            path = ServerPath + "\\" + SecuritySession.UserProfile.UserId.ToString() + "\\" + FormDetails.Title.Trim();
+                            path = ServerPath + "/" + SecuritySession.UserProfile.UserId.ToString() + "/" + FormDetails.Title.Trim();
                         }
                         else if (ParentFolderPath != null)
                         {
-                            path = ServerPath + "\\" + ParentFolderPath.Trim() + "\\" + FormDetails.Title.Trim();
+                            path = ServerPath + "/" + ParentFolderPath.Trim() + "/" + FormDetails.Title.Trim();
                         }
                         if (IsWithinFolder(ServerPath, path))
                         {
@@ -198,23 +198,23 @@ namespace LordeFen.Web.Pages.Pages.Communication.FormsMaster
             string uploadFolder = "";
             if (ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration").ToString() == null)
             {
-                uploadFolder = Environment.WebRootPath + "\\Content\\" + SecuritySession.UserProfile.OrgId.ToString() + "\\FileFolders";
+                uploadFolder = Environment.WebRootPath + "/Content/" + SecuritySession.UserProfile.OrgId.ToString() + "/FileFolders";
 
             }
             else
             {
                 if (ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration").ToString() == "Local Drive")
                 {
-                    uploadFolder = Environment.WebRootPath + "\\Content\\" + SecuritySession.UserProfile.OrgId.ToString() + "\\FileFolders";
+                    uploadFolder = Environment.WebRootPath + "/Content/" + SecuritySession.UserProfile.OrgId.ToString() + "/FileFolders";
                 }
                 else if (ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration").ToString() == "Different Drive")
                 {
-                    uploadFolder = System.Configuration.ConfigurationManager.AppSettings["DocumentPath"] + "\\" + SecuritySession.UserProfile.OrgId.ToString() + "\\FileFolders\\";
+                    uploadFolder = System.Configuration.ConfigurationManager.AppSettings["DocumentPath"] + "/" + SecuritySession.UserProfile.OrgId.ToString() + "/FileFolders/";
 
                 }
                 else
                 {
-                    uploadFolder = Environment.WebRootPath + "\\Content\\" + SecuritySession.UserProfile.OrgId.ToString() + "\\FileFolders";
+                    uploadFolder = Environment.WebRootPath + "/Content/" + SecuritySession.UserProfile.OrgId.ToString() + "/FileFolders";
                 }
             }
             if (!Directory.Exists(uploadFolder))
@@ -267,11 +267,11 @@ namespace LordeFen.Web.Pages.Pages.Communication.FormsMaster
 
                                 if (FormDetails.ParentFolderId == 0)
                                 {
-                                    path = ServerPath + "\\" + SecuritySession.UserProfile.UserId.ToString();
+                                    path = ServerPath + "/" + SecuritySession.UserProfile.UserId.ToString();
                                 }
                                 else if (ParentFolderPath != null)
                                 {
-                                    path = ServerPath + "\\" + ParentFolderPath.Trim();
+                                    path = ServerPath + "/" + ParentFolderPath.Trim();
                                 }
 
                                 if (!IsWithinFolder(ServerPath, path))
@@ -329,12 +329,12 @@ namespace LordeFen.Web.Pages.Pages.Communication.FormsMaster
             try
             {
                 var filePath = Environment.WebRootPath;
-                var defaultPath = filePath + "\\images\\";
+                var defaultPath = filePath + "/images/";
                 var defaultfileName = @"no_image.png";
                 var Defaultpath = Path.Combine(defaultPath, defaultfileName);
                 FormDetails.FolderPath = ParentFolderPath;
                 string ServerPath = GetServerPath();
-                var path = ServerPath + "\\" + FormDetails.FolderPath;
+                var path = ServerPath + "/" + FormDetails.FolderPath;
                 var httpRequest = httpContextAccessor.HttpContext;
                 if (IsWithinFolder(ServerPath, path) && System.IO.File.Exists(path))
                 {
@@ -388,7 +388,7 @@ namespace LordeFen.Web.Pages.Pages.Communication.FormsMaster
                     var result = await commonForms.DeleteFileOrFolder(id);
                     if (result == 1)
                     {
-                        string targetPath = ServerPath + "\\" + Convert.ToString(form.FormPath);
+                        string targetPath = ServerPath + "/" + Convert.ToString(form.FormPath);
                         if (!IsWithinFolder(ServerPath, targetPath))
                         {
                             continue;

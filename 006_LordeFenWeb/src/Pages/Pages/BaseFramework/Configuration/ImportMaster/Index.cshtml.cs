@@ -298,7 +298,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Configuration.ImportMaster
 
         void DeleteUploadedFile()
         {
-            string strPathBaseDir = Environmente.WebRootPath + @"\Content\" + SecuritySession.UserProfile.OrgId + @"\ImportData\" + "Master_data.xls";
+            string strPathBaseDir = Environmente.WebRootPath + @"/Content/" + SecuritySession.UserProfile.OrgId + @"/ImportData/" + "Master_data.xls";
             // Check if file exists with its full path    
             if (System.IO.File.Exists(strPathBaseDir))
             {
@@ -469,7 +469,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Configuration.ImportMaster
             {
                 if (HttpContext.Session.GetString("FileName") != null)
                 {
-                    string filePath = Environmente.WebRootPath + @"\Content\" + SecuritySession.UserProfile.OrgId + @"\" + HttpContext.Session.GetString("FileName");
+                    string filePath = Environmente.WebRootPath + @"/Content/" + SecuritySession.UserProfile.OrgId + @"/" + HttpContext.Session.GetString("FileName");
 
                     bool Exists = System.IO.File.Exists(filePath);
                     if (Exists == true)

@@ -95,7 +95,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.TwoFactorAuthenticatio
                         {
                             if (Path.GetFileNameWithoutExtension(fileName).ToLower().Contains("loginbg"))
                             {
-                                var strLogo = fileName.Split(@"\wwwroot")[1].Replace(@"\", @"/");
+                                var strLogo = fileName.Split(@"/wwwroot")[1].Replace(@"\", @"/");
                                 ViewData["background-image"] = Url.Content($"" + strLogo);
                                 return;
                             }

@@ -904,9 +904,9 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.TwoFactorAuthenticatio
                             // found, the fixed LoginBG.jpg is used.
                             if ((Path.GetFileNameWithoutExtension(file).ToLower().Contains("loginbg")))
                             {
-                                // The part after "\wwwroot" becomes a root-relative URL, with
+                                // The part after "/wwwroot" becomes a root-relative URL, with
                                 // backslashes turned into slashes.
-                                string url = file.Split("\\wwwroot")[1].Replace("\\", "/");
+                                string url = file.Split("/wwwroot")[1].Replace("\\", "/");
                                 ViewData["background-image"] = Url.Content(url);
                                 return;
                             }

@@ -92,9 +92,8 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ExaminationImports
                 if (HttpContext.Session.GetString("ImagePath") != null)
                 {
                     string files = HttpContext.Session.GetString("ImagePath");
-                    // The session value is joined to the web root with a backslash, so it must be
-                    // a relative path without a leading separator.
-                    string fileFullName = Env.WebRootPath + "\\" + HttpContext.Session.GetString("ImagePath");
+                    // The session value is joined to the web root with a slash.
+                    string fileFullName = Env.WebRootPath + "/" + HttpContext.Session.GetString("ImagePath");
 
                     bool result = System.IO.File.Exists(fileFullName);
 

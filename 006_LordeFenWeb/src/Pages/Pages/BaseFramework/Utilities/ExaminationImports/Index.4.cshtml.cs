@@ -174,12 +174,12 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ExaminationImports
                 String WebRootPath = Env.WebRootPath;
                 if (UploadConfiguration == null || UploadConfiguration == "Local Drive")
                 {
-                    strPath = WebRootPath + "\\Content\\";
+                    strPath = WebRootPath + "/Content/";
                     Flag = "1";
                 }
                 else if (UploadConfiguration == "Different Drive")
                 {
-                    strPath = DocumentPath + "\\";
+                    strPath = DocumentPath + "/";
                     Flag = "2";
                 }
                 else
@@ -209,7 +209,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ExaminationImports
                     // case-sensitive.
                     extensionName = Filename.Split('.')[1];
                     string OrgPath = "";
-                    OrgPath = strPath + OrgID.ToString() + "\\Examinationtemplates\\" + Filename;
+                    OrgPath = strPath + OrgID.ToString() + "/Examinationtemplates/" + Filename;
 
                     if (extensionName == "aspx" || extensionName == "config" || extensionName == "ashx" || extensionName == "js" || extensionName == "css" || extensionName == "ascx" || extensionName == "master" || extensionName == "rpt" || extensionName == "rdlc" || extensionName == "cs" || extensionName == "dll" || extensionName == "asax" || extensionName == "xsd")
                     {
@@ -276,7 +276,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ExaminationImports
                 if (HttpContext.Session.GetString("ImagePath") != null)
                 {
                     // Validation
-                    string ExcelPath = Env.WebRootPath + "\\" + HttpContext.Session.GetString("ImagePath");
+                    string ExcelPath = Env.WebRootPath + "/" + HttpContext.Session.GetString("ImagePath");
                     bool IsFileExists = System.IO.File.Exists(ExcelPath);
                     var screenId = Convert.ToInt32(BaseframeworkScreenId.Utilities.ImportExamination);
                     var orgId = SecuritySession.UserProfile.OrgId;
@@ -336,7 +336,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ExaminationImports
                             }
 
                             
-                            string ExcelPath2 = Env.WebRootPath + "\\" + HttpContext.Session.GetString("ImagePath");
+                            string ExcelPath2 = Env.WebRootPath + "/" + HttpContext.Session.GetString("ImagePath");
 
                             // Load the file into an IFormFile
                             var files = new List<IFormFile>();

@@ -979,8 +979,8 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ExaminationImports
                 // and it is the only case in which the file is archived.
                 if (strFileId == "")
                 {
-                    // The session path is joined under the web root with a backslash.
-                    string tempPath = Env.WebRootPath + "\\" + HttpContext.Session.GetString("ImagePath");
+                    // The session path is joined under the web root with a slash.
+                    string tempPath = Env.WebRootPath + "/" + HttpContext.Session.GetString("ImagePath");
 
                     List<IFormFile> ufiles = new List<IFormFile>();
 

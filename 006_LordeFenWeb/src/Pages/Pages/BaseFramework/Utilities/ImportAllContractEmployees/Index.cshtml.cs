@@ -662,7 +662,7 @@ public partial class IndexModel : MasterPageModel
         return Page();
     }
     /// <summary>
-    /// Reads the uploaded sheet from Content\&lt;OrgId&gt;\&lt;session FileName&gt; under the web
+    /// Reads the uploaded sheet from Content/&lt;OrgId&gt;/&lt;session FileName&gt; under the web
     /// root into dtExcelData, then deletes the file so each upload is read once. Returns false with
     /// a message when the session has no file name or the file is gone.
     /// </summary>
@@ -670,7 +670,7 @@ public partial class IndexModel : MasterPageModel
     {
         if (HttpContext.Session.GetString("FileName") != null)
         {
-            string _File = Env.WebRootPath + "\\Content\\" + SecuritySession.UserProfile.OrgId.ToString() + "\\" + HttpContext.Session.GetString("FileName");
+            string _File = Env.WebRootPath + "/Content/" + SecuritySession.UserProfile.OrgId.ToString() + "/" + HttpContext.Session.GetString("FileName");
             if (System.IO.File.Exists(_File))
             {
                 if (_File != null)

@@ -154,7 +154,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportAsset
 
                 if (_httpContextAccessor.HttpContext.Session.GetString("FileName") != null)
                 {
-                    string contentFile1 = System.IO.Path.Combine(_environment.WebRootPath, "Content\\" + SecuritySession.UserProfile.OrgId.ToString(), _httpContextAccessor.HttpContext.Session.GetString("FileName"));
+                    string contentFile1 = System.IO.Path.Combine(_environment.WebRootPath, "Content/" + SecuritySession.UserProfile.OrgId.ToString(), _httpContextAccessor.HttpContext.Session.GetString("FileName"));
                     bool fileExists = System.IO.File.Exists(contentFile1);
                     if (fileExists == true)
                     {
@@ -1132,7 +1132,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportAsset
         }
 
         /// <summary>
-        /// Builds the path from the process working directory plus "/wwwroot/Content/", with "\\"
+        /// Builds the path from the process working directory plus "/wwwroot/Content/", with "/"
         /// before the file name. The session key is removed only when the file was found and
         /// deleted. Failures are logged and reported through TempData, never thrown.
         /// </summary>
@@ -1141,9 +1141,9 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportAsset
             try
             {
                 string FilePath = Directory.GetCurrentDirectory() + "/wwwroot/Content/";
-                if (System.IO.File.Exists(FilePath + SecuritySession.UserProfile.OrgId.ToString() + "\\" + _httpContextAccessor.HttpContext.Session.GetString("FileName")))
+                if (System.IO.File.Exists(FilePath + SecuritySession.UserProfile.OrgId.ToString() + "/" + _httpContextAccessor.HttpContext.Session.GetString("FileName")))
                 {
-                    System.IO.File.Delete(FilePath + SecuritySession.UserProfile.OrgId.ToString() + "\\" + _httpContextAccessor.HttpContext.Session.GetString("FileName"));
+                    System.IO.File.Delete(FilePath + SecuritySession.UserProfile.OrgId.ToString() + "/" + _httpContextAccessor.HttpContext.Session.GetString("FileName"));
 
                     _httpContextAccessor.HttpContext.Session.Remove("FileName");
                 }

@@ -102,8 +102,8 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportDependent
                 if (HttpContext.Session.GetString("FileName") != null)
                 {
                     // The path combines the web root, the organisation id and the file name kept
-                    // in session, joined with Windows-style separators.
-                    string filePath = Env.WebRootPath + "\\Content\\" + UserProfile.OrgId.ToString() + "\\" + HttpContext.Session.GetString("FileName");
+                    // in session, joined with '/'.
+                    string filePath = Env.WebRootPath + "/Content/" + UserProfile.OrgId.ToString() + "/" + HttpContext.Session.GetString("FileName");
                     if (System.IO.File.Exists(filePath))
                     {
                         if (filePath != null)

@@ -256,8 +256,8 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportEmployees
                     }
 
                     // The file name comes from the session that was set at upload. The file sits
-                    // under the organisation's folder in wwwroot\Content.
-                    var filePath = Environment.WebRootPath + "\\Content\\" + SecuritySession.UserProfile.OrgId.ToString() + "\\" + HttpContext.Session.GetString("FileName");
+                    // under the organisation's folder in wwwroot/Content.
+                    var filePath = Environment.WebRootPath + "/Content/" + SecuritySession.UserProfile.OrgId.ToString() + "/" + HttpContext.Session.GetString("FileName");
                     bool exists = System.IO.File.Exists(filePath);
                     if (exists == true)
                     {
@@ -393,7 +393,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportEmployees
 
                     }
 
-                    var filePath = Environment.WebRootPath + "\\Content\\" + SecuritySession.UserProfile.OrgId.ToString() + "\\" + HttpContext.Session.GetString("FileName");
+                    var filePath = Environment.WebRootPath + "/Content/" + SecuritySession.UserProfile.OrgId.ToString() + "/" + HttpContext.Session.GetString("FileName");
                     bool exists = System.IO.File.Exists(filePath);
                     if (exists == true)
                     {

@@ -178,7 +178,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportEmployeesDynami
                 {
                     // Each organisation has its own folder under the web root's Content folder,
                     // and the session value supplies only the file name inside it.
-                    string FileName = Env.WebRootPath + "\\Content\\" + SecuritySession.UserProfile.OrgId + "\\" + HttpContext.Session.GetString("FileName");
+                    string FileName = Env.WebRootPath + "/Content/" + SecuritySession.UserProfile.OrgId + "/" + HttpContext.Session.GetString("FileName");
 
                     var chkFile = System.IO.File.Exists(FileName);
                     if (chkFile == true)

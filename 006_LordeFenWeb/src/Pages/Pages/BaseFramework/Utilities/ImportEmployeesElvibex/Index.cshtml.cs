@@ -105,7 +105,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportEmployeesElvibe
                 //To get file path
                 if (HttpContext.Session.GetString("FileName") != null)
                 {
-                    string file = Environment.WebRootPath + "\\Content\\" + SecuritySession.UserProfile.OrgId.ToString() + "\\" + HttpContext.Session.GetString("FileName");
+                    string file = Environment.WebRootPath + "/Content/" + SecuritySession.UserProfile.OrgId.ToString() + "/" + HttpContext.Session.GetString("FileName");
                     if (System.IO.File.Exists(file))
                     {
                         if (file != null)
@@ -188,7 +188,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportEmployeesElvibe
                 //To get file path
                 if (HttpContext.Session.GetString("FileName") != null)
                 {
-                    string file = Environment.WebRootPath + "\\Content\\" + SecuritySession.UserProfile.OrgId.ToString() + "\\" + HttpContext.Session.GetString("FileName");
+                    string file = Environment.WebRootPath + "/Content/" + SecuritySession.UserProfile.OrgId.ToString() + "/" + HttpContext.Session.GetString("FileName");
                     if (System.IO.File.Exists(file))
                     {
                         if (file != null)

@@ -122,7 +122,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportEmployementHist
                 try
                 {
 
-                    string filePath = Env.WebRootPath + "\\Content\\" + SecuritySession.UserProfile.OrgId.ToString() + "\\" + HttpContext.Session.GetString("FileName");
+                    string filePath = Env.WebRootPath + "/Content/" + SecuritySession.UserProfile.OrgId.ToString() + "/" + HttpContext.Session.GetString("FileName");
 
                     Boolean blnFile = System.IO.File.Exists(filePath);
                     if (blnFile)
@@ -427,11 +427,11 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportEmployementHist
         {
             try
             {
-                string filePath = Env.WebRootPath + "\\Content\\";
+                string filePath = Env.WebRootPath + "/Content/";
 
-                if (System.IO.File.Exists(filePath + SecuritySession.UserProfile.OrgId.ToString() + "\\" + HttpContext.Session.GetString("FileName")))
+                if (System.IO.File.Exists(filePath + SecuritySession.UserProfile.OrgId.ToString() + "/" + HttpContext.Session.GetString("FileName")))
                 {
-                    System.IO.File.Delete(filePath + SecuritySession.UserProfile.OrgId.ToString() + "\\" + HttpContext.Session.GetString("FileName"));
+                    System.IO.File.Delete(filePath + SecuritySession.UserProfile.OrgId.ToString() + "/" + HttpContext.Session.GetString("FileName"));
                 }
             }
             catch (Exception ex)

@@ -53,8 +53,8 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportExamination
                 if (HttpContext.Session.GetString("ImagePath") != null)
                 {
                     var ImgPath = HttpContext.Session.GetString("ImagePath");
-                    // The stored relative path is joined to the web root with a backslash.
-                    string filePath = Env.WebRootPath + '\\' + HttpContext.Session.GetString("ImagePath");
+                    // The stored relative path is joined to the web root with a slash.
+                    string filePath = Env.WebRootPath + '/' + HttpContext.Session.GetString("ImagePath");
                     bool exists = System.IO.File.Exists(filePath);
                     if (exists)
                     {

@@ -98,7 +98,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportFirstAidMaster
                 {
                     // Uploads live in a folder per organisation under Content, named by the
                     // session's FileName.
-                    string sourcePath = environment.WebRootPath + "\\Content\\" + SessionHelper.SecuritySession.UserProfile.OrgId.ToString() + "\\" + HttpContext.Session.GetString("FileName");
+                    string sourcePath = environment.WebRootPath + "/Content/" + SessionHelper.SecuritySession.UserProfile.OrgId.ToString() + "/" + HttpContext.Session.GetString("FileName");
                     bool fileExists = System.IO.File.Exists(sourcePath);
 
                     if (fileExists)

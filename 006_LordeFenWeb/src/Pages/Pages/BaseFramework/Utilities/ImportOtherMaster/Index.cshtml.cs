@@ -126,7 +126,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportOtherMaster
             TempData["ErrorMessage"] = null;
             MainDS = null;
             MainXmlString = null;
-            string destinationPath = environment.WebRootPath + "~\\Content\\" + SecuritySession.UserProfile.OrgId.ToString() + "\\" + "Import_OtherMaster.xls";
+            string destinationPath = environment.WebRootPath + "~/Content/" + SecuritySession.UserProfile.OrgId.ToString() + "/" + "Import_OtherMaster.xls";
             if (System.IO.File.Exists(destinationPath))
             {
                 System.IO.File.Delete(destinationPath);
@@ -916,12 +916,12 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportOtherMaster
         }
         private void DeleteUploadedFile()
         {
-            string destinationPath = environment.WebRootPath + "~\\Content\\" + SecuritySession.UserProfile.OrgId.ToString() + "\\" + "Import_OtherMaster.xls";
+            string destinationPath = environment.WebRootPath + "~/Content/" + SecuritySession.UserProfile.OrgId.ToString() + "/" + "Import_OtherMaster.xls";
             if (System.IO.File.Exists(destinationPath))
             {
                 System.IO.File.Delete(destinationPath);
             }
-            string destinationPath1 = environment.WebRootPath + "~\\Content\\" + SecuritySession.UserProfile.OrgId.ToString() + "\\" + "Import_OtherMaster.csv";
+            string destinationPath1 = environment.WebRootPath + "~/Content/" + SecuritySession.UserProfile.OrgId.ToString() + "/" + "Import_OtherMaster.csv";
             if (System.IO.File.Exists(destinationPath1))
             {
                 System.IO.File.Delete(destinationPath1);

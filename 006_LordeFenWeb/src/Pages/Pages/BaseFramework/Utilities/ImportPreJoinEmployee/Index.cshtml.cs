@@ -150,10 +150,10 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportPreJoinEmployee
                             return Page();
                         }
                     }
-                    // The file is expected under the web root at Content\<OrgId>\<FileName>, with
+                    // The file is expected under the web root at Content/<OrgId>/<FileName>, with
                     // the name taken from session.
-                    var FilePath = Env.WebRootPath + "\\Content\\"
-                                               + SecuritySession.UserProfile.OrgId.ToString() + "\\"
+                    var FilePath = Env.WebRootPath + "/Content/"
+                                               + SecuritySession.UserProfile.OrgId.ToString() + "/"
                                                + HttpContext.Session.GetString("FileName");
 
                     if (System.IO.File.Exists(FilePath) && !(string.IsNullOrEmpty(FilePath)))

@@ -154,9 +154,9 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportStockItem
                 // Without FileName in session nothing is read and no file is removed.
                 if (Microsoft.AspNetCore.Http.SessionExtensions.GetString(HttpContext.Session, "FileName") is not null)
                 {
-                    // The file is expected under wwwroot\Content\{OrgId}\ with the name held in
-                    // session key FileName. The path is built with backslash separators.
-                    var strPath = Env.WebRootPath + "\\Content\\" + LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId.ToString() + "\\" + Microsoft.AspNetCore.Http.SessionExtensions.GetString(HttpContext.Session, "FileName");
+                    // The file is expected under wwwroot/Content/{OrgId}/ with the name held in
+                    // session key FileName. The path is built with '/' separators.
+                    var strPath = Env.WebRootPath + "/Content/" + LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId.ToString() + "/" + Microsoft.AspNetCore.Http.SessionExtensions.GetString(HttpContext.Session, "FileName");
                     bool isFileExist = System.IO.File.Exists(strPath);
 
                     if (!isFileExist)
@@ -398,11 +398,11 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportStockItem
         {
             try
             {
-                var strPath = Env.WebRootPath + "\\Content\\";
-                if (System.IO.File.Exists(strPath + LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId.ToString() + "\\" + Microsoft.AspNetCore.Http.SessionExtensions.GetString(HttpContext.Session, "FileName")))
+                var strPath = Env.WebRootPath + "/Content/";
+                if (System.IO.File.Exists(strPath + LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId.ToString() + "/" + Microsoft.AspNetCore.Http.SessionExtensions.GetString(HttpContext.Session, "FileName")))
                 {
                     //If file found, delete it    
-                    System.IO.File.Delete(strPath + LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId.ToString() + "\\" + Microsoft.AspNetCore.Http.SessionExtensions.GetString(HttpContext.Session, "FileName"));
+                    System.IO.File.Delete(strPath + LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId.ToString() + "/" + Microsoft.AspNetCore.Http.SessionExtensions.GetString(HttpContext.Session, "FileName"));
 
                 }
             }
@@ -1318,7 +1318,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportStockItem
         {
             if (Microsoft.AspNetCore.Http.SessionExtensions.GetString(HttpContext.Session, "FileName") is not null)
             {
-                var strPath = Env.WebRootPath + "\\Content\\" + LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId.ToString() + "\\" + Microsoft.AspNetCore.Http.SessionExtensions.GetString(HttpContext.Session, "FileName");
+                var strPath = Env.WebRootPath + "/Content/" + LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId.ToString() + "/" + Microsoft.AspNetCore.Http.SessionExtensions.GetString(HttpContext.Session, "FileName");
                 bool isFileExist = System.IO.File.Exists(strPath);
 
                 if (!isFileExist)

@@ -169,7 +169,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportStockItemAndInw
         public async Task<ActionResult> OnPostImport()
         {
             DataTable _dt = new DataTable();
-            // Upload path. It reads the file named in session from wwwroot\Content\{OrgId}\,
+            // Upload path. It reads the file named in session from wwwroot/Content/{OrgId}/,
             // checks it, saves the items with ImportStockItem and then the inward rows with
             // pStockInwardAdd_New.
             try
@@ -186,9 +186,9 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportStockItemAndInw
                 var Status = string.Empty;
                 if (HttpContext.Session.GetString("FileName") != null)
                 {
-                    // The file path uses the same wwwroot\Content\{OrgId}\ layout that
+                    // The file path uses the same wwwroot/Content/{OrgId}/ layout that
                     // DeleteUploadedFile and IsFileExistOrNot build.
-                    string ExcelFilePath = Env.WebRootPath + @"\Content\" + SecuritySession.UserProfile.OrgId.ToString() + @"\" + HttpContext.Session.GetString("FileName");
+                    string ExcelFilePath = Env.WebRootPath + @"/Content/" + SecuritySession.UserProfile.OrgId.ToString() + @"/" + HttpContext.Session.GetString("FileName");
                     bool fileExists = System.IO.File.Exists(ExcelFilePath);
                     if (!fileExists)
                     {
@@ -486,17 +486,17 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportStockItemAndInw
             }
         }
         /// <summary>
-        /// Removes the uploaded file named in session under wwwroot\Content\{OrgId}\ if it still
+        /// Removes the uploaded file named in session under wwwroot/Content/{OrgId}/ if it still
         /// exists. A failure is logged, and its message replaces any ErrorMessage already set.
         /// </summary>
         private void DeleteUploadedFile()
         {
             try
             {
-                string FullfilePath = Env.WebRootPath + @"\Content\";
-                if (System.IO.File.Exists(FullfilePath + SecuritySession.UserProfile.OrgId.ToString() + @"\" + HttpContext.Session.GetString("FileName")) == true)
+                string FullfilePath = Env.WebRootPath + @"/Content/";
+                if (System.IO.File.Exists(FullfilePath + SecuritySession.UserProfile.OrgId.ToString() + @"/" + HttpContext.Session.GetString("FileName")) == true)
                 {
-                    System.IO.File.Delete(FullfilePath + SecuritySession.UserProfile.OrgId.ToString() + @"\" + HttpContext.Session.GetString("FileName"));
+                    System.IO.File.Delete(FullfilePath + SecuritySession.UserProfile.OrgId.ToString() + @"/" + HttpContext.Session.GetString("FileName"));
                 }
             }
             catch (Exception ex)
@@ -1833,7 +1833,7 @@ SecuritySession.UserProfile.SessionId, (int)BaseframeworkScreenId.Utilities.Impo
             // set but the file is missing.
             if (HttpContext.Session.GetString("FileName") != null)
             {
-                string ExcelFilePath = Env.WebRootPath + @"\Content\" + SecuritySession.UserProfile.OrgId.ToString() + @"\" + HttpContext.Session.GetString("FileName");
+                string ExcelFilePath = Env.WebRootPath + @"/Content/" + SecuritySession.UserProfile.OrgId.ToString() + @"/" + HttpContext.Session.GetString("FileName");
                 bool fileExists = System.IO.File.Exists(ExcelFilePath);
                 if (!fileExists)
                 {

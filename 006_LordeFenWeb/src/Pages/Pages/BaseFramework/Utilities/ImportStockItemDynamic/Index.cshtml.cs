@@ -167,9 +167,9 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportStockItemDynami
                 int importLimit = int.Parse(ConfigurationHelper.GetUserConfigurationValue("StockInward.ImportStockInwardMAXLimit"));
                 if (HttpContext.Session.GetString("FileName") != null)
                 {
-                    // The upload is expected under the web root in Content\<OrgId>\, using the
+                    // The upload is expected under the web root in Content/<OrgId>/, using the
                     // file name stored in the session during upload.
-                    string sFileName = Env.WebRootPath + "\\Content\\" + SecuritySession.UserProfile.OrgId + "\\" + HttpContext.Session.GetString("FileName");
+                    string sFileName = Env.WebRootPath + "/Content/" + SecuritySession.UserProfile.OrgId + "/" + HttpContext.Session.GetString("FileName");
                     bool FileExist = System.IO.File.Exists(sFileName);
                     if (FileExist && !string.IsNullOrEmpty(sFileName))
                     {

@@ -135,7 +135,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportUsers
 
                     // The file is expected under the web root in Content, then the organisation
                     // id, then the file name stored in the session.
-                    string fileName = Env.WebRootPath + "\\Content\\" + SecuritySession.UserProfile.OrgId + "\\" + HttpContext.Session.GetString("FileName");
+                    string fileName = Env.WebRootPath + "/Content/" + SecuritySession.UserProfile.OrgId + "/" + HttpContext.Session.GetString("FileName");
 
                     if (System.IO.File.Exists(fileName))
                     {

@@ -214,7 +214,7 @@ namespace LordeFen.Web.Pages.Pages.FrontOffice.ConsultantWorkBench.DoctorMaster
                     bool exceltypevalidation = LordeFen.Core.Common.Common.ValidateDefaultExtension(filename);
                     if (exceltypevalidation)
                     {
-                        string directories = "wwwroot\\Content\\" + SecuritySession.UserProfile.OrgId.ToString() + "\\" + "DoctorSignature";
+                        string directories = "wwwroot/Content/" + SecuritySession.UserProfile.OrgId.ToString() + "/" + "DoctorSignature";
 
                         #region Store fileDatas
                         byte[] fileData = null;

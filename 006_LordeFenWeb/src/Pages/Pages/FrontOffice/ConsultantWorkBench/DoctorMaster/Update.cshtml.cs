@@ -369,7 +369,7 @@ namespace LordeFen.Web.Pages.Pages.FrontOffice.ConsultantWorkBench.DoctorMaster
                         return new JsonResult(new { status = -1, message = "File is not valid" });
 
                     string ext = System.IO.Path.GetExtension(filename);
-                    string uploadFolder = "wwwroot\\Content\\" + SecuritySession.UserProfile.OrgId.ToString() + "\\DoctorSignature";
+                    string uploadFolder = "wwwroot/Content/" + SecuritySession.UserProfile.OrgId.ToString() + "/DoctorSignature";
 
                     byte[] propertyData;
                     using (var binaryReader = new BinaryReader(postedFile.OpenReadStream()))
