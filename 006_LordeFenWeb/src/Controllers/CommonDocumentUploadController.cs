@@ -59,6 +59,7 @@ namespace LordeFen.Web.Controllers
         {
             _configuration = configuration;
             httpContextAccessor = HttpContextAccessor;
+            ControllerContext.HttpContext = httpContextAccessor.HttpContext;
             env = _env;
             StorageConnection = configuration["appSettings:StorageConnection"];
             DocumentPath = configuration["appSettings:DocumentPath"];
