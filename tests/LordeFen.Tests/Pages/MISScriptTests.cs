@@ -63,5 +63,26 @@ namespace LordeFen.Tests.Pages
             Assert.Equal(HttpStatusCode.OK, response.StatusCode);
             Assert.True(errors.Reached("HealthParameterMasterDB.CreateHealthIndexParameterAdd"), string.Join(" | ", errors.Events.Select(e => e.Exception?.Message)));
         }
+
+        /// <summary>
+        /// Export Examination All Detail's "Save Examination Data" posts the chosen examination type and store location
+        /// (ddlExaminationtype, ddlStoreLocation) as its JSON body, which SaveExaminationData reads and hands to the
+        /// type's SQL call (clConn.getDataSetAsync). The screen itself can't open here (its drop-downs need SQL Server),
+        /// so the antiforgery token comes from a screen that opens.
+        /// </summary>
+        [Fact]
+        public async Task Save_examination_data_posts_the_type_and_store_location_to_its_query()
+        {
+            var client = new SignedInSessionStore(new LoggedInUser { OrgId = 1, UserId = 2, StoreLocationId = 1, LocationId = 1 }).Client(factory);
+            var page = new ScriptCall(await (await client.GetAsync("/Pages/MIS/LocationWiseHealthAnalysis/Index")).Content.ReadAsStringAsync());
+            var errors = ErrorSink.Capture();
+
+            var response = await page.Post(client, "/Pages/MIS/ExportExaminationAllDetail/Index", "SaveExaminationData",
+                new JObject { ["ddlExaminationtype"] = "2", ["ddlStoreLocation"] = "3" });
+
+            Assert.Equal(HttpStatusCode.OK, response.StatusCode);
+            Assert.True(errors.Events.Any(e => e.Exception?.StackTrace is string s && s.Contains("clConn.getDataSetAsync") && s.Contains("OnPostSaveExaminationDataAsync")),
+                string.Join(" | ", errors.Events.Select(e => e.Exception?.Message)));
+        }
     }
 }

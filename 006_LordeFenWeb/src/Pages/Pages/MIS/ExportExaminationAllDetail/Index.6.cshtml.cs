@@ -17,7 +17,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.ExportExaminationAllDetail
 {
     public partial class IndexModel : MasterPageModel
     {
-        public async Task<IActionResult> OnPostSaveExaminationDataAsync(System.IO.Stream str)
+        public async Task<IActionResult> OnPostSaveExaminationDataAsync([FromBody] object str)
         {
             DataSet dsInsRes = new DataSet();
             try
