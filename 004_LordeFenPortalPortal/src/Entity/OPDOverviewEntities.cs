@@ -22,5 +22,11 @@ namespace LordeFen.Portal.Portal.Entity
         public int MonthId { get; set; }
     }
 
+    // Use For Sub Location Wise OPD
+    public class SearchSubLocationWiseOPDIn
+    {
+        public int MonthId { get; set; }
+    }
+
 
 }

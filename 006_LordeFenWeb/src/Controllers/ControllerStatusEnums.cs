@@ -49,6 +49,11 @@ namespace LordeFen.Web.Controllers
     {
         OPDSearch = -1
     }
+
+    public enum SystemModuleEnum
+    {
+        SampleCollection = -1
+    }
 }
 
 namespace LordeFen.Web.Controllers

@@ -51,6 +51,7 @@ using System.Xml.Linq;
 using DateTime = System.DateTime;
 using CommonDataOut = LordeFen.Core.Business.ClinicalInformationBE.CommonDataOut;
 using Configuration = LordeFen.Portal.Portal.Entity.Configuration;
+using RoundList = LordeFen.Portal.Portal.Entity.RoundList;
 
 namespace LordeFen.Web.Controllers
 {
@@ -1560,7 +1561,7 @@ namespace LordeFen.Web.Controllers
         {
             try
             {
-                DataSet DSt = await MyDashboardDBObject.ManageDashLetGetStockTransferRequest(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId);
+                DataSet DSt = await MyDashboardDBObject.ManageDashLetGetStockTransferRequest(SecuritySession.UserProfile.OrgId);
                 return new CommonDataOut
                 {
                     Data = Common.EncryptAPIData_unicode(JsonConvert.SerializeObject(DSt)),

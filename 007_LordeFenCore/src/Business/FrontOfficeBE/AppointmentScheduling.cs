@@ -28,6 +28,7 @@ namespace LordeFen.Core.Business.FrontOfficeBE
         public string Code { get; set; }
         public bool IsRegister { get; set; }
         public long CreatedUserId { get; set; }
+        public long UserId { get; set; }
         public string Status { get; set; }
         public string DepartmentName { get; set; }
         public string DependentNameRelation { get; set; }

@@ -345,6 +345,44 @@ namespace LordeFen.Infrastructure.Business.FrontOffice.AppointmentDA
         }
 
         /// <summary>
+        /// Lists the missed appointments before AppointmentDate for the dashboard, by ASId, for the user, doctor
+        /// and store locations that the caller sets; its columns map as GetTodayAppointmentDetails maps them.
+        /// The procedure's name is taken from its caller.
+        /// </summary>
+        public async Task<List<FrontOfficeBE.AppointmentScheduling>> GetMissedAppointmentDetails(FrontOfficeBE.AppointmentScheduling AppointmentSchedulingObject)
+        {
+            try
+            {
+                var dictionary = new Dictionary<string, string>()
+                { {"PatientName","EmployeeName"},
+                  {"StatusName","Status"},
+                  {"EmployeeCode","Code" },
+                  {"ExaminationTypeId","MainTypeId" },
+                  {"Months","Month" },
+                  {"TimeSlot","Timeslot" },
+                };
+                clConnObj.customMapper<FrontOfficeBE.AppointmentScheduling>(dictionary);
+                return (await
+                clConnObj.ExecuteSQLAsync<FrontOfficeBE.AppointmentScheduling>("sAppointment.pMissedAppointmentListGet", System.Data.CommandType.StoredProcedure,
+                clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, AppointmentSchedulingObject.OrgId),
+                clConnObj.GetSqlParam("@rAppointmentDate", SqlDbType.Date, (AppointmentSchedulingObject.AppointmentDate ?? DateTime.Now).ToString("yyyy-MM-dd")),
+                clConnObj.GetSqlParam("@rEmployeeCode", SqlDbType.VarChar, AppointmentSchedulingObject.Code),
+                clConnObj.GetSqlParam("@rPatientName", SqlDbType.VarChar, AppointmentSchedulingObject.EmployeeName),
+                clConnObj.GetSqlParam("@rStoreLocationId", SqlDbType.Int, AppointmentSchedulingObject.StoreLocationId),
+                clConnObj.GetSqlParam("@rDoctorEmployeeId", SqlDbType.BigInt, AppointmentSchedulingObject.DoctorEmployeeId),
+                clConnObj.GetSqlParam("@rEmployeeStoreLocationId", SqlDbType.Int, AppointmentSchedulingObject.EmployeeStoreLocationId),
+                clConnObj.GetSqlParam("@rUserId", SqlDbType.BigInt, AppointmentSchedulingObject.UserId),
+                clConnObj.GetSqlParam("@rASId", SqlDbType.Int, AppointmentSchedulingObject.ASId)
+                )).ToList();
+            }
+            catch (Exception ex)
+            {
+                Log.Error(ex, ex.Message);
+                throw;
+            }
+        }
+
+        /// <summary>
         /// Despite its name, this calls sAppointment.pAppointmentGet with the appointment id, org
         /// and creating user, and returns its scalar result as a long; null becomes 0.
         /// </summary>

@@ -65,6 +65,12 @@ namespace LordeFen.Infrastructure.Business.MaterialManagement.InventoryPlanningD
               clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, orgId) });
         }
 
+        public async Task<System.Data.DataSet> GetSublocationWiseOPDListDashboard(int OrgId, long UserId, int month)
+        {
+            // month is the dashboard's MonthId (1 when none is chosen). The procedure's name is taken from its caller.
+            return await clConnObj.getDataSetAsync("[sExamination].[pGetSublocationWiseOPDListDashboard]", CommandType.StoredProcedure, new SqlParameter[] { clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, OrgId.ToString()), clConnObj.GetSqlParam("@rUserId", SqlDbType.BigInt, UserId.ToString()), clConnObj.GetSqlParam("@rMonth", SqlDbType.Int, month.ToString()) });
+        }
+
         public async Task<System.Data.DataSet> GetFixedAssetMaintenanceDueList(int OrgId, long UserId)
         {
             return await clConnObj.getDataSetAsync("[sExamination].[pGetFixedAssetMaintenanceDueList]", CommandType.StoredProcedure, new SqlParameter[] { clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, OrgId.ToString()), clConnObj.GetSqlParam("@rUserId", SqlDbType.BigInt, UserId.ToString()) });
