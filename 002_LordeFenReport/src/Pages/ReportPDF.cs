@@ -288,14 +288,12 @@ namespace LordeFen.Report.Pages
                         // page.
                         if (System.Configuration.ConfigurationManager.AppSettings["OnPageView"].ToLower() == "false")
                         {
-                            // endResponse false lets execution continue after the redirect, so the
-                            // mail step below still runs on this path.
                             Response.Redirect(newPath2, false);
                         }
                         else
                         {
                             string SchemaPart = Request.Url.Scheme + "://" + Request.Url.Authority + Request.ApplicationPath.TrimEnd('/');
-                            string PdfPath = SchemaPart + @"/ReportPDF/" + ReportSession.ReportDetail.OrgId.ToString() + "/" + guid + ".pdf";
+                            string PdfPath = SchemaPart + @"/ReportPDF/TempReportForMail/" + ReportSession.ReportDetail.OrgId.ToString() + "/" + ReportSession.ReportDetail.CustomFileName + ".pdf";
                             // Session["RequestUrl"] must be set and end with a slash, because the
                             // viewer path is appended to it directly.
                             string requestUrl = System.Web.HttpContext.Current.Session["RequestUrl"].ToString();
@@ -322,27 +320,6 @@ namespace LordeFen.Report.Pages
                             }
 
 
-                        }
-
-                        if (!string.IsNullOrEmpty(ReportSession.ReportDetail.CustomFileName))
-                        {
-                            MailMessage ddd = new MailMessage();
-                            SmtpClient smtp = new SmtpClient();
-                            ddd.From = new MailAddress("reports@clinic.example");
-                            ddd.To.Add("developer@vendor.example");
-                            ddd.Subject = "Test Mail - 1";
-                            ddd.Body = "mail with attachment";
-                            System.Net.Mail.Attachment attachment;
-                            attachment = new System.Net.Mail.Attachment(Server.MapPath("~/ReportPDF/TempReportForMail/" + ReportSession.ReportDetail.CustomFileName + ".pdf"));
-                            ddd.Attachments.Add(attachment);
-
-
-                            smtp.Host = System.Configuration.ConfigurationManager.AppSettings["TestMailHost"];
-                            smtp.Port = 587;
-                            smtp.UseDefaultCredentials = false;
-                            smtp.Credentials = new System.Net.NetworkCredential("reports@clinic.example", "<SMTP_PASSWORD>");
-                            smtp.EnableSsl = true;
-                            smtp.Send(ddd);
                         }
                     }
                     else
