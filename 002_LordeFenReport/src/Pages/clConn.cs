@@ -496,12 +496,12 @@ namespace LordeFen.Report.Pages
                     msg.AddTo(new EmailAddress(toEmails[i]));
                 }
 
-                // File.ReadAllBytes reads the unmapped Attachment path, which is resolved against
-                // the process working directory rather than the site root.
+                // File.ReadAllBytes reads the Attachment path after mapping it against the site
+                // root, as above.
                 if (Attachment != String.Empty)
                 {
                     // Read the attachment file into a byte array
-                    byte[] attachmentBytes = File.ReadAllBytes(Attachment);
+                    byte[] attachmentBytes = File.ReadAllBytes(System.Web.HttpContext.Current.Server.MapPath(Attachment));
 
                     // Encode the attachment to Base64
                     string base64String = Convert.ToBase64String(attachmentBytes);
@@ -510,7 +510,11 @@ namespace LordeFen.Report.Pages
                     msg.AddAttachment(Path.GetFileName(Attachment), base64String);
                 }
 
-                var response = client.SendEmailAsync(msg);
+                var response = client.SendEmailAsync(msg).GetAwaiter().GetResult();
+                if ((int)response.StatusCode >= 400)
+                {
+                    throw new Exception("SendGrid send returned " + response.StatusCode);
+                }
 
 
             }
@@ -587,7 +591,7 @@ namespace LordeFen.Report.Pages
                         {
                             // Recipients receive the compressed file as "attachment.gz" whatever
                             // the original name was.
-                            string compressedFilePath = Path.Combine(Path.GetTempPath(), "attachment.gz");
+                            string compressedFilePath = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".gz");
 
                             // Compress the file
                             using (FileStream fileStream = new FileStream(System.Web.HttpContext.Current.Server.MapPath(Attachment), FileMode.Open, FileAccess.Read))
@@ -712,13 +716,14 @@ namespace LordeFen.Report.Pages
                     if (!string.IsNullOrEmpty(Attachment))
                     {
                         message.Attachments = new Microsoft.Graph.MessageAttachmentsCollectionPage();
+                        string attachmentPath = System.Web.HttpContext.Current.Server.MapPath(Attachment);
 
                         // A folder path attaches every file directly inside it; subfolders are not
                         // read. A path that is neither a file nor a folder leaves the attachment
                         // list empty, and the mail still goes.
-                        if (Directory.Exists(Attachment))
+                        if (Directory.Exists(attachmentPath))
                         {
-                            foreach (var file in Directory.GetFiles(Attachment))
+                            foreach (var file in Directory.GetFiles(attachmentPath))
                             {
                                 message.Attachments.Add(new Microsoft.Graph.FileAttachment
                                 {
@@ -728,13 +733,13 @@ namespace LordeFen.Report.Pages
                                 });
                             }
                         }
-                        else if (File.Exists(Attachment))
+                        else if (File.Exists(attachmentPath))
                         {
                             message.Attachments.Add(new Microsoft.Graph.FileAttachment
                             {
                                 ODataType = "#microsoft.graph.fileAttachment",
-                                Name = Path.GetFileName(Attachment),
-                                ContentBytes = File.ReadAllBytes(Attachment)
+                                Name = Path.GetFileName(attachmentPath),
+                                ContentBytes = File.ReadAllBytes(attachmentPath)
                             });
                         }
                     }
@@ -928,7 +933,11 @@ namespace LordeFen.Report.Pages
 
                 try
                 {
-                    var response = client.SendEmailAsync(msg);
+                    var response = client.SendEmailAsync(msg).GetAwaiter().GetResult();
+                    if ((int)response.StatusCode >= 400)
+                    {
+                        throw new Exception("SendGrid send returned " + response.StatusCode);
+                    }
                 }
                 catch (Exception ex)
                 {
@@ -1009,7 +1018,7 @@ namespace LordeFen.Report.Pages
 
                                 if (messageSize > MaxMessageSizeInBytes)
                                 {
-                                    string compressedFilePath = Path.Combine(Path.GetTempPath(), "attachment.gz");
+                                    string compressedFilePath = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".gz");
 
                                     // Compress the file
                                     using (FileStream fileStream = new FileStream(attachmentPath, FileMode.Open, FileAccess.Read))
@@ -1031,9 +1040,11 @@ namespace LordeFen.Report.Pages
                                     };
 
                                     // Replace original attachment with compressed one
-                                    multipart.Clear();
-                                    multipart.Add(bodyAlternative);
-                                    multipart.Add(compressedAttachment);
+                                    var originalAttachment = multipart.OfType<MimeKit.MimePart>().FirstOrDefault(p => p.FileName == Path.GetFileName(attachmentPath));
+                                    if (originalAttachment != null)
+                                    {
+                                        multipart[multipart.IndexOf(originalAttachment)] = compressedAttachment;
+                                    }
                                 }
                             }
                         }
