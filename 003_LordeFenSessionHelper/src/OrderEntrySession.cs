@@ -147,11 +147,11 @@ namespace LordeFen.SessionHelper
         {
             get
             {
-                return GetFromSession_Obj<List<TestMaster>>("OrderEntry_TestParameter_TestparameterList");
+                return GetFromSession_Obj<List<TestMaster>>("OrderEntry_TestMaster_TestMasterList");
             }
             set
             {
-                SetInSession("OrderEntry_TestParameter_TestparameterList", value);
+                SetInSession("OrderEntry_TestMaster_TestMasterList", value);
             }
         }
 
