@@ -24,7 +24,7 @@ namespace LordeFen.Portal.Portal.Entity
         {
             try
             {
-                await Task.Run(() =>
+                await Task.Run(async () =>
                 {
                     var exceptionHandlerPathFeature = httpContext.Features.Get<IExceptionHandlerFeature>();
                     var ex = exceptionHandlerPathFeature?.Error;
@@ -47,6 +47,8 @@ namespace LordeFen.Portal.Portal.Entity
                             problem.Extensions["traceId"] = traceId;
                         }
                         Log.Error(problem.Title, problem.Detail);
+                        httpContext.Response.StatusCode = StatusCodes.Status500InternalServerError;
+                        await httpContext.Response.WriteAsJsonAsync(problem);
                     }
                 });
             }
