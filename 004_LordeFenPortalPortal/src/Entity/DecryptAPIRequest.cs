@@ -91,7 +91,7 @@ namespace LordeFen.Portal.Portal.Entity
                 {
                     using (StreamReader stream = new StreamReader(context.HttpContext.Request.Body))
                     {
-                        if (context.HttpContext.Request.ContentType.Contains("multipart/form-data") == false)
+                        if (context.HttpContext.Request.ContentType?.Contains("multipart/form-data") != true)
                         {
                             var CypherText = stream.ReadToEnd();
 
