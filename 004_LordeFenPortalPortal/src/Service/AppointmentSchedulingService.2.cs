@@ -389,12 +389,13 @@ new AppointmentSchedulingDB(strConnectionString);
                             // the insert, so any failure here is reported as -1.
                             await GetPreparedData(Convert.ToInt64(ds.Tables[0].Rows[0]["EmployeeId"]), appointmentSchedulingAddIn.OrgId, Convert.ToInt64(ds.Tables[0].Rows[0]["DoctorId"]), "Request For Appointment", Convert.ToString(ds.Tables[0].Rows[0]["Message"]), "This is Template");
                             // Rows are read by position and the second row is addressed to its own
-                            // EmployeeId. The booking needs at least two rows, or three when
-                            // IsDirectApprove is set. A shorter result throws into the catch after
-                            // CreateAppointmentScheduling has already inserted the appointment, so
-                            // the caller gets -1 for a booking that was stored.
-                            await GetPreparedData(Convert.ToInt64(ds.Tables[0].Rows[1]["EmployeeId"]), appointmentSchedulingAddIn.OrgId, Convert.ToInt64(ds.Tables[0].Rows[1]["EmployeeId"]), "Request For Appointment", Convert.ToString(ds.Tables[0].Rows[1]["Message"]), "This is Template");
-                            if (appointmentSchedulingAddIn.IsDirectApprove)
+                            // EmployeeId. The second row, and the third when IsDirectApprove is set,
+                            // is notified only when the procedure returns it.
+                            if (ds.Tables[0].Rows.Count > 1)
+                            {
+                                await GetPreparedData(Convert.ToInt64(ds.Tables[0].Rows[1]["EmployeeId"]), appointmentSchedulingAddIn.OrgId, Convert.ToInt64(ds.Tables[0].Rows[1]["EmployeeId"]), "Request For Appointment", Convert.ToString(ds.Tables[0].Rows[1]["Message"]), "This is Template");
+                            }
+                            if (appointmentSchedulingAddIn.IsDirectApprove && ds.Tables[0].Rows.Count > 2)
                             {
                                 await GetPreparedData(Convert.ToInt64(ds.Tables[0].Rows[2]["EmployeeId"]), appointmentSchedulingAddIn.OrgId, Convert.ToInt64(ds.Tables[0].Rows[2]["EmployeeId"]), "Approve Appointment", Convert.ToString(ds.Tables[0].Rows[2]["Message"]), "This is Template");
 
@@ -914,7 +915,7 @@ new AppointmentSchedulingDB(strConnectionString);
                 this.clOnnObj.GetSqlParam("@rReadPermission", SqlDbType.Bit,     isReadPermitted.ToString()),
                 this.clOnnObj.GetSqlParam("@rDeletePermission", SqlDbType.Bit,     isDeletePermitted.ToString()),
                 this.clOnnObj.GetSqlParam("@rOrgId", SqlDbType.Int,     OrgId),
-                this.clOnnObj.GetSqlParam("@rConfVal", SqlDbType.Bit,     confval)
+                this.clOnnObj.GetSqlParam("@rConfVal", SqlDbType.Int,     confval)
                 });
             }
             catch (Exception ex)
