@@ -341,9 +341,12 @@ namespace LordeFen.Portal.Portal.Service
                     {
                         await GetPreparedData(Convert.ToInt64(Notificationdata.Tables[0].Rows[0]["EmployeeId"]), appointmentSchedulingAddIn.OrgId, Convert.ToInt64(Notificationdata.Tables[0].Rows[0]["DoctorId"]), "Request For Appointment", Convert.ToString(Notificationdata.Tables[0].Rows[0]["Message"]), "This is Template");
 
-                        await GetPreparedData(Convert.ToInt64(Notificationdata.Tables[0].Rows[1]["EmployeeId"]), appointmentSchedulingAddIn.OrgId, Convert.ToInt64(Notificationdata.Tables[0].Rows[1]["EmployeeId"]), "Request For Appointment", Convert.ToString(Notificationdata.Tables[0].Rows[1]["Message"]), "This is Template");
+                        if (Notificationdata.Tables[0].Rows.Count > 1)
+                        {
+                            await GetPreparedData(Convert.ToInt64(Notificationdata.Tables[0].Rows[1]["EmployeeId"]), appointmentSchedulingAddIn.OrgId, Convert.ToInt64(Notificationdata.Tables[0].Rows[1]["EmployeeId"]), "Request For Appointment", Convert.ToString(Notificationdata.Tables[0].Rows[1]["Message"]), "This is Template");
+                        }
 
-                        if (appointmentSchedulingAddIn.IsDirectApprove)
+                        if (appointmentSchedulingAddIn.IsDirectApprove && Notificationdata.Tables[0].Rows.Count > 2)
                         {
                             await GetPreparedData(Convert.ToInt64(Notificationdata.Tables[0].Rows[2]["EmployeeId"]), appointmentSchedulingAddIn.OrgId, Convert.ToInt64(Notificationdata.Tables[0].Rows[2]["EmployeeId"]), "Approve Appointment", Convert.ToString(Notificationdata.Tables[0].Rows[2]["Message"]), "This is Template");
                         }
@@ -794,7 +797,7 @@ namespace LordeFen.Portal.Portal.Service
                         clOnnObj.GetSqlParam("@rReadPermission", SqlDbType.Bit,_isReadPermission.ToString()),
                         clOnnObj.GetSqlParam("@rDeletePermission", SqlDbType.Bit,_isDeletePermission.ToString()),
                         clOnnObj.GetSqlParam("@rOrgId", SqlDbType.Int, OrgId),
-                        clOnnObj.GetSqlParam("@rConfVal", SqlDbType.Bit, confVal.ToString())
+                        clOnnObj.GetSqlParam("@rConfVal", SqlDbType.Int, confVal.ToString())
                     });
             }
             catch (Exception ex)
