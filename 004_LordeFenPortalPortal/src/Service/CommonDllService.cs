@@ -117,7 +117,7 @@ namespace LordeFen.Portal.Portal.Service
                             mobDocumentViewListout.DocumentId = item.DocumentId;
                             mobDocumentViewListout.OrgId = item.OrgId;
                             mobDocumentViewListout.EmployeeId = item.EmployeeId;
-                            mobDocumentViewListout.DocumentUrl = destinationFile;
+                            mobDocumentViewListout.DocumentUrl = ApplicationPath + destinationFile.Substring(DocumentPath.Length).TrimStart('/');
                             mobDocumentViewListout.FileName = item.FileName;
                             MobDocumentViewListOut.Add(mobDocumentViewListout);
 
