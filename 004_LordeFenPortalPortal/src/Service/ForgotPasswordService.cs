@@ -179,13 +179,13 @@ namespace LordeFen.Portal.Portal.Service
                 var sqlSelect = " Declare @rEmployeeId bigint = (select Id from sHrm.tEmployeeMaster where Code like @rEmployeeCode ) " +
                     "Declare @rUserId bigint = (select TOP 1 Id from sSecurity.tUser where SourceId = @rEmployeeId order by Id desc) " +
                     "select LoginPassword from (select LoginPassword from sSecurity.tUser where id = @rUserId " +
-                    "union all  select top 3 oldpassword from sSecurity.tuserChangesPasswordLog where userid = @rUserId order by id desc) as t where t.LoginPassword = @rPassword ";
+                    "union all  select oldpassword from (select top 3 oldpassword from sSecurity.tuserChangesPasswordLog where userid = @rUserId order by id desc) as h) as t where t.LoginPassword = @rPassword ";
                 var encryptPassword = Common.EncryptToHashString(inObj.Password, _Configuration);
 
                 var dataSet = await clConnObj.getDataSetAsync(sqlSelect, CommandType.Text, new SqlParameter[]
                 {
                     clConnObj.GetSqlParam("@rEmployeeCode", SqlDbType.NVarChar, inObj.EmployeeCode),
-                    clConnObj.GetSqlParam("@rPassword", SqlDbType.Int, encryptPassword)
+                    clConnObj.GetSqlParam("@rPassword", SqlDbType.NVarChar, encryptPassword)
                 });
 
                 if (CheckDsIsNull(dataSet))
