@@ -1001,7 +1001,7 @@ namespace LordeFen.Portal.Portal.Service
                   
                     { "Value", "ParameterValue" }
                 };
-                clOnnObj.customMapper<EmployeeExaminationTestTypeOut>(mapping);
+                clOnnObj.customMapper<GraphResultNewOut>(mapping);
                 var ds= await clOnnObj.ExecuteSQLAsync<GraphResultNewOut>(StrProcedure, CommandType.StoredProcedure, new SqlParameter[]
                 {
                          clOnnObj.GetSqlParam("@rEmployeeID", SqlDbType.BigInt, GraphInObj.EmployeeId.ToString()),
@@ -1094,7 +1094,7 @@ namespace LordeFen.Portal.Portal.Service
                     {
                                   clOnnObj.GetSqlParam("@rIsObsolete", SqlDbType.Int, 0.ToString()),
                                   clOnnObj.GetSqlParam("@rOrgId", SqlDbType.Int, orgid.ToString()),
-                                  clOnnObj.GetSqlParam("@rUserId", SqlDbType.Int, uid.ToString())
+                                  clOnnObj.GetSqlParam("@rUserId", SqlDbType.BigInt, uid.ToString())
                     };
                     return (await clOnnObj.ExecuteSQLAsync<SelectListItem>(strSQL, CommandType.Text, sqlprm)).ToList();
                 }
