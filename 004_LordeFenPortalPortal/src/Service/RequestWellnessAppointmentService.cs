@@ -179,7 +179,7 @@ public class RequestWellnessAppointmentService
                     clOnnObj.GetSqlParam("@rReadPermission", SqlDbType.Bit, ReadPermission.ToString()),
                     clOnnObj.GetSqlParam("@rDeletePermission", SqlDbType.Bit, DeletePermission.ToString()),
                     clOnnObj.GetSqlParam("@rOrgId", SqlDbType.Int, OrgId),
-                    clOnnObj.GetSqlParam("@rConfVal", SqlDbType.Bit, conf.ToString())
+                    clOnnObj.GetSqlParam("@rConfVal", SqlDbType.Int, conf.ToString())
                 });
             return ds;
         }
@@ -260,14 +260,17 @@ public class RequestWellnessAppointmentService
                         Convert.ToString(ds.Tables[0].Rows[0]["Message"]),
                         "This is Template");
 
-                    await GetPreparedData(Convert.ToInt64(ds.Tables[0].Rows[1]["EmployeeId"]),
-                        appointmentSchedulingAddIn.OrgId,
-                        Convert.ToInt64(ds.Tables[0].Rows[1]["EmployeeId"]),
-                        "Request For Appointment",
-                        Convert.ToString(ds.Tables[0].Rows[1]["Message"]),
-                        "This is Template");
+                    if (ds.Tables[0].Rows.Count > 1)
+                    {
+                        await GetPreparedData(Convert.ToInt64(ds.Tables[0].Rows[1]["EmployeeId"]),
+                            appointmentSchedulingAddIn.OrgId,
+                            Convert.ToInt64(ds.Tables[0].Rows[1]["EmployeeId"]),
+                            "Request For Appointment",
+                            Convert.ToString(ds.Tables[0].Rows[1]["Message"]),
+                            "This is Template");
+                    }
 
-                    if (appointmentSchedulingAddIn.IsDirectApprove)
+                    if (appointmentSchedulingAddIn.IsDirectApprove && ds.Tables[0].Rows.Count > 2)
                     {
                         await GetPreparedData(Convert.ToInt64(ds.Tables[0].Rows[2]["EmployeeId"]),
                             appointmentSchedulingAddIn.OrgId,
