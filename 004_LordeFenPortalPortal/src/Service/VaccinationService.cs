@@ -413,8 +413,8 @@ namespace LordeFen.Portal.Portal.Service
                    clOnnObj.GetSqlParam("@rVaccineId", SqlDbType.Int, vaccination.VaccineId),
                    clOnnObj.GetSqlParam("@rVaccineTypeDetailId", SqlDbType.Int, vaccination.VaccineTypeDetailId),
                     clOnnObj.GetSqlParam("@rIsObsolete", SqlDbType.Int, vaccination.IsObsolete.ToString()),
-                    clOnnObj.GetSqlParam("@rFromDate", SqlDbType.Int, vaccination.FromDate.ToString("yyyy-MM-dd")),
-                    clOnnObj.GetSqlParam("@rToDate", SqlDbType.Int, vaccination.ToDate.ToString("yyyy-MM-dd")),
+                    clOnnObj.GetSqlParam("@rFromDate", SqlDbType.DateTime, vaccination.FromDate.ToString("yyyy-MM-dd")),
+                    clOnnObj.GetSqlParam("@rToDate", SqlDbType.DateTime, vaccination.ToDate.ToString("yyyy-MM-dd")),
                      clOnnObj.GetSqlParam("@rStoreLocationId", SqlDbType.Int, vaccination.StoreLocationId),
                     clOnnObj.GetSqlParam("@rOrgId", SqlDbType.Int, vaccination.OrgId)
                });
