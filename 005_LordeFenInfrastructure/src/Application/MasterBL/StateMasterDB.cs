@@ -103,8 +103,8 @@ namespace LordeFen.Infrastructure.Application.MasterBL
         }
 
         /// <summary>
-        /// Search by name within a country; IsWildCardSearch is sent as the text "True" or "False"
-        /// into an Int parameter.
+        /// Search by name within a country; IsWildCardSearch is sent as 1 or 0 into an Int
+        /// parameter.
         /// </summary>
         public async Task<List<StateMaster>> GetStates(int orgId, string stateName,int countryId,bool IsWildCardSearch)
         {
@@ -117,7 +117,7 @@ namespace LordeFen.Infrastructure.Application.MasterBL
                             clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, orgId.ToString()),
                             clConnObj.GetSqlParam("@rTitle", SqlDbType.NVarChar, stateName),
                             clConnObj.GetSqlParam("@rCountryId", SqlDbType.Int, countryId.ToString()),
-                            clConnObj.GetSqlParam("@rIsWildCardSearch",SqlDbType.Int,IsWildCardSearch.ToString()))).ToList();
+                            clConnObj.GetSqlParam("@rIsWildCardSearch",SqlDbType.Int,(IsWildCardSearch ? 1 : 0).ToString()))).ToList();
             }
             catch (Exception Exp)
             {
@@ -220,7 +220,7 @@ namespace LordeFen.Infrastructure.Application.MasterBL
         }
 
         /// <summary>
-        /// Sends the add-style parameters with IsShow false to the modify procedure; returns 0 if
+        /// Sends the add-style parameters with IsShow false to the add procedure; returns 0 if
         /// the call throws.
         /// </summary>
         public async Task<int> InsertState(StateMaster stateMaster, long logedInUser)
@@ -229,7 +229,7 @@ namespace LordeFen.Infrastructure.Application.MasterBL
             try
             {
                 var insertedId = await clConnObj.ExecuteSQLScalarAsync(
-                            _StateMasterModify,
+                            _StateMasterAdd,
                             CommandType.StoredProcedure,
                             clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, stateMaster.OrgId.ToString()),
                             clConnObj.GetSqlParam("@rCountryId", SqlDbType.Int, stateMaster.CountryId.ToString()),
