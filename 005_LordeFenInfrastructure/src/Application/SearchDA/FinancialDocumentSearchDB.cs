@@ -3,6 +3,7 @@ using Microsoft.Extensions.Configuration;
 using Microsoft.Data.SqlClient;
 using System.Data;
 using System.Data.SqlTypes;
+using System.Globalization;
 using LordeFen.Core;
 using LordeFen.Core.Common;
 using LordeFen.Core.Application;
@@ -151,10 +152,10 @@ namespace LordeFen.Infrastructure.Application.SearchDA
                 lstParam.Add(clConnObj.GetSqlParam("@rParentDocumentNo", System.Data.SqlDbType.NVarChar, FinancialDocumentSearchData.DependentDocumentNo));
                 lstParam.Add(clConnObj.GetSqlParam("@rDocumentTo", System.Data.SqlDbType.NVarChar, FinancialDocumentSearchData.DocumentFor));
                 // An unset date (DateTime.MinValue) is sent as 1 Jan 1900. The value goes as
-                // culture-formatted text in an NVarChar, so the server has to be able to read the
-                // current culture's date format.
-                lstParam.Add(clConnObj.GetSqlParam("@rFromDate", System.Data.SqlDbType.NVarChar, (FinancialDocumentSearchData.FromDate == DateTime.MinValue ? DateTime.Parse("1/1/1900"): FinancialDocumentSearchData.FromDate).ToString()));
-                lstParam.Add(clConnObj.GetSqlParam("@rToDate", System.Data.SqlDbType.NVarChar, (FinancialDocumentSearchData.ToDate == DateTime.MinValue ? DateTime.Parse("1/1/1900"): FinancialDocumentSearchData.ToDate).ToString()));
+                // ISO 8601 text in an NVarChar, which the server reads the same way whatever its
+                // date format setting.
+                lstParam.Add(clConnObj.GetSqlParam("@rFromDate", System.Data.SqlDbType.NVarChar, (FinancialDocumentSearchData.FromDate == DateTime.MinValue ? DateTime.Parse("1/1/1900", CultureInfo.InvariantCulture): FinancialDocumentSearchData.FromDate).ToString("yyyy-MM-ddTHH:mm:ss", CultureInfo.InvariantCulture)));
+                lstParam.Add(clConnObj.GetSqlParam("@rToDate", System.Data.SqlDbType.NVarChar, (FinancialDocumentSearchData.ToDate == DateTime.MinValue ? DateTime.Parse("1/1/1900", CultureInfo.InvariantCulture): FinancialDocumentSearchData.ToDate).ToString("yyyy-MM-ddTHH:mm:ss", CultureInfo.InvariantCulture)));
                 // The bool is passed as "True" or "False" text for a Bit parameter; with false the
                 // procedure is told not to filter by date.
                 lstParam.Add(clConnObj.GetSqlParam("@rSearchByDateBit", System.Data.SqlDbType.Bit, (FinancialDocumentSearchData.IsSearchedByDate).ToString())); 
