@@ -59,8 +59,8 @@ namespace LordeFen.Infrastructure.Business.Activity.ActivityDA
                 // fails, the activity row stays saved.
                 if (_returnStatus > 0 && ActivityMasterList.Count > 0)
                 {
-                    // The new id is passed along, but each participant call sends the ActivityId
-                    // held on that participant object.
+                    // The new id is passed along, and each participant call sends that id as the
+                    // activity of the participant.
                     _participantReturnStatus = Convert.ToInt64(await CreateActivityParticipant(ActivityMasterList, _returnStatus));
                 }
                 else
@@ -92,7 +92,7 @@ namespace LordeFen.Infrastructure.Business.Activity.ActivityDA
             {
                 foreach (var ActivityMaster in ActivityMasterList)
                 {
-                    _returnStatus = Convert.ToInt64(await clConnObj.ExecuteSQLScalarAsync(_SetupMasterAdd, CommandType.StoredProcedure, new SqlParameter[] { clConnObj.GetSqlParam("@rActivityId", SqlDbType.Int, ActivityMaster.ActivityId.ToString()),
+                    _returnStatus = Convert.ToInt64(await clConnObj.ExecuteSQLScalarAsync(_SetupMasterAdd, CommandType.StoredProcedure, new SqlParameter[] { clConnObj.GetSqlParam("@rActivityId", SqlDbType.Int, ActivityId.ToString()),
                                                                                                                                                  clConnObj.GetSqlParam("@rSourceTypeId", SqlDbType.VarChar, ActivityMaster.SourceTypeId.ToString()),
                                                                                                                                                  clConnObj.GetSqlParam("@rSourceId", SqlDbType.BigInt, ActivityMaster.SourceId.ToString()),
                                                                                                                                                  clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, ActivityMaster.OrgId.ToString()),
