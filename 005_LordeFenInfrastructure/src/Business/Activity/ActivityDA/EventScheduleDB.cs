@@ -102,7 +102,7 @@ namespace LordeFen.Infrastructure.Business.Activity.ActivityDA
                     Result = Convert.ToInt64(await clConnObj.ExecuteSQLScalarAsync(_SetupMasterAdd,
                     CommandType.StoredProcedure,
                     clConnObj.GetSqlParam("@rId", SqlDbType.Int, EventSchedulObj.EventScheduleId.ToString()),
-                    clConnObj.GetSqlParam("@rEventScheduleId", SqlDbType.Int, EventSchedulObj.EventScheduleId.ToString()),
+                    clConnObj.GetSqlParam("@rEventScheduleId", SqlDbType.Int, EventScheduleId.ToString()),
                     clConnObj.GetSqlParam("@rSourceTypeId", SqlDbType.VarChar, EventSchedulObj.SourceTypeId.ToString()),
                     clConnObj.GetSqlParam("@rSourceId", SqlDbType.BigInt, EventSchedulObj.SourceId.ToString()),
                     clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, EventSchedulObj.OrgId.ToString()),
