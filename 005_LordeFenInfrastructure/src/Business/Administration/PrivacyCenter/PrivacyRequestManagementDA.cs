@@ -119,7 +119,7 @@ namespace LordeFen.Infrastructure.Business.Administration.PrivacyCenter
                     strResult = await clConnObj.ExecuteSQLScalarAsync(_pAddPrivacyRequestManagementLog, CommandType.StoredProcedure,
                         clConnObj.GetSqlParam("@rId", SqlDbType.Int, pRM.Id.ToString()),
                          clConnObj.GetSqlParam("@rPrivacyRequestId", SqlDbType.SmallInt, pRM.PrivacyRequestId.ToString()),
-                        clConnObj.GetSqlParam("@rRemark", SqlDbType.TinyInt, pRM.Remark.ToString()),
+                        clConnObj.GetSqlParam("@rRemark", SqlDbType.NVarChar, pRM.Remark.ToString()),
                         clConnObj.GetSqlParam("@rRequestStatusId", SqlDbType.BigInt, pRM.RequestStatusId.ToString()),
                          clConnObj.GetSqlParam("@rUserTypeId", SqlDbType.SmallInt, pRM.UserTypeId.ToString()),
                         clConnObj.GetSqlParam("@rUserId", SqlDbType.BigInt, pRM.UserId.ToString()));
@@ -148,7 +148,7 @@ namespace LordeFen.Infrastructure.Business.Administration.PrivacyCenter
                         clConnObj.GetSqlParam("@rUserTypeId", SqlDbType.BigInt, privacyRequestSearch.UserTypeId.ToString()),
                         clConnObj.GetSqlParam("@rPrivacyRequestType", SqlDbType.SmallInt, privacyRequestSearch.PrivacyRequestType.ToString()),
                         clConnObj.GetSqlParam("@rRequestStatusId", SqlDbType.BigInt, privacyRequestSearch.RequestStatusId.ToString()),
-                        clConnObj.GetSqlParam("@rParticipantSourceId", SqlDbType.Bit, privacyRequestSearch.ParticipantSourceId.ToString()),
+                        clConnObj.GetSqlParam("@rParticipantSourceId", SqlDbType.BigInt, privacyRequestSearch.ParticipantSourceId.ToString()),
                         clConnObj.GetSqlParam("@rParticipantSourceTypeId", SqlDbType.BigInt, privacyRequestSearch.ParticipantSourceTypeId.ToString()));
             }
             catch (Exception ex)
@@ -361,8 +361,8 @@ namespace LordeFen.Infrastructure.Business.Administration.PrivacyCenter
                 {
                     strResult = await clConnObj.ExecuteSQLScalarAsync(_pAddUserPrivacyConsent, CommandType.StoredProcedure,
                          clConnObj.GetSqlParam("@rOrgId", SqlDbType.SmallInt, userPrivacyConsent.OrgId.ToString()),
-                        clConnObj.GetSqlParam("@rParticipantSourceTypeId", SqlDbType.BigInt, userPrivacyConsent.ParticipantSourceTypeId.ToString()),
-                         clConnObj.GetSqlParam("@rParticipantSourceId", SqlDbType.SmallInt, userPrivacyConsent.ParticipantSourceId.ToString()),
+                        clConnObj.GetSqlParam("@rParticipantSourceTypeId", SqlDbType.SmallInt, userPrivacyConsent.ParticipantSourceTypeId.ToString()),
+                         clConnObj.GetSqlParam("@rParticipantSourceId", SqlDbType.BigInt, userPrivacyConsent.ParticipantSourceId.ToString()),
                          clConnObj.GetSqlParam("@rUserId", SqlDbType.BigInt, userPrivacyConsent.UserId.ToString()));
                     Result = Convert.ToInt32(strResult);
                 }
@@ -388,8 +388,8 @@ namespace LordeFen.Infrastructure.Business.Administration.PrivacyCenter
                 {
                     strResult = await clConnObj.ExecuteSQLScalarAsync(_pAddUserPrivacyConsentLog, CommandType.StoredProcedure,
                          clConnObj.GetSqlParam("@rOrgId", SqlDbType.SmallInt, userPrivacyConsentLog.OrgId.ToString()),
-                        clConnObj.GetSqlParam("@rParticipantSourceTypeId", SqlDbType.BigInt, userPrivacyConsentLog.ParticipantSourceTypeId.ToString()),
-                         clConnObj.GetSqlParam("@rParticipantSourceId", SqlDbType.SmallInt, userPrivacyConsentLog.ParticipantSourceId.ToString()),
+                        clConnObj.GetSqlParam("@rParticipantSourceTypeId", SqlDbType.SmallInt, userPrivacyConsentLog.ParticipantSourceTypeId.ToString()),
+                         clConnObj.GetSqlParam("@rParticipantSourceId", SqlDbType.BigInt, userPrivacyConsentLog.ParticipantSourceId.ToString()),
                          clConnObj.GetSqlParam("@rUserId", SqlDbType.BigInt, userPrivacyConsentLog.UserId.ToString()));
                     Result = Convert.ToInt32(strResult);
                 }
@@ -413,7 +413,7 @@ namespace LordeFen.Infrastructure.Business.Administration.PrivacyCenter
             {
                 dataset = await clConnObj.getDataSetAsync(_pListUserPrivacyConsentConfirmation, CommandType.StoredProcedure,
                     clConnObj.GetSqlParam("@rParticipantSourceTypeId", SqlDbType.TinyInt, SessionHelper.SecuritySession.UserProfile.UserSourceTypeId.ToString()),
-                     clConnObj.GetSqlParam("@rParticipantSourceId", SqlDbType.TinyInt, SessionHelper.SecuritySession.UserProfile.UserId.ToString()),
+                     clConnObj.GetSqlParam("@rParticipantSourceId", SqlDbType.BigInt, SessionHelper.SecuritySession.UserProfile.UserId.ToString()),
                      clConnObj.GetSqlParam("@rOrgId", SqlDbType.SmallInt, SessionHelper.SecuritySession.UserProfile.OrgId.ToString()));
             }
             catch (Exception ex)
