@@ -103,7 +103,7 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
 
                 RequestOut = await clConnObj.getDataSetAsync(query, System.Data.CommandType.StoredProcedure, new SqlParameter[]
                    {
-                        clConnObj.GetSqlParam("@rOrgId", System.Data.SqlDbType.Int, assignHealthPackage.OrgId.ToString())
+                        clConnObj.GetSqlParam("@rOrgId", System.Data.SqlDbType.Int, SecuritySession.UserProfile.OrgId.ToString())
                    });
             }
             catch (Exception ex)
