@@ -120,17 +120,13 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
 
             return RequestOut;
         }
-        /// <summary>
-        /// Unlike the other methods, OrgId is taken from the argument rather than the session, so
-        /// the caller must set it.
-        /// </summary>
         public async Task<DataSet> LoadRoundGroupMaster(AssignHealthPackage assignHealthPackage)
         {
             var ds = new DataSet();
             string strSP = "[sSupport].[pRoundGroupDrpGet]";
             try
             {
-                ds = await clConnObj.getDataSetAsync(strSP, CommandType.StoredProcedure, clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, assignHealthPackage.OrgId.ToString()));
+                ds = await clConnObj.getDataSetAsync(strSP, CommandType.StoredProcedure, clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, SecuritySession.UserProfile.OrgId.ToString()));
             }
             catch (Exception ex)
             {
@@ -153,7 +149,7 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
             try
             {
                 var returnresult = await clConnObj.ExecuteSQLScalarAsync(strSP, CommandType.StoredProcedure,
-                clConnObj.GetSqlParam("@rstrXML", SqlDbType.NVarChar, 200, assignHealthPackage.strXML),
+                clConnObj.GetSqlParam("@rstrXML", SqlDbType.NVarChar, assignHealthPackage.strXML),
                 clConnObj.GetSqlParam("@rSetupGroupId", SqlDbType.Int,200,assignHealthPackage.SetupGroupId.ToString()),
                 clConnObj.GetSqlParam("@rHealthPackageId", SqlDbType.Int, 200, assignHealthPackage.HealthPackageId.ToString()),
                 clConnObj.GetSqlParam("@rPatientSourceTypeId", SqlDbType.SmallInt, 100, assignHealthPackage.PatientSourceTypeId.ToString()),
