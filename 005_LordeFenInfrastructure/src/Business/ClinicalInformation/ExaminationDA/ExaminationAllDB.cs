@@ -98,7 +98,7 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
                 // length 0 or 1 is sent as an empty string, so a single-character value such as
                 // "5" is dropped, while "5,7" or "12" is passed through. ContractorId is passed
                 // whenever it is non-empty, with no length rule. Dates are sent as "yyyy/MM/dd"
-                // text; Convert.ToDateTime on a null Fromdate or Todate gives 0001/01/01. A
+                // text; a null Fromdate or Todate is sent empty. A
                 // DateOfJoining of DateTime.MinValue or 1900-01-01 is treated as unset and sent
                 // empty.
                 ds = await clConnObj.getDataSetAsync(sp, CommandType.StoredProcedure,
@@ -112,8 +112,8 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
                                             clConnObj.GetSqlParam("@rDesignationId", SqlDbType.VarChar, !string.IsNullOrEmpty(examinationSearchObject.DesignationId) && examinationSearchObject.DesignationId.Length > 1 ? examinationSearchObject.DesignationId.ToString() : ""),
                                             clConnObj.GetSqlParam("@rStatusId", SqlDbType.VarChar, !string.IsNullOrEmpty(examinationSearchObject.StatusId) && examinationSearchObject.StatusId.Length > 1 ? examinationSearchObject.StatusId.ToString() : ""),
                                             clConnObj.GetSqlParam("@rStoreLocationId", SqlDbType.Int, examinationSearchObject.StoreLocationId.ToString()),
-                                            clConnObj.GetSqlParam("@rFromdate", SqlDbType.DateTime, Convert.ToDateTime(examinationSearchObject.Fromdate).ToString("yyyy/MM/dd")),
-                                            clConnObj.GetSqlParam("@rTodate", SqlDbType.DateTime, Convert.ToDateTime(examinationSearchObject.Todate).ToString("yyyy/MM/dd")),
+                                            clConnObj.GetSqlParam("@rFromdate", SqlDbType.DateTime, examinationSearchObject.Fromdate != null ? Convert.ToDateTime(examinationSearchObject.Fromdate).ToString("yyyy/MM/dd") : string.Empty),
+                                            clConnObj.GetSqlParam("@rTodate", SqlDbType.DateTime, examinationSearchObject.Todate != null ? Convert.ToDateTime(examinationSearchObject.Todate).ToString("yyyy/MM/dd") : string.Empty),
                                             clConnObj.GetSqlParam("@rHealthIndicatorId", SqlDbType.Int, examinationSearchObject.HealthIndicatorId.ToString()),
                                             clConnObj.GetSqlParam("@rTag", SqlDbType.Int, examinationSearchObject.Tag.ToString()),
                                             clConnObj.GetSqlParam("@rEmployeeStoreLocationId", SqlDbType.Int, examinationSearchObject.EmployeeStoreLocationId.ToString()),
@@ -149,8 +149,8 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
                                             clConnObj.GetSqlParam("@rDesignationId", SqlDbType.VarChar, !string.IsNullOrEmpty(examinationSearchObject.DesignationId) && examinationSearchObject.DesignationId.Length > 1 ? examinationSearchObject.DesignationId.ToString() : ""),
                                             clConnObj.GetSqlParam("@rStatusId", SqlDbType.VarChar, !string.IsNullOrEmpty(examinationSearchObject.StatusId) && examinationSearchObject.StatusId.Length > 1 ? examinationSearchObject.StatusId.ToString() : ""),
                                             clConnObj.GetSqlParam("@rStoreLocationId", SqlDbType.Int, examinationSearchObject.StoreLocationId.ToString()),
-                                            clConnObj.GetSqlParam("@rFromdate", SqlDbType.DateTime, Convert.ToDateTime(examinationSearchObject.Fromdate).ToString("yyyy/MM/dd")),
-                                            clConnObj.GetSqlParam("@rTodate", SqlDbType.DateTime, Convert.ToDateTime(examinationSearchObject.Todate).ToString("yyyy/MM/dd")),
+                                            clConnObj.GetSqlParam("@rFromdate", SqlDbType.DateTime, examinationSearchObject.Fromdate != null ? Convert.ToDateTime(examinationSearchObject.Fromdate).ToString("yyyy/MM/dd") : string.Empty),
+                                            clConnObj.GetSqlParam("@rTodate", SqlDbType.DateTime, examinationSearchObject.Todate != null ? Convert.ToDateTime(examinationSearchObject.Todate).ToString("yyyy/MM/dd") : string.Empty),
                                             clConnObj.GetSqlParam("@rHealthIndicatorId", SqlDbType.Int, examinationSearchObject.HealthIndicatorId.ToString()),
                                             clConnObj.GetSqlParam("@rTag", SqlDbType.Int, examinationSearchObject.Tag.ToString()),
                                             clConnObj.GetSqlParam("@rEmployeeStoreLocationId", SqlDbType.Int, examinationSearchObject.EmployeeStoreLocationId.ToString()),
