@@ -66,8 +66,8 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
 
         /// <summary>
         /// Writes both ratios for one audio record; a null ratio is stored as 0. The call is
-        /// synchronous and exceptions are only logged, so the caller cannot see whether the save
-        /// happened.
+        /// synchronous; exceptions are logged and then passed on to the caller, so a failed save
+        /// is visible.
         /// </summary>
         public void SaveAudiometry(long iD ,string acRatioLeft, string acRatioRight)
         {
@@ -84,6 +84,7 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
             catch (Exception ex)
             {
                  Log.Error(ex, ex.Message);
+                 throw;
              }
         }
     }
