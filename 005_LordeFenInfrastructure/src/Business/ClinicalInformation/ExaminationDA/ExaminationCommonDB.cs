@@ -754,7 +754,7 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
                         clConnObj.GetSqlParam("@rCode", SqlDbType.NVarChar, examdata.ParticipantCode),
                         clConnObj.GetSqlParam("@rName", SqlDbType.NVarChar, examdata.ParticipantName),
                         clConnObj.GetSqlParam("@rDesignationId", SqlDbType.BigInt, examdata.DesignationId.ToString()),
-                        clConnObj.GetSqlParam("@rMainTypeId", SqlDbType.Int, examdata.ParticipantSourceTypeId.ToString()),
+                        clConnObj.GetSqlParam("@rMainTypeId", SqlDbType.Int, examdata.MainTypeId.ToString()),
                         clConnObj.GetSqlParam("@rParticipantSourceTypeId", SqlDbType.Int, examdata.ParticipantSourceTypeId.ToString()),
                         clConnObj.GetSqlParam("@rLocationId", SqlDbType.Int, examdata.LocationId.ToString()),
                         clConnObj.GetSqlParam("@rStoreLocationId", SqlDbType.Int, examdata.StoreLocationId.ToString()),
@@ -1494,6 +1494,7 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
             catch (Exception ex)
             {
                 Log.Error(ex, ex.Message);
+                StatusHistoryDetail = 0;
             }
             // An empty header list never sets Result, so it returns -1. So does any exception,
             // even after some headers were written.
@@ -1508,7 +1509,7 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
         }
         /// <summary>
         /// Adds each detail row under one prescription id. It returns the scalar of the last row
-        /// only, or 0 when the list is empty or the first row fails.
+        /// only, or 0 when the list is empty or any row fails.
         /// </summary>
         public async Task<long> CreatePrescriptionDetaile(List<DiseasePrescription> DiseasePrescriptionList, long DiseasePrescriptionId)
         {
@@ -1536,6 +1537,7 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
             catch (Exception ex)
             {
                 Log.Error(ex, ex.Message);
+                Result = 0;
             }
             return Result;
         }
@@ -1739,8 +1741,8 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
                 clConnObj.GetSqlParam("@rIsDoneManuallyRight", SqlDbType.Bit, obj.IsDoneManuallyRight.ToString()),
                 clConnObj.GetSqlParam("@rLeftAcOshaResult", SqlDbType.NVarChar, obj.LeftAcOshaResult.ToString()),
                 clConnObj.GetSqlParam("@rRightAcOshaResult", SqlDbType.NVarChar, obj.RightAcOshaResult.ToString()),
-                clConnObj.GetSqlParam("@rLeftManualRemark", SqlDbType.NVarChar, obj.LeftManualRemark.ToString()),
-                clConnObj.GetSqlParam("@rRightManualRemark", SqlDbType.NVarChar, obj.RightManualRemark.ToString())                });
+                clConnObj.GetSqlParam("@rLeftManualRemark", SqlDbType.NVarChar, obj.LeftManualRemark),
+                clConnObj.GetSqlParam("@rRightManualRemark", SqlDbType.NVarChar, obj.RightManualRemark)                });
                 Id = Convert.ToInt64(returnValue);
             }
             catch (Exception ex)
