@@ -69,7 +69,7 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
                 ds = await clConnObj.getDataSetAsync("[sExamination].[pSubmitCounselingRemarkBulk]", System.Data.CommandType.StoredProcedure,
 
                 clConnObj.GetSqlParam("@rEmployeeId", System.Data.SqlDbType.BigInt, SecuritySession.UserProfile.UserId.ToString()),
-               clConnObj.GetSqlParam("@rXML", System.Data.SqlDbType.Int, examinationCounselling.xmlstr.ToString()));
+               clConnObj.GetSqlParam("@rXML", System.Data.SqlDbType.Xml, examinationCounselling.xmlstr.ToString()));
 
                 // The SMS and app copies are taken before any text is filled in, so each channel
                 // can hold its own message in MsgText without overwriting the other two.
@@ -81,6 +81,7 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
                 if (ds != null && ds.Tables.Count > 0 && ds.Tables[1].Rows.Count > 0)
                 {
                     
+                    var MsgTextTemplate = ds.Tables[1].Rows[0]["MsgText"].ToString();
                     for (int i = 0; i < ds.Tables[1].Rows.Count; i++)
                     {
                         // RemarkId "0" marks a fresh remark, which is built from the templates.
@@ -90,7 +91,7 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
                         {
                             // The templates are always read from row 0, so every employee in the
                             // batch gets the same template with only their own values substituted.
-                            var MsgText = ds.Tables[1].Rows[0]["MsgText"].ToString();
+                            var MsgText = MsgTextTemplate;
                             MsgText = MsgText.Replace("[Round]", examinationCounselling.Round);
                             MsgText = MsgText.Replace("[Remark]", ds.Tables[1].Rows[i]["Remark"].ToString());
                             MsgText = MsgText.Replace("[EmployeeCode]", ds.Tables[1].Rows[i]["EmployeeCode"].ToString());
