@@ -41,9 +41,9 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
                     clConnObj.GetSqlParam("@rIsInferiorTurbinate", SqlDbType.Bit, nose.IsInferiorTurbinate.ToString()),
                     clConnObj.GetSqlParam("@rInferiorTurbinateRemark", SqlDbType.NVarChar, nose.InferiorTurbinateRemark),
                     clConnObj.GetSqlParam("@rIsMiddleTurbinate", SqlDbType.Bit, nose.IsMiddleTurbinate.ToString()),
-                    clConnObj.GetSqlParam("@rMiddleTurbinateRemark", SqlDbType.NVarChar, nose.MiddleTurbinateRemark.ToString()),
+                    clConnObj.GetSqlParam("@rMiddleTurbinateRemark", SqlDbType.NVarChar, nose.MiddleTurbinateRemark),
                     clConnObj.GetSqlParam("@rIsPostNasalSpace", SqlDbType.Bit, nose.IsPostNasalSpace.ToString()),
-                    clConnObj.GetSqlParam("@rPostNasalSpaceRemark", SqlDbType.NVarChar, nose.PostNasalSpaceRemark.ToString())
+                    clConnObj.GetSqlParam("@rPostNasalSpaceRemark", SqlDbType.NVarChar, nose.PostNasalSpaceRemark)
                     );
                 // Convert.ToInt64 turns a null scalar into 0, so "no row returned" and "failed"
                 // look the same to the caller. A DBNull or non-numeric result throws, which lands
@@ -111,7 +111,7 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
                     clConnObj.GetSqlParam("@rIsLumpInNeckPresent", SqlDbType.Bit, throat.IsLumpInNeckPresent.ToString()),
                     clConnObj.GetSqlParam("@rLumpInNeckPresentRemark", SqlDbType.NVarChar, throat.LumpInNeckPresentRemark),
                     clConnObj.GetSqlParam("@rIsTeethAbnormal", SqlDbType.Bit, throat.IsTeethAbnormal.ToString()),
-                    clConnObj.GetSqlParam("@rTeethAbnormalRemark", SqlDbType.NVarChar, throat.TeethAbnormalRemark.ToString())
+                    clConnObj.GetSqlParam("@rTeethAbnormalRemark", SqlDbType.NVarChar, throat.TeethAbnormalRemark)
 
                     );
                 // A null scalar converts to 0, and a DBNull or non-numeric value throws into the
@@ -181,7 +181,7 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
                     clConnObj.GetSqlParam("@rMotionPerceptionAbnormalRemark", SqlDbType.NVarChar,eye.MotionPerceptionAbnormalRemark),
                     clConnObj.GetSqlParam("@rIsCataractPresent", SqlDbType.Bit, eye.IsCataractPresent.ToString()),
                     clConnObj.GetSqlParam("@rIsCataractOperated", SqlDbType.Bit, eye.IsCataractOperated.ToString()),
-                    clConnObj.GetSqlParam("@rIsPupilSizeAbnormal", SqlDbType.Bit, eye.IsCataractOperated.ToString()),
+                    clConnObj.GetSqlParam("@rIsPupilSizeAbnormal", SqlDbType.Bit, eye.IsPupilSizeAbnormal.ToString()),
                     clConnObj.GetSqlParam("@rPupilSizeAbnormalRemark", SqlDbType.NVarChar, eye.PupilSizeAbnormalRemark),
                     clConnObj.GetSqlParam("@rIsPupilShapeAbnormal", SqlDbType.Bit, eye.IsPupilShapeAbnormal.ToString()),
                     clConnObj.GetSqlParam("@rPupilShapeAbnormalRemark", SqlDbType.NVarChar, eye.PupilShapeAbnormalRemark),
