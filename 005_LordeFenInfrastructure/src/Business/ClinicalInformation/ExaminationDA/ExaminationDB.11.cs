@@ -466,10 +466,10 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
                                          clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, diagnosis.OrgId.ToString()),
                                          clConnObj.GetSqlParam("@rId", SqlDbType.BigInt, diagnosis.Id.ToString()),
                                          clConnObj.GetSqlParam("@rSourceId", SqlDbType.BigInt, diagnosis.SourceId.ToString()),
-                                         clConnObj.GetSqlParam("@rDiagnosisRemark", SqlDbType.NVarChar, diagnosis.DiagnosisRemark.ToString()),
-                                         clConnObj.GetSqlParam("@rRecommendationEnglish", SqlDbType.NVarChar, diagnosis.RecommendationEnglish.ToString()),
-                                         clConnObj.GetSqlParam("@rRecommendationNational", SqlDbType.NVarChar, diagnosis.RecommendationNational.ToString()),
-                                         clConnObj.GetSqlParam("@rRecommendationLocal", SqlDbType.NVarChar, diagnosis.RecommendationLocal.ToString()));
+                                         clConnObj.GetSqlParam("@rDiagnosisRemark", SqlDbType.NVarChar, diagnosis.DiagnosisRemark?.ToString()),
+                                         clConnObj.GetSqlParam("@rRecommendationEnglish", SqlDbType.NVarChar, diagnosis.RecommendationEnglish?.ToString()),
+                                         clConnObj.GetSqlParam("@rRecommendationNational", SqlDbType.NVarChar, diagnosis.RecommendationNational?.ToString()),
+                                         clConnObj.GetSqlParam("@rRecommendationLocal", SqlDbType.NVarChar, diagnosis.RecommendationLocal?.ToString()));
                 // Same status conversion as the other saves.
                 StatusCode = Convert.ToInt64(responseResult);
             }
