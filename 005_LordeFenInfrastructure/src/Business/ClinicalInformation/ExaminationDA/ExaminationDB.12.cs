@@ -306,8 +306,8 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
                          clConnObj.GetSqlParam("@rParticipantSourceTypeId",SqlDbType.BigInt,PastHistoryData.ParticipantSourceTypeId.ToString()),
                          clConnObj.GetSqlParam("@rParticipantSourceId",SqlDbType.BigInt,PastHistoryData.ParticipantSourceId.ToString()),
                           clConnObj.GetSqlParam("@rIsObsolete",SqlDbType.Int,PastHistoryData.IsObsolete.ToString()),
-                           clConnObj.GetSqlParam("@rRemark",SqlDbType.NVarChar,PastHistoryData.Remark.ToString()),
-                            clConnObj.GetSqlParam("@rSurgeryRemark",SqlDbType.NVarChar,PastHistoryData.SurgeryRemark.ToString()),
+                           clConnObj.GetSqlParam("@rRemark",SqlDbType.NVarChar,PastHistoryData.Remark?.ToString()),
+                            clConnObj.GetSqlParam("@rSurgeryRemark",SqlDbType.NVarChar,PastHistoryData.SurgeryRemark?.ToString()),
                              clConnObj.GetSqlParam("@rIsSurgerydone",SqlDbType.Bit,PastHistoryData.IsSurgerydone.ToString()),
                               clConnObj.GetSqlParam("@rRelationId",SqlDbType.Int,PastHistoryData.RelationId.ToString()),
                               clConnObj.GetSqlParam("@rIsGetForPersonalDetail", SqlDbType.Bit, PastHistoryData.IsGetForPersonalDetail.ToString())
@@ -315,18 +315,20 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
 
                 Result = Convert.ToInt64(result);
 
-                // StatusHistoryDetail stays 0 when the header was saved and the list is non-null
-                // but empty, because neither the inner branch nor the else runs; the method then
-                // returns -1 even though the header row exists.
+                // When the header was saved and the list is non-null but empty, there are no
+                // details to write and the detail step is treated as successful.
                 if (Result > 0 && PasthistoryList != null )
                 {
                     if (PasthistoryList.Count > 0)
                     {
-                        // The new header id is passed in but the detail procedure is called with
-                        // each item's own Id as @rHistoryId, so the items must already carry the
-                        // header id for the rows to link to it.
+                        // The new header id is passed in and used as @rHistoryId for every
+                        // detail row.
                         StatusHistoryDetail = await CreatePastHistoryDetaile(PasthistoryList, Result);
 
+                    }
+                    else
+                    {
+                        StatusHistoryDetail = 1;
                     }
                 }
                 else
@@ -375,8 +377,8 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
                                        new SqlParameter[]
                                        {
                              clConnObj.GetSqlParam ("@rOrgId",SqlDbType.Int, pastHistoryData.OrgId.ToString()),
-                             clConnObj.GetSqlParam ("@rHistoryId",SqlDbType.BigInt,pastHistoryData.Id.ToString()),
-                             clConnObj.GetSqlParam ("@rHistoryDetailId",SqlDbType.BigInt, pastHistoryData.ParticipantSourceTypeId.ToString()),
+                             clConnObj.GetSqlParam ("@rHistoryId",SqlDbType.BigInt,HistoryId.ToString()),
+                             clConnObj.GetSqlParam ("@rHistoryDetailId",SqlDbType.BigInt, pastHistoryData.DetailId.ToString()),
                              pastHistoryData.Duration.HasValue     ? clConnObj.GetSqlParam("@rDuration", SqlDbType.Int, pastHistoryData.Duration.ToString()) : clConnObj.GetSqlParam("@rDuration", SqlDbType.Int, DBNull.Value.ToString()),
                              pastHistoryData.DurationId.HasValue   ? clConnObj.GetSqlParam("@rDurationUnitId", SqlDbType.Int, pastHistoryData.DurationId.ToString()) : clConnObj.GetSqlParam("@rDurationUnitId", SqlDbType.Int, DBNull.Value.ToString()),
                              clConnObj.GetSqlParam ("@rRemark",SqlDbType.NVarChar,pastHistoryData.DieseaseRemark),
@@ -394,9 +396,9 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
             catch (Exception ex)
             {
                 // An exception stops the loop partway, leaving rows already inserted for earlier
-                // items in place; the method then returns the last value stored before the
-                // failure, or 0.
+                // items in place; the method then returns 0.
                 Log.Error(ex, ex.Message);
+                Result = 0;
             }
 
             return Result;
