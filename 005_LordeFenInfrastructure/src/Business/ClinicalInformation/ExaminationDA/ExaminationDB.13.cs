@@ -202,7 +202,7 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
             try
             {
                 // Rows are written one at a time in list order. An exception stops the loop:
-                // earlier rows stay written and the last successful value is returned.
+                // earlier rows stay written and 0 is returned.
                 foreach (var obj in HabitHygineList)
                 {
                     var objScalar = await clConnObj.ExecuteSQLScalarAsync(_HabitHygineDetailAdd, CommandType.StoredProcedure,
@@ -211,7 +211,7 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
                                                                     clConnObj.GetSqlParam("@rHabitHygineDetailId", SqlDbType.BigInt, Convert.ToString(obj.HabitHygineDetailId)),
                                                                     obj.Duration.HasValue  ?
                                                                     clConnObj.GetSqlParam("@rDuration", SqlDbType.Int, Convert.ToString(obj.Duration)): clConnObj.GetSqlParam("@rDuration", SqlDbType.Int, Convert.ToString(DBNull.Value)),
-                                                                    obj.Duration.HasValue ?
+                                                                    obj.DurationId.HasValue ?
                                                                     clConnObj.GetSqlParam("@rDurationUnitId", SqlDbType.Int, Convert.ToString(obj.DurationId)): clConnObj.GetSqlParam("@rDurationUnitId", SqlDbType.Int, Convert.ToString(DBNull.Value)),
                                                                     clConnObj.GetSqlParam("@rRemark", SqlDbType.NVarChar, Convert.ToString(obj.HabitRemark)),
                                                                     clConnObj.GetSqlParam("@rHabitId", SqlDbType.Int, Convert.ToString(obj.HabitId)),
@@ -225,6 +225,7 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
             catch (Exception ex)
             {
                 Log.Error(ex, ex.Message);
+                Result = 0;
             }
             // Callers treat a value above 0 as success.
             return Result;
@@ -365,7 +366,7 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
             try
             {
                 var mapper = new Dictionary<string, string>() { { "Id", "HabitTypeId" }, { "Title", "Habittitle" } };
-                clConnObj.customMapper<HabitHygine>(mapper);
+                clConnObj.customMapper<HabitType>(mapper);
                 var Results = await clConnObj.ExecuteSQLAsync<HabitType>(_Query, CommandType.StoredProcedure,
                                                         clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, Convert.ToString(HabitTypeExaminationObject.OrgId)),
                                                         clConnObj.GetSqlParam("@rCurrentAlphabet", SqlDbType.NVarChar, Convert.ToString(CurrentAlphabet))
@@ -514,6 +515,7 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
             catch (Exception ex)
             {
                 Log.Error(ex, ex.Message);               
+                Result = 0;
             }
             return Result;
         }
