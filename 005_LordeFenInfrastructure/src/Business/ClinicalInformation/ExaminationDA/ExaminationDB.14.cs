@@ -25,7 +25,7 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA{
                   clConnObj.GetSqlParam("@rSourceId", SqlDbType.BigInt, ChiefComplaintData.SourceId.ToString()),
                     clConnObj.GetSqlParam("@rSourceTypeId", SqlDbType.Int, ChiefComplaintData.SourceTypeId.ToString()),
                      clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.Int, ChiefComplaintData.IsObsolete.ToString()),
-                    clConnObj.GetSqlParam("@rRemark", SqlDbType.NVarChar, ChiefComplaintData.Remark.ToString())
+                    clConnObj.GetSqlParam("@rRemark", SqlDbType.NVarChar, ChiefComplaintData.Remark)
                 );
 
                 Result = Convert.ToInt64(retVal);
@@ -55,7 +55,7 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA{
         /// <summary>
         /// Saves each detail row in order under ChiefComplaintId. Only the last row's scalar is
         /// kept, so the result reflects the last save alone. An empty list returns 0. An exception
-        /// stops the loop and returns the last value set, while rows saved before it stay saved.
+        /// stops the loop and returns 0, while rows saved before it stay saved.
         /// </summary>
         public async Task<long> CreateChiefComplaintDetail(List<ChiefComplaints> ChiefComplaintList, long ChiefComplaintId)
         {
@@ -71,9 +71,9 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA{
                       ChiefComplaintSave.Duration.HasValue ?  clConnObj.GetSqlParam("@rDuration", SqlDbType.Int, ChiefComplaintSave.Duration.ToString()) : clConnObj.GetSqlParam("@rDuration", SqlDbType.Int, DBNull.Value.ToString()),
                      ChiefComplaintSave.DurationId.HasValue ? clConnObj.GetSqlParam("@rDurationUnitId", SqlDbType.Int, ChiefComplaintSave.DurationId.ToString()) : clConnObj.GetSqlParam("@rDurationUnitId", SqlDbType.Int, DBNull.Value.ToString()),
                       clConnObj.GetSqlParam("@rRemark", SqlDbType.NVarChar, ChiefComplaintSave.ChiefCompaintDetailRemark),
-                      clConnObj.GetSqlParam("@rChiefComplaintTypeId", SqlDbType.Int, ChiefComplaintId.ToString()),
+                      clConnObj.GetSqlParam("@rChiefComplaintTypeId", SqlDbType.Int, ChiefComplaintSave.ChiefCompalaintMasterId.ToString()),
                      clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.Bit, ChiefComplaintSave.IsObsolete.ToString()),
-                     clConnObj.GetSqlParam("@rCreatedUserId", SqlDbType.Bit, ChiefComplaintSave.CreatedUserId.ToString())
+                     clConnObj.GetSqlParam("@rCreatedUserId", SqlDbType.BigInt, ChiefComplaintSave.CreatedUserId.ToString())
                     );
 
                     Result = Convert.ToInt64(retVal);
@@ -81,6 +81,7 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA{
             } catch (Exception ex)
             {
                 Serilog.Log.Error(ex, ex.Message);
+                Result = 0;
             }
             return Result;
         }
@@ -367,7 +368,7 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA{
                       clConnObj.GetSqlParam("@rExistingDiseaseId", System.Data.SqlDbType.BigInt, ExistingDiseaseId.ToString()),
                       clConnObj.GetSqlParam("@rExistingDiseaseDetailId", System.Data.SqlDbType.BigInt, ExistingDiseaseSave.DetailId.ToString()),
                       ExistingDiseaseSave.Duration.HasValue ? clConnObj.GetSqlParam("@rDuration", System.Data.SqlDbType.Int, ExistingDiseaseSave.Duration.ToString()) : clConnObj.GetSqlParam("@rDuration", System.Data.SqlDbType.Int, DBNull.Value.ToString()),
-                      ExistingDiseaseSave.Duration.HasValue ? clConnObj.GetSqlParam("@rDurationUnitId", System.Data.SqlDbType.Int, ExistingDiseaseSave.DurationId.ToString()) : clConnObj.GetSqlParam("@rDurationUnitId", System.Data.SqlDbType.Int, DBNull.Value.ToString()),
+                      ExistingDiseaseSave.DurationId.HasValue ? clConnObj.GetSqlParam("@rDurationUnitId", System.Data.SqlDbType.Int, ExistingDiseaseSave.DurationId.ToString()) : clConnObj.GetSqlParam("@rDurationUnitId", System.Data.SqlDbType.Int, DBNull.Value.ToString()),
                       clConnObj.GetSqlParam("@rRemark", System.Data.SqlDbType.NVarChar, ExistingDiseaseSave.DieseaseRemark),
                       clConnObj.GetSqlParam("@rDiseaseId", System.Data.SqlDbType.BigInt, ExistingDiseaseSave.DiseaseId.ToString()),
                       clConnObj.GetSqlParam("@rIsObsolete", System.Data.SqlDbType.Bit, ExistingDiseaseSave.IsObsolete.ToString())
@@ -378,6 +379,7 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA{
             catch (Exception ex)
             {
                 Serilog.Log.Error(ex, ex.Message);
+                Result = 0;
             }
             return Result;
         }
