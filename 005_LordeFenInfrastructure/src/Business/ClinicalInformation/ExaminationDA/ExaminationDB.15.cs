@@ -149,7 +149,7 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
                 try
                 {
                
-              IDataReader ExaminationExaminationListData = await clConnObj.getIDataReaderAsync(StrStoredProcedureName, CommandType.StoredProcedure,
+              using IDataReader ExaminationExaminationListData = await clConnObj.getIDataReaderAsync(StrStoredProcedureName, CommandType.StoredProcedure,
                       new SqlParameter[] {
                               clConnObj.GetSqlParam("@rSourceId", SqlDbType.BigInt, examinationId.ToString()),
                               clConnObj.GetSqlParam("@rAreaId", SqlDbType.Int, AreaId.ToString()),
@@ -418,9 +418,6 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
             return StatusCode;
         }
 
-        /// <summary>
-        /// A null Remark makes ToString throw before any database call, so the method returns 0.
-        /// </summary>
         public async Task<long> CreateComplaint(Complaint ComplaintData)
         {
             long StatusCode = 0;
@@ -434,7 +431,7 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
                               clConnObj.GetSqlParam("@rId", SqlDbType.BigInt, ComplaintData.Id.ToString()),
                               clConnObj.GetSqlParam("@rSourceId", SqlDbType.BigInt, ComplaintData.SourceId.ToString()),
                               clConnObj.GetSqlParam("@rSourceTypeId", SqlDbType.Int, ComplaintData.SourceTypeId.ToString()),
-                              clConnObj.GetSqlParam("@rRemark", SqlDbType.NVarChar, ComplaintData.Remark.ToString()),
+                              clConnObj.GetSqlParam("@rRemark", SqlDbType.NVarChar, ComplaintData.Remark),
                     
                       });
                 StatusCode = Convert.ToInt64(statusData);
@@ -471,6 +468,7 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
             {
                 Log.Error(ex, ex.Message);
             }
+            ComplaintData = ListObject.FirstOrDefault();
             return ComplaintData;
         }
 
@@ -698,17 +696,18 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
                   
 
                 };
-                clConnObj.customMapper<ExaminationArea>(CustomMappingClient);
+                clConnObj.customMapper<Disease>(CustomMappingClient);
                 // A null DiseaseName makes ToString throw, and the exception is logged.
                 DiseaseMasterList= (await clConnObj.ExecuteSQLAsync<Disease>(DiseaseMasterStoredProcedureName, CommandType.StoredProcedure,
                         new SqlParameter[] {
-                              clConnObj.GetSqlParam("@rTitle", SqlDbType.BigInt,DiseaseName.ToString()),                           
+                              clConnObj.GetSqlParam("@rTitle", SqlDbType.NVarChar,DiseaseName.ToString()),                           
                           })).ToList();
             }
             catch (Exception ex)
             {
                 Log.Error(ex, ex.Message);
             }
+            DiseaseData = DiseaseMasterList.FirstOrDefault();
             return DiseaseData;
         }
     }
