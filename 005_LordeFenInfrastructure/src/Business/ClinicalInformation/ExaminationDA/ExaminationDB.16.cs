@@ -53,10 +53,10 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
             }
             catch (Exception ex)
             {
-                // Exceptions are logged and not rethrown. The check below then decides the outcome
-                // from whatever Result and StatusHistoryDetail held when the loop stopped, which
-                // may leave some headers already written.
+                // Exceptions are logged and not rethrown. StatusHistoryDetail is cleared so the
+                // check below reports failure, although some headers may already be written.
                 Serilog.Log.Error(ex, ex.Message);
+                StatusHistoryDetail = 0;
             }
             // Both values come from the last loop pass only. An earlier header whose details
             // returned 0 does not change the outcome.
@@ -68,8 +68,8 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
 
         /// <summary>
         /// Inserts each row in DiseasePrescriptionList under the given prescription header and
-        /// returns the scalar from the last insert. It returns 0 for an empty list, or when the
-        /// first call throws before any result is read.
+        /// returns the scalar from the last insert. It returns 0 for an empty list, or when any
+        /// insert throws.
         /// </summary>
         public async Task<long> CreatePrescriptionDetaile(List<DiseasePrescription> DiseasePrescriptionList, long DiseasePrescriptionId)
         {
@@ -97,9 +97,9 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
             }
             catch (Exception ex)
             {
-                // Rows inserted before a failure stay in place; the caller sees the last value
-                // read before the exception.
+                // Rows inserted before a failure stay in place; the caller sees 0.
                 Serilog.Log.Error(ex, ex.Message);
+                Result = 0;
             }
 
             return Result;
@@ -142,9 +142,10 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
             }
             catch (Exception ex)
             {
-                // Logged and swallowed. The decision below uses the values from the last completed
-                // pass.
+                // Logged and swallowed. The detail status is cleared so the decision below reports
+                // failure.
                 Serilog.Log.Error(ex, ex.Message);
+                StatusHistoryDetail = 0;
             }
             // Only the final header's result and its detail status are checked here.
             if (Result > 0 && StatusHistoryDetail > 0)
@@ -154,7 +155,7 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
         }
         /// <summary>
         /// Inserts each test under the given header and returns the last scalar, or 0 for an empty
-        /// list or an early failure. The header id is sent as BigInt.
+        /// list or any failure. The header id is sent as BigInt.
         /// </summary>
         public async Task<long> CreateDiseaseTestDetaile(List<DiseaseTest> DiseaseTestList, long DiseaseTestId)
         {
@@ -177,6 +178,7 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
             catch (Exception ex)
             {
                 Serilog.Log.Error(ex, ex.Message);
+                Result = 0;
             }
 
             return Result;
