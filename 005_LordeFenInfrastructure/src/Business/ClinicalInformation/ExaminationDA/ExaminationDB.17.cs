@@ -44,7 +44,6 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
                          clConnObj.GetSqlParam("@rSetupId",SqlDbType.Int,examinationSearchObject.SetupId.ToString()),
                          clConnObj.GetSqlParam("@rStatusId",SqlDbType.Int,examinationSearchObject.StatusId.ToString()),
                          clConnObj.GetSqlParam("@rLocationId",SqlDbType.Int,examinationSearchObject.LocationId.ToString()),
-                         clConnObj.GetSqlParam("@rLocationId",SqlDbType.Int,examinationSearchObject.LocationId.ToString()),
                          clConnObj.GetSqlParam("@rSectorId",SqlDbType.Int,examinationSearchObject.SectorId.ToString()),
                          clConnObj.GetSqlParam("@rVerticalId",SqlDbType.BigInt,examinationSearchObject.VerticalId.ToString()),
                          clConnObj.GetSqlParam("@rEmployeeStoreLocationId",SqlDbType.Int,examinationSearchObject.EmployeeStoreLocationId.ToString())
