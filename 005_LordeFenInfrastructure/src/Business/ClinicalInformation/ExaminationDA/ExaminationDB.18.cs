@@ -51,7 +51,7 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
                 // Every parameter value is sent as a string, so DepartmentId, ParticipantName and
                 // ParticipantCode must not be null. A null makes ToString throw here, before the
                 // procedure runs, and the method returns whatever the list held on entry.
-                IDataReader result = await clConnObj.getIDataReaderAsync(
+                using IDataReader result = await clConnObj.getIDataReaderAsync(
                     SQLQuery,
                     CommandType.StoredProcedure,
                     new SqlParameter[] {
