@@ -354,7 +354,7 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
                 clConnObj.GetSqlParam("@rCode", SqlDbType.NVarChar, examdata.ParticipantCode),
                 clConnObj.GetSqlParam("@rName", SqlDbType.NVarChar, examdata.ParticipantName),
                 clConnObj.GetSqlParam("@rDesignationId", SqlDbType.BigInt, examdata.DesignationId.ToString()),
-                clConnObj.GetSqlParam("@rMainTypeId", SqlDbType.Int, examdata.ParticipantSourceTypeId.ToString()),
+                clConnObj.GetSqlParam("@rMainTypeId", SqlDbType.Int, examdata.MainTypeId.ToString()),
                 clConnObj.GetSqlParam("@rParticipantSourceTypeId", SqlDbType.Int, examdata.ParticipantSourceTypeId.ToString()),
                 clConnObj.GetSqlParam("@rLocationId", SqlDbType.Int, examdata.LocationId.ToString()),
                 clConnObj.GetSqlParam("@rStoreLocationId", SqlDbType.Int, examdata.StoreLocationId.ToString()),
@@ -591,8 +591,8 @@ clConnObj.GetSqlParam("@rCriteriaGroupId", SqlDbType.Int, CriteriaGroupId.ToStri
             SPName = "[sExamination].[pSetupAreaGroupAllEmployeeExaminationListGet_NEW]";
             try
             {
-                // The reader is never disposed here.
-                IDataReader reader = await clConnObj.getIDataReaderAsync(SPName, CommandType.StoredProcedure, clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, ExamData.OrgId.ToString()));
+                // The reader is disposed when the try block ends, including when a parse throws.
+                using IDataReader reader = await clConnObj.getIDataReaderAsync(SPName, CommandType.StoredProcedure, clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, ExamData.OrgId.ToString()));
                 while (reader.Read())
                 {
                     Area = new ParticipantArea();
