@@ -267,7 +267,7 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
             {
                 var _flag = await clConnObj.getDataSetAsync(_pGetFlag, CommandType.StoredProcedure,
                     clConnObj.GetSqlParam("@rId", SqlDbType.Int, id.ToString()));
-                Result = Convert.ToInt32(_flag);
+                Result = Convert.ToInt32(_flag.Tables[0].Rows[0][0]);
             }
             catch (Exception ex)
             {
