@@ -276,7 +276,7 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
                 ds = await clConnObj.getLongDataSetAsync(sQLCommand, CommandType.StoredProcedure, appSetting.Value.LongCommandTimeOut,
                         clConnObj.GetSqlParam("@rOrgId", System.Data.SqlDbType.Int, ExamData.OrgId.ToString()),
                         clConnObj.GetSqlParam("@rUserId", System.Data.SqlDbType.Int, ExamData.UserId.ToString()),
-                        clConnObj.GetSqlParam("@rColumnNames", System.Data.SqlDbType.SmallInt, ExamData.ColumnName.ToString())
+                        clConnObj.GetSqlParam("@rColumnNames", System.Data.SqlDbType.NVarChar, ExamData.ColumnName.ToString())
                   );
             }
             catch (Exception ex)
@@ -298,7 +298,7 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
                 ds = await clConnObj.getLongDataSetAsync(sQLCommand, CommandType.StoredProcedure, appSetting.Value.LongCommandTimeOut,
                         clConnObj.GetSqlParam("@rOrgId", System.Data.SqlDbType.Int, ExamData.OrgId.ToString()),
                         clConnObj.GetSqlParam("@rUserId", System.Data.SqlDbType.Int, ExamData.UserId.ToString()),
-                        clConnObj.GetSqlParam("@rColumnIds", System.Data.SqlDbType.SmallInt, ExamData.ColumnIds.ToString())
+                        clConnObj.GetSqlParam("@rColumnIds", System.Data.SqlDbType.NVarChar, ExamData.ColumnIds.ToString())
                   );
             }
             catch (Exception ex)
