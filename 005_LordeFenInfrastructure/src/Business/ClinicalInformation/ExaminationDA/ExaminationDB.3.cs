@@ -227,15 +227,15 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
 
             try
             {
-                // Two source columns map to Status, ExaminationId and StatusName, so which value
-                // ends up in Status depends on how the mapper handles duplicate targets.
+                // ExaminationId fills ParentExaminationId and StatusName fills Status, as in
+                // GetNewlyDiagnosedList.
                 var mappings = new Dictionary<string, string>
                 {
                     { "DiagnosisId", "Id" },
                     { "OrganizationDepartmentId", "DepartmentId" },
                     { "DiagnosisRemark", "Diagnosis" },
                     { "RecommendationEnglish", "Recommendation" },
-                    { "ExaminationId", "Status" },
+                    { "ExaminationId", "ParentExaminationId" },
                     { "StatusName", "Status" },
                     { "rowid", "CauseId" },
                     { "IsNewDiabetic", "NewDiabatic" },
