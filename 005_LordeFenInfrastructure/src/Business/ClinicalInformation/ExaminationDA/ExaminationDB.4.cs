@@ -42,17 +42,17 @@ public partial class ExaminationDB
                 examinationSearchObject.StatusId > 0 ? examinationSearchObject.StatusId.ToString() : ""),
             clConnObj.GetSqlParam("@rStoreLocationId", SqlDbType.Int, examinationSearchObject.StoreLocationId.ToString()),
             clConnObj.GetSqlParam("@rFromdate", SqlDbType.DateTime,
-            Convert.ToDateTime(examinationSearchObject.Fromdate).ToString("yyyy/MM/dd")),
+            examinationSearchObject.Fromdate != null ? Convert.ToDateTime(examinationSearchObject.Fromdate).ToString("yyyy/MM/dd") : string.Empty),
             clConnObj.GetSqlParam("@rTodate", SqlDbType.DateTime,
-                Convert.ToDateTime(examinationSearchObject.Todate).ToString("yyyy/MM/dd")),
+                examinationSearchObject.Todate != null ? Convert.ToDateTime(examinationSearchObject.Todate).ToString("yyyy/MM/dd") : string.Empty),
             clConnObj.GetSqlParam("@rHealthIndicatorId", SqlDbType.Int, examinationSearchObject.HealthIndicatorId.ToString()),
             clConnObj.GetSqlParam("@rTag", SqlDbType.Int, examinationSearchObject.Tag.ToString()),
             clConnObj.GetSqlParam("@rEmployeeStoreLocationId", SqlDbType.Int, examinationSearchObject.EmployeeStoreLocationId.ToString()),
             clConnObj.GetSqlParam("@rCompanyId", SqlDbType.VarChar,
                 examinationSearchObject.CompanyId > 0 ? examinationSearchObject.CompanyId.ToString() : string.Empty),
             clConnObj.GetSqlParam("@rEmployeeTypeGroupId", SqlDbType.Int, examinationSearchObject.EmployeeTypeGroupId),
-            clConnObj.GetSqlParam("@rDOJ", SqlDbType.Int,
-            examinationSearchObject.DateOfJoining.ToString("yyyy/MM/dd") != "01/01/0001" ? examinationSearchObject.DateOfJoining.ToString("yyyy/MM/dd") != "01/01/1900" ? examinationSearchObject.DateOfJoining.ToString("yyyy/MM/dd") : string.Empty : string.Empty),
+            clConnObj.GetSqlParam("@rDOJ", SqlDbType.VarChar,
+            examinationSearchObject.DateOfJoining.ToString("yyyy/MM/dd") != "0001/01/01" ? examinationSearchObject.DateOfJoining.ToString("yyyy/MM/dd") != "1900/01/01" ? examinationSearchObject.DateOfJoining.ToString("yyyy/MM/dd") : string.Empty : string.Empty),
             clConnObj.GetSqlParam("@rPageSize", SqlDbType.Int, examinationSearchObject.PageSize),
              clConnObj.GetSqlParam("@rContractorId", SqlDbType.Int, examinationSearchObject.ContractorId)
              );
@@ -103,17 +103,17 @@ public partial class ExaminationDB
                 examinationSearchObject.StatusId > 0 ? examinationSearchObject.StatusId.ToString() : ""),
             clConnObj.GetSqlParam("@rStoreLocationId", SqlDbType.Int, examinationSearchObject.StoreLocationId.ToString()),
             clConnObj.GetSqlParam("@rFromdate", SqlDbType.DateTime,
-            Convert.ToDateTime(examinationSearchObject.Fromdate).ToString("yyyy/MM/dd")),
+            examinationSearchObject.Fromdate != null ? Convert.ToDateTime(examinationSearchObject.Fromdate).ToString("yyyy/MM/dd") : string.Empty),
             clConnObj.GetSqlParam("@rTodate", SqlDbType.DateTime,
-                Convert.ToDateTime(examinationSearchObject.Todate).ToString("yyyy/MM/dd")),
+                examinationSearchObject.Todate != null ? Convert.ToDateTime(examinationSearchObject.Todate).ToString("yyyy/MM/dd") : string.Empty),
             clConnObj.GetSqlParam("@rHealthIndicatorId", SqlDbType.Int, examinationSearchObject.HealthIndicatorId.ToString()),
             clConnObj.GetSqlParam("@rTag", SqlDbType.Int, examinationSearchObject.Tag.ToString()),
             clConnObj.GetSqlParam("@rEmployeeStoreLocationId", SqlDbType.Int, examinationSearchObject.EmployeeStoreLocationId.ToString()),
             clConnObj.GetSqlParam("@rCompanyId", SqlDbType.VarChar,
                 examinationSearchObject.CompanyId > 0 ? examinationSearchObject.CompanyId.ToString() : string.Empty),
             clConnObj.GetSqlParam("@rEmployeeTypeGroupId", SqlDbType.Int, examinationSearchObject.EmployeeTypeGroupId),
-            clConnObj.GetSqlParam("@rDOJ", SqlDbType.Int,
-            examinationSearchObject.DateOfJoining.ToString("yyyy/MM/dd") != "01/01/0001" ? examinationSearchObject.DateOfJoining.ToString("yyyy/MM/dd") != "01/01/1900" ? examinationSearchObject.DateOfJoining.ToString("yyyy/MM/dd") : string.Empty : string.Empty),
+            clConnObj.GetSqlParam("@rDOJ", SqlDbType.VarChar,
+            examinationSearchObject.DateOfJoining.ToString("yyyy/MM/dd") != "0001/01/01" ? examinationSearchObject.DateOfJoining.ToString("yyyy/MM/dd") != "1900/01/01" ? examinationSearchObject.DateOfJoining.ToString("yyyy/MM/dd") : string.Empty : string.Empty),
             clConnObj.GetSqlParam("@SortColumnName", SqlDbType.NVarChar, examinationSearchObject.SortColumnName),
             clConnObj.GetSqlParam("@IsAscendingOrder", SqlDbType.Bit, examinationSearchObject.IsAscendingOrder ? "1" : "0"),
             clConnObj.GetSqlParam("@PageNumber", SqlDbType.Int, examinationSearchObject.PageNumber.ToString()),
@@ -141,8 +141,8 @@ public partial class ExaminationDB
     {
 
         var ExaminationListObject = new DataSet();
-        // Only the procedure name and the declared type of @rDoctorId (BigInt) differ from the
-        // live paged search. An empty string is still sent when DoctorEmployeeId is not positive.
+        // Only the procedure name differs from the live paged search. An empty string is
+        // still sent when DoctorEmployeeId is not positive.
         var DAMethodName = "[sExamination].[pExaminationArchiveSearchListGetWithPagination]";
 
         try
@@ -166,23 +166,23 @@ public partial class ExaminationDB
                 examinationSearchObject.StatusId > 0 ? examinationSearchObject.StatusId.ToString() : ""),
             clConnObj.GetSqlParam("@rStoreLocationId", SqlDbType.Int, examinationSearchObject.StoreLocationId.ToString()),
             clConnObj.GetSqlParam("@rFromdate", SqlDbType.DateTime,
-            Convert.ToDateTime(examinationSearchObject.Fromdate).ToString("yyyy/MM/dd")),
+            examinationSearchObject.Fromdate != null ? Convert.ToDateTime(examinationSearchObject.Fromdate).ToString("yyyy/MM/dd") : string.Empty),
             clConnObj.GetSqlParam("@rTodate", SqlDbType.DateTime,
-                Convert.ToDateTime(examinationSearchObject.Todate).ToString("yyyy/MM/dd")),
+                examinationSearchObject.Todate != null ? Convert.ToDateTime(examinationSearchObject.Todate).ToString("yyyy/MM/dd") : string.Empty),
             clConnObj.GetSqlParam("@rHealthIndicatorId", SqlDbType.Int, examinationSearchObject.HealthIndicatorId.ToString()),
             clConnObj.GetSqlParam("@rTag", SqlDbType.Int, examinationSearchObject.Tag.ToString()),
             clConnObj.GetSqlParam("@rEmployeeStoreLocationId", SqlDbType.Int, examinationSearchObject.EmployeeStoreLocationId.ToString()),
             clConnObj.GetSqlParam("@rCompanyId", SqlDbType.VarChar,
                 examinationSearchObject.CompanyId > 0 ? examinationSearchObject.CompanyId.ToString() : string.Empty),
             clConnObj.GetSqlParam("@rEmployeeTypeGroupId", SqlDbType.Int, examinationSearchObject.EmployeeTypeGroupId),
-            clConnObj.GetSqlParam("@rDOJ", SqlDbType.Int,
-            examinationSearchObject.DateOfJoining.ToString("yyyy/MM/dd") != "01/01/0001" ? examinationSearchObject.DateOfJoining.ToString("yyyy/MM/dd") != "01/01/1900" ? examinationSearchObject.DateOfJoining.ToString("yyyy/MM/dd") : string.Empty : string.Empty),
+            clConnObj.GetSqlParam("@rDOJ", SqlDbType.VarChar,
+            examinationSearchObject.DateOfJoining.ToString("yyyy/MM/dd") != "0001/01/01" ? examinationSearchObject.DateOfJoining.ToString("yyyy/MM/dd") != "1900/01/01" ? examinationSearchObject.DateOfJoining.ToString("yyyy/MM/dd") : string.Empty : string.Empty),
             clConnObj.GetSqlParam("@SortColumnName", SqlDbType.NVarChar, examinationSearchObject.SortColumnName),
             clConnObj.GetSqlParam("@IsAscendingOrder", SqlDbType.Bit, examinationSearchObject.IsAscendingOrder ? "1" : "0"),
             clConnObj.GetSqlParam("@PageNumber", SqlDbType.Int, examinationSearchObject.PageNumber.ToString()),
             clConnObj.GetSqlParam("@PageSize", SqlDbType.Int, examinationSearchObject.PageSize.ToString()),
             clConnObj.GetSqlParam("@GlobalSearch", SqlDbType.NVarChar, examinationSearchObject.GlobalSearch),
-            clConnObj.GetSqlParam("@rDoctorId", SqlDbType.BigInt,
+            clConnObj.GetSqlParam("@rDoctorId", SqlDbType.VarChar,
                 examinationSearchObject.DoctorEmployeeId > 0 ? examinationSearchObject.DoctorEmployeeId.ToString() : "")
             );
         }
@@ -231,18 +231,19 @@ public partial class ExaminationDB
                 !string.IsNullOrEmpty(examinationSearchObject.StatusId) ? examinationSearchObject.StatusId.ToString() : ""),
             clConnObj.GetSqlParam("@rStoreLocationId", SqlDbType.Int, examinationSearchObject.StoreLocationId.ToString()),
             clConnObj.GetSqlParam("@rFromdate", SqlDbType.DateTime,
-            Convert.ToDateTime(examinationSearchObject.Fromdate).ToString("yyyy/MM/dd")),
+            examinationSearchObject.Fromdate != null ? Convert.ToDateTime(examinationSearchObject.Fromdate).ToString("yyyy/MM/dd") : string.Empty),
             clConnObj.GetSqlParam("@rTodate", SqlDbType.DateTime,
-                Convert.ToDateTime(examinationSearchObject.Todate).ToString("yyyy/MM/dd")),
+                examinationSearchObject.Todate != null ? Convert.ToDateTime(examinationSearchObject.Todate).ToString("yyyy/MM/dd") : string.Empty),
             clConnObj.GetSqlParam("@rHealthIndicatorId", SqlDbType.Int, examinationSearchObject.HealthIndicatorId.ToString()),
             clConnObj.GetSqlParam("@rTag", SqlDbType.Int, examinationSearchObject.Tag.ToString()),
             clConnObj.GetSqlParam("@rEmployeeStoreLocationId", SqlDbType.Int, examinationSearchObject.EmployeeStoreLocationId.ToString()),
             clConnObj.GetSqlParam("@rCompanyId", SqlDbType.VarChar,
                 !string.IsNullOrEmpty(examinationSearchObject.CompanyId) ? examinationSearchObject.CompanyId.ToString() : string.Empty),
-            clConnObj.GetSqlParam("@rEmployeeTypeGroupId", SqlDbType.Int, examinationSearchObject.EmployeeTypeGroupId),
+            clConnObj.GetSqlParam("@rEmployeeTypeGroupId", SqlDbType.VarChar,
+                !string.IsNullOrEmpty(examinationSearchObject.EmployeeTypeGroupId) ? examinationSearchObject.EmployeeTypeGroupId.ToString() : string.Empty),
             clConnObj.GetSqlParam("@lPageSize", SqlDbType.Int,examinationSearchObject.PageSize.ToString()),
-            clConnObj.GetSqlParam("@rDOJ", SqlDbType.Int,
-            examinationSearchObject.DateOfJoining.ToString("yyyy/MM/dd") != "01/01/0001" ? examinationSearchObject.DateOfJoining.ToString("yyyy/MM/dd") != "01/01/1900" ? examinationSearchObject.DateOfJoining.ToString("yyyy/MM/dd") : string.Empty : string.Empty)
+            clConnObj.GetSqlParam("@rDOJ", SqlDbType.VarChar,
+            examinationSearchObject.DateOfJoining.ToString("yyyy/MM/dd") != "0001/01/01" ? examinationSearchObject.DateOfJoining.ToString("yyyy/MM/dd") != "1900/01/01" ? examinationSearchObject.DateOfJoining.ToString("yyyy/MM/dd") : string.Empty : string.Empty)
             );
         }
         catch (Exception clClnException)
@@ -267,7 +268,7 @@ public partial class ExaminationDB
 
         try
         {
-            // Unlike the unpaged custom search, this one sends EmployeeTypeGroupId as VarChar,
+            // Like the unpaged custom search, this one sends EmployeeTypeGroupId as VarChar,
             // with an empty string when it is unset. It also sends both @lPageSize and @PageSize
             // from the same PageSize value, so a single setting drives both parameters.
             ExaminationListObject = await clConnObj.getDataSetAsync(DAMethodName, CommandType.StoredProcedure,
@@ -286,9 +287,9 @@ public partial class ExaminationDB
                 !string.IsNullOrEmpty(examinationSearchObject.StatusId) ? examinationSearchObject.StatusId.ToString() : ""),
             clConnObj.GetSqlParam("@rStoreLocationId", SqlDbType.Int, examinationSearchObject.StoreLocationId.ToString()),
             clConnObj.GetSqlParam("@rFromdate", SqlDbType.DateTime,
-            Convert.ToDateTime(examinationSearchObject.Fromdate).ToString("yyyy/MM/dd")),
+            examinationSearchObject.Fromdate != null ? Convert.ToDateTime(examinationSearchObject.Fromdate).ToString("yyyy/MM/dd") : string.Empty),
             clConnObj.GetSqlParam("@rTodate", SqlDbType.DateTime,
-                Convert.ToDateTime(examinationSearchObject.Todate).ToString("yyyy/MM/dd")),
+                examinationSearchObject.Todate != null ? Convert.ToDateTime(examinationSearchObject.Todate).ToString("yyyy/MM/dd") : string.Empty),
             clConnObj.GetSqlParam("@rHealthIndicatorId", SqlDbType.Int, examinationSearchObject.HealthIndicatorId.ToString()),
             clConnObj.GetSqlParam("@rTag", SqlDbType.Int, examinationSearchObject.Tag.ToString()),
             clConnObj.GetSqlParam("@rEmployeeStoreLocationId", SqlDbType.Int, examinationSearchObject.EmployeeStoreLocationId.ToString()),
@@ -297,8 +298,8 @@ public partial class ExaminationDB
             clConnObj.GetSqlParam("@rEmployeeTypeGroupId", SqlDbType.VarChar,
                 !string.IsNullOrEmpty(examinationSearchObject.EmployeeTypeGroupId) ? examinationSearchObject.EmployeeTypeGroupId.ToString() : string.Empty),
             clConnObj.GetSqlParam("@lPageSize", SqlDbType.Int, examinationSearchObject.PageSize.ToString()),
-            clConnObj.GetSqlParam("@rDOJ", SqlDbType.Int,
-            examinationSearchObject.DateOfJoining.ToString("yyyy/MM/dd") != "01/01/0001" ? examinationSearchObject.DateOfJoining.ToString("yyyy/MM/dd") != "01/01/1900" ? examinationSearchObject.DateOfJoining.ToString("yyyy/MM/dd") : string.Empty : string.Empty),
+            clConnObj.GetSqlParam("@rDOJ", SqlDbType.VarChar,
+            examinationSearchObject.DateOfJoining.ToString("yyyy/MM/dd") != "0001/01/01" ? examinationSearchObject.DateOfJoining.ToString("yyyy/MM/dd") != "1900/01/01" ? examinationSearchObject.DateOfJoining.ToString("yyyy/MM/dd") : string.Empty : string.Empty),
             clConnObj.GetSqlParam("@SortColumnName", SqlDbType.NVarChar, examinationSearchObject.SortColumnName),
             clConnObj.GetSqlParam("@IsAscendingOrder", SqlDbType.Bit, examinationSearchObject.IsAscendingOrder ? "1" : "0"),
             clConnObj.GetSqlParam("@PageNumber", SqlDbType.Int, examinationSearchObject.PageNumber.ToString()),
