@@ -264,13 +264,13 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
             {"SetupName","Setup"}
                 };
                 clConnObj.customMapper<Examination>(mapping);
-                // Every parameter is added under the same name @rOrgId, in this order: org,
-                // location, participant, store location.
+                // The parameters are added in this order: org, location, participant, store
+                // location.
                 IEnumerable<Examination> eDataList = await clConnObj.ExecuteSQLAsync<Examination>(strSPName, CommandType.StoredProcedure,
                         clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, PassExaminationData.OrgId.ToString()),
-                        clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, PassExaminationData.LocationId.ToString()),
-                        clConnObj.GetSqlParam("@rOrgId", SqlDbType.BigInt, PassExaminationData.ParticipantSourceId.ToString()),
-                        clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, PassExaminationData.StoreLocationId.ToString())
+                        clConnObj.GetSqlParam("@rLocationId", SqlDbType.Int, PassExaminationData.LocationId.ToString()),
+                        clConnObj.GetSqlParam("@rParticipantSourceId", SqlDbType.BigInt, PassExaminationData.ParticipantSourceId.ToString()),
+                        clConnObj.GetSqlParam("@rStoreLocationId", SqlDbType.Int, PassExaminationData.StoreLocationId.ToString())
                         );
                 ExaminationDataList = eDataList.ToList();
             }
@@ -490,8 +490,8 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
             {
 
 
-                // The scalar result is not read back into StatusCode, so this method returns 0
-                // whether the call succeeds or throws.
+                // The procedure's scalar result becomes the returned code. A failure is logged and
+                // leaves 0.
                 string result = await clConnObj.ExecuteSQLScalarAsync(_ExposureNoiseAdd, CommandType.StoredProcedure,
                    clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, exposureNoiseData.OrgId.ToString()),
                    clConnObj.GetSqlParam("@rId", SqlDbType.BigInt, exposureNoiseData.Id.ToString()),
@@ -502,6 +502,7 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
                    clConnObj.GetSqlParam("@rNoiseIntensityId", SqlDbType.Int, exposureNoiseData.NoiseIntensityId.ToString()),
                    clConnObj.GetSqlParam("@rNoiseLocation", SqlDbType.NVarChar, exposureNoiseData.NoiseLocation)
                 );
+                StatusCode = Convert.ToInt64(result);
 
             }
             catch (Exception ex)
