@@ -270,7 +270,7 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
         public async Task<DiseaseFamily> GetDiseaseFamily(long examinationId)
         {
             DiseaseFamily DiseaseFamilyData = null;
-            string _sp = "sExamination.pDiseaseExistingGet";
+            string _sp = "sExamination.pDiseaseFamilyGet";
             try
             {
                 var result = await clConnObj.ExecuteSQLAsync<DiseaseFamily>(_sp, CommandType.StoredProcedure, new SqlParameter[] {
@@ -347,8 +347,8 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
                     clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, habit.OrgId.ToString()),
                     clConnObj.GetSqlParam("@rId", SqlDbType.BigInt, habit.Id.ToString()),
                     clConnObj.GetSqlParam("@rExaminationId", SqlDbType.BigInt, habit.ExaminationId.ToString()),
-                    clConnObj.GetSqlParam("@rIsAlcolhol", SqlDbType.Int, habit.IsAlcolhol.ToString()),
-                    clConnObj.GetSqlParam("@rAlcoholTypeId", SqlDbType.Bit, habit.AlcoholTypeId.ToString()),
+                    clConnObj.GetSqlParam("@rIsAlcolhol", SqlDbType.Bit, habit.IsAlcolhol.ToString()),
+                    clConnObj.GetSqlParam("@rAlcoholTypeId", SqlDbType.Int, habit.AlcoholTypeId.ToString()),
                     clConnObj.GetSqlParam("@rIsTobaco", SqlDbType.Bit, habit.IsTobaco.ToString()),
                     clConnObj.GetSqlParam("@rIsChewer", SqlDbType.Bit, habit.IsChewer.ToString()),
                     clConnObj.GetSqlParam("@rChewingHabitId", SqlDbType.Int, habit.ChewingHabitId.ToString()),
