@@ -113,7 +113,7 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
                     { "IsWheezing", "Wheezing" },
                     { "IsPainInChest", "PainChest" }
                 };
-                clConnObj.customMapper<Cardiovascular>(columnMapping);
+                clConnObj.customMapper<RespiratorySymptom>(columnMapping);
                 // When the call succeeds, the list is replaced with every row the procedure
                 // returns, in the order the procedure returns them.
                 RespiratoryList = (await clConnObj.ExecuteSQLAsync<RespiratorySymptom>(strpName, System.Data.CommandType.StoredProcedure,
