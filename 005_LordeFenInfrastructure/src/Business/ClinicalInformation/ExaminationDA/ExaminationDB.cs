@@ -74,9 +74,9 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
                 var res = await clConnObj.ExecuteSQLScalarAsync("sExamination.pParticipantAreaAdd", CommandType.StoredProcedure,
                      clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, participantAreaData.OrgId.ToString()),
                 clConnObj.GetSqlParam("@rId", SqlDbType.BigInt, participantAreaData.Id.ToString()),
-                clConnObj.GetSqlParam("@rExaminationId", SqlDbType.BigInt, participantAreaData.OrgId.ToString()),
-                clConnObj.GetSqlParam("@rAreaId", SqlDbType.Int, participantAreaData.ExaminationId.ToString()),
-                clConnObj.GetSqlParam("@rSetupId", SqlDbType.Int, participantAreaData.AreaId.ToString()),
+                clConnObj.GetSqlParam("@rExaminationId", SqlDbType.BigInt, participantAreaData.ExaminationId.ToString()),
+                clConnObj.GetSqlParam("@rAreaId", SqlDbType.Int, participantAreaData.AreaId.ToString()),
+                clConnObj.GetSqlParam("@rSetupId", SqlDbType.Int, participantAreaData.SetupId.ToString()),
                 clConnObj.GetSqlParam("@rIsDone", SqlDbType.Bit, participantAreaData.IsDone.ToString()),
                 clConnObj.GetSqlParam("@rSelected", SqlDbType.Bit, participantAreaData.Selected.ToString())
 
