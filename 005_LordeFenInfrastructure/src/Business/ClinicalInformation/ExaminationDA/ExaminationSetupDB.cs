@@ -673,12 +673,13 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
             }
         }
         /// <summary>
-        /// Saves numeric range rows one call at a time. The result reflects only the last row.
-        /// Earlier rows may have returned something other than "1" and still be saved.
+        /// Saves numeric range rows one call at a time. The result is true only when every row
+        /// returns "1". Rows after one that did not return "1" are still sent.
         /// </summary>
         public async Task<bool> ModifyNumericSetupDetail(List<TestParameterDetail> TestParameterDetailDataList)
         {
             bool ReturnCode = false;
+            bool RowFailed = false;
             try
             {
                 foreach (TestParameterDetail Data in TestParameterDetailDataList)
@@ -707,6 +708,7 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
                     else
                     {
                         ReturnCode = false;
+                        RowFailed = true;
                     }
                 }
             }
@@ -715,15 +717,16 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
                 Serilog.Log.Error(ex, ex.Message);
             }
             // An empty list returns false, because the loop never sets the flag.
-            return ReturnCode;
+            return ReturnCode && !RowFailed;
         }
         /// <summary>
-        /// Saves list-value setup rows one call at a time. As with the numeric save, only the last
-        /// row's "1" decides the returned flag, and an empty list gives false.
+        /// Saves list-value setup rows one call at a time. As with the numeric save, the result is
+        /// true only when every row returns "1", and an empty list gives false.
         /// </summary>
         public async Task<bool> CreateListTestSetupDetail(List<TestParameter> TestParameterDataList)
         {
             bool ReturnCode = false;
+            bool RowFailed = false;
             try
             {
                 foreach (TestParameter Data in TestParameterDataList)
@@ -743,6 +746,7 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
                     else
                     {
                         ReturnCode = false;
+                        RowFailed = true;
                     }
                 }
             }
@@ -751,7 +755,7 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
                 Serilog.Log.Error(ex, ex.Message);
             }
 
-            return ReturnCode;
+            return ReturnCode && !RowFailed;
         }
         /// <summary>
         /// Writes a new OrderIndex for each parameter. Returns the parsed scalar of the last call.
