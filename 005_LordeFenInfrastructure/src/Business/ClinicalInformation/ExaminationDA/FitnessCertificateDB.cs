@@ -55,7 +55,7 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
                             clConnObj.GetSqlParam("@rIssueDate", System.Data.SqlDbType.DateTime, Common.ConvertDateToString(FitnessData.IssueDate)),
                             clConnObj.GetSqlParam("@rDoctorEmployeeId", System.Data.SqlDbType.BigInt,FitnessData.DoctorEmployeeId.ToString()),
                             clConnObj.GetSqlParam("@rResumeDutyFrom", System.Data.SqlDbType.DateTime, Common.ConvertDateToString(FitnessData.ResumeDutyFrom)),  
-                            clConnObj.GetSqlParam("@rRemark", System.Data.SqlDbType.NVarChar,FitnessData.Remark.ToString ()),
+                            clConnObj.GetSqlParam("@rRemark", System.Data.SqlDbType.NVarChar,FitnessData.Remark),
                             clConnObj.GetSqlParam("@rIsFit", System.Data.SqlDbType.Bit, FitnessData.IsFit.ToString ()),
                             clConnObj.GetSqlParam("@rCreatedUserId", System.Data.SqlDbType.BigInt,FitnessData.CreatedUserId.ToString()),
                             clConnObj.GetSqlParam("@rUpdatedUserID", System.Data.SqlDbType.BigInt,FitnessData.UpdatedUserId.ToString()),
