@@ -191,6 +191,7 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
             catch (Exception ex)
             {
                 Log.Error(ex, ex.Message);
+                commonDataOutObj = new CommonDataOut();
             }
             return commonDataOutObj;
         }
