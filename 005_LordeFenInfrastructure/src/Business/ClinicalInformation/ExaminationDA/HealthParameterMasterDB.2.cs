@@ -45,6 +45,7 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
         {
             strConnectionString = _strConnectionString;
             configuration = _configuration;
+            appSetting = Options.Create(_configuration.GetSection("appSettings").Get<AppSettings>() ?? new AppSettings());
         }
         clConn clConnObj { get { return new clConn(strConnectionString); } }
         CircularDB CircularServiceClient { get { return new CircularDB(strConnectionString); } }
@@ -280,6 +281,7 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
             catch (Exception exc)
             {
                 Log.Error(exc, exc.Message);
+                Result = -200;
             }
 
             return Result;
@@ -682,7 +684,7 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
                         clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, orgId.ToString()),
                         clConnObj.GetSqlParam("@rSetupGroupId", SqlDbType.Int, setupGroupId.ToString()),
                         clConnObj.GetSqlParam("@rSetupId", SqlDbType.Int, setupId.ToString()),
-                        clConnObj.GetSqlParam("@rUserId", SqlDbType.BigInt, setupId.ToString()),
+                        clConnObj.GetSqlParam("@rUserId", SqlDbType.BigInt, 0.ToString()),
                         clConnObj.GetSqlParam("@rIsPublished", SqlDbType.Bit, isPublished.ToString()),
                         }));
             }
