@@ -68,6 +68,7 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
 		{
 			strConnectionString = _strConnectionString;
 			configuration = _configuration;
+			appSetting = Options.Create(_configuration.GetSection("appSettings").Get<AppSettings>());
 		}
 
 		/// <summary>
@@ -279,6 +280,7 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
 			catch (Exception ex)
 			{
 				Log.Error(ex, ex.Message);
+				Result = -200;
 			}
 
 			return Result;
@@ -605,7 +607,7 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
 						clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, bulkOperationProcessDetail.OrgId.ToString()),
 						clConnObj.GetSqlParam("@rSetupGroupId", SqlDbType.Int, bulkOperationProcessDetail.SetupGroupId.ToString()),
 						clConnObj.GetSqlParam("@rSetupId", SqlDbType.Int, bulkOperationProcessDetail.SetupId.ToString()),
-						clConnObj.GetSqlParam("@rUserId", SqlDbType.BigInt, bulkOperationProcessDetail.SetupId.ToString()),
+						clConnObj.GetSqlParam("@rUserId", SqlDbType.BigInt, "0"),
 						clConnObj.GetSqlParam("@rIsPublished", SqlDbType.Bit, isPublished.ToString()),
 						clConnObj.GetSqlParam("@rInProgress", SqlDbType.Bit, bulkOperationProcessDetail.InProgress.ToString())));
 			}
