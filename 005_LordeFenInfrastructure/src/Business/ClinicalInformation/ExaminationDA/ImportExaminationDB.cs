@@ -192,8 +192,9 @@ public partial class ImportExaminationDB
         }
         catch (Exception ex)
         {
-            // On failure the error is logged and ErrMessage stays empty.
+            // On failure the error is logged and ErrMessage carries a failure message.
             Log.Error(ex, ex.Message);
+            ErrMessage = "OPD import failed.";
         }
         return ErrMessage;
     }
@@ -228,8 +229,9 @@ public partial class ImportExaminationDB
         }
         catch (Exception ex)
         {
-            // A failure is logged and leaves an empty message.
+            // A failure is logged and leaves a failure message.
             Log.Error(ex, ex.Message);
+            ErrMessage = "OPD validation failed.";
         }
         return ErrMessage;
     }
