@@ -186,7 +186,7 @@ public class LetterIssueDB
 
         // The upload configuration decides which document procedure runs; the null and "Local
         // Drive" branches call the same procedure with the same parameters.
-        if (ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration").ToString() == null)
+        if (ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration")?.ToString() == null)
         {
 
             gridReportCollection = await clConnObj.getDataSetAsync("prc_getLetterIssueDocuments_newNg", CommandType.StoredProcedure,
