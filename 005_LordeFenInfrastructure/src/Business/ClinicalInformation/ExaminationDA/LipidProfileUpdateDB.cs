@@ -90,6 +90,7 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
                     tbl.TableName = "LoadSetupDropDownList";
                     // A DataTable can belong to only one DataSet, which is why it is taken out of
                     // the returned set before being added here.
+                    tbl.DataSet?.Tables.Remove(tbl);
                     dS.Tables.Add(tbl); //add the setup ddl data into the dataset
                 }
                 else if (dDlExaminationId > 0)
