@@ -1302,9 +1302,8 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
 
         private string RemoveAllSpecialCharacters(string str)
         {
-            // Keeps only ASCII letters and digits. A decimal point or minus sign is removed as
-            // well.
-            str = Regex.Replace(str, "[^0-9a-zA-Z]+", string.Empty);
+            // Keeps only ASCII letters, digits and the decimal separator. A minus sign is removed.
+            str = Regex.Replace(str, "[^0-9a-zA-Z.,]+", string.Empty);
             return str;
         }
 
@@ -1663,10 +1662,9 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
                                                 commonDataOut.StatusMessage = "Add Prescription quantity";
                                                 return new Tuple<CommonDataOut, Examination?>(commonDataOut, null);
                                             }
-                                            // Non-alphanumeric characters are stripped from Total,
-                                            // which drops the decimal point. For example, 2.5
-                                            // becomes "25" and then 25, so fractional totals are
-                                            // scaled up. After the <=0 check above the value stays
+                                            // Characters other than letters, digits and the decimal
+                                            // separator are stripped from Total, so 2.5 stays 2.5.
+                                            // After the <=0 check above the value stays
                                             // positive, so the "Total <= 0" branch that follows
                                             // cannot be reached.
                                             PrescriptionDrRow.Total = Convert.ToDecimal(RemoveAllSpecialCharacters(PrescriptionDrRow.Total.ToString()));
@@ -1988,6 +1986,12 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
 
 
                                 }//End of Executive Visit
+                                else
+                                {
+                                    commonDataOut.StatusCode = -1;
+                                    commonDataOut.StatusMessage = "Error while Saving";
+                                    return new Tuple<CommonDataOut, Examination?>(commonDataOut, null);
+                                }
 
                             }//End of General Method Validation
 
@@ -2637,7 +2641,7 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
                        clConnObj.GetSqlParam("@sourcetypeid", SqlDbType.VarChar, sourcetype),
                        clConnObj.GetSqlParam("@readpermission", SqlDbType.Bit, 1, readpermission.ToString()),
                        clConnObj.GetSqlParam("@deletepermission", SqlDbType.Bit, 1, deletepermission.ToString()),
-                       clConnObj.GetSqlParam("@LocationId", SqlDbType.Bit, 1, LocationId.ToString()),
+                       clConnObj.GetSqlParam("@LocationId", SqlDbType.Int, 4, LocationId.ToString()),
                        clConnObj.GetSqlParam("@orgid", SqlDbType.Int, 4, cOrgId.ToString())
                     }
                     );
@@ -2655,7 +2659,7 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
                        clConnObj.GetSqlParam("@sourcetypeid", SqlDbType.VarChar, sourcetype ),
                        clConnObj.GetSqlParam("@readpermission", SqlDbType.Bit, 1, readpermission.ToString()),
                        clConnObj.GetSqlParam("@deletepermission", SqlDbType.Bit, 1, deletepermission.ToString()),
-                       clConnObj.GetSqlParam("@LocationId", SqlDbType.Bit, 1, LocationId.ToString()),
+                       clConnObj.GetSqlParam("@LocationId", SqlDbType.Int, 4, LocationId.ToString()),
                        clConnObj.GetSqlParam("@orgid", SqlDbType.Int, 4, cOrgId.ToString())
                          }
                          );
@@ -2674,7 +2678,7 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
                        clConnObj.GetSqlParam("@sourcetypeid", SqlDbType.VarChar, sourcetype),
                        clConnObj.GetSqlParam("@readpermission", SqlDbType.Bit, 1, readpermission.ToString()),
                        clConnObj.GetSqlParam("@deletepermission", SqlDbType.Bit, 1, deletepermission.ToString()),
-                       clConnObj.GetSqlParam("@LocationId", SqlDbType.Bit, 1, LocationId.ToString()),
+                       clConnObj.GetSqlParam("@LocationId", SqlDbType.Int, 4, LocationId.ToString()),
                        clConnObj.GetSqlParam("@orgid", SqlDbType.Int, 4, cOrgId.ToString())
                              }
                              );
@@ -2694,7 +2698,7 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
                        clConnObj.GetSqlParam("@sourcetypeid", SqlDbType.VarChar, sourcetype),
                        clConnObj.GetSqlParam("@readpermission", SqlDbType.Bit, 1, readpermission.ToString()),
                        clConnObj.GetSqlParam("@deletepermission", SqlDbType.Bit, 1, deletepermission.ToString()),
-                       clConnObj.GetSqlParam("@LocationId", SqlDbType.Bit, 1, LocationId.ToString()),
+                       clConnObj.GetSqlParam("@LocationId", SqlDbType.Int, 4, LocationId.ToString()),
                        clConnObj.GetSqlParam("@orgid", SqlDbType.Int, 4, cOrgId.ToString())
                        }
                     );
@@ -2713,9 +2717,8 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
             try
             {
                 // The three values come from the same setting. Reading it three times costs three
-                // lookups, and a null result throws at ToString before the null comparison is
-                // reached.
-                if (helperObj.GetUserConfigurationValueDirect(orgId, 0, "Utility.UploadConfiguration", 0).ToString() == null)
+                // lookups.
+                if (helperObj.GetUserConfigurationValueDirect(orgId, 0, "Utility.UploadConfiguration", 0)?.ToString() == null)
                 {
                     ds = await clConnObj.getDataSetAsync("prc_deleteDocsById", CommandType.StoredProcedure,
                                  new SqlParameter[]{
