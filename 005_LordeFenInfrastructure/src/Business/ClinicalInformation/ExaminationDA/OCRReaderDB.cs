@@ -164,7 +164,7 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
 
                             foreach (var item in data.Data)
                             {
-                                DataSet dataSet1 = new DataSet();
+                                DataSet dataSet1 = await GetMappingForOCR(exportParameterRequest.RequestID);
                                 DataRow row = dataTable.NewRow();
                                 row["Round"] = dataSet1.Tables[0].Rows[0]["RoundName"].ToString();
                                 var maintypeid = dataSet1.Tables[0].Rows[0]["MainTypeId"].ToString();
@@ -239,7 +239,7 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
 
                             foreach (var item in data.Data)
                             {
-                                DataSet dataSet1 = new DataSet();
+                                DataSet dataSet1 = await GetMappingForOCR(requestID);
                                 DataRow row = dataTable.NewRow();
                                 row["Round"] = dataSet1.Tables[0].Rows[0]["RoundName"].ToString();
                                 var maintypeid = dataSet1.Tables[0].Rows[0]["MainTypeId"].ToString();
