@@ -134,7 +134,7 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
                 clConnObj.GetSqlParam("@rCaseCauseId", SqlDbType.Int, oPDCostWiseReport.CaseCauseId.ToString() != null ? oPDCostWiseReport.CaseCauseId.ToString() : "0"),
                 clConnObj.GetSqlParam("@rDepartmentGroupId", SqlDbType.Int, oPDCostWiseReport.DepartmentGroupId.ToString() != null ? oPDCostWiseReport.DepartmentGroupId.ToString() : "0"),
                 clConnObj.GetSqlParam("@rDepartmentId", SqlDbType.Int, oPDCostWiseReport.DepartmentId.ToString() != null ? oPDCostWiseReport.DepartmentId.ToString() : "0"),
-                clConnObj.GetSqlParam("@rGradeId", SqlDbType.Int, oPDCostWiseReport.GenderId.ToString() != null ? oPDCostWiseReport.GenderId.ToString() : "0"),
+                clConnObj.GetSqlParam("@rGradeId", SqlDbType.Int, oPDCostWiseReport.GradeId.ToString() != null ? oPDCostWiseReport.GradeId.ToString() : "0"),
                 clConnObj.GetSqlParam("@rDesignationId", SqlDbType.Int, oPDCostWiseReport.DesignationId.ToString() != null ? oPDCostWiseReport.DesignationId.ToString() : "0"),
                 clConnObj.GetSqlParam("@rEmployeeTypeId", SqlDbType.Int, oPDCostWiseReport.EmployeeTypeId.ToString() != null ? oPDCostWiseReport.EmployeeTypeId.ToString() : "0"),
                 clConnObj.GetSqlParam("@rCompanyId", SqlDbType.Int, oPDCostWiseReport.CompanyId.ToString() != null ? oPDCostWiseReport.CompanyId.ToString() : "0"),
@@ -175,7 +175,7 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
                 clConnObj.GetSqlParam("@rCaseCauseId", SqlDbType.Int, oPDCostWiseReport.CaseCauseId.ToString() != null ? oPDCostWiseReport.CaseCauseId.ToString() : "0"),
                 clConnObj.GetSqlParam("@rDepartmentGroupId", SqlDbType.Int, oPDCostWiseReport.DepartmentGroupId.ToString() != null ? oPDCostWiseReport.DepartmentGroupId.ToString() : "0"),
                 clConnObj.GetSqlParam("@rDepartmentId", SqlDbType.Int, oPDCostWiseReport.DepartmentId.ToString() != null ? oPDCostWiseReport.DepartmentId.ToString() : "0"),
-                clConnObj.GetSqlParam("@rGradeId", SqlDbType.Int, oPDCostWiseReport.GenderId.ToString() != null ? oPDCostWiseReport.GenderId.ToString() : "0"),
+                clConnObj.GetSqlParam("@rGradeId", SqlDbType.Int, oPDCostWiseReport.GradeId.ToString() != null ? oPDCostWiseReport.GradeId.ToString() : "0"),
                 clConnObj.GetSqlParam("@rDesignationId", SqlDbType.Int, oPDCostWiseReport.DesignationId.ToString() != null ? oPDCostWiseReport.DesignationId.ToString() : "0"),
                 clConnObj.GetSqlParam("@rEmployeeTypeId", SqlDbType.Int, oPDCostWiseReport.EmployeeTypeId.ToString() != null ? oPDCostWiseReport.EmployeeTypeId.ToString() : "0"),
                 clConnObj.GetSqlParam("@rCompanyId", SqlDbType.Int, oPDCostWiseReport.CompanyId.ToString() != null ? oPDCostWiseReport.CompanyId.ToString() : "0"),
@@ -232,9 +232,13 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
             // up by Title. StorelocationId stays 0 when the title is empty or unmatched.
             if (oPDCostWiseReport.hfStoreLocation != null && oPDCostWiseReport.hfStoreLocation != "")
             {
-                String SQL = "select id from sIp.tStoreLocationMaster where Title=@rTitle";
+                String SQL = "select SLM.id from sIp.tStoreLocationMaster SLM" +
+                      "  INNER JOIN sSecurity.tUserLocation UL ON UL.StoreLocationId = SLM.Id" +
+                      " where SLM.Title=@rTitle AND UL.UserId =@rUserId AND SLM.OrgId=@rOrgId";
                 DataTable dt = (await clConnObj.getDataSetAsync(SQL, CommandType.Text,
-                    clConnObj.GetSqlParam("@rTitle", SqlDbType.NVarChar, oPDCostWiseReport.hfStoreLocation))).Tables[0];
+                    clConnObj.GetSqlParam("@rTitle", SqlDbType.NVarChar, oPDCostWiseReport.hfStoreLocation),
+                    clConnObj.GetSqlParam("@rUserId", SqlDbType.BigInt, SessionHelper.SecuritySession.UserProfile.UserId.ToString()),
+                    clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, SessionHelper.SecuritySession.UserProfile.OrgId.ToString()))).Tables[0];
                 // If several locations share a title, the first row returned is used.
                 if (dt.Rows.Count > 0)
                 {
@@ -535,9 +539,10 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
                   "  LEFT JOIN sHrm.tCsrBenefiterMaster AS BM ON BM.Id = EAED.ParticipantSourceId AND EAED.ParticipantSourceTypeId = 1009 " +
                   "  LEFT JOIN sHrm.tCsrBenefiterTypeMaster AS BTM ON BTM.Id = BM.CSRBenefiterTypeId LEFT JOIN sHrm.tEmployeeMaster AS EM2 ON EM2.Id = EFD.EmployeeId " +
                   "  LEFT JOIN sHrm.tEmployeeJobDetail AS EJD ON EM.Id = EJD.EmployeeId left join sHrm.tEmployeeTypeMaster ETP on ETP.id = EJD.EmployeeTypeId" +
-                  "  " + dd + "";
+                  "  where EAED.StoreLocationId = @rStoreLocationId" + dd + "";
 
-                DataTable dt = (await clConnObj.getDataSetAsync(SQL, CommandType.Text)).Tables[0];
+                DataTable dt = (await clConnObj.getDataSetAsync(SQL, CommandType.Text,
+                    clConnObj.GetSqlParam("@rStoreLocationId", SqlDbType.BigInt, StorelocationId.ToString()))).Tables[0];
 
                 return dt;
 
