@@ -30,7 +30,7 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
         }
         /// <summary>
         /// With a positive FunctionId, returns the non-obsolete department groups of that function,
-        /// with no organisation filter and no ordering. Otherwise returns all non-obsolete groups
+        /// within the session organisation, with no ordering. Otherwise returns all non-obsolete groups
         /// of the session organisation, ordered by title. Returns null on failure.
         /// </summary>
         public async Task<List<DDlRoundDropDownList>> FunctionDropDownListChanged(OpdEntity OpdEntityRequest)
@@ -40,13 +40,13 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
                 string getTitle = "";
                 if (OpdEntityRequest.FunctionId > 0)
                 {
-                    // Filtering on FunctionId alone relies on the function id to keep results
-                    // within one organisation.
-                    getTitle ="select Id ,Title, FunctionId from sCommon.tDepartmentGroupMaster where IsObsolete = @rIsObsolete and FunctionId = @rFunctionId";
+                    // Results are filtered on FunctionId and on the session organisation.
+                    getTitle ="select Id ,Title, FunctionId from sCommon.tDepartmentGroupMaster where IsObsolete = @rIsObsolete and FunctionId = @rFunctionId and OrgId = @rOrgId";
                     SqlParameter[] parameters = new SqlParameter[]
                                {
                            clConnObj.GetSqlParam("@rIsObsolete",  SqlDbType.Bit, false.ToString()),
-                           clConnObj.GetSqlParam("@rFunctionId",  SqlDbType.Int,OpdEntityRequest.FunctionId.ToString())
+                           clConnObj.GetSqlParam("@rFunctionId",  SqlDbType.Int,OpdEntityRequest.FunctionId.ToString()),
+                           clConnObj.GetSqlParam("@rOrgId",  SqlDbType.Int , 4, SecuritySession.UserProfile.OrgId.ToString())
                                };
                     return (await clConnObj.ExecuteSQLAsync<DDlRoundDropDownList>(
                                            getTitle, CommandType.Text, parameters)).ToList();
