@@ -29,12 +29,12 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
                 // The procedure returns two result sets: Object1 holds the page rows, Object2
                 // holds the total count. Organisation and store location come from the session
                 // profile, not from the search detail, so callers cannot widen the scope. Every
-                // search field is sent via ToString(), so a null Code or EmployeeName throws here.
+                // search field is sent as a string; a null Code or EmployeeName is sent as empty.
                 var resultFromProcedure = await clConnObj.ExecuteQueryMultipleAsync("[sExamination].[pGetOPDEmployeeListSidebar]",  System.Data.CommandType.StoredProcedure,
                    connectionMap, clConnObj.GetSqlParam("@rPageIndex", System.Data.SqlDbType.Int, searchDetail.PageIndex.ToString()),
                    clConnObj.GetSqlParam("@rOrgId", System.Data.SqlDbType.Int, SecuritySession.UserProfile.OrgId.ToString()),
-                   clConnObj.GetSqlParam("@rEmpCode", System.Data.SqlDbType.VarChar, searchDetail.Code.ToString()),
-                   clConnObj.GetSqlParam("@rEmpName", System.Data.SqlDbType.VarChar, searchDetail.EmployeeName.ToString()),
+                   clConnObj.GetSqlParam("@rEmpCode", System.Data.SqlDbType.VarChar, searchDetail.Code?.ToString() ?? string.Empty),
+                   clConnObj.GetSqlParam("@rEmpName", System.Data.SqlDbType.VarChar, searchDetail.EmployeeName?.ToString() ?? string.Empty),
                    clConnObj.GetSqlParam("@rFromOPDDate", System.Data.SqlDbType.Date, searchDetail.FromOPDDate.ToString()),
                    clConnObj.GetSqlParam("@rToOPDDate", System.Data.SqlDbType.Date, searchDetail.ToOPDDate.ToString()),
                    clConnObj.GetSqlParam("@rStoreLocationId",System.Data.SqlDbType.BigInt,SecuritySession.UserProfile.StoreLocationId.ToString()));
