@@ -426,7 +426,7 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
                      , clConnObj.GetSqlParam("@sourcetypeid", SqlDbType.VarChar, sourcetype)
                      , clConnObj.GetSqlParam("@readpermission", SqlDbType.Bit, 1, readpermission.ToString())
                      , clConnObj.GetSqlParam("@deletepermission", SqlDbType.Bit, 1, deletepermission.ToString())
-                   , clConnObj.GetSqlParam("@LocationId", SqlDbType.Bit, 1, LocationId.ToString())
+                   , clConnObj.GetSqlParam("@LocationId", SqlDbType.Int, 4, LocationId.ToString())
                   , clConnObj.GetSqlParam("@orgid", SqlDbType.Int, 4, cOrgId.ToString()));
 
 
@@ -445,7 +445,7 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
                     , clConnObj.GetSqlParam("@sourcetypeid", SqlDbType.VarChar, sourcetype)
                     , clConnObj.GetSqlParam("@readpermission", SqlDbType.Bit, 1, readpermission.ToString())
                     , clConnObj.GetSqlParam("@deletepermission", SqlDbType.Bit, 1, deletepermission.ToString())
-                 , clConnObj.GetSqlParam("@LocationId", SqlDbType.Bit, 1, LocationId.ToString())
+                 , clConnObj.GetSqlParam("@LocationId", SqlDbType.Int, 4, LocationId.ToString())
                    , clConnObj.GetSqlParam("@orgid", SqlDbType.Int, 4, cOrgId.ToString()));
 
             }
@@ -461,7 +461,7 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
                      , clConnObj.GetSqlParam("@sourcetypeid", SqlDbType.VarChar, sourcetype)
                      , clConnObj.GetSqlParam("@readpermission", SqlDbType.Bit, 1, readpermission.ToString())
                      , clConnObj.GetSqlParam("@deletepermission", SqlDbType.Bit, 1, deletepermission.ToString())
-                    , clConnObj.GetSqlParam("@LocationId", SqlDbType.Bit, 1, LocationId.ToString())
+                    , clConnObj.GetSqlParam("@LocationId", SqlDbType.Int, 4, LocationId.ToString())
                   , clConnObj.GetSqlParam("@orgid", SqlDbType.Int, 4, cOrgId.ToString()));
 
             }
@@ -477,7 +477,7 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
                      , clConnObj.GetSqlParam("@sourcetypeid", SqlDbType.VarChar, sourcetype)
                      , clConnObj.GetSqlParam("@readpermission", SqlDbType.Bit, 1, readpermission.ToString())
                      , clConnObj.GetSqlParam("@deletepermission", SqlDbType.Bit, 1, deletepermission.ToString())
-                    , clConnObj.GetSqlParam("@LocationId", SqlDbType.Bit, 1, LocationId.ToString())
+                    , clConnObj.GetSqlParam("@LocationId", SqlDbType.Int, 4, LocationId.ToString())
                   , clConnObj.GetSqlParam("@orgid", SqlDbType.Int, 4, cOrgId.ToString()));
             }
             return ds;
