@@ -189,7 +189,7 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
                         DateTime d2;
                         DateTime d1 = DateTime.Now;
                         d1 = d1.AddDays(-1);
-                        d2 = Convert.ToDateTime(d1.ToString("dd/MM/yyyy"));
+                        d2 = d1.Date;
                         if (DateTime.ParseExact(GetDateN(datePickerFollowupText), "dd/MM/yyyy", CultureInfo.InvariantCulture) <= d2)
                         {
                             err = "Followup date should be grater than or equal to todays date";
@@ -614,6 +614,18 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
                                     return new Tuple<CommonDataOut, Examination>(commonDataOut, Examination);
                                 }
                             }
+                            else
+                            {
+                                commonDataOut.StatusCode = -1;
+                                commonDataOut.StatusMessage = "Error while Saving";
+                                return new Tuple<CommonDataOut, Examination>(commonDataOut, Examination);
+                            }
+                        }
+                        else
+                        {
+                            commonDataOut.StatusCode = -1;
+                            commonDataOut.StatusMessage = "Error while Saving";
+                            return new Tuple<CommonDataOut, Examination>(commonDataOut, Examination);
                         }
                     }
                     else
