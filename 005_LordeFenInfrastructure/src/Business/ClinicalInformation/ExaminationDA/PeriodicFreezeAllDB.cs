@@ -839,8 +839,8 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
                 if (ds1 != null && ds1.Tables.Count > 0 && ds1.Tables[0].Rows.Count > 0 && 
                      !string.IsNullOrEmpty(ds1.Tables[0].Rows[0]["Emailids"].ToString()))
                 {
-                    // The extra recipients are only added to MailObj. The send call below gets
-                    // ToEmail alone, so MailObj and concatEmail do not affect what is sent.
+                    // The extra recipients are added to concatEmail, which the send call below
+                    // uses as the recipient list.
                     concatEmail = concatEmail + "," + ds1.Tables[0].Rows[0]["Emailids"].ToString();
                 }
                 System.Net.Mail.MailMessage MailObj = new System.Net.Mail.MailMessage(FromMail, concatEmail);
@@ -853,8 +853,7 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
                 }
                 else
                 {
-                    // The default subject is built only on MailObj. The send call is passed the
-                    // original Subject, which may be empty.
+                    // The default subject is built on MailObj, whose subject the send call uses.
                     MailObj.Subject = " EXAMINATION DUE LIST";
 
                     if (!string.IsNullOrEmpty(FrequencyDays))
@@ -870,7 +869,8 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
                     // The send is started on another task and not awaited. The try therefore only
                     // catches failures in starting it, and "1" is reported before delivery is
                     // known.
-                    Task.Factory.StartNew(() => _sendAlertRecipient.SendExternalEmail(Id, ToEmail, FromMail, Subject, mailbody, "", "", "",
+                    string mailSubject = MailObj.Subject;
+                    Task.Factory.StartNew(() => _sendAlertRecipient.SendExternalEmail(Id, concatEmail, FromMail, mailSubject, mailbody, "", "", "",
                                               APIKey, SecretKey, SMTPPort, SMTPServer, SendPassword, false, IsEnable, SendUserName));
                     resultsList.Add("1", "Email Successfully Sent");
                 }
@@ -890,12 +890,11 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
             try
             {
 
-                // @rstrXML is declared as NVarChar of length 200. The XML holds one Data element
-                // per checked employee, so a large selection can make a longer string than that
-                // size.
+                // @rstrXML is declared as NVarChar sized to the XML. The XML holds one Data element
+                // per checked employee.
                 ds = await clConnObj.getDataSetAsync(commandText, CommandType.StoredProcedure,
                 new SqlParameter[] {
-                      clConnObj.GetSqlParam("@rstrXML", SqlDbType.NVarChar, 200, strXML.ToString())  });
+                      clConnObj.GetSqlParam("@rstrXML", SqlDbType.NVarChar, strXML.Length, strXML.ToString())  });
             }
             catch (Exception e)
             {
