@@ -748,7 +748,7 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
             {
                 ds = await clConnObj.getDataSetAsync(strSQL, CommandType.StoredProcedure,
                                 new SqlParameter[] { clConnObj.GetSqlParam("@rstrXML",
-                                                               SqlDbType.NVarChar, 200, strXML.ToString()) });
+                                                               SqlDbType.NVarChar, -1, strXML.ToString()) });
 
             }
             catch (Exception ex)
