@@ -127,12 +127,11 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
                     string result = await clConnObj.ExecuteSQLScalarAsync("[sExamination].[pPrescriptionDetailAdd]", CommandType.StoredProcedure
                     , new SqlParameter[] {
                 clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, obj.OrgId.ToString()),
-                clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, obj.OrgId.ToString()),
                 clConnObj.GetSqlParam("@rPrescriptionId", SqlDbType.BigInt, obj.PrescriptionID.ToString()),
                 clConnObj.GetSqlParam("@rId", SqlDbType.BigInt, obj.PrescriptiondetailId.ToString()),
                 clConnObj.GetSqlParam("@rDosage", SqlDbType.Decimal, obj.Dosage.ToString()),
                 clConnObj.GetSqlParam("@rDuration", SqlDbType.Int, obj.Duration.ToString()),
-                clConnObj.GetSqlParam("@rRemark", SqlDbType.NVarChar, obj.StockItemremark.ToString()),
+                clConnObj.GetSqlParam("@rRemark", SqlDbType.NVarChar, obj.StockItemremark),
                 clConnObj.GetSqlParam("@rTotal", SqlDbType.Decimal, obj.Total.ToString()),
                 clConnObj.GetSqlParam("@rStockitemId", SqlDbType.Int, obj.StockitemId.ToString()),
                 clConnObj.GetSqlParam("@rInstruction", SqlDbType.NVarChar, obj.DrugInstruction.ToString()),
@@ -150,12 +149,11 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
                     string result = await clConnObj.ExecuteSQLScalarAsync("[sExamination].[pPrescriptionDirectDetailAdd]", CommandType.StoredProcedure
                     , new SqlParameter[] {
                 clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, obj.OrgId.ToString()),
-                clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, obj.OrgId.ToString()),
                 clConnObj.GetSqlParam("@rPrescriptionDirectId", SqlDbType.BigInt, obj.PrescriptionID.ToString()),
                 clConnObj.GetSqlParam("@rDosage", SqlDbType.Decimal, obj.Dosage.ToString()),
                 clConnObj.GetSqlParam("@rDuration", SqlDbType.Int, obj.Duration.ToString()),
                 clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.Bit, obj.IsDelete.ToString()),
-                clConnObj.GetSqlParam("@rRemark", SqlDbType.NVarChar, obj.StockItemremark.ToString()),
+                clConnObj.GetSqlParam("@rRemark", SqlDbType.NVarChar, obj.StockItemremark),
                 clConnObj.GetSqlParam("@rTotal", SqlDbType.Decimal, obj.Total.ToString()),
                 clConnObj.GetSqlParam("@rStockitemId", SqlDbType.Int, obj.StockitemId.ToString()),
                 clConnObj.GetSqlParam("@rInstruction", SqlDbType.NVarChar, obj.DrugInstruction.ToString())
