@@ -211,10 +211,9 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
                             { "Remark", "StockItemremark" },
                             {"ItemSubGroupId","SubgroupId" }
                         };
-                // This registers mappings for DrugStockItem while the query below materialises
-                // Prescription, so these column names are not mapped for this call through this
-                // line.
-                clConnObj.customMapper<DrugStockItem>(Properties);
+                // This registers mappings for Prescription, the type the query below
+                // materialises.
+                clConnObj.customMapper<Prescription>(Properties);
                 IEnumerable<Prescription> dataObjects = await clConnObj.ExecuteSQLAsync<Prescription>(_DoctorPrescriptionFavorite, CommandType.StoredProcedure,
                                new SqlParameter[] { clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, Prescriptionobject.OrgId.ToString()),
                                                     clConnObj.GetSqlParam("@rDoctorPrescriptionFavoriteId", SqlDbType.BigInt, Prescriptionobject.PrescriptionFavorateId.ToString()),
@@ -577,11 +576,11 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
                                                       clConnObj.GetSqlParam("@rParticipantSourceTypeId", SqlDbType.Int, PrescriptiondataObject.ParticipantSourceTypeId.ToString()),
                                                    clConnObj.GetSqlParam("@rParticipantSourceId", SqlDbType.BigInt, PrescriptiondataObject.ParticipantSourceId.ToString()),
                                                    clConnObj.GetSqlParam("@rDirectIssuedDate", SqlDbType.DateTime, PrescriptiondataObject.DirectIssuedDate.ToString()),
-                                                    clConnObj.GetSqlParam("@rDoctorEmployeeId", SqlDbType.DateTime, PrescriptiondataObject.DoctorId.ToString()),
-                                                    clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.DateTime, PrescriptiondataObject.IsObsolete.ToString()),
+                                                    clConnObj.GetSqlParam("@rDoctorEmployeeId", SqlDbType.BigInt, PrescriptiondataObject.DoctorId.ToString()),
+                                                    clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.Int, PrescriptiondataObject.IsObsolete.ToString()),
                                                     clConnObj.GetSqlParam("@rDirectIssueCount", SqlDbType.Int, PrescriptiondataObject.DirectIssueCount.ToString()),
                                                     clConnObj.GetSqlParam("@rDirectIssuedCount", SqlDbType.Int, PrescriptiondataObject.DirectIssuedCount.ToString()),
-                                                    clConnObj.GetSqlParam("@rRemark", SqlDbType.NVarChar, PrescriptiondataObject.Remark.ToString()),
+                                                    clConnObj.GetSqlParam("@rRemark", SqlDbType.NVarChar, PrescriptiondataObject.Remark),
                                                     clConnObj.GetSqlParam("@rCreatedUserId", SqlDbType.BigInt, PrescriptiondataObject.CreatedUserId.ToString()),
                                                     clConnObj.GetSqlParam("@rStoreLocationId", SqlDbType.Int, PrescriptiondataObject.StoreLocationId.ToString()),
                                                     });
@@ -753,10 +752,8 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
                                                     clConnObj.GetSqlParam("@rIsDirect", SqlDbType.Bit, true.ToString()),
                                                     clConnObj.GetSqlParam("@rflag", SqlDbType.Int, obj.flag.ToString()),
                                                         });
-                    // This converts res, which is never assigned after its 0 start, not the
-                    // procedure's result, so this branch returns 0 whether the call succeeds or
-                    // fails.
-                    Result = Convert.ToInt64(res);
+                    // The procedure's scalar becomes the returned id; a failed call leaves 0.
+                    Result = Convert.ToInt64(result);
 
                 }
                 catch (Exception ex)
@@ -785,9 +782,8 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
                                                     clConnObj.GetSqlParam("@rStoreLocationId", SqlDbType.Int, obj.StoreLocationId.ToString()),
                                                     clConnObj.GetSqlParam("@rSourceId", SqlDbType.BigInt, obj.SourceId.ToString()),
                                                    }); ;
-                    // This converts Result back to itself, so this branch also returns 0 and the
-                    // scalar in result is not used.
-                    Result = Convert.ToInt64(Result);
+                    // The procedure's scalar becomes the returned id; a failed call leaves 0.
+                    Result = Convert.ToInt64(result);
                 }
                 catch (Exception ex)
                 {
