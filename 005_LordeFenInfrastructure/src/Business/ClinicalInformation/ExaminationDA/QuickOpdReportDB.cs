@@ -68,7 +68,7 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
             // The upload storage setting picks the procedure: null or "Local Drive" use the same
             // one, "Different Drive" uses the outside-drive one, and any other value falls through
             // to the Azure one.
-            if (ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration").ToString() == null)
+            if (ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration") == null)
                 ds = await clConnObj.getDataSetAsync("prc_getDocuments_newopd", CommandType.StoredProcedure, new SqlParameter[]
                         {
                         clConnObj.GetSqlParam("@maintypeid", System.Data.SqlDbType.Int, 4, etyp.ToString()),
