@@ -79,7 +79,7 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.MRODA
             DeathCertificate DeathCertificateObj = null;
             try
             {
-                var result = await clConnObj.getIDataReaderAsync(_GetDeathCertificate, CommandType.StoredProcedure,
+                using var result = await clConnObj.getIDataReaderAsync(_GetDeathCertificate, CommandType.StoredProcedure,
                                 new SqlParameter[]
                                 {
                                     clConnObj.GetSqlParam("@rId", SqlDbType.Int, DeathCertificateData.Id.ToString()),
@@ -132,7 +132,7 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.MRODA
             int Result = 0;
             try
             {
-                var result = await clConnObj.getIDataReaderAsync(_GetDeathCertificate, CommandType.StoredProcedure,
+                using var result = await clConnObj.getIDataReaderAsync(_GetDeathCertificate, CommandType.StoredProcedure,
                                 new SqlParameter[]
                                 {
                                     clConnObj.GetSqlParam("@rId", SqlDbType.Int, DeathCertificateData.Id.ToString()),
@@ -157,7 +157,7 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.MRODA
             List<DeathCertificateSearch> DeathCertificateSearchDataList = new List<DeathCertificateSearch>();
             try
             {
-                var result = await clConnObj.getIDataReaderAsync(_GetDeathCertificate, CommandType.StoredProcedure,
+                using var result = await clConnObj.getIDataReaderAsync(_GetDeathCertificate, CommandType.StoredProcedure,
                                 new SqlParameter[]
                                 {
                                     clConnObj.GetSqlParam("@rStatusId", SqlDbType.Int, DeathCertificateSearchData.StatusId.ToString()),
