@@ -43,8 +43,8 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.MRODA
                                 new SqlParameter[]
                                 {
                                     clConnObj.GetSqlParam("@rRegistrationId", SqlDbType.Int, MROScanUploadData.RegistrationId.ToString()),
-                                    clConnObj.GetSqlParam("@rRemarks", SqlDbType.DateTime, MROScanUploadData.Title.ToString()),
-                                    clConnObj.GetSqlParam("@rPicture", SqlDbType.Time, MROScanUploadData.PictureByte.ToString()),
+                                    clConnObj.GetSqlParam("@rRemarks", SqlDbType.NVarChar, MROScanUploadData.Title.ToString()),
+                                    new SqlParameter("@rPicture", SqlDbType.VarBinary) { Value = MROScanUploadData.PictureByte },
                                     clConnObj.GetSqlParam("@rCreatedUserId", SqlDbType.NVarChar, MROScanUploadData.PictureByte.ToString())
                                 });
                 Result = Convert.ToInt32(result);
