@@ -50,7 +50,7 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.MRODA
             {
                 // Every filter is passed as a string through ToString(), so the conversion to Int
                 // and DateTime is left to GetSqlParam.
-                IDataReader dr = await clConnObj.getIDataReaderAsync(_GetMROSearch, System.Data.CommandType.StoredProcedure, new Microsoft.Data.SqlClient.SqlParameter[]
+                using IDataReader dr = await clConnObj.getIDataReaderAsync(_GetMROSearch, System.Data.CommandType.StoredProcedure, new Microsoft.Data.SqlClient.SqlParameter[]
                 {
                      clConnObj.GetSqlParam("@rServiceChargeTypeId", System.Data.SqlDbType.Int, MROSearchData.ServiceChargeTypeId.ToString()),
                      clConnObj.GetSqlParam("@rPatientId", System.Data.SqlDbType.Int, MROSearchData.PatientId.ToString()),
@@ -100,8 +100,9 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.MRODA
             }
             catch (Exception ex)
             {
-                // Rows read before the failure stay in the list that is returned.
+                // Rows read before the failure are dropped, so a failed read returns an empty list.
                 Log.Error(ex, ex.Message);
+                MROSearchDataList.Clear();
 
             }
 
@@ -122,7 +123,7 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.MRODA
                 Examination ExaminationData = null;
                 // This call runs the same stored procedure as GetMROSearch, but with a different
                 // set of parameters.
-                IDataReader dr = await clConnObj.getIDataReaderAsync(_GetMROSearch, System.Data.CommandType.StoredProcedure, new Microsoft.Data.SqlClient.SqlParameter[]
+                using IDataReader dr = await clConnObj.getIDataReaderAsync(_GetMROSearch, System.Data.CommandType.StoredProcedure, new Microsoft.Data.SqlClient.SqlParameter[]
                 {
                     clConnObj.GetSqlParam("@rParticipantSourceId",System.Data.SqlDbType.BigInt,ParticipantSourceId.ToString()),
                     clConnObj.GetSqlParam("@rOrgId",System.Data.SqlDbType.Int,OrgId.ToString()),
@@ -163,8 +164,9 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.MRODA
             }
             catch (Exception ex)
             {
-                // Rows read before the failure stay in the returned list.
+                // Rows read before the failure are dropped, so a failed read returns an empty list.
                 Log.Error(ex, ex.Message);
+                ExaminationDataList.Clear();
             }
 
             return ExaminationDataList;
@@ -183,7 +185,7 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.MRODA
                 Examination examinationListObj = null;
                 // A missing from or to date is sent as DBNull.Value.ToString(), which is an empty
                 // string, rather than as a typed null.
-                IDataReader dr = await clConnObj.getIDataReaderAsync(query, System.Data.CommandType.StoredProcedure, new Microsoft.Data.SqlClient.SqlParameter[]
+                using IDataReader dr = await clConnObj.getIDataReaderAsync(query, System.Data.CommandType.StoredProcedure, new Microsoft.Data.SqlClient.SqlParameter[]
                 {                    
                     clConnObj.GetSqlParam("@rOrgId", System.Data.SqlDbType.BigInt, examinationSearchObject.OrgId.ToString()),
                     clConnObj.GetSqlParam("@rDepartmentId", System.Data.SqlDbType.Int, examinationSearchObject.DepartmentId.ToString()),
@@ -241,6 +243,7 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.MRODA
             catch (Exception ex)
             {
                 Log.Error(ex, ex.Message);
+                ExaminationListObject.Clear();
             }
             // An empty result becomes null to match the contract above.
             return ExaminationListObject?.Count > 0 ? ExaminationListObject : null;
