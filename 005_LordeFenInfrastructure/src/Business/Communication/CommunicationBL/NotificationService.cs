@@ -276,11 +276,9 @@ namespace LordeFen.Infrastructure.Business.Communication.CommunicationBL
                                 if (string.IsNullOrEmpty(Message))
                                 {
                                     postresponse = await DoPostRequest(JsonText(RegisterUserList[j].DeviceToken), MessageTitle, NotificationList[i].SourceMessage, NotificationList[i].SourceTypeId, NotificationList[i].SourceId, EventId, NotificationList[i].DocumentId, NotificationDetailData);
-                                    // Each per-token post is checked against the whole DeviceToken
-                                    // array, which still has empty slots past j, so a
-                                    // "NotRegistered" result at position 0 maps to DeviceToken[0]
-                                    // whatever token was actually posted.
-                                    Delete_Invalid_Token = Delete_Invalid_Token + GetInvalidToken(DeviceToken, postresponse);
+                                    // Each per-token post is checked against only the token that
+                                    // was posted, so a "NotRegistered" result maps to that token.
+                                    Delete_Invalid_Token = Delete_Invalid_Token + GetInvalidToken(new string[] { DeviceToken[j] }, postresponse);
 
                                 }
                             }
@@ -587,13 +585,12 @@ namespace LordeFen.Infrastructure.Business.Communication.CommunicationBL
                                     msg = msg + "....";
                                 }
                                 alertmessage = "{\"aps\":{\"alert\":\"" + JsonText(msg) + "\",\"badge\":" + ba.ToString() + ",\"EventId\":" + EventId.ToString() + ",\"MessageTitle\":\"" + JsonText(title) + "\",\"SourceTypeId\":" + RegisterUserData.SourceTypeId.ToString() + ",\"SourceId\":" + RegisterUserData.SourceId.ToString() + ",\"DocumentId\":" + DocumentId.ToString() + ",\"Date\":\"" + JsonText(Date) + "\",\"sound\":\"default\"}}";
-                                writer.Write((byte)0x00); //Prepend 0x00  
-                                // The payload length is written as a single byte of the character
-                                // count, so payloads over 255 characters or holding non-ASCII text
-                                // give a wrong length. The title (25) and message (45) trimming
-                                // above keeps the usual payload short.
-                                writer.Write((byte)alertmessage.Length);  //1  
                                 byte[] b1 = System.Text.Encoding.UTF8.GetBytes(alertmessage);
+                                writer.Write((byte)(b1.Length >> 8)); //Prepend high byte
+                                // The payload length is written as two big-endian bytes of the
+                                // UTF-8 byte count. The title (25) and message (45) trimming
+                                // above keeps the usual payload short.
+                                writer.Write((byte)b1.Length);  //1
                                 writer.Write(b1);
                                 writer.Flush();
                                 byte[] array = memoryStream.ToArray();
@@ -855,13 +852,14 @@ namespace LordeFen.Infrastructure.Business.Communication.CommunicationBL
                                 if (System.IO.Directory.Exists(AbsolutePath))
                                 {
                                     var file1 = System.IO.Directory.GetFiles(AbsolutePath);
+                                    FileUrl = string.Empty;
 
                                     foreach (var file in file1)
                                     {
                                         string baseUrl11 = configuration.GetSection("appSettings:AbsolutePath").Value + "//Content//" + OrgId + "//DiagnosisParameterTips//" + CircularId.ToString() + "//" + Path.GetFileName(file);
                                         // FileUrl is only tested for emptiness, to choose
                                         // MessageType 1 (text) or 2 (with files).
-                                        FileUrl = FileUrl  + FileUrl +  baseUrl11 + ",";
+                                        FileUrl = FileUrl + baseUrl11 + ",";
                                     }
                                  }
 
@@ -904,9 +902,8 @@ namespace LordeFen.Infrastructure.Business.Communication.CommunicationBL
                                     throw new Exception("Error in Sending Notification For iOs");
                                 }
                             }
-                            // Returns after the first NotificationList entry that has registered
-                            // devices; later entries are never processed.
-                            return fcmResponse.Success;
+                            // Every NotificationList entry with registered devices is processed;
+                            // a failed send throws above.
                         }
                     }
 
@@ -963,7 +960,7 @@ namespace LordeFen.Infrastructure.Business.Communication.CommunicationBL
                             foreach (var file in file1)
                             {
                                 string baseUrl11 = configuration.GetSection("appSettings:AbsolutePath").Value + "//Content//" + OrgId + "//DiagnosisParameterTips//" + CircularId.ToString() + "//" + Path.GetFileName(file);
-                                FileUrl = FileUrl + FileUrl + baseUrl11 + ",";
+                                FileUrl = FileUrl + baseUrl11 + ",";
                             }
                         }
                     }
@@ -1319,7 +1316,7 @@ namespace LordeFen.Infrastructure.Business.Communication.CommunicationBL
                                         if (string.IsNullOrEmpty(Message))
                                         {
                                             postresponse = await DoPostRequestFCM(DeviceTokenLoop, MessageTitle, NotificationList[i].SourceMessage, EventId, NotificationDetailData, CircularId);
-                                            Delete_Invalid_Token = Delete_Invalid_Token + GetInvalidToken(DeviceToken, postresponse);
+                                            Delete_Invalid_Token = Delete_Invalid_Token + GetInvalidToken(DeviceTokenLoop, postresponse);
 
                                         }
                                     }
@@ -1400,12 +1397,12 @@ namespace LordeFen.Infrastructure.Business.Communication.CommunicationBL
                         }
                         else
                         {
-                            // Each group still posts to the whole result list and not to the group
-                            // members, so devices receive the post once per group.
+                            // Each group posts only to its own members, so every device receives
+                            // the post once.
                             var Lstdupe = RegisterUserListResult.GroupBy(x => x.RowCount);
                             foreach (var item in Lstdupe)
                             {
-                                postresponse = await CommonAndroidNotification(RegisterUserListResult, postresponse, EventId, MessageTitle, Message, NotificationDetailData, CircularId);
+                                postresponse = await CommonAndroidNotification(item.ToList(), postresponse, EventId, MessageTitle, Message, NotificationDetailData, CircularId);
                             }
                         }
                     }
@@ -1502,8 +1499,10 @@ namespace LordeFen.Infrastructure.Business.Communication.CommunicationBL
                     }
 
                 }
-                catch (Exception)
+                catch (Exception exception)
                 {
+                    Serilog.Log.Error(exception.ToString());
+                    throw;
                 }
                 return postresponse;
             }
@@ -1561,7 +1560,7 @@ namespace LordeFen.Infrastructure.Business.Communication.CommunicationBL
                     foreach (var file in file1)
                     {
                         string baseUrl11 = configuration.GetSection("appSettings:AbsolutePath").Value + "//Content//" + OrgId + "//DiagnosisParameterTips//" + CircularId.ToString() + "//" + Path.GetFileName(file);
-                        FileUrl = FileUrl + FileUrl + baseUrl11 + ",";
+                        FileUrl = FileUrl + baseUrl11 + ",";
                     }
                 }
                 WebRequest tRequest = WebRequest.Create("https://fcm.googleapis.com/fcm/send");
