@@ -89,10 +89,10 @@ namespace LordeFen.Infrastructure.Business.Communication.CommunicationDA
             }
 
 
-            // ToList is resolved at run time on the dynamic result, so a change in what
+            // The dynamic result is cast to IEnumerable<AssignTask> at run time, so a change in what
             // ExecuteSQLAsync returns surfaces here only when the method runs, not at compile
             // time.
-            return result.ToList();
+            return ((IEnumerable<AssignTask>)result).ToList();
 
         }
     }
