@@ -9,6 +9,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 
 namespace LordeFen.Infrastructure.Business.Communication.CommunicationDA
@@ -21,6 +22,8 @@ namespace LordeFen.Infrastructure.Business.Communication.CommunicationDA
     public class BlogDB
     {
         private readonly IOptions<ConnectionStrings> strConnectionString;
+        // Holds a Blog map registration together with the query that reads through it.
+        private static readonly SemaphoreSlim _blogMapLock = new SemaphoreSlim(1, 1);
 
         public BlogDB(IOptions<ConnectionStrings> _strConnectionString)
         {
@@ -81,6 +84,9 @@ namespace LordeFen.Infrastructure.Business.Communication.CommunicationDA
                    { "Id", "BlogId" },
                    { "Remark", "BlogRemark" }
                };
+                await _blogMapLock.WaitAsync();
+                try
+                {
                 clConnObj.customMapper<Blog>(Custommapper);
                 rowsAffected = await clConnObj.ExecuteSQLAsync<Blog>(_BlogGet, CommandType.StoredProcedure,
                                    clConnObj.GetSqlParam("@rId", SqlDbType.BigInt, SetupObject.Id.ToString()),
@@ -88,15 +94,20 @@ namespace LordeFen.Infrastructure.Business.Communication.CommunicationDA
                                    clConnObj.GetSqlParam("@rCreatedUserId", SqlDbType.BigInt, SetupObject.CreatedUserId.ToString()),
                                    clConnObj.GetSqlParam("@rTitle", SqlDbType.VarChar, SetupObject.Title),
                                    clConnObj.GetSqlParam("@rIsSearch", SqlDbType.Bit, IsSearch.ToString()));
+                }
+                finally
+                {
+                    _blogMapLock.Release();
+                }
             }
             catch (Exception ex)
             {
                 Log.Error(ex, ex.Message);
                 throw;
             }
-            // rowsAffected is dynamic, so ToList is bound at run time; if the query throws, the
-            // rethrow means this line is never reached with null.
-            return rowsAffected.ToList();
+            // rowsAffected is dynamic, so it is cast to IEnumerable<Blog> before ToList; if the
+            // query throws, the rethrow means this line is never reached with null.
+            return ((IEnumerable<Blog>)rowsAffected).ToList();
         }
         #endregion
 
@@ -146,14 +157,14 @@ namespace LordeFen.Infrastructure.Business.Communication.CommunicationDA
                 Log.Error(ex, ex.Message);
                 throw;
             }
-            return rowsAffected.ToList();
+            return ((IEnumerable<Blog>)rowsAffected).ToList();
         }
         #endregion
 
         #region pBlogActivitiesGet
         /// <summary>
-        /// Lists activity for one user. Only BlogId is remapped onto Id; this replaces the mapping
-        /// set in GetBlogList, so Remark may no longer map from BlogRemark afterwards.
+        /// Lists activity for one user. Only BlogId is remapped onto Id; the map is registered and
+        /// read under the same lock as GetBlogList's, so neither replaces the other mid-query.
         /// </summary>
         public async Task<List<Blog>> GetBlogActivitiesList(Blog SetupObject)
         {
@@ -166,16 +177,24 @@ namespace LordeFen.Infrastructure.Business.Communication.CommunicationDA
                {
                    { "Id", "BlogId" }
                };
+                await _blogMapLock.WaitAsync();
+                try
+                {
                 clConnObj.customMapper<Blog>(Custommapper);
                 rowsAffected = await clConnObj.ExecuteSQLAsync<Blog>(_BlogActivitiesGet, CommandType.StoredProcedure,
                                    clConnObj.GetSqlParam("@rCreatedUserId", SqlDbType.BigInt, SetupObject.CreatedUserId.ToString()));
+                }
+                finally
+                {
+                    _blogMapLock.Release();
+                }
             }
             catch (Exception ex)
             {
                 Log.Error(ex, ex.Message);
                 throw;
             }
-            return rowsAffected.ToList();
+            return ((IEnumerable<Blog>)rowsAffected).ToList();
         }
         #endregion
 
