@@ -104,7 +104,7 @@ namespace LordeFen.Infrastructure.Business.Communication.CommunicationDA
                     #region collect parameters
 
                     DiscussionGroupMemberId = Convert.ToInt64(await clConnObj.ExecuteSQLScalarAsync(_SetupMasterAdd, CommandType.StoredProcedure,
-                                clConnObj.GetSqlParam("@rDiscussionGroupId", SqlDbType.BigInt, local.DiscussionGroupId.ToString()),
+                                clConnObj.GetSqlParam("@rDiscussionGroupId", SqlDbType.BigInt, DiscussionGroupId.ToString()),
                                 clConnObj.GetSqlParam("@rSourceTypeId", SqlDbType.Int, local.SourceTypeId.ToString()),
                                  clConnObj.GetSqlParam("@rSourceId", SqlDbType.BigInt, local.SourceId.ToString()),
                                  clConnObj.GetSqlParam("@rIsDeleted", SqlDbType.Bit, local.IsObsolete.ToString())
@@ -155,9 +155,9 @@ namespace LordeFen.Infrastructure.Business.Communication.CommunicationDA
                 throw;
             }
 
-            // dynObj is dynamic, so ToList is bound at run time. This sits outside the try, so a
-            // failure here is not logged by this method.
-            return dynObj.ToList();
+            // dynObj is dynamic, so it is cast to IEnumerable<Discussion> before ToList. This sits
+            // outside the try, so a failure here is not logged by this method.
+            return ((IEnumerable<Discussion>)dynObj).ToList();
         }
 
         /// <summary>
@@ -184,7 +184,7 @@ namespace LordeFen.Infrastructure.Business.Communication.CommunicationDA
                 throw;
             }
 
-            return dynObj.ToList();
+            return ((IEnumerable<Discussion>)dynObj).ToList();
         }
 
         /// <summary>
@@ -242,9 +242,9 @@ namespace LordeFen.Infrastructure.Business.Communication.CommunicationDA
                 #region get list
 
                 dynObj = await clConnObj.ExecuteSQLAsync<Discussion>(_SetupMasterGet, CommandType.StoredProcedure,
-                       clConnObj.GetSqlParam("@rId", SqlDbType.BigInt, SetupObject.DiscussionGroupId.ToString()),
+                       clConnObj.GetSqlParam("@rId", SqlDbType.BigInt, SetupObject.DiscussionId.ToString()),
                         clConnObj.GetSqlParam("@rDiscussionGroupId", SqlDbType.BigInt, SetupObject.DiscussionGroupId.ToString()),
-                        clConnObj.GetSqlParam("@rSourceId", SqlDbType.BigInt, SetupObject.DiscussionGroupId.ToString()),
+                        clConnObj.GetSqlParam("@rSourceId", SqlDbType.BigInt, SetupObject.SourceId.ToString()),
                         clConnObj.GetSqlParam("@rTitle", SqlDbType.VarChar, SetupObject.Title),
                      clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, SetupObject.OrgId.ToString()),
                      clConnObj.GetSqlParam("@rIsSearch", SqlDbType.Bit, IsSearch.ToString())
@@ -257,7 +257,7 @@ namespace LordeFen.Infrastructure.Business.Communication.CommunicationDA
                 throw;
             }
 
-            return dynObj.ToList();
+            return ((IEnumerable<Discussion>)dynObj).ToList();
         }
 
         /// <summary>
@@ -315,7 +315,7 @@ namespace LordeFen.Infrastructure.Business.Communication.CommunicationDA
                 throw;
             }
 
-            return dynObj.ToList();
+            return ((IEnumerable<Discussion>)dynObj).ToList();
         }
 
         /// <summary>
@@ -340,7 +340,7 @@ namespace LordeFen.Infrastructure.Business.Communication.CommunicationDA
                 throw;
             }
 
-            return dynObj.ToList();
+            return ((IEnumerable<Discussion>)dynObj).ToList();
         }
 
         /// <summary>
@@ -363,7 +363,7 @@ namespace LordeFen.Infrastructure.Business.Communication.CommunicationDA
                 throw;
             }
 
-            return dynObj.ToList();
+            return ((IEnumerable<Discussion>)dynObj).ToList();
         }
         /// <summary>
         /// SetupObject is not read. The procedure runs with no parameters, so the result does not
@@ -396,7 +396,7 @@ namespace LordeFen.Infrastructure.Business.Communication.CommunicationDA
                 throw;
             }
 
-            return dynObj.ToList();
+            return ((IEnumerable<Discussion>)dynObj).ToList();
         }
     }
 }
