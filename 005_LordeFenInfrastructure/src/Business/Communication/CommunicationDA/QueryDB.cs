@@ -108,7 +108,7 @@ namespace LordeFen.Infrastructure.Business.Communication.CommunicationDA
             }
             // The dynamic result is materialised into a list. Callers get a List<Query> even
             // though the helper's return type is resolved at run time.
-            return result.ToList();
+            return ((IEnumerable<Query>)result).ToList();
         }
         #endregion
 
@@ -139,7 +139,7 @@ namespace LordeFen.Infrastructure.Business.Communication.CommunicationDA
                 throw;
             }
             // The list is built after the try block, so a failed call never reaches this line.
-            return result.ToList();
+            return ((IEnumerable<Query>)result).ToList();
         }
 
         /// <summary>
@@ -208,7 +208,7 @@ namespace LordeFen.Infrastructure.Business.Communication.CommunicationDA
                 Log.Error(e, e.Message);
                 throw;
             }
-            return result.ToList();
+            return ((IEnumerable<Query>)result).ToList();
         }
 
         /// <summary>
@@ -270,7 +270,7 @@ namespace LordeFen.Infrastructure.Business.Communication.CommunicationDA
                 Log.Error(e, e.Message);
                 throw;
             }
-            return result.ToList();
+            return ((IEnumerable<Query>)result).ToList();
         }
 
         /// <summary>
@@ -305,7 +305,7 @@ namespace LordeFen.Infrastructure.Business.Communication.CommunicationDA
                 Log.Error(e, e.Message);
                 throw;
             }
-            return result.ToList();
+            return ((IEnumerable<Query>)result).ToList();
         }
 
         /// <summary>
