@@ -461,7 +461,7 @@ namespace LordeFen.Infrastructure.Business.FinancialManagement.AssetManagementDA
                                         clConnObj.GetSqlParam("@rReadPermission",SqlDbType.Bit,readPermission.ToString()),
                                         clConnObj.GetSqlParam("@rDeletePermission",SqlDbType.Bit,deletePermission.ToString()),
                                         clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, SecuritySession.UserProfile.OrgId.ToString()),
-                                        clConnObj.GetSqlParam("@rConfVal", SqlDbType.Bit, processId.ToString()),
+                                        clConnObj.GetSqlParam("@rConfVal", SqlDbType.Int, processId.ToString()),
                                  });
             }
             catch (Exception ex)
