@@ -31,8 +31,8 @@ namespace LordeFen.Infrastructure.Business.FinancialManagement.AssetManagementDA
         }
         /// <summary>
         /// Builds one DepartmentLocation from two calls: the first fills the department fields and
-        /// the selected location, the second the available locations. Only the first row of each
-        /// result set is read, so at most one selected and one available location are returned.
+        /// the selected locations, the second the available locations. Department fields come from
+        /// the first row; every row of each result set adds a location.
         /// </summary>
         public async Task<DepartmentLocation> GetAllAvailableLocationDetailsForDept(int orgId, string Code)
         {
@@ -58,11 +58,14 @@ namespace LordeFen.Infrastructure.Business.FinancialManagement.AssetManagementDA
                     DepartmentLocationFormat.DepartmentCode = Data.Tables[0].Rows[0]["DeptCode"].ToString();
                     DepartmentLocationFormat.DepartmentName = Data.Tables[0].Rows[0]["DeptName"].ToString();
 
-                    Location selectedLocation = new Location();
-                    selectedLocation.Id = Convert.ToInt32(Data.Tables[0].Rows[0]["LocationId"].ToString());
-                    selectedLocation.Code = Data.Tables[0].Rows[0]["LocationCode"].ToString();
-                    selectedLocation.Title = Data.Tables[0].Rows[0]["LocationTitle"].ToString();
-                    DepartmentLocationFormat.SelectedLocations.Add(selectedLocation);
+                    foreach (DataRow row in Data.Tables[0].Rows)
+                    {
+                        Location selectedLocation = new Location();
+                        selectedLocation.Id = Convert.ToInt32(row["LocationId"].ToString());
+                        selectedLocation.Code = row["LocationCode"].ToString();
+                        selectedLocation.Title = row["LocationTitle"].ToString();
+                        DepartmentLocationFormat.SelectedLocations.Add(selectedLocation);
+                    }
                 }
 
                 Data = await clConnObj.getDataSetAsync("[sAssetManagement].[pLocationIdsForDeptGet]", CommandType.StoredProcedure, new SqlParameter[] {
@@ -71,16 +74,19 @@ namespace LordeFen.Infrastructure.Business.FinancialManagement.AssetManagementDA
                         });
                 if (Data != null && Data.Tables.Count > 0 && Data.Tables[0] != null && Data.Tables[0].Rows.Count > 0)
                 {
-                    Location availableLocation = new Location();
+                    foreach (DataRow row in Data.Tables[0].Rows)
+                    {
+                        Location availableLocation = new Location();
 
-                    availableLocation.Id = Convert.ToInt32(Data.Tables[0].Rows[0]["LocationId"].ToString());
-                    availableLocation.Code = Data.Tables[0].Rows[0]["LocationCode"].ToString();
-                    availableLocation.Title = Data.Tables[0].Rows[0]["LocationTitle"].ToString();
-                    // Overwrites the department name taken from the first call whenever the second
-                    // call returns a row.
-                    DepartmentLocationFormat.DepartmentName = Data.Tables[0].Rows[0]["DeptName"].ToString();
-                    // Keyed by location id; Dictionary.Add throws if the same id is added twice.
-                    DepartmentLocationFormat.AvailableLocations.Add(availableLocation.Id, availableLocation);
+                        availableLocation.Id = Convert.ToInt32(row["LocationId"].ToString());
+                        availableLocation.Code = row["LocationCode"].ToString();
+                        availableLocation.Title = row["LocationTitle"].ToString();
+                        // Overwrites the department name taken from the first call whenever the second
+                        // call returns a row.
+                        DepartmentLocationFormat.DepartmentName = row["DeptName"].ToString();
+                        // Keyed by location id; Dictionary.Add throws if the same id is added twice.
+                        DepartmentLocationFormat.AvailableLocations.Add(availableLocation.Id, availableLocation);
+                    }
                 }
             }
 
