@@ -234,7 +234,7 @@ namespace LordeFen.Infrastructure.Business.FinancialManagement.TaxDA
                         clConnObj.GetSqlParam("@rId", SqlDbType.Int, taxRateData.Id.ToString()),
                         clConnObj.GetSqlParam("@rAssesseeId", SqlDbType.Int, taxRateData.AssesseeId.ToString()),
                         clConnObj.GetSqlParam("@rTdsExpenseCode", SqlDbType.VarChar, String.IsNullOrEmpty(taxRateData.ExpenseMasterData.Code)?String.Empty:taxRateData.ExpenseMasterData.Code),
-                        clConnObj.GetSqlParam("@rTdsExpenseId", SqlDbType.Int, taxRateData.AssesseeId.ToString()),
+                        clConnObj.GetSqlParam("@rTdsExpenseId", SqlDbType.Int, taxRateData.ExpenseMasterData.Id.ToString()),
                         clConnObj.GetSqlParam("@rEffectiveFromDate", SqlDbType.DateTime, taxRateData.EffectiveFromDateTime == DateTime.MinValue ? DateTime.Parse("1900/1/1").ToString() : taxRateData.EffectiveFromDateTime.ToString()),
                         });
                 // Object1 matches the name given in this method's MapItem. Fields are bound at run
