@@ -133,14 +133,14 @@ namespace LordeFen.Infrastructure.Business.FrontOffice.AppointmentDA
         }
 
         /// <summary>
-        /// Builds the XML consumed by SaveTemplateResult. On failure the partial string without the
-        /// closing tag is returned, which is not well-formed.
+        /// Builds the XML consumed by SaveTemplateResult. On failure an empty string is returned,
+        /// so nothing is saved.
         /// </summary>
         public async Task<string> GetXMLData(TestRequest testRequest, int CommandTimeOut)
         {
             long id = 0;
-            // TestValue is declared outside the loop and not reset per row, so a row with none of
-            // the three input types visible repeats the previous row's value.
+            // TestValue is reset for each row, so a row with none of the three input types visible
+            // gets an empty value.
             string TestValue = string.Empty;
             string strRemark = string.Empty;
             StringBuilder strBuilder = new StringBuilder();
@@ -157,10 +157,11 @@ namespace LordeFen.Infrastructure.Business.FrontOffice.AppointmentDA
                         string TxtValue = x.TestResult;
                         int TestSpecificationId = x.TestSpecificationId;
                         string strRequestRemark = string.Empty;
+                        TestValue = string.Empty;
                         // When more than one input type is visible, the later check wins: dropdown
                         // over text, text over numeric.
                         if (x.IsNumericTextBoxVisible)
-                        { TestValue = Numericval.ToString(); }
+                        { TestValue = Numericval ?? string.Empty; }
 
                         if (x.IsTextResultTextBoxVisible)
                         { TestValue = TxtValue ?? string.Empty; }
@@ -194,6 +195,7 @@ namespace LordeFen.Infrastructure.Business.FrontOffice.AppointmentDA
             catch (Exception ex)
             {
                 Log.Error(ex, ex.Message);
+                return string.Empty;
             }
             return strBuilder.ToString();
         }
