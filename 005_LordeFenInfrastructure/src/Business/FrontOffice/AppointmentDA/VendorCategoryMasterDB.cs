@@ -167,9 +167,12 @@ namespace LordeFen.Infrastructure.Business.FrontOffice.AppointmentDA
                         clConnObj.GetSqlParam("@rOrgId",SqlDbType.SmallInt,SecuritySession.UserProfile.OrgId.ToString())
                     })).FirstOrDefault();
 
-                // When no doctor row matches, FirstOrDefault gives null and this assignment throws
-                // NullReferenceException.
-                VisitingDoctorDataList.VisitingDoctorList = await GetotherStockDetail(VisitingDoctor);
+                // When no doctor row matches, FirstOrDefault gives null and null is returned
+                // without reading details.
+                if (VisitingDoctorDataList != null)
+                {
+                    VisitingDoctorDataList.VisitingDoctorList = await GetotherStockDetail(VisitingDoctor);
+                }
             }
             catch (Exception ex)
             {
