@@ -129,12 +129,12 @@ namespace LordeFen.Infrastructure.Business.FrontOffice.AppointmentDA
         /// <returns></returns>
         public async Task<List<CommonIDTitle<long,string>>> CreateEmployeeFamilyDetails(int orgId,long employeeId, List<EmployeeFamilyDetails> employeeFamilyDetailsDataList)
         {
+            List<CommonIDTitle<long, string>> Outlist = new List<CommonIDTitle<long, string>>();
             try
             {
-                List<CommonIDTitle<long, string>> Outlist = new List<CommonIDTitle<long, string>>();
                 // Each family member is saved with its own procedure call, with no shared
-                // transaction. If the fourth call fails, the first three stay saved, and the catch
-                // returns an empty list rather than the ids already written.
+                // transaction. If the fourth call fails, the first three stay saved, and the method
+                // returns the ids already written.
                 foreach (EmployeeFamilyDetails EmployeeFamilyData in employeeFamilyDetailsDataList)
                 {
                     CommonIDTitle<long, string> dependant = new CommonIDTitle<long, string>
@@ -169,7 +169,7 @@ namespace LordeFen.Infrastructure.Business.FrontOffice.AppointmentDA
             }
 
             // An empty input list also returns an empty list, without any database call.
-            return new List<CommonIDTitle<long, string>>();
+            return Outlist;
         }
 
         /// <summary>
