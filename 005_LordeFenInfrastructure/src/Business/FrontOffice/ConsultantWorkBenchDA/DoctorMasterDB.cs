@@ -140,7 +140,7 @@ namespace LordeFen.Infrastructure.Business.FrontOffice.ConsultantWorkBenchDA
 
                     #region Parameters List
                     clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, DoctorData.OrgId.ToString()),
-                    clConnObj.GetSqlParam("@rDepartmentId", SqlDbType.Int, DoctorData.MedicalregistrationNo),
+                    clConnObj.GetSqlParam("@rDepartmentId", SqlDbType.Int, "0"),
                     clConnObj.GetSqlParam("@rSpecialityId", SqlDbType.Int, "0"),
                     clConnObj.GetSqlParam("@rIsSearch", SqlDbType.Bit, "True"),
                     clConnObj.GetSqlParam("@rDoctorName", SqlDbType.VarChar, DoctorData.DoctorName),
