@@ -471,7 +471,7 @@ namespace LordeFen.Infrastructure.Business.FrontOffice.ConsultantWorkBenchDA
                     #region Parameters List
                     clConnObj.GetSqlParam("@rStartTime", SqlDbType.Time, DoctorClinicHourData.StartTime.ToString()),
                     clConnObj.GetSqlParam("@rEndTime", SqlDbType.Time, DoctorClinicHourData.EndTime.ToString()),
-                    clConnObj.GetSqlParam("@rCreatedUserId", SqlDbType.BigInt, DoctorClinicHourData.CreatedDate.ToString()),
+                    clConnObj.GetSqlParam("@rCreatedUserId", SqlDbType.BigInt, DoctorClinicHourData.CreatedBy.ToString()),
                     clConnObj.GetSqlParam("@rDayId", SqlDbType.BigInt, DoctorClinicHourData.DayId.ToString()),
                     clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, DoctorClinicHourData.OrgId.ToString()),
                     clConnObj.GetSqlParam("@rDoctorHourTypeId", SqlDbType.Int, DoctorClinicHourData.DoctorHourTypeId.ToString()),
