@@ -105,14 +105,14 @@ namespace LordeFen.Infrastructure.Business.Hrm.EmployeeDA
                 foreach (var rows in CsrBenefiterTypeMasterRows)
                 {
                     CsrBenefiterTypeMasterDataObject = new CsrBenefiterTypeMaster();
-                    // Each row is re-parsed through strings. A row whose Code, Title or OtherLabel
+                    // Each row is re-parsed through strings. A row whose Code or Title
                     // is null throws, and the whole result is lost to the catch.
                     CsrBenefiterTypeMasterDataObject.Id = int.Parse(rows.Id.ToString());                    
                     CsrBenefiterTypeMasterDataObject.Code = rows.Code.ToString();
                     CsrBenefiterTypeMasterDataObject.Title = rows.Title.ToString();
                     CsrBenefiterTypeMasterDataObject.IsObsolete = bool.Parse(rows.IsObsolete.ToString());
                     CsrBenefiterTypeMasterDataObject.IndividualWithUID = bool.Parse(rows.IndividualWithUID.ToString());
-                    CsrBenefiterTypeMasterDataObject.OtherLabel = rows.OtherLabel.ToString();
+                    CsrBenefiterTypeMasterDataObject.OtherLabel = rows.OtherLabel?.ToString();
                     // An empty string leaves Subloacation at its default. Any non-empty value must
                     // be an integer, or Convert throws.
                     if( rows.Subloacation.ToString() != "")
