@@ -37,8 +37,7 @@ namespace LordeFen.Infrastructure.Business.Hrm.EmployeeDA
 
         #region Patient Master
         /// <summary>
-        /// The result is always 1, whether the procedure succeeds or throws; a caller cannot tell
-        /// failure from success through this value.
+        /// The result is 1 when the procedure succeeds and 0 when it throws.
         /// </summary>
         public async Task<int> ImportEmployee(int orgId, long UserId, string XmlString, int locationId)
         {
@@ -57,6 +56,7 @@ namespace LordeFen.Infrastructure.Business.Hrm.EmployeeDA
             catch (Exception ex)
             {
                 Log.Error(ex, ex.Message);
+                Result = 0;
             }
             return Result;
         }
