@@ -58,9 +58,9 @@ namespace LordeFen.Infrastructure.Business.Hrm.EmployeeDA
 			}
 			catch (Exception ex)
 			{
-				// Errors are logged and swallowed, so the caller gets no sign that any row failed.
+				// Errors are logged and passed on, so the caller sees that a row failed.
 				Log.Error(ex, ex.Message);
-				return;
+				throw;
 			}
 
 		}
