@@ -155,11 +155,11 @@ namespace LordeFen.Infrastructure.Business.Hrm.EmployeeDA
 
                 if (_dataSet != null)
                 {
-                    if (_dataSet.Tables.Count > 0)
+                    if (_dataSet.Tables.Count > 0 && _dataSet.Tables[0].Rows.Count > 0)
                     {
 
-                        // Reads only the first row and assumes one exists; an empty first table
-                        // throws here and is rethrown.
+                        // Reads only the first row; an empty first table leaves the object
+                        // empty.
                         TrainingTypeMaster.Id = Convert.ToInt32(_dataSet.Tables[0].Rows[0]["Id"]);
                         TrainingTypeMaster.Code = Convert.ToString(_dataSet.Tables[0].Rows[0]["Code"]);
                         TrainingTypeMaster.Title = Convert.ToString(_dataSet.Tables[0].Rows[0]["Title"]);
