@@ -119,7 +119,7 @@ namespace LordeFen.Infrastructure.Business.Hrm.EmployeeDA
                   clConnObj.GetSqlParam("@rCreatedUserId", SqlDbType.BigInt, visitingDoctorAppointmentSchedulingEntity.CreatedUserId.ToString()),
                    clConnObj.GetSqlParam("@rReferSourceId", SqlDbType.BigInt, visitingDoctorAppointmentSchedulingEntity.ReferSourceId.ToString()),
                      clConnObj.GetSqlParam("@rReferSourceTypeId", SqlDbType.BigInt, visitingDoctorAppointmentSchedulingEntity.ReferSourceTypeId.ToString()),
-                     clConnObj.GetSqlParam("@rOtherName", SqlDbType.NVarChar, visitingDoctorAppointmentSchedulingEntity.OtherName.ToString()),
+                     clConnObj.GetSqlParam("@rOtherName", SqlDbType.NVarChar, visitingDoctorAppointmentSchedulingEntity.OtherName?.ToString() ?? ""),
                     clConnObj.GetSqlParam("@rStoreLocationId", SqlDbType.Int, visitingDoctorAppointmentSchedulingEntity.StoreLocationId.ToString()),
                     clConnObj.GetSqlParam("@rDoctorId", SqlDbType.BigInt, visitingDoctorAppointmentSchedulingEntity.DoctorId.ToString()),
                      clConnObj.GetSqlParam("@rSetupId", SqlDbType.Int, visitingDoctorAppointmentSchedulingEntity.SetupId.ToString())));
@@ -142,7 +142,7 @@ namespace LordeFen.Infrastructure.Business.Hrm.EmployeeDA
                     clConnObj.GetSqlParam("@rStoreLocationId", SqlDbType.Int, visitingDoctorAppointmentSchedulingEntity.StoreLocationId.ToString()),
                      clConnObj.GetSqlParam("@rDoctorId", SqlDbType.Int, visitingDoctorAppointmentSchedulingEntity.DoctorId.ToString()),
                          clConnObj.GetSqlParam("@rSetupId", SqlDbType.Int, visitingDoctorAppointmentSchedulingEntity.SetupId.ToString()),
-                         clConnObj.GetSqlParam("@rOtherName", SqlDbType.NVarChar, visitingDoctorAppointmentSchedulingEntity.OtherName.ToString())
+                         clConnObj.GetSqlParam("@rOtherName", SqlDbType.NVarChar, visitingDoctorAppointmentSchedulingEntity.OtherName?.ToString() ?? "")
                 ));
                 }
             }
