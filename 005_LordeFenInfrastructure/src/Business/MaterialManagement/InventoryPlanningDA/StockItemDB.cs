@@ -89,7 +89,7 @@ public class StockItemDB
                 // The organisation always comes from the signed-in user's session, not from the
                 // item, so items for another organisation cannot be created here. The location
                 // also comes from the session, while the store location comes from the item. The
-                // item's IsDangerousDrug value is sent both as @rIsDrug and as @rIsDangerousDrug.
+                // item's IsDrugdetail value is sent as @rIsDrug and IsDangerousDrug as @rIsDangerousDrug.
                 StatusCode = Convert.ToInt64(await clConnObj.ExecuteSQLScalarAsync(_StockItemMasterAdd, CommandType.StoredProcedure, new SqlParameter[]
 
                 {
@@ -130,7 +130,7 @@ public class StockItemDB
 
                     clConnObj.GetSqlParam("@rDrugRemark", SqlDbType.NVarChar, Common.CheckNullString(StockItemMasterObject.DrugRemark)),
 
-                    clConnObj.GetSqlParam("@rIsDrug", SqlDbType.Bit, Common.CheckNullString(StockItemMasterObject.IsDangerousDrug)),
+                    clConnObj.GetSqlParam("@rIsDrug", SqlDbType.Bit, Common.CheckNullString(StockItemMasterObject.IsDrugdetail)),
 
                     clConnObj.GetSqlParam("@rIsBlockedForIssue", SqlDbType.Bit, Common.CheckNullString(StockItemMasterObject.IsBlockedForIssue)),
 
