@@ -319,9 +319,9 @@ namespace LordeFen.Infrastructure.Business.MaterialManagement.PharmacyDA
             try
             {
 
-                long ExaminationIdStatic = 0;
-                // When examinationid is positive, ExaminationIdStatic stays 0, so SourceId is set
-                // to 0 and not to the passed id.
+                long ExaminationIdStatic = examinationid;
+                // When examinationid is positive, ExaminationIdStatic keeps it, so SourceId is set
+                // to the passed id.
                 if (examinationid <= 0)
                 {
                     // If creating the examination fails, the helper logs and returns 0, and the
