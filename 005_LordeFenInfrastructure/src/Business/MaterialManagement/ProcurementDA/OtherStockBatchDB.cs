@@ -470,10 +470,8 @@ namespace LordeFen.Infrastructure.Business.MaterialManagement.ProcurementDA
                                     // error, even though no discard was tried.
                                     if (StatusCode == 1)
                                     {
-                                        // Item2 is false on this success path as well. Callers
-                                        // have to read the message or Item3 (1) to tell success
-                                        // from failure.
-                                        return new Tuple<object, bool, int>("Issue Returned and Discarded Successfully", false, StatusCode);
+                                        // Item2 is true on this success path, and Item3 is 1.
+                                        return new Tuple<object, bool, int>("Issue Returned and Discarded Successfully", true, StatusCode);
                                     }
                                     
                                         return new Tuple<object, bool, int>("Issue Returned Successfully <br/>Error in stock discard", false, StatusCode);
