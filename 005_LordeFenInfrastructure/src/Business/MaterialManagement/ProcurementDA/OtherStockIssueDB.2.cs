@@ -216,9 +216,9 @@ namespace LordeFen.Infrastructure.Business.MaterialManagement.ProcurementDA
                 if (stockissuereturn.FirstAidId == 1)
                 {
 
-                    // This first query sets Batch_Query to a quantity-only SELECT. If the check
-                    // below fails, the same text runs again further down, so "Table1" then holds
-                    // quantities instead of batch Id and Number.
+                    // This first query sets Batch_Query to a quantity-only SELECT. The check
+                    // below then replaces it with a batch Id and Number query, so "Table1"
+                    // holds batches either way.
                     Batch_Query = "Select  isnull(OTSB.AvailableQuantity,0) as 'Number'  from sProcurement.tStockBatch SB" +
                    "   INNER JOIN sProcurement.tOtherStockBatch OTSB ON SB.Id=OTSB.StockBatchID" +
                     "   where SB.StockItemId =@rStockItemId AND SB.OrgId=@rOrgId" +
@@ -232,7 +232,7 @@ namespace LordeFen.Infrastructure.Business.MaterialManagement.ProcurementDA
                      });
 
                     // Only row 0 is checked. With several batches, the first batch's quantity
-                    // decides whether the Id and Number list is used.
+                    // decides whether all batches or only those with stock above zero are listed.
                     if (DS_Batch.Tables[0].Rows.Count > 0 && decimal.Parse(DS_Batch.Tables[0].Rows[0]["Number"].ToString()) > 0)
                     {
                         Batch_Query = "Select OTSB.Id,SB.Number from sProcurement.tStockBatch SB" +
@@ -241,6 +241,15 @@ namespace LordeFen.Infrastructure.Business.MaterialManagement.ProcurementDA
                       " AND SB.OrgId=@rOrgId" +
                       " AND OTSB.OtherLocationSourceId=@rOtherLocationSourceId " +
                       " ANd OtherLocationsourcetypeid=" + (int)SourceType.FirstAidStore + " " + _Where + "";
+                    }
+                    else
+                    {
+                        Batch_Query = "Select OTSB.Id,SB.Number from sProcurement.tStockBatch SB" +
+                            "  INNER JOIN sProcurement.tOtherStockBatch OTSB ON SB.Id=OTSB.StockBatchID" +
+                      "  where SB.StockItemId = @rStockItemId " +
+                      " AND SB.OrgId=@rOrgId" +
+                      " AND OTSB.OtherLocationSourceId=@rOtherLocationSourceId " +
+                      " ANd OtherLocationsourcetypeid=" + (int)SourceType.FirstAidStore + " " + _Where + " and OTSB.AvailableQuantity > 0";
                     }
 
                 }
@@ -393,13 +402,15 @@ namespace LordeFen.Infrastructure.Business.MaterialManagement.ProcurementDA
         /// <summary>
         /// Records an issue through sProcurement.pOtherStockIssueAdd. For an other store flagged
         /// IsIntegrateOPD, it then opens an OPD examination with the diagnosis and a prescription
-        /// for the issued items. StatusCode stays 0 when the list is empty or an exception occurs.
+        /// for the issued items. StatusCode stays 0 when the list is empty or an exception occurs
+        /// before the issue is stored.
         /// Failures are only logged, so steps already finished are not rolled back.
         /// </summary>
         public async Task<CommonDataOut> SaveButton_Click(OtherStockentity stockissuereturn)
         {
             CommonDataOut commonDataOut = new CommonDataOut();
             long SatusCode = 0;
+            bool issueStored = false;
             List<OtherStockentity> otherStocks = stockissuereturn.otherStocks;
             try
             {
@@ -492,6 +503,7 @@ namespace LordeFen.Infrastructure.Business.MaterialManagement.ProcurementDA
                         commonDataOut.StatusMessage = "Please check Item Stock. Stock is not Avaliable.";
                         return commonDataOut;
                     }
+                    issueStored = true;
                     if (stockissuereturn.FirstAidId == 3)
                     {
                         string _Query = "Select IsIntegrateOPD from sProcurement.tOtherStockLocationMaster" +
@@ -636,6 +648,11 @@ namespace LordeFen.Infrastructure.Business.MaterialManagement.ProcurementDA
             catch (Exception ex)
             {
                 Serilog.Log.Error(ex, ex.Message);
+                if (issueStored)
+                {
+                    commonDataOut.StatusCode = 1;
+                    commonDataOut.StatusMessage = "Stock issue saved, but the OPD record could not be completed.";
+                }
             }
             return commonDataOut;
         }
