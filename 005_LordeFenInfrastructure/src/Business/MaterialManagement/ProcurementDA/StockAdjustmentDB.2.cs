@@ -89,9 +89,9 @@ namespace LordeFen.Infrastructure.Business.MaterialManagement.ProcurementDA
             List<StockBatchDetails> StockBatchDetailsDataList1 = new List<StockBatchDetails>();
             try
             {
-                if (locationId > 0 && !string.IsNullOrEmpty(IsSearchByCode) || !string.IsNullOrEmpty(IsSearchByTitle))
+                if (locationId > 0 && (!string.IsNullOrEmpty(IsSearchByCode) || !string.IsNullOrEmpty(IsSearchByTitle)))
                 {
-                    TempStockAdjustmentDetailData = await GetserviceItemDetails(SecuritySession.UserProfile.OrgId, IsSearchByCode.Trim(), IsSearchByTitle.Trim(), SecuritySession.UserProfile.StoreLocationId, SecuritySession.UserProfile.LocationId);
+                    TempStockAdjustmentDetailData = await GetserviceItemDetails(SecuritySession.UserProfile.OrgId, (IsSearchByCode ?? string.Empty).Trim(), (IsSearchByTitle ?? string.Empty).Trim(), SecuritySession.UserProfile.StoreLocationId, SecuritySession.UserProfile.LocationId);
                     if (TempStockAdjustmentDetailData != null)
                     {
 
@@ -99,7 +99,7 @@ namespace LordeFen.Infrastructure.Business.MaterialManagement.ProcurementDA
                         if (stockBatchDetailsData.Count > 0)
                         {
 
-                            StockAdjustmentDetailData = await GetserviceItemDetails(SecuritySession.UserProfile.OrgId, IsSearchByCode.Trim(), IsSearchByTitle.Trim(), SecuritySession.UserProfile.StoreLocationId, SecuritySession.UserProfile.LocationId);
+                            StockAdjustmentDetailData = await GetserviceItemDetails(SecuritySession.UserProfile.OrgId, (IsSearchByCode ?? string.Empty).Trim(), (IsSearchByTitle ?? string.Empty).Trim(), SecuritySession.UserProfile.StoreLocationId, SecuritySession.UserProfile.LocationId);
                             if (StockAdjustmentDetailData != null)
                             {
 
@@ -620,7 +620,7 @@ namespace LordeFen.Infrastructure.Business.MaterialManagement.ProcurementDA
                         {
                             // A blank batch is an error only for items tracked batch-wise. Items
                             // that are not tracked batch-wise fall through to the defaults below.
-                            if (Convert.ToBoolean(dt.Rows[i]["IsBatchWiseTracking"].ToString()))
+                            if (dt.Rows[i]["IsBatchWiseTracking"].ToString().ToUpper() == "TRUE")
                             {
                                 if (Validate != "")
                                 {
@@ -672,7 +672,7 @@ namespace LordeFen.Infrastructure.Business.MaterialManagement.ProcurementDA
                                 }
                                 if (ds.Tables[0].Rows[0][1] != null && ds.Tables[0].Rows[0][1].ToString() != "")
                                 {
-                                    dt.Rows[i]["ExpiryDate"] = Convert.ToDateTime(ds.Tables[0].Rows[0][1]).ToString("dd/MM/yyyy");
+                                    dt.Rows[i]["ExpiryDate"] = Convert.ToDateTime(ds.Tables[0].Rows[0][1]);
                                 }
                                 if (ds.Tables[0].Rows[0][2] != null && ds.Tables[0].Rows[0][2].ToString() != "")
                                 {
@@ -727,17 +727,21 @@ namespace LordeFen.Infrastructure.Business.MaterialManagement.ProcurementDA
                                 // The adjustment is physical minus system. A physical count of 8
                                 // against a system quantity of 10 gives -2, a shortage, and a
                                 // count of 12 gives +2.
-                                dt.Rows[i]["AdjustedQuantity"] = decimal.Parse(dt.Rows[i]["PhysicalQuantity"].ToString()) - decimal.Parse(dt.Rows[i]["SystemQuantity"].ToString());
+                                if (decimal.TryParse(dt.Rows[i]["PhysicalQuantity"].ToString(), out decimal physicalQty))
+                                {
+                                    dt.Rows[i]["AdjustedQuantity"] = physicalQty - decimal.Parse(dt.Rows[i]["SystemQuantity"].ToString());
+                                }
 
                             }
 
                             if (dtExcelData.Tables[0].Rows[i][4].ToString() != null && dtExcelData.Tables[0].Rows[i][4].ToString() != "")
                             {
-                                string StockTypeCheck = "Select top 1 isnull(Id,0) from sCommon.tReasonMaster where   Title like @rTitle AND IsObsolete=@rIsObsolete AND ReasonCategoryId=5";
+                                string StockTypeCheck = "Select top 1 isnull(Id,0) from sCommon.tReasonMaster where   Title like @rTitle AND IsObsolete=@rIsObsolete AND ReasonCategoryId=5 AND OrgId = @rOrgId";
                                 DataSet DS_New_Stock = await clConnObj.getDataSetAsync(StockTypeCheck, System.Data.CommandType.Text, new SqlParameter[]
                                  {
                         clConnObj.GetSqlParam("@rIsObsolete", System.Data.SqlDbType.Bit, false.ToString()),
                             clConnObj.GetSqlParam("@rTitle", System.Data.SqlDbType.VarChar,dtExcelData.Tables[0].Rows[i][4].ToString()),
+                            clConnObj.GetSqlParam("@rOrgId", System.Data.SqlDbType.SmallInt,SecuritySession.UserProfile.OrgId.ToString()),
 
                                  });
                                 if (DS_New_Stock.Tables[0].Rows.Count > 0)
@@ -844,7 +848,7 @@ namespace LordeFen.Infrastructure.Business.MaterialManagement.ProcurementDA
 
                                 for (int j = 0; j <= tempStockAdjustment.StockAdjustment1.StockAdjustmentDetailDataList.Count - 1; j++)
                                 {
-                                    AdvRowId = tempStockAdjustment.StockAdjustment1.StockAdjustmentDetailDataList[i].AdjustmentDetailId;
+                                    AdvRowId = tempStockAdjustment.StockAdjustment1.StockAdjustmentDetailDataList[j].AdjustmentDetailId;
                                 }
                                 AdvRowId = (int.Parse(AdvRowId.ToString()) - 1);
                             }
