@@ -94,7 +94,7 @@ namespace LordeFen.Infrastructure.Business.MaterialManagement.ProcurementDA
             StockAdjustmentDetail TempStockAdjustmentDetailData = new StockAdjustmentDetail();
             try
             {
-                if (locationId > 0 && !string.IsNullOrEmpty(IsSearchByCode) || !string.IsNullOrEmpty(IsSearchByTitle))
+                if (locationId > 0 && (!string.IsNullOrEmpty(IsSearchByCode) || !string.IsNullOrEmpty(IsSearchByTitle)))
                 {
                     // Both search strings are trimmed here, so a null in either one ends in the
                     // catch and yields an empty result with no message.
@@ -592,7 +592,7 @@ namespace LordeFen.Infrastructure.Business.MaterialManagement.ProcurementDA
                         }
                         else
                         {
-                            if(Convert.ToBoolean(dt.Rows[i]["IsBatchWiseTracking"].ToString()))
+                            if(dt.Rows[i]["IsBatchWiseTracking"].ToString().ToUpper() == "TRUE")
                             {
                                 if (Validate != "")
                                 {
@@ -636,7 +636,7 @@ namespace LordeFen.Infrastructure.Business.MaterialManagement.ProcurementDA
                                 }
                                 if (DS_Batch.Tables[0].Rows[0][1] != null && DS_Batch.Tables[0].Rows[0][1].ToString() != "")
                                 {
-                                    dt.Rows[i]["ExpiryDate"] = Convert.ToDateTime(DS_Batch.Tables[0].Rows[0][1]).ToString("dd/MM/yyyy");
+                                    dt.Rows[i]["ExpiryDate"] = Convert.ToDateTime(DS_Batch.Tables[0].Rows[0][1]).Date;
                                 }
                                 if (DS_Batch.Tables[0].Rows[0][2] != null && DS_Batch.Tables[0].Rows[0][2].ToString() != "")
                                 {
@@ -690,7 +690,7 @@ namespace LordeFen.Infrastructure.Business.MaterialManagement.ProcurementDA
                                 dt.Rows[i]["PhysicalQuantity"] = dtExcelData.Tables[0].Rows[i][3].ToString();
                             }
 
-                            if (dt.Rows[i]["PhysicalQuantity"].ToString() != null && dt.Rows[i]["PhysicalQuantity"].ToString() != "" && dt.Rows[i]["SystemQuantity"].ToString() != null && dt.Rows[i]["SystemQuantity"].ToString() != "")
+                            if (dt.Rows[i]["PhysicalQuantity"].ToString() != null && dt.Rows[i]["PhysicalQuantity"].ToString() != "" && decimal.TryParse(dt.Rows[i]["PhysicalQuantity"].ToString(), out _) && dt.Rows[i]["SystemQuantity"].ToString() != null && dt.Rows[i]["SystemQuantity"].ToString() != "")
                             {
                                 // Example: physical 8 against system 10 gives -2. The detail list
                                 // below recomputes the value from the parsed quantities instead of
@@ -702,9 +702,10 @@ namespace LordeFen.Infrastructure.Business.MaterialManagement.ProcurementDA
                             {
                                 // The title is matched with LIKE, so % and _ in the sheet's reason
                                 // cell act as wildcards, and the first match is taken.
-                                var strSqlQuery3 = "Select top 1 isnull(Id,0) from sCommon.tReasonMaster where   Title like @rTitle AND IsObsolete=@rIsObsolete AND ReasonCategoryId=5";
+                                var strSqlQuery3 = "Select top 1 isnull(Id,0) from sCommon.tReasonMaster where   Title like @rTitle AND IsObsolete=@rIsObsolete AND ReasonCategoryId=5 AND OrgId=@rOrgId";
                                 DataSet DS_Rsn = await clConnObj.getDataSetAsync(strSqlQuery3, System.Data.CommandType.Text,
                                                                   clConnObj.GetSqlParam("@rIsObsolete", System.Data.SqlDbType.Bit, (false).ToString()),
+                                                                  clConnObj.GetSqlParam("@rOrgId", System.Data.SqlDbType.BigInt, SecuritySession.UserProfile.OrgId.ToString()),
                                                                   clConnObj.GetSqlParam("@rTitle", System.Data.SqlDbType.VarChar, dtExcelData.Tables[0].Rows[i][4].ToString()));
 
                                 if (DS_Rsn.Tables[0].Rows.Count > 0)
@@ -828,7 +829,7 @@ namespace LordeFen.Infrastructure.Business.MaterialManagement.ProcurementDA
                                         {
                                             for (int m = 0; m <= stockAdjustment.StockAdjustment1.StockAdjustmentDetailDataList.Count - 1; m++)
                                             {
-                                                AdjustmentDetailId = stockAdjustment.StockAdjustment1.StockAdjustmentDetailDataList[l].AdjustmentDetailId;
+                                                AdjustmentDetailId = stockAdjustment.StockAdjustment1.StockAdjustmentDetailDataList[m].AdjustmentDetailId;
 
 
                                                 AdjustmentDetailId = int.Parse(AdjustmentDetailId.ToString());
