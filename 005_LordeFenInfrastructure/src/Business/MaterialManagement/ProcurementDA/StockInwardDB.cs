@@ -510,7 +510,7 @@ namespace LordeFen.Infrastructure.Business.MaterialManagement.ProcurementDA
                 StockInwardReqIdData.StatusMessage = "Request failure, please contact to system administrator.";
                 return StockInwardReqIdData;
             }
-            if (StockInwardData.Count <= 0)
+            if (StockInwardReqIdData.StockInwardRequestId <= 0)
             {
                 StockInwardReqIdData.StatusCode = 3;
                 StockInwardReqIdData.StatusMessage = "No Record Found";
@@ -1059,7 +1059,7 @@ namespace LordeFen.Infrastructure.Business.MaterialManagement.ProcurementDA
                 StockInwardRequestDetailList.StatusMessage = "Request failure, please contact to system administrator.";
                 return StockInwardRequestDetailList;
             }
-            if (StockInwardData.Count <= 0)
+            if (StockInwardRequestDetailList.StockInwardRequestDetailEntityOut.Count() <= 0)
             {
                 StockInwardRequestDetailList.StatusCode = 3;
                 StockInwardRequestDetailList.StatusMessage = "No Record Found";
@@ -1107,7 +1107,7 @@ namespace LordeFen.Infrastructure.Business.MaterialManagement.ProcurementDA
                                        ("[sProcurement].[pStockItemFreezeVerification]", CommandType.StoredProcedure,
                                              clConnObj.GetSqlParam("@rOrgId", SqlDbType.BigInt, stockItemFreezeVerificationQueryString.OrgId.ToString()),
                                              clConnObj.GetSqlParam("@rStoreLocationId", SqlDbType.BigInt, stockItemFreezeVerificationQueryString.StoreLocationId.ToString()),
-                                             clConnObj.GetSqlParam("@rStockVerificationDataXML", SqlDbType.BigInt, GetXmlForStockItemDetail(stockItemFreezeVerificationQueryString.ItemIdDictionary))
+                                             clConnObj.GetSqlParam("@rStockVerificationDataXML", SqlDbType.NVarChar, GetXmlForStockItemDetail(stockItemFreezeVerificationQueryString.ItemIdDictionary))
                                              );
 
                 StockItemFreezeVerificationListObj.StatusCode = 1;
