@@ -165,9 +165,8 @@ namespace LordeFen.Infrastructure.Business.MaterialManagement.ProcurementDA
                     xmlNodeItem.Attributes.Append(xmlDoc.CreateAttribute("RequestedQuantity"));
                     xmlNodeItem.Attributes["RequestedQuantity"].Value = item.Value.RequestedQuantity.ToString();
                     xmlNodeItem.Attributes.Append(xmlDoc.CreateAttribute("Remark"));
-                    // Remark is read with ToString() and no null check, so a null Remark throws
-                    // here.
-                    xmlNodeItem.Attributes["Remark"].Value = item.Value.Remark.ToString();
+                    // A null Remark is written as an empty attribute value.
+                    xmlNodeItem.Attributes["Remark"].Value = item.Value.Remark?.ToString() ?? "";
                     xmlNodeItem.Attributes.Append(xmlDoc.CreateAttribute("UpdatedUserID"));
                     xmlNodeItem.Attributes["UpdatedUserID"].Value = item.Value.UpdatedUserId.ToString();
                     xmlNode.AppendChild(xmlNodeItem);
