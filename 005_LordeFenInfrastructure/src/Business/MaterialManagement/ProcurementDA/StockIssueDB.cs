@@ -313,7 +313,7 @@ namespace LordeFen.Infrastructure.Business.MaterialManagement.ProcurementDA
                     StockIssueBatch objStockIssueBatch = new StockIssueBatch();
 
                     // These Convert calls throw on empty cells. The exception is logged and the
-                    // details built before it are still returned.
+                    // import is reported as failed.
                     objStockIssueDetail.StockItemId = Convert.ToInt32(dtExcelData.Rows[i]["StockItemId"].ToString());
                     objStockIssueDetail.StockItemName = dtExcelData.Rows[i]["StockItemName"].ToString();
                     objStockIssueDetail.UOM = dtExcelData.Rows[i]["UOM"].ToString();
@@ -337,6 +337,7 @@ namespace LordeFen.Infrastructure.Business.MaterialManagement.ProcurementDA
             catch (Exception ex)
             {
                 Log.Error(ex, ex.Message);
+                return new Tuple<int, string, Object>(0, "Error on Import", false);
             }
 
             return new Tuple<int, string, Object>(1, "Successfully ImportData", objStockIssueDetailInd);
@@ -533,9 +534,9 @@ namespace LordeFen.Infrastructure.Business.MaterialManagement.ProcurementDA
                             clConnObj.GetSqlParam("@rIssuedByName", SqlDbType.NVarChar, stockIssue.IssuedByName),
                             clConnObj.GetSqlParam("@rToOrganizationDepartmentId", SqlDbType.Int, stockIssue.ToOrganizationDepartmentId.ToString()),
                             clConnObj.GetSqlParam("@rFromStoreLocationId", SqlDbType.Int, SecuritySession.UserProfile.StoreLocationId.ToString()),
-                            clConnObj.GetSqlParam("@rRemark", SqlDbType.Int, stockIssue.Remark),
+                            clConnObj.GetSqlParam("@rRemark", SqlDbType.NVarChar, stockIssue.Remark),
                              clConnObj.GetSqlParam("@rCreatedUserId", SqlDbType.Int, SecuritySession.UserProfile.UserId.ToString()),
-                            clConnObj.GetSqlParam("@rDetail", SqlDbType.Int, strXmlDoc),
+                            clConnObj.GetSqlParam("@rDetail", SqlDbType.NVarChar, strXmlDoc),
                             clConnObj.GetSqlParam("@rLocationId", SqlDbType.Int, SecuritySession.UserProfile.LocationId.ToString()),
                             clConnObj.GetSqlParam("@rOtherLocationSourceTypeId", SqlDbType.SmallInt, tableId.ToString()),
                             stockIssue.FirstAidDetailId > 0 ? clConnObj.GetSqlParam("@rOtherLocationSourceId", SqlDbType.Int, stockIssue.FirstAidDetailId.ToString()) :
@@ -656,7 +657,7 @@ namespace LordeFen.Infrastructure.Business.MaterialManagement.ProcurementDA
                 StockIssueRequestDB StockIssueRequestServiceObject = new StockIssueRequestDB(strConnectionString);
                 StockIssueRequest StockIssueRequestData = null;
                 //---Fetch StockIssueRequestId with StockIssueRequest Number-------
-                if (stockIssueRequest.stockIssueRequestId > 0 && !string.IsNullOrEmpty(stockIssueRequest.StockIssueRequestNumber))
+                if (!string.IsNullOrEmpty(stockIssueRequest.StockIssueRequestNumber))
                 {
                     stockIssueRequest.stockIssueRequestId = await StockIssueRequestServiceObject.FetchStockIssueRequestId(stockIssueRequest);
                 }
@@ -805,10 +806,11 @@ namespace LordeFen.Infrastructure.Business.MaterialManagement.ProcurementDA
 
                     for (int intRow = 0; intRow < stockIssue.StockIssueDetailDataList.Count; intRow++)
                     {
-                        // Every line first gets the id of the first detail row of the request.
+                        // Each line gets the id of the request detail row at the same position, or
+                        // of the first row when the request has fewer detail rows.
                         // This mutates the caller's lines, and those ids are written into the XML
                         // by SaveClicked.
-                        stockIssue.StockIssueDetailDataList[intRow].StockIssueRequestDetailId = Convert.ToInt32(ds_Req.Tables[0].Rows[0][0]);
+                        stockIssue.StockIssueDetailDataList[intRow].StockIssueRequestDetailId = Convert.ToInt32(ds_Req.Tables[0].Rows[intRow < ds_Req.Tables[0].Rows.Count ? intRow : 0][0]);
                         StockIssueDetail issueDetail = new StockIssueDetail();
 
                         var BatchGridTextBox = stockIssue.StockIssueDetailDataList[intRow].BatchNo;
