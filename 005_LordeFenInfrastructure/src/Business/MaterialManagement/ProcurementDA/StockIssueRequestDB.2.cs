@@ -201,10 +201,8 @@ namespace LordeFen.Infrastructure.Business.MaterialManagement.ProcurementDA
                     StockIssueRequestDetailElement.Attributes.Append(doc.CreateAttribute("RequestedQuantity"));
                     StockIssueRequestDetailElement.Attributes["RequestedQuantity"].Value = detailData.Value.RequestedQuantity.ToString();
                     StockIssueRequestDetailElement.Attributes.Append(doc.CreateAttribute("Remark"));
-                    // A null Remark throws here; the catch then returns whatever has been built so
-                    // far, and since the root is only attached after the loop that is an empty
-                    // string.
-                    StockIssueRequestDetailElement.Attributes["Remark"].Value = detailData.Value.Remark.ToString();
+                    // A null Remark is written as an empty attribute value.
+                    StockIssueRequestDetailElement.Attributes["Remark"].Value = detailData.Value.Remark?.ToString() ?? string.Empty;
                     StockIssueRequestDetailElement.Attributes.Append(doc.CreateAttribute("UpdatedUserID"));
                     StockIssueRequestDetailElement.Attributes["UpdatedUserID"].Value = detailData.Value.UpdatedUserId.ToString();
                     StockIssueRequestElement.AppendChild(StockIssueRequestDetailElement);
