@@ -17,8 +17,9 @@ using System.Security.Cryptography;
 namespace LordeFen.Infrastructure.Business.MaterialManagement.ProcurementDA
 {
     /// <summary>
-    /// Data access for stock issue requests. Every public method catches and logs its own
-    /// exceptions and returns an empty or default value instead of throwing.
+    /// Data access for stock issue requests. Every public method except
+    /// GetXmlForStockIssueRequestDetail catches and logs its own exceptions and returns an empty
+    /// or default value instead of throwing.
     /// </summary>
     public class StockIssueRequestDB
     {
@@ -235,7 +236,7 @@ namespace LordeFen.Infrastructure.Business.MaterialManagement.ProcurementDA
                     // XmlDocument escapes attribute values when writing, so quotes or angle
                     // brackets in a remark do not break the XML.
                     StockIssueRequestDetailParameters.Attributes.Append(xmlStockIssueRequestDetailDoc.CreateAttribute("Remark"));
-                    StockIssueRequestDetailParameters.Attributes["Remark"].Value = kv.Value.Remark.ToString();
+                    StockIssueRequestDetailParameters.Attributes["Remark"].Value = kv.Value.Remark?.ToString() ?? "";
 
 
                     // These attribute names are exactly what the procedure receives. Renaming one,
@@ -253,9 +254,10 @@ namespace LordeFen.Infrastructure.Business.MaterialManagement.ProcurementDA
             catch (Exception ex)
             {
                 Log.Error(ex, ex.Message);
+                throw;
             }
-            // If building fails before the root is appended, the document is still empty and no
-            // item lines are sent; the error is only logged.
+            // If building fails, the error is logged and rethrown, so no request is created
+            // without its item lines.
             return xmlStockIssueRequestDetailDoc.OuterXml;
         }
 
