@@ -54,9 +54,9 @@ namespace LordeFen.Infrastructure.Business.MaterialManagement.ProcurementDA
                 ResultData = lstResult.FirstOrDefault();
                 if (ResultData.Code > 0)
                 {
-                    StockIssueReturnBatchStatusCode = await CreateStockIssueReturnBatch(StockIssueReturnData);
                     StockIssueReturnData.Id = ResultData.Id;
                     StockIssueReturnData.Number = ResultData.DocumentNumber;
+                    StockIssueReturnBatchStatusCode = await CreateStockIssueReturnBatch(StockIssueReturnData);
                     await GetStockIssueReturn(StockIssueReturnData);
                 }
                 else
@@ -83,8 +83,8 @@ namespace LordeFen.Infrastructure.Business.MaterialManagement.ProcurementDA
                         { "Number", "DocumentNumber"}
                     };
                     clOnnObj.customMapper<Result>(_resultMapper);
-                    await clOnnObj.ExecuteSQLAsync<Result>(_StockIssueReturnBatchAdd, CommandType.StoredProcedure, clOnnObj.GetSqlParam("@rStockIssueReturnId", SqlDbType.Int, StockItemDetail.StockIssueReturnId.ToString()),
-                                                                                                                                   clOnnObj.GetSqlParam("@rStockIssueBatchId", SqlDbType.NVarChar, StockItemDetail.StockIssueReturnId),
+                    await clOnnObj.ExecuteSQLAsync<Result>(_StockIssueReturnBatchAdd, CommandType.StoredProcedure, clOnnObj.GetSqlParam("@rStockIssueReturnId", SqlDbType.Int, StockIssueReturnData.Id.ToString()),
+                                                                                                                                   clOnnObj.GetSqlParam("@rStockIssueBatchId", SqlDbType.NVarChar, StockItemDetail.StockIssueBatchId.ToString()),
                                                                                                                                    clOnnObj.GetSqlParam("@rQuantity", SqlDbType.Int, StockItemDetail.Quantity.ToString()),
                                                                                                                                    clOnnObj.GetSqlParam("@rOrgId", SqlDbType.Int, StockItemDetail.OrgId.ToString()),
                                                                                                                                    clOnnObj.GetSqlParam("@rReasonId", SqlDbType.Int, StockItemDetail.ReasonId.ToString()));
