@@ -260,7 +260,7 @@ namespace LordeFen.Infrastructure.Business.MaterialManagement.ProcurementDA
                 {
 
                     string ItemName = item.StockItemName;
-                    string BatchGridTextbox = item.BatchNo;
+                    string BatchGridTextbox = item.BatchNo ?? "";
                     string ExpiryDateGridTextbox = item.ExpiryDate.ToString();
                     decimal ResetQuantityTextBoxGrid = item.ResetQuantity;
 
@@ -764,7 +764,7 @@ namespace LordeFen.Infrastructure.Business.MaterialManagement.ProcurementDA
                     if (dt.Rows[i]["RequestedQuantity"].ToString() == "") { dt.Rows[i]["RequestedQuantity"] = "0"; }
                     // Column 0 is taken as the item name. HTML and non-breaking space forms are
                     // normalised so the title comparison below can match.
-                    string ItemName = (dtExcelData.Tables[0].Rows[i][0].ToString().Trim().Replace("&#160;", " ").Replace("\u00A0", " ").Replace("&#39;", "'").Replace("'", "''"));
+                    string ItemName = (dtExcelData.Tables[0].Rows[i][0].ToString().Trim().Replace("&#160;", " ").Replace("\u00A0", " ").Replace("&#39;", "'"));
                     string query = "Select * from sIp.tStockItemMaster where RTRIM(LTRIM(Title))=@rtitle " +
                         "AND LocationId=@rLocationId";
                     DataSet DS_New = await clConnObj.getDataSetAsync(query, CommandType.Text,
@@ -835,12 +835,12 @@ namespace LordeFen.Infrastructure.Business.MaterialManagement.ProcurementDA
                           });
                             if (DS1 != null)
                             {
-                                if (DS1.Tables[0] != null && DS1.Tables[0].Rows.Count > 0)
+                                if (DS1.Tables[0] != null)
                                 {
                                     // A count of 0 means no matching non-discarded batch for this
                                     // item at the user's store location. That stops the import and
                                     // names the item.
-                                    if (DS1.Tables[0].Rows[0][0] != null && Convert.ToInt16(DS1.Tables[0].Rows[0][0]) == 0)
+                                    if (DS1.Tables[0].Rows.Count == 0 || (DS1.Tables[0].Rows[0][0] != null && Convert.ToInt16(DS1.Tables[0].Rows[0][0]) == 0))
                                     {
                                         Tuple.Add(new Tuple<string, object, bool, object>("In item Name : " + dtExcelData.Tables[0].Rows[i]["StockItemName"]?.ToString() + " Batch No Cannot be Found", "", false, purchaseItemlist));
                                         return Tuple;
