@@ -95,8 +95,8 @@ namespace LordeFen.Infrastructure.Business.MaterialManagement.ProcurementDA
             try
             {
                 List<MapItem> lstMap = new List<MapItem>() {
-                    new MapItem( typeof( StockTransferRequest), "ToList", "Object1"),
-                    new MapItem( typeof( StockTransferRequestDetail), "ToList", "Object2")
+                    new MapItem( typeof( StockReset), "ToList", "Object1"),
+                    new MapItem( typeof( StockResetDetail), "ToList", "Object2")
                     };
                 // The procedure's first result set is mapped to Object1 and the second to Object2,
                 // so it must return headers before lines.
