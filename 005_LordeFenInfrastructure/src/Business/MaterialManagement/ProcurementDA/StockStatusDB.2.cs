@@ -47,10 +47,10 @@ namespace LordeFen.Infrastructure.Business.MaterialManagement.ProcurementDA
                     XmlBatchMedication.Attributes["RequestedQuantity"].Value = PD.RequestedQuantity.ToString();
 
                     XmlBatchMedication.Attributes.Append(doc.CreateAttribute("Remark"));
-                    // Remark is read with ToString(), so a null Remark throws here. The catch
-                    // below then logs the error, and the method returns an empty string because
+                    // A null Remark is written as an empty string. If anything else throws, the
+                    // catch below logs the error, and the method returns an empty string because
                     // the root was never appended to the document.
-                    XmlBatchMedication.Attributes["Remark"].Value = PD.Remark.ToString();
+                    XmlBatchMedication.Attributes["Remark"].Value = Convert.ToString(PD.Remark) ?? string.Empty;
 
                     XmlBatchMedication.Attributes.Append(doc.CreateAttribute("UpdatedUserID"));
                     XmlBatchMedication.Attributes["UpdatedUserID"].Value = PD.UpdatedUserId.ToString();
