@@ -417,9 +417,9 @@ namespace LordeFen.Infrastructure.Business.MaterialManagement.ProcurementDA
 										$",  Row_Number() OVER(ORDER BY  Id desc) AS RowNumber" +
 										$",  COUNT(1) over() AS TotalRecords " +
 										" From sOrderEntry.tIssueReturn WHERE(" +
-										"(ISNULL(Number, '''')  Like @rNumber +'%' ) OR(@rNumber = ''''))  AND ToStoreLocationId = @rStoreLocationId AND OrgId= @rOrgId";
+										"(ISNULL(Number, '')  Like @rNumber +'%' ) OR(@rNumber = ''))  AND ToStoreLocationId = @rStoreLocationId AND OrgId= @rOrgId";
 					loStockStatusDs = await clConnObj.getDataSetAsync(colNameParameter, CommandType.Text
-							, clConnObj.GetSqlParam("@rNumber", SqlDbType.NVarChar, bindCommonSearchQueryString.Number),
+							, clConnObj.GetSqlParam("@rNumber", SqlDbType.NVarChar, bindCommonSearchQueryString.Number ?? ""),
 							  clConnObj.GetSqlParam("@rOrgId", SqlDbType.NVarChar, SecuritySession.UserProfile.OrgId.ToString()),
 							  clConnObj.GetSqlParam("@rStoreLocationId", SqlDbType.NVarChar, SecuritySession.UserProfile.StoreLocationId.ToString())
 							);
