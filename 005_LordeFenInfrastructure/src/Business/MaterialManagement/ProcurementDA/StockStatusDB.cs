@@ -701,7 +701,7 @@ namespace LordeFen.Infrastructure.Business.MaterialManagement.ProcurementDA
                        "@rLocationId,@rItemId,@rPageNo, @rPageSize," +
                        "@rStockItemCode,@rStockItemName";
 
-                ResultGrn = await clConnObj.ExecuteSQLAsync<StockTransferRequestDetailEntity>(sbSQl, CommandType.StoredProcedure,
+                ResultGrn = await clConnObj.ExecuteSQLAsync<StockTransferRequestDetailEntity>(sbSQl, CommandType.Text,
                       clConnObj.GetSqlParam(PurchaseSQLConstants.REQUEST_DATE, System.Data.SqlDbType.VarChar, purchaseItemQueryString.RequestDate),
                        clConnObj.GetSqlParam(PurchaseSQLConstants.FROM_DATE, System.Data.SqlDbType.VarChar, purchaseItemQueryString.FromDate),
                        clConnObj.GetSqlParam(PurchaseSQLConstants.TO_DATE, System.Data.SqlDbType.VarChar, purchaseItemQueryString.ToDate),
@@ -904,6 +904,7 @@ namespace LordeFen.Infrastructure.Business.MaterialManagement.ProcurementDA
 
                 StockStatusEntityList.Add(StockStatusEntityData);
             }
+            StockStatusEntityData.StockStatusData = Result.ToList();
 
             StockStatusList StockStatusListObj = new StockStatusList();
             StockStatusListObj.StockStatusEntity = StockStatusEntityData;
@@ -996,7 +997,7 @@ namespace LordeFen.Infrastructure.Business.MaterialManagement.ProcurementDA
                     xmlAddStockEnquiry.Attributes["RequestedQuantity"].Value = stockEnquiryobj.RequestedQuantity.ToString();
 
                     xmlAddStockEnquiry.Attributes.Append(doc.CreateAttribute("Remark"));
-                    xmlAddStockEnquiry.Attributes["Remark"].Value = stockEnquiryobj.Remark.ToString();
+                    xmlAddStockEnquiry.Attributes["Remark"].Value = stockEnquiryobj.Remark?.ToString() ?? "";
 
 
                     xmlAddStockEnquiry.Attributes.Append(doc.CreateAttribute("UpdatedUserID"));
