@@ -57,9 +57,6 @@ namespace LordeFen.Infrastructure.Business.MaterialManagement.ProcurementDA
                 ));
 
 
-                // Overwrites whatever the procedure returned, so on success this method always
-                // yields 50.
-                Result = 50;
             }
             catch (Exception e)
             {
@@ -127,7 +124,7 @@ namespace LordeFen.Infrastructure.Business.MaterialManagement.ProcurementDA
 
                                   clConnObj.GetSqlParam("@rOrgId", SqlDbType.BigInt, orgId.ToString()),
                                   clConnObj.GetSqlParam("@rStoreLocationId", SqlDbType.BigInt, storeLocationId.ToString()),
-                                  clConnObj.GetSqlParam("@rStockVerificationDataXML", SqlDbType.BigInt, GetXmlForStockItemDetail(stockItemIdDictionary))
+                                  clConnObj.GetSqlParam("@rStockVerificationDataXML", SqlDbType.Xml, GetXmlForStockItemDetail(stockItemIdDictionary))
                                   );
 
 
