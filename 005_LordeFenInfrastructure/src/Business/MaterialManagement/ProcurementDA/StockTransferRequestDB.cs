@@ -229,7 +229,8 @@ namespace LordeFen.Infrastructure.Business.MaterialManagement.ProcurementDA
                 {
                     // The trimmed code is looked up by exact code with no title and no wildcard. A
                     // null result means the item is unknown, and nothing is added.
-                    if (await _stockTransferRequestDB.FetchStockTransferRequestDetailItemData(SecuritySession.UserProfile.OrgId, stockTransferRequest.StockTransferRequestDetail.ItemCode.Trim(), "", SecuritySession.UserProfile.StoreLocationId, SecuritySession.UserProfile.LocationId) != null)
+                    StockTransferRequestDetail itemData = await _stockTransferRequestDB.FetchStockTransferRequestDetailItemData(SecuritySession.UserProfile.OrgId, stockTransferRequest.StockTransferRequestDetail.ItemCode.Trim(), "", SecuritySession.UserProfile.StoreLocationId, SecuritySession.UserProfile.LocationId);
+                    if (itemData != null)
                     {
                         foreach (KeyValuePair<int, StockTransferRequestDetail> StockTransferRequestList in stockTransferRequest.StockTransferRequestDetailDictionary)
                         {
@@ -251,6 +252,8 @@ namespace LordeFen.Infrastructure.Business.MaterialManagement.ProcurementDA
                         int randomNumber = random.Next();
                         StockTransferRequestDetail StockTransferRequestDetail = new StockTransferRequestDetail();
                         StockTransferRequestDetail.Id = randomNumber;
+                        StockTransferRequestDetail.StockItemId = itemData.Id;
+                        StockTransferRequestDetail.ItemCode = itemData.ItemCode;
                         // A null Remark throws here, and the catch returns an empty result with no
                         // line added.
                         StockTransferRequestDetail.Remark = stockTransferRequest.StockTransferRequestDetail.Remark.Trim();
