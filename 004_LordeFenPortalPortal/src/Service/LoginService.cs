@@ -196,7 +196,7 @@ namespace LordeFen.Portal.Portal.Service
             try
             {
                 var sqlSelect = "select LoginPassword from (select LoginPassword from sSecurity.tUser where id = @rUserId " +
-                    "union all select top 3 oldpassword from sSecurity.tuserChangesPasswordLog where userid = @rUserId order by id desc) as t where t.LoginPassword = @rPassword ";
+                    "union all select oldpassword from (select top 3 oldpassword from sSecurity.tuserChangesPasswordLog where userid = @rUserId order by id desc) as h) as t where t.LoginPassword = @rPassword ";
                 var dataSet = await clOnnObj.getDataSetAsync(sqlSelect, CommandType.Text, new SqlParameter[]
                 {
                     clOnnObj.GetSqlParam("@rUserId", SqlDbType.BigInt, user.Id.ToString()),
