@@ -49,6 +49,17 @@ namespace LordeFen.Tests.Portal
             Assert.Equal("{\"Id\":\"12\",\"Title\":\"Fruits\"}", new StreamReader(context.HttpContext.Request.Body).ReadToEnd());
         }
 
+        [Fact]
+        public void A_request_with_no_content_type_is_let_through()
+        {
+            var context = Context("");
+            context.HttpContext.Request.ContentType = null;
+
+            new DecryptAPIRequest().OnAuthorization(context);
+
+            Assert.Null(context.Result);
+        }
+
         [Theory]
         [InlineData(false, null, null, 401, 22, "OrgId not Found")]
         [InlineData(true, "9", null, 401, 22, "RoleId not Found")]
