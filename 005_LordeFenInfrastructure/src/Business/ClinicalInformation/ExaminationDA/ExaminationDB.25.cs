@@ -517,7 +517,7 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
                                         clConnObj.GetSqlParam("@rIsBusinessWise", SqlDbType.Bit,ExamData.IsBusinessWise.ToString()),
                                         clConnObj.GetSqlParam("@rContractorId",SqlDbType.Int,ExamData.ContractorId.ToString()),
                                         clConnObj.GetSqlParam("@rStatusId",SqlDbType.SmallInt,ExamData.StatusId.ToString()),
-                                        clConnObj.GetSqlParam("@rColumnName",SqlDbType.SmallInt,ExamData.ColumnName.ToString()),
+                                        clConnObj.GetSqlParam("@rColumnName",SqlDbType.NVarChar,ExamData.ColumnName.ToString()),
                                         clConnObj.GetSqlParam("@rTargetGroupId", SqlDbType.Int,ExamData.TargetGroupId.ToString()),
                                         clConnObj.GetSqlParam("@rUserId", SqlDbType.Int,ExamData.UserId.ToString())
                           });
