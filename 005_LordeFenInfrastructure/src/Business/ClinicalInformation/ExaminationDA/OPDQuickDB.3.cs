@@ -365,7 +365,7 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
             DataSet Result = new DataSet();
             try
             {
-                if (Infrastructure.Helper.ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration").ToString() == null)
+                if (Infrastructure.Helper.ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration")?.ToString() == null)
                 {
                     Result = await clConnObj.getDataSetAsync("prc_deleteDocsById", System.Data.CommandType.StoredProcedure,
                                                                     clConnObj.GetSqlParam("@sourcetypeid", SqlDbType.VarChar, SourceTypeId),
@@ -457,9 +457,9 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
 
         private string RemoveAllSpecialCharacters(string str)
         {
-            // Removes every character outside ASCII letters and digits, accented letters included.
-            // "A-12 b" becomes "A12b", and input made only of symbols returns an empty string.
-            str = Regex.Replace(str, "[^0-9a-zA-Z]+", "");
+            // Removes every character outside ASCII letters, digits and the decimal separator,
+            // accented letters included. "A-12 b" becomes "A12b", and 2.5 stays 2.5.
+            str = Regex.Replace(str, "[^0-9a-zA-Z.,]+", "");
             return str;
         }
         #endregion
