@@ -161,7 +161,7 @@ namespace LordeFen.Infrastructure.Business.Communication.CommunicationDA
                 Log.Error(ex, ex.Message);
                 throw;
             }
-            return rowsAffected.ToList();
+            return ((IEnumerable<Circular>)rowsAffected).ToList();
         }
         #endregion
 
@@ -189,7 +189,7 @@ namespace LordeFen.Infrastructure.Business.Communication.CommunicationDA
                 Log.Error(ex, ex.Message);
                 throw;
             }
-            return rowsAffected.ToList();
+            return ((IEnumerable<Circular>)rowsAffected).ToList();
         }
         #endregion
         public async Task<List<Circular>> GetCircularScopeList(Circular setupObject)
@@ -209,7 +209,7 @@ namespace LordeFen.Infrastructure.Business.Communication.CommunicationDA
             Log.Error(ex, ex.Message);
             throw;
           }
-          return rowsAffected.ToList();
+          return ((IEnumerable<Circular>)rowsAffected).ToList();
         }
 
     }
