@@ -218,8 +218,8 @@ namespace LordeFen.Infrastructure.Business.Communication.CommunicationDA
             {
 
 
-                // The result is held as dynamic, so ToList below is bound at runtime rather than
-                // checked at compile time.
+                // The result is held as dynamic, so it is cast to IEnumerable<Poll> below before
+                // ToList.
                 Poll = await clConnObj.ExecuteSQLAsync<Poll>(_WikiCategoryGet, CommandType.StoredProcedure,
                     clConnObj.GetSqlParam("@rId", SqlDbType.BigInt, SetupObject.PollId.ToString()),
                     clConnObj.GetSqlParam("@rCreatedUserId", SqlDbType.BigInt, SetupObject.CreatedUserId.ToString()),
@@ -234,7 +234,7 @@ namespace LordeFen.Infrastructure.Business.Communication.CommunicationDA
             }
             // This reads Poll after the try block. That is only reached when the query did not
             // throw, because the catch rethrows.
-            return Result = Poll.ToList();
+            return Result = ((IEnumerable<Poll>)Poll).ToList();
         }
 
 
@@ -259,7 +259,7 @@ namespace LordeFen.Infrastructure.Business.Communication.CommunicationDA
                 Log.Error(ex, ex.Message);
                 throw;
             }
-            return Result = Poll.ToList();
+            return Result = ((IEnumerable<Poll>)Poll).ToList();
         }
 
         /// <summary>
@@ -285,7 +285,7 @@ namespace LordeFen.Infrastructure.Business.Communication.CommunicationDA
                 Log.Error(ex, ex.Message);
                 throw;
             }
-            return Result = Poll.ToList();
+            return Result = ((IEnumerable<Poll>)Poll).ToList();
         }
 
         /// <summary>
@@ -310,7 +310,7 @@ namespace LordeFen.Infrastructure.Business.Communication.CommunicationDA
                 Log.Error(ex, ex.Message);
                 throw;
             }
-            return Result = Poll.ToList();
+            return Result = ((IEnumerable<Poll>)Poll).ToList();
         }
         #endregion
     }
