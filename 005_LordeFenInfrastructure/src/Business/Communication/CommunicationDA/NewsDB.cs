@@ -95,7 +95,7 @@ namespace LordeFen.Infrastructure.Business.Communication.CommunicationDA
                         clConnObj.GetSqlParam("@rIsSearch", SqlDbType.Bit, IsSearch.ToString())
                 });
 
-                return rdr.ToList();
+                return ((IEnumerable<News>)rdr).ToList();
 
             }
             catch (Exception ex)
@@ -153,7 +153,7 @@ namespace LordeFen.Infrastructure.Business.Communication.CommunicationDA
                         clConnObj.GetSqlParam("@rNewsId", SqlDbType.BigInt, SetupObject.NewsId.ToString())
                 });
 
-                return rdr.ToList();
+                return ((IEnumerable<News>)rdr).ToList();
 
             }
             catch (Exception ex)
