@@ -182,7 +182,7 @@ namespace LordeFen.Infrastructure.Business.Communication.CommunicationDA
                         clConnObj.GetSqlParam("@rOSTypeId",SqlDbType.Int,SetupObject.OSTypeId.ToString()),
                 });
 
-                return rdr.ToList();
+                return ((IEnumerable<NotificationListOut>)rdr).ToList();
 
             }
             catch (Exception ex)
