@@ -75,7 +75,7 @@ namespace LordeFen.Infrastructure.Application.MasterBL
                             clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, orgId.ToString()),
                             clConnObj.GetSqlParam("@rTitle", SqlDbType.NVarChar, cityName),
                             clConnObj.GetSqlParam("@rStateId", SqlDbType.Int, stateId.ToString()),
-                            clConnObj.GetSqlParam("@rIsWildCardSearch", SqlDbType.Int, IsWildCardSearch.ToString()))).ToList();
+                            clConnObj.GetSqlParam("@rIsWildCardSearch", SqlDbType.Int, (IsWildCardSearch ? 1 : 0).ToString()))).ToList();
             }
             catch (Exception Exp)
             {
