@@ -186,8 +186,8 @@ namespace LordeFen.Infrastructure.Business.FrontOffice.AppointmentDA
                 clConnObj.GetSqlParam("@rComplaintRemark", SqlDbType.VarChar, AppointmentSchedulingData.CompliantRemark),
                 clConnObj.GetSqlParam("@rFollowupRemark", SqlDbType.VarChar, AppointmentSchedulingData.FollowupRemark),
                 clConnObj.GetSqlParam("@rOtherName", SqlDbType.VarChar, AppointmentSchedulingData.OtherName),
-                clConnObj.GetSqlParam("@rFromTime", SqlDbType.Time, AppointmentSchedulingData.FromTime.ToString()),
-                clConnObj.GetSqlParam("@rToTime", SqlDbType.Time, AppointmentSchedulingData.ToTime.ToString()),
+                clConnObj.GetSqlParam("@rFromTime", SqlDbType.Time, AppointmentSchedulingData.FromTime.ToString("HH:mm:ss")),
+                clConnObj.GetSqlParam("@rToTime", SqlDbType.Time, AppointmentSchedulingData.ToTime.ToString("HH:mm:ss")),
                 clConnObj.GetSqlParam("@rIsRegister", SqlDbType.Bit, AppointmentSchedulingData.IsRegister ? "1" : "0"),
                 clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.Bit, AppointmentSchedulingData.IsObsolete ? "1" : "0"),
                 clConnObj.GetSqlParam("@rMobileNumber", SqlDbType.VarChar, AppointmentSchedulingData.MobileNumber.ToString()));
@@ -212,8 +212,9 @@ namespace LordeFen.Infrastructure.Business.FrontOffice.AppointmentDA
             return StatusCode;
         }
         /// <summary>
-        /// Lists wellness appointments filtered by the given fields. Code, EmployeeName and
-        /// AppointmentFlag must be non-null, because each is converted with ToString().
+        /// Lists wellness appointments filtered by the given fields. A null Code or EmployeeName is
+        /// sent as an empty filter; AppointmentFlag must be non-null, because it is converted with
+        /// ToString().
         /// </summary>
         public async Task<List<AppointmentScheduling>> GetWellnessAppointmentSchedulingList(AppointmentScheduling AppointmentSchedulingObject)
         {
@@ -241,8 +242,8 @@ namespace LordeFen.Infrastructure.Business.FrontOffice.AppointmentDA
                     clConnObj.GetSqlParam("@rId", SqlDbType.BigInt, AppointmentSchedulingObject.Id.ToString()),
                     clConnObj.GetSqlParam("@rFromDate", SqlDbType.Date, AppointmentSchedulingObject.FromDate == DateTime.MinValue ? "1900-01-01" : AppointmentSchedulingObject.FromDate.ToString("yyyy-MM-dd")),
                     clConnObj.GetSqlParam("@rToDate", SqlDbType.Date, AppointmentSchedulingObject.ToDate == DateTime.MinValue ? DateTime.Now.ToString("yyyy-MM-dd") : AppointmentSchedulingObject.ToDate.ToString("yyyy-MM-dd")),
-                        clConnObj.GetSqlParam("@rEmployeeCode", SqlDbType.VarChar, AppointmentSchedulingObject.Code.ToString()),
-                        clConnObj.GetSqlParam("@rPatientName", SqlDbType.VarChar, AppointmentSchedulingObject.EmployeeName.ToString()),
+                        clConnObj.GetSqlParam("@rEmployeeCode", SqlDbType.VarChar, (AppointmentSchedulingObject.Code ?? "")),
+                        clConnObj.GetSqlParam("@rPatientName", SqlDbType.VarChar, (AppointmentSchedulingObject.EmployeeName ?? "")),
                         clConnObj.GetSqlParam("@rStoreLocationId", SqlDbType.Int, AppointmentSchedulingObject.StoreLocationId.ToString()),
                         clConnObj.GetSqlParam("@rLocationId", SqlDbType.Int, AppointmentSchedulingObject.LocationId.ToString()),
                         clConnObj.GetSqlParam("@rSetupId", SqlDbType.Int, AppointmentSchedulingObject.SetupId.ToString()),
