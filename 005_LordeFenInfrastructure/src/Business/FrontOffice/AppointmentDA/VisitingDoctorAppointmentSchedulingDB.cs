@@ -159,8 +159,8 @@ namespace LordeFen.Infrastructure.Business.FrontOffice.AppointmentDA
                         clConnObj.GetSqlParam("@rAppointmentDate",SqlDbType.Date,AppointmentSchedulingData.AppointmentDate.Value.ToString("yyyy-MM-dd")),
                         clConnObj.GetSqlParam("@rAppointmentNumber",SqlDbType.VarChar,AppointmentSchedulingData.AppointmentNumber.ToString()),
                         clConnObj.GetSqlParam("@rDoctorId",SqlDbType.BigInt,AppointmentSchedulingData.DoctorId.ToString()),
-                        clConnObj.GetSqlParam("@rFromTime",SqlDbType.Time,AppointmentSchedulingData.FromTime.ToString()),
-                        clConnObj.GetSqlParam("@rToTime",SqlDbType.Time,AppointmentSchedulingData.ToTime.ToString()),
+                        clConnObj.GetSqlParam("@rFromTime",SqlDbType.Time,AppointmentSchedulingData.FromTime.ToString("HH:mm:ss")),
+                        clConnObj.GetSqlParam("@rToTime",SqlDbType.Time,AppointmentSchedulingData.ToTime.ToString("HH:mm:ss")),
                         clConnObj.GetSqlParam("@rIsRegister",SqlDbType.Bit,AppointmentSchedulingData.IsRegister.ToString()),
                         clConnObj.GetSqlParam("@rIsObsolete",SqlDbType.Bit,AppointmentSchedulingData.IsObsolete.ToString()),
                         clConnObj.GetSqlParam("@rStoreLocationId",SqlDbType.Int,AppointmentSchedulingData.StoreLocationId.ToString()),
@@ -178,8 +178,8 @@ namespace LordeFen.Infrastructure.Business.FrontOffice.AppointmentDA
         }
 
         /// <summary>
-        /// Lists appointments filtered by the given object; the filter's Code and EmployeeName must
-        /// be non-null because ToString is called on them.
+        /// Lists appointments filtered by the given object; a null Code or EmployeeName is sent as
+        /// an empty filter.
         /// </summary>
         public async Task<List<VisitingDoctorAppointmentScheduling>> GetAppointmentSchedulingList(VisitingDoctorAppointmentScheduling AppointmentSchedulingObject)
         {
@@ -206,8 +206,8 @@ namespace LordeFen.Infrastructure.Business.FrontOffice.AppointmentDA
                         clConnObj.GetSqlParam("@rId",SqlDbType.BigInt,AppointmentSchedulingObject.Id.ToString()),
                         clConnObj.GetSqlParam("@rFromDate",SqlDbType.Date,AppointmentSchedulingObject.FromDate == DateTime.MinValue ? "1900-01-01" : AppointmentSchedulingObject.FromDate.ToString("yyyy-MM-dd")),
                         clConnObj.GetSqlParam("@rToDate",SqlDbType.Date,AppointmentSchedulingObject.ToDate == DateTime.MinValue ? DateTime.Now.ToString("yyyy-MM-dd") :AppointmentSchedulingObject.ToDate.ToString("yyyy-MM-dd")),
-                        clConnObj.GetSqlParam("@rEmployeeCode",SqlDbType.VarChar,AppointmentSchedulingObject.Code.ToString()),
-                        clConnObj.GetSqlParam("@rPatientName",SqlDbType.VarChar,AppointmentSchedulingObject.EmployeeName.ToString()),
+                        clConnObj.GetSqlParam("@rEmployeeCode",SqlDbType.VarChar,(AppointmentSchedulingObject.Code ?? "")),
+                        clConnObj.GetSqlParam("@rPatientName",SqlDbType.VarChar,(AppointmentSchedulingObject.EmployeeName ?? "")),
                         clConnObj.GetSqlParam("@rStoreLocationId",SqlDbType.Int,AppointmentSchedulingObject.StoreLocationId.ToString()),
                         clConnObj.GetSqlParam("@rLocationId",SqlDbType.Int,AppointmentSchedulingObject.LocationId.ToString()),
                         clConnObj.GetSqlParam("@rSetupId",SqlDbType.Int,AppointmentSchedulingObject.SetupId.ToString()),
