@@ -152,9 +152,6 @@ namespace LordeFen.Infrastructure.Business.FrontOffice.AppointmentDA
             catch (Exception ex)
             {
                 Log.Error(ex, ex.Message);
-                // Any failure discards the ids gathered so far and returns an empty list, even
-                // though earlier dependants may already be saved.
-                dependantList = new List<CommonIDTitle<long, string>>();
             }
 
             return dependantList;
