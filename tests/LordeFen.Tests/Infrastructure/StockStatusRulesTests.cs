@@ -55,6 +55,17 @@ namespace LordeFen.Tests.Infrastructure
             Assert.Equal("<StockInwardRequest><StockInwardRequestDetail StockItemId=\"7\" RequestedQuantity=\"2.5\" Remark=\"urgent\" UpdatedUserID=\"9\" /></StockInwardRequest>", xml);
         }
 
+        [Fact]
+        public void InwardRequestXml_ItemWithoutRemark_IsKeptWithEmptyRemark()
+        {
+            var xml = (string)Call("GetXmlForStockInwardRequestDetail", new List<StockInwardRequestDetail>
+            {
+                new StockInwardRequestDetail { StockItemId = 7, RequestedQuantity = 2.5m, UpdatedUserId = 9 }
+            });
+
+            Assert.Equal("<StockInwardRequest><StockInwardRequestDetail StockItemId=\"7\" RequestedQuantity=\"2.5\" Remark=\"\" UpdatedUserID=\"9\" /></StockInwardRequest>", xml);
+        }
+
         [Theory]
         [InlineData("[sProcurement].[pGetFilteredProductListforStockEnquiryScreen]", CommandType.StoredProcedure, true)]
         [InlineData(" SELECT Id FROM sProcurement.TTagMaster ", CommandType.StoredProcedure, false)]
