@@ -176,9 +176,9 @@ namespace LordeFen.Infrastructure.Business.MaterialManagement.ProcurementDA
                 }
 
 
-                // A null RequestNumber converts to 0 and skips the request batch check. A
+                // A null or empty RequestNumber counts as 0 and skips the request batch check. A
                 // non-numeric value throws and ends in the generic "error" result.
-                if (Convert.ToInt32(stockTransferDetailData.RequestNumber) != 0)
+                if (!string.IsNullOrEmpty(stockTransferDetailData.RequestNumber) && Convert.ToInt32(stockTransferDetailData.RequestNumber) != 0)
                 {
                     validationResult = await ValidateBatchWise(stockTransferDetailData);
                     if (!Convert.ToBoolean(validationResult.Item3))
@@ -250,7 +250,7 @@ namespace LordeFen.Infrastructure.Business.MaterialManagement.ProcurementDA
                         StrXmlDoc.Append(" ItemBatch = '" + "" + "'" + " ");
                     }
                     StrXmlDoc.Append(" RequestedQuantity = '" + dr.RequestedQuantity.ToString() + "'" + " ");
-                    if (Convert.ToInt32(stockTransferDetailData.RequestNumber) == 0)
+                    if (string.IsNullOrEmpty(stockTransferDetailData.RequestNumber) || Convert.ToInt32(stockTransferDetailData.RequestNumber) == 0)
                     {
                         // Only the first matching batch row is used for the batch Id.
                         StrXmlDoc.Append(" StockBatchId = '" + int.Parse(dataSet.Tables[0].Rows[0]["Id"].ToString()) + "'" + " ");
@@ -709,6 +709,7 @@ namespace LordeFen.Infrastructure.Business.MaterialManagement.ProcurementDA
 
                 }
 
+                DataTable lookupTable = dt;
                 dt = ds.Tables[0];
                 for (int z = 0; z < ds.Tables[0].Rows.Count; z++)
                 {
@@ -726,16 +727,16 @@ namespace LordeFen.Infrastructure.Business.MaterialManagement.ProcurementDA
                 {
                     StockTransferDetail taxrate = new StockTransferDetail();
                     StockTransferBatch stockTransferBatch = new StockTransferBatch();
-                    taxrate.StockItemId = Convert.ToInt32(myDataTable.Rows[k]["StockItemId"].ToString());
+                    taxrate.StockItemId = Convert.ToInt32(lookupTable.Rows[k]["StockItemId"].ToString());
                     taxrate.StockItemName = myDataTable.Rows[k]["StockItemName"].ToString();
                    
-                    taxrate.UOM = myDataTable.Rows[k]["UOM"].ToString();
+                    taxrate.UOM = lookupTable.Rows[k]["UOM"].ToString();
                     taxrate.RequestedQuantity = 0;
                     taxrate.TransferredQuantity = Convert.ToDecimal(myDataTable.Rows[k]["TransferQuantity"].ToString());
                     stockTransferBatch.Quantity = taxrate.TransferredQuantity;
                     taxrate.Number = myDataTable.Rows[k]["BatchNo"].ToString();
-                    taxrate.StockBatchId = Convert.ToInt32(myDataTable.Rows[k]["StockBatchId"].ToString());
-                    taxrate.IsBatchWiseTracking = Convert.ToBoolean(myDataTable.Rows[k]["IsBatchWiseTracking"].ToString());   
+                    taxrate.StockBatchId = Convert.ToInt32(lookupTable.Rows[k]["StockBatchId"].ToString());
+                    taxrate.IsBatchWiseTracking = Convert.ToBoolean(lookupTable.Rows[k]["IsBatchWiseTracking"].ToString());   
                     StockTransferDetailDataList.Add(taxrate);
                 }
 
@@ -744,6 +745,7 @@ namespace LordeFen.Infrastructure.Business.MaterialManagement.ProcurementDA
             catch (Exception ex)
             {
                 Log.Error(ex, ex.Message);
+                return new Tuple<int, string, object>(0, "error", false);
             }
             return new Tuple<int, string, object>(1, "Successfully ImportData", StockTransferDetailDataList);
 
