@@ -271,10 +271,11 @@ namespace LordeFen.Infrastructure.Business.MaterialManagement.ProcurementDA
                 // This is the same table as dt, with codes and batches already replaced during
                 // validation.
                 DataTable finaldata = ds.Tables[0];
+                bool updateFailed = false;
                 for (int k = 0; k < finaldata.Rows.Count; k++)
                 {
-                    // A failure on one row is logged and the loop continues, so rows can be partly
-                    // applied while Success is still added.
+                    // A failure on one row is logged and the loop continues; Success is added only
+                    // when every row was applied.
                     try
                     {
                         string OldAverage = "0";
@@ -294,9 +295,13 @@ namespace LordeFen.Infrastructure.Business.MaterialManagement.ProcurementDA
                     catch (Exception ex)
                     {
                         Serilog.Log.Error(ex, ex.Message);
+                        updateFailed = true;
                     }
                 }
-                myArraylist.Add("Success", "WAC Updated Successfully");
+                if (!updateFailed)
+                {
+                    myArraylist.Add("Success", "WAC Updated Successfully");
+                }
 
 
             }
