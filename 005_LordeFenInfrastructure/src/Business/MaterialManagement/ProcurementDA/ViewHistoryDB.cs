@@ -301,10 +301,9 @@ namespace LordeFen.Infrastructure.Business.MaterialManagement.ProcurementDA
 
                 //Assign vital and pulmonary static list
                 TestParameter test = null;
-                // The vital and pulmonary entries are added only when the database returns at
-                // least one test; if it returns none, or null, the result has no vitals or
-                // pulmonary entries, and a null result is passed back as null.
-                if (temptestparameters != null && temptestparameters.Count > 0)
+                // The vital and pulmonary entries are added whenever the database returns a
+                // list, even an empty one; a null result is passed back as null.
+                if (temptestparameters != null)
                 {
                     // TestParameterId alone repeats across groups, since vitals and pulmonary
                     // measures both start at 1, so an entry is known by ParameterValueTypeId
