@@ -453,7 +453,8 @@ namespace LordeFen.Infrastructure.Business.RevenueCycleManagement.OrderEntryDA
             try
             {
                 var isSuccess = Convert.ToBoolean(clConnObj.ExecuteSQLScalar(_ModifyOrderEntryDetails, new SqlParameter[] {
-                        clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, orderEntryDetailData.Id.ToString()),
+                        clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, orgId.ToString()),
+                        clConnObj.GetSqlParam("@rId", SqlDbType.BigInt, orderEntryDetailData.Id.ToString()),
                         clConnObj.GetSqlParam("@rOrderSourceScreenId", SqlDbType.BigInt, orderEntryDetailData.OrderSourceScreenId.ToString()),
                         clConnObj.GetSqlParam("@rOrderSourceTypeId", SqlDbType.BigInt, orderEntryDetailData.OrderSourceTypeId.ToString()),
                         clConnObj.GetSqlParam("@rOrderSourceId", SqlDbType.BigInt, orderEntryDetailData.OrderSourceId.ToString()),
