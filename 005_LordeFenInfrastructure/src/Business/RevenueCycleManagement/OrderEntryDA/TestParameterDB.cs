@@ -163,6 +163,7 @@ namespace LordeFen.Infrastructure.Business.RevenueCycleManagement.OrderEntryDA
                     {
                         return false;
                     }
+                    ReturnCode = true;
                 }
             }
             catch (Exception e)
@@ -396,8 +397,8 @@ namespace LordeFen.Infrastructure.Business.RevenueCycleManagement.OrderEntryDA
                     clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.Bit, TestParameterData.IsObsolete.ToString()),
                     clConnObj.GetSqlParam("@rListValueTypeId", SqlDbType.Int, TestParameterData.ListValueTypeId.ToString()),
                     clConnObj.GetSqlParam("@rServiceSubGroupId", SqlDbType.Int, TestParameterData.ServiceSubGroupId.ToString()),
-                    clConnObj.GetSqlParam("@rLowerLimitText", SqlDbType.NVarChar, TestParameterData.LowerLimitText.ToString()),
-                clConnObj.GetSqlParam("@rUpperLimitText", SqlDbType.NVarChar, TestParameterData.UpperLimitText.ToString()),
+                    clConnObj.GetSqlParam("@rLowerLimitText", SqlDbType.NVarChar, TestParameterData.LowerLimitText),
+                clConnObj.GetSqlParam("@rUpperLimitText", SqlDbType.NVarChar, TestParameterData.UpperLimitText),
                     clConnObj.GetSqlParam("@rUpdatedUserId", SqlDbType.BigInt, TestParameterData.CreatedUserId.ToString())
                        ));
 
@@ -422,23 +423,21 @@ namespace LordeFen.Infrastructure.Business.RevenueCycleManagement.OrderEntryDA
                 {
                     if (item.TestParameterStatus == TestParameterStatus.Modified || item.TestParameterStatus == TestParameterStatus.Added)
                     {
-                        // Convert.ToBoolean on a string accepts only "True" or "False" in any
-                        // letter case. Any other scalar text, "1" included, throws
-                        // FormatException, and the exception is logged and rethrown below. A null
-                        // scalar converts to false.
-                        ReturnCode = Convert.ToBoolean(await clConnObj.ExecuteSQLScalarAsync(_ModifyTestParameterDetail, CommandType.StoredProcedure,
+                        // The procedure's scalar must be the text "1" for the row to count as
+                        // written. Any other scalar text, or a null scalar, counts as false.
+                        ReturnCode = Convert.ToString(await clConnObj.ExecuteSQLScalarAsync(_ModifyTestParameterDetail, CommandType.StoredProcedure,
                         clConnObj.GetSqlParam("@rId", SqlDbType.Int, item.Id.ToString()),
                         clConnObj.GetSqlParam("@rTestParameterId", SqlDbType.Int, item.TestParameterId.ToString()),
                         clConnObj.GetSqlParam("@rGenderId", SqlDbType.Int, item.GenderId.ToString()),
                         clConnObj.GetSqlParam("@rAgeFrom", SqlDbType.Int, item.AgeFrom.ToString()),
                         clConnObj.GetSqlParam("@rAgeTo", SqlDbType.Int, item.AgeTo.ToString()),
-                         clConnObj.GetSqlParam("@rMinimun", SqlDbType.Decimal, item.Minimum.ToString()),
+                         clConnObj.GetSqlParam("@rMinimum", SqlDbType.Decimal, item.Minimum.ToString()),
                         clConnObj.GetSqlParam("@rMaximum", SqlDbType.Decimal, item.Maximum.ToString()),
                         clConnObj.GetSqlParam("@rRemark", SqlDbType.VarChar, item.Remark),
                         clConnObj.GetSqlParam("@rDiagnosisRemark", SqlDbType.VarChar, item.DiagnosisRemark),
                         clConnObj.GetSqlParam("@rRecommendationRemark", SqlDbType.VarChar, item.RecommendationRemark),
                          clConnObj.GetSqlParam("@rIsNormal", SqlDbType.Bit, item.IsNormal.ToString())
-                    ));
+                    )) == "1";
                         // The first row the procedure reports as false stops the loop. Earlier
                         // rows stay saved.
                         if (!ReturnCode)
@@ -470,13 +469,13 @@ namespace LordeFen.Infrastructure.Business.RevenueCycleManagement.OrderEntryDA
 
                 foreach (TestParameter data in TestParameterList)
                 {
-                    // The call's result is not awaited, so its exceptions do not reach this catch
-                    // block and the method returns before the updates finish.
+                    // The call is waited on, so its exceptions reach this catch block and the
+                    // method returns only after the updates finish.
                     clConnObj.ExecuteSQLScalarAsyncWithOutputParameter(sql, CommandType.StoredProcedure, "", clConnObj.GetSqlParam("@rId", SqlDbType.Int, data.Id.ToString()),
                     clConnObj.GetSqlParam("@rCode", SqlDbType.VarChar, data.Code),
                     clConnObj.GetSqlParam("@rTitle", SqlDbType.VarChar, data.Title),
                      clConnObj.GetSqlParam("@rRange", SqlDbType.VarChar, data.NormalRange),
-                      clConnObj.GetSqlParam("@rUOM", SqlDbType.VarChar, data.ClinicalUOM));
+                      clConnObj.GetSqlParam("@rUOM", SqlDbType.VarChar, data.ClinicalUOM)).GetAwaiter().GetResult();
 
 
                 }
