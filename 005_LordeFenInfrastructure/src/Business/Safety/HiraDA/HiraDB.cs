@@ -137,7 +137,7 @@ namespace LordeFen.Infrastructure.Business.Safety.HiraDA
 
                 var result = (await ClConn.ExecuteSQLAsync<HiraHazardStatement>("sSafety.pHiraStatementGet",
                         CommandType.StoredProcedure,
-                        ClConn.GetSqlParam("@rStoreLocationId", System.Data.SqlDbType.Bit, StoreLocationId.ToString()),
+                        ClConn.GetSqlParam("@rStoreLocationId", System.Data.SqlDbType.Int, StoreLocationId.ToString()),
                         ClConn.GetSqlParam("@rOrgId", System.Data.SqlDbType.Int, OrgId.ToString()),
                         ClConn.GetSqlParam("@rId", System.Data.SqlDbType.Int, hiraHazardStatement.Id.ToString()),
                         ClConn.GetSqlParam("@rReferenceId", System.Data.SqlDbType.Int, hiraHazardStatement.ReferenceId.ToString()),
@@ -341,7 +341,7 @@ namespace LordeFen.Infrastructure.Business.Safety.HiraDA
                     ClConn.GetSqlParam("@rReadPermission", System.Data.SqlDbType.Bit, rPermission.ToString()),
                     ClConn.GetSqlParam("@rDeletePermission", System.Data.SqlDbType.Bit, dPermission.ToString()),
                     ClConn.GetSqlParam("@rOrgId", System.Data.SqlDbType.Int, OrgId.ToString()),
-                    ClConn.GetSqlParam("@rConfVal", System.Data.SqlDbType.Bit, AttachmentSource.ToString()));
+                    ClConn.GetSqlParam("@rConfVal", System.Data.SqlDbType.Int, AttachmentSource.ToString()));
             }
             catch (Exception ex)
             {
