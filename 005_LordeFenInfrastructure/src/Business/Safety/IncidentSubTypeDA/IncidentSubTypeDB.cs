@@ -45,9 +45,9 @@ namespace LordeFen.Infrastructure.Business.Safety.IncidentSubTypeDA
             var queryString = "select Id as Value,Title as Text from [sSafety].[tIncidentTypeMaster] WITH (NOLOCK) where IsObsolete = @rIsObsolete and OrgId = @rOrgId order by Title";
             try
             {
-                // The key holds the organisation only, not IsObsolete, so whichever flag is cached
-                // first is served for both values until the entry expires or is removed.
-                _dataset = await cache.GetOrAddAsync(SecuritySession.UserProfile.OrgId.ToString() + "_GetIncidentTypeMasterDropDownList", async () =>
+                // The key holds the organisation and IsObsolete, so each flag value is cached
+                // separately until the entry expires or is removed.
+                _dataset = await cache.GetOrAddAsync(SecuritySession.UserProfile.OrgId.ToString() + "_" + IsObsolete.ToString() + "_GetIncidentTypeMasterDropDownList", async () =>
                 {
                     return await ClConnObj.getDataSetAsync(queryString, CommandType.Text, new SqlParameter[] {
                                     ClConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, SecuritySession.UserProfile.OrgId),
