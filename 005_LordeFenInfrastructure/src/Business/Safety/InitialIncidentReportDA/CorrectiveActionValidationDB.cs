@@ -170,7 +170,7 @@ namespace LordeFen.Infrastructure.Business.Safety.InitialIncidentReportDA
                      clConnObj.GetSqlParam("@rTeamEmployeeId", SqlDbType.BigInt, correctiveActionValidation.EmployeeId.ToString()),
                      correctiveActionValidation.VarifiedDate.HasValue ? clConnObj.GetSqlParam("@rVarifiedDate", SqlDbType.DateTime, correctiveActionValidation.VarifiedDate.Value.ToString("yyyy-MM-dd")) : clConnObj.GetSqlParam("@rVarifiedDate", SqlDbType.DateTime, null),
                      clConnObj.GetSqlParam("@rStatusId", SqlDbType.Int, correctiveActionValidation.StatusId.ToString()),
-                     clConnObj.GetSqlParam("@rRemarks", SqlDbType.NVarChar, correctiveActionValidation.Remarks.ToString()),
+                     clConnObj.GetSqlParam("@rRemarks", SqlDbType.NVarChar, correctiveActionValidation.Remarks ?? ""),
                      clConnObj.GetSqlParam("@rOrderIndex", SqlDbType.Int, correctiveActionValidation.OrderIndex.ToString()),
                      clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, nOrgId.ToString()),
                      clConnObj.GetSqlParam("@rStoreLocationId", SqlDbType.Int, nStoreLocationId.ToString()),
