@@ -283,7 +283,7 @@ namespace LordeFen.Infrastructure.Business.Safety.InitialIncidentReportDA
                 List<string> lstIIR = (await clConnObj.ExecuteSQLAsync<string>(strSql, System.Data.CommandType.Text, new SqlParameter[]
                 {
                     clConnObj.GetSqlParam("@rOrgId", System.Data.SqlDbType.Int,orgId.ToString()),
-                    clConnObj.GetSqlParam("@rIIRNo", System.Data.SqlDbType.Int,IIRNo.ToString()),
+                    clConnObj.GetSqlParam("@rIIRNo", System.Data.SqlDbType.NVarChar,IIRNo.ToString()),
                     clConnObj.GetSqlParam("@rIncidentId", System.Data.SqlDbType.Int,incidentId.ToString()),
                     clConnObj.GetSqlParam("@rStoreLocationId", System.Data.SqlDbType.Int,storeLocationId.ToString())
                 })).ToList();
@@ -342,6 +342,7 @@ namespace LordeFen.Infrastructure.Business.Safety.InitialIncidentReportDA
             catch (Exception e)
             {
                 Serilog.Log.Error(e, e.Message);
+                result = "-1";
             }
 
             return GetResultMessage(initialIncidentLogDetail.Id, Convert.ToInt32(result));
@@ -355,7 +356,7 @@ namespace LordeFen.Infrastructure.Business.Safety.InitialIncidentReportDA
                 int? orgId = (SecuritySession.UserProfile == null ? cOrgId : SecuritySession.UserProfile.OrgId);
                 long? userId = (SecuritySession.UserProfile == null ? cUserId : SecuritySession.UserProfile.UserId);
                 List<InitialIncidentLogDetail> results = (await clConnObj.ExecuteSQLAsync<InitialIncidentLogDetail>("sSafety.pBindInitialIncidentLogGet", System.Data.CommandType.StoredProcedure, new SqlParameter[] {
-                clConnObj.GetSqlParam("@rStoreLocationId", System.Data.SqlDbType.Bit, storeLocationId.ToString()),
+                clConnObj.GetSqlParam("@rStoreLocationId", System.Data.SqlDbType.Int, storeLocationId.ToString()),
                 clConnObj.GetSqlParam("@rOrgId", System.Data.SqlDbType.Int, orgId.ToString()),
                 clConnObj.GetSqlParam("@rId", System.Data.SqlDbType.Int, initialIncidentLogDetail.Id.ToString()),
                 clConnObj.GetSqlParam("@rIIRNo", System.Data.SqlDbType.NVarChar, initialIncidentLogDetail.IIRNo.ToString()),
@@ -411,6 +412,7 @@ namespace LordeFen.Infrastructure.Business.Safety.InitialIncidentReportDA
             catch (Exception e)
             {
                 Serilog.Log.Error(e, e.Message);
+                result = "-1";
             }
 
 
@@ -423,7 +425,7 @@ namespace LordeFen.Infrastructure.Business.Safety.InitialIncidentReportDA
                 int? orgId = (SecuritySession.UserProfile == null ? cOrgId : SecuritySession.UserProfile.OrgId);
                 int? storeLocationId = (SecuritySession.UserProfile == null ? cStoreLocationId : SecuritySession.UserProfile.StoreLocationId);
                 List<InitialIncidentVictim> results = (await clConnObj.ExecuteSQLAsync<InitialIncidentVictim>("sSafety.pInitialIncidentInjuredPeopleGet", System.Data.CommandType.StoredProcedure, new SqlParameter[] {
-                   clConnObj.GetSqlParam("@rStoreLocationId", System.Data.SqlDbType.Bit, storeLocationId.ToString()),
+                   clConnObj.GetSqlParam("@rStoreLocationId", System.Data.SqlDbType.Int, storeLocationId.ToString()),
                 clConnObj.GetSqlParam("@rOrgId", System.Data.SqlDbType.Int, orgId.ToString()),
                 clConnObj.GetSqlParam("@rIncidentId", System.Data.SqlDbType.Int, incidentId.ToString()),
                 clConnObj.GetSqlParam("@rID", System.Data.SqlDbType.Int, id.ToString())
