@@ -564,7 +564,7 @@ namespace LordeFen.Infrastructure.Business.Safety.InitialIncidentReportDA
                 {
                 var sqlParam = new[] {
                                         clConnObj.GetSqlParam("@rOrgId", SqlDbType.SmallInt, OrgId.ToString()),
-                                        clConnObj.GetSqlParam("@rIncidentId", SqlDbType.SmallInt, IncidentId.ToString()),
+                                        clConnObj.GetSqlParam("@rIncidentId", SqlDbType.Int, IncidentId.ToString()),
                                         clConnObj.GetSqlParam("@rUpdateUserId", SqlDbType.BigInt, UserId.ToString()),
                                         clConnObj.GetSqlParam("@rEscalationPoint", SqlDbType.NVarChar, EscalationPoint),
                                      };
