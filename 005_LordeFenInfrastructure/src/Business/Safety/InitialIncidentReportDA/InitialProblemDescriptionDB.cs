@@ -259,8 +259,8 @@ namespace LordeFen.Infrastructure.Business.Safety.InitialIncidentReportDA
                             clConnObj.GetSqlParam("@TypeId",System.Data.SqlDbType.NVarChar,InsertProblemDescriptionFile.TypeId),
                             clConnObj.GetSqlParam("@rOrgId",System.Data.SqlDbType.Int,SecuritySession.UserProfile.OrgId.ToString()),
                             clConnObj.GetSqlParam("@rStoreLocationId",System.Data.SqlDbType.Int,SecuritySession.UserProfile.StoreLocationId.ToString()),
-                            clConnObj.GetSqlParam("@rIsObsolete",System.Data.SqlDbType.NVarChar,InsertProblemDescriptionFile.ProblemCause),
-                            clConnObj.GetSqlParam("@rCreatedUserId",System.Data.SqlDbType.Int,SecuritySession.UserProfile.OrgId.ToString()),
+                            clConnObj.GetSqlParam("@rIsObsolete",System.Data.SqlDbType.Bit,InsertProblemDescriptionFile.IsObsolete.ToString()),
+                            clConnObj.GetSqlParam("@rCreatedUserId",System.Data.SqlDbType.Int,SecuritySession.UserProfile.UserId.ToString()),
                                 clConnObj.GetSqlParam("@rUpdatedUserId",System.Data.SqlDbType.Bit,InsertProblemDescriptionFile.IsObsolete.ToString())
                         });
                 return Problemdesfile.ToList();
