@@ -110,9 +110,9 @@ namespace LordeFen.Infrastructure.Business.Safety.InitialIncidentReportDA
 
                         clConnObj.GetSqlParam("@rId",SqlDbType.Int,rootCauseInvestigation.Id.ToString()),
                         clConnObj.GetSqlParam("@rIncidentId",SqlDbType.Int,rootCauseInvestigation.IncidentId.ToString()),
-                        clConnObj.GetSqlParam("@rProbableCause",SqlDbType.Int,rootCauseInvestigation.ProbableCause??""),
-                        clConnObj.GetSqlParam("@rHowOccurred",SqlDbType.Int,rootCauseInvestigation.HowOccurred??""),
-                        clConnObj.GetSqlParam("@rHowNotIdentified",SqlDbType.Int,rootCauseInvestigation.HowNotIdentified??""),
+                        clConnObj.GetSqlParam("@rProbableCause",SqlDbType.NVarChar,rootCauseInvestigation.ProbableCause??""),
+                        clConnObj.GetSqlParam("@rHowOccurred",SqlDbType.NVarChar,rootCauseInvestigation.HowOccurred??""),
+                        clConnObj.GetSqlParam("@rHowNotIdentified",SqlDbType.NVarChar,rootCauseInvestigation.HowNotIdentified??""),
                         clConnObj.GetSqlParam("@rOrderIndex",SqlDbType.Int,rootCauseInvestigation.OrderIndex.ToString()),
                         clConnObj.GetSqlParam("@rStoreLocationId",SqlDbType.Int,rootCauseInvestigation.StoreLocationId.ToString()),
                         clConnObj.GetSqlParam("@rIsObsolete",SqlDbType.Bit,rootCauseInvestigation.IsObsolete.ToString()),
