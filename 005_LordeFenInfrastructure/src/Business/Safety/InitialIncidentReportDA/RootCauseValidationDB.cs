@@ -269,6 +269,7 @@ namespace LordeFen.Infrastructure.Business.Safety.InitialIncidentReportDA
             catch (Exception ex)
             {
                 Log.Error(ex, ex.Message);
+                result = "0";
             }
             // The message depends on the id sent in and the id returned. For example, Id 0 with a
             // returned 57 gives "Added Successfully" with Id "57".
@@ -382,6 +383,7 @@ namespace LordeFen.Infrastructure.Business.Safety.InitialIncidentReportDA
             catch (Exception ex)
             {
                 Log.Error(ex, ex.Message);
+                result = "0";
             }
             return GetResultMessage(rootCauseValidationQA.Id, Convert.ToInt32(result));
         }
