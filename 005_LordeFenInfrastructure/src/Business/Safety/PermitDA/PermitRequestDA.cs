@@ -162,7 +162,7 @@ namespace LordeFen.Infrastructure.Business.Safety.PermitDA
                 dataset = await clConnObj.getDataSetAsync(query, CommandType.Text, new SqlParameter[]
                 {
                     clConnObj.GetSqlParam("@rOrgId", System.Data.SqlDbType.Int, permitRequest.OrgId.ToString()),
-                    clConnObj.GetSqlParam("@rPermitTemplateId", System.Data.SqlDbType.NText, permitRequest.PermitTemplateId.ToString()),
+                    clConnObj.GetSqlParam("@rPermitTemplateId", System.Data.SqlDbType.Int, permitRequest.PermitTemplateId.ToString()),
                      clConnObj.GetSqlParam("@rStoreLocationId", System.Data.SqlDbType.Int, permitRequest.StoreLocationId.ToString()),
                 });
 
