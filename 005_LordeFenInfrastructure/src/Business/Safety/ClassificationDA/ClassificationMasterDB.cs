@@ -87,6 +87,7 @@ namespace LordeFen.Infrastructure.Business.Safety.ClassificationDA
 
                 // Don't change this below string key we are using in Save/Delete operation of Classification Master system admin
                 cache.Remove(SecuritySession.UserProfile.OrgId.ToString() + "_GetClassificationmasterDropDownList");
+                cache.Remove(SecuritySession.UserProfile.OrgId.ToString() + "_GetClassificationmasterDropDownList_Obsolete");
 
             }
             catch (Exception ex)
@@ -130,6 +131,7 @@ namespace LordeFen.Infrastructure.Business.Safety.ClassificationDA
 
                 // Don't change this below string key we are using in Save and Delete operation of Classification Master system admin
                 cache.Remove(SecuritySession.UserProfile.OrgId.ToString() + "_GetClassificationmasterDropDownList");
+                cache.Remove(SecuritySession.UserProfile.OrgId.ToString() + "_GetClassificationmasterDropDownList_Obsolete");
 
             }
             catch (Exception ex)

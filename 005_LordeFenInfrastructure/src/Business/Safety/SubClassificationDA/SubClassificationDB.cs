@@ -43,7 +43,7 @@ namespace LordeFen.Infrastructure.Business.Safety.SubClassificationDA
 
             try
             {
-                _dataset = await cache.GetOrAddAsync(SecuritySession.UserProfile.OrgId + "_GetClassificationmasterDropDownList", async () =>
+                _dataset = await cache.GetOrAddAsync(SecuritySession.UserProfile.OrgId + "_GetClassificationmasterDropDownList" + (IsObsolete ? "_Obsolete" : ""), async () =>
                 {
                     return await ClConnObj.getDataSetAsync(queryString, CommandType.Text,
                             new SqlParameter[]
