@@ -491,7 +491,7 @@ namespace LordeFen.Infrastructure.Business.Support.AccommodationDA
                         clConnObj.GetSqlParam("@rReadPermission",SqlDbType.Bit,readPermission.ToString()),
                         clConnObj.GetSqlParam("@rDeletePermission",SqlDbType.Bit,deletePermission.ToString()),
                         clConnObj.GetSqlParam("@rOrgId",SqlDbType.Int,OrgId),
-                        clConnObj.GetSqlParam("@rConfVal",SqlDbType.Bit,sConfVal.ToString())
+                        clConnObj.GetSqlParam("@rConfVal",SqlDbType.Int,sConfVal.ToString())
                     });
             }
             catch (Exception ex)
