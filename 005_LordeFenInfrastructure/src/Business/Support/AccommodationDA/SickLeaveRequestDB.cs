@@ -454,7 +454,7 @@ clConnObj.GetSqlParam("@rLeaveFrom", SqlDbType.DateTime, Core.Common.Common.Conv
                      clConnObj.GetSqlParam("@rReadPermission", SqlDbType.Bit, readPermission.ToString()),
                    clConnObj.GetSqlParam("@rDeletePermission", SqlDbType.Bit, deletePermission.ToString()),
                   clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, OrgId),
-                  clConnObj.GetSqlParam("@rConfVal", SqlDbType.Bit, confVal.ToString()));
+                  clConnObj.GetSqlParam("@rConfVal", SqlDbType.Int, confVal.ToString()));
             }
             catch (Exception ex)
             {
@@ -642,14 +642,16 @@ clConnObj.GetSqlParam("@rLeaveFrom", SqlDbType.DateTime, Core.Common.Common.Conv
                                 {
                                     Serilog.Log.Information("Attachments ready to send: " + string.Join(", ", attachmentPaths));
 
+                                    try
+                                    {
                                     // CC and BCC are sent empty.
                                     await NotificationServiceClient.SendExternalEmailattchments(MailId, CompanyEmail, FromMail, Schedule.Subject, Schedule.MsgText, _emailCcCommon: "", _emailBccCommon: "", attachmentPaths, APIKey, SecretKey, SMTPPort,
                                        SMTPServer, SendPassword, false, IsEnable, SendUserName);
-
-                                    // Temporary files are deleted only after the send returns. If
-                                    // the send throws, they stay in the temp folder, and later
-                                    // downloads at the same positions are refused because the file
-                                    // already exists.
+                                    }
+                                    finally
+                                    {
+                                    // Temporary files are deleted after the send, whether it
+                                    // returns or throws.
                                     foreach (var filePath in attachmentPaths)
                                     {
                                         // A failed delete is logged, and cleanup moves on to the
@@ -670,6 +672,7 @@ clConnObj.GetSqlParam("@rLeaveFrom", SqlDbType.DateTime, Core.Common.Common.Conv
                                         {
                                             Serilog.Log.Error(ex, "Error occurred while deleting temporary attachment: " + filePath);
                                         }
+                                    }
                                     }
                                 }
                                 else
