@@ -428,7 +428,7 @@ namespace LordeFen.Infrastructure.Business.Support.CheckItemGroupDA
                     }
                     else
                     {
-                        ds.Tables[0].Rows[i]["CheckPointDescription"] = ds.Tables[0].Rows[i][0].ToString().Trim().Replace(" ", "<>").Replace("><", "").Replace("<>", " ").Replace("&#160;", " ").Replace("\u00A0", " ").Replace("&#39;", "'").Replace("&quot;", "\"").Replace("&amp;", "&");
+                        ds.Tables[0].Rows[i]["CheckPointDescription"] = ds.Tables[0].Rows[i]["CheckPointDescription"].ToString().Trim().Replace(" ", "<>").Replace("><", "").Replace("<>", " ").Replace("&#160;", " ").Replace("\u00A0", " ").Replace("&#39;", "'").Replace("&quot;", "\"").Replace("&amp;", "&");
                     }                   
                     // The lookup matches the group with apostrophes removed on both sides, so
                     // "Tom's" in the table matches "Toms" in the sheet.
