@@ -85,7 +85,7 @@ namespace LordeFen.Infrastructure.Business.Support.ClaimIntimationDA
                        {
                 clConnObj.GetSqlParam("@rHospitalName", SqlDbType.NVarChar, hospitalData.BeneficiaryName),
                 clConnObj.GetSqlParam("@rPatientName", SqlDbType.NVarChar, hospitalData.BeneficiaryName),
-                clConnObj.GetSqlParam("@rAdmissionDate", SqlDbType.Date, hospitalData.BeneficiaryName),
+                clConnObj.GetSqlParam("@rAdmissionDate", SqlDbType.Date, hospitalData.HospitalzationDate.ToString()),
                 clConnObj.GetSqlParam("@rDischargeDate", SqlDbType.Date, hospitalData.HospitalzationDate.ToString()),
                 clConnObj.GetSqlParam("@rCreatedUserId", SqlDbType.BigInt, hospitalData.CreatedUserId.ToString()),
                 clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, SecuritySession.UserProfile.OrgId),
