@@ -65,7 +65,7 @@ namespace LordeFen.Infrastructure.Business.Support.ClaimIntimationDA
                 var retSerivceTicketGenerate = await clConnObj.ExecuteSQLAsync<int>("[sHospitalzation].[pIntimationDetailsInsert]", CommandType.StoredProcedure,
                         clConnObj.GetSqlParam("@rHospitalName", SqlDbType.NVarChar, hospitalData.BeneficiaryName),
                         clConnObj.GetSqlParam("@rPatientName", SqlDbType.NVarChar, hospitalData.BeneficiaryName),
-                        clConnObj.GetSqlParam("@rAdmissionDate", SqlDbType.Date, hospitalData.BeneficiaryName),
+                        clConnObj.GetSqlParam("@rAdmissionDate", SqlDbType.Date, hospitalData.HospitalzationDate.ToString()),
                         clConnObj.GetSqlParam("@rDischargeDate", SqlDbType.Date, hospitalData.HospitalzationDate.ToString()),
                         clConnObj.GetSqlParam("@rCreatedUserId", SqlDbType.BigInt, hospitalData.CreatedUserId.ToString()),
                         clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, hospitalData.OrgId)
