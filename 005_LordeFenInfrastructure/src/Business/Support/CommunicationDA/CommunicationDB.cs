@@ -236,7 +236,13 @@ namespace LordeFen.Infrastructure.Business.Support.CommunicationDA
                     // saved stay stored.
                     foreach (CommunicationEnrollment communicationEnrollment in communicationSaveIn.CommunicationEnrollments)
                     {
-                        await saveCommunicationEnrollment(statusCode, communicationSaveIn.OrgId, communicationSaveIn.CreatedUserId, communicationEnrollment);
+                        int enrollmentStatus = await saveCommunicationEnrollment(statusCode, communicationSaveIn.OrgId, communicationSaveIn.CreatedUserId, communicationEnrollment);
+                        if (enrollmentStatus <= 0)
+                        {
+                            statusCode = enrollmentStatus;
+                            status = "Error in Saving";
+                            return new Tuple<int, string>(statusCode, status);
+                        }
                     }
                     // Set only after every reply form has saved.
                     status = "Success";
