@@ -140,7 +140,7 @@ namespace LordeFen.Infrastructure.Business.Support.CommunicationDA
         }
         /// <summary>
         /// Loads the group's header, then its membership sources. The group lookup returns null
-        /// when no row matches, and the next assignment then throws.
+        /// when no row matches, and null is then returned.
         /// </summary>
         public async Task<GroupEmployeeMaster> GetGroupEmployeeMasterById(GroupEmployeeMaster GroupEmployeeMasterObj)
         {
@@ -148,6 +148,8 @@ namespace LordeFen.Infrastructure.Business.Support.CommunicationDA
             try
             {
                 ResultItem = await GetGroupEmployeeMasterListById(GroupEmployeeMasterObj);
+                if (ResultItem == null)
+                    return null;
                 GroupEmployeetSource calenderAssignmentSource = new GroupEmployeetSource();
                 calenderAssignmentSource.GroupEmployeeMasterId = GroupEmployeeMasterObj.Id;
                 ResultItem.GroupEmployeeSourceList = await GetGroupEmployeeAssignmentSourceList(calenderAssignmentSource);
