@@ -58,7 +58,7 @@ namespace LordeFen.Infrastructure.Business.Support.DietPlannerDA
         {
             try
             {
-                var strSQL = "Select Id,Title from [sSupport].[tDietPlannerMaster] where OrgId=@rOrgId and StoreLocationId = @rStoreLocationId";
+                var strSQL = "Select Id,Title from [sSupport].[tDietPlannerMaster] where OrgId=@rOrgId and StoreLocationId = @rStoreLocationId and IsObsolete = @rIsObsolete";
 
                 var sqlParameters = new[] {
                    clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.Bit, 1, false.ToString()),
@@ -165,7 +165,7 @@ namespace LordeFen.Infrastructure.Business.Support.DietPlannerDA
             try
             {
                 ds = await clConnObj.getDataSetAsync("[sSupport].[pDietConsultationListHTMLGet]", CommandType.StoredProcedure, clConnObj.GetSqlParam("@rId", SqlDbType.Int, 4, dietConsultation.Id.ToString()),
-                                   clConnObj.GetSqlParam("@rNumber", SqlDbType.NVarChar, 4, dietConsultation.Number ?? string.Empty),
+                                   clConnObj.GetSqlParam("@rNumber", SqlDbType.NVarChar, dietConsultation.Number ?? string.Empty),
                                    clConnObj.GetSqlParam("@rOrgId", SqlDbType.SmallInt, 4, dietConsultation.OrgId.ToString()),
                                    clConnObj.GetSqlParam("@rStoreLocationId", SqlDbType.Int, 4, dietConsultation.StoreLocationId.ToString()));
             }
