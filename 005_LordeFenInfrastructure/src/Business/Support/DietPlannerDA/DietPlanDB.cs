@@ -75,6 +75,10 @@ namespace LordeFen.Infrastructure.Business.Support.DietPlannerDA
                 // NoOfmeals is the total meal count over all days, not a count per day.
                 foreach (DietPlanDayWise days in DietPlan.DietPlanDayWise)
                 {
+                    if (days.DietPlanMealWise == null)
+                    {
+                        days.DietPlanMealWise = new List<DietPlanMealWise>();
+                    }
                     NoOfmeals += days.DietPlanMealWise.AsEnumerable().Count();
 
                 }
