@@ -60,9 +60,8 @@ namespace LordeFen.Infrastructure.Business.Support.DietPlannerDA
             catch (Exception ex)
             {
                 Log.Error(ex, ex.Message);
-                // On failure the caller gets a wrapper whose GroceryMasterListOut was never
-                // assigned, not an exception.
-                return foodGroupEntityList;
+                // On failure the exception is logged and rethrown to the caller.
+                throw;
             }
             foodGroupEntityList.GroceryMasterListOut = foodGroupMasterEntityListOut;
             return foodGroupEntityList;
