@@ -82,9 +82,9 @@ namespace LordeFen.Infrastructure.Business.Support.DietPlannerDA
             }
             catch (Exception ex)
             {
-                // The error is logged but not rethrown. The wrapper then holds the empty list
-                // created above, so callers cannot tell a failure from no matches.
+                // The error is logged and rethrown to the caller.
                 Log.Error(ex, ex.Message);
+                throw;
             }
             groceryMasterList.GroceryMasterListOut = GroceryMasterEntityList;
             return groceryMasterList;
