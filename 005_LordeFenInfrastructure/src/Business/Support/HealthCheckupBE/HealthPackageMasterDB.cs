@@ -147,9 +147,9 @@ namespace LordeFen.Infrastructure.Business.Support.HealthCheckupBE
                                                              CommandType.StoredProcedure,
                                                              clConnObj.GetSqlParam("@rId", SqlDbType.Int, Id),
                                                              clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, OrgId));
-                // Only the table count is checked. A table with zero rows, for example when no
-                // record matches, throws at Rows[0], and the catch rethrows it.
-                if (ds != null && ds.Tables.Count > 0)
+                // A table with zero rows, for example when no record matches, leaves the
+                // empty model to be returned.
+                if (ds != null && ds.Tables.Count > 0 && ds.Tables[0].Rows.Count > 0)
                 {
                     HealthPackagemaster.Id = Convert.ToInt32(ds.Tables[0].Rows[0]["Id"]);
                     HealthPackagemaster.Code = Convert.ToString(ds.Tables[0].Rows[0]["Code"]);
