@@ -130,8 +130,8 @@ namespace LordeFen.Infrastructure.Business.Support.HealthCheckupBE
                                                              CommandType.StoredProcedure,
                                                              clConnObj.GetSqlParam("@rId", SqlDbType.Int, Id),
                                                              clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, OrgId));
-                // An empty first table still throws at Rows[0]. Only the table count is guarded.
-                if (ds != null && ds.Tables.Count > 0)
+                // An empty first table also yields a default object.
+                if (ds != null && ds.Tables.Count > 0 && ds.Tables[0].Rows.Count > 0)
                 {
                     Providertypemaster.Id = Convert.ToInt32(ds.Tables[0].Rows[0]["Id"]);
                     Providertypemaster.Code = Convert.ToString(ds.Tables[0].Rows[0]["Code"]);
