@@ -57,7 +57,7 @@ namespace LordeFen.Infrastructure.Business.Support.HealthCheckupDA
                         clConnObj.GetSqlParam("@rHealthIndicatorId", SqlDbType.Int, 4, request.HealthIndicatorId.ToString()),
                         clConnObj.GetSqlParam("@rProviderId", SqlDbType.Int, 4, request.ProviderId.ToString()),
                         clConnObj.GetSqlParam("@rStatusId", SqlDbType.Int, 4, request.StatusId.ToString()),
-                        clConnObj.GetSqlParam("@rProviderAppointmentNo", SqlDbType.NVarChar, 4, request.ProviderAppointmentNo.ToString()),
+                        clConnObj.GetSqlParam("@rProviderAppointmentNo", SqlDbType.NVarChar, request.ProviderAppointmentNo.ToString().Length, request.ProviderAppointmentNo.ToString()),
                         clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, 4, SecuritySession.UserProfile.OrgId.ToString())
                     }
                 );
