@@ -47,10 +47,10 @@ namespace LordeFen.Infrastructure.Business.Support.HealthCheckupDA
             string spQueryString = "Select Id as Value, Title as Text from sCommon.tStatusMaster  WITH (NOLOCK) where IsObsolete = @rIsObsolete and StatusTypeId = @rStatusTypeId";
             try
             {
-                // The boolean false is passed as its string form to an Int parameter, matching
+                // The value 0 is passed as its string form to an Int parameter, matching
                 // rows whose IsObsolete is zero.
                 var StatusResult = await clConnObj.ExecuteSQLAsync<SelectListItem>(spQueryString, CommandType.Text,
-                clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.Int, false.ToString()),
+                clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.Int, "0"),
                 clConnObj.GetSqlParam("@rStatusTypeId", SqlDbType.Int, StatusTypeId.ToString()));
                 selectListItems = StatusResult.ToList();
             }
