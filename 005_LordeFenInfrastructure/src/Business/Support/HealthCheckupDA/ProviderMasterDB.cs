@@ -247,9 +247,9 @@ namespace LordeFen.Infrastructure.Business.Support.HealthCheckupDA
             // If the query fails, this empty object is returned. If it runs but finds no row,
             // FirstOrDefault returns null, so callers must check for both.
             ProviderMaster objProviderMaster = new ProviderMaster();
-            // The query filters on Id alone and selects only Id and Title. All other properties of
+            // The query filters on Id and OrgId and selects only Id and Title. All other properties of
             // the result are left at their defaults.
-            string strsql = "Select Id, Title from [sSupport].[tProviderMaster]  WITH (NOLOCK) where Id = @rProviderId";
+            string strsql = "Select Id, Title from [sSupport].[tProviderMaster]  WITH (NOLOCK) where Id = @rProviderId and OrgId = @rOrgId";
             try
             {
                 objProviderMaster = (await clConnObj.ExecuteSQLAsync<ProviderMaster>(strsql, CommandType.Text, new SqlParameter[]
