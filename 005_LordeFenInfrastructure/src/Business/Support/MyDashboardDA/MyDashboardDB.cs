@@ -210,10 +210,10 @@ namespace LordeFen.Infrastructure.Business.Support.MyDashboardDA
             if (oPDCostWiseReport.hfType == "Medicine")
             {
                 string dfromdatetodate = "";
-                // Only this check on hfFromDate decides whether the date filter is added. When the
+                // Only this check on FromDate decides whether the date filter is added. When the
                 // range fell back to the open range, no date condition is appended, so all dates
                 // are returned.
-                if (oPDCostWiseReport.hfFromDate != "01/01/0001 12:00:00 AM")
+                if (FromDate != Convert.ToDateTime(DateTime.MinValue).ToString("dd-MMM-yyyy"))
                 {
                     dfromdatetodate = " And EAED.ExaminationDate >= '" + Convert.ToDateTime(FromDate).ToString("dd-MMM-yyyy") + "'  And EAED.ExaminationDate <= '" + Convert.ToDateTime(ToDate).ToString("dd-MMM-yyyy") + "'";
                 }
