@@ -80,7 +80,7 @@ namespace LordeFen.Infrastructure.Business.Support.OtherDA
                 }
             }
             catch (Exception ex)
-            { Log.Error(ex, ex.Message); }
+            { Log.Error(ex, ex.Message); Result = 0; }
             return Result;
         }
 
@@ -91,15 +91,15 @@ namespace LordeFen.Infrastructure.Business.Support.OtherDA
         public async Task<long> CreateAmbulanceAssetCheckDetail(List<AmbulanceMaster> CheckList, long AssetCheckId, long CheckResult)
         {
             
-            // Only the value from the last row survives the loop. With an empty list, or if the
-            // first call throws, the method returns 0.
+            // Only the value from the last row survives the loop. With an empty list the method
+            // returns 0.
             long DetailResult = 0;
            
             string _AssetCheckDetailAdd = "sSupport.pAmbulanceAssetCheckDetailAdd";
             try
             {
                 // Rows are sent in list order. If row k throws, rows before k are already stored
-                // and the rest are skipped. The error is logged and not rethrown.
+                // and the rest are skipped. The error is logged and rethrown.
                 foreach (AmbulanceMaster obj in CheckList)
                 {
                     string str = await clConnObj.ExecuteSQLScalarAsync(_AssetCheckDetailAdd, CommandType.StoredProcedure,
@@ -145,10 +145,10 @@ namespace LordeFen.Infrastructure.Business.Support.OtherDA
             }
             catch (Exception ex)
             {Log.Error(ex, ex.Message);
+                throw;
                 
             }
-            // A return of 0 cannot tell "no rows" apart from "failed". The log is the only record
-            // of an error.
+            // A return of 0 means no rows were written. A failure is logged and rethrown.
             return DetailResult;
         }
 
@@ -178,18 +178,17 @@ namespace LordeFen.Infrastructure.Business.Support.OtherDA
                 if (Result > 0 && CheckList.Count > 0)
                 {
                     // The detail method rethrows on failure. That exception lands in the catch
-                    // below, so the caller still gets the header id already stored in Result, not
-                    // 0.
+                    // below, so the caller gets 0.
                     await CreateAmbulanceAssetParameterCheckDetail(CheckList, long.Parse(Result.ToString()), CheckResult);
                 }
             }
             catch (Exception ex)
-            { Log.Error(ex, ex.Message); }
+            { Log.Error(ex, ex.Message); Result = 0; }
             return Result;
         }
 
         /// <summary>
-        /// Writes one vehicle-parameter detail row per item. Unlike the equipment version, an error
+        /// Writes one vehicle-parameter detail row per item. Like the equipment version, an error
         /// is logged and then rethrown.
         /// </summary>
         public async Task<long> CreateAmbulanceAssetParameterCheckDetail(List<AmbulanceMaster> CheckList, long AssetCheckId, long CheckResult)
