@@ -137,7 +137,7 @@ namespace LordeFen.Infrastructure.Business.Support.OtherDA
 
                 var RecordRemove = await clConnObj.ExecuteSQLScalarAsync(_RecordRemove, CommandType.StoredProcedure,
                     clConnObj.GetSqlParam("@rId", SqlDbType.BigInt, id.ToString()),
-                    clConnObj.GetSqlParam("@rTableName", SqlDbType.BigInt, _tableName),
+                    clConnObj.GetSqlParam("@rTableName", SqlDbType.NVarChar, _tableName),
                         clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, orgId.ToString()));
 
 
