@@ -121,7 +121,7 @@ namespace LordeFen.Infrastructure.Business.Support.OtherDA
             {
                 result = clConnObj.ExecuteSQL<HealthCounselling>(_sSpName,
                                                         clConnObj.GetSqlParam("@rId", SqlDbType.BigInt, HealthObject.Id.ToString()),
-                                                        clConnObj.GetSqlParam("@rNumber", SqlDbType.VarChar, HealthObject.HealthCounsellingNumber.ToString())
+                                                        clConnObj.GetSqlParam("@rNumber", SqlDbType.VarChar, HealthObject.HealthCounsellingNumber)
                                                             );
             }
             catch (Exception ex)
