@@ -823,7 +823,7 @@ namespace LordeFen.Infrastructure.Business.Support.OtherDA
                                                                                     clConnObj.GetSqlParam("@rReadPermission", SqlDbType.Bit, canRead.ToString()),
                                                                                     clConnObj.GetSqlParam("@rDeletePermission", SqlDbType.Bit, canDelete.ToString()),
                                                                                     clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId.ToString()),
-                                                                                    clConnObj.GetSqlParam("@rConfVal", SqlDbType.Bit, configurationValue.ToString())
+                                                                                    clConnObj.GetSqlParam("@rConfVal", SqlDbType.Int, configurationValue.ToString())
                                                                     });
             }
             catch (Exception ex)
