@@ -26,7 +26,7 @@ namespace LordeFen.Infrastructure.Business.Support.OtherDA
         }
 
         /// <summary>
-        /// Errors are logged and swallowed, so the caller gets no signal that the import failed;
+        /// Errors are logged and passed on to the caller;
         /// the scalar result is discarded.
         /// </summary>
         public async Task ImportHospitals(string Hospitals, long UserId, int OrgId)
@@ -38,7 +38,7 @@ namespace LordeFen.Infrastructure.Business.Support.OtherDA
                      clConnObj.GetSqlParam("@rUserId", SqlDbType.BigInt, UserId.ToString()), clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, OrgId.ToString()));
             }
             catch (Exception ex)
-            { Log.Error(ex, ex.Message); }
+            { Log.Error(ex, ex.Message); throw; }
         }
 
     }
