@@ -112,6 +112,7 @@ namespace LordeFen.Infrastructure.Business.Support.OtherDA
             catch (Exception ex)
             {
                 Log.Error(ex, ex.Message);
+                StatusCode = 0;
             }
             return StatusCode;
         }
