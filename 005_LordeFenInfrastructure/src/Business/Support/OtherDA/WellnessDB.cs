@@ -128,13 +128,14 @@ namespace LordeFen.Infrastructure.Business.Support.OtherDA
                       clConnObj.GetSqlParam("@rWellnessBeneficiaryTypeId", SqlDbType.Int, item.WellnessBeneficiaryTypeId.ToString()),
                      clConnObj.GetSqlParam("@rNoOfBeneficiary", SqlDbType.Int, item.NoOfBeneficiary.ToString()));
                     // If one item throws, the rows already added stay in place and the method
-                    // returns the previous item's result.
+                    // returns 0.
                     StatusCode = Convert.ToInt32(scalarResult);
                 }
             }
             catch (Exception ex)
             {
                 Log.Error(ex, ex.Message);
+                StatusCode = 0;
             }
             return StatusCode;
         }
