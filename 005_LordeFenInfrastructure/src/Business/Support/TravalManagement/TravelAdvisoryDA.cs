@@ -236,7 +236,7 @@ namespace LordeFen.Infrastructure.Business.Support.TravalManagement
                        new[]{
                         clConnObj.GetSqlParam("@rTravelAdvisoryId",SqlDbType.Int,travelAdvisoryId.ToString()),
                         clConnObj.GetSqlParam("@rOrgId",SqlDbType.SmallInt,(Int16)OrgId),
-                        clConnObj.GetSqlParam("@rConfigId",SqlDbType.Bit,valConfigId.ToString())
+                        clConnObj.GetSqlParam("@rConfigId",SqlDbType.Int,valConfigId.ToString())
                        });
 
 
@@ -498,7 +498,7 @@ namespace LordeFen.Infrastructure.Business.Support.TravalManagement
                     {
                         clConnObj.GetSqlParam("@rOrgId",SqlDbType.Int,travelAdvisoryCommonDelete.OrgId.ToString()),
                         clConnObj.GetSqlParam("@rTravelAdvisoryId",SqlDbType.Int,travelAdvisoryCommonDelete.TravelAdvisoryId.ToString()),
-                        clConnObj.GetSqlParam("@rId",SqlDbType.SmallInt,travelAdvisoryCommonDelete.Id.ToString()),
+                        clConnObj.GetSqlParam("@rId",SqlDbType.Int,travelAdvisoryCommonDelete.Id.ToString()),
                         clConnObj.GetSqlParam("@rType",SqlDbType.SmallInt,type.ToString())
                     });
 
@@ -528,7 +528,7 @@ namespace LordeFen.Infrastructure.Business.Support.TravalManagement
                     {
                         clConnObj.GetSqlParam("@rOrgId",SqlDbType.Int,travelAdvisoryCommonDelete.OrgId.ToString()),
                         clConnObj.GetSqlParam("@rTravelAdvisoryId",SqlDbType.Int,travelAdvisoryCommonDelete.TravelAdvisoryId.ToString()),
-                        clConnObj.GetSqlParam("@rId",SqlDbType.SmallInt,travelAdvisoryCommonDelete.Id.ToString()),
+                        clConnObj.GetSqlParam("@rId",SqlDbType.Int,travelAdvisoryCommonDelete.Id.ToString()),
                         clConnObj.GetSqlParam("@rType",SqlDbType.SmallInt,type.ToString())
                     });
 
