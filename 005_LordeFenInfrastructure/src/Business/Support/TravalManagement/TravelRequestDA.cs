@@ -90,7 +90,7 @@ namespace LordeFen.Infrastructure.Business.Support.TravalManagement
                 var returnResult = await clConnObj.ExecuteSQLScalarAsync(_pUpdateTravelRequestAcknowledment, CommandType.StoredProcedure, clConnObj.GetSqlParam("@rId", SqlDbType.Int, travelRequestAcknowledment.Id.ToString())
                                                                                , clConnObj.GetSqlParam("@rOrgId", SqlDbType.SmallInt, travelRequestAcknowledment.OrgId.ToString())
                                                                                , clConnObj.GetSqlParam("@rIsAcknowledged", SqlDbType.Bit, travelRequestAcknowledment.IsAcknowledged.ToString())
-                                                                               , clConnObj.GetSqlParam("@rCurrentStep", SqlDbType.Bit, travelRequestAcknowledment.CurrentStep.ToString())
+                                                                               , clConnObj.GetSqlParam("@rCurrentStep", SqlDbType.SmallInt, travelRequestAcknowledment.CurrentStep.ToString())
                                                                                , clConnObj.GetSqlParam("@rIsSaveAsDraft", SqlDbType.Bit, travelRequestAcknowledment.IsSaveAsDraft.ToString())
                                                                                , clConnObj.GetSqlParam("@rUserId", SqlDbType.BigInt, SecuritySession.UserProfile.UserId.ToString())
                                                                             );
@@ -113,7 +113,7 @@ namespace LordeFen.Infrastructure.Business.Support.TravalManagement
                 var returnResult = await clConnObj.ExecuteSQLScalarAsync(_pUpdateTravelRequestDeclaration, CommandType.StoredProcedure, clConnObj.GetSqlParam("@rId", SqlDbType.Int, travelRequestAcknowledment.Id.ToString())
                                                                                , clConnObj.GetSqlParam("@rOrgId", SqlDbType.SmallInt, travelRequestAcknowledment.OrgId.ToString())
                                                                                , clConnObj.GetSqlParam("@rIsDeclaration", SqlDbType.Bit, travelRequestAcknowledment.IsDeclaration.ToString())
-                                                                               , clConnObj.GetSqlParam("@rCurrentStep", SqlDbType.Bit, travelRequestAcknowledment.CurrentStep.ToString())
+                                                                               , clConnObj.GetSqlParam("@rCurrentStep", SqlDbType.SmallInt, travelRequestAcknowledment.CurrentStep.ToString())
                                                                                , clConnObj.GetSqlParam("@rIsSaveAsDraft", SqlDbType.Bit, travelRequestAcknowledment.IsSaveAsDraft.ToString())
                                                                                , clConnObj.GetSqlParam("@rUserId", SqlDbType.BigInt, SecuritySession.UserProfile.UserId.ToString())
                                                                             );
@@ -134,7 +134,7 @@ namespace LordeFen.Infrastructure.Business.Support.TravalManagement
             {
                 var returnResult = await clConnObj.ExecuteSQLScalarAsync(_pUpdateTravelRequestVaccineAndMedicine, CommandType.StoredProcedure, clConnObj.GetSqlParam("@rId", SqlDbType.Int, travelRequestAcknowledment.Id.ToString())
                                                                                , clConnObj.GetSqlParam("@rOrgId", SqlDbType.SmallInt, travelRequestAcknowledment.OrgId.ToString())
-                                                                               , clConnObj.GetSqlParam("@rCurrentStep", SqlDbType.Bit, travelRequestAcknowledment.CurrentStep.ToString())
+                                                                               , clConnObj.GetSqlParam("@rCurrentStep", SqlDbType.SmallInt, travelRequestAcknowledment.CurrentStep.ToString())
                                                                                , clConnObj.GetSqlParam("@rIsSaveAsDraft", SqlDbType.Bit, travelRequestAcknowledment.IsSaveAsDraft.ToString())
                                                                                , clConnObj.GetSqlParam("@rUserId", SqlDbType.BigInt, SecuritySession.UserProfile.UserId.ToString())
                                                                             );
