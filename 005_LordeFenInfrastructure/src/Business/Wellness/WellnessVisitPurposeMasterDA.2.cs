@@ -136,7 +136,7 @@ namespace LordeFen.Infrastructure.Business.Wellness
                         ClConnObj.GetSqlParam("@rId", SqlDbType.Int,Id),
                     });
 
-                if (_dataset != null && _dataset.Tables.Count > 0)
+                if (_dataset != null && _dataset.Tables.Count > 0 && _dataset.Tables[0].Rows.Count > 0)
                 {
                     VisitPurposeMaster.Id = Convert.ToInt32(_dataset.Tables[0].Rows[0]["Id"]);
                     VisitPurposeMaster.Code = Convert.ToString(_dataset.Tables[0].Rows[0]["Code"]);
