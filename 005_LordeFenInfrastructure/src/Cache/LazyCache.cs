@@ -12,8 +12,8 @@ namespace LordeFen.Infrastructure.Cache
         private readonly global::LazyCache.IAppCache cache = new CachingService();
         public async Task<T> GetOrAddAsync<T>(string key, Func<Task<T>> value, double expireMinutes) where T : class
         {
-            // The expireMinutes argument is not passed on, so LazyCache's default expiry applies.
-            return await (cache.GetOrAddAsync(key, value));
+            // The entry expires expireMinutes after it is added.
+            return await (cache.GetOrAddAsync(key, value, DateTimeOffset.Now.AddMinutes(expireMinutes)));
         }
         public void Remove(string key)
         {
