@@ -27,17 +27,19 @@ namespace LordeFen.Infrastructure.Cache
                 });
             }
 
-            // Calling .Result blocks the thread until the loader finishes, and an exception from
-            // the loader surfaces wrapped in an AggregateException.
-            var taskResponse = value.Invoke().Result;
+            // Awaiting the loader keeps the thread free, and an exception from the loader
+            // surfaces as thrown.
+            var taskResponse = await value.Invoke();
             var payload = JsonConvert.SerializeObject(taskResponse, Formatting.None, new JsonSerializerSettings
             {
                 ReferenceLoopHandling = ReferenceLoopHandling.Ignore,
                 PreserveReferencesHandling = PreserveReferencesHandling.Objects
             });
-            // The options are left empty, so expireMinutes is not applied and no expiry is set on
-            // the entry.
-            var options = new DistributedCacheEntryOptions();
+            // expireMinutes is applied as an expiry relative to now on the entry.
+            var options = new DistributedCacheEntryOptions
+            {
+                AbsoluteExpirationRelativeToNow = TimeSpan.FromMinutes(expireMinutes)
+            };
             await _cache.SetStringAsync(key, payload, options);
 
             return taskResponse;
