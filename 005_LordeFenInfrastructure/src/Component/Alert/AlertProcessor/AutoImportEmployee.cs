@@ -125,7 +125,7 @@ namespace LordeFen.Infrastructure.Component.Alert.AlertProcessor
                             }
                             else
                             {
-                                ConnectionString = @"Provider=Microsoft.ACE.OLEDB.12.0;Data Source=" + ExcelPath + ";Extended Properties='Excel 8.0;HDR={1}'";
+                                ConnectionString = @"Provider=Microsoft.ACE.OLEDB.12.0;Data Source=" + ExcelPath + ";Extended Properties='Excel 8.0;HDR=YES'";
                             }
 
                             string filename = string.Empty;
@@ -196,12 +196,19 @@ namespace LordeFen.Infrastructure.Component.Alert.AlertProcessor
                                 }
                             }
                         }
+                        else
+                        {
+                            ValidateEmp = "Please Put file In Folder File Not Found";
+                            var InsDateTimeLog = "Insert into ImportLog(ImportId, ImportStatusDateTime, ImportMsg, ImportStatusMsg,[Status],Msg)" +
+                                       "values(Newid(),Getdate(),@FileName,'Faild',0,@Msg)";
+                            await clConnObj.getDataSetAsync(InsDateTimeLog, CommandType.Text, new SqlParameter("@FileName", fileName), new SqlParameter("@Msg", ValidateEmp));
+                        }
                     }
                     else
                     {
                         // This message is logged when ExcelPath is empty. When ExcelPath is set
-                        // but the file does not exist, nothing is logged here and ValidateEmp
-                        // keeps its earlier value.
+                        // but the file does not exist, the same message is logged by the branch
+                        // above.
                         ValidateEmp = "Please Put file In Folder File Not Found";
                         if (((ValidateEmp != "") && (ValidateEmp != null)))
                         {
@@ -774,6 +781,7 @@ namespace LordeFen.Infrastructure.Component.Alert.AlertProcessor
                 var InsDateTimeLog1 = "Insert into ImportLog(ImportId, ImportStatusDateTime, ImportMsg, ImportStatusMsg,[Status],Msg)" +
                                           "values(Newid(),Getdate(),@FileName,'Faild',0,'Error on Import Employee Error is')";
                 await clConnObj.getDataSetAsync(InsDateTimeLog1, CommandType.Text, new SqlParameter("@FileName", fileName));
+                ValidateEmp = "Error on Import Employee";
                 Log.Error(ex, ex.Message);
 
             }
