@@ -76,10 +76,10 @@ namespace LordeFen.Infrastructure.Component.Alert.AlertProcessor
                             schedulesCalendarFilter.FromDate = FromDate.ToString(Core.Helper.GetAppDateFormat());
                             schedulesCalendarFilter.ToDate = ToDate.ToString(Core.Helper.GetAppDateFormat());
 
-                            // Each row's lookup passes the method's UserId, not the row's
-                            // UserRefId, so every subscribed user is sent only after checking the
-                            // same calendar; UserRefId is used only as the mail recipient.
-                            List<Types.DateEvent> ScheduleCalendar = await _dataProvider.ScheduleCalendar(UserId, schedulesCalendarFilter);
+                            // Each row's lookup passes the row's UserRefId, so every subscribed
+                            // user is sent only after checking their own calendar; UserRefId is
+                            // also the mail recipient.
+                            List<Types.DateEvent> ScheduleCalendar = await _dataProvider.ScheduleCalendar(UserRefId, schedulesCalendarFilter);
                             if (ScheduleCalendar.Count > 0)
                             {
                                 await SendMailToEmployee(AlertOrgId, UserRefId, CompanyEmail, 2, FromDate.ToString("dd-MMM-yyyy"), ToDate.ToString("dd-MMM-yyyy"), Subject, true);
