@@ -107,11 +107,11 @@ namespace LordeFen.Infrastructure.Component.Alert.AlertProcessor
                             var newDate = AlertFunc.EmailNotificationTimerCal(currentDate, DailyFrequencyId, WeeklyFrequencyId, WeeklyRecureOn, MonthlyFrequencyId, MonthlyRecureOn, ref IsMonthly);
                             if (IsMonthly == true)
                             {
-                                var templateSubject = templateMail.EmailTemplateSubject;
-                                var emailSubject = templateSubject!.Replace("#UserName#", UserName);
-                                var Subject = emailSubject.Replace("#VERSION#", Constants.APP_VERSION);
-                                if (templateMail != null)
+                                if (templateMail != null && !string.IsNullOrEmpty(CompanyEmail))
                                 {
+                                    var templateSubject = templateMail.EmailTemplateSubject;
+                                    var emailSubject = templateSubject!.Replace("#UserName#", UserName);
+                                    var Subject = emailSubject.Replace("#VERSION#", Constants.APP_VERSION);
                                     var TemplateName = "MailToEmployee_Template.txt";
                                     string emailFileName = TemplateName;
                                     string templatesDir = FileFolder.Templates.ToString();
@@ -147,9 +147,10 @@ namespace LordeFen.Infrastructure.Component.Alert.AlertProcessor
                                         }
                                     }
 
-                                    var Status = _SendGridEmailClient.CreateMailMessageObject("MonthlyFirstAidTraining", Convert.ToString(Convert.ToInt32(alertsetup.Tables[0].Rows[i]["OrgId"])), "alerts.noreply@medicalportal.example", "Medical Portal",
+                                    var setupOrgId = (alertsetup.Tables.Count > 0 && alertsetup.Tables[0].Rows.Count > 0) ? Convert.ToString(Convert.ToInt32(alertsetup.Tables[0].Rows[i]["OrgId"])) : Convert.ToString(AlertOrgId);
+                                    var Status = _SendGridEmailClient.CreateMailMessageObject("MonthlyFirstAidTraining", setupOrgId, "alerts.noreply@medicalportal.example", "Medical Portal",
                                         CompanyEmail, Subject, EmailBody, TemplateName,
-                                        _user.UserName, false, null, "Medical System", Convert.ToString(Convert.ToInt32(alertsetup.Tables[0].Rows[i]["OrgId"])), emailFileName, templatesDir);
+                                        _user.UserName, false, null, "Medical System", setupOrgId, emailFileName, templatesDir);
                                     if (Status.Result.DialogType == MessageDialogType.OK)
                                     {
                                         // The shared email count is read, incremented and written
