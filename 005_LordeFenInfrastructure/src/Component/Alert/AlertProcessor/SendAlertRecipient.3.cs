@@ -301,6 +301,8 @@ namespace LordeFen.Infrastructure.Component.Alert.AlertProcessor
                     }
                     finally
                     {
+                        // Release the message and the attachment streams it holds
+                        message.Dispose();
                         // Disconnect from the server
                         await smtpClient.DisconnectAsync(true);
                     }
