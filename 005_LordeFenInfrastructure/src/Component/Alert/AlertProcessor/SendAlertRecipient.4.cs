@@ -315,10 +315,10 @@ namespace LordeFen.Infrastructure.Component.Alert.AlertProcessor
                                             string TitanSMSURL = SMSConfigurationList[0].SMSURL;
                                             TitanSMSURL = TitanSMSURL.Replace("[LoginUser]", SMSConfigurationList[0].LoginId);
                                             // Placeholders not present in the template are left as
-                                            // they are. Message text and numbers are inserted
-                                            // exactly as stored.
+                                            // they are. Message text is URL-encoded; numbers are
+                                            // inserted exactly as stored.
                                             TitanSMSURL = TitanSMSURL.Replace("[LoginPassword]", SMSConfigurationList[0].LoginPassword).Replace("[LoginSenderId]", SMSConfigurationList[0].LoginSenderId);
-                                            TitanSMSURL = TitanSMSURL.Replace("[MsgText]", dsSMSLogList.Tables[0].Rows[i]["MsgText"].ToString()).Replace("[MobileNo]", dsSMSLogList.Tables[0].Rows[i]["MobileNo"].ToString());
+                                            TitanSMSURL = TitanSMSURL.Replace("[MsgText]", Uri.EscapeDataString(dsSMSLogList.Tables[0].Rows[i]["MsgText"].ToString())).Replace("[MobileNo]", dsSMSLogList.Tables[0].Rows[i]["MobileNo"].ToString());
 
                                             var client = new HttpClient();
                                             var response = await client.GetAsync(TitanSMSURL);
@@ -348,6 +348,7 @@ namespace LordeFen.Infrastructure.Component.Alert.AlertProcessor
                                                     StatusInfoData.StatusText = " SMS Server Error : " + ErrorMessage;
                                                     return StatusInfoData;
                                                 }
+                                                ResponseText = "Completed";
                                             }
                                             else
                                             {
@@ -355,7 +356,7 @@ namespace LordeFen.Infrastructure.Component.Alert.AlertProcessor
                                                 {
                                                     StatusInfoData.StatusId = 1;
                                                     StatusInfoData.StatusText = "Successfully Sent";
-                                                    return StatusInfoData;
+                                                    ResponseText = "Completed";
                                                 }
                                                 else
                                                 {
@@ -726,10 +727,10 @@ namespace LordeFen.Infrastructure.Component.Alert.AlertProcessor
                 {
                     stmXML.Append("<AlertLog>");
                     stmXML.Append("<ContactId>" + ds1.Tables[0].Rows[i]["MobileNo"].ToString() + "</ContactId>");
-                    // Values are inserted into the XML without escaping, so the message and
-                    // subject text must not contain markup characters.
-                    stmXML.Append("<AlertMessage>" + ds1.Tables[0].Rows[i]["MsgText"].ToString() + "</AlertMessage>");
-                    stmXML.Append("<AlertSubject>" + ds1.Tables[0].Rows[i]["Subject"].ToString() + "</AlertSubject>");
+                    // The message and subject text are escaped before being inserted into the
+                    // XML.
+                    stmXML.Append("<AlertMessage>" + System.Security.SecurityElement.Escape(ds1.Tables[0].Rows[i]["MsgText"].ToString()) + "</AlertMessage>");
+                    stmXML.Append("<AlertSubject>" + System.Security.SecurityElement.Escape(ds1.Tables[0].Rows[i]["Subject"].ToString()) + "</AlertSubject>");
                     stmXML.Append("<StatusId>" + StatusId.ToString() + "</StatusId>");
                     stmXML.Append("<ResultMessage>" + ResultMessage + "</ResultMessage>");
                     stmXML.Append("<SMSType></SMSType>");
@@ -773,7 +774,7 @@ namespace LordeFen.Infrastructure.Component.Alert.AlertProcessor
                     // The message is wrapped in CDATA so HTML bodies can pass through unescaped. A
                     // body that contains "]]>" would still end the section early.
                     stmXML.Append("<AlertMessage><![CDATA[" + ds1.Tables[0].Rows[i]["MsgText"].ToString() + "]]></AlertMessage>");
-                    stmXML.Append("<AlertSubject>" + ds1.Tables[0].Rows[i]["Subject"].ToString() + "</AlertSubject>");
+                    stmXML.Append("<AlertSubject>" + System.Security.SecurityElement.Escape(ds1.Tables[0].Rows[i]["Subject"].ToString()) + "</AlertSubject>");
                     stmXML.Append("<StatusId>" + StatusId.ToString() + "</StatusId>");
                     stmXML.Append("<ResultMessage>" + ResultMessage + "</ResultMessage>");
                     stmXML.Append("<SMSType></SMSType>");
