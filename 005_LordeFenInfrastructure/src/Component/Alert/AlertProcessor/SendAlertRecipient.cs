@@ -230,6 +230,7 @@ namespace LordeFen.Infrastructure.Component.Alert.AlertProcessor
                                         StatusInfoData.StatusText = " SMS Server Error : " + msg;
                                         return StatusInfoData;
                                     }
+                                    ResponseText = "Completed";
                                 }
                                 else
                                 {
@@ -237,7 +238,7 @@ namespace LordeFen.Infrastructure.Component.Alert.AlertProcessor
                                     {
                                         StatusInfoData.StatusId = 1;
                                         StatusInfoData.StatusText = "Successfully Sent";
-                                        return StatusInfoData;
+                                        ResponseText = "Completed";
                                     }
                                     else
                                     {
@@ -523,8 +524,8 @@ namespace LordeFen.Infrastructure.Component.Alert.AlertProcessor
                 {
                     sb.Append("<AlertLog>");
                     sb.Append("<ContactId>" + ds1.Tables[0].Rows[i]["MobileNo"].ToString() + "</ContactId>");
-                    sb.Append("<AlertMessage>" + ds1.Tables[0].Rows[i]["MsgText"].ToString() + "</AlertMessage>");
-                    sb.Append("<AlertSubject>" + ds1.Tables[0].Rows[i]["Subject"].ToString() + "</AlertSubject>");
+                    sb.Append("<AlertMessage>" + System.Security.SecurityElement.Escape(ds1.Tables[0].Rows[i]["MsgText"].ToString()) + "</AlertMessage>");
+                    sb.Append("<AlertSubject>" + System.Security.SecurityElement.Escape(ds1.Tables[0].Rows[i]["Subject"].ToString()) + "</AlertSubject>");
                     sb.Append("<StatusId>" + StatusId.ToString() + "</StatusId>");
                     sb.Append("<ResultMessage>" + ResultMessage + "</ResultMessage>");
                     sb.Append("<SMSType></SMSType>");
@@ -555,7 +556,7 @@ namespace LordeFen.Infrastructure.Component.Alert.AlertProcessor
                     sb.Append("<AlertLog>");
                     sb.Append("<ContactId>" + ds1.Tables[0].Rows[i]["EmailId"].ToString() + "</ContactId>");
                     sb.Append("<AlertMessage><![CDATA[" + ds1.Tables[0].Rows[i]["MsgText"].ToString() + "]]></AlertMessage>");
-                    sb.Append("<AlertSubject>" + ds1.Tables[0].Rows[i]["Subject"].ToString() + "</AlertSubject>");
+                    sb.Append("<AlertSubject>" + System.Security.SecurityElement.Escape(ds1.Tables[0].Rows[i]["Subject"].ToString()) + "</AlertSubject>");
                     sb.Append("<StatusId>" + StatusId.ToString() + "</StatusId>");
                     sb.Append("<ResultMessage>" + ResultMessage + "</ResultMessage>");
                     sb.Append("<SMSType></SMSType>");
