@@ -144,7 +144,7 @@ namespace LordeFen.Infrastructure.Component.Alert.AlertScheduler
                     for (int j = 0; j < EventTemplateList.Count; j++)
                     {
                         // Only two template combinations count. Mode 1 with IsAutoSend true turns
-                        // on e-mail, and mode 2 with IsAutoSend false turns on SMS. Any other row
+                        // on e-mail, and mode 2 with IsAutoSend true turns on SMS. Any other row
                         // is ignored. These mode numbers match the AlertModeId values written by
                         // CreateEmailLog (1) and CreateSMSLog (2).
                         if ((EventTemplateList[j].AlertModeId == 1) && (EventTemplateList[j].IsAutoSend == true))
@@ -153,7 +153,7 @@ namespace LordeFen.Infrastructure.Component.Alert.AlertScheduler
                             MailSubject = EventTemplateList[j].MailSubject.ToString();
                             Template = EventTemplateList[j].Template.ToString();
                         }
-                        else if ((EventTemplateList[j].AlertModeId == 2) && (EventTemplateList[j].IsAutoSend == false))
+                        else if ((EventTemplateList[j].AlertModeId == 2) && (EventTemplateList[j].IsAutoSend == true))
                         {
                             IsSMS = true;
                             // An SMS row stores its Template in MailSubject and leaves Template
@@ -399,7 +399,7 @@ namespace LordeFen.Infrastructure.Component.Alert.AlertScheduler
                                     // and number.
                                     urlstring = urlstring.Replace("[LoginUser]", SMSConfigurationList[0].LoginId);
                                     urlstring = urlstring.Replace("[LoginPassword]", SMSConfigurationList[0].LoginPassword).Replace("[LoginSenderId]", SMSConfigurationList[0].LoginSenderId);
-                                    urlstring = urlstring.Replace("[MsgText]", ds.Tables[0].Rows[i]["MsgText"].ToString()).Replace("[MobileNo]", ds.Tables[0].Rows[i]["MobileNo"].ToString());
+                                    urlstring = urlstring.Replace("[MsgText]", Uri.EscapeDataString(ds.Tables[0].Rows[i]["MsgText"].ToString())).Replace("[MobileNo]", ds.Tables[0].Rows[i]["MobileNo"].ToString());
                                     //----------------Custome SMS Structure-----------------
                                     HttpClient client = new HttpClient();
                                     HttpResponseMessage response = await client.GetAsync(urlstring);
@@ -435,16 +435,18 @@ namespace LordeFen.Infrastructure.Component.Alert.AlertScheduler
                                             StatusInfoData.StatusText = " SMS Server Error : " + error;
                                             return StatusInfoData;
                                         }
+                                        ResponseText = "Completed";
                                     }
                                     else
                                     {
-                                        // An empty reply ends the method after this row, so the
-                                        // remaining rows are not sent on that path.
+                                        // An empty reply with a success code counts as sent and
+                                        // the loop moves on. An empty reply with an error code
+                                        // ends the method after this row.
                                         if (response.IsSuccessStatusCode)
                                         {
                                             StatusInfoData.StatusId = 1;
                                             StatusInfoData.StatusText = "Successfully Sent";
-                                            return StatusInfoData;
+                                            ResponseText = "Completed";
                                         }
                                         else
                                         {
@@ -807,8 +809,8 @@ namespace LordeFen.Infrastructure.Component.Alert.AlertScheduler
                     {
                         alertXML.Append("<AlertLog>");
                         alertXML.Append("<ContactId>" + ds1.Tables[0].Rows[i]["MobileNo"].ToString() + "</ContactId>");
-                        alertXML.Append("<AlertMessage>" + ds1.Tables[0].Rows[i]["MsgText"].ToString() + "</AlertMessage>");
-                        alertXML.Append("<AlertSubject>" + ds1.Tables[0].Rows[i]["Subject"].ToString() + "</AlertSubject>");
+                        alertXML.Append("<AlertMessage>" + System.Security.SecurityElement.Escape(ds1.Tables[0].Rows[i]["MsgText"].ToString()) + "</AlertMessage>");
+                        alertXML.Append("<AlertSubject>" + System.Security.SecurityElement.Escape(ds1.Tables[0].Rows[i]["Subject"].ToString()) + "</AlertSubject>");
                         alertXML.Append("<StatusId>" + StatusId.ToString() + "</StatusId>");
                         alertXML.Append("<ResultMessage>" + ResultMessage + "</ResultMessage>");
                         alertXML.Append("<SMSType></SMSType>");
@@ -886,8 +888,8 @@ namespace LordeFen.Infrastructure.Component.Alert.AlertScheduler
                     {
                         alertXML.Append("<AlertLog>");
                         alertXML.Append("<ContactId>" + ds1.Tables[0].Rows[i]["EmailId"].ToString() + "</ContactId>");
-                        alertXML.Append("<AlertMessage>" + ds1.Tables[0].Rows[i]["MsgText"].ToString() + "</AlertMessage>");
-                        alertXML.Append("<AlertSubject>" + ds1.Tables[0].Rows[i]["Subject"].ToString() + "</AlertSubject>");
+                        alertXML.Append("<AlertMessage>" + System.Security.SecurityElement.Escape(ds1.Tables[0].Rows[i]["MsgText"].ToString()) + "</AlertMessage>");
+                        alertXML.Append("<AlertSubject>" + System.Security.SecurityElement.Escape(ds1.Tables[0].Rows[i]["Subject"].ToString()) + "</AlertSubject>");
                         alertXML.Append("<StatusId>" + StatusId.ToString() + "</StatusId>");
                         alertXML.Append("<ResultMessage>" + ResultMessage + "</ResultMessage>");
                         alertXML.Append("<SMSType></SMSType>");
