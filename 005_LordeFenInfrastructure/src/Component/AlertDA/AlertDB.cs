@@ -172,6 +172,9 @@ namespace LordeFen.Infrastructure.Component.AlertDA
             long AlertQueueDetailId = 0;
             try
             {
+                foreach (AlertQueueDetail AlertQueueDetailItem in lstAlertQueueDetailListObject)
+                {
+                AlertQueueDetailObject = AlertQueueDetailItem;
                 // EXECUTE SQL COMMAND TO INSERT ALERT QUEUE DETAIL RECORD TO DATABASE
                 string AlertQueueDetailIdStr = await clConnObj.ExecuteSQLScalarAsync(_CreateAlertQueueDetail,
                          CommandType.StoredProcedure,
@@ -199,6 +202,7 @@ namespace LordeFen.Infrastructure.Component.AlertDA
                          );
                 //CONVERT ALERT QUEUE DETAIL ID STR TO LONG
                 AlertQueueDetailId = Convert.ToInt64(AlertQueueDetailIdStr);
+                }
             }
             catch (Exception ex)
             {
