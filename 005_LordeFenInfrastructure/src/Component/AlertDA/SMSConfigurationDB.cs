@@ -37,7 +37,7 @@ namespace LordeFen.Infrastructure.Component.AlertDA
             {
                 string strResult = await clConnObj.ExecuteSQLScalarAsync(strSPName, CommandType.StoredProcedure, new SqlParameter[] {
                     clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, SMSConfigurationData.OrgId.ToString()),
-                    clConnObj.GetSqlParam("@rSMSURL", SqlDbType.VarChar,12,SMSConfigurationData.SMSURL),
+                    clConnObj.GetSqlParam("@rSMSURL", SqlDbType.VarChar,SMSConfigurationData.SMSURL),
                     clConnObj.GetSqlParam("@rSMSCreditURL", SqlDbType.VarChar,SMSConfigurationData.SMSCreditURL),
                     clConnObj.GetSqlParam("@rLoginId", SqlDbType.NVarChar,SMSConfigurationData.LoginId),
                     clConnObj.GetSqlParam("@rLoginPassword",SqlDbType.NVarChar, SMSConfigurationData.LoginPassword),
