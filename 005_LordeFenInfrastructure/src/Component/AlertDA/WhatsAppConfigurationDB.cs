@@ -34,7 +34,7 @@ namespace LordeFen.Infrastructure.Component.AlertDA
             {
                 string g = await clConnObj.ExecuteSQLScalarAsync(procName, CommandType.StoredProcedure,
                      clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, SMSConfigurationData.OrgId.ToString()),
-                    clConnObj.GetSqlParam("@rURL", SqlDbType.NVarChar, 12, SMSConfigurationData.URL),
+                    clConnObj.GetSqlParam("@rURL", SqlDbType.NVarChar, SMSConfigurationData.URL),
                     clConnObj.GetSqlParam("@rWhatsappNamespace", SqlDbType.NVarChar, SMSConfigurationData.WhatsappNamespace),
                     clConnObj.GetSqlParam("@rUsername", SqlDbType.NVarChar, SMSConfigurationData.Username),
                     clConnObj.GetSqlParam("@rAdminPassword", SqlDbType.NVarChar, SMSConfigurationData.AdminPassword),
