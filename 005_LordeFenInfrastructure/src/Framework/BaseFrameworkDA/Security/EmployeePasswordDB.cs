@@ -215,7 +215,7 @@ namespace LordeFen.Infrastructure.Framework.BaseFrameworkDA.Security
                 }
             }
             catch (Exception ex)
-            { Serilog.Log.Error(ex, ex.Message); }
+            { Serilog.Log.Error(ex, ex.Message); throw; }
             return Result;
         }
 
@@ -284,8 +284,8 @@ namespace LordeFen.Infrastructure.Framework.BaseFrameworkDA.Security
                     clConnObj.GetSqlParam("@rCreatedUserId", SqlDbType.BigInt, EmployeePasswordData.CreatedUserId.ToString()),
                     clConnObj.GetSqlParam("@rRoleId", SqlDbType.VarChar, EmployeePasswordData.RoleId.ToString()));
 
-                    // As with creation, errors are logged and swallowed, and the returned value is
-                    // that of the last row processed.
+                    // Errors are logged and swallowed, and the returned value is that of the last
+                    // row processed.
                     Result = long.Parse(resultObj.ToString());
                 }
             }
