@@ -352,11 +352,12 @@ namespace LordeFen.Infrastructure.Framework.BaseFrameworkDA.Security
             // heading whose branch contains no pages is therefore dropped from the menu.
             foreach (Menu menuItem in menu.Where(x => !string.IsNullOrEmpty(x.PageURL)))
             {
-                SortedMenuList.Add(menuItem);
+                if (!this.IsMenuExistsInList(menuItem, SortedMenuList))
+                    SortedMenuList.Add(menuItem);
                 List<Menu> parentMenuList = this.GetParentMenu(menuItem, menu);
                 // Ancestors are compared by MenuID against everything collected so far, so a
-                // parent shared by several pages is added once. The page row itself on the line
-                // above is added without this check.
+                // parent shared by several pages is added once. The page row itself above is
+                // checked the same way before it is added.
                 SortedMenuList.AddRange(this.AddDistinctMenuList(SortedMenuList, parentMenuList));
             }
 
