@@ -20,9 +20,9 @@ namespace LordeFen.Infrastructure.Framework.BaseFrameworkDA.Utilities
             number2FormatInfo.NumberDecimalDigits = 2;
             // Formats the number with two decimals and parses it back, so it rounds to two places.
             // The "N" format adds group separators, and decimal.Parse reads the result with the
-            // current culture, while the format uses the default invariant separators. This means
-            // the round trip depends on the culture.
-            return decimal.Parse(number.ToString("N", number2FormatInfo));
+            // same format info, so both sides use the default invariant separators and the
+            // round trip does not depend on the culture.
+            return decimal.Parse(number.ToString("N", number2FormatInfo), number2FormatInfo);
         }
 
         /// <summary>
