@@ -40,7 +40,7 @@ public class CommonFunctionsDB
             var DisplayDefaultTextAsAll =LoadDropDownData.DisplayDefaultTextAsAll;
             var SBQuery = new StringBuilder();
             SBQuery.Append("SELECT DISTINCT * ");
-            SBQuery.Append(" FROM @TableName");
+            SBQuery.Append(" FROM " + TableName);
 
 
             var SQLQuery = SBQuery.ToString();
@@ -209,7 +209,7 @@ public class CommonFunctionsDB
         var DataSetObject = new System.Data.DataSet();
         try
         {
-            await clConnObj.ExecuteSQLScalarAsyncWithOutputParameter(Sql, System.Data.CommandType.Text, "");
+            DataSetObject = await clConnObj.getDataSetAsync(Sql, System.Data.CommandType.Text);
         }
         catch (Exception ex)
         {
