@@ -106,7 +106,7 @@ public class ImportDiseaseMaterDB
                         break;
                     }
                     
-                    if (IdForDiseaseMaster > 0)
+                    if (IdForDiseaseMaster >= 0)
                     {
                         dt.Rows[i]["Id"] = IdForDiseaseMaster + 1;
                         IdForDiseaseMaster = IdForDiseaseMaster + 1;
@@ -114,7 +114,7 @@ public class ImportDiseaseMaterDB
                     if (dt.Rows[i][0].ToString().Trim() != null && dt.Rows[i][0].ToString().Trim() != "")
                     {
                         var rows = DiseaseMasterDs.Select("Code = '" + dt.Rows[i][0].ToString().Replace("'", "''") + "'");
-                        if (rows.Length > 0)
+                        if (rows.Length > 0 || IsRepeatedInSheet(dt, i, 0))
                         {
 
                             if (Validate != null && Validate != "") Validate = Validate + "<br> Line No  " + line + " Code is Duplicate.";
@@ -140,7 +140,7 @@ public class ImportDiseaseMaterDB
                     if (dt.Rows[i][1].ToString().Trim() != null && dt.Rows[i][1].ToString().Trim() != "")
                     {
                         var rows = DiseaseMasterDs.Select("Title = '" + dt.Rows[i][1].ToString().Replace("'", "''") + "'");
-                        if (rows.Length > 0)
+                        if (rows.Length > 0 || IsRepeatedInSheet(dt, i, 1))
                         {
 
                             if (Validate != null && Validate != "") Validate = Validate + "<br> Line No  " + line + " Disease Name is Duplicate.";
@@ -219,10 +219,10 @@ public class ImportDiseaseMaterDB
 
                     dt.Rows[i]["CreatedUserId"] = SecuritySession.UserProfile.UserId.ToString();
                     dt.Rows[i]["CreatedDateTime"] =
-                        Convert.ToDateTime(DateTime.Today).ToString("dd-MM-yyyy");
+                        DateTime.Today;
                     dt.Rows[i]["UpdatedUserId"] = SecuritySession.UserProfile.UserId.ToString();
                     dt.Rows[i]["UpdatedDateTime"] =
-                        Convert.ToDateTime(DateTime.Today).ToString("dd-MM-yyyy");
+                        DateTime.Today;
                     dt.Rows[i]["IsObsolete"] = false;
                     dt.Rows[i]["OrgId"] = SecuritySession.UserProfile.OrgId;
                 }
@@ -295,5 +295,15 @@ public class ImportDiseaseMaterDB
         str = str.Replace("&#176;", "°");
         str = str.Replace("&#39;", "'");
         return str;
+    }
+
+    private static bool IsRepeatedInSheet(DataTable dt, int row, int col)
+    {
+        for (var k = 0; k < row; k++)
+        {
+            if (string.Equals(dt.Rows[k][col].ToString().Trim(), dt.Rows[row][col].ToString().Trim(), StringComparison.OrdinalIgnoreCase))
+                return true;
+        }
+        return false;
     }
 }
