@@ -135,11 +135,11 @@ namespace LordeFen.Infrastructure.Framework.BaseFrameworkDA.Utilities
                         // Ids are assigned before the per-row checks, so rows that later fail
                         // validation still consume numbers; nothing is written unless every row
                         // passes.
-                        if (SaveProviderId > 0)
+                        if (SaveProviderId >= 0)
                         {
                             // Ids continue from the stored counter: with CurrentNumber 40, three
                             // rows get 41, 42 and 43. When the counter is 0 or missing (isnull
-                            // gives 0), no Id is assigned and the column stays DBNull.
+                            // gives 0), ids start at 1.
                             dt.Rows[j]["Id"] = SaveProviderId + 1;
                             SaveProviderId = SaveProviderId + 1;
                         }
@@ -149,7 +149,7 @@ namespace LordeFen.Infrastructure.Framework.BaseFrameworkDA.Utilities
                             // Quotes are doubled so the code can sit inside a DataTable.Select
                             // string literal; a code containing a single quote would otherwise
                             // break the filter expression.
-                            if (DiseaseSystemMasterDs.Select("Code = '" + dt.Rows[j][0].ToString().Replace("'", "''") + "'").Length > 0)
+                            if (DiseaseSystemMasterDs.Select("Code = '" + dt.Rows[j][0].ToString().Replace("'", "''") + "'").Length > 0 || IsRepeatedInSheet(dt, j, 0))
                             {
                                 if (Validate != null && Validate != "")
                                 {
@@ -187,7 +187,7 @@ namespace LordeFen.Infrastructure.Framework.BaseFrameworkDA.Utilities
                         }
                         if (dt.Rows[j][1].ToString().Trim() != null && dt.Rows[j][1].ToString().Trim() != "")
                         {
-                            if (DiseaseSystemMasterDs.Select("Title = '" + dt.Rows[j][1].ToString().Replace("'", "''") + "'").Length > 0)
+                            if (DiseaseSystemMasterDs.Select("Title = '" + dt.Rows[j][1].ToString().Replace("'", "''") + "'").Length > 0 || IsRepeatedInSheet(dt, j, 1))
                             {
                                 if (Validate != null && Validate != "")
                                 {
@@ -223,12 +223,11 @@ namespace LordeFen.Infrastructure.Framework.BaseFrameworkDA.Utilities
                         }
 
                         dt.Rows[j]["CreatedUserId"] = LordeFen.SessionHelper.SecuritySession.UserProfile.UserId.ToString();
-                        // The date is written as a "dd-MM-yyyy" string into a DateTime column, so
-                        // the DataTable parses it with the current culture; the time portion is
-                        // always midnight.
-                        dt.Rows[j]["CreatedDateTime"] = Convert.ToDateTime(System.DateTime.Today).ToString("dd-MM-yyyy");
+                        // The date is written as a DateTime value into a DateTime column; the
+                        // time portion is always midnight.
+                        dt.Rows[j]["CreatedDateTime"] = System.DateTime.Today;
                         dt.Rows[j]["UpdatedUserId"] = LordeFen.SessionHelper.SecuritySession.UserProfile.UserId.ToString();
-                        dt.Rows[j]["UpdatedDateTime"] = Convert.ToDateTime(System.DateTime.Today).ToString("dd-MM-yyyy");
+                        dt.Rows[j]["UpdatedDateTime"] = System.DateTime.Today;
                         dt.Rows[j]["IsObsolete"] = false;
                         dt.Rows[j]["OrgId"] = LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId;
                     }
@@ -315,6 +314,16 @@ namespace LordeFen.Infrastructure.Framework.BaseFrameworkDA.Utilities
             }
 
             return Result;
+        }
+
+        private static bool IsRepeatedInSheet(DataTable dt, int row, int col)
+        {
+            for (int k = 0; k < row; k++)
+            {
+                if (string.Equals(dt.Rows[k][col].ToString().Trim(), dt.Rows[row][col].ToString().Trim(), StringComparison.OrdinalIgnoreCase))
+                    return true;
+            }
+            return false;
         }
     }
 }
