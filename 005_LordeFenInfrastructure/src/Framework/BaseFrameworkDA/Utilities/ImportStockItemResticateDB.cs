@@ -408,9 +408,9 @@ namespace LordeFen.Infrastructure.Framework.BaseFrameworkDA.Utilities
                         }
 
                         // Ids continue upward from the value returned by GetMaxId, one per row.
-                        // Example: a max of 120 gives rows Ids 121, 122, 123. When the max is 0 or
-                        // less, no Id is written and the column stays DBNull.
-                        if (Id > 0)
+                        // Example: a max of 120 gives rows Ids 121, 122, 123. When the max is 0,
+                        // ids start at 1.
+                        if (Id >= 0)
                         {
                             dio.Rows[i]["Id"] = Id + 1;
                             Id = Id + 1;
@@ -541,12 +541,11 @@ namespace LordeFen.Infrastructure.Framework.BaseFrameworkDA.Utilities
                             }
                         }
                         dio.Rows[i]["CreatedUserId"] = SecuritySession.UserProfile.UserId.ToString();
-                        // The date is formatted as dd-MM-yyyy and then parsed back into a DateTime
-                        // column, so the conversion depends on the current culture reading that
-                        // pattern. Only the date is kept, with no time of day.
-                        dio.Rows[i]["CreatedDateTime"] = Convert.ToDateTime(DateTime.Today).ToString("dd-MM-yyyy");
+                        // The date is stored directly in the DateTime column. Only the date is
+                        // kept, with no time of day.
+                        dio.Rows[i]["CreatedDateTime"] = DateTime.Today;
                         dio.Rows[i]["UpdatedUserId"] = SecuritySession.UserProfile.UserId.ToString();
-                        dio.Rows[i]["UpdatedDateTime"] = Convert.ToDateTime(DateTime.Today).ToString("dd-MM-yyyy");
+                        dio.Rows[i]["UpdatedDateTime"] = DateTime.Today;
                         dio.Rows[i]["IsObsolete"] = false;
                         dio.Rows[i]["SafetyStock"] = 0;
                         dio.Rows[i]["VendorID"] = DBNull.Value;
@@ -648,6 +647,17 @@ namespace LordeFen.Infrastructure.Framework.BaseFrameworkDA.Utilities
                                 else
                                 {
                                     dio.Rows[i]["IssueStockUomId"] = IssueRow[0].ItemArray[0].ToString();
+                                }
+                            }
+                            else
+                            {
+                                if (Validate != null && Validate != "")
+                                {
+                                    Validate = Validate + "<br> Line  No  " + (rowCnt).ToString() + " Issue UMO Cannot be found.";
+                                }
+                                else
+                                {
+                                    Validate = "  Line No  " + (rowCnt).ToString() + " Issue UMO Cannot be found.";
                                 }
                             }
                         }
