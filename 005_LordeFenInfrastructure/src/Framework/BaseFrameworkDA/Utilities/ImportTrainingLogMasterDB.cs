@@ -137,8 +137,8 @@ namespace LordeFen.Infrastructure.Framework.BaseFrameworkDA.Utilities
                             }
                         }
                         // Ids continue from the counter, for example counter 40 gives rows 41, 42
-                        // and so on. When the counter is 0, Id is left null for every row.
-                        if (maxIdcnt > 0)
+                        // and so on. When the counter is 0, ids start at 1.
+                        if (maxIdcnt >= 0)
                         {
                             dt.Rows[index]["Id"] = maxIdcnt + 1;
                             maxIdcnt = maxIdcnt + 1;
@@ -259,7 +259,7 @@ namespace LordeFen.Infrastructure.Framework.BaseFrameworkDA.Utilities
                                     }
                                     dt.Rows[index][2] = DBNull.Value;
                                 }
-                                else if (TrainingLogMasterDs .Select("TrainingDate = '" + dt.Rows[index][2].ToString() + "' and EmployeeId = " + dt.Rows[index]["EmployeeId"].ToString() + "and TrainingTypeId = " + dt.Rows[index]["TrainingTypeId"].ToString()).Length != 0)
+                                else if (TrainingLogMasterDs .Select("TrainingDate = #" + dateValueTrainingDate.ToString("MM/dd/yyyy", CultureInfo.InvariantCulture) + "# and EmployeeId = " + dt.Rows[index]["EmployeeId"].ToString() + "and TrainingTypeId = " + dt.Rows[index]["TrainingTypeId"].ToString()).Length != 0)
                                 {
                                     if (Validate != null && Validate != "")
                                     {
@@ -272,7 +272,7 @@ namespace LordeFen.Infrastructure.Framework.BaseFrameworkDA.Utilities
                                 }
                                 // Checks against the server's local clock, so a date equal to
                                 // today passes.
-                                if (dt.Rows[index][2] != DBNull.Value && Convert.ToDateTime(dt.Rows[index][2]) > Convert.ToDateTime(DateTime.Now))
+                                if (dt.Rows[index][2] != DBNull.Value && dateValueTrainingDate > Convert.ToDateTime(DateTime.Now))
                                 {
                                     if (Validate != null && Validate != "")
                                     {
@@ -301,7 +301,7 @@ namespace LordeFen.Infrastructure.Framework.BaseFrameworkDA.Utilities
                         // The due date must be strictly later than the training date, so equal
                         // dates are rejected. A blank due date skips this check and is stored as
                         // null.
-                        if (dt.Rows[index][3] != DBNull.Value && dt.Rows[index][2] != DBNull.Value && Convert.ToDateTime(dt.Rows[index][2]) >= Convert.ToDateTime(dt.Rows[index][3]))
+                        if (dt.Rows[index][3] != DBNull.Value && dt.Rows[index][2] != DBNull.Value && ParseTrainingDateText(dt.Rows[index][2]) >= Convert.ToDateTime(dt.Rows[index][3]))
                         {
                             if (Validate != null && Validate != "")
                             {
@@ -312,19 +312,17 @@ namespace LordeFen.Infrastructure.Framework.BaseFrameworkDA.Utilities
                                 Validate = "  Line No  " + excelrows.ToString() + " Training Due Date have to be greater than Training Date";
                             }
                         }
-                        // The date is stored as trimmed text, and the typed DateTime column
-                        // converts it when it is assigned.
-                        dt.Rows[index]["TrainingDate"] = dt.Rows[index][2] == DBNull.Value ? DBNull.Value : dt.Rows[index][2].ToString().Trim();
+                        // The trimmed text is read as dd/MM/yyyy and stored as a DateTime; text
+                        // that does not match is stored as null.
+                        dt.Rows[index]["TrainingDate"] = dt.Rows[index][2] == DBNull.Value ? DBNull.Value : (object)ParseTrainingDateText(dt.Rows[index][2]) ?? DBNull.Value;
                         dt.Rows[index]["TrainingDueDate"] = dt.Rows[index][3] != DBNull.Value ? Convert.ToDateTime(dt.Rows[index][3]) : DBNull.Value;
                         dt.Rows[index]["LocationId"] = SessionHelper.SecuritySession.UserProfile.LocationId.ToString();
                         dt.Rows[index]["StoreLocationId"] = SessionHelper.SecuritySession.UserProfile.StoreLocationId.ToString();
                         dt.Rows[index]["CreatedUserId"] = SessionHelper.SecuritySession.UserProfile.UserId.ToString();
-                        // The timestamp is written as text and converted by the DateTime column.
-                        // Because hh is the 12-hour hour, the AM/PM marker carries the
-                        // distinction.
-                        dt.Rows[index]["CreatedDateTime"] = Convert.ToDateTime(DateTime.Now).ToString("dd-MM-yyyy hh:mm:ss tt");
+                        // The timestamp is written directly as a DateTime value.
+                        dt.Rows[index]["CreatedDateTime"] = DateTime.Now;
                         dt.Rows[index]["UpdatedUserId"] = SessionHelper.SecuritySession.UserProfile.UserId.ToString();
-                        dt.Rows[index]["UpdatedDateTime"] = Convert.ToDateTime(DateTime.Now).ToString("dd-MM-yyyy hh:mm:ss tt");
+                        dt.Rows[index]["UpdatedDateTime"] = DateTime.Now;
                         dt.Rows[index]["IsObsolete"] = false;
                         dt.Rows[index]["OrgId"] = SessionHelper.SecuritySession.UserProfile.OrgId;
                     }
@@ -401,6 +399,16 @@ namespace LordeFen.Infrastructure.Framework.BaseFrameworkDA.Utilities
             str = str.Replace("&#176;", "°");
             str = str.Replace("&#39;", @"'");
             return str;
+        }
+
+        private static DateTime? ParseTrainingDateText(object value)
+        {
+            DateTime parsed;
+            if (value != DBNull.Value && DateTime.TryParseExact(value.ToString().Trim(), "dd/MM/yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out parsed))
+            {
+                return parsed;
+            }
+            return null;
         }
     }
 }
