@@ -100,7 +100,7 @@ public class AuditDA
                clConnObj.GetSqlParam("@rScreenId", SqlDbType.Int, _commonObj.ScreenId.ToString()),
                clConnObj.GetSqlParam("@rEventName", SqlDbType.VarChar, _commonObj.EventName),
                clConnObj.GetSqlParam("@rUserId", SqlDbType.BigInt, _commonObj.UserId.ToString()),
-               clConnObj.GetSqlParam("@rstrParams", SqlDbType.BigInt, strJson));
+               clConnObj.GetSqlParam("@rstrParams", SqlDbType.NVarChar, strJson));
 
             StatusCode = Convert.ToInt32(retStatusCode);
         }
@@ -708,7 +708,7 @@ public class AuditDA
                 clConnObj.GetSqlParam("@rReadPermission", SqlDbType.Bit, isReadAllowed.ToString()),
                 clConnObj.GetSqlParam("@rDeletePermission", SqlDbType.Bit, isDeleteAllowed.ToString()),
                 clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, SessionHelper.SecuritySession.UserProfile.OrgId.ToString()),
-                clConnObj.GetSqlParam("@rConfVal", SqlDbType.Bit, retStr.ToString()));
+                clConnObj.GetSqlParam("@rConfVal", SqlDbType.Int, retStr.ToString()));
 
 
             return dt;
