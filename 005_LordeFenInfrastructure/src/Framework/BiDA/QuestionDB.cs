@@ -319,7 +319,7 @@ namespace LordeFen.Infrastructure.Framework.BiDA
                 // A result of 0 or less means no type id came back, so no options are written.
                 if (Result > 0)
                 {
-                    if (ListValueTypeDataList != null)
+                    if (ListValueTypeDataList != null && ListValueTypeDataList.Count > 0)
                     {
                         // Pass question answer master record
                         QuestionAnswerStatusCode = await CreateQuestionAnswerMasterAdd(ListValueTypeDataList, Result);
@@ -343,9 +343,9 @@ namespace LordeFen.Infrastructure.Framework.BiDA
             }
 
 
-            // -1 is returned only when an exception left both values at 0, for example when the
-            // type call throws. Otherwise the type id or scalar is returned.
-            if (Result > 0 || QuestionAnswerStatusCode > 0)
+            // -1 is returned when the answer options did not save or an exception left both values
+            // at 0, for example when the type call throws. Otherwise the type id or scalar is returned.
+            if (QuestionAnswerStatusCode > 0)
             {
                 return Result;
             }
@@ -372,7 +372,7 @@ namespace LordeFen.Infrastructure.Framework.BiDA
                     clConnObj.GetSqlParam("@rCode", SqlDbType.NVarChar, item.Code),
                     clConnObj.GetSqlParam("@rTitle", SqlDbType.NVarChar, item.Title),
                     clConnObj.GetSqlParam("@rQuestionAnswerMasterId", SqlDbType.Int, item.Id.ToString()),
-                    clConnObj.GetSqlParam("@rIsDelete", SqlDbType.Int, Convert.ToString(item.IsObsolete)),
+                    clConnObj.GetSqlParam("@rIsDelete", SqlDbType.Int, Convert.ToString(Convert.ToInt32(item.IsObsolete))),
                     clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, item.OrgId.ToString())
                     );
                     Result = Convert.ToInt64(Scalar);
