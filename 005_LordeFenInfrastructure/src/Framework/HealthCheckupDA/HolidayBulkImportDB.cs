@@ -151,7 +151,7 @@ namespace LordeFen.Infrastructure.Framework.HealthCheckupDA
                             {
                                 // The date is rewritten as yyyy-MM-dd and sent in that form as the
                                 // Holiday attribute of the XML.
-                                dtExcelData.Tables[0].Rows[i]["Holiday"] = Convert.ToDateTime(dtExcelData.Tables[0].Rows[i]["Holiday"]).ToString("yyyy-MM-dd");
+                                dtExcelData.Tables[0].Rows[i]["Holiday"] = holidayDate.ToString("yyyy-MM-dd");
                             }
                             else
                             {
@@ -214,7 +214,7 @@ namespace LordeFen.Infrastructure.Framework.HealthCheckupDA
                             // The comparison ignores case, so "north site" matches a master Title
                             // of "North Site". The LocationId is then taken from the first
                             // matching row.
-                            if (findTitle.ToUpper() == ReplaceReverseSpecialChar(dtExcelData.Tables[0].Rows[i]["Location"].ToString().Trim().Replace("'", "''")).ToUpper())
+                            if (findTitle.ToUpper() == ReplaceReverseSpecialChar(dtExcelData.Tables[0].Rows[i]["Location"].ToString().Trim()).ToUpper())
                             {
                                 dtExcelData.Tables[0].Rows[i]["LocationId"] = int.Parse(findLocationRows[0].ItemArray[0].ToString());
                                 dtExcelData.Tables[0].Rows[i]["Location"] = dtExcelData.Tables[0].Rows[i]["Location"].ToString();
@@ -269,9 +269,9 @@ namespace LordeFen.Infrastructure.Framework.HealthCheckupDA
                         // The audit and org columns are filled for every row, including rows that
                         // failed, so a returned grid always has them.
                         dtExcelData.Tables[0].Rows[i]["CreatedUserId"] = SecuritySession.UserProfile.UserId.ToString();
-                        dtExcelData.Tables[0].Rows[i]["CreatedDateTime"] = Convert.ToDateTime(DateTime.Today).ToString("dd-MM-yyyy");
+                        dtExcelData.Tables[0].Rows[i]["CreatedDateTime"] = DateTime.Today;
                         dtExcelData.Tables[0].Rows[i]["UpdatedUserId"] = SecuritySession.UserProfile.UserId.ToString();
-                        dtExcelData.Tables[0].Rows[i]["UpdatedDateTime"] = Convert.ToDateTime(DateTime.Today).ToString("dd-MM-yyyy");
+                        dtExcelData.Tables[0].Rows[i]["UpdatedDateTime"] = DateTime.Today;
                         dtExcelData.Tables[0].Rows[i]["IsObsolete"] = false;
                         dtExcelData.Tables[0].Rows[i]["OrgId"] = SecuritySession.UserProfile.OrgId;
 
@@ -301,6 +301,7 @@ namespace LordeFen.Infrastructure.Framework.HealthCheckupDA
                 }
 
                 // This is reached only when the sheet has no data rows.
+                dtExcelData.Tables[0].Rows.Add(dtExcelData.Tables[0].NewRow());
                 dtExcelData.Tables[0].Rows[0]["Result"] = -2;
                 dtExcelData.Tables[0].Rows[0]["ResultMessage"] = "No Record Found";
                 return dtExcelData;
