@@ -377,7 +377,8 @@ namespace LordeFen.Infrastructure.Framework.HealthCheckupDA
                                         // The sub-location is checked first and then its parent
                                         // location. When both are inactive, only the sub-location
                                         // message is added.
-                                        if (LocationDs.Select("Id = '" + EscapeFilterLiteral(ReplaceReverseSpecialChar(SubLocationRows[0].ItemArray[3].ToString().Trim().Replace("&nbsp;", " "))) + "'")[0].ItemArray[2].ToString() == "False" || SubLocationRows[0].ItemArray[2].ToString() == "False")
+                                        var ParentLocationRows = SubLocationRows[0].IsNull(3) ? new DataRow[0] : LocationDs.Select("Id = '" + EscapeFilterLiteral(ReplaceReverseSpecialChar(SubLocationRows[0].ItemArray[3].ToString().Trim().Replace("&nbsp;", " "))) + "'");
+                                        if (ParentLocationRows.Length == 0 || ParentLocationRows[0].ItemArray[2].ToString() == "False" || SubLocationRows[0].ItemArray[2].ToString() == "False")
                                         {
                                             if (SubLocationRows[0].ItemArray[2].ToString() == "False")
                                             {
