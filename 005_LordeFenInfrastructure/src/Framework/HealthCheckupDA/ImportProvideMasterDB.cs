@@ -127,10 +127,10 @@ namespace LordeFen.Infrastructure.Framework.HealthCheckupDA
                 // so the caller gets an empty dictionary rather than an error code.
                 int Id = Convert.ToInt32(dsMax.Tables[0].Rows[0][0]);
                 DataSet dsSetupGroupId = await GetActiveSetupGroupId();
-                int SetupGroupId = Convert.ToInt32(dsSetupGroupId.Tables[0].Rows[0][0]);
                 // Decides both the Status written to each row and whether rows are also copied
                 // into the checkup setup group with emails sent.
                 bool AutoApproveProvider = Convert.ToBoolean(ConfigurationHelper.GetUserConfigurationValue("Examination.AutoApproveProvider"));
+                int SetupGroupId = (AutoApproveProvider || dsSetupGroupId.Tables[0].Rows.Count > 0) ? Convert.ToInt32(dsSetupGroupId.Tables[0].Rows[0][0]) : 0;
                 // These columns are appended after the sheet's own columns, so positional indexes
                 // 0 to 14 keep pointing at sheet data.
                 dt.Columns.Add("ID", typeof(Int32));
@@ -167,10 +167,10 @@ namespace LordeFen.Infrastructure.Framework.HealthCheckupDA
                             else
                             { Validate = " Line No  " + k.ToString() + " Please Enter Proper Value."; break; }
                         }
-                        // Ids are assigned only when the stored counter is above zero; with a
-                        // counter of 0 (ISNULL default) the ID column stays DBNull for every row.
+                        // Ids continue from the stored counter; a counter of 0 (ISNULL default)
+                        // starts at 1.
                         // Example: counter 57 and three rows give Ids 58, 59, 60.
-                        if (Id > 0) { dt.Rows[i]["Id"] = Id + 1; Id = Id + 1; }
+                        if (Id >= 0) { dt.Rows[i]["Id"] = Id + 1; Id = Id + 1; }
 
                         if (dt.Rows[i][0].ToString().Trim() != null && dt.Rows[i][0].ToString().Trim() != "")
                         {
@@ -453,12 +453,11 @@ namespace LordeFen.Infrastructure.Framework.HealthCheckupDA
                             }
                         }
                         dt.Rows[i]["CreatedUserId"] = SecuritySession.UserProfile.UserId.ToString();
-                        // The date is formatted as day-month-year text and then parsed back into
-                        // the DateTime column, so the result depends on the current culture
-                        // accepting that format; time of day is always midnight.
-                        dt.Rows[i]["CreatedDateTime"] = Convert.ToDateTime(System.DateTime.Today).ToString("dd-MM-yyyy");
+                        // Today's date is stored directly in the DateTime column; time of day is
+                        // always midnight.
+                        dt.Rows[i]["CreatedDateTime"] = System.DateTime.Today;
                         dt.Rows[i]["UpdatedUserId"] = SecuritySession.UserProfile.UserId.ToString();
-                        dt.Rows[i]["UpdatedDateTime"] = Convert.ToDateTime(System.DateTime.Today).ToString("dd-MM-yyyy");
+                        dt.Rows[i]["UpdatedDateTime"] = System.DateTime.Today;
                         dt.Rows[i]["IsObsolete"] = false;
                         dt.Rows[i]["OrgId"] = SecuritySession.UserProfile.OrgId;
                         // Status 3 when auto-approve is on, otherwise 2.
@@ -536,9 +535,8 @@ namespace LordeFen.Infrastructure.Framework.HealthCheckupDA
                                 try
                                 {
                                     objSQLBulk.WriteToServer(dt);
-                                    // Field<int>("ID") throws on DBNull, which happens when the
-                                    // counter was zero; that surfaces as the wrapped exception
-                                    // below.
+                                    // Field<int>("ID") reads the Id assigned during validation;
+                                    // any failure surfaces as the wrapped exception below.
                                     var ListProviderResultVM = dt.AsEnumerable()
                                    .Select(row => new ProviderMaster
                                    {
@@ -553,9 +551,10 @@ namespace LordeFen.Infrastructure.Framework.HealthCheckupDA
                                 }
                                 catch (Exception ex)
                                 {
-                                    // Providers are already saved by this point; the rethrown
-                                    // exception is caught and logged by the outer handler, so the
-                                    // counter update is skipped.
+                                    // Providers are already saved by this point, so the counter is
+                                    // moved past their Ids before the rethrown exception is caught
+                                    // and logged by the outer handler.
+                                    await clConnObj.ExecuteSQLScalarAsync("update sCommon.tTableRowId set CurrentNumber = (select max(Id) from sSupport.tProviderMaster) where OrgId=@rOrgId and TableTitle='sSupport.tProviderMaster'", CommandType.Text, clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, SecuritySession.UserProfile.OrgId.ToString()));
                                     throw new Exception("Bulk insert failed.", ex);
                                 }
                             }
