@@ -200,7 +200,7 @@ namespace LordeFen.Infrastructure.Framework.HealthCheckupDA
                 // can only look up their own provider.
                 var result = await clConnObj.ExecuteSQLAsync<int>(sqlQuery, CommandType.Text,
                           clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, SecuritySession.UserProfile.OrgId),
-                          clConnObj.GetSqlParam("@rUserId", SqlDbType.Bit, SecuritySession.UserProfile.UserId.ToString()));
+                          clConnObj.GetSqlParam("@rUserId", SqlDbType.BigInt, SecuritySession.UserProfile.UserId.ToString()));
                 providerId = result.FirstOrDefault();
             }
             catch (Exception ex)
