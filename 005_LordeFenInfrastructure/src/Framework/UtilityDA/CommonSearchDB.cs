@@ -143,7 +143,7 @@ namespace LordeFen.Infrastructure.Framework.UtilityDA
                     }
                 }
                 strQueryObj.Append(" , ");
-                strQueryObj.Append(" Row_Number() OVER(ORDER BY  " + HeaderListObject[0].ToString() + " desc) AS RowNumber,");
+                strQueryObj.Append(" Row_Number() OVER(ORDER BY  " + (CommonSearchObject.SortCriteriaListObject.Count != 0 ? GetRowNumberOrder(CommonSearchObject) : HeaderListObject[0].ToString() + " desc") + ") AS RowNumber,");
                 strQueryObj.Append(" COUNT(1) over() AS TotalRecords");
                 strQueryObj.Append(" From ");
                 strQueryObj.Append(CommonSearchObject.CodeSearchCriteriaObject.TableTitle);
@@ -191,8 +191,6 @@ namespace LordeFen.Infrastructure.Framework.UtilityDA
                 strQueryObj.Append(") PS");
                 strQueryObj.Append(" WHERE PS.RowNumber >= CONVERT(varchar(9), @rStartIndex) AND PS.RowNumber <  CONVERT(varchar(9), @lUpperBound)");
 
-                IDataReader dr;
-
                 if (CommonSearchObject.SortCriteriaListObject.Count != 0)
                 {
                     strQueryObj.Append(" ORDER BY ");
@@ -200,7 +198,7 @@ namespace LordeFen.Infrastructure.Framework.UtilityDA
                     for (int iSortColIndex = 0; iSortColIndex <= CommonSearchObject.SortCriteriaListObject.Count - 1; iSortColIndex++)
                     {
                         strQueryObj.Append(" PS.");
-                        strQueryObj.Append(CommonSearchObject.SortCriteriaListObject[iSortColIndex].FieldName);
+                        strQueryObj.Append("[" + CommonSearchObject.SortCriteriaListObject[iSortColIndex].FieldName.Replace("]", "]]") + "]");
                         switch (CommonSearchObject.SortCriteriaListObject[iSortColIndex].SortBy)
                         {
                             case RecordSortOrder.Ascending:
@@ -226,7 +224,7 @@ namespace LordeFen.Infrastructure.Framework.UtilityDA
                     strQueryObj.Append(" ASC ");
                 }
 
-                dr = await clOnnObj.getIDataReaderAsync(strQueryObj.ToString(), CommandType.StoredProcedure,
+                using IDataReader dr = await clOnnObj.getIDataReaderAsync(strQueryObj.ToString(), CommandType.Text,
                                clOnnObj.GetSqlParam("@rCode", SqlDbType.VarChar, 30, CommonSearchObject.CodeText),
                                clOnnObj.GetSqlParam("@rDescription", SqlDbType.VarChar, 30, CommonSearchObject.RemarkText),
                                clOnnObj.GetSqlParam("@rOtherType", SqlDbType.Int, 4, CommonSearchObject.OtherType.ToString())
@@ -287,6 +285,16 @@ namespace LordeFen.Infrastructure.Framework.UtilityDA
             CommonSearchXml = CommonSearchXml + "  " + "TotalRecords = '" + " " + xmlNodeValue + "'";
         }
 
+        private string GetRowNumberOrder(CommonSearch CommonSearchObject)
+        {
+            List<string> sortList = new List<string>();
+            for (int iSortColIndex = 0; iSortColIndex <= CommonSearchObject.SortCriteriaListObject.Count - 1; iSortColIndex++)
+            {
+                sortList.Add("[" + CommonSearchObject.SortCriteriaListObject[iSortColIndex].FieldName.Replace("]", "]]") + "]" + (CommonSearchObject.SortCriteriaListObject[iSortColIndex].SortBy == RecordSortOrder.Descending ? " DESC" : " ASC"));
+            }
+            return string.Join(", ", sortList);
+        }
+
         /// <summary>
         /// BuildQuery
         /// </summary>
@@ -334,7 +342,7 @@ namespace LordeFen.Infrastructure.Framework.UtilityDA
                     }
                 }
                 strQueryObj.Append(" , ");
-                strQueryObj.Append(" Row_Number() OVER(ORDER BY  " + HeaderListObject[0].ToString() + " desc) AS RowNumber,");
+                strQueryObj.Append(" Row_Number() OVER(ORDER BY  " + (CommonSearchObject.SortCriteriaListObject.Count != 0 ? GetRowNumberOrder(CommonSearchObject) : HeaderListObject[0].ToString() + " desc") + ") AS RowNumber,");
                 strQueryObj.Append(" COUNT(1) over() AS TotalRecords");
                 strQueryObj.Append(" From ");
                 strQueryObj.Append(CommonSearchObject.CodeSearchCriteriaObject.TableTitle);
@@ -379,7 +387,7 @@ namespace LordeFen.Infrastructure.Framework.UtilityDA
                     for (int iSortColIndex = 0; iSortColIndex <= CommonSearchObject.SortCriteriaListObject.Count - 1; iSortColIndex++)
                     {
                         strQueryObj.Append(" PS.");
-                        strQueryObj.Append(CommonSearchObject.SortCriteriaListObject[iSortColIndex].FieldName);
+                        strQueryObj.Append("[" + CommonSearchObject.SortCriteriaListObject[iSortColIndex].FieldName.Replace("]", "]]") + "]");
                         switch (CommonSearchObject.SortCriteriaListObject[iSortColIndex].SortBy)
                         {
                             case RecordSortOrder.Ascending:
@@ -405,19 +413,19 @@ namespace LordeFen.Infrastructure.Framework.UtilityDA
                     strQueryObj.Append(" ASC ");
                 }
 
-                dr = await clOnnObj.getIDataReaderAsync(_CommonSearchPageListGet, CommandType.StoredProcedure,
+                using (dr = await clOnnObj.getIDataReaderAsync(_CommonSearchPageListGet, CommandType.StoredProcedure,
                                clOnnObj.GetSqlParam("@rQueryString", SqlDbType.NVarChar, strQueryObj.ToString())
-                               );
-
-
-                CommonSearchXml = @"<?xml version=""1.0"" encoding=""utf-8"" ?>";
-                CommonSearchXml += "<messages>";
-                while (dr.Read())
+                               ))
                 {
+                    CommonSearchXml = @"<?xml version=""1.0"" encoding=""utf-8"" ?>";
+                    CommonSearchXml += "<messages>";
+                    while (dr.Read())
+                    {
 
-                    WriteCommonSearchXML(dr, HeaderListObject, ref CommonSearchXml);
+                        WriteCommonSearchXML(dr, HeaderListObject, ref CommonSearchXml);
+                    }
+                    CommonSearchXml += "</messages>";
                 }
-                CommonSearchXml += "</messages>";
             }
             catch (Exception ex)
             {
@@ -467,7 +475,7 @@ namespace LordeFen.Infrastructure.Framework.UtilityDA
                     }
                 }
                 strQueryObj.Append(" , ");
-                strQueryObj.Append(" Row_Number() OVER(ORDER BY  " + HeaderListObject[0].ToString() + ") AS RowNumber,");
+                strQueryObj.Append(" Row_Number() OVER(ORDER BY  " + (CommonSearchObject.SortCriteriaListObject.Count != 0 ? GetRowNumberOrder(CommonSearchObject) : HeaderListObject[0].ToString()) + ") AS RowNumber,");
                 strQueryObj.Append(" COUNT(1) over() AS TotalRecords");
                 strQueryObj.Append(" From ");
                 strQueryObj.Append(CommonSearchObject.CodeSearchCriteriaObject.TableTitle);
@@ -495,8 +503,6 @@ namespace LordeFen.Infrastructure.Framework.UtilityDA
                 strQueryObj.Append(") PS");
                 strQueryObj.Append(" WHERE PS.RowNumber >= CONVERT(varchar(9), @rStartIndex) AND PS.RowNumber <  CONVERT(varchar(9), @lUpperBound)");
 
-                IDataReader dr;
-
                 if (CommonSearchObject.SortCriteriaListObject.Count != 0)
                 {
                     strQueryObj.Append(" ORDER BY ");
@@ -504,7 +510,7 @@ namespace LordeFen.Infrastructure.Framework.UtilityDA
                     for (int iSortColIndex = 0; iSortColIndex <= CommonSearchObject.SortCriteriaListObject.Count - 1; iSortColIndex++)
                     {
                         strQueryObj.Append(" PS.");
-                        strQueryObj.Append(CommonSearchObject.SortCriteriaListObject[iSortColIndex].FieldName);
+                        strQueryObj.Append("[" + CommonSearchObject.SortCriteriaListObject[iSortColIndex].FieldName.Replace("]", "]]") + "]");
                         switch (CommonSearchObject.SortCriteriaListObject[iSortColIndex].SortBy)
                         {
                             case RecordSortOrder.Ascending:
@@ -530,7 +536,7 @@ namespace LordeFen.Infrastructure.Framework.UtilityDA
                     strQueryObj.Append(" ASC ");
                 }
 
-                dr = await clOnnObj.getIDataReaderAsync(_CommonSearchPageListGet, CommandType.StoredProcedure,
+                using IDataReader dr = await clOnnObj.getIDataReaderAsync(_CommonSearchPageListGet, CommandType.StoredProcedure,
                                clOnnObj.GetSqlParam("@rQueryString", SqlDbType.NVarChar, strQueryObj.ToString())
                                );
 
