@@ -47,13 +47,13 @@ namespace LordeFen.Infrastructure.Framework.UtilityDA
         /// </summary>
         public async Task<bool> CheckForReferalIntigrity(CommonUtility commanUitlity)
         {
-            // Stays false when the procedure fails or reports anything other than 1, so callers
-            // treat an error the same as "not referenced".
+            // Stays false when the procedure reports anything other than 1; a failure is logged
+            // and rethrown to the caller.
             bool returnValue = false;
             try
             {
                 // The first result set must hold a Result column and the second a ScreenTitle
-                // column; a missing table or row throws, is logged, and the method returns false.
+                // column; a missing table or row throws, is logged, and is rethrown.
                 using (DataSet ds = await clConnObj.getDataSetAsync(storedProcedureName,
                 CommandType.StoredProcedure,
                 new SqlParameter[] {
@@ -80,6 +80,7 @@ namespace LordeFen.Infrastructure.Framework.UtilityDA
             catch (Exception dt)
             {
                 Log.Error(dt, dt.Message);
+                throw;
             }
             return returnValue;
         }
@@ -108,11 +109,11 @@ namespace LordeFen.Infrastructure.Framework.UtilityDA
                 // The mapper is set on one clConn instance and the query runs on another, because
                 // each clConnObj read builds a new one.
                 clConnObj.customMapper<CommonUtility>(mapper);
-                // This call sends TableEnumValue by its ToString form and sends @rId as Int, while
-                // CheckForReferalIntigrity sends the numeric enum value and a BigInt.
+                // This call sends @rId as Int, while CheckForReferalIntigrity sends a BigInt; both
+                // send the numeric enum value.
                 var data = await clConnObj.ExecuteSQLAsync<CommonUtility>(storedProcedureName,CommandType.StoredProcedure,
                 new SqlParameter[] {
-                    clConnObj.GetSqlParam("@rTableId", SqlDbType.Int, commanUtility.TableEnumValue.ToString()),
+                    clConnObj.GetSqlParam("@rTableId", SqlDbType.Int, ((int)commanUtility.TableEnumValue).ToString()),
                     clConnObj.GetSqlParam("@rId", SqlDbType.Int, commanUtility.TableRowId.ToString()) ,
                     clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, commanUtility.OrgId.ToString()),
                     clConnObj.GetSqlParam("@rFieldName", SqlDbType.NVarChar, commanUtility.FieldName),
@@ -193,7 +194,7 @@ namespace LordeFen.Infrastructure.Framework.UtilityDA
                     clConnObj.GetSqlParam("@rId",SqlDbType.BigInt,Id.ToString()),
                     clConnObj.GetSqlParam("@rStatusId",SqlDbType.Int,StatusId.ToString()),                
                     clConnObj.GetSqlParam("@rCreatedUserId",SqlDbType.BigInt,CreatedUserId.ToString()),                
-                    clConnObj.GetSqlParam("@rRemark",SqlDbType.NVarChar, Remark.ToString()),               
+                    clConnObj.GetSqlParam("@rRemark",SqlDbType.NVarChar, Remark ?? ""),               
                     });
             }
             catch (Exception dt)
