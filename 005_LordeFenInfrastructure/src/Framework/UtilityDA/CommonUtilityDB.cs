@@ -110,7 +110,7 @@ namespace LordeFen.Infrastructure.Framework.UtilityDA
                 // columns bind to its properties by these names.
                 clOnnObj.customMapper<CommonUtility>(data);
                 IEnumerable<CommonUtility> response = await clOnnObj.ExecuteSQLAsync<CommonUtility>(storedProcedureName, CommandType.StoredProcedure,
-                        clOnnObj.GetSqlParam("@rTableId", SqlDbType.Int, commanUtility.TableEnumValue.ToString()),
+                        clOnnObj.GetSqlParam("@rTableId", SqlDbType.Int, ((int)commanUtility.TableEnumValue).ToString()),
                         clOnnObj.GetSqlParam("@rId", SqlDbType.Int, commanUtility.TableRowId.ToString()),
                         clOnnObj.GetSqlParam("@rOrgId", SqlDbType.Int, commanUtility.OrgId.ToString()),
                         clOnnObj.GetSqlParam("@rFieldName", SqlDbType.NVarChar, commanUtility.FieldName),
@@ -200,7 +200,7 @@ namespace LordeFen.Infrastructure.Framework.UtilityDA
                                                                , clOnnObj.GetSqlParam("@rId", SqlDbType.BigInt, Id.ToString())
                                                                , clOnnObj.GetSqlParam("@rStatusId", SqlDbType.Int, StatusId.ToString())
                                                                , clOnnObj.GetSqlParam("@rCreatedUserId", SqlDbType.BigInt, CreatedUserId.ToString())
-                                                               , clOnnObj.GetSqlParam("@rRemark", SqlDbType.NVarChar, Remark.ToString())
+                                                               , clOnnObj.GetSqlParam("@rRemark", SqlDbType.NVarChar, Remark ?? "")
                                                                );
             }
             catch (Exception ex)
