@@ -93,7 +93,7 @@ namespace LordeFen.Infrastructure.Redis
 
             else
             {
-                var taskResponse = value().Result;
+                var taskResponse = await value();
 
                 // Writes "$id" reference metadata, unlike Set and SetAsync. A null result is
                 // stored too, so the factory does not run again until expiry.
