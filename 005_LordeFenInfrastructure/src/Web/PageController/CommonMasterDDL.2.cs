@@ -52,9 +52,9 @@ namespace LordeFen.Infrastructure.Web.PageController
                 string strSQL = "select Id,Title, Convert(int,MainTypeId) as MainTypeId,StoreLocationId " +
                "from sExamination.vExtSetupMaster WITH (NOLOCK) where " + strSetupWhereClause;
 
-                // The key holds only the session's OrgId, so one cached set serves every
-                // MainTypeId and StoreLocationId for that org.
-                ds = await cache.GetOrAddAsync(SecuritySession.UserProfile.OrgId.ToString() + "_CashedSetupMasterDs", async () =>
+                // The key holds the OrgId argument, and the flags only when one is set, so one cached
+                // set serves every MainTypeId and StoreLocationId for those values.
+                ds = await cache.GetOrAddAsync(setupObj.OrgId.ToString() + (setupObj.IsObsolete || setupObj.IsClosed ? "_" + setupObj.IsObsolete + "_" + setupObj.IsClosed : "") + "_CashedSetupMasterDs", async () =>
                 {
                     return await clOnnObj.getDataSetAsync(strSQL, CommandType.Text,
                         clOnnObj.GetSqlParam("@rIsObsolete", SqlDbType.Bit, setupObj.IsObsolete.ToString()),
@@ -139,9 +139,9 @@ namespace LordeFen.Infrastructure.Web.PageController
                 string strSQL = "select Id ,Title,MainTypeId,StoreLocationId  " +
                "from sExamination.vExtSetupMaster WITH (NOLOCK) where " + strSetupWhereClause;
 
-                // Keyed by the session's OrgId; the cached list spans every main type and location
+                // Keyed like GetSetupMaster; the cached list spans every main type and location
                 // and is narrowed below on each call.
-                query = await cache.GetOrAddAsync(SecuritySession.UserProfile.OrgId.ToString() + "_CashedSetupMasterList", async () =>
+                query = await cache.GetOrAddAsync(setupObj.OrgId.ToString() + (setupObj.IsObsolete || setupObj.IsClosed ? "_" + setupObj.IsObsolete + "_" + setupObj.IsClosed : "") + "_CashedSetupMasterList", async () =>
                 {
                     return (await clOnnObj.ExecuteSQLAsync<MasterEntity>(strSQL, CommandType.Text,
                          clOnnObj.GetSqlParam("@rIsObsolete", SqlDbType.Bit, setupObj.IsObsolete.ToString()),
