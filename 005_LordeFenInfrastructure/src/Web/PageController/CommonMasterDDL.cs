@@ -46,10 +46,11 @@ public class CommonMasterDDL
                 lQuery;
 
             // MainTypeId and StoreLocationId are passed as 0, which the WHERE clause treats as
-            // "any", so one cached set per org serves every filter; the key uses the session
-            // OrgId.
+            // "any", so one cached set per org and flag pair serves every type and location
+            // filter; the key uses the OrgId argument, and the flags only when one is set, so the
+            // usual set keeps the key that the setup screens remove on a change.
             var ds = await cache.GetOrAddAsync(
-                SecuritySession.UserProfile.OrgId + "_CashedSetupMasterDs",
+                setupObj.OrgId + (setupObj.IsObsolete || setupObj.IsClosed ? "_" + setupObj.IsObsolete + "_" + setupObj.IsClosed : "") + "_CashedSetupMasterDs",
                 async () => await clOnnObj.getDataSetAsync(
                     lStrQuery,
                     CommandType.Text,
@@ -88,7 +89,7 @@ public class CommonMasterDDL
         try
         {
             /* BELOW QUERY SHOUD NOT BE CHANGE; IT WILL ALSO EFFECT ON DEPENDENT QUERIES*/
-            var lStrQuery = @"select Id,Title from sCommon.tOrganizationDepartmentMaster WITH (NOLOCK) where OrgId = @rOrgId ";
+            var lStrQuery = @"select Id,Title,IsObsolete from sCommon.tOrganizationDepartmentMaster WITH (NOLOCK) where OrgId = @rOrgId ";
 
             // Cached per OrgId argument; Isobsolete is applied afterwards in memory, so both
             // values share one entry.
@@ -130,7 +131,7 @@ public class CommonMasterDDL
 
             // Same "any type, any location" query as GetSetupMaster, cached under a separate key
             // as a MasterEntity list.
-            DList = await cache.GetOrAddAsync(SecuritySession.UserProfile.OrgId + "_CashedSetupMasterList",
+            DList = await cache.GetOrAddAsync(setupObj.OrgId + (setupObj.IsObsolete || setupObj.IsClosed ? "_" + setupObj.IsObsolete + "_" + setupObj.IsClosed : "") + "_CashedSetupMasterList",
                 async () => (await clOnnObj.ExecuteSQLAsync<MasterEntity>(
                     lStrQuery,
                     CommandType.Text,
