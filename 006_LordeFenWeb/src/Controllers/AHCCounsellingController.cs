@@ -645,7 +645,7 @@ namespace LordeFen.Web.Controllers
                 }
                 else if (historyPathInFolder && Directory.Exists(_HistoryDataDirectoryPath))
                 {
-                    Directory.Delete(_HistoryDataDirectoryPath);
+                    Directory.Delete(_HistoryDataDirectoryPath, true);
                 }
                 AzureStorageProvider.DeleteFile(_directoryPath);
                 if (historyPathInFolder)
