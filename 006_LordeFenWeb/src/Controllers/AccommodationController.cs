@@ -553,7 +553,10 @@ namespace LordeFen.Web.Controllers
                             {
                                 var x = Path.GetFileName(path);
                                 string x1 = "Content/" + accommodationRequest.OrgId.ToString() + "/AccommodationDocuments/" + accommodationRequest.Id.ToString() + "/" + Path.GetFileName(path);
-                                await AzureStorageProvider.UploadFile(formFile, x1);
+                                using (FileStream fileStream = System.IO.File.OpenRead(path))
+                                {
+                                    await AzureStorageProvider.UploadFile(new FormFile(fileStream, 0, fileStream.Length, x, x) { Headers = new HeaderDictionary() }, x1);
+                                }
                                 string storedProcName = ("sSupport.pAccommodationDocumentAdd");
                                 SqlParameter[] strParamAccessInfo = new SqlParameter[]
                                 {clConnObj.GetSqlParam("@rId", SqlDbType.Int, 0),
@@ -625,13 +628,15 @@ namespace LordeFen.Web.Controllers
                 string ex2 = Path.GetExtension(fileName).Replace(".", "");
                 fn = fn.Replace(("." + ex2), "");
                 fn = fn + string.Format("{0:MMddyyyyhhmmssfffffftt}", DateTime.Now) + "." + ex2.ToString();
-                AzureStorageProvider.DeleteFile("Content/" + x + "/AccommodationDocuments/" + accommodationRequestDocument.AccommodationId.ToString() + "/" + fn);
+                AzureStorageProvider.DeleteFile("Content/" + x + "/AccommodationDocuments/" + accommodationRequestDocument.AccommodationId.ToString() + "/" + fileName);
             }
             else if (accommodationRequestDocument.ConfigurationTypeId == 1 || accommodationRequestDocument.ConfigurationTypeId == 2)
             {
                 await Task.Run(() =>
                 {
-                    var documentFolder = Path.Combine(_env.WebRootPath, "Content", accommodationRequestDocument.OrgId.ToString(), "AccommodationDocuments", accommodationRequestDocument.AccommodationId.ToString());
+                    var documentFolder = accommodationRequestDocument.ConfigurationTypeId == 2
+                        ? Path.Combine(DocumentPath, accommodationRequestDocument.OrgId.ToString(), "AccommodationDocuments", accommodationRequestDocument.AccommodationId.ToString())
+                        : Path.Combine(_env.WebRootPath, "Content", accommodationRequestDocument.OrgId.ToString(), "AccommodationDocuments", accommodationRequestDocument.AccommodationId.ToString());
                     var deletedFilePath = Path.Combine(documentFolder, accommodationRequestDocument.FileName);
                     if (IsInsideFolder(deletedFilePath, documentFolder) && System.IO.File.Exists(deletedFilePath))
                     {
