@@ -51,7 +51,7 @@ namespace LordeFen.Web.Controllers
             LordeFen.Core.Framework.BaseFrameworkBE.ICache cache)
         {
             _Configuration = configuration;
-            strConnectionString = LordeFen.Core.Common.Common.GetConnectionStringByOrgId(int.Parse((string)context.HttpContext.Request.Headers["OrgId"]), _Configuration);
+            strConnectionString = LordeFen.Core.Common.Common.GetConnectionStringByOrgId(SecuritySession.UserProfile?.OrgId ?? int.Parse((string)context.HttpContext.Request.Headers["OrgId"]), _Configuration);
             Cache = cache;
         }
 
@@ -544,7 +544,7 @@ namespace LordeFen.Web.Controllers
                             BloodGroupId = item.BloodGroupId,
                             DateOfBirth = item.DateOfBirth != null && Convert.ToDateTime(item.DateOfBirth) > Convert.ToDateTime("01/01/1900") ? Convert.ToDateTime(item.DateOfBirth) : Convert.ToDateTime("01/01/1900"),
                             GenderId = item.GenderId,
-                            Age = item.DateOfBirth != null && Convert.ToDateTime(item.DateOfBirth) > Convert.ToDateTime("01/01/1900") ? Convert.ToString(DateTime.Now.Year - Convert.ToDateTime(item.DateOfBirth).Year) : "0",
+                            Age = item.DateOfBirth != null && Convert.ToDateTime(item.DateOfBirth) > Convert.ToDateTime("01/01/1900") ? Convert.ToString(DateTime.Now.Year - Convert.ToDateTime(item.DateOfBirth).Year - (Convert.ToDateTime(item.DateOfBirth).Date.AddYears(DateTime.Now.Year - Convert.ToDateTime(item.DateOfBirth).Year) > DateTime.Now.Date ? 1 : 0)) : "0",
                             UpdatedUserId = SecuritySession.UserProfile.UserId,
                             IsActive = false
                         });
