@@ -50,7 +50,7 @@ namespace LordeFen.Web.Controllers
         {
             _Configuration = configuration;
 
-            if (_context.HttpContext.Request.Headers["OrgId"].ToString() != "")
+            if (_context.HttpContext.Request.Headers["OrgId"].ToString() != "" && LordeFen.SessionHelper.SecuritySession.UserProfile == null)
             {
                 strConnectionString = Common.GetConnectionStringByOrgId(int.Parse(_context.HttpContext.Request.Headers["OrgId"]), configuration);
             }
@@ -313,6 +313,10 @@ namespace LordeFen.Web.Controllers
 
                     }
                 }
+                else
+                {
+                    strres = "Invalid file, Please try again";
+                }
             }
             catch (Exception ex)
             {
@@ -323,6 +327,7 @@ namespace LordeFen.Web.Controllers
             return new JsonResult(strres);
         }
 
+        [NonAction]
         public async Task ProviderExcelUploaded(DataSet dtExcelData, int examinationTypeId, int orgId)
         {
             try
