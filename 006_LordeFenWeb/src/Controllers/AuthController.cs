@@ -106,7 +106,7 @@ namespace LordeFen.Web.Controllers
             }
         }
 
-        [HttpPost("Logout")]
+        [HttpPost]
         [ValidateAntiForgeryToken]
         public async Task<IActionResult> Logout()
         {
@@ -120,7 +120,7 @@ namespace LordeFen.Web.Controllers
             return binding.Bind(saml2LogoutRequest).ToActionResult();
         }
 
-        [Route("LoggedOut")]
+        [Route("~/[controller]/[action]")]
         public IActionResult LoggedOut()
         {
             var binding = new Saml2PostBinding();
@@ -129,7 +129,7 @@ namespace LordeFen.Web.Controllers
             return Redirect(Url.Content("~/"));
         }
 
-        [Route("SingleLogout")]
+        [Route("~/[controller]/[action]")]
         public async Task<IActionResult> SingleLogout()
         {
             var requestBinding = new Saml2PostBinding();
