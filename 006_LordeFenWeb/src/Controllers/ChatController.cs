@@ -36,7 +36,7 @@ namespace LordeFen.Web.Controllers
         public ChatController(IHubContext<ChatHub> _hubContext, IOptions<AppSettings> _appSetting, IOptions<ConnectionStrings> _strConnectionString, IConfiguration _Configuration, IHttpContextAccessor context)
         {
             hubContext = _hubContext;
-            strConnectionString = Common.GetConnectionStringByOrgId(int.Parse(context.HttpContext.Request.Headers["OrgId"]), _Configuration);
+            strConnectionString = Common.GetConnectionStringByOrgId(SecuritySession.UserProfile?.OrgId ?? int.Parse(context.HttpContext.Request.Headers["OrgId"]), _Configuration);
             configuration = _Configuration;
             Context = context;
             appSetting = _appSetting;
@@ -75,7 +75,7 @@ namespace LordeFen.Web.Controllers
         }
 
         [HttpPost]
-        public async Task<CommonDataOut> GetConectionId(ChatMessage message)
+        public async Task<CommonDataOut> GetConectionId([FromQuery] ChatMessage message)
         {
             CommonDataOut commonDataOutObj = new CommonDataOut();
             List<UserConnectionSignal> returnType = new List<UserConnectionSignal>();
