@@ -470,7 +470,7 @@ namespace LordeFen.Web.Controllers
                     var phypath = hostingEnvironment.WebRootPath;
                     var newPath = Path.Combine(phypath, folderName);
                     var testfile = Request.Form.Files[0];
-                    var filename = ContentDispositionHeaderValue.Parse(testfile.ContentDisposition).FileName.Trim('"');
+                    var filename = Path.GetFileName(ContentDispositionHeaderValue.Parse(testfile.ContentDisposition).FileName.Trim('"'));
                     if (Common.ValidateDefaultExtension(filename))
                     {
                         var newCommon = new LordeFen.Core.Common.Common(strConnectionString, null);
@@ -551,8 +551,8 @@ namespace LordeFen.Web.Controllers
                 var Result = await clConnObj.ExecuteDMLSQLAsync(sql, CommandType.Text,
                     clConnObj.GetSqlParam("@rId", SqlDbType.BigInt, CheckItemApprovalAuthorityemployee.Id.ToString()),
                     clConnObj.GetSqlParam("@rStatusId", SqlDbType.Int, CheckItemApprovalAuthorityemployee.StatusId.ToString()),
-                    clConnObj.GetSqlParam("@rRemark", SqlDbType.NVarChar, CheckItemApprovalAuthorityemployee.Remark.ToString()),
-                    clConnObj.GetSqlParam("@rUpdatedUserId", SqlDbType.NVarChar, SecuritySession.UserProfile.UserId.ToString()),
+                    clConnObj.GetSqlParam("@rRemark", SqlDbType.NVarChar, CheckItemApprovalAuthorityemployee.Remark?.ToString() ?? string.Empty),
+                    clConnObj.GetSqlParam("@rUpdatedUserId", SqlDbType.NVarChar, cUserId.ToString()),
                     clConnObj.GetSqlParam("@rUpdatedDateTime", SqlDbType.NVarChar, DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.fff")));
 
                 await _CheckItemDB.CreateapprovalauthoritiesTimelIne(CheckItemApprovalAuthorityemployee);
