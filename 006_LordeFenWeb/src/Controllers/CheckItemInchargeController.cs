@@ -45,7 +45,7 @@ namespace LordeFen.Web.Controllers
             _context = context;
             _Configuration = configuration;
 
-            if (_context.HttpContext.Request.Headers["OrgId"].ToString() != "")
+            if (_context.HttpContext.Request.Headers["OrgId"].ToString() != "" && SecuritySession.UserProfile == null)
             {
                 strConnectionString = Common.GetConnectionStringByOrgId(int.Parse((string)_context.HttpContext.Request.Headers["OrgId"]), _Configuration);
             }
@@ -140,8 +140,8 @@ namespace LordeFen.Web.Controllers
                     body = await reader.ReadToEndAsync();
                 }
                 CheckItemMaster Result = JsonConvert.DeserializeObject<CheckItemMaster>(body.ToString());
-                int statusCode = 0;
-                string statusMessage = string.Empty;
+                int statusCode = 1;
+                string statusMessage = "Success";
                 if (Result.CheckItemInChargeEmployeeList != null && Result.CheckItemInChargeEmployeeList.Count > 0)
 
                 {
