@@ -41,7 +41,7 @@ namespace LordeFen.Web.Controllers
             _context = context;
             _Configuration = configuration;
             this.hostingEnvironment = hostingEnvironment;
-            if (_context.HttpContext.Request.Headers["OrgId"].ToString() != "")
+            if (_context.HttpContext.Request.Headers["OrgId"].ToString() != "" && SecuritySession.UserProfile == null)
             {
                 strConnectionString = Common.GetConnectionStringByOrgId(int.Parse(_context.HttpContext.Request.Headers["OrgId"]), _Configuration);
             }
@@ -378,11 +378,11 @@ namespace LordeFen.Web.Controllers
                     string newPath = System.IO.Path.Combine(webRootPath, Path);
 
                     IFormFile file = Request.Form.Files[0];
-                    string fileName = System.Net.Http.Headers.ContentDispositionHeaderValue.Parse(file.ContentDisposition).FileName.Trim('"');
+                    string fileName = System.IO.Path.GetFileName(System.Net.Http.Headers.ContentDispositionHeaderValue.Parse(file.ContentDisposition).FileName.Trim('"'));
                     if (Common.ValidateDefaultExtension(fileName))
                     {
                         Common objCommon = new Common(strConnectionString, null);
-                        await objCommon.UploadImage(file.FileName, file, newPath);
+                        await objCommon.UploadImage(fileName, file, newPath);
                         string fullPath = System.IO.Path.Combine(newPath, fileName);
                         bool Exists = System.IO.File.Exists(fullPath);
                         if (Exists)
