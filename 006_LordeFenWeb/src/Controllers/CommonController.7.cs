@@ -59,6 +59,7 @@ namespace LordeFen.Web.Controllers
             }
         }
 
+        [NonAction]
         public void DeleteBlobFile(string where)
         {
             try
@@ -170,6 +171,7 @@ namespace LordeFen.Web.Controllers
             }
         }
 
+        [NonAction]
         public void TransferDocuments(string sourcePath, string desPath, string UploadConfiguration, string fileName)
         {
             string sPath = sourcePath + "/";
@@ -241,7 +243,7 @@ namespace LordeFen.Web.Controllers
             string _ExaminationMainTypeMasterGet = "sCommon.pExaminationMainTypeMasterGet";
             try
             {
-                mainTypeList = await cache.GetOrAddAsync(SessionHelper.SecuritySession.UserProfile.OrgId.ToString() + "_" + "ExaminationMainTypeMaster", async () =>
+                mainTypeList = await cache.GetOrAddAsync(SessionHelper.SecuritySession.UserProfile.OrgId.ToString() + "_" + "ExaminationMainTypeMaster" + "_" + IsObsolete.ToString(), async () =>
                 {
                     var dbData = await clConnObj.ExecuteSQLAsync<MainTypeList>(_ExaminationMainTypeMasterGet, CommandType.StoredProcedure,
                             new SqlParameter[] { clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.Bit, IsObsolete.ToString()) });
