@@ -227,7 +227,7 @@ namespace LordeFen.Web.Controllers
                         {
                             if (KeyValue[i].Contains("="))
                             {
-                                Condition = Condition + " AND " + KeyValue[i].ToString();
+                                Condition = (Condition == "" ? "" : Condition + " AND ") + KeyValue[i].ToString();
                             }
                         }
 
