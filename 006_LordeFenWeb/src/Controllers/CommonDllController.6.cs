@@ -235,6 +235,7 @@ namespace LordeFen.Web.Controllers
                             formFilesList.Add(streamFile);
                             await DeleteDocumentFromServer(_IdVal, employeeType, SetupId, employeeid, code);
                             await _commonDocumentUpload.UploadDocument(_IdVal, q, mergedfilePath, employeeName, "", code, "", false, "", formFilesList);
+                            System.IO.File.Delete(mergedfilePath);
                             var statusCode = context.HttpContext.Session.GetInt32("StatusCode") == null ? "200" : context.HttpContext.Session.GetInt32("StatusCode").ToString();
                             if (context.HttpContext.Session.GetInt32("StatusCode") != null)
                             {
@@ -299,10 +300,14 @@ namespace LordeFen.Web.Controllers
                     if (type != 3)
                     {
                         sourcePath = type == 1 ? Environment.WebRootPath + "/Content/" + sourcePath : DocumentPath + "/" + sourcePath;
-                        desPath = type == 1 ? Environment.WebRootPath + "/Content/" + desPath : DocumentPath + "/" + desPath;
+                        desPath = Environment.WebRootPath + "/Content/" + desPath;
                         if (System.IO.Directory.Exists(sourcePath))
                         {
-                            System.IO.Directory.Move(sourcePath, desPath);
+                            System.IO.Directory.CreateDirectory(desPath);
+                            foreach (var sourceFile in System.IO.Directory.GetFiles(sourcePath))
+                            {
+                                System.IO.File.Move(sourceFile, Path.Combine(desPath, Path.GetFileName(sourceFile)), true);
+                            }
                         }
                     }
                     else
@@ -440,7 +445,7 @@ namespace LordeFen.Web.Controllers
                     // Cleanup source files
                     foreach (var pdf in pdfs)
                     {
-                        if (System.IO.File.Exists(pdf))
+                        if (System.IO.File.Exists(pdf) && !string.Equals(Path.GetFullPath(pdf), Path.GetFullPath(targetPath), StringComparison.OrdinalIgnoreCase))
                         {
                             System.IO.File.Delete(pdf);
                         }
