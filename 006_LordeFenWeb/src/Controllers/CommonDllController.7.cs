@@ -227,6 +227,11 @@ namespace LordeFen.Web.Controllers
 					DocumentPath = "Content/";
 				}
 				string folderPath = Path.Combine(Environment.WebRootPath, "Content", orgId.ToString(), "HistoryData", examinationType.ToString(), setupId.ToString(), employeeCode.ToString());
+				string historyRoot = Path.GetFullPath(Path.Combine(Environment.WebRootPath, "Content", orgId.ToString(), "HistoryData")) + Path.DirectorySeparatorChar;
+				if (!Path.GetFullPath(folderPath).StartsWith(historyRoot, StringComparison.OrdinalIgnoreCase))
+				{
+					return new Core.Business.ClinicalInformationBE.CommonDataOut { StatusCode = 0, StatusMessage = "Error occurred during file deletion" };
+				}
 				if (Directory.Exists(folderPath))
 				{
 					string[] files = Directory.GetFiles(folderPath);
