@@ -57,7 +57,7 @@ namespace LordeFen.Web.Controllers
         private readonly IWebHostEnvironment Environment;
         public CommonDllController(IWebHostEnvironment Environment, IConfiguration configuration, IHttpContextAccessor _context, IOptions<AppSettings> _appSettings)
         {
-            if (_context.HttpContext.Request.Headers["OrgId"].ToString() != "")
+            if (_context.HttpContext.Request.Headers["OrgId"].ToString() != "" && SecuritySession.UserProfile == null)
             {
                 strConnectionString = Common.GetConnectionStringByOrgId(int.Parse(_context.HttpContext.Request.Headers["OrgId"]!), configuration);
 
