@@ -367,6 +367,16 @@ namespace LordeFen.Web.Controllers
 
                 await AuditServiceObj().UpdateExportDetail(CommonObj);
 
+                if (CommonObj.StatusId == 599)
+                {
+                    return new ExportResult
+                    {
+                        StatusCode = 0,
+                        Message = "No data available",
+                        Token = CommonObj.Token
+                    };
+                }
+
                 var EventId = CurrentScreenId == 1063 ? 90 : 106; // Diagnosis
                 var mailSql = sel.SelectEmailSMSConfigSubject;
                 var mailDs = await clConnObj.getDataSetAsync(mailSql, CommandType.Text,
@@ -533,6 +543,16 @@ namespace LordeFen.Web.Controllers
                 }
 
                 await AuditServiceObj().UpdateExportDetail(CommonObj);
+
+                if (CommonObj.StatusId == 599)
+                {
+                    return new ExportResult
+                    {
+                        StatusCode = 0,
+                        Message = "No data available",
+                        Token = CommonObj.Token
+                    };
+                }
 
                 var EventId = CurrentScreenId == 1063 ? 90 : 107;
                 var mailSql = sel.SelectEmailSMSConfigSubject;
