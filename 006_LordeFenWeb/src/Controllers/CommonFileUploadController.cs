@@ -35,7 +35,7 @@ namespace LordeFen.Web.Controllers
             httpContextAccessor = _httpContextAccessor;
             Environment = _env;
             configuration = _configuration;
-            if (httpContextAccessor.HttpContext.Request.Headers["OrgId"].ToString() != "")
+            if (httpContextAccessor.HttpContext.Request.Headers["OrgId"].ToString() != "" && SecuritySession.UserProfile == null)
             {
                 strConnectionString = Common.GetConnectionStringByOrgId(int.Parse(httpContextAccessor.HttpContext.Request.Headers["OrgId"]), _configuration);
             }
@@ -535,7 +535,7 @@ namespace LordeFen.Web.Controllers
 
 
 
-                            using (var stream = new FileStream(Directory.GetCurrentDirectory() + strPath + filename, FileMode.Create))
+                            using (var stream = new FileStream(Directory.GetCurrentDirectory() + "/wwwroot" + strPath + filename, FileMode.Create))
                             {
                                 await postedFile.CopyToAsync(stream);
                             }
@@ -639,7 +639,7 @@ namespace LordeFen.Web.Controllers
                 Directory.CreateDirectory(strPath);
             }
 
-            if (SecuritySession.UserProfile != null)
+            if (SecuritySession.UserProfile != null && Common.ValidateDefaultExtension(filename))
             {
                 filename = "SignalrFile" + String.Format("{0:MMddyyyyhhmmssfffffftt}", DateTime.Now) + "." + Extension.ToString();
                 context.Session.SetString("FileName", filename);
