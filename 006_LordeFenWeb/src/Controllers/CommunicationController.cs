@@ -407,13 +407,13 @@ namespace LordeFen.Web.Controllers
                     string ext = Path.GetExtension(strFileName).Replace(".", "");
                     strTimeStampAppend = strTimeStampAppend.Replace("." + ext, "");
                     strTimeStampAppend = strTimeStampAppend + string.Format("{0:MMddyyyyhhmmssfffffftt}", DateTime.Now) + "." + ext.ToString();
-                    AzureStorageProvider.DeleteFile("Content/" + strOrgId + "/CommunicationDocuments/" + communicationDocument.CommunicationId.ToString() + "/" + strTimeStampAppend);
+                    AzureStorageProvider.DeleteFile("Content/" + strOrgId + "/CommunicationDocuments/" + communicationDocument.CommunicationId.ToString() + "/" + strFileName);
                 }
                 else if (communicationDocument.ConfigurationTypeId == 1 || communicationDocument.ConfigurationTypeId == 2)
                 {
                     await Task.Run(() =>
                     {
-                        String baseFolder = Path.Combine(env.WebRootPath, "Content", communicationDocument.OrgId.ToString(), "CommunicationDocuments", communicationDocument.CommunicationId.ToString());
+                        String baseFolder = Path.Combine(communicationDocument.ConfigurationTypeId == 2 ? DocumentPath : Path.Combine(env.WebRootPath, "Content"), communicationDocument.OrgId.ToString(), "CommunicationDocuments", communicationDocument.CommunicationId.ToString());
                         String pathToCheck = Path.Combine(baseFolder, communicationDocument.FileName);
 
                         if (IsInsideFolder(baseFolder, pathToCheck) && System.IO.File.Exists(pathToCheck))
@@ -490,7 +490,16 @@ namespace LordeFen.Web.Controllers
 
                 if (CommunicationId > 0)
                 {
-                    await UploadDocumentFile(Files, OrgId, CommunicationId, CreateUserId, formFiles[0]);
+                    var uploadResult = await UploadDocumentFile(Files, OrgId, CommunicationId, CreateUserId, formFiles[0]);
+                    if (uploadResult["Id"] != "1")
+                    {
+                        return new CommonDataOut
+                        {
+                            Data = Common.EncryptAPIData_unicode(JsonConvert.SerializeObject(false)),
+                            StatusCode = Convert.ToInt32(uploadResult["Id"]),
+                            StatusMessage = uploadResult["Tempvalue"],
+                        };
+                    }
 
                     return new CommonDataOut
                     {
@@ -573,7 +582,7 @@ namespace LordeFen.Web.Controllers
                 }
                 LordeFen.Core.Helper helper = new LordeFen.Core.Helper(_strConnectionString);
 
-                var uploadConfiguration = Path.Combine(helper.GetUserConfigurationValueDirect((int)OrgId, 0, "Utility.UploadConfiguration"));
+                var uploadConfiguration = helper.GetUserConfigurationValueDirect((int)OrgId, 0, "Utility.UploadConfiguration");
 
                 try
                 {
@@ -644,7 +653,7 @@ namespace LordeFen.Web.Controllers
                                 clConnObj.GetSqlParam("@rId", SqlDbType.Int, 0),
                                 clConnObj.GetSqlParam("@rCommunicationId", SqlDbType.Int, CommunicationId),
                                 clConnObj.GetSqlParam("@rFileName", SqlDbType.NVarChar, fileName2),
-                                clConnObj.GetSqlParam("@rConfigurationTypeId", SqlDbType.Int, uploadConfiguration == "Local Drive" ? 1 : 2),
+                                clConnObj.GetSqlParam("@rConfigurationTypeId", SqlDbType.Int, uploadConfiguration == "Different Drive" ? 2 : 1),
                                 clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.Bit,"false"),
                                 clConnObj.GetSqlParam("@rUserId", SqlDbType.BigInt,CreateUserId.ToString())
                             });
@@ -675,7 +684,7 @@ namespace LordeFen.Web.Controllers
                                 pathName += "/";
                             }
 
-                            pathName += "/SickLeaveDocuments/";
+                            pathName += "/CommunicationDocuments/";
 
                             if (!Directory.Exists(pathName))
                             {
@@ -709,7 +718,7 @@ namespace LordeFen.Web.Controllers
                             clConnObj.GetSqlParam("@rId", SqlDbType.Int, 0),
                             clConnObj.GetSqlParam("@rCommunicationId", SqlDbType.Int, CommunicationId),
                             clConnObj.GetSqlParam("@rFileName", SqlDbType.NVarChar, fileName2),
-                            clConnObj.GetSqlParam("@rConfigurationTypeId", SqlDbType.Int, uploadConfiguration == "Local Drive" ? 1 : 2),
+                            clConnObj.GetSqlParam("@rConfigurationTypeId", SqlDbType.Int, uploadConfiguration == "Different Drive" ? 2 : 1),
                             clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.Bit,"false"),
                             clConnObj.GetSqlParam("@rUserId", SqlDbType.BigInt,CreateUserId.ToString())
                         });
@@ -749,7 +758,7 @@ namespace LordeFen.Web.Controllers
                         else
                         {
                             fileName = Path.GetFileName(formFile.FileName);
-                            string blobName = "Content/" + OrgId.ToString() + "/SickLeaveDocuments/" + CommunicationId.ToString() + "/" + Path.GetFileName(formFile.FileName);
+                            string blobName = "Content/" + OrgId.ToString() + "/CommunicationDocuments/" + CommunicationId.ToString() + "/" + Path.GetFileName(formFile.FileName);
 
                             CloudBlockBlob blob = container.GetBlockBlobReference(blobName);
 
@@ -775,7 +784,7 @@ namespace LordeFen.Web.Controllers
                 {
                     Serilog.Log.Error(ex, ex.Message);
 
-                    if (Directory.Exists(TempFolderName))
+                    if (formFile == null && Directory.Exists(TempFolderName))
                     {
                         Directory.Delete(TempFolderName, true);
                     }
@@ -784,7 +793,7 @@ namespace LordeFen.Web.Controllers
                     { "Tempvalue", "Error in Uploading file" }
                     });
                 }
-                if (Directory.Exists(TempFolderName))
+                if (formFile == null && Directory.Exists(TempFolderName))
                 {
                     Directory.Delete(TempFolderName, true);
                 }
@@ -838,7 +847,16 @@ namespace LordeFen.Web.Controllers
                 if (communicationSaveIn.Communication.Id == 0 && Result.Item1 > 0)
                 {
                     communicationSaveIn.Communication.Id = Result.Item1;
-                    await UploadFile(communicationSaveIn.Communication, null);
+                    var uploadResult = await UploadFile(communicationSaveIn.Communication, null);
+                    if (uploadResult["Id"] == "-2")
+                    {
+                        return new CommonDataOut
+                        {
+                            Data = null,
+                            StatusCode = -2,
+                            StatusMessage = uploadResult["Tempvalue"]
+                        };
+                    }
                 }
 
                 commonDataOut = new CommonDataOut
@@ -889,7 +907,7 @@ namespace LordeFen.Web.Controllers
                 }
                 LordeFen.Core.Helper helper = new LordeFen.Core.Helper(_strConnectionString);
 
-                var uploadConfiguration = Path.Combine(helper.GetUserConfigurationValueDirect((int)communication.OrgId, 0, "Utility.UploadConfiguration"));
+                var uploadConfiguration = helper.GetUserConfigurationValueDirect((int)communication.OrgId, 0, "Utility.UploadConfiguration");
 
                 try
                 {
@@ -963,7 +981,7 @@ namespace LordeFen.Web.Controllers
                                 clConnObj.GetSqlParam("@rId", SqlDbType.Int, 0),
                                 clConnObj.GetSqlParam("@rCommunicationId", SqlDbType.Int, communication.Id),
                                 clConnObj.GetSqlParam("@rFileName", SqlDbType.NVarChar,  fileName2),
-                                clConnObj.GetSqlParam("@rConfigurationTypeId", SqlDbType.Int, uploadConfiguration == "Local Drive" ? 1 : 2),
+                                clConnObj.GetSqlParam("@rConfigurationTypeId", SqlDbType.Int, uploadConfiguration == "Different Drive" ? 2 : 1),
                                 clConnObj.GetSqlParam("@rOrgId", SqlDbType.SmallInt, (int)communication.OrgId),
                                 clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.Bit,"false"),
                                 clConnObj.GetSqlParam("@rUserId", SqlDbType.BigInt,communication.CreatedUserId.ToString())
@@ -1028,7 +1046,7 @@ namespace LordeFen.Web.Controllers
                             clConnObj.GetSqlParam("@rId", SqlDbType.Int, 0),
                             clConnObj.GetSqlParam("@rCommunicationId", SqlDbType.Int, communication.Id),
                             clConnObj.GetSqlParam("@rFileName", SqlDbType.NVarChar,  fileName2),
-                            clConnObj.GetSqlParam("@rConfigurationTypeId", SqlDbType.Int, uploadConfiguration == "Local Drive" ? 1 : 2),
+                            clConnObj.GetSqlParam("@rConfigurationTypeId", SqlDbType.Int, uploadConfiguration == "Different Drive" ? 2 : 1),
                             clConnObj.GetSqlParam("@rOrgId", SqlDbType.SmallInt, (int)communication.OrgId),
                             clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.Bit,"false"),
                             clConnObj.GetSqlParam("@rUserId", SqlDbType.BigInt,communication.CreatedUserId.ToString())
