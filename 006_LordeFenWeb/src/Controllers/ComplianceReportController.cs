@@ -287,9 +287,8 @@ namespace LordeFen.Web.Controllers
                     ComplianceReportID = LastReportID,
                     ViewMode = ViewMode
                 };
-                // Fills reportDetailData in place. It logs and swallows its own exceptions, so a
-                // failure there still lets the report request continue with whatever was set
-                // before the failure.
+                // Fills reportDetailData in place. It logs and rethrows its own exceptions, so a
+                // failure there ends the report request.
                 await GetReportDetail(reportDetailData, Report,
                                                                     ViewMode,
                                                                      ExaminationType,
@@ -568,7 +567,7 @@ namespace LordeFen.Web.Controllers
                     reportDetailData.DataSetName = "PeriodicForm";
                     ReportSProcData.Name = "[sExamination].[pRptPeriodicForm]";
                     ReportSProcData.TableName = "pRptPeriodicForm";
-                    reportDetailData.DataSetType = typeof(PeriodicForm_L);
+                    reportDetailData.DataSetType = typeof(PeriodicForm);
                     reportDetailData.ReportOrientation = Core.Framework.BaseFrameworkBE.ReportOrientation.Horizontal;
                 }
                 else if (reportDetailData.Id == 20586 || reportDetailData.Id == 20598)
@@ -642,6 +641,7 @@ namespace LordeFen.Web.Controllers
             catch (Exception ex)
             {
                 Log.Error(ex, ex.Message);
+                throw;
             }
         }
 
