@@ -71,7 +71,7 @@ namespace LordeFen.Web.Controllers
             {
               cOrgId = Convert.ToInt32(_context.HttpContext.Request.Headers["OrgId"].ToString());
 
-                var RespEmp = await Cache.GetOrAddAsync("GetEmployeeDrpCorrectiveActionValidation", async () =>
+                var RespEmp = await Cache.GetOrAddAsync("GetEmployeeDrpCorrectiveActionValidation_" + cOrgId, async () =>
                 {
                     return await _CorrectiveActionValidationDB.LoadDropDownsEmployee(cOrgId);
                 });

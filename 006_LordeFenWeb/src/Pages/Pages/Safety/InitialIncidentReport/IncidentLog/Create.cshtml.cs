@@ -234,7 +234,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.IncidentLog
                     if (Id > 0)
                     {
                         //Remove Command Caching
-                        cache.Remove("GetEmployeeDrpCorrectiveActionValidation");
+                        cache.Remove("GetEmployeeDrpCorrectiveActionValidation_" + SecuritySession.UserProfile.OrgId);
 
                         await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId.ToString(), 20561, "Save", 0, "Id-" + Id + ", IncidentId-" + initialIncidentTeamFormations.IncidentId, (short)SecurityModules.Safety, 2023);
                     }
@@ -294,7 +294,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.IncidentLog
                         if (Id > 0)
                         {
                             //Remove Command Caching
-                            cache.Remove("GetEmployeeDrpCorrectiveActionValidation");
+                            cache.Remove("GetEmployeeDrpCorrectiveActionValidation_" + SecuritySession.UserProfile.OrgId);
 
                             await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId.ToString(), 20561, "Save", 0, "Id-" + Id + ", IncidentId-" + initialIncidentTeamFormations.IncidentId, (short)SecurityModules.Safety, 2023);
                         }

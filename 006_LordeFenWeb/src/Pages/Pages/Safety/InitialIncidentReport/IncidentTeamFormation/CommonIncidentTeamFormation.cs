@@ -468,7 +468,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.IncidentTeamForm
                 {
                     // Evicted after the save, so a later read does not get an entry built before
                     // this team change.
-                    cache.Remove("GetEmployeeDrpCorrectiveActionValidation");
+                    cache.Remove("GetEmployeeDrpCorrectiveActionValidation_" + SecuritySession.UserProfile.OrgId);
                     // A new team is logged as Save with the id returned by Add; an existing team
                     // is logged as Update with its own Id.
                     if (InitialIncidentTeamFormationData.Id == 0)
