@@ -100,7 +100,9 @@ namespace LordeFen.Web.Controllers
                 string result = dataOut;
                 commonDataOut = new CommonDataOut()
                 {
-                    Data = Core.Common.Common.EncryptAPIData_unicode(JsonConvert.SerializeObject(result))
+                    Data = Core.Common.Common.EncryptAPIData_unicode(JsonConvert.SerializeObject(result)),
+                    StatusCode = 1,
+                    StatusMessage = "Success"
                 };
             }
             catch (Exception ex)
