@@ -235,7 +235,7 @@ namespace LordeFen.Web.Controllers
                     var file = Request.Form.Files[0];
                     var _exceldataSource = await UploadExcel(file, objdietDetails);
                     var result = _exceldataSource;
-                    return new CommonDataOut() { Data = Common.EncryptAPIData_unicode(JsonConvert.SerializeObject(result)), StatusCode = 1, StatusMessage = "Success" };
+                    return new CommonDataOut() { Data = Common.EncryptAPIData_unicode(JsonConvert.SerializeObject(result)), StatusCode = (result is string) ? 0 : 1, StatusMessage = (result is string) ? "Please try again" : "Success" };
                 }
             }
             catch (Exception ex)
@@ -271,6 +271,7 @@ namespace LordeFen.Web.Controllers
                         if (ds.Tables.Count > 0)
                         {
                             Result = Result + ExportToExcelCommon.ValidateImportFile(dt);
+                            retresult = Result;
                         }
                         else
                         {
