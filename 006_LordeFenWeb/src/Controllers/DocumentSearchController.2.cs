@@ -31,6 +31,7 @@ namespace LordeFen.Web.Controllers
         {
             string strres = "";
             int _OrgId = 0;
+            string _uploadedPath = null;
             try
             {
                 Dictionary<string, string> res = new();
@@ -77,6 +78,7 @@ namespace LordeFen.Web.Controllers
                         var obj = new LordeFen.Core.Common.Common(_strConnectionString, null);
 
                         await obj.UploadImage(file.FileName, file, uploadlocation);
+                        _uploadedPath = fullPath;
 
                         bool blnfile = System.IO.File.Exists(fullPath);
                         if (blnfile == true)
@@ -87,6 +89,7 @@ namespace LordeFen.Web.Controllers
                             if (dtExcelData == null || dtExcelData.Tables.Count <= 0 || dtExcelData.Tables[0].Rows.Count <= 0)
                             {
                                 strres = "File data not exists, Please import valid file";
+                                System.IO.File.Delete(fullPath);
                                 CommonDataOut commonDataOut1 = new CommonDataOut();
                                 commonDataOut1.Data = LordeFen.Core.Common.Common.EncryptAPIData_unicode(JsonConvert.SerializeObject(strres));
                                 commonDataOut1.StatusCode = (strres != "") ? 1 : 0;
@@ -114,6 +117,7 @@ namespace LordeFen.Web.Controllers
                                     strres += ValidateImportFile(dtExcelData.Tables[0]);
                                     if (!string.IsNullOrEmpty(strres))
                                     {
+                                        System.IO.File.Delete(fullPath);
                                         CommonDataOut commonDataOut1 = new CommonDataOut();
                                         commonDataOut1.Data = LordeFen.Core.Common.Common.EncryptAPIData_unicode(JsonConvert.SerializeObject(strres));
                                         commonDataOut1.StatusCode = (strres != "") ? 1 : 0;
@@ -1287,7 +1291,7 @@ namespace LordeFen.Web.Controllers
                                                                                     diseaseSelfNames = contractValue.Split(",");
                                                                                 }
 
-                                                                                sql = "SELECT AssessmentRemark FROM sExamination.AssessmentRemark WHERE OrgId = @OrgId AND AssessmentRemark = @AssessmentRemark AND Flag <> 3";
+                                                                                sql = "SELECT AssessmentRemark FROM sExamination.AssessmentRemark WHERE OrgId = @rOrgId AND AssessmentRemark = @rDiseaseSelf AND Flag <> 3";
                                                                                 if (diseaseSelfNames != null && diseaseSelfNames.Length != 0)
                                                                                 {
                                                                                     foreach (var item in diseaseSelfNames)
@@ -1470,7 +1474,7 @@ namespace LordeFen.Web.Controllers
                                                             DataSet TableDsd = new DataSet();
                                                             if (!string.IsNullOrEmpty(chk))
                                                             {
-                                                                string doctorSql = "SELECT TOP 1 HrmDocName,hrm.Hr_Employee.HrEmployeeId FROM hrm.EmployeeOrg	INNER JOIN hrm.Hr_Employee ON(hrm.EmployeeOrg.HrEmployeeId = hrm.Hr_Employee.HrEmployeeId AND hrm.EmployeeOrg.OrgId = hrm.Hr_Employee.OrganizationId AND hrm.EmployeeOrg.FlgActive = 1 AND hrm.EmployeeOrg.Flg = 1) where hrm.Hr_Employee.Flg = 1 and hrm.Hr_Employee.OrganizationId = @rOrgId and lower(hrm.Hr_Employee.HrmDocName) = @DoctorName + '%'";
+                                                                string doctorSql = "SELECT TOP 1 HrmDocName,hrm.Hr_Employee.HrEmployeeId FROM hrm.EmployeeOrg	INNER JOIN hrm.Hr_Employee ON(hrm.EmployeeOrg.HrEmployeeId = hrm.Hr_Employee.HrEmployeeId AND hrm.EmployeeOrg.OrgId = hrm.Hr_Employee.OrganizationId AND hrm.EmployeeOrg.FlgActive = 1 AND hrm.EmployeeOrg.Flg = 1) where hrm.Hr_Employee.Flg = 1 and hrm.Hr_Employee.OrganizationId = @rOrgId and lower(hrm.Hr_Employee.HrmDocName) = @DoctorName";
                                                                 TableDsd = await clConnObj.getDataSetAsync(doctorSql, CommandType.Text, clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, OrgId.ToString()), clConnObj.GetSqlParam("@DoctorName", SqlDbType.NVarChar, chk ?? ""));
                                                             }
 
@@ -2810,6 +2814,8 @@ namespace LordeFen.Web.Controllers
             {
                 strres = "Something went wrong";
                 Serilog.Log.Error(ex, ex.Message);
+                if (_uploadedPath != null && System.IO.File.Exists(_uploadedPath))
+                    System.IO.File.Delete(_uploadedPath);
             }
 
             CommonDataOut commonDataOut = new CommonDataOut();
