@@ -391,7 +391,7 @@ namespace LordeFen.Web.Controllers
                 // flag. All other types only match setups stored with LocationId 0.
                 if (ExaminationTypeId == 1 || ExaminationTypeId == 6 || ExaminationTypeId == 7)
                 {
-                    var drSetup = SetupDs.Tables[0].Select("Title = '" + ReplaceReverseSpecialChar1(SetupName) + "' and LocationId = " + drLoc[0].ItemArray[0].ToString());
+                    var drSetup = drLoc.Length > 0 ? SetupDs.Tables[0].Select("Title = '" + ReplaceReverseSpecialChar1(SetupName) + "' and LocationId = " + drLoc[0].ItemArray[0].ToString()) : new DataRow[0];
                     if (drSetup.Length > 0)
                     {
                         if (ReplaceReverseSpecialChar1(SetupName).ToUpper() == ReplaceReverseSpecialChar1(drSetup[0].ItemArray[1].ToString().Trim()).ToUpper())
