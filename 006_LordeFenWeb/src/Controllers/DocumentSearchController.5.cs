@@ -31,6 +31,7 @@ namespace LordeFen.Web.Controllers
         public async Task<CommonDataOut> ValidateContractorExaminationDetails()
         {
             StringBuilder validationMessage = new StringBuilder();
+            string savedPath = null;
 
             try
             {
@@ -45,7 +46,7 @@ namespace LordeFen.Web.Controllers
 
                     string uploadDir = LordeFen.Core.Common.Common.CommonUploadDirectory();
                     string webRootPath = Environment.WebRootPath;
-                    string newPath = Path.Combine(webRootPath, uploadDir);
+                    string newPath = Path.GetTempPath();
                     IFormFile file = Request.Form.Files[0]; //single File
                     // The header filename arrives quoted, and GetFileName drops any directory part
                     // of the client-supplied name before it is joined to the upload folder.
@@ -54,8 +55,10 @@ namespace LordeFen.Web.Controllers
                     if (result)
                     {
                         Common obj = new Common(_strConnectionString, null);
-                        await obj.UploadImage(fileName, file, newPath);
-                        string fullPath = Path.Combine(newPath, fileName);
+                        string storedName = Guid.NewGuid().ToString("N") + Path.GetExtension(fileName);
+                        savedPath = Path.Combine(newPath, storedName);
+                        await obj.UploadImage(storedName, file, newPath);
+                        string fullPath = savedPath;
                         bool exists = System.IO.File.Exists(fullPath);
                         if (exists && fullPath != null)
                         {
@@ -105,6 +108,14 @@ namespace LordeFen.Web.Controllers
             {
                 validationMessage.Append("Something went wrong");
                 Log.Error(ex, ex.Message);
+            }
+            finally
+            {
+                if (savedPath != null && System.IO.File.Exists(savedPath))
+                {
+                    try { System.IO.File.Delete(savedPath); }
+                    catch (Exception ex) { Log.Error(ex, ex.Message); }
+                }
             }
             // Also reached without an exception: when no file was posted, the extension was
             // rejected, or the saved file cannot be found.
