@@ -56,7 +56,7 @@ namespace LordeFen.Web.Controllers
         {
             get
             {
-                return new CommonDocumentUploadController(env, strConnectionString, context, configuration);
+                return new CommonDocumentUploadController(env ?? (IWebHostEnvironment)HttpContext.RequestServices.GetService(typeof(IWebHostEnvironment)), strConnectionString, context, configuration);
             }
         }
 
@@ -107,7 +107,7 @@ namespace LordeFen.Web.Controllers
                         // SetupId is 0 when the column was missing or non-numeric, so such rows
                         // share the folder "0". An empty EmployeeCode is ignored by Path.Combine,
                         // and the file then lands directly in the setup folder.
-                        string localFilesPath = Path.Combine(contentPath, "HistoryData", "Periodic", file.SetupId.ToString(), file.EmployeeCode.ToString());
+                        string localFilesPath = Path.Combine(contentPath, "HistoryData", "Periodic", file.SetupId.ToString(), file.EmployeeCode ?? string.Empty);
                         if (!Directory.Exists(localFilesPath))
                         {
                             // CreateDirectory also creates any missing parents. The folder is
@@ -207,9 +207,8 @@ namespace LordeFen.Web.Controllers
 
         private async Task<List<FileModel>> GetFilesFromDb()
         {
-            // A failure anywhere below is only logged and returns the list built so far. An empty
-            // result makes the sync report success with zero counts. A non-numeric DefaultOrgId
-            // also ends here.
+            // A failure anywhere below is logged and rethrown, so the sync reports an error. A
+            // non-numeric DefaultOrgId also ends here.
             List<FileModel> fileDetailsList = new List<FileModel>();
 
             try
@@ -265,6 +264,7 @@ namespace LordeFen.Web.Controllers
             {
                 // Log any unexpected exceptions
                 Log.Error(ex, ex.Message);
+                throw;
             }
 
             return fileDetailsList;
