@@ -382,6 +382,7 @@ namespace LordeFen.Web.Controllers
             catch (Exception ex)
             {
                 Serilog.Log.Error(ex, ex.Message);
+                throw;
             }
 
             return fileList;
