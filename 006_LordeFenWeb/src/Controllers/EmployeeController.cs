@@ -98,6 +98,7 @@ namespace LordeFen.Web.Controllers
                 }
 
                 int batchSize = Startup.CalterioBatchSize;
+                bool batchFailed = false;
                 EmployeeDetailsNewObj.ForEach(emp =>
                 {
                     emp.Business = emp.Strategic_BU;
@@ -121,12 +122,16 @@ namespace LordeFen.Web.Controllers
                     ILoggedInUserTostrategicOutObj = await EmployeeImportObj.adanisapintegration(LoggedInUserInObj);
                     if (ILoggedInUserTostrategicOutObj.StatusCode == 1)
                     {
-                        CommonDataOutObj.StatusCode = ILoggedInUserTostrategicOutObj.StatusCode;
-                        CommonDataOutObj.StatusMessage = ILoggedInUserTostrategicOutObj.ValidationMessage;
-                        Log.Error(CommonDataOutObj.StatusMessage + " ----- Updated Data Count = " + currentBatch.Count.ToString());
+                        if (!batchFailed)
+                        {
+                            CommonDataOutObj.StatusCode = ILoggedInUserTostrategicOutObj.StatusCode;
+                            CommonDataOutObj.StatusMessage = ILoggedInUserTostrategicOutObj.ValidationMessage;
+                        }
+                        Log.Error(ILoggedInUserTostrategicOutObj.ValidationMessage + " ----- Updated Data Count = " + currentBatch.Count.ToString());
                     }
-                    else if (CommonDataOutObj.StatusCode == 0)
+                    else
                     {
+                        batchFailed = true;
                         CommonDataOutObj.StatusCode = ILoggedInUserTostrategicOutObj.StatusCode;
                         CommonDataOutObj.StatusMessage = ILoggedInUserTostrategicOutObj.ValidationMessage;
                         Log.Error($"Batch {i / batchSize + 1} Failed: {ILoggedInUserTostrategicOutObj.ValidationMessage} - {DateTime.Now:G}");
