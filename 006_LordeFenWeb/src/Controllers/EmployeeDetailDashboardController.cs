@@ -121,8 +121,8 @@ namespace LordeFen.Web.Controllers
                 var objResult = JsonConvert.DeserializeObject<Dictionary<string, string>>(strRequestBody);
 
                 var strsearchString = objResult["SearchString"];
-                var UserId = objResult["UserId"];
-                var strOrgId = objResult["OrgId"];
+                var UserId = Convert.ToString(SecuritySession.UserProfile.UserId);
+                var strOrgId = Convert.ToString(SecuritySession.UserProfile.OrgId);
 
                 if (!string.IsNullOrEmpty(strsearchString))
                 {
@@ -485,7 +485,7 @@ namespace LordeFen.Web.Controllers
                 var objFitness = new ExaminationFitnessHistory();
                 objFitness.EmployeeCode = objResult["EmployeeCode"].ToString();
                 objFitness.ToDate = DateTime.Now;
-                objFitness.OrgId = Convert.ToInt32(objResult["OrgId"].ToString());
+                objFitness.OrgId = Convert.ToInt32(SecuritySession.UserProfile.OrgId);
 
                 if (!string.IsNullOrEmpty(objFitness.EmployeeCode))
                 {
@@ -537,7 +537,7 @@ namespace LordeFen.Web.Controllers
                 var objResult = JsonConvert.DeserializeObject<Dictionary<string, string>>(strRequestBody);
 
                 var strEmployeeCode = objResult["EmployeeCode"].ToString();
-                var intOrgId = Convert.ToInt32(objResult["OrgId"].ToString());
+                var intOrgId = Convert.ToInt32(SecuritySession.UserProfile.OrgId);
                 var intOrgLocationTenantId = IdHelper.GetIntIdForOrg(intOrgId, (int)StoreLocationEnum.WorkCabin);
                 var intStoreLocationId = Convert.ToInt32(objResult["StoreLocationId"].ToString());
                 var intTenantId = (int)StoreLocationEnum.WorkCabin;
@@ -592,7 +592,7 @@ namespace LordeFen.Web.Controllers
                 var objResult = JsonConvert.DeserializeObject<Dictionary<string, string>>(strRequestBody);
                 string EmployeeCode = objResult["EmployeeCode"].ToString();
                 long EmployeeId = Convert.ToInt64(objResult["EmployeeId"].ToString());
-                int OrgId = Convert.ToInt32(objResult["OrgId"].ToString());
+                int OrgId = Convert.ToInt32(SecuritySession.UserProfile.OrgId);
                 int LocationId = Convert.ToInt32(objResult["LocationId"].ToString());
 
                 EmployeeDetails EmployeeDataList = await employeeDetailsDB.GetEmployeeDetails(OrgId, EmployeeId, EmployeeCode, LocationId);
@@ -641,7 +641,7 @@ namespace LordeFen.Web.Controllers
                 }
                 var objResult = JsonConvert.DeserializeObject<Dictionary<string, string>>(strRequestBody);
                 long EmployeeId = Convert.ToInt64(objResult["EmployeeId"].ToString());
-                int OrgId = Convert.ToInt32(objResult["OrgId"].ToString());
+                int OrgId = Convert.ToInt32(SecuritySession.UserProfile.OrgId);
 
                 List<EmployeeFamilyDetails> EmployeeDataList = await employeeDetailsDB.GetEmployeeFamilyDetailsDataList(OrgId, EmployeeId);
 
@@ -692,7 +692,7 @@ namespace LordeFen.Web.Controllers
 
                 var objResult = JsonConvert.DeserializeObject<Dictionary<string, string>>(strRequestBody);
                 long EmployeeId = Convert.ToInt64(objResult["EmployeeId"].ToString());
-                int OrgId = Convert.ToInt32(objResult["OrgId"].ToString());
+                int OrgId = Convert.ToInt32(SecuritySession.UserProfile.OrgId);
                 int StoreLocationId = Convert.ToInt32(objResult["StoreLocationId"].ToString());
 
                 DataSet ds = await EmployeeDetailDB.GetExaminationDependentDetail(EmployeeId, OrgId, StoreLocationId);
@@ -742,7 +742,7 @@ namespace LordeFen.Web.Controllers
 
                 var objResult = JsonConvert.DeserializeObject<Dictionary<string, string>>(strRequestBody);
                 long EmployeeId = Convert.ToInt64(objResult["EmployeeId"].ToString());
-                int OrgId = Convert.ToInt32(objResult["OrgId"].ToString());
+                int OrgId = Convert.ToInt32(SecuritySession.UserProfile.OrgId);
                 int StoreLocationId = Convert.ToInt32(objResult["StoreLocationId"].ToString());
 
                 DataSet ds = await EmployeeDetailDB.GetExaminationDetail(EmployeeId, OrgId, StoreLocationId);
@@ -840,7 +840,7 @@ namespace LordeFen.Web.Controllers
                     strRequestBody = response;
                 }
                 var objResult = JsonConvert.DeserializeObject<Dictionary<string, string>>(strRequestBody);
-                int OrgId = Convert.ToInt32(objResult["OrgId"].ToString());
+                int OrgId = Convert.ToInt32(SecuritySession.UserProfile.OrgId);
                 long EmployeeId = Convert.ToInt64(objResult["EmployeeId"].ToString());
 
                 DataSet dsStatus = await EmployeeDetailDB.GetEmployeeHabitDetail(OrgId, EmployeeId);
@@ -889,7 +889,7 @@ namespace LordeFen.Web.Controllers
                     strRequestBody = response;
                 }
                 var objResult = JsonConvert.DeserializeObject<Dictionary<string, string>>(strRequestBody);
-                int OrgId = Convert.ToInt32(objResult["OrgId"].ToString());
+                int OrgId = Convert.ToInt32(SecuritySession.UserProfile.OrgId);
                 long ExaminationId = Convert.ToInt64(objResult["ExaminationId"].ToString());
 
                 DataSet dsStatus = await EmployeeDetailDB.GetExaminationWiseHabitDetail(OrgId, ExaminationId);
@@ -939,7 +939,7 @@ namespace LordeFen.Web.Controllers
                 var objResult = JsonConvert.DeserializeObject<Dictionary<string, string>>(strRequestBody);
 
                 long EmployeeId = Convert.ToInt64(objResult["EmployeeId"].ToString());
-                int OrgId = Convert.ToInt32(objResult["OrgId"].ToString());
+                int OrgId = Convert.ToInt32(SecuritySession.UserProfile.OrgId);
                 int StoreLocationId = Convert.ToInt32(objResult["StoreLocationId"].ToString());
 
                 DataSet ds = await EmployeeDetailDB.GetPrescriptionDetailEmployeewise(EmployeeId, OrgId, StoreLocationId);
@@ -988,7 +988,7 @@ namespace LordeFen.Web.Controllers
                 }
                 var objResult = JsonConvert.DeserializeObject<Dictionary<string, string>>(strRequestBody);
                 long EmployeeId = Convert.ToInt64(objResult["EmployeeId"].ToString());
-                int OrgId = Convert.ToInt32(objResult["OrgId"].ToString());
+                int OrgId = Convert.ToInt32(SecuritySession.UserProfile.OrgId);
                 int StoreLocationId = Convert.ToInt32(objResult["StoreLocationId"].ToString());
 
                 DataSet ds = await EmployeeDetailDB.GetAppointmentDependentDetail(EmployeeId, OrgId, StoreLocationId);
@@ -1330,7 +1330,7 @@ namespace LordeFen.Web.Controllers
                 var objResult = JsonConvert.DeserializeObject<Dictionary<string, string>>(strRequestBody);
 
                 long EmployeeId = Convert.ToInt64(objResult["EmployeeId"].ToString());
-                int OrgId = Convert.ToInt32(objResult["OrgId"].ToString());
+                int OrgId = Convert.ToInt32(SecuritySession.UserProfile.OrgId);
                 int StoreLocationId = Convert.ToInt32(objResult["StoreLocationId"].ToString());
 
                 DataSet ds = await EmployeeDetailDB.GetPrescriptionDetailArchiveEmployeewise(EmployeeId, OrgId, StoreLocationId);
@@ -1379,7 +1379,7 @@ namespace LordeFen.Web.Controllers
                 }
                 var objResult = JsonConvert.DeserializeObject<Dictionary<string, string>>(strRequestBody);
                 long EmployeeId = Convert.ToInt64(objResult["EmployeeId"].ToString());
-                int OrgId = Convert.ToInt32(objResult["OrgId"].ToString());
+                int OrgId = Convert.ToInt32(SecuritySession.UserProfile.OrgId);
                 int StoreLocationId = Convert.ToInt32(objResult["StoreLocationId"].ToString());
 
                 DataSet ds = await EmployeeDetailDB.GetExaminationDetailforArchive(EmployeeId, OrgId, StoreLocationId);
