@@ -1496,7 +1496,7 @@ namespace LordeFen.Web.Controllers
                     string body = await reader.ReadToEndAsync();
                     Attributes = JsonConvert.DeserializeObject<Dictionary<string, string>>(body);
                 }
-                long EmployeeId = Attributes.ContainsKey("keyValuePairs") ? Convert.ToInt64(Attributes["id"]) : 0;
+                long EmployeeId = Attributes.ContainsKey("id") ? Convert.ToInt64(Attributes["id"]) : 0;
                 var ResultCode = _examinationCommonDB.DeleteThis(EmployeeId);
                 if (ResultCode > 0)
                 {
