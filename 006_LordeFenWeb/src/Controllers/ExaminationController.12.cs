@@ -208,7 +208,7 @@ namespace LordeFen.Web.Controllers
                     jsonObj = JsonConvert.DeserializeObject<Dictionary<string, object>>(body);
                 }
                 var employeeIds = jsonObj["EmployeeIds"].ToString();
-                var userId = Convert.ToInt32(jsonObj["EmployeeIds"]);
+                var userId = Convert.ToInt32(jsonObj["UserId"]);
                 var message = jsonObj["Message"].ToString();
                 result = await ExaminationDbClient.PeriodicFreezeEmployeeDepartmentHeadList(employeeIds, userId, message);
 
