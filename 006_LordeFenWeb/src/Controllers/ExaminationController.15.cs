@@ -95,7 +95,7 @@ namespace LordeFen.Web.Controllers
                 var examination = new Examination();
                 long UserId = Convert.ToInt64(requestdata["UserId"]);
                 examination.ParameterId = Convert.ToInt32(requestdata["ParameterId"]);
-                examination.ParameterName = (requestdata["ParameterId"]).ToString();
+                examination.ParameterName = (requestdata["ParameterName"]).ToString();
                 int SetupId1 = Convert.ToInt32(requestdata["SetupId1"]);
                 int SetupId2 = Convert.ToInt32(requestdata["SetupId2"]);
                 examination.Setup = (requestdata["Setup1"]).ToString();
