@@ -78,12 +78,12 @@ namespace LordeFen.Web.Controllers
                 }
                 ExaminationObject = await ExaminationDbClient.GetPreEmployeementExaminationlistUsingCode(objParam);
 
-                // StatusCode is set to 1 whether or not a record came back. A null result is
-                // serialized as "null" before encryption, and only StatusMessage shows the miss.
+                // StatusCode is 1 only when a record came back. A null result is serialized as
+                // "null" before encryption and gives StatusCode 0.
                 objCommonDataOut = new CommonDataOut()
                 {
                     Data = EncryptAPIData_unicode(JsonConvert.SerializeObject(ExaminationObject)),
-                    StatusCode = 1,
+                    StatusCode = ExaminationObject != null ? 1 : 0,
                     StatusMessage = ExaminationObject != null ? "Success" : "No record found!!!",
                 };
             }
