@@ -2,6 +2,7 @@ using Microsoft.AspNetCore.Mvc;
 using LordeFen.Core.Common;
 using LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using LordeFen.Core.Business.ClinicalInformationBE;
 
 namespace LordeFen.Web.Controllers
@@ -473,22 +474,22 @@ namespace LordeFen.Web.Controllers
         public async Task<CommonDataOut> CreatePastHistoryDetaile()
         {
             CommonDataOut RXModel;
-            Dictionary<string, List<Disease>> _param = new Dictionary<string, List<Disease>>();
+            Dictionary<string, object> _param = new Dictionary<string, object>();
             try
             {
                 using (StreamReader sr = new StreamReader(Request.Body))
                 {
                     string value = await sr.ReadToEndAsync();
                     string str = value;
-                    // The body must be a JSON object whose values are arrays of Disease, for
-                    // example {"PastHistoryList":[{...}]}. A value of any other shape fails
-                    // deserialization.
-                    _param = JsonConvert.DeserializeObject<Dictionary<string,List<Disease>>>(str);
+                    // The body must be a JSON object with an array of Disease and a history id, for
+                    // example {"PastHistoryList":[{...}],"HistoryId":1}. A list of any other shape
+                    // fails conversion below.
+                    _param = JsonConvert.DeserializeObject<Dictionary<string, object>>(str);
                 }
                 long result = 0;
                 // ToList hands the store a new list, so changes it makes to the list do not reach
                 // _param.
-                result = await ExaminationDbClient.CreatePastHistoryDetaile(_param["PastHistoryList"].ToList(), Convert.ToInt32(_param["HistoryId"]));
+                result = await ExaminationDbClient.CreatePastHistoryDetaile(((JToken)_param["PastHistoryList"]).ToObject<List<Disease>>().ToList(), Convert.ToInt32(_param["HistoryId"]));
                 RXModel = new CommonDataOut { Data = Common.EncryptAPIData_unicode(JsonConvert.SerializeObject(result)), StatusCode = (result > 0 ? 1 : 0),  StatusMessage = (result > 0 ? "Success" : "No record found!!!") };
             }
             catch (Exception e)
