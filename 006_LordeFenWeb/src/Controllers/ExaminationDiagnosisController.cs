@@ -376,11 +376,11 @@ namespace LordeFen.Web.Controllers
                         commonDataOutObj.Data = JsonConvert.SerializeObject(dt);
                         return commonDataOutObj;
                     }
-                    commonDataOutObj.StatusCode = 1;
+                    commonDataOutObj.StatusCode = -1;
                     commonDataOutObj.StatusMessage = ValidateColumnResult;
                     return commonDataOutObj;
                 }
-                commonDataOutObj.StatusCode = 1;
+                commonDataOutObj.StatusCode = -1;
                 commonDataOutObj.StatusMessage = ValidateFileResult;
                 #endregion
                 return commonDataOutObj;
