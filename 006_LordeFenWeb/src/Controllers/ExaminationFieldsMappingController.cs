@@ -36,7 +36,9 @@ namespace LordeFen.Web.Controllers
         {
             _context = context;
             _Configuration = configuration;
-            this.strConnectionString = Common.GetConnectionStringByOrgId(int.Parse(_context.HttpContext.Request.Headers["OrgId"]), _Configuration);
+            this.strConnectionString = int.TryParse(_context.HttpContext.Request.Headers["OrgId"], out int orgId)
+                ? Common.GetConnectionStringByOrgId(orgId, _Configuration)
+                : Common.GetConnectionStringByOrgId(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId, _Configuration);
             appSettingsProperties = _appSettingsProperties;
         }
         private ExaminationFieldsMappingDB ExaminationFieldsMappingDBObj => new ExaminationFieldsMappingDB(strConnectionString, appSettingsProperties, _context, _Configuration);
