@@ -54,7 +54,7 @@ namespace LordeFen.Web.Controllers
         {
             _context = context;
             _Configuration = configuration;
-            if (_context.HttpContext.Request.Headers["OrgId"].ToString() != "")
+            if (_context.HttpContext.Request.Headers["OrgId"].ToString() != "" && (SecuritySession.UserProfile == null || int.Parse((string)_context.HttpContext.Request.Headers["OrgId"]) == SecuritySession.UserProfile.OrgId))
             {
                 strConnectionString = Common.GetConnectionStringByOrgId(int.Parse((string)_context.HttpContext.Request.Headers["OrgId"]), _Configuration);
             }
@@ -352,6 +352,14 @@ namespace LordeFen.Web.Controllers
                 {
                     var requestBodyJson = await sr.ReadToEndAsync();
                     id = JsonConvert.DeserializeObject<int>(requestBodyJson.ToString());
+                }
+                if (!SecurityHelper.IsTaskPermissionAllowed(ClinicalInformationScreenId.Examination.GeneralExamination, PermissionType.Update))
+                {
+                    return new CommonDataOut()
+                    {
+                        StatusCode = 0,
+                        StatusMessage = "Please try again"
+                    };
                 }
                 await DeleteDocument(id, Environment.WebRootPath);
                 return new CommonDataOut
