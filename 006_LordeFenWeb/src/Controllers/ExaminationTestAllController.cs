@@ -239,13 +239,13 @@ namespace LordeFen.Web.Controllers
          { StatusCode = 0, StatusMessage = "Please try again" };
       }
       /// <summary>
-      /// Inserts one space wherever a double quote that has another double quote somewhere before
-      /// it is directly followed by a non-whitespace character. For example, a="1"b becomes a="1"
+      /// Inserts one space wherever the closing double quote of an attribute value (="...")
+      /// is directly followed by a non-whitespace character. For example, a="1"b becomes a="1"
       /// b. Positions already followed by whitespace are left alone.
       /// </summary>
       static string AddMissingSpacesBetweenAttributes(string xmlString)
       {
-         string pattern = @"(?<="".*?"")(?=\S)";
+         string pattern = @"(?<==\s*""[^""]*"")(?=\S)";
          return Regex.Replace(xmlString, pattern, " ");
       }
 
