@@ -1214,7 +1214,7 @@ namespace LordeFen.Web.Controllers
             try
             {
                 string ds = string.Empty;
-                if (ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration").ToString() == null)
+                if (ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration")?.ToString() == null)
                 {
                     ds = "Local Drive";
                 }
@@ -1224,6 +1224,7 @@ namespace LordeFen.Web.Controllers
                 }
                 if (!string.IsNullOrEmpty(ds))
                 {
+                    commonDataOut.Data = Common.EncryptAPIData_unicode(JsonConvert.SerializeObject(ds));
                     commonDataOut.StatusCode = (int)CommonDataOut.Status.Success;
                     commonDataOut.StatusMessage = "Success";
                 }
@@ -2400,7 +2401,7 @@ namespace LordeFen.Web.Controllers
                     }
                     else if (Configuration == "Different Drive")
                     {
-                        row["DocumentURL"] = ConfigurationManager.AppSettings["DocumentPath"] + "/Content/" + cOrgId.ToString() + "/HistoryData/" + row["Title"]?.ToString() + "/" + row["Id"]?.ToString() + "/" + row["OpdId"]?.ToString() + "/" + row["name"]?.ToString();
+                        row["DocumentURL"] = _Configuration["appSettings:DocumentPath"] + "/Content/" + cOrgId.ToString() + "/HistoryData/" + row["Title"]?.ToString() + "/" + row["Id"]?.ToString() + "/" + row["OpdId"]?.ToString() + "/" + row["name"]?.ToString();
                     }
                     else
                     {
@@ -2415,7 +2416,7 @@ namespace LordeFen.Web.Controllers
                     }
                     else if (Configuration == "Different Drive")
                     {
-                        row["DocumentURL"] = ConfigurationManager.AppSettings["DocumentPath"] + "/Content/" + cOrgId.ToString() + "/HistoryData/" + row["Title"]?.ToString() + "/" + row["Id"]?.ToString() + "/" + row["Code"]?.ToString() + "/" + row["name"]?.ToString();
+                        row["DocumentURL"] = _Configuration["appSettings:DocumentPath"] + "/Content/" + cOrgId.ToString() + "/HistoryData/" + row["Title"]?.ToString() + "/" + row["Id"]?.ToString() + "/" + row["Code"]?.ToString() + "/" + row["name"]?.ToString();
                     }
                     else
                     {
