@@ -78,6 +78,8 @@ namespace LordeFen.Web.Controllers
                     queryString = await sr.ReadToEndAsync();
                     FoodGroupMasterObject = JsonConvert.DeserializeObject<GroceryMaster>(queryString.ToString());
                 }
+                FoodGroupMasterObject.OrgId = LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId;
+                FoodGroupMasterObject.StoreLocationId = LordeFen.SessionHelper.SecuritySession.UserProfile.StoreLocationId;
                 FoodGroupList = await _Common.GetFoodGroupList(FoodGroupMasterObject);
                 return new CommonDataOut
                 {
