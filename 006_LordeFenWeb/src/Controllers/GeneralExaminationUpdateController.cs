@@ -560,7 +560,7 @@ namespace LordeFen.Web.Controllers
                 var result = await _examinationDB.SaveGeneralTemplateResult(parameter["strXML"].ToString());
                 pKId = result;
 
-                if (!string.IsNullOrEmpty(pKId.ToString()))
+                if (pKId > 0)
                 {
                     data.StatusCode = 1;
                     data.StatusMessage = "Success";
