@@ -42,7 +42,7 @@ namespace LordeFen.Web.Controllers
         {
             _context = context;
             _Configuration = configuration;
-            if (_context.HttpContext.Request.Headers["OrgId"].ToString() != "")
+            if (_context.HttpContext.Request.Headers["OrgId"].ToString() != "" && (SecuritySession.UserProfile == null || int.Parse(_context.HttpContext.Request.Headers["OrgId"]) == SecuritySession.UserProfile.OrgId))
             {
                 strConnectionString = Common.GetConnectionStringByOrgId(int.Parse(_context.HttpContext.Request.Headers["OrgId"]), _Configuration);
                 OrgId = int.Parse(_context.HttpContext.Request.Headers["OrgId"]);
@@ -518,7 +518,7 @@ namespace LordeFen.Web.Controllers
                         }
                         else if (item.FileTypeId == 1 && item.FileStoredTypeId == 2)
                         {
-                            item.DocumentURL = System.Configuration.ConfigurationManager.AppSettings["DocumentPath"] + "/Content/" + item.OrgId.ToString()
+                            item.DocumentURL = _Configuration["appSettings:DocumentPath"] + "/Content/" + item.OrgId.ToString()
                              + "/HealthLibraryFiles/" + item.DocumentName;
                         }
                         else if (item.FileTypeId == 1 && item.FileStoredTypeId == 3)
@@ -569,7 +569,7 @@ namespace LordeFen.Web.Controllers
                         }
                         else if (item.FileTypeId == 1 && item.FileStoredTypeId == 2)
                         {
-                            item.DocumentURL = System.Configuration.ConfigurationManager.AppSettings["DocumentPath"] + "/Content/" + item.OrgId.ToString()
+                            item.DocumentURL = _Configuration["appSettings:DocumentPath"] + "/Content/" + item.OrgId.ToString()
                             + "/HealthLibraryFiles/" + item.DocumentName;
                         }
                         else if (item.FileTypeId == 1 && item.FileStoredTypeId == 3)
