@@ -221,7 +221,7 @@ namespace LordeFen.Web.Controllers
                         }
                         else if (item.ConfigurationTypeId == 2)
                         {
-                            item.DocumentURL = System.Configuration.ConfigurationManager.AppSettings["DocumentPath"] + "/Content/" + cOrgId.ToString() + "/HiraDocuments/" + item.HiraHazardId + "/" + item.FileName;
+                            item.DocumentURL = DocumentPath + "/Content/" + cOrgId.ToString() + "/HiraDocuments/" + item.HiraHazardId + "/" + item.FileName;
                         }
                         else if (item.ConfigurationTypeId == 3)
                         {
@@ -532,6 +532,14 @@ namespace LordeFen.Web.Controllers
                 {
                     employeeDetails = await ClConn.getDataSetAsync("[sSafety].[pEmployeeDetails]", CommandType.StoredProcedure, ClConn.GetSqlParam("@rOrgId", SqlDbType.Int, cOrgId), ClConn.GetSqlParam("@rCode", SqlDbType.NVarChar, FieldValue));
                 }
+                commonDataOutObj.StatusCode = 1;
+                commonDataOutObj.StatusMessage = "Success";
+                commonDataOutObj.Data = Common.EncryptAPIData_unicode(JsonConvert.SerializeObject(new
+                {
+                    employeeName = employeeDetails.Tables[0].Rows[0][0].ToString(),
+                    departmentName = employeeDetails.Tables[0].Rows[0][1].ToString(),
+                    employeeGuid = employeeDetails.Tables[0].Rows[0][2].ToString(),
+                }));
             }
             catch (Exception ex)
             {
@@ -540,14 +548,6 @@ namespace LordeFen.Web.Controllers
                 commonDataOutObj.StatusMessage = "Error on loading data";
                 return commonDataOutObj;
             }
-            commonDataOutObj.StatusCode = 1;
-            commonDataOutObj.StatusMessage = "Success";
-            commonDataOutObj.Data = Common.EncryptAPIData_unicode(JsonConvert.SerializeObject(new
-            {
-                employeeName = employeeDetails.Tables[0].Rows[0][0].ToString(),
-                departmentName = employeeDetails.Tables[0].Rows[0][1].ToString(),
-                employeeGuid = employeeDetails.Tables[0].Rows[0][2].ToString(),
-            }));
             return commonDataOutObj;
         }
         #endregion
