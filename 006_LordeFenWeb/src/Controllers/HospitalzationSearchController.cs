@@ -49,13 +49,13 @@ namespace LordeFen.Web.Controllers
             _context = context;
             if (SecuritySession.UserProfile != null)
             {
-                strConnectionString = Common.GetConnectionStringByOrgId(SecuritySession.UserProfile.OrgId, _Configuration);
+                _strConnectionString = Common.GetConnectionStringByOrgId(SecuritySession.UserProfile.OrgId, _Configuration);
                 cOrgId = SecuritySession.UserProfile.OrgId;
                 cUserId = SecuritySession.UserProfile.UserId;
             }
             else
             {
-                strConnectionString = Common.GetConnectionStringByOrgId(int.Parse((string)_context.HttpContext.Request.Headers["OrgId"]), _Configuration);
+                _strConnectionString = Common.GetConnectionStringByOrgId(int.Parse((string)_context.HttpContext.Request.Headers["OrgId"]), _Configuration);
                 cOrgId = int.Parse((string)_context.HttpContext.Request.Headers["OrgId"]);
                 cUserId = 1;
             }
@@ -334,8 +334,8 @@ namespace LordeFen.Web.Controllers
                             NETWORK_STATUS = getValue("NETWORK_STATUS"),
                             TAT_GODI = getValue("TAT_GODI"),
                             TAT_BAND_GODI = getValue("TAT_BAND_GODI"),
-                            OrgId = SecuritySession.UserProfile.OrgId.ToString(),
-                            CreatedUserId = SecuritySession.UserProfile.UserId,
+                            OrgId = cOrgId.ToString(),
+                            CreatedUserId = SecuritySession.UserProfile?.UserId ?? 1,
                             CreatedDateTime = DateTime.Now,
                             IsObsolete = false,
                             Message = getValue("Message")
@@ -617,7 +617,7 @@ namespace LordeFen.Web.Controllers
                     }
 
                     var apiResponseString = await response.Content.ReadAsStringAsync();
-                    Log.Error("data ReadAsStringAsync " + apiResponseString);
+                    Log.Error("data ReadAsStringAsync length " + (apiResponseString?.Length ?? 0));
                     var apiData = JsonConvert.DeserializeObject<MediclaimApiResponse>(apiResponseString);
                     Log.Error("data deserialized " + apiData);
                     var claimList = apiData?.ClaimDetails;
