@@ -45,13 +45,13 @@ namespace LordeFen.Web.Controllers
             _context = context;
             if (SecuritySession.UserProfile != null)
             {
-                strConnectionString = Common.GetConnectionStringByOrgId(SecuritySession.UserProfile.OrgId, _Configuration);
+                _strConnectionString = Common.GetConnectionStringByOrgId(SecuritySession.UserProfile.OrgId, _Configuration);
                 cOrgId = SecuritySession.UserProfile.OrgId;
                 cUserId = SecuritySession.UserProfile.UserId;
             }
             else
             {
-                strConnectionString = Common.GetConnectionStringByOrgId(int.Parse(_context.HttpContext.Request.Headers["OrgId"]), _Configuration);
+                _strConnectionString = Common.GetConnectionStringByOrgId(int.Parse(_context.HttpContext.Request.Headers["OrgId"]), _Configuration);
                 cOrgId = int.Parse(_context.HttpContext.Request.Headers["OrgId"]);
                 cUserId = 1;
             }
@@ -265,7 +265,7 @@ namespace LordeFen.Web.Controllers
                 }
 
                 // Start reading from row AFTER header
-                var dataRows = worksheet.RowsUsed().Skip(headerRow.RowNumber());
+                var dataRows = worksheet.RowsUsed().Where(r => r.RowNumber() > headerRow.RowNumber());
                 int rowNumber = headerRow.RowNumber() + 1;
                 int validRecords = 0;
 
@@ -311,8 +311,8 @@ namespace LordeFen.Web.Controllers
                             NETWORK_STATUS = getValue("NETWORK_STATUS"),
                             TAT_GODI = getValue("TAT_GODI"),
                             TAT_BAND_GODI = getValue("TAT_BAND_GODI"),
-                            OrgId = SecuritySession.UserProfile.OrgId.ToString(),
-                            CreatedUserId = SecuritySession.UserProfile.UserId,
+                            OrgId = cOrgId.ToString(),
+                            CreatedUserId = cUserId,
                             CreatedDateTime = DateTime.Now,
                             IsObsolete = false,
                             Message = getValue("MESSAGE"),
@@ -633,7 +633,7 @@ namespace LordeFen.Web.Controllers
                 }
 
                 var jsonResponse = await response.Content.ReadAsStringAsync();
-                Serilog.Log.Error("data ReadAsStringAsync " + jsonResponse);
+                Serilog.Log.Error("data ReadAsStringAsync length " + (jsonResponse?.Length ?? 0));
                 var apiResponse = JsonConvert.DeserializeObject<MediclaimApiResponse>(jsonResponse);
                 Serilog.Log.Error("data deserialized " + apiResponse);
                 var data = apiResponse?.ClaimDetails;
