@@ -68,7 +68,7 @@ namespace LordeFen.Web.Controllers
                     IncidentCorrectiveActionJson = JsonConvert.DeserializeObject<IncidentCorrectiveAction>(raw);
                 }
                 cUserId = Convert.ToInt64(_context.HttpContext.Request.Headers["UserId"].ToString());
-                cOrgId = Convert.ToInt32(_context.HttpContext.Request.Headers["OrgId"].ToString());
+                cOrgId = _context.HttpContext.Request.Headers["OrgId"].ToString() != "" ? Convert.ToInt32(_context.HttpContext.Request.Headers["OrgId"].ToString()) : SecuritySession.UserProfile.OrgId;
                 cStoreLocationId = Convert.ToInt32(_context.HttpContext.Request.Headers["StoreLocationId"].ToString());
 
                 if (IncidentCorrectiveActionJson != null)
@@ -109,7 +109,7 @@ namespace LordeFen.Web.Controllers
                     Actionlist = JsonConvert.DeserializeObject<IncidentCorrectiveAction>(raw);
                 }
                 cUserId = Convert.ToInt64(_context.HttpContext.Request.Headers["UserId"].ToString());
-                cOrgId = Convert.ToInt32(_context.HttpContext.Request.Headers["OrgId"].ToString());
+                cOrgId = _context.HttpContext.Request.Headers["OrgId"].ToString() != "" ? Convert.ToInt32(_context.HttpContext.Request.Headers["OrgId"].ToString()) : SecuritySession.UserProfile.OrgId;
                 cStoreLocationId = Convert.ToInt32(_context.HttpContext.Request.Headers["StoreLocationId"].ToString());
                 Result = await _IncidentCorrectiveActionDB.InsertOrUpdateIncidentCorrectiveAction(Actionlist, cOrgId, cStoreLocationId, cUserId);
                 if (Result < 1)
