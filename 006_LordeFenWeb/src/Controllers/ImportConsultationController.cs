@@ -111,6 +111,7 @@ namespace LordeFen.Web.Controllers
             string Validate = string.Empty;
             string str = "";
             string CodeStr = "";
+            string fullPath = null;
 
             try
             {
@@ -140,7 +141,7 @@ namespace LordeFen.Web.Controllers
                         };
                     }
 
-                    string fullPath = Path.Combine(newPath, fileName);
+                    fullPath = Path.Combine(newPath, fileName);
 
                     if (System.IO.File.Exists(fullPath))
                     {
@@ -236,7 +237,7 @@ namespace LordeFen.Web.Controllers
                                     var rows = SubLocationDs.Tables[0].Select("Title = '" + subloc + "'");
                                     if (rows.Length != 0)
                                     {
-                                        if (subloc != rows[0].ItemArray[1].ToString().Trim())
+                                        if (subloc.Replace("''", "'") != rows[0].ItemArray[1].ToString().Trim())
                                         {
                                             str = str + $"SubLocation is not proper on line {(i + 2)} !<br />";
                                         }
@@ -261,7 +262,7 @@ namespace LordeFen.Web.Controllers
                                     var rows = TypeDs.Tables[0].Select("Title = '" + type + "'");
                                     if (rows.Length != 0)
                                     {
-                                        if (type != rows[0].ItemArray[1].ToString().Trim())
+                                        if (type.Replace("''", "'") != rows[0].ItemArray[1].ToString().Trim())
                                         {
                                             str = str + $"Type is not proper on line {(i + 2)} !<br />";
                                         }
@@ -315,7 +316,7 @@ namespace LordeFen.Web.Controllers
                                     var rows = CodeDs.Tables[0].Select("Code = '" + code + "' and EmpType = '" + type + "'");
                                     if (rows.Length != 0)
                                     {
-                                        if (code.ToLower() != rows[0].ItemArray[1].ToString().ToLower().Trim())
+                                        if (code.Replace("''", "'").ToLower() != rows[0].ItemArray[1].ToString().ToLower().Trim())
                                         {
                                             str = str + $"Code is not proper on line {(i + 2)} !<br />";
                                         }
@@ -338,10 +339,7 @@ namespace LordeFen.Web.Controllers
                                     var rows = dt.Select("Code = '" + code + "' and ConsultationDate = '" + consultationDate + "' and Type = '" + Type + "'");
                                     if (rows.Length > 1)
                                     {
-                                        if (code.ToLower() != rows[0].ItemArray[1].ToString().ToLower().Trim())
-                                        {
-                                            str = str + $"Same Code and ConsultationDate on line {(i + 2)} !<br />";
-                                        }
+                                        str = str + $"Same Code and ConsultationDate on line {(i + 2)} !<br />";
                                     }
                                 }
                             }
@@ -358,7 +356,7 @@ namespace LordeFen.Web.Controllers
                                     var rows = CoachDs.Tables[0].Select("Title = '" + coachName.ToUpper().ToString().Trim() + "'");
                                     if (rows.Length != 0)
                                     {
-                                        if (coachName.ToUpper().ToString().Trim() != rows[0].ItemArray[1].ToString().Trim())
+                                        if (coachName.Replace("''", "'").ToUpper().Trim() != rows[0].ItemArray[1].ToString().Trim())
                                         {
                                             str = str + $"CoachName is not proper on line {(i + 2)} !<br />";
                                         }
@@ -382,7 +380,7 @@ namespace LordeFen.Web.Controllers
                                     var rows = VisitDs.Tables[0].Select("Title = '" + VisitPurpose.ToUpper() + "'");
                                     if (rows.Length != 0)
                                     {
-                                        if (VisitPurpose.ToUpper() != rows[0].ItemArray[1].ToString().Trim())
+                                        if (VisitPurpose.Replace("''", "'").ToUpper() != rows[0].ItemArray[1].ToString().Trim())
                                         {
                                             str = str + $"VisitPurpose is not proper on line {(i + 2)} !<br />";
                                         }
@@ -571,6 +569,10 @@ namespace LordeFen.Web.Controllers
                             }
                         }
                     }
+                    else
+                    {
+                        str = Validate;
+                    }
 
                     System.IO.File.Delete(fullPath);
                     #endregion
@@ -619,6 +621,13 @@ namespace LordeFen.Web.Controllers
                         StatusCode = -1,
                         StatusMessage = "Error on loading data"
                     };
+                }
+            }
+            finally
+            {
+                if (fullPath != null && System.IO.File.Exists(fullPath))
+                {
+                    System.IO.File.Delete(fullPath);
                 }
             }
         }
@@ -757,7 +766,7 @@ namespace LordeFen.Web.Controllers
                 }
                 strConsultationXML.Append("</Consultations>");
                 string strConsultation = strConsultationXML.ToString();
-                if (Common.CheckDsIsNull(CodeDs))
+                if (DsExcel != null && Common.CheckDsIsNull(CodeDs))
                 {
                     var xyz = await ImportConsultation.ImportConsultation(
                         strConsultation,
@@ -772,7 +781,7 @@ namespace LordeFen.Web.Controllers
                         str = "Done";
                     }
                 }
-                else
+                else if (DsExcel != null)
                 {
                     str = "Employee codes does not exists";
                 }
@@ -841,9 +850,9 @@ namespace LordeFen.Web.Controllers
 
                 // Code lookup
                 string code = drcollection["Code"].ToString().Replace("'", "''");
-                var codeRows = CodeDs.Tables[0].Select("Code = '" + code + "'");
+                var codeRows = CodeDs.Tables[0].Select("Code = '" + code + "' and EmpType = '" + drcollection["Type"].ToString().Replace("'", "''") + "'");
 
-                if (codeRows.Length != 0 && code == codeRows[0].ItemArray[1].ToString().Trim())
+                if (codeRows.Length != 0 && code.Replace("''", "'").ToLower() == codeRows[0].ItemArray[1].ToString().ToLower().Trim())
                 {
                     drcollection["ParticipantSourceId"] = codeRows[0].ItemArray[0];
                 }
@@ -852,7 +861,7 @@ namespace LordeFen.Web.Controllers
                 string type = drcollection["Type"].ToString().Replace("'", "''");
                 var typeRows = TypeDs.Tables[0].Select("Title = '" + type + "'");
 
-                if (typeRows.Length != 0 && type == typeRows[0].ItemArray[1].ToString().Trim())
+                if (typeRows.Length != 0 && type.Replace("''", "'") == typeRows[0].ItemArray[1].ToString().Trim())
                 {
                     drcollection["ParticipantSourceTypeId"] = typeRows[0].ItemArray[0];
                 }
@@ -862,7 +871,7 @@ namespace LordeFen.Web.Controllers
                 var visitRows = VisitDs.Tables[0].Select("Title = '" + visit.ToUpper() + "'");
 
                 if (visitRows.Length != 0 &&
-                    visit.ToUpper() == visitRows[0].ItemArray[1].ToString().Trim().ToUpper())
+                    visit.Replace("''", "'").ToUpper() == visitRows[0].ItemArray[1].ToString().Trim().ToUpper())
                 {
                     drcollection["VisitPurposeId"] = visitRows[0].ItemArray[0];
                 }
@@ -872,7 +881,7 @@ namespace LordeFen.Web.Controllers
                 var coachRows = CoachDs.Tables[0].Select("Title = '" + coachName.ToUpper() + "'");
 
                 if (coachRows.Length != 0 &&
-                    coachName.ToUpper() == coachRows[0].ItemArray[1].ToString().Trim().ToUpper())
+                    coachName.Replace("''", "'").ToUpper() == coachRows[0].ItemArray[1].ToString().Trim().ToUpper())
                 {
                     drcollection["CoachId"] = coachRows[0].ItemArray[0];
                 }
@@ -894,7 +903,7 @@ namespace LordeFen.Web.Controllers
                 var locRows = SubLocationDs.Tables[0].Select("Title = '" + subLocation.ToUpper() + "'");
 
                 if (locRows.Length != 0 &&
-                    subLocation.ToUpper() == locRows[0].ItemArray[1].ToString().Trim().ToUpper())
+                    subLocation.Replace("''", "'").ToUpper() == locRows[0].ItemArray[1].ToString().Trim().ToUpper())
                 {
                     drcollection["SubLocationId"] = locRows[0].ItemArray[0];
                 }
