@@ -42,9 +42,9 @@ namespace LordeFen.Web.Controllers
             _context = context;
             _Configuration = configuration;
             Cache = cache;
-            if (_context.HttpContext.Request.Headers["OrgId"].ToString() != "")
+            if (int.TryParse(_context.HttpContext.Request.Headers["OrgId"].ToString(), out int headerOrgId) && (SecuritySession.UserProfile == null || headerOrgId == SecuritySession.UserProfile.OrgId))
             {
-                strConnectionString = Common.GetConnectionStringByOrgId(int.Parse(_context.HttpContext.Request.Headers["OrgId"]), _Configuration);
+                strConnectionString = Common.GetConnectionStringByOrgId(headerOrgId, _Configuration);
             }
             else
             {
