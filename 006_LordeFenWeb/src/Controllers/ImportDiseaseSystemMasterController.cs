@@ -42,7 +42,7 @@ namespace LordeFen.Web.Controllers
             _context = context;
             _Configuration = configuration;
             Cache = cache;
-            if (_context.HttpContext.Request.Headers["OrgId"].ToString() != "")
+            if (_context.HttpContext.Request.Headers["OrgId"].ToString() != "" && (SecuritySession.UserProfile == null || int.Parse(_context.HttpContext.Request.Headers["OrgId"]) == SecuritySession.UserProfile.OrgId))
             {
                 strConnectionString = Common.GetConnectionStringByOrgId(int.Parse(_context.HttpContext.Request.Headers["OrgId"]), _Configuration);
             }
