@@ -127,9 +127,9 @@ namespace LordeFen.Web.Controllers
             strExaminationXML.Append(" DeptId='" + DeptId + "'");
             strExaminationXML.Append(" MainTypeId='" + 8.ToString() + "'");
             string Disease = dtExcelData.Tables[0].Rows[i]["DiseaseAll"].ToString();
-            strExaminationXML.Append(" Disease='" + Disease + "'");
+            strExaminationXML.Append(" Disease='" + System.Security.SecurityElement.Escape(Disease) + "'");
             string Name = dtExcelData.Tables[0].Rows[i]["Name"].ToString();
-            strExaminationXML.Append(" Name='" + Name + "'");
+            strExaminationXML.Append(" Name='" + System.Security.SecurityElement.Escape(Name) + "'");
 
             string timePattern = CultureInfo.CurrentCulture.DateTimeFormat.ShortTimePattern;
             bool ispmbool = timePattern.Contains("tt", StringComparison.OrdinalIgnoreCase);
@@ -157,9 +157,9 @@ namespace LordeFen.Web.Controllers
             strExaminationXML.Append(" InTime='" + formattedInTime + "'");
             strExaminationXML.Append(" OutTime='" + formattedInOut + "'");
             var Complaint = dtExcelData.Tables[0].Rows[i]["Complaint"].ToString();
-            strExaminationXML.Append(" ComplaintRemark='" + Complaint + "'");
+            strExaminationXML.Append(" ComplaintRemark='" + System.Security.SecurityElement.Escape(Complaint) + "'");
             var AdviceTreatment = dtExcelData.Tables[0].Rows[i]["AdviceTreatment"].ToString();
-            strExaminationXML.Append(" VitalRemark='" + AdviceTreatment + "'");
+            strExaminationXML.Append(" VitalRemark='" + System.Security.SecurityElement.Escape(AdviceTreatment) + "'");
             var FurtherActionId = dtExcelData.Tables[0].Rows[i]["FurtherActionId"].ToString();
             strExaminationXML.Append(" FurtherActionId='" + FurtherActionId + "'");
             var SubLocationId = dtExcelData.Tables[0].Rows[i]["SubLocationId"].ToString();
@@ -240,7 +240,7 @@ namespace LordeFen.Web.Controllers
                     strPrescriptionXML.Append(" IsDirect = '" + bool.Parse("False").ToString() + "'");
                     strPrescriptionXML.Append(" Duration = '" + ConfigurationHelper.GetUserConfigurationValue("Prescription.DefalutMedicineDays").ToString() + "'");
                     strPrescriptionXML.Append(" IsAllowDirectIssue = '" + bool.Parse(string.IsNullOrEmpty(Stockdr[0].ItemArray[4].ToString()) ? "False" : Stockdr[0].ItemArray[4].ToString()).ToString() + "'");
-                    strPrescriptionXML.Append(" OtherName = '" + dtExcelData.Tables[0].Rows[i]["Name"].ToString() + "'");
+                    strPrescriptionXML.Append(" OtherName = '" + System.Security.SecurityElement.Escape(dtExcelData.Tables[0].Rows[i]["Name"].ToString()) + "'");
                     strPrescriptionXML.Append(" ExaminationDate='" + ExaminationDate + "'");
                     strPrescriptionXML.Append(" />");
                     #endregion
@@ -378,9 +378,9 @@ namespace LordeFen.Web.Controllers
             strExaminationXML.Append(" DeptId='" + DeptId + "'");
             strExaminationXML.Append(" MainTypeId='" + 8.ToString() + "'");
             string Disease = dtExcelData.Tables[0].Rows[i]["DiseaseAll"].ToString();
-            strExaminationXML.Append(" Disease='" + Disease + "'");
+            strExaminationXML.Append(" Disease='" + System.Security.SecurityElement.Escape(Disease) + "'");
             string Name = dtExcelData.Tables[0].Rows[i]["Name"].ToString();
-            strExaminationXML.Append(" Name='" + Name + "'");
+            strExaminationXML.Append(" Name='" + System.Security.SecurityElement.Escape(Name) + "'");
 
             #region 
             string InTime = string.IsNullOrEmpty(dtExcelData.Tables[0].Rows[i]["InTime"].ToString()) || dtExcelData.Tables[0].Rows[i]["InTime"].ToString() == "00:00" ? DateTime.Parse("12:00 AM").ToShortTimeString() : DateTime.Parse(dtExcelData.Tables[0].Rows[i]["InTime"].ToString()).ToShortTimeString();
@@ -390,9 +390,9 @@ namespace LordeFen.Web.Controllers
             #endregion
 
             var Complaint = dtExcelData.Tables[0].Rows[i]["Complaint"].ToString();
-            strExaminationXML.Append(" ComplaintRemark='" + Complaint + "'");
+            strExaminationXML.Append(" ComplaintRemark='" + System.Security.SecurityElement.Escape(Complaint) + "'");
             var AdviceTreatment = dtExcelData.Tables[0].Rows[i]["AdviceTreatment"].ToString();
-            strExaminationXML.Append(" VitalRemark='" + AdviceTreatment + "'");
+            strExaminationXML.Append(" VitalRemark='" + System.Security.SecurityElement.Escape(AdviceTreatment) + "'");
             var FurtherActionId = dtExcelData.Tables[0].Rows[i]["FurtherActionId"].ToString();
             strExaminationXML.Append(" FurtherActionId='" + FurtherActionId + "'");
             var SubLocationId = dtExcelData.Tables[0].Rows[i]["SubLocationId"].ToString();
@@ -544,9 +544,9 @@ namespace LordeFen.Web.Controllers
             strXML.Append(" DeptId='" + DeptId + "'");
             strXML.Append(" MainTypeId='" + 8.ToString() + "'");
             string Disease = dtExcelData.Tables[0].Rows[i]["DiseaseAll"].ToString();
-            strXML.Append(" Disease='" + Disease + "'");
+            strXML.Append(" Disease='" + System.Security.SecurityElement.Escape(Disease) + "'");
             string Name = dtExcelData.Tables[0].Rows[i]["Name"].ToString();
-            strXML.Append(" Name='" + Name + "'");
+            strXML.Append(" Name='" + System.Security.SecurityElement.Escape(Name) + "'");
             string OPDNumber = IsUpdate ? dtExcelData.Tables[0].Rows[i]["OPDNumber"].ToString() : string.Empty;
             strXML.Append(" OPDNumber='" + OPDNumber + "'");
 
@@ -634,6 +634,7 @@ namespace LordeFen.Web.Controllers
           commonDataOutObj.StatusCode = -1;
           commonDataOutObj.StatusMessage = "Please checked sheetName.it's must be Sheet1";
           Log.Error(ex, ex.Message);
+          return commonDataOutObj;
         }
         if (strRes == "")
         {
@@ -672,6 +673,7 @@ namespace LordeFen.Web.Controllers
       DataSet VisitDs = new DataSet();
       DataSet FurtherActionDs = new DataSet();
       DataSet SubLocationDs = new DataSet();
+      string uploadedFilePath = string.Empty;
       string Validate = string.Empty;
       string str1 = "";
       string CodeStr = "";
@@ -711,6 +713,7 @@ namespace LordeFen.Web.Controllers
             };
           }
           string fullPath = Path.Combine(newPath, fileName);
+          uploadedFilePath = fullPath;
           bool IsExists = System.IO.File.Exists(fullPath);
           if (IsExists)
           {
@@ -952,13 +955,13 @@ namespace LordeFen.Web.Controllers
                   }
                   else
                   {
-                    bool isValidDate = DateTime.TryParseExact(ExaminationDateTemp, "dd/MM/yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out _);
+                    bool isValidDate = DateTime.TryParseExact(ExaminationDateTemp, "dd/MM/yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime examinationDate);
 
                     if (!isValidDate)
                     {
                       str1 = str1 + "<li> ExaminationDate is not proper, on line " + (i + 2).ToString() + " !</li><br />";
                     }
-                    else if (DateTime.Parse(ExaminationDateTemp) > DateTime.Now)
+                    else if (examinationDate > DateTime.Now)
                     {
                       str1 = str1 + "<li> Examination Date should not be a Future Date, on line " + (i + 2).ToString() + " !</li><br />";
                     }
@@ -1334,6 +1337,10 @@ namespace LordeFen.Web.Controllers
               StatusMessage = "File is Empty",
             };
           }
+          if (Validate != "")
+          {
+            str1 = Validate;
+          }
           System.IO.File.Delete(fullPath);
 
           if (str1 == "")
@@ -1375,6 +1382,13 @@ namespace LordeFen.Web.Controllers
           StatusMessage = "Error on loading data",
         };
       }
+      finally
+      {
+        if (!string.IsNullOrEmpty(uploadedFilePath) && System.IO.File.Exists(uploadedFilePath))
+        {
+          System.IO.File.Delete(uploadedFilePath);
+        }
+      }
       #endregion
     }
 
@@ -1392,6 +1406,7 @@ namespace LordeFen.Web.Controllers
       DataSet FurtherActionDs = new DataSet();
       DataSet SubLocationDs = new DataSet();
       DataSet dtConfigurationRanges = new DataSet();
+      string uploadedFilePath = string.Empty;
       string Validate = string.Empty;
       string str1 = "";
       string CodeStr = "";
@@ -1424,6 +1439,7 @@ namespace LordeFen.Web.Controllers
             };
           }
           string fullPath = Path.Combine(newPath, fileName);
+          uploadedFilePath = fullPath;
           bool IsExists = System.IO.File.Exists(fullPath);
           if (IsExists)
           {
@@ -1588,12 +1604,12 @@ namespace LordeFen.Web.Controllers
                   }
                   else
                   {
-                    bool isValidDate = DateTime.TryParseExact(ExaminationDateTemp, "dd/MM/yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out _);
+                    bool isValidDate = DateTime.TryParseExact(ExaminationDateTemp, "dd/MM/yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime examinationDate);
                     if (!isValidDate)
                     {
                       str1 = str1 + "<li> ExaminationDate is not proper, on line " + (i + 2).ToString() + " !</li><br />";
                     }
-                    else if (DateTime.Parse(ExaminationDateTemp) > DateTime.Now)
+                    else if (examinationDate > DateTime.Now)
                     {
                       str1 = str1 + "<li> Examination Date should not be a Future Date, on line " + (i + 2).ToString() + " !</li><br />";
                     }
@@ -1903,20 +1919,20 @@ namespace LordeFen.Web.Controllers
                     }
                   }
                 }
-                if (innerlist.Contains("BP(Sys)"))
+                if (innerlist.Contains("BPSys"))
                 {
-                  string val = dt.Rows[i]["BP(Sys)"].ToString().Replace("'", "''").Trim();
+                  string val = dt.Rows[i]["BPSys"].ToString().Replace("'", "''").Trim();
                   if (!string.IsNullOrWhiteSpace(val))
                   {
                     if (!int.TryParse(val, out int bs) || bs < 0 || bs > 300)
                     {
-                      str1 += $"<li> Blood Pressure Systolic (BP(Sys)) is not valid, on line {i + 2}!</li><br />";
+                      str1 += $"<li> Blood Pressure Systolic (BPSys) is not valid, on line {i + 2}!</li><br />";
                     }
                   }
                 }
-                if (innerlist.Contains("BP(Dia)"))
+                if (innerlist.Contains("BPDia"))
                 {
-                  string val = dt.Rows[i]["BP(Dia)"].ToString().Replace("'", "''").Trim();
+                  string val = dt.Rows[i]["BPDia"].ToString().Replace("'", "''").Trim();
                   if (!string.IsNullOrWhiteSpace(val))
                   {
                     if (!short.TryParse(val, out short bd) || bd < 0 || bd > 200)
@@ -1935,6 +1951,10 @@ namespace LordeFen.Web.Controllers
               StatusCode = -1,
               StatusMessage = "File is Empty",
             };
+          }
+          if (Validate != "")
+          {
+            str1 = Validate;
           }
           System.IO.File.Delete(fullPath);
 
@@ -1977,6 +1997,13 @@ namespace LordeFen.Web.Controllers
           StatusMessage = "Error on loading data",
         };
       }
+      finally
+      {
+        if (!string.IsNullOrEmpty(uploadedFilePath) && System.IO.File.Exists(uploadedFilePath))
+        {
+          System.IO.File.Delete(uploadedFilePath);
+        }
+      }
       #endregion
     }
 
@@ -1992,6 +2019,7 @@ namespace LordeFen.Web.Controllers
       DataSet DiseaseDs = new DataSet();
       DataSet TypeDs = new DataSet();
       DataSet VisitDs = new DataSet();
+      string uploadedFilePath = string.Empty;
       string Validate = string.Empty;
       string str1 = "";
       string CodeStr = "";
@@ -2014,6 +2042,7 @@ namespace LordeFen.Web.Controllers
             await common.UploadImage(fileName, file, newPath);
           }
           string fullPath = Path.Combine(newPath, fileName);
+          uploadedFilePath = fullPath;
           bool IsExists = System.IO.File.Exists(fullPath);
           if (IsExists)
           {
@@ -2185,13 +2214,13 @@ namespace LordeFen.Web.Controllers
                   }
                   else
                   {
-                    bool isValidDate = DateTime.TryParseExact(ExaminationDateTemp, "dd/MM/yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out _);
+                    bool isValidDate = DateTime.TryParseExact(ExaminationDateTemp, "dd/MM/yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime examinationDate);
 
                     if (!isValidDate)
                     {
                       str1 = str1 + "<li> ExaminationDate is not proper, on line " + (i + 2).ToString() + " !</li><br />";
                     }
-                    else if (DateTime.Parse(ExaminationDateTemp) > DateTime.Now)
+                    else if (examinationDate > DateTime.Now)
                     {
                       str1 = str1 + "<li> Examination Date should not be a Future Date, on line " + (i + 2).ToString() + " !</li><br />";
                     }
@@ -2486,6 +2515,10 @@ namespace LordeFen.Web.Controllers
               };
             }
           }
+          if (Validate != "")
+          {
+            str1 = Validate;
+          }
           System.IO.File.Delete(fullPath);
 
           if (str1 == "")
@@ -2518,6 +2551,13 @@ namespace LordeFen.Web.Controllers
           StatusCode = 1,
           StatusMessage = "Please checked sheetName.it's must be Sheet1",
         };
+      }
+      finally
+      {
+        if (!string.IsNullOrEmpty(uploadedFilePath) && System.IO.File.Exists(uploadedFilePath))
+        {
+          System.IO.File.Delete(uploadedFilePath);
+        }
       }
       #endregion
     }
@@ -2579,7 +2619,10 @@ namespace LordeFen.Web.Controllers
         if (Type == "Dependent")
         {
           DataRow[] dr = CodeDs.Tables[0].Select("Code = '" + Code + "' and Name = '" + Name + "' ");
-          Dt.Rows[i]["DeptId"] = dr[0].ItemArray[5];
+          if (dr.Length != 0)
+          {
+            Dt.Rows[i]["DeptId"] = dr[0].ItemArray[5];
+          }
           if (dr.Length != 0 && Code == dr[0].ItemArray[1].ToString().Trim())
           {
             Dt.Rows[i]["ParticipantSourceId"] = dr[0].ItemArray[3];
@@ -2694,7 +2737,7 @@ namespace LordeFen.Web.Controllers
         if (Type == "Dependent")
         {
           DataRow[] dr = CodeDs.Tables[0].Select("Code = '" + Code + "' and Name = '" + Name + "' ");
-          if (Code != "")
+          if (Code != "" && dr.Length != 0)
           {
             Dt.Rows[i]["DeptId"] = dr[0].ItemArray[5];
           }
