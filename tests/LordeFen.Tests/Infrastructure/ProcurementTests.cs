@@ -47,5 +47,22 @@ namespace LordeFen.Tests.Infrastructure
 
             Assert.Equal(0, result.Item1);
         }
+
+        [Fact]
+        public async Task StockTransferImport_FailedLookup_IsNotReportedAsSuccess()
+        {
+            var sheet = new DataTable();
+            foreach (string column in new[] { "StockItemName", "TransferQuantity", "BatchNo" })
+            {
+                sheet.Columns.Add(column);
+            }
+            sheet.Rows.Add("Gloves", "5", "B1");
+            var ds = new DataSet();
+            ds.Tables.Add(sheet);
+
+            var result = await new StockTransfer_NewDB(Connection).Import(sheet, ds);
+
+            Assert.Equal(0, result.Item1);
+        }
     }
 }
