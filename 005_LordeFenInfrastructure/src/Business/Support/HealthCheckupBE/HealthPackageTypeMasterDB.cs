@@ -120,7 +120,7 @@ namespace LordeFen.Infrastructure.Business.Support.HealthCheckupBE
         }
 
         /// <summary>
-        /// Returns a default HealthPackageTypeMaster when no table comes back. Errors are logged
+        /// Returns a default HealthPackageTypeMaster when no table or row comes back. Errors are logged
         /// and rethrown to the caller.
         /// </summary>
         public async Task<HealthPackageTypeMaster> GetHealthPackageTypeMaster(int Id, int OrgId)
@@ -132,9 +132,8 @@ namespace LordeFen.Infrastructure.Business.Support.HealthCheckupBE
                                                              CommandType.StoredProcedure,
                                                              clConnObj.GetSqlParam("@rId", SqlDbType.Int, Id),
                                                              clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, OrgId));
-                // Table presence is checked, but not row presence. An empty result throws at
-                // Rows[0].
-                if (ds != null && ds.Tables.Count > 0)
+                // An empty result also yields a default object.
+                if (ds != null && ds.Tables.Count > 0 && ds.Tables[0].Rows.Count > 0)
                 {
                     HealthPackageTypemaster.Id = Convert.ToInt32(ds.Tables[0].Rows[0]["Id"]);
                     HealthPackageTypemaster.Code = Convert.ToString(ds.Tables[0].Rows[0]["Code"]);
