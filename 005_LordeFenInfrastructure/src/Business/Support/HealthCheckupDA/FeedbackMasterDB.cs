@@ -121,8 +121,7 @@ namespace LordeFen.Infrastructure.Business.Support.HealthCheckupDA
         }
 
         /// <summary>
-        /// When no table comes back, an empty FeedbackMaster is returned. A table with no rows
-        /// makes Rows[0] throw, which is logged and rethrown.
+        /// When no table or no row comes back, an empty FeedbackMaster is returned.
         /// </summary>
         public async Task<FeedbackMaster> GetFeedbackMaster(int Id, int OrgId)
         {
@@ -134,7 +133,7 @@ namespace LordeFen.Infrastructure.Business.Support.HealthCheckupDA
                 clConnObj.GetSqlParam("@rOrgId",System.Data.SqlDbType.Int,OrgId),
                });
 
-                if (dataset != null && dataset.Tables.Count > 0)
+                if (dataset != null && dataset.Tables.Count > 0 && dataset.Tables[0].Rows.Count > 0)
                 {
                     Feedbackmaster.Id = Convert.ToInt32(dataset.Tables[0].Rows[0]["Id"]);
                     Feedbackmaster.Code = Convert.ToString(dataset.Tables[0].Rows[0]["Code"]);
