@@ -129,8 +129,7 @@ namespace LordeFen.Infrastructure.Business.Support.DriverDA
             return new Tuple<int, string>(statusCode, resultMsg);
         }
          /// <summary>
-         /// Returns an empty DriverMaster when the procedure returns no tables, but a first table
-         /// with no rows makes Rows[0] throw, which is logged and rethrown.
+         /// Returns an empty DriverMaster when the procedure returns no tables or no rows.
          /// </summary>
          public async Task<DriverMaster> GetDriverMaster(int Id, int OrgId)
         {
@@ -143,7 +142,7 @@ namespace LordeFen.Infrastructure.Business.Support.DriverDA
                     ClConnObj.GetSqlParam("@rId",SqlDbType.Int, Id),
                     ClConnObj.GetSqlParam("@rOrgId",SqlDbType.Int, OrgId)
                 });
-                if (ds != null && ds.Tables.Count > 0)
+                if (ds != null && ds.Tables.Count > 0 && ds.Tables[0].Rows.Count > 0)
                 {
                     DriverMaster.Id = Convert.ToInt32(ds.Tables[0].Rows[0]["Id"]);
                     DriverMaster.Code = Convert.ToString(ds.Tables[0].Rows[0]["Code"]);
