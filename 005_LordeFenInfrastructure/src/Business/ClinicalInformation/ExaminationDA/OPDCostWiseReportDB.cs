@@ -265,9 +265,9 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
             if (oPDCostWiseReport.hfType == "OtherExpance")
             {
                 string dd = "";
-                // Only the sentinel text turns the date filter off. A null or empty hfFromDate
-                // still adds the filter, using the full MinValue..MaxValue range worked out above.
-                if (oPDCostWiseReport.hfFromDate != "01/01/0001 12:00:00 AM")
+                // The date filter is left off whenever the range above fell back to the open
+                // MinValue..MaxValue range.
+                if (FromDate != Convert.ToDateTime(DateTime.MinValue).ToString("dd-MMM-yyyy"))
                 {
                     // FromDate and ToDate are already dd-MMM-yyyy strings. They are parsed back
                     // and formatted again so the literal in the SQL keeps a month-name form, e.g.
@@ -293,7 +293,7 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
             if (oPDCostWiseReport.hfType == "FirstAid")
             {
                 string dd = "";
-                if (oPDCostWiseReport.hfFromDate != "01/01/0001 12:00:00 AM")
+                if (FromDate != Convert.ToDateTime(DateTime.MinValue).ToString("dd-MMM-yyyy"))
                 {
                     // The issue timestamp is cast to date so the ToDate day counts in full.
                     // Without the cast, issues later on that day would be left out.
@@ -335,7 +335,7 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
             if (oPDCostWiseReport.hfType == "OtherStockissue")
             {
                 string dd = "";
-                if (oPDCostWiseReport.hfFromDate != "01/01/0001 12:00:00 AM")
+                if (FromDate != Convert.ToDateTime(DateTime.MinValue).ToString("dd-MMM-yyyy"))
                 {
                     dd = " And convert(date,SI.CreatedDateTime) >= '" + Convert.ToDateTime(FromDate).ToString("dd-MMM-yyyy") + "'  And convert(date,SI.CreatedDateTime) <= '" + Convert.ToDateTime(ToDate).ToString("dd-MMM-yyyy") + "'";
                 }
@@ -377,7 +377,7 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
             if (oPDCostWiseReport.hfType == "Ambulance")
             {
                 string dd = "";
-                if (oPDCostWiseReport.hfFromDate != "01/01/0001 12:00:00 AM")
+                if (FromDate != Convert.ToDateTime(DateTime.MinValue).ToString("dd-MMM-yyyy"))
                 {
                     dd = " And convert(date,SI.CreatedDateTime) >= '" + Convert.ToDateTime(FromDate).ToString("dd-MMM-yyyy") + "'  And convert(date,SI.CreatedDateTime) <= '" + Convert.ToDateTime(ToDate).ToString("dd-MMM-yyyy") + "'";
                 }
@@ -417,7 +417,7 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
             if (oPDCostWiseReport.hfType == "MaintenenceExpance")
             {
                 string dd = "";
-                if (oPDCostWiseReport.hfFromDate != "01/01/0001 12:00:00 AM")
+                if (FromDate != Convert.ToDateTime(DateTime.MinValue).ToString("dd-MMM-yyyy"))
                 {
                     dd = " And AM.MaintenenceDate >= '" + Convert.ToDateTime(FromDate).ToString("dd-MMM-yyyy") + "'  And AM.MaintenenceDate <= '" + Convert.ToDateTime(ToDate).ToString("dd-MMM-yyyy") + "'";
                 }
@@ -439,7 +439,7 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
             if (oPDCostWiseReport.hfType == "VehicleExpance")
             {
                 string dd = "";
-                if (oPDCostWiseReport.hfFromDate != "01/01/0001 12:00:00 AM")
+                if (FromDate != Convert.ToDateTime(DateTime.MinValue).ToString("dd-MMM-yyyy"))
                 {
                     dd = " And Vm.MaintenanceDate >= '" + Convert.ToDateTime(FromDate).ToString("dd-MMM-yyyy") + "'  And Vm.MaintenanceDate <= '" + Convert.ToDateTime(ToDate).ToString("dd-MMM-yyyy") + "'";
                 }
@@ -462,7 +462,7 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
             if (oPDCostWiseReport.hfType == "BioMedical")
             {
                 string dd = "";
-                if (oPDCostWiseReport.hfFromDate != "01/01/0001 12:00:00 AM")
+                if (FromDate != Convert.ToDateTime(DateTime.MinValue).ToString("dd-MMM-yyyy"))
                 {
                     dd = " And SB.CollectionDate >= '" + Convert.ToDateTime(FromDate).ToString("dd-MMM-yyyy") + "'  And SB.CollectionDate <= '" + Convert.ToDateTime(ToDate).ToString("dd-MMM-yyyy") + "'";
                 }
@@ -485,7 +485,7 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
             if (oPDCostWiseReport.hfType == "Medicine")
             {
                 string dd = "";
-                if (oPDCostWiseReport.hfFromDate != "01/01/0001 12:00:00 AM")
+                if (FromDate != Convert.ToDateTime(DateTime.MinValue).ToString("dd-MMM-yyyy"))
                 {
                     dd = " And EAED.ExaminationDate >= '" + Convert.ToDateTime(FromDate).ToString("dd-MMM-yyyy") + "'  And EAED.ExaminationDate <= '" + Convert.ToDateTime(ToDate).ToString("dd-MMM-yyyy") + "'";
                 }
