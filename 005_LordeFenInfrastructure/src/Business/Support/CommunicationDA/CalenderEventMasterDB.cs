@@ -455,7 +455,7 @@ namespace LordeFen.Infrastructure.Business.Support.CommunicationDA
 
         /// <summary>
         /// Combines the event header with its assignment sources. When no header row matches,
-        /// GetCalenderEventMasterListById returns null and setting the list on it throws.
+        /// GetCalenderEventMasterListById returns null, and null is then returned.
         /// </summary>
         public async Task<CalenderEventMaster> GetCalenderEventMasterById(CalenderEventMaster CalenderEventMasterObj)
         {
@@ -463,6 +463,8 @@ namespace LordeFen.Infrastructure.Business.Support.CommunicationDA
             try
             {
                 ResultItem = await GetCalenderEventMasterListById(CalenderEventMasterObj);
+                if (ResultItem == null)
+                    return null;
                 CalenderAssignmentSource calenderAssignmentSourceObj = new CalenderAssignmentSource();
                 // The sources are looked up by the requested Id, not by the Id on the loaded row.
                 // For a found event the two are equal.
