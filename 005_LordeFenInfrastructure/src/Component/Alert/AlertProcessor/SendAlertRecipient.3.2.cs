@@ -248,8 +248,8 @@ namespace LordeFen.Infrastructure.Component.Alert.AlertProcessor
                             string[] FileList = System.IO.Directory.GetFiles(Attachment);
                             foreach (string file in FileList)
                             {
-                                // The file streams opened here are not disposed when the message
-                                // is finished.
+                                // The file streams opened here are disposed with the message
+                                // once it is sent.
                                 var attachment = new MimePart("application", "octet-stream")
                                 {
                                     Content = new MimeContent(System.IO.File.OpenRead(file), ContentEncoding.Default),                                   
@@ -313,6 +313,8 @@ namespace LordeFen.Infrastructure.Component.Alert.AlertProcessor
                     }
                     finally
                     {
+                        // Release the message and the attachment streams it holds
+                        message.Dispose();
                         // If the connect call failed, this disconnect runs on a client that is not
                         // connected. Any exception it throws escapes this method, because it is
                         // outside the catch.
