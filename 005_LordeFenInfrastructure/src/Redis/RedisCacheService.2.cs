@@ -99,7 +99,7 @@ namespace LordeFen.Infrastructure.Redis
                     PreserveReferencesHandling = PreserveReferencesHandling.Objects
                 });
             }
-            T taskResponse = value.Invoke().Result;
+            T taskResponse = await value.Invoke();
             // Reference metadata is written here so that shared object graphs deserialize back
             // into shared instances on later reads.
             string temp = JsonConvert.SerializeObject(taskResponse, Formatting.Indented, new JsonSerializerSettings()
