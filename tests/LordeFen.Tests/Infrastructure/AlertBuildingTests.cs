@@ -1,5 +1,10 @@
 using System.Data;
+using System.IO;
+using System.Threading.Tasks;
+using LordeFen.Core;
+using LordeFen.Infrastructure.Component.Alert.AlertProcessor;
 using LordeFen.Infrastructure.Component.Alert.AlertScheduler;
+using Microsoft.Extensions.Options;
 using Xunit;
 
 namespace LordeFen.Tests.Infrastructure
@@ -35,6 +40,18 @@ namespace LordeFen.Tests.Infrastructure
         public void ConvertDataSetToHTML_of_an_empty_table_is_empty()
         {
             Assert.Equal(string.Empty, SendAlertRequest.ConvertDataSetToHTML(Recipients()));
+        }
+
+        [Fact]
+        public async Task MailKit_send_with_an_attachment_releases_the_file()
+        {
+            string file = Path.GetTempFileName();
+            var recipient = new SendAlertRecipient(Options.Create(new ConnectionStrings()), Options.Create(new AppSettings()));
+
+            await recipient.SendEmailGraph("to@example.com", "from@example.com", "Report attached", Flag: 4, SMTPServer: "127.0.0.1", SMTPPort: 1, Attachment: file);
+
+            using (new FileStream(file, FileMode.Open, FileAccess.ReadWrite, FileShare.None)) { }
+            File.Delete(file);
         }
     }
 }
