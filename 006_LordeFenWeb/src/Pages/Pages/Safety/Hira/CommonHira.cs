@@ -60,7 +60,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Hira
                 // current user's setting.
                 if (IsSendByAPI)
                 {
-                    ConfigurationVal = Path.Combine(helperObj.GetUserConfigurationValueDirect(OrgId, 0, "Utility.UploadConfiguration", 0));
+                    ConfigurationVal = helperObj.GetUserConfigurationValueDirect(OrgId, 0, "Utility.UploadConfiguration", 0);
                 }
                 else
                 {
