@@ -67,7 +67,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.IncidentLog
                 // the ConfigurationHelper lookup.
                 if (IsSendByAPI)
                 {
-                    ConfigurationVal = Path.Combine(helperObj.GetUserConfigurationValueDirect(OrgId, 0, "Utility.UploadConfiguration", 0));
+                    ConfigurationVal = helperObj.GetUserConfigurationValueDirect(OrgId, 0, "Utility.UploadConfiguration", 0);
                 }
                 else
                 {
