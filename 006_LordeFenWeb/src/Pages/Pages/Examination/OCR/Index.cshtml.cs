@@ -133,7 +133,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.OCR
                 }
                 if (IsSendByAPI)
                 {
-                    UploadConfiguration = Path.Combine(helperObj.GetUserConfigurationValueDirect(COrgId, 0, "Utility.UploadConfiguration", 0));
+                    UploadConfiguration = helperObj.GetUserConfigurationValueDirect(COrgId, 0, "Utility.UploadConfiguration", 0);
                 }
                 else
                 {
