@@ -259,7 +259,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.OCRReader
                 }
                 if (IsSendByAPI)
                 {
-                    UploadConfiguration = Path.Combine(helperObj.GetUserConfigurationValueDirect(cOrgId, 0, "Utility.UploadConfiguration"));
+                    UploadConfiguration = helperObj.GetUserConfigurationValueDirect(cOrgId, 0, "Utility.UploadConfiguration");
                 }
                 else
                 {
