@@ -1,10 +1,13 @@
 using System.Net;
+using ClosedXML.Excel;
 using LordeFen.Core;
+using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Tests.Web;
 using LordeFen.Web.Middleware;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Options;
+using Newtonsoft.Json;
 using Xunit;
 
 namespace LordeFen.Tests.Controllers
@@ -88,6 +91,83 @@ namespace LordeFen.Tests.Controllers
             // CommonDll hands the form's files to a CommonDocumentUploadController it makes with new, which works on this request.
             Assert.Matches(@"^Wabdoc_\d+[AP]M\.pdf$", Assert.Single(files));
             Assert.DoesNotContain(errors.Events, e => e.Exception is NullReferenceException);
+        }
+
+        /// <summary>A client signed in as user 2 of org 1, and a request to <paramref name="url"/> with its api headers (role 2).</summary>
+        private (HttpClient Client, HttpRequestMessage Request) ApiRequest(string url, HttpContent content)
+        {
+            string accessTypeId = IdHelper.GetIntIdForOrg(1, 2).ToString();
+            string token = new TokenGeneration(factory.Services.GetRequiredService<IOptions<LordeFen.Portal.Portal.Entity.TokenManagement>>())
+                .GetLoginToken("2", "admin", "1", "1", accessTypeId);
+            var request = new HttpRequestMessage(HttpMethod.Post, url) { Content = content };
+            foreach (var (name, value) in new[] { ("OrgId", "1"), ("UserId", "2"), ("StoreLocationId", "1"),
+                ("RoleId", Common.EncryptAPIData_unicode(accessTypeId)), ("Authorization", "Bearer " + token) })
+                request.Headers.Add(name, value);
+            return (new SignedInSessionStore(new LoggedInUser { OrgId = 1, LocationId = 1, UserId = 2, StoreLocationId = 1 }).Client(factory), request);
+        }
+
+        [Fact]
+        public async Task A_document_added_to_a_communication_lands_in_its_CommunicationDocuments_folder_and_a_failed_save_is_reported()
+        {
+            string id = (900000000 + Environment.ProcessId).ToString();
+            string orgFolder = Path.Combine(WebStartFactory.ContentRoot, "wwwroot", "Content", "1");
+            string made = new[] { Path.GetDirectoryName(orgFolder), orgFolder, Path.Combine(orgFolder, "CommunicationDocuments"), Path.Combine(orgFolder, "CommunicationDocuments", id) }
+                .FirstOrDefault(d => !Directory.Exists(d)) ?? Path.Combine(orgFolder, "CommunicationDocuments", id);
+            var (client, request) = ApiRequest("/api/v1.0/Communication/UploadFiles", new MultipartFormDataContent {
+                { new StringContent("0"), "q" }, { new StringContent("1"), "orgId" }, { new StringContent(id), "communicationId" }, { new StringContent("2"), "createUserId" },
+                { new ByteArrayContent("%PDF-1.4 notice"u8.ToArray()), "file", "notice.pdf" } });
+            try
+            {
+                var response = await client.SendAsync(request);
+                var body = new Dictionary<string, object>(JsonConvert.DeserializeObject<Dictionary<string, object>>(await response.Content.ReadAsStringAsync()), StringComparer.OrdinalIgnoreCase);
+
+                // No upload setting is read here, so the local drive is meant; the document's row then goes to SQL Server, which does not answer.
+                Assert.True(File.Exists(Path.Combine(orgFolder, "CommunicationDocuments", id, "notice.pdf")));
+                Assert.Equal(-2L, body["StatusCode"]);
+            }
+            finally
+            {
+                if (Directory.Exists(made))
+                    Directory.Delete(made, true);
+            }
+        }
+
+        [Fact]
+        public async Task A_contractor_workbook_sent_for_validation_is_not_left_in_the_web_root()
+        {
+            string name = "contractors" + Environment.ProcessId + ".xlsx";
+            string uploads = Path.Combine(WebStartFactory.ContentRoot, "wwwroot", Common.CommonUploadDirectory()), left = Path.Combine(uploads, name);
+            bool made = !Directory.Exists(uploads);
+            var workbook = new MemoryStream();
+            using (var book = new XLWorkbook())
+            {
+                var sheet = book.AddWorksheet("Sheet1");
+                sheet.Cell(1, 1).Value = "EmployeeCode";
+                sheet.Cell(2, 1).Value = "C1";
+                book.SaveAs(workbook);
+            }
+            var (client, request) = ApiRequest("/api/v1.0/DocumentSearch/ValidateContractorExaminationDetails", new MultipartFormDataContent {
+                { new StringContent("1"), "OrgId" }, { new StringContent("1"), "LocationId" }, { new ByteArrayContent(workbook.ToArray()), "file", name } });
+            try
+            {
+                Assert.Equal(HttpStatusCode.OK, (await client.SendAsync(request)).StatusCode);
+                Assert.False(File.Exists(left));
+            }
+            finally
+            {
+                if (made && Directory.Exists(uploads)) Directory.Delete(uploads, true); else if (File.Exists(left)) File.Delete(left);
+            }
+        }
+
+        [Fact]
+        public async Task A_document_sync_that_cannot_read_its_file_list_reports_an_error()
+        {
+            var (client, request) = ApiRequest("/api/v1.0/DocumentSearchReplaceDocUpload/SyncDbFilesToLocal", new StringContent(""));
+
+            // The list of documents comes from SQL Server, which does not answer here.
+            var response = await client.SendAsync(request);
+
+            Assert.Equal(HttpStatusCode.InternalServerError, response.StatusCode);
         }
     }
 }
