@@ -49,7 +49,7 @@ namespace LordeFen.Web.Controllers
             IOptions<AppSettings> _appSettingsProperties, IHttpContextAccessor context, IRuleEngineProvider ruleEngineProvider)
         {
             _Configuration = configuration;
-            strConnectionString = Common.GetConnectionStringByOrgId(int.Parse(context.HttpContext.Request.Headers["OrgId"]),_Configuration);
+            strConnectionString = Common.GetConnectionStringByOrgId(SecuritySession.UserProfile?.OrgId ?? int.Parse(context.HttpContext.Request.Headers["OrgId"]),_Configuration);
             appSettingsProperties = _appSettingsProperties;
             _context = context;
             _ruleEngineProvider = ruleEngineProvider;
