@@ -72,6 +72,16 @@ namespace LordeFen.Tests.Controllers
         }
 
         [Fact]
+        public void The_saml_actions_answer_at_Auth_and_their_names()
+        {
+            var paths = factory.Services.GetRequiredService<EndpointDataSource>().Endpoints.OfType<RouteEndpoint>()
+                .Where(e => e.Metadata.GetMetadata<ControllerActionDescriptor>()?.ControllerName == "Auth")
+                .Select(e => e.RoutePattern.RawText.TrimStart('~', '/')).OrderBy(p => p).ToList();
+
+            Assert.Equal(new[] { "Auth/AssertionConsumerService", "Auth/LoggedOut", "Auth/Login", "Auth/Logout", "Auth/SingleLogout" }, paths);
+        }
+
+        [Fact]
         public async Task An_api_call_without_a_token_is_refused()
         {
             var client = factory.CreateClient();

@@ -1,0 +1,54 @@
+using System.Reflection;
+using LordeFen.Core;
+using LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.SessionHelper;
+using LordeFen.Tests.Web;
+using LordeFen.Web.Controllers;
+using Microsoft.AspNetCore.Http;
+using Microsoft.Extensions.Configuration;
+using Microsoft.Extensions.Options;
+using Xunit;
+
+namespace LordeFen.Tests.Controllers
+{
+    [Collection("Controllers")]
+    public class TenantConnectionTests
+    {
+        private static readonly IConfiguration Configuration = new ConfigurationBuilder().Build();
+
+        private static object Make(string controller, IHttpContextAccessor context) => controller switch
+        {
+            "AHCDashboard" => new AHCDashboardController(null, Options.Create(new AppSettings()), null, context, Configuration, null),
+            "AHCTracking" => new AHCTrackingController(null, Options.Create(new AppSettings()), null, context, Configuration, null),
+            "CommonDll" => new CommonDllController(null, Configuration, context, Options.Create(new AppSettings())),
+            "CommonFileUpload" => new CommonFileUploadController(context, null, null, Configuration),
+            _ => new AppointmentController(null, context, Configuration, null),
+        };
+
+        private static int OrgOfDatabase(object controller) =>
+            ((IOptions<ConnectionStrings>)controller.GetType().GetField("strConnectionString", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+                .GetValue(controller)).Value.OrgId;
+
+        /// <summary>
+        /// A caller without a session (the mobile app) gets the database of its OrgId header; a signed-in user keeps
+        /// the database of the organisation in the session, whatever the header names.
+        /// </summary>
+        [Theory]
+        [InlineData("AHCDashboard")]
+        [InlineData("AHCTracking")]
+        [InlineData("CommonDll")]
+        [InlineData("CommonFileUpload")]
+        [InlineData("Appointment")]
+        public void The_OrgId_header_chooses_the_database_only_when_no_user_is_signed_in(string controller)
+        {
+            var context = new HttpContextAccessor { HttpContext = new DefaultHttpContext { Session = new MemorySession() } };
+            context.HttpContext.Request.Headers["OrgId"] = "2";
+            new SecuritySession(context);
+
+            Assert.Equal(2, OrgOfDatabase(Make(controller, context)));
+
+            SecuritySession.UserProfile = new LoggedInUser { OrgId = 1 };
+            Assert.Equal(1, OrgOfDatabase(Make(controller, context)));
+        }
+    }
+}
