@@ -643,7 +643,7 @@ namespace LordeFen.Web.Controllers
                         }
                         else if (content.FileTypeId == 1 && content.FileStoredTypeId == 2)
                         {
-                            content.DocumentURL = System.Configuration.ConfigurationManager.AppSettings["DocumentPath"] + "/Content/" + content.OrgId + "/HealthLibraryFiles/" + content.DocumentName;
+                            content.DocumentURL = _Configuration["appSettings:DocumentPath"] + "/Content/" + content.OrgId + "/HealthLibraryFiles/" + content.DocumentName;
                         }
                         else if (content.FileTypeId == 1 && content.FileStoredTypeId == 3)
                         {
@@ -691,7 +691,7 @@ namespace LordeFen.Web.Controllers
                         }
                         else if (content.FileTypeId == 1 && content.FileStoredTypeId == 2)
                         {
-                            content.DocumentURL = System.Configuration.ConfigurationManager.AppSettings["DocumentPath"] + "/Content/" + content.OrgId + "/HealthLibraryFiles/" + content.DocumentName;
+                            content.DocumentURL = _Configuration["appSettings:DocumentPath"] + "/Content/" + content.OrgId + "/HealthLibraryFiles/" + content.DocumentName;
                         }
                         else if (content.FileTypeId == 1 && content.FileStoredTypeId == 3)
                         {
