@@ -1161,7 +1161,7 @@ namespace LordeFen.Web.Controllers
                         basePath = "~/Content/";
                         break;
                     case "Different Drive":
-                        basePath = $"{System.Configuration.ConfigurationManager.AppSettings["DocumentPath"]}/";
+                        basePath = $"{_Configuration["appSettings:DocumentPath"]}/";
                         break;
                     case "Azure":
                         basePath = "~/Content/";
