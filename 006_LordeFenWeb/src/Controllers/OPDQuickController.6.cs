@@ -162,7 +162,7 @@ namespace LordeFen.Web.Controllers
                         basePath = "~/Content/";
                         break;
                     case "Different Drive":
-                        basePath = ConfigurationManager.AppSettings["DocumentPath"] + "/";
+                        basePath = _Configuration["appSettings:DocumentPath"] + "/";
                         break;
                     case "Azure":
                         basePath = "~/Content/";
@@ -275,7 +275,7 @@ namespace LordeFen.Web.Controllers
                         basePath = "~/Content/";
                         break;
                     case "Different Drive":
-                        basePath = ConfigurationManager.AppSettings["DocumentPath"] + "/";
+                        basePath = _Configuration["appSettings:DocumentPath"] + "/";
                         break;
                     case "Azure":
                         basePath = "~/Content/";
