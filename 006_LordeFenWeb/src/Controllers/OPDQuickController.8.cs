@@ -217,7 +217,7 @@ namespace LordeFen.Web.Controllers
                 if (UploadConfiguration == "Local Drive")
                     basePath = "~/Content/";
                 else if (UploadConfiguration == "Different Drive")
-                    basePath = ConfigurationManager.AppSettings["DocumentPath"] + "/";
+                    basePath = _Configuration["appSettings:DocumentPath"] + "/";
                 else
                     basePath = "~/Content/";
 
@@ -400,7 +400,7 @@ namespace LordeFen.Web.Controllers
                     }
                     else if (Configuration == "Different Drive")
                     {
-                        row["DocumentURL"] = ConfigurationManager.AppSettings["DocumentPath"] + "/Content/" + cOrgId.ToString()
+                        row["DocumentURL"] = _Configuration["appSettings:DocumentPath"] + "/Content/" + cOrgId.ToString()
                             + "/HistoryData/" + row["Title"]?.ToString() + "/" + row["Id"]?.ToString() + "/" + row["OpdId"]?.ToString() + "/" + row["name"]?.ToString();
                     }
                     else
@@ -419,7 +419,7 @@ namespace LordeFen.Web.Controllers
                     }
                     else if (Configuration == "Different Drive")
                     {
-                        row["DocumentURL"] = ConfigurationManager.AppSettings["DocumentPath"] + "/Content/" + cOrgId.ToString()
+                        row["DocumentURL"] = _Configuration["appSettings:DocumentPath"] + "/Content/" + cOrgId.ToString()
                             + "/HistoryData/" + row["Title"]?.ToString() + "/" + row["Id"]?.ToString() + "/" + row["Code"]?.ToString() + "/" + row["name"]?.ToString();
                     }
                     else
