@@ -29,11 +29,10 @@ namespace LordeFen.Infrastructure.Business.Administration.AdministrationDA
         {
             _context = context;
             _Configuration = configuration;
-            // The connection string is picked per request from the OrgId header, so this class
-            // must be created inside a request that carries that header; a missing or non-numeric
-            // header makes int.Parse throw here.
+            // The connection string is picked per request from the OrgId header; without a
+            // numeric header the connection handed in (the user's organisation) is used.
             var strOrgId = (string)_context.HttpContext.Request.Headers["OrgId"];
-            strConnectionString = Common.GetConnectionStringByOrgId(int.Parse(strOrgId), _Configuration);
+            strConnectionString = int.TryParse(strOrgId, out int orgId) ? Common.GetConnectionStringByOrgId(orgId, _Configuration) : _strConnectionString;
             appSettingsProperties = _appSettingsProperties;
         }
         /// <summary>
