@@ -33,7 +33,7 @@ namespace LordeFen.Web.Controllers
         {
             this._configuration = configuration;
 
-            if (httpContextAccessor.HttpContext.Request.Headers["OrgId"].ToString() != "")
+            if (httpContextAccessor.HttpContext.Request.Headers["OrgId"].ToString() != "" && SecuritySession.UserProfile == null)
             {
                 this.strConnectionString = Core.Common.Common.GetConnectionStringByOrgId(int.Parse(httpContextAccessor.HttpContext.Request.Headers["OrgId"]), _configuration);
             }
