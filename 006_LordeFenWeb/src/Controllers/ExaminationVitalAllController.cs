@@ -55,7 +55,7 @@ namespace LordeFen.Web.Controllers
             _context = context;
             _Configuration = configuration;
 
-            if (_context.HttpContext.Request.Headers["OrgId"].ToString() != "")
+            if (_context.HttpContext.Request.Headers["OrgId"].ToString() != "" && SecuritySession.UserProfile == null)
             {
                 strConnectionString = Core.Common.Common.GetConnectionStringByOrgId(int.Parse((string)_context.HttpContext.Request.Headers["OrgId"]), _Configuration);
                 cOrgId = int.Parse((string)_context.HttpContext.Request.Headers["OrgId"]);
