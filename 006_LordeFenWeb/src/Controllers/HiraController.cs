@@ -70,7 +70,7 @@ namespace LordeFen.Web.Controllers
             this._Configuration = configuration;
             env = _env;
 
-            if (_context.HttpContext.Request.Headers["OrgId"].ToString() != "")
+            if (_context.HttpContext.Request.Headers["OrgId"].ToString() != "" && SecuritySession.UserProfile == null)
             {
                 this.strConnectionString = Common.GetConnectionStringByOrgId(int.Parse((string)_context.HttpContext.Request.Headers["OrgId"]), this._Configuration);
                 cOrgId = int.Parse((string)_context.HttpContext.Request.Headers["OrgId"]);
