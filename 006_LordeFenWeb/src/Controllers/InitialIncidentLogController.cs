@@ -41,7 +41,7 @@ namespace LordeFen.Web.Controllers
             this._context = context;
             this._Configuration = configuration;
 
-            if (_context.HttpContext.Request.Headers["OrgId"].ToString() != "")
+            if (_context.HttpContext.Request.Headers["OrgId"].ToString() != "" && SecuritySession.UserProfile == null)
             {
                 this.strConnectionString = Common.GetConnectionStringByOrgId(int.Parse((string)_context.HttpContext.Request.Headers["OrgId"]), this._Configuration);
             }
