@@ -33,7 +33,7 @@ namespace LordeFen.Web.Controllers
             _Configuration = configuration;
             StorageConnection = configuration["appSettings:StorageConnection"];
 
-            if (_context.HttpContext.Request.Headers["OrgId"].ToString() != "")
+            if (_context.HttpContext.Request.Headers["OrgId"].ToString() != "" && SecuritySession.UserProfile == null)
             {
                 strConnectionString = CoreCommon.GetConnectionStringByOrgId(int.Parse((string)_context.HttpContext.Request.Headers["OrgId"]), _Configuration);
             }
