@@ -38,7 +38,7 @@ namespace LordeFen.Web.Controllers
         {
             _context = httpContextAccessor;
             _configuration = configuration;
-            if (httpContextAccessor.HttpContext.Request.Headers["OrgId"].ToString() != "")
+            if (httpContextAccessor.HttpContext.Request.Headers["OrgId"].ToString() != "" && LordeFen.SessionHelper.SecuritySession.UserProfile == null)
             {
                 strConnectionString = LordeFen.Core.Common.Common.GetConnectionStringByOrgId(int.Parse(httpContextAccessor.HttpContext.Request.Headers["OrgId"]), _configuration);
             }
