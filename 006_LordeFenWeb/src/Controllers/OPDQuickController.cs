@@ -53,7 +53,7 @@ namespace LordeFen.Web.Controllers
             this.options = options;
             Environment = webHostEnvironment;
             StorageConnection = configuration[key: "appSettings:StorageConnection"];
-            if (_context.HttpContext.Request.Headers["OrgId"].ToString() != "")
+            if (_context.HttpContext.Request.Headers["OrgId"].ToString() != "" && SecuritySession.UserProfile == null)
             {
                 strConnectionString = LordeFen.Core.Common.Common.GetConnectionStringByOrgId(int.Parse(_context.HttpContext.Request.Headers["OrgId"]), _Configuration);
                 cOrgId = int.Parse(_context.HttpContext.Request.Headers["OrgId"]);
