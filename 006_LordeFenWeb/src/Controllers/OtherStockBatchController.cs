@@ -38,7 +38,7 @@ namespace LordeFen.Web.Controllers
         {
             _context = context;
             _Configuration = configuration;
-            if (_context.HttpContext.Request.Headers["OrgId"].ToString() != "")
+            if (_context.HttpContext.Request.Headers["OrgId"].ToString() != "" && SecuritySession.UserProfile == null)
                 strConnectionString = Common.GetConnectionStringByOrgId(Int32.Parse((string)_context.HttpContext.Request.Headers["OrgId"]), _Configuration);
             else
                 strConnectionString = Common.GetConnectionStringByOrgId(SecuritySession.UserProfile.OrgId, _Configuration);
