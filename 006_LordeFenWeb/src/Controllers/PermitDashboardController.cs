@@ -39,7 +39,7 @@ namespace LordeFen.Web.Controllers
           IHttpContextAccessor httpContextAccessor, IConfiguration configuration)
         {
             _Configuration = configuration;
-            if (httpContextAccessor.HttpContext.Request.Headers["OrgId"].ToString() != "")
+            if (httpContextAccessor.HttpContext.Request.Headers["OrgId"].ToString() != "" && SecuritySession.UserProfile == null)
             {
                 strConnectionString = Core.Common.Common.GetConnectionStringByOrgId(int.Parse(httpContextAccessor.HttpContext.Request.Headers["OrgId"]), _Configuration);
             }
