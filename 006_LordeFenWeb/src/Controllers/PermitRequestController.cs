@@ -60,7 +60,7 @@ namespace LordeFen.Web.Controllers
            ICache cache, IWebHostEnvironment _env)
         {
             configuration = _configuration;
-            if (context.HttpContext.Request.Headers["OrgId"].ToString() != "")
+            if (context.HttpContext.Request.Headers["OrgId"].ToString() != "" && SessionHelper.SecuritySession.UserProfile == null)
             {
                 strConnectionString = Core.Common.Common.GetConnectionStringByOrgId(int.Parse(context.HttpContext.Request.Headers["OrgId"]), _configuration);
             }
