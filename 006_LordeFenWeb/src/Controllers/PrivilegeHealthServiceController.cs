@@ -48,7 +48,7 @@ namespace LordeFen.Web.Controllers
         public PrivilegeHealthServiceController(IConfiguration configuration, IHttpContextAccessor _context)
         {
             context = _context;
-            if (_context.HttpContext.Request.Headers["OrgId"].ToString() != "")
+            if (_context.HttpContext.Request.Headers["OrgId"].ToString() != "" && SecuritySession.UserProfile == null)
             {
                 strConnectionString = Common.GetConnectionStringByOrgId(int.Parse(_context.HttpContext.Request.Headers["OrgId"]), configuration);
             }
