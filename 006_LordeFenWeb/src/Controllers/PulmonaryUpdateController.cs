@@ -45,7 +45,7 @@ namespace LordeFen.Web.Controllers
             this._context = context;
             _Configuration = configuration;
             _hostingEnvironment = hostingEnvironment;
-            if (_context.HttpContext.Request.Headers["OrgId"].ToString() != "")
+            if (_context.HttpContext.Request.Headers["OrgId"].ToString() != "" && SecuritySession.UserProfile == null)
             {
                 strConnectionString = LordeFen.Core.Common.Common.GetConnectionStringByOrgId(int.Parse(_context.HttpContext.Request.Headers["OrgId"]), _Configuration);
             }
