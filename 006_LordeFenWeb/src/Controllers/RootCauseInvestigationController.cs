@@ -33,7 +33,7 @@ namespace LordeFen.Web.Controllers
         {
             this._context = context;
             this._Configuration = configuration;
-            if (_context.HttpContext.Request.Headers["OrgId"].ToString() != "")
+            if (_context.HttpContext.Request.Headers["OrgId"].ToString() != "" && UserProfile == null)
                 this.strConnectionString = Common.GetConnectionStringByOrgId(Int32.Parse(_context.HttpContext.Request.Headers["OrgId"]), _Configuration);
             else
                 this.strConnectionString = Common.GetConnectionStringByOrgId(UserProfile.OrgId, _Configuration);
