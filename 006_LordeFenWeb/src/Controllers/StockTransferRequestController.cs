@@ -57,7 +57,7 @@ namespace LordeFen.Web.Controllers
 
 
             // Connection string from the OrgId header, else from the session's organisation
-            if (httpContextAccessor.HttpContext.Request.Headers["OrgId"].ToString() != "")
+            if (httpContextAccessor.HttpContext.Request.Headers["OrgId"].ToString() != "" && SessionHelper.SecuritySession.UserProfile == null)
                 strConnectionString = global::LordeFen.Core.Common.Common.GetConnectionStringByOrgId(int.Parse((string)httpContextAccessor.HttpContext.Request.Headers["OrgId"]), _Configuration);
             else
                 strConnectionString = global::LordeFen.Core.Common.Common.GetConnectionStringByOrgId(SessionHelper.SecuritySession.UserProfile.OrgId, _Configuration);
