@@ -41,7 +41,7 @@ namespace LordeFen.Web.Controllers
         {
             _context = context;
             _Configuration = configuration;
-            if (_context.HttpContext.Request.Headers["OrgId"].ToString() != "")
+            if (_context.HttpContext.Request.Headers["OrgId"].ToString() != "" && SecuritySession.UserProfile == null)
             {
 
                 strConnectionString = Common.GetConnectionStringByOrgId(Convert.ToInt32(_context.HttpContext.Request.Headers["OrgId"]), _Configuration);
