@@ -32,7 +32,7 @@ namespace LordeFen.Web.Controllers
         {
             _context = context;
             _Configuration = configuration;
-            if (_context.HttpContext.Request.Headers["OrgId"].ToString() != "")
+            if (_context.HttpContext.Request.Headers["OrgId"].ToString() != "" && SecuritySession.UserProfile == null)
             {
                 strConnectionString = LordeFen.Core.Common.Common.GetConnectionStringByOrgId(int.Parse(_context.HttpContext.Request.Headers["OrgId"]), _Configuration); OrgId = int.Parse(_context.HttpContext.Request.Headers["OrgId"]);
             }
