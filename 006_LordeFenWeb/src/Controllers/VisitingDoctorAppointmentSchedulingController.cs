@@ -70,7 +70,7 @@ namespace LordeFen.Web.Controllers
         {
             this._context = context;
             this._Configuration = configuration;
-            if (_context.HttpContext.Request.Headers["OrgId"].ToString() != "" )
+            if (_context.HttpContext.Request.Headers["OrgId"].ToString() != "" && SecuritySession.UserProfile == null)
             {
                 strConnectionString = Core.Common.Common.GetConnectionStringByOrgId(int.Parse(_context.HttpContext.Request.Headers["OrgId"]), _Configuration);
             }
