@@ -415,7 +415,7 @@ namespace LordeFen.Web.Controllers
                     filePaths = Directory.GetFiles(accommodationRequest.TempFolderName);
                 }
                 Helper helper = new Helper(_strConnectionString);
-                string configuration = Path.Combine(helper.GetUserConfigurationValueDirect((int)accommodationRequest.OrgId, 0, "Utility.UploadConfiguration", 0));
+                string configuration = helper.GetUserConfigurationValueDirect((int)accommodationRequest.OrgId, 0, "Utility.UploadConfiguration", 0);
                 try
                 {
                     var bPath = "";
@@ -477,7 +477,7 @@ namespace LordeFen.Web.Controllers
                                 { clConnObj.GetSqlParam("@rId", SqlDbType.Int, 0),
                                 clConnObj.GetSqlParam("@rAccommodationId", SqlDbType.Int, accommodationRequest.Id),
                                 clConnObj.GetSqlParam("@rFileName", SqlDbType.NVarChar, x),
-                                clConnObj.GetSqlParam("@rConfigurationTypeId", SqlDbType.Int, configuration == "Local Drive" ? 1 : 2),
+                                clConnObj.GetSqlParam("@rConfigurationTypeId", SqlDbType.Int, configuration == "Different Drive" ? 2 : 1),
                                 clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.Bit, "false"),
                                 clConnObj.GetSqlParam("@rUserId", SqlDbType.BigInt, accommodationRequest.CreatedUserId.ToString())};
                                 clConnObj.ExecuteNonQuerySQL(storedProcName, strParamAccessInfo);
@@ -534,7 +534,7 @@ namespace LordeFen.Web.Controllers
                             { clConnObj.GetSqlParam("@rId", SqlDbType.Int, 0),
                         clConnObj.GetSqlParam("@rAccommodationId", SqlDbType.Int, accommodationRequest.Id),
                         clConnObj.GetSqlParam("@rFileName", SqlDbType.NVarChar, x),
-                        clConnObj.GetSqlParam("@rConfigurationTypeId", SqlDbType.Int, configuration == "Local Drive" ? 1 : 2),
+                        clConnObj.GetSqlParam("@rConfigurationTypeId", SqlDbType.Int, configuration == "Different Drive" ? 2 : 1),
                         clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.Bit, "false"),
                         clConnObj.GetSqlParam("@rUserId", SqlDbType.BigInt, accommodationRequest.CreatedUserId.ToString())};
                             clConnObj.ExecuteNonQuerySQL(storedProcName, strParamAccessInfo);
