@@ -767,8 +767,8 @@ namespace LordeFen.Web.Controllers
             {
                 string UploadConfiguration = "";
                 if (IsSendByAPI)
-                    UploadConfiguration = Path.Combine(helperObj.GetUserConfigurationValueDirect(cOrgId,
-                        0, "Utility.UploadConfiguration", (int)EnumList.PermissionCheckType.AllTab));
+                    UploadConfiguration = helperObj.GetUserConfigurationValueDirect(cOrgId,
+                        0, "Utility.UploadConfiguration", (int)EnumList.PermissionCheckType.AllTab);
                 else
                     UploadConfiguration = ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration").ToString();
 
@@ -858,8 +858,8 @@ namespace LordeFen.Web.Controllers
                 }
                 Helper helperObj = new Helper(_strconnectionstring);
 
-                var uploadConfiguration = Path.Combine(helperObj.GetUserConfigurationValueDirect(Convert.ToInt32(sickleaveRequest.OrgId),
-                    0, "Utility.UploadConfiguration", (int)EnumList.PermissionCheckType.AllTab));
+                var uploadConfiguration = helperObj.GetUserConfigurationValueDirect(Convert.ToInt32(sickleaveRequest.OrgId),
+                    0, "Utility.UploadConfiguration", (int)EnumList.PermissionCheckType.AllTab);
                 try
                 {
                     string Mpath = "";
@@ -916,7 +916,7 @@ namespace LordeFen.Web.Controllers
                                                     clConnObj.GetSqlParam("@rId",SqlDbType.Int, 0),
                                                     clConnObj.GetSqlParam("@rSickLeaveReqId",SqlDbType.Int,sickleaveRequest.Id),
                                                     clConnObj.GetSqlParam("@rFileName",SqlDbType.NVarChar,fname),
-                                                    clConnObj.GetSqlParam("@rConfigurationTypeId",SqlDbType.Int, uploadConfiguration == "Local Drive" ? 1 : 2),
+                                                    clConnObj.GetSqlParam("@rConfigurationTypeId",SqlDbType.Int, uploadConfiguration == "Different Drive" ? 2 : 1),
                                                     clConnObj.GetSqlParam("@rIsObsolete",SqlDbType.Bit,"false"),
                                                     clConnObj.GetSqlParam("@rUserId",SqlDbType.BigInt, sickleaveRequest.UserId.ToString()),
                                 });
@@ -970,7 +970,7 @@ namespace LordeFen.Web.Controllers
                                         clConnObj.GetSqlParam("@rId",SqlDbType.Int, 0),
                                         clConnObj.GetSqlParam("@rSickLeaveReqId",SqlDbType.Int,sickleaveRequest.Id),
                                         clConnObj.GetSqlParam("@rFileName",SqlDbType.NVarChar,fname),
-                                        clConnObj.GetSqlParam("@rConfigurationTypeId",SqlDbType.Int, uploadConfiguration == "Local Drive" ? 1 : 2),
+                                        clConnObj.GetSqlParam("@rConfigurationTypeId",SqlDbType.Int, uploadConfiguration == "Different Drive" ? 2 : 1),
                                         clConnObj.GetSqlParam("@rIsObsolete",SqlDbType.Bit,"false"),
                                         clConnObj.GetSqlParam("@rUserId",SqlDbType.BigInt, sickleaveRequest.UserId.ToString()),
                             });
