@@ -449,7 +449,7 @@ namespace LordeFen.Web.Controllers
                 var UploadConfiguration = "";
                 if (IsSendByAPI)
                 {
-                    UploadConfiguration = System.IO.Path.Combine(helperObj.GetUserConfigurationValueDirect(cOrgId, 0, "Utility.UploadConfiguration"));
+                    UploadConfiguration = helperObj.GetUserConfigurationValueDirect(cOrgId, 0, "Utility.UploadConfiguration");
                 }
                 else
                 {
