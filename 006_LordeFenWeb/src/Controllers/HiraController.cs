@@ -206,7 +206,7 @@ namespace LordeFen.Web.Controllers
                     strParam = strParam1;
                     b = JsonConvert.DeserializeObject<HiraDocuments>(strParam.ToString());
                 }
-                string UploadConfiguration = Path.Combine(helperObj.GetUserConfigurationValueDirect(cOrgId, 0, "Utility.UploadConfiguration", 0));
+                string UploadConfiguration = helperObj.GetUserConfigurationValueDirect(cOrgId, 0, "Utility.UploadConfiguration", 0);
                 if (UploadConfiguration == null || UploadConfiguration == "Local Drive") { b.ConfigurationTypeId = 1; } else if (UploadConfiguration == "Different Drive") { b.ConfigurationTypeId = 2; } else { b.ConfigurationTypeId = 3; }
                 string strQuery = mr.avcb.s+ b.HiraHazardId + " and ConfigurationTypeId = " + b.ConfigurationTypeId + "and IsObsolete = " + 0;
                 var result1 = await ClConn.ExecuteSQLAsync<HiraDocuments>(strQuery, System.Data.CommandType.Text);
@@ -391,7 +391,7 @@ namespace LordeFen.Web.Controllers
                 }
 
                 var imagePath = "";
-                string UploadConfiguration = Path.Combine(helperObj.GetUserConfigurationValueDirect(cOrgId, 0, "Utility.UploadConfiguration", 0));
+                string UploadConfiguration = helperObj.GetUserConfigurationValueDirect(cOrgId, 0, "Utility.UploadConfiguration", 0);
                 string wwwrootPath = env.WebRootPath;
                 string ProdCode = "";
                 if (UploadConfiguration == null || UploadConfiguration == "Local Drive") { imagePath = wwwrootPath + "/Content/"; ProdCode = "1"; } else if (UploadConfiguration == "Different Drive") { imagePath = DocumentPath + "/"; ProdCode = "2"; } else { ProdCode = "3"; }
