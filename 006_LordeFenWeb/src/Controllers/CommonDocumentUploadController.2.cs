@@ -31,7 +31,7 @@ namespace LordeFen.Web.Controllers
             string UploadConfiguration = string.Empty;
             if (IsSendByAPI)
             {
-                UploadConfiguration = System.IO.Path.Combine(helperObj.GetUserConfigurationValueDirect(this.cOrgId, 0, "Utility.UploadConfiguration", 0));
+                UploadConfiguration = helperObj.GetUserConfigurationValueDirect(this.cOrgId, 0, "Utility.UploadConfiguration", 0);
             }
             else
             {
