@@ -283,7 +283,7 @@ namespace LordeFen.Web.Controllers.TravelManangement
                     }
                     string[] TravelAdvisoryTempFolder = HttpContext.Session.GetString("TravelAdvisoryTempFolder").Split(',', System.StringSplitOptions.RemoveEmptyEntries);
                     string[] files = Directory.GetFiles(TravelAdvisoryTempFolder[0]);
-                    string uploadConfiguration = Path.Combine(helperObj.GetUserConfigurationValueDirect(OrgId, 0, "Utility.UploadConfiguration", 0));
+                    string uploadConfiguration = helperObj.GetUserConfigurationValueDirect(OrgId, 0, "Utility.UploadConfiguration", 0);
                     var ConfigId = uploadConfiguration == "Azure" ? 3 : (uploadConfiguration == "Different Drive" ? 2 : 1);
                     List<TravelAdvisoryDocument> travelAdvisoryDocuments = new List<TravelAdvisoryDocument>();
                     foreach (var item in files)
@@ -333,7 +333,7 @@ namespace LordeFen.Web.Controllers.TravelManangement
                     files = Directory.GetFiles(travelAdvisoryDocument.TravelAdvisoryTempFolderName);
                 }
                 Helper objHelper = new Helper(_strConnectionString);
-                string uploadConfiguration = Path.Combine(objHelper.GetUserConfigurationValueDirect(travelAdvisoryDocument.OrgId, Convert.ToInt64(0), "Utility.UploadConfiguration", 0));
+                string uploadConfiguration = objHelper.GetUserConfigurationValueDirect(travelAdvisoryDocument.OrgId, Convert.ToInt64(0), "Utility.UploadConfiguration", 0);
                 try
                 {
                     string FilePath = "";
@@ -393,7 +393,7 @@ namespace LordeFen.Web.Controllers.TravelManangement
                                 {
                                     clConnObj.GetSqlParam("@rId", SqlDbType.Int, 0),
                                     clConnObj.GetSqlParam("@rTravalAdvisoryId", SqlDbType.Int,  travelAdvisoryDocument.TravelAdvisoryId.ToString()),
-                                    clConnObj.GetSqlParam("@rConfigId", SqlDbType.Int, uploadConfiguration=="Local Drive"?1:2),
+                                    clConnObj.GetSqlParam("@rConfigId", SqlDbType.Int, uploadConfiguration=="Different Drive"?2:1),
                                     clConnObj.GetSqlParam("@rFileName", SqlDbType.NVarChar, docName),
                                     clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.Bit, "false"),
                                     clConnObj.GetSqlParam("@rUserId", SqlDbType.BigInt,travelAdvisoryDocument.CreatedUserId.ToString()),
@@ -450,7 +450,7 @@ namespace LordeFen.Web.Controllers.TravelManangement
                             {
                                     clConnObj.GetSqlParam("@rId", SqlDbType.Int, 0),
                                     clConnObj.GetSqlParam("@rTravalAdvisoryId", SqlDbType.Int,  travelAdvisoryDocument.TravelAdvisoryId.ToString()),
-                                    clConnObj.GetSqlParam("@rConfigId", SqlDbType.Int, uploadConfiguration=="Local Drive"?1:2),
+                                    clConnObj.GetSqlParam("@rConfigId", SqlDbType.Int, uploadConfiguration=="Different Drive"?2:1),
                                     clConnObj.GetSqlParam("@rFileName", SqlDbType.NVarChar, filename),
                                     clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.Bit, "false"),
                                     clConnObj.GetSqlParam("@rUserId", SqlDbType.BigInt,travelAdvisoryDocument.CreatedUserId.ToString()),
