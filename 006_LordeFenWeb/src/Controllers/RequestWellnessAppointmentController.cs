@@ -335,7 +335,7 @@ namespace LordeFen.Web.Controllers
                 }
 
                 Helper objHelper = new Helper(strConnectionString);
-                string uploadConfiguration = Path.Combine(objHelper.GetUserConfigurationValueDirect(appointmentDocument.OrgId, 0, "Utility.UploadConfiguration", 0));
+                string uploadConfiguration = objHelper.GetUserConfigurationValueDirect(appointmentDocument.OrgId, 0, "Utility.UploadConfiguration", 0);
 
                 try
                 {
@@ -395,7 +395,7 @@ namespace LordeFen.Web.Controllers
                                     clConnObj.GetSqlParam("@rId", System.Data.SqlDbType.Int, 0),
                                     clConnObj.GetSqlParam("@rAppointmentId", System.Data.SqlDbType.BigInt, appointmentDocument.AppointmentId.ToString()),
                                     clConnObj.GetSqlParam("@rFileName", System.Data.SqlDbType.NVarChar, fname),
-                                    clConnObj.GetSqlParam("@rConfigurationTypeId", System.Data.SqlDbType.Int, uploadConfiguration == "Local Drive" ? 1 : 2),
+                                    clConnObj.GetSqlParam("@rConfigurationTypeId", System.Data.SqlDbType.Int, uploadConfiguration == "Different Drive" ? 2 : 1),
                                     clConnObj.GetSqlParam("@rIsObsolete", System.Data.SqlDbType.Bit, "false"),
                                     clConnObj.GetSqlParam("@rUserId", System.Data.SqlDbType.BigInt, appointmentDocument.CreatedUserId.ToString())
                                 });
@@ -452,7 +452,7 @@ namespace LordeFen.Web.Controllers
                                 clConnObj.GetSqlParam("@rId", System.Data.SqlDbType.Int, 0),
                                 clConnObj.GetSqlParam("@rAppointmentId", System.Data.SqlDbType.BigInt, appointmentDocument.AppointmentId.ToString()),
                                 clConnObj.GetSqlParam("@rFileName", System.Data.SqlDbType.NVarChar, fname),
-                                clConnObj.GetSqlParam("@rConfigurationTypeId", System.Data.SqlDbType.Int, uploadConfiguration == "Local Drive" ? 1 : 2),
+                                clConnObj.GetSqlParam("@rConfigurationTypeId", System.Data.SqlDbType.Int, uploadConfiguration == "Different Drive" ? 2 : 1),
                                 clConnObj.GetSqlParam("@rIsObsolete", System.Data.SqlDbType.Bit, "false"),
                                 clConnObj.GetSqlParam("@rUserId", System.Data.SqlDbType.BigInt, appointmentDocument.CreatedUserId.ToString())
                             });
