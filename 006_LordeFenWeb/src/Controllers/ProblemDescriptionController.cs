@@ -295,7 +295,7 @@ namespace LordeFen.Web.Controllers
                 string folderpath = string.Empty;
 
                 string UploadConfiguration = string.Empty;
-                UploadPath = Path.Combine(helperObj.GetUserConfigurationValueDirect(cOrgId, 0, "Utility.UploadConfiguration", 0));
+                UploadPath = helperObj.GetUserConfigurationValueDirect(cOrgId, 0, "Utility.UploadConfiguration", 0);
                 if (string.IsNullOrEmpty(UploadPath))
                 {
                     UploadConfiguration = "1";
