@@ -875,7 +875,7 @@ where IsObsolete=@rIsObsolete and OrgId=@rOrgId";
                     files = Directory.GetFiles(appointmentDocument.TempFolderName);
                 }
                 Helper helper = new Helper(strConnectionString);
-                string uploadConfiguration = Path.Combine(helper.GetUserConfigurationValueDirect(appointmentDocument.OrgId, 0, "Utility.UploadConfiguration", 0));
+                string uploadConfiguration = helper.GetUserConfigurationValueDirect(appointmentDocument.OrgId, 0, "Utility.UploadConfiguration", 0);
                 try
                 {
                     string folder = "";
@@ -936,7 +936,7 @@ where IsObsolete=@rIsObsolete and OrgId=@rOrgId";
                                             clConnObj.GetSqlParam("@rId", SqlDbType.Int, 0),
                                             clConnObj.GetSqlParam("@rAppointmentId", SqlDbType.BigInt, appointmentDocument.AppointmentId.ToString()),
                                             clConnObj.GetSqlParam("@rFileName", SqlDbType.NVarChar, fname),
-                                            clConnObj.GetSqlParam("@rConfigurationTypeId", SqlDbType.Int, uploadConfiguration == "Local Drive" ? 1 : 2),
+                                            clConnObj.GetSqlParam("@rConfigurationTypeId", SqlDbType.Int, uploadConfiguration == "Different Drive" ? 2 : 1),
                                             clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.Bit, "false"),
                                             clConnObj.GetSqlParam("@rUserId", SqlDbType.BigInt, appointmentDocument.CreatedUserId.ToString()),
                                 });
@@ -991,7 +991,7 @@ where IsObsolete=@rIsObsolete and OrgId=@rOrgId";
                                             clConnObj.GetSqlParam("@rId", SqlDbType.Int, 0),
                                             clConnObj.GetSqlParam("@rAppointmentId", SqlDbType.BigInt, appointmentDocument.AppointmentId.ToString()),
                                             clConnObj.GetSqlParam("@rFileName", SqlDbType.NVarChar, fname),
-                                            clConnObj.GetSqlParam("@rConfigurationTypeId", SqlDbType.Int, uploadConfiguration == "Local Drive" ? 1 : 2),
+                                            clConnObj.GetSqlParam("@rConfigurationTypeId", SqlDbType.Int, uploadConfiguration == "Different Drive" ? 2 : 1),
                                             clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.Bit, "false"),
                                             clConnObj.GetSqlParam("@rUserId", SqlDbType.BigInt, appointmentDocument.CreatedUserId.ToString()),
                                 });
