@@ -160,7 +160,7 @@ namespace LordeFen.Web.Controllers
                 short showAllDocType = dict.ContainsKey("ShowAllDocumentType") ? Convert.ToInt16(dict["ShowAllDocumentType"]) : Convert.ToInt16(1);
                 int locationId = dict.ContainsKey("LocationId") ? Convert.ToInt32(dict["LocationId"]) : 0;
 
-                UploadConfiguration = Path.Combine(helperObj.GetUserConfigurationValueDirect(cOrgId,0,"Utility.UploadConfiguration"));
+                UploadConfiguration = helperObj.GetUserConfigurationValueDirect(cOrgId,0,"Utility.UploadConfiguration");
                 DataSet ds = await _OPDQuickDB.GetDocuments(sourceId, setupId, code, sourceType, cOrgId, UploadConfiguration, Id, showAllDocType,locationId);
 
                 if (ds != null && ds.Tables.Count > 0 && ds.Tables[0] != null && ds.Tables[0].Rows.Count > 0)
@@ -207,7 +207,7 @@ namespace LordeFen.Web.Controllers
                 short showAllDocType = dict.ContainsKey("ShowAllDocumentType") ? Convert.ToInt16(dict["ShowAllDocumentType"]) : Convert.ToInt16(1);
                 int locationId = dict.ContainsKey("LocationId") ? Convert.ToInt32(dict["LocationId"]) : 0;
 
-                UploadConfiguration = Path.Combine(helperObj.GetUserConfigurationValueDirect(cOrgId,0,"Utility.UploadConfiguration"));
+                UploadConfiguration = helperObj.GetUserConfigurationValueDirect(cOrgId,0,"Utility.UploadConfiguration");
                 DataSet ds = await _OPDQuickDB.GetDocuments(
     sourceId, setupId, code, sourceType, cOrgId, UploadConfiguration, Id, showAllDocType,locationId);
 
@@ -392,7 +392,7 @@ namespace LordeFen.Web.Controllers
                     && long.TryParse(row["OpdId"].ToString(), out opdId) && opdId > 0)
                 {
                     // OPD cases
-                    if (Configuration == "Local Drive")
+                    if (Configuration == null || Configuration == "Local Drive")
                     {
                         row["DocumentURL"] = this._context.HttpContext.Request.Scheme + "://" + this._context.HttpContext.Request.Host.ToString()
                             + "/Content/" + cOrgId.ToString() + "/HistoryData/" + row["Title"]?.ToString()
@@ -411,7 +411,7 @@ namespace LordeFen.Web.Controllers
                 else
                 {
                     // Non-OPD cases
-                    if (Configuration == "Local Drive")
+                    if (Configuration == null || Configuration == "Local Drive")
                     {
                         row["DocumentURL"] = this._context.HttpContext.Request.Scheme + "://" + this._context.HttpContext.Request.Host.ToString()
                             + "/Content/" + cOrgId.ToString() + "/HistoryData/" + row["Title"]?.ToString()
