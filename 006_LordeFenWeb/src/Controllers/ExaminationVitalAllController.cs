@@ -2215,7 +2215,7 @@ namespace LordeFen.Web.Controllers
                 modulesetupid = Convert.ToInt32((jsonData["setup"]));
                 code = jsonData["Code"];
 
-                UploadConfiguration = System.IO.Path.Combine(helperObj.GetUserConfigurationValueDirect(cOrgId, 0, "Utility.UploadConfiguration",0));
+                UploadConfiguration = helperObj.GetUserConfigurationValueDirect(cOrgId, 0, "Utility.UploadConfiguration",0);
 
                 DataSet ds = await GetDocument(mainType, modulesetupid, code, cOrgId, UploadConfiguration);
                 commonDataOut = new CommonDataOut
@@ -2395,7 +2395,7 @@ namespace LordeFen.Web.Controllers
             {
                 if (Convert.ToInt64(row["OpdId"]) > 0)
                 {
-                    if (Configuration == "Local Drive")
+                    if (Configuration == null || Configuration == "Local Drive")
                     {
                         row["DocumentURL"] = _context.HttpContext.Request.Scheme + "://" + _context.HttpContext.Request.Host.ToString() + "/Content/" + cOrgId.ToString() + "/HistoryData/" + row["Title"]?.ToString() + "/" + row["Id"]?.ToString() + "/" + row["OpdId"]?.ToString() + "/" + row["name"]?.ToString();
                     }
@@ -2410,7 +2410,7 @@ namespace LordeFen.Web.Controllers
                 }
                 else
                 {
-                    if (Configuration == "Local Drive")
+                    if (Configuration == null || Configuration == "Local Drive")
                     {
                         row["DocumentURL"] = _context.HttpContext.Request.Scheme + "://" + _context.HttpContext.Request.Host.ToString() + "/Content/" + cOrgId.ToString() + "/HistoryData/" + row["Title"]?.ToString() + "/" + row["Id"]?.ToString() + "/" + row["Code"]?.ToString() + "/" + row["name"]?.ToString();
                     }
