@@ -223,7 +223,7 @@ namespace LordeFen.Web.Controllers
                     else if (StatusCode != "200") { return new CommonDataOut { Data = Core.Common.Common.EncryptAPIData_unicode(JsonConvert.SerializeObject(true)), StatusCode = Convert.ToInt32(StatusCode), StatusMessage = "Something went wrong" }; }
                     string[] Tempfolder = _context.HttpContext.Session.GetString("WellnessConsultationTempFolder").Split(',', StringSplitOptions.RemoveEmptyEntries);
                     string[] Documentsfile = System.IO.Directory.GetFiles(Tempfolder[0]);
-                    string fileStorageType = Path.Combine(helperObj.GetUserConfigurationValueDirect(OrgId, 0, "Utility.UploadConfiguration", 0));
+                    string fileStorageType = helperObj.GetUserConfigurationValueDirect(OrgId, 0, "Utility.UploadConfiguration", 0);
                     int fileStoragecode; if (fileStorageType == "Azure") { fileStoragecode = 3; }
                     else if (fileStorageType == "Different Drive") { fileStoragecode = 2; }
                     else { fileStoragecode = 1; }
@@ -748,7 +748,7 @@ namespace LordeFen.Web.Controllers
                     filePathArray = System.IO.Directory.GetFiles(Path.Combine(wellnessConsultationDocuments.ConsultationTempFolderName));
                 }
                 Helper helper = new Helper(strConnectionString);
-                string uploadConfiguration = Path.Combine(helper.GetUserConfigurationValueDirect(wellnessConsultationDocuments.OrgId, 0, "Utility.UploadConfiguration", 0));
+                string uploadConfiguration = helper.GetUserConfigurationValueDirect(wellnessConsultationDocuments.OrgId, 0, "Utility.UploadConfiguration", 0);
                 try
                 {
                     string filepath = "";
@@ -807,7 +807,7 @@ namespace LordeFen.Web.Controllers
                                     this.clConnObj.GetSqlParam("@rId", SqlDbType.Int, 0),
                                     this.clConnObj.GetSqlParam("@rConsultationId", SqlDbType.BigInt, wellnessConsultationDocuments.ConsultationId.ToString()),
                                     this.clConnObj.GetSqlParam("@rFileName", SqlDbType.NVarChar, fileName),
-                                    this.clConnObj.GetSqlParam("@rConfigId", SqlDbType.Int, uploadConfiguration == "Local Drive" ? 1 : 2),
+                                    this.clConnObj.GetSqlParam("@rConfigId", SqlDbType.Int, uploadConfiguration == "Different Drive" ? 2 : 1),
                                     this.clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.Bit, "false"),
                                     this.clConnObj.GetSqlParam("@rUserId", SqlDbType.BigInt, wellnessConsultationDocuments.CreatedUserId.ToString()));
                             }
@@ -861,7 +861,7 @@ namespace LordeFen.Web.Controllers
                                 this.clConnObj.GetSqlParam("@rId", SqlDbType.Int, 0),
                                 this.clConnObj.GetSqlParam("@rConsultationId", SqlDbType.BigInt, wellnessConsultationDocuments.ConsultationId.ToString()),
                                 this.clConnObj.GetSqlParam("@rFileName", SqlDbType.NVarChar, fname),
-                                this.clConnObj.GetSqlParam("@rConfigId", SqlDbType.Int, uploadConfiguration == "Local Drive" ? 1 : 2),
+                                this.clConnObj.GetSqlParam("@rConfigId", SqlDbType.Int, uploadConfiguration == "Different Drive" ? 2 : 1),
                                 this.clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.Bit, "false"),
                                 this.clConnObj.GetSqlParam("@rUserId", SqlDbType.BigInt, wellnessConsultationDocuments.CreatedUserId.ToString()));
                         }
