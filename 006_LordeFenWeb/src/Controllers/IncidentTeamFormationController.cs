@@ -217,7 +217,7 @@ namespace LordeFen.Web.Controllers
                     return CommonDataOut;
                 }
 
-                Cache.Remove("GetEmployeeDrpCorrectiveActionValidation");
+                Cache.Remove("GetEmployeeDrpCorrectiveActionValidation_" + cOrgId);
                 #region 
                 CommonDataOut.StatusCode = 1;
                 CommonDataOut.StatusMessage = "Success";
@@ -266,7 +266,7 @@ namespace LordeFen.Web.Controllers
                     return CommonDataOut;
                 }
 
-                Cache.Remove("GetEmployeeDrpCorrectiveActionValidation");
+                Cache.Remove("GetEmployeeDrpCorrectiveActionValidation_" + cOrgId);
                 #region 
                 CommonDataOut.StatusCode = 1;
                 CommonDataOut.StatusMessage = "Success";
@@ -312,7 +312,7 @@ namespace LordeFen.Web.Controllers
                     return CommonDataOut;
                 }
 
-                Cache.Remove("GetEmployeeDrpCorrectiveActionValidation");
+                Cache.Remove("GetEmployeeDrpCorrectiveActionValidation_" + cOrgId);
                 #region 
                 CommonDataOut.StatusCode = 1;
                 CommonDataOut.StatusMessage = "Success";
