@@ -628,7 +628,7 @@ namespace LordeFen.Web.Controllers
                 }
                 else if (log == "Different Drive")
                 {
-                    contentPath = System.Configuration.ConfigurationManager.AppSettings["DocumentPath"] + @"/";
+                    contentPath = _Configuration["appSettings:DocumentPath"] + @"/";
                 }
                 else if (log == "Azure")
                 {
