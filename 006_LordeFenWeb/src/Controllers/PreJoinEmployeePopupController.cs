@@ -399,7 +399,7 @@ namespace LordeFen.Web.Controllers
                                 BloodGroup = item.BloodGroup,
                                 BloodGroupId = item.BloodGroupId,
                                 DateOfBirth = Convert.ToDateTime(item.DateOfBirth),
-                                Age = Convert.ToString(DateTime.Now.Year - Convert.ToDateTime(item.DateOfBirth).Year),
+                                Age = Convert.ToString(DateTime.Now.Year - Convert.ToDateTime(item.DateOfBirth).Year - (Convert.ToDateTime(item.DateOfBirth).Date.AddYears(DateTime.Now.Year - Convert.ToDateTime(item.DateOfBirth).Year) > DateTime.Now.Date ? 1 : 0)),
                                 GenderId = item.GenderId,
                                 UpdatedUserId = SecuritySession.UserProfile.UserId,
                                 IsActive = false
