@@ -606,7 +606,7 @@ namespace LordeFen.Web.Controllers
                             BloodGroupId = employeeFamilyDetail.BloodGroupId,
                             DateOfBirth = Convert.ToDateTime(employeeFamilyDetail.DateOfBirth),
                             GenderId = employeeFamilyDetail.GenderId,
-                            Age = Convert.ToString(DateTime.Now.Year - Convert.ToDateTime(employeeFamilyDetail.DateOfBirth).Year),
+                            Age = Convert.ToString(DateTime.Now.Year - Convert.ToDateTime(employeeFamilyDetail.DateOfBirth).Year - (Convert.ToDateTime(employeeFamilyDetail.DateOfBirth).Date.AddYears(DateTime.Now.Year - Convert.ToDateTime(employeeFamilyDetail.DateOfBirth).Year) > DateTime.Now.Date ? 1 : 0)),
                             UpdatedUserId = LordeFen.SessionHelper.SecuritySession.UserProfile.UserId,
                             IsActive = false
                         });
