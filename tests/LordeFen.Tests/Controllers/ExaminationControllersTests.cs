@@ -1,17 +1,8 @@
-using System.Net;
 using System.Reflection;
-using System.Text;
 using System.Xml.Linq;
-using LordeFen.Core;
 using LordeFen.Core.Common;
-using LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.SessionHelper;
 using LordeFen.Tests.Web;
 using LordeFen.Web.Controllers;
-using LordeFen.Web.Middleware;
-using Microsoft.Extensions.DependencyInjection;
-using Microsoft.Extensions.Options;
-using Newtonsoft.Json;
 using Xunit;
 
 namespace LordeFen.Tests.Controllers
@@ -26,33 +17,10 @@ namespace LordeFen.Tests.Controllers
             this.factory = factory;
         }
 
-        private Func<string, string, Task<Dictionary<string, object>>> SignedInApi()
-        {
-            string role = IdHelper.GetIntIdForOrg(1, 2).ToString();
-            string token = new TokenGeneration(factory.Services.GetRequiredService<IOptions<LordeFen.Portal.Portal.Entity.TokenManagement>>())
-                .GetLoginToken("2", "admin", "1", "1", role);
-            var store = new SignedInSessionStore(new LoggedInUser { OrgId = 1, LocationId = 1, UserId = 2, StoreLocationId = 1 });
-            store.Session.SetObject("Configuration_ConfigurationItemList", new Dictionary<string, string> { ["Utility.UploadConfiguration"] = "Local Drive" });
-            var client = store.Client(factory);
-            return async (path, json) =>
-            {
-                var request = new HttpRequestMessage(HttpMethod.Post, "/api/v1.0/" + path)
-                {
-                    Content = new StringContent(JsonConvert.SerializeObject(Common.EncryptAPIData_unicode(json)), Encoding.UTF8, "application/json")
-                };
-                foreach (var (name, value) in new[] { ("OrgId", "1"), ("UserId", "2"), ("StoreLocationId", "1"), ("LocationId", "1"),
-                    ("RoleId", Common.EncryptAPIData_unicode(role)), ("Authorization", "Bearer " + token) })
-                    request.Headers.Add(name, value);
-                var response = await client.SendAsync(request);
-                Assert.Equal(HttpStatusCode.OK, response.StatusCode);
-                return new Dictionary<string, object>(JsonConvert.DeserializeObject<Dictionary<string, object>>(await response.Content.ReadAsStringAsync()), StringComparer.OrdinalIgnoreCase);
-            };
-        }
-
         [Fact]
         public async Task Examination_posts_reach_their_data_access_and_report_what_it_answered()
         {
-            var post = SignedInApi();
+            var post = SignedInSessionStore.Api(factory, new Dictionary<string, string> { ["Utility.UploadConfiguration"] = "Local Drive" });
             var errors = ErrorSink.Capture();
 
             // A department-head list for several employees reads the user id from its own field.

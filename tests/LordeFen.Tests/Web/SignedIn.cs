@@ -1,15 +1,22 @@
 using System.Net;
+using System.Text;
 using System.Text.RegularExpressions;
+using LordeFen.Core;
+using LordeFen.Core.Common;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.SessionHelper;
+using LordeFen.Web.Middleware;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc.Testing;
 using Microsoft.AspNetCore.Session;
 using Microsoft.AspNetCore.TestHost;
 using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Options;
+using Newtonsoft.Json;
 using Serilog;
 using Serilog.Core;
 using Serilog.Events;
+using Xunit;
 
 namespace LordeFen.Tests.Web
 {
@@ -34,6 +41,33 @@ namespace LordeFen.Tests.Web
         public HttpClient Client(WebStartFactory factory, bool followRedirects = false) =>
             factory.WithWebHostBuilder(b => b.ConfigureTestServices(s => s.AddSingleton<ISessionStore>(this)))
                 .CreateClient(new WebApplicationFactoryClientOptions { AllowAutoRedirect = followRedirects });
+
+        /// <summary>
+        /// A caller of the API as the signed-in user 2 of organisation 1 (role 2, its login token and the headers the screens send),
+        /// with the given configuration settings in the session: posts encrypted JSON to <c>api/v1.0/&lt;path&gt;</c> and answers the reply's fields.
+        /// </summary>
+        public static Func<string, string, Task<Dictionary<string, object>>> Api(WebStartFactory factory, Dictionary<string, string> configuration)
+        {
+            string role = IdHelper.GetIntIdForOrg(1, 2).ToString();
+            string token = new TokenGeneration(factory.Services.GetRequiredService<IOptions<LordeFen.Portal.Portal.Entity.TokenManagement>>())
+                .GetLoginToken("2", "admin", "1", "1", role);
+            var store = new SignedInSessionStore(new LoggedInUser { OrgId = 1, LocationId = 1, UserId = 2, StoreLocationId = 1 });
+            store.Session.SetObject("Configuration_ConfigurationItemList", configuration);
+            var client = store.Client(factory);
+            return async (path, json) =>
+            {
+                var request = new HttpRequestMessage(HttpMethod.Post, "/api/v1.0/" + path)
+                {
+                    Content = new StringContent(JsonConvert.SerializeObject(Common.EncryptAPIData_unicode(json)), Encoding.UTF8, "application/json")
+                };
+                foreach (var (name, value) in new[] { ("OrgId", "1"), ("UserId", "2"), ("StoreLocationId", "1"), ("LocationId", "1"),
+                    ("RoleId", Common.EncryptAPIData_unicode(role)), ("Authorization", "Bearer " + token) })
+                    request.Headers.Add(name, value);
+                var response = await client.SendAsync(request);
+                Assert.Equal(HttpStatusCode.OK, response.StatusCode);
+                return new Dictionary<string, object>(JsonConvert.DeserializeObject<Dictionary<string, object>>(await response.Content.ReadAsStringAsync()), StringComparer.OrdinalIgnoreCase);
+            };
+        }
 
         /// <summary>The named inputs of a rendered page (checkboxes aside) with their values, as a browser posts them.</summary>
         public static Dictionary<string, string> FormFields(string html) =>
