@@ -75,11 +75,11 @@ namespace LordeFen.Web.Controllers
                     string newPath = Path.Combine(wwwPath, destinationFolder);
 
                     var file = Request.Form.Files[0];
-                    var fileName = ContentDispositionHeaderValue.Parse(file.ContentDisposition).FileName.Trim('"');
+                    var fileName = Path.GetFileName(ContentDispositionHeaderValue.Parse(file.ContentDisposition).FileName.Trim('"'));
                     if (Common.ValidateDefaultExtension(fileName))
                     {
                         Common _common = new Common(strConnectionString, null);
-                        await _common.UploadImage(file.FileName, file,newPath);
+                        await _common.UploadImage(fileName, file,newPath);
                         string fullPath = Path.Combine(newPath, fileName);
                         bool exists = System.IO.File.Exists(fullPath);
                         if (exists == true)
