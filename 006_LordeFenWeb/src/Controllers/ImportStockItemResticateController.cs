@@ -296,7 +296,7 @@ namespace LordeFen.Web.Controllers
                 {
                     string errorMessage = "";
 
-                    errorMessage = ExportToExcelCommon.ValidateImportFile(getfields.Tables[0]);
+                    errorMessage = (ds != null && ds.Tables.Count > 0) ? ExportToExcelCommon.ValidateImportFile(ds.Tables[0]) : "";
 
                     if (ds != null && ds.Tables.Count > 0 && ds.Tables[0].Rows.Count > 200)
                     {
