@@ -196,15 +196,14 @@ namespace LordeFen.Web.Controllers
                 LordeFen.Core.Application.UploadFileBE.UploadFile model = new LordeFen.Core.Application.UploadFileBE.UploadFile();
                 LordeFen.Infrastructure.Application.UploadFileDA.UploadFileDB UploadFileServiceClient = new LordeFen.Infrastructure.Application.UploadFileDA.UploadFileDB(strConnectionString);
 
-                model.SourceTypeId = 1011;
-                model.OrgId = SecuritySession.UserProfile.OrgId;
-
                 string body;
                 using (StreamReader sr = new StreamReader(Request.Body))
                 {
                     body = await sr.ReadToEndAsync();
                     model = Newtonsoft.Json.JsonConvert.DeserializeObject<LordeFen.Core.Application.UploadFileBE.UploadFile>(body.ToString());
                 }
+                model.SourceTypeId = 1011;
+                model.OrgId = SecuritySession.UserProfile.OrgId;
 
                 int count = await UploadFileServiceClient.FileCountGet(model);
 
@@ -305,6 +304,11 @@ namespace LordeFen.Web.Controllers
                                  , new SqlParameter[] { clConnObj.GetSqlParam("@id", System.Data.SqlDbType.Int, 4, id.ToString()) });
                     docsid = Convert.ToInt32(returnValue);
                 }
+                return new LordeFen.Core.Business.ClinicalInformationBE.CommonDataOut
+                {
+                    StatusCode = 1,
+                    StatusMessage = "Success"
+                };
             }
             catch (Exception ex)
             {
