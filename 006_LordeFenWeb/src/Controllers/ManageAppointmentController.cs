@@ -333,7 +333,7 @@ namespace LordeFen.Web.Controllers
                 }
                 var _commonListout = await appointmentSchedulingService.GetAppointmentListByDoctorId(sr);
                 pr = _commonListout;
-                if (pr.AppointmentListByDoctorId.Count == 0 || pr.AppointmentListByDoctorId == null)
+                if (pr.AppointmentListByDoctorId != null && pr.AppointmentListByDoctorId.Count > 0)
                 {
                     pr.AppointmentListByDoctorId = pr.AppointmentListByDoctorId.OrderByDescending(appointdate => appointdate.AppointmentDate).ThenBy(timeslot => timeslot.TimeSlot != null && timeslot.TimeSlot != "" ? TimeSpan.Parse(timeslot.TimeSlot.Substring(0, timeslot.TimeSlot.IndexOf("-"))) : default(TimeSpan)).ToList();
                 }
@@ -509,12 +509,12 @@ namespace LordeFen.Web.Controllers
                 string uri = "https://api.zoom.us/v2/users/" + accountEmailId + "/meetings";
                 using (var httpClient = new HttpClient())
                 {
-                    var jsonContent = "{\"topic\": \"" + topic + "\"," +
+                    var jsonContent = "{\"topic\": \"" + HttpUtility.JavaScriptStringEncode(topic) + "\"," +
                                    "\"type\": " + type.ToString() + "," +
-                                   "\"start_time\": \"" + start_time + "\"," +
+                                   "\"start_time\": \"" + HttpUtility.JavaScriptStringEncode(start_time) + "\"," +
                                    "\"duration\": \"" + duration.ToString() + " \"," +
-                                   "\"password\": \"" + password + "\"," +
-                                   "\"agenda\": \"" + agenda + "\"," +
+                                   "\"password\": \"" + HttpUtility.JavaScriptStringEncode(password) + "\"," +
+                                   "\"agenda\": \"" + HttpUtility.JavaScriptStringEncode(agenda) + "\"," +
                                    "\"settings\": {" +
                                    "    \"in_meeting\": \"true\"," +
                                    "    \"join_before_host\": \"false\"" +
@@ -600,13 +600,13 @@ namespace LordeFen.Web.Controllers
                 string uri = "https://webexapis.com/v1/meetings";
                 using (var httpClient = new HttpClient())
                 {
-                    var jsonContent = "{\"title\": \"" + topic + "\"," +
-                                   "\"agenda\": \"" + agenda + "\"," +
-                                   "\"password\": \"" + password + "\"," +
-                                   "\"start\": \"" + start_time + "\"," +
-                                   "\"end\": \"" + end_time + " \"," +
+                    var jsonContent = "{\"title\": \"" + HttpUtility.JavaScriptStringEncode(topic) + "\"," +
+                                   "\"agenda\": \"" + HttpUtility.JavaScriptStringEncode(agenda) + "\"," +
+                                   "\"password\": \"" + HttpUtility.JavaScriptStringEncode(password) + "\"," +
+                                   "\"start\": \"" + HttpUtility.JavaScriptStringEncode(start_time) + "\"," +
+                                   "\"end\": \"" + HttpUtility.JavaScriptStringEncode(end_time) + " \"," +
                                    "\"recording\": \"" + "false" + "\"," +
-                                   "\"allow_authenticated_devices\": \"" + "false" + "\"," +
+                                   "\"allow_authenticated_devices\": \"" + "false" + "\"" +
                                    "}";
                     var content = new StringContent(jsonContent, Encoding.UTF8, "application/json");
                     httpClient.DefaultRequestHeaders.Add("Authorization", "Bearer " + JWTtoken.ToString());
