@@ -325,7 +325,11 @@ namespace LordeFen.Web.Controllers
                 if (sickLeaveRequest.Id == 0 && Convert.ToInt32(ds.Tables[0].Rows[0]["Result"]) > 0)
                 {
                     sickLeaveRequest.Id = Convert.ToInt32(ds.Tables[0].Rows[0]["Result"]);
-                    await UploadDocumentFile(sickLeaveRequest, null);
+                    var uploadResult = await UploadDocumentFile(sickLeaveRequest, null);
+                    if (uploadResult["Id"] == "-2")
+                    {
+                        return new CommonDataOut { StatusCode = 0, StatusMessage = uploadResult["Tempvalue"] };
+                    }
                 }
 
 
@@ -406,7 +410,11 @@ namespace LordeFen.Web.Controllers
                     sickLeaveRequestobj.OrgId = OrgId;
                     sickLeaveRequestobj.Id = sickLeaveReqId;
                     sickLeaveRequestobj.UserId = createUserId;
-                    await UploadDocumentFile(sickLeaveRequestobj, files[0]);
+                    var uploadResult = await UploadDocumentFile(sickLeaveRequestobj, files[0]);
+                    if (uploadResult["Id"] != "1")
+                    {
+                        return new CommonDataOut { Data = Common.EncryptAPIData_unicode(Newtonsoft.Json.JsonConvert.SerializeObject(false)), StatusCode = 0, StatusMessage = uploadResult["Tempvalue"] };
+                    }
                     return new CommonDataOut { Data = Common.EncryptAPIData_unicode(Newtonsoft.Json.JsonConvert.SerializeObject(true)), StatusCode = 1, StatusMessage = "Success" };
                 }
                 await _CommonUploadObj.UploadDocument(0, q, TempFolder, "", "", "", "", false, "", files, 0, 0);
@@ -742,14 +750,15 @@ namespace LordeFen.Web.Controllers
                     var ext = System.IO.Path.GetExtension(originalFileName).Replace(".", "");
                     fileName = fileName.Replace("." + ext, "");
                     fileName = fileName + string.Format("{0:MMddyyyyhhmmssfffffftt}", DateTime.Now) + "." + ext.ToString();
-                    AzureStorageProvider.DeleteFile("Content" + "/" + Id + "/SickLeaveDocuments/" + sickLeaveRequestdocument.SickLeaveReqId.ToString() + "/" + fileName);
+                    AzureStorageProvider.DeleteFile("Content" + "/" + Id + "/SickLeaveDocuments/" + sickLeaveRequestdocument.SickLeaveReqId.ToString() + "/" + originalFileName);
                     return;
                 }
                 if (sickLeaveRequestdocument.ConfigurationTypeId == 1 || sickLeaveRequestdocument.ConfigurationTypeId == 2)
                 {
                     await Task.Run(() =>
                     {
-                        var requestFolder = System.IO.Path.Combine(sickLeaveDocumentsRoot, sickLeaveRequestdocument.SickLeaveReqId.ToString());
+                        var documentsRoot = sickLeaveRequestdocument.ConfigurationTypeId == 2 ? System.IO.Path.Combine(DocumentPath, sickLeaveRequestdocument.OrgId.ToString(), "SickLeaveDocuments") : sickLeaveDocumentsRoot;
+                        var requestFolder = System.IO.Path.Combine(documentsRoot, sickLeaveRequestdocument.SickLeaveReqId.ToString());
                         var combinedPath = System.IO.Path.Combine(requestFolder, sickLeaveRequestdocument.FileName);
                         if (!IsPathInsideFolder(requestFolder, combinedPath))
                         {
