@@ -160,6 +160,7 @@ namespace LordeFen.Web.Controllers
         #endregion
 
         #region Employee Medical
+        [Authorize(AuthenticationSchemes = "Bearer")]
         [HttpPost]
         public async Task<CommonDataOut> EmployeeMedicalList()
         {
@@ -201,6 +202,7 @@ namespace LordeFen.Web.Controllers
             return str;
         }
 
+        [Authorize(AuthenticationSchemes = "Bearer")]
         [HttpPost]
         public async Task<CommonDataOut> UploadEmployeeMedicalDocument()
         {
@@ -510,7 +512,7 @@ namespace LordeFen.Web.Controllers
             return commonDataOutObj;
         }
 
-        [AllowAnonymous]
+        [Authorize(AuthenticationSchemes = "Bearer")]
         [DecryptAPIRequest(2, 10)]
         [HttpPost]
         public async Task<CommonDataOut> ViewEmployeeMedicalDocumentDetails()
