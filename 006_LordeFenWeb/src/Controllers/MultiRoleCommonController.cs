@@ -391,7 +391,7 @@ namespace LordeFen.Web.Controllers
             loggedInUser.StoreLocationId = StoreLocationId;
             loggedInUser.AccessTypeId = LordeFen.Core.IdHelper.GetIntIdForOrg(orgId, loggedInUser.AccessTypeId);
             loggedInUser.SessionId = _context.HttpContext.Session.Id;
-            var query = @"select CompanyLogo=isnull(OC.CompanyLogo,''),OC.CssClassName, TimeZone,OrgLogo = iif(IsWellness=1,OC.WCBLogo, iif(IsERAC=1,OC.ERACLogo,OC.CompanyLogo)) from mCore.mOrg OC WHERE OrgId = @rOrgId";
+            var query = @"select CompanyLogo=isnull(OC.CompanyLogo,''),OC.CssClassName, TimeZone, Title,OrgLogo = iif(IsWellness=1,OC.WCBLogo, iif(IsERAC=1,OC.ERACLogo,OC.CompanyLogo)) from mCore.mOrg OC WHERE OrgId = @rOrgId";
             System.Data.DataSet ds = clConnObj.pgetDataSet(query, new SqlParameter[] { clConnObj.GetSqlParam("@rOrgId", System.Data.SqlDbType.Int, orgId.ToString()) });
             string orgLogo = "";
             bool IsLogo = false;
