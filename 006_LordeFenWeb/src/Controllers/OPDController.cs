@@ -178,7 +178,7 @@ namespace LordeFen.Web.Controllers
                 return new CommonDataOut()
                 {
                     Data = Common.EncryptAPIData_unicode(JsonConvert.SerializeObject(resultList)),
-                    StatusCode = resultList == null ? 1 : 0,
+                    StatusCode = resultList != null ? 1 : 0,
                     StatusMessage = resultList != null ? "Success" : "No record found!!!"
                 };
             }
@@ -348,7 +348,7 @@ namespace LordeFen.Web.Controllers
                 return new CommonDataOut()
                 {
                     Data = Common.EncryptAPIData_unicode(JsonConvert.SerializeObject(resultList)),
-                    StatusCode = resultList == null ? 1 : 0,
+                    StatusCode = resultList != null ? 1 : 0,
                     StatusMessage = resultList != null ? "Success" : "No record found!!!"
                 };
 
@@ -462,7 +462,7 @@ namespace LordeFen.Web.Controllers
                 return new CommonDataOut()
                 {
                     Data = Common.EncryptAPIData_unicode(JsonConvert.SerializeObject(AutoCompleteList)),
-                    StatusCode = AutoCompleteList == null ? 1 : 0,
+                    StatusCode = AutoCompleteList != null ? 1 : 0,
                     StatusMessage = AutoCompleteList != null ? "Success" : "No record found!!!"
                 };
             }
@@ -509,7 +509,7 @@ namespace LordeFen.Web.Controllers
                 return new CommonDataOut()
                 {
                     Data = Common.EncryptAPIData_unicode(JsonConvert.SerializeObject(WellnessCouchList)),
-                    StatusCode = WellnessCouchList == null ? 1 : 0,
+                    StatusCode = WellnessCouchList != null ? 1 : 0,
                     StatusMessage = WellnessCouchList != null ? "Success" : "No record found!!!"
                 };
             }
@@ -818,7 +818,7 @@ namespace LordeFen.Web.Controllers
                 return new CommonDataOut()
                 {
                     Data = Common.EncryptAPIData_unicode(JsonConvert.SerializeObject(resultList)),
-                    StatusCode = resultList == null ? 1 : 0,
+                    StatusCode = resultList != null ? 1 : 0,
                     StatusMessage = resultList != null ? "Success" : "No record found!!!"
                 };
             }
