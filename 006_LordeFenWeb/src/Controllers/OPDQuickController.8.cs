@@ -118,7 +118,8 @@ namespace LordeFen.Web.Controllers
                         {
                             var FileName = Path.GetFileName(f);
                             DataRow dr = dt.NewRow();                                                        
-                            dt.Rows.Add(f);                                                       
+                            dr["IncidentPhoto"] = FileName;
+                            dt.Rows.Add(dr);                                                       
                         }
                         ds.Tables.Add(dt);
                         ds.Tables[0].TableName = "Table";
@@ -290,7 +291,7 @@ namespace LordeFen.Web.Controllers
             try
             {
                 string configuration = string.Empty;
-                if (LordeFen.Infrastructure.Helper.ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration").ToString() == null)
+                if (LordeFen.Infrastructure.Helper.ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration")?.ToString() == null)
                 {
                     configuration = "Local Drive";
                 }
@@ -301,6 +302,7 @@ namespace LordeFen.Web.Controllers
 
                 if (!string.IsNullOrEmpty(configuration))
                 {
+                    commonDataOut.Data = LordeFen.Core.Common.Common.EncryptAPIData_unicode(JsonConvert.SerializeObject(configuration));
                     commonDataOut.StatusCode = 1;
                     commonDataOut.StatusMessage = "Success";
                 }
