@@ -56,14 +56,14 @@ namespace LordeFen.Web.Controllers.PandemicManagement
             StorageConnection = configuration["appSettings:StorageConnection"];
             DocumentPath = configuration["appSettings:DocumentPath"];
 
-            if (_context.HttpContext.Request.Headers["OrgId"].ToString() != "")
+            if (_context.HttpContext.Request.Headers["OrgId"].ToString() != "" && SecuritySession.UserProfile == null)
             {
-                strConnectionString = Common.GetConnectionStringByOrgId(int.Parse(_context.HttpContext.Request.Headers["OrgId"]), _configuration);
+                _strConnectionString = Common.GetConnectionStringByOrgId(int.Parse(_context.HttpContext.Request.Headers["OrgId"]), _configuration);
                 cOrgId = int.Parse(_context.HttpContext.Request.Headers["OrgId"]);
             }
             else
             {
-                strConnectionString = Common.GetConnectionStringByOrgId(SecuritySession.UserProfile.OrgId, _configuration);
+                _strConnectionString = Common.GetConnectionStringByOrgId(SecuritySession.UserProfile.OrgId, _configuration);
                 cOrgId = SecuritySession.UserProfile.OrgId;
             }
 
