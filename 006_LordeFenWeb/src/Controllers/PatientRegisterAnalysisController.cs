@@ -194,7 +194,7 @@ namespace LordeFen.Web.Controllers
 
             try
             {
-                string strSql = @"select Id=Employee.EmployeeId, Title=Employee.FullName,EmployeeGroup from
+                string strSql = @"select Value=cast(Employee.EmployeeId as varchar(20)), Text=Employee.FullName,EmployeeGroup from
                                             HMIS_BL.dbo.Employee Employee 
                                             left join HMIS_BL..EmpStoreLinking EmpStoreLinking
                                                     on EmpStoreLinking.EmployeeID = Employee.EmployeeID
