@@ -148,7 +148,7 @@ namespace LordeFen.Web.Controllers
 
                 return new
                 {
-                    draw = searchModel.AjaxPostModel.draw,
+                    draw = searchModel.AjaxPostModel?.draw,
 
                     recordsTotal = recordsTotal,
 
