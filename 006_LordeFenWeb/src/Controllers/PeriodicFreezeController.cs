@@ -621,7 +621,7 @@ namespace LordeFen.Web.Controllers
                     str.Append("<" + Context + " ");
                     str.Append("EmployeeCode = '" + dr[0]?.ToString() + "' ");
                     str.Append("TargetGroupName = '" + ReplaceSpecialChar(dr[1].ToString()) + "' ");
-                    str.Append("AppointmentDate = '" + DateTime.Parse(dr[2].ToString()).ToString("yyyy-MM-dd") + "' ");
+                    str.Append("AppointmentDate = '" + DateTime.ParseExact(dr[2].ToString(), "dd/MM/yyyy", CultureInfo.InvariantCulture).ToString("yyyy-MM-dd") + "' ");
                     str.Append("/>\r\n");
                     intpre++;
                 }
@@ -967,6 +967,12 @@ namespace LordeFen.Web.Controllers
                                 commonDataOut.StatusMessage = "Successfully Sent";
                                 return commonDataOut;
                             }
+                        }
+                        else if (SMSPredefineData.IsEmailSend)
+                        {
+                            commonDataOut.StatusCode = (int)ActionStatus.Success;
+                            commonDataOut.StatusMessage = "Successfully Sent";
+                            return commonDataOut;
                         }
                     }
                 }
