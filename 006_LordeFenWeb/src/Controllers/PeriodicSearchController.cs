@@ -140,8 +140,6 @@ namespace LordeFen.Web.Controllers
             try
             {
                 CriteriaGroup criteriaGroupObj = new CriteriaGroup();
-                criteriaGroupObj.OrgId = SessionHelper.SecuritySession.UserProfile.OrgId;
-                criteriaGroupObj.LocationId = SessionHelper.SecuritySession.UserProfile.LocationId;
                 string json;
                 using (StreamReader sr = new StreamReader(Request.Body))
                 {
@@ -149,6 +147,8 @@ namespace LordeFen.Web.Controllers
                     json = jsonString;
                 };
                 criteriaGroupObj = JsonConvert.DeserializeObject<CriteriaGroup>(json.ToString());
+                criteriaGroupObj.OrgId = SessionHelper.SecuritySession.UserProfile.OrgId;
+                criteriaGroupObj.LocationId = SessionHelper.SecuritySession.UserProfile.LocationId;
                 var result = await periodicDashboardService.criteriaGroupDB.BindEmployeeData(criteriaGroupObj);
                 return new CommonDataOut
                 {
