@@ -168,7 +168,7 @@ namespace LordeFen.Web.Controllers
                 }
                 string url = request["url"];
                 string configType = request["configType"];
-                string fileName = "CountPageFile.pdf";
+                string fileName = "CountPageFile_" + Guid.NewGuid().ToString("N") + ".pdf";
                 string strPath = "wwwroot/" + "Content/" + "ProviderPageCountAppointment";
                 int pageCountNumber = 0;
                 byte[] fileData = null;
