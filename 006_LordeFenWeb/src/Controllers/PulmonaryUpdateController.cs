@@ -422,7 +422,7 @@ namespace LordeFen.Web.Controllers
                 }
                 if (ValidateColumn != "")
                 {
-                    commonDataOutObj.StatusCode = 1;
+                    commonDataOutObj.StatusCode = -1;
                     commonDataOutObj.StatusMessage = ValidateColumn;
                     return commonDataOutObj;
                 }
@@ -447,7 +447,7 @@ namespace LordeFen.Web.Controllers
                 List<string> expectedColumns = new List<string>
                                 {
                                     "EmployeeCode",
-                                    "EmployeeaName",
+                                    "EmployeeName",
                                     "FVCObserved",
                                     "FEV1Observed",
                                     "PEFRObserved",
