@@ -88,9 +88,9 @@ namespace LordeFen.Web.Controllers
                     referralListEntities = JsonConvert.DeserializeObject<ReferralListEntities>(requestData);
                 }
 
-                // ProcessRequest logs its own failures and returns only the keys it filled, so
-                // this still answers Success. A failed render yields "{}" or a single key. An
-                // empty body deserialises to null and fails inside ProcessRequest in the same way.
+                // ProcessRequest logs its own failures and rethrows them, so a failed render ends
+                // in the catch below. An empty body deserialises to null and fails inside
+                // ProcessRequest in the same way.
                 var dataIn = await ProcessRequest(referralListEntities);
                 data = dataIn;
                 commonDataOutObj.Data = data.ToString();
@@ -243,8 +243,8 @@ namespace LordeFen.Web.Controllers
         }
         /// <summary>
         /// Two ReportDetail objects are built because each render needs its own ViewMode, so the
-        /// same criteria are rendered twice per request. Work stops at the first failed render: a
-        /// PDF failure leaves both keys out, and a screen failure leaves only ScreenFormat out.
+        /// same criteria are rendered twice per request. Work stops at the first failed render,
+        /// which is logged and rethrown to the caller.
         /// </summary>
         private async Task<Dictionary<string, object>> ProcessRequest(ReferralListEntities referralListEntities)
         {
@@ -267,6 +267,7 @@ namespace LordeFen.Web.Controllers
             catch (Exception ex)
             {
                 Log.Error(ex, ex.Message);
+                throw;
             }
             return Result;
         }
