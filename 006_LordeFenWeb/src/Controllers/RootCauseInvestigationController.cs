@@ -60,7 +60,7 @@ namespace LordeFen.Web.Controllers
                 }
 
                 List<RootCauseInvestigation> lstRootCauseInvestigation = new List<RootCauseInvestigation>();
-                orgId = Convert.ToInt32(_context.HttpContext.Request.Headers["OrgId"].ToString());
+                orgId = strConnectionString.Value.OrgId;
                 if (model != null)
                 {
                     lstRootCauseInvestigation = await _RootCauseInvestigationDB.RootCauseInvestigationGet(model, orgId);
@@ -102,7 +102,7 @@ namespace LordeFen.Web.Controllers
                     model = JsonConvert.DeserializeObject<RootCauseInvestigation>(body.ToString());
                 }
                 RootCauseInvestigation RootCauseInvestigation = new RootCauseInvestigation();
-                orgId = Convert.ToInt32(_context.HttpContext.Request.Headers["OrgId"].ToString());
+                orgId = strConnectionString.Value.OrgId;
                 if (model != null)
                 {
                     RootCauseInvestigation = await _RootCauseInvestigationDB.RootCauseInvestigationDetailGet(model, orgId);
@@ -149,7 +149,7 @@ namespace LordeFen.Web.Controllers
                 }
                 List<RootCauseInvestigation> lstRootCauseInvestigation = new List<RootCauseInvestigation>();
                 UserId = Convert.ToInt64(_context.HttpContext.Request.Headers["UserId"].ToString());
-                orgId = Convert.ToInt32(_context.HttpContext.Request.Headers["OrgId"].ToString());
+                orgId = strConnectionString.Value.OrgId;
                 lstRootCauseInvestigation.Add(RootCauseInvestigation);
                 re = (long)await _RootCauseInvestigationDB.RootCauseInvestigationAdd(lstRootCauseInvestigation, orgId, UserId);
                 if (re < 1)
@@ -189,7 +189,7 @@ namespace LordeFen.Web.Controllers
                     string body = await reader.ReadToEndAsync();
                     model = JsonConvert.DeserializeObject<RootCauseInvestigation>(body.ToString());
                 }
-                orgId = Convert.ToInt32(_context.HttpContext.Request.Headers["OrgId"].ToString());
+                orgId = strConnectionString.Value.OrgId;
                 re = await _RootCauseInvestigationDB.RootCauseInvestigationDelete(model.Id, orgId);
                 if (re == 0)
                 {
