@@ -96,6 +96,12 @@ namespace LordeFen.Web.Controllers
                 if (RootCauseValidations != null)
                 {
                     RootCauseValidation = await _rootCauseValidation.GetRootCauseValidation(RootCauseValidations.IncidentId, cOrgId, cStoreLocationId);
+                    if (RootCauseValidation == null)
+                    {
+                        commonDataOut.StatusCode = 3;
+                        commonDataOut.StatusMessage = "Data Not Found";
+                        return commonDataOut;
+                    }
                     if (RootCauseValidation.GetRootCauseValidationResultList == null)
                     {
                         RootCauseValidation.GetRootCauseValidationResultList = new List<RootCauseValidationResult>();
