@@ -927,7 +927,7 @@ namespace LordeFen.Web.Controllers
                 // as &amp; reach the query as plain characters.
                 var ds = await clConnObj.getDataSetAsync(ScriptHelper.clThirdMasterStoreLocationIsBatchTrackOnUpload, CommandType.Text, new SqlParameter[]{
                         clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.Bit, "False"),
-                        clConnObj.GetSqlParam("@rTitle", SqlDbType.VarChar, UndoReplace(ItemCode)),
+                        clConnObj.GetSqlParam("@rCode", SqlDbType.VarChar, UndoReplace(ItemCode)),
                         clConnObj.GetSqlParam("@rLocationId", SqlDbType.BigInt, SecuritySession.UserProfile.LocationId.ToString())});
                 if (ds.Tables[0].Rows.Count > 0)
                 {
