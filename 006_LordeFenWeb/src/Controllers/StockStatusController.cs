@@ -631,7 +631,7 @@ namespace LordeFen.Web.Controllers
                     StockInwardRequestObj.mailSendUrl = mailSendUrl;
                 }
                 var CheckedStockEnquiryDataList = new List<StockInwardRequestDetail>();
-                var vendorGroups = StockInwardRequestListObj.StockInwardRequestOut[0].StockInwardRequestDetailDictionary.Values
+                var vendorGroups = (StockInwardRequestListObj.StockInwardRequestOut?.FirstOrDefault()?.StockInwardRequestDetailDictionary?.Values ?? Enumerable.Empty<StockInwardRequestDetail>())
                     .Where(detail => detail.VendorId > 0)
                     .GroupBy(detail => detail.VendorId);
 
@@ -641,6 +641,9 @@ namespace LordeFen.Web.Controllers
                     var stockInwardRequestDetailDictionary = vendorGroup.ToDictionary(detail => detail.Id, detail => detail);
                     var modifiedStockInwardRequestObj = new StockInwardRequest
                     {
+                        Number = StockInwardRequestListObj.StockInwardRequestOut[0].Number,
+                        FromStoreLocationId = StockInwardRequestListObj.StockInwardRequestOut[0].FromStoreLocationId,
+                        Email = StockInwardRequestListObj.StockInwardRequestOut[0].Email,
                         StockInwardRequestDetailDictionary = stockInwardRequestDetailDictionary
                     };
                     var modifiedStockInwardRequestList = new StockInwardRequestList
