@@ -363,7 +363,7 @@ namespace LordeFen.Web.Controllers
                     Tuple<int, string, object> lstExportBMPSchedule = await stockTransfer_NewService.Import(dt, ds);
                     return new CommonDataOut { Data = LordeFen.Core.Common.Common.EncryptAPIData_unicode(JsonConvert.SerializeObject(lstExportBMPSchedule)), StatusCode = lstExportBMPSchedule.Item1, StatusMessage = lstExportBMPSchedule.Item2 };
                 }
-                dataOut.StatusCode = 1;
+                dataOut.StatusCode = -1;
                 dataOut.StatusMessage = validation;
                 return dataOut;
             }
