@@ -45,6 +45,7 @@ namespace LordeFen.Web.Controllers
             else
             {
                 strConnectionString = Common.GetConnectionStringByOrgId(SecuritySession.UserProfile.OrgId, _Configuration);
+                cOrgId = Convert.ToInt32(SecuritySession.UserProfile.OrgId);
             }
 
             if (_context.HttpContext.Request.Headers.ContainsKey("UserId"))
