@@ -537,7 +537,7 @@ namespace LordeFen.Web.Controllers
                 }
                 var request = JsonConvert.DeserializeObject<Dictionary<string, string>>(requestBody);
                 int id= Convert.ToInt32(request["Id"]);
-                short OrgId= Convert.ToInt16(request["OrgId"]);
+                short OrgId= (short)SecuritySession.UserProfile.OrgId;
 
                 DataSet dsResult = await templateReviewDB.GetProviderDocumentUploadAndExaminationPending(id, OrgId);
 
@@ -612,7 +612,7 @@ namespace LordeFen.Web.Controllers
                 }
                 else
                 {
-                    filePath = fileUrl;
+                    filePath = CombineWithinDirectory(Path.Combine(Directory.GetCurrentDirectory(), "wwwroot", "Content", orgId.ToString()), Path.GetFullPath(fileUrl));
                     if (!System.IO.File.Exists(filePath))
                     {
                         return new CommonDataOut { StatusCode = 0, StatusMessage = "File not found at the specified path." };
@@ -758,7 +758,7 @@ namespace LordeFen.Web.Controllers
                 }
                 else
                 {
-                    filePath = fileUrl;
+                    filePath = CombineWithinDirectory(Path.Combine(Directory.GetCurrentDirectory(), "wwwroot", "Content", orgId.ToString()), Path.GetFullPath(fileUrl));
                     dtExcelData = ExportToExcelCommon.ReadExcelDataSet(filePath);
                 }
                 DataSet calResult = await commonObjExam.CalculateHealthIndicatorImport(dtExcelData, 1, orgId);
@@ -948,7 +948,7 @@ namespace LordeFen.Web.Controllers
                 var orgId = SecuritySession.UserProfile.OrgId;
                 var uploadConfigName = helper.GetUserConfigurationValue("Utility.UploadConfiguration")?.ToString();
 
-                var directoryPath = Path.Combine(env.WebRootPath, "Content", orgId.ToString(), "HistoryData", examinationType.ToString(), setupId.ToString(), employeeCode.ToString());
+                var directoryPath = CombineWithinDirectory(Path.Combine(env.WebRootPath, "Content", orgId.ToString(), "HistoryData"), Path.Combine(examinationType.ToString(), setupId.ToString(), employeeCode.ToString()));
                 
                 if (Directory.Exists(directoryPath))
                 {
