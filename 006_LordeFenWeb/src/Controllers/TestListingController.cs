@@ -59,7 +59,7 @@ namespace LordeFen.Web.Controllers
             _context = context;
             _Configuration = configuration;
 
-            if (_context.HttpContext.Request.Headers["OrgId"].ToString()!="")
+            if (_context.HttpContext.Request.Headers["OrgId"].ToString()!="" && LordeFen.SessionHelper.SecuritySession.UserProfile == null)
             {
                 strConnectionString = Common.GetConnectionStringByOrgId(int.Parse(_context.HttpContext.Request.Headers["OrgId"]), _Configuration);
             }
