@@ -307,7 +307,7 @@ namespace LordeFen.Web.Controllers
                         commonDataOutObj.Data = Common.EncryptAPIData_unicode(JsonConvert.SerializeObject(dt));
                         return commonDataOutObj;
                     }
-                    commonDataOutObj.StatusCode = 1;
+                    commonDataOutObj.StatusCode = -1;
                     commonDataOutObj.StatusMessage = strMsg;
                     return commonDataOutObj;
                 }
