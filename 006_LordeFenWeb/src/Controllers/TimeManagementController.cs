@@ -117,7 +117,7 @@ namespace LordeFen.Web.Controllers
             CommonDataOut commonDataOutObj = new CommonDataOut();
             try
             {
-                var dDLList = await cache.GetOrAddAsync("LoadLeaveRequestStatusDropDown", async () =>
+                var dDLList = await cache.GetOrAddAsync("LoadLeaveRequestStatusDropDown_" + Request.Headers["OrgId"].ToString(), async () =>
                 {
                     var result = await timeManagementService.LoadLeaveRequestStatusDropDown();
                     return result;
@@ -662,9 +662,9 @@ namespace LordeFen.Web.Controllers
                     var newPath = Path.Combine(webRootPath, NoFilecontent);
                     var file = Request.Form.Files[0];
                     LordeFen.Core.Common.Common dcFileShare = new LordeFen.Core.Common.Common(_strConnectionString, null);
-                    await dcFileShare.UploadImage(file.FileName, file, newPath);
+                    await dcFileShare.UploadImage(Path.GetFileName(file.FileName), file, newPath);
                     var parsedContentDisposition = ContentDispositionHeaderValue.Parse(file.ContentDisposition);
-                    var filename = parsedContentDisposition.FileName.Trim('"');
+                    var filename = Path.GetFileName(parsedContentDisposition.FileName.Trim('"'));
                     string fullPath = Path.Combine(newPath, filename);
 
 
@@ -758,7 +758,7 @@ namespace LordeFen.Web.Controllers
                     var body = await reader.ReadToEndAsync();
                     ShiftRoasterInObj = JsonConvert.DeserializeObject<ShiftRoasterIn>(body.ToString());
                 }
-                var dDLList = await cache.GetOrAddAsync("LoadLocationDropDown", async () =>
+                var dDLList = await cache.GetOrAddAsync("LoadLocationDropDown_" + Request.Headers["OrgId"].ToString() + "_" + JsonConvert.SerializeObject(ShiftRoasterInObj), async () =>
                 {
                     var result = await timeManagementService.LoadLocationDropDown(ShiftRoasterInObj);
                     return result;
@@ -785,7 +785,7 @@ namespace LordeFen.Web.Controllers
         {
             try
             {
-                var dDLList = await cache.GetOrAddAsync("LoadLeaveTypeDropDown", async () =>
+                var dDLList = await cache.GetOrAddAsync("LoadLeaveTypeDropDown_" + Request.Headers["OrgId"].ToString(), async () =>
                 {
                     var result = await timeManagementService.LoadLeaveTypeDropDown();
                     return result;
@@ -813,7 +813,7 @@ namespace LordeFen.Web.Controllers
 
             try
             {
-                var dDLList = await cache.GetOrAddAsync("LoadLeaveYearDropDown", async () =>
+                var dDLList = await cache.GetOrAddAsync("LoadLeaveYearDropDown_" + Request.Headers["OrgId"].ToString(), async () =>
                 {
                     var result = await timeManagementService.LoadLeaveYearDropDown();
                     return result;
