@@ -55,14 +55,14 @@ namespace LordeFen.Web.Controllers.TravelManangement
             _accessor = accessor;
             StorageConnection = configuration["appSettings:StorageConnection"];
             DocumentPath = configuration["appSettings:DocumentPath"];
-            if (_context.HttpContext.Request.Headers["OrgId"].ToString() != "")
+            if (_context.HttpContext.Request.Headers["OrgId"].ToString() != "" && SecuritySession.UserProfile == null)
             {
-                strConnectionString = Common.GetConnectionStringByOrgId(int.Parse((string)_context.HttpContext.Request.Headers["OrgId"]), _configuration);
+                _strConnectionString = Common.GetConnectionStringByOrgId(int.Parse((string)_context.HttpContext.Request.Headers["OrgId"]), _configuration);
                 this.cOrgId = int.Parse((string)_context.HttpContext.Request.Headers["OrgId"]);
             }
             else
             {
-                strConnectionString = Common.GetConnectionStringByOrgId(SecuritySession.UserProfile.OrgId, _configuration);
+                _strConnectionString = Common.GetConnectionStringByOrgId(SecuritySession.UserProfile.OrgId, _configuration);
                 this.cOrgId = SecuritySession.UserProfile.OrgId;
             }
         }
