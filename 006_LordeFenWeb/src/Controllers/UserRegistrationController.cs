@@ -137,7 +137,7 @@ namespace LordeFen.Web.Controllers
                     {
                         string message = templist.Where(m => m.AlertModeId == 1).Select(m => m.Template).FirstOrDefault();
 
-                        message = message.Replace("[OTP]", RegisterUserOutObj.MobileOTP);
+                        message = message?.Replace("[OTP]", RegisterUserOutObj.MobileOTP);
 
                         nDt.Rows.Add(sMobileNumber, sEmailId, message, "OTP");
 
@@ -147,7 +147,7 @@ namespace LordeFen.Web.Controllers
 
                         message = templist.Where(m => m.AlertModeId == 2).Select(m => m.Template).FirstOrDefault();
 
-                        message = message.Replace("[OTP]", RegisterUserOutObj.MobileOTP);
+                        message = message?.Replace("[OTP]", RegisterUserOutObj.MobileOTP);
 
                         nDt1.Rows.Add(sMobileNumber, sEmailId, message, "OTP");
 
