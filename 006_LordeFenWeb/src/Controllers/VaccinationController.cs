@@ -181,9 +181,9 @@ namespace LordeFen.Web.Controllers
                         var file1 = formData.Files[0];
                         EmployeeVaccineIn.Type = 1;
                         EmployeeVaccineIn.VaccineCertificateIn = file1;
-                        var FileName1 = file1.FileName.Trim().Split(".")[0].ToString();
-                        var FileName2 = file1.FileName.Trim().Split(".")[1].ToString();
-                        EmployeeVaccineIn.FileName = FileName1 + "_" + String.Format("{0:MMddyyyyhhmmssfffffftt}", DateTime.Now) + "." + FileName2.ToString();
+                        var FileName1 = System.IO.Path.GetFileNameWithoutExtension(file1.FileName.Trim());
+                        var FileName2 = System.IO.Path.GetExtension(file1.FileName.Trim());
+                        EmployeeVaccineIn.FileName = FileName1 + "_" + String.Format("{0:MMddyyyyhhmmssfffffftt}", DateTime.Now) + FileName2.ToString();
                     }
                     int Result = await _vaccinationService.EmployeeVaccineAddOrUpdate(EmployeeVaccineIn);
 
@@ -309,9 +309,9 @@ namespace LordeFen.Web.Controllers
                 if (EmployeeVaccineIn.EmployeeId > 0 && formData.Files.Count > 0)
                 {
                     EmployeeVaccineIn.VaccineCertificateIn = formData.Files[0];
-                    var FileName1 = formData.Files[0].FileName.Trim().Split(".")[0].ToString();
-                    var FileName2 = formData.Files[0].FileName.Trim().Split(".")[1].ToString();
-                    EmployeeVaccineIn.FileName = FileName1 + "_" + String.Format("{0:MMddyyyyhhmmssfffffftt}", DateTime.Now) + "." + FileName2.ToString();
+                    var FileName1 = System.IO.Path.GetFileNameWithoutExtension(formData.Files[0].FileName.Trim());
+                    var FileName2 = System.IO.Path.GetExtension(formData.Files[0].FileName.Trim());
+                    EmployeeVaccineIn.FileName = FileName1 + "_" + String.Format("{0:MMddyyyyhhmmssfffffftt}", DateTime.Now) + FileName2.ToString();
                     EmployeeVaccineIn.Type = 1;
                     uploadResult = await _vaccinationService.UploadVaccinationCertificate(EmployeeVaccineIn);
                     if (uploadResult != null && uploadResult.Item1)
