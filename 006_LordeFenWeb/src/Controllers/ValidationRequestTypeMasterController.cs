@@ -283,6 +283,11 @@ namespace LordeFen.Web.Controllers
 				}
 
 				bool valid = Uri.TryCreate(input.url, UriKind.Absolute, out Uri result) && (result.Scheme == Uri.UriSchemeHttp || result.Scheme == Uri.UriSchemeHttps);
+				if (valid)
+				{
+					IPAddress[] addresses = await Dns.GetHostAddressesAsync(result.DnsSafeHost);
+					valid = addresses.Length > 0 && !Array.Exists(addresses, IsBlockedAddress);
+				}
 				if (!valid)
 				{
 					return new CommonDataOut
@@ -294,6 +299,7 @@ namespace LordeFen.Web.Controllers
 
                 var request = WebRequest.Create(result) as HttpWebRequest;
                 request.Method = "HEAD";
+                request.AllowAutoRedirect = false;
                 HttpStatusCode statusCode;
 				using (var response = (HttpWebResponse)request.GetResponse())
                 {
@@ -316,6 +322,15 @@ namespace LordeFen.Web.Controllers
 				StatusCode = 404,
 				StatusMessage = "Success"
 			};
+		}
+
+		private static bool IsBlockedAddress(IPAddress ip)
+		{
+			if (ip.IsIPv4MappedToIPv6) ip = ip.MapToIPv4();
+			if (IPAddress.IsLoopback(ip) || ip.IsIPv6LinkLocal || ip.IsIPv6SiteLocal || ip.IsIPv6Multicast || ip.Equals(IPAddress.Any) || ip.Equals(IPAddress.IPv6Any)) return true;
+			byte[] b = ip.GetAddressBytes();
+			if (ip.AddressFamily == System.Net.Sockets.AddressFamily.InterNetworkV6) return (b[0] & 0xFE) == 0xFC;
+			return b[0] == 0 || b[0] == 10 || b[0] == 127 || (b[0] == 169 && b[1] == 254) || (b[0] == 172 && b[1] >= 16 && b[1] <= 31) || (b[0] == 192 && b[1] == 168) || (b[0] == 100 && b[1] >= 64 && b[1] <= 127) || b[0] >= 224;
 		}
 
 		#endregion Methods
