@@ -263,7 +263,7 @@ namespace LordeFen.Web.Controllers
                     visitingDoctorAppointmentObj = Newtonsoft.Json.JsonConvert.DeserializeObject<VisitingDoctorAppointmentSchedulingEntitys>(content.ToString());
                 }
 
-                int OrgId = visitingDoctorAppointmentObj.OrgId;
+                int OrgId = strConnectionString.Value.OrgId;
                 int MainTypeId = visitingDoctorAppointmentObj.MainTypeId;
                 long empId = visitingDoctorAppointmentObj.EmployeeId;
                 string EmpCode = visitingDoctorAppointmentObj.Code ?? "";
@@ -307,7 +307,7 @@ namespace LordeFen.Web.Controllers
                     var content = await sr.ReadToEndAsync();
                     visitingDoctorAppointmentObj = Newtonsoft.Json.JsonConvert.DeserializeObject<VisitingDoctorAppointmentSchedulingEntitys>(content.ToString());
                 }
-                int OrgId = visitingDoctorAppointmentObj.OrgId;
+                int OrgId = strConnectionString.Value.OrgId;
                 long id = visitingDoctorAppointmentObj.Id;
                 result = await _CommonDB.DeleteRecord(OrgId, id, "sAppointment.tVisitingAppointment");
                 if (result > 0)
