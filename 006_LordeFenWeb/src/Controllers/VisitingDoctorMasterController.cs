@@ -155,7 +155,7 @@ namespace LordeFen.Web.Controllers
             {
                 Log.Error(ex, ex.Message);
             }
-            return new CommonDataOut { Data = LordeFen.Core.Common.Common.EncryptAPIData_unicode(Newtonsoft.Json.JsonConvert.SerializeObject(VistingDoctorOtherDetailObj)), StatusCode = 1, StatusMessage = "Success" };
+            return new CommonDataOut { Data = LordeFen.Core.Common.Common.EncryptAPIData_unicode(Newtonsoft.Json.JsonConvert.SerializeObject(VistingDoctorOtherDetailObj)), StatusCode = commonDataOutObj.StatusCode, StatusMessage = commonDataOutObj.StatusMessage };
         }
     }
 }
