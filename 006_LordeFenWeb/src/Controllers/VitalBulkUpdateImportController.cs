@@ -38,9 +38,10 @@ namespace LordeFen.Web.Controllers
         private readonly IWebHostEnvironment _hostingEnvironment;
         public readonly IHttpContextAccessor _context;
         private readonly IConfiguration _Configuration;
-        public VitalBulkUpdateImportController(IOptions<ConnectionStrings> _strConnectionString, IWebHostEnvironment hostingEnvironment, IConfiguration configuration, IOptions<AppSettings> _appSettingsProperties)
+        public VitalBulkUpdateImportController(IOptions<ConnectionStrings> _strConnectionString, IWebHostEnvironment hostingEnvironment, IHttpContextAccessor context, IConfiguration configuration, IOptions<AppSettings> _appSettingsProperties)
         {
             _Configuration = configuration;
+            _context = context;
             strConnectionString = Common.GetConnectionStringByOrgId(Int32.Parse(_context.HttpContext.Request.Headers["OrgId"]), _Configuration);
             _hostingEnvironment = hostingEnvironment;
         }
@@ -71,8 +72,15 @@ namespace LordeFen.Web.Controllers
                         var doesExists = IsPathInsideFolder(newPath, FullFilePath) && System.IO.File.Exists(FullFilePath);
                         if (doesExists)
                         {
-                            ds = ExportToExcelCommon.ReadExcelDataSet(FullFilePath);
-                            dt = ds.Tables[0];
+                            try
+                            {
+                                ds = ExportToExcelCommon.ReadExcelDataSet(FullFilePath);
+                                dt = ds.Tables[0];
+                            }
+                            finally
+                            {
+                                System.IO.File.Delete(FullFilePath);
+                            }
 
                         }
                     }
