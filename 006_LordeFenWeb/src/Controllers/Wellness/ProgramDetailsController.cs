@@ -316,7 +316,7 @@ namespace LordeFen.Web.Controllers.Wellness
                         // The sheet is read back under the Content-Disposition file name. If
                         // nothing exists at that path, dt stays empty.
                         var fileType = ContentDispositionHeaderValue.Parse(file.ContentDisposition).FileName.Trim('"');
-                        var filePath = Path.Combine(newPath, fileType);
+                        var filePath = Path.Combine(newPath, Path.GetFileName(fileType));
                         var exists = System.IO.File.Exists(filePath);
                         if (exists)
                         {
