@@ -139,7 +139,7 @@ namespace LordeFen.Web.Controllers.Wellness
                 {
                     // A referenced record is refused before any save, with -104 as both the
                     // StatusCode and the encrypted Data value.
-                    if (await CommonFunction.IsReferedInTransaction(WellnessActivityCategoryMaster.Id, TableEnum.WellnessRoleMaster, true))
+                    if (await WellnessActivityCategoryMasterDA.IsReffered(WellnessActivityCategoryMaster))
                     {
                         IsInactivateFuture = true;
                     }
