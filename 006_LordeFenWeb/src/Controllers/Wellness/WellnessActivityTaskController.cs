@@ -78,13 +78,13 @@ namespace LordeFen.Web.Controllers.Wellness
                 }
 
                 // The stored id becomes the encrypted payload, e.g. 57 is sent as "57". Whether
-                // the id is positive only selects the message text.
+                // the id is positive selects the status code and the message text.
                 id = await _wellnessActivityTaskMaster.AddOrUpdateActivityTask(_wellnessActivityTask);
 
                 return new CommonDataOut
                 {
                     Data = Common.EncryptAPIData_unicode(JsonConvert.SerializeObject(id)),
-                    StatusCode = 1,
+                    StatusCode = id > 0 ? 1 : 0,
                     StatusMessage = id > 0 ? "Success" : "No record found!!!"
                 };
             }
