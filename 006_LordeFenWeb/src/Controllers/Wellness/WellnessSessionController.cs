@@ -262,7 +262,7 @@ namespace LordeFen.Web.Controllers.Wellness
                     FileName = Path.GetFileName(file.FileName),
                     FilePath = filePath,
                     SessionTempFolderName = folderName,
-                    ConfigId = configId,
+                    ConfigId = 1,
                     CreatedUserId = createdUserId,
                     fileSize = fileSize
                 };
@@ -462,9 +462,9 @@ namespace LordeFen.Web.Controllers.Wellness
 
         private void DeleteWellnessSessionPhysicalFile(WellnessSessionDocument document)
         {
-            string safeFileName = Path.GetFileName(document.FileName);
+            string safeFileName = Path.GetFileName(string.IsNullOrEmpty(document.FilePath) ? document.FileName : document.FilePath);
             string folderName = document.WellnessSessionActivityId > 0 ? document.WellnessSessionActivityId.ToString() : document.SessionTempFolderName;
-            string localRootPath = Path.Combine(_webHostEnvironment.WebRootPath, "Content", document.OrgId.ToString(), "WellnessSessionDocuments");
+            string localRootPath = Path.Combine(_webHostEnvironment.WebRootPath, "Content", document.OrgId.ToString(), "WellnessConsultationDocuments");
             string filePath = GetPathInsideFolder(localRootPath, Path.Combine(folderName ?? string.Empty, safeFileName ?? string.Empty));
 
             if (document.ConfigId == 3)
