@@ -231,7 +231,7 @@ namespace LordeFen.Web.Controllers
 
                     foreach (var fileName in Documentsfile)
                     {
-                        var filenamedetail = fileName.Split('/', StringSplitOptions.RemoveEmptyEntries);
+                        var filenamedetail = fileName.Split(new[] { '/', '\\' }, StringSplitOptions.RemoveEmptyEntries);
                         WellnessConsultationDocumentlist.Add(new WellnessConsultationDocuments { FileName = filenamedetail[filenamedetail.Length - 1], OrgId = (int)OrgId, ConsultationTempFolderName = Tempfolder[1], ConfigId = fileStoragecode });
                     }
                     _context.HttpContext.Session.Remove("WellnessConsultationTempFolder");
@@ -990,18 +990,19 @@ namespace LordeFen.Web.Controllers
                 CloudBlobContainer container = blobClient.GetContainerReference("lordefencontainer");
                 container.CreateIfNotExists();
                 string orgId = wellnessConsultationDocuments.OrgId.ToString();
-                string blobfilename = Path.GetFileName(wellnessConsultationDocuments.FileName);
-                string extention = Path.GetExtension(fileName).Replace(".", "");
-                blobfilename = blobfilename.Replace("." + extention, "");
-                blobfilename = blobfilename + String.Format("{0:MMddyyyyhhmmssfffffftt}", DateTime.Now) + "." + extention.ToString();
                 AzureStorageProvider.DeleteFile("Content/" +
-                       orgId + "/" + "WellnessConsultationDocuments" + "/" + wellnessConsultationDocuments.ConsultationId.ToString() + "/" + blobfilename);
+                       orgId + "/" + "WellnessConsultationDocuments" + "/" + wellnessConsultationDocuments.ConsultationId.ToString() + "/" + fileName);
             }
             else if ((wellnessConsultationDocuments.ConfigId == (int)AttachmentType.Local || wellnessConsultationDocuments.ConfigId == (int)AttachmentType.Different))
             {
                 await Task.Run(() =>
                     {
                         var consultationFolder = Path.Combine(Environment.WebRootPath, "Content", wellnessConsultationDocuments.OrgId.ToString(), "WellnessConsultationDocuments", wellnessConsultationDocuments.ConsultationId.ToString());
+                        var driveFolder = Path.Combine(DocumentPath + "/", wellnessConsultationDocuments.OrgId.ToString(), "WellnessConsultationDocuments", wellnessConsultationDocuments.ConsultationId.ToString());
+                        if (wellnessConsultationDocuments.ConfigId == (int)AttachmentType.Different && System.IO.File.Exists(Path.Combine(driveFolder, wellnessConsultationDocuments.FileName)))
+                        {
+                            consultationFolder = driveFolder;
+                        }
                         var path = Path.Combine(consultationFolder, wellnessConsultationDocuments.FileName);
                         if (IsPathWithin(path, consultationFolder) && System.IO.File.Exists(path))
                         {
