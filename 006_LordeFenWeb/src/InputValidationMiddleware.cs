@@ -277,15 +277,20 @@ namespace LordeFen.Web
                     && IsSafeXml(innerValue);
             }
 
+            bool found = false;
             foreach (JToken child in token.Children())
             {
                 if (ContainsSafeXml(child))
                 {
-                    return true;
+                    found = true;
+                }
+                else if (HtmlTagRegex.IsMatch(child.ToString()))
+                {
+                    return false;
                 }
             }
 
-            return false;
+            return found;
         }
 
         /// <summary>
