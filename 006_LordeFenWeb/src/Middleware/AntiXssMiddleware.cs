@@ -10,7 +10,7 @@ namespace LordeFen.Web.Middleware
     /// <summary>
     /// Rejects a request when its path, query string or body contains a phrase from
     /// CrossSiteScriptingValidation, answering 400 with a JSON error. Multipart form posts skip
-    /// every check.
+    /// the body check.
     /// </summary>
     public class AntiXssMiddleware
     {
@@ -25,8 +25,8 @@ namespace LordeFen.Web.Middleware
 
         public async Task Invoke(HttpContext context)
         {
-            // Multipart bodies, such as file uploads, are never buffered or scanned and go
-            // straight to the next component.
+            // Multipart bodies, such as file uploads, are never buffered or scanned; only their
+            // path and query string are checked before the next component.
             if (!CheckMultiPart(context))
             {
 
@@ -87,6 +87,13 @@ namespace LordeFen.Web.Middleware
             }
             else
             {
+
+                if ((!string.IsNullOrWhiteSpace(context.Request.Path.Value) && CrossSiteScriptingValidation.IsDangerousString(context.Request.Path.Value, out _))
+                    || (!string.IsNullOrWhiteSpace(context.Request.QueryString.Value) && CrossSiteScriptingValidation.IsDangerousString(WebUtility.UrlDecode(context.Request.QueryString.Value), out _)))
+                {
+                    await RespondWithAnError(context).ConfigureAwait(false);
+                    return;
+                }
 
                 await _next(context).ConfigureAwait(false);
 
