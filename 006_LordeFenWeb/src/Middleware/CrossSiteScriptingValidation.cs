@@ -13,15 +13,20 @@ namespace LordeFen.Web.Middleware
 
 
         /// <summary>
-        /// True when the URL-decoded input contains any listed phrase. Matching is ordinal and
-        /// case-sensitive, and matchIndex is always 0.
+        /// True when the fully URL-decoded input contains any listed phrase. Matching is ordinal and
+        /// ignores case, and matchIndex is always 0.
         /// </summary>
         public static bool IsDangerousString(string s, out int matchIndex)
         {
 
 
             // Decoding turns "%3C" into "<" and "+" into a space before the phrase search.
-            s = HttpUtility.UrlDecode(s);
+            string previous;
+            do
+            {
+                previous = s;
+                s = HttpUtility.UrlDecode(s);
+            } while (s != previous);
             matchIndex = 0;
 
             var phrases = new[] {"<script",
@@ -36,7 +41,7 @@ namespace LordeFen.Web.Middleware
             for (int i = 0; i < phrases.Length; i++)
             {
 
-                if (s.Contains(phrases[i]))
+                if (s.IndexOf(phrases[i], StringComparison.OrdinalIgnoreCase) >= 0)
                 {
 
                     return true;
