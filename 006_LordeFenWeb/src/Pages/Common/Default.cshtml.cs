@@ -78,12 +78,12 @@ namespace LordeFen.Web.Pages.Common
                                 var _query = "select isnull(IsAuthenticationEnabled,0) from [sSecurity].[tUser] WITH (NOLOCK) where id =" + LordeFen.SessionHelper.SecuritySession.UserProfile.UserId.ToString();
                                 var count = clOnnObj.ExecuteSQLScalarQuery(_query);
                                 if (Boolean.Parse(count.ToString()))
-                                    return RedirectPermanent(_baseurl + "/Pages/Baseframework/Security/TwoFactorAuthentication/Authorize");
+                                    return Redirect(_baseurl + "/Pages/Baseframework/Security/TwoFactorAuthentication/Authorize");
                                 else
-                                    return RedirectPermanent(_baseurl + "/Pages/Baseframework/Security/TwoFactorAuthentication/Enable");
+                                    return Redirect(_baseurl + "/Pages/Baseframework/Security/TwoFactorAuthentication/Enable");
                             }
                             else
-                                return RedirectPermanent(_baseurl + "/Pages/Baseframework/Security/TwoFactorAuthentication/Authorize");
+                                return Redirect(_baseurl + "/Pages/Baseframework/Security/TwoFactorAuthentication/Authorize");
                         }
                     }
                 }
