@@ -47,8 +47,7 @@ namespace LordeFen.Web.Pages.Default
             Response.Headers.Remove("Content-Security-Policy");
             string _policySetting = Configuration.GetSection("CSPPolicy:Policy").Value;
             Response.Headers["Content-Security-Policy"] = _policySetting;
-            string _baseurl = Microsoft.AspNetCore.Http.Extensions.UriHelper.GetEncodedUrl(HttpContext.Request).Split("/Pages")[0];
-            _baseurl = _baseurl.Substring(0, _baseurl.Length - 1);
+            string _baseurl = $"{Request.Scheme}://{Request.Host}{Request.PathBase}";
 
             //check if the Encode String is not null i.e single Sign On
             if (Encstr != null)
@@ -155,7 +154,7 @@ namespace LordeFen.Web.Pages.Default
             _loggedInUser.UserSourceTypeId = _loggedInUser.UserSourceTypeId;
             _loggedInUser.SessionId = HttpContext.Session.Id;
             string Query = queries.avgp.s;
-            DataSet ds = clOnnObj.pgetDataSet(Query, new[] { clOnnObj.GetSqlParam("@rOrgId", SqlDbType.Int, LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId.ToString()) });
+            DataSet ds = clOnnObj.pgetDataSet(Query, new[] { clOnnObj.GetSqlParam("@rOrgId", SqlDbType.Int, orgId.ToString()) });
             string value = "";
             bool LogoAccess = false;
             if (ds.Tables[0].Rows.Count > 0)
