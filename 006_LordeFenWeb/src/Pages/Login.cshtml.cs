@@ -298,7 +298,7 @@ namespace lordefen.web.Pages
                                         {
                                             HttpContext.Session.SetString("Azure", "true");
                                             UserPassword = password;
-                                            SimpleLoginProcess(true);
+                                            await SimpleLoginProcess(true);
                                             return;
                                         }
 
@@ -314,17 +314,15 @@ namespace lordefen.web.Pages
                             }
                         }
 
-                        if (Request.Cookies["UserName"] != null && Request.Cookies["Password"] != null && Request.Cookies["StoreLocationId"] != null)
+                        if (Request.Cookies["UserName"] != null && Request.Cookies["StoreLocationId"] != null)
                         {
                             UserName = Request.Cookies["UserName"];
-                            UserPassword = Request.Cookies["Password"];
                             StoreLocationId = Convert.ToInt32(Request.Cookies["StoreLocationId"]);
                             await FillStoreLocation(UserName, DefaultOrgId.ToString());
                         }
-                        else if (Request.Cookies["UserName"] != null && Request.Cookies["Password"] != null)
+                        else if (Request.Cookies["UserName"] != null)
                         {
                             UserName = Request.Cookies["UserName"];
-                            UserPassword = Request.Cookies["Password"];
                             await FillStoreLocation(UserName, DefaultOrgId.ToString());
                         }
                         if (LordeFen.Web.Startup.AuthenticationMode == "LDAP")
@@ -392,7 +390,7 @@ namespace lordefen.web.Pages
                     StringBuilder ErrorLog = new StringBuilder();
                     ErrorLog.Append(ex1.ToString() + "\n");
                     GenerateMenuLog(ErrorLog.ToString());
-                    Message = ex1.ToString();
+                    Message = "Error On Loading";
                     Serilog.Log.Error(ex1, ex1.Message);
                 }
             }
@@ -524,7 +522,7 @@ namespace lordefen.web.Pages
                     if (adAuth.IsAuthenticatedLDAP())
                     {
                         String groups = string.Empty;
-                        SimpleLoginProcess();
+                        await SimpleLoginProcess();
                     }
                     else
                     {
@@ -541,7 +539,7 @@ namespace lordefen.web.Pages
                     if (adAuth.IsAuthenticated(LordeFen.Web.Startup.DomainName, UserName, Common.DecryptStringAES(UserPassword)))
                     {
                         String groups = adAuth.GetGroups();
-                        SimpleLoginProcess();
+                        await SimpleLoginProcess();
                     }
                     else
                     {
@@ -552,7 +550,7 @@ namespace lordefen.web.Pages
                 else
                 {
                     isLDAP = false;
-                    SimpleLoginProcess();
+                    await SimpleLoginProcess();
                 }
                 IsSignupWithOTP = Convert.ToBoolean(ConfigurationHelper.GetUserConfigurationValueDirect(int.Parse(DefaultOrgId.ToString()), Convert.ToInt64(0), "Security.IsSignupOn", 0));
                 PrepareCaptchaForLoginPage();
@@ -561,7 +559,9 @@ namespace lordefen.web.Pages
             }
             catch (Exception ex)
             {
-                Message = "Error on Loading";
+                // A reason the login process had already shown (e.g. the database's message) stays.
+                if (string.IsNullOrEmpty(Message))
+                    Message = "Error on Loading";
                 Serilog.Log.Error(ex, ex.Message);
                 IsSignupWithOTP = Convert.ToBoolean(ConfigurationHelper.GetUserConfigurationValueDirect(int.Parse(DefaultOrgId.ToString()), Convert.ToInt64(0), "Security.IsSignupOn", 0));
                 PrepareCaptchaForLoginPage();
@@ -696,7 +696,7 @@ namespace lordefen.web.Pages
                     if (chkRememberMe)
                     {
                         Response.Cookies.Append("UserName", UserName.ToString(), LordeFen.Web.Startup.AppCookieOptions);
-                        Response.Cookies.Append("Password", UserPassword.ToString(), LordeFen.Web.Startup.AppCookieOptions);
+                        Response.Cookies.Delete("Password", LordeFen.Web.Startup.AppCookieOptions);
                         Response.Cookies.Append("StoreLocationId", StoreLocationId.ToString(), LordeFen.Web.Startup.AppCookieOptions);
                     }
                 }
@@ -705,7 +705,7 @@ namespace lordefen.web.Pages
                     if (chkRememberMe)
                     {
                         Response.Cookies.Append("UserName", UserName.ToString(), LordeFen.Web.Startup.AppCookieOptions);
-                        Response.Cookies.Append("Password", UserPassword.ToString(), LordeFen.Web.Startup.AppCookieOptions);
+                        Response.Cookies.Delete("Password", LordeFen.Web.Startup.AppCookieOptions);
                     }
                 }
             }
@@ -1246,7 +1246,7 @@ namespace lordefen.web.Pages
                  + "/Pages/Common/Default";
                 Response.Redirect(url2, false);
 
-                GenerateApiTokenForOcrReaderScreen();
+                GenerateApiTokenForOcrReaderScreen().GetAwaiter().GetResult();
 
 
                 var consent = new UserPrivacyConsent
@@ -1810,7 +1810,8 @@ namespace lordefen.web.Pages
 
         private void GenerateMenuLog(string logMessage)
         {
-            string Location = Path.Combine(_environment.WebRootPath, "Content", "MenuLog.txt");
+            string Location = Path.Combine(_environment.ContentRootPath, "Content", "MenuLog.txt");
+            Directory.CreateDirectory(Path.GetDirectoryName(Location));
             if (!System.IO.File.Exists(@Location))
             {
                 System.IO.File.Create(@Location).Dispose();
