@@ -271,9 +271,9 @@ namespace lordefen.web.Pages.Login
             dynamic _jsonObject = JObject.Parse(_object.ToString());
             try
             {
-                object objCode = await _jsonObject.QueryScalarSQL(
-                            "[sSecurity].[pValidateLoginCode]", CommandType.Text,
-                            _jsonObject.GetSqlParam("@rCode", SqlDbType.VarChar, 100, _jsonObject.TemporaryCode.ToString()));
+                object objCode = await clConnObj.ExecuteSQLScalarAsync(
+                            "[sSecurity].[pValidateLoginCode]", CommandType.StoredProcedure,
+                            new SqlParameter[] { clConnObj.GetSqlParam("@rCode", SqlDbType.VarChar, 100, _jsonObject.TemporaryCode.ToString()) });
                 return new JsonResult(objCode.ToString());
             }
             catch
@@ -303,9 +303,10 @@ namespace lordefen.web.Pages.Login
                     return new JsonResult(Massge);
                 }
 
-                _jsonObject.QueryScalarSQL("[sSecurity].[pChangePassword]", CommandType.Text,
-                        _jsonObject.GetSqlParam("@rCode", SqlDbType.VarChar, 100, _jsonObject.TemporaryCode.ToString()),
-                        _jsonObject.GetSqlParam("@rPassword", SqlDbType.VarChar, 255, Common.EncryptToHashString(_jsonObject.Password.ToString(), Configuration)));
+                await clConnObj.ExecuteSQLScalarAsync("[sSecurity].[pChangePassword]", CommandType.StoredProcedure,
+                        new SqlParameter[] {
+                        clConnObj.GetSqlParam("@rCode", SqlDbType.VarChar, 100, _jsonObject.TemporaryCode.ToString()),
+                        clConnObj.GetSqlParam("@rPassword", SqlDbType.VarChar, 255, Common.EncryptToHashString(_jsonObject.Password.ToString(), Configuration)) });
                 return new JsonResult(Massge);
             }
 
