@@ -15,8 +15,8 @@ namespace LordeFen.Web.Pages.Pages.Administration.ExaminationMaintenance
     public partial class IndexModel : MasterPageModel
     {
         /// <summary>
-        /// Always answers 1, whether or not the update or audit write succeeded; failures show up
-        /// only in the log.
+        /// Answers 1 when the update and audit write succeed; failures are logged and then
+        /// propagate to the caller.
         /// </summary>
         public async Task<JsonResult> OnPostUpdateGeneralTemplates([FromBody] object str)
         {
@@ -59,6 +59,7 @@ namespace LordeFen.Web.Pages.Pages.Administration.ExaminationMaintenance
             catch (Exception ex)
             {
                 Log.Error(ex, ex.Message);
+                throw;
             }
             var _Message = 1;
             return new JsonResult(_Message);
