@@ -71,10 +71,9 @@ namespace LordeFen.Web.Pages.Pages.Administration.JSONImported
                                     if (item["CorporateMobileNumber"] != null)
                                     {
                                         string mobileNumber = item["CorporateMobileNumber"].ToString();
-                                        // Only values that parse as a 64-bit integer are masked;
-                                        // ones with inner spaces, dashes or brackets, or too many
-                                        // digits to fit, stay as they are.
-                                        if (long.TryParse(mobileNumber, out long _))
+                                        // Any non-empty value is masked, whatever its format; the
+                                        // mask keeps the original length.
+                                        if (!string.IsNullOrEmpty(mobileNumber))
                                         {
                                             string maskedMobile = new string('*', mobileNumber.Length);
                                             item["CorporateMobileNumber"] = maskedMobile;
@@ -255,7 +254,7 @@ namespace LordeFen.Web.Pages.Pages.Administration.JSONImported
                             if (item["CorporateMobileNumber"] != null)
                             {
                                 string mobileNumber = item["CorporateMobileNumber"].ToString();
-                                if (long.TryParse(mobileNumber, out long _))
+                                if (!string.IsNullOrEmpty(mobileNumber))
                                 {
                                     string maskedMobile = new string('*', mobileNumber.Length);
                                     item["CorporateMobileNumber"] = maskedMobile;
