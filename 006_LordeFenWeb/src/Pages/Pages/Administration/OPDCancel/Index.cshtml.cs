@@ -63,8 +63,8 @@ namespace LordeFen.Web.Pages.Pages.Administration.OPDCancel
         }
 
         /// <summary>
-        /// Errors are logged and swallowed here, so the caller always sees normal completion,
-        /// including when the cancel fails.
+        /// Errors are logged here and passed on to the caller, so a failed cancel does not
+        /// complete normally.
         /// </summary>
         public async Task CancelOPD(long examinationId, string Reason)
         {
@@ -84,6 +84,7 @@ namespace LordeFen.Web.Pages.Pages.Administration.OPDCancel
             catch (Exception ex)
             {
                 Serilog.Log.Error(ex, ex.Message);
+                throw;
             }
         }
 
@@ -188,15 +189,14 @@ namespace LordeFen.Web.Pages.Pages.Administration.OPDCancel
                 string Reason = Convert.ToString(data.Reason);               
                 await CommonOPDCancel.CancelOPD(Convert.ToInt64(data.ExaminationId), Reason);
 
-                // Returned whenever CancelOPD completes, which it always does because it handles
-                // its own exceptions.
+                // Returned only when CancelOPD completes without throwing.
                 return new JsonResult("Success");
             }
             catch (Exception ex)
             {
                 Serilog.Log.Error(ex, ex.Message);
             }
-            // Reached only when reading the body or converting its fields throws.
+            // Reached when reading the body, converting its fields or the cancel itself throws.
             return new JsonResult("Error");
         }
 
