@@ -158,7 +158,10 @@ namespace LordeFen.Web.Pages.Pages.BI.Audit
         {
             try
             {
-                await SaveAuditDetail();
+                if (AllowCreate)
+                    await SaveAuditDetail();
+                else
+                    TempData["ErrorMessage"] = "You do not have permission to save";
                 await FillDropDowns();
                 var result = await _Common.FillSublocations();
                 SubLocationList = result.Select(m => new GetSelectList { SubLocationName = m.Title, SubLocationId = m.StoreLocationId, IsObsolete = m.IsObsolete }).ToList();
