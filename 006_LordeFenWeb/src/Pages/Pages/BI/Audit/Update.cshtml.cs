@@ -21,6 +21,7 @@ using System.Security;
 using LordeFen.Web.Pages.Pages.Common;
 using System.Threading.Tasks;
 using Microsoft.Extensions.Options;
+using System.Globalization;
 
 
 namespace LordeFen.Web.Pages.Pages.BI.Audit
@@ -118,6 +119,11 @@ namespace LordeFen.Web.Pages.Pages.BI.Audit
             try
             {
                 long ReturnCode = 0;
+                if (!AllowEdit)
+                {
+                    TempData["ErrorMessage"] = "Permission denied";
+                    return RedirectToPage("./Update", "",new {AuditId,Number,hdnNavId});
+                }
             
                 ReturnCode = await SaveAuditDetail();
      
@@ -188,8 +194,8 @@ namespace LordeFen.Web.Pages.Pages.BI.Audit
             Data.FunctionalityId = FunctionalityId;
             Data.AuditTypeId = AuditTypeId;
             Data.AuditStatusId = AuditStatusId;
-            Data.StartDate = Convert.ToDateTime(StartDate);
-            Data.EndDate = Convert.ToDateTime(EndDate);
+            Data.StartDate = DateTime.TryParseExact(StartDate, "dd/MM/yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out var parsedStart) ? parsedStart : Convert.ToDateTime(StartDate);
+            Data.EndDate = DateTime.TryParseExact(EndDate, "dd/MM/yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out var parsedEnd) ? parsedEnd : Convert.ToDateTime(EndDate);
             if(Data.StartDate>Data.EndDate){
                 TempData["ErrorMessage"] = "EndDate should be greater than StartDate";
                 return 0;
@@ -242,6 +248,11 @@ namespace LordeFen.Web.Pages.Pages.BI.Audit
             try
             {
                 long ReturnCode = 0;
+                if (!AllowDelete)
+                {
+                    TempData["ErrorMessage"] = "Permission denied";
+                    return RedirectToPage("./Update", "",new{AuditId,Number = _Number,hdnNavId});
+                }
                 long id = Convert.ToInt64(Id);
                 DeleteHelper DeleteHelperObject = new DeleteHelper(strConnectionString);
                 if (!(await DeleteHelperObject.IsReffered(SecuritySession.UserProfile.OrgId,Id)))
@@ -276,7 +287,7 @@ namespace LordeFen.Web.Pages.Pages.BI.Audit
                 Log.Error(ex, ex.Message);
                 TempData["ErrorMessage"] = "Error on loading data";
             }
-            return RedirectToPage("./Update", "",new{AuditId,_Number,hdnNavId});
+            return RedirectToPage("./Update", "",new{AuditId,Number = _Number,hdnNavId});
         }
 
         public async Task<JsonResult> OnGetChangeCode(string Code)
