@@ -198,6 +198,11 @@ namespace LordeFen.Web.Pages.Pages.BI.Document
         public async Task<ActionResult> OnPostDelete(string Dnumber)
         {
             long savePageId = 0;
+            if (!AllowDelete)
+            {
+                TempData["ErrorMessage"] = "Permission denied";
+                return RedirectToPage("./Index", "", new { auditId = AuditId, number = Number });
+            }
             try
             {
                 long _Id = DocumentId;
@@ -248,13 +253,22 @@ namespace LordeFen.Web.Pages.Pages.BI.Document
             if (ret > 0)
             {
                 string docpath = "";
+                bool uploaded = true;
                 if (HttpContext.Session.GetString("FilePath") != null)
                 {
                     docpath = HttpContext.Session.GetString("FilePath");
                     Dictionary<string, string> ret1 = await UploadFile(docpath, AuditId);
                     HttpContext.Session.Remove("FilePath");
+                    uploaded = ret1["Id"] == "1";
+                    if (!uploaded)
+                    {
+                        TempData["ErrorMessage"] = ret1["Tempvalue"];
+                    }
                 }
-                TempData["Message"] = "Saved Successfully";
+                if (uploaded)
+                {
+                    TempData["Message"] = "Saved Successfully";
+                }
                 await AuditHelper.CreateAuditActivityLog(SessionHelper.SecuritySession.UserProfile.OrgId, SessionHelper.SecuritySession.UserProfile.UserId, SessionHelper.SecuritySession.UserProfile.SessionId, (int)TaskId.BI.Document, "Save", 0, DocumentId.ToString(), 3, 2023);
 
             }
@@ -459,6 +473,10 @@ namespace LordeFen.Web.Pages.Pages.BI.Document
 
         public async Task<JsonResult> OnGetDeleteDocument(Int32 docId)
         {
+            if (!AllowDelete)
+            {
+                return new JsonResult(0);
+            }
             try
             {
                 string strPath = "";
