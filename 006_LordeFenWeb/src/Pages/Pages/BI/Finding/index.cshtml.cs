@@ -16,6 +16,7 @@ using Serilog;
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Globalization;
 using System.Linq;
 using System.Threading.Tasks;
 
@@ -244,7 +245,7 @@ namespace LordeFen.Web.Pages.Pages.BI.Finding
             searchData.Number = FNumber;
             searchData.DocumentSourceTypeId = (long)Core.Framework.BaseFrameworkBE.MasteTypeId.AuditTypeId;
             searchData.DocumentSourceId = AuditId;
-            searchData.FindingDate = Convert.ToDateTime(FindingDate);
+            searchData.FindingDate = DateTime.TryParseExact(FindingDate, "dd/MM/yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out var findingDate) ? findingDate : Convert.ToDateTime(FindingDate);
             searchData.FindingDetail = Remark;
             searchData.FindingTypeId = FindingTypeId;
             searchData.SeverityId = SeverityId;
