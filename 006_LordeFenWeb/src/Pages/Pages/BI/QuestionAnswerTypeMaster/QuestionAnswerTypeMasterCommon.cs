@@ -20,7 +20,7 @@ namespace LordeFen.Web.Pages.Pages.BI.QuestionAnswerTypeMaster
 {
     public class QuestionAnswerTypeMasterCommon
     {
-        private const string SelectListSql = @"select Id as Value, Title as Text from sBi.tQuestionMasterType WHERE Id=@rId";
+        private const string SelectListSql = @"select Id as Value, Title as Text from sBi.tQuestionMasterType WHERE IsObsolete=@rIsObsolete";
 
         private readonly IOptions<ConnectionStrings> strConnectionString;
         public QuestionAnswerTypeMasterCommon(IOptions<ConnectionStrings> _strConnectionString)
