@@ -117,6 +117,7 @@ namespace LordeFen.Web.Pages.Pages.BI.QuestionMainGroupMaster
             {
                 TempData["ErrorMessage"] = "Please fill all required field";
                 _Questionnaire = await _common.BindDropdownListQuestionMainGroup();
+                return Page();
             }
             try
             {
