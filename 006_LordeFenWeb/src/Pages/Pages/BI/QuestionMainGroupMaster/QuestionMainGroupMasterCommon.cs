@@ -44,8 +44,8 @@ namespace LordeFen.Web.Pages.Pages.BI.QuestionMainGroupMaster
         public async Task<List<SelectListItem>> BindDropdownListQuestionMainGroup()
         {
             bool IsObsolete = false;
-            string qryStr = @"select Id
-,Title,IsObsolete from sBi.tQuestionMainGroupMaster
+            string qryStr = @"select CAST(Id AS varchar(20)) as Value
+,Title as Text,IsObsolete from sBi.tQuestionMainGroupMaster
 where IsObsolete=@rIsObsolete AND OrgId=@rOrgId
 Order by Title";
             var _Questionnaire = await clConnObj.ExecuteSQLAsync<SelectListItem>(qryStr, CommandType.Text,
