@@ -156,6 +156,7 @@ namespace LordeFen.Web.Pages.Pages.BI.QuestionMainGroupMaster
             {
                 CommonUtilityDB auCUDB = new CommonUtilityDB(strConnectionString);
                 int returnId = 0;
+                if (AllowDelete)
                 {
                     returnId = await auCUDB.DeleteRecord(SecuritySession.UserProfile.OrgId, Id, "sBi.tQuestionMainGroupMaster");
                     if (returnId != -101) //// You Don't Delete It.This Code Used By The Other Transaction
