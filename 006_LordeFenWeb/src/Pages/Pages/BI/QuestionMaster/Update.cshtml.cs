@@ -151,6 +151,7 @@ namespace LordeFen.Web.Pages.Pages.BI.QuestionMaster
 
         public async Task<IActionResult> OnPostDelete(string Id, int hdnNavId)
         {
+            if (!AllowDelete) return Forbid();
             try
             {
                 Id = Core.Common.Common.Decode(Id);
@@ -199,6 +200,7 @@ namespace LordeFen.Web.Pages.Pages.BI.QuestionMaster
 
         public async Task<IActionResult> OnPost()
         {
+            if (!AllowEdit) return Forbid();
             try
             {
                 Core.Framework.BIBE.QuestionMaster _QuestionMaster = new Core.Framework.BIBE.QuestionMaster();
