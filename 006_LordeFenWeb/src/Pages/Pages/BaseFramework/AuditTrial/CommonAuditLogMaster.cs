@@ -177,7 +177,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.AuditTrial
                 var dtDocs = await clConnObj.ExecuteSQLScalarAsync("sAudit.pArchiveAuditLogHistoryDocumentListGet", CommandType.StoredProcedure,
                             clConnObj.GetSqlParam("@rDeletePermission", SqlDbType.Bit, deletePermission.ToString()),
                             clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, OrgId.ToString()),
-                            clConnObj.GetSqlParam("@rConfVal", SqlDbType.Bit, strconf.ToString())
+                            clConnObj.GetSqlParam("@rConfVal", SqlDbType.Int, strconf.ToString())
                             );
                 return dtDocs;
             }
