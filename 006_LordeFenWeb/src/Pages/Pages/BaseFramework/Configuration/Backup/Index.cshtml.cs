@@ -161,6 +161,11 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Configuration.Backup
         }
         public async Task<IActionResult> OnPostUpdateBackupDetails()
         {
+            if (!AllowEdit)
+            {
+                TempData["ErrorMessage"] = "Permission denied";
+                return Page();
+            }
             if (ModelState.IsValid)
             {
                 try
@@ -191,6 +196,11 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Configuration.Backup
         }
         public async Task<IActionResult> OnPostDatabaseBackup()
         {
+            if (!AllowEdit)
+            {
+                TempData["ErrorMessage"] = "Permission denied";
+                return Page();
+            }
             try
             {
                 BackupResult Result = await CommonBackup.GetDatabaseBackup();
