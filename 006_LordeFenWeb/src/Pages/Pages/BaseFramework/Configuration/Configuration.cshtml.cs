@@ -110,7 +110,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Configuration
                 }
                 int srcType;  
                 long srcTypeid;
-                if (levelId ==(int)ConfigurationLevelMaster.User)
+                if (levelId ==(int)ConfigurationLevelMaster.User && _UserEditPermission)
                 {
                     srcType = (int)PossibleTask.User;
                     srcTypeid = SecuritySession.UserProfile.UserId;
@@ -126,7 +126,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Configuration
                     AuditHelper.CreateAuditActivityLogsync(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (long)BaseframeworkScreenId.Configuration.Configuration, "Save", 0, "User Configuration", (long)CommonBE.AuditType.Compliance);
 
                 }
-                else if (levelId == (int)ConfigurationLevelMaster.SubLocation)
+                else if (levelId == (int)ConfigurationLevelMaster.SubLocation && _SubLocationEditPermission)
                 {
                     srcType = (int)PossibleTask.Sublocation;
 
@@ -143,7 +143,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Configuration
                     AuditHelper.CreateAuditActivityLogsync(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (long)BaseframeworkScreenId.Configuration.Configuration, "Save", 0, "SubLocation Configuration", (long)CommonBE.AuditType.Compliance);
 
                 }
-                else if (levelId == (int)ConfigurationLevelMaster.Organization)
+                else if (levelId == (int)ConfigurationLevelMaster.Organization && _OrganizationEditPermission)
                 {
                     srcType = (int)PossibleTask.Organization;
                     srcTypeid = SecuritySession.UserProfile.OrgId;
@@ -248,21 +248,21 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Configuration
                 {
                     int srcType;
                     long srcTypeid;
-                    if (LevelId == 1)
+                    if (LevelId == 1 && _OrganizationEditPermission)
                     {
                         srcType = (int)PossibleTask.Organization;
                         srcTypeid = SecuritySession.UserProfile.OrgId;
                         UpdateConfiguration(ItemVal, LevelId, configId, srcType, srcTypeid, false);
                         AuditHelper.CreateAuditActivityLogsync(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (long)BaseframeworkScreenId.Configuration.Configuration, "Update", 0, "Val-" + ItemVal + ",LevelId-" + LevelId + ",configId-" + configId + "", (long)CommonBE.AuditType.Compliance);
                     }
-                    else if (LevelId == 2)
+                    else if (LevelId == 2 && _LocationEditPermission)
                     {
                         srcType = (int)PossibleTask.Location;
                         srcTypeid = SecuritySession.UserProfile.LocationId;
                         UpdateConfiguration(ItemVal, LevelId, configId, srcType, srcTypeid, false);
                         AuditHelper.CreateAuditActivityLogsync(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (long)BaseframeworkScreenId.Configuration.Configuration, "Update", 0, "Val-" + ItemVal + ",LevelId-" + LevelId + ",configId-" + configId + "", (long)CommonBE.AuditType.Compliance);
                     }
-                    else if (LevelId == 3)
+                    else if (LevelId == 3 && _SubLocationEditPermission)
                     {
 
                         srcType = (int)PossibleTask.Sublocation;
@@ -271,7 +271,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Configuration
                         AuditHelper.CreateAuditActivityLogsync(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (long)BaseframeworkScreenId.Configuration.Configuration, "Update", 0, "Val-" + ItemVal + ",LevelId-" + LevelId + ",configId-" + configId + "", (long)CommonBE.AuditType.Compliance);
 
                     }
-                    else if (LevelId == 4)
+                    else if (LevelId == 4 && _UserEditPermission)
                     {
                         srcType = (int)PossibleTask.User;
                         srcTypeid = SecuritySession.UserProfile.UserId;
