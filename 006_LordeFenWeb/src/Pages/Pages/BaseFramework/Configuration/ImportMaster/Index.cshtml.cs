@@ -706,7 +706,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Configuration.ImportMaster
                             {
                                 string Strsqlquery = Sql.Common.iCountryMaster.SelectQuery;
                                 var dataSetRequiredFields = await clConnObj.getDataSetAsync(Strsqlquery, CommandType.Text);
-                                ValidateEmp = ValidateImportFields(dataSetRequiredFields, Ds);
+                                ValidateEmp = ValidateEmp + ValidateImportFields(dataSetRequiredFields, Ds);
                                 if (ValidateEmp == "")
                                 {
                                     List<GetMasterList> FChangeReasonlistsObj = new List<GetMasterList>();
@@ -732,7 +732,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Configuration.ImportMaster
                             {
                                 string Strsqlquery = Sql.Common.iStockSubGroupMaster.SelectQuery;
                                 var dataSetRequiredFields = await clConnObj.getDataSetAsync(Strsqlquery, CommandType.Text);
-                                ValidateEmp = ValidateImportFields(dataSetRequiredFields, Ds);
+                                ValidateEmp = ValidateEmp + ValidateImportFields(dataSetRequiredFields, Ds);
                                 if (ValidateEmp == "")
                                 {
                                     List<GetMasterList> FChangeReasonlistsObj = new List<GetMasterList>();
@@ -760,7 +760,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Configuration.ImportMaster
                             {
                                 string Strsqlquery = Sql.Common.iCityMaster.SelectQuery;
                                 var dataSetRequiredFields = await clConnObj.getDataSetAsync(Strsqlquery, CommandType.Text);
-                                ValidateEmp = ValidateImportFields(dataSetRequiredFields, Ds);
+                                ValidateEmp = ValidateEmp + ValidateImportFields(dataSetRequiredFields, Ds);
                                 if (ValidateEmp == "")
                                 {
                                     List<GetMasterList> FChangeReasonlistsObj = new List<GetMasterList>();
@@ -782,7 +782,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Configuration.ImportMaster
                             {
                                 string Strsqlquery = Sql.Common.iQualification.SelectQuery;
                                 var dataSetRequiredFields = await clConnObj.getDataSetAsync(Strsqlquery, CommandType.Text);
-                                ValidateEmp = ValidateImportFields(dataSetRequiredFields, Ds);
+                                ValidateEmp = ValidateEmp + ValidateImportFields(dataSetRequiredFields, Ds);
                                 if (ValidateEmp == "")
                                 {
                                     List<GetMasterList> FChangeReasonlistsObj = new List<GetMasterList>();
@@ -809,7 +809,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Configuration.ImportMaster
                             {
                                 string Strsqlquery = Sql.Common.iGradeMaster.SelectQuery;
                                 var dataSetRequiredFields = await clConnObj.getDataSetAsync(Strsqlquery, CommandType.Text);
-                                ValidateEmp = ValidateImportFields(dataSetRequiredFields, Ds);
+                                ValidateEmp = ValidateEmp + ValidateImportFields(dataSetRequiredFields, Ds);
                                 if (ValidateEmp == "")
                                 {
                                     List<GetMasterList> FChangeReasonlistsObj = new List<GetMasterList>();
@@ -834,7 +834,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Configuration.ImportMaster
                             {
                                 string Strsqlquery = Sql.Common.iGenericDataMaster.SelectQuery;
                                 var dataSetRequiredFields = await clConnObj.getDataSetAsync(Strsqlquery, CommandType.Text);
-                                ValidateEmp = ValidateImportFields(dataSetRequiredFields, Ds);
+                                ValidateEmp = ValidateEmp + ValidateImportFields(dataSetRequiredFields, Ds);
                                 if (ValidateEmp == "")
                                 {
                                     List<GetMasterList> FChangeReasonlistsObj = new List<GetMasterList>();
