@@ -81,8 +81,8 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Configuration.SelectCustomRepor
 
         /// <summary>
         /// Each item is saved by its own call, so items before a failing one stay saved and the
-        /// rest are skipped. The failure is logged here and not rethrown, so the caller still goes
-        /// on to audit and reply. Each item must expose ReportId and IsObsolete.
+        /// rest are skipped. The failure is logged here and rethrown, so the caller skips the audit
+        /// and replies with an error. Each item must expose ReportId and IsObsolete.
         /// </summary>
         public void SaveCustomReportList(int moduleId, dynamic dynamic)
         {
@@ -100,6 +100,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Configuration.SelectCustomRepor
             catch (Exception ex)
             {
                 Log.Error(ex, ex.Message);
+                throw;
             }
         }
 
@@ -231,7 +232,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Configuration.SelectCustomRepor
             {
                 var jsonParts = JsonConvert.DeserializeObject<dynamic>(formData.ToString());
                 // The body is expected to be a JSON array of reports, each with ReportId and
-                // IsObsolete. Errors raised inside the save are caught there, not in this block.
+                // IsObsolete. Errors raised inside the save are logged there and then caught in this block.
                 CommonCustomReport.SaveCustomReportList(ModuleId, jsonParts);
                 // Written after the saves, as one "Save" entry for the whole batch rather than one
                 // per report.
