@@ -88,6 +88,10 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Configuration.SelectReportForma
         public async Task<IActionResult> OnPostSaveReportFormat([FromBody] object formData)
         {
             string Message = string.Empty;
+            if (!AllowCreate)
+            {
+                return new JsonResult("Error");
+            }
             try
             {
                 dynamic Data = JsonConvert.DeserializeObject(formData.ToString());
