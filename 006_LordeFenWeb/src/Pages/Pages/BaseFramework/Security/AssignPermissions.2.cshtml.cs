@@ -502,10 +502,9 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
             try
             {
                 LoginRole = SecuritySession.UserProfile.RoleId;
-                // Unlike the other handlers, this guard compares against literal role ids rather
-                // than ids built by IdHelper from the session OrgId, so it gives the same answer
-                // for every org.
-                IsFormDisabled = (LoginRole == 1999800038 || LoginRole == 200400038) && (RoleId == 999900002 || RoleId == 100200002);
+                // Like the other handlers, this guard compares against ids built by IdHelper from
+                // the session OrgId.
+                IsFormDisabled = LoginRole == IdHelper.GetIntIdForOrg(SecuritySession.UserProfile.OrgId, 38) && (RoleId == IdHelper.GetIntIdForOrg(SecuritySession.UserProfile.OrgId, 2));
                 if (IsFormDisabled)
                 {
                     TempData["ErrorMessage"] = "This Role Does not have the permission to perform this action.";
