@@ -232,10 +232,17 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
         {
             try
             {
+                LoginRole = SecuritySession.UserProfile.RoleId;
 
                 for (int i = 0; i < AssignTaskList.Count; i++)
                 {
                     var RoleId = AssignTaskList[i].Id;
+                    IsFormDisabled = LoginRole == IdHelper.GetIntIdForOrg(SecuritySession.UserProfile.OrgId, 38) && RoleId == IdHelper.GetIntIdForOrg(SecuritySession.UserProfile.OrgId, 2);
+                    if (IsFormDisabled)
+                    {
+                        TempData["ErrorMessage"] = "This Role Does not have the permission to perform this action.";
+                        continue;
+                    }
                     StringBuilder stringBuilder = new StringBuilder();
                     int permission = 0;
 
