@@ -142,7 +142,13 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
             {
                 IAppCache cache = new CachingService();
 
+                LocationList = await commonFunction.GetUserLocation();
                 SubLocationList = await commonFunction.GetUserStoreLocation(LocationId, 1);
+                if (!LocationList.Any(m => m.Value == LocationId.ToString()) || !SubLocationList.Any(m => m.Value == SubLocationId.ToString()))
+                {
+                    TempData["Message"] = "Invalid Location";
+                    return RedirectToPage("./ChangeLocation", "");
+                }
 
                 SetUserSession((int)SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId);
                 SetConfigurationSession();
