@@ -155,6 +155,10 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.ChangeVisitPurpose
 
         public async Task<IActionResult> OnPostSaveDatas([FromBody] object formData)
         {
+            if (!AllowEdit)
+            {
+                return Forbid();
+            }
             string Result = string.Empty;
             try
             {
