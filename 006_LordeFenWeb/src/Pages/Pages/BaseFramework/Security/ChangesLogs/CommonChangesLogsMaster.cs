@@ -112,6 +112,8 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.ChangesLogs
             catch (Exception ex)
             {
                 Serilog.Log.Error(ex, ex.Message);
+                if (resultNumber == 0)
+                    return new Dictionary<string, string> { { "Id", "2" }, { "TempData", "Save Failed" } };
             }
             return GetResultMessage(changeLog.MainId, resultNumber);
         }
