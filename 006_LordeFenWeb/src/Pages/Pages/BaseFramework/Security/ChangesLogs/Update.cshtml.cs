@@ -73,6 +73,11 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.ChangesLogs
 
         public async Task<IActionResult> OnPost()
         {
+            if (!AllowEdit)
+            {
+                TempData["ErrorMessage"] = "Error in Updating Data";
+                return Page();
+            }
             if (ModelState.IsValid)
             {
                 try
@@ -111,6 +116,11 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.ChangesLogs
         }
         public IActionResult OnPostDelete()
         {
+            if (!AllowDelete)
+            {
+                TempData["ErrorMessage"] = "Error on deleting data";
+                return RedirectToPage("./Create");
+            }
             try
             {
                 int rescount = CommonChangesLogs.DeleteLogDetails(MainId);
