@@ -223,7 +223,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
                     var rootPath = Environment.WebRootPath;
                     var folderPath = Path.Combine(rootPath, directoryName);
 
-                    if (!Directory.Exists(folderPath))
+                    if (!IsWithinRoot(rootPath, folderPath) || !Directory.Exists(folderPath))
                     {
                         return new JsonResult(new { success = false, message = "Directory does not exist." });
                     }
@@ -250,7 +250,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
                     var rootPath = DocumentPath;
                     var folderPath = Path.Combine(rootPath, directoryName);
 
-                    if (!Directory.Exists(folderPath))
+                    if (!IsWithinRoot(rootPath, folderPath) || !Directory.Exists(folderPath))
                     {
                         return new JsonResult(new { success = false, message = "Directory does not exist." });
                     }
@@ -329,6 +329,13 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
             return PhysicalFile(path, contentType, fileName);
         }
 
+        private static bool IsWithinRoot(string rootPath, string path)
+        {
+            var root = Path.GetFullPath(rootPath).TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar) + Path.DirectorySeparatorChar;
+            var full = Path.GetFullPath(path).TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar) + Path.DirectorySeparatorChar;
+            return full.StartsWith(root, StringComparison.OrdinalIgnoreCase);
+        }
+
         private string GetBlobSasUrl(CloudBlockBlob blob)
         {
             var sasPolicy = new SharedAccessBlobPolicy
@@ -379,6 +386,11 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
                         }
                     }
 
+                    if (!IsWithinRoot(Environment.WebRootPath, combinedPath))
+                    {
+                        return new JsonResult(new { success = false, message = "Final directory path does not exist." });
+                    }
+
                     var directories = new DirectoryInfo(combinedPath).GetDirectories().ToList();
                     var files = Directory.Exists(combinedPath) ? Directory.GetFiles(combinedPath).Select(Path.GetFileName).ToList() : new List<string>();
                     bool hasFiles = files.Any();
@@ -425,6 +437,11 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
                         {
                             return new JsonResult(new { success = false, message = "An error occurred while checking the directory structure." });
                         }
+                    }
+
+                    if (!IsWithinRoot(DocumentPath, combinedPath))
+                    {
+                        return new JsonResult(new { success = false, message = "Final directory path does not exist." });
                     }
 
                     var directories = new DirectoryInfo(combinedPath).GetDirectories().ToList();
