@@ -328,8 +328,9 @@ public class CreateModel : MasterPageModel
         }
 
         if (NewPassword != null && NewPassword != string.Empty &&
-            bool.Parse(ConfigurationHelper.GetUserConfigurationValue("Security.IsEnableStrongPassword")))
-            return await ValidatePassword(NewPassword);
+            bool.Parse(ConfigurationHelper.GetUserConfigurationValue("Security.IsEnableStrongPassword")) &&
+            !await ValidatePassword(NewPassword))
+            return false;
 
         if (ConfirmPassword == null)
         {
@@ -338,8 +339,9 @@ public class CreateModel : MasterPageModel
         }
 
         if (ConfirmPassword != null && ConfirmPassword != string.Empty &&
-            bool.Parse(ConfigurationHelper.GetUserConfigurationValue("Security.IsEnableStrongPassword")))
-            return await ValidatePassword(NewPassword);
+            bool.Parse(ConfigurationHelper.GetUserConfigurationValue("Security.IsEnableStrongPassword")) &&
+            !await ValidatePassword(NewPassword))
+            return false;
 
         if (SourceTypeCheckBoxList.ToUpper() == "OTHER" && EmailId != null)
         {
