@@ -184,6 +184,11 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.CreateUser
             try
             {
                 Id = Core.Common.Common.CheckNullInt64(Core.Common.Common.Decode(id));
+                if (!AllowDelete)
+                {
+                    TempData["ErrorMessage"] = "You do not have permission to delete";
+                    return RedirectToPage("./Update", "", new { id = Core.Common.Common.Encode(Id.ToString()) });
+                }
                 IAppCache cache = new CachingService();
                 CommonUtilityDB CommonUtilityDBServ = new CommonUtilityDB(strConnectionString);
                 int Result = 0;
@@ -290,7 +295,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.CreateUser
                     UserData.LoginTitle = UserName ?? "";
                     UserData.DisplayTitle = DisplayName ?? "";
                     UserData.OrgId = SecuritySession.UserProfile.OrgId;
-                    if (NewPassword != null)
+                    if (ResetPassword == true && NewPassword != null)
                     {
                         UserData.NewPassword = Core.Common.Common.EncryptToHashString(NewPassword, Configuration);
                     }
