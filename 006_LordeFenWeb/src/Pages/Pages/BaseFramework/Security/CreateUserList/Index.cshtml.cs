@@ -193,6 +193,8 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.CreateUserList
         public async Task<ActionResult> OnGetScreenDelete(long userId, int screenId)
         {
             long dataCount = 0;
+            if (!AllowDelete)
+                return new JsonResult(dataCount);
             try
             {
                 var users = new List<User>();
@@ -214,6 +216,8 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.CreateUserList
 
         public async Task<ActionResult> OnPostUpdateRecord([FromBody] dynamic formData)
         {
+            if (!AllowEdit)
+                return new JsonResult(0);
             try
             {
 
