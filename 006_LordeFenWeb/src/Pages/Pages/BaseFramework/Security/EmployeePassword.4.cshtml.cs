@@ -17,7 +17,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
 {
     public partial class EmployeePasswordModel : MasterPageModel
     {
-        public async Task<IActionResult> OnGetResetUserPasswordAsync()
+        public async Task<IActionResult> OnPostResetUserPasswordAsync()
         {
             StatusInfo statusInfo = new StatusInfo();
             try
