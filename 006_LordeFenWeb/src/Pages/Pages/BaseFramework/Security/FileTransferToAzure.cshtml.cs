@@ -58,6 +58,15 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
         public Microsoft.Extensions.Configuration.IConfiguration Configuration { get; }
         private clConn clConnObj { get { return new clConn(strConnectionString); } }
 
+        private bool IsUnderContent(string path)
+        {
+            if (string.IsNullOrEmpty(path)) return false;
+            string root = Path.GetFullPath(Path.Combine(Environment.WebRootPath, "Content")).TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar);
+            string full = Path.GetFullPath(path).TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar);
+            return full.Equals(root, StringComparison.OrdinalIgnoreCase)
+                || full.StartsWith(root + Path.DirectorySeparatorChar, StringComparison.OrdinalIgnoreCase);
+        }
+
         public void OnGet(string inputPath = null)
         {
             try
@@ -130,6 +139,11 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
                     }
                 }
 
+                if (!IsUnderContent(path))
+                {
+                    return new JsonResult(new { success = false, files = new List<object>() });
+                }
+
                 // Collect all files with their sizes
                 var files = new List<object>();
                 if (Directory.Exists(path))
@@ -200,6 +214,11 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
                     }
                 }
 
+                if (!IsUnderContent(path))
+                {
+                    return new JsonResult(new { success = false, message = "Final directory path does not exist." });
+                }
+
                 // Get subdirectories
                 var subDir = new DirectoryInfo(path).GetDirectories().ToList();
 
@@ -260,6 +279,11 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
                     string filePathWithFileName = file.pathwithfilename;
                     int fileSize = file.size;
 
+                    if (!IsUnderContent(filePath))
+                    {
+                        return new JsonResult(new { success = false, message = "Error uploading files to Azure." });
+                    }
+
                     // Upload the first file within the selected folder
                     string[] filesInFolder = Directory.GetFiles(filePath, "*.*", SearchOption.AllDirectories);
                     foreach (string fileInFolder in filesInFolder)
@@ -313,6 +337,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
                             {
                                 // Handle exceptions
                                 Console.WriteLine("Execution failed: " + ex.Message);
+                                throw;
                             }
 
                         }
@@ -418,6 +443,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
                             {
                                 // Handle exceptions
                                 Console.WriteLine("Execution failed: " + ex.Message);
+                                throw;
                             }
 
 
