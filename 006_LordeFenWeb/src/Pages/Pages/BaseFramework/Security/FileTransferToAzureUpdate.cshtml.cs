@@ -64,6 +64,17 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
         
         private clConn clConnObj { get { return new(strConnectionString); } }
 
+        // The document folders a transfer works in: the web root's Content folder, and the
+        // DocumentPath setting when one is set. A relative path is read from the content root.
+        private bool IsUnderDocuments(string path)
+        {
+            if (string.IsNullOrEmpty(path)) return false;
+            string full = Path.GetFullPath(path, this.Environment.ContentRootPath).TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar) + Path.DirectorySeparatorChar;
+            return new[] { Path.Combine(this.Environment.WebRootPath, "Content"), Configuration["appSettings:DocumentPath"] }
+                .Where(root => !string.IsNullOrEmpty(root))
+                .Any(root => full.StartsWith(Path.GetFullPath(root).TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar) + Path.DirectorySeparatorChar, StringComparison.OrdinalIgnoreCase));
+        }
+
         public async Task OnGet(string FullPath)
         {
             try
@@ -290,7 +301,12 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
                     {
                         return new JsonResult(new { success = false, message = "File '" + fileName + "' already exists at the destination." });
                     }
-                    using (FileStream fileStream = System.IO.File.OpenRead(filePathWithFileName))
+                    string fullFilePath = Path.GetFullPath(filePathWithFileName, this.Environment.ContentRootPath);
+                    if (!IsUnderDocuments(fullFilePath))
+                    {
+                        return new JsonResult(new { success = false, message = "File '" + fileName + "' is outside the document folder." });
+                    }
+                    using (FileStream fileStream = System.IO.File.OpenRead(fullFilePath))
                     {
                         await blobClient.UploadAsync(fileStream, overwrite: true);
                         documentName = blobClient.Uri.AbsoluteUri;
@@ -524,7 +540,8 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
                             }
                             catch (Exception ex)
                             {
-                                Console.WriteLine($"Execution failed: {ex.Message}");
+                                Log.Error(ex, "Error saving transfer record for " + fileName);
+                                return new JsonResult(new { success = false, message = "File '" + fileName + "' was uploaded but its record could not be saved." });
                             }
                         }
                         else if (split_font.Length >= 4 && split_font.Length == 5)
@@ -758,7 +775,8 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
                             }
                             catch (Exception ex)
                             {
-                                Console.WriteLine($"Execution failed: {ex.Message}");
+                                Log.Error(ex, "Error saving transfer record for " + fileName);
+                                return new JsonResult(new { success = false, message = "File '" + fileName + "' was uploaded but its record could not be saved." });
                             }
                         }
                         else if (split_font.Length >= 4 && split_font.Length == 6)
@@ -832,7 +850,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
                                 if (documentType == "LetterIssue")
                                 {
                                     var result = long.Parse(await clConnObj.ExecuteSQLScalarAsync("prc_getemployeeidfromcode", CommandType.StoredProcedure,
-                                                        clConnObj.GetSqlParam("@code", SqlDbType.VarChar, 300, DocumentId),
+                                                        clConnObj.GetSqlParam("@code", SqlDbType.VarChar, 300, employeeCode),
                                                         clConnObj.GetSqlParam("@orgId", SqlDbType.Int, orgId)));
                                     long letterid = 0;
                                     if (DocumentId == "Medical Certificate")
@@ -1059,7 +1077,8 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
                             }
                             catch (Exception ex)
                             {
-                                Console.WriteLine($"Execution failed: {ex.Message}");
+                                Log.Error(ex, "Error saving transfer record for " + fileName);
+                                return new JsonResult(new { success = false, message = "File '" + fileName + "' was uploaded but its record could not be saved." });
                             }
                         }
                         else
@@ -1362,7 +1381,8 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
                             }
                             catch (Exception ex)
                             {
-                                Console.WriteLine($"Execution failed: {ex.Message}");
+                                Log.Error(ex, "Error saving transfer record for " + fileName);
+                                return new JsonResult(new { success = false, message = "File '" + fileName + "' was uploaded but its record could not be saved." });
                             }
                         }
                     }
@@ -1444,7 +1464,8 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
                         }
                         catch (Exception ex)
                         {
-                            Console.WriteLine($"Execution failed: {ex.Message}");
+                            Log.Error(ex, "Error saving copy record for " + fileName);
+                            return new JsonResult(new { success = false, message = "File '" + fileName + "' was copied but its record could not be saved." });
                         }
                     }
                     else if (split_font.Length >= 5 && split_font.Length == 6)
@@ -1476,7 +1497,8 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
                         }
                         catch (Exception ex)
                         {
-                            Console.WriteLine($"Execution failed: {ex.Message}");
+                            Log.Error(ex, "Error saving copy record for " + fileName);
+                            return new JsonResult(new { success = false, message = "File '" + fileName + "' was copied but its record could not be saved." });
                         }
                     }
                     else if (split_font.Length >= 5 && split_font.Length == 7)
@@ -1509,7 +1531,8 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
                         }
                         catch (Exception ex)
                         {
-                            Console.WriteLine($"Execution failed: {ex.Message}");
+                            Log.Error(ex, "Error saving copy record for " + fileName);
+                            return new JsonResult(new { success = false, message = "File '" + fileName + "' was copied but its record could not be saved." });
                         }
                     }
                     else
@@ -1541,7 +1564,8 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
                         }
                         catch (Exception ex)
                         {
-                            Console.WriteLine($"Execution failed: {ex.Message}");
+                            Log.Error(ex, "Error saving copy record for " + fileName);
+                            return new JsonResult(new { success = false, message = "File '" + fileName + "' was copied but its record could not be saved." });
                         }
                     }
 
