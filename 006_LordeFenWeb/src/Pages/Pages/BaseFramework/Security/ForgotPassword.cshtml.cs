@@ -243,6 +243,13 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
                 }
 
                 string captchaId = null;
+                string orgConnectionString = Configuration["ConnectionStrings:" + OrgId.ToString()];
+                if (!string.IsNullOrEmpty(orgConnectionString))
+                {
+                    ConnectionStrings RemoteDbConnStr = new ConnectionStrings();
+                    RemoteDbConnStr.DefaultConnection = orgConnectionString;
+                    strConnectionString = Microsoft.Extensions.Options.Options.Create(RemoteDbConnStr);
+                }
                 Helper ConfigurationHelper = new Helper(strConnectionString);
 
                 if (OrgId != 0)
