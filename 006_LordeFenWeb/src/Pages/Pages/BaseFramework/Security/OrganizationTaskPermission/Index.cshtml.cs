@@ -245,6 +245,11 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.OrganizationTaskPermis
         {
             try
             {
+                if (!AllowUpdate)
+                {
+                    TempData["ErrorMessage"] = "You do not have permission to update";
+                    return RedirectToPage("./Index", "", new { _Module = ModuleId, _ResourceType = ResourceTypeId, _ModuleTypeId = ModulePermissionTypeId });
+                }
                 if ((LordeFen.Core.Common.Common.CheckNullString(SecuritySession.UserProfile.OrgId) == "" && LordeFen.Core.Common.Common.CheckNullString(_httpContextAccessor.HttpContext.Session.GetString("DisplayTitle")) == ""))
                 {
                     TempData["ErrorMessage"] = "Please configure organization first";
