@@ -216,7 +216,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.PHIAssignPermission
                 else if (id == 3)
                 {
                     _Id = 3;
-                    return RedirectToPage("./Index", new { id = id });
+                    return RedirectToPage("./Index", new { _id = id });
                 }
             }
             catch (Exception ex)
@@ -258,7 +258,11 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.PHIAssignPermission
 
                 for (int i = 0; i < UserAssignPermissionList.Count; i++)
                 {
-                    if (commonPHIAssignPermission.CheckIfUserwiseAnyPermissionExists(this.UserId, SecuritySession.UserProfile.OrgId))
+                    if (SecuritySession.UserProfile.UserId == this.UserId)
+                    {
+                        TempData["ErrorMessage"] = "Cannot Choose Your Own User!";
+                    }
+                    else if (commonPHIAssignPermission.CheckIfUserwiseAnyPermissionExists(this.UserId, SecuritySession.UserProfile.OrgId))
                     {
                         long permissionUserId = this.UserId;
                         int permissionTaskId = UserAssignPermissionList[i].Id;
