@@ -186,6 +186,12 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.RestrictLipidAutocalcu
             {
                 await LoadDropDown();
                 await LoadRound(ExaminationTypeId, StoreLocationId, false);
+                if (!AllowCreate)
+                {
+                    TempData["ErrorMessage"] = "You do not have permission to save";
+                    _list = null;
+                    return Page();
+                }
                 string ParticipantsIds = SelectedEmployeeIds;
                 if (!string.IsNullOrWhiteSpace(ParticipantsIds) )
                 {
