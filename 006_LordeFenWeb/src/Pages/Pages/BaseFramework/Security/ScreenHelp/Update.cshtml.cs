@@ -97,6 +97,10 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.ScreenHelp
         }
         public async Task<ActionResult> OnPost()
         {
+            if (!AllowEdit)
+            {
+                return StatusCode(StatusCodes.Status403Forbidden);
+            }
             if (ModelState.IsValid)
             {
                 try
@@ -173,6 +177,10 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.ScreenHelp
 
         public async Task<ActionResult> OnPostDeleteScreen()
         {
+            if (!AllowDelete)
+            {
+                return StatusCode(StatusCodes.Status403Forbidden);
+            }
             try
             {
                 int result = CommonScreenHelp.DeleteScreen(UpdateScreenId);
