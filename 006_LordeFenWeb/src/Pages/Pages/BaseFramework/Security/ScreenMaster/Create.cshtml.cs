@@ -67,7 +67,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.ScreenMaster
         {
             try
             {
-                string strQuery = "SELECT T.Id, T.Title + ' ( ' + M.Title + ' )' as Title FROM sCommon.tTaskMaster T INNER JOIN sCommon.tModuleMaster M ON M.Id = T.ModuleId WITH (NOLOCK) WHERE M.Id = " + moduleId.ToString() + " ORDER BY M.Title, T.Title";
+                string strQuery = "SELECT T.Id, T.Title + ' ( ' + M.Title + ' )' as Title FROM sCommon.tTaskMaster T WITH (NOLOCK) INNER JOIN sCommon.tModuleMaster M WITH (NOLOCK) ON M.Id = T.ModuleId WHERE M.Id = " + moduleId.ToString() + " ORDER BY M.Title, T.Title";
                 var dts = await clConn.ExecuteSQLAsync<dynamic>(strQuery, CommandType.Text);
                 return dts.Select(r => new SelectListItem(Convert.ToString(r.Title), Convert.ToString(r.Id))).ToList();
             }
