@@ -400,6 +400,11 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
             {
                 dynamic dyn = JObject.Parse(str.ToString());
                 EmployeeCode = (dyn.EmployeeCode.Value);
+                DefaultOrgId = int.Parse(dyn.DefaultOrgId.Value);
+                OrgId = DefaultOrgId;
+                SendSingupOTPOn = int.Parse(dyn.SendSingupOTPOn.Value);
+                MobileNumber = dyn.MobileNumber?.Value;
+                EmailId = dyn.EmailId?.Value;
                 if (String.IsNullOrEmpty(EmployeeCode))
                 {
                     Message = "Please Enter Employee Code";
@@ -570,12 +575,12 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
                     if (dsEventTemplate != null && dsEventTemplate.Count > 0)
                     {
                         var vtemplate = (dsEventTemplate.Where(m => m.AlertModeId == 1).Select(m => m.Template)).FirstOrDefault();
-                        vtemplate = vtemplate.Replace("[OTP]", OTP);
+                        vtemplate = vtemplate?.Replace("[OTP]", OTP);
                         nDt.Rows.Add(sMobileNumber, sEmailId, vtemplate, "OTP");
                         var dsNew = new DataSet();
                         dsNew.Tables.Add(nDt);
                         vtemplate = (dsEventTemplate.Where(m => m.AlertModeId == 2).Select(m => m.Template)).FirstOrDefault();
-                        vtemplate = vtemplate.Replace("[OTP]", OTP);
+                        vtemplate = vtemplate?.Replace("[OTP]", OTP);
                         nDt1.Rows.Add(sMobileNumber, sEmailId, vtemplate, "OTP");
                         DataSet dsNew1 = new DataSet();
                         dsNew1.Tables.Add(nDt1);
