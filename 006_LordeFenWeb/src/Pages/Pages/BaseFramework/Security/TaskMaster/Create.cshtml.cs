@@ -183,6 +183,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.TaskMaster
 			catch (Exception ex)
 			{
 				Serilog.Log.Error(ex, ex.Message);
+				TempData["ErrorMessage"] = "Unable to save the task. Please try again.";
 			}
 
 			return RedirectToPage("./Create");
