@@ -118,6 +118,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.TaskMaster
 			catch (Exception ex)
 			{
 				Serilog.Log.Error(ex, ex.Message);
+				return new Dictionary<string, string> { { "Id", "2" }, { "Tempvalue", " Error in Saving Data " } };
 			}
 
 			// The first column of the first row holds the result: 1 created, 2 updated, -103
