@@ -156,7 +156,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.TaskMaster
 										// Takes back a value that overshot the total, so the next,
 										// smaller value can still be tried.
 										sumnumbers = sumnumbers - Convert.ToInt16(PermissionList[i].Value);
-										set = set.Replace(PermissionList[i].Value + ",", "");
+										set = ("," + set).Replace("," + PermissionList[i].Value + ",", ",").Substring(1);
 									}
 
 
@@ -165,7 +165,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.TaskMaster
 							}
 							else
 							{
-								set = set.Replace(PermissionList[i].Value + ",", "");
+								set = ("," + set).Replace("," + PermissionList[i].Value + ",", ",").Substring(1);
 							}
 						}
 						// Drops the trailing comma left by the loop before the string is turned
