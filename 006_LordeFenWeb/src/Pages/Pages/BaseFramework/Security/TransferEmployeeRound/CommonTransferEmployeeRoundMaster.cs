@@ -108,7 +108,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.TransferEmployeeRound
                  clConn.GetSqlParam("@rOrgId", SqlDbType.Int, SecuritySession.UserProfile.OrgId.ToString()),
                  clConn.GetSqlParam("@rStoreLocationId", SqlDbType.Int, searchEmployee.FromSubLocationId),
                  clConn.GetSqlParam("@rSetupId", SqlDbType.Int, searchEmployee.FromRoundId.ToString()),
-                 clConn.GetSqlParam("@rCode", SqlDbType.Int, searchEmployee.SearchCode)
+                 clConn.GetSqlParam("@rCode", SqlDbType.NVarChar, searchEmployee.SearchCode)
                 );
                 lstEmployees = lp.ToList();
             }
