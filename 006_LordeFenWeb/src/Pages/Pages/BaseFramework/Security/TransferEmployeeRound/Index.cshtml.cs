@@ -933,12 +933,16 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.TransferEmployeeRound
                                         {
                                             var GetFileURL = $@"{Request.Scheme}://{Request.Host.Value}/CommonDocumentView/DocumentShow?code={providerAppointmentIdString}&flag=25&name={Uri.EscapeDataString(FileName)}";
 
-                                            if (!System.IO.File.Exists(GetFileURL))
+                                            using var httpClient = new System.Net.Http.HttpClient();
+                                            using var httpRequest = new System.Net.Http.HttpRequestMessage(System.Net.Http.HttpMethod.Get, GetFileURL);
+                                            httpRequest.Headers.TryAddWithoutValidation("Cookie", Request.Headers["Cookie"].ToString());
+                                            using var httpResponse = await httpClient.SendAsync(httpRequest);
+                                            if (!httpResponse.IsSuccessStatusCode)
                                             {
-                                                throw new FileNotFoundException($"The file '{FileName}' does not exist in the local file system.");
+                                                throw new FileNotFoundException($"The file '{FileName}' could not be retrieved from the central server.");
                                             }
 
-                                            var contentBytes = await System.IO.File.ReadAllBytesAsync(GetFileURL);
+                                            var contentBytes = await httpResponse.Content.ReadAsByteArrayAsync();
                                             var memoryStream = new MemoryStream(contentBytes);
                                             var formFile = new FormFile(memoryStream, 0, memoryStream.Length, "file", FileName)
                                             {
@@ -990,6 +994,16 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.TransferEmployeeRound
             if (string.IsNullOrWhiteSpace(orgId) || string.IsNullOrWhiteSpace(providerAppointmentId) || string.IsNullOrWhiteSpace(fileName))
             {
                 return BadRequest("One or more required parameters are null or empty.");
+            }
+
+            if (orgId != SecuritySession.UserProfile.OrgId.ToString())
+            {
+                return StatusCode(StatusCodes.Status403Forbidden);
+            }
+
+            if (!long.TryParse(providerAppointmentId, out _) || fileName.IndexOfAny(new[] { '/', '\\' }) >= 0 || fileName == "." || fileName == "..")
+            {
+                return BadRequest("One or more parameters are invalid.");
             }
 
             try
