@@ -205,7 +205,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.TwoFactorAuthenticatio
                     xmlLicense = dictionary["BrandLicenseNo"];
                 }
 
-                string UserName = HttpContext.Session.GetString("SysUserName"); 
+                string UserName = HttpContext.Session.GetString("SysUserName") ?? ""; 
                 if (Request.Form["SendOTP"].Count > 0)
                 {
                     var _IsValid = IsValidate(false);
