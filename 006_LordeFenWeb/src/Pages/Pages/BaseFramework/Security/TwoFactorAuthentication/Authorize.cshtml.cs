@@ -428,7 +428,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.TwoFactorAuthenticatio
 
                     if (!isEnabled)
                     {
-                        return RedirectPermanent("/Pages/Baseframework/Security/TwoFactorAuthentication/Enable");
+                        return Redirect("/Pages/Baseframework/Security/TwoFactorAuthentication/Enable");
                     }
 
                     return Page();
