@@ -70,6 +70,11 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.TwoFactorAuthenticatio
             AuthenticationCommon auth = new AuthenticationCommon();
             TwoFactorAuthenticator authenticator = new TwoFactorAuthenticator();
 
+            if (SecuritySession.UserProfile == null)
+            {
+                return Redirect(Request.GetEncodedUrl().Split("/Pages", StringSplitOptions.None)[0] + "/Pages/Baseframework/Security/Login");
+            }
+
             // Uses the same key and base32 flag as the setup code in OnGet, so it checks against
             // what the user scanned.
             var isValid = authenticator.ValidateTwoFactorPIN(auth.TwoFactorKey(SecuritySession.UserProfile.UserId.ToString()), InputCode, false);
