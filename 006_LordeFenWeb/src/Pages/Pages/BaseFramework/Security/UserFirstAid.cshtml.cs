@@ -109,6 +109,10 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
         public async Task<IActionResult> OnPostSave([FromBody] object Obj)
         {
             bool rValue = false;
+            if (!AllowEdit)
+            {
+                return new JsonResult(rValue);
+            }
             List<UserFirstAidLineItems_Type>? objUserFirstAidLineItems_Type = new List<UserFirstAidLineItems_Type>();
             UserFirstAidHeader_TypeObj objUserFirstAidObj = JsonHelper.DeserializeJsonToObject<UserFirstAidHeader_TypeObj>(Obj.ToString());
             
