@@ -7,7 +7,7 @@ using System.Data;
 
 namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
 {
-    public class UserLocationModel : MasterPageModel
+    public partial class UserLocationModel : MasterPageModel
     {
         public async Task<IActionResult> OnPostSave(string Obj)
         {
