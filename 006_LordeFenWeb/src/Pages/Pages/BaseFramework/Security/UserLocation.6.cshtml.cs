@@ -1,4 +1,5 @@
 using System.Data;
+using System.Dynamic;
 using System.Runtime.CompilerServices;
 using System.Text.Json;
 using Microsoft.AspNetCore.Http;
@@ -21,6 +22,11 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
 
                 return DsLocations;
             });
+
+            if (!(Obj is IDynamicMetaObjectProvider))
+            {
+                Obj = new ExpandoObject();
+            }
 
             // Each cookie read gives null when that cookie was not sent, so these settings may be
             // null.
