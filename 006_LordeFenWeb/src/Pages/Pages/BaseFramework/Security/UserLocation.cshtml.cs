@@ -116,7 +116,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
 
                 SqlParameter[] p ={
                         clConnObj.GetSqlParam("@rListId", SqlDbType.Int,"2"),
-                        clConnObj.GetSqlParam("@rStoreLocationId", SqlDbType.BigInt,StorelocationIdList),
+                        clConnObj.GetSqlParam("@rStoreLocationId", SqlDbType.VarChar,StorelocationIdList),
                         clConnObj.GetSqlParam("@rUserId", SqlDbType.BigInt,ddlUserId.ToString()),
                         clConnObj.GetSqlParam("@rMsg", SqlDbType.VarChar, "", Utils.ToSqlDirection("out"), 100),
                         clConnObj.GetSqlParam("@rSourceTypeID", SqlDbType.Int,ddlSourceTypeId.ToString()),
