@@ -441,20 +441,21 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.UserLog
         private DateTime ConvertToDate(string dateString)
         {
             DateTime dateTime;
-            string format = "dd/MM/yyyy";
+            // The screen's date inputs send yyyy-MM-dd; dd/MM/yyyy is read too.
+            string[] formats = { "dd/MM/yyyy", "yyyy-MM-dd" };
 
             // The match must be exact: two-digit day, two-digit month and four-digit year. A value
             // such as 7/3/2024 fails. With a null provider, the "/" in the format stands for the
             // current culture's date separator.
-            bool isSuccess = DateTime.TryParseExact(dateString, format, null, System.Globalization.DateTimeStyles.None, out dateTime);
+            bool isSuccess = DateTime.TryParseExact(dateString, formats, null, System.Globalization.DateTimeStyles.None, out dateTime);
 
             if (!isSuccess)
             {
-                // An empty or unparseable date falls back to the current date and time, so the
-                // archive range can collapse to now without any error reaching the caller.
-                dateTime = DateTime.Now;
+                // An empty or unparseable date is rejected, so the archive does not run and the
+                // error reaches the caller.
                 // This message goes to the console only, not to Serilog.
                 Console.WriteLine("Failed to parse date: " + dateString);
+                throw new FormatException("Failed to parse date: " + dateString);
             }
 
             return dateTime;
