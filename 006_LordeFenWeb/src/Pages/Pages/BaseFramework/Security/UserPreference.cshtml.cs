@@ -245,7 +245,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
                 else
                 {
                     TempData["ErrorMessage"] = "Screen already exists";
-                    return Page();
+                    return new JsonResult("");
                 }
 
                 if (userScreenExists != null && userScreenExists.Count > 0)
