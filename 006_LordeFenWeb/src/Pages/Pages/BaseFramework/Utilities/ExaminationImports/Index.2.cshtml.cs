@@ -2778,10 +2778,9 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ExaminationImports
                                                 if (Flag <= 1 && NRange != string.Empty && Name != "Height" && Name != "Weight" && Name != "Pulse" && Name != "BPSys" && Name != "BPDia")
                                                 {
                                                     float mnval = 0, mxval = 0;
-                                                    // Both bounds must be numbers here, so an empty part
-                                                    // before the dash throws and ends the call through
-                                                    // the outer catch.
-                                                    mnval = float.Parse(NRange.Split('-')[0]);
+                                                    // An empty part before the dash means 0, as on the
+                                                    // other path. The upper bound must be a number.
+                                                    mnval = string.IsNullOrEmpty(NRange.Split('-')[0]) ? 0 : float.Parse(NRange.Split('-')[0]);
                                                     mxval = float.Parse(NRange.Split('-')[1]);
                                                     if (strval != "")
                                                     {
