@@ -532,7 +532,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ExaminationImports
                         // second column of its first result row, and the script runs once per row
                         // that names a doctor.
                         string sql = Properties.Resources.AddDoctor;
-                        dsDoc = await clConnObj.getDataSetAsync(sql, CommandType.Text, clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, SecuritySession.UserProfile.OrgId.ToString()), clConnObj.GetSqlParam("@DoctorName", System.Data.SqlDbType.Int, Doctor ?? ""));
+                        dsDoc = await clConnObj.getDataSetAsync(sql, CommandType.Text, clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, SecuritySession.UserProfile.OrgId.ToString()), clConnObj.GetSqlParam("@DoctorName", System.Data.SqlDbType.NVarChar, Doctor ?? ""));
                     }
                     if (dsDoc != null && dsDoc.Tables.Count > 0)
                     {
@@ -573,12 +573,16 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ExaminationImports
                 #endregion
                 #region Setup
 
+                if ((ExaminationTypeId == 1 || ExaminationTypeId == 6 || ExaminationTypeId == 7 || ExaminationTypeId == 2) && drLocation.Length == 0)
+                {
+                    strMessage1 = strMessage1 + "SubLocation is not valid, invalid line no is " + (i + 2).ToString() + " !<br/>";
+                }
+
                 if (ExaminationTypeId == 1 || ExaminationTypeId == 6 || ExaminationTypeId == 7)
                 {
-                    // For these types every row must name an existing sub-location, because
-                    // drLocation[0] is read here directly. Rounds are matched by title within that
-                    // location.
-                    DataRow[] drSetup = SetupDs.Tables[0].Select("Title = '" + ReplaceReverseSpecialChar1(SetupName) + "' and LocationId = " + drLocation[0].ItemArray[0]);
+                    // For these types every row must name an existing sub-location. Rounds are
+                    // matched by title within that location.
+                    DataRow[] drSetup = drLocation.Length > 0 ? SetupDs.Tables[0].Select("Title = '" + ReplaceReverseSpecialChar1(SetupName) + "' and LocationId = " + drLocation[0].ItemArray[0]) : new DataRow[0];
                     if (drSetup.Length > 0)
                     {
                         if (ReplaceReverseSpecialChar1(SetupName).ToUpper() == ReplaceReverseSpecialChar1(drSetup[0].ItemArray[1].ToString().Trim()).ToUpper())
@@ -622,7 +626,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ExaminationImports
                             //Pre-Employee round is duplicate
                             int setupId = int.Parse(drSetup[0].ItemArray[0].ToString());
                             int setupGroupId = int.Parse(drSetup[0].ItemArray[3].ToString());
-                            int subLocationId = int.Parse(drLocation[0].ItemArray[0].ToString());
+                            int subLocationId = drLocation.Length > 0 ? int.Parse(drLocation[0].ItemArray[0].ToString()) : 0;
                             var check = await clConnObj.ExecuteSQLScalarAsync("[sExamination].[pGetPreEmployeementEmployeeFlagBySetup]", CommandType.StoredProcedure,
                                                                                     clConnObj.GetSqlParam("@rCode", System.Data.SqlDbType.BigInt, ParticipantSourceId.ToString()),
                                                                                     clConnObj.GetSqlParam("@rSetupId", System.Data.SqlDbType.Int, setupId.ToString()),
