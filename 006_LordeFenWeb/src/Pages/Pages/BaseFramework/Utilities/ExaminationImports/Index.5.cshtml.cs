@@ -431,12 +431,12 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ExaminationImports
                                         {
                                             if (dsNew.Tables[0].Rows[i]["FEV1"].ToString() != string.Empty && dsNew.Tables[0].Rows[i]["FVC"].ToString() != string.Empty)
                                             {
-                                                // Age, GenderId and Height must be whole numbers. A
-                                                // Height such as "170.5" throws and fails the whole
-                                                // import.
+                                                // Age and GenderId must be whole numbers. A
+                                                // fractional Height such as "170.5" is rounded to
+                                                // a whole number.
                                                 int age = int.Parse(result.Tables[0].Rows[0]["Age"].ToString());
                                                 int Gender = int.Parse(result.Tables[0].Rows[0]["GenderId"].ToString());
-                                                int ht = int.Parse(dsNew.Tables[0].Rows[i]["Height"].ToString());
+                                                int ht = (int)Math.Round(decimal.Parse(dsNew.Tables[0].Rows[i]["Height"].ToString()));
                                                 int height = ht;
 
                                                 List<PulmonaryPredicting> PredictedObj = null;
@@ -615,15 +615,15 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ExaminationImports
                                             scr = decimal.Parse(dsNew.Tables[0].Rows[i]["SERUMCREATININE"].ToString());
 
                                             // eGFR Formula
-                                            if (scr > 0)
+                                            if (scr > 0 && (gender == 1 || gender == 2))
                                             {
                                                 // This is reached only for creatinine above zero,
                                                 // because Math.Pow(0, -1.154) is infinity and the
                                                 // decimal cast would throw OverflowException. An Age
                                                 // of 0 has the same effect through the second Pow
                                                 // and fails the whole import. A GenderId other than
-                                                // 1 or 2 leaves this at 0, and 0 is stored as the
-                                                // result.
+                                                // 1 or 2 does not reach this, so the sheet value
+                                                // stands.
                                                 decimal eGFR = 0;
                                                 if (gender == 1) // male
                                                 {
