@@ -256,14 +256,14 @@ else 'Females' end +')' +CONVERT(VARCHAR, cast(FromDate as date), 103)+ ' To '+C
                     return Page();
                 }
                 // RoundId is sent as it is, even when it is 0. The location sent is
-                // storeLocationId, the one set by LoadStoreLoaction, not StoreLocationId.
+                // storeLocationId with Execute permission, otherwise the user's own location.
                 var ds =
                      await clConnObj.getDataSetAsync("sExamination.PHelathIndexMissingParameterNew", CommandType.StoredProcedure,
                     new List<SqlParameter>
                     {
                         clConnObj.GetSqlParam("@rSetupId",SqlDbType.BigInt,RoundId.ToString()),
                         clConnObj.GetSqlParam("@rSetupGroupId",SqlDbType.BigInt,RoundGroupId.ToString()),
-                        clConnObj.GetSqlParam("@rStorelocation",SqlDbType.Int,storeLocationId.ToString()),
+                        clConnObj.GetSqlParam("@rStorelocation",SqlDbType.Int,(AllowExecute ? storeLocationId : SecuritySession.UserProfile.StoreLocationId).ToString()),
                     }.ToArray());
                 // The file is built only when this check returns true. Otherwise the user is sent
                 // back with "No Records Found".
