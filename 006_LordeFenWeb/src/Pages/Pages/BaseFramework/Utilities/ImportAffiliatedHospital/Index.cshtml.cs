@@ -525,11 +525,13 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportAffiliatedHospi
                         else
                         {
                             TempData["ErrorMessage"] = "File not exists, Please import file again";
+                            ValidateStr = "<li>File not exists, Please import file again</li><br />";
                         }
                     }
                     else
                     {
                         TempData["ErrorMessage"] = "File is not valid";
+                        ValidateStr = "<li>File is not valid</li><br />";
                     }
                 }
                 else
@@ -643,15 +645,15 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportAffiliatedHospi
             dt.Columns.Add(fragranceColumn);
 
             DataColumn CountryIdColumn = new DataColumn("CountryId", typeof(string));
-            fragranceColumn.DefaultValue = "0";
+            CountryIdColumn.DefaultValue = "0";
             dt.Columns.Add(CountryIdColumn);
 
             DataColumn StateIdColumn = new DataColumn("StateId", typeof(string));
-            fragranceColumn.DefaultValue = "0";
+            StateIdColumn.DefaultValue = "0";
             dt.Columns.Add(StateIdColumn);
 
             DataColumn HospitalIdIdColumn = new DataColumn("HospitalId", typeof(string));
-            fragranceColumn.DefaultValue = "0";
+            HospitalIdIdColumn.DefaultValue = "0";
             dt.Columns.Add(HospitalIdIdColumn);
 
             foreach (DataRow row in dtExcelData.Tables[0].Rows)
