@@ -140,6 +140,7 @@ public partial class IndexModel : MasterPageModel
         string sqSelect;
         sqSelect = "select distinct isnull(ELSCommanString,'') as ELSCommanString from sIp.tStoreLocationSetting where IsObsolete=@rIsObsolete and StoreLocationId=@rStoreLocationId";
         List<SqlParameter> lstsupportid = new List<SqlParameter>();
+        lstsupportid.Add(clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.Bit, false.ToString()));
         lstsupportid.Add(clConnObj.GetSqlParam("@rStoreLocationId", SqlDbType.Int, SecuritySession.UserProfile.StoreLocationId.ToString()));
         DataSet ds = await clConnObj.getDataSetAsync(sqSelect, CommandType.Text, lstsupportid.ToArray());
         if (ds.Tables[0] != null)
@@ -1862,7 +1863,7 @@ public partial class IndexModel : MasterPageModel
                                 {
                                     // Stored as dd-MMM-yyyy, e.g. 05-Mar-2020. The month
                                     // abbreviation follows the current culture.
-                                    objImport.DateOfLeaving = Convert.ToDateTime(objDs.Tables[0].Rows[i]["DateOfLeaving"]).ToString("dd-MMM-yyyy");
+                                    objImport.DateOfLeaving = outputLeavingDate.ToString("dd-MMM-yyyy");
                                 }
                                 else if (ValidateEmp != null && ValidateEmp != "")
                                 {
@@ -1881,7 +1882,7 @@ public partial class IndexModel : MasterPageModel
                             {
                                 ValidateEmp = " Line No  " + AddCount.ToString() + " Date Of Leaving Cannot be blank.";
                             }
-                            if (objDs.Tables[0].Rows[i]["DateOfLeaving"].ToString() != "" && Convert.ToDateTime(objDs.Tables[0].Rows[i]["DateOfLeaving"]) > DateTime.Today)
+                            if (objDs.Tables[0].Rows[i]["DateOfLeaving"].ToString() != "" && DateTime.TryParseExact(objDs.Tables[0].Rows[i]["DateOfLeaving"].ToString(), "dd/MM/yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime leavingDateChecked) && leavingDateChecked > DateTime.Today)
                             {
                                 if (ValidateEmp != null && ValidateEmp != "")
                                 {
@@ -1904,7 +1905,7 @@ public partial class IndexModel : MasterPageModel
                                 ValidateEmp = " Line No  " + AddCount.ToString() + " Date Of Leaving is not Proper.";
                             }
                         }
-                        if (objDs.Tables[0].Rows[i]["DateOfLeaving"].ToString() != "" && Convert.ToDateTime(objDs.Tables[0].Rows[i]["DateOfLeaving"]) > DateTime.Today)
+                        if (objDs.Tables[0].Rows[i]["DateOfLeaving"].ToString() != "" && DateTime.TryParseExact(objDs.Tables[0].Rows[i]["DateOfLeaving"].ToString(), "dd/MM/yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime leavingDateLimit) && leavingDateLimit > DateTime.Today)
                         {
                             if (ValidateEmp != null && ValidateEmp != "")
                             {
@@ -1926,7 +1927,7 @@ public partial class IndexModel : MasterPageModel
                                 bool success = DateTime.TryParseExact(objDs.Tables[0].Rows[i]["DateOfLeaving"].ToString(), "dd/MM/yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out outputLeavingDate);
                                 if (success)
                                 {
-                                    objImport.DateOfLeaving = Convert.ToDateTime(objDs.Tables[0].Rows[i]["DateOfLeaving"]).ToString("dd-MMM-yyyy");
+                                    objImport.DateOfLeaving = outputLeavingDate.ToString("dd-MMM-yyyy");
                                 }
                                 else if (ValidateEmp != null && ValidateEmp != "")
                                 {
@@ -1953,7 +1954,7 @@ public partial class IndexModel : MasterPageModel
                                 ValidateEmp = " Line No  " + AddCount.ToString() + " Date Of Leaving is not Proper.";
                             }
                         }
-                        if (objDs.Tables[0].Rows[i]["DateOfLeaving"].ToString() != "" && Convert.ToDateTime(objDs.Tables[0].Rows[i]["DateOfLeaving"]) > DateTime.Today)
+                        if (objDs.Tables[0].Rows[i]["DateOfLeaving"].ToString() != "" && DateTime.TryParseExact(objDs.Tables[0].Rows[i]["DateOfLeaving"].ToString(), "dd/MM/yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime leavingDateOther) && leavingDateOther > DateTime.Today)
                         {
                             if (ValidateEmp != null && ValidateEmp != "")
                             {
@@ -1977,7 +1978,7 @@ public partial class IndexModel : MasterPageModel
                             bool success = DateTime.TryParseExact(objDs.Tables[0].Rows[i]["DateOfLeaving"].ToString(), "dd/MM/yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out outputLeavingDate);
                             if (success)
                             {
-                                objImport.DateOfLeaving = Convert.ToDateTime(objDs.Tables[0].Rows[i]["DateOfLeaving"]).ToString("dd-MMM-yyyy");
+                                objImport.DateOfLeaving = outputLeavingDate.ToString("dd-MMM-yyyy");
                             }
                             else if (ValidateEmp != null && ValidateEmp != "")
                             {
@@ -2004,7 +2005,7 @@ public partial class IndexModel : MasterPageModel
                             ValidateEmp = " Line No  " + AddCount.ToString() + " Date Of Leaving is not Proper.";
                         }
                     }
-                    if (objDs.Tables[0].Rows[i]["DateOfLeaving"].ToString() != "" && Convert.ToDateTime(objDs.Tables[0].Rows[i]["DateOfLeaving"]) > DateTime.Today)
+                    if (objDs.Tables[0].Rows[i]["DateOfLeaving"].ToString() != "" && DateTime.TryParseExact(objDs.Tables[0].Rows[i]["DateOfLeaving"].ToString(), "dd/MM/yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime leavingDateNoStatus) && leavingDateNoStatus > DateTime.Today)
                     {
                         if (ValidateEmp != null && ValidateEmp != "")
                         {
@@ -2031,7 +2032,7 @@ public partial class IndexModel : MasterPageModel
                             bool success = DateTime.TryParseExact(objDs.Tables[0].Rows[i]["ContractValidUpto"].ToString(), "dd/MM/yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out ContractdateValid);
                             if (success)
                             {
-                                objImport.ContractValidUpto = Convert.ToDateTime(objDs.Tables[0].Rows[i]["ContractValidUpto"]).ToString("dd-MMM-yyyy");
+                                objImport.ContractValidUpto = ContractdateValid.ToString("dd-MMM-yyyy");
                             }
                             else if (ValidateEmp != null && ValidateEmp != "")
                             {
