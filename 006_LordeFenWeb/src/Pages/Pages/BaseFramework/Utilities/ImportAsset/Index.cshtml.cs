@@ -250,7 +250,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportAsset
                             clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, SecuritySession.UserProfile.OrgId.ToString())
 
                         });
-                DataSet DsVendorName = await clConnObj.getDataSetAsync("SELECT Id, Code, Name FROM   sFixedAsset.tVendorMaster WHERE  IsObsolete = @rIsObsolete", CommandType.Text, new SqlParameter[]{
+                DataSet DsVendorName = await clConnObj.getDataSetAsync("SELECT Id, Name AS Title, Code FROM   sFixedAsset.tVendorMaster WHERE  IsObsolete = @rIsObsolete", CommandType.Text, new SqlParameter[]{
                             clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.Bit, IsObsolete.ToString()),
                             clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, SecuritySession.UserProfile.OrgId.ToString())
                         });
@@ -1116,6 +1116,10 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportAsset
                                 await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)utilities_menu.ImportAsset, "Import", 0, "", 3, 2023, false, false, null);
                             TempData["Message"] = "Asset Successfully imported into system";
                         }
+                        else
+                        {
+                            TempData["ErrorMessage"] = "Error on Import Asset<br>Error In Saving";
+                        }
                     }
                     else
                     {
@@ -1343,6 +1347,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportAsset
                         Common CommonObj = new Common(strConnectionString);
                         strstudentpicture = "Asset_" + string.Format("{0:MMddyyyyhhmmssfffffftt}", DateTime.Now) + Path.GetExtension(filename);
                         await CommonObj.UploadImage(strstudentpicture, file, FolderPath);
+                        _httpContextAccessor.HttpContext.Session.SetString("FileName", strstudentpicture);
                         string filesname = FolderPath + strstudentpicture;
                         dsExcelData = ExportToExcelCommon.ReadExcelDataSet(filesname);
                         DeleteUploadedFile();
