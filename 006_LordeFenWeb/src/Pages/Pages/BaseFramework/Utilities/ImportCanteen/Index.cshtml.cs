@@ -500,7 +500,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportCanteen
                 #endregion
                 StrXmlDoc.Append("</Table>");
 
-                if (Validation == null)
+                if (Validation == null && !IsErrorMsg)
                 {
                     TempData["Message"] = "Valid Sheet";
                     flag = true;
@@ -508,7 +508,8 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportCanteen
                 }
                 else
                 {
-                    TempData["ErrorMessage"] = Validation;
+                    TempData["ErrorMessage"] = Validation ?? TempData.Peek("ErrorMessage");
+                    flag = false;
                     Validation = null;
                 }
 
