@@ -1985,11 +1985,11 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportContractEmploye
                                     bool fgDol = DateTime.TryParseExact(objDs.Tables[0].Rows[i2]["DateOfLeaving"].ToString(), "dd/MM/yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out dtDol);
                                     if (fgDol == true)
                                     {
-                                        // After the exact-format check, the value is read again
-                                        // with the current culture and stored as "dd-MMM-yyyy".
+                                        // After the exact-format check, the parsed date is stored
+                                        // as "dd-MMM-yyyy".
                                         // Under an English culture, 5 March 2024 becomes
                                         // "05-Mar-2024"; other cultures change the month text.
-                                        objImport.DateOfLeaving = Convert.ToDateTime(objDs.Tables[0].Rows[i2]["DateOfLeaving"]).ToString("dd-MMM-yyyy");
+                                        objImport.DateOfLeaving = dtDol.ToString("dd-MMM-yyyy");
                                     }
                                     else if (ValidateEmp != null && ValidateEmp != "")
                                     {
@@ -2010,7 +2010,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportContractEmploye
                                 {
                                     ValidateEmp = " Line No  " + i1.ToString() + " Date Of Leaving Cannot be blank.";
                                 }
-                                if (objDs.Tables[0].Rows[i2]["DateOfLeaving"].ToString() != "" && Convert.ToDateTime(objDs.Tables[0].Rows[i2]["DateOfLeaving"]) > DateTime.Today)
+                                if (objDs.Tables[0].Rows[i2]["DateOfLeaving"].ToString() != "" && ToSheetDate(objDs.Tables[0].Rows[i2]["DateOfLeaving"]) > DateTime.Today)
                                 {
                                     if (ValidateEmp != null && ValidateEmp != "")
                                     {
@@ -2037,10 +2037,10 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportContractEmploye
                                 }
 
                             }
-                            // This conversion sits outside the try, so a value that
-                            // Convert.ToDateTime cannot read ends the whole import in the outer
+                            // This check sits outside the try, so a value that is not dd/MM/yyyy and
+                            // that Convert.ToDateTime cannot read ends the whole import in the outer
                             // catch.
-                            if (objDs.Tables[0].Rows[i2]["DateOfLeaving"].ToString() != "" && Convert.ToDateTime(objDs.Tables[0].Rows[i2]["DateOfLeaving"]) > DateTime.Today)
+                            if (objDs.Tables[0].Rows[i2]["DateOfLeaving"].ToString() != "" && ToSheetDate(objDs.Tables[0].Rows[i2]["DateOfLeaving"]) > DateTime.Today)
                             {
                                 if (ValidateEmp != null && ValidateEmp != "")
                                 {
@@ -2066,7 +2066,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportContractEmploye
                                     bool fgDol = DateTime.TryParseExact(objDs.Tables[0].Rows[i2]["DateOfLeaving"].ToString(), "dd/MM/yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out dtDol);
                                     if (fgDol == true)
                                     {
-                                        objImport.DateOfLeaving = Convert.ToDateTime(objDs.Tables[0].Rows[i2]["DateOfLeaving"]).ToString("dd-MMM-yyyy");
+                                        objImport.DateOfLeaving = dtDol.ToString("dd-MMM-yyyy");
                                     }
                                     else if (ValidateEmp != null && ValidateEmp != "")
                                     {
@@ -2097,7 +2097,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportContractEmploye
                                 }
 
                             }
-                            if (objDs.Tables[0].Rows[i2]["DateOfLeaving"].ToString() != "" && Convert.ToDateTime(objDs.Tables[0].Rows[i2]["DateOfLeaving"]) > DateTime.Today)
+                            if (objDs.Tables[0].Rows[i2]["DateOfLeaving"].ToString() != "" && ToSheetDate(objDs.Tables[0].Rows[i2]["DateOfLeaving"]) > DateTime.Today)
                             {
                                 if (ValidateEmp != null && ValidateEmp != "")
                                 {
@@ -2115,13 +2115,13 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportContractEmploye
                     }
                     else
                     {
-                        // A row with no status gets no exact-format check on its leaving date. Any
-                        // value Convert.ToDateTime can read is accepted.
+                        // A row with no status gets no exact-format check on its leaving date: dd/MM/yyyy
+                        // is read as such, and any other value Convert.ToDateTime can read is accepted.
                         try
                         {
                             if (objDs.Tables[0].Rows[i2]["DateOfLeaving"].ToString() != "")
                             {
-                                objImport.DateOfLeaving = Convert.ToDateTime(objDs.Tables[0].Rows[i2]["DateOfLeaving"]).ToString("dd-MMM-yyyy");
+                                objImport.DateOfLeaving = ToSheetDate(objDs.Tables[0].Rows[i2]["DateOfLeaving"]).ToString("dd-MMM-yyyy");
 
                             }
                             else
@@ -2141,7 +2141,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportContractEmploye
                             }
 
                         }
-                        if (objDs.Tables[0].Rows[i2]["DateOfLeaving"].ToString() != "" && Convert.ToDateTime(objDs.Tables[0].Rows[i2]["DateOfLeaving"]) > DateTime.Today)
+                        if (objDs.Tables[0].Rows[i2]["DateOfLeaving"].ToString() != "" && ToSheetDate(objDs.Tables[0].Rows[i2]["DateOfLeaving"]) > DateTime.Today)
                         {
                             if (ValidateEmp != null && ValidateEmp != "")
                             {
@@ -2155,15 +2155,15 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportContractEmploye
                     }
                     #endregion
                     #region COV 
-                    // The contract date is optional and accepts whatever Convert.ToDateTime reads
-                    // in the current culture. It is stored as "dd-MMM-yyyy".
+                    // The contract date is optional: dd/MM/yyyy is read as such, and any other value
+                    // as Convert.ToDateTime reads it in the current culture. It is stored as "dd-MMM-yyyy".
                     if (objDs.Tables[0].Columns.Contains("ContractValidUpto"))
                     {
                         try
                         {
                             if (objDs.Tables[0].Rows[i2]["ContractValidUpto"].ToString() != "")
                             {
-                                objImport.ContractValidUpto = Convert.ToDateTime(objDs.Tables[0].Rows[i2]["ContractValidUpto"]).ToString("dd-MMM-yyyy");
+                                objImport.ContractValidUpto = ToSheetDate(objDs.Tables[0].Rows[i2]["ContractValidUpto"]).ToString("dd-MMM-yyyy");
 
                             }
                             else
@@ -2519,6 +2519,19 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportContractEmploye
             str = str.Replace("&39;", "'");
             str = str.Replace("amp;", "");
             return str;
+        }
+        /// <summary>
+        /// A sheet date: dd/MM/yyyy as the template writes it, whatever the server culture; any other
+        /// text as Convert.ToDateTime reads it.
+        /// </summary>
+        private static DateTime ToSheetDate(object value)
+        {
+            DateTime dt;
+            if (DateTime.TryParseExact(value.ToString(), "dd/MM/yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out dt))
+            {
+                return dt;
+            }
+            return Convert.ToDateTime(value);
         }
         /// <summary>
         /// One failing row of the error grid: the raw cell text plus all of its messages joined by
