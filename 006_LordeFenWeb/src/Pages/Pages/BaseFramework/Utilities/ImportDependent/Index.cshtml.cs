@@ -227,9 +227,9 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportDependent
 
                     if (dtExcelData.Tables[0].Rows[i]["Employee Code"].ToString().Trim().Length > 0 && dtExcelData.Tables[0].Rows[i]["Employee Code"].ToString().Trim() != "")
                     {
-                        // Apostrophes are stripped from the stored value. The lookup below uses
-                        // the raw cell text, though.
-                        objExam.EmployeeCode = dtExcelData.Tables[0].Rows[i]["Employee Code"].ToString().Replace("'", "");
+                        // Apostrophes are stripped from the stored value, which is trimmed as in
+                        // the lookup below.
+                        objExam.EmployeeCode = dtExcelData.Tables[0].Rows[i]["Employee Code"].ToString().Trim().Replace("'", "");
                     }
                     else
                     {
@@ -253,7 +253,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportDependent
                          "'");
                     try
                     {
-                        EmployeeCode = Dscode.Tables[0].Select("Code = '" + dtExcelData.Tables[0].Rows[i]["Employee Code"].ToString().Replace("'", "''") +
+                        EmployeeCode = Dscode.Tables[0].Select("Code = '" + dtExcelData.Tables[0].Rows[i]["Employee Code"].ToString().Trim().Replace("'", "''") +
                          "'")[0].ItemArray[0].ToString();
 
                     }
@@ -261,10 +261,10 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportDependent
                     {
                         EmployeeCode = "";
                     }
-                    // The row counts as matched only when the stored code, upper-cased, equals the
-                    // cell text exactly as entered. A blank code therefore fails here too, in
+                    // The row counts as matched only when the stored code equals the trimmed
+                    // cell text, ignoring case. A blank code therefore fails here too, in
                     // addition to the blank-code message above.
-                    if (EmployeeCode.ToUpper() != dtExcelData.Tables[0].Rows[i]["Employee Code"].ToString())
+                    if (EmployeeCode == "" || !string.Equals(EmployeeCode, dtExcelData.Tables[0].Rows[i]["Employee Code"].ToString().Trim(), StringComparison.OrdinalIgnoreCase))
                     {
                         if (Validation != null && Validation != "")
                         {
