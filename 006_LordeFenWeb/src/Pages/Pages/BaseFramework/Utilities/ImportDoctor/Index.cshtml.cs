@@ -126,6 +126,11 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportDoctor
                             {
                                 var XmlString = await GetXmlString(MainDS);
                                 MainXmlString = XmlString;
+                                if (!string.IsNullOrEmpty(XmlString))
+                                {
+                                    TempData["ErrorMessage"] = XmlString;
+                                    flag = false;
+                                }
                             }
                             else
                             {
@@ -265,7 +270,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportDoctor
 
                 string strProcedure = CommonFuction.GetStoredProcNameById(StoredProc.GetXmlString);
                 DataSet dsFuncId = await clConnObj.getDataSetAsync(strProcedure, CommandType.Text,
-                         new SqlParameter[] { clConnObj.GetSqlParam("@rFunctionalityName", SqlDbType.Int, "ImportDoctor") });
+                         new SqlParameter[] { clConnObj.GetSqlParam("@rFunctionalityName", SqlDbType.NVarChar, "ImportDoctor") });
                 string validateField = ExportToExcelCommon.ValidateImportFields(dsFuncId, ds);
                 validateField += ExportToExcelCommon.ValidateImportFile(ds.Tables[0]);
                 if (validateField != "")
