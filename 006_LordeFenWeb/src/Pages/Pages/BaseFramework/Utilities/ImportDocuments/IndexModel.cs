@@ -162,11 +162,11 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportDocuments
             }
             catch (Exception ex)
             {
-                // Any failure is logged and answered with count 0 and an empty message, the same
-                // shape as a successful result.
+                // Any failure is logged and answered with count 0, an empty message and an error
+                // status, so it is not taken for a successful result.
                 Serilog.Log.Error(ex, ex.Message);
             }
-            return new JsonResult(new { orgid = orgid, empcode = "", count =0});
+            return new JsonResult(new { orgid = orgid, empcode = "", count =0}) { StatusCode = StatusCodes.Status500InternalServerError };
         }
     }
 }
