@@ -336,7 +336,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportPantry
                     }
                 }
                 StrXmlDoc.Append("</Table>");
-                if (Validation == null)
+                if (Validation == null && !IsErrorMsg)
                 {
                     TempData["Message"] = "Valid Sheet";
                     flag = true;
@@ -344,7 +344,8 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportPantry
                 }
                 else
                 {
-                    TempData["ErrorMessage"] = Validation;
+                    TempData["ErrorMessage"] = Validation ?? TempData.Peek("ErrorMessage");
+                    flag = false;
                     Validation = null;
                 }
                 return StrXmlDoc.ToString();
