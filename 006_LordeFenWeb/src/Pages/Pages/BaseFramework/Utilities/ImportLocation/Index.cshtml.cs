@@ -298,7 +298,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportLocation
                 DataSet Ds = FromCPDataSet;
                 /*Make Xml from excel file for import*/
                 strXML = await GetXmlString(dt);
-                if (Validation == "" || string.IsNullOrEmpty(Validation)) TempData["Message"] = "Valid Sheet";
+                if (flag) TempData["Message"] = "Valid Sheet";
             }
             catch (Exception ex)
             {
@@ -739,7 +739,8 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportLocation
             }
 
             StrXmlDoc.Append("</Table>"); //End of XmlData  
-            if (Validation == null || Validation == "")
+            // Validation holds the last row's messages only, so every row's messages are checked.
+            if ((Validation == null || Validation == "") && !IsErrorMsg && (ValidateList == null || ValidateList.All(v => string.IsNullOrEmpty(v.ErrorMessage))))
             {
                 TempData["Message"] = "Valid Sheet";
                 flag = true;
@@ -747,6 +748,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportLocation
             }
             else { 
                 ErrorMessage = Validation;
+                flag = false;
             }
             return StrXmlDoc.ToString();
         }
