@@ -942,14 +942,14 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportExamination
                                                         {
                                                             float f1 = 0;
                                                             float f2 = 0;
-                                                            // NRange must read "low-high" with both parts
-                                                            // numeric, and the lower bound cannot be negative
-                                                            // because the split is on '-'. Example: "3.5-5.5"
-                                                            // gives f1 = 3.5 and f2 = 5.5, and both 3.5 and 5.5
-                                                            // themselves pass. A range without '-', or with a
-                                                            // leading '-', throws here and the whole request
-                                                            // returns the generic error.
-                                                            f1 = float.Parse(Range.Split('-')[0]);
+                                                            // NRange must read "low-high", and the lower bound
+                                                            // cannot be negative because the split is on '-'.
+                                                            // Example: "3.5-5.5" gives f1 = 3.5 and f2 = 5.5, and
+                                                            // both 3.5 and 5.5 themselves pass. An empty part
+                                                            // before the dash means 0, so "-120" gives 0 to 120.
+                                                            // A range without '-' throws here and the whole
+                                                            // request returns the generic error.
+                                                            f1 = string.IsNullOrEmpty(Range.Split('-')[0]) ? 0 : float.Parse(Range.Split('-')[0]);
                                                             f2 = float.Parse(Range.Split('-')[1]);
                                                             if (currentUserImport != "")
                                                             {
@@ -2270,7 +2270,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportExamination
                                                     {
                                                         float f1 = 0;
                                                         float f2 = 0;
-                                                        f1 = float.Parse(Range.Split('-')[0]);
+                                                        f1 = string.IsNullOrEmpty(Range.Split('-')[0]) ? 0 : float.Parse(Range.Split('-')[0]);
                                                         f2 = float.Parse(Range.Split('-')[1]);
                                                         if (currentUserImport != "")
                                                         {
