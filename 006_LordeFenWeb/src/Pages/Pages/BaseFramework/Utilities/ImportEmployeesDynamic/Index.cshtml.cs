@@ -649,7 +649,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportEmployeesDynami
                                     {
                                         // The stored text uses the yyyy/MM/dd layout, as every
                                         // other date on the record does.
-                                        objImport.DateOfBirth = Convert.ToDateTime(objDs.Tables[0].Rows[i]["DateOfBirth"].ToString().Replace("'", "")).ToString("yyyy/MM/dd");
+                                        objImport.DateOfBirth = FD.ToString("yyyy/MM/dd");
                                     }
                                 }
                                 else
@@ -717,7 +717,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportEmployeesDynami
                                 }
                                 else
                                 {
-                                    objImport.DateOfJoining = Convert.ToDateTime(objDs.Tables[0].Rows[i]["DateOfJoining"].ToString().Replace("'", "")).ToString("yyyy/MM/dd");
+                                    objImport.DateOfJoining = FDE.ToString("yyyy/MM/dd");
                                 }
                             }
                             else
@@ -1938,7 +1938,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportEmployeesDynami
                                         }
                                         else
                                         {
-                                            objImport.DateOfLeaving = Convert.ToDateTime(objDs.Tables[0].Rows[i]["DateOfLeaving"].ToString().Replace("'", "")).ToString("yyyy/MM/dd");
+                                            objImport.DateOfLeaving = FDEL.ToString("yyyy/MM/dd");
                                         }
                                     }
                                     else
@@ -2000,8 +2000,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportEmployeesDynami
                                         else
                                         {
                                             objImport.DateOfLeaving =
-                                                Convert.ToDateTime(objDs.Tables[0].Rows[i]["DateOfLeaving"].ToString().Replace(
-                                                    "'", "")).ToString("yyyy/MM/dd");
+                                                FDCONT3.ToString("yyyy/MM/dd");
                                         }
                                     }
                                     else
@@ -2051,7 +2050,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportEmployeesDynami
                                     }
                                     else
                                     {
-                                        objImport.DateOfLeaving = Convert.ToDateTime(objDs.Tables[0].Rows[i]["DateOfLeaving"].ToString().Replace("'", "")).ToString("yyyy/MM/dd");
+                                        objImport.DateOfLeaving = FD.ToString("yyyy/MM/dd");
                                     }
                                 }
                                 else
@@ -2100,7 +2099,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportEmployeesDynami
                                 }
                                 else
                                 {
-                                    objImport.ContractValidUpto = Convert.ToDateTime(objDs.Tables[0].Rows[i]["ContractValidUpto"].ToString().Replace("'", "")).ToString("yyyy/MM/dd");
+                                    objImport.ContractValidUpto = FDCONTVUT.ToString("yyyy/MM/dd");
                                 }
                             }
                             else
@@ -2279,7 +2278,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportEmployeesDynami
                                 }
                                 else
                                 {
-                                    objImport.FirstAidDate = Convert.ToDateTime(objDs.Tables[0].Rows[i]["FirstAidTrainingDate"].ToString().Replace("'", "")).ToString("yyyy/MM/dd");
+                                    objImport.FirstAidDate = FDFATD.ToString("yyyy/MM/dd");
                                 }
                             }
                             else
