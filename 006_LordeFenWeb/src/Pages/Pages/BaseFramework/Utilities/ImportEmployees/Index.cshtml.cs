@@ -809,10 +809,10 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportEmployees
                             bool IsValiddate = DateTime.TryParseExact(objDs.Tables[0].Rows[i]["DateOfBirth"].ToString(), "dd/MM/yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out dt);
                             if (IsValiddate)
                             {
-                                // The saved value is converted again from the raw cell with
-                                // Convert.ToDateTime, not from dt, and written as yyyy-MM-dd. Any
+                                // The saved value is dt, the date as parsed, written as
+                                // yyyy-MM-dd. Any
                                 // exception there falls to the catch below as "Cannot be Proper".
-                                objImport.DateOfBirth = Convert.ToDateTime(objDs.Tables[0].Rows[i]["DateOfBirth"]).ToString("yyyy-MM-dd");
+                                objImport.DateOfBirth = dt.ToString("yyyy-MM-dd");
                             }
                             else
                             {
@@ -846,7 +846,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportEmployees
                             bool IsValiddate = DateTime.TryParseExact(objDs.Tables[0].Rows[i]["DateOfJoining"].ToString(), "dd/MM/yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out dt);
                             if (IsValiddate)
                             {
-                                objImport.DateOfJoining = Convert.ToDateTime(objDs.Tables[0].Rows[i]["DateOfJoining"]).ToString("yyyy-MM-dd");
+                                objImport.DateOfJoining = dt.ToString("yyyy-MM-dd");
                             }
                             else
                             {
@@ -1240,7 +1240,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportEmployees
                                     bool IsValiddate = DateTime.TryParseExact(objDs.Tables[0].Rows[i]["DateOfLeaving"].ToString(), "dd/MM/yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out dt);
                                     if (IsValiddate)
                                     {
-                                        objImport.DateOfLeaving = Convert.ToDateTime(objDs.Tables[0].Rows[i]["DateOfLeaving"]).ToString("yyyy-MM-dd");
+                                        objImport.DateOfLeaving = dt.ToString("yyyy-MM-dd");
                                     }
                                     else
                                     {
@@ -1280,7 +1280,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportEmployees
                                     bool IsValiddate = DateTime.TryParseExact(objDs.Tables[0].Rows[i]["DateOfLeaving"].ToString(), "dd/MM/yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out dt);
                                     if (IsValiddate)
                                     {
-                                        objImport.DateOfLeaving = Convert.ToDateTime(objDs.Tables[0].Rows[i]["DateOfLeaving"]).ToString("yyyy-MM-dd");
+                                        objImport.DateOfLeaving = dt.ToString("yyyy-MM-dd");
                                     }
                                     else
                                     {
@@ -1317,7 +1317,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportEmployees
                                 bool IsValiddate = DateTime.TryParseExact(objDs.Tables[0].Rows[i]["DateOfLeaving"].ToString(), "dd/MM/yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out dt);
                                 if (IsValiddate)
                                 {
-                                    objImport.DateOfLeaving = Convert.ToDateTime(objDs.Tables[0].Rows[i]["DateOfLeaving"]).ToString("yyyy-MM-dd");
+                                    objImport.DateOfLeaving = dt.ToString("yyyy-MM-dd");
                                 }
                                 else
                                 {
@@ -2295,11 +2295,11 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportEmployees
                                     try
                                     {
 
-                                        // Conversion runs before the format check, so a value
-                                        // Convert.ToDateTime cannot read goes to the catch and
+                                        // Conversion runs before the format check, so a value that is not
+                                        // dd/MM/yyyy and that Convert.ToDateTime cannot read goes to the catch and
                                         // reports "not Proper" rather than "not in correct
                                         // format".
-                                        objImport.DateOfLeaving = Convert.ToDateTime(objDs.Tables[0].Rows[i]["DateOfLeaving"]).ToString("yyyy-MM-dd");
+                                        objImport.DateOfLeaving = ToSheetDate(objDs.Tables[0].Rows[i]["DateOfLeaving"]).ToString("yyyy-MM-dd");
                                         if (objDs.Tables[0].Rows[i]["DateOfLeaving"].ToString() != "")
                                         {
                                             DateTime dt;
@@ -2309,7 +2309,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportEmployees
                                                 // A LEFT employee cannot have a leaving date after
                                                 // today. For example, if today is the 10th, the 11th
                                                 // is rejected and the 10th passes.
-                                                if (Convert.ToDateTime(objDs.Tables[0].Rows[i]["DateOfLeaving"]) > DateTime.Today)
+                                                if (dt > DateTime.Today)
                                                 {
                                                     if (ValidateEmp != null && ValidateEmp != "")
                                                         ValidateEmp = ValidateEmp + System.Environment.NewLine + " Line No  " + Row.ToString() + " Invalid Date of Leaving.";
@@ -2373,7 +2373,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportEmployees
                                     bool IsValiddate = DateTime.TryParseExact(objDs.Tables[0].Rows[i]["DateOfLeaving"].ToString(), "dd/MM/yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out dt);
                                     if (IsValiddate)
                                     {
-                                        objImport.DateOfLeaving = Convert.ToDateTime(objDs.Tables[0].Rows[i]["DateOfLeaving"]).ToString("yyyy-MM-dd");
+                                        objImport.DateOfLeaving = dt.ToString("yyyy-MM-dd");
                                     }
                                     else
                                     {
@@ -2409,7 +2409,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportEmployees
                                 // Without a status, the leaving date is converted directly. A
                                 // failure here is reported as "not Proper" before the check below
                                 // runs.
-                                objImport.DateOfLeaving = Convert.ToDateTime(objDs.Tables[0].Rows[i]["DateOfLeaving"]).ToString("yyyy-MM-dd");
+                                objImport.DateOfLeaving = ToSheetDate(objDs.Tables[0].Rows[i]["DateOfLeaving"]).ToString("yyyy-MM-dd");
                             }
                             else
                             {
@@ -2429,7 +2429,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportEmployees
                         if (objDs.Tables[0].Rows[i]["DateOfLeaving"].ToString() != "")
                         {
                             // Only dates after today are rejected. Today's date is accepted.
-                            if (Convert.ToDateTime(objDs.Tables[0].Rows[i]["DateOfLeaving"]) > DateTime.Today)
+                            if (ToSheetDate(objDs.Tables[0].Rows[i]["DateOfLeaving"]) > DateTime.Today)
                             {
                                 DateTime dt;
                                 bool IsValiddate = DateTime.TryParseExact(objDs.Tables[0].Rows[i]["DateOfLeaving"].ToString(), "dd/MM/yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out dt);
@@ -2886,6 +2886,20 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportEmployees
             return Page();
         }
         #endregion
+
+        /// <summary>
+        /// A sheet date: dd/MM/yyyy as the template writes it, whatever the server culture; any other
+        /// text as Convert.ToDateTime reads it.
+        /// </summary>
+        private static DateTime ToSheetDate(object value)
+        {
+            DateTime dt;
+            if (DateTime.TryParseExact(value.ToString(), "dd/MM/yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out dt))
+            {
+                return dt;
+            }
+            return Convert.ToDateTime(value);
+        }
 
     }
 }
