@@ -489,7 +489,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportEmployeesElvibe
                             bool isValidDate = System.DateTime.TryParseExact(objDs.Tables[0].Rows[i]["DateOfBirth"].ToString(), "dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out date);
                             if (isValidDate == true)
                             {
-                                objImport.DateOfBirth = Convert.ToDateTime(objDs.Tables[0].Rows[i]["DateOfBirth"]).ToString("yyyy-MM-dd");
+                                objImport.DateOfBirth = date.ToString("yyyy-MM-dd");
                             }
                             else if (ValidateEmp != null && ValidateEmp != "")
                             {
@@ -528,7 +528,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportEmployeesElvibe
                             bool isValidDate = System.DateTime.TryParseExact(objDs.Tables[0].Rows[i]["DateOfJoining"].ToString(), "dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out date);
                             if (isValidDate == true)
                             {
-                                objImport.DateOfJoining = Convert.ToDateTime(objDs.Tables[0].Rows[i]["DateOfJoining"]).ToString("yyyy-MM-dd");
+                                objImport.DateOfJoining = date.ToString("yyyy-MM-dd");
                             }
                             else if (ValidateEmp != null && ValidateEmp != "")
                             {
@@ -802,7 +802,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportEmployeesElvibe
                                     bool isValidDate = System.DateTime.TryParseExact(objDs.Tables[0].Rows[i]["DateOfLeaving"].ToString(), "dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out date);
                                     if (isValidDate == true)
                                     {
-                                        objImport.DateOfLeaving = Convert.ToDateTime(objDs.Tables[0].Rows[i]["DateOfLeaving"]).ToString("yyyy-MM-dd");
+                                        objImport.DateOfLeaving = date.ToString("yyyy-MM-dd");
                                     }
                                     else if (ValidateEmp != null && ValidateEmp != "")
                                     {
@@ -844,7 +844,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportEmployeesElvibe
                                     bool isValidDate = System.DateTime.TryParseExact(objDs.Tables[0].Rows[i]["DateOfLeaving"].ToString(), "dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out date);
                                     if (isValidDate == true)
                                     {
-                                        objImport.DateOfLeaving = Convert.ToDateTime(objDs.Tables[0].Rows[i]["DateOfLeaving"]).ToString("yyyy-MM-dd");
+                                        objImport.DateOfLeaving = date.ToString("yyyy-MM-dd");
                                     }
                                     else if (ValidateEmp != null && ValidateEmp != "")
                                     {
@@ -883,7 +883,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportEmployeesElvibe
                                 bool isValidDate = System.DateTime.TryParseExact(objDs.Tables[0].Rows[i]["DateOfLeaving"].ToString(), "dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out date);
                                 if (isValidDate == true)
                                 {
-                                    objImport.DateOfLeaving = Convert.ToDateTime(objDs.Tables[0].Rows[i]["DateOfLeaving"]).ToString("yyyy-MM-dd");
+                                    objImport.DateOfLeaving = date.ToString("yyyy-MM-dd");
                                 }
                                 else if (ValidateEmp != null && ValidateEmp != "")
                                 {
@@ -1847,14 +1847,14 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportEmployeesElvibe
                             {
                                 if (objDs.Tables[0].Rows[i]["DateOfLeaving"].ToString() != "" && objDs.Tables[0].Rows[i]["DateOfLeaving"].ToString().Length > 0)
                                 {
-                                    objImport.DateOfLeaving = Convert.ToDateTime(objDs.Tables[0].Rows[i]["DateOfLeaving"]).ToString("yyyy-MM-dd");
+                                    objImport.DateOfLeaving = ToSheetDate(objDs.Tables[0].Rows[i]["DateOfLeaving"]).ToString("yyyy-MM-dd");
                                     if (objDs.Tables[0].Rows[i]["DateOfLeaving"].ToString() != "")
                                     {
                                         System.DateTime date;
                                         bool isValidDate = System.DateTime.TryParseExact(objDs.Tables[0].Rows[i]["DateOfLeaving"].ToString(), "dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out date);
                                         if (isValidDate == true)
                                         {
-                                            if (Convert.ToDateTime(objDs.Tables[0].Rows[i]["DateOfLeaving"]) > DateTime.Today)
+                                            if (date > DateTime.Today)
                                             {
                                                 if (ValidateEmp != null && ValidateEmp != "")
                                                 {
@@ -1907,7 +1907,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportEmployeesElvibe
                                     bool isValidDate = System.DateTime.TryParseExact(objDs.Tables[0].Rows[i]["DateOfLeaving"].ToString(), "dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out date);
                                     if (isValidDate == true)
                                     {
-                                        objImport.DateOfLeaving = Convert.ToDateTime(objDs.Tables[0].Rows[i]["DateOfLeaving"]).ToString("yyyy-MM-dd");
+                                        objImport.DateOfLeaving = date.ToString("yyyy-MM-dd");
                                     }
                                     else if (ValidateEmp != null && ValidateEmp != "")
                                     {
@@ -1942,7 +1942,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportEmployeesElvibe
                         {
                             if (objDs.Tables[0].Rows[i]["DateOfLeaving"].ToString() != "")
                             {
-                                objImport.DateOfLeaving = Convert.ToDateTime(objDs.Tables[0].Rows[i]["DateOfLeaving"]).ToString("yyyy-MM-dd");
+                                objImport.DateOfLeaving = ToSheetDate(objDs.Tables[0].Rows[i]["DateOfLeaving"]).ToString("yyyy-MM-dd");
                             }
                             else
                             {
@@ -1960,7 +1960,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportEmployeesElvibe
                                 ValidateEmp = " Line No  " + NSWTableid + " Date Of Leaving is not Proper.";
                             }
                         }
-                        if (objDs.Tables[0].Rows[i]["DateOfLeaving"].ToString() != "" && Convert.ToDateTime(objDs.Tables[0].Rows[i]["DateOfLeaving"]) > DateTime.Today)
+                        if (objDs.Tables[0].Rows[i]["DateOfLeaving"].ToString() != "" && ToSheetDate(objDs.Tables[0].Rows[i]["DateOfLeaving"]) > DateTime.Today)
                         {
                             System.DateTime date;
                             bool isValidDate = System.DateTime.TryParseExact(objDs.Tables[0].Rows[i]["DateOfLeaving"].ToString(), "dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out date);
@@ -2294,6 +2294,20 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportEmployeesElvibe
                 Log.Error(ex, ex.Message);
             }
             return Page();
+        }
+
+        /// <summary>
+        /// A sheet date: dd/MM/yyyy as the template writes it, whatever the server culture; any other
+        /// text as Convert.ToDateTime reads it.
+        /// </summary>
+        private static DateTime ToSheetDate(object value)
+        {
+            DateTime dt;
+            if (DateTime.TryParseExact(value.ToString(), "dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out dt))
+            {
+                return dt;
+            }
+            return Convert.ToDateTime(value);
         }
     }
 }
