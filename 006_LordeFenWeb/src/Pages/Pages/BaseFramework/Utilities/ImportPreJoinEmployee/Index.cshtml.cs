@@ -587,13 +587,13 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportPreJoinEmployee
                         sbSbXMLDetails.Append(" FirstName='" + XmlAttributeValue(details[i].FirstName) + "'");
                         sbSbXMLDetails.Append(" MiddleName='" + XmlAttributeValue(details[i].MiddleName) + "'");
                         sbSbXMLDetails.Append(" LastName='" + XmlAttributeValue(details[i].LastName) + "'");
-                        // Dates are written as yyyy-MM-dd, whatever format the spreadsheet used.
-                        sbSbXMLDetails.Append(" DateOfBirth='" + Convert.ToDateTime(details[i].DateOfBirth).ToString("yyyy-MM-dd") + "'");
+                        // Dates, validated as dd/MM/yyyy (a time part dropped), are written as yyyy-MM-dd.
+                        sbSbXMLDetails.Append(" DateOfBirth='" + DateTime.ParseExact(details[i].DateOfBirth.Split(" ")[0], "dd/MM/yyyy", CultureInfo.InvariantCulture).ToString("yyyy-MM-dd") + "'");
                         sbSbXMLDetails.Append(" Gender='" + XmlAttributeValue(details[i].Gender) + "'");
                         sbSbXMLDetails.Append(" BloodGroup='" + XmlAttributeValue(details[i].BloodGroup) + "'");
                         sbSbXMLDetails.Append(" MobileNo='" + XmlAttributeValue(details[i].MobileNo) + "'");
                         sbSbXMLDetails.Append(" Email='" + XmlAttributeValue(details[i].Email) + "'");
-                        sbSbXMLDetails.Append(" MedicalDate='" + Convert.ToDateTime(details[i].MedicalDate).ToString("yyyy-MM-dd") + "'");
+                        sbSbXMLDetails.Append(" MedicalDate='" + DateTime.ParseExact(details[i].MedicalDate.Split(" ")[0], "dd/MM/yyyy", CultureInfo.InvariantCulture).ToString("yyyy-MM-dd") + "'");
                         sbSbXMLDetails.Append(" GenderId='" + XmlAttributeValue(details[i].GenderId) + "'");
                         sbSbXMLDetails.Append(" BloodGroupId='" + XmlAttributeValue(details[i].BloodGroupId) + "'");
                         sbSbXMLDetails.Append(" StatusId='" + XmlAttributeValue(details[i].StatusId) + "'");
