@@ -1474,15 +1474,14 @@ SecuritySession.UserProfile.SessionId, (int)BaseframeworkScreenId.Utilities.Impo
                                 else
                                 {
                                     string _Date = row[9].ToString().Trim();
-                                    // Today is formatted and parsed back so the comparison ignores
+                                    // The parsed expiry is compared with today's date, without
                                     // the time of day. An expiry equal to today passes; only
                                     // earlier dates fail.
-                                    string _CurrentDate = DateTime.Now.ToString("dd/MM/yyyy");
                                     if (!String.IsNullOrEmpty(_Date))
                                     {
                                         // Expiry date must not be earlier than today.
-                                        DateTime dtExpInDate = Convert.ToDateTime(row[9].ToString().Trim());
-                                        DateTime dtCurrInDate = Convert.ToDateTime(_CurrentDate.Trim());
+                                        DateTime dtExpInDate = expirydate;
+                                        DateTime dtCurrInDate = DateTime.Today;
                                         if (dtExpInDate < dtCurrInDate)
                                         {
                                             if (Validate != "")
@@ -1552,7 +1551,7 @@ SecuritySession.UserProfile.SessionId, (int)BaseframeworkScreenId.Utilities.Impo
                                     Validate = "  Line No  " + rowCnt.ToString() + " Please Enter valid value for Manufacturing Date.";
                                 }
                             }
-                            else if (Convert.ToDateTime(row[10].ToString().Trim()) > DateTime.Today)
+                            else if (manufacturingdate > DateTime.Today)
                             {
                                 if (Validate != "")
                                 {
@@ -1565,7 +1564,7 @@ SecuritySession.UserProfile.SessionId, (int)BaseframeworkScreenId.Utilities.Impo
                             }
                             else
                             {
-                                String MDateFormat = DateTime.Parse(row[10].ToString().Trim()).ToString("dd/MM/yyyy");
+                                String MDateFormat = manufacturingdate.ToString("dd/MM/yyyy");
                                 // These three checks reject a four-digit year that starts with
                                 // zeros, which means any year below 1000. Example: "0012" matches
                                 // the "00" test and "0123" matches the "0" test.
@@ -1690,7 +1689,7 @@ SecuritySession.UserProfile.SessionId, (int)BaseframeworkScreenId.Utilities.Impo
                             // Expiry and manufacturing dates are checked as dd/MM/yyyy but sent
                             // month first as MM/dd/yyyy. Example: 25/12 in the sheet goes out as
                             // 12/25.
-                            StrXmlDoc.Append("ItemExpiryDate = '" + DateTime.Parse(row[9].ToString().Trim()).ToString("MM/dd/yyyy") + "' ");
+                            StrXmlDoc.Append("ItemExpiryDate = '" + DateTime.ParseExact(row[9].ToString().Trim(), "dd/MM/yyyy", CultureInfo.InvariantCulture).ToString("MM/dd/yyyy") + "' ");
                         }
                         else
                         {
@@ -1705,7 +1704,7 @@ SecuritySession.UserProfile.SessionId, (int)BaseframeworkScreenId.Utilities.Impo
 
                     if (row[10].ToString().Trim() != null && row[10].ToString().Trim() != "")
                     {
-                        StrXmlDoc.Append("ItemManufacturingDate = '" + DateTime.Parse(row[10].ToString().Trim()).ToString("MM/dd/yyyy") + "' ");
+                        StrXmlDoc.Append("ItemManufacturingDate = '" + DateTime.ParseExact(row[10].ToString().Trim(), "dd/MM/yyyy", CultureInfo.InvariantCulture).ToString("MM/dd/yyyy") + "' ");
                     }
                     else
                     {
