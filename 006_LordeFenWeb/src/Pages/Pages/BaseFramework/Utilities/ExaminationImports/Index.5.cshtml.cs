@@ -361,12 +361,13 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ExaminationImports
                         // Get Patient Age and Gender
                         var result = await clConnObj.getDataSetAsync("[sHrm].[pGerAgeAndGenderById]", CommandType.StoredProcedure
                             , clConnObj.GetSqlParam("@rPatientId", SqlDbType.BigInt, PatientId)
-                            , clConnObj.GetSqlParam("@rExaminationDate", SqlDbType.Date, Convert.ToDateTime(dsNew.Tables[0].Rows[i]["Examination_Date"]).ToString("yyyy-MM-dd")));
+                            , clConnObj.GetSqlParam("@rExaminationDate", SqlDbType.Date, (System.DateTime.TryParseExact(dsNew.Tables[0].Rows[i]["Examination_Date"].ToString().Trim().Split(' ')[0], "dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out DateTime examDate) ? examDate : Convert.ToDateTime(dsNew.Tables[0].Rows[i]["Examination_Date"])).ToString("yyyy-MM-dd")));
 
                         // The age and gender lookup above runs for every row and feeds both the
                         // predicted lung values and eGFR. Only its first row is used. It needs a
-                        // parseable Examination_Date in every row, since Convert.ToDateTime throws
-                        // on an empty or DBNull cell and that fails the import.
+                        // parseable Examination_Date in every row: dd/MM/yyyy as validated (a time part
+                        // dropped), else as Convert.ToDateTime reads it, which throws on an empty or
+                        // DBNull cell and that fails the import.
                         if (columns.Contains("Height"))
                         {
                             // Measured spirometry attributes are written only when Height is
