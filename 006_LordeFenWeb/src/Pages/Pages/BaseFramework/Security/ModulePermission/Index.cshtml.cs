@@ -110,6 +110,11 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.ModulePermission
                 ModulePermissionTypeId = hdnModuleTypeId;
                 if (Request.Form["btnSaveClicked"].Count > 0)
                 {
+                    if (!AllowUpdate)
+                    {
+                        TempData["ErrorMessage"] = "You do not have permission to update";
+                        return RedirectToPage("./Index", new { ModuleTypeId = this.ModulePermissionTypeId });
+                    }
                     System.Text.StringBuilder strBuilder = new System.Text.StringBuilder();
                     if (LordeFen.Core.Common.Common.CheckNullString(SecuritySession.UserProfile.OrgId) != "" && LordeFen.Core.Common.Common.CheckNullString(_httpContextAccessor.HttpContext.Session.GetString("DisplayTitle")) != "")
                     {
