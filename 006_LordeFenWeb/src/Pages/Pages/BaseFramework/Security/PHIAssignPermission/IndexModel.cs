@@ -233,6 +233,11 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.PHIAssignPermission
             try
             {
                 _Id = 1;
+                if (!AllowEdit)
+                {
+                    TempData["ErrorMessage"] = "You do not have permission to update";
+                    return RedirectToPage("./Index", new { _moduleId = LordeFen.Core.Common.Common.Encode(ModuleId.ToString()), _resId = LordeFen.Core.Common.Common.Encode(ResourceTypeId.ToString()),_taskId= LordeFen.Core.Common.Common.Encode(Task_Id.ToString()), _id = 1 });
+                }
 
                 for (int i = 0; i < AssignPermissionList.Count; i++)
                 {
@@ -255,6 +260,13 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.PHIAssignPermission
             try
             {
                 _Id = 2;
+                if (!AllowEdit)
+                {
+                    TempData["ErrorMessage"] = "You do not have permission to update";
+                    return RedirectToPage("./Index", new { _roleId = LordeFen.Core.Common.Common.Encode(0.ToString()), 
+                        _moduleId = LordeFen.Core.Common.Common.Encode(UserModuleId.ToString()), 
+                        _resId = LordeFen.Core.Common.Common.Encode(UserResourceTypeId.ToString()), _user = LordeFen.Core.Common.Common.Encode(UserId.ToString()), _userName = UserTitle, _id = 2, _rdId = rdId, view = IsView });
+                }
 
                 for (int i = 0; i < UserAssignPermissionList.Count; i++)
                 {
@@ -384,6 +396,13 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.PHIAssignPermission
         {
             try
             {
+                if (!AllowEdit)
+                {
+                    TempData["ErrorMessage"] = "You do not have permission to update";
+                    return RedirectToPage("./Index", new { _roleId = LordeFen.Core.Common.Common.Encode(0.ToString()), 
+                        _moduleId = LordeFen.Core.Common.Common.Encode(UserModuleId.ToString()), 
+                        _resId = LordeFen.Core.Common.Common.Encode(UserResourceTypeId.ToString()), _user = LordeFen.Core.Common.Common.Encode(UserId.ToString()), _userName = UserTitle, _id = 2, _rdId = rdId, view = IsView });
+                }
                 int temp = this.commonPHIAssignPermission.DeleteUserPermissions(this.UserId);
 
                 if (temp > 1)
