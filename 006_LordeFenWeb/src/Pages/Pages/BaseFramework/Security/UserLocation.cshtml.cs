@@ -80,6 +80,10 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
         }
         public async Task<IActionResult> OnPostSave([FromBody] dynamic Obj)
         {
+            if (!AllowEdit)
+            {
+                return new JsonResult(new { msg = "You do not have permission to save", m = "e" });
+            }
             if (ddlUserId == 0)
             {
                 return new JsonResult(new { msg = "Please select user", m = "e" });
@@ -106,6 +110,10 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
         }
         public async Task<IActionResult> OnPostSaveSite([FromBody] dynamic Obj)
         {
+            if (!AllowSiteEdit)
+            {
+                return new JsonResult(new { msg = "You do not have permission to save", m = "e" });
+            }
             if (ddlUserId == 0)
             {
                 return new JsonResult(new { msg = "Please select user", m = "e" });
@@ -132,6 +140,10 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
         }
         public async Task<IActionResult> OnPostSaveUserAccess([FromBody] dynamic Obj)
         {
+            if (!AllowEdit)
+            {
+                return new JsonResult(new { msg = "You do not have permission to save", m = "e" });
+            }
             if (ddlUserId == 0)
             {
                 return new JsonResult(new { msg = "Please select user", m = "e" });
