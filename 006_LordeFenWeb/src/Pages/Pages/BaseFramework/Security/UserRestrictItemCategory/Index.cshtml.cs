@@ -112,6 +112,11 @@ new SqlParameter[] { clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.Bit, strSys
         {
             try
             {
+                if (!AllowEdit)
+                {
+                    this.TempData["ErrorMessage"] = "You do not have permission to save";
+                    return new JsonResult(0);
+                }
                 dynamic Data = JObject.Parse(Obj.ToString());
                 string SQLProcedure = "[sSecurity].[pUserRestrictItemCategoryAdd]";
                 DataSet Ds = await this.clConnObj.getDataSetAsync(
