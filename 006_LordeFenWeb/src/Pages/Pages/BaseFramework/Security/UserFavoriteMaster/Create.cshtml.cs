@@ -156,6 +156,10 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.UserFavoriteMaster
         {
             try
             {
+                if (!AllowCreate)
+                {
+                    return new JsonResult(0);
+                }
                 dynamic formsList = JsonConvert.DeserializeObject(formData.ToString());
                 string userId = formsList.UserId;
                 string roleId = formsList.RoleId;
