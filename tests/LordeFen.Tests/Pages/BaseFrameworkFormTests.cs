@@ -1,6 +1,7 @@
 using System.Net;
 using System.Text.RegularExpressions;
 using LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.SessionHelper;
 using LordeFen.Tests.Web;
 using Microsoft.AspNetCore.Http;
 using Xunit;
@@ -44,6 +45,70 @@ namespace LordeFen.Tests.Pages
             Assert.True(button.Success);
             Assert.Equal(HttpStatusCode.Redirect, response.StatusCode);
             Assert.True(errors.Reached("SecurityDB.ResetSystemConfiguration"));
+        }
+
+        /// <summary>
+        /// Screen Help's update screen, posted by a user who may open it but holds neither its update nor its
+        /// delete right, is refused: the help text is neither saved nor deleted.
+        /// </summary>
+        [Fact]
+        public async Task Screen_help_update_without_the_rights_neither_saves_nor_deletes()
+        {
+            var store = new SignedInSessionStore(new LoggedInUser { OrgId = 1, UserId = 7, StoreLocationId = 1, LocationId = 1 });
+            store.Session.SetObject("Security_ScreenListData", new List<Screen> { new Screen { ScreenId = (int)BaseframeworkScreenId.Security.ScreenHelp, TaskId = (int)TaskId.Security.ScreenHelp } });
+            store.Session.SetObject("Security_TaskPermissionsByUserId", new List<Permissions> { new Permissions { TaskID = (int)TaskId.Security.ScreenHelp, Read = true } });
+            var client = store.Client(factory);
+            const string url = "/Pages/BaseFramework/Security/ScreenHelp/Update?id=MQ";
+            var form = SignedInSessionStore.FormFields(await (await client.GetAsync(url)).Content.ReadAsStringAsync());
+            form["HelpDescription"] = "Opens the list";
+            form["DependencyDescription"] = "None";
+            var errors = ErrorSink.Capture();
+
+            var save = await client.PostAsync(url, new FormUrlEncodedContent(form));
+            var delete = await client.PostAsync(url + "&handler=DeleteScreen", new FormUrlEncodedContent(form));
+
+            Assert.Equal(HttpStatusCode.Forbidden, save.StatusCode);
+            Assert.Equal(HttpStatusCode.Forbidden, delete.StatusCode);
+            Assert.False(errors.Reached("CreateOrUpdateScreenHelperMaster") || errors.Reached("DeleteScreen"));
+        }
+
+        /// <summary>
+        /// PHI Permissions' third option (the users' PHI permission list) leads back to the screen with that option,
+        /// which loads the list.
+        /// </summary>
+        [Fact]
+        public async Task Phi_permission_user_list_option_opens_the_list()
+        {
+            var client = new SignedInSessionStore(new LoggedInUser { OrgId = 1, UserId = 2, StoreLocationId = 1, LocationId = 1 }).Client(factory);
+            const string url = "/Pages/BaseFramework/Security/PHIAssignPermission/Index";
+            var form = SignedInSessionStore.FormFields(await (await client.GetAsync(url)).Content.ReadAsStringAsync());
+            form["id"] = "3";
+            var errors = ErrorSink.Capture();
+
+            var response = await client.PostAsync(url, new FormUrlEncodedContent(form));
+            await client.GetAsync(response.Headers.Location);
+
+            Assert.Equal(HttpStatusCode.Redirect, response.StatusCode);
+            Assert.True(errors.Reached("GetUserPHIPermissionList"), string.Join(" | ", errors.Events.Select(e => e.MessageTemplate.Text)));
+        }
+
+        /// <summary>
+        /// Two-factor Enable posted after the session ran out (no signed-in profile) leads to the login screen.
+        /// </summary>
+        [Fact]
+        public async Task Two_factor_enable_after_the_session_ended_leads_to_login()
+        {
+            var store = new SignedInSessionStore(new LoggedInUser { OrgId = 1, UserId = 2, StoreLocationId = 1, LocationId = 1, DisplayTitle = "admin" });
+            var client = store.Client(factory);
+            const string url = "/Pages/BaseFramework/Security/TwoFactorAuthentication/Enable";
+            var form = SignedInSessionStore.FormFields(await (await client.GetAsync(url)).Content.ReadAsStringAsync());
+            form["InputCode"] = "123456";
+            store.Session.Remove("Security_UserProfile");
+
+            var response = await client.PostAsync(url, new FormUrlEncodedContent(form));
+
+            Assert.Equal(HttpStatusCode.Redirect, response.StatusCode);
+            Assert.EndsWith("/Pages/Baseframework/Security/Login", response.Headers.Location.ToString());
         }
     }
 }

@@ -33,5 +33,30 @@ namespace LordeFen.Tests.Pages
 
             Assert.Contains(errors.Events, e => e.Exception?.StackTrace is string s && s.Contains("SecurityDB.MultipleUserFavoraiteScreenCreate") && s.Contains("OnPostSaveRecord"));
         }
+
+        /// <summary>
+        /// User Log's "Archive" sends the From and To dates as its date inputs give them (yyyy-MM-dd), which reach
+        /// the archive procedure; with the From date cleared nothing is archived.
+        /// </summary>
+        [Fact]
+        public async Task User_log_archive_takes_the_screens_dates_and_not_an_empty_one()
+        {
+            var client = new SignedInSessionStore(new LoggedInUser { OrgId = 1, UserId = 2, StoreLocationId = 1, LocationId = 1 }).Client(factory);
+            const string url = "/Pages/BaseFramework/Security/UserLog/Index";
+            var page = new ScriptCall(await (await client.GetAsync(url)).Content.ReadAsStringAsync());
+            var body = page.Body();
+            body["FromDate"] = "2024-03-01";
+            body["ToDate"] = "2024-03-31";
+            bool Archived(ErrorSink sink) => sink.Events.Any(e => e.Exception?.StackTrace is string s && s.Contains("ExecuteNonQuerySQL") && s.Contains("OnPostArchieveUserLogDatas"));
+
+            var errors = ErrorSink.Capture();
+            await page.Post(client, url, "ArchieveUserLogDatas", body);
+            Assert.True(Archived(errors), string.Join(" | ", errors.Events.Select(e => e.MessageTemplate.Text)));
+
+            body["FromDate"] = "";
+            errors = ErrorSink.Capture();
+            await page.Post(client, url, "ArchieveUserLogDatas", body);
+            Assert.False(Archived(errors));
+        }
     }
 }
