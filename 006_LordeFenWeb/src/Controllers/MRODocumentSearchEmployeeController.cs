@@ -115,7 +115,7 @@ namespace LordeFen.Web.Controllers
                 string Title = mRODocumentSearchEmployee.Title!;
                 long OpdId = mRODocumentSearchEmployee.OpdId;
                 string docUrl = string.Empty;
-                string OrgId = mRODocumentSearchEmployee.OrgId.ToString();
+                string OrgId = (SecuritySession.UserProfile?.OrgId ?? mRODocumentSearchEmployee.OrgId).ToString();
                 if (!IsPathSegment(MainType) || !IsPathSegment(Title) || (OpdId <= 0 && !IsPathSegment(Code)))
                 {
                     return "";
