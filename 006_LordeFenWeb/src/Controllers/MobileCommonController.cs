@@ -62,6 +62,13 @@ namespace LordeFen.Web.Controllers
                 return new LordeFen.Infrastructure.Framework.BaseFrameworkDA.Security.SecurityCommonFunctionsDB(strConnectionString, _context);
             }
         }
+        /// <summary>A signed-in user may ask only for the ids of the session; the mobile app (no session) is not checked here.</summary>
+        private static bool IsOtherUser(int orgId, long userId)
+        {
+            var user = LordeFen.SessionHelper.SecuritySession.UserProfile;
+            return user != null && (orgId != user.OrgId || userId != user.UserId);
+        }
+
         #region Common
         [HttpPost]
         public async Task<CommonDataOut> GetTaskPermissionAllScreen()
@@ -74,6 +81,12 @@ namespace LordeFen.Web.Controllers
                 {
                     var body = await reader.ReadToEndAsync();
                     PermissionsObj = JsonConvert.DeserializeObject<Permissions>(body);
+                }
+                if (IsOtherUser(PermissionsObj.OrgId, PermissionsObj.UserId))
+                {
+                    commonDataOutObj.StatusCode = 0;
+                    commonDataOutObj.StatusMessage = "Invalid input data";
+                    return commonDataOutObj;
                 }
                 var PermissionsList = new List<Permissions>();
                 if (PermissionsObj.UserId > 2)
@@ -136,6 +149,12 @@ namespace LordeFen.Web.Controllers
                 }
                 if (PermissionsObj != null)
                 {
+                    if (IsOtherUser(PermissionsObj.OrgId, PermissionsObj.UserId))
+                    {
+                        commonDataOutObj.StatusCode = 0;
+                        commonDataOutObj.StatusMessage = "Invalid input data";
+                        return commonDataOutObj;
+                    }
                     Permissions Permissions = new Permissions();
                     if (PermissionsObj.UserId > 2)
                     {
@@ -204,6 +223,13 @@ namespace LordeFen.Web.Controllers
                 }
 
                 Key = ConfigurationObj.Key;
+                if (IsOtherUser(ConfigurationObj.OrgId, ConfigurationObj.UserId))
+                {
+                    CommonDataOutObj.StatusCode = 0;
+                    CommonDataOutObj.StatusMessage = "Invalid input data";
+                    CommonDataOutObj.Data = string.Empty;
+                    return CommonDataOutObj;
+                }
 
                 Helper _Helper = new Helper(strConnectionString);
 
