@@ -49,7 +49,7 @@ namespace LordeFen.Web.Controllers
             _context = context;
             _Configuration = configuration;
             Cache = cache;
-            if (_context.HttpContext.Request.Headers["OrgId"].ToString() !="")
+            if (_context.HttpContext.Request.Headers["OrgId"].ToString() !="" && SessionHelper.SecuritySession.UserProfile == null)
             {
                 strConnectionString = Common.GetConnectionStringByOrgId(int.Parse(_context.HttpContext.Request.Headers["OrgId"]), _Configuration);
 
