@@ -286,7 +286,7 @@ namespace LordeFen.Web.Controllers
                 }
                 int id = Convert.ToInt32(dict["Id"]);
                 
-                if (ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration").ToString() == null)
+                if (ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration")?.ToString() == null)
                 {
                     clConnObj.ExecuteNonQuerySQL("prc_deleteLetterDocsById", new SqlParameter[] { clConnObj.GetSqlParam("@id", System.Data.SqlDbType.Int, 4, id.ToString()) });
                 }
@@ -586,7 +586,7 @@ namespace LordeFen.Web.Controllers
 
                 var file = Request.Form.Files[0];//The Image file 
                 var savePath = string.Empty;
-                if (ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration").ToString() == null)
+                if (ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration")?.ToString() == null)
                 {
                     savePath = System.IO.Path.Combine(_hostingEnvironment.WebRootPath + "/Content/" + SecuritySession.UserProfile.OrgId.ToString() + "/LetterIssue/" + letter + "/" + code + "/");
                 }
@@ -631,7 +631,7 @@ namespace LordeFen.Web.Controllers
                            clConnObj.GetSqlParam("@code", System.Data.SqlDbType.VarChar, 300, code),
                             clConnObj.GetSqlParam("@orgId",System.Data.SqlDbType.Int,SecuritySession.UserProfile.OrgId)
                         }));
-                    if (ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration").ToString() == null)
+                    if (ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration")?.ToString() == null)
                     {
                         await clConnObj.getDataSetAsync("prc_saveLetterIssueDatas", CommandType.StoredProcedure
                                     , new SqlParameter[] {
