@@ -386,7 +386,7 @@ namespace LordeFen.Web.Controllers
             {
                 string strPath = string.Empty;
                 string ConfVal = string.Empty;
-                if (ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration").ToString() == null)
+                if (ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration")?.ToString() == null)
                     ConfVal = "Local Drive";
                 else
                     ConfVal = ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration").ToString();
