@@ -182,7 +182,7 @@ namespace LordeFen.Web.Controllers
 
                 // draw is echoed back so the DataTables client can match this response to its
                 // request. The rows are serialized and encrypted as a single string.
-                var Result = new { draw = ComplianceReportSearchObject.AjaxPostModel.draw, recordsTotal = TotalNo, recordsFiltered = TotalNo, data = Common.EncryptAPIData_unicode(JsonConvert.SerializeObject(dsGrid.Tables[0])) };
+                var Result = new { draw = ComplianceReportSearchObject.AjaxPostModel?.draw, recordsTotal = TotalNo, recordsFiltered = TotalNo, data = Common.EncryptAPIData_unicode(JsonConvert.SerializeObject(dsGrid.Tables[0])) };
 
                 return Result;
             }
