@@ -250,7 +250,7 @@ namespace LordeFen.Web.Controllers
                 
                 return new
                 {
-                    draw = ExaminationSearchObject.AjaxPostModel.draw,
+                    draw = ExaminationSearchObject.AjaxPostModel?.draw,
                     recordsTotal = totalCount,
                     recordsFiltered = totalCount,
                     data = Common.EncryptAPIData_unicode(JsonConvert.SerializeObject(resultList)),
@@ -310,7 +310,7 @@ namespace LordeFen.Web.Controllers
 
                 return new
                 {
-                    draw = ExaminationSearchObject.AjaxPostModel.draw,
+                    draw = ExaminationSearchObject.AjaxPostModel?.draw,
                     recordsTotal = totalCount,
                     recordsFiltered = totalCount,
                     data = Common.EncryptAPIData_unicode(JsonConvert.SerializeObject(resultList)),
@@ -411,7 +411,7 @@ namespace LordeFen.Web.Controllers
 
                 return new
                 {
-                    draw = ExaminationSearchObject.AjaxPostModel.draw,
+                    draw = ExaminationSearchObject.AjaxPostModel?.draw,
                     recordsTotal = totalCount,
                     recordsFiltered = totalCount,
                     data = Common.EncryptAPIData_unicode(JsonConvert.SerializeObject(resultList)),
@@ -571,7 +571,7 @@ namespace LordeFen.Web.Controllers
 
                 return new
                 {
-                    draw = ExaminationSearchObject.AjaxPostModel.draw,
+                    draw = ExaminationSearchObject.AjaxPostModel?.draw,
                     recordsTotal = totalCount,
                     recordsFiltered = totalCount,
                     data = Common.EncryptAPIData_unicode(JsonConvert.SerializeObject(resultList)),
@@ -878,7 +878,7 @@ namespace LordeFen.Web.Controllers
 
                 return new
                 {
-                    draw = ExaminationSearchObject.AjaxPostModel.draw,
+                    draw = ExaminationSearchObject.AjaxPostModel?.draw,
                     recordsTotal = totalCount,
                     recordsFiltered = totalCount,
                     data = Common.EncryptAPIData_unicode(JsonConvert.SerializeObject(resultList)),
