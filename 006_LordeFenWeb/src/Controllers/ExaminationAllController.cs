@@ -126,8 +126,7 @@ namespace LordeFen.Web.Controllers
                 // This placeholder is replaced by the row count before the reply is built.
                 var itemData = new object();
                 // When AjaxPostModel is absent, paging, sort and search values come straight from
-                // the body. The reply below still reads AjaxPostModel.draw, so such a request ends
-                // in the catch and returns null.
+                // the body, and the reply's draw is null.
                 if (examinationSearchObject.AjaxPostModel != null)
                 {
                     //Sorting  
@@ -168,7 +167,7 @@ namespace LordeFen.Web.Controllers
                 // data.
                 return new
                 {
-                    draw = examinationSearchObject.AjaxPostModel.draw,
+                    draw = examinationSearchObject.AjaxPostModel?.draw,
                     recordsFiltered = itemData,
                     recordsTotal = itemData,
                     data = Common.EncryptAPIData_unicode(JsonConvert.SerializeObject(itemsDataTable.Tables[0])),
@@ -225,7 +224,7 @@ namespace LordeFen.Web.Controllers
 
                 return new
                 {
-                    draw = examinationSearchObject.AjaxPostModel.draw,
+                    draw = examinationSearchObject.AjaxPostModel?.draw,
                     recordsFiltered = itemData,
                     recordsTotal = itemData,
                     data = Common.EncryptAPIData_unicode(JsonConvert.SerializeObject(itemsDataTable.Tables[0])),
@@ -310,7 +309,7 @@ namespace LordeFen.Web.Controllers
                 return
                         new
                         {
-                            draw = examinationSearchObject.AjaxPostModel.draw,
+                            draw = examinationSearchObject.AjaxPostModel?.draw,
                             recordsFiltered = itemData,
                             recordsTotal = itemData,
                             data = Common.EncryptAPIData_unicode(JsonConvert.SerializeObject(itemsDataTable.Tables[0])),
