@@ -788,7 +788,7 @@ namespace LordeFen.Web.Controllers
 					strFilter.Append("<" + document + " ");
 					strFilter.Append("EmployeeCode = '" + System.Security.SecurityElement.Escape(dr[0]?.ToString()) + "' ");
 					strFilter.Append("CriteriaGroupName = '" + System.Security.SecurityElement.Escape(dr[1]?.ToString()) + "' ");
-					strFilter.Append("AppointmentDate = '" + DateTime.Parse(dr[2].ToString()).ToString("yyyy-MM-dd") + "' ");
+					strFilter.Append("AppointmentDate = '" + DateTime.ParseExact(dr[2].ToString(), "dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture).ToString("yyyy-MM-dd") + "' ");
 					strFilter.Append("/>\r\n");
 					i++;
 				}
