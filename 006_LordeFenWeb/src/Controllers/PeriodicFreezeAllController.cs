@@ -1091,6 +1091,12 @@ namespace LordeFen.Web.Controllers
 						oCommonDataOutInsertorUpdate.StatusMessage = "Successfully Sent";
 						return oCommonDataOutInsertorUpdate;
 					}
+					if (SMSPredefineData.IsEmailSend == true)
+					{
+						oCommonDataOutInsertorUpdate.StatusCode = 1;
+						oCommonDataOutInsertorUpdate.StatusMessage = "Successfully Sent";
+						return oCommonDataOutInsertorUpdate;
+					}
 				}
 				else
 				{
