@@ -181,6 +181,8 @@ namespace LordeFen.Web.Controllers
                     json = jsonString;
                 };
                 CriteriaGroup criteria = JsonConvert.DeserializeObject<CriteriaGroup>(json);
+                criteria.OrgId = SessionHelper.SecuritySession.UserProfile.OrgId;
+                criteria.LocationId = SessionHelper.SecuritySession.UserProfile.LocationId;
                 var result = await periodicDashboardService.criteriaGroupDB.BindEmployeeData(criteria);
                 if (result != null && result.Tables[0].Rows.Count > 0)
                     return new CommonDataOut
