@@ -142,7 +142,11 @@ namespace LordeFen.Web.Controllers
                 if (accommodationRequest.Id == 0 && response.Item1 > 0)
                 {
                     accommodationRequest.Id = response.Item1;
-                    await this.UploadFile(accommodationRequest, null);
+                    var uploadResult = await this.UploadFile(accommodationRequest, null);
+                    if (uploadResult["Id"] == "-2")
+                    {
+                        return new CommonDataOut { StatusCode = 0, StatusMessage = uploadResult["Tempvalue"] };
+                    }
                 }
 
                 return new CommonDataOut
@@ -286,7 +290,11 @@ namespace LordeFen.Web.Controllers
                         CreatedUserId = createUserId
                     };
 
-                    await this.UploadFile(accommodationRequest, MyFiles[0]);
+                    var uploadResult = await this.UploadFile(accommodationRequest, MyFiles[0]);
+                    if (uploadResult["Id"] != "1")
+                    {
+                        return new CommonDataOut { Data = Common.EncryptAPIData_unicode(Newtonsoft.Json.JsonConvert.SerializeObject(false)), StatusCode = 0, StatusMessage = uploadResult["Tempvalue"] };
+                    }
                     return new CommonDataOut
                     {
                         Data = Common.EncryptAPIData_unicode(Newtonsoft.Json.JsonConvert.SerializeObject(true)),
