@@ -19,6 +19,7 @@ using Serilog;
 using System.Data;
 using System.Net;
 using System.Text;
+using System.Web;
 using LordeFen.Core.Business;
 using LordeFen.Core.Business.ClinicalInformationBE;
 using CommonDataOut = LordeFen.Portal.Portal.Entity.CommonDataOut;
@@ -466,12 +467,12 @@ where IsObsolete=@rIsObsolete and OrgId=@rOrgId";
 
                 using (HttpClient httpClient = new HttpClient())
                 {
-                    string jsonContent = "{\"topic\": \"" + topic + "\"," +
+                    string jsonContent = "{\"topic\": \"" + HttpUtility.JavaScriptStringEncode(topic) + "\"," +
     "\"type\": " + type.ToString() + "," +
-    "\"start_time\": \"" + start_time + "\"," +
+    "\"start_time\": \"" + HttpUtility.JavaScriptStringEncode(start_time) + "\"," +
     "\"duration\": \"" + duration.ToString() + " \"," +
-    "\"password\": \"" + password + "\"," +
-    "\"agenda\": \"" + agenda + "\"," +
+    "\"password\": \"" + HttpUtility.JavaScriptStringEncode(password) + "\"," +
+    "\"agenda\": \"" + HttpUtility.JavaScriptStringEncode(agenda) + "\"," +
     "\"settings\": {" +
     "    \"in_meeting\": \"true\"," +
     "    \"join_before_host\": \"false\"" +
@@ -536,11 +537,11 @@ where IsObsolete=@rIsObsolete and OrgId=@rOrgId";
 
                 using (HttpClient httpClient = new HttpClient())
                 {
-                    string jsonContent = "{\"title\": \"" + title + "\"," +
-    "\"agenda\": \"" + description + "\"," +
-    "\"password\": \"" + password + "\"," +
-    "\"start\": \"" + start_date + "\"," +
-    "\"end\": \"" + end_date + "";
+                    string jsonContent = "{\"title\": \"" + HttpUtility.JavaScriptStringEncode(title) + "\"," +
+    "\"agenda\": \"" + HttpUtility.JavaScriptStringEncode(description) + "\"," +
+    "\"password\": \"" + HttpUtility.JavaScriptStringEncode(password) + "\"," +
+    "\"start\": \"" + HttpUtility.JavaScriptStringEncode(start_date) + "\"," +
+    "\"end\": \"" + HttpUtility.JavaScriptStringEncode(end_date) + "\"}";
 
                     HttpContent content = new StringContent(jsonContent, Encoding.UTF8, "application/json");
 
