@@ -22,11 +22,14 @@ namespace LordeFen.Tests.Controllers
             "AHCTracking" => new AHCTrackingController(null, Options.Create(new AppSettings()), null, context, Configuration, null),
             "CommonDll" => new CommonDllController(null, Configuration, context, Options.Create(new AppSettings())),
             "CommonFileUpload" => new CommonFileUploadController(context, null, null, Configuration),
+            "ImportFreezePeriodicList" => new ImportFreezePeriodicListController(null, Options.Create(new AppSettings()), null, context, Configuration, null),
+            "RegisterPandemicCase" => new LordeFen.Web.Controllers.PandemicManagement.RegisterPandemicCaseController(Options.Create(new ConnectionStrings()), null, context, context, Configuration, Options.Create(new AppSettings())),
             _ => new AppointmentController(null, context, Configuration, null),
         };
 
         private static int OrgOfDatabase(object controller) =>
-            ((IOptions<ConnectionStrings>)controller.GetType().GetField("strConnectionString", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+            ((IOptions<ConnectionStrings>)(controller.GetType().GetField("strConnectionString", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+                ?? controller.GetType().GetField("_strConnectionString", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
                 .GetValue(controller)).Value.OrgId;
 
         /// <summary>
@@ -38,6 +41,8 @@ namespace LordeFen.Tests.Controllers
         [InlineData("AHCTracking")]
         [InlineData("CommonDll")]
         [InlineData("CommonFileUpload")]
+        [InlineData("ImportFreezePeriodicList")]
+        [InlineData("RegisterPandemicCase")]
         [InlineData("Appointment")]
         public void The_OrgId_header_chooses_the_database_only_when_no_user_is_signed_in(string controller)
         {
