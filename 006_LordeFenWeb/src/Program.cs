@@ -29,6 +29,8 @@ namespace LordeFen.Web
                 Log.Logger = new LoggerConfiguration()
                .ReadFrom.Configuration(builder.Configuration)
                .Enrich.FromLogContext().CreateLogger();
+                // The Excel imports read workbooks with ExcelDataReader, whose code page 1252 .NET has only through this provider.
+                System.Text.Encoding.RegisterProvider(System.Text.CodePagesEncodingProvider.Instance);
             // Register controllers and rule validation services
                 builder.Services.AddControllers();
                 builder.Services.AddSingleton<IRuleEngineProvider, RuleEngineProvider>();
