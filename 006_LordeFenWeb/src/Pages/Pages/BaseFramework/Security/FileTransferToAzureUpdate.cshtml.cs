@@ -81,6 +81,11 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
             {
                 string inputPath = LordeFen.Core.Common.Common.Decode(FullPath);
                 this.InputPath = inputPath;
+                if (!IsUnderDocuments(inputPath))
+                {
+                    TempData["ErrorMessage"] = "Error loading directory data. Please check the path.";
+                    return;
+                }
                 this.DirectoryList = new DirectoryInfo(inputPath).GetDirectories().ToList();
 
             }
@@ -96,7 +101,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
             try
             {
                 // Validate input path
-                if (string.IsNullOrEmpty(InputPath) || !Directory.Exists(InputPath))
+                if (string.IsNullOrEmpty(InputPath) || !IsUnderDocuments(InputPath) || !Directory.Exists(InputPath))
                 {
                     TempData["ErrorMessage"] = "Input path does not exist.";
                     DirectoryList = new List<DirectoryInfo>();
@@ -125,7 +130,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
                 bool IsTransfer = (bool?)request["IsTransfer"] ?? false;
                 int fromIndex = (int?)request["FromIndex"] ?? 0;
                 int toIndex = (int?)request["ToIndex"] ?? 0;
-                if (!Directory.Exists(inputPath))
+                if (!IsUnderDocuments(inputPath) || !Directory.Exists(inputPath))
                 {
                     return BadRequest(new { success = false, message = "Input path not found." });
                 }
@@ -247,6 +252,14 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
                             message = "An error occurred while checking the directory structure."
                         });
                     }
+                }
+                if (!IsUnderDocuments(finalPath))
+                {
+                    return new JsonResult(new
+                    {
+                        success = false,
+                        message = "Final directory path does not exist."
+                    });
                 }
                 var directoryList = new DirectoryInfo(finalPath).GetDirectories().ToList();
                 var filesList = Directory.Exists(finalPath) ? Directory.GetFiles(finalPath).Select(Path.GetFileName).ToList() : new List<string>();
@@ -1417,6 +1430,10 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
                     string fileName = System.IO.Path.GetFileName(filePathWithFileName); // Extract the file name
                     long fileSize = file.size;
                     string destinationFolder = Path.Combine(InputPath, fileName);
+                    if (!IsUnderDocuments(filePathWithFileName))
+                    {
+                        return new JsonResult(new { success = false, message = "File '" + fileName + "' is outside the document folder." });
+                    }
 
                     // Ensure destination directory exists
                     if (!Directory.Exists(Path.GetDirectoryName(destinationFolder)))
