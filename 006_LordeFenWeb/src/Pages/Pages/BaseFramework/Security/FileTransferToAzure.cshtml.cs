@@ -89,7 +89,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
             try
             {
                 // Validate input path
-                if (string.IsNullOrEmpty(InputPath) || !System.IO.Directory.Exists(InputPath))
+                if (string.IsNullOrEmpty(InputPath) || !IsUnderContent(InputPath) || !System.IO.Directory.Exists(InputPath))
                 {
                     TempData["ErrorMessage"] = "Input path does not exist.";
                     DirectoryList = new List<DirectoryInfo>();
@@ -386,6 +386,10 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
                     // Determine the destination path in the system
                     string fileName = Path.GetFileName(filePathWithFileName);
                     string destinationPath = Path.Combine(inputPath, fileName);
+                    if (!IsUnderContent(filePath))
+                    {
+                        return new JsonResult(new { success = false, message = "Error uploading files to System." });
+                    }
 
                     // Ensure the destination directory exists
                     if (!Directory.Exists(Path.GetDirectoryName(destinationPath)))
