@@ -22,7 +22,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
             try
             {
                 LoginRole = SecuritySession.UserProfile.RoleId;
-                IsFormDisabled = (LoginRole == 1999800038 || LoginRole == 200400038) && (RoleId == 999900002 || RoleId == 100200002);
+                IsFormDisabled = !AllowEdit || LoginRole == IdHelper.GetIntIdForOrg(SecuritySession.UserProfile.OrgId, 38) && RoleId == IdHelper.GetIntIdForOrg(SecuritySession.UserProfile.OrgId, 2);
                 if (IsFormDisabled)
                 {
                     TempData["ErrorMessage"] = "This Role Does not have the permission to perform this action.";
@@ -47,7 +47,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
             try
             {
                 LoginRole = SecuritySession.UserProfile.RoleId;
-                IsFormDisabled = (LoginRole == 1999800038 || LoginRole == 200400038) && (RoleId == 999900002 || RoleId == 100200002);
+                IsFormDisabled = !AllowEdit || LoginRole == IdHelper.GetIntIdForOrg(SecuritySession.UserProfile.OrgId, 38) && RoleId == IdHelper.GetIntIdForOrg(SecuritySession.UserProfile.OrgId, 2);
                 if (IsFormDisabled)
                 {
                     TempData["ErrorMessage"] = "This Role Does not have the permission to perform this action.";
@@ -72,7 +72,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
             try
             {
                 LoginRole = SecuritySession.UserProfile.RoleId;
-                IsFormDisabled = (LoginRole == 1999800038 || LoginRole == 200400038) && (RoleId == 999900002 || RoleId == 100200002);
+                IsFormDisabled = !AllowEdit || LoginRole == IdHelper.GetIntIdForOrg(SecuritySession.UserProfile.OrgId, 38) && RoleId == IdHelper.GetIntIdForOrg(SecuritySession.UserProfile.OrgId, 2);
                 if (IsFormDisabled)
                 {
                     TempData["ErrorMessage"] = "This Role Does not have the permission to perform this action.";
@@ -95,6 +95,13 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
         {
             try
             {
+                LoginRole = SecuritySession.UserProfile.RoleId;
+                IsFormDisabled = !AllowEdit || LoginRole == IdHelper.GetIntIdForOrg(SecuritySession.UserProfile.OrgId, 38) && RoleId == IdHelper.GetIntIdForOrg(SecuritySession.UserProfile.OrgId, 2);
+                if (IsFormDisabled)
+                {
+                    TempData["ErrorMessage"] = "This Role Does not have the permission to perform this action.";
+                    return RedirectToPage("./AssignPermissions", routeValues: new { a = LordeFen.Core.Common.Common.Encode(ExistingRoleId.ToString()), b = LordeFen.Core.Common.Common.Encode(NewRoleId.ToString()), c = LordeFen.Core.Common.Common.Encode(UserId.ToString()), d = 3 });
+                }
                 await CreateOrUpdateConfiguration(SecuritySession.UserProfile.OrgId.ToString(), "Admin");
             }
             catch (Exception ex)
@@ -156,7 +163,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
             try
             {
                 LoginRole = SecuritySession.UserProfile.RoleId;
-                IsFormDisabled = (LoginRole == 1999800038 || LoginRole == 200400038) && (RoleId == 999900002 || RoleId == 100200002);
+                IsFormDisabled = !AllowEdit || LoginRole == IdHelper.GetIntIdForOrg(SecuritySession.UserProfile.OrgId, 38) && RoleId == IdHelper.GetIntIdForOrg(SecuritySession.UserProfile.OrgId, 2);
                 if (IsFormDisabled)
                 {
                     TempData["ErrorMessage"] = "This Role Does not have the permission to perform this action.";
@@ -237,7 +244,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
                 for (int i = 0; i < AssignTaskList.Count; i++)
                 {
                     var RoleId = AssignTaskList[i].Id;
-                    IsFormDisabled = LoginRole == IdHelper.GetIntIdForOrg(SecuritySession.UserProfile.OrgId, 38) && RoleId == IdHelper.GetIntIdForOrg(SecuritySession.UserProfile.OrgId, 2);
+                    IsFormDisabled = !AllowEdit || LoginRole == IdHelper.GetIntIdForOrg(SecuritySession.UserProfile.OrgId, 38) && RoleId == IdHelper.GetIntIdForOrg(SecuritySession.UserProfile.OrgId, 2);
                     if (IsFormDisabled)
                     {
                         TempData["ErrorMessage"] = "This Role Does not have the permission to perform this action.";
