@@ -34,7 +34,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
                 // and the target RoleId equals the org-derived id for 2. Either one alone lets the
                 // action through. This check must run before any write, because it returns early
                 // with a redirect.
-                IsFormDisabled = LoginRole == IdHelper.GetIntIdForOrg(SecuritySession.UserProfile.OrgId, 38) && (RoleId == IdHelper.GetIntIdForOrg(SecuritySession.UserProfile.OrgId, 2));
+                IsFormDisabled = !AllowEdit || LoginRole == IdHelper.GetIntIdForOrg(SecuritySession.UserProfile.OrgId, 38) && (RoleId == IdHelper.GetIntIdForOrg(SecuritySession.UserProfile.OrgId, 2));
                 if (IsFormDisabled)
                 {
                     TempData["ErrorMessage"] = "This Role Does not have the permission to perform this action.";
@@ -99,7 +99,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
             try
             {
                 LoginRole = SecuritySession.UserProfile.RoleId;
-                IsFormDisabled = LoginRole == IdHelper.GetIntIdForOrg(SecuritySession.UserProfile.OrgId, 38) && (RoleId == IdHelper.GetIntIdForOrg(SecuritySession.UserProfile.OrgId, 2));
+                IsFormDisabled = !AllowEdit || LoginRole == IdHelper.GetIntIdForOrg(SecuritySession.UserProfile.OrgId, 38) && (RoleId == IdHelper.GetIntIdForOrg(SecuritySession.UserProfile.OrgId, 2));
                 if (IsFormDisabled)
                 {
                     TempData["ErrorMessage"] = "This Role Does not have the permission to perform this action.";
@@ -134,7 +134,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
             try
             {
                 LoginRole = SecuritySession.UserProfile.RoleId;
-                IsFormDisabled = LoginRole == IdHelper.GetIntIdForOrg(SecuritySession.UserProfile.OrgId, 38) && (RoleId == IdHelper.GetIntIdForOrg(SecuritySession.UserProfile.OrgId, 2));
+                IsFormDisabled = !AllowEdit || LoginRole == IdHelper.GetIntIdForOrg(SecuritySession.UserProfile.OrgId, 38) && (RoleId == IdHelper.GetIntIdForOrg(SecuritySession.UserProfile.OrgId, 2));
                 if (IsFormDisabled)
                 {
                     TempData["ErrorMessage"] = "This Role Does not have the permission to perform this action.";
@@ -267,7 +267,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
             try
             {
                 LoginRole = SecuritySession.UserProfile.RoleId;
-                IsFormDisabled = LoginRole == IdHelper.GetIntIdForOrg(SecuritySession.UserProfile.OrgId, 38) && (RoleId == IdHelper.GetIntIdForOrg(SecuritySession.UserProfile.OrgId, 2));
+                IsFormDisabled = !AllowEdit || LoginRole == IdHelper.GetIntIdForOrg(SecuritySession.UserProfile.OrgId, 38) && (RoleId == IdHelper.GetIntIdForOrg(SecuritySession.UserProfile.OrgId, 2));
                 if (IsFormDisabled)
                 {
                     TempData["ErrorMessage"] = "This Role Does not have the permission to perform this action.";
@@ -356,7 +356,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
             try
             {
                 LoginRole = SecuritySession.UserProfile.RoleId;
-                IsFormDisabled = LoginRole == IdHelper.GetIntIdForOrg(SecuritySession.UserProfile.OrgId, 38) && (RoleId == IdHelper.GetIntIdForOrg(SecuritySession.UserProfile.OrgId, 2));
+                IsFormDisabled = !AllowEdit || LoginRole == IdHelper.GetIntIdForOrg(SecuritySession.UserProfile.OrgId, 38) && (RoleId == IdHelper.GetIntIdForOrg(SecuritySession.UserProfile.OrgId, 2));
                 if (IsFormDisabled)
                 {
                     TempData["ErrorMessage"] = "This Role Does not have the permission to perform this action.";
@@ -417,7 +417,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
             try
             {
                 LoginRole = SecuritySession.UserProfile.RoleId;
-                IsFormDisabled = LoginRole == IdHelper.GetIntIdForOrg(SecuritySession.UserProfile.OrgId, 38) && (RoleId == IdHelper.GetIntIdForOrg(SecuritySession.UserProfile.OrgId, 2));
+                IsFormDisabled = !AllowEdit || LoginRole == IdHelper.GetIntIdForOrg(SecuritySession.UserProfile.OrgId, 38) && (RoleId == IdHelper.GetIntIdForOrg(SecuritySession.UserProfile.OrgId, 2));
                 if (IsFormDisabled)
                 {
                     TempData["ErrorMessage"] = "This Role Does not have the permission to perform this action.";
@@ -448,7 +448,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
             try
             {
                 LoginRole = SecuritySession.UserProfile.RoleId;
-                IsFormDisabled = LoginRole == IdHelper.GetIntIdForOrg(SecuritySession.UserProfile.OrgId, 38) && (RoleId == IdHelper.GetIntIdForOrg(SecuritySession.UserProfile.OrgId, 2));
+                IsFormDisabled = !AllowEdit || LoginRole == IdHelper.GetIntIdForOrg(SecuritySession.UserProfile.OrgId, 38) && (RoleId == IdHelper.GetIntIdForOrg(SecuritySession.UserProfile.OrgId, 2));
                 if (IsFormDisabled)
                 {
                     TempData["ErrorMessage"] = "This Role Does not have the permission to perform this action.";
@@ -477,7 +477,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
             try
             {
                 LoginRole = SecuritySession.UserProfile.RoleId;
-                IsFormDisabled = LoginRole == IdHelper.GetIntIdForOrg(SecuritySession.UserProfile.OrgId, 38) && (RoleId == IdHelper.GetIntIdForOrg(SecuritySession.UserProfile.OrgId, 2));
+                IsFormDisabled = !AllowEdit || LoginRole == IdHelper.GetIntIdForOrg(SecuritySession.UserProfile.OrgId, 38) && (RoleId == IdHelper.GetIntIdForOrg(SecuritySession.UserProfile.OrgId, 2));
                 if (IsFormDisabled)
                 {
                     TempData["ErrorMessage"] = "This Role Does not have the permission to perform this action.";
@@ -504,7 +504,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
                 LoginRole = SecuritySession.UserProfile.RoleId;
                 // Like the other handlers, this guard compares against ids built by IdHelper from
                 // the session OrgId.
-                IsFormDisabled = LoginRole == IdHelper.GetIntIdForOrg(SecuritySession.UserProfile.OrgId, 38) && (RoleId == IdHelper.GetIntIdForOrg(SecuritySession.UserProfile.OrgId, 2));
+                IsFormDisabled = !AllowEdit || LoginRole == IdHelper.GetIntIdForOrg(SecuritySession.UserProfile.OrgId, 38) && (RoleId == IdHelper.GetIntIdForOrg(SecuritySession.UserProfile.OrgId, 2));
                 if (IsFormDisabled)
                 {
                     TempData["ErrorMessage"] = "This Role Does not have the permission to perform this action.";
