@@ -323,7 +323,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
             try
             {
                 LoginRole = SecuritySession.UserProfile.RoleId;
-                IsFormDisabled = LoginRole == IdHelper.GetIntIdForOrg(SecuritySession.UserProfile.OrgId, 38) && RoleId == IdHelper.GetIntIdForOrg(SecuritySession.UserProfile.OrgId, 2);
+                IsFormDisabled = !AllowEdit || LoginRole == IdHelper.GetIntIdForOrg(SecuritySession.UserProfile.OrgId, 38) && RoleId == IdHelper.GetIntIdForOrg(SecuritySession.UserProfile.OrgId, 2);
 
                 if (IsFormDisabled)
                 {
@@ -395,7 +395,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
             try
             {
 		LoginRole = SecuritySession.UserProfile.RoleId;
-                IsFormDisabled = LoginRole == IdHelper.GetIntIdForOrg(SecuritySession.UserProfile.OrgId, 38) && RoleId == IdHelper.GetIntIdForOrg(SecuritySession.UserProfile.OrgId, 2);
+                IsFormDisabled = !AllowEdit || LoginRole == IdHelper.GetIntIdForOrg(SecuritySession.UserProfile.OrgId, 38) && RoleId == IdHelper.GetIntIdForOrg(SecuritySession.UserProfile.OrgId, 2);
 
                 if (IsFormDisabled)
                 {
