@@ -877,6 +877,12 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Configuration.ImportMaster
 
         public async Task<IActionResult> OnPostSave()
         {
+            if (!AllowEdit)
+            {
+                TempData["ErrorMessage"] = "Permission denied";
+                LoadDropDowns();
+                return Page();
+            }
             try
             {
                 ddlMasterDataId = HdnMasterDataId;
