@@ -228,6 +228,10 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Configuration.SelectCustomRepor
         public async Task<IActionResult> OnPostUpdateCustomReports([FromBody] dynamic formData)
         {
             string message = "";
+            if (!AllowCreate)
+            {
+                return new JsonResult("Error");
+            }
             try
             {
                 var jsonParts = JsonConvert.DeserializeObject<dynamic>(formData.ToString());
