@@ -75,6 +75,11 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.CreateRole
         public async Task<IActionResult> OnPost()
         {
             AccessTypeList = _Common.GetAccessType();
+            if (!AllowCreate)
+            {
+                TempData["ErrorMessage"] = "Permission denied";
+                return Page();
+            }
             if (!ModelState.IsValid)
             {
                 TempData["ErrorMessage"] = "Please Fill all Required Field";
