@@ -116,6 +116,11 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.CreateRole
             {
                 Id = LordeFen.Core.Common.Common.CheckNullInt(LordeFen.Core.Common.Common.Decode(id));
                 AccessTypeList = _Common.GetAccessType();
+                if (!AllowDelete)
+                {
+                    TempData["ErrorMessage"] = "Permission denied";
+                    return RedirectToPage("./Update", "", new { id = LordeFen.Core.Common.Common.Encode(Id.ToString()) });
+                }
                 CommonUtilityDB objCommonUtilityDB = new CommonUtilityDB(strConnectionString);
                 int Status = 0;
                 Status = await objCommonUtilityDB.DeleteRecord(SecuritySession.UserProfile.OrgId, Id, "sSecurity.tRole");
@@ -150,6 +155,11 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.CreateRole
                 Id = LordeFen.Core.Common.Common.CheckNullInt(LordeFen.Core.Common.Common.Decode(id));
 
                 AccessTypeList = _Common.GetAccessType();
+                if (!AllowEdit)
+                {
+                    TempData["ErrorMessage"] = "Permission denied";
+                    return RedirectToPage("./Update", "", new { id = LordeFen.Core.Common.Common.Encode(Id.ToString()) });
+                }
                 Role RoleData = new Role();
                 RoleData.Id = Id;
                 RoleData.Title = Role;
