@@ -136,6 +136,11 @@ public class CreateModel : MasterPageModel
         IAppCache cache = new CachingService();
 
         await LoadRole();
+        if (!AllowCreate)
+        {
+            TempData["ErrorMessage"] = "Permission denied";
+            return Page();
+        }
         try
         {
             if (await CommonObj.GetLicensedUser())
