@@ -222,6 +222,11 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.CreateUser
         public async Task<IActionResult> OnPost(string? id)//Edit Saving users
         {
             await LoadRole();
+            if (!AllowEdit)
+            {
+                TempData["ErrorMessage"] = "Permission denied";
+                return Page();
+            }
             try
             {
 
