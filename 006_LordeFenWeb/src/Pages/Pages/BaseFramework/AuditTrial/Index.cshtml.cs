@@ -296,11 +296,16 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.AuditTrial
             }
         }
 
-        public async Task<JsonResult> OnGetDeleteDocument(int docId, short type)
+        public async Task<JsonResult> OnPostDeleteDocument(int docId, short type)
         {
 
             try
             {
+                await GetPermission();
+                if (!AllowDelete)
+                {
+                    return new JsonResult(0);
+                }
                 string strPath = "";
                 string UploadConfiguration = ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration").ToString();
                 string AzureConfiguration;
