@@ -239,7 +239,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Configuration
             return new JsonResult(objrole);
         }
 
-        public async Task<JsonResult> OnGetUpdateConfig(string ItemVal, int LevelId, int configId,bool isapply,int ValId)
+        public async Task<JsonResult> OnPostUpdateConfig(string ItemVal, int LevelId, int configId,bool isapply,int ValId)
         {
             try
             {
