@@ -190,7 +190,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.CreateUserList
 
         }
 
-        public async Task<ActionResult> OnGetScreenDelete(long userId, int screenId)
+        public async Task<ActionResult> OnPostScreenDelete(long userId, int screenId)
         {
             long dataCount = 0;
             if (!AllowDelete)
