@@ -159,13 +159,18 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.CreateCompanyMaster
             }
 
         }
-        public async Task<JsonResult> OnGetSetConfiguration(int Id)
+        public async Task<JsonResult> OnPostSetConfiguration(int Id)
         {
             try
             {
 
                 CompanyInfoDetail CompanyInfoDetailData = new CompanyInfoDetail();
                 CompanyInfoDetailData.Id = Id;
+                // As the list: only user 1 reaches the companies of other organizations.
+                if (LordeFen.SessionHelper.SecuritySession.UserProfile.UserId != 1)
+                {
+                    CompanyInfoDetailData.OrgId = LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId;
+                }
 
                 List<CompanyInfoDetail> _Configuration;
 
