@@ -426,7 +426,8 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.CreateUser
             else if (ResetPassword == true && NewPassword != null && NewPassword != string.Empty && bool.Parse(LordeFen.Infrastructure.Helper.ConfigurationHelper.GetUserConfigurationValue("Security.IsEnableStrongPassword")))
             {
                 bool _Status = await ValidatePassword(NewPassword);
-                return _Status;
+                if (!_Status)
+                    return false;
             }
             if (ResetPassword == true && ConfirmPassword == null)
             {
@@ -436,7 +437,8 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.CreateUser
             else if (ResetPassword == true && ConfirmPassword != null && ConfirmPassword != string.Empty && bool.Parse(LordeFen.Infrastructure.Helper.ConfigurationHelper.GetUserConfigurationValue("Security.IsEnableStrongPassword")))
             {
                 bool _Status = await ValidatePassword(NewPassword);
-                return _Status;
+                if (!_Status)
+                    return false;
             }
             if (SourceTypeCheckBoxList.ToUpper() == "OTHER" && EmailId != null)
             {
