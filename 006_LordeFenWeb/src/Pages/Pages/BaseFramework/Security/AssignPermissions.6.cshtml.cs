@@ -171,7 +171,9 @@ WHERE (@rIsObsolete=1 OR IsObsolete = @rIsObsolete)    and Confidential <= @rAcc
         public async Task<JsonResult> OnPostLoadUserRoleLists([FromBody]SecurityBE securityBE)
         {
 
-            if ((securityBE.cboUserType > 0) && (securityBE.cboUserId > 0))
+            if ((SecuritySession.UserProfile.DisplayTitle == "OrgAdmin"
+                    || SecuritySession.UserProfile.DisplayTitle == "SuperAdmin"
+                   ) && (securityBE.cboUserType > 0) && (securityBE.cboUserId > 0))
             {
                 switch (securityBE.cboUserType)
                 {
