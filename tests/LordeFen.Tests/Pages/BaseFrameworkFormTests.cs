@@ -110,5 +110,57 @@ namespace LordeFen.Tests.Pages
             Assert.Equal(HttpStatusCode.Redirect, response.StatusCode);
             Assert.EndsWith("/Pages/Baseframework/Security/Login", response.Headers.Location.ToString());
         }
+
+        /// <summary>
+        /// A user who may only read the configuration presses a row's Update (UpdateConfig) on the
+        /// configuration screen: the value is not written, since the user has no edit right.
+        /// </summary>
+        [Fact]
+        public async Task Configuration_update_by_a_read_only_user_writes_nothing()
+        {
+            var store = new SignedInSessionStore(new LoggedInUser { UserId = 5, OrgId = 1, LocationId = 1, StoreLocationId = 1 });
+            store.Session.SetObject("Security_TaskPermissionsByUserId", new List<Permissions>
+            {
+                new Permissions { TaskID = (int)TaskId.Configuration.Configuration, Read = true }
+            });
+            // The screen list (SQL Server here) names the screen's task, which the page checks for reading.
+            store.Session.SetObject("Security_ScreenListData", new List<Screen>
+            {
+                new Screen { ScreenId = (int)BaseframeworkScreenId.Configuration.Configuration, TaskId = (int)TaskId.Configuration.Configuration }
+            });
+            var client = store.Client(factory);
+            const string url = "/Pages/BaseFramework/Configuration/Configuration";
+            string token = new ScriptCall(await (await client.GetAsync(url)).Content.ReadAsStringAsync()).Token;
+            var errors = ErrorSink.Capture();
+
+            var response = await client.PostAsync(url + "?handler=UpdateConfig", new FormUrlEncodedContent(new Dictionary<string, string>
+            {
+                ["levelId"] = "4", ["configId"] = "7", ["ValId"] = "0", ["ItemVal"] = "10", ["isapply"] = "false",
+                ["__RequestVerificationToken"] = token
+            }));
+
+            Assert.Equal(HttpStatusCode.OK, response.StatusCode);
+            Assert.False(errors.Reached("ConfigurationModel.UpdateConfiguration"), string.Join(" | ", errors.Events.Select(e => e.RenderMessage())));
+        }
+
+        /// <summary>
+        /// A change log whose save fails (no SQL Server here) is not reported as created: the
+        /// screen stays open with the failure.
+        /// </summary>
+        [Fact]
+        public async Task Change_log_whose_save_fails_is_not_reported_created()
+        {
+            var client = new SignedInSessionStore(new LoggedInUser { UserId = 2, OrgId = 1, LocationId = 1, StoreLocationId = 1 }).Client(factory);
+            const string url = "/Pages/BaseFramework/Security/ChangesLogs/Create";
+            var form = SignedInSessionStore.FormFields(await (await client.GetAsync(url)).Content.ReadAsStringAsync());
+            form["Code"] = "CL1";
+            form["Title"] = "Release notes";
+            form["EmailTemplate"] = "Changed";
+
+            var response = await client.PostAsync(url, new FormUrlEncodedContent(form));
+
+            Assert.Equal(HttpStatusCode.OK, response.StatusCode);
+            Assert.Contains("Save Failed", await response.Content.ReadAsStringAsync());
+        }
     }
 }
