@@ -22,7 +22,7 @@ namespace LordeFen.Tests.Pages
         /// <summary>
         /// A row that Search draws from the program's camelCase answer (a field named after each column, as site.js
         /// draws it), renamed by the view's own script and given a role, makes "Reset User Password" send Id,
-        /// EmployeeId, TypeId and RoleId as OnGetResetUserPasswordAsync reads them, so it reaches the role save.
+        /// EmployeeId, TypeId and RoleId as OnPostResetUserPasswordAsync reads them, so it reaches the role save.
         /// </summary>
         [Fact]
         public async Task Employee_password_reset_of_a_drawn_row_reaches_the_role_save()
