@@ -59,9 +59,9 @@ namespace LordeFen.Web.Pages.Default
                 if (!IsValidToken)
                 {
                     if (IsSSOLoginOn)
-                        return RedirectPermanent(_baseurl + "/Pages/Baseframework/Security/SSOLogin");
+                        return Redirect(_baseurl + "/Pages/Baseframework/Security/SSOLogin");
                     else
-                        return RedirectPermanent(_baseurl + "/Pages/Baseframework/Security/Login");
+                        return Redirect(_baseurl + "/Pages/Baseframework/Security/Login");
                 }
 
                 // Update isobsolete=0 on token
@@ -81,9 +81,9 @@ namespace LordeFen.Web.Pages.Default
                 if (!IsValidsession)
                 {
                     if (IsSSOLoginOn)
-                        return RedirectPermanent(_baseurl + "/Pages/Baseframework/Security/SSOLogin");
+                        return Redirect(_baseurl + "/Pages/Baseframework/Security/SSOLogin");
                     else
-                        return RedirectPermanent(_baseurl + "/Pages/Baseframework/Security/Login");
+                        return Redirect(_baseurl + "/Pages/Baseframework/Security/Login");
                 }
                 _StoreLocationId = LoginDetailObj.StoreLocationid;
                 SetUserSession(int.Parse(LoginDetailObj.OrgId), LoginDetailObj.UserId);
@@ -104,19 +104,19 @@ namespace LordeFen.Web.Pages.Default
                     Query = "select Replace(Replace(Page,'~',''),'.aspx','') from ssecurity.tscreen where ID = " + LoginDetailObj.CurrentScreenId.ToString();
                     var pagename = await clOnnObj.ExecuteSQLScalarAsync(Query, CommandType.Text);
                     if (!string.IsNullOrEmpty(pagename))
-                        return RedirectPermanent(pagename);
+                        return Redirect(pagename);
                     else
-                        return RedirectPermanent(_baseurl + "/main/baseframework/MyDashboard");
+                        return Redirect(_baseurl + "/main/baseframework/MyDashboard");
                 }
                 else
-                    return RedirectPermanent(_baseurl + "/main/baseframework/MyDashboard");
+                    return Redirect(_baseurl + "/main/baseframework/MyDashboard");
             }
             else
             {
                 if (IsSSOLoginOn)
-                    return RedirectPermanent(_baseurl + "/Pages/Baseframework/Security/SSOLogin");
+                    return Redirect(_baseurl + "/Pages/Baseframework/Security/SSOLogin");
                 else
-                    return RedirectPermanent(_baseurl + "/Pages/Baseframework/Security/Login");
+                    return Redirect(_baseurl + "/Pages/Baseframework/Security/Login");
             }
         }
 
