@@ -13,6 +13,7 @@ using Microsoft.Data.SqlClient;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Options;
 using System.Data;
+using System.Globalization;
 using LordeFen.SessionHelper;
 
 namespace LordeFen.Web.Pages.Pages.BI.Audit
@@ -186,8 +187,8 @@ namespace LordeFen.Web.Pages.Pages.BI.Audit
             oInRecord.FunctionalityId = FunctionalityId;
             oInRecord.AuditTypeId = AuditTypeId;
             oInRecord.AuditStatusId = AuditStatusId;
-            oInRecord.StartDate = Convert.ToDateTime(StartDate);
-            oInRecord.EndDate = Convert.ToDateTime(EndDate);
+            oInRecord.StartDate = DateTime.TryParseExact(StartDate, "dd/MM/yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out var parsedStart) ? parsedStart : Convert.ToDateTime(StartDate);
+            oInRecord.EndDate = DateTime.TryParseExact(EndDate, "dd/MM/yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out var parsedEnd) ? parsedEnd : Convert.ToDateTime(EndDate);
             oInRecord.AuditReasonId = AuditReasonId;
             oInRecord.LeadAuditorEmployeeId = LeadEmployeeId;
             oInRecord.BackupAuditorEmployeeId = BackUpEmployeeId;
