@@ -11,6 +11,7 @@ using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Options;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
@@ -240,7 +241,7 @@ namespace LordeFen.Web.Pages.Pages.BI.Document
             _document.Number = DNumber;
             _document.DocumentSourceTypeId = (int)clDocumentSources.Audit;
             _document.DocumentSourceId = AuditId;
-            _document.DocumentDate = Convert.ToDateTime(DocumentDate);
+            _document.DocumentDate = DateTime.TryParseExact(DocumentDate, "dd/MM/yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out var documentDate) ? documentDate : Convert.ToDateTime(DocumentDate);
             _document.DocumentDetail = DocumentDetail;
             _document.Remark = Remark;
             _document.FileName = FileName;
