@@ -18,6 +18,7 @@ using Serilog;
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Globalization;
 using System.Linq;
 using System.Threading.Tasks;
 
@@ -310,8 +311,8 @@ namespace LordeFen.Web.Pages.Pages.BI.Action
                 NewAction.DocumentSourceTypeId = (int)LordeFen.Core.Framework.DatabaseBE.SourceTypeMasterEnums.sBi_tAudit;
                 NewAction.DocumentSourceId = AuditId;
             }
-            NewAction.ActionDueDate = Convert.ToDateTime(this.ActionDueDate);
-            NewAction.ActionDate = Convert.ToDateTime(this.ActionDate);
+            NewAction.ActionDueDate = DateTime.TryParseExact(this.ActionDueDate, "dd/MM/yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out var actionDueDate) ? actionDueDate : Convert.ToDateTime(this.ActionDueDate);
+            NewAction.ActionDate = DateTime.TryParseExact(this.ActionDate, "dd/MM/yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out var actionDate) ? actionDate : Convert.ToDateTime(this.ActionDate);
             NewAction.ActionDetail = Remark.Trim();
             NewAction.ActionTypeId = ActionTypeId;
             NewAction.ActionStatusId = ActionStatusId;
