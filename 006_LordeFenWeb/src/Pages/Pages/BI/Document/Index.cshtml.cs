@@ -181,6 +181,11 @@ namespace LordeFen.Web.Pages.Pages.BI.Document
 
         public async Task<ActionResult> OnPost()
         {
+            if (DocumentId > 0 ? !AllowEdit : !AllowCreate)
+            {
+                TempData["ErrorMessage"] = "Permission denied";
+                return RedirectToPage("./index", "", new { auditId = AuditId, number = Number });
+            }
             try
             {
                 await SaveDocuments();
