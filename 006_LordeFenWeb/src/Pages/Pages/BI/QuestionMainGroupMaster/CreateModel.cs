@@ -113,6 +113,14 @@ namespace LordeFen.Web.Pages.Pages.BI.QuestionMainGroupMaster
 
         public async Task<IActionResult> OnPost()
         {
+            if (!AllowCreate)
+            {
+                TempData["ErrorMessage"] = "Permission denied";
+                return RedirectToPage("./Create", "", new
+                {
+                    hdnNavId = hdnNavId
+                });
+            }
             if (!ModelState.IsValid)
             {
                 TempData["ErrorMessage"] = "Please fill all required field";
