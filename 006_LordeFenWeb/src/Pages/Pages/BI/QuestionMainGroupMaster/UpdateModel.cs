@@ -211,6 +211,15 @@ namespace LordeFen.Web.Pages.Pages.BI.QuestionMainGroupMaster
 
         public async Task<IActionResult> OnPost()
         {
+            if (!AllowEdit)
+            {
+                TempData["ErrorMessage"] = "Permission denied";
+                return RedirectToPage("./Update", "", new
+                {
+                    Id = Id,
+                    hdnNavId = hdnNavId
+                });
+            }
             try
             {
                 QuestionMainGroupMaster QuestionMainGroupMasterDetail = new QuestionMainGroupMaster();
