@@ -1,7 +1,11 @@
 using System.Net;
+using System.Net.Http.Headers;
 using System.Text;
 using System.Text.RegularExpressions;
+using LordeFen.Core;
 using LordeFen.Core.Common;
+using LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.SessionHelper;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Mvc.Testing;
 using Xunit;
@@ -95,6 +99,7 @@ namespace LordeFen.Tests.Web
         [Theory]
         [InlineData("{\"Name\":\"text <b>bold</b>\"}", "HTML Tag are not allowed")]
         [InlineData("{\"Name\":\"=SUM(A1:A9)\"}", "Formula characters are not allowed")]
+        [InlineData("{\"Name\":\"[\\\"<b>bold</b>\\\",\\\"text <i>it</i>\\\"]\"}", "HTML Tag are not allowed")]
         [InlineData("{\"Name\":\"plain text\"}", null)]
         public async Task Input_validation_refuses_tags_and_formulas_in_json(string json, string reason)
         {
@@ -110,6 +115,63 @@ namespace LordeFen.Tests.Web
                 Assert.Equal(HttpStatusCode.BadRequest, response.StatusCode);
                 Assert.Contains(reason, body);
             }
+        }
+
+        /// <summary>
+        /// The script filter finds a tag of its list in the query whatever its letter case, also on a request that
+        /// names itself multipart (whose body alone goes unscanned).
+        /// </summary>
+        [Theory]
+        [InlineData(null)]
+        [InlineData("multipart/form-data; boundary=b")]
+        public async Task Xss_filter_refuses_a_listed_tag_in_the_query_in_any_case(string contentType)
+        {
+            var client = factory.CreateClient(new WebApplicationFactoryClientOptions { AllowAutoRedirect = false });
+            var request = new HttpRequestMessage(HttpMethod.Get, "/Pages/Common/Default?note=" + Uri.EscapeDataString("<HTML>"));
+            if (contentType != null)
+                request.Content = new StringContent("") { Headers = { ContentType = MediaTypeHeaderValue.Parse(contentType) } };
+
+            var response = await client.SendAsync(request);
+
+            Assert.Equal(HttpStatusCode.BadRequest, response.StatusCode);
+            Assert.Contains("AntiXssMiddleware", await response.Content.ReadAsStringAsync());
+        }
+
+        /// <summary>
+        /// The single sign-on entry without a token sends to the login page at the whole host, with a redirect the
+        /// browser does not keep.
+        /// </summary>
+        [Fact]
+        public async Task Sign_on_entry_without_a_token_redirects_to_the_login_at_the_whole_host()
+        {
+            var client = factory.CreateClient(new WebApplicationFactoryClientOptions { AllowAutoRedirect = false });
+
+            var response = await client.GetAsync("/Default/Index");
+
+            Assert.Equal(HttpStatusCode.Redirect, response.StatusCode);
+            Assert.Equal("http://localhost/Pages/Baseframework/Security/Login", response.Headers.Location!.ToString());
+        }
+
+        /// <summary>
+        /// An employee whose second factor is still due is sent on from the default page with a redirect the
+        /// browser does not keep, so the page decides again once the factor is done.
+        /// </summary>
+        [Fact]
+        public async Task Default_page_sends_to_the_second_factor_with_a_redirect_the_browser_does_not_keep()
+        {
+            var store = new SignedInSessionStore(new LoggedInUser { OrgId = 1, UserId = 5, StoreLocationId = 1, LocationId = 1, DisplayTitle = "Employee", UserSourceTypeId = (int)UserSourceType.Employee });
+            store.Session.SetObject("Security_TwoFactorAuthenticated", false);
+            store.Session.SetObject("Configuration_ConfigurationItemList", new Dictionary<string, string>
+            {
+                ["Security.IsEnableTwoFactorAuthentication"] = "true",
+                ["Security.InactiveMultiFactorForSsoUser"] = "false",
+                ["Security.SetTwoFactorAuthenticationValue"] = "Email"
+            });
+
+            var response = await store.Client(factory).GetAsync("/Pages/Common/Default");
+
+            Assert.Equal(HttpStatusCode.Redirect, response.StatusCode);
+            Assert.EndsWith("/Pages/Baseframework/Security/TwoFactorAuthentication/Authorize", response.Headers.Location!.ToString());
         }
     }
 }
