@@ -1,5 +1,6 @@
 using System.Net;
 using LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.SessionHelper;
 using LordeFen.Tests.Web;
 using Newtonsoft.Json.Linq;
 using Xunit;
@@ -33,6 +34,59 @@ namespace LordeFen.Tests.Pages
 
             Assert.Equal(HttpStatusCode.OK, response.StatusCode);
             Assert.True(errors.Reached("QuestionDB.CreateQuestionAnswerTypeMasterAdd"));
+        }
+
+        /// <summary>
+        /// A signed-in user who may open the BI screens but lacks their rights to save or delete, posting that save or
+        /// delete anyway (with the form's token, here from the audit screen), is refused before the job reaches its
+        /// data class.
+        /// </summary>
+        [Theory]
+        [InlineData("/Pages/BI/Audit/Create?hdnNavId=1", "", "AuditDA.CreateAudit")]
+        [InlineData("/Pages/BI/Audit/Update?auditid=1&number=A1", "Delete", "DeleteHelper")]
+        [InlineData("/Pages/BI/Document/Index?auditId=1&number=A1", "Delete", "CommonUtilityDB.DeleteRecord")]
+        [InlineData("/Pages/BI/QuestionMainGroupMaster/Update?Id=1", "Delete", "CommonUtilityDB.DeleteRecord")]
+        public async Task Save_or_delete_without_the_right_reaches_no_data_class(string url, string handler, string member)
+        {
+            var tasks = new[] { TaskId.BI.Audit, TaskId.BI.Document, TaskId.BI.QuestionmainGroupMaster };
+            var store = new SignedInSessionStore(new LoggedInUser { OrgId = 1, UserId = 5, StoreLocationId = 1, LocationId = 1 });
+            store.Session.SetObject("Configuration_ConfigurationItemList", new Dictionary<string, string> { ["Security.IsEnableAuditLog"] = "false" });
+            store.Session.SetObject("Security_ScreenListData", tasks.Select(t => new Screen { ScreenId = (int)t, TaskId = (int)t }).ToList());
+            store.Session.SetObject("Security_TaskPermissionsByUserId", tasks.Select(t => new Permissions { TaskID = (int)t, OrgId = 1, UserId = 5, Read = true }).ToList());
+            var client = store.Client(factory);
+            var form = SignedInSessionStore.FormFields(await (await client.GetAsync("/Pages/BI/Audit/Update?auditid=1&number=A1")).Content.ReadAsStringAsync());
+            var errors = ErrorSink.Capture();
+
+            await client.PostAsync(handler == "" ? url : url + "&handler=" + handler, new FormUrlEncodedContent(new Dictionary<string, string>
+            {
+                ["__RequestVerificationToken"] = form["__RequestVerificationToken"],
+                ["Id"] = "1",
+                ["SubLocationList[0].SubLocationId"] = "1",
+                ["SubLocationList[0].isCheck"] = "true"
+            }));
+
+            Assert.False(errors.Reached(member));
+        }
+
+        /// <summary>
+        /// The audit's update reads its start and end dates as the screen shows them, day first, so an audit from the
+        /// 13th to the 25th goes on to the audit's save.
+        /// </summary>
+        [Fact]
+        public async Task Audit_update_reads_day_first_dates_and_goes_on_to_the_save()
+        {
+            var client = new SignedInSessionStore(new LoggedInUser { OrgId = 1, UserId = 2, StoreLocationId = 1, LocationId = 1 }).Client(factory);
+            const string url = "/Pages/BI/Audit/Update?auditid=1&number=A1";
+            var form = SignedInSessionStore.FormFields(await (await client.GetAsync(url)).Content.ReadAsStringAsync());
+            form["StartDate"] = "13/01/2026";
+            form["EndDate"] = "25/01/2026";
+            form["SubLocationList[0].SubLocationId"] = "1";
+            form["SubLocationList[0].isCheck"] = "true";
+            var errors = ErrorSink.Capture();
+
+            await client.PostAsync(url, new FormUrlEncodedContent(form));
+
+            Assert.True(errors.Reached("AuditDA.CreateAudit"));
         }
     }
 }
