@@ -33,5 +33,24 @@ namespace LordeFen.Tests.Pages
 
             Assert.Contains(errors.Events, e => e.Exception?.StackTrace is string s && s.Contains("ExecuteLongSQLScalarAsync") && s.Contains("OnPostArchieveExaminationDatas"));
         }
+
+        /// <summary>
+        /// A visit's cancel and the general templates' update whose procedure call fails (no database here) do not
+        /// answer the success that the screen reports as done.
+        /// </summary>
+        [Theory]
+        [InlineData("/Pages/Administration/OPDCancel/Index", "CancelThisOPD", "ExaminationId=7 Reason=Duplicate", "\"Success\"")]
+        [InlineData("/Pages/Administration/ExaminationMaintenance/Index", "UpdateGeneralTemplates", "RoundGroupId=5 Flag=1", "1")]
+        public async Task Maintenance_job_whose_procedure_fails_does_not_answer_success(string url, string handler, string fields, string success)
+        {
+            var client = new SignedInSessionStore(new LoggedInUser { OrgId = 1, UserId = 2, StoreLocationId = 1, LocationId = 1, DisplayTitle = "Admin" }).Client(factory);
+            var page = new ScriptCall(await (await client.GetAsync(url)).Content.ReadAsStringAsync());
+            foreach (var field in fields.Split(' '))
+                page.Fill(field.Split('=')[0], field.Split('=')[1]);
+
+            var response = await page.Post(client, url, handler, page.BodyFor(handler, page.Body()));
+
+            Assert.NotEqual(success, await response.Content.ReadAsStringAsync());
+        }
     }
 }
