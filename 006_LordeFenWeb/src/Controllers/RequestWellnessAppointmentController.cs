@@ -245,12 +245,13 @@ namespace LordeFen.Web.Controllers
                     appointmentDocument.OrgId = OrgId;
                     appointmentDocument.AppointmentId = AppointmentId;
                     appointmentDocument.CreatedUserId = createUserId;
-                    await UploadFile(appointmentDocument, formFiles[0]);
+                    Dictionary<string, string> uploadResult = await UploadFile(appointmentDocument, formFiles[0]);
+                    bool uploaded = uploadResult != null && uploadResult.ContainsKey("Id") && uploadResult["Id"] == "1";
                     return new CommonDataOut
                     {
-                        Data = Common.EncryptAPIData_unicode(JsonConvert.SerializeObject(true)),
-                        StatusCode = 1,
-                        StatusMessage = "Success"
+                        Data = Common.EncryptAPIData_unicode(JsonConvert.SerializeObject(uploaded)),
+                        StatusCode = uploaded ? 1 : -102,
+                        StatusMessage = uploaded ? "Success" : "Error in uploading document"
                     };
                 }
                 else
