@@ -49,14 +49,14 @@ namespace LordeFen.Web.Controllers.TravelManangement
             _accessor = accessor;
             StorageConnection = configuration["appSettings:StorageConnection"];
             DocumentPath = configuration["appSettings:DocumentPath"];
-            if (_context.HttpContext.Request.Headers["OrgId"].ToString() != "")
+            if (_context.HttpContext.Request.Headers["OrgId"].ToString() != "" && SecuritySession.UserProfile == null)
             {
-                strConnectionString = Common.GetConnectionStringByOrgId(int.Parse((string)_context.HttpContext.Request.Headers["OrgId"]), _configuration);
+                _strConnectionString = Common.GetConnectionStringByOrgId(int.Parse((string)_context.HttpContext.Request.Headers["OrgId"]), _configuration);
                 cOrgId = int.Parse((string)_context.HttpContext.Request.Headers["OrgId"]);
             }
             else
             {
-                strConnectionString = Common.GetConnectionStringByOrgId(SecuritySession.UserProfile.OrgId, _configuration);
+                _strConnectionString = Common.GetConnectionStringByOrgId(SecuritySession.UserProfile.OrgId, _configuration);
                 cOrgId = (int)SecuritySession.UserProfile.OrgId;
             }
         }
@@ -101,12 +101,13 @@ namespace LordeFen.Web.Controllers.TravelManangement
                     travelAdvisoryDocument.CreatedUserId = travelAdvisory.UserId;
 
                     var result = await UploadFile(travelAdvisoryDocument, null);
-                    if (result["Id"] == "-2")
+                    if (result["Id"] == "-2" && travelAdvisory.Id <= 0)
                     {
                         TravelAdvisoryCommonSearch travelAdvisoryCommonSearch = new TravelAdvisoryCommonSearch();
                         travelAdvisoryCommonSearch.Id = id;
                         travelAdvisoryCommonSearch.OrgId = travelAdvisory.OrgId;
                         await _travelAdvisoryDA.DeleteTravelAdvisory(travelAdvisoryCommonSearch);
+                        id = 0;
                     }
                 }
                 return new CommonDataOut
@@ -288,7 +289,7 @@ namespace LordeFen.Web.Controllers.TravelManangement
                     List<TravelAdvisoryDocument> travelAdvisoryDocuments = new List<TravelAdvisoryDocument>();
                     foreach (var item in files)
                     {
-                        var path = item.Split('/', System.StringSplitOptions.RemoveEmptyEntries);
+                        var path = item.Split(new[] { '/', '\\' }, System.StringSplitOptions.RemoveEmptyEntries);
                         travelAdvisoryDocuments.Add(new TravelAdvisoryDocument
                         {
                             FileName = path[path.Length - 1],
@@ -618,11 +619,7 @@ namespace LordeFen.Web.Controllers.TravelManangement
                 CloudBlobContainer container = client.GetContainerReference("lordefencontainer");
                 container.CreateIfNotExists();
                 string orgId = travelAdvisoryDocument.OrgId.ToString();
-                var filenamefile = Path.GetFileName(travelAdvisoryDocument.FileName);
-                var extension = Path.GetExtension(filename).Replace(".", "");
-                filenamefile = filenamefile.Replace("." + extension, "");
-                filenamefile = filenamefile + string.Format("{0:MMddyyyyhhmmssfffffftt}", DateTime.Now) + "." + extension.ToString();
-                string path = "Content/" + orgId + "/TravelAdvisoryDocuments/" + travelAdvisoryDocument.TravelAdvisoryId.ToString() + "/" + filenamefile;
+                string path = "Content/" + orgId + "/TravelAdvisoryDocuments/" + travelAdvisoryDocument.TravelAdvisoryId.ToString() + "/" + filename;
                 AzureStorageProvider.DeleteFile(path);
             }
             else if (travelAdvisoryDocument.ConfigId == 1 || travelAdvisoryDocument.ConfigId == 2)
@@ -630,6 +627,14 @@ namespace LordeFen.Web.Controllers.TravelManangement
                 await Task.Run(() =>
                 {
                     string baseFolder = Path.Combine(_webHostEnvironment.WebRootPath, "Content", travelAdvisoryDocument.OrgId.ToString(), "TravelAdvisoryDocuments", travelAdvisoryDocument.TravelAdvisoryId.ToString());
+                    if (travelAdvisoryDocument.ConfigId == 2 && !string.IsNullOrEmpty(DocumentPath))
+                    {
+                        string driveFolder = Path.Combine(DocumentPath, travelAdvisoryDocument.OrgId.ToString(), "TravelAdvisoryDocuments", travelAdvisoryDocument.TravelAdvisoryId.ToString());
+                        if (System.IO.File.Exists(Path.Combine(driveFolder, travelAdvisoryDocument.FileName)))
+                        {
+                            baseFolder = driveFolder;
+                        }
+                    }
                     string FilePath = Path.Combine(baseFolder, travelAdvisoryDocument.FileName);
                     if (IsInsideFolder(baseFolder, FilePath) && System.IO.File.Exists(FilePath))
                     {
