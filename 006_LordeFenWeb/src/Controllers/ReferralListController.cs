@@ -44,7 +44,7 @@ namespace LordeFen.Web.Controllers
         public ReferralListController(Microsoft.Extensions.Options.IOptions<Core.ConnectionStrings> _strConnectionString, IHttpContextAccessor context, IConfiguration Configuration)
         {
             _Configuration = Configuration;
-            strConnectionString = Core.Common.Common.GetConnectionStringByOrgId(int.Parse(context.HttpContext.Request.Headers["OrgId"]), _Configuration);
+            strConnectionString = Core.Common.Common.GetConnectionStringByOrgId(SessionHelper.SecuritySession.UserProfile?.OrgId ?? int.Parse(context.HttpContext.Request.Headers["OrgId"]), _Configuration);
         }
 
         /// <summary>
