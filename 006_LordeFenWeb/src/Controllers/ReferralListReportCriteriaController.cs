@@ -43,7 +43,7 @@ namespace LordeFen.Web.Controllers
             Microsoft.Extensions.Options.IOptions<Core.AppSettings> _appSettingsProperties, IHttpContextAccessor context, IConfiguration configuration)
         {
             _Configuration = configuration;
-            strConnectionString = Core.Common.Common.GetConnectionStringByOrgId(int.Parse(context.HttpContext.Request.Headers["OrgId"]), _Configuration);
+            strConnectionString = Core.Common.Common.GetConnectionStringByOrgId(SessionHelper.SecuritySession.UserProfile?.OrgId ?? int.Parse(context.HttpContext.Request.Headers["OrgId"]), _Configuration);
 
         }
 
