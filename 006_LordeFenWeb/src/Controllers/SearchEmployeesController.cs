@@ -39,7 +39,7 @@ namespace LordeFen.Web.Controllers
            , IOptions<AppSettings> _appSettingsProperties)
         {
             _Configuration = configuration;
-            strConnectionString = Common.GetConnectionStringByOrgId(Int32.Parse(context.HttpContext.Request.Headers["OrgId"]), _Configuration);
+            strConnectionString = Common.GetConnectionStringByOrgId(SecuritySession.UserProfile?.OrgId ?? Int32.Parse(context.HttpContext.Request.Headers["OrgId"]), _Configuration);
             appSettingsProperties = _appSettingsProperties;
         }
         private clConn clConnObj
