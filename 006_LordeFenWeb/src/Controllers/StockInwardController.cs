@@ -63,7 +63,7 @@ namespace LordeFen.Web.Controllers
             // The OrgId request header picks the connection string. int.Parse throws when the
             // header is missing or not numeric, so no action on this controller can run without
             // it.
-            strConnectionString = Common.GetConnectionStringByOrgId(int.Parse(_context.HttpContext.Request.Headers["OrgId"]), _Configuration);
+            strConnectionString = Common.GetConnectionStringByOrgId(SecuritySession.UserProfile?.OrgId ?? int.Parse(_context.HttpContext.Request.Headers["OrgId"]), _Configuration);
             appSettingsProperties = _appSettingsProperties;
             _hostingEnvironment = hostingEnvironment;
         }
