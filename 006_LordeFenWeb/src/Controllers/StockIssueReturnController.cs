@@ -50,7 +50,7 @@ namespace LordeFen.Web.Controllers
             this.options = options;
             _context = context;
             _Configuration = Configuration;
-            strConnectionString = Core.Common.Common.GetConnectionStringByOrgId(int.Parse(context.HttpContext.Request.Headers["OrgId"]), _Configuration);
+            strConnectionString = Core.Common.Common.GetConnectionStringByOrgId(SecuritySession.UserProfile?.OrgId ?? int.Parse(context.HttpContext.Request.Headers["OrgId"]), _Configuration);
         }
 
         public StockIssueReturnDB stockIssueReturnService
