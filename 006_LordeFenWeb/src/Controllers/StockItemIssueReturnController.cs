@@ -44,7 +44,7 @@ namespace LordeFen.Web.Controllers
             // The connection string is chosen per request from the OrgId header. A missing or
             // non-numeric header makes int.Parse throw while the controller is being built, so no
             // action's catch block ever sees that error.
-            strConnectionString = Common.GetConnectionStringByOrgId(int.Parse(context.HttpContext.Request.Headers["OrgId"]), _Configuration);
+            strConnectionString = Common.GetConnectionStringByOrgId(SecuritySession.UserProfile?.OrgId ?? int.Parse(context.HttpContext.Request.Headers["OrgId"]), _Configuration);
             appSetting = options;
             Cache = cache;
         }
