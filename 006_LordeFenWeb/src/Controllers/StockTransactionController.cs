@@ -46,7 +46,7 @@ public class StockTransactionController : ControllerBase
         this._context = context;
         this._Configuration = configuration;
 
-        strConnectionString = Common.GetConnectionStringByOrgId(int.Parse(this._context.HttpContext.Request.Headers["OrgId"]), this._Configuration);
+        strConnectionString = Common.GetConnectionStringByOrgId(SecuritySession.UserProfile?.OrgId ?? int.Parse(this._context.HttpContext.Request.Headers["OrgId"]), this._Configuration);
     }
     public CommonController _CommonController => new(strConnectionString, _context, _Configuration, Environment);
     public StockTransactionDB _stockTransactionDB => new(strConnectionString);
