@@ -47,7 +47,7 @@ namespace LordeFen.Web.Controllers
         {
             _context = context;
             _Configuration = Configuration;
-            strConnectionString = LordeFen.Core.Common.Common.GetConnectionStringByOrgId(Int32.Parse(context.HttpContext.Request.Headers["OrgId"]), _Configuration);
+            strConnectionString = LordeFen.Core.Common.Common.GetConnectionStringByOrgId(SessionHelper.SecuritySession.UserProfile?.OrgId ?? Int32.Parse(context.HttpContext.Request.Headers["OrgId"]), _Configuration);
             _hostingEnvironment = hostingEnvironment;
         }
         #endregion
