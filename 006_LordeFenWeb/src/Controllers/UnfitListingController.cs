@@ -31,7 +31,7 @@ namespace LordeFen.Web.Controllers
             // The connection string is picked per organisation from the OrgId header on every
             // request. A missing or non-numeric header makes Int32.Parse throw here, during
             // construction, outside every action's try/catch.
-            strConnectionString = Common.GetConnectionStringByOrgId(Int32.Parse(context.HttpContext.Request.Headers["OrgId"]), _Configuration);
+            strConnectionString = Common.GetConnectionStringByOrgId(SecuritySession.UserProfile?.OrgId ?? Int32.Parse(context.HttpContext.Request.Headers["OrgId"]), _Configuration);
             appSettingsProperties = _appSettingsProperties;
         }
         /// <summary>
