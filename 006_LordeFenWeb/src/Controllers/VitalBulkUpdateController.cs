@@ -55,7 +55,7 @@ namespace LordeFen.Web.Controllers
         {
             _context = context;
             _Configuration = configuration;
-            strConnectionString = Common.GetConnectionStringByOrgId(Int32.Parse(_context.HttpContext.Request.Headers["OrgId"]), _Configuration);
+            strConnectionString = Common.GetConnectionStringByOrgId(SecuritySession.UserProfile?.OrgId ?? Int32.Parse(_context.HttpContext.Request.Headers["OrgId"]), _Configuration);
             appSettingsProperties = _appSettingsProperties;
             _hostingEnvironment = hostingEnvironment;
         }
