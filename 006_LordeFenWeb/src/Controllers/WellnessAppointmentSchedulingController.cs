@@ -32,7 +32,7 @@ namespace LordeFen.Web.Controllers
         public WellnessAppointmentSchedulingController(IOptions<ConnectionStrings> _strConnectionString, IHttpContextAccessor context, IConfiguration configuration, IOptions<AppSettings> appSettings)
         {
             _Configuration = configuration;
-            strConnectionString = Common.GetConnectionStringByOrgId(int.Parse(context.HttpContext.Request.Headers["OrgId"]), _Configuration);
+            strConnectionString = Common.GetConnectionStringByOrgId(SecuritySession.UserProfile?.OrgId ?? int.Parse(context.HttpContext.Request.Headers["OrgId"]), _Configuration);
             _appSettings = appSettings;
         }
         WellnessAppointmentSchedulingDB WellnessAppointmentSchedulingClient
