@@ -72,7 +72,7 @@ namespace LordeFen.Web.Controllers
 
             this.StorageConnection = configuration["appSettings:StorageConnection"];
             DocumentPath = configuration["appSettings:DocumentPath"];
-            if(_context.HttpContext.Request.Headers["OrgId"].ToString()!="")
+            if(_context.HttpContext.Request.Headers["OrgId"].ToString()!="" && SecuritySession.UserProfile == null)
             {
                 this.strConnectionString = LordeFen.Core.Common.Common.GetConnectionStringByOrgId(Convert.ToInt32(_context.HttpContext.Request.Headers["OrgId"]), _Configuration);
                 cOrgId = Convert.ToInt32(_context.HttpContext.Request.Headers["OrgId"]);
