@@ -705,7 +705,11 @@ namespace LordeFen.Web.Controllers
                     sickLeaveRequest.OrgId = OrgId;
                     sickLeaveRequest.Id = SickLeaveReqId;
                     sickLeaveRequest.UserId = CreateUserId;
-                    await UploadDocumentFile(sickLeaveRequest, files[0]);
+                    var uploadResult = await UploadDocumentFile(sickLeaveRequest, files[0]);
+                    if (uploadResult["Id"] != "1")
+                    {
+                        return new CommonDataOut { Data = Common.EncryptAPIData_unicode(JsonConvert.SerializeObject(false)), StatusCode = 0, StatusMessage = uploadResult["Tempvalue"] };
+                    }
                     CommonDataOut cdo = new CommonDataOut();
                     cdo.Data = Common.EncryptAPIData_unicode(JsonConvert.SerializeObject(new object[0]));
                     cdo.StatusCode = 1;
@@ -736,7 +740,7 @@ namespace LordeFen.Web.Controllers
                 List<SickLeaveRequestDocument> sickLeaveRequestdocumentsForUpload = new();
                 foreach (string file in files1)
                 {
-                    var file1 = file.Split('/', StringSplitOptions.RemoveEmptyEntries);
+                    var file1 = file.Split(new[] { '/', '\\' }, StringSplitOptions.RemoveEmptyEntries);
                     sickLeaveRequestdocumentsForUpload.Add(new SickLeaveRequestDocument() { FileName = file1[file1.Length - 1], OrgId = OrgId, FolderName = arrTempFolderName[1] });
                 }
                 _context.HttpContext.Session.Remove("TempFolder");
@@ -1053,11 +1057,7 @@ namespace LordeFen.Web.Controllers
                     CloudBlobContainer container = blobClient.GetContainerReference("lordefencontainer");
                     container.CreateIfNotExists();
                     var filePathDB = sickLeaveRequestdocument.OrgId.ToString();
-                    var removeFilename = Path.GetFileName(sickLeaveRequestdocument.FileName);
-                    var fileextension = Path.GetExtension(filename).Replace(".", "");
-                    removeFilename = removeFilename.Replace("." + fileextension, "");
-                    removeFilename = removeFilename + string.Format("{0:MMddyyyyhhmmssfffffftt}", DateTime.Now) + "." + fileextension.ToString();
-                    AzureStorageProvider.DeleteFile("Content/" + filePathDB + "/SickLeaveDocuments/" + sickLeaveRequestdocument.SickLeaveReqId.ToString() + "/" + removeFilename);
+                    AzureStorageProvider.DeleteFile("Content/" + filePathDB + "/SickLeaveDocuments/" + sickLeaveRequestdocument.SickLeaveReqId.ToString() + "/" + filename);
                     return;
                 }
                 else if (sickLeaveRequestdocument.ConfigurationTypeId == 1 || sickLeaveRequestdocument.ConfigurationTypeId == 2)
@@ -1065,6 +1065,9 @@ namespace LordeFen.Web.Controllers
                     await Task.Run(() =>
                     {
                         var baseFolder = Path.Combine(env.WebRootPath, "Content", sickLeaveRequestdocument.OrgId.ToString(), "SickLeaveDocuments", sickLeaveRequestdocument.SickLeaveReqId.ToString());
+                        var driveFolder = Path.Combine(DocumentPath + "/", sickLeaveRequestdocument.OrgId.ToString(), "SickLeaveDocuments", sickLeaveRequestdocument.SickLeaveReqId.ToString());
+                        if (sickLeaveRequestdocument.ConfigurationTypeId == 2 && System.IO.File.Exists(Path.Combine(driveFolder, sickLeaveRequestdocument.FileName)))
+                            baseFolder = driveFolder;
                         var path = Path.Combine(baseFolder, sickLeaveRequestdocument.FileName);
                         if (IsPathInside(baseFolder, path) && System.IO.File.Exists(path))
                             System.IO.File.Delete(path); // delete from storage location 
