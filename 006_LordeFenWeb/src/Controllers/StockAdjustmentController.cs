@@ -581,7 +581,7 @@ namespace LordeFen.Web.Controllers
                         //Get file name
                         var assumedImgName = ContentDispositionHeaderValue.Parse(file.ContentDisposition).FileName.Trim('"');
                         //Get Complete file path & name
-                        string strAssumedImgPath = Path.Combine(newPath, assumedImgName);
+                        string strAssumedImgPath = Path.Combine(newPath, Path.GetFileName(assumedImgName));
                         //Check if file is exist or not - if exist then only pass to read
                         bool basePathExists = System.IO.File.Exists(strAssumedImgPath);
                         if (basePathExists)
