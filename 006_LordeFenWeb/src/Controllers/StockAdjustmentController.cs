@@ -145,7 +145,7 @@ namespace LordeFen.Web.Controllers
         {
             try
             {
-                var lstReasonDropdownList = await Cache.GetOrAddAsync("LoadReasonDropdownLists", async () =>
+                var lstReasonDropdownList = await Cache.GetOrAddAsync("LoadReasonDropdownLists_" + strConnectionString.Value.OrgId, async () =>
                 {
                     var lstReasonDropdownList = await _stockAdjustmentDB.LoadReasonDropdownLists();
                     return lstReasonDropdownList;
@@ -762,7 +762,7 @@ namespace LordeFen.Web.Controllers
                         int currentRow = 2; // Start from the second row (first row is the header)
                         List<string> Reasons = new List<string>();
 
-                        var lstReasonDropdownList = await Cache.GetOrAddAsync("LoadReasonDropdownLists", async () =>
+                        var lstReasonDropdownList = await Cache.GetOrAddAsync("LoadReasonDropdownLists_" + strConnectionString.Value.OrgId, async () =>
                         {
                             var lstReasonDropdownList = await _stockAdjustmentDB.LoadReasonDropdownLists();
                             return lstReasonDropdownList;
