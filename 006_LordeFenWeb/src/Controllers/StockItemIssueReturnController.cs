@@ -60,9 +60,9 @@ namespace LordeFen.Web.Controllers
         {
             try
             {
-                // The lookup runs only when the cache has nothing under this fixed key. Later
-                // calls get the cached list without touching the database.
-                var list = await Cache.GetOrAddAsync("GetReasonDropDownList", async () =>
+                // The lookup runs only when the cache has nothing under this organisation's key.
+                // Later calls get the cached list without touching the database.
+                var list = await Cache.GetOrAddAsync("GetReasonDropDownList_" + strConnectionString.Value.OrgId, async () =>
                 {
                     var result = await stockIssueReturnService.GetReasonsDropDownList();
                     return result;
