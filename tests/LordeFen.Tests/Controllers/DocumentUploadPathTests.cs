@@ -133,6 +133,61 @@ namespace LordeFen.Tests.Controllers
         }
 
         [Fact]
+        public async Task A_document_added_to_a_wellness_appointment_is_not_reported_stored_when_its_save_fails()
+        {
+            string id = (900000000 + Environment.ProcessId).ToString();
+            string orgFolder = Path.Combine(WebStartFactory.ContentRoot, "wwwroot", "Content", "1");
+            string made = new[] { Path.GetDirectoryName(orgFolder), orgFolder, Path.Combine(orgFolder, "WellnessAppointmentDocuments"), Path.Combine(orgFolder, "WellnessAppointmentDocuments", id) }
+                .FirstOrDefault(d => !Directory.Exists(d)) ?? Path.Combine(orgFolder, "WellnessAppointmentDocuments", id);
+            var (client, request) = ApiRequest("/api/v1.0/RequestWellnessAppointment/UploadFiles", new MultipartFormDataContent {
+                { new StringContent("0"), "q" }, { new StringContent("1"), "orgId" }, { new StringContent(id), "AppointmentId" }, { new StringContent("2"), "createUserId" },
+                { new ByteArrayContent("%PDF-1.4 referral"u8.ToArray()), "file", "referral.pdf" } });
+            try
+            {
+                var response = await client.SendAsync(request);
+                var body = new Dictionary<string, object>(JsonConvert.DeserializeObject<Dictionary<string, object>>(await response.Content.ReadAsStringAsync()), StringComparer.OrdinalIgnoreCase);
+
+                // The file is written on the local drive; the document's row then goes to SQL Server, which does not answer.
+                Assert.True(File.Exists(Path.Combine(orgFolder, "WellnessAppointmentDocuments", id, "referral.pdf")));
+                Assert.Equal(-102L, body["StatusCode"]);
+            }
+            finally
+            {
+                if (Directory.Exists(made))
+                    Directory.Delete(made, true);
+            }
+        }
+
+        [Fact]
+        public async Task A_vital_workbook_sent_for_import_is_read_and_not_left_in_the_web_root()
+        {
+            string name = "vitals" + Environment.ProcessId + ".xlsx";
+            string uploads = Path.Combine(WebStartFactory.ContentRoot, "wwwroot", Common.CommonUploadDirectory()), left = Path.Combine(uploads, name);
+            bool made = !Directory.Exists(uploads);
+            var workbook = new MemoryStream();
+            using (var book = new XLWorkbook())
+            {
+                var sheet = book.AddWorksheet("Sheet1");
+                sheet.Cell(1, 1).Value = "EmployeeCode";
+                sheet.Cell(2, 1).Value = "E1";
+                book.SaveAs(workbook);
+            }
+            var (client, request) = ApiRequest("/api/v1.0/VitalBulkUpdateImport/UploadFile", new MultipartFormDataContent {
+                { new ByteArrayContent(workbook.ToArray()), "file", name } });
+            try
+            {
+                var response = await client.SendAsync(request);
+
+                Assert.Equal(HttpStatusCode.OK, response.StatusCode);
+                Assert.False(File.Exists(left));
+            }
+            finally
+            {
+                if (made && Directory.Exists(uploads)) Directory.Delete(uploads, true); else if (File.Exists(left)) File.Delete(left);
+            }
+        }
+
+        [Fact]
         public async Task A_contractor_workbook_sent_for_validation_is_not_left_in_the_web_root()
         {
             string name = "contractors" + Environment.ProcessId + ".xlsx";

@@ -24,6 +24,9 @@ namespace LordeFen.Tests.Controllers
             "CommonFileUpload" => new CommonFileUploadController(context, null, null, Configuration),
             "ImportFreezePeriodicList" => new ImportFreezePeriodicListController(null, Options.Create(new AppSettings()), null, context, Configuration, null),
             "RegisterPandemicCase" => new LordeFen.Web.Controllers.PandemicManagement.RegisterPandemicCaseController(Options.Create(new ConnectionStrings()), null, context, context, Configuration, Options.Create(new AppSettings())),
+            "TestListing" => new TestListingController(null, null, Options.Create(new AppSettings()), context, Configuration, null),
+            "TravelAdvisory" => new LordeFen.Web.Controllers.TravelManangement.TravelAdvisoryController(null, null, context, context, Configuration, Options.Create(new AppSettings())),
+            "TravelRequest" => new LordeFen.Web.Controllers.TravelManangement.TravelRequestController(null, null, context, context, Configuration, Options.Create(new AppSettings())),
             _ => new AppointmentController(null, context, Configuration, null),
         };
 
@@ -44,6 +47,9 @@ namespace LordeFen.Tests.Controllers
         [InlineData("ImportFreezePeriodicList")]
         [InlineData("RegisterPandemicCase")]
         [InlineData("Appointment")]
+        [InlineData("TestListing")]
+        [InlineData("TravelAdvisory")]
+        [InlineData("TravelRequest")]
         public void The_OrgId_header_chooses_the_database_only_when_no_user_is_signed_in(string controller)
         {
             var context = new HttpContextAccessor { HttpContext = new DefaultHttpContext { Session = new MemorySession() } };
