@@ -895,12 +895,16 @@ namespace LordeFen.Web.Controllers
                                     var request = Request.Scheme + "://" + Request.Host.Value;
                                     var filePath = $"{request}/CommonDocumentView/DocumentShow?code={providerAppointmentId}&flag=25&name={Uri.EscapeDataString(fileName)}";
 
-                                    if (!System.IO.File.Exists(filePath))
+                                    using var httpClient = new HttpClient();
+                                    using var httpRequest = new HttpRequestMessage(HttpMethod.Get, filePath);
+                                    httpRequest.Headers.TryAddWithoutValidation("Cookie", Request.Headers["Cookie"].ToString());
+                                    using var httpResponse = await httpClient.SendAsync(httpRequest);
+                                    if (!httpResponse.IsSuccessStatusCode)
                                     {
-                                        throw new FileNotFoundException($"The file '{fileName}' does not exist in the local file system.");
+                                        throw new FileNotFoundException($"The file '{fileName}' could not be retrieved from the central server.");
                                     }
 
-                                    var fileBytes = await System.IO.File.ReadAllBytesAsync(filePath);
+                                    var fileBytes = await httpResponse.Content.ReadAsByteArrayAsync();
                                     var memoryStream = new MemoryStream(fileBytes);
 
                                     var formFiles = new FormFile(memoryStream, 0, memoryStream.Length, "file", fileName)
