@@ -196,7 +196,7 @@ namespace LordeFen.Web.Pages.Pages.Communication.FormsMaster
         private string GetServerPath()
         {
             string uploadFolder = "";
-            if (ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration").ToString() == null)
+            if (ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration")?.ToString() == null)
             {
                 uploadFolder = Environment.WebRootPath + "/Content/" + SecuritySession.UserProfile.OrgId.ToString() + "/FileFolders";
 
