@@ -137,7 +137,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.FirstAidInspec
             // Maps the upload setting to the code the procedure expects: "Local Drive" is 1,
             // "Different Drive" is 2, anything else is 3.
             string ConfVal = "";
-            if (ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration").ToString() == null)
+            if (ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration")?.ToString() == null)
                 ConfVal = "1";
             else if (ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration").ToString() == "Local Drive")
                 ConfVal = "1";
@@ -297,7 +297,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.FirstAidInspec
                 string strPath = string.Empty;
                 string ConfVal = string.Empty;
                 string confFlag = "1";
-                if (ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration").ToString() == null)
+                if (ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration")?.ToString() == null)
                     ConfVal = "Local Drive";
                 else
                     ConfVal = ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration").ToString();
@@ -405,7 +405,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.FirstAidInspec
         public string GetConfiguration()
         {
             string ConfVal = string.Empty;
-            if (ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration").ToString() == null)
+            if (ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration")?.ToString() == null)
                 ConfVal = "Local Drive";
             else
                 ConfVal = ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration").ToString();
