@@ -52,7 +52,7 @@ namespace LordeFen.Web.Controllers
         public CriteriaGroupSearchController(IOptions<LordeFen.Core.ConnectionStrings> _strConnectionString, IOptions<LordeFen.Core.AppSettings> _appSettingsProperties, IOptions<LordeFen.Core.AppSettings> options, IWebHostEnvironment webHostEnvironment, IHttpContextAccessor context, IConfiguration Configuration, ICache cache)
         {
             this._Configuration = Configuration;
-            this.strConnectionString = Common.GetConnectionStringByOrgId(int.Parse(context.HttpContext.Request.Headers["OrgId"]), this._Configuration);
+            this.strConnectionString = Common.GetConnectionStringByOrgId(SecuritySession.UserProfile?.OrgId ?? int.Parse(context.HttpContext.Request.Headers["OrgId"]), this._Configuration);
             this.appSettingsProperties = _appSettingsProperties;
             this.Cache = cache;
             this.options = options;
