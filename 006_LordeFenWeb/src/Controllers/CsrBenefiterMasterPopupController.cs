@@ -30,7 +30,7 @@ namespace LordeFen.Web.Controllers
         public CsrBenefiterMasterPopupController(Microsoft.Extensions.Options.IOptions<LordeFen.Core.ConnectionStrings> _strConnectionString, IWebHostEnvironment webHostEnvironment, IHttpContextAccessor context, Microsoft.Extensions.Configuration.IConfiguration configuration, Microsoft.Extensions.Options.IOptions<LordeFen.Core.AppSettings> _appSettingsProperties)
         {
             _Configuration = configuration;
-            strConnectionString = LordeFen.Core.Common.Common.GetConnectionStringByOrgId(int.Parse(context.HttpContext.Request.Headers["OrgId"]), _Configuration);
+            strConnectionString = LordeFen.Core.Common.Common.GetConnectionStringByOrgId(SecuritySession.UserProfile?.OrgId ?? int.Parse(context.HttpContext.Request.Headers["OrgId"]), _Configuration);
         }
 
         public CsrBenefiterMasterPopupDB csrBenefiterMasterPopupService { get { return new CsrBenefiterMasterPopupDB(strConnectionString); } }
