@@ -34,7 +34,7 @@ namespace LordeFen.Web.Controllers
         private readonly IOptions<AppSettings> options;
         public ExaminationCommonController(IOptions<ConnectionStrings> _strConnectionString, IConfiguration _Configuration, IOptions<AppSettings> options, IHttpContextAccessor context)
         {
-            this.strConnectionString = Common.GetConnectionStringByOrgId(int.Parse(context.HttpContext.Request.Headers["OrgId"]), _Configuration);
+            this.strConnectionString = Common.GetConnectionStringByOrgId(SecuritySession.UserProfile?.OrgId ?? int.Parse(context.HttpContext.Request.Headers["OrgId"]), _Configuration);
             this.configuration = _Configuration;
             this.options = options;
         }
