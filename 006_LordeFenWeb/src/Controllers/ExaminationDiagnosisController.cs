@@ -46,7 +46,7 @@ namespace LordeFen.Web.Controllers
         public ExaminationDiagnosisController(Microsoft.Extensions.Options.IOptions<ConnectionStrings> _strConnectionString, IHttpContextAccessor context, Microsoft.Extensions.Options.IOptions<AppSettings> _appSettingsProperties, Microsoft.AspNetCore.Hosting.IWebHostEnvironment hostingEnvironment, IConfiguration configuration)
         {
             _Configuration = configuration;
-            strConnectionString = Common.GetConnectionStringByOrgId(int.Parse((string)context.HttpContext.Request.Headers["OrgId"]), _Configuration);
+            strConnectionString = Common.GetConnectionStringByOrgId(SecuritySession.UserProfile?.OrgId ?? int.Parse((string)context.HttpContext.Request.Headers["OrgId"]), _Configuration);
             env = hostingEnvironment;
             httpContextAccessor = context;
             _hostingEnvironment = hostingEnvironment;
