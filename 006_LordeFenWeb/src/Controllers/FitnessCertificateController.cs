@@ -47,17 +47,17 @@ namespace LordeFen.Web.Controllers
         #endregion
 
         #region Cunstructor
-        // Runs for every request. A missing or non-numeric OrgId header makes Int32.Parse throw
-        // here, before any action's try/catch can log it.
+        // Runs for every request. Without a signed-in session, a missing or non-numeric OrgId header
+        // makes Int32.Parse throw here, before any action's try/catch can log it.
         public FitnessCertificateController(IOptions<Core.ConnectionStrings> _strConnectionString,
           IOptions<AppSettings> _appSettingsProperties, IOptions<AppSettings> options,
           IWebHostEnvironment webHostEnvironment, IHttpContextAccessor context, IConfiguration Configuration)
         {
             _Configuration = Configuration;
             Options = options;
-            // The connection strings depend on the caller's OrgId header, so all database access
-            // below goes to that organisation's database.
-            strConnectionString = Core.Common.Common.GetConnectionStringByOrgId(Int32.Parse(context.HttpContext.Request.Headers["OrgId"]), _Configuration);
+            // The connection strings depend on the signed-in user's org, or else the caller's OrgId
+            // header, so all database access below goes to that organisation's database.
+            strConnectionString = Core.Common.Common.GetConnectionStringByOrgId(SecuritySession.UserProfile?.OrgId ?? Int32.Parse(context.HttpContext.Request.Headers["OrgId"]), _Configuration);
 
         }
         #endregion
