@@ -46,9 +46,9 @@ namespace LordeFen.Web.Controllers
          IOptions<Core.AppSettings> _appSettingsProperties, IHttpContextAccessor context, IConfiguration configuration)
         {
             _context = context;
-            // Every request must carry a numeric OrgId header. Otherwise Int32.Parse throws during
-            // construction, outside the actions' try/catch.
-            strConnectionString = Core.Common.Common.GetConnectionStringByOrgId(Int32.Parse(_context.HttpContext.Request.Headers["OrgId"]), configuration);
+            // A request without a signed-in session must carry a numeric OrgId header. Otherwise
+            // Int32.Parse throws during construction, outside the actions' try/catch.
+            strConnectionString = Core.Common.Common.GetConnectionStringByOrgId(LordeFen.SessionHelper.SecuritySession.UserProfile?.OrgId ?? Int32.Parse(_context.HttpContext.Request.Headers["OrgId"]), configuration);
             appSettingsProperties = _appSettingsProperties;
             _Configuration = configuration;
         }
