@@ -57,7 +57,7 @@ namespace LordeFen.Web.Controllers
         {
             _context = context;
             _Configuration = Configuration;
-            strConnectionString = Common.GetConnectionStringByOrgId(int.Parse(context.HttpContext.Request.Headers["OrgId"]), Configuration);
+            strConnectionString = Common.GetConnectionStringByOrgId(SecuritySession.UserProfile?.OrgId ?? int.Parse(context.HttpContext.Request.Headers["OrgId"]), Configuration);
             _hostingEnvironment = hostingEnvironment;
             StorageConnection = Configuration["appSettings:StorageConnection"];
             ContentLength = Configuration["appSettings:MaxContentLength"];
