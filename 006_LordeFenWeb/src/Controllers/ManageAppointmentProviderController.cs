@@ -40,7 +40,7 @@ namespace LordeFen.Web.Controllers
         {
             _Configuration = configuration;
 
-            strConnectionString = Common.GetConnectionStringByOrgId(Int32.Parse(context.HttpContext.Request.Headers["OrgId"]), _Configuration);
+            strConnectionString = Common.GetConnectionStringByOrgId(SessionHelper.SecuritySession.UserProfile?.OrgId ?? Int32.Parse(context.HttpContext.Request.Headers["OrgId"]), _Configuration);
             Cache = cache;
             appSettings = _appSettings;
         }
