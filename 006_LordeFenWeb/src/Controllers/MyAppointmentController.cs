@@ -38,7 +38,7 @@ namespace LordeFen.Web.Controllers
         public MyAppointmentController(IOptions<ConnectionStrings> _strConnectionString, Microsoft.AspNetCore.Http.IHttpContextAccessor context, IConfiguration configuration, IOptions<AppSettings> _appSettings)
         {
             _Configuration = configuration;
-            strConnectionString = Common.GetConnectionStringByOrgId(Int32.Parse(context.HttpContext.Request.Headers["OrgId"]), _Configuration);
+            strConnectionString = Common.GetConnectionStringByOrgId(SecuritySession.UserProfile?.OrgId ?? Int32.Parse(context.HttpContext.Request.Headers["OrgId"]), _Configuration);
             this.appSettings = _appSettings;
         }
         private MyAppointmentDB MyAppointmentDBClient
