@@ -51,11 +51,11 @@ namespace LordeFen.Web.Controllers
         public OPDController(IOptions<ConnectionStrings> _strConnectionString, IWebHostEnvironment webHostEnvironment, IHttpContextAccessor context, IConfiguration configuration, IOptions<AppSettings> _appSettingsProperties, IConfiguration Configuration)
         {
             _Configuration = Configuration;
-            // Each request picks its connection string from the OrgId header. Controllers are
-            // created per request, so this runs every time. Int32.Parse throws when the header is
-            // missing or not a whole number, and the request then fails before any action's own
-            // error handling runs.
-            strConnectionString = Common.GetConnectionStringByOrgId(Int32.Parse(context.HttpContext.Request.Headers["OrgId"]), _Configuration);
+            // Each request picks its connection string from the signed-in user's org, or else the
+            // OrgId header. Controllers are created per request, so this runs every time. Without a
+            // session, Int32.Parse throws when the header is missing or not a whole number, and the
+            // request then fails before any action's own error handling runs.
+            strConnectionString = Common.GetConnectionStringByOrgId(SecuritySession.UserProfile?.OrgId ?? Int32.Parse(context.HttpContext.Request.Headers["OrgId"]), _Configuration);
             appSettingsProperties = _appSettingsProperties;
         }
 
