@@ -40,7 +40,7 @@ namespace LordeFen.Web.Controllers
         {
             _Configuration = configuration;
 
-            strConnectionString = Core.Common.Common.GetConnectionStringByOrgId(Int32.Parse(context.HttpContext.Request.Headers["OrgId"]), _Configuration);            
+            strConnectionString = Core.Common.Common.GetConnectionStringByOrgId(LordeFen.SessionHelper.SecuritySession.UserProfile?.OrgId ?? Int32.Parse(context.HttpContext.Request.Headers["OrgId"]), _Configuration);            
         }
 
         [HttpPost]
