@@ -33,7 +33,7 @@ namespace LordeFen.Web.Controllers
 
         public PatientRegisterAnalysisController(IOptions<ConnectionStrings> _strConnectionString, IOptions<AppSettings> _appSettingsProperties, IHttpContextAccessor context, IConfiguration configuration)
         {
-            strConnectionString = LordeFen.Core.Common.Common.GetConnectionStringByOrgId(int.Parse(context.HttpContext.Request.Headers["OrgId"]), configuration);
+            strConnectionString = LordeFen.Core.Common.Common.GetConnectionStringByOrgId(SecuritySession.UserProfile?.OrgId ?? int.Parse(context.HttpContext.Request.Headers["OrgId"]), configuration);
         }
 
         private clConn clConnObj => new clConn(strConnectionString);
