@@ -35,7 +35,7 @@ namespace LordeFen.Web.Controllers
         , IHttpContextAccessor context, IConfiguration Configuration)
         {
             _Configuration = Configuration;
-            strConnectionString = Common.GetConnectionStringByOrgId(Int32.Parse(context.HttpContext.Request.Headers["OrgId"]),_Configuration);
+            strConnectionString = Common.GetConnectionStringByOrgId(SecuritySession.UserProfile?.OrgId ?? Int32.Parse(context.HttpContext.Request.Headers["OrgId"]),_Configuration);
         }
         public PreJoinEmployeePopupDB preJoinEmployeePopup => new PreJoinEmployeePopupDB(strConnectionString);
         public EmployeeDetailsDB employeeDetailsDB => new EmployeeDetailsDB(strConnectionString);
