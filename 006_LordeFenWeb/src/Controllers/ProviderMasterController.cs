@@ -52,7 +52,7 @@ namespace LordeFen.Web.Controllers
                     IConfiguration configuration, ICache cache, IOptions<AppSettings> _appSettingsProperties)
         {
             _Configuration = configuration;
-            this.strConnectionString = Common.GetConnectionStringByOrgId(int.Parse((string)context.HttpContext.Request.Headers["OrgId"]), _Configuration);
+            this.strConnectionString = Common.GetConnectionStringByOrgId(SecuritySession.UserProfile?.OrgId ?? int.Parse((string)context.HttpContext.Request.Headers["OrgId"]), _Configuration);
             this.Cache = cache;
             _context = context;
             appSettingsProperties = _appSettingsProperties;
