@@ -42,10 +42,10 @@ namespace LordeFen.Web.Controllers
         public StockDiscardController(IWebHostEnvironment webHostEnvironment, IHttpContextAccessor context, IConfiguration configuration)
         {
             _Configuration = configuration;
-            // The connection string is picked per request from the OrgId header. A missing or
-            // non-numeric header makes Int32.Parse throw, so the controller is not built and no
-            // action runs.
-            strConnectionString = Common.GetConnectionStringByOrgId(Int32.Parse((string)context.HttpContext.Request.Headers["OrgId"]), _Configuration);
+            // The connection string is picked per request from the signed-in user's org, or else the
+            // OrgId header. Without a session, a missing or non-numeric header makes Int32.Parse throw,
+            // so the controller is not built and no action runs.
+            strConnectionString = Common.GetConnectionStringByOrgId(SecuritySession.UserProfile?.OrgId ?? Int32.Parse((string)context.HttpContext.Request.Headers["OrgId"]), _Configuration);
         }
  
         /// <summary>
