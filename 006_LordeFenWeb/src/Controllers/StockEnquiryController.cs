@@ -43,9 +43,9 @@ namespace LordeFen.Web.Controllers
         {
             _context = context;
             _Configuration = configuration;
-            // The OrgId header must parse as an integer, or construction throws before any action
-            // runs.
-            strConnectionString = Common.GetConnectionStringByOrgId(Int32.Parse((string)_context.HttpContext.Request.Headers["OrgId"]), _Configuration);
+            // Without a signed-in session, the OrgId header must parse as an integer, or construction
+            // throws before any action runs.
+            strConnectionString = Common.GetConnectionStringByOrgId(SecuritySession.UserProfile?.OrgId ?? Int32.Parse((string)_context.HttpContext.Request.Headers["OrgId"]), _Configuration);
         }
  
         /// <summary>
