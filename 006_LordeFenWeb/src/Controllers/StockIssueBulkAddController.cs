@@ -33,7 +33,7 @@ namespace LordeFen.Web.Controllers
         public StockIssueBulkAddController(IOptions<ConnectionStrings> _strConnectionString, IOptions<AppSettings> _appSettingsProperties, IOptions<AppSettings> options, IHttpContextAccessor context, IConfiguration Configuration, Microsoft.AspNetCore.Hosting.IWebHostEnvironment hostingEnvironment, LordeFen.Core.Framework.BaseFrameworkBE.ICache cache)
         {
             _Configuration = Configuration;
-            strConnectionString = Common.GetConnectionStringByOrgId(int.Parse((string)context.HttpContext.Request.Headers["OrgId"]), _Configuration);
+            strConnectionString = Common.GetConnectionStringByOrgId(SecuritySession.UserProfile?.OrgId ?? int.Parse((string)context.HttpContext.Request.Headers["OrgId"]), _Configuration);
             Cache = cache;
         }
         public StockIssueBulkAddDB stockIssueBulkAddService => new StockIssueBulkAddDB(strConnectionString);
