@@ -35,7 +35,7 @@ namespace LordeFen.Web.Controllers
         public StockIssueRequestController(IOptions<ConnectionStrings> _strConnectionString, IOptions<AppSettings> _appSettingsProperties, IOptions<AppSettings> options, IHttpContextAccessor context, IConfiguration Configuration, IWebHostEnvironment hostingEnvironment)
         {
             _Configuration = Configuration;
-            strConnectionString = Common.GetConnectionStringByOrgId(int.Parse((string)context.HttpContext.Request.Headers["OrgId"]), Configuration);
+            strConnectionString = Common.GetConnectionStringByOrgId(SecuritySession.UserProfile?.OrgId ?? int.Parse((string)context.HttpContext.Request.Headers["OrgId"]), Configuration);
         }
 
         public StockIssueRequestDB stockIssueRequestDB { get { return new StockIssueRequestDB(strConnectionString); } }
