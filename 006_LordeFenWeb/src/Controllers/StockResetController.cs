@@ -58,7 +58,7 @@ namespace LordeFen.Web.Controllers
             this.Environment = webHostEnvironment;
             this._context = context;
             this._Configuration = configuration;
-            this.strConnectionString = Common.GetConnectionStringByOrgId(int.Parse((string)_context.HttpContext.Request.Headers["OrgId"]), _Configuration);
+            this.strConnectionString = Common.GetConnectionStringByOrgId(SecuritySession.UserProfile?.OrgId ?? int.Parse((string)_context.HttpContext.Request.Headers["OrgId"]), _Configuration);
         }
         #endregion
 
