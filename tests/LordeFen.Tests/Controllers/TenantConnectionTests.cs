@@ -22,6 +22,7 @@ namespace LordeFen.Tests.Controllers
             "AHCTracking" => new AHCTrackingController(null, Options.Create(new AppSettings()), null, context, Configuration, null),
             "CommonDll" => new CommonDllController(null, Configuration, context, Options.Create(new AppSettings())),
             "CommonFileUpload" => new CommonFileUploadController(context, null, null, Configuration),
+            "Employees" => new EmployeesController(null, context, Configuration),
             "ImportFreezePeriodicList" => new ImportFreezePeriodicListController(null, Options.Create(new AppSettings()), null, context, Configuration, null),
             "RegisterPandemicCase" => new LordeFen.Web.Controllers.PandemicManagement.RegisterPandemicCaseController(Options.Create(new ConnectionStrings()), null, context, context, Configuration, Options.Create(new AppSettings())),
             "TestListing" => new TestListingController(null, null, Options.Create(new AppSettings()), context, Configuration, null),
@@ -44,6 +45,7 @@ namespace LordeFen.Tests.Controllers
         [InlineData("AHCTracking")]
         [InlineData("CommonDll")]
         [InlineData("CommonFileUpload")]
+        [InlineData("Employees")]
         [InlineData("ImportFreezePeriodicList")]
         [InlineData("RegisterPandemicCase")]
         [InlineData("Appointment")]
