@@ -106,24 +106,24 @@ namespace LordeFen.Tests.Controllers
             return (new SignedInSessionStore(new LoggedInUser { OrgId = 1, LocationId = 1, UserId = 2, StoreLocationId = 1 }).Client(factory), request);
         }
 
-        [Fact]
-        public async Task A_document_added_to_a_communication_lands_in_its_CommunicationDocuments_folder_and_a_failed_save_is_reported()
+        /// <summary>
+        /// Posts one document (<paramref name="name"/>) for record <c>id</c> to <paramref name="url"/> and hands back whether it was
+        /// written to the org's <paramref name="folder"/> and the answer's StatusCode; what the run made is taken away afterwards.
+        /// </summary>
+        private async Task<(bool Stored, object StatusCode)> PostedDocument(string url, string idField, string folder, string name)
         {
             string id = (900000000 + Environment.ProcessId).ToString();
             string orgFolder = Path.Combine(WebStartFactory.ContentRoot, "wwwroot", "Content", "1");
-            string made = new[] { Path.GetDirectoryName(orgFolder), orgFolder, Path.Combine(orgFolder, "CommunicationDocuments"), Path.Combine(orgFolder, "CommunicationDocuments", id) }
-                .FirstOrDefault(d => !Directory.Exists(d)) ?? Path.Combine(orgFolder, "CommunicationDocuments", id);
-            var (client, request) = ApiRequest("/api/v1.0/Communication/UploadFiles", new MultipartFormDataContent {
-                { new StringContent("0"), "q" }, { new StringContent("1"), "orgId" }, { new StringContent(id), "communicationId" }, { new StringContent("2"), "createUserId" },
-                { new ByteArrayContent("%PDF-1.4 notice"u8.ToArray()), "file", "notice.pdf" } });
+            string made = new[] { Path.GetDirectoryName(orgFolder), orgFolder, Path.Combine(orgFolder, folder), Path.Combine(orgFolder, folder, id) }
+                .FirstOrDefault(d => !Directory.Exists(d)) ?? Path.Combine(orgFolder, folder, id);
+            var (client, request) = ApiRequest(url, new MultipartFormDataContent {
+                { new StringContent("0"), "q" }, { new StringContent("1"), "orgId" }, { new StringContent(id), idField }, { new StringContent("2"), "createUserId" },
+                { new ByteArrayContent("%PDF-1.4 notice"u8.ToArray()), "file", name } });
             try
             {
                 var response = await client.SendAsync(request);
                 var body = new Dictionary<string, object>(JsonConvert.DeserializeObject<Dictionary<string, object>>(await response.Content.ReadAsStringAsync()), StringComparer.OrdinalIgnoreCase);
-
-                // No upload setting is read here, so the local drive is meant; the document's row then goes to SQL Server, which does not answer.
-                Assert.True(File.Exists(Path.Combine(orgFolder, "CommunicationDocuments", id, "notice.pdf")));
-                Assert.Equal(-2L, body["StatusCode"]);
+                return (File.Exists(Path.Combine(orgFolder, folder, id, name)), body["StatusCode"]);
             }
             finally
             {
@@ -133,29 +133,23 @@ namespace LordeFen.Tests.Controllers
         }
 
         [Fact]
+        public async Task A_document_added_to_a_communication_lands_in_its_CommunicationDocuments_folder_and_a_failed_save_is_reported()
+        {
+            var (stored, status) = await PostedDocument("/api/v1.0/Communication/UploadFiles", "communicationId", "CommunicationDocuments", "notice.pdf");
+
+            // No upload setting is read here, so the local drive is meant; the document's row then goes to SQL Server, which does not answer.
+            Assert.True(stored);
+            Assert.Equal(-2L, status);
+        }
+
+        [Fact]
         public async Task A_document_added_to_a_wellness_appointment_is_not_reported_stored_when_its_save_fails()
         {
-            string id = (900000000 + Environment.ProcessId).ToString();
-            string orgFolder = Path.Combine(WebStartFactory.ContentRoot, "wwwroot", "Content", "1");
-            string made = new[] { Path.GetDirectoryName(orgFolder), orgFolder, Path.Combine(orgFolder, "WellnessAppointmentDocuments"), Path.Combine(orgFolder, "WellnessAppointmentDocuments", id) }
-                .FirstOrDefault(d => !Directory.Exists(d)) ?? Path.Combine(orgFolder, "WellnessAppointmentDocuments", id);
-            var (client, request) = ApiRequest("/api/v1.0/RequestWellnessAppointment/UploadFiles", new MultipartFormDataContent {
-                { new StringContent("0"), "q" }, { new StringContent("1"), "orgId" }, { new StringContent(id), "AppointmentId" }, { new StringContent("2"), "createUserId" },
-                { new ByteArrayContent("%PDF-1.4 referral"u8.ToArray()), "file", "referral.pdf" } });
-            try
-            {
-                var response = await client.SendAsync(request);
-                var body = new Dictionary<string, object>(JsonConvert.DeserializeObject<Dictionary<string, object>>(await response.Content.ReadAsStringAsync()), StringComparer.OrdinalIgnoreCase);
+            var (stored, status) = await PostedDocument("/api/v1.0/RequestWellnessAppointment/UploadFiles", "AppointmentId", "WellnessAppointmentDocuments", "referral.pdf");
 
-                // The file is written on the local drive; the document's row then goes to SQL Server, which does not answer.
-                Assert.True(File.Exists(Path.Combine(orgFolder, "WellnessAppointmentDocuments", id, "referral.pdf")));
-                Assert.Equal(-102L, body["StatusCode"]);
-            }
-            finally
-            {
-                if (Directory.Exists(made))
-                    Directory.Delete(made, true);
-            }
+            // The file is written on the local drive; the document's row then goes to SQL Server, which does not answer.
+            Assert.True(stored);
+            Assert.Equal(-102L, status);
         }
 
         [Fact]
