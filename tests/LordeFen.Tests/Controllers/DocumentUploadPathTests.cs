@@ -152,10 +152,13 @@ namespace LordeFen.Tests.Controllers
             Assert.Equal(-102L, status);
         }
 
-        [Fact]
-        public async Task A_vital_workbook_sent_for_import_is_read_and_not_left_in_the_web_root()
+        /// <summary>
+        /// Posts a one-column workbook (EmployeeCode <paramref name="code"/>) named <paramref name="name"/>, with the form
+        /// <paramref name="fields"/>, to <paramref name="url"/> and hands back the answer's status and whether the workbook was left in
+        /// the upload folder; what the run made is taken away afterwards.
+        /// </summary>
+        private async Task<(HttpStatusCode Status, bool Left)> PostedWorkbook(string url, string name, string code, params (string Name, string Value)[] fields)
         {
-            string name = "vitals" + Environment.ProcessId + ".xlsx";
             string uploads = Path.Combine(WebStartFactory.ContentRoot, "wwwroot", Common.CommonUploadDirectory()), left = Path.Combine(uploads, name);
             bool made = !Directory.Exists(uploads);
             var workbook = new MemoryStream();
@@ -163,17 +166,17 @@ namespace LordeFen.Tests.Controllers
             {
                 var sheet = book.AddWorksheet("Sheet1");
                 sheet.Cell(1, 1).Value = "EmployeeCode";
-                sheet.Cell(2, 1).Value = "E1";
+                sheet.Cell(2, 1).Value = code;
                 book.SaveAs(workbook);
             }
-            var (client, request) = ApiRequest("/api/v1.0/VitalBulkUpdateImport/UploadFile", new MultipartFormDataContent {
-                { new ByteArrayContent(workbook.ToArray()), "file", name } });
+            var content = new MultipartFormDataContent();
+            foreach (var (field, value) in fields)
+                content.Add(new StringContent(value), field);
+            content.Add(new ByteArrayContent(workbook.ToArray()), "file", name);
+            var (client, request) = ApiRequest(url, content);
             try
             {
-                var response = await client.SendAsync(request);
-
-                Assert.Equal(HttpStatusCode.OK, response.StatusCode);
-                Assert.False(File.Exists(left));
+                return ((await client.SendAsync(request)).StatusCode, File.Exists(left));
             }
             finally
             {
@@ -182,30 +185,22 @@ namespace LordeFen.Tests.Controllers
         }
 
         [Fact]
+        public async Task A_vital_workbook_sent_for_import_is_read_and_not_left_in_the_web_root()
+        {
+            var (status, left) = await PostedWorkbook("/api/v1.0/VitalBulkUpdateImport/UploadFile", "vitals" + Environment.ProcessId + ".xlsx", "E1");
+
+            Assert.Equal(HttpStatusCode.OK, status);
+            Assert.False(left);
+        }
+
+        [Fact]
         public async Task A_contractor_workbook_sent_for_validation_is_not_left_in_the_web_root()
         {
-            string name = "contractors" + Environment.ProcessId + ".xlsx";
-            string uploads = Path.Combine(WebStartFactory.ContentRoot, "wwwroot", Common.CommonUploadDirectory()), left = Path.Combine(uploads, name);
-            bool made = !Directory.Exists(uploads);
-            var workbook = new MemoryStream();
-            using (var book = new XLWorkbook())
-            {
-                var sheet = book.AddWorksheet("Sheet1");
-                sheet.Cell(1, 1).Value = "EmployeeCode";
-                sheet.Cell(2, 1).Value = "C1";
-                book.SaveAs(workbook);
-            }
-            var (client, request) = ApiRequest("/api/v1.0/DocumentSearch/ValidateContractorExaminationDetails", new MultipartFormDataContent {
-                { new StringContent("1"), "OrgId" }, { new StringContent("1"), "LocationId" }, { new ByteArrayContent(workbook.ToArray()), "file", name } });
-            try
-            {
-                Assert.Equal(HttpStatusCode.OK, (await client.SendAsync(request)).StatusCode);
-                Assert.False(File.Exists(left));
-            }
-            finally
-            {
-                if (made && Directory.Exists(uploads)) Directory.Delete(uploads, true); else if (File.Exists(left)) File.Delete(left);
-            }
+            var (status, left) = await PostedWorkbook("/api/v1.0/DocumentSearch/ValidateContractorExaminationDetails", "contractors" + Environment.ProcessId + ".xlsx", "C1",
+                ("OrgId", "1"), ("LocationId", "1"));
+
+            Assert.Equal(HttpStatusCode.OK, status);
+            Assert.False(left);
         }
 
         [Fact]
