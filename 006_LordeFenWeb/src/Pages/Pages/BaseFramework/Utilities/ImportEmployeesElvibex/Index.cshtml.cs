@@ -38,7 +38,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportEmployeesElvibe
             strConnectionString = getconnectionstring(configuration);
             ScreenName = SetScreenTitle(BaseframeworkScreenId.Utilities.ImportEmployee, strConnectionString);
             context = httpContextAccessor;
-            GetPermission();
+            GetPermission().GetAwaiter().GetResult();
         }
         clConn clConnObj { get { return new clConn(strConnectionString); } }
         OrganizationDepartmentMasterDB dbObject { get { return new OrganizationDepartmentMasterDB(strConnectionString); } }
@@ -231,6 +231,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportEmployeesElvibe
 
                                 if (ValidateEmp == "")
                                 {
+                                    ExcelData = dtExcelData;
                                     await GetEmployeesDatasResticative(dtExcelData);
                                     return Page();
                                 }
@@ -291,6 +292,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportEmployeesElvibe
                     ValidatedEmployeeAvaliblity = dtIS.Tables[0].Rows[0][0].ToString().Replace("<br/>", System.Environment.NewLine);
                 }
             }
+            await GetPermission();
             if (ValidatedEmployeeAvaliblity != "")
             {
                 ExcelData = null;
