@@ -233,7 +233,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportEmployementHist
                     if(dtExcelData.Tables[0].Rows[k]["Employee Code"].ToString().Trim().Length > 0 && dtExcelData.Tables[0].Rows[k]["Employee Code"].ToString().Trim() != "")
                     {
 
-                        strEmployementHistoryXML.Append(" EmployeeCode='" + ReplaceReverseSpecialChar1(dtExcelData.Tables[0].Rows[k]["Employee Code"].ToString()).Replace("'", "") + "'");
+                        strEmployementHistoryXML.Append(" EmployeeCode='" + System.Security.SecurityElement.Escape(ReplaceReverseSpecialChar1(dtExcelData.Tables[0].Rows[k]["Employee Code"].ToString()).Replace("'", "")) + "'");
 
                     }
                     else
