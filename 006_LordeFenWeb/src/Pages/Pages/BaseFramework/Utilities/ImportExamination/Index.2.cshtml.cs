@@ -500,7 +500,11 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportExamination
             var sendCorrectFormat = _str.ToString();
             DataSet dt = clConnObj.ConvertJSONToDataSet(sendCorrectFormat);
 
-            ValidateImportFile(dt.Tables[0]);
+            var ValidationMsg = ValidateImportFile(dt.Tables[4]);
+            if (!string.IsNullOrEmpty(ValidationMsg))
+            {
+                return new JsonResult(ValidationMsg);
+            }
             DataSet ListDs = new DataSet();
             DataSet TableDs = new DataSet();
             DataSet CodeDs = new DataSet();
@@ -521,6 +525,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportExamination
             TableDs = pds;
             var Condition = new[] { "ParticipantSourceId", "StaffCode", "ParametersJson" };
             var uniqueRecords = new DataView(dt.Tables[1]).ToTable(true, Condition);
+            uniqueRecords.Columns["StaffCode"].ColumnName = "Code";
             CodeDs.Tables.Add(uniqueRecords);
             var Conditionn = new[] { "LocationId", "Title" };
             var uniqueRecords1 = new DataView(dt.Tables[2]).ToTable(true, Conditionn);
@@ -537,7 +542,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportExamination
             TargetGroupDs = clConnObj.ConvertJSONToDataSet(dt.Tables[10].Rows[0]["CommonMasterJson"].ToString());
             ColorVisionDs = clConnObj.ConvertJSONToDataSet(dt.Tables[11].Rows[0]["CommonMasterJson"].ToString());
             RemarkDs = clConnObj.ConvertJSONToDataSet(dt.Tables[12].Rows[0]["CommonMasterJson"].ToString());
-            ExcelDs.Tables.Add(dt.Tables[4]);
+            ExcelDs.Tables.Add(dt.Tables[4].Copy());
             ExaminationTypeId = Convert.ToInt32(dt.Tables[5].Rows[0]["ExaminationTypeId"].ToString());
             var Msgs = await meargeDataTable(TableDs, ListDs, CodeDs, LocationDs, SetupDs, NatureDs, ExcelDs, MedicalDs, ProcessDs, TargetGroupDs, ColorVisionDs, RemarkDs, ExaminationTypeId);
             return new JsonResult(Msgs);
