@@ -374,7 +374,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportExamination
                                 }
                                 // Area 10 holds vision findings. The identifier comes from
                                 // TestParameterId here, whereas area 9 uses TestDetailId.
-                                if (vArea == 10)
+                                if (vArea == 10 && ExcelDs.Tables[0].Columns.Contains(strNone))
                                 {
                                     string vRemarkPName = string.Empty;
                                     if (strNone.ToUpper() == "NearVision".ToUpper())
@@ -405,9 +405,8 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportExamination
                                         generalRemark = ReplaceSpecialChar(ExcelDs.Tables[0].Rows[i][vRemarkPName].ToString());
                                     }
                                     // Like the area-9 columns, these are overwritten for every
-                                    // area-10 parameter, even when its sheet column is absent. A
-                                    // later parameter with no column therefore leaves an empty
-                                    // result and remark here.
+                                    // area-10 parameter whose sheet column exists. A parameter
+                                    // with no column leaves the earlier values here.
                                     ExcelDs.Tables[0].Rows[i]["ParameterId"] = dExamid;
                                     ExcelDs.Tables[0].Rows[i]["GeneralResult"] = generalResult;
                                     ExcelDs.Tables[0].Rows[i]["GeneralRemark"] = generalRemark;
