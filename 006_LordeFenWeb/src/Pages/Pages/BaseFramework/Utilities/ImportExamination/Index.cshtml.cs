@@ -297,7 +297,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportExamination
    );
 
             }
-            if (ds != null)
+            if (ds != null && ds.Tables.Count > 0)
             {
     foreach (DataRow dr in ds.Tables[0].Rows)
     {   
