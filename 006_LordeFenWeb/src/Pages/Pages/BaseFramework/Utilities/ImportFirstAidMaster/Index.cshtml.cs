@@ -591,7 +591,7 @@ private async Task UploadString(string StrXmlDoc, DataSet objDs)
                 TempData["ErrorMessage"] = "Error on loading data";
                 Serilog.Log.Error(ex, ex.Message);
             }
-            return RedirectToAction("./Index", "");
+            return RedirectToPage("./Index");
         }
 
 
