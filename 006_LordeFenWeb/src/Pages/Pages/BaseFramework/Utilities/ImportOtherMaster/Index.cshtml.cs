@@ -40,7 +40,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportOtherMaster
              [BindProperty]
         public string IsUplodedData { get; set; }
         [BindProperty]
-        public static string Validation { get; set; }
+        public string Validation { get; set; }
         [BindProperty]
         public string ValidateTemplate { get; set; }
         [BindProperty]
@@ -54,7 +54,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportOtherMaster
           [BindProperty]
         public DataTable _dtImportOtherObj { get; private set; }
         [BindProperty]
-        public static DataSet MainDS { get; private set; }
+        public DataSet MainDS { get; private set; }
         [BindProperty]
         public string ErrorMessage { get; set; } = null;
         [BindProperty]
@@ -62,9 +62,9 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportOtherMaster
         [BindProperty]
         public bool IsErrorMsg { get; set; }
         [BindProperty]
-        public static bool flag { get; set; } = false;
+        public bool flag { get; set; } = false;
         [BindProperty]
-        public static string MainXmlString { get; set; }
+        public string MainXmlString { get; set; }
         #endregion
         /// <summary>
         /// Initializes a new instance of the <see cref="IndexModel"/> class.
@@ -408,6 +408,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportOtherMaster
                                 }
                                 else
                                 {
+                                    StrXmlDoc.Append("DateofBirth = '" + dr[4].ToString().Trim().Replace("'", "") + "' ");
                                     importOtherMaster.DateofBirth = dr[4].ToString().Trim().Replace("&#160;", " ").Replace("\u00A0", " ").Replace("'", "''");
                                 }
                             }
