@@ -511,6 +511,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportUsers
                     if (row[5].ToString().Trim() != null && row[5].ToString().Trim() != "")
                     {
                         StrXmlDoc.Append("Role = '" + ReplaceSpecialChar(row[5].ToString().Trim().Replace("'", "''")) + "' ");
+                        row[5] = System.Web.HttpUtility.HtmlDecode(row[5].ToString().Trim());
                     }
                     else
                     {
@@ -527,11 +528,11 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportUsers
                     string ValidatedRow5 = "";
 
                     Dslocation.Tables[0].Select("Title = '" + ReplaceSpecialChar(row[5].ToString().Trim().Replace("'", "''")) + "'");
-                    try { ValidatedRow5 = Dslocation.Tables[0].Select("Title = '" + ReplaceSpecialChar(row[5].ToString().Trim().Replace("'", "''")) + "'")[0].ItemArray[1].ToString(); }
+                    try { ValidatedRow5 = Dslocation.Tables[0].Select("Title = '" + row[5].ToString().Trim().Replace("'", "''") + "'")[0].ItemArray[1].ToString(); }
                     catch { ValidatedRow5 = ""; }
                     string RolId = "";
                     Dslocation.Tables[0].Select("Title = '" + ReplaceSpecialChar(row[5].ToString().Trim().Replace("'", "''")) + "'");
-                    try { RolId = Dslocation.Tables[0].Select("Title = '" + ReplaceSpecialChar(row[5].ToString().Trim().Replace("'", "''")) + "'")[0].ItemArray[0].ToString(); }
+                    try { RolId = Dslocation.Tables[0].Select("Title = '" + row[5].ToString().Trim().Replace("'", "''") + "'")[0].ItemArray[0].ToString(); }
                     catch { RolId = ""; }
                     if (RolId != "")
                     {
