@@ -64,7 +64,7 @@ namespace LordeFen.Web.Pages.Pages.Canteen.CanteenEmployeeAssign
         {
             try
             {
-                return new JsonResult(_common.OrgIdGet());
+                return _common.OrgIdGet();
             }
             catch (Exception Err)
             {
@@ -116,7 +116,7 @@ namespace LordeFen.Web.Pages.Pages.Canteen.CanteenEmployeeAssign
 
             JsonResult objec = await _common.InsertCanteenEmployeeList(Obj);
             await _common.OnPostLoadDropDowns();
-            return new JsonResult(objec);
+            return objec;
         }
     }
 }
