@@ -31,6 +31,7 @@ namespace LordeFen.Web.Pages.Pages.Canteen.CanteenInspectionDetail
         {
             // This field is built from configuration through getconnectionstring; the injected
             // options are passed only to the base constructor.
+            this.configuration = configuration;
             strConnectionString = getconnectionstring(configuration);
             ScreenName = SetScreenTitle(CanteenScreenId.Master.CanteenInspectionDetail, strConnectionString);
             GetPermission();
