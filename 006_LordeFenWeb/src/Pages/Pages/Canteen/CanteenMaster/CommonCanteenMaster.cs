@@ -107,7 +107,7 @@ namespace LordeFen.Web.Pages.Pages.Canteen.CanteenMaster
             catch (Exception ex)
             {
                 var message = new { Status = 0, message = ex.Message };
-                data = new JsonResult(JsonConvert.SerializeObject(message)).ToString();
+                data = JsonConvert.SerializeObject(message);
             }
 
             // The JSON text is wrapped again, so the client receives a JSON string that holds the
