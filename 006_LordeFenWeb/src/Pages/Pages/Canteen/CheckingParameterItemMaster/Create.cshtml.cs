@@ -58,6 +58,12 @@ namespace LordeFen.Web.Pages.Pages.Canteen.CheckingParameterItemMaster
         {
             try
             {
+                if (!AllowCreate)
+                {
+                    TempData["ErrorMessage"] = "You do not have permission to create";
+                    CheckingParameterList = await GetCheckingParameter();
+                    return Page();
+                }
                 if (string.IsNullOrEmpty(Name))
                 {
                     TempData["ErrorMessage"] = "Name is required";
