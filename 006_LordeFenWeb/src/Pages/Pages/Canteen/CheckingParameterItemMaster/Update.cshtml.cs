@@ -98,6 +98,11 @@ namespace LordeFen.Web.Pages.Pages.Canteen.CheckingParameterItemMaster
             try
             {
                 var Flag = true;
+                if (!AllowEdit)
+                {
+                    TempData["ErrorMessage"] = "You do not have permission to modify this record";
+                    return RedirectToPage("./Update", new { Id = Core.Common.Common.Encode(HiddenId.ToString()), hdnNavId = hdnNavId });
+                }
                 if (string.IsNullOrEmpty(Name))
                 {
                     TempData["ErrorMessage"] = "Name is required";
@@ -157,6 +162,11 @@ namespace LordeFen.Web.Pages.Pages.Canteen.CheckingParameterItemMaster
             try
             {
                 var result = 0;
+                if (!AllowDelete)
+                {
+                    TempData["ErrorMessage"] = "You do not have permission to delete this record";
+                    return RedirectToPage("./Update", new { Id = Core.Common.Common.Encode(HiddenId.ToString()), hdnNavId = hdnNavId });
+                }
                 result = await commonUtilityDB.DeleteRecord(Convert.ToInt32(SessionHelper.SecuritySession.UserProfile.OrgId), (long)HiddenId, "sCanteen.tCheckingParameterItemMaster");
                 if (result == 1)
                 {
