@@ -122,6 +122,15 @@ namespace LordeFen.Web.Pages.Pages.Canteen.CheckingParameterMaster
                         });
                     }
                 }
+                if (!AllowEdit)
+                {
+                    TempData["ErrorMessage"] = "You do not have permission to update";
+                    return RedirectToPage("./Update", new
+                    {
+                        Id = LordeFen.Core.Common.Common.Encode(HiddenId.ToString()),
+                        hdnNavId = hdnNavId
+                    });
+                }
                 CommonCheckingParameterMaster.CheckingParameterMaster Master = new CommonCheckingParameterMaster.CheckingParameterMaster();
                 Master.Id = HiddenId;
                 Master.Code = Code ?? "";
@@ -155,6 +164,15 @@ namespace LordeFen.Web.Pages.Pages.Canteen.CheckingParameterMaster
         {
             try
             {
+                if (!AllowDelete)
+                {
+                    TempData["ErrorMessage"] = "You do not have permission to delete";
+                    return RedirectToPage("./Update", new
+                    {
+                        Id = LordeFen.Core.Common.Common.Encode(HiddenId.ToString()),
+                        hdnNavId = hdnNavId
+                    });
+                }
                 int result = 0;
                 result = await commonUtilityDB.DeleteRecord(Convert.ToInt32(SecuritySession.UserProfile.OrgId), Convert.ToInt64(HiddenId), "sCanteen.tCheckingParameterMaster");
                 if (result == 1)
