@@ -89,6 +89,8 @@ namespace LordeFen.Web.Pages.Pages.Canteen.PentryMaster
 
         public async Task<IActionResult> OnPostDeletePentryById([FromBody] Object Obj)
         {
+            if (!AllowDelete)
+                return Forbid();
             var _cache = new CachingService();
             dynamic DynamicData = JObject.Parse(Obj.ToString());
             clConn clConnectionObj = clConnObj;
@@ -105,6 +107,8 @@ namespace LordeFen.Web.Pages.Pages.Canteen.PentryMaster
 
         public async Task<IActionResult> OnPostInsertPentryData([FromBody] Object Obj)
         {
+            if (!AllowEdit)
+                return Forbid();
             try
             {
                 return await _common.InsertPentryData(Obj);
