@@ -315,13 +315,13 @@ namespace LordeFen.Web.Pages.Pages.Canteen.ReportCriteria.CanteenReport
         /// <returns></returns>
         public async Task<DataSet> CheckingParameterItemGet(int CanteenInspectionID, string CanteenInspectionDate)
         {
-            // CanteenInspectionDate is converted with ToString below, so a null date throws before
-            // the query runs.
+            // A null CanteenInspectionDate is passed as an empty string below, which means all
+            // records.
             DataSet dataSsetCheckingParameterItem = await clConnObj.getDataSetAsync("[sCanteen].[pRptCheckingParameterReportGet]",
                 CommandType.StoredProcedure,
                  clConnObj.GetSqlParam("@rOrgID", SqlDbType.Int, SecuritySession.UserProfile.OrgId.ToString()),
                  clConnObj.GetSqlParam("@rCanteenId", SqlDbType.Int, CanteenInspectionID),
-                 clConnObj.GetSqlParam("@rCanteenInspectionDate", SqlDbType.NVarChar, CanteenInspectionDate.ToString())
+                 clConnObj.GetSqlParam("@rCanteenInspectionDate", SqlDbType.NVarChar, CanteenInspectionDate ?? "")
                 );
 
             return dataSsetCheckingParameterItem;
