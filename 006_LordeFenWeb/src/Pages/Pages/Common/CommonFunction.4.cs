@@ -123,7 +123,7 @@ namespace LordeFen.Web.Pages.Pages.Common
                             SelectListItem.Value = Convert.ToString(dr[LoadDropDownData.KeyFieldName]);
                             if (string.IsNullOrEmpty(LoadDropDownData.DescriptionFieldName))
                             {
-                                SelectListItem.Value = Convert.ToString(dr[LoadDropDownData.FieldName]);
+                                SelectListItem.Text = Convert.ToString(dr[LoadDropDownData.FieldName]);
                             }
                             else
                             {
@@ -135,9 +135,9 @@ namespace LordeFen.Web.Pages.Pages.Common
                                     LoadDropDownData.DelimiterCharacter = "-";
                                 }
 
-                                // With a description column the value joins both columns, for
+                                // With a description column the text joins both columns, for
                                 // example "Manager", "-" and "Senior" give "Manager-Senior".
-                                SelectListItem.Value = Convert.ToString(dr[LoadDropDownData.FieldName]) + LoadDropDownData.DelimiterCharacter + Convert.ToString(dr[LoadDropDownData.DescriptionFieldName]);
+                                SelectListItem.Text = Convert.ToString(dr[LoadDropDownData.FieldName]) + LoadDropDownData.DelimiterCharacter + Convert.ToString(dr[LoadDropDownData.DescriptionFieldName]);
                             }
 
                             LoadDropDownItems.Add(SelectListItem);
@@ -174,8 +174,8 @@ namespace LordeFen.Web.Pages.Pages.Common
         }
 
         /// <summary>
-        /// The cache key is the organisation id joined to the method name, for example OrgId 12
-        /// gives "12_LoadDropDownsContractor". The query factory runs only when that key is
+        /// The cache key joins the organisation id, the location id and the method name, for
+        /// example OrgId 12 and LocationId 3 give "12_3_LoadDropDownsContractor". The query factory runs only when that key is
         /// missing, so later calls with the same key get the stored rows without touching the
         /// database.
         /// </summary>
@@ -185,7 +185,7 @@ namespace LordeFen.Web.Pages.Pages.Common
             var Qur = QueryConstants.strgenSql_Query059;
             // Rows are for the current user's organisation and location, with obsolete rows
             // excluded through the false bit parameter.
-            var result = await cache.GetOrAddAsync(SecuritySession.UserProfile.OrgId + "_" + "LoadDropDownsContractor", async () => await clConnObj.ExecuteSQLAsync<SelectListItem>(Qur, CommandType.Text, new SqlParameter[] { clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.Bit, 1, false.ToString()), clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, 4, SecuritySession.UserProfile.OrgId.ToString()), clConnObj.GetSqlParam("@rLocationId", SqlDbType.Int, 4, SecuritySession.UserProfile.LocationId.ToString()) }));
+            var result = await cache.GetOrAddAsync(SecuritySession.UserProfile.OrgId + "_" + SecuritySession.UserProfile.LocationId + "_" + "LoadDropDownsContractor", async () => await clConnObj.ExecuteSQLAsync<SelectListItem>(Qur, CommandType.Text, new SqlParameter[] { clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.Bit, 1, false.ToString()), clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, 4, SecuritySession.UserProfile.OrgId.ToString()), clConnObj.GetSqlParam("@rLocationId", SqlDbType.Int, 4, SecuritySession.UserProfile.LocationId.ToString()) }));
             return result.ToList();
         }
         public async Task<List<SelectListItem>> LoadDropDownsFunction()
