@@ -54,17 +54,16 @@ namespace LordeFen.Web.Pages.Pages.Common
             }
         }
         /// <summary>
-        /// Departments are cached per OrgId. Unlike the methods with try/catch, errors from the
+        /// Departments are cached per OrgId and LocationId. Unlike the methods with try/catch, errors from the
         /// query or the session reach the caller.
         /// </summary>
         public async Task<List<SelectListItem>> LoadDropDownsDepartmentGroupMaster()
         {
             IAppCache cache = new CachingService();
             var Qur = StoreProcedures.Masters.pDepartmentGroupMasterGet;
-            // The key holds only OrgId, yet the query also filters by LocationId. The location of
-            // the first caller therefore decides the cached list for all users of that
-            // organisation until the entry expires.
-            IEnumerable<SelectListItem>? items = await cache.GetOrAddAsync(SecuritySession.UserProfile.OrgId.ToString() + "_LoadDropDownsDepartmentGroupMaster", () =>
+            // The key holds OrgId and LocationId, matching the query's filters, so each location
+            // of an organisation gets its own cached list until the entry expires.
+            IEnumerable<SelectListItem>? items = await cache.GetOrAddAsync(SecuritySession.UserProfile.OrgId.ToString() + "_" + SecuritySession.UserProfile.LocationId.ToString() + "_LoadDropDownsDepartmentGroupMaster", () =>
                clConnObj.ExecuteSQLAsync<SelectListItem>(Qur, CommandType.Text, new SqlParameter[]
                  {
                         clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.Bit ,1, false.ToString()),
@@ -75,14 +74,13 @@ namespace LordeFen.Web.Pages.Pages.Common
             return items.ToList();
         }
         /// <summary>
-        /// Same caching as departments: keyed by OrgId only, filtered by the first caller's
-        /// LocationId, and errors propagate.
+        /// Same caching as departments: keyed by OrgId and LocationId, and errors propagate.
         /// </summary>
         public async Task<List<SelectListItem>> LoadDropDownsEmployeeJobTitleMaster()
         {
             IAppCache cache = new CachingService();
             var Qur = StoreProcedures.Masters.pEmployeeJobTitleMasterGet;
-            IEnumerable<SelectListItem>? items = await cache.GetOrAddAsync(SecuritySession.UserProfile.OrgId.ToString() + "_LoadDropDownsEmployeeJobTitleMaster", () =>
+            IEnumerable<SelectListItem>? items = await cache.GetOrAddAsync(SecuritySession.UserProfile.OrgId.ToString() + "_" + SecuritySession.UserProfile.LocationId.ToString() + "_LoadDropDownsEmployeeJobTitleMaster", () =>
                clConnObj.ExecuteSQLAsync<SelectListItem>(Qur, CommandType.Text, new SqlParameter[]
                  {
                         clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.Bit ,1, false.ToString()),
@@ -100,7 +98,7 @@ namespace LordeFen.Web.Pages.Pages.Common
         {
             IAppCache cache = new CachingService();
             var Qur = StoreProcedures.Masters.pEmployeeCompanyMasterGet;
-            IEnumerable<SelectListItem>? items = await cache.GetOrAddAsync(SecuritySession.UserProfile.OrgId.ToString() + "_LoadDropDownsEmployeeCompanyMaster", () =>
+            IEnumerable<SelectListItem>? items = await cache.GetOrAddAsync(SecuritySession.UserProfile.OrgId.ToString() + "_" + SecuritySession.UserProfile.LocationId.ToString() + "_LoadDropDownsEmployeeCompanyMaster", () =>
                clConnObj.ExecuteSQLAsync<SelectListItem>(Qur, CommandType.Text, new SqlParameter[]
                  {
                         clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.Bit ,1, false.ToString()),
@@ -138,7 +136,7 @@ namespace LordeFen.Web.Pages.Pages.Common
         {
             IAppCache cache = new CachingService();
             var Qur = StoreProcedures.Masters.pEmployeeTypeGroupMasterGet;
-            IEnumerable<SelectListItem>? items = await cache.GetOrAddAsync(SecuritySession.UserProfile.OrgId.ToString() + "_LoadDropDownsEmployeeTypeGroupMaster", () =>
+            IEnumerable<SelectListItem>? items = await cache.GetOrAddAsync(SecuritySession.UserProfile.OrgId.ToString() + "_" + SecuritySession.UserProfile.LocationId.ToString() + "_LoadDropDownsEmployeeTypeGroupMaster", () =>
                clConnObj.ExecuteSQLAsync<SelectListItem>(Qur, CommandType.Text, new SqlParameter[]
                  {
                         clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.Bit ,1, false.ToString()),
@@ -175,15 +173,15 @@ namespace LordeFen.Web.Pages.Pages.Common
 
 
         /// <summary>
-        /// Cached by cOrgId only. The list built for the first cUserId and cLocationId of an
-        /// organisation is returned to later callers with other ids until expiry.
+        /// Cached per cOrgId, cLocationId and cUserId, so each combination of ids gets its own
+        /// list until expiry.
         /// </summary>
         public async Task<List<SelectListItem>> LoadDropDownsLocationMasterForReport(long cUserId, int cOrgId, int cLocationId)
         {
             IAppCache cache = new CachingService();
 
             string storedProcedureName = "[sHrm].[pLocationMasterGetForReport]";
-            var locations = (await cache.GetOrAddAsync(cOrgId.ToString() + "_LoadDropDownsLocationMaster", () => clConnObj.ExecuteSQLAsync<Location>(storedProcedureName, CommandType.StoredProcedure, new SqlParameter[]
+            var locations = (await cache.GetOrAddAsync(cOrgId.ToString() + "_" + cLocationId.ToString() + "_" + cUserId.ToString() + "_LoadDropDownsLocationMaster", () => clConnObj.ExecuteSQLAsync<Location>(storedProcedureName, CommandType.StoredProcedure, new SqlParameter[]
             {
                 clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.Bit, 1, false.ToString()),
                 clConnObj.GetSqlParam("@rIsActiveHealth", SqlDbType.Int, 4, 1.ToString()),
@@ -217,13 +215,13 @@ namespace LordeFen.Web.Pages.Pages.Common
 
         }
         /// <summary>
-        /// Shares its cache key with LoadAllTargetGroup. See the note there.
+        /// Cached per OrgId and LocationId, separately from LoadAllTargetGroup.
         /// </summary>
         public async Task<List<SelectListItem>> LoadDropDownsTargetGroupMaster()
         {
             IAppCache cache = new CachingService();
             var Qur = StoreProcedures.Masters.pTargetGroupMasterGet;
-            IEnumerable<SelectListItem>? items = await cache.GetOrAddAsync(SecuritySession.UserProfile.OrgId.ToString() + "_LoadDropDownsTargetGroupMaster", () =>
+            IEnumerable<SelectListItem>? items = await cache.GetOrAddAsync(SecuritySession.UserProfile.OrgId.ToString() + "_" + SecuritySession.UserProfile.LocationId.ToString() + "_LoadDropDownsTargetGroupMaster", () =>
                clConnObj.ExecuteSQLAsync<SelectListItem>(Qur, CommandType.Text, new SqlParameter[]
                  {
                         clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.Bit ,1, false.ToString()),
@@ -240,7 +238,7 @@ namespace LordeFen.Web.Pages.Pages.Common
             try
             {
                 Qur = StoreProcedures.Masters.pTargetGroupMasterGet;
-                IEnumerable<SelectListItem> items = await cache.GetOrAddAsync(SecuritySession.UserProfile.OrgId.ToString() + "_LoadDropDownsTargetGroupMaster", () =>
+                IEnumerable<SelectListItem> items = await cache.GetOrAddAsync(SecuritySession.UserProfile.OrgId.ToString() + "_LoadAllTargetGroup", () =>
                    clConnObj.ExecuteSQLAsync<SelectListItem>(Qur, CommandType.Text, new SqlParameter[]
                      {
                         clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.Bit,false.ToString()),
@@ -281,14 +279,13 @@ namespace LordeFen.Web.Pages.Pages.Common
 
         }
         /// <summary>
-        /// Same caching and location rule as departments: OrgId-only key, first caller's
-        /// LocationId.
+        /// Same caching and location rule as departments: OrgId and LocationId key.
         /// </summary>
         public async Task<List<SelectListItem>> LoadDropDownsMedicalAgencyMaster()
         {
             IAppCache cache = new CachingService();
             var Qur = StoreProcedures.Masters.pMedicalAgencyMasterGet;
-            IEnumerable<SelectListItem>? items = await cache.GetOrAddAsync(SecuritySession.UserProfile.OrgId.ToString() + "_LoadDropDownsMedicalAgencyMaster", () =>
+            IEnumerable<SelectListItem>? items = await cache.GetOrAddAsync(SecuritySession.UserProfile.OrgId.ToString() + "_" + SecuritySession.UserProfile.LocationId.ToString() + "_LoadDropDownsMedicalAgencyMaster", () =>
                clConnObj.ExecuteSQLAsync<SelectListItem>(Qur, CommandType.Text, new SqlParameter[]
                  {
                         clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.Bit ,1, false.ToString()),
@@ -305,7 +302,7 @@ namespace LordeFen.Web.Pages.Pages.Common
         {
             IAppCache cache = new CachingService();
             var Qur = StoreProcedures.Masters.pBusinessMasterGet;
-            IEnumerable<SelectListItem>? items = await cache.GetOrAddAsync(SecuritySession.UserProfile.OrgId.ToString() + "_LoadDropDownsBussiness", () =>
+            IEnumerable<SelectListItem>? items = await cache.GetOrAddAsync(SecuritySession.UserProfile.OrgId.ToString() + "_" + SecuritySession.UserProfile.LocationId.ToString() + "_LoadDropDownsBussiness", () =>
                clConnObj.ExecuteSQLAsync<SelectListItem>(Qur, CommandType.Text, new SqlParameter[]
                  {
                         clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.Bit ,1, false.ToString()),
@@ -323,7 +320,7 @@ namespace LordeFen.Web.Pages.Pages.Common
         {
             IAppCache cache = new CachingService();
             var Qur = StoreProcedures.Masters.pLookupStatusMasterGet;
-            IEnumerable<SelectListItem>? items = await cache.GetOrAddAsync(SecuritySession.UserProfile.OrgId.ToString() + "_LoadDropDownsStatusMaster", () =>
+            IEnumerable<SelectListItem>? items = await cache.GetOrAddAsync(SecuritySession.UserProfile.OrgId.ToString() + "_" + SecuritySession.UserProfile.LocationId.ToString() + "_LoadDropDownsStatusMaster", () =>
                clConnObj.ExecuteSQLAsync<SelectListItem>(Qur, CommandType.Text, new SqlParameter[]
                  {
                         clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.Bit ,1, false.ToString()),

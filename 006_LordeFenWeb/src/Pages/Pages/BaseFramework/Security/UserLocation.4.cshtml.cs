@@ -26,10 +26,11 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
                 {
                     // The cached location lists are cleared only after a successful save, so they
                     // reload with the new mapping.
-                    cachingService.Remove(SessionHelper.SecuritySession.UserProfile.OrgId.ToString() + "_LoadDropDownsLocationMaster");
+                    cachingService.Remove(SessionHelper.SecuritySession.UserProfile.OrgId.ToString() + "_" + SessionHelper.SecuritySession.UserProfile.LocationId.ToString() + "_" + SessionHelper.SecuritySession.UserProfile.UserId.ToString() + "_LoadDropDownsLocationMaster");
                     cachingService.Remove(SessionHelper.SecuritySession.UserProfile.OrgId.ToString() + "_UserLocation");
                     cachingService.Remove(SessionHelper.SecuritySession.UserProfile.OrgId.ToString() + "_UserStoreLocation");
                     cachingService.Remove(SessionHelper.SecuritySession.UserProfile.OrgId.ToString() + "_" + SessionHelper.SecuritySession.UserProfile.UserId.ToString() + "_LoadLocationDropDownListsNg");
+                    cachingService.Remove(SessionHelper.SecuritySession.UserProfile.OrgId.ToString() + "_" + SessionHelper.SecuritySession.UserProfile.UserId.ToString() + "_LoadLocationDataSetNg");
                     cachingService.Remove(SessionHelper.SecuritySession.UserProfile.OrgId.ToString() + "_" + SessionHelper.SecuritySession.UserProfile.UserId.ToString() + "_LoadMobAllLocationDropDownLists");
                     await AuditHelper.CreateAuditActivityLog(SessionHelper.SecuritySession.UserProfile.OrgId, SessionHelper.SecuritySession.UserProfile.UserId, SessionHelper.SecuritySession.UserProfile.SessionId, 1079, "Save", 0, "UserLocation(UserId) - " + saveObj.UserId.ToString());
                     return new JsonResult(clConnObj.DataTableToJSONArray(DsData.Tables[0]));

@@ -31,7 +31,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
                         // Key is the org id plus a suffix, e.g. org 12 gives
                         // "12_LoadDropDownsLocationMaster". It is cleared only after a confirmed
                         // save.
-                        cache.Remove(SessionHelper.SecuritySession.UserProfile.OrgId.ToString() + "_LoadDropDownsLocationMaster");
+                        cache.Remove(SessionHelper.SecuritySession.UserProfile.OrgId.ToString() + "_" + SessionHelper.SecuritySession.UserProfile.LocationId.ToString() + "_" + SessionHelper.SecuritySession.UserProfile.UserId.ToString() + "_LoadDropDownsLocationMaster");
 
                         _ = await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(SessionHelper.SecuritySession.UserProfile.OrgId, SessionHelper.SecuritySession.UserProfile.UserId, SessionHelper.SecuritySession.UserProfile.SessionId, 1079, "Save", 0, "UserLocation(UserId) - " + UserObject.UserId.ToString());
                         return new JsonResult(clConnObj.DataTableToJSONArray(dsResult.Tables[0], false));

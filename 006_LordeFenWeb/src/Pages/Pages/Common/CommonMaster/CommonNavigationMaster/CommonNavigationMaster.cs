@@ -828,11 +828,12 @@ namespace LordeFen.Web.Pages.Pages.Common.CommonMaster.CommonNavigationMaster
                 }
                 if (MenuId == "221216")
                 {
-                    cache.Remove(SecuritySession.UserProfile.OrgId.ToString() + "_LoadDropDownsTargetGroupMaster");
+                    cache.Remove(SecuritySession.UserProfile.OrgId.ToString() + "_" + SecuritySession.UserProfile.LocationId.ToString() + "_LoadDropDownsTargetGroupMaster");
+                    cache.Remove(SecuritySession.UserProfile.OrgId.ToString() + "_LoadAllTargetGroup");
                 }
                 if (MenuId == "19181032")
                 {
-                    cache.Remove(SecuritySession.UserProfile.OrgId.ToString() + "_LoadDropDownsMedicalAgencyMaster");
+                    cache.Remove(SecuritySession.UserProfile.OrgId.ToString() + "_" + SecuritySession.UserProfile.LocationId.ToString() + "_LoadDropDownsMedicalAgencyMaster");
                 }
                 if (MenuId == "331112")
                 {

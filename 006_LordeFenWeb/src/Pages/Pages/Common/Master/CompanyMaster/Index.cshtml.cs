@@ -377,7 +377,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.CompanyMaster
                     await LordeFen.Infrastructure.Helper.AuditHelper.CreateAuditActivityLog(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId, LordeFen.SessionHelper.SecuritySession.UserProfile.UserId,
                            LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId, 5001, "Update", RecordSourceId: 0, RecordDetail: "Name-" + this.Name, OSType: 3, SourceTypeId: 2023, _IsEnable: false, isMobile: false, ScreenDetails: null);
 
-                    cache.Remove(SecuritySession.UserProfile.OrgId + "_LoadDropDownsEmployeeCompanyMaster");
+                    cache.Remove(SecuritySession.UserProfile.OrgId + "_" + SecuritySession.UserProfile.LocationId + "_LoadDropDownsEmployeeCompanyMaster");
                     if (commonMaster.Id > 0)
                     {
                         Message = "Updated SuccessFully";

@@ -336,7 +336,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.LocationMaster
                                 0, "", 3, 2023, false, false, null);
 
                             TempData["Message"] = "Record Deleted";
-							cache.Remove(SecuritySession.UserProfile.OrgId + "_" + "LoadDropDownsLocationMaster");
+							cache.Remove(SecuritySession.UserProfile.OrgId + "_" + SecuritySession.UserProfile.LocationId + "_" + SecuritySession.UserProfile.UserId + "_LoadDropDownsLocationMaster");
 							return RedirectToPage("./Create",new { hdnNavId = this.hdnNavId });
                     }
 
@@ -705,8 +705,8 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.LocationMaster
 			{
                 await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (Int32)CommonScreenId.Master.LocationMaster, "Update",
                     0, "", 3, 2023, false, false, null);
-                cache.Remove(SecuritySession.UserProfile.OrgId + "_" + "LoadDropDownsEmployeeCompanyMaster");
-                cache.Remove(SecuritySession.UserProfile.OrgId + "_" + "LoadDropDownsLocationMaster");
+                cache.Remove(SecuritySession.UserProfile.OrgId + "_" + SecuritySession.UserProfile.LocationId + "_LoadDropDownsEmployeeCompanyMaster");
+                cache.Remove(SecuritySession.UserProfile.OrgId + "_" + SecuritySession.UserProfile.LocationId + "_" + SecuritySession.UserProfile.UserId + "_LoadDropDownsLocationMaster");
 				string CheckCountValue = await LocationMasterDBObject.CheckLocationMasterLimit(SecuritySession.UserProfile.OrgId);
                 switch (CheckCountValue)
                 {

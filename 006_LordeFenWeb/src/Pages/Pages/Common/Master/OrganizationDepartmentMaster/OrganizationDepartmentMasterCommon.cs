@@ -77,7 +77,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.OrganizationDepartmentMaster
 
             if (Result > 0)
             {
-                cache.Remove(SecuritySession.UserProfile.OrgId.ToString() + "_LoadDropDownsDepartmentGroupMaster");
+                cache.Remove(SecuritySession.UserProfile.OrgId.ToString() + "_" + SecuritySession.UserProfile.LocationId.ToString() + "_LoadDropDownsDepartmentGroupMaster");
                 cache.Remove(SecuritySession.UserProfile.OrgId.ToString() + "_LoadDepartmentMasterDropDownNg");
                 cache.Remove(SecuritySession.UserProfile.OrgId.ToString() + "_LoadDepartmentByDepartmentGroupNg");
                 if (IsUpdate == 0)

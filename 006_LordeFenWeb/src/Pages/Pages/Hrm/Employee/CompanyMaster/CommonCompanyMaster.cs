@@ -81,7 +81,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.CompanyMaster
                 {
                     await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)HRScreenId.EmployeeManagement.CompanyMaster, "Update", companyMasterBE.Id, "Id-" + companyMasterBE.Id + " Code-" + companyMasterBE.Code + " Title-" + companyMasterBE.Title, 3, 2023);
                 }
-                cache.Remove(SecuritySession.UserProfile.OrgId.ToString() + "_LoadDropDownsEmployeeCompanyMaster");
+                cache.Remove(SecuritySession.UserProfile.OrgId.ToString() + "_" + SecuritySession.UserProfile.LocationId.ToString() + "_LoadDropDownsEmployeeCompanyMaster");
                 return new Dictionary<string, string>() { { "Id", "1" }, { "TempData", "Updated Successfully" } };
             }
             else if (Result > 1 && companyMasterBE.Id == 0)
@@ -90,7 +90,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.CompanyMaster
                 {
                     await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)HRScreenId.EmployeeManagement.CompanyMaster, "Create", companyMasterBE.Id, " Code-" + companyMasterBE.Code + " Title-" + companyMasterBE.Title, 3, 2023);
                 }
-                cache.Remove(SecuritySession.UserProfile.OrgId.ToString() + "_LoadDropDownsEmployeeCompanyMaster");
+                cache.Remove(SecuritySession.UserProfile.OrgId.ToString() + "_" + SecuritySession.UserProfile.LocationId.ToString() + "_LoadDropDownsEmployeeCompanyMaster");
                 return new Dictionary<string, string>() { { "Id", "1" }, { "TempData", "Created Successfully" } };
             }
             else

@@ -87,7 +87,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.SectorMaster
                         {
                             await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)HRScreenId.EmployeeManagement.SectorMaster, UserActivity.ActivityType.Create, 0, " Title-" + sectorMaster.Title, (int)UserActivity.DataType.Nvarchar, (int)UserActivity.SystemModule.HR, false, false);
                         }
-                        cache.Remove(SecuritySession.UserProfile.OrgId + "_LoadDropDownsBussiness");
+                        cache.Remove(SecuritySession.UserProfile.OrgId + "_" + SecuritySession.UserProfile.LocationId + "_LoadDropDownsBussiness");
                         return RedirectToPage("./Create", new { hdnNavId = hdnNavId });
                     }
                     else if (result == -102)

@@ -127,7 +127,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.SectorMaster
                         {
                             await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)HRScreenId.EmployeeManagement.SectorMaster, UserActivity.ActivityType.Update, SectorMasterId, "Id-" + SectorMasterId + " Title-" + Title, (int)UserActivity.DataType.Nvarchar, (int)UserActivity.SystemModule.HR, false, false);
                         }
-                        cache.Remove(SecuritySession.UserProfile.OrgId + "_LoadDropDownsBussiness");
+                        cache.Remove(SecuritySession.UserProfile.OrgId + "_" + SecuritySession.UserProfile.LocationId + "_LoadDropDownsBussiness");
                         return RedirectToPage("./Create", new { hdnNavId = hdnNavId });
 
                     }
@@ -174,7 +174,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.SectorMaster
                         {
                             await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)HRScreenId.EmployeeManagement.SectorMaster, UserActivity.ActivityType.Delete, SectorMasterId, "Id-" + SectorMasterId, (int)UserActivity.DataType.Nvarchar, (int)UserActivity.SystemModule.HR, false, false);
                         }
-                        cache.Remove(SecuritySession.UserProfile.OrgId + "_LoadDropDownsBussiness");
+                        cache.Remove(SecuritySession.UserProfile.OrgId + "_" + SecuritySession.UserProfile.LocationId + "_LoadDropDownsBussiness");
                         return RedirectToPage("./Create", new { hdnNavId = hdnNavId });
                     }
                 }

@@ -138,8 +138,9 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.StoreLoc
                 else if (errorCode == 1)
                 {
                     cache.Remove(SecuritySession.UserProfile.OrgId.ToString() + "_" + SecuritySession.UserProfile.UserId.ToString() + "_LoadLocationDropDownListsNg");
+                    cache.Remove(SecuritySession.UserProfile.OrgId.ToString() + "_" + SecuritySession.UserProfile.UserId.ToString() + "_LoadLocationDataSetNg");
                     cache.Remove(SecuritySession.UserProfile.OrgId.ToString() + "_GetSubLocationListNg");
-                    cache.Remove(SecuritySession.UserProfile.OrgId.ToString() + "_LoadDropDownsLocationMaster");
+                    cache.Remove(SecuritySession.UserProfile.OrgId.ToString() + "_" + SecuritySession.UserProfile.LocationId.ToString() + "_" + SecuritySession.UserProfile.UserId.ToString() + "_LoadDropDownsLocationMaster");
                     await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, 71, "Delete", 0, "Id=" + Id, 3, 2023);
                     TempData["Message"] = "Record Deleted";
 
@@ -221,8 +222,9 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.StoreLoc
             if (errorCode >= 1)
             {
                 cache.Remove(SecuritySession.UserProfile.OrgId.ToString() + "_" + SecuritySession.UserProfile.UserId.ToString() + "_LoadLocationDropDownListsNg");
+                cache.Remove(SecuritySession.UserProfile.OrgId.ToString() + "_" + SecuritySession.UserProfile.UserId.ToString() + "_LoadLocationDataSetNg");
                 cache.Remove(SecuritySession.UserProfile.OrgId.ToString() + "_GetSubLocationListNg");
-                cache.Remove(SecuritySession.UserProfile.OrgId.ToString() + "_LoadDropDownsLocationMaster");
+                cache.Remove(SecuritySession.UserProfile.OrgId.ToString() + "_" + SecuritySession.UserProfile.LocationId.ToString() + "_" + SecuritySession.UserProfile.UserId.ToString() + "_LoadDropDownsLocationMaster");
                 await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, 71, "Update", 0, "Code =" + Code, 3, 2023);
                 TempData["Message"] = "Update Successfully";
             }
