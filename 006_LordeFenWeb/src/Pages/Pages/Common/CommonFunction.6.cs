@@ -163,9 +163,8 @@ namespace LordeFen.Web.Pages.Pages.Common
         {
             IAppCache cache = new CachingService();
             var query = mr.aqmj.s;
-            // The key holds only OrgId, so LocationId affects the query only when the entry is
-            // first filled.
-            var getDropdownLists = await cache.GetOrAddAsync(OrgId + "_" + "LoadDropDownsEmployeeCompanyMaster", () =>
+            // The key holds OrgId and LocationId, so each location has its own entry.
+            var getDropdownLists = await cache.GetOrAddAsync(OrgId + "_" + LocationId + "_" + "LoadDropDownsEmployeeCompanyMaster", () =>
             {
                 return clConnObj.ExecuteSQLAsync<SelectListItem>(query, CommandType.Text, new SqlParameter[] {
                              clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.Bit, 1, false.ToString()),
@@ -187,9 +186,9 @@ namespace LordeFen.Web.Pages.Pages.Common
                     // Removing the entry first makes the GetOrAddAsync below always run the query
                     // for this StoreLocationId, because the cache key holds only the OrgId and
                     // would otherwise return rows loaded for an earlier store location.
-                    cache.Remove(SecuritySession.UserProfile.OrgId + "_" + "LoadOthertypeDropDownListNg");
+                    cache.Remove(SecuritySession.UserProfile.OrgId + "_" + "LoadOthertypeDropDownListNgStore");
                     var query = mr.aujo.s;
-                    var data = await cache.GetOrAddAsync(SecuritySession.UserProfile.OrgId + "_" + "LoadOthertypeDropDownListNg", async () =>
+                    var data = await cache.GetOrAddAsync(SecuritySession.UserProfile.OrgId + "_" + "LoadOthertypeDropDownListNgStore", async () =>
                     {
                         var dsResult = await clConnObj.getDataSetAsync(query, CommandType.Text, new SqlParameter[] {
                              clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.Bit, false.ToString()),
@@ -222,8 +221,8 @@ namespace LordeFen.Web.Pages.Pages.Common
                 else
                 {
                     var query = mr.avdj.s;
-                    // Reads the same cache key as the StoreLocationId branch, so it returns
-                    // whatever that key holds and runs this query only when the key is empty.
+                    // Uses its own cache key, separate from the StoreLocationId branch, and runs
+                    // this query only when the key is empty.
                     var data = await cache.GetOrAddAsync(SecuritySession.UserProfile.OrgId + "_" + "LoadOthertypeDropDownListNg", async () =>
                     {
                         var dsResult = await clConnObj.getDataSetAsync(query, CommandType.Text, new SqlParameter[] {
