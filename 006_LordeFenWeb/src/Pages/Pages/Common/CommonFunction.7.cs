@@ -152,7 +152,7 @@ namespace LordeFen.Web.Pages.Pages.Common
 
                 // On a cache hit the query does not run. The DataSet is then filtered per call by
                 // the session LocationId.
-                var ds = await cache.GetOrAddAsync(SecuritySession.UserProfile.OrgId.ToString() + "_" + SecuritySession.UserProfile.UserId.ToString() + "_LoadLocationDropDownListsNg",
+                var ds = await cache.GetOrAddAsync(SecuritySession.UserProfile.OrgId.ToString() + "_" + SecuritySession.UserProfile.UserId.ToString() + "_LoadLocationDataSetNg",
                                                    () => clConnObj.getDataSetAsync(query, CommandType.Text,
                                                    clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.Bit, false.ToString()),
                                                    clConnObj.GetSqlParam("@rOrgId", SqlDbType.SmallInt, SecuritySession.UserProfile.OrgId.ToString())));
@@ -191,9 +191,9 @@ namespace LordeFen.Web.Pages.Pages.Common
             try
             {
                 query = clConstants.queryGetDoctorList;
-                // The key holds only the organisation, while the query is parameterised by the
-                // session StoreLocationId.
-                var dsDocList = await cache.GetOrAddAsync(SecuritySession.UserProfile.OrgId.ToString() + "_LoadDoctorDropDownListsNg",
+                // The key holds the organisation and the session StoreLocationId, which
+                // parameterises the query.
+                var dsDocList = await cache.GetOrAddAsync(SecuritySession.UserProfile.OrgId.ToString() + "_" + SecuritySession.UserProfile.StoreLocationId.ToString() + "_LoadDoctorDropDownListsNg",
                                                           async () =>
                                                           {
                                                               var ds = await clConnObj.getDataSetAsync(query, CommandType.Text,
@@ -244,8 +244,9 @@ namespace LordeFen.Web.Pages.Pages.Common
                                                          clConnObj.GetSqlParam("@rStoreLocationId", SqlDbType.Int, StoreLocationId.ToString()));
                 if (LordeFen.Core.Common.Common.CheckDsIsNull(ds))
                 {
-                    var dt = ds.Tables[0].AsEnumerable()
-                               .Where(r => r.Field<int>("StoreLocationId") == int.Parse(StoreLocationId.ToString())).CopyToDataTable();
+                    var rows = ds.Tables[0].AsEnumerable()
+                               .Where(r => r.Field<int>("StoreLocationId") == int.Parse(StoreLocationId.ToString())).ToList();
+                    var dt = rows.Any() ? rows.CopyToDataTable() : ds.Tables[0].Clone();
                     if (dt.Rows.Count > 0)
                     {
                         for (int i = 0; i < dt.Rows.Count; i++)
@@ -372,7 +373,7 @@ namespace LordeFen.Web.Pages.Pages.Common
                 // location filter.
                 if (LoadDepartmentDataWithLocation == 1)
                 {
-                    var ds = await cache.GetOrAddAsync(SecuritySession.UserProfile.OrgId.ToString() + "_LoadDepartmentGroupListsNg",
+                    var ds = await cache.GetOrAddAsync(SecuritySession.UserProfile.OrgId.ToString() + "_LoadDepartmentGroupListsLocationWiseNg",
                                                        async () =>
                                                        {
                                                            var result = await clConnObj.getDataSetAsync(query, CommandType.Text,

@@ -158,6 +158,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
                       0, "", (int)BaseFrameworkActivity.Create, (int)BaseFrameworkScreen.Security);
 
                 cache.Remove(SecuritySession.UserProfile.OrgId.ToString() + "_" + SecuritySession.UserProfile.UserId.ToString()+ "_LoadLocationDropDownListsNg");
+                cache.Remove(SecuritySession.UserProfile.OrgId.ToString() + "_" + SecuritySession.UserProfile.UserId.ToString()+ "_LoadLocationDataSetNg");
                 cache.Remove(SecuritySession.UserProfile.OrgId.ToString() + "_" + SecuritySession.UserProfile.UserId.ToString() + "_LoadMobAllLocationDropDownLists");
 
                 TempData["Message"] = "Location Changed Successfully";

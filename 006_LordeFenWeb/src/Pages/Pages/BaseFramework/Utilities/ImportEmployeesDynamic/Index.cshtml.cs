@@ -157,7 +157,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportEmployeesDynami
             // The cache key is the OrgId followed by "_LoadDoctorDropDownListsNg", and it has to
             // match the key used where that list is cached.
             IAppCache cache = new CachingService();
-            cache.Remove(SecuritySession.UserProfile.OrgId.ToString() + "_LoadDoctorDropDownListsNg");
+            cache.Remove(SecuritySession.UserProfile.OrgId.ToString() + "_" + SecuritySession.UserProfile.StoreLocationId.ToString() + "_LoadDoctorDropDownListsNg");
             return Page();
         }
 

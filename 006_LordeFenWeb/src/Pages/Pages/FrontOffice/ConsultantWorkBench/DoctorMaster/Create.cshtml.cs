@@ -128,7 +128,7 @@ namespace LordeFen.Web.Pages.Pages.FrontOffice.ConsultantWorkBench.DoctorMaster
                 result = insertResult;
                 if (result > 0)
                 {
-                    cache.Remove(SecuritySession.UserProfile.OrgId.ToString() + "_" + "LoadDoctorDropDownListsNg");
+                    cache.Remove(SecuritySession.UserProfile.OrgId.ToString() + "_" + SecuritySession.UserProfile.StoreLocationId.ToString() + "_LoadDoctorDropDownListsNg");
                     TempData["Message"] = "Created Successfully";
                     if (SecuritySession.UserProfile.SessionId != null && SecuritySession.UserProfile.SessionId != null)
                     {

@@ -266,7 +266,7 @@ namespace LordeFen.Web.Pages.Pages.FrontOffice.ConsultantWorkBench.DoctorMaster
                         if (MasterId > 0)
                         {
                             TempData["Message"] = "Updated Successfully";
-                            cache.Remove(SecuritySession.UserProfile.OrgId.ToString() + "_LoadDoctorDropDownListsNg");
+                            cache.Remove(SecuritySession.UserProfile.OrgId.ToString() + "_" + SecuritySession.UserProfile.StoreLocationId.ToString() + "_LoadDoctorDropDownListsNg");
                             if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId) || (SecuritySession.UserProfile.SessionId != null))
                             {
                                 await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)FrontOfficeScreenId.ConsultantWorkBench.DoctorMaster, "Update", 0, "Id-" + DoctorMasterId.ToString() + ", Title-" + DoctorNamehdn, (int)ModuleName.Master, 2023, false, false);
@@ -309,7 +309,7 @@ namespace LordeFen.Web.Pages.Pages.FrontOffice.ConsultantWorkBench.DoctorMaster
                 if (deleteinfo.StatusId == 1)
                 {
                     TempData["Message"] = "Deleted Successfully";
-                    cache.Remove(SecuritySession.UserProfile.OrgId.ToString() + "_LoadDoctorDropDownListsNg");
+                    cache.Remove(SecuritySession.UserProfile.OrgId.ToString() + "_" + SecuritySession.UserProfile.StoreLocationId.ToString() + "_LoadDoctorDropDownListsNg");
                     if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId) || (SecuritySession.UserProfile.SessionId != null))
                     {
                         await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)FrontOfficeScreenId.ConsultantWorkBench.DoctorMaster, "Delete", 0, "Id-" + DoctorMasterId.ToString(), (int)ModuleName.Master, 2023, false, false);

@@ -147,6 +147,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.DepartmentGroup
                             TempData["Message"] = "Created SuccessFully";
                             cache.Remove(SecuritySession.UserProfile.OrgId.ToString() + "_DepartmentDropDownList");
                             cache.Remove(SecuritySession.UserProfile.OrgId.ToString() + "_LoadDepartmentGroupListsNg");
+                            cache.Remove(SecuritySession.UserProfile.OrgId.ToString() + "_LoadDepartmentGroupListsLocationWiseNg");
                             return RedirectToPage("./Create", new { hdnNavId = hdnNavId });
                         }
                         else

@@ -159,6 +159,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.DepartmentGroup
                             TempData["Message"] = "Record Deleted";
                             cache.Remove(SecuritySession.UserProfile.OrgId.ToString() + "_DepartmentDropDownList");
                             cache.Remove(SecuritySession.UserProfile.OrgId.ToString() + "_LoadDepartmentGroupListsNg");
+                            cache.Remove(SecuritySession.UserProfile.OrgId.ToString() + "_LoadDepartmentGroupListsLocationWiseNg");
                             return RedirectToPage("./Create", new { hdnNavId = hdnNavId });
 
                         case 0:
@@ -222,6 +223,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.DepartmentGroup
                             TempData["Message"] = "Created SuccessFully";
                             cache.Remove(SecuritySession.UserProfile.OrgId.ToString() + "_DepartmentDropDownList");
                             cache.Remove(SecuritySession.UserProfile.OrgId.ToString() + "_LoadDepartmentGroupListsNg");
+                            cache.Remove(SecuritySession.UserProfile.OrgId.ToString() + "_LoadDepartmentGroupListsLocationWiseNg");
                             return RedirectToPage("./Create", new { hdnNavId = hdnNavId });
                         }
                         else
@@ -229,6 +231,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.DepartmentGroup
                             TempData["Message"] = "Updated SuccessFully";
                             cache.Remove(SecuritySession.UserProfile.OrgId.ToString() + "_DepartmentDropDownList");
                             cache.Remove(SecuritySession.UserProfile.OrgId.ToString() + "_LoadDepartmentGroupListsNg");
+                            cache.Remove(SecuritySession.UserProfile.OrgId.ToString() + "_LoadDepartmentGroupListsLocationWiseNg");
                             return RedirectToPage("./Create", new { hdnNavId = hdnNavId });
 
                         }

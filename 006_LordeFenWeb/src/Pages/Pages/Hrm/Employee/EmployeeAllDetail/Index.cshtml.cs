@@ -509,7 +509,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeAllDetail
                 Serilog.Log.Error(e, e.Message);
             }
             CachingService handler = new CachingService();
-            handler.Remove(SecuritySession.UserProfile.OrgId + "_" + "LoadDoctorDropDownListsNg");
+            handler.Remove(SecuritySession.UserProfile.OrgId + "_" + SecuritySession.UserProfile.StoreLocationId + "_LoadDoctorDropDownListsNg");
             LordeFen.Core.Business.Hrm.EmployeeBE.EmployeeDetails.IsExistingEmployee = IsExistingEmployee = false;
             LordeFen.Core.Business.Hrm.EmployeeBE.EmployeeDetails.ExistingEmployeeCode = ExistingEmployeeCode = "";
             LordeFen.Core.Business.Hrm.EmployeeBE.EmployeeDetails.ExistingEmployeeId = ExistingEmployeeId = 0;

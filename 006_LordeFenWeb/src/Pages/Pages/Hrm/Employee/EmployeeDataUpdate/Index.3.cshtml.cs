@@ -500,7 +500,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeDataUpdate
             // entry so the next load rebuilds it.
             BindDropDownList();
             IAppCache _moduleWisecache = new CachingService();
-            _moduleWisecache.Remove(SecuritySession.UserProfile.OrgId.ToString() + "_LoadDoctorDropDownListsNg");
+            _moduleWisecache.Remove(SecuritySession.UserProfile.OrgId.ToString() + "_" + SecuritySession.UserProfile.StoreLocationId.ToString() + "_LoadDoctorDropDownListsNg");
             return Page();
         }
     }
