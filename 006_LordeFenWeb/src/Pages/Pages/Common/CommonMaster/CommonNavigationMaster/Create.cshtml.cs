@@ -142,10 +142,10 @@ namespace LordeFen.Web.Pages.Pages.Common.CommonMaster.CommonNavigationMaster
                 {
                     StatusCode = await commonNavigationMaster.DescriptionValuesave(CodeDescription, DescriptionValue);
                 }
-                // Alert flags are written only for the list with TaskId 9024, whatever StatusCode
-                // the save returned. They use MasterCode and MasterDescription from the session
+                // Alert flags are written only for the list with TaskId 9024, and only when the
+                // save succeeded. They use MasterCode and MasterDescription from the session
                 // object rather than the posted fields.
-                if (CommonSession.CommonMasterObject.TaskId == 9024)
+                if (StatusCode == 1 && CommonSession.CommonMasterObject.TaskId == 9024)
                 {
                     await commonNavigationMaster.UpdateSendAlertFlagAsync(CommonSession.CommonMasterObject.MasterCode, CommonSession.CommonMasterObject.MasterDescription, IsSendAlert,IsHospitalDoctor);
                 }
