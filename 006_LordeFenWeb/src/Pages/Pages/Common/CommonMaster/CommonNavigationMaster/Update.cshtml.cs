@@ -213,6 +213,11 @@ namespace LordeFen.Web.Pages.Pages.Common.CommonMaster.CommonNavigationMaster
         {
             try
             {
+                if (!AllowDelete)
+                {
+                    TempData["ValidationMessage"] = "You do not have permission to delete";
+                    return Page();
+                }
                 MenuID_ = await commonNavigationMaster.GetMenuIdByScreenId(CommonSession.ScreenID);
                 int intResult = 0;
                 CodeField = LordeFen.Core.Common.Common.Decode(CodeField);
