@@ -190,9 +190,10 @@ namespace LordeFen.Web.Pages.Pages.Common.CommonMaster.GeneralNavigationMaster
                         if (Convert.ToInt32(flag) > 0)
                         {
                             StatusCode = -103;
+                            return StatusCode;
                         }
                     }
-                    StatusCode = await UpdateCriteria(CodeExist, true);
+                    StatusCode = await UpdateCriteria(Convert.ToInt32(CommonSession.GeneralMasterObject.MasterID), true);
                 }
                 else
                 {
