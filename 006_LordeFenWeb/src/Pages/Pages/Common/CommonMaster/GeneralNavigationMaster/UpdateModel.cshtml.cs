@@ -204,6 +204,11 @@ namespace LordeFen.Web.Pages.Pages.Common.CommonMaster.GeneralNavigationMaster
             try
             {
                 int ReturnCode = 0;
+                if (!AllowDelete)
+                {
+                    TempData["ErrorMessage"] = "You do not have permission to delete this record";
+                    return Page();
+                }
                 GeneralMasterObject = CommonSession.GeneralMasterObject;
                 GeneralMasterObject.MasterID = Convert.ToInt32(this.IdField);
                 CommonSession.GeneralMasterObject = GeneralMasterObject;
