@@ -202,7 +202,8 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.AgeGroupMaster
                         for (int i = 0; i < _AgeGroupDataList.Count; i++)
                         {
                             if ((_AgeGroupDataList[i].AgeFrom <= AgeFrom && AgeFrom <= _AgeGroupDataList[i].AgeTo) ||
-                                    (_AgeGroupDataList[i].AgeFrom <= AgeTo && AgeTo <= _AgeGroupDataList[i].AgeTo))
+                                    (_AgeGroupDataList[i].AgeFrom <= AgeTo && AgeTo <= _AgeGroupDataList[i].AgeTo) ||
+                                    (AgeGroupMasterInfo.AgeFrom <= _AgeGroupDataList[i].AgeFrom && _AgeGroupDataList[i].AgeTo <= AgeGroupMasterInfo.AgeTo))
                             {
                                 TempData["ErrorMessage"] = "Age From and Age To already exists";
                                 return RedirectToPage("./Update", "", new { agegroupmasterid = LordeFen.Core.Common.Common.Encode(Id.ToString()), hdnNavId });
