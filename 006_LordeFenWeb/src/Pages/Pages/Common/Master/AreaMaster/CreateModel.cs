@@ -103,6 +103,10 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.AreaMaster
                 Serilog.Log.Error(ex, ex.Message);
                 TempData["ErrorMessage"] = "Error on loading data";
             }
+            if (CountryList == null || CountryList.Count == 0)
+            {
+                CountryList = await _AreaMasterCommon.LoadCountry(0);
+            }
             return Page();
         }
         public async Task<JsonResult> OnGetState(int countryId)
