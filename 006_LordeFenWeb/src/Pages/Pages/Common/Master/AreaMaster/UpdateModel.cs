@@ -124,6 +124,10 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.AreaMaster
         }
         public async Task<ActionResult> OnPost(string areaid)
         {
+            if (!AllowEdit)
+            {
+                return Forbid();
+            }
             try
             {
                  
@@ -147,11 +151,19 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.AreaMaster
         }
         public async Task<IActionResult> OnPostDelete(string Name,string Id)
         {
+            if (!AllowDelete)
+            {
+                return Forbid();
+            }
             try
             {
 
                 Name = LordeFen.Core.Common.Common.Decode(Name);
                 Id = LordeFen.Core.Common.Common.Decode(Id);
+                if (await AreaDBObject.AreaExists(SecuritySession.UserProfile.OrgId, int.Parse(Id)) == null)
+                {
+                    return Forbid();
+                }
                 var comm = new CommonUtilityDB(strConnectionString);
                 int retVal = 0;
 
