@@ -40,7 +40,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.AssetMaintananceAlerts
         [BindProperty, DataType(DataType.DateTime), DisplayFormat(ApplyFormatInEditMode = true, DataFormatString = "{0:dd/MM/yyyy}")]
         public DateTime? ToDate { get; set; }
 
-        [BindProperty]
+        [BindProperty(SupportsGet = true)]
         public bool IsCritical { get; set; }
 
         [BindProperty]
