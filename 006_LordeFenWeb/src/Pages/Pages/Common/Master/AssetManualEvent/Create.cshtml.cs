@@ -165,6 +165,10 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.AssetManualEvent
         }
         public async Task<IActionResult> OnPost()
         {
+            if (!AllowCreate)
+            {
+                return Forbid();
+            }
             if (ModelState.IsValid == false)
             {
                 TempData["ErrorMessage"] = "Please Fill all Required Field";
