@@ -114,6 +114,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.CityMaster
                 Log.Error(ex, ex.Message);
                 TempData["ErrorMessage"] = "Error on loading data";
             }
+            CountryList = await _CityMasterCommon.LoadCountry(0);
             return Page();
         }
         private async Task CreateCityMaster()
@@ -140,7 +141,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.CityMaster
         private async Task ClearUI()
         {
             Title = "";
-            await _CityMasterCommon.LoadCountry(0);
+            CountryList = await _CityMasterCommon.LoadCountry(0);
         }
     }
 }
