@@ -150,6 +150,11 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.CityMaster
             {
                 Name = LordeFen.Core.Common.Common.Decode(Name);
                 Id = LordeFen.Core.Common.Common.Decode(Id);
+                if (!AllowDelete)
+                {
+                    TempData["ErrorMessage"] = "Permission Denied";
+                    return RedirectToPage("./Update", "", new { cityid = LordeFen.Core.Common.Common.Encode(Id.ToString()), hdnNavId = hdnNavId });
+                }
                 LordeFen.Infrastructure.Framework.UtilityDA.CommonUtilityDB CommonUtility = new LordeFen.Infrastructure.Framework.UtilityDA.CommonUtilityDB(strConnectionString);
                 int Value = 0;
                 Value = await CommonUtility.DeleteRecord(SessionHelper.SecuritySession.UserProfile.OrgId, Convert.ToInt64(Id), "sCommon.tCityMaster");
