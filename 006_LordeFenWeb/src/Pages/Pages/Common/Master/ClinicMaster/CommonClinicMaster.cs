@@ -217,7 +217,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.ClinicMaster
                 // The header is always written, so the text is never empty even with zero rows.
                 excelData = excelData + txtData + "\r\n";
 
-                string[] escCharacter = { "=", "-", "@", "%", "|" };
+                string[] escCharacter = { "=", "-", "@", "%", "|", "+" };
 
                 for (int i = 0; i < ds.Tables[0].Rows.Count; i++)
                 {
@@ -236,11 +236,11 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.ClinicMaster
                                     if (first == escCharacter[f])
                                     {
                                         string value = data;
-                                        value = value.Remove(0, 1);
+                                        value = value.TrimStart(string.Concat(escCharacter).ToCharArray());
                                         // The stripped value is written back into the caller's
                                         // DataSet, and the write happens before the cell is read
-                                        // for output. Only one leading character goes: "=SUM(A1)"
-                                        // exports as "SUM(A1)", and "==1" exports as "=1".
+                                        // for output. Every leading formula character goes: "=SUM(A1)"
+                                        // exports as "SUM(A1)", and "==1" exports as "1".
                                         ds.Tables[0].Rows[i][column] = value;
                                     }
                                 }
