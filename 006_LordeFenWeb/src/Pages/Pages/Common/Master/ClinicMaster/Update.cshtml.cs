@@ -108,6 +108,11 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.ClinicMaster
         }
         public async Task<IActionResult> OnPost()
         {
+            if (!this.AllowEdit)
+            {
+                TempData["ErrorMessage"] = "Permission Denied";
+                return Page();
+            }
             if (ModelState.IsValid)
             {
 
@@ -160,7 +165,10 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.ClinicMaster
 
 
                     var id = ClinicMaster.Id.ToString();
-                    var doctorRes = await commonClinic.updateDoctorDetails(id, ClinicMaster);
+                    if (newlycreatedId != null && newlycreatedId["Id"].ToString() == "1")
+                    {
+                        var doctorRes = await commonClinic.updateDoctorDetails(id, ClinicMaster);
+                    }
 
 
 
@@ -195,7 +203,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.ClinicMaster
         {
             try
             {
-                if (this.ClinicMaster.Id > 0)
+                if (this.ClinicMaster.Id > 0 && this.AllowDelete)
                 {
                     var ResValue = 0;
                      
@@ -264,6 +272,11 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.ClinicMaster
                 if (string.IsNullOrEmpty(orgId))
                 {
                     return new JsonResult(new { success = false, message = "Invalid ID" });
+                }
+
+                if (!this.AllowDelete)
+                {
+                    return new JsonResult(new { success = false, message = "Permission Denied" });
                 }
 
                 int resultValue = await commonClinic.DeleteClinicDetailById(orgId);
