@@ -276,6 +276,10 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.CompanyMaster
             {
                 LordeFen.Core.Application.MasterBE.CompanyInfoDetail companyInfoDetail = new LordeFen.Core.Application.MasterBE.CompanyInfoDetail();
                 companyInfoDetail.Id = id;
+                if (SecuritySession.UserProfile.UserId != 1)
+                {
+                    companyInfoDetail.OrgId = SecuritySession.UserProfile.OrgId;
+                }
                 this.CompanyId = id;
                 companyInfoDetailsList = await _commonCompanyMaster.GetCompanyInfo(companyInfoDetail, IsObsoleteCondition: true);
                 foreach (var i in companyInfoDetailsList)
@@ -330,6 +334,11 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.CompanyMaster
         }
         public async Task OnPost()
         {
+            if (!AllowEdit)
+            {
+                ErrorMessage = "You do not have permission to update";
+                return;
+            }
             try
             {
                 var cache = new LazyCache.CachingService();
