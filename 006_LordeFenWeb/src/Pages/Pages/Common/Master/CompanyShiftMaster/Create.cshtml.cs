@@ -73,6 +73,11 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.CompanyShiftMaster
 
         public async Task<IActionResult> OnPost()
         {
+            if (!AllowCreate)
+            {
+                ErrorMessage = "You do not have permission to perform this action";
+                return Page();
+            }
             if (ModelState.IsValid)
             {
                 try
