@@ -143,6 +143,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.CompanyShiftMaster
             catch (Exception ex)
             {
                 Serilog.Log.Error(ex, ex.Message);
+                ErrorMessage = CompanyShiftId == 0 ? "Error On Creation" : "Error On Updation";
             }
             return Page();
         }
