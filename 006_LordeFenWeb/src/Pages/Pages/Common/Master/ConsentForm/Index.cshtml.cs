@@ -91,6 +91,8 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.ConsentForm
         {
             try
             {
+                if ((ConsentForm.Id == 0 && !AllowCreate) || (ConsentForm.Id != 0 && !AllowEdit))
+                    return new StatusCodeResult(403);
                 LordeFen.Core.Application.MasterBE.ConsentForm item = new LordeFen.Core.Application.MasterBE.ConsentForm();
                 item.Id = ConsentForm.Id;
                 item.Remark = ConsentForm.Remark;
