@@ -90,6 +90,11 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.CountryMaster
         {
             try
             {
+                if (!AllowCreate)
+                {
+                    TempData["ErrorMessage"] = "You do not have permission to create";
+                    return Page();
+                }
                 await CreateCountry();
 
             }
