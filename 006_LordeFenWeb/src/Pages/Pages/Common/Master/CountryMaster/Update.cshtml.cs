@@ -113,6 +113,11 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.CountryMaster
         public async Task<ActionResult> OnPost()
         {
             int intResult = 0;
+            if (CountryId > 0 ? !AllowEdit : !AllowCreate)
+            {
+                TempData["ErrorMessage"] = "Access Denied";
+                return RedirectToPage("./Index", new { hdnNavId = hdnNavId });
+            }
             try
             {
                 intResult = await CreateOrUpdateCountry();
@@ -139,6 +144,11 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.CountryMaster
 
         public async Task<IActionResult> OnPostDelete(string Name, string Id)
         {
+            if (!AllowDelete)
+            {
+                TempData["ErrorMessage"] = "Access Denied";
+                return RedirectToPage("./Update", "", new { Name = Name, hdnNavId = hdnNavId });
+            }
             try
             {
                 Name = LordeFen.Core.Common.Common.Decode(Name);
