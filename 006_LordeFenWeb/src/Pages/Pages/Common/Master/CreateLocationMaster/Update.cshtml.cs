@@ -174,6 +174,11 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.CreateLocationMaster
         {
             try
             {
+                if (!AllowDelete)
+                {
+                    TempData["ErrorMessage"] = "You do not have permission to delete";
+                    return RedirectToPage("./Update", "", new { CreateLocationMasterid = Common.Encode(Id.ToString()) });
+                }
                 CommonUtilityDB CommonUtilityDBObj = new CommonUtilityDB(strConnectionString);
                 var result = 0;
                 result = await CommonUtilityDBObj.DeleteRecord(SecuritySession.UserProfile.OrgId, Id, "sCommon.tLocationMaster");
