@@ -223,30 +223,22 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.EmployeeSearchMaster
                         if (!Convert.ToString(ds.Tables[0].Columns).ToUpper().Contains("ID"))
                         {
                             string colName = ds.Tables[0].Columns[j].ColumnName;
-                            // Each cell has its newlines turned into spaces and is written back
-                            // into the caller's DataSet before the prefix check, so the DataSet
-                            // passed in is changed by the export.
+                            // Each cell has its newlines turned into spaces and, for text columns,
+                            // is written back into the caller's DataSet after the prefix check, so
+                            // the DataSet passed in is changed by the export.
                             string colRow = ds.Tables[0].Rows[i][colName].ToString().Replace("\n", " ");
-                            ds.Tables[0].Rows[i][colName] = colRow;
                              
-                            // Only one leading character is ever removed, whatever follows it:
-                            // "=SUM(A1)" becomes "SUM(A1)", "==x" becomes "=x", and "-5" becomes
-                            // "5". Empty cells are skipped because Substring(0, 1) would throw on
-                            // them.
-                            if(!string.IsNullOrEmpty(colRow))
+                            // Leading prefix characters are removed until none remains:
+                            // "=SUM(A1)" becomes "SUM(A1)" and "==x" becomes "x". Numeric values
+                            // such as "-5" are kept as they are. Empty cells are skipped because
+                            // Substring(0, 1) would throw on them.
+                            while(!string.IsNullOrEmpty(colRow) && !double.TryParse(colRow, out _) && Array.IndexOf(prf, colRow.Substring(0, 1)) >= 0)
                             {
-                                string fristLetter = colRow.Substring(0, 1);
-                                for(int res=0;res < prf.Length;res++)
-                                {
-                                    if (fristLetter == prf[res])
-                                    {
-                                        string ss = colRow;
-                                        ss = ss.Remove(0, 1);
-                                        ds.Tables[0].Rows[i][colName] = ss;
-                                    }
-                                }
+                                colRow = colRow.Remove(0, 1);
                             }
-                            rows = rows + Convert.ToString(ds.Tables[0].Rows[i][j].ToString().Replace("\r\n", "")) + "\t";
+                            if (ds.Tables[0].Columns[colName].DataType == typeof(string))
+                                ds.Tables[0].Rows[i][colName] = colRow;
+                            rows = rows + Convert.ToString(colRow.Replace("\r\n", "")) + "\t";
                         }
                     }
                     if ((LordeFen.Core.Common.Common.CheckNullString(rows) != ""))
