@@ -64,12 +64,12 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.EntryColor
                         EntityId = entitycolor.EntityCode;
                         EntityColorCode = entitycolor.EntityColorCode;
                     }
-
-                    EntityTypeDetails = await ComboProvider.GetEntityTypeDetailList(Connection, Session.BU_ID).ConfigureAwait(true);
-                    EntityTypeDetails.Insert(0, new SelectListItem(ApplicationSettings.SelectText, ApplicationSettings.ZeroLength));
-                    EntityDetails = await ComboProvider.GetDynamicList(Connection, CommonSQLQueries.EntityTypeList, EntityTypeId, Session.BU_ID, Session.ORGANIZATION_ID).ConfigureAwait(true);
-                    EntityDetails.Insert(0, new SelectListItem(ApplicationSettings.SelectText, ApplicationSettings.ZeroLength));
                 }
+
+                EntityTypeDetails = await ComboProvider.GetEntityTypeDetailList(Connection, Session.BU_ID).ConfigureAwait(true);
+                EntityTypeDetails.Insert(0, new SelectListItem(ApplicationSettings.SelectText, ApplicationSettings.ZeroLength));
+                EntityDetails = await ComboProvider.GetDynamicList(Connection, CommonSQLQueries.EntityTypeList, EntityTypeId, Session.BU_ID, Session.ORGANIZATION_ID).ConfigureAwait(true);
+                EntityDetails.Insert(0, new SelectListItem(ApplicationSettings.SelectText, ApplicationSettings.ZeroLength));
             }
             catch (Exception ex)
             {
@@ -88,6 +88,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.EntryColor
                 if (status.Item1 < 0)
                 {
                     TempData.Error(status.Item2);
+                    EntityTypeId = claims.EntityTypeId;
                     EntityTypeDetails = await ComboProvider.GetEntityTypeDetailList(Connection, Session.BU_ID).ConfigureAwait(true);
                     EntityTypeDetails.Insert(0, new SelectListItem(ApplicationSettings.SelectText, ApplicationSettings.ZeroLength));
                     EntityDetails = await ComboProvider.GetDynamicList(Connection, CommonSQLQueries.EntityTypeList, EntityTypeId, Session.BU_ID, Session.ORGANIZATION_ID).ConfigureAwait(true);
