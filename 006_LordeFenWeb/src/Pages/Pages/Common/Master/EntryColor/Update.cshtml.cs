@@ -105,6 +105,11 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.EntryColor
 
         public async Task<IActionResult> OnPostDelete(string entitytype_id, string entity_id, string color)
         {
+            if (!AllowDelete)
+            {
+                TempData["ErrorMessage"] = "Permission denied";
+                return RedirectToPage("./Index", new { hdnNavId = hdnNavId });
+            }
             try
             {
                 entitytype_id = LordeFen.Core.Common.Common.Decode(entitytype_id);
