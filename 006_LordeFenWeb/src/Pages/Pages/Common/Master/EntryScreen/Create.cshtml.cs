@@ -809,7 +809,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.EntryScreen
                 else if (EntityTypeId == (long)EntityType.Division)
                 {
 
-                string strBusiness = @" select id,Title from sHrm.tCompanyGroupMaster where OrgId= @rOrgId and IsObsolete = @rIsObsolete ";
+                string strBusiness = @" select id as Value,Title as Text from sHrm.tCompanyGroupMaster where OrgId= @rOrgId and IsObsolete = @rIsObsolete ";
 
                 DataSet ds = await clConnObj.getDataSetAsync(strBusiness, CommandType.Text, new SqlParameter[]
                 {
