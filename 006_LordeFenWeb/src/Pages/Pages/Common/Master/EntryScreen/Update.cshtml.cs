@@ -129,6 +129,14 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.EntryScreen
 
         public async Task<IActionResult> OnPostDelete(string entitytype_id, string entity_id, string emp_id, string emp_code)
         {
+            if (!AllowDelete)
+            {
+                TempData["ErrorMessage"] = "Access Denied";
+                return RedirectToPage("./Index", new
+                {
+                    hdnNavId = hdnNavId
+                });
+            }
             try
             {
                 entitytype_id = LordeFen.Core.Common.Common.Decode(entitytype_id); entity_id = LordeFen.Core.Common.Common.Decode(entity_id);
