@@ -154,6 +154,12 @@ public class CommonFirstAidMaster
                 ["Id"] = "2",
                 ["TempData"] = "Name Already Exists"
             };
+        else if (resultNumber <= 0)
+            return new Dictionary<string, string>
+            {
+                ["Id"] = "2",
+                ["TempData"] = "Save Failed"
+            };
         else if (id != 0)
             return new Dictionary<string, string>
             {
