@@ -141,7 +141,7 @@ public class UpdateModel : MasterPageModel
         try
         {
 
-            if (FirstAidMasterId > 0)
+            if (AllowDelete && FirstAidMasterId > 0)
             {
                 int result = await CommonFirstAid.DeleteFirstAidMaster(FirstAidMasterId);
                 if (result == 1)
