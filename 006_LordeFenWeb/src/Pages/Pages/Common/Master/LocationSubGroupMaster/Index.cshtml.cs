@@ -28,7 +28,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.LocationSubGroupMaster
         }
         public async Task<List<SelectListItem>> LoadLocationMainGroup()
         {
-            bool IsObsolete = false; string SQL = "exec Услуги @Mode = 'LoadLocationMainGroup',@rIsObsolete=@IsObsolete,@rOrgId=@OrgId";
+            bool IsObsolete = false; string SQL = "exec Услуги @Mode = 'LoadLocationMainGroup',@rIsObsolete=@rIsObsolete,@rOrgId=@rOrgId";
             IEnumerable<SelectListItem> id = await clConnObj.ExecuteSQLAsync<SelectListItem>(SQL, CommandType.Text, clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.Int, IsObsolete.ToString()), clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, SecuritySession.UserProfile.OrgId.ToString()));
             IEnumerable<SelectListItem> IDEnume = id;
             return IDEnume.ToList();
