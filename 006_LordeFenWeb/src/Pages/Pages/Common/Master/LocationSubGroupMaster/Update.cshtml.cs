@@ -91,6 +91,8 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.LocationSubGroupMaster
         }
 	 public async Task<IActionResult> OnPost()
         {
+            if (!AllowEdit)
+                return Forbid();
             try
             {
                 long retValue =  await ModifyLocationSubGroupMaster();               
@@ -106,6 +108,8 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.LocationSubGroupMaster
         }
 	 public async Task<IActionResult> OnPostDelete(string LocationSubGroup_Id, string locationsubgroupmasterid)
         {
+            if (!AllowDelete)
+                return Forbid();
             try
             {
                  LocationSubGroup_Id = LordeFen.Core.Common.Common.Decode(LocationSubGroup_Id);
