@@ -65,7 +65,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.MasterSetup
         {
             try
             {
-                GetModuleMaster(menuid);
+                GetModuleMaster(menuid == 0 ? Convert.ToInt32(MenuID_) : menuid);
             }
             catch (Exception exception)
             {
