@@ -116,6 +116,11 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.OrganizationDepartmentMaster
         public async Task<IActionResult> OnPostDelete(string Id)
         {
             IAppCache cache = new CachingService();
+            if (!AllowDelete)
+            {
+                ErrorMessage = "You do not have permission to delete this record";
+                return Page();
+            }
             try
             {
                 Id = LordeFen.Core.Common.Common.Decode(Id);
@@ -170,6 +175,11 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.OrganizationDepartmentMaster
         public async Task<IActionResult> OnPost()
         {
             IAppCache cache = new CachingService();
+            if (!AllowEdit)
+            {
+                ErrorMessage = "You do not have permission to edit this record";
+                return Page();
+            }
             if (!ModelState.IsValid)
             {
                 ErrorMessage = "Please Fill all Required Field";
