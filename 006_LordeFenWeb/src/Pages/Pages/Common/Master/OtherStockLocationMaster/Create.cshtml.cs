@@ -346,7 +346,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.OtherStockLocationMaster
                                 {
                                     string colSI = ds.Tables[0].Columns[0].ColumnName.ToString();
                                     string colNr = ds.Tables[0].Columns[0].ColumnName.ToString();
-                                    DataRow[] dtrw = ds.Tables[0].Select(colSI + " = '" + UndoReplace(dt.Rows[k][0].ToString().Trim()).Replace("'", "''") + "'");
+                                    DataRow[] dtrw = ds.Tables[0].Select("[" + colSI.Replace("\\", "\\\\").Replace("]", "\\]") + "] = '" + UndoReplace(dt.Rows[k][0].ToString().Trim()).Replace("'", "''") + "'");
 
                                     DataRow[] dtrwEmployee = dsEmployee.Tables[0].Select("StockItemName = '" + UndoReplace(dt.Rows[k][0].ToString().Trim()).Replace("'", "''") + "'");
 
