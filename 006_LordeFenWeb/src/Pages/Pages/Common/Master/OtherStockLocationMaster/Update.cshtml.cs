@@ -371,7 +371,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.OtherStockLocationMaster
                                     string filterExpressionItemCode;
                                     filterExpressionItemName = ds.Tables[0].Columns[0].ColumnName.ToString();
                                     filterExpressionItemCode = ds.Tables[0].Columns[0].ColumnName.ToString();
-                                    DataRow[] dr = ds.Tables[0].Select(filterExpressionItemName + " = '" + UndoReplace(dt.Rows[i][0].ToString().Trim()) + "'");
+                                    DataRow[] dr = ds.Tables[0].Select("[" + filterExpressionItemName.Replace("\\", "\\\\").Replace("]", "\\]") + "] = '" + UndoReplace(dt.Rows[i][0].ToString().Trim()) + "'");
                                     DataRow[] drValiDateItemName = dsEmployee.Tables[0].Select("StockItemName = '" + UndoReplace(dt.Rows[i][0].ToString().Trim()) + "'");
 
                                     import.StockItemName = dt.Rows[i][0].ToString();
