@@ -168,8 +168,13 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.PrefixSetupMaster
                                     .ToList();
 
                 var Result = PrefixMasterDataList;
+                if ((!AllowEdit && Result.Any(m => m.Id > 0)) || (!AllowCreate && Result.Any(m => m.Id <= 0)))
+                {
+                    return new JsonResult(0);
+                }
                 int insertCount = 0;
                 int updateCount = 0;
+                bool allSaved = true;
 
                 for (int i = 0; i < Result.Count(); i++)
                 {
@@ -184,6 +189,10 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.PrefixSetupMaster
                         if (status1)
                         {
                             ++updateCount;
+                        }
+                        else
+                        {
+                            allSaved = false;
                         }
 
                         //start - audit set
@@ -202,6 +211,10 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.PrefixSetupMaster
                         {
                             ++insertCount;
                         }
+                        else
+                        {
+                            allSaved = false;
+                        }
 
                         //start - audit set
                         await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId
@@ -212,7 +225,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.PrefixSetupMaster
 
                 await GetPrefixSetupMasterList();
 
-                return new JsonResult(1);
+                return new JsonResult(allSaved ? 1 : 0);
             }
             catch (Exception ex)
             {
