@@ -39,7 +39,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.ReasonMaster
             var listsql = clConnObj.GetSqlParam("@rIsObsolete", System.Data.SqlDbType.Int, status.ToString());
             var lstparam = clConnObj.GetSqlParam("@rOrgId", System.Data.SqlDbType.Int, SecuritySession.UserProfile.OrgId.ToString());
 
-            var ListResult = clConnObj.ExecuteSQLAsync<SelectListItem>(strQry, System.Data.CommandType.Text, [listsql, lstparam]);
+            var ListResult = clConnObj.ExecuteSQLAsync<SelectListItem>(strQry, System.Data.CommandType.StoredProcedure, [listsql, lstparam]);
             return ListResult.Result.ToList();
         }
 
