@@ -91,6 +91,11 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.ReasonMaster
         public async Task<IActionResult> OnPost()
         {
             IAppCache cache = new CachingService();
+            if (!AllowCreate)
+            {
+                this.ErrorMessage = "You do not have permission to create";
+                return Page();
+            }
             if (ModelState.IsValid)
             {
                 try
