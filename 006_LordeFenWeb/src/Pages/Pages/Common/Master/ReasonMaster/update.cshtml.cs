@@ -124,6 +124,11 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.ReasonMaster
         public async Task<IActionResult> OnPost()
         {
             IAppCache cache = new CachingService();
+            if (this.ReasonId != 0 && !AllowEdit)
+            {
+                TempData["ErrorMessage"] = "Permission Denied";
+                return RedirectToPage("./Index", new { hdnNavId = hdnNavId });
+            }
             if (ModelState.IsValid)
             {
                 try
