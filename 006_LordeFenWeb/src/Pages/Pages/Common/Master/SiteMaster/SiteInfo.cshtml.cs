@@ -142,6 +142,10 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.SiteMaster
 
         public async Task<IActionResult> OnPost(string formType, string Sid)
         {
+            if (!(string.IsNullOrEmpty(Id) ? AllowCreate : AllowEdit))
+            {
+                return StatusCode(StatusCodes.Status403Forbidden);
+            }
             if (!ModelState.IsValid)
             {
                 TempData["ErrorMessage"] = $"Please Fill all Required Fields";
