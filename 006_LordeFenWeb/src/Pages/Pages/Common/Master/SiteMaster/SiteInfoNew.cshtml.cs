@@ -136,6 +136,10 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.SiteMaster
                     isActive = string.IsNullOrEmpty(Id) || isActive,
                     SiteId = int.Parse(OldSId)
                 };
+                if (siteInfoRequestParam.Id == 0 ? !AllowCreate : !AllowEdit)
+                {
+                    return Forbid();
+                }
                 
                 switch (formType)
                 {
