@@ -78,6 +78,10 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.StateMaster
                 Log.Error(e, e.Message);
                 TempData["ErrorMessage"] = "Error on loading data";
             }
+            if (CountryList == null || CountryList.Count == 0)
+            {
+                CountryList = await _StateMasterCommon.LoadCountry(0);
+            }
             return Page();
         }
 
