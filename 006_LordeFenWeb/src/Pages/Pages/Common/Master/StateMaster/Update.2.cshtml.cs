@@ -16,12 +16,12 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.StateMaster
 
         #region Properties
 
-        public int StateId { get; set; } = 0;
-        public string? StateName { get; set; } = null;
-        public int CountryId { get; set; } = 0;
-        public bool IsObsolete { get; set; } = false;
+        [BindProperty] public int StateId { get; set; } = 0;
+        [BindProperty] public string? StateName { get; set; } = null;
+        [BindProperty] public int CountryId { get; set; } = 0;
+        [BindProperty] public bool IsObsolete { get; set; } = false;
         public List<Microsoft.AspNetCore.Mvc.Rendering.SelectListItem>? CountryList { get; set; }
-        public string? hdnNavId { get; set; } = null;
+        [BindProperty] public string? hdnNavId { get; set; } = null;
 
         public string? ScreenName { get; set; } = null;
         public bool AllowAdd { get; set; } = false;
