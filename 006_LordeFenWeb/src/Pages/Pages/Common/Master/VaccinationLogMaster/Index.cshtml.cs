@@ -274,6 +274,11 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.VaccinationLogMaster
 
         public async Task<IActionResult> OnPostDelete()
         {
+            if (!AllowDelete)
+            {
+                TempData["ErrorMessage"] = "You do not have permission to delete";
+                return RedirectToPage("./Index");
+            }
             try
             {               
                 if (_listVaccinationLogMasterObj != null && _listVaccinationLogMasterObj.Count > 0)
