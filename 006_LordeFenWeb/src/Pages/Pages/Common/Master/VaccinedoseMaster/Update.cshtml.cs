@@ -292,7 +292,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.VaccinedoseMaster
             rSqlCont += isObsolete ? "AND IsObsolete = @rIsObsolete " : "";
 
             string strSql = @"SELECT Id AS Value,Title AS Text
-            FROM sSupport.tVaccineDoseMaster WITH(NOLOCK) WHERE 1=1  " + rSqlCont;
+            FROM sSupport.tVaccineMaster WITH(NOLOCK) WHERE 1=1  " + rSqlCont;
 
             dqResult = clConnObj.ExecuteSQLAsync<SelectListItem>(strSql, CommandType.Text,
                clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.Bit, isObsolete.ToString()),
