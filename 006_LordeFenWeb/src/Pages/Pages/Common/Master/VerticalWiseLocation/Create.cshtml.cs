@@ -42,7 +42,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.VerticalWiseLocation
         [BindProperty]
         public int OrderIndex { get; set; }
         [BindProperty]
-        public int VerticalId { get; private set; }
+        public int VerticalId { get; set; }
         [BindProperty]
         public List<VerticalLocation> VerticalLocationList { get; set; }
         [BindProperty]
