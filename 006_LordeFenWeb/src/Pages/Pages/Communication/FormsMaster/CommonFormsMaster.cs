@@ -194,6 +194,7 @@ namespace LordeFen.Web.Pages.Pages.Communication.FormsMaster
             catch(Exception ex)
             {
                 Log.Error(ex, ex.Message);
+                return new Dictionary<string, string> { { "Id", "2" }, { "TempData", "Folder could not be saved" } };
             }
             var folderObject = await GetResultMessage(returnCode, isFolder: true);
 
@@ -235,6 +236,7 @@ namespace LordeFen.Web.Pages.Pages.Communication.FormsMaster
             catch (Exception ex)
             {
                 Log.Error(ex, ex.Message);
+                return new Dictionary<string, string> { { "Id", "2" }, { "TempData", "File could not be saved" } };
             }
 
             var fileObject = await GetResultMessage(returnCode, isFolder: false);
