@@ -378,6 +378,10 @@ namespace LordeFen.Web.Pages.Pages.Communication.FormsMaster
 
         public async Task<IActionResult> OnPostDeleteFileOrFolder([FromBody] object formData)
         {
+            if (!AllowDelete)
+            {
+                return new JsonResult(false);
+            }
             try
             {
                 dynamic m = JsonConvert.DeserializeObject(formData.ToString());
