@@ -132,7 +132,7 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert.AppRegisteredUser
                     return Page();
                 }
 
-                appRegisteredUserList = await commonAppRegisteredUser.GetAppRegisteredUserDetails(appRegisteredUserEntities);
+                await SearchData();
                 ddlOSType = await commonAppRegisteredUser.OSTypeDropDown();
                 ddlDepartment = await commonAppRegisteredUser.DepartmrntDropDown();
                 ddlLocation = await commonAppRegisteredUser.LocationDropDown();
