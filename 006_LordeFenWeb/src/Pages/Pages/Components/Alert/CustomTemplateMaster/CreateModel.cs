@@ -69,6 +69,10 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert.CustomTemplateMaster
         #region OnPost
         public async Task<ActionResult> OnPost()
         {
+            if (!AllowCreate)
+            {
+                return StatusCode(StatusCodes.Status403Forbidden);
+            }
             #region server validation
             if (!ModelState.IsValid)
             {
