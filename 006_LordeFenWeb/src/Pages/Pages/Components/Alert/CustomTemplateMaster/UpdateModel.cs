@@ -124,6 +124,11 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert.CustomTemplateMaster
         #region OnPost
         public async Task<ActionResult> OnPost()
         {
+            if (!AllowEdit)
+            {
+                TempData["ErrorMessage"] = "Permission Denied";
+                return RedirectToPage("./Update", new { Id = LordeFen.Core.Common.Common.Encode(CustomTemplateMasterId.ToString()) });
+            }
             #region server validation
             if (!ModelState.IsValid)
             {
@@ -171,6 +176,11 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert.CustomTemplateMaster
         #region Delete
         public async Task<IActionResult> OnPostDelete()
         {
+            if (!AllowDelete)
+            {
+                TempData["ErrorMessage"] = "Permission Denied";
+                return RedirectToPage("./Update", new { Id = LordeFen.Core.Common.Common.Encode(CustomTemplateMasterId.ToString()) });
+            }
             try
             {
                 if (CustomTemplateMasterId > 0)
