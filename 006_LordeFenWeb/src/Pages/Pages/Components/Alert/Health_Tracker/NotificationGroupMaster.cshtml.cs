@@ -183,14 +183,14 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert.Health_Tracker
         {
             try
             {
-                var result = await clConnObj.ExecuteSQLAsync<NotificationGroupMasterEntities>(_InsertNotificationGroupMasterData,
+                var result = await clConnObj.ExecuteSQLAsync<NotificationGroupMasterEntities>("[sAlert].[pGetNotificationGroupData]",
                     System.Data.CommandType.StoredProcedure,
-                    clConnObj.GetSqlParam("@rOrgId", System.Data.SqlDbType.Int, 4, SecuritySession.UserProfile.OrgId.ToString()),
-                    clConnObj.GetSqlParam("@rCode", System.Data.SqlDbType.NVarChar, NotificationObject.Code),
-                    clConnObj.GetSqlParam("@rTitle", System.Data.SqlDbType.NVarChar, NotificationObject.Title),
-                    clConnObj.GetSqlParam("@rUserId", System.Data.SqlDbType.BigInt, 8, SecuritySession.UserProfile.UserId.ToString()),
-                    clConnObj.GetSqlParam("@rId", System.Data.SqlDbType.Int, 4, "0")
+                    clConnObj.GetSqlParam("@rOrgId", System.Data.SqlDbType.Int, SecuritySession.UserProfile.OrgId.ToString()),
+                    clConnObj.GetSqlParam("@rCode", System.Data.SqlDbType.VarChar, NotificationObject.Code),
+                    clConnObj.GetSqlParam("@rTitle", System.Data.SqlDbType.VarChar, NotificationObject.Title)
                     );
+                Notificationentity = result.ToList();
+                NotificationResult = Notificationentity;
             }
             catch (Exception ex)
             {
