@@ -176,8 +176,10 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert
                         }
 
                         else
-                            TempData["ErrorMessage"] = "Error in Saving Data";
+                            ErrorMessage = "Error in Saving Data";
 
+                        _ManagerTypeList = await BindDropDownListManagerType();
+                        await LoadDropDownList();
                         return Page();
                     }
 
@@ -191,6 +193,7 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert
                 }
 
             }
+            _ManagerTypeList = await BindDropDownListManagerType();
             await LoadDropDownList();
 
             return Page();
