@@ -12,6 +12,7 @@ using Serilog;
 using System;
 using System.IO;
 using System.Linq;
+using System.Text.Encodings.Web;
 using System.Threading.Tasks;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 
@@ -95,11 +96,11 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert.NotificationImages
 
                         tr += "<tr>";
                         tr = tr + "<td >" + ctr.ToString() + "</td>";
-                        tr = tr + "<td ><img  style='height: 50px; width: 50px;' src=" + (newPath) + " > </td>";
-                        tr = tr + "<td ><a   style='color: #337ab7' target='_blank' href=" + FilePath + ">" + originalfilename + "</a></td>";
-                        tr = tr + "<td ><span>" + filestr + "</span></td>";
+                        tr = tr + "<td ><img  style='height: 50px; width: 50px;' src='" + HtmlEncoder.Default.Encode(newPath) + "' > </td>";
+                        tr = tr + "<td ><a   style='color: #337ab7' target='_blank' href='" + HtmlEncoder.Default.Encode(virtualDirectory + file.Name) + "'>" + HtmlEncoder.Default.Encode(originalfilename) + "</a></td>";
+                        tr = tr + "<td ><span>" + HtmlEncoder.Default.Encode(filestr) + "</span></td>";
                         tr += "<td  align='left'> - </td>";
-                        tr = tr + "<td  align='center'><a href='javascript:void(0)'  style='cursor: pointer;' onclick=\"DeleteFile('" + trnm + "');\"><i class='fa fa-trash-o fa-lg' title='Delete'></a></td>";
+                        tr = tr + "<td  align='center'><a href='javascript:void(0)'  style='cursor: pointer;' onclick=\"DeleteFile('" + HtmlEncoder.Default.Encode(JavaScriptEncoder.Default.Encode(trnm)) + "');\"><i class='fa fa-trash-o fa-lg' title='Delete'></a></td>";
                         tr += "</tr>";
                     }
                 }
