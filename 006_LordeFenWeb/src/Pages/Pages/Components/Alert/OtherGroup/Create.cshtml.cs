@@ -61,6 +61,10 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert.OtherGroup
         public async Task<JsonResult> OnPostSaveOrUpdate([FromBody] object DataList)
         {
             long Result = 0;
+            if (!AllowCreate)
+            {
+                return new JsonResult(Result);
+            }
             try
             {
                 dynamic dynObj = JsonConvert.DeserializeObject(DataList.ToString());
