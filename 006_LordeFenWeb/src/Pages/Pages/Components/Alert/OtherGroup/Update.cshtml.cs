@@ -96,6 +96,10 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert.OtherGroup
         public async Task<JsonResult> OnPostSaveOrUpdate([FromBody] Object DataList)
         {
             long Result = 0;
+            if (!AllowEdit)
+            {
+                return new JsonResult(Result);
+            }
             try
             {
                 dynamic dynObj = JsonConvert.DeserializeObject(DataList.ToString());
@@ -143,6 +147,10 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert.OtherGroup
         public async Task<JsonResult> OnPostDelete([FromBody] Object DataList)
         {
             int Result = 0;
+            if (!AllowDelete)
+            {
+                return new JsonResult(Result);
+            }
             try
             {
                 dynamic dynObj = JsonConvert.DeserializeObject(DataList.ToString());
