@@ -13,6 +13,6 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert.SMSFromExcel
         public const string Alert_Location = "exec sAlert.pSMSFromExcelLocationGet @rIsObsolete=@rIsObsolete,@rLocationSubGroupId=@rLocationSubGroupId,@rOrgId=@rOrgId";
         public const string Alert_Function = "exec sAlert.pSMSFromExcelFunctionGet @rIsObsolete=@rIsObsolete,@rOrgId=@rOrgId";
         public const string Alert_DepartmentGroup = "exec sAlert.pSMSFromExcelDepartmentGroupGet @rIsObsolete=@rIsObsolete,@rFunctionId=@rFunctionId,@rOrgId=@rOrgId";
-        public const string Alert_Department = "exec sAlert.pSMSFromExcelDepartmentGet @rIsObsolete=@rIsObsolete,@rOrgId=@rOrgId";
+        public const string Alert_Department = "exec sAlert.pSMSFromExcelDepartmentGet @rIsObsolete=@rIsObsolete,@rDepartmentGroupId=@rDepartmentGroupId,@rOrgId=@rOrgId";
     }
 }

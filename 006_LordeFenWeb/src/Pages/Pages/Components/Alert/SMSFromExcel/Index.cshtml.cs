@@ -983,6 +983,7 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert.SMSFromExcel
                 String query = CommComponents.Alert_Department;
                 DepartmentList = (await clConnObj.ExecuteSQLAsync<SelectListItem>(query, CommandType.Text,
                         clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.Bit, IsObsolete.ToString()),
+                        clConnObj.GetSqlParam("@rDepartmentGroupId", SqlDbType.Int, departmentgroupid.ToString()),
                         clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, UserProfile.OrgId.ToString())
                         )).ToList();
             }
