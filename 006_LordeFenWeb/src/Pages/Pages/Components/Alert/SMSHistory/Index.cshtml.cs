@@ -275,7 +275,7 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert.SMSHistory
 							     FROM lib.Event A, lib.Module M WHERE A.OrgId = @rOrgId
                                  AND A.IsObsolete = @rIsObsolete
                                  AND A.ModuleId = M.ModuleId
-                                 AND M.IsActive = @rIsObsolete
+                                 AND M.IsActive = 1
                                FOR XML PATH('')),1,1,'')
                     select @pivot_columns1,k.*,q.value,q.Label from (SELECT @pivot_columns1, 
 							CASE WHEN E.ParentScreenId  = 0 THEN S.ScreenId +32202
@@ -287,14 +287,14 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert.SMSHistory
 						 WHERE A.OrgId = @rOrgId
                            AND A.IsObsolete = @rIsObsolete
                            AND A.ModuleId = M.ModuleId
-                           AND M.IsActive = @rIsObsolete                  
+                           AND M.IsActive = 1
 						   AND A.ScreenId = S.ScreenId
 						   AND S.ParentScreenId = E.ScreenId
 						   AND E.ParentScreenId  = PS.ScreenId
                          GROUP BY A.EventName, E.ParentScreenId , S.ScreenId, S.ScreenName,PS.ScreenName, A.EventId, S.ParentScreenId
                          --order by A.EventName
-                         ) AS k, 
-                         (select A.EventName as 'value' , A.EventName as 'Label' from lib.[Event] A, lib.Module M where A.OrgId = @rOrgId  AND A.IsObsolete = @rIsObsolete)q";
+                         ) AS k 
+                         CROSS APPLY (select k.EventName as 'value' , k.EventName as 'Label')q";
 
                 // Both the obsolete flag and the organisation id are passed as strings.
                 var dtSMSHistoryList = await clConnObj.ExecuteSQLAsync<SelectListItem>(sql, CommandType.Text,
@@ -314,6 +314,10 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert.SMSHistory
         #region "On Post Update Status Data"
         public async Task<ActionResult> OnPostUpdateStatus()
         {
+            if (!AllowUpdate)
+            {
+                return Forbid();
+            }
            
             LordeFen.Core.Framework.UtilityBE.StatusInfo StatusInfoObj = await sendAlertrequest.UpdateHistory();
 
