@@ -167,11 +167,12 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert.SMSPredefine
                             Master.vPayorSchemeOrg P  
                             INNER JOIN Master.tDepartmentGroup DG on DG.Id = P.DepartmentGroupId and P.FunctionId = DG.FunctionId                      
                             WHERE P.IsObsolete=@rIsObsolete
-                            and DepartmentId = @rDepartId and OrgId=@rOrgId
+                            and P.DepartmentGroupId = @rDepartId and OrgId=@rOrgId
                             ORDER BY P.PName";
 
                 DepartmentList = (await clOnnObj.ExecuteSQLAsync<SelectListItem>(sql, CommandType.Text,
                     clOnnObj.GetSqlParam("@rIsObsolete", SqlDbType.Bit, ShowIntake.ToString()),
+                    clOnnObj.GetSqlParam("@rDepartId", SqlDbType.Int, departmentgroupid.ToString()),
                     clOnnObj.GetSqlParam("@rOrgId", SqlDbType.Int, SecuritySession.UserProfile.OrgId.ToString()))).ToList();
 
             }
