@@ -72,9 +72,10 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert.SMSPredefine
             }
             catch (Exception ex)
             {
-                // The exception is logged and not rethrown, so execution continues to the return
-                // below.
+                // The exception is logged and not rethrown; an empty array is returned with an
+                // error status.
                 Serilog.Log.Error(ex, ex.Message);
+                return new JsonResult(new JArray()) { StatusCode = StatusCodes.Status500InternalServerError };
             }
 
             // Only the first result set is returned.
