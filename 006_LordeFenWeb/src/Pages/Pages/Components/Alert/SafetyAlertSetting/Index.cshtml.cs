@@ -187,7 +187,7 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert.SafetyAlertSetting
             {
                 Log.Error(ex, ex.Message);
             }
-            return RedirectToPage("./Index", new { Event = global::LordeFen.Core.Common.Common.Encode(EventId.ToString()) });
+            return RedirectToPage("./Index", new { _event = global::LordeFen.Core.Common.Common.Encode(EventId.ToString()) });
         }
     }
 
