@@ -268,7 +268,7 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert.SendMobileNotification
                 foreach (String filePath in files)
                 {
                     i++;
-                    var file = "'" + ApplicationPath + filePath.Substring(_environment.WebRootPath.Length).Replace("//", "/") + "'";
+                    var file = ApplicationPath + filePath.Substring(_environment.WebRootPath.Length).Replace("//", "/");
                     var fileName = string.Empty;
                     var splitFileName = System.IO.Path.GetFileName(filePath).Split('.');
                     string[] splitNameForId;
@@ -284,8 +284,8 @@ namespace LordeFen.Web.Pages.Pages.Components.Alert.SendMobileNotification
 
                     text += "<tr>";
                     text += "<td>" + i + "</td>";
-                    text += "<td><a style='color: #337ab7' target='_blank' href=" + file + ">" + fileName + "</a></td>";
-                    text += "<td><a onclick=\"DeleteFile('" + onlyFileName + "');\"><i class='fa fa-trash-o fa-lg' title='Delete'></a></td>";
+                    text += "<td><a style='color: #337ab7' target='_blank' href='" + System.Net.WebUtility.HtmlEncode(file) + "'>" + System.Net.WebUtility.HtmlEncode(fileName) + "</a></td>";
+                    text += "<td><a onclick=\"DeleteFile('" + System.Net.WebUtility.HtmlEncode(System.Text.Encodings.Web.JavaScriptEncoder.Default.Encode(onlyFileName)) + "');\"><i class='fa fa-trash-o fa-lg' title='Delete'></a></td>";
                     text += "</tr>";
 
                 }
