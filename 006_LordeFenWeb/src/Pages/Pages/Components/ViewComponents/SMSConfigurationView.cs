@@ -93,9 +93,9 @@ namespace LordeFen.Web.Pages.Pages.Components.ViewComponents
                 WebRequestObject.Method = "get";
                 WebRequestObject.ContentType = @"application/x-www-form-urlencoded";
                 WebRequestObject.ContentLength = 0;
-                HttpWebResponse Response = (HttpWebResponse)WebRequestObject.GetResponse();
-                Stream ReceiveStream = Response.GetResponseStream();
-                StreamReader sr = new StreamReader(ReceiveStream);
+                using HttpWebResponse Response = (HttpWebResponse)WebRequestObject.GetResponse();
+                using Stream ReceiveStream = Response.GetResponseStream();
+                using StreamReader sr = new StreamReader(ReceiveStream);
                 Char[] read = new Char[256];
                 // Only the first 256 characters of the reply are read, so anything longer is cut
                 // off before parsing.
