@@ -170,6 +170,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.DiseaseMaster
             if (string.IsNullOrEmpty(DiseaseData.Code) || string.IsNullOrEmpty(DiseaseData.Title) || DiseaseData.DiseaseSystemId == 0)
             {
                 TempData["ErrorMessage"] = "Please Fill all Required Field";
+                ddlDiseaseSystem = await CommonDiseaseMasterObj.LoadDiseaseDropDownList();
                 return Page();
             }
             try
