@@ -79,6 +79,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.DiseaseMaster
             if (string.IsNullOrEmpty(DiseaseData.Code) || string.IsNullOrEmpty(DiseaseData.Title) || DiseaseData.DiseaseSystemId == 0)
             {
                 TempData["ErrorMessage"] = "Please Fill all Required Field";
+                ddlDiseaseSystem = await CommonDiseaseMasterObj.LoadDiseaseDropDownList();
                 return Page();
             }
             try
@@ -105,6 +106,12 @@ namespace LordeFen.Web.Pages.Pages.Examination.DiseaseMaster
         }
         public async Task<IActionResult> OnPostDelete(string Id)
         {
+            if (!AllowDelete)
+            {
+                TempData["ErrorMessage"] = "You do not have permission to delete this record";
+                ddlDiseaseSystem = await CommonDiseaseMasterObj.LoadDiseaseDropDownList();
+                return Page();
+            }
             try
             {
                 int res = 0;
