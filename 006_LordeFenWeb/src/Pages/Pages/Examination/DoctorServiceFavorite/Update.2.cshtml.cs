@@ -1,3 +1,4 @@
+using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using System.Text.Json;
@@ -44,9 +45,9 @@ namespace LordeFen.Web.Pages.Pages.Examination.DoctorServiceFavorite
                  });
 
         }
-        public async Task OnPost()
+        public async Task<IActionResult> OnPost()
         {
-            var Form = Request.Form;
+            var Form = Request.HasFormContentType ? Request.Form : FormCollection.Empty;
             using StreamReader reader = new(Request.Body);
             var json = await reader.ReadToEndAsync();
             UpdateRequest? UseCaseRequest;
@@ -87,12 +88,12 @@ namespace LordeFen.Web.Pages.Pages.Examination.DoctorServiceFavorite
             if (Response.Status == "OK")
             {
                 TempData["Message"] = Response.Message;
-                RedirectToPage("./Index");
+                return RedirectToPage("./Index");
             }
             else
             {
                 TempData["ErrorMessage"] = Response.Message;
-                RedirectToPage("./Update");
+                return RedirectToPage("./Update");
             }
         }
         public async Task<JsonResult> OnPostDelete(int Id)
