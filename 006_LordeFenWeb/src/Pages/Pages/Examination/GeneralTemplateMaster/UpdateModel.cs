@@ -109,6 +109,11 @@ namespace LordeFen.Web.Pages.Pages.Examination.GeneralTemplateMaster
         public async Task<IActionResult> OnPost()
         {
             IAppCache cache = new CachingService();
+            if (!AllowEdit)
+            {
+                TempData["ErrorMessage"] = "You do not have permission to update this record";
+                return RedirectToPage("./Index", new { hdnNavId });
+            }
             if (!ModelState.IsValid)
             {
                 TempData["ErrorMessage"] = "Please Fill all required fields";
@@ -162,6 +167,11 @@ namespace LordeFen.Web.Pages.Pages.Examination.GeneralTemplateMaster
         public async Task<IActionResult> OnPostDelete()
         {
             IAppCache cache = new CachingService();
+            if (!AllowDelete)
+            {
+                TempData["ErrorMessage"] = "You do not have permission to delete this record";
+                return RedirectToPage("./Index", new { hdnNavId });
+            }
             try
             {
                 if (MainId > 0)
