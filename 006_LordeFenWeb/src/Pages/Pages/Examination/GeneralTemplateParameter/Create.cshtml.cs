@@ -454,7 +454,15 @@ namespace LordeFen.Web.Pages.Pages.Examination.GeneralTemplateParameter
                 {
                     for (int k = 0; k < _listParameterRange.Count; k++)
                     {
+                        _listParameterRange[k].Id = k + 1;
                         _listParameterRange[k].ddlGender = _Common.GetGenderDropDownList();
+                    }
+                }
+                if (_listParameterList != null && _listParameterList.Count > 0)
+                {
+                    for (int k = 0; k < _listParameterList.Count; k++)
+                    {
+                        _listParameterList[k].Id = k + 1;
                     }
                 }
                 return Page();
@@ -466,9 +474,9 @@ namespace LordeFen.Web.Pages.Pages.Examination.GeneralTemplateParameter
         /// </summary>
         public async Task<IActionResult> SaveGeneralTemplateParametere()
         {
-            // The parameter is saved only when Name, StaticId and OrderIndex are not empty
+            // The parameter is saved only when Name, StaticId and OrderIndex are not null or empty
             // strings.
-            if (Name != "" && StaticId != "" && OrderIndex != "")
+            if (!string.IsNullOrEmpty(Name) && !string.IsNullOrEmpty(StaticId) && !string.IsNullOrEmpty(OrderIndex))
             {
                 long returnValue = 0;
                 LordeFen.Core.Business.ClinicalInformationBE.GeneralTemplateParameter obj = new LordeFen.Core.Business.ClinicalInformationBE.GeneralTemplateParameter();
