@@ -86,6 +86,10 @@ namespace LordeFen.Web.Pages.Pages.Examination.LLMConfiguration
 
         public async Task<IActionResult> OnPost()
         {
+            if (!AllowCreate)
+            {
+                return Forbid();
+            }
             if (string.IsNullOrEmpty(ModelProvider) || string.IsNullOrEmpty(ModelName) || string.IsNullOrEmpty(APIKey) || LLMReferenceId == 0)
             {
                 TempData["ErrorMessage"] = "Please Fill all Required Field";
