@@ -143,7 +143,8 @@ namespace LordeFen.Web.Pages.Pages.Examination.MisDashboard
 		                        WHERE V.SectorId=@rSectorId
 	                        )  AS Vertical ORDER BY Vertical.title";
 
-                ddlVertical = clConnObj.ExecuteSQLAsync<SelectListItem>(sQuery, CommandType.Text, clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.NVarChar, false.ToString()), clConnObj.GetSqlParam("@rSectorId", SqlDbType.NVarChar, BusinessId.ToString())).Result.ToList();
+                ddlVertical = clConnObj.ExecuteSQLAsync<SelectListItem>(sQuery, CommandType.Text, clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.NVarChar, false.ToString()), clConnObj.GetSqlParam("@rSectorId", SqlDbType.NVarChar, BusinessId.ToString()),
+                                        clConnObj.GetSqlParam("@rLocationId", SqlDbType.Int, SecuritySession.UserProfile.LocationId.ToString())).Result.ToList();
 
                 if (VerticalId > 0)
                 {
@@ -288,7 +289,8 @@ namespace LordeFen.Web.Pages.Pages.Examination.MisDashboard
 									WHERE V.SectorId=@rSectorId 
 								)  AS Vertical ORDER BY Vertical.title";
 
-                List<SelectListItem> ddlVertical = clConnObj.ExecuteSQLAsync<SelectListItem>(sQuery, CommandType.Text, clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.NVarChar, false.ToString()), clConnObj.GetSqlParam("@rSectorId", SqlDbType.NVarChar, SectorId)).Result.ToList();
+                List<SelectListItem> ddlVertical = clConnObj.ExecuteSQLAsync<SelectListItem>(sQuery, CommandType.Text, clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.NVarChar, false.ToString()), clConnObj.GetSqlParam("@rSectorId", SqlDbType.NVarChar, SectorId),
+                                        clConnObj.GetSqlParam("@rLocationId", SqlDbType.Int, SecuritySession.UserProfile.LocationId.ToString())).Result.ToList();
                 return new JsonResult(ddlVertical);
             }
             catch (Exception ex)
@@ -376,7 +378,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.MisDashboard
                 // non-obsolete department group.
                 if (IsDepartmentGroupLocationWise)
                 {
-                    sQuery = @";SELECT DepartmentGroupId,Title FROM com.tDepartmentGroup WHERE IsObsolete=0 AND LocationId=" + "@rLocationId" + " WHERE IsObsolete=0 AND  FunctionId = @rFunctionId order by title";
+                    sQuery = @";SELECT DepartmentGroupId,Title FROM com.tDepartmentGroup WHERE IsObsolete=0 AND LocationId=" + "@rLocationId" + " AND  FunctionId = @rFunctionId order by title";
                 }
                 List<SelectListItem> ddlDepartmentGroup = clConnObj.ExecuteSQLAsync<SelectListItem>(sQuery, CommandType.Text, clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.NVarChar, false.ToString()),
                                         clConnObj.GetSqlParam("@rFunctionId", SqlDbType.NVarChar, FunctionId),
