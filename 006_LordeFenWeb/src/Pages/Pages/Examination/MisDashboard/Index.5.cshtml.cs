@@ -793,7 +793,6 @@ namespace LordeFen.Web.Pages.Pages.Examination.MisDashboard
             {
                 mystring = sb.ToString();
                 _ContextAccessor.HttpContext.Response.ContentType = "application/ms-excel";
-                _ContextAccessor.HttpContext.Response.WriteAsync(mystring.ToString());
                 // fileName is fixed above, so the download is named OtherCostReport.xls.
                 if (fileName.ToString().Length > 0 && string.IsNullOrEmpty(fileName) == false)
                 {
@@ -805,6 +804,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.MisDashboard
                     _ContextAccessor.HttpContext.Response.Headers.Append("Content-Disposition", "attachment;filename=" + GUIDNumber + ".xls");
                 }
                 _httpContextAccessor.HttpContext.Response.StatusCode = 200;
+                _ContextAccessor.HttpContext.Response.WriteAsync(mystring.ToString()).GetAwaiter().GetResult();
             }
             else
             {
