@@ -162,7 +162,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.MisDashboard
                     }
                     else
                     {
-                        htmlstring.Append("<td style='text-align:center;>&nbsp;</td>");
+                        htmlstring.Append("<td style='text-align:center;'>&nbsp;</td>");
                         BIO = BIO + 0;
                         total = total + 0;
                     }
@@ -263,7 +263,6 @@ namespace LordeFen.Web.Pages.Pages.Examination.MisDashboard
             {
                 report = htmlstring.ToString();
                 _ContextAccessor.HttpContext.Response.ContentType = "application/ms-excel";
-                _ContextAccessor.HttpContext.Response.WriteAsync(report.ToString());
 
                 if (!string.IsNullOrEmpty(ReportName))
                 {
@@ -278,6 +277,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.MisDashboard
                 }
 
                 _httpContextAccessor.HttpContext.Response.StatusCode = 200;
+                _ContextAccessor.HttpContext.Response.WriteAsync(report.ToString()).GetAwaiter().GetResult();
 
             }
             else
