@@ -91,7 +91,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.MisExaminationDashboard
                 // The local DataSet has the same name as the property, so the assignment below
                 // needs "this." to set the page value.
                 DataSet RoundGroupName = await clConnObj.getDataSetAsync(reportFilters, CommandType.Text, clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId.ToString()), clConnObj.GetSqlParam("@rRoundGroupId", SqlDbType.VarChar, parameters.RoundGroupId.ToString()));
-                if (RoundGroupName != null && RoundGroupName.Tables.Count > 0)
+                if (RoundGroupName != null && RoundGroupName.Tables.Count > 0 && RoundGroupName.Tables[0].Rows.Count > 0)
                 {
                     this.RoundGroupName = RoundGroupName.Tables[0].Rows[0].ItemArray[0].ToString();
                 }
