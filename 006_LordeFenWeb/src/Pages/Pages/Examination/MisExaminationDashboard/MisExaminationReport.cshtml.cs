@@ -137,6 +137,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.MisExaminationDashboard
                                     searchTerm = ""
                                 };
                                 ds = Filters.GetMisExamReportGraphData();
+                                HealthIndexResult = ds;
                                 JsonResult ResultData = new JsonResult(ds);
                                 // Each pass of the loop replaces this value, so only the last
                                 // call's result remains. The chart branch writes to param4, while
