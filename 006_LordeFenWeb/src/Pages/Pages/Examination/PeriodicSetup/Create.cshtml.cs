@@ -130,6 +130,13 @@ namespace LordeFen.Web.Pages.Pages.Examination.PeriodicSetup
         public async Task<IActionResult> OnPost()
         {
             IAppCache cache = new CachingService();
+            if (!AllowCreate)
+            {
+                TempData["ErrorMessage"] = "You do not have permission to create";
+                ddlSetupGroup = _common.BindSetupGroupDropDownList();
+                ddlProcessType = _common.BindProcessTypeDropDownList();
+                return Page();
+            }
             if (!ModelState.IsValid)
             {
                 TempData["ErrorMessage"] = "Please Fill all Required Field";
