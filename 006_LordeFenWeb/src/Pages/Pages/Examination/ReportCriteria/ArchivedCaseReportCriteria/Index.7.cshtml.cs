@@ -48,7 +48,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ArchivedCaseReport
                 if (data.Function > 0)
                 {
                     // get department from department group location - start
-                    string qryDepartments = "SELECT DepartmentId, Title FROM Department ";
+                    string qryDepartments = "SELECT DepartmentId, Title FROM Department WHERE IsObsolete=@rIsObsolete AND FunctionId=@rFunctionId ";
                     // bool.Parse throws when the setting is missing or not true/false; the catch
                     // below then returns an empty string.
                     var departmentGroupLocationWise = bool.Parse(ConfigurationHelper.GetUserConfigurationValue("sHrm.DepartmentGroupLocationWise"));
