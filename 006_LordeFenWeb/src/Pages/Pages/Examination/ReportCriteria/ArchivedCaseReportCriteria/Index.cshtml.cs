@@ -18,8 +18,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ArchivedCaseReport
         /// <summary>
         /// Builds the report parameters in the order they are added. CaseArchive is dynamic, so
         /// member names and types are only resolved at run time. A missing member or a failed
-        /// conversion lands in the catch, and the caller then gets only the parameters added before
-        /// the failure.
+        /// conversion lands in the catch, where it is logged and rethrown to the caller.
         /// </summary>
         public List<ReportParameter> GetParameters(dynamic CaseArchive)
         {
@@ -157,7 +156,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ArchivedCaseReport
                     rItem = new ReportParameter()
                     {
                         Name = "@rItemCode",
-                        Value = !string.IsNullOrEmpty(CaseArchive.ItemCode.ToString()) ? CaseArchive.ItemCode : "",
+                        Value = !string.IsNullOrEmpty(CaseArchive.ItemCode?.ToString()) ? CaseArchive.ItemCode : "",
                         Type = DbType.String
                     };
                     rParam.Add(rItem);
@@ -165,7 +164,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ArchivedCaseReport
                     rItem = new ReportParameter()
                     {
                         Name = "@rItemName",
-                        Value = !string.IsNullOrEmpty(CaseArchive.ItemName.ToString()) ? CaseArchive.ItemName : "",
+                        Value = !string.IsNullOrEmpty(CaseArchive.ItemName?.ToString()) ? CaseArchive.ItemName : "",
                         Type = DbType.String
                     };
                     rParam.Add(rItem);
@@ -222,9 +221,9 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ArchivedCaseReport
             }
             catch (Exception ex)
             {
-                // The error is logged and not rethrown, so a caller cannot tell a partial list
-                // from a complete one.
+                // The error is logged and rethrown, so a caller never receives a partial list.
                 Log.Error(ex, ex.Message);
+                throw;
             }
             return rParam;
         }
