@@ -16,7 +16,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.AudiometryReportCr
 
 public partial class IndexModel : MasterPageModel
 {
-    public async Task<JsonResult> OnPostCompanyDepartmentCascadingAsync(object Obj)
+    public async Task<JsonResult> OnPostCompanyDepartmentCascadingAsync([FromBody] object Obj)
     {
         try
         {
