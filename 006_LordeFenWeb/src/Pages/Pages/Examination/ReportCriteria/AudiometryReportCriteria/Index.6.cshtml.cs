@@ -49,7 +49,7 @@ public partial class IndexModel : MasterPageModel
                 string sSP = "nsp_MasterLocationGet";
 
                 var filteredMasters = await clConnObj.ExecuteSQLAsync<SelectListItem>(sSP,
-                    CommandType.Text,
+                    CommandType.StoredProcedure,
                     clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.Bit, false.ToString()),
                     clConnObj.GetSqlParam("@rDepartmentGroupId", SqlDbType.Int, dParams.DepartmentGroup.ToString())
                     );
