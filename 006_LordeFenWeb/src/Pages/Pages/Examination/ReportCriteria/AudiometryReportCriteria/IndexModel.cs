@@ -13,17 +13,17 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.AudiometryReportCr
     {
         public async Task<JsonResult> OnGetAsync([FromServices] IConfiguration configuration, object Obj)
         {
-            dynamic reqObj = JObject.Parse(Obj.ToString());
-
             try
             {
+                dynamic reqObj = JObject.Parse(Obj.ToString());
+
                 // A zero or negative vertical gets an empty string, not an empty list, so callers
                 // must handle both shapes.
                 if (reqObj.Vertical > 0)
                 {
                     string Sql = "VER_AUDIOGRAMREPORTTYPE_CRUD";
                     // Only non-obsolete report types are requested for this vertical.
-                    dynamic rst = await clConnObj.ExecuteSQLAsync<SelectListItem>(Sql, CommandType.Text, clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.Bit, false.ToString()), clConnObj.GetSqlParam("@rVerticalId", SqlDbType.Int, reqObj.Vertical.ToString()));
+                    dynamic rst = await clConnObj.ExecuteSQLAsync<SelectListItem>(Sql, CommandType.StoredProcedure, clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.Bit, false.ToString()), clConnObj.GetSqlParam("@rVerticalId", SqlDbType.Int, reqObj.Vertical.ToString()));
 
                     return new JsonResult(rst);
                 }
