@@ -81,6 +81,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.AudiometryReportCr
             else if (Report == 10038)
             {
                 ReportSProc SProc1 = new ReportSProc();
+                reportDetailData.DataSetName = "AudiometryRequired";
                 SProc1.Name = "[sExamination].[pRptAudiometryRequired]";
                 SProc1.TableName = "pRptAudiometryRequired";
                 SProc1.Parameters = GetParameters(Report, ViewMode, ExaminationType, RoundGroup, SubLocation, Round, Business,
