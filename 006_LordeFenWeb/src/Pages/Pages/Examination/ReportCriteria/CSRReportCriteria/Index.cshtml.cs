@@ -274,9 +274,9 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.CSRReportCriteria
             var SQL = SQLConstants.SELECT_EXAMINATION;
             IEnumerable<SelectListItem> dtResult;
             // This list goes through the injected cache, not the page's own cache field. The key
-            // is built from the organisation id alone, although the query is also given the store
-            // location id.
-            var myList = await _Cache.GetOrAddAsync(SecuritySession.UserProfile.OrgId.ToString() + "_LoadExaminationDropDowns", () => clConnObj.ExecuteSQLAsync<SelectListItem>(SQL, CommandType.Text
+            // is built from the organisation id and the store location id, as the query is given
+            // both.
+            var myList = await _Cache.GetOrAddAsync(SecuritySession.UserProfile.OrgId.ToString() + "_" + SecuritySession.UserProfile.StoreLocationId.ToString() + "_LoadExaminationDropDowns", () => clConnObj.ExecuteSQLAsync<SelectListItem>(SQL, CommandType.Text
                 , new SqlParameter[] { clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.Bit, 1, (false).ToString())
                     ,clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, 4, SecuritySession.UserProfile.OrgId.ToString())
                 ,clConnObj.GetSqlParam("@rStoreLocationId", SqlDbType.Int, SecuritySession.UserProfile.StoreLocationId.ToString()) }));
