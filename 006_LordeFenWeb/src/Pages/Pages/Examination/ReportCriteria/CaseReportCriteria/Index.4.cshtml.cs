@@ -25,10 +25,9 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.CaseReportCriteria
                 // stands.
                 if (jarr.contextKey.Value != "User")
                 {
-                    // The cache key holds no org, location or filter value, so the request that
-                    // fills it first sets the list that every later request reads until the entry
-                    // expires.
-                    Result = (await cache.GetOrAddAsync<IEnumerable<dynamic>>("Ip.StockItemMasterCode", async () =>
+                    // The cache key holds the org and filter values, so only requests with the same
+                    // values share a list until the entry expires; location is matched below.
+                    Result = (await cache.GetOrAddAsync<IEnumerable<dynamic>>("Ip.StockItemMasterCode|" + SessionHelper.SecuritySession.UserProfile.OrgId + "|" + ObsoletedId + "|" + ExcludingIds, async () =>
                     {
                         // The prefix is sent empty so the cached list holds every title, and
                         // matching happens in memory below.
