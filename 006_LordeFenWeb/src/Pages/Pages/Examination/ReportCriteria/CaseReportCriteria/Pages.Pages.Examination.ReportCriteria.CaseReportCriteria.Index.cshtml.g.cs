@@ -74,7 +74,6 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.CaseReportCriteria
                     ur.Isobsolete=0 and d.IsObsolete=0 and p.IsObsolete=0
                     and ur.ServiceType=@rServiceType
                     and p.PatientType=@rPatientType and ur.RoleId=@rRoleId
-                    collationcollation
                     "+jDepartmentSQL;
               var ls_sql =sql.Replace("collation","Collate Latin1_General_CI_AI");
               DataSet ds = await clConnObj.ExecuteSQLAsync<SelectListItem>(ls_sql, CommandType.Text,
