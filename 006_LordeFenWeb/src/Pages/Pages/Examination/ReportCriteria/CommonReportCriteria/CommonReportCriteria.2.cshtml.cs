@@ -33,7 +33,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.CommonReportCriter
                     var spName = "SPVwGetLookupValue";
                     // IsObsolete is passed as false so only current lookup values fill the
                     // dropdown.
-                    var dataResult = await clConnObj.ExecuteSQLAsync<SelectListItem>(spName, CommandType.Text,
+                    var dataResult = await clConnObj.ExecuteSQLAsync<SelectListItem>(spName, CommandType.StoredProcedure,
                         clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.Bit, false.ToString()),
                         clConnObj.GetSqlParam("@rVerticalId", SqlDbType.Int, d.Vertical.ToString()));
                     return new JsonResult(dataResult);
