@@ -39,7 +39,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.CommonReportCriter
             var storeLocationId = Obj["storeLocationId"];
             var setupGroupTypeId = Obj["setupGroupId"];
             List<SelectListItem> roundGrouplist =new List<SelectListItem>();
-            if (RoundGroupWithLocationEnable && storeLocationId == "@20688")
+            if (RoundGroupWithLocationEnable && storeLocationId == "20688")
             {
                  // Convert.ToInt16 accepts only -32768 to 32767. A larger type id throws here, and
                  // this handler does not catch it.
@@ -371,7 +371,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.CommonReportCriter
             var sLocationId = Obj["storeLocationId"];
             var etype = Obj["etype"];
             List<SelectListItem> roundlist =new List<SelectListItem>();
-            if (RoundGroupWithLocationEnable && sLocationId == "@20688")
+            if (RoundGroupWithLocationEnable && sLocationId == "20688")
             {
                 roundlist = await GetRoundList(Convert.ToInt16(etype), Convert.ToInt16(sLocationId), Convert.ToInt16(stypeId));
             }
