@@ -263,7 +263,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ComplianceReportCr
                     reportDetailData.DataSetName = "PeriodicForm";
                     ReportSProcData.Name = "[sExamination].[pRptPeriodicForm]";
                     ReportSProcData.TableName = "pRptPeriodicForm";
-                    reportDetailData.DataSetType = typeof(LordeFen.Report.Datasets.ClinicalInformation.Examination.PeriodicForm_L);
+                    reportDetailData.DataSetType = typeof(LordeFen.Report.Datasets.ClinicalInformation.Examination.PeriodicForm);
                     reportDetailData.ReportOrientation = ReportOrientation.Landscape;
                 }
                 else if (reportDetailData.Id == 20586 || reportDetailData.Id == 20598)
@@ -459,7 +459,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ComplianceReportCr
             ListReportParameters.Add(reportParameter);
 
             reportParameter = new ReportParameter();
-            reportParameter.Name = "@rDepartmentId ";
+            reportParameter.Name = "@rDepartmentId";
             if (Department > 0)
             {
                 reportParameter.Value = Department;
