@@ -17,8 +17,8 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.DiagnosisReportCri
         /// <summary>
         /// Builds the named parameter list for the diagnosis report from the criteria object.
         /// Because the criteria object is dynamic, member names are resolved only at run time. A
-        /// missing or wrongly typed member throws inside the try, and the list then holds only the
-        /// parameters added before that point.
+        /// missing or wrongly typed member throws inside the try, and the exception is logged and
+        /// passed on to the caller.
         /// </summary>
         private List<ReportParameter> GetParameters(dynamic diaganosis)
         {
@@ -236,9 +236,10 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.DiagnosisReportCri
             }
             catch (Exception ex)
             {
-                // The exception is logged and not rethrown. The caller always gets a list back,
-                // which may be partial or empty, and cannot tell that a failure happened.
+                // The exception is logged and rethrown, so the caller never gets a partial list
+                // back.
                 Log.Error(ex, ex.Message);
+                throw;
             }
             return methodReturn;
         }
