@@ -85,7 +85,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ExaminationStatusR
                 reportParameters.Add(reportParameter);
 
                 reportParameter = new ReportParameter();
-                reportParameter.Name = "@rDepartmentId ";
+                reportParameter.Name = "@rDepartmentId";
                 if (ExaminationStatusReport.Department == null)
                     reportParameter.Value = 0;
                 else
@@ -269,8 +269,8 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ExaminationStatusR
                 reportParameters.Add(reportParameter);
 
                 // The date filter is left out entirely when the value's text form is empty. A null
-                // FromDate throws when ToString is bound, which ends the method through the catch
-                // with a partial list.
+                // FromDate throws when ToString is bound, which is logged in the catch and passed
+                // on to the caller.
                 if (ExaminationStatusReport.FromDate.ToString() != "")
                 {
                     reportParameter = new ReportParameter();
@@ -300,8 +300,8 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ExaminationStatusR
                     reportParameter.Name = "@rIsFreezeEmployeeList";
                     // Boolean.Parse accepts only "true" or "false", ignoring case and surrounding
                     // spaces. Any other configured text throws FormatException, and a null value
-                    // throws ArgumentNullException. Either way the flag and every later parameter
-                    // are missing from the result.
+                    // throws ArgumentNullException. Either way the exception is logged and passed
+                    // on to the caller.
                     reportParameter.Value = Boolean.Parse(ConfigurationHelper.GetUserConfigurationValue("Examination.IsFreezeEmployeeList"));
                     reportParameter.Type = System.Data.DbType.Boolean;
                     reportParameters.Add(reportParameter);
@@ -349,16 +349,16 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ExaminationStatusR
                     reportParameter.Value = 0;
                 reportParameter.Type = System.Data.DbType.Int32;
                 reportParameters.Add(reportParameter);
-                // Returning here keeps the success path separate from the catch path, which falls
-                // through to the return below with whatever was built.
+                // Returning here keeps the success path separate from the catch path, which logs
+                // the exception and rethrows it.
                 return reportParameters;
             }
             catch (Exception ex)
             {
-                // Any failure is logged and swallowed. The caller then gets only the parameters
-                // added before the failing step, and cannot tell that list apart from a complete
-                // one except by its length.
+                // Any failure is logged and rethrown, so the caller never receives a partial
+                // parameter list.
                 Log.Error(ex, ex.Message);
+                throw;
             }
             return reportParameters;
         }
