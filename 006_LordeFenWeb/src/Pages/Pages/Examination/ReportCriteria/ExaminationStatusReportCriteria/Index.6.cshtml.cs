@@ -17,7 +17,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ExaminationStatusR
                 // A zero or negative id returns an empty string, not a list.
                 if (d.DepartmentGroup > 0)
                 {
-                    dynamic DepartmentGroup = await clConnObj.ExecuteSQLAsync<SelectListItem>(DatabaseSchemas.System + ".usp_BindDepartmentGroup", System.Data.CommandType.Text,
+                    dynamic DepartmentGroup = await clConnObj.ExecuteSQLAsync<SelectListItem>(DatabaseSchemas.System + ".usp_BindDepartmentGroup", System.Data.CommandType.StoredProcedure,
                        clConnObj.GetSqlParam("@rIsObsolete", System.Data.SqlDbType.Bit, false.ToString()),
                        clConnObj.GetSqlParam("@rDepartmentGroupId", System.Data.SqlDbType.Int, d.DepartmentGroup.ToString()));
 
