@@ -25,9 +25,9 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ExaminationStatusR
         /// </summary>
         public async Task<JsonResult> OnGetDoctorName(object Obj)
         {
-            dynamic data = JObject.Parse(Obj.ToString());
             try
             {
+                dynamic data = JObject.Parse(Request.Query["Obj"].ToString());
                 // A zero or negative EmployeeType takes the users branch.
                 if (data.EmployeeType > 0)
                 {
