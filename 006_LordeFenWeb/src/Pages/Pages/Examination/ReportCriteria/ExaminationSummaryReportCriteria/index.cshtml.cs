@@ -63,7 +63,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ExaminationSummary
         /// </summary>
         public CommonFunction commonFunctions
         {
-            get { return new CommonFunction(strConnectionString, Configurations); }
+            get { return new CommonFunction(strConnectionString, Configuration); }
         }
 
         public IConfiguration Configuration { get; }
