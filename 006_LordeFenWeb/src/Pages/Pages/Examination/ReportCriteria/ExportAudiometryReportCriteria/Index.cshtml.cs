@@ -116,7 +116,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ExportAudiometryRe
             {
                 var cache = new CachingService();
                 string StoreLocationId = "";
-                string query = "select Id ,Title,MainTypeId,StoreLocationId  from sExamination.vExtSetupMaster WITH (NOLOCK) where " + StoreLocationId;
+                string query = "select Id ,Title,MainTypeId,StoreLocationId  from sExamination.vExtSetupMaster WITH (NOLOCK) where IsObsolete = @rIsObsolete AND IsClosed = @rIsClosed AND (MainTypeId = @rMainTypeId OR @rMainTypeId = 0) AND OrgId = @rOrgId AND ( StoreLocationId = @rStoreLocationId OR  @rStoreLocationId =  0)  order by RoundNumber desc" + StoreLocationId;
 
                 // The cached list is keyed only by the organisation, so the loader runs on a miss
                 // and every later call for that organisation gets the same rows, whatever
