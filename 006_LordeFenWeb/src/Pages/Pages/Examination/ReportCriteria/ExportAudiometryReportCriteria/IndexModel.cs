@@ -23,7 +23,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ExportAudiometryRe
                 if (obj.DepartmentGroup > 0)
                 { 
                     // Only companies not marked obsolete are returned.
-                    var UserResult = await clConnObj.ExecuteSQLAsync<SelectListItem>("LordeFen_spExportAudiometryReportCriteriaCompanySelect", CommandType.Text, clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.Bit, bool.FalseString), clConnObj.GetSqlParam("@rDepartmentGroupId", SqlDbType.Int, obj.DepartmentGroup.ToString()));
+                    var UserResult = await clConnObj.ExecuteSQLAsync<SelectListItem>("LordeFen_spExportAudiometryReportCriteriaCompanySelect", CommandType.StoredProcedure, clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.Bit, bool.FalseString), clConnObj.GetSqlParam("@rDepartmentGroupId", SqlDbType.Int, obj.DepartmentGroup.ToString()));
                     return new JsonResult(UserResult);
                 }
                 else { return new JsonResult(""); }
