@@ -27,7 +27,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ExportClinicalRepo
                     string strSql = "s_Sp_S_SectorName";
 
                     var vmAp = await clConnObj.ExecuteSQLAsync<SelectListItem>(
-                        strSql, System.Data.CommandType.Text,
+                        strSql, System.Data.CommandType.StoredProcedure,
                         clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.Bit, false.ToString()),
                         clConnObj.GetSqlParam("@rSectorId", SqlDbType.Int, (jObj.Business).ToString())
                         );
