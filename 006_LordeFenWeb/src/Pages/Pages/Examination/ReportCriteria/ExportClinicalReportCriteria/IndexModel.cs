@@ -33,7 +33,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ExportClinicalRepo
 				// empty result.
 				if(obj.DepartmentGroup > 0 ){
 					string StoredProcedureName = "opspGetClinicalReport";
-					var getBirthdateByMrn =  await clConnObj.ExecuteSQLAsync<SelectListItem>(StoredProcedureName, CommandType.Text,
+					var getBirthdateByMrn =  await clConnObj.ExecuteSQLAsync<SelectListItem>(StoredProcedureName, CommandType.StoredProcedure,
 						clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.Bit, false.ToString()),
 						clConnObj.GetSqlParam("@rDepartmentGroupId", SqlDbType.Int, obj.DepartmentGroup.ToString()));
 						// Each result row is returned as a SelectListItem.
