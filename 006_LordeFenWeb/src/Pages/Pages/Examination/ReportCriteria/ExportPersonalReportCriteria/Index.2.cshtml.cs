@@ -29,7 +29,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ExportPersonalRepo
                     string CheckMedicalRecord = "m.rCheckMedicalRecord";
                     // Parameter values are passed as strings; rIsObsolete false limits the result
                     // to active employees.
-                    var ListEmployees = clConnObj.ExecuteSQLAsync<SelectListItem>(CheckMedicalRecord, CommandType.Text, clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.Bit, false.ToString())
+                    var ListEmployees = clConnObj.ExecuteSQLAsync<SelectListItem>(CheckMedicalRecord, CommandType.StoredProcedure, clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.Bit, false.ToString())
                         , clConnObj.GetSqlParam("@rDepartmentGroupId", SqlDbType.Int, _data.DepartmentGroup.ToString()));
                     var Task = await ListEmployees;
 
