@@ -33,7 +33,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ExportReportCriter
                 else if (obj.DepartmentGroup > 0 && obj.ExaminationType <= 0)
                 {
                     string Functionname = "ac_GetReportCriteriaMaster";
-                    var vSetupMaster = await clConnObj.ExecuteSQLAsync<SelectListItem>(Functionname, CommandType.Text,
+                    var vSetupMaster = await clConnObj.ExecuteSQLAsync<SelectListItem>(Functionname, CommandType.StoredProcedure,
                      clConnObj.GetSqlParam("@rIsObsolete", System.Data.SqlDbType.Bit, false.ToString()),
                      clConnObj.GetSqlParam("@rDepartmentGroupId", System.Data.SqlDbType.Int, obj.DepartmentGroup.ToString()));
                     return new JsonResult(vSetupMaster);
