@@ -26,7 +26,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ExportReportCriter
                     string LovSQL = "Corporate_Spu_Pdssrg_c_Get_ProfileData";
                     dynamic Lov = await clConnObj.ExecuteSQLAsync<SelectListItem>(
                         LovSQL,
-                        CommandType.Text,
+                        CommandType.StoredProcedure,
                         clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.Bit, false.ToString()),
                         clConnObj.GetSqlParam("@rDepartmentGroupId", SqlDbType.Int, r.DepartmentGroup.ToString())
                     );
