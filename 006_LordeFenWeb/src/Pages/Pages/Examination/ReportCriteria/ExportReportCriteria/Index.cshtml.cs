@@ -357,7 +357,10 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ExportReportCriter
             LordeFen.Core.Business.ClinicalInformationBE.Examination obj = GetSearchParameter(_tempPara);
             // The export task is started but not awaited, so the request returns as soon as it has
             // begun. The hub context and accessor are passed into the exporter with it.
-            var excelPath = xCommonExportController1.InitiateExcelExportAsync(obj, SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.CurrentScreenId, "Export");
+            if (SecuritySession.UserProfile != null)
+            {
+                var excelPath = xCommonExportController1.InitiateExcelExportAsync(obj, SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.CurrentScreenId, "Export");
+            }
 
             // A value of 1 means only that the export was started. It does not mean the file is
             // ready.
