@@ -22,11 +22,11 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ExportReportCriter
     {
         public async Task<JsonResult> OnPostLoadDepartmentGroup(object Obj)
         {
-            // Parsing happens before the try, so a malformed body is not logged or caught here.
-            dynamic requestData = JObject.Parse(Obj.ToString());
-
             try
             {
+                // Parsing happens inside the try, so a malformed body is logged and caught here.
+                dynamic requestData = JObject.Parse(Obj.ToString());
+
                 if (requestData.DepartmentGroup > 0)
                 {
                     // The fixed first row always carries Value '0'. Staff rows with no matching
