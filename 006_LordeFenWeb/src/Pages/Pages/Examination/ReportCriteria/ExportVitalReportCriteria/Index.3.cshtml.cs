@@ -59,7 +59,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ExportVitalReportC
             try
             {
                 dynamic objData = JObject.Parse(Obj.ToString());
-                if (objData.EmployeeTypeGroup == 0)
+                if (objData.EmployeeTypeGroup > 0)
                 {
                     var strSQL = @" EXECUTE Rpt_ExportVital_IndexFillEmplGroup @rIsObsolete, @rOrgId, @rEmployeeTypeGroupId";
                     var result = await clConnObj.ExecuteSQLAsync<SelectListItem>(strSQL, CommandType.Text, clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.VarChar, false.ToString()), clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, SecuritySession.UserProfile.OrgId.ToString()), clConnObj.GetSqlParam("@rEmployeeTypeGroupId", SqlDbType.Int, objData.EmployeeTypeGroup.ToString()));
