@@ -2150,7 +2150,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportEmployeesElvibe
             {
                 TempData["ErrorMessage"] = "Error on loading data";
                 Log.Error(ex, ex.Message);
-                returnValue = RedirectToAction("./Index", "");
+                returnValue = RedirectToPage("./Index");
                 return returnValue;
             }
             return returnValue;
@@ -2187,7 +2187,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportEmployeesElvibe
             {
                 TempData["ErrorMessage"] = "Error on loading data";
                 Log.Error(ex, ex.Message);
-                returnValue = RedirectToAction("./Index", "");
+                returnValue = RedirectToPage("./Index");
                 return returnValue;
             }
             return returnValue;
@@ -2218,7 +2218,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportEmployeesElvibe
             {
                 TempData["ErrorMessage"] = "Error on loading data";
                 Log.Error(ex, ex.Message);
-                returnValue = RedirectToAction("./Index", "");
+                returnValue = RedirectToPage("./Index");
                 return returnValue;
             }
             return returnValue;
@@ -2251,7 +2251,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportEmployeesElvibe
             {
                 TempData["ErrorMessage"] = "Error on loading data";
                 Log.Error(ex, ex.Message);
-                returnValue = RedirectToAction("./Index", "");
+                returnValue = RedirectToPage("./Index");
                 return returnValue;
             }
             return returnValue;
