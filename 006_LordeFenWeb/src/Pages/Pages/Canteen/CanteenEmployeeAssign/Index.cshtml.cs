@@ -64,7 +64,7 @@ namespace LordeFen.Web.Pages.Pages.Canteen.CanteenEmployeeAssign
         {
             try
             {
-                return new JsonResult(_common.OrgIdGet());
+                return _common.OrgIdGet();
             }
             catch (Exception ex) { Log.Error(ex.Message, ex); return new JsonResult(""); }
         }
@@ -99,14 +99,14 @@ namespace LordeFen.Web.Pages.Pages.Canteen.CanteenEmployeeAssign
         {
             JsonResult Objec = await _common.InsertCanteenEmployee(Obj);
             await  _common.OnPostLoadDropDowns(); 
-            return new JsonResult(Objec);
+            return Objec;
         }
 
 		public async Task<IActionResult> OnPostInsertCanteenEmployeeList([FromBody] object Obj)
 		{
 			JsonResult objec = await _common.InsertCanteenEmployeeList(Obj);
 			await _common.OnPostLoadDropDowns();
-			return new JsonResult(objec);
+			return objec;
 		}
 	}
 }
