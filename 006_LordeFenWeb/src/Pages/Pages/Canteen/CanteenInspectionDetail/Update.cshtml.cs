@@ -150,8 +150,7 @@ namespace LordeFen.Web.Pages.Pages.Canteen.CanteenInspectionDetail
         {
             try
             {
-                return new
-                JsonResult(_common.OnPostGetOrgId());
+                return _common.OnPostGetOrgId();
             }
             catch (Exception Ex)
             {
