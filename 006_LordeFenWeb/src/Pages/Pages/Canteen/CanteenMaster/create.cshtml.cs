@@ -42,7 +42,7 @@ namespace LordeFen.Web.Pages.Pages.Canteen.CanteenMaster
         {
             try
             {
-                return new JsonResult(_common.OnPostGetOrgId());
+                return _common.OnPostGetOrgId();
             }
             catch (Exception ex)
             {
