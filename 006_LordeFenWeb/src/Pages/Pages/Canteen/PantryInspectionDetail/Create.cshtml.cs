@@ -54,7 +54,7 @@ namespace LordeFen.Web.Pages.Pages.Canteen.PantryInspectionDetail
         {
             try
             {
-                return new JsonResult(_common.OnPostGetOrgId());
+                return _common.OnPostGetOrgId();
 
             }
             catch (Exception ex)
