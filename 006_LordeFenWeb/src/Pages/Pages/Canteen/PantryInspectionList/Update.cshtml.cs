@@ -60,7 +60,7 @@ namespace LordeFen.Web.Pages.Pages.Canteen.PantryInspectionList
         {
             try
             {
-                return new JsonResult(_common.OnPostGetOrgId());
+                return _common.OnPostGetOrgId();
             }
             catch (Exception exp)
             {
