@@ -78,6 +78,8 @@ namespace LordeFen.Web.Pages.Pages.Canteen.CanteenMaster
         }
         public async Task<IActionResult> OnPostDeleteCanteenById([FromBody] object Obj)
         {
+            if (!AllowDelete)
+                return Forbid();
             IAppCache _cache = new CachingService();
             try
             {
@@ -118,6 +120,8 @@ namespace LordeFen.Web.Pages.Pages.Canteen.CanteenMaster
 
         public async Task<IActionResult> OnPostInsertCanteenData([FromBody] object Obj)
         {
+            if (!AllowEdit)
+                return Forbid();
             try
             {
                 return await _common.OnPostInsertCanteenData(Obj);
