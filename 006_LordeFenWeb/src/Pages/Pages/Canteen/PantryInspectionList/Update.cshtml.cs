@@ -112,6 +112,8 @@ namespace LordeFen.Web.Pages.Pages.Canteen.PantryInspectionList
         }
         public async Task<IActionResult> OnPostDeletePantryInspectionById([FromBody] object Obj)
         {
+            if (!AllowDelete)
+                return Forbid();
             try
             {
                 dynamic CompleteRootObj = JObject.Parse(Obj.ToString());
@@ -127,6 +129,8 @@ namespace LordeFen.Web.Pages.Pages.Canteen.PantryInspectionList
         }
         public async Task<IActionResult> OnPostInsertPantryInspection([FromBody] object Obj)
         {
+            if (!AllowEdit)
+                return Forbid();
             return await _common.OnPostInsertPantryInspection(Obj);
         }
     }
