@@ -230,6 +230,8 @@ namespace LordeFen.Web.Pages.Pages.Canteen.CanteenInspectionDetail
         }
         public async Task<IActionResult> OnPostCanteenInspectionEmployeeAdd([FromBody] object Obj)
         {
+            if (!AllowEdit)
+                return Forbid();
             try
             {
                 return await _common.OnPostCanteenInspectionEmployeeAdd(Obj);
@@ -243,6 +245,8 @@ namespace LordeFen.Web.Pages.Pages.Canteen.CanteenInspectionDetail
         }
         public async Task<IActionResult> OnPostInsertCanteenInspection([FromBody] object Obj)
         {
+            if (!AllowEdit)
+                return Forbid();
             try
             {
                 return await _common.OnPostInsertCanteenInspection(Obj);
@@ -256,6 +260,8 @@ namespace LordeFen.Web.Pages.Pages.Canteen.CanteenInspectionDetail
 
         public async Task<IActionResult> OnPostInsertCanteenInspectionDetail([FromBody] object Obj)
         {
+            if (!AllowEdit)
+                return Forbid();
             try
             {
                 return await _common.InsertCanteenInspectionDetail(Obj);
@@ -297,6 +303,8 @@ namespace LordeFen.Web.Pages.Pages.Canteen.CanteenInspectionDetail
 
         public async Task<JsonResult> OnPostDeleteInspectionDetailsById([FromBody] object Obj)
         {
+            if (!AllowDelete)
+                return new JsonResult("");
             try
             {
                 JObject JsonData = JObject.Parse(Obj.ToString());
