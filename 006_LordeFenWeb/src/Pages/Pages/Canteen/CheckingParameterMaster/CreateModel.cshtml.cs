@@ -49,6 +49,11 @@ namespace LordeFen.Web.Pages.Pages.Canteen.CheckingParameterMaster
         {
             try
             {
+                if (!AllowCreate)
+                {
+                    TempData["ErrorMessage"] = "You do not have permission to create";
+                    return Page();
+                }
                 if (string.IsNullOrEmpty(Code))
                 {
                     TempData["ErrorMessage"] = "Code is required";
