@@ -204,10 +204,10 @@ namespace LordeFen.Web.Pages.Pages.Common
                 if (LordeFen.Core.Common.Common.CheckDsIsNull(dsDocList))
                 {
                     // The rows are filtered again by the session StoreLocationId after the cache
-                    // read. If no row matches, CopyToDataTable throws, and the catch logs and
-                    // rethrows it.
-                    var ds = dsDocList.Tables[0].AsEnumerable()
-                                                      .Where(r => r.Field<int>("StoreLocationId") == int.Parse(SecuritySession.UserProfile.StoreLocationId.ToString())).CopyToDataTable();
+                    // read. If no row matches, an empty copy of the table gives an empty list.
+                    var rows = dsDocList.Tables[0].AsEnumerable()
+                                                      .Where(r => r.Field<int>("StoreLocationId") == int.Parse(SecuritySession.UserProfile.StoreLocationId.ToString())).ToList();
+                    var ds = rows.Any() ? rows.CopyToDataTable() : dsDocList.Tables[0].Clone();
                     if (ds.Rows.Count > 0)
                     {
                         for (int i = 0; i < ds.Rows.Count; i++)
