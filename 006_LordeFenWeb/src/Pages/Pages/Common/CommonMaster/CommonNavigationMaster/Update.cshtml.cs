@@ -322,7 +322,7 @@ namespace LordeFen.Web.Pages.Pages.Common.CommonMaster.CommonNavigationMaster
                     StatusCode = await commonNavigationMaster.DescriptionValuesave(CodeDescription, DescriptionValue);
                 }
 
-                if (CommonSession.CommonMasterObject.TaskId == 9024)
+                if (StatusCode == 1 && CommonSession.CommonMasterObject.TaskId == 9024)
                 {
                     await commonNavigationMaster.UpdateSendAlertFlagAsync(CommonSession.CommonMasterObject.MasterCode, 
                                                                           CommonSession.CommonMasterObject.MasterDescription, 
