@@ -123,6 +123,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.CompanyShiftMaster
                 catch (Exception ex)
                 {
                     Serilog.Log.Error(ex, ex.Message);
+                    ErrorMessage = "Error On Creation";
                 }
             }
             return Page();
