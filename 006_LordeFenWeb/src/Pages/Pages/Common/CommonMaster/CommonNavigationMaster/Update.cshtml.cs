@@ -267,6 +267,11 @@ namespace LordeFen.Web.Pages.Pages.Common.CommonMaster.CommonNavigationMaster
         #region OnPost
         public async Task<IActionResult> OnPost()
         {
+            if (!AllowEdit)
+            {
+                TempData["ValidationMessage"] = "You do not have permission to update";
+                return Page();
+            }
             if (!ModelState.IsValid)
             {
                 TempData["ValidationMessage"] = "Please Fill all Required Field";
