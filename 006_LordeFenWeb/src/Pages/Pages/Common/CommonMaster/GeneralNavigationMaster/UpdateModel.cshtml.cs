@@ -270,6 +270,11 @@ namespace LordeFen.Web.Pages.Pages.Common.CommonMaster.GeneralNavigationMaster
 
         public async Task<IActionResult> OnPost()
         {
+            if (!AllowEdit)
+            {
+                TempData["ErrorMessage"] = "You do not have permission to update";
+                return Page();
+            }
             if (!ModelState.IsValid)
             {
                 TempData["ErrorMessage"] = "Please Fill all Required Field";
