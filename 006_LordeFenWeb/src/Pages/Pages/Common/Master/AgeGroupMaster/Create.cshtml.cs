@@ -79,6 +79,11 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.AgeGroupMaster
 
         public async Task<IActionResult> OnPost()
         {
+            if (!AllowCreate)
+            {
+                TempData["ErrorMessage"] = "You do not have permission to create";
+                return Page();
+            }
 
             if (!ModelState.IsValid)
             {
