@@ -116,6 +116,11 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.AgeGroupMaster
 
         public async Task<IActionResult> OnPostDelete(string agegroupmasterid)
         {
+            if (!AllowDelete)
+            {
+                TempData["ErrorMessage"] = "You do not have permission to delete";
+                return RedirectToPage("./Update", "", new { agegroupmasterid = LordeFen.Core.Common.Common.Encode(Id.ToString()), hdnNavId });
+            }
             try
             {
                 agegroupmasterid = LordeFen.Core.Common.Common.Decode(agegroupmasterid);
@@ -163,6 +168,11 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.AgeGroupMaster
         }
         public async Task<IActionResult> OnPost()
         {
+            if (!AllowEdit)
+            {
+                TempData["ErrorMessage"] = "You do not have permission to update";
+                return RedirectToPage("./Update", "", new { agegroupmasterid = LordeFen.Core.Common.Common.Encode(Id.ToString()), hdnNavId });
+            }
 
 
             if (!ModelState.IsValid)
