@@ -122,6 +122,11 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.AreaMaster
         }
         private async Task CreateAreaMaster()
         {
+            if (!AllowCreate)
+            {
+                TempData["ErrorMessage"] = "You do not have permission to create";
+                return;
+            }
             var AreaMasterData = new LordeFen.Core.Application.MasterBE.AreaMaster();
             AreaMasterData.Title = Title;
             AreaMasterData.CityId = CityId;
