@@ -119,6 +119,11 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.CityMaster
         }
         private async Task CreateCityMaster()
         {
+            if (!AllowCreate)
+            {
+                TempData["ErrorMessage"] = "You do not have permission to create";
+                return;
+            }
             LordeFen.Core.Application.MasterBE.CityMaster Data = new LordeFen.Core.Application.MasterBE.CityMaster();
             Data.Title = this.Title;
             Data.StateId = this.StateId;
