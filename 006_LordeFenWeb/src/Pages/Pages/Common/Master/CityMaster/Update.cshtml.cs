@@ -129,6 +129,11 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.CityMaster
 
         public async Task<IActionResult> OnPost(string cityid)
         {
+            if (!AllowEdit)
+            {
+                TempData["ErrorMessage"] = "You do not have permission to update";
+                return RedirectToPage("./Update", "", new { cityid = LordeFen.Core.Common.Common.Encode(CityId.ToString()), hdnNavId = hdnNavId });
+            }
             try
             {
                 if (1 == await ModifyCityMaster(cityid))
