@@ -42,6 +42,11 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.ClinicMaster
         public Core.Application.MasterBE.ClinicMaster ClinicMaster { get; set; }
         public async Task<IActionResult> OnPost()
         {
+            if (!AllowCreate)
+            {
+                TempData["ErrorMessage"] = "You do not have permission to create";
+                return Page();
+            }
             try
             {
                 if (!ValidateDoctornameAndSpecDetails())
