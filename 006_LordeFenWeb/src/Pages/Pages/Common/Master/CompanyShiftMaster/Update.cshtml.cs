@@ -86,6 +86,11 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.CompanyShiftMaster
 
         public async Task<IActionResult> OnPost(string amPmDesignatorTotime)
         {
+            if (!AllowEdit)
+            {
+                ErrorMessage = "You do not have permission to update";
+                return Page();
+            }
             if (!ModelState.IsValid)
             {
                 ErrorMessage = "Please Fill all Required Field";
@@ -150,6 +155,11 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.CompanyShiftMaster
 
         public async Task<IActionResult> OnPostDelete(string companyshiftmasterid)
         {
+            if (!AllowDelete)
+            {
+                ErrorMessage = "You do not have permission to delete";
+                return Page();
+            }
             try
             {
                 companyshiftmasterid = LordeFen.Core.Common.Common.Decode(companyshiftmasterid);
