@@ -152,6 +152,11 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.CreateLocationMaster
         }
         public async Task<IActionResult> OnPost()
         {
+            if (!AllowCreate)
+            {
+                TempData["ErrorMessage"] = "You do not have permission to create";
+                return Page();
+            }
             try
             {
                 if (ModelState.IsValid)
