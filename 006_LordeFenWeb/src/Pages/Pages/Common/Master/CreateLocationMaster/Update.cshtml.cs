@@ -209,6 +209,11 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.CreateLocationMaster
 
         public async Task<IActionResult> OnPost()
         {
+            if (!AllowEdit)
+            {
+                TempData["ErrorMessage"] = "You do not have permission to update";
+                return RedirectToPage("./Update", new { CreateLocationMasterid = LordeFen.Core.Common.Common.Encode(Id.ToString()) });
+            }
             if (!ModelState.IsValid)
             {
                 TempData["ErrorMessage"] = "Please Fill all Required Field";
