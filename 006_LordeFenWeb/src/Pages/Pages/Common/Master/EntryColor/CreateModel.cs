@@ -331,6 +331,11 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.EntryColor
 
         public async Task SaveEntityColorMaster()
         {
+            if (!AllowCreate)
+            {
+                TempData["ErrorMessage"] = "You do not have permission to create";
+                return;
+            }
             EntityColorMaster entityColormasterObj = new EntityColorMaster();
 
             entityColormasterObj.EntityId = EntityId;
