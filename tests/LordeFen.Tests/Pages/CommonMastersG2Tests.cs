@@ -1,0 +1,77 @@
+using System.Data;
+using System.Text;
+using System.Text.RegularExpressions;
+using LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.SessionHelper;
+using LordeFen.Tests.Web;
+using Xunit;
+using Common = LordeFen.Core.Common.Common;
+using EmployeeSearchMaster = LordeFen.Web.Pages.Pages.Common.Master.EmployeeSearchMaster.IndexModel;
+
+namespace LordeFen.Tests.Pages
+{
+    [Collection("Controllers")]
+    public class CommonMastersG2Tests : IClassFixture<WebStartFactory>
+    {
+        private readonly WebStartFactory factory;
+
+        public CommonMastersG2Tests(WebStartFactory factory)
+        {
+            this.factory = factory;
+        }
+
+        /// <summary>
+        /// A signed-in user who may open these screens but lacks their rights to delete or create, posting that delete or
+        /// create anyway (with the form's token), is refused before the job reaches its data class.
+        /// </summary>
+        [Theory]
+        [InlineData("CityMaster/Update?handler=Delete&Name={0}&Id={1}", "CommonUtilityDB.DeleteRecord")]
+        [InlineData("AgeGroupMaster/Update?handler=Delete&agegroupmasterid={1}", "AgeGroupMasterDB.DeleteRecord")]
+        [InlineData("CountryMaster/Create?hdnNavId=1", "CountryMasterDB.CreateCountry")]
+        public async Task Delete_or_create_without_the_right_reaches_no_data_class(string url, string member)
+        {
+            var screens = new (CommonScreenId.Master Screen, int Task)[]
+            {
+                (CommonScreenId.Master.CityMaster, (int)TaskId.Common.CityMaster),
+                (CommonScreenId.Master.AgeGroupMaster, (int)TaskId.Common.AgeGroupMaster),
+                (CommonScreenId.Master.CountryMaster, (int)TaskId.Common.CountryMaster)
+            };
+            var store = new SignedInSessionStore(new LoggedInUser { UserId = 5, OrgId = 1, LocationId = 1, StoreLocationId = 1 });
+            store.Session.SetObject("Security_ScreenListData", screens.Select(s => new Screen { ScreenId = (int)s.Screen, TaskId = s.Task }).ToList());
+            store.Session.SetObject("Security_TaskPermissionsByUserId", screens.Select(s => new Permissions { TaskID = s.Task, OrgId = 1, UserId = 5, Read = true }).ToList());
+            var client = store.Client(factory);
+            var html = await (await client.GetAsync("/Pages/Common/Master/CountryMaster/Create?hdnNavId=1")).Content.ReadAsStringAsync();
+            var token = Regex.Match(html, "name=\"__RequestVerificationToken\" type=\"hidden\" value=\"([^\"]+)\"").Groups[1].Value;
+            var errors = ErrorSink.Capture();
+
+            await client.PostAsync("/Pages/Common/Master/" + string.Format(url, Common.Encode("Pune"), Common.Encode("1")), new FormUrlEncodedContent(new Dictionary<string, string>
+            {
+                ["__RequestVerificationToken"] = token,
+                ["CountryName"] = "Atlantis",
+                ["Nationality"] = "Atlantean"
+            }));
+
+            Assert.False(errors.Reached(member));
+        }
+
+        /// <summary>
+        /// The employee search export writes every row: an empty cell of a number column stays empty and a negative
+        /// amount keeps its sign.
+        /// </summary>
+        [Fact]
+        public void Employee_export_keeps_rows_with_empty_number_cells_and_negative_values()
+        {
+            var table = new DataTable();
+            table.Columns.Add("Name", typeof(string));
+            table.Columns.Add("Age", typeof(int));
+            table.Columns.Add("Balance", typeof(string));
+            table.Rows.Add("Asha", DBNull.Value, "-5");
+            var ds = new DataSet();
+            ds.Tables.Add(table);
+
+            var text = Encoding.Unicode.GetString(EmployeeSearchMaster.GetByteData_FromDataSet_ForExport(ds));
+
+            Assert.Equal("Name\tAge\tBalance\t\r\nAsha\t\t-5\t\r\n", text);
+        }
+    }
+}
