@@ -275,6 +275,11 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.SiteMaster
                     isActive = string.IsNullOrEmpty(Sid) ? true : isActive
                 };
 
+                if ((siteInfoParam.Id == 0 && !AllowCreate) || (siteInfoParam.Id != 0 && !AllowEdit))
+                {
+                    return Forbid();
+                }
+
 
 
                 var data = await SaveSite(siteInfoParam, Sid);
