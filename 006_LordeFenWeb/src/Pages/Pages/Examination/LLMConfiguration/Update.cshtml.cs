@@ -110,6 +110,10 @@ namespace LordeFen.Web.Pages.Pages.Examination.LLMConfiguration
 
         public async Task<IActionResult> OnPost()
         {
+            if (!AllowEdit)
+            {
+                return Forbid();
+            }
             if (string.IsNullOrEmpty(ModelProvider) || string.IsNullOrEmpty(ModelName) || string.IsNullOrEmpty(APIKey) || ModelProviderId == 0 || LLMReferenceId == 0)
             {
                 TempData["ErrorMessage"] = "Please Fill all Required Field";
