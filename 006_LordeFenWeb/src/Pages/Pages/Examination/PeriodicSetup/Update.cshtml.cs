@@ -167,6 +167,11 @@ namespace LordeFen.Web.Pages.Pages.Examination.PeriodicSetup
         public async Task<IActionResult> OnPostDelete(string setupId)
         {
             IAppCache cache = new CachingService();
+            if (!AllowDelete)
+            {
+                TempData["ErrorMessage"] = "You do not have permission to delete";
+                return RedirectToPage("./Update", "", new { setupId });
+            }
             try
             {
                 setupId = LordeFen.Core.Common.Common.Decode(setupId);
@@ -208,6 +213,11 @@ namespace LordeFen.Web.Pages.Pages.Examination.PeriodicSetup
         public async Task<IActionResult> OnPost()
         {
             IAppCache cache = new CachingService();
+            if (!AllowEdit)
+            {
+                TempData["ErrorMessage"] = "You do not have permission to update";
+                return RedirectToPage("./Update", "", new { setupId = LordeFen.Core.Common.Common.Encode(Id.ToString()) });
+            }
             if (!ModelState.IsValid)
             {
                 TempData["ErrorMessage"] = "Please Fill all Required Field";
