@@ -730,7 +730,6 @@ namespace LordeFen.Web.Pages.Pages.Examination.MisDashboard
                 // The body is the HTML table, labelled with a spreadsheet content type and an .xls
                 // file name.
                 _ContextAccessor.HttpContext.Response.ContentType = "application/ms-excel";
-                _ContextAccessor.HttpContext.Response.WriteAsync(ss.ToString());
                 if (FileName.ToString().Length > 0 && !string.IsNullOrEmpty(FileName))
                 {
 
@@ -742,6 +741,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.MisDashboard
                     _ContextAccessor.HttpContext.Response.Headers.Append("Content-Disposition", "attachment;filename=" + strFileName + ".xls");
                 }
                 _httpContextAccessor.HttpContext.Response.StatusCode = StatusCodes.Status200OK;
+                _ContextAccessor.HttpContext.Response.WriteAsync(ss.ToString()).GetAwaiter().GetResult();
             }
             else
             {
