@@ -558,7 +558,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.GeneralTemplateParameter
         }
         public async Task<IActionResult> SaveGeneralTemplateParametere()
         {
-            if (Name != "" && StaticId != "" && OrderIndex != "")
+            if (Name != "" && StaticId != "" && !string.IsNullOrEmpty(OrderIndex))
             {
                 long ProdCatId = 0;
                 var GeneralTemplateParameterObj = new LordeFen.Core.Business.ClinicalInformationBE.GeneralTemplateParameter();
