@@ -73,7 +73,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ArchivedCaseReport
                 rItem = new ReportParameter() { Name = "@rDepartmentGroupId", Value = CaseArchive.DepartmentGroup <= 0 ? 0 : CaseArchive.DepartmentGroup, Type = DbType.String };
                 rParam.Add(rItem);
 
-                rItem = new ReportParameter() { Name = "@rDepartmentId ", Value = CaseArchive.Department <= 0 ? 0 : CaseArchive.Department, Type = DbType.String };
+                rItem = new ReportParameter() { Name = "@rDepartmentId", Value = CaseArchive.Department <= 0 ? 0 : CaseArchive.Department, Type = DbType.String };
                 rParam.Add(rItem);
 
                 rItem = new ReportParameter() { Name = "@rGradeId", Value = CaseArchive.Grade <= 0 ? 0 : CaseArchive.Grade, Type = DbType.String };
