@@ -83,7 +83,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.DiagnosisReportCri
                 objReportParameter.Type = DbType.String;
                 methodReturn.Add(objReportParameter);
                 objReportParameter = new ReportParameter();
-                objReportParameter.Name = "@rDepartmentId ";
+                objReportParameter.Name = "@rDepartmentId";
                 objReportParameter.Value = ((diaganosis.Department > 0) ? diaganosis.Department : 0);
                 objReportParameter.Type = DbType.String;
                 methodReturn.Add(objReportParameter);
