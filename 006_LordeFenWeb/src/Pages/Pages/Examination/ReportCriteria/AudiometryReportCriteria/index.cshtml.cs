@@ -237,7 +237,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.AudiometryReportCr
             ListReportParameter.Add(param);
 
             param = new ReportParameter();
-            param.Name = "@rDepartmentId ";
+            param.Name = "@rDepartmentId";
             if (Department > 0)
             {
                 param.Value = Department;
