@@ -25,7 +25,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ExaminationStatusR
                 if (jsonObj.DepartmentGroup > 0)
                 {
                     var rtndata = await clConnObj.ExecuteSQLAsync<SelectListItem>("cmspGetDepartmentList",
-                        CommandType.Text,
+                        CommandType.StoredProcedure,
                         clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.Bit, false.ToString()),
                         clConnObj.GetSqlParam("@rDepartmentGroupId", SqlDbType.Int, jsonObj.DepartmentGroup.ToString())
                     );
