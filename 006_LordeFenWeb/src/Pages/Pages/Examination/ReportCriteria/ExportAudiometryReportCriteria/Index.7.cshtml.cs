@@ -29,7 +29,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ExportAudiometryRe
                     var varname1 = "CTSP_GetSectorByTestCategory";
                     // The chosen business id is sent as @rSectorId, and @rIsObsolete is fixed to
                     // false so that only active sectors come back as dropdown items.
-                    return new JsonResult(await clConnObj.ExecuteSQLAsync<SelectListItem>(varname1, System.Data.CommandType.Text, clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.Bit, false.ToString()), clConnObj.GetSqlParam("@rSectorId", SqlDbType.Int, body.Business.ToString())));
+                    return new JsonResult(await clConnObj.ExecuteSQLAsync<SelectListItem>(varname1, System.Data.CommandType.StoredProcedure, clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.Bit, false.ToString()), clConnObj.GetSqlParam("@rSectorId", SqlDbType.Int, body.Business.ToString())));
                 }
                 else
                 {
