@@ -38,7 +38,7 @@ public partial class IndexModel : MasterPageModel
             {
                 // Passing false for @rIsObsolete requests only non-obsolete department-group
                 // entries.
-                var lstSelectList = await clConnObj.ExecuteSQLAsync<SelectListItem>("spGetExportVitalReportDDL", CommandType.Text,
+                var lstSelectList = await clConnObj.ExecuteSQLAsync<SelectListItem>("spGetExportVitalReportDDL", CommandType.StoredProcedure,
                     clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.Bit, false.ToString()),
                     clConnObj.GetSqlParam("@rDepartmentGroupId", SqlDbType.Int, body.DepartmentGroup.ToString()));
 
