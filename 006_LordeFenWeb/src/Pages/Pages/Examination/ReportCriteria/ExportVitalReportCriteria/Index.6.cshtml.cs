@@ -28,7 +28,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ExportVitalReportC
                 if(objResult.DepartmentGroup > 0)
                 {
                     string commandText = "usp_Report_GetExportVitalList";
-                    var objList = await clConnObj.ExecuteSQLAsync<SelectListItem>(commandText, CommandType.Text,
+                    var objList = await clConnObj.ExecuteSQLAsync<SelectListItem>(commandText, CommandType.StoredProcedure,
                              clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.Bit, false.ToString()),
                              clConnObj.GetSqlParam("@rDepartmentGroupId", SqlDbType.Int, objResult.DepartmentGroup.ToString())
                              );
