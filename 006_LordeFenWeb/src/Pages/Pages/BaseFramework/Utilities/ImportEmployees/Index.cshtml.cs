@@ -310,6 +310,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportEmployees
                                     if (this._Id == 1 || this._Id == 0)
                                     {
                                         await CheckEmployeeAvaliblity(dtExcelData);
+                                        new CachingService().Remove(SecuritySession.UserProfile.OrgId.ToString() + "_" + SecuritySession.UserProfile.StoreLocationId.ToString() + "_LoadDoctorDropDownListsNg");
 
                                         return new JsonResult(strRes);
                                     }
@@ -317,6 +318,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportEmployees
                                 if (ValidateEmp == "")
                                 {
                                     await GetEmployeesDatas(dtExcelData); // Check Valid Data And Upload Data
+                                    new CachingService().Remove(SecuritySession.UserProfile.OrgId.ToString() + "_" + SecuritySession.UserProfile.StoreLocationId.ToString() + "_LoadDoctorDropDownListsNg");
                                     return new JsonResult(strRes);
                                 }
                                 else
@@ -356,13 +358,14 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportEmployees
                 TempData["ErrorMessage"] = "Error on loading data";
                 Serilog.Log.Error(ex, ex.Message);
             }
-            // Reached only by paths that do not return early. The returns after an import, a
-            // validation failure or the limit warning skip this reset and the cache removal below.
+            // Reached only by paths that do not return early. The returns after an import remove
+            // the cache themselves; a validation failure or the limit warning skip this reset and
+            // the cache removal below.
             ExcelData = null;
             IAppCache cache = new CachingService();
             // Drops the organisation's cached drop-down lists so that newly imported employees
             // appear in them.
-            cache.Remove(SecuritySession.UserProfile.OrgId.ToString() + "_LoadDoctorDropDownListsNg");
+            cache.Remove(SecuritySession.UserProfile.OrgId.ToString() + "_" + SecuritySession.UserProfile.StoreLocationId.ToString() + "_LoadDoctorDropDownListsNg");
             return new JsonResult(strRes);
 
         }
@@ -442,12 +445,14 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportEmployees
                                     if (this._Id == 1 || this._Id == 0)
                                     {
                                         await CheckEmployeeAvaliblity(dtExcelData);
+                                        new CachingService().Remove(SecuritySession.UserProfile.OrgId.ToString() + "_" + SecuritySession.UserProfile.StoreLocationId.ToString() + "_LoadDoctorDropDownListsNg");
                                         return Page();
                                     }
                                 }
                                 if (ValidateEmp == "")
                                 {
                                     await GetEmployeesDatasResticative(dtExcelData); // Check Valid Data And Upload Data
+                                    new CachingService().Remove(SecuritySession.UserProfile.OrgId.ToString() + "_" + SecuritySession.UserProfile.StoreLocationId.ToString() + "_LoadDoctorDropDownListsNg");
                                     return Page();
                                 }
                                 else
@@ -488,7 +493,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportEmployees
                 Serilog.Log.Error(ex, ex.Message);
             }
             IAppCache cache = new CachingService();
-            cache.Remove(SecuritySession.UserProfile.OrgId.ToString() + "_LoadDoctorDropDownListsNg");
+            cache.Remove(SecuritySession.UserProfile.OrgId.ToString() + "_" + SecuritySession.UserProfile.StoreLocationId.ToString() + "_LoadDoctorDropDownListsNg");
             return RedirectToPage("./Index");
 
         }
