@@ -96,6 +96,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportPantry
                             else
                             {
                                 TempData["ErrorMessage"] = "You can not import more then 500 examination data";
+                                flag = false;
                             }
                         }
                         else
@@ -431,6 +432,11 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportPantry
                             MainDS = null;
                             MainXmlString = null;
                             flag = false;
+                        }
+                        else
+                        {
+                            TempData["ErrorMessage"] = "Error In Saving";
+                            return;
                         }
                     }
                     TempData["ErrorMessage"] = Validation;
