@@ -273,7 +273,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportPreJoinEmployee
                                         // A row found by the filter is still rejected unless the
                                         // upper-cased value equals the trimmed, upper-cased master
                                         // Title.
-                                        var drows = ds.Tables[0].Select("Title = '" + value + "' and Type = 1");
+                                        var drows = ds.Tables[0].Select("Title = '" + value.Replace("'", "''") + "' and Type = 1");
                                         if (drows.Length != 0)
                                         {
                                             if (value.ToUpper() != drows[0].ItemArray[1].ToString().Trim().ToUpper())
@@ -288,7 +288,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportPreJoinEmployee
                                     }
                                     else if (Col == "BloodGroup" && value != string.Empty)
                                     {
-                                        var drows = ds.Tables[1].Select("Title = '" + value + "' and Type = 2");
+                                        var drows = ds.Tables[1].Select("Title = '" + value.Replace("'", "''") + "' and Type = 2");
                                         if (drows.Length != 0)
                                         {
                                             if (value.ToUpper() != drows[0].ItemArray[1].ToString().Trim().ToUpper())
@@ -306,7 +306,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportPreJoinEmployee
                                         // Entity-encoded text is turned back into characters
                                         // before the lookup, so "A &amp; B" is matched against a
                                         // master title "A & B".
-                                        var drows = ds.Tables[2].Select("Title = '" + ReplaceReverseSpecialChar1(value).Trim() + "' and Type = 3");
+                                        var drows = ds.Tables[2].Select("Title = '" + ReplaceReverseSpecialChar1(value).Trim().Replace("'", "''") + "' and Type = 3");
                                         if (drows.Length != 0)
                                         {
                                             if (ReplaceReverseSpecialChar1(value).ToUpper() != drows[0].ItemArray[1].ToString().Trim().ToUpper())
@@ -321,7 +321,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportPreJoinEmployee
                                     }
                                     else if (Col == "Nationality" && value != string.Empty)
                                     {
-                                        var drows = ds.Tables[3].Select("Title = '" + value + "' and Type = 4");
+                                        var drows = ds.Tables[3].Select("Title = '" + value.Replace("'", "''") + "' and Type = 4");
                                         if (drows.Length != 0)
                                         {
                                             if (value.ToUpper() != drows[0].ItemArray[1].ToString().Trim().ToUpper())
@@ -336,7 +336,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportPreJoinEmployee
                                     }
                                     else if (Col == "Email" && value != string.Empty)
                                     {
-                                        Regex Re = new Regex(@"^([\w\.\-]+)@([\w\-]+)((\.(\w){2,3})+)$");
+                                        Regex Re = new Regex(@"^([\w\.\-]+)@([\w\-]+)((\.(\w){2,})+)$");
                                         Match match = Re.Match(value);
                                         if (!match.Success)
                                         {
@@ -454,7 +454,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportPreJoinEmployee
                 dtDetails.Rows[i]["StatusId"] = "10";
                 // Same matching rule as validation. A blank or unmatched value leaves the id at
                 // its default.
-                var drows = ds.Tables[0].Select("Title = '" + dtDetails.Rows[i]["Gender"].ToString() + "' and Type = 1");
+                var drows = ds.Tables[0].Select("Title = '" + dtDetails.Rows[i]["Gender"].ToString().Replace("'", "''") + "' and Type = 1");
                 if (drows.Length != 0)
                 {
                     if (dtDetails.Rows[i]["Gender"].ToString().ToUpper() == drows[0].ItemArray[1].ToString().Trim().ToUpper())
@@ -462,7 +462,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportPreJoinEmployee
                         dtDetails.Rows[i]["GenderId"] = drows[0].ItemArray[0];
                     }
                 }
-                var dr1 = ds.Tables[1].Select("Title = '" + dtDetails.Rows[i]["BloodGroup"].ToString() + "' and Type = 2");
+                var dr1 = ds.Tables[1].Select("Title = '" + dtDetails.Rows[i]["BloodGroup"].ToString().Replace("'", "''") + "' and Type = 2");
                 if (dr1.Length != 0)
                 {
                     if (dtDetails.Rows[i]["BloodGroup"].ToString().ToUpper() == dr1[0].ItemArray[1].ToString().Trim().ToUpper())
@@ -470,7 +470,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportPreJoinEmployee
                         dtDetails.Rows[i]["BloodGroupId"] = dr1[0].ItemArray[0];
                     }
                 }
-                var dr4 = ds.Tables[3].Select("Title = '" + dtDetails.Rows[i]["Nationality"].ToString() + "' and Type = 4");
+                var dr4 = ds.Tables[3].Select("Title = '" + dtDetails.Rows[i]["Nationality"].ToString().Replace("'", "''") + "' and Type = 4");
                 if (dr4.Length != 0)
                 {
                     if (dtDetails.Rows[i]["Nationality"].ToString().ToUpper() == dr4[0].ItemArray[1].ToString().Trim().ToUpper())
@@ -499,7 +499,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ImportPreJoinEmployee
                     }
                     else
                     {
-                        var dr2 = ds.Tables[2].Select("Title = '" + ReplaceReverseSpecialChar1(dtDetails.Rows[i]["Company"].ToString()) + "' and Type = 3");
+                        var dr2 = ds.Tables[2].Select("Title = '" + ReplaceReverseSpecialChar1(dtDetails.Rows[i]["Company"].ToString()).Replace("'", "''") + "' and Type = 3");
                         if (dr2.Length != 0)
                         {
                             if (ReplaceReverseSpecialChar1(dtDetails.Rows[i]["Company"].ToString()).ToUpper() == dr2[0].ItemArray[1].ToString().Trim().ToUpper())
