@@ -1328,8 +1328,7 @@ SecuritySession.UserProfile.SessionId, (int)BaseframeworkScreenId.Utilities.Impo
         /// <summary>
         /// Appends errors for the inward columns (6 to 10) of each row to Validate. It walks every
         /// row of dt; the blank-row stop in GetXmlString does not apply here. An exception is
-        /// logged and shown through TempData, and Validate keeps whatever was collected up to that
-        /// point.
+        /// logged, shown through TempData and added to Validate, so the save steps do not run.
         /// </summary>
         private void ValidateInwardDetails(DataTable dt)
         {
@@ -1611,6 +1610,7 @@ SecuritySession.UserProfile.SessionId, (int)BaseframeworkScreenId.Utilities.Impo
             catch (Exception ex)
             {
                 TempData["ErrorMessage"] = "Error on Import Stock Inward Error is : " + ex.Message;
+                Validate += (Validate != "" ? Environment.NewLine : "") + "Error on Import Stock Inward Error is : " + ex.Message;
 
                 Serilog.Log.Error(ex, ex.Message);
             }
