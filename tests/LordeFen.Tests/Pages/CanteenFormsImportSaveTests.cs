@@ -12,11 +12,11 @@ namespace LordeFen.Tests.Pages
     /// failure, a failed export returns to its screen, and a handler answers its own value.
     /// </summary>
     [Collection("Controllers")]
-    public class G1ImportCanteenFormsTests : IClassFixture<WebStartFactory>
+    public class CanteenFormsImportSaveTests : IClassFixture<WebStartFactory>
     {
         private readonly WebStartFactory factory;
 
-        public G1ImportCanteenFormsTests(WebStartFactory factory) => this.factory = factory;
+        public CanteenFormsImportSaveTests(WebStartFactory factory) => this.factory = factory;
 
         /// <summary>A signed-in user with the settings the screens read (audit log off: no SQL Server here to write it).</summary>
         private HttpClient SignedIn()

@@ -9,11 +9,11 @@ using Common = LordeFen.Core.Common.Common;
 namespace LordeFen.Tests.Pages
 {
     [Collection("Controllers")]
-    public class G4AlertExaminationMendTests : IClassFixture<WebStartFactory>
+    public class AlertExaminationSaveTests : IClassFixture<WebStartFactory>
     {
         private readonly WebStartFactory factory;
 
-        public G4AlertExaminationMendTests(WebStartFactory factory) => this.factory = factory;
+        public AlertExaminationSaveTests(WebStartFactory factory) => this.factory = factory;
 
         private HttpClient Client() =>
             new SignedInSessionStore(new LoggedInUser { OrgId = 1, UserId = 2, StoreLocationId = 1, LocationId = 1 }).Client(factory);

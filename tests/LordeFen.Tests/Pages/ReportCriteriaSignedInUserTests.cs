@@ -13,7 +13,7 @@ using ExaminationStatus = LordeFen.Web.Pages.Pages.Examination.ReportCriteria.Ex
 namespace LordeFen.Tests.Pages
 {
     [Collection("Controllers")]
-    public class ReportCriteriaG5Tests
+    public class ReportCriteriaSignedInUserTests
     {
         /// <summary>
         /// A cache that keeps what it answers under its key and, on a miss, answers the examinations
