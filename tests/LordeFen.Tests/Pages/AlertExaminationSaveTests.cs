@@ -1,6 +1,5 @@
 using System.Net;
 using LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.SessionHelper;
 using LordeFen.Tests.Web;
 using Microsoft.AspNetCore.WebUtilities;
 using Xunit;
@@ -48,11 +47,7 @@ namespace LordeFen.Tests.Pages
         [InlineData("Update?hdnNavId=1&Id=")]
         public async Task Llm_configuration_save_without_the_right_reaches_no_data_class(string page)
         {
-            int screen = (int)ClinicalInformationScreenId.Examination.LLMConfiguration, task = (int)TaskId.Examination.LLMConfiguration;
-            var store = new SignedInSessionStore(new LoggedInUser { OrgId = 1, UserId = 5, StoreLocationId = 1, LocationId = 1 });
-            store.Session.SetObject("Security_ScreenListData", new List<Screen> { new Screen { ScreenId = screen, TaskId = task } });
-            store.Session.SetObject("Security_TaskPermissionsByUserId", new List<Permissions> { new Permissions { TaskID = task, OrgId = 1, UserId = 5, Read = true } });
-            var client = store.Client(factory);
+            var client = SignedInSessionStore.WithReadRightOnly(((int)ClinicalInformationScreenId.Examination.LLMConfiguration, (int)TaskId.Examination.LLMConfiguration)).Client(factory);
             string url = "/Pages/Examination/LLMConfiguration/" + page + (page.EndsWith("=") ? Uri.EscapeDataString(Common.Encode("3")) : "");
             var form = SignedInSessionStore.FormFields(await (await client.GetAsync(url)).Content.ReadAsStringAsync());
             form["ModelProvider"] = "OpenAI";

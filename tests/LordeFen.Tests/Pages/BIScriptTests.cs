@@ -49,10 +49,8 @@ namespace LordeFen.Tests.Pages
         public async Task Save_or_delete_without_the_right_reaches_no_data_class(string url, string handler, string member)
         {
             var tasks = new[] { TaskId.BI.Audit, TaskId.BI.Document, TaskId.BI.QuestionmainGroupMaster };
-            var store = new SignedInSessionStore(new LoggedInUser { OrgId = 1, UserId = 5, StoreLocationId = 1, LocationId = 1 });
+            var store = SignedInSessionStore.WithReadRightOnly(tasks.Select(t => ((int)t, (int)t)).ToArray());
             store.Session.SetObject("Configuration_ConfigurationItemList", new Dictionary<string, string> { ["Security.IsEnableAuditLog"] = "false" });
-            store.Session.SetObject("Security_ScreenListData", tasks.Select(t => new Screen { ScreenId = (int)t, TaskId = (int)t }).ToList());
-            store.Session.SetObject("Security_TaskPermissionsByUserId", tasks.Select(t => new Permissions { TaskID = (int)t, OrgId = 1, UserId = 5, Read = true }).ToList());
             var client = store.Client(factory);
             var form = SignedInSessionStore.FormFields(await (await client.GetAsync("/Pages/BI/Audit/Update?auditid=1&number=A1")).Content.ReadAsStringAsync());
             var errors = ErrorSink.Capture();

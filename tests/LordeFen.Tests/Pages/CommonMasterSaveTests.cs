@@ -1,9 +1,7 @@
 using System.Net;
 using System.Data;
 using System.Text;
-using System.Text.RegularExpressions;
 using LordeFen.Core.Framework.BaseFrameworkBE;
-using LordeFen.SessionHelper;
 using LordeFen.Tests.Web;
 using Xunit;
 using Common = LordeFen.Core.Common.Common;
@@ -31,23 +29,16 @@ namespace LordeFen.Tests.Pages
         [InlineData("CountryMaster/Create?hdnNavId=1", "CountryMasterDB.CreateCountry")]
         public async Task Delete_or_create_without_the_right_reaches_no_data_class(string url, string member)
         {
-            var screens = new (CommonScreenId.Master Screen, int Task)[]
-            {
-                (CommonScreenId.Master.CityMaster, (int)TaskId.Common.CityMaster),
-                (CommonScreenId.Master.AgeGroupMaster, (int)TaskId.Common.AgeGroupMaster),
-                (CommonScreenId.Master.CountryMaster, (int)TaskId.Common.CountryMaster)
-            };
-            var store = new SignedInSessionStore(new LoggedInUser { UserId = 5, OrgId = 1, LocationId = 1, StoreLocationId = 1 });
-            store.Session.SetObject("Security_ScreenListData", screens.Select(s => new Screen { ScreenId = (int)s.Screen, TaskId = s.Task }).ToList());
-            store.Session.SetObject("Security_TaskPermissionsByUserId", screens.Select(s => new Permissions { TaskID = s.Task, OrgId = 1, UserId = 5, Read = true }).ToList());
-            var client = store.Client(factory);
-            var html = await (await client.GetAsync("/Pages/Common/Master/CountryMaster/Create?hdnNavId=1")).Content.ReadAsStringAsync();
-            var token = Regex.Match(html, "name=\"__RequestVerificationToken\" type=\"hidden\" value=\"([^\"]+)\"").Groups[1].Value;
+            var client = SignedInSessionStore.WithReadRightOnly(
+                ((int)CommonScreenId.Master.CityMaster, (int)TaskId.Common.CityMaster),
+                ((int)CommonScreenId.Master.AgeGroupMaster, (int)TaskId.Common.AgeGroupMaster),
+                ((int)CommonScreenId.Master.CountryMaster, (int)TaskId.Common.CountryMaster)).Client(factory);
+            var form = SignedInSessionStore.FormFields(await (await client.GetAsync("/Pages/Common/Master/CountryMaster/Create?hdnNavId=1")).Content.ReadAsStringAsync());
             var errors = ErrorSink.Capture();
 
             await client.PostAsync("/Pages/Common/Master/" + string.Format(url, Common.Encode("Pune"), Common.Encode("1")), new FormUrlEncodedContent(new Dictionary<string, string>
             {
-                ["__RequestVerificationToken"] = token,
+                ["__RequestVerificationToken"] = form["__RequestVerificationToken"],
                 ["CountryName"] = "Atlantis",
                 ["Nationality"] = "Atlantean"
             }));

@@ -35,6 +35,18 @@ namespace LordeFen.Tests.Web
             Session.SetObject("Security_TwoFactorAuthenticated", true);
         }
 
+        /// <summary>
+        /// Signed in as user 5 of organisation 1, who may open each given screen (its task) but holds only the read
+        /// right there, so a save, create or delete posted anyway has to be refused by the screen.
+        /// </summary>
+        public static SignedInSessionStore WithReadRightOnly(params (int Screen, int Task)[] screens)
+        {
+            var store = new SignedInSessionStore(new LoggedInUser { OrgId = 1, UserId = 5, StoreLocationId = 1, LocationId = 1 });
+            store.Session.SetObject("Security_ScreenListData", screens.Select(s => new Screen { ScreenId = s.Screen, TaskId = s.Task }).ToList());
+            store.Session.SetObject("Security_TaskPermissionsByUserId", screens.Select(s => new Permissions { TaskID = s.Task, OrgId = 1, UserId = 5, Read = true }).ToList());
+            return store;
+        }
+
         public ISession Create(string sessionKey, TimeSpan idleTimeout, TimeSpan ioTimeout, Func<bool> tryEstablishSession, bool isNewSessionKey) => Session;
 
         /// <summary>A client of the program whose requests all run in this signed-in session.</summary>
