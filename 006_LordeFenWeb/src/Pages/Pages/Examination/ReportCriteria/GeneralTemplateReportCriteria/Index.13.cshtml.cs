@@ -10,6 +10,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Threading.Tasks;
+using System.Text.RegularExpressions;
 using Microsoft.AspNetCore.Mvc.Rendering;
 
 namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.GeneralTemplateReportCriteria
@@ -73,9 +74,9 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.GeneralTemplateRep
         public void FilterGeneralTemplateByPlaceholder(BaseFrameworkBE.ReportDetail sender, BaseFrameworkBE.ReportTemplate e)
         {
             string strValue = Newtonsoft.Json.JsonConvert.SerializeObject(e.ReportPlaceholderList["@rPlaceholderIDs"].Value);
-            // The chosen placeholder is searched for as text inside the JSON form of the
+            // The chosen placeholder is searched for as a whole ID inside the JSON form of the
             // template's placeholder IDs. If it is not found, the template loses criteria access.
-            if (!strValue.Contains(sender.TransportObj["GeneralTemplatePlaceholder"].ToString()))
+            if (!Regex.IsMatch(strValue, @"(?<![0-9A-Za-z])" + Regex.Escape(sender.TransportObj["GeneralTemplatePlaceholder"].ToString()) + @"(?![0-9A-Za-z])"))
             {
                 e.HasCriteriaAccess = false;
             }
