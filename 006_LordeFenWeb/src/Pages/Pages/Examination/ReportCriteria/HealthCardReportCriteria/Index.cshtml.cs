@@ -770,6 +770,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.HealthCardReportCr
                 if (_lstdatalist[0].RoundId == "0" || _lstdatalist[0].RoundId == "-1")
                 {
                     TempData["ErrorMessage"] = "Select the setup to send mail";
+                    return new JsonResult("0");
                 }
                 // One ReportDetail is reused for every checked employee. Each pass overwrites the
                 // email and rebuilds SProc before the report is produced, and every copy is
@@ -826,7 +827,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.HealthCardReportCr
                 }
                 // Result shapes: a list of report entries when at least one was produced, and "1"
                 // when none were (nothing checked, no company email, or no report format). The
-                // catch returns "0".
+                // catch, and a setup of 0 or -1 above, return "0".
                 if (_LstReportURL.Count > 0)
                 {
                     return new JsonResult(_LstReportURL);
@@ -892,7 +893,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.HealthCardReportCr
                     clConnObj.GetSqlParam("@rXML", SqlDbType.NVarChar, StrXML),
                     clConnObj.GetSqlParam("@rSetupId", SqlDbType.Int, SetupId.ToString()),
                     clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, OrgId.ToString()),
-                    clConnObj.GetSqlParam("@rIsPrint", SqlDbType.Int, IsPrint.ToString())
+                    clConnObj.GetSqlParam("@rIsPrint", SqlDbType.Int, IsPrint ? "1" : "0")
                     );
                 // Convert.ToInt32 gives 0 for a null scalar and throws for a database NULL. That
                 // exception is caught below, so the status stays 0.
