@@ -211,12 +211,11 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.PulmonaryReportCri
                 var whereCondition = nSqlIndex.s;
                 var query1 = "select Id ,Title,MainTypeId,StoreLocationId  from sExamination.vExtSetupMaster WITH (NOLOCK) where " + whereCondition;
 
-                // The key holds only the session's org id, so one fetched list serves every later
-                // call for that org regardless of MainTypeId, StoreLocationId, IsObsolete or
-                // IsClosed. The factory runs only when the key is missing, so the first caller's
-                // setupObj decides what is cached. The query takes its org from setupObj.OrgId,
-                // which must equal the session org or this key holds another org's rows.
-                var f55 = await cache.GetOrAddAsync($"{SecuritySession.UserProfile.OrgId}_CashedSetupMasterList", async () =>
+                // The key holds the query's org id, and its IsObsolete and IsClosed flags when either
+                // is set (the key that CommonMasterDDL fills and the setup screens remove), so one
+                // fetched list serves every later call with those values regardless of MainTypeId
+                // or StoreLocationId. The factory runs only when the key is missing.
+                var f55 = await cache.GetOrAddAsync(setupObj.OrgId + (setupObj.IsObsolete || setupObj.IsClosed ? "_" + setupObj.IsObsolete + "_" + setupObj.IsClosed : "") + "_CashedSetupMasterList", async () =>
                 {
                     // Store location and main type are sent as 0 here because the per-call
                     // filtering is done after the cache read.
