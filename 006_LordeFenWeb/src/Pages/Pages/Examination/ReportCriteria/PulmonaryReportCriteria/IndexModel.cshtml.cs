@@ -104,7 +104,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.PulmonaryReportCri
             Obj.Type = System.Data.DbType.String; Objs.Add(Obj);
 
             Obj = new ReportParameter();
-            Obj.Name = "@rDepartmentId ";
+            Obj.Name = "@rDepartmentId";
             if (Department <= 0)
             {
                 Obj.Value = 0;
@@ -660,7 +660,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.PulmonaryReportCri
                     {
                         OrgId = SecuritySession.UserProfile.OrgId,
                         StoreLocationId = Convert.ToInt32(locationId),
-                        MainTypeId = Convert.ToInt32(obj.ExaminationType.ToString()),
+                        MainTypeId = Convert.ToInt32(examinationTypeId),
                     };
                     result = await GetSetupMasterList(SetupMasterReq);
                 }
