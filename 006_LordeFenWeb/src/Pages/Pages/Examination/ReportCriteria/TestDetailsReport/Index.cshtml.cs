@@ -742,7 +742,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.TestDetailsReport
         public async Task<List<SelectListItem>> LoadDropDownTest()
         {
             string procName = "[sExamination].[pTestMasterSelectForDropDown]";
-            var reader = await clConnObj.ExecuteSQLAsync<SelectListItem>(procName, CommandType.Text,
+            var reader = await clConnObj.ExecuteSQLAsync<SelectListItem>(procName, CommandType.StoredProcedure,
                    new SqlParameter[]{
                      clConnObj.GetSqlParam("@rIsObsolete", System.Data.SqlDbType.Bit, 1, false.ToString()),
                      clConnObj.GetSqlParam("@rOrgId", System.Data.SqlDbType.Int, 4, SessionHelper.SecuritySession.UserProfile.OrgId.ToString()),
