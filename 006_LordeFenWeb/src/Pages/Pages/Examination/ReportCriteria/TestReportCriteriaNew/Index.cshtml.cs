@@ -319,7 +319,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.TestReportCriteria
         public async Task<List<SelectListItem>> LoadDropDownTest()
         {
             string strSQLCommand = "ExamMaster.[GetTestMasterDropDown]";
-            IEnumerable<SelectListItem> query = await clConnObj.ExecuteSQLAsync<SelectListItem>(strSQLCommand, CommandType.Text,
+            IEnumerable<SelectListItem> query = await clConnObj.ExecuteSQLAsync<SelectListItem>(strSQLCommand, CommandType.StoredProcedure,
                                       new SqlParameter[]{clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.Bit, 1, false.ToString()),
                                          clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int,4,SecuritySession.UserProfile.OrgId.ToString()),
                                          clConnObj.GetSqlParam("@rLocationId", SqlDbType.Int,4,SecuritySession.UserProfile.LocationId.ToString())
@@ -460,7 +460,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.TestReportCriteria
             }
             else
             {
-                obj.SetupId = Round;
+                obj.SetupId = Round > 0 ? Round : 0;
             }
             if (Test > 0)
             {
