@@ -23,7 +23,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.TestReportCriteria
                 if (JObj.DepartmentGroup > 0)
                 {
                     // @rIsObsolete is false, so the query is asked for active departments only.
-                    dynamic RDepartment = await clConnObj.ExecuteSQLAsync<SelectListItem>("GetDepartmentList", CommandType.Text, clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.Bit, false.ToString()), clConnObj.GetSqlParam("@rDepartmentGroupId", SqlDbType.Int, JObj.DepartmentGroup.ToString()));
+                    dynamic RDepartment = await clConnObj.ExecuteSQLAsync<SelectListItem>("GetDepartmentList", CommandType.StoredProcedure, clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.Bit, false.ToString()), clConnObj.GetSqlParam("@rDepartmentGroupId", SqlDbType.Int, JObj.DepartmentGroup.ToString()));
                     return new JsonResult(RDepartment);
                 }
                 else
