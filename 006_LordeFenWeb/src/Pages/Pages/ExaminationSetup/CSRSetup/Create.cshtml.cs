@@ -116,6 +116,10 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.CSRSetup
         }
         public async Task<IActionResult> OnPost()
         {
+            if (!AllowCreate)
+            {
+                return Forbid();
+            }
             Dictionary<string, string> result = new Dictionary<string, string>();
             if (!ModelState.IsValid)
             {
