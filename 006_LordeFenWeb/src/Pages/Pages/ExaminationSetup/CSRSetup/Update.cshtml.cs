@@ -145,6 +145,11 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.CSRSetup
         public async Task<IActionResult> OnPost()
         {
             Dictionary<string, string> ResMessage = new Dictionary<string, string>();
+            if (!AllowEdit)
+            {
+                TempData["ErrorMessage"] = "You do not have permission to edit this record";
+                return RedirectToPage("./Update", new { Id = LordeFen.Core.Common.Common.Encode(SetupId.ToString()) });
+            }
             if (!ModelState.IsValid)
             {
                 TempData["ErrorMessage"] = "Please Fill all Required Field";
@@ -219,6 +224,11 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.CSRSetup
         }
         public async Task<IActionResult> OnPostDelete()
         {
+            if (!AllowDelete)
+            {
+                TempData["ErrorMessage"] = "You do not have permission to delete this record";
+                return RedirectToPage("./Update", new { Id = LordeFen.Core.Common.Common.Encode(SetupId.ToString()) });
+            }
             try
             {
                 if (Convert.ToInt32(SetupId) > 0)
