@@ -79,6 +79,10 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.CounsellingRemarkMaster
         public async Task<IActionResult> OnPostSaveData([FromBody] Object DataList)
         {
             int Result = 0;
+            if (!AllowCreate)
+            {
+                return new JsonResult(Result);
+            }
             CounsellingRemarkMasterEntities counsellingRemarkMasterEntities = new CounsellingRemarkMasterEntities();
             try
             {
