@@ -99,7 +99,11 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.DiseaseHabitSetup
             {
                 if (Request.Form["Save"].Count > 0)
                 {
-                    if (SourceTypeId > 0)
+                    if (!AllowUpdate)
+                    {
+                        TempData["ErrorMessage"] = "You do not have permission to save";
+                    }
+                    else if (SourceTypeId > 0)
                     {
                         if (habitDiseases != null && habitDiseases.Count > 0)
                         {
