@@ -210,7 +210,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.ExaminationSubTypeMaster
                 // only because GetPermission uses neither.
                 Tuple<bool, bool, bool> RowValues = _Common.GetPermission();
                 Configuration = configuration;
-                // This page takes the Edit flag (Item2), while the list page takes Add (Item1).
+                // This page takes the Edit flag (Item2), as the list page does.
                 AllowEdit = RowValues.Item2;
                 _env = env;
             }

@@ -49,8 +49,8 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.ExaminationSubTypeMaster
                 ScreenName = SetScreenTitle(BaseFrameworkBE.ClinicalInformationScreenId.ExaminationSetup.ExaminationSubTypeMaster, strConnectionString);
                 hdnNavId = Convert.ToInt32(_httpContextAccessor.HttpContext.Request.Query["hdnNavId"]);
                 Tuple<bool, bool, bool> RowValues = _Common.GetPermission();
-                // This page takes the Add flag (Item1), unlike the Create page, which takes Edit.
-                AllowEdit = RowValues.Item1;
+                // This page takes the Edit flag (Item2), as the Create page does.
+                AllowEdit = RowValues.Item2;
                 Configuration = configuration;
                 env = _env;
             }
