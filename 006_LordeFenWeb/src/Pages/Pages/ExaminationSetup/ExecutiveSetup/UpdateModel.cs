@@ -230,7 +230,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.ExecutiveSetup
                     setupBE.AgeFrom = Convert.ToInt32(AgeFrom);
                     setupBE.AgeTo = Convert.ToInt32(AgeTo);
                     setupBE.RoundNumber = Convert.ToInt32(RoundNumber);
-                    setupBE.MainTypeId = 7;
+                    setupBE.MainTypeId = 6;
                     setupBE.StoreLocationId = SecuritySession.UserProfile.StoreLocationId;
 
                     dict1 = await _Common.CreateOrUpdate(setupBE, null, null);
