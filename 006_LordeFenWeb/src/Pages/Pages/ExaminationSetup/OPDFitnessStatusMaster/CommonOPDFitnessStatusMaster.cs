@@ -104,7 +104,12 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.OPDFitnessStatusMaster
                           false, false, null);
                 }
             }
-            catch (Exception e) { Log.Error(e, e.Message); }
+            catch (Exception e)
+            {
+                Log.Error(e, e.Message);
+                if (resultNumber == 0)
+                    return new Dictionary<string, string> { { "Id", "2" }, { "TempData", "Unable to save the record" } };
+            }
 
             return GetResultMessage(OPDFitnessStatusMaster.Id, resultNumber);
         }
