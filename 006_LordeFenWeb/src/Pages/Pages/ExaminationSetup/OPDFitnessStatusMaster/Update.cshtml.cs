@@ -64,6 +64,12 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.OPDFitnessStatusMaster
 
         public async Task<IActionResult> OnPost()
         {
+            if (!AllowEdit)
+            {
+                TempData["ErrorMessage"] = "You do not have permission to modify this record";
+                return RedirectToPage("./Update", new { Id = LordeFen.Core.Common.Common.Encode(OPDFitnessStatus.Id.ToString()) });
+            }
+
             OPDFitnessStatus.Code = OPDFitnessStatus.Code?.Trim();
             OPDFitnessStatus.Title = OPDFitnessStatus.Title?.Trim();
 
@@ -110,6 +116,17 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.OPDFitnessStatusMaster
             {
                 if (OPDFitnessStatus.Id > 0)
                 {
+                    var existing = await CommonOPDFitnessStatus.GetOPDFitnessStatusMaster(OPDFitnessStatus.Id);
+                    if (existing != null && existing.FitnessStatusId > 0)
+                    {
+                        AllowDelete = false;
+                    }
+                    if (!AllowDelete)
+                    {
+                        TempData["ErrorMessage"] = "You do not have permission to delete this record";
+                        return RedirectToPage("./Update", new { Id = LordeFen.Core.Common.Common.Encode(OPDFitnessStatus.Id.ToString()) });
+                    }
+
                     var ReturnCode = 0;
                     ReturnCode = await CommonOPDFitnessStatus.DeleteOPDFitnessStatusMaster(OPDFitnessStatus.Id);
 
