@@ -269,7 +269,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.PeriodicSetup_new
                 string LocationName = "";
                 for (int i = 0; i < LocationList.Count; i++)
                 {
-                    if (LocationList[i].Selected || LocationList[6].Selected)
+                    if (LocationList[i].Selected)
                     {
                         setupdata.StoreLocationId = Convert.ToInt32(LocationList[i].Value);
                         LocationName = LocationList[i].Text;
@@ -295,7 +295,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.PeriodicSetup_new
                             resultMasterSetup = await DataAccessObject.UpdateSetupNew(setupdata, PeriodicSetupAllDataList, CriteriaGroupSetupList);
                         }
                     }
-                    if (resultMasterSetup > 1)
+                    if (resultMasterSetup > 1 && i == LocationList.Count - 1)
                     {
                         TempData["Message"] = "Created Successfully";
                         cache.Remove(SecuritySession.UserProfile.OrgId.ToString() + "_CashedSetupMasterList");
@@ -307,6 +307,8 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.PeriodicSetup_new
 
                         return RedirectToPage("./Create");
                     }
+                    if (i < LocationList.Count - 1)
+                        continue;
                     if (resultMasterSetup == -100)
                     {
                         TempData["ErrorMessage"] = "Invalid Date";
