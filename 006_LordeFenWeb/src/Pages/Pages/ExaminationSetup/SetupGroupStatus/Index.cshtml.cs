@@ -264,6 +264,10 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.SetupGroupStatus
 
         public async Task<JsonResult> OnPostUpdateMHIScore([FromBody] UpdateMHIScoreRequest request)
         {
+            if (!AllowMHIScoreUpdate)
+            {
+                return new JsonResult(0);
+            }
             try
             {
                 var resultTable = new DataTable();
