@@ -104,6 +104,10 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.TestSpecification
         public async Task<IActionResult> OnPostSaveData([FromBody] object DataList)
         {
             int Result = 0;
+            if (!AllowCreate)
+            {
+                return Forbid();
+            }
             var saveValue = new TestSpecificationEntities();
             try
             {
