@@ -167,6 +167,10 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.TestSpecification
         public async Task<IActionResult> OnPostDelete([FromBody] Object Datalist)
         {
             string Result = "";
+            if (!AllowDelete)
+            {
+                return new JsonResult(Result);
+            }
             try
             {
                 dynamic json = JsonConvert.DeserializeObject(Datalist.ToString());
