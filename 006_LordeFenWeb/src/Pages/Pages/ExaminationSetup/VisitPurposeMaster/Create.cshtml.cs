@@ -224,6 +224,12 @@ public class CommonVisitPurposeMaster
         catch (Exception ex)
         {
             Log.Error(ex, ex.Message);
+            if (resultNumber == 0)
+                return new Dictionary<string, string>
+                {
+                    { "Id", "2" },
+                    { "TempData", "Error in Saving Data" }
+                };
         }
 
         return GetResultMessage(visitPurposeMaster.Id, resultNumber);
