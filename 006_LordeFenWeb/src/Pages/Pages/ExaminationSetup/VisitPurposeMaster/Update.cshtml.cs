@@ -94,7 +94,11 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.VisitPurposeMaster
             {
                 try
                 {
-                    if (VisitPurpose.IsDefault == true && VisitPurpose.IsTrackForFitness == true && VisitPurpose.IsTrackIncidentLog == true)
+                    if (!AllowEdit)
+                    {
+                        TempData["ErrorMessage"] = "You do not have permission to modify this record";
+                    }
+                    else if (VisitPurpose.IsDefault == true && VisitPurpose.IsTrackForFitness == true && VisitPurpose.IsTrackIncidentLog == true)
                     {
                         TempData["ErrorMessage"] = "You can not select default and fitness checkbox";
                     }
@@ -147,7 +151,11 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.VisitPurposeMaster
         {
             try
             {
-                if (VisitPurpose.Id > 0)
+                if (!AllowDelete)
+                {
+                    TempData["ErrorMessage"] = "You do not have permission to delete this record";
+                }
+                else if (VisitPurpose.Id > 0)
                 {
                     int mresult = 0;
 
