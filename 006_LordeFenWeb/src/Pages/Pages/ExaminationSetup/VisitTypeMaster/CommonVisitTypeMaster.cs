@@ -108,6 +108,8 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.VisitTypeMaster
             catch (Exception ex)
             {
                 Log.Error(ex, ex.Message);
+                if (resultNumber == 0)
+                    return new Dictionary<string, string>() { { "Id", "2" }, { "TempData", "Unable to save the record" } };
             }
 
             return GetResultMessage(VisitTypeMaster.Id, resultNumber);
