@@ -78,7 +78,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.VisitTypeMaster
                 ModelState.AddModelError("VisitType.Title", "Please Enter Title");
             }
 
-            if (ModelState.IsValid)
+            if (ModelState.IsValid && AllowEdit)
             {
                 try
                 {
@@ -111,7 +111,7 @@ namespace LordeFen.Web.Pages.Pages.ExaminationSetup.VisitTypeMaster
         {
             try
             {
-                if (VisitType.Id > 0)
+                if (VisitType.Id > 0 && AllowDelete && (await CommonVisitType.GetVisitTypeMaster(VisitType.Id)).OrgId != 1)
                 {
                     int result = 0;
                     result = await CommonVisitType.DeleteVisitTypeMaste(VisitType.Id);
