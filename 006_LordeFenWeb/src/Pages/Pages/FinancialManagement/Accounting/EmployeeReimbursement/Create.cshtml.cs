@@ -141,6 +141,11 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.Accounting.EmployeeReimbu
 
         public async Task<IActionResult> OnPost()
         {
+            if (!AllowCreate)
+            {
+                TempData["ErrorMessage"] = "You do not have permission to create";
+                return RedirectToPage("./Create", new { hdnNavId = hdnNavId });
+            }
             try
             {
                 if (Validate())
