@@ -136,6 +136,11 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.Accounting.Expense
         {
             try
             {
+                if (!AllowEdit)
+                {
+                    TempData["ErrorMessage"] = "You do not have permission to edit this record";
+                    return RedirectToPage("./Update", "", new { Id });
+                }
                 long _ErrorCode;
                 _ErrorCode = await ModifyExpense();
                 await LoadExpenseGroup();
@@ -152,6 +157,11 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.Accounting.Expense
         {
             try
             {
+                if (!AllowDelete)
+                {
+                    TempData["ErrorMessage"] = "You do not have permission to delete this record";
+                    return RedirectToPage("./Update", "", new { Id });
+                }
                 CommonUtilityDB CommonUtilityClient = new CommonUtilityDB(strConnectionString);
                 long _ErrorCode = 0;
                 bool Refered;
@@ -374,6 +384,11 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.Accounting.Expense
         {
             try
             {
+                if (!AllowDelete)
+                {
+                    TempData["ErrorMessage"] = "You do not have permission to delete this record";
+                    return RedirectToPage("./Update", "", new { WABId });
+                }
                 if (UploadConfiguration == null || UploadConfiguration == "Local Drive")
                 {
                     clConnObj.ExecuteNonQuerySQL("[sAccounting].[pdeleteExpenseDatas]",
