@@ -189,7 +189,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.Accounting.ExpenseSubGrou
             if (result != null)
             {
                 ExpenseGroupMasterData = result.SingleOrDefault(x => x.Id == Id);
-                Id = ExpenseGroupMasterData.Id;
+                this.Id = ExpenseGroupMasterData.Id;
                 Code = ExpenseGroupMasterData.Code;
                 Title = ExpenseGroupMasterData.Title;
                 ExpenseGroupId = ExpenseGroupMasterData.ExpenseGroupId;
