@@ -15,6 +15,7 @@ using System.ComponentModel.DataAnnotations;
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Globalization;
 using System.Threading.Tasks;
 using LordeFen.SessionHelper;
 
@@ -181,9 +182,8 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.Accounting.ReportCriteria
         }
         private void GetReportDetail(ReportDetail reportDetailData, int Report, string FromDate, string ToDate)
         {
-            // A failure in this block is logged and swallowed. The caller still generates the
-            // report with whatever was filled in before the throw. For example, a bad date leaves
-            // SProc empty and skips the PDF, org and store settings below.
+            // A failure in this block is logged and passed on to the caller, so no report is
+            // generated from a partly filled detail.
             try
             {
                 // Only report 10080 gets a stored procedure and dataset. Any other id still gets
@@ -210,7 +210,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.Accounting.ReportCriteria
             catch (Exception ex)
             {
                 Serilog.Log.Error(ex, ex.Message);
-
+                throw;
             }
         }
 
@@ -229,10 +229,11 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.Accounting.ReportCriteria
             {
                 parameter = new ReportParameter();
                 parameter.Name = "@rFromDate";
-                // Parsing uses the current culture, and "/" in the output format is that culture's
-                // date separator. Under en-GB, "15/03/2024" becomes "2024/03/15", but a culture
-                // with "." as its separator gives "2024.03.15". An unparsable string throws here.
-                parameter.Value = (Convert.ToDateTime(FromDate)).ToString("yyyy/MM/dd");
+                // The page's day/month/year text is read without the server culture, and any
+                // other date text (such as the date input's "2024-03-15") as before; the output
+                // always uses "/", so "15/03/2024" becomes "2024/03/15". An unparsable string
+                // throws here.
+                parameter.Value = (DateTime.TryParseExact(FromDate, "d/M/yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out var fromDate) ? fromDate : Convert.ToDateTime(FromDate)).ToString("yyyy/MM/dd", CultureInfo.InvariantCulture);
                 parameter.Type = DbType.Date;
                 parameters.Add(parameter);
             }
@@ -240,7 +241,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.Accounting.ReportCriteria
             {
                 parameter = new ReportParameter();
                 parameter.Name = "@rToDate";
-                parameter.Value = (Convert.ToDateTime(ToDate)).ToString("yyyy/MM/dd");
+                parameter.Value = (DateTime.TryParseExact(ToDate, "d/M/yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out var toDate) ? toDate : Convert.ToDateTime(ToDate)).ToString("yyyy/MM/dd", CultureInfo.InvariantCulture);
                 parameter.Type = DbType.Date;
                 parameters.Add(parameter);
             }
