@@ -197,6 +197,11 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetAudi
             _AssetAudit.AssetAuditDetailList = new List<AssetAuditDetail>();
             string ResultCode = "";
 
+            if (!AllowCreate)
+            {
+                return new JsonResult(ResultCode);
+            }
+
             try
             {
                 // The JSON body must carry LocationId, AuditedBy and DataList. The LocationId and
