@@ -156,6 +156,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetCali
             CommonAssetCheckLogObj.Number = "";
 
             CommonAssetCheckLogObj.OrgId = short.Parse(SecuritySession.UserProfile.OrgId.ToString());
+            if (SubLocationId <= 0)
                 CommonAssetCheckLogObj.StoreLocationId = SecuritySession.UserProfile.StoreLocationId;
 
           List<AssetCheck> _AssetCheckObjList = await CommonObj.AssetCheckGet(CommonAssetCheckLogObj);
