@@ -198,16 +198,21 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetChec
                 else
                 {
                     TempData["ErrorMessage"] = "Error in Updation";
-                    if (result >= 0)
-                    {
-                        await ClearUI();
-                    }
+                    await LoadAsseCheck();
                 }
             }
             catch (Exception ex)
             {
                 Serilog.Log.Error(ex, ex.Message);
                 TempData["ErrorMessage"] = "Error on loading data";
+                try
+                {
+                    await LoadAsseCheck();
+                }
+                catch (Exception loadEx)
+                {
+                    Serilog.Log.Error(loadEx, loadEx.Message);
+                }
             }
             return Page();
         }
