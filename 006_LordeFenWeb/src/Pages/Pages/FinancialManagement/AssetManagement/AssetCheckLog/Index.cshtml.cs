@@ -281,7 +281,10 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetChec
             CommonAssetCheckLogObject.FrequencyTitle ="";
             CommonAssetCheckLogObject.FrequencyId =FrequencyId;
             CommonAssetCheckLogObject.OrgId =Convert.ToInt16(SecuritySession.UserProfile.OrgId);
-            CommonAssetCheckLogObject.StoreLocationId = SecuritySession.UserProfile.StoreLocationId;
+            if (SubLocationId <= 0)
+            {
+                CommonAssetCheckLogObject.StoreLocationId = SecuritySession.UserProfile.StoreLocationId;
+            }
 
             var getdata = await CommonObj.AssetCheckGet(CommonAssetCheckLogObject);
             if (Convert.ToBoolean(ConfigurationHelper.GetUserConfigurationValue("Asset.StatusNotWorkingRemoval")))
