@@ -290,6 +290,12 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetInch
 
                 await LoadAssetAgent();
 
+                if (!AllowEdit)
+                {
+                    TempData["ErrorMessage"] = "You do not have permission to save";
+                    return Page();
+                }
+
                 int response = 0;
 
                 bool _resp = ValidateSave();
@@ -351,6 +357,11 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetInch
 
 
             int ResultCode = 0;
+
+            if (!AllowEdit)
+            {
+                return new JsonResult(ResultCode);
+            }
 
             dynamic data = JsonConvert.DeserializeObject(DataList.ToString());
 
