@@ -255,6 +255,10 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetMain
 
         public async Task<ActionResult> OnGetDocumentDelete(int DELId, int WABId)
         {
+            if (!SecurityHelper.IsTaskPermissionAllowed(TaskId.AssetManagement.AssetMaintainance, PermissionType.Delete))
+            {
+                return RedirectToPage("./Update", "", new { hIdentity = WABId });
+            }
             try
             {
                 string UploadConfiguration = string.Empty;
