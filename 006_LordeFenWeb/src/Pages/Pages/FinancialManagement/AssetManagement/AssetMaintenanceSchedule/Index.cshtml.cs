@@ -91,7 +91,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetMain
                                  clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, SessionHelper.SecuritySession.UserProfile.OrgId.ToString()),
                                  clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.Int, rIsObsolete.ToString())
                 };
-            IEnumerable<SelectListItem> result = await clConnObj.ExecuteSQLAsync<SelectListItem>(sqlCmd, CommandType.Text, sqlParameter);
+            IEnumerable<SelectListItem> result = await clConnObj.ExecuteSQLAsync<SelectListItem>(sqlCmd, CommandType.StoredProcedure, sqlParameter);
             IEnumerable<SelectListItem> Result = result;
             #endregion
             return Result.ToList();
@@ -423,9 +423,10 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetMain
             }
             catch (Exception ex)
             {
-                // Any exception is logged and swallowed, so the caller carries on with a partly
-                // filled ReportDetail.
+                // Any exception is logged and rethrown, so the caller does not carry on with a
+                // partly filled ReportDetail.
                 Serilog.Log.Error(ex, ex.Message);
+                throw;
             }
         }
 
