@@ -200,9 +200,10 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetMast
                             else { destDirParent += "/"; }
 
                             // If a file of the same name is already in the folder it is not
-                            // overwritten, but a document record is still saved for this asset.
-                            if (!System.IO.File.Exists(destDirParent + FileName))
-                                System.IO.File.Copy(pathName, destDirParent + FileName);
+                            // overwritten; the new file is stored and recorded under a unique name.
+                            if (System.IO.File.Exists(destDirParent + FileName))
+                                FileName = Path.GetFileNameWithoutExtension(FileName) + "_" + Guid.NewGuid().ToString("N") + Path.GetExtension(FileName);
+                            System.IO.File.Copy(pathName, destDirParent + FileName);
                             // The stored configuration id records where the file went: 1 for Local
                             // Drive, 2 for Different Drive and 3 for Azure below.
                             int ConfigurationId = ConfigurationVal == "Different Drive" ? 2 : 1;
