@@ -213,6 +213,7 @@ public class CreateModel : MasterPageModel
         try
         {
             await LoadAsseCheck();
+            this.UsageStatusId = 545;
             // The service entry date defaults to today when the form is first opened.
             this.ServiceEntryDate = DateTime.Now.Date;
 
@@ -514,7 +515,7 @@ public class CreateModel : MasterPageModel
                 String? FileName = "";
                 // A file path left in session by an earlier upload is attached to the new asset
                 // id. The key is then removed so the next asset does not pick up the same file.
-                if (HttpContext.Session.GetString("FilePath") != null) { 
+                if (ResultData.Code == 1 && HttpContext.Session.GetString("FilePath") != null) { 
                     FileName = HttpContext.Session.GetString("FilePath");
                     Dictionary<string, string> FileList = await _CommonAssetMaster.UploadFile(FileName, Convert.ToInt32(ResultData.Id));
                     HttpContext.Session.Remove("FilePath");
@@ -734,7 +735,6 @@ public class CreateModel : MasterPageModel
     private async Task LoadAsseCheck()
     {
 
-        this.UsageStatusId = 545;
         _LocationList = await CommonObj.LoadLocation();
         _StatusList = await CommonObj.LoadStatus();
         _AssetCategoryList = await CommonObj.LoadCategory();
