@@ -143,8 +143,8 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetMove
                 if (id != 0)
                 {
                     // A non-zero id means an existing movement is being opened, so the page
-                    // switches to edit mode: create is turned off and edit on.
-                    await getControlsValue(id); AllowCreate = false; AllowEdit = true;
+                    // switches to edit mode: create is turned off and edit follows the edit permission.
+                    await getControlsValue(id); AllowCreate = false; AllowEdit = SecurityHelper.IsTaskPermissionAllowed(TaskId.AssetManagement.AssetMovement, PermissionType.Edit);
                 }
                 else
                 {
@@ -301,7 +301,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetMove
                 assetMaster = LstAsset.Find(e => e.Code == AssetTag);
                 if (assetMaster != null)
                 {
-                    AssetMovementDetailTempData.AssetMaster = LstAsset[0];
+                    AssetMovementDetailTempData.AssetMaster = assetMaster;
                 }
                 else
                 {
