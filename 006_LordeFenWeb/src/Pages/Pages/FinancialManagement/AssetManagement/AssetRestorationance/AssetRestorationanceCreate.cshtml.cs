@@ -139,6 +139,11 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetRest
         {
             try
             {
+                if (!AllowCreate)
+                {
+                    TempData["ErrorMessage"] = "You do not have permission to create Asset Restoration";
+                    return Page();
+                }
                 // Razor Pages binds an empty text box as null. The optional text fields are stored
                 // as empty strings instead.
                 if (RestorationBy == null) { RestorationBy = ""; }
