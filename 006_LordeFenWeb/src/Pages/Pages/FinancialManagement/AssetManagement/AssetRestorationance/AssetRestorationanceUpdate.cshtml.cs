@@ -72,8 +72,8 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetRest
         public string AssetCategory { get; set; }
       
         [BindProperty]
-        [RegularExpression(@"^[0-9]+(\.[0-9])$", ErrorMessage = "Valid Decimal number")]
-        [DisplayFormat(DataFormatString = "{0:0}", ApplyFormatInEditMode = true)]
+        [RegularExpression(@"^[0-9]+(\.[0-9]{1,2})?$", ErrorMessage = "Valid Decimal number")]
+        [DisplayFormat(DataFormatString = "{0:0.00}", ApplyFormatInEditMode = true)]
         public decimal RestorationCost { get; set; }
         [BindProperty]
         public string RestorationBy { get; set; }
