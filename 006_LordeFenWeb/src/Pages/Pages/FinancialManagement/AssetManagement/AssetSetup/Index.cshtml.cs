@@ -149,6 +149,10 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetSetu
             {
                 dynamic parsedObj = JObject.Parse(Obj.ToString());
                 int Id = Convert.ToInt32(parsedObj.DeletedId.Value);
+                if (!AllowEdit || !await IsOrgSetupRow(Id))
+                {
+                    return new JsonResult("Error");
+                }
                 string txt = string.Empty;
                 txt = " if not exists(select 1 from sAssetManagement.tAssetLogField where AssetSetupId = @rId )";
                 txt += " begin DELETE FROM sAssetManagement.tAssetSetup WHERE Id = @rId select 1 as result end";
@@ -168,6 +172,17 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetSetu
             }
             catch (Exception ex) { Log.Error(ex.InnerException?.Message ?? ex.Message); }
             return new JsonResult("");
+        }
+
+        private async Task<bool> IsOrgSetupRow(int id)
+        {
+            DataSet ds = await Details();
+            if (!LordeFen.Core.Common.Common.CheckDsIsNull(ds)) return false;
+            foreach (DataRow row in ds.Tables[0].Rows)
+            {
+                if (row["Id"].ToString() == id.ToString()) return true;
+            }
+            return false;
         }
     }
 }
