@@ -44,7 +44,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.ReportCri
         [DataType(DataType.DateTime)]
         [DisplayFormat(ApplyFormatInEditMode = true, DataFormatString = "{0:dd/MM/yyyy}")]
         public DateTime? ToDate { get; set; }
-        [BindProperty]
+        [BindProperty(SupportsGet = true)]
         public int Reason { get; set; }
         [BindProperty]
         public List<SelectListItem> ddlReason { get; set; }
