@@ -69,6 +69,8 @@ namespace LordeFen.Web.Pages.Pages.FrontOffice.AppointmentScheduling.Appointment
         }
         public async Task<IActionResult> OnPost()
         {
+            if (!AllowEdit)
+                return Forbid();
             if (appointmentSetupList != null && appointmentSetupList.Count > 0)
             {
                 await AddSubTypeList(appointmentSetupList.Where(e => e.IsSave == true).ToList());
@@ -157,6 +159,7 @@ namespace LordeFen.Web.Pages.Pages.FrontOffice.AppointmentScheduling.Appointment
             catch (Exception ex)
             {
                 Serilog.Log.Error(ex, ex.Message);
+                throw;
             }
             return appointmentSetups;
         }
