@@ -194,6 +194,11 @@ namespace LordeFen.Web.Pages.Pages.FrontOffice.AppointmentScheduling.MeetingAcco
         #region Events
         public async Task<ActionResult> OnPost()
         {
+            if (!AllowCreate)
+            {
+                TempData["ErrorMessage"] = "You do not have permission to perform this action";
+                return Page();
+            }
             try
             {
                 if (await CreateMeetingAccount() == 1)
