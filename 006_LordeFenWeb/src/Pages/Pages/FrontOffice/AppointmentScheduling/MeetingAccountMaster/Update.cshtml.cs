@@ -214,6 +214,12 @@ namespace LordeFen.Web.Pages.Pages.FrontOffice.AppointmentScheduling.MeetingAcco
             {
                 long result = 0;
 
+                if (!AllowDelete)
+                {
+                    TempData["ErrorMessage"] = "Permission denied";
+                    return RedirectToPage("./Update", "", new { Id = Id, hdnNavId = this.hdnNavId });
+                }
+
                 result = await DBObject.DeleteMeetingAccount(Id);
 
                 if (result != -101)
