@@ -347,7 +347,7 @@ namespace LordeFen.Web.Pages.Pages.HealthTracker.DiagnosisAnalysis
                 DataSet _ds = await clConnObj.getDataSetAsync("sHealthTracker.pHealthAnalysisBenchMarkReport", CommandType.StoredProcedure,
                   clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, SessionHelper.SecuritySession.UserProfile.OrgId.ToString()),
                   clConnObj.GetSqlParam("@rUserId", SqlDbType.BigInt, SessionHelper.SecuritySession.UserProfile.UserId.ToString()),
-                  clConnObj.GetSqlParam("@rLocationId", SqlDbType.Int, OPDSetup == true ? "0" : SessionHelper.SecuritySession.UserProfile.StoreLocationId.ToString()),
+                  clConnObj.GetSqlParam("@rLocationId", SqlDbType.Int, _dataObj.OPDSetup == true ? "0" : SessionHelper.SecuritySession.UserProfile.StoreLocationId.ToString()),
                   clConnObj.GetSqlParam("@rSectorId", SqlDbType.SmallInt, SessionHelper.SecuritySession.UserProfile.SelectedBusinessId.ToString()),
                     clConnObj.GetSqlParam("@rTaskId", SqlDbType.Int, SessionHelper.SecuritySession.UserProfile.HealthLocationTaskId.ToString()),
                   clConnObj.GetSqlParam("@rSubLocationId", SqlDbType.SmallInt, SessionHelper.SecuritySession.UserProfile.StoreSubLocationObj[0].ToString()),
@@ -675,7 +675,7 @@ namespace LordeFen.Web.Pages.Pages.HealthTracker.DiagnosisAnalysis
                             // The advanced extensions let Markdown tables and similar constructs
                             // in the model's answer render as HTML. The result is wrapped in an
                             // md-content div so the page can style it.
-                            var pipeline = new MarkdownPipelineBuilder().UseAdvancedExtensions().Build();
+                            var pipeline = new MarkdownPipelineBuilder().UseAdvancedExtensions().DisableHtml().Build();
                             var convertedHtml = Markdig.Markdown.ToHtml(rawContent, pipeline);
 
                             // The wrapper div is added even around an empty conversion result, so
