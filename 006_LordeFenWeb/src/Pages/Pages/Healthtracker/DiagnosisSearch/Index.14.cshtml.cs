@@ -117,7 +117,11 @@ namespace LordeFen.Web.Pages.Pages.HealthTracker.DiagnosisSearch
                                     item["BriefInfor"] = "";
                                     item["Option"] = rowc["Option"] + "+" + "care_refuse";
                                 }
-                                newTable.Rows.Add(item);
+                                foreach (DataRow target in dataTable.Select($"DiagnosisGuidelineId = '{item["DiagnosisGuidelineId"]}'"))
+                                {
+                                    target["BriefInfor"] = item["BriefInfor"];
+                                    target["Option"] = item["Option"];
+                                }
                             }
 
 
