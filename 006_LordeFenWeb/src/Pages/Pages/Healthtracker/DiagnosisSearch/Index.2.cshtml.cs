@@ -62,7 +62,6 @@ namespace LordeFen.Web.Pages.Pages.HealthTracker.DiagnosisSearch
                 clConnObj.GetSqlParam("@rMessage", SqlDbType.VarChar, "",100,"Output"),
                 clConnObj.GetSqlParam("@rceptionMessage", SqlDbType.VarChar,"",0,"Output"),
                 clConnObj.GetSqlParam("@rMessageCode", SqlDbType.Int, 0,0,"Output"),
-                clConnObj.GetSqlParam("@rStoreLocationId", SqlDbType.Int, "",0,"Output"),
                 clConnObj.GetSqlParam("@rBlobAccountName", SqlDbType.VarChar,appSetting.Value.BlobAccountName,100,"Output"),
                 clConnObj.GetSqlParam("@rBlobAccountKey", SqlDbType.VarChar,appSetting.Value.BlobAccountKey.ToString(),255,"Output"),
                 clConnObj.GetSqlParam("@rBlobEnpoint", SqlDbType.VarChar,appSetting.Value.BlobEnpoint,300,"Output"),
@@ -88,7 +87,6 @@ namespace LordeFen.Web.Pages.Pages.HealthTracker.DiagnosisSearch
                 clConnObj.GetSqlParam("@rMessage", SqlDbType.VarChar,"",100,"Output"),
                 clConnObj.GetSqlParam("@rceptionMessage", SqlDbType.VarChar,"",0,"Output"),
                 clConnObj.GetSqlParam("@rMessageCode", SqlDbType.Int, 0,0,"Output"),
-                clConnObj.GetSqlParam("@rStoreLocationId", SqlDbType.Int, "",0,"Output"),
                 clConnObj.GetSqlParam("@rBlobAccountName", SqlDbType.VarChar,appSetting.Value.BlobAccountName,100,"Output"),
                 clConnObj.GetSqlParam("@rBlobAccountKey", SqlDbType.VarChar,appSetting.Value.BlobAccountKey.ToString(),255,"Output"),
                 clConnObj.GetSqlParam("@rBlobEnpoint", SqlDbType.VarChar,appSetting.Value.BlobEnpoint,300,"Output"),
@@ -266,7 +264,7 @@ namespace LordeFen.Web.Pages.Pages.HealthTracker.DiagnosisSearch
                 foreach (var i in GetListOfAllFiles)
                 {
                     SRNO++;
-                    var UploadDocuments = "'" + rootPath + i.Substring(environment.WebRootPath.Length).Replace(@"//", "/") + "'";
+                    var UploadDocuments = "'" + System.Net.WebUtility.HtmlEncode(rootPath + i.Substring(environment.WebRootPath.Length).Replace(@"//", "/")) + "'";
                     string FileNewName = string.Empty;
                     string[] FileName = System.IO.Path.GetFileName(i).Split(".");
                     if (FileName.Length > 0)
@@ -280,8 +278,8 @@ namespace LordeFen.Web.Pages.Pages.HealthTracker.DiagnosisSearch
                     string NFile = System.IO.Path.GetFileName(i);
                     html = html + "<tr>";
                     html = html + "<td>" + SRNO.ToString() + "</td>";
-                    html = html + @"<td><a style='color: #337ab7' target='_blank' href=" + UploadDocuments + ">" + FileNewName + "</a></td>";
-                    html = html + @"<td><a onclick=""DeleteFile('" + NFile + @"');""><i class='fa fa-trash-o fa-lg' title='Delete'></a></td>";
+                    html = html + @"<td><a style='color: #337ab7' target='_blank' href=" + UploadDocuments + ">" + System.Net.WebUtility.HtmlEncode(FileNewName) + "</a></td>";
+                    html = html + @"<td><a onclick=""DeleteFile('" + System.Text.Encodings.Web.JavaScriptEncoder.Default.Encode(NFile) + @"');""><i class='fa fa-trash-o fa-lg' title='Delete'></a></td>";
                     html = html + "</tr>";
                 } 
             }
