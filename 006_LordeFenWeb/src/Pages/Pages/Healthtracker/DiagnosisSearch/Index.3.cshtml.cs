@@ -247,7 +247,13 @@ namespace LordeFen.Web.Pages.Pages.HealthTracker.DiagnosisSearch
 
                             string tempBasePath = environment.WebRootPath + "\\Content\\" + SessionHelper.SecuritySession.UserProfile.OrgId + "\\Requests";
 
-                            string tempObj = _AWSS3Class.DownloadOrwriteFile(tempBasePath + "\\" + reqObj["BlobFileName"].ToString(), key, SessionHelper.SecuritySession.UserProfile.LogInDetails.AWSSettings);
+                            string tempFilePath = tempBasePath + "\\" + reqObj["BlobFileName"].ToString();
+                            if (!IsWithinFolder(tempBasePath, tempFilePath))
+                            {
+                                return new JsonResult(new { res = ResponseSummary.Fatal });
+                            }
+
+                            string tempObj = _AWSS3Class.DownloadOrwriteFile(tempFilePath, key, SessionHelper.SecuritySession.UserProfile.LogInDetails.AWSSettings);
 
                             SessionHelper.SecuritySession.UserProfile.LogInDetails.AWSSettings.FileManager = "DB";
 
@@ -255,8 +261,14 @@ namespace LordeFen.Web.Pages.Pages.HealthTracker.DiagnosisSearch
                     }
                     else
                     {
-                        string tempObj = _AWSS3Class.DownloadOrwriteFile(environment.WebRootPath + "\\Content\\" + SessionHelper.SecuritySession.UserProfile.OrgId
-                                        + "\\DiagnosisTemp\\" + reqObj["BlobPath"].ToString() + reqObj["BlobFileName"].ToString(), key, SessionHelper.SecuritySession.UserProfile.LogInDetails.AWSSettings);
+                        string tempDirPath = environment.WebRootPath + "\\Content\\" + SessionHelper.SecuritySession.UserProfile.OrgId + "\\DiagnosisTemp";
+                        string tempFilePath = tempDirPath + "\\" + reqObj["BlobPath"].ToString() + reqObj["BlobFileName"].ToString();
+                        if (!IsWithinFolder(tempDirPath, tempFilePath))
+                        {
+                            return new JsonResult(new { res = ResponseSummary.Fatal });
+                        }
+
+                        string tempObj = _AWSS3Class.DownloadOrwriteFile(tempFilePath, key, SessionHelper.SecuritySession.UserProfile.LogInDetails.AWSSettings);
 
                         SessionHelper.SecuritySession.UserProfile.LogInDetails.AWSSettings.FileManager = "DB";
 
