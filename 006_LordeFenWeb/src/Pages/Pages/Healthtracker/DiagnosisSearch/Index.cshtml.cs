@@ -142,11 +142,16 @@ namespace LordeFen.Web.Pages.Pages.HealthTracker.DiagnosisSearch
                 return new clConn(strConnectionString);
             }
         }
+        private AlertNotification _SMSHelperObject;
         public AlertNotification SMSHelperObject
         {
             get
             {
-                return new AlertNotification(strConnectionString, _Configuration, appSetting);
+                if (_SMSHelperObject == null)
+                {
+                    _SMSHelperObject = new AlertNotification(strConnectionString, _Configuration, appSetting);
+                }
+                return _SMSHelperObject;
             }
         }
         private CircularDB CircularServiceClient
