@@ -28,8 +28,8 @@ namespace LordeFen.Web.Pages.Pages.HealthTracker.DiagnosisTracker
                 DataSet dsResult = await clConnObj.getDataSetAsync("[sExamination].[pDiagnosisTrackerMetabolicSyndromeUpdate]", CommandType.StoredProcedure, clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, SecuritySession.UserProfile.OrgId.ToString()),
                     clConnObj.GetSqlParam("@rMainTypeId", SqlDbType.Int, parameters.MainTypeId.ToString()),
                     clConnObj.GetSqlParam("@rSetupGroupId", SqlDbType.Int, parameters.SetupGroupId.ToString()),
-                    clConnObj.GetSqlParam("@rSetupId", SqlDbType.Int, parameters.StoreLocationId.ToString()),
-                    clConnObj.GetSqlParam("@rStoreLocationId", SqlDbType.Int, parameters.SetupId.ToString()));
+                    clConnObj.GetSqlParam("@rSetupId", SqlDbType.Int, parameters.SetupId.ToString()),
+                    clConnObj.GetSqlParam("@rStoreLocationId", SqlDbType.Int, parameters.StoreLocationId.ToString()));
                 await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)AuditActivity.ActivityTote.ActivityLog, "Update Diagnosis Metabolic Syndrome", 0, "", (int)LordeFen.Infrastructure.Helper.AuditHelper.AuditTrailTypeEnum.Add, (int)LordeFen.Infrastructure.Helper.AuditHelper.PageTypeEnum.Find_A_Doctor, false, false, null);
                 return new JsonResult(clConnObj.DataTableToJSON(dsResult.Tables[0]));
             }
