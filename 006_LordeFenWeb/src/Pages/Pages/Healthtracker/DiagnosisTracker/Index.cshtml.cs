@@ -232,7 +232,7 @@ namespace LordeFen.Web.Pages.Pages.HealthTracker.DiagnosisTracker
             {
                 dynamic dObj = Newtonsoft.Json.JsonConvert.DeserializeObject(obj.ToString());
                 var ds = await clConnObj.getDataSetAsync("[sExamination].[pDiagnosisMetabolicSyndromeUpdate]", CommandType.StoredProcedure,
-                    clConnObj.GetSqlParam("@rTMSubLocationId", SqlDbType.VarChar, dObj.TMSubLocationId? string.Empty: "0"),
+                    clConnObj.GetSqlParam("@rTMSubLocationId", SqlDbType.VarChar, string.IsNullOrEmpty((string)dObj.TMSubLocationId) ? "0" : (string)dObj.TMSubLocationId),
                     clConnObj.GetSqlParam("@rTMRoundsId", SqlDbType.VarChar, dObj.TMRoundsId),
                     clConnObj.GetSqlParam("@rLoginUserId", SqlDbType.VarChar, SecuritySession.UserProfile.LoginUser),
                     clConnObj.GetSqlParam("@rLoginUserRefId", SqlDbType.BigInt, SecuritySession.UserProfile.UserId.ToString()),
@@ -252,7 +252,7 @@ namespace LordeFen.Web.Pages.Pages.HealthTracker.DiagnosisTracker
             {
                 dynamic dObj = Newtonsoft.Json.JsonConvert.DeserializeObject(obj.ToString());
                 var ds = await clConnObj.getDataSetAsync("[sExamination].[pDiagnosisCVDMajorRiskUpdate]", CommandType.StoredProcedure,
-                    clConnObj.GetSqlParam("@rTMSubLocationId", SqlDbType.VarChar, dObj.TMSubLocationId ? string.Empty : "0"),
+                    clConnObj.GetSqlParam("@rTMSubLocationId", SqlDbType.VarChar, string.IsNullOrEmpty((string)dObj.TMSubLocationId) ? "0" : (string)dObj.TMSubLocationId),
                     clConnObj.GetSqlParam("@rTMRoundsId", SqlDbType.VarChar, dObj.TMRoundsId),
                     clConnObj.GetSqlParam("@rLoginUserId", SqlDbType.VarChar, SecuritySession.UserProfile.LoginUser),
                     clConnObj.GetSqlParam("@rLoginUserRefId", SqlDbType.BigInt, SecuritySession.UserProfile.UserId.ToString()),
@@ -272,7 +272,7 @@ namespace LordeFen.Web.Pages.Pages.HealthTracker.DiagnosisTracker
             {
                 dynamic dObj = Newtonsoft.Json.JsonConvert.DeserializeObject(obj.ToString());
                 var ds = await clConnObj.getDataSetAsync("[sExamination].[pDiagnosisCVDMinorRiskUpdate]", CommandType.StoredProcedure,
-                    clConnObj.GetSqlParam("@rTMSubLocationId", SqlDbType.VarChar, dObj.TMSubLocationId ? string.Empty : "0"),
+                    clConnObj.GetSqlParam("@rTMSubLocationId", SqlDbType.VarChar, string.IsNullOrEmpty((string)dObj.TMSubLocationId) ? "0" : (string)dObj.TMSubLocationId),
                     clConnObj.GetSqlParam("@rTMRoundsId", SqlDbType.VarChar, dObj.TMRoundsId),
                     clConnObj.GetSqlParam("@rLoginUserId", SqlDbType.VarChar, SecuritySession.UserProfile.LoginUser),
                     clConnObj.GetSqlParam("@rLoginUserRefId", SqlDbType.BigInt, SecuritySession.UserProfile.UserId.ToString()),
@@ -292,7 +292,7 @@ namespace LordeFen.Web.Pages.Pages.HealthTracker.DiagnosisTracker
             {
                 dynamic dObj = Newtonsoft.Json.JsonConvert.DeserializeObject(obj.ToString());
                 var ds = await clConnObj.getDataSetAsync("[sExamination].[pDiagnosisNCDRiskUpdate]", CommandType.StoredProcedure,
-                    clConnObj.GetSqlParam("@rTMSubLocationId", SqlDbType.VarChar, dObj.TMSubLocationId ? string.Empty : "0"),
+                    clConnObj.GetSqlParam("@rTMSubLocationId", SqlDbType.VarChar, string.IsNullOrEmpty((string)dObj.TMSubLocationId) ? "0" : (string)dObj.TMSubLocationId),
                     clConnObj.GetSqlParam("@rTMRoundsId", SqlDbType.VarChar, dObj.TMRoundsId),
                     clConnObj.GetSqlParam("@rLoginUserId", SqlDbType.VarChar, SecuritySession.UserProfile.LoginUser),
                     clConnObj.GetSqlParam("@rLoginUserRefId", SqlDbType.BigInt, SecuritySession.UserProfile.UserId.ToString()),
