@@ -131,9 +131,9 @@ namespace LordeFen.Web.Pages.Pages.HealthTracker.DiagnosisTrackerDisplay
             catch (Exception ex)
             {
                 Log.Error(ex, ex.Message);
-                // A failure is logged and answered with the same empty result as a success, so the
-                // client cannot tell them apart.
-                return new JsonResult("");
+                // A failure is logged and answered with a server error status, so the client can
+                // tell it apart from a success.
+                return new JsonResult("") { StatusCode = 500 };
             }
         }
 
