@@ -10,6 +10,7 @@ using LordeFen.Infrastructure.Component.Alert;
 using Serilog;
 using System;
 using System.IO;
+using System.Net;
 using System.Security;
 using System.Security.Cryptography;
 
@@ -32,7 +33,7 @@ namespace LordeFen.Web.Pages.Pages.HealthTracker.LSDDiagnosisSearch
                 foreach (string file in allfile)
                 {
                     srslno = ++srslno;
-                    string filepath = "'" + nsapplicatonpath + (file.Substring(environment.WebRootPath.Length)).Replace("//", "/") + "'";
+                    string filepath = "'" + WebUtility.HtmlEncode(nsapplicatonpath + (file.Substring(environment.WebRootPath.Length)).Replace("//", "/")) + "'";
                     string filename = string.Empty;
                     string[] fsplitProject = Path.GetFileName(file).Split('.');
                     string[] fsplitLogo;
@@ -45,8 +46,8 @@ namespace LordeFen.Web.Pages.Pages.HealthTracker.LSDDiagnosisSearch
                     }
                     sHtml += "<tr>";
                     sHtml += "<td>" + srslno.ToString() + "</td>";
-                    sHtml += "<td><a style='color: #337ab7' target='_blank' href=" + filepath + ">" + filename + "</a></td>";
-                    sHtml += "<td><a onclick=\"DeleteFile('" + filenameA + "');\"><i class='fa fa-trash-o fa-lg' title='Delete'></a></td>";
+                    sHtml += "<td><a style='color: #337ab7' target='_blank' href=" + filepath + ">" + WebUtility.HtmlEncode(filename) + "</a></td>";
+                    sHtml += "<td><a onclick=\"DeleteFile('" + WebUtility.HtmlEncode(System.Web.HttpUtility.JavaScriptStringEncode(filenameA)) + "');\"><i class='fa fa-trash-o fa-lg' title='Delete'></a></td>";
                     sHtml += "</tr>";
                 }
             }
@@ -97,7 +98,7 @@ namespace LordeFen.Web.Pages.Pages.HealthTracker.LSDDiagnosisSearch
             {
                 Directory.CreateDirectory(targetpath);
             }
-            string[] files = Directory.GetFiles(sourcepath);
+            string[] files = Directory.Exists(sourcepath) ? Directory.GetFiles(sourcepath) : new string[0];
             foreach (string s in files)
             {
                 System.IO.File.Copy(s, Path.Combine(targetpath, Path.GetFileName(s)), true);
