@@ -19,7 +19,7 @@ namespace LordeFen.Web.Pages.Pages.HealthTracker.LSDDiagnosisSearch
         /// This Api Fetches LSDDiagnosisValues Based Upon Type, SectorId, VerticalId and CompanyGroupID.
         /// </summary>
         [HttpPost]
-        public async Task<JsonResult> OnPostLSDDiagnosisValuesAsync(object _str)
+        public async Task<JsonResult> OnPostLSDDiagnosisValuesAsync([FromBody] object _str)
         {
             dynamic JOBJECT = JObject.Parse(_str.ToString());
             DataSet _ds = await clConnObj.getDataSetAsync("sExamination.pExaminationSectorGet", CommandType.StoredProcedure, 
