@@ -127,14 +127,13 @@ namespace LordeFen.Web.Pages.Pages.HealthTracker.LSDDiagnosisSearch
                                             var NotificationServiceClient = new LordeFen.Infrastructure.Component.Alert.AlertProcessor.SendAlertRecipient(strConnectionString, appSetting);
                                             {
                                                 string Attachment = environment.ContentRootPath + "\\wwwroot\\Content\\" + SecuritySession.UserProfile.OrgId + "\\DiagnosisParameterTips\\" + AlerNotificationtId + "\\";
-                                                Task USAsyn = Task.Factory.StartNew(async () =>
-                                                {
-                                                    demoEmailProvider(CompanyEmail);
-                                                });
+                                                Task USAsyn = Task.Run(() => demoEmailProvider(CompanyEmail));
                                                 Task<Task<DataSet>> ProceedSMSTask = Task.Factory.StartNew(async () =>
                                                 {
                                                     return await LordeFenSystemConnObj.ExecDataSetProcAsync("[sAlert].[pSendAlertNotification]", clConnObj.GetSqlParam("@rSendMessageType", SqlDbType.NVarChar, "EMAIL", 1), clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, SecuritySession.UserProfile.OrgId.ToString(), 1), clConnObj.GetSqlParam("@rSendMessageTo", SqlDbType.NVarChar, Email, 1), clConnObj.GetSqlParam("@rSendMessageToMobile", SqlDbType.NVarChar, MobileNo, 1), clConnObj.GetSqlParam("@rMessage", SqlDbType.NVarChar, Message, 1), clConnObj.GetSqlParam("@rSubject", SqlDbType.NVarChar, Subject, 1), clConnObj.GetSqlParam("@rNotificationId", SqlDbType.BigInt, AlerNotificationtId, 1), clConnObj.GetSqlParam("@rPath", SqlDbType.NVarChar, Attachment, 1));
                                                 });
+                                                await USAsyn;
+                                                await await ProceedSMSTask;
                                             };
                                             MailStatus.StatusId = 1;
                                             MailStatus.StatusText = "Successfully Sent";
