@@ -203,11 +203,18 @@ namespace LordeFen.Web.Pages.Pages.HealthTracker.LSDDiagnosisSearch
             return new Microsoft.AspNetCore.Mvc.JsonResult(clConnObj.DataTableToJSON(dataSetObj.Tables[0]));
         }
 
+        private static object GetBodyValue(object body, string name)
+        {
+            if (body is Newtonsoft.Json.Linq.JObject element)
+                return element.TryGetValue(name, out Newtonsoft.Json.Linq.JToken value) && value.Type != Newtonsoft.Json.Linq.JTokenType.Null ? value.ToString() : null;
+            return body.GetType().GetProperty(name).GetValue(body, null);
+        }
+
         public async Task<Microsoft.AspNetCore.Mvc.JsonResult> OnPostBindRoundsByRoundGroup([Microsoft.AspNetCore.Mvc.FromBody] object _str)
         {
             DataSet dataSetObj = await clConnObj.getDataSetAsync(StoredProceduresConstants.pHealthCheckupRoundGetByRoundGroup, CommandType.StoredProcedure,
                                             new SqlParameter[] {
-                                            clConnObj.GetSqlParam(ParameterConstants.RoundGroupId,SqlDbType.Int, _str.GetType().GetProperty("RoundGroupIds").GetValue(_str, null).ToString()),
+                                            clConnObj.GetSqlParam(ParameterConstants.RoundGroupId,SqlDbType.Int, GetBodyValue(_str, "RoundGroupIds").ToString()),
                                             clConnObj.GetSqlParam(ParameterConstants.rOrgId,SqlDbType.Int, LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId.ToString())
                                             });
 
@@ -218,7 +225,7 @@ namespace LordeFen.Web.Pages.Pages.HealthTracker.LSDDiagnosisSearch
         {
             DataSet dataSetObj = await clConnObj.getDataSetAsync(StoredProceduresConstants.pLocationSubGroupBindLocations, CommandType.StoredProcedure,
                                             new SqlParameter[] {
-                                            clConnObj.GetSqlParam("@rLocSubGroupId",SqlDbType.Int, _str.GetType().GetProperty("LocSubGroupIds").GetValue(_str, null).ToString()),
+                                            clConnObj.GetSqlParam("@rLocSubGroupId",SqlDbType.Int, GetBodyValue(_str, "LocSubGroupIds").ToString()),
                                             clConnObj.GetSqlParam("@rOrgId",SqlDbType.Int, LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId.ToString())
                                             });
             return new Microsoft.AspNetCore.Mvc.JsonResult(clConnObj.DataTableToJSON(dataSetObj.Tables[0]));
@@ -236,21 +243,21 @@ namespace LordeFen.Web.Pages.Pages.HealthTracker.LSDDiagnosisSearch
             DataSet dataSetObj = await clConnObj.getDataSetAsync("sMisc.pDiagnosisSearchTempEmployeeGet", CommandType.StoredProcedure,
                                      new SqlParameter[] {
                                            clConnObj.GetSqlParam("rOrgId", SqlDbType.Int, LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId.ToString()),
-                                           clConnObj.GetSqlParam("rExaminationTypeId", SqlDbType.Int,_str.GetType().GetProperty("ExaminationTypeIds").GetValue(_str, null).ToString()),
-                                           clConnObj.GetSqlParam("rTypeId", SqlDbType.Int, _str.GetType().GetProperty("TypeIds").GetValue(_str, null).ToString()),
-                                           clConnObj.GetSqlParam("rSubLocId", SqlDbType.Int, _str.GetType().GetProperty("SubLocIds").GetValue(_str, null).ToString()),
+                                           clConnObj.GetSqlParam("rExaminationTypeId", SqlDbType.Int,GetBodyValue(_str, "ExaminationTypeIds").ToString()),
+                                           clConnObj.GetSqlParam("rTypeId", SqlDbType.Int, GetBodyValue(_str, "TypeIds").ToString()),
+                                           clConnObj.GetSqlParam("rSubLocId", SqlDbType.Int, GetBodyValue(_str, "SubLocIds").ToString()),
                                            clConnObj.GetSqlParam("rRoundId", SqlDbType.Int, 0),
-                                           clConnObj.GetSqlParam("rRoundGroupIds", SqlDbType.NVarChar, _str.GetType().GetProperty("RoundGroupIds").GetValue(_str, null)),
-                                           clConnObj.GetSqlParam("rFromDate", SqlDbType.Date, _str.GetType().GetProperty("FromDate").GetValue(_str, null)),
-                                           clConnObj.GetSqlParam("rToDate", SqlDbType.Date,_str.GetType().GetProperty("ToDate").GetValue(_str, null)),
-                                           clConnObj.GetSqlParam("rSubLocationId", SqlDbType.Int, _str.GetType().GetProperty("SubLocationIds").GetValue(_str, null)),
-                                           clConnObj.GetSqlParam("@rDepartmentLocationIds", SqlDbType.NVarChar, _str.GetType().GetProperty("DepartmentLocationIds").GetValue(_str, null)),
-                                           clConnObj.GetSqlParam("@rDepartmentGroupId", SqlDbType.Int, _str.GetType().GetProperty("DepartmentGroupIds").GetValue(_str, null)),
-                                           clConnObj.GetSqlParam("@rGroupCompanyIds", SqlDbType.NVarChar, _str.GetType().GetProperty("GroupCompanyIds").GetValue(_str, null)),
-                                           clConnObj.GetSqlParam("@rCompanyIds", SqlDbType.NVarChar, _str.GetType().GetProperty("CompanyIds").GetValue(_str, null)),
-                                           clConnObj.GetSqlParam("@rFunctionIds", SqlDbType.NVarChar, _str.GetType().GetProperty("FunctionIds").GetValue(_str, null)),
-                                           clConnObj.GetSqlParam("@DOJFromDate", SqlDbType.Date, _str.GetType().GetProperty("DOJFromDate").GetValue(_str, null)),
-                                           clConnObj.GetSqlParam("@DOJToDate", SqlDbType.Date, _str.GetType().GetProperty("DOJToDate").GetValue(_str, null)),
+                                           clConnObj.GetSqlParam("rRoundGroupIds", SqlDbType.NVarChar, GetBodyValue(_str, "RoundGroupIds")),
+                                           clConnObj.GetSqlParam("rFromDate", SqlDbType.Date, GetBodyValue(_str, "FromDate")),
+                                           clConnObj.GetSqlParam("rToDate", SqlDbType.Date,GetBodyValue(_str, "ToDate")),
+                                           clConnObj.GetSqlParam("rSubLocationId", SqlDbType.Int, GetBodyValue(_str, "SubLocationIds")),
+                                           clConnObj.GetSqlParam("@rDepartmentLocationIds", SqlDbType.NVarChar, GetBodyValue(_str, "DepartmentLocationIds")),
+                                           clConnObj.GetSqlParam("@rDepartmentGroupId", SqlDbType.Int, GetBodyValue(_str, "DepartmentGroupIds")),
+                                           clConnObj.GetSqlParam("@rGroupCompanyIds", SqlDbType.NVarChar, GetBodyValue(_str, "GroupCompanyIds")),
+                                           clConnObj.GetSqlParam("@rCompanyIds", SqlDbType.NVarChar, GetBodyValue(_str, "CompanyIds")),
+                                           clConnObj.GetSqlParam("@rFunctionIds", SqlDbType.NVarChar, GetBodyValue(_str, "FunctionIds")),
+                                           clConnObj.GetSqlParam("@DOJFromDate", SqlDbType.Date, GetBodyValue(_str, "DOJFromDate")),
+                                           clConnObj.GetSqlParam("@DOJToDate", SqlDbType.Date, GetBodyValue(_str, "DOJToDate")),
 
                                         });
             return new Microsoft.AspNetCore.Mvc.JsonResult(clConnObj.DataTableToJSON(dataSetObj.Tables[0]));
@@ -260,13 +267,13 @@ namespace LordeFen.Web.Pages.Pages.HealthTracker.LSDDiagnosisSearch
             StatusInfo SMSStatus = new StatusInfo();
             StatusInfo EMLStatus = new StatusInfo();
             StatusInfo MblStatus = new StatusInfo();
-            string message = Convert.ToString(str.GetType().GetProperty("Message").GetValue(str, null));
-            string MessageTitle = Convert.ToString(str.GetType().GetProperty("MessageTitle").GetValue(str, null));
-            int CircularId = Convert.ToInt32(str.GetType().GetProperty("CircularId").GetValue(str, null));
+            string message = Convert.ToString(GetBodyValue(str, "Message"));
+            string MessageTitle = Convert.ToString(GetBodyValue(str, "MessageTitle"));
+            int CircularId = Convert.ToInt32(GetBodyValue(str, "CircularId"));
             bool IsActivateDiagnosisNotification = Convert.ToBoolean(LordeFen.Infrastructure.Helper.ConfigurationHelper.GetUserConfigurationValue("Alert.IsActivateDiagnosisSearchNotification"));
             List<Circular> CircularList = new List<Circular>();
             List<LordeFen.Core.Business.CommunicationBE.Event> lstEvent = new List<LordeFen.Core.Business.CommunicationBE.Event>();
-            string EmployeeIdList = Convert.ToString(str.GetType().GetProperty("EmployeeIdList").GetValue(str, null));
+            string EmployeeIdList = Convert.ToString(GetBodyValue(str, "EmployeeIdList"));
             if (!string.IsNullOrEmpty(EmployeeIdList))
             {
                 DataSet EmployeeListDataSet = new DataSet();
@@ -477,11 +484,11 @@ namespace LordeFen.Web.Pages.Pages.HealthTracker.LSDDiagnosisSearch
             DataSet dataSetObj = await clConnObj.getDataSetAsync("sMisc.pDiagnosisSearchTempTipsGet", CommandType.StoredProcedure,
                                              new SqlParameter[] {
                                              clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId.ToString()),
-                                             clConnObj.GetSqlParam("@rExaminationTypeId",SqlDbType.Int,str.GetType().GetProperty("ExaminationTypeIds").GetValue(str, null).ToString()),
-                                             clConnObj.GetSqlParam("@rTypeId",SqlDbType.Int,str.GetType().GetProperty("TypeIds").GetValue(str, null).ToString()),
-                                             clConnObj.GetSqlParam("@rSubLocId",SqlDbType.Int,str.GetType().GetProperty("SubLocIds").GetValue(str, null).ToString()),
+                                             clConnObj.GetSqlParam("@rExaminationTypeId",SqlDbType.Int,GetBodyValue(str, "ExaminationTypeIds").ToString()),
+                                             clConnObj.GetSqlParam("@rTypeId",SqlDbType.Int,GetBodyValue(str, "TypeIds").ToString()),
+                                             clConnObj.GetSqlParam("@rSubLocId",SqlDbType.Int,GetBodyValue(str, "SubLocIds").ToString()),
                                              clConnObj.GetSqlParam("@rRoundId",SqlDbType.Int, 0),
-                                             clConnObj.GetSqlParam("@rRoundGroupIds",SqlDbType.NVarChar,str.GetType().GetProperty("RoundGroupIds").GetValue(str, null))
+                                             clConnObj.GetSqlParam("@rRoundGroupIds",SqlDbType.NVarChar,GetBodyValue(str, "RoundGroupIds"))
                                              });
             return new Microsoft.AspNetCore.Mvc.JsonResult(clConnObj.DataTableToJSON(dataSetObj.Tables[0]));
         }
