@@ -13,7 +13,7 @@ namespace LordeFen.Web.Pages.Pages.HealthTracker.LSDDiagnosisSearch
 {
     public partial class IndexModel : MasterPageModel
     {
-        public async Task<JsonResult> onPostSearchAsync([FromBody] JObject _str)
+        public async Task<JsonResult> OnPostSearchAsync([FromBody] JObject _str)
         {
 
             try
