@@ -45,6 +45,7 @@ namespace LordeFen.Web.Pages.Pages.HealthTracker.NotificationgroupMaster
         {
             ScreenName = SetScreenTitle((int)ComponentsScreenId.Alert.NotificationGroupMaster, _strConnectionString);
             strConnectionString = getconnectionstring(configuration);
+            this.configuration = configuration;
             GetPermission();
         }
         public clConn clConnobj
@@ -89,6 +90,11 @@ namespace LordeFen.Web.Pages.Pages.HealthTracker.NotificationgroupMaster
         }
         public async Task<IActionResult> OnPostDelete()
         {
+            if (!DeletePermission)
+            {
+                TempData["ErrorMessage"] = "You do not have permission to delete this record";
+                return RedirectToPage("./Update", "", new { Id = NotificationGroupId });
+            }
             try
             {
                 CommonUtilityDB _commonUtility_dboperation = new CommonUtilityDB(strConnectionString);
@@ -128,6 +134,11 @@ namespace LordeFen.Web.Pages.Pages.HealthTracker.NotificationgroupMaster
         }
         public async Task<IActionResult> OnPost()
         {
+            if (!EditPermission)
+            {
+                TempData["ErrorMessage"] = "You do not have permission to edit this record";
+                return RedirectToPage("./Create");
+            }
             try
             {
                 NotificationGroupMasterEntities NotificationGroupMasterEntities = new NotificationGroupMasterEntities();
