@@ -196,6 +196,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.AssignPermanentCodeBulk
                 }
                 StringBuilder strXmlDoc = new StringBuilder();
                 strXmlDoc.Append("<Employees>\r\n");
+                var codeTransfers = new List<(string TempCode, string PermanentCode)>();
                 foreach (EmployeeSearchResultData employee in employeeDataList)
                 {
                     if (employee.IsChecked)
@@ -220,11 +221,11 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.AssignPermanentCodeBulk
 
                         if (employee.TemporaryCode != employee.Code)
                         {
-                            // Documents move one employee at a time inside the loop, before the
-                            // single database update below. The comparison is ordinal and
+                            // Documents move one employee at a time after the single database
+                            // update below. The comparison is ordinal and
                             // case-sensitive, so a code that differs only in case still triggers a
                             // transfer.
-                            await TransferDocuments(employee.TemporaryCode, employee.Code);
+                            codeTransfers.Add((employee.TemporaryCode, employee.Code));
                         }
                     }
                 }
@@ -233,6 +234,10 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.AssignPermanentCodeBulk
 
                 // Single call after loop
                 await _EmployeeImportDB.UpdateEmployees(strXmlDoc.ToString(), SecuritySession.UserProfile.OrgId);
+                foreach (var transfer in codeTransfers)
+                {
+                    await TransferDocuments(transfer.TempCode, transfer.PermanentCode);
+                }
                 // The audit entry is written only when the session has an id. The update above has
                 // already run either way.
                 if (!string.IsNullOrEmpty(LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId))
@@ -298,7 +303,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.AssignPermanentCodeBulk
                 request.GlobalSearch = employeeData.Search != null ? employeeData.Search : "";
                 // This compares the setting's text with "True", unlike the Convert.ToBoolean
                 // reading in GetPermission.
-                int isAutoEmpCode = LordeFen.Infrastructure.Helper.ConfigurationHelper.GetUserConfigurationValue("Hrm.IsEmployeeCodeAuto").ToString() == "True" ? 1 : 0;
+                int isAutoEmpCode = LordeFen.Infrastructure.Helper.ConfigurationHelper.GetUserConfigurationValue("Hrm.IsEmployeeCodeAuto")?.ToString() == "True" ? 1 : 0;
                 DataSet ds = await _EmployeeImportDB.GetTemporaryEmployeeService(request, isAutoEmpCode);
                 // Table 0 must carry Name, Contractor, TemporaryCode, Code, DOJFromDate and a
                 // bigint Id. A null DOJFromDate makes Field<DateTime> throw, which lands in the
