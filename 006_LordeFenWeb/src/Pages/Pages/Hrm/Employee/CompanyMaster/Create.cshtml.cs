@@ -91,6 +91,12 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.CompanyMaster
         }
         public async Task<ActionResult> OnPost()
         {
+            if (!AllowCreate)
+            {
+                TempData["ErrorMessage"] = "You do not have permission to add records";
+                await BindDropdowns();
+                return Page();
+            }
             if (!ModelState.IsValid)
             {
                 TempData["ValidationMessage"] = "Please Fill All Required Fields";
