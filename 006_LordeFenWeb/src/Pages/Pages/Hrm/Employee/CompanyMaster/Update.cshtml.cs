@@ -141,6 +141,11 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.CompanyMaster
         }
         public async Task<IActionResult> OnPost()
         {
+            if (!AllowEdit)
+            {
+                TempData["ErrorMessage"] = "Permission Denied";
+                return RedirectToPage("./Update", new { Id = LordeFen.Core.Common.Common.Encode(CompanyMasterId.ToString()), hdnNavId = hdnNavId });
+            }
             if (!ModelState.IsValid)
             {
                 TempData["ErrorMessage"] = "Please Fill All Required Fields";
@@ -194,6 +199,11 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.CompanyMaster
 
         public async Task<IActionResult> OnPostDelete()
         {
+            if (!AllowDelete)
+            {
+                TempData["ErrorMessage"] = "Permission Denied";
+                return RedirectToPage("./Update", new { Id = LordeFen.Core.Common.Common.Encode(CompanyMasterId.ToString()), hdnNavId = hdnNavId });
+            }
             try
             {
                 if (CompanyMasterId > 0)
