@@ -127,9 +127,17 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.CompnyGroupMaster
         /// </summary>
         public async Task<IActionResult> OnPost()
         {
+            if (!AllowCreate)
+            {
+                TempData["ErrorMessage"] = "You do not have permission to create records.";
+                ddlVertical = await _Common.DropDownComapnyGroupMaster();
+                return Page();
+            }
+
             if (!ModelState.IsValid)
             {
                 TempData["ErrorMessage"] = "Please Fill All Required Fields";
+                ddlVertical = await _Common.DropDownComapnyGroupMaster();
                 return Page();
             }
 
