@@ -185,6 +185,12 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.CompnyGroupMaster
         /// </summary>
         public async Task<IActionResult> OnPost()
         {
+            if (!AllowEdit)
+            {
+                TempData["ErrorMessage"] = "You Do Not Have Permission To Edit";
+                return RedirectToPage("./Index", new { hdnNavId = hdnNavId });
+            }
+
             if (!ModelState.IsValid)
             {
                 TempData["ErrorMessage"] = "Please Fill All Required Fields";
@@ -254,10 +260,23 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.CompnyGroupMaster
         /// </summary>
         public async Task<IActionResult> OnPostDelete()
         {
+            if (!AllowDelete)
+            {
+                TempData["ErrorMessage"] = "You Do Not Have Permission To Delete";
+                return RedirectToPage("./Index", new { hdnNavId = hdnNavId });
+            }
+
             try
             {
                 if (CompanyGroupMasterId > 0)
                 {
+                    var ownedRecords = await CompanyGroupMasterDb.GetCompanyGroupMasterMasterDetails(SecuritySession.UserProfile.OrgId, CompanyGroupMasterId, "", "", 0);
+                    if (ownedRecords == null || ownedRecords.Count == 0)
+                    {
+                        TempData["ErrorMessage"] = "Record Not Found";
+                        return RedirectToPage("./Index", new { hdnNavId = hdnNavId });
+                    }
+
                     int Result = 0;
 
                     Result = Convert.ToInt32(clConnObj.ExecuteSQLScalar("CheckCompanyGroupMaster", new SqlParameter[] {
