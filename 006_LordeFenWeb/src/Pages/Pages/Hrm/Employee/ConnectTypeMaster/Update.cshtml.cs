@@ -120,6 +120,8 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.ConnectTypeMaster
         }
         public async Task<ActionResult> OnPost()
         {
+            if (!AllowEdit)
+                return Forbid();
             try
             {
                 HCMainType = await _Common.FillHealthConnectMainType();
@@ -143,8 +145,13 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.ConnectTypeMaster
         public async Task<IActionResult> OnPostDelete(string Name, string Id)
         {
             LazyCache.IAppCache cache = new LazyCache.CachingService();
+            if (!AllowDelete)
+                return Forbid();
             try
             {
+                List<Core.Business.Hrm.EmployeeBE.ConnectTypeMaster> ownedRecord = await DBObject.GetConnectTypeMasterDetails(SessionHelper.SecuritySession.UserProfile.OrgId, Convert.ToInt32(Id), "", "", 0);
+                if (ownedRecord == null || ownedRecord.Count == 0)
+                    return Forbid();
                 int ret = 0;
                 ret = await this.DBObject.DeleteConnectType(Convert.ToInt32(Id));
 
