@@ -207,6 +207,11 @@ public class UpdateModel : MasterPageModel
     {
         try
         {
+            if (!AllowEdit)
+            {
+                TempData["ErrorMessage"] = "You do not have permission to update this record";
+                return RedirectToPage("./Index", new { @hdnNavId = hdnNavId });
+            }
             if ((UIDNumber == null) || (UIDNumber.Trim() == ""))
             {
                 if (IsEnableDisableUID)
@@ -287,7 +292,7 @@ public class UpdateModel : MasterPageModel
     {
         try
         {
-            if (EmployeeOtherMasterId > 0)
+            if (EmployeeOtherMasterId > 0 && AllowDelete && (await _commonCsrBenefiterMaster.GetAvailableEmployeeDetail(new EmployeeDetails { Id = EmployeeOtherMasterId, LocationId = SecuritySession.UserProfile.LocationId })).Any())
             {
                 int result = await _CommonDB.DeleteRecord(SecuritySession.UserProfile.OrgId, EmployeeOtherMasterId, "sHrm.tCsrBenefiterMaster");
                 if (result >= 0)
