@@ -107,6 +107,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.DepartmentGroup
             if (!ModelState.IsValid)
             {
                 ErrorMessage = "Please Fill all Required Field";
+                ddlfunctionName = await commonDepartmentGroupObj.BindDropDownList();
                 return Page();
             }
             try
@@ -128,7 +129,6 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.DepartmentGroup
                     departmentGroup.OrgId = SecuritySession.UserProfile.OrgId;
                     departmentGroup.IsObsolete = IsObsolete;
 
-                    int Result = await commonDepartmentGroupObj.CreateUpdate(departmentGroup);
                     bool flag = false;
                     if (IsObsolete)
                     {
@@ -136,9 +136,11 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.DepartmentGroup
                         if (flag)
                         {
                             this.ErrorMessage = "Referred record can not be InActive";
+                            ddlfunctionName = await commonDepartmentGroupObj.BindDropDownList();
                             return Page();
                         }
                     }
+                    int Result = await commonDepartmentGroupObj.CreateUpdate(departmentGroup);
                     if (Result > 0)
                     {
                         await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, Convert.ToInt32(TaskId.Hrm.DepartmentGroupMaster), "Create", 0, "DepartmentGroupName-" + SearchDescriptionValue, Convert.ToInt32(AuditValueType.Update), Convert.ToInt32(HRScreenId.EmployeeManagement.DepartmentGroupMaster));
