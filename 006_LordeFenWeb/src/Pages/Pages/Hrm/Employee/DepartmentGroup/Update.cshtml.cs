@@ -125,6 +125,11 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.DepartmentGroup
                     departmentGroup.FunctionId = 0;
                 }
                 departmentGroup = (await departmentGroupDB.GetDepartmentGroupRecords(departmentGroup.Code, departmentGroup.Title, departmentGroup.FunctionId, departmentGroup.OrgId)).ToList().FirstOrDefault(m => m.Id == id);
+                if (departmentGroup == null)
+                {
+                    this.ErrorMessage = "Record not found";
+                    return;
+                }
                 SecuritySession.UserProfile.OrgId = departmentGroup.OrgId;
                 SearchCodeDescription = departmentGroup.Code;
                 SearchDescriptionValue = departmentGroup.Title;
@@ -141,6 +146,12 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.DepartmentGroup
         public async Task<IActionResult> OnPostDelete(int id)
         {
             LazyCache.IAppCache cache = new LazyCache.CachingService();
+            if (!AllowDelete)
+            {
+                this.ErrorMessage = "You do not have permission to delete this record";
+                ddlfunctionName = await this.BindDropDownList();
+                return Page();
+            }
             try
             {
                 int Result = 0;
@@ -174,14 +185,22 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.DepartmentGroup
                 Serilog.Log.Error(ex, ex.Message);
                 this.ErrorMessage = "Error on loading data";
             }
+            ddlfunctionName = await this.BindDropDownList();
             return Page();
         }
         public async Task<IActionResult> OnPost()
         {
             LazyCache.IAppCache cache = new LazyCache.CachingService();
+            if (!AllowEdit)
+            {
+                ErrorMessage = "You do not have permission to update this record";
+                ddlfunctionName = await this.BindDropDownList();
+                return Page();
+            }
             if (!ModelState.IsValid)
             {
                 ErrorMessage = "Please Fill all Required Field";
+                ddlfunctionName = await this.BindDropDownList();
                 return Page();
             }
             try
@@ -210,6 +229,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.DepartmentGroup
                         if (flag)
                         {
                             this.ErrorMessage = "Referred record can not be InActive";
+                            ddlfunctionName = await this.BindDropDownList();
                             return Page();
                         }
                     }
@@ -262,6 +282,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.DepartmentGroup
                 Serilog.Log.Error(ex, ex.Message);
 
             }
+            ddlfunctionName = await this.BindDropDownList();
             return Page();
         }
     }
