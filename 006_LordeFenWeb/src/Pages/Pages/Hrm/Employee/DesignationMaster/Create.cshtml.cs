@@ -73,6 +73,10 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.DesignationMaster
         public async Task<IActionResult> OnPost()
         {
             IAppCache cache = new CachingService();
+            if (!AllowCreate)
+            {
+                return Forbid();
+            }
             if (ModelState.IsValid == false)
             {
                 TempData["ErrorMessage"] = "Please Fill all required fields";
