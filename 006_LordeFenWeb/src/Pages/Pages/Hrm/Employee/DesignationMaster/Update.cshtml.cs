@@ -68,7 +68,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.DesignationMaster
         {
             try
             {
-                AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.EmployeeManagement.DesignationMaster, PermissionType.Create);
+                AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.EmployeeManagement.DesignationMaster, PermissionType.Update);
                 AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)TaskId.EmployeeManagement.DesignationMaster, PermissionType.Delete);
             }
             catch (Exception ex)
@@ -134,6 +134,12 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.DesignationMaster
                         }
                     }
 
+                    if (!AllowEdit || (await employeeDesignationDB.GetEmployeeDesignationMasterDetails(SecuritySession.UserProfile.OrgId, DesignationId, "", "", 0)).Count == 0)
+                    {
+                        TempData["ErrorMessage"] = "Permission denied";
+                        return RedirectToPage("./Index", new { hdnNavId = hdnNavId });
+                    }
+
                     EmployeeDesignation data = new EmployeeDesignation { Id=DesignationId, Code=Code, Title=Title, IsObsolete=IsObsolete };
                     int rowAffected = await employeeDesignationDB.UpdateEmployeeDesignationMaster(data);
 
@@ -182,6 +188,11 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.DesignationMaster
             {
                 if (DesignationId > 0)
                 {
+                    if (!AllowDelete || (await employeeDesignationDB.GetEmployeeDesignationMasterDetails(SecuritySession.UserProfile.OrgId, DesignationId, "", "", 0)).Count == 0)
+                    {
+                        TempData["ErrorMessage"] = "Permission denied";
+                        return RedirectToPage("./Index", new { hdnNavId = hdnNavId });
+                    }
                     int result = await employeeDesignationDB.DeleteEmployeeDesignationMaster(DesignationId);
                     if (result >= 0)
                     {
