@@ -460,7 +460,8 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeAllDetail
                 if (isedit == 1)
                 {
                     IsCopyEmployee = false;
-                    LordeFen.Core.Business.Hrm.EmployeeBE.EmployeeDetails.IsExistingEmployee = IsExistingEmployee = false;
+                    TempData.Remove("IsExistingEmployee");
+                    IsExistingEmployee = false;
                     int Result = await DBObject.CheckLicencedEmployeeLimit(SecuritySession.UserProfile.OrgId);
                     if (Result == -104)
                     {
@@ -470,9 +471,9 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeAllDetail
                 }
                 else
                 {
-                    IsExistingEmployee = LordeFen.Core.Business.Hrm.EmployeeBE.EmployeeDetails.IsExistingEmployee;
-                    ExistingEmployeeCode = LordeFen.Core.Business.Hrm.EmployeeBE.EmployeeDetails.ExistingEmployeeCode;
-                    ExistingEmployeeId = LordeFen.Core.Business.Hrm.EmployeeBE.EmployeeDetails.ExistingEmployeeId;
+                    IsExistingEmployee = Convert.ToBoolean(TempData["IsExistingEmployee"]);
+                    ExistingEmployeeCode = Convert.ToString(TempData["ExistingEmployeeCode"]) ?? "";
+                    ExistingEmployeeId = Convert.ToInt64(TempData["ExistingEmployeeId"]);
 
                 }
                 await GetEmployeeDetailData(issearchall);
@@ -480,7 +481,8 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeAllDetail
             }
             else
             {
-                LordeFen.Core.Business.Hrm.EmployeeBE.EmployeeDetails.IsExistingEmployee = IsExistingEmployee = false;
+                TempData.Remove("IsExistingEmployee");
+                IsExistingEmployee = false;
                 btnBackUrl = "~/Pages/Hrm/Employee/EmployeeSearch";
             }
             await AssignScreenValidation();
@@ -507,12 +509,16 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeAllDetail
             catch (Exception e)
             {
                 Serilog.Log.Error(e, e.Message);
+                TempData["ErrorMessage"] = "Unable To Save Employee Master Information";
+                await LoadDropDown();
+                return Page();
             }
             CachingService handler = new CachingService();
             handler.Remove(SecuritySession.UserProfile.OrgId + "_" + SecuritySession.UserProfile.StoreLocationId + "_LoadDoctorDropDownListsNg");
-            LordeFen.Core.Business.Hrm.EmployeeBE.EmployeeDetails.IsExistingEmployee = IsExistingEmployee = false;
-            LordeFen.Core.Business.Hrm.EmployeeBE.EmployeeDetails.ExistingEmployeeCode = ExistingEmployeeCode = "";
-            LordeFen.Core.Business.Hrm.EmployeeBE.EmployeeDetails.ExistingEmployeeId = ExistingEmployeeId = 0;
+            TempData.Remove("IsExistingEmployee");
+            IsExistingEmployee = false;
+            ExistingEmployeeCode = "";
+            ExistingEmployeeId = 0;
             return RedirectToPage("./Index", "", new { empid = Core.Common.Common.Encode(hfEmployeeId.ToString()), issearchall = issearchall });
         }
         public async Task LoadDropDown()
@@ -1838,9 +1844,9 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeAllDetail
                 }
                 if (objEmployeeDetails != null)
                 {
-                    EmployeeDetails.IsExistingEmployee = isExistsing;
-                    EmployeeDetails.ExistingEmployeeCode = code ?? "";
-                    EmployeeDetails.ExistingEmployeeId = objEmployeeDetails != null ? objEmployeeDetails.EmployeeId : 0;
+                    TempData["IsExistingEmployee"] = isExistsing;
+                    TempData["ExistingEmployeeCode"] = code ?? "";
+                    TempData["ExistingEmployeeId"] = (objEmployeeDetails != null ? objEmployeeDetails.EmployeeId : 0).ToString();
                     objEmployeeDetails.EncodeEmployeeId = objEmployeeDetails != null ? Core.Common.Common.Encode(objEmployeeDetails.EmployeeId.ToString()) : "0";
                     return new JsonResult(objEmployeeDetails);
                 }
@@ -1862,6 +1868,11 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeAllDetail
         {
             try
             {
+                if (!AllowDelete || await DBObject.GetEmployeeDetails(SecuritySession.UserProfile.OrgId, Id, string.Empty, SecuritySession.UserProfile.LocationId) == null)
+                {
+                    TempData["ErrorMessage"] = "You do not have permission to delete this record";
+                    return RedirectToPage("./Index");
+                }
                 CommonUtilityDB objCommonDB = new CommonUtilityDB(strConnectionString);
                 int Result = 0;
                 Result = await objCommonDB.DeleteRecord(0, Id, "sHrm.tEmployeeMaster");
