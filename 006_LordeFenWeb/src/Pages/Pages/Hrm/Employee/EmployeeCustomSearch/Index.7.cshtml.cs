@@ -59,13 +59,13 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeCustomSearch
                 {
                     foreach (dynamic item in result)
                     {
-                        if ((item.srno >= fromSerialNo) && (item.srno <= toSerialNo))
+                        if ((item.srno >= fromSerialNo) && (toSerialNo == 0 || item.srno <= toSerialNo))
                         {
                             employees.Add(item);
                         }
                     }
 
-                    if (toSerialNo <= pageSize)
+                    if (toSerialNo != 0 && toSerialNo <= pageSize)
                     {
                         // When the upper bound fits in one page, the range length is taken, e.g.
                         // from 3 to 7 keeps 5 rows.
