@@ -298,15 +298,12 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeDataUpdate
                 {
                     // A non-empty value that IsNumeric rejects fails, and the message names the
                     // row's employee code.
-                    if (!IsNumeric(_employeeData.SubCategory))
+                    if (!string.IsNullOrEmpty(_employeeData.SubCategory))
                     {
-                        if (!string.IsNullOrEmpty(_employeeData.SubCategory))
+                        if (!IsNumeric(_employeeData.SubCategory))
                         {
-                            if (!IsNumeric(_employeeData.SubCategory))
-                            {
-                                TempData["ErrorMessage"] = "Enter Numeric Data In MobileNo" + " For EmployeeCode" + ": " + _code;
-                                return false;
-                            }
+                            TempData["ErrorMessage"] = "Enter Numeric Data In MobileNo" + " For EmployeeCode" + ": " + _code;
+                            return false;
                         }
 
                         else if (_employeeData.SubCategory.Length > 10)
@@ -319,8 +316,8 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeDataUpdate
                 }
                 else if (_columnName == "UIDNumber")
                 {
-                    // Allows at most 20 characters.
-                    if (_employeeData.SubCategory.Length > 20)
+                    // Allows at most 20 characters. An empty value passes.
+                    if (!string.IsNullOrEmpty(_employeeData.SubCategory) && _employeeData.SubCategory.Length > 20)
                     {
                         TempData["ErrorMessage"] = "Enter Less Than 20 Digit UIDNumber" + " For EmployeeCode" + ": " + _code;
                         return false;
