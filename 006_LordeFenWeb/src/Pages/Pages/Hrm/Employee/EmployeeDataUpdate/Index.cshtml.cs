@@ -32,7 +32,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeDataUpdate
 
         [BindProperty] public string Code { get; set; }
 
-        [BindProperty] public int CategoryId { get; set; }
+        [BindProperty(SupportsGet = true)] public int CategoryId { get; set; }
         [BindProperty] public string CategoryText { get; set; }
         [BindProperty] public List<SelectListItem> ddlCategory { get; set; }
 
