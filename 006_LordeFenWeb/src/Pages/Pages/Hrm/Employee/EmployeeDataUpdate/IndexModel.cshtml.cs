@@ -18,6 +18,14 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeDataUpdate
 {
     public partial class IndexModel : MasterPageModel
     {
+        private static string NormalizeSheetCode(string code)
+        {
+            if (code.StartsWith("-"))
+            {
+                code = code.Substring(1);
+            }
+            return code.Replace("\"", "").Replace("=", "").Replace("+", "").Replace("@", "").Replace("%", "").Replace("|", "").Replace(" 00:00:00", "");
+        }
         private string GetXMLData()
         {
             StringBuilder str = new StringBuilder();
@@ -37,6 +45,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeDataUpdate
                 switch (CategoryId)
                 {
                     case 2:
+                        strvariable = SubCategoryText;
                         if (strvariable == "WorkLocation")
                         {
                             if (int.Parse(item.SubCategory) > 0)
@@ -103,6 +112,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeDataUpdate
                         }
                         break;
                     case 4:
+                        strvariable = SubCategoryText;
                         if (strvariable == "OrganizationDepartment" || strvariable == "EmployeeDesignation" || strvariable == "ReportingMangerEmployee" || strvariable == "EmployeeType" || strvariable == "EmployeeGroup" || strvariable == "EmployeeGrade" || strvariable == "JobTitle" || strvariable == "MedicalCoverage" || strvariable == "Skill" || strvariable == "ProcessType" || strvariable == "EmployeeGroup" || strvariable == "Grade" || strvariable == "EmployeeSubType" || strvariable == "EmployeeCompany" || strvariable == "LegalEntity" || strvariable == "DesignatedPosition")
                         {
                             if (int.Parse(item.SubCategory) > 0)
@@ -261,10 +271,12 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeDataUpdate
                         // as plain text.
                         z = z.Replace("\"", "").Replace("=", "").Replace("+", "").Replace("@", "").Replace("%", "").Replace("|", "").Replace(" 00:00:00", "");
                         DataRow[] foundRows;
-                        // Takes the first sheet row whose Code, read as text, contains the cleaned
-                        // code anywhere. Single quotes are doubled so the code stays a literal
+                        // Takes the first sheet row whose Code, read as text and cleaned the same
+                        // way, equals the cleaned code, ignoring case (as the filter does) and
+                        // surrounding spaces. Single quotes are doubled so the code stays a literal
                         // inside the DataTable filter expression.
                         foundRows = ds.Tables[0].Select("Convert(Code, 'System.String') like '%" + z.Replace("'", "''") + "%'");
+                        foundRows = foundRows.Where(r => string.Equals(NormalizeSheetCode(r["Code"].ToString() ?? "").Trim(), z.Trim(), StringComparison.OrdinalIgnoreCase)).ToArray();
                         if (foundRows == null || foundRows.Length == 0)
                         {
                             // Stops at the first submitted employee with no sheet row, so none of
