@@ -107,6 +107,11 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeGroupMaster
                 TempData["ErrorMessage"] = "Please Fill all required fields";
                 return RedirectToPage("./Update", new { Id = Encode(EmployeeGroupDetailsMasterId.ToString()), hdnNavId = hdnNavId });
             }
+            if (!AllowEdit)
+            {
+                TempData["ErrorMessage"] = "You do not have permission to edit this record";
+                return RedirectToPage("./Update", new { Id = Encode(EmployeeGroupDetailsMasterId.ToString()), hdnNavId = hdnNavId });
+            }
             if (ModelState.IsValid)
                 try
                 {
@@ -152,6 +157,11 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeGroupMaster
         }
         public async Task<IActionResult> OnPostDelete()
         {
+            if (!AllowDelete)
+            {
+                TempData["ErrorMessage"] = "You do not have permission to delete this record";
+                return RedirectToPage("./Update", new { Id = Encode(EmployeeGroupDetailsMasterId.ToString()), hdnNavId = hdnNavId });
+            }
             try
             {
                 if (EmployeeGroupDetailsMasterId > 0)
