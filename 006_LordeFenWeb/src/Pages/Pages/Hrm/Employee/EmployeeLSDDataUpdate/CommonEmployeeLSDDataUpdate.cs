@@ -207,9 +207,10 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeLSDDataUpdate
             }
             catch (Exception ex)
             {
-                // The error is logged and not rethrown. The caller receives an empty list, the
-                // same as when the procedure returns no rows.
+                // The error is logged and rethrown, so the caller can tell a failed save apart
+                // from a procedure that returns no rows.
                 Serilog.Log.Error(ex, ex.Message);
+                throw;
             }
 
             return LSDDataUpdateList;
