@@ -202,6 +202,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeLSDDataUpdate
             {
                 Log.Error(ex, ex.Message);
                 TempData["ErrorMessage"] = "Error on loading data";
+                return new JsonResult(new { status = 0, Message = "Error on saving data" });
             }
             await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId.ToString(), (int)HRScreenId.EmployeeManagement.EmployeeLSDDataUpdate, UserDefinedAuditJourney.Save, 0, "", (int)AuditLogClass.Common, (int)IntegrationPointId.HRManagement, false);
             return new JsonResult(new { status = 1, Message = statusMessage });
@@ -239,8 +240,15 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeLSDDataUpdate
 
                         if (exists == true)
                         {
-                            ds = ExportToExcelCommon.ReadExcelDataSet(filefullpath);
-                            table = ds.Tables[0];
+                            try
+                            {
+                                ds = ExportToExcelCommon.ReadExcelDataSet(filefullpath);
+                                table = ds.Tables[0];
+                            }
+                            finally
+                            {
+                                System.IO.File.Delete(filefullpath);
+                            }
                         }
                     }
                 }
