@@ -128,6 +128,11 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeSubTypeMaster
         }
         public async Task<IActionResult> OnPost()
         {
+            if (!AllowEdit)
+            {
+                TempData["ErrorMessage"] = "Permission denied";
+                return RedirectToPage("./Index", new { hdnNavId = this.hdnNavId });
+            }
             if (!ModelState.IsValid)
             {
                 TempData["ErrorMessage"] = "Please Fill all required fields";
@@ -185,6 +190,11 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeSubTypeMaster
         }
         public async Task<IActionResult> OnPostDelete()
         {
+            if (!AllowDelete)
+            {
+                TempData["ErrorMessage"] = "Permission denied";
+                return RedirectToPage("./Index", new { hdnNavId = this.hdnNavId });
+            }
             IAppCache cache = new CachingService();
             try
             {
