@@ -154,6 +154,11 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeTrnferImport
         {
             long result = 0;
             await LoadLocation();
+            if (!AllowCreate)
+            {
+                TempData["ErrorMessage"] = "You do not have permission to create";
+                return Page();
+            }
             if (!ModelState.IsValid)
             {
                 TempData["ErrorMessage"] = "Please Fill all Required Field";
