@@ -134,6 +134,11 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeTypeMaster
         #region Update
         public async Task<IActionResult> OnPost()
         {
+            if (!AllowEdit)
+            {
+                TempData["ErrorMessage"] = "You do not have permission to edit this record";
+                return RedirectToPage("./Update", new { Id = LordeFen.Core.Common.Common.Encode(EmployeeTypeId.ToString()), hdnNavId });
+            }
             if (!ModelState.IsValid)
             {
                 TempData["ErrorMessage"] = "Please Fill all required fields";
@@ -154,7 +159,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeTypeMaster
                     bool isReferredInTransaction = false;
                     var isReferred = await IsReferedInTransaction(Convert.ToInt32(EmployeeTypeId));
                     isReferredInTransaction = isReferred;
-                    if (isReferredInTransaction)
+                    if (isReferredInTransaction && (string.Equals(IsObsolete, "true", StringComparison.OrdinalIgnoreCase) || IsObsolete == "1" || string.Equals(IsObsolete, "on", StringComparison.OrdinalIgnoreCase)))
                     {
                         TempData["ErrorMessage"] = "Referred record can not be InActive";
                         return RedirectToPage("./Update", new { Id = LordeFen.Core.Common.Common.Encode(EmployeeTypeId.ToString()), hdnNavId });
@@ -186,6 +191,11 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeTypeMaster
         public async Task<IActionResult> OnPostDelete()
         {
             IAppCache cache = new CachingService();
+            if (!AllowDelete)
+            {
+                TempData["ErrorMessage"] = "You do not have permission to delete this record";
+                return RedirectToPage("./Update", new { Id = LordeFen.Core.Common.Common.Encode(EmployeeTypeId.ToString()), hdnNavId });
+            }
             try
             {
                 if (Convert.ToInt32(EmployeeTypeId) > 0)
