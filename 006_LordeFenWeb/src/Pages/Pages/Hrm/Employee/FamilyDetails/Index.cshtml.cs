@@ -616,6 +616,12 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.FamilyDetails
 
                 if (this.EmployeeFamilyId > 0)
                 {
+                    if (!this.AllowDelete)
+                    {
+                        TempData["ErrorMessage"] = "You do not have permission to delete";
+                        return this.RedirectToPage("./Index", "", new { empid = Core.Common.Common.Encode(this.hmEmployeeId.ToString()), flag = 1 });
+                    }
+
                     result = await this.DBObject.EmployeeFamilyDetailRemove(this.EmployeeFamilyId, SecuritySession.UserProfile.OrgId);
                     if (result == 1)
                     {
