@@ -52,11 +52,11 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.GradeMaster
 
                     for (int i = 0; i < specialChars.Length; i++)
                     {
-                        if (gradeMasterEntity.Code == specialChars[i])
+                        if (gradeMasterEntity.Code?.Length > 1 && gradeMasterEntity.Code.StartsWith(specialChars[i], StringComparison.Ordinal))
                         {
                             isContainsCode = true;
                         }
-                        if (gradeMasterEntity.Title == specialChars[i])
+                        if (gradeMasterEntity.Title?.Length > 1 && gradeMasterEntity.Title.StartsWith(specialChars[i], StringComparison.Ordinal))
                         {
                             isContainsTitle = true;
                         }
