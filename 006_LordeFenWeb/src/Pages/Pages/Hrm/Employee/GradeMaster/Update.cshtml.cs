@@ -162,6 +162,11 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.GradeMaster
 
         public async Task<IActionResult> OnPost()
         {
+            if (!AllowEdit)
+            {
+                TempData["ErrorMessage"] = "You do not have permission to edit this record";
+                return RedirectToPage("./Update", new { Id = LordeFen.Core.Common.Common.Encode(HiddenCode), hdnNavId });
+            }
             if (!ModelState.IsValid)
             {
                 TempData["ErrorMessage"] = "Please Fill all required Fields";
@@ -223,6 +228,11 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.GradeMaster
 
         public async Task<IActionResult> OnPostDelete()
         {
+            if (!AllowDelete)
+            {
+                TempData["ErrorMessage"] = "You do not have permission to delete this record";
+                return RedirectToPage("./Update", new { Id = LordeFen.Core.Common.Common.Encode(HiddenCode), hdnNavId });
+            }
             LazyCache.IAppCache cache = new LazyCache.CachingService();
             try
             {
