@@ -117,6 +117,11 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.HRListing
             try
             {
                 await SearchClick();
+                ddlEmployeeDepartment = await _CommonHRListing.FillEmployeeDepartmentMaster();
+                ddlEmployeeDesignation = await _CommonHRListing.FillEmployeeDesignationMaster();
+                ddlEmployeeStatus = await _CommonHRListing.FillEmployeeStatusMaster();
+                ddlEmployeeFitUnfit = await _CommonHRListing.FillEmployeeFitUnfitMaster();
+                ddlEmployeeCompany = await _CommonHRListing.FillEmployeeCompanyMaster();
             }
             catch
             {
@@ -178,6 +183,10 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.HRListing
         /// </summary>
         public async Task<IActionResult> OnPostExport()
         {
+            if (!AllowExecute)
+            {
+                return RedirectToPage("./Index");
+            }
             try
             {
                 await SearchClick();
