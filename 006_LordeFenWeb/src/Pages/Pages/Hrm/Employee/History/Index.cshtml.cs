@@ -242,7 +242,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.History
                             (long)CommonBE.LogModule.Occuhealth,2023);
                         for (int i = 0; i < data.Count; i++)
                         {
-                            if (data[i].companyId == this.EmployeeFamilyId && data[i].companyId > 0 || i == TempoId - 1)
+                            if (data[i].companyId == this.EmployeeFamilyId && data[i].companyId > 0 || (TempoId > 0 && data[i].TempId == TempoId))
                             {
                                 data[i].CompanyName = this.CompanyName;
                                 data[i].Duration = this.Duration;
@@ -360,6 +360,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.History
             }
             catch (Exception EX)
             {
+                TempData["ErrorMessage"] = "Error In Updating Employee Master Information.";
                 Log.Error(EX, EX.Message);
             }
             return;
