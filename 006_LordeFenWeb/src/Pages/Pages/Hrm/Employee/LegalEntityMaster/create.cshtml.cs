@@ -83,6 +83,12 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.LegalEntityMaster
 
         public async Task<IActionResult> OnPost()
         {
+            if (!AllowCreate)
+            {
+                TempData["ErrorMessage"] = "Permission Denied";
+                EmailVisible = ConfigurationHelper.GetUserConfigurationValue("sHrm.IsCompanydropdownVisible");
+                return Page();
+            }
             try
             {
                      LegalEntitymasterBE LegalEntity = new LegalEntitymasterBE();
