@@ -203,6 +203,11 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.LegalEntityMaster
 
         public async Task<IActionResult> OnPostDelete()
         {
+            if (!AllowDelete)
+            {
+                TempData["ErrorMessage"] = "You do not have permission to delete";
+                return RedirectToPage("./Update", new { Id = LordeFen.Core.Common.Common.Encode(LegalEntityMasterId.ToString()), hdnNavId });
+            }
             
             try
             {
