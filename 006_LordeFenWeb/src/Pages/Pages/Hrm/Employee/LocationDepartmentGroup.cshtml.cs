@@ -61,13 +61,14 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee
         }
         public async Task OnGet()
         {
-            if (checkIsDropDownChanged != null)
+            var selectedLocation = TempData["checkIsDropDownChanged"] as string;
+            if (selectedLocation != null)
             {
-                ddlLocation = Convert.ToInt32(checkIsDropDownChanged);
+                ddlLocation = Convert.ToInt32(selectedLocation);
             }
 
             await LoadDropDownLists();
-            checkIsDropDownChanged = null;
+            TempData.Remove("checkIsDropDownChanged");
         }
 
 
@@ -172,7 +173,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee
                             }
 
 
-                            checkIsDropDownChanged = ddlLocation.ToString();
+                            TempData["checkIsDropDownChanged"] = ddlLocation.ToString();
 
                             return new JsonResult("Success");
                         }
