@@ -94,6 +94,11 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee
         public async Task<IActionResult> OnPost()
         {
             string strRedirectPath = string.Empty;
+            if (!AllowCreate)
+            {
+                TempData["ErrorMessage"] = "You do not have permission to save";
+                return RedirectToPage("./LocationDepartmentHead");
+            }
             try
             {
                 string strXML = string.Empty;
