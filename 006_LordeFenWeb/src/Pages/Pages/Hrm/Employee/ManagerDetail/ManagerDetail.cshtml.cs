@@ -131,8 +131,8 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.ManagerDetail
                 {
                     result = await DBObject.GetEmployeeDetails(SecuritySession.UserProfile.OrgId, hfEmployeeId, string.Empty, SecuritySession.UserProfile.LocationId);
                 }
-                CodeT = result.Code;
-                NameT = result.FirstName + " " + result.MiddleName + " " + result.LastName;
+                CodeT = result?.Code;
+                NameT = result?.FirstName + " " + result?.MiddleName + " " + result?.LastName;
             }
         }
 
@@ -145,7 +145,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.ManagerDetail
                 string query = "usp_GetEmployeeManagerType";
 
                 var lstEmployeeManagerType = await clConnObj.ExecuteSQLAsync<SelectListItem>
-                                                                        (query, CommandType.Text,
+                                                                        (query, CommandType.StoredProcedure,
                                                                         clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.Bit, rIsObsolete.ToString()),
                                                                         clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, SecuritySession.UserProfile.OrgId.ToString())
                                                                         );
