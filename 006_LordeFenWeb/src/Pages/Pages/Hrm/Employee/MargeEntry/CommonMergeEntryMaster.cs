@@ -140,7 +140,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.MargeEntry
                         }
                         else
                         {
-                            sqlmergeNext = " Update " + dt.Rows[i][1]?.ToString() + "  set    " + dt.Rows[i][0]?.ToString() + "= Replace(" + dt.Rows[i][0]?.ToString() + ",@groupBId,@groupAId )  where  " + dt.Rows[i][0]?.ToString() + " like '%' + @groupAId + ' %' ";
+                            sqlmergeNext = " Update " + dt.Rows[i][1]?.ToString() + "  set    " + dt.Rows[i][0]?.ToString() + "= Replace(" + dt.Rows[i][0]?.ToString() + ",@groupAId,@groupBId )  where  " + dt.Rows[i][0]?.ToString() + " like '%' + @groupAId + ' %' ";
                         }
                         var dsmergeNext = await clConn.getDataSetAsync(sqlmergeNext, CommandType.Text, new[] {
                             clConn.GetSqlParam("@groupAId", SqlDbType.VarChar, 100, groupAId),
@@ -163,7 +163,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.MargeEntry
                             }
                             else
                             {
-                                sqlBulk = " Update " + dt.Rows[i][1]?.ToString() + "  set    " + dt.Rows[i][0]?.ToString() + "= Replace(" + dt.Rows[i][0]?.ToString() + ",@groupBId,@groupAId )  where  " + dt.Rows[i][0]?.ToString() + " like '%' + @entryId + ' %' ";
+                                sqlBulk = " Update " + dt.Rows[i][1]?.ToString() + "  set    " + dt.Rows[i][0]?.ToString() + "= Replace(" + dt.Rows[i][0]?.ToString() + ",@entryId,@groupBId )  where  " + dt.Rows[i][0]?.ToString() + " like '%' + @entryId + ' %' ";
                             }
                             // groupAId may be absent in bulk mode, so it falls back to an empty
                             // string for this parameter.
