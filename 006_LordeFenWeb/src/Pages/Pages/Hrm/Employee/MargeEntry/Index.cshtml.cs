@@ -116,8 +116,9 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.MargeEntry
             }
             catch (Exception ex)
             {
-                // An exception here is only logged. The redirect still happens, with no message.
+                // An exception here is logged and an error message is shown after the redirect.
                 Log.Error(ex, ex.Message);
+                TempData["ErrorMessage"] = "The merge could not be completed.";
             }
             // Redirecting after the post means a browser refresh does not resubmit the merge.
             // TempData carries the message across the redirect.
