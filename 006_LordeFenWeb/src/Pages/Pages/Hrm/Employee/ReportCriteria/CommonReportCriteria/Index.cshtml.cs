@@ -44,7 +44,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.ReportCriteria.CommonReportCrite
               ) AS Name
                from OtherDatas OD (nolock) 
 				left join ReferenceTypeSetups TR (nolock) on TR.Id = OD.TrainingCategoryId
-			   WHERE OD.OrgId=1 and OD.ReferenceTypeId = 982  and OD.IsObsolete=0 
+			   WHERE OD.OrgId=@rOrgId and OD.ReferenceTypeId = 982  and OD.IsObsolete=0 
 				   and OD.IsEmployeeMedical=1 and OD.IsContractorMedical=0 and OD.IsEmployeeTraining= 1";
         }
         private readonly Microsoft.Extensions.Options.IOptions<ConnectionStrings> strConnectionString;
@@ -60,17 +60,17 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.ReportCriteria.CommonReportCrite
         [BindProperty]
         public List<SelectListItem> ddlReportViewMode { get; set; }
 
-        [BindProperty]
+        [BindProperty(SupportsGet = true)]
         public int Filter { get; set; }
         [BindProperty]
         public List<SelectListItem> ddlFilter { get; set; }
 
         [Required]
-        [BindProperty]
+        [BindProperty(SupportsGet = true)]
         public int EmployeeTypeGroup { get; set; }
         [BindProperty]
         public List<SelectListItem>? ddlEmployeeTypeGroup { get; set; }
-        [BindProperty]
+        [BindProperty(SupportsGet = true)]
         public int EmployeeType { get; set; }
         [BindProperty]
         public List<SelectListItem>? ddlEmployeeType { get; set; }
@@ -78,56 +78,56 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.ReportCriteria.CommonReportCrite
         public int EmployeeSubType { get; set; }
         [BindProperty]
         public List<SelectListItem>? ddlEmployeeSubType { get; set; }
-        [BindProperty]
+        [BindProperty(SupportsGet = true)]
         public int Function { get; set; }
         [BindProperty]
         public List<SelectListItem>? ddlFunction { get; set; }
-        [BindProperty]
+        [BindProperty(SupportsGet = true)]
         public int DepartmentGroup { get; set; }
         [BindProperty]
         public List<SelectListItem>? ddlDepartmentGroup { get; set; }
-        [BindProperty]
+        [BindProperty(SupportsGet = true)]
         public int Department { get; set; }
         [BindProperty]
         public List<SelectListItem>? ddlDepartment { get; set; }
-        [BindProperty]
+        [BindProperty(SupportsGet = true)]
         public int Grade { get; set; }
         [BindProperty]
         public List<SelectListItem>? ddlGrade { get; set; }
-        [BindProperty]
+        [BindProperty(SupportsGet = true)]
         public int Designation { get; set; }
         [BindProperty]
         public List<SelectListItem>? ddlDesignation { get; set; }
-        [BindProperty]
+        [BindProperty(SupportsGet = true)]
         public int JobTitle { get; set; }
         [BindProperty]
         public List<SelectListItem>? ddlJobTitle { get; set; }
 
 
-        [BindProperty]
+        [BindProperty(SupportsGet = true)]
         public int Company { get; set; }
         [BindProperty]
         public List<SelectListItem>? ddlCompany { get; set; }
-        [BindProperty]
+        [BindProperty(SupportsGet = true)]
         public int EmployeeGroup { get; set; }
         [BindProperty]
         public List<SelectListItem>? ddlEmployeeGroup { get; set; }
-        [BindProperty]
+        [BindProperty(SupportsGet = true)]
         public int Contractor { get; set; }
         [BindProperty]
         public List<SelectListItem>? ddlContractor { get; set; }
-        [BindProperty]
+        [BindProperty(SupportsGet = true)]
         public string? EmployeeCode { get; set; }
 
-        [BindProperty]
+        [BindProperty(SupportsGet = true)]
         public string? AgeFrom { get; set; }
-        [BindProperty]
+        [BindProperty(SupportsGet = true)]
         public string? AgeTo { get; set; }
-        [BindProperty]
+        [BindProperty(SupportsGet = true)]
         public int Gender { get; set; }
         [BindProperty]
         public List<SelectListItem>? ddlGender { get; set; }
-        [BindProperty]
+        [BindProperty(SupportsGet = true)]
         public int Status { get; set; }
         [BindProperty]
         public List<SelectListItem>? ddlStatus { get; set; }
@@ -402,7 +402,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.ReportCriteria.CommonReportCrite
         {
 
             EmployeeSearch EmployeeSearchData = new EmployeeSearch();
-            EmployeeSearch result = await GetEmployeeDetail(EmployeeCode.ToString());
+            EmployeeSearch result = await GetEmployeeDetail(EmployeeCode ?? string.Empty);
             {
                  EmployeeSearchData =result;
             }
