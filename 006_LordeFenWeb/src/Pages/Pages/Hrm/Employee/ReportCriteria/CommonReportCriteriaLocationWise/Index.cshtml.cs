@@ -1003,6 +1003,9 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.ReportCriteria.CommonReportCrite
 			// they are read directly below rather than through the returned builder. Every call
 			// keeps appending to those fields, so text builds up if this runs twice on the same
 			// instance.
+			this.Report = Report; this.Filter = Filter; this.Function = Function; this.DepartmentGroup = DepartmentGroup; this.Department = Department;
+			this.Grade = Grade; this.Designation = Designation; this.JobTitle = JobTitle; this.EmployeeType = EmployeeType; this.Company = Company;
+			this.Contractor = Contractor; this.Gender = Gender; this.Status = Status; this.EmployeeCode = EmployeeCode; this.AgeFrom = AgeFrom; this.AgeTo = AgeTo;
 			StringBuilder builder = stringbuilder(FromDate, ToDate);
 
 			param = new ReportParameter();
