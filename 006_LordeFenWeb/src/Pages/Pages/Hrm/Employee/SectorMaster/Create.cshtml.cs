@@ -65,6 +65,11 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.SectorMaster
         public async Task<ActionResult> OnPost()
         {
             IAppCache cache = new CachingService();
+            if (!AllowCreate)
+            {
+                TempData["ErrorMessage"] = "You do not have permission to create";
+                return Page();
+            }
             if (!ModelState.IsValid)
             {
                 TempData["ErrorMessage"] = "Please Fill All Required Fields";
