@@ -97,6 +97,11 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.SectorMaster
         public async Task<IActionResult> OnPost()
         {
             IAppCache cache = new CachingService();
+            if (!AllowEdit)
+            {
+                TempData["ErrorMessage"] = "You Do Not Have Permission To Edit";
+                return RedirectToPage("./Index", new { hdnNavId = hdnNavId });
+            }
             if (!ModelState.IsValid)
             {
                 TempData["ErrorMessage"] = "Please Fill All Required Fields";
@@ -111,6 +116,12 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.SectorMaster
                     employee.Code = Code;
                     employee.Title = Title;
                     employee.IsObsolete = IsObsolete;
+                    var ownedRecords = await sectorMasterdb.GetSectorMasterMasterDetails(SecuritySession.UserProfile.OrgId, SectorMasterId, "", "");
+                    if (ownedRecords == null || ownedRecords.Count == 0)
+                    {
+                        TempData["ErrorMessage"] = "Record Not Found";
+                        return RedirectToPage("./Index", new { hdnNavId = hdnNavId });
+                    }
                     Int32 refCount = 0;
                     refCount = Convert.ToInt32(clConnObj.ExecuteSQLScalar("CheckSectorMaster", clConnObj.GetSqlParam("@rId", SqlDbType.Int, SectorMasterId)));
                     if (refCount > 0 && IsObsolete)
@@ -154,10 +165,21 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.SectorMaster
         public async Task<IActionResult> OnPostDelete()
         {
             IAppCache cache = new CachingService();
+            if (!AllowDelete)
+            {
+                TempData["ErrorMessage"] = "You Do Not Have Permission To Delete";
+                return RedirectToPage("./Index", new { hdnNavId = hdnNavId });
+            }
             try
             {
                 if (SectorMasterId > 0)
                 {
+                    var ownedRecords = await sectorMasterdb.GetSectorMasterMasterDetails(SecuritySession.UserProfile.OrgId, SectorMasterId, "", "");
+                    if (ownedRecords == null || ownedRecords.Count == 0)
+                    {
+                        TempData["ErrorMessage"] = "Record Not Found";
+                        return RedirectToPage("./Index", new { hdnNavId = hdnNavId });
+                    }
                     Int32 refCount = 0;
                     refCount = Convert.ToInt32(clConnObj.ExecuteSQLScalar("CheckSectorMaster", clConnObj.GetSqlParam("@rId", SqlDbType.Int, SectorMasterId)));
                     if (refCount > 0)
