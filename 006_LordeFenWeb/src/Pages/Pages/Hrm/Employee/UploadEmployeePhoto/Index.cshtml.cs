@@ -368,7 +368,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.UploadEmployeePhoto
                                         var file = fileb;
                                         if (Core.Common.Common.ValidateDefaultExtension(file))
                                         {
-                                            if (System.IO.Path.GetExtension(file).ToLower() == ".jpg" || System.IO.Path.GetExtension(file).ToLower() == ".jpeg" || System.IO.Path.GetExtension(file).ToLower() == ".gif" || System.IO.Path.GetExtension(file).ToLower() == ".png" || System.IO.Path.GetExtension(file).ToLower() == ".pdf" || System.IO.Path.GetExtension(file).ToLower() == ".doc" || System.IO.Path.GetExtension(file).ToLower() == ".xls" || System.IO.Path.GetExtension(file).ToLower() == ".xlsx")
+                                            if (System.IO.Path.GetExtension(file).ToLower() == ".jpg" || System.IO.Path.GetExtension(file).ToLower() == ".jpeg" || System.IO.Path.GetExtension(file).ToLower() == ".gif" || System.IO.Path.GetExtension(file).ToLower() == ".png" || System.IO.Path.GetExtension(file).ToLower() == ".pdf" || System.IO.Path.GetExtension(file).ToLower() == ".doc" || System.IO.Path.GetExtension(file).ToLower() == ".docx" || System.IO.Path.GetExtension(file).ToLower() == ".xls" || System.IO.Path.GetExtension(file).ToLower() == ".xlsx")
                                             {
                                                 var FileName = Path.GetFileNameWithoutExtension(file);
                                                 EmployeeData = new Core.Business.Hrm.EmployeeBE.EmployeeDetails();
@@ -553,7 +553,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.UploadEmployeePhoto
                         string ext = System.IO.Path.GetExtension(file).ToLower();
 
                         // ?? Allow only image + document + photo types
-                        if (ext == ".jpg" || ext == ".jpeg" || ext == ".gif" || ext == ".png" || ext == ".pdf" || ext == ".doc" || ext == ".xls" || ext == ".xlsx")
+                        if (ext == ".jpg" || ext == ".jpeg" || ext == ".gif" || ext == ".png" || ext == ".pdf" || ext == ".doc" || ext == ".docx" || ext == ".xls" || ext == ".xlsx")
                         {
                             string fileName = System.IO.Path.GetFileName(file);
                             string code = System.IO.Path.GetFileNameWithoutExtension(file);
@@ -753,7 +753,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.UploadEmployeePhoto
                             {
                                 m = Path.GetFileNameWithoutExtension((file)).Replace(Photo, "");
                             }
-                            if (System.IO.File.Exists(photoDir + "/" + Photo + m + System.IO.Path.GetExtension(file)))
+                            if (Path.GetFileName(Photo) == Photo && System.IO.File.Exists(photoDir + "/" + Photo + m + System.IO.Path.GetExtension(file)))
                             {
                                 System.IO.File.Delete(photoDir + "/" + Photo + m + System.IO.Path.GetExtension(file));
                                 if (_Id == 3)
