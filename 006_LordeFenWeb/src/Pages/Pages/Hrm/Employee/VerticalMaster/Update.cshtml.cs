@@ -141,6 +141,11 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.VerticalMaster
 
         public async Task<IActionResult> OnPost()
         {
+            if (!AllowEdit)
+            {
+                TempData["ErrorMessage"] = "Permission Denied";
+                return RedirectToPage("./Update", new { Id = LordeFen.Core.Common.Common.Encode(VerticalMasterId.ToString()), hdnNavId });
+            }
 
            
 
@@ -213,6 +218,11 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.VerticalMaster
 
         public async Task<IActionResult> OnPostDelete()
         {
+            if (!AllowDelete)
+            {
+                TempData["ErrorMessage"] = "Permission Denied";
+                return RedirectToPage("./Update", new { Id = LordeFen.Core.Common.Common.Encode(VerticalMasterId.ToString()), hdnNavId });
+            }
             try
             {
                 int intResult = 0;
