@@ -73,6 +73,11 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.WorkLocMaster
 
         public async Task<IActionResult> OnPost()
         {
+            if (!AllowCreate)
+            {
+                TempData["ErrorMessage"] = "You do not have permission to create";
+                return Page();
+            }
             if (!ModelState.IsValid)
             {
                 TempData["ErrorMessage"] = "Please Enter all the required Fields";
