@@ -127,6 +127,11 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.WorkLocMaster
 
         public async Task<IActionResult> OnPost()
         {
+            if (!AllowEdit)
+            {
+                TempData["ErrorMessage"] = "Access Denied";
+                return RedirectToPage("./Update",new{Id = LordeFen.Core.Common.Common.Encode(WorkLocationId.ToString()), hdnNavId});
+            }
             if (!ModelState.IsValid)
             {
                 TempData["ErrorMessage"] = "Please fill all the required Fields";
@@ -198,6 +203,11 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.WorkLocMaster
 
         public async Task<IActionResult> OnPostDelete()
         {
+            if (!AllowDelete)
+            {
+                TempData["ErrorMessage"] = "Access Denied";
+                return RedirectToPage("./Update",new{Id = LordeFen.Core.Common.Common.Encode(WorkLocationId.ToString()), hdnNavId});
+            }
             try
             {
                 int returnResult = 0;
