@@ -101,7 +101,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.CalculateHealthIndex
                                     20466,
                                     "MHI Update - Round Group Status Tab",
                                     0,
-                                    "Examination Type - " + Convert.ToString(o.examinationTypeId.Value));
+                                    "Examination Type - " + Convert.ToString(o.ddlExaminationTypeId.Value));
                             }
                         }
                     }
