@@ -56,7 +56,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.CalculateHealthIndex
                            HealthIndexViewModel.VerifiableForNotes.Contains(result.UpdateField.ToUpper()) ? 1 :
                            HealthIndexViewModel.VerifiableForNotes.Contains(result.UpdateField.ToUpper()) ? 1 :
                            HealthIndexViewModel.VerifiableForNotes.Contains(result.UpdateField.ToUpper()) ? 1 :
-                           HealthIndexViewModel.VerifiableForNotes.Contains(result.UpdateField.ToUpper()) ? 1 : 2;
+                           HealthIndexViewModel.VerifiableForNotes.Contains(result.UpdateField.ToUpper()) ? 1 : 0;
             var params1 = new List<SqlParameter>
                 {
                     clConnObj.GetSqlParam("@rEmpNo", SqlDbType.VarChar, result.EmployeeNumber),
@@ -242,7 +242,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.CalculateHealthIndex
                            HealthIndexViewModel.VerifiableForNotes.Contains(result.FieldName.ToUpper()) ? 1 :
                            HealthIndexViewModel.VerifiableForNotes.Contains(result.FieldName.ToUpper()) ? 1 :
                            HealthIndexViewModel.VerifiableForNotes.Contains(result.FieldName.ToUpper()) ? 1 :
-                           HealthIndexViewModel.VerifiableForNotes.Contains(result.FieldName.ToUpper()) ? 1 : 2;
+                           HealthIndexViewModel.VerifiableForNotes.Contains(result.FieldName.ToUpper()) ? 1 : 0;
             var params1 = new List<SqlParameter>
                 {
                     clConnObj.GetSqlParam("@rOrgId", SqlDbType.VarChar, SecuritySession.UserProfile.OrgId.ToString()),
