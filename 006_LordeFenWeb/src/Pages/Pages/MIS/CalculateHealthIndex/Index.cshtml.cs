@@ -382,8 +382,8 @@ namespace LordeFen.Web.Pages.Pages.MIS.CalculateHealthIndex
                 DateTime? FromDate, ToDate;
                 FromDate = ToDate = null;
                 dynamic data = JsonConvert.DeserializeObject<dynamic>(Obj.ToString());
-                FromDate = data.FromDate;
-                ToDate = data.ToDate;
+                FromDate = Convert.ToString(data.FromDate) == "" ? null : data.FromDate;
+                ToDate = Convert.ToString(data.ToDate) == "" ? null : data.ToDate;
                 RoundId = data.RoundId;
                 RoundGroupId = data.RoundGroupId;
                 // Paging values arrive as strings and default to 10 rows and offset 0 when absent.
@@ -398,8 +398,8 @@ namespace LordeFen.Web.Pages.Pages.MIS.CalculateHealthIndex
                     DataSet dsScheduleList = await clConnection.getDataSetAsync("sExamination.pHealthParameterMasterDBGrig", CommandType.StoredProcedure,
                        clConnection.GetSqlParam("@rOrgId", SqlDbType.Int,SecuritySession.UserProfile.OrgId.ToString()),
                        clConnection.GetSqlParam("@rUserId", SqlDbType.BigInt, SecuritySession.UserProfile.UserId.ToString()),
-                       clConnection.GetSqlParam("@rFromDate", SqlDbType.Date, FromDate.Value.ToString("yyyy/MM/dd")),
-                       clConnection.GetSqlParam("@rToDate", SqlDbType.Date, ToDate.Value.ToString("yyyy/MM/dd")),
+                       clConnection.GetSqlParam("@rFromDate", SqlDbType.Date, FromDate?.ToString("yyyy/MM/dd")),
+                       clConnection.GetSqlParam("@rToDate", SqlDbType.Date, ToDate?.ToString("yyyy/MM/dd")),
                        clConnection.GetSqlParam("@rRoundId", SqlDbType.Int, RoundId.ToString()),
                        clConnection.GetSqlParam("@rRoundGroupId", SqlDbType.Int, RoundGroupId.ToString()),
                        clConnection.GetSqlParam("@rPageIndex", SqlDbType.Int, skip),
