@@ -186,6 +186,11 @@ namespace LordeFen.Web.Pages.Pages.MIS.CompareParameter
                             }
                         }
                     }
+                    if (Counts > 2)
+                    {
+                        TempData["ValidationMessage"] = "Please Select only two Rounds to Compare";
+                        return;
+                    }
                     // These checks run after the temporary rows are already removed, so a failed
                     // validation leaves this user with no stored comparison.
                     if (SetupId1 == 0)
