@@ -84,7 +84,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.EmployeeHealthAnalysisHierarchy
             try
             {
                 DataSet oData = await clConnObj.getDataSetAsync("dashboard.pRoundGroupGetByRoundId", CommandType.StoredProcedure,
-                                    clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, Obj.GetPropertyValueCI("rOrgId")));
+                                    clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, SecuritySession.UserProfile.OrgId.ToString()));
 
 				return new JsonResult(clConnObj.DataTableToJSONArray(oData.Tables[0], false));
 			}
@@ -101,7 +101,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.EmployeeHealthAnalysisHierarchy
             try
             {
                 DataSet oData = await clConnObj.getDataSetAsync("dashboard.pRoundGroupRoundGetByRoundId", CommandType.StoredProcedure,
-                                    clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, Obj.GetPropertyValueCI("rOrgId")),
+                                    clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, SecuritySession.UserProfile.OrgId.ToString()),
                                     clConnObj.GetSqlParam("@rRoundGroupId", SqlDbType.Int, Obj.GetPropertyValueCI("rRoundGroupId")));
 
                 return new JsonResult(clConnObj.DataTableToJSONArray(oData.Tables[0], false));
@@ -119,7 +119,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.EmployeeHealthAnalysisHierarchy
 			try
             {
                 DataSet oData = await clConnObj.getDataSetAsync("sHealthAnalysisHierachy.pMisEmployeeHealthSectorGetByOrgId", CommandType.StoredProcedure,
-                                    clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, Obj.GetPropertyValueCI("rOrgId")));
+                                    clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, SecuritySession.UserProfile.OrgId.ToString()));
 
 				return new JsonResult(clConnObj.DataTableToJSONArray(oData.Tables[0], false));
 			}
@@ -135,7 +135,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.EmployeeHealthAnalysisHierarchy
             try
             {
                 DataSet oData = await clConnObj.getDataSetAsync("sHealthAnalysisHierachy.pMisEmployeeHealthSectorGetByOrgIdTemp", CommandType.StoredProcedure,
-                                    clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, Obj.GetPropertyValueCI("rOrgId")));
+                                    clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, SecuritySession.UserProfile.OrgId.ToString()));
 
                 return new JsonResult(clConnObj.DataTableToJSONArray(oData.Tables[0], false));
             }
@@ -153,7 +153,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.EmployeeHealthAnalysisHierarchy
                 DataSet oData = await clConnObj.getDataSetAsync("sHealthAnalysisHierachy.pMisEmployeeHealthAnalysisPaginationGet", CommandType.StoredProcedure,
                                     clConnObj.GetSqlParam("@rEmployeeSearchId", SqlDbType.BigInt, Obj.GetPropertyValueCI("rEmployeeSearchId")),
                                     clConnObj.GetSqlParam("@rSearch", SqlDbType.NVarChar, Obj.GetPropertyValueCI("rSearch")),
-                                    clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, Obj.GetPropertyValueCI("rOrgId")),
+                                    clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, SecuritySession.UserProfile.OrgId.ToString()),
                                     clConnObj.GetSqlParam("@rGroupId", SqlDbType.Int, Obj.GetPropertyValueCI("rGroupId")),
                                     clConnObj.GetSqlParam("@rRoundId", SqlDbType.Int, Obj.GetPropertyValueCI("rRoundId")),
                                     clConnObj.GetSqlParam("@rLocationSubGroupId", SqlDbType.Int, Obj.GetPropertyValueCI("rLocationSubGroupId")),
@@ -182,7 +182,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.EmployeeHealthAnalysisHierarchy
 			{
                 var param = new DynamicParameters();
                 param.Add("@rSearchText", Obj.GetPropertyValueCI("$rSearchText"));
-                param.Add("@rOrgId",  Obj.GetPropertyValueCI("rOrgId"));
+                param.Add("@rOrgId",  SecuritySession.UserProfile.OrgId);
 
 
                 var employeeListAutoComplate =  clConnObj.getDataSetFromSP("EmployeeListAutoComplate", param, true);
@@ -202,7 +202,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.EmployeeHealthAnalysisHierarchy
             try
             {
                 DataSet oData = await clConnObj.getDataSetAsync("sHealthAnalysisHierachy.pMisEmployeeHealthCompare", CommandType.StoredProcedure,
-                                    clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, Obj.GetPropertyValueCI("rOrgId")),
+                                    clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, SecuritySession.UserProfile.OrgId.ToString()),
                                     clConnObj.GetSqlParam("@rGroupId", SqlDbType.Int, Obj.GetPropertyValueCI("rGroupId")),
                                     clConnObj.GetSqlParam("@rRoundId", SqlDbType.Int, Obj.GetPropertyValueCI("rRoundId")),
                                     clConnObj.GetSqlParam("@rLocationSubGroupId", SqlDbType.Int, Obj.GetPropertyValueCI("rLocationSubGroupId")),
