@@ -114,7 +114,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.EmployeeHealthIndexParameter
             // result gives 0.
             var recordCount = lstDataTable.FirstOrDefault() != null ? ((DataTableSearchModel)lstDataTable.FirstOrDefault()).RecordCount : 0;
             // The draw value is echoed back so the table can match this response to its request.
-            return new JsonResult(new { draw = AjaxPostModel.draw, recordsTotal = recordCount, recordsFiltered = recordCount, data = lstDataTable });
+            return new JsonResult(new { draw = AjaxPostModel?.draw, recordsTotal = recordCount, recordsFiltered = recordCount, data = lstDataTable });
         }
     }
 }
