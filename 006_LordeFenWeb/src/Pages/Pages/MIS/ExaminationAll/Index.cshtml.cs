@@ -323,9 +323,9 @@ namespace LordeFen.Web.Pages.Pages.MIS.ExaminationAll
 
             // This returns one row with a single column, VerticalRes, that holds ready-made option
             // markup. Each matching vertical adds its own text to the running variable. The
-            // variable starts as '' so that the first concatenation has a value to append to.
-            string str1 = "declare @lVerticalRes varchar(max)=''";
-            str1 += " select @lVerticalRes = @lVerticalRes + '<option value=0> -- ALL -- </option>'";
+            // variable starts with the ALL option, so it appears once even when no vertical matches.
+            string str1 = "declare @lVerticalRes varchar(max)='<option value=0> -- ALL -- </option>'";
+            str1 += " select @lVerticalRes = @lVerticalRes ";
             str1 += "+ '<option value='+convert(varchar,Id)+'>'+VerticalName+'</option>' ";
             str1 += " from sHrm.tVerticalMaster where IsObsolete = @rIsObsolete and SectorId = @rSectorId ";
             str1 += " select @lVerticalRes as VerticalRes";
