@@ -379,9 +379,8 @@ namespace LordeFen.Web.Pages.Pages.MIS.ExportExaminationAllDetail
                 strValue = strValue + value + "\r\n";
 
 
-                // Only the first character of a cell is checked, and only one character is
-                // removed, so "--5" becomes "-5" and a negative number such as -12 is written as
-                // 12.
+                // Cells holding a plain number such as -12 are kept as they are. In other cells
+                // every leading restricted character is removed, so "--5" becomes "5".
                 string[] restrictedChars = { "=", "-", "@", "%", "|" };
 
                 // Clone copies only the schema. The column types can be changed to string only
@@ -411,7 +410,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.ExportExaminationAllDetail
                             // is replaced first, so CRLF becomes two spaces, not four.
                             var data1 = dt.Rows[rows][columnName].ToString().Replace("\r\n", "  ").Replace("\n", "  ");
                             dt.Rows[rows][columnName] = data1;
-                            if (!string.IsNullOrEmpty(data1))
+                            if (!string.IsNullOrEmpty(data1) && !decimal.TryParse(data1, System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands, System.Globalization.CultureInfo.InvariantCulture, out _))
                             {
                                 var first = data1.Substring(0, 1);
                                 for (int i = 0; i < restrictedChars.Length; i++)
@@ -419,7 +418,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.ExportExaminationAllDetail
                                     if (first == restrictedChars[i])
                                     {
                                         var someting = data1;
-                                        someting = someting.Remove(0, 1);
+                                        someting = someting.TrimStart(string.Concat(restrictedChars).ToCharArray());
                                         dt.Rows[rows][columnName] = someting;
                                     }
                                 }
