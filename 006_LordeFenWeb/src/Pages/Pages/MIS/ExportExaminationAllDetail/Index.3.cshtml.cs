@@ -318,7 +318,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.ExportExaminationAllDetail
                     ExaminationSearchObject.Fromdate = null;
                 }
 
-                if (FromDate == Convert.ToDateTime("1900-01-01"))
+                if (ToDate == Convert.ToDateTime("1900-01-01"))
                 {
                     ExaminationSearchObject.Todate = null;
                 }
@@ -647,7 +647,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.ExportExaminationAllDetail
                     ExaminationSearchObject.Fromdate = null;
                 }
 
-                if (FromDate == Convert.ToDateTime("1900-01-01"))
+                if (ToDate == Convert.ToDateTime("1900-01-01"))
                 {
                     ExaminationSearchObject.Todate = null;
                 }
