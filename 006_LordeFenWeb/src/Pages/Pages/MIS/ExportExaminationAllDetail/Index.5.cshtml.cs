@@ -29,7 +29,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.ExportExaminationAllDetail
                     string proc = @"mr.GetBusinessUnitListBySectorId";
 
                     // The organisation comes from the session, not the request.
-                    ds = await clConnObj.getDataSetAsync(proc, CommandType.Text
+                    ds = await clConnObj.getDataSetAsync(proc, CommandType.StoredProcedure
                             , clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, SecuritySession.UserProfile.OrgId.ToString())
             , clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.Int, false.ToString())
                             , clConnObj.GetSqlParam("@rSectorId", SqlDbType.Int, CompanyId.ToString())
