@@ -219,12 +219,14 @@ namespace LordeFen.Web.Pages.Pages.MIS.ExportExaminationAllDetail
             this.ddlExaminationtypeList = ConvertDataTableToList<SelectListItem>(ds?.Tables[1]);
             this.ddlStoreLocationList = ConvertDataTableToList<SelectListItem>(ds?.Tables[2]);
             await CheckStoreLocationId(ddlStoreLocationList);
+            this.ddlCompnyGroupList = ConvertDataTableToList<SelectListItem>(ds?.Tables[3]);
             this.ddlCompanyList = ConvertDataTableToList<SelectListItem>(ds?.Tables[4]);
             this.ddlEmployeeTypeGroupList = ConvertDataTableToList<SelectListItem>(ds?.Tables[5]);
             this.ddlEmployeeTypeList = ConvertDataTableToList<SelectListItem>(ds?.Tables[6]);
             this.ddlEmployeeSubTypeList = ConvertDataTableToList<SelectListItem>(ds?.Tables[7]);
             this.ddlBusinessList = ConvertDataTableToList<SelectListItem>(ds?.Tables[8]);
             this.ddlContractorList = ConvertDataTableToList<SelectListItem>(ds?.Tables[9]);
+            this.ddlVerticalList = ConvertDataTableToList<SelectListItem>(ds?.Tables[10]);
             this.RoundGroupWiseLocationList = ConvertDataTableToList<SelectListItem>(ds?.Tables[11]);
             this.TargetGroupWiseList = ConvertDataTableToList<SelectListItem>(ds?.Tables[12]);
         }
