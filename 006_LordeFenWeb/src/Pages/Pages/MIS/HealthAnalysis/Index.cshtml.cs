@@ -438,13 +438,17 @@ namespace LordeFen.Web.Pages.Pages.MIS.HealthAnalysis
             chartData.labels = labels;
             dataset = new List<ArDataSet>();
             int Intcolumncount = 0;
+            int Intindicator = 0;
             int Intcount = 1;
             // Builds one dataset per header, and every dataset has one value per list item, so its
-            // data lines up with labels. For count and percentage types, the first header added
-            // takes VeryPoor, the second Poor, and so on through ClassicWell as the sixth. For
-            // types 5 and 6 there is a single "Percentage" dataset.
+            // data lines up with labels. For count and percentage types, each header takes the
+            // values of its own indicator: the first indicator VeryPoor, the second Poor, and so
+            // on through ClassicWell as the sixth. For types 5 and 6 there is a single
+            // "Percentage" dataset.
             foreach (var item in columnheader)
             {
+                while (TypeId != 5 && TypeId != 6 && IndicatorLabels[Intindicator].IsObsolete)
+                    Intindicator = Intindicator + 1;
                 List<decimal> lstarray = new List<decimal>();
                 foreach (HealthIndexParameter healthIndex in HealthIndexList)
                 {
@@ -454,17 +458,17 @@ namespace LordeFen.Web.Pages.Pages.MIS.HealthAnalysis
                     }
                     else
                     {
-                        if (Intcolumncount == 0)
+                        if (Intindicator == 0)
                             lstarray.Add(healthIndex.VeryPoor);
-                        if (Intcolumncount == 1)
+                        if (Intindicator == 1)
                             lstarray.Add(healthIndex.Poor);
-                        if (Intcolumncount == 2)
+                        if (Intindicator == 2)
                             lstarray.Add(healthIndex.Fair);
-                        if (Intcolumncount == 3)
+                        if (Intindicator == 3)
                             lstarray.Add(healthIndex.Good);
-                        if (Intcolumncount == 4)
+                        if (Intindicator == 4)
                             lstarray.Add(healthIndex.Excellent);
-                        if (Intcolumncount == 5)
+                        if (Intindicator == 5)
                             lstarray.Add(healthIndex.ClassicWell);
                     }
                 }
@@ -479,6 +483,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.HealthAnalysis
                 arDataSet.borderColor = "transparent";
                 dataset.Add(arDataSet);
                 Intcolumncount = Intcolumncount + 1;
+                Intindicator = Intindicator + 1;
             }
             chartData.datasets = dataset;
             return chartData;
