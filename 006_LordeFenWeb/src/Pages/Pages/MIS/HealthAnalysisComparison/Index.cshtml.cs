@@ -148,7 +148,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.HealthAnalysisComparison
                 string DepartmentSql = "[sExamination].[pDepartmentEmployeeDropdownGet] @rIsObsolete,@rIsActiveHealth,@rUserId,@rOrgId";
                 // The statements run as one batch, and each produces one result table in order.
                 // Tables[0] to [3] below depend on this concatenation order.
-                string sql = ExaminationTypeSql + CompanySql + StoreLocationSql + DepartmentSql;
+                string sql = "EXEC " + ExaminationTypeSql + "; EXEC " + CompanySql + "; " + StoreLocationSql + "; EXEC " + DepartmentSql + ";";
 
                 DataSet dsDropdown = await clConnObj.getDataSetAsync(sql, CommandType.Text,
                 [
@@ -179,7 +179,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.HealthAnalysisComparison
                 string CompanySql = "[sExamination].[pExaminationCompanyDropdownGet] @rIsObsolete,@rIsActiveHealth";
                 string StoreLocationSql = "SELECT * FROM [sExamination].[pGetStoreLocationAccessPermission] (@rUserId,@rOrgId)";
                 string DepartmentSql = "[sExamination].[pDepartmentEmployeeDropdownGet] @rIsObsolete,@rIsActiveHealth,@rUserId,@rOrgId";
-                string sql = CompanySql + StoreLocationSql + DepartmentSql;
+                string sql = "EXEC " + CompanySql + "; " + StoreLocationSql + "; EXEC " + DepartmentSql + ";";
 
 
                 DataSet dsDropDown = await clConnObj.getDataSetAsync(sql, CommandType.Text,
@@ -471,7 +471,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.HealthAnalysisComparison
             string CompanySql = "[sExamination].[pExaminationCompanyDropdownGet] @rIsObsolete,@rIsActiveHealth";
             string StoreLocationSql = "SELECT * FROM [sExamination].[pGetStoreLocationAccessPermission] (@rUserId,@rOrgId)";
             string DepartmentSql = "[sExamination].[pDepartmentEmployeeDropdownGet] @rIsObsolete,@rIsActiveHealth,@rUserId,@rOrgId";
-            string sql = CompanySql + StoreLocationSql + DepartmentSql;
+            string sql = "EXEC " + CompanySql + "; " + StoreLocationSql + "; EXEC " + DepartmentSql + ";";
 
             DataSet ds = await clConnObj.getDataSetAsync(sql, CommandType.Text,
             [
