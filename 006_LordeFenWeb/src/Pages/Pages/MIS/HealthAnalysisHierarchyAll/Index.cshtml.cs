@@ -311,6 +311,10 @@ namespace LordeFen.Web.Pages.Pages.MIS.HealthAnalysisHierarchyAll
         }
         public async Task<JsonResult> OnPostBindEmployeeHealth([FromBody] dynamic str)
         {
+            if (!AllowExecute)
+            {
+                return new JsonResult("") { StatusCode = StatusCodes.Status403Forbidden };
+            }
             try
             {
                 var ddlobj = await clConnObj.ExecuteSQLAsync<SelectListItem>(Queries.BindEmployeeHealth, CommandType.Text);
