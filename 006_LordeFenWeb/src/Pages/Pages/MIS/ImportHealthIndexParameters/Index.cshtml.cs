@@ -106,6 +106,8 @@ namespace LordeFen.Web.Pages.Pages.MIS.ImportHealthIndexParameters
         public async Task<JsonResult> OnPostSaveHealthIndexParametersN([FromBody] dynamic str)
         {
             int status = 0;
+            if (!AllowUpdate)
+                return new JsonResult(status);
             try
             {
                 dynamic json = JObject.Parse(str.ToString());
@@ -126,6 +128,8 @@ namespace LordeFen.Web.Pages.Pages.MIS.ImportHealthIndexParameters
         public async Task<JsonResult> OnPostSaveParameterDetailN([FromBody] dynamic str)
         {
             int status = 0;
+            if (!AllowUpdate)
+                return new JsonResult(status);
             try
             {
                 dynamic json = JObject.Parse(str.ToString());
