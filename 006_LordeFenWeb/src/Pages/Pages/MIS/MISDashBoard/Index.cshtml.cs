@@ -223,19 +223,19 @@ namespace LordeFen.Web.Pages.Pages.MIS.MISDashBoard
             {
                 if (Code == 1)
                 {
-                    str = HTML1.ToString();
+                    str = Convert.ToString(TempData.Peek("HTML1"));
                 }
                 else if (Code == 2)
                 {
-                    str = HTML2.ToString();
+                    str = Convert.ToString(TempData.Peek("HTML2"));
                 }
                 else if (Code == 5)
                 {
-                    str = HTML5.ToString();
+                    str = Convert.ToString(TempData.Peek("HTML5"));
                 }
                 else if (Code == 6)
                 {
-                    str = HTML6.ToString();
+                    str = Convert.ToString(TempData.Peek("HTML6"));
                 }
             }
             catch (Exception ex)
