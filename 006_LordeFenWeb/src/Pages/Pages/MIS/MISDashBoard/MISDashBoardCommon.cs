@@ -81,7 +81,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.MISDashBoard
                     // When location-wise grouping is on, this replaces the query outright. The
                     // status condition built above then plays no part, and the location comes from
                     // the session profile rather than SubLocationId.
-                    section = Qry.ssSectionsByLocIDFromsSetsByOrgID + SessionHelper.SecuritySession.UserProfile.LocationId.ToString()+" WHERE IsObsolete=0 AND OrgId=@OrgId order by title";
+                    section = Qry.ssSectionsByLocIDFromsSetsByOrgID + SessionHelper.SecuritySession.UserProfile.LocationId.ToString()+" WHERE IsObsolete=0 AND OrgId=@rOrgId order by title";
                 }
                
                 // The same parameter set goes with whichever query text was chosen above.
