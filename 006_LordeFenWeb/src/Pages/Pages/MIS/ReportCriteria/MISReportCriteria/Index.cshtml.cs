@@ -674,10 +674,10 @@ namespace LordeFen.Web.Pages.Pages.MIS.ReportCriteria.MISReportCriteria
         private async Task<List<SelectListItem>> LoadContractorDropDown()
         {
             string queryString = @"SELECT 0 as Value, 'EHS In-House' as Text Union Select Id as Value, ContractorName as Text From [sConfig].[Contractor] where _OrgId = @rOrgId and IsObsolete = @rIsObsolete and LocationId = @rLocationId";
-            // Results are cached under a key built from the organisation id alone. Later loads for
-            // the same organisation reuse the cached list instead of querying again. Value 0 is
+            // Results are cached under a key built from the organisation and location ids. Later loads for
+            // the same organisation and location reuse the cached list instead of querying again. Value 0 is
             // the "EHS In-House" entry, not a "none selected" placeholder.
-            var SelectListItem = await Cache.GetOrAddAsync($"{LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId.ToString()}_LoadContractorDropDown", () =>
+            var SelectListItem = await Cache.GetOrAddAsync($"{LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId.ToString()}_{LordeFen.SessionHelper.SecuritySession.UserProfile.LocationId.ToString()}_LoadContractorDropDown", () =>
                 clConnObj.ExecuteSQLAsync<SelectListItem>(queryString, CommandType.Text,
                 clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId.ToString()), clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.Bit, 1, false.ToString()), clConnObj.GetSqlParam("@rLocationId", SqlDbType.Int, LordeFen.SessionHelper.SecuritySession.UserProfile.LocationId.ToString()))
             );

@@ -154,7 +154,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.VendorMaster
                         //Removing the Cache to get the new added category
                         cache.Remove("LoadDropDownsVendorMaster");
                         //To Remove the Cache
-                        Cache.Remove(SecuritySession.UserProfile.OrgId.ToString() + "_LoadContractorDropDown");
+                        Cache.Remove(SecuritySession.UserProfile.OrgId.ToString() + "_" + SecuritySession.UserProfile.LocationId.ToString() + "_LoadContractorDropDown");
                         TempData["Message"] = Result["TempData"];
                         return RedirectToPage("./Create", new { hdnNavId });
                     }

@@ -202,7 +202,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.VendorMaster
                         if (dict["Id"] == "1")
                         {
                             _cache.Remove("LoadDropDownsVendorMaster");
-                            Cache.Remove(SecuritySession.UserProfile.OrgId.ToString() + "_LoadContractorDropDown");
+                            Cache.Remove(SecuritySession.UserProfile.OrgId.ToString() + "_" + SecuritySession.UserProfile.LocationId.ToString() + "_LoadContractorDropDown");
                             TempData["Message"] = dict["TempData"];
                             return RedirectToPage("./Create", new { hdnNavId });
                         }
@@ -236,7 +236,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.VendorMaster
                     if (dict == 1)
                     {
                         _cache.Remove("LoadDropDownsVendorMaster");
-                        Cache.Remove(SecuritySession.UserProfile.OrgId.ToString() + "_LoadContractorDropDown");
+                        Cache.Remove(SecuritySession.UserProfile.OrgId.ToString() + "_" + SecuritySession.UserProfile.LocationId.ToString() + "_LoadContractorDropDown");
                         TempData["Message"] = "Deleted Successfully";
                         if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId) || SecuritySession.UserProfile.SessionId != null)
                         {
