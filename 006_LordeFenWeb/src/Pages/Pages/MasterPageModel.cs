@@ -103,12 +103,12 @@ namespace LordeFen.Web.Pages.Pages
             return strConnObj;
         }
 
-        public override async void OnPageHandlerSelected(PageHandlerSelectedContext context)
+        public override void OnPageHandlerSelected(PageHandlerSelectedContext context)
         {
 
             HttpContext.Session.SetInt32("FileCheck", 1);
             // The culture is set up before OnInit runs the session checks.
-            await InitializeCulture();
+            InitializeCulture().GetAwaiter().GetResult();
 
         }
         protected async Task InitializeCulture()
@@ -430,7 +430,7 @@ namespace LordeFen.Web.Pages.Pages
     /// Rejects a query string whose first value fails DecryptId by redirecting to MyDashboard.
     /// Empty queries and those containing "handler" in any case pass unchecked.
     /// </summary>
-    public class URLDecryption : AuthorizeAttribute
+    public class URLDecryption : AuthorizeAttribute, IAuthorizationFilter
     {
         public void OnAuthorization(AuthorizationFilterContext context)
         {
@@ -442,10 +442,10 @@ namespace LordeFen.Web.Pages.Pages
                     {
                          if (!context.HttpContext.Request.QueryString.Value.ToUpper().Contains("HANDLER"))
                         {
-                            // The value checked is the text between the first and second '='. For
-                            // example, "?id=abc&x=1" yields "abc&x". A query with no '=' throws
-                            // and is sent to MyDashboard.
-                            bool IsValidId = LordeFen.Core.Common.Common.DecryptId((context.HttpContext.Request.QueryString.Value.Replace("&handler=Delete", "").Split("=")[1]));
+                            // The value checked is the first one, up to its '&'. For example,
+                            // "?id=abc&x=1" yields "abc". A query with no '=' throws and is sent
+                            // to MyDashboard.
+                            bool IsValidId = LordeFen.Core.Common.Common.DecryptId((context.HttpContext.Request.QueryString.Value.Replace("&handler=Delete", "").Split("=")[1].Split('&')[0]));
                             if (!IsValidId)
 
                                 context.Result = new RedirectResult("/main/baseframework/MyDashboard", false);
