@@ -149,7 +149,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.CreateSt
             }
 
             StoreLocation StoreLocationData = new StoreLocation();
-            StoreLocationData.Code = Code.Trim();
+            StoreLocationData.Code = Code?.Trim();
             StoreLocationData.Title = Name.Trim();
 
             StoreLocationData.IsObsolete = false;
