@@ -153,7 +153,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.CreateSt
                 string HoursFrom;
                 if (lstStoreLocation[0].FromTime.Hour == 0)
                 {
-                    HoursFrom = "12";
+                    HoursFrom = "00";
 
                 }
                 else
@@ -165,7 +165,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.CreateSt
                 string HoursTo;
                 if (lstStoreLocation[0].ToTime.Hour == 0)
                 {
-                    HoursTo = "12";
+                    HoursTo = "00";
 
                 }
                 else
@@ -236,10 +236,10 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.CreateSt
             TimeSpan check = FromTime.Subtract(ToTime);
 
             StoreLocation StoreLocationData = new StoreLocation();
-            StoreLocationData.Code = Code.Trim();
+            StoreLocationData.Code = (Code ?? string.Empty).Trim();
             StoreLocationData.Title = Name.Trim();
 
-            StoreLocationData.IsObsolete = false;
+            StoreLocationData.IsObsolete = IsObsolete;
 
             StoreLocationData.CreatedUserId = LordeFen.SessionHelper.SecuritySession.UserProfile.UserId;
             StoreLocationData.LocationId = LocationId;
