@@ -94,6 +94,12 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.ItemSubG
         // Method to handle POST request for creating an item sub group
         public async Task<IActionResult> OnPost()
         {
+            if (!AllowCreate)
+            {
+                TempData["ErrorMessage"] = "You do not have permission to create";
+                ddlItemMainGroup = await _Common.LoadGenderDropDownList();
+                return Page();
+            }
             if (!ModelState.IsValid)
             {
                 TempData["ErrorMessage"] = "Please Fill all Required Field";
@@ -135,6 +141,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.ItemSubG
             {
                 TempData["ErrorMessage"] = "Error on loading page";
                 Log.Error(ex, ex.Message);
+                ddlItemMainGroup = await _Common.LoadGenderDropDownList();
             }
 
             return Page();
