@@ -206,6 +206,11 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.ItemSubG
         public async Task<IActionResult> OnPostDelete()
         {
             Int32 Result = 0;
+            if (!AllowDelete)
+            {
+                TempData["ErrorMessage"] = "You do not have permission to delete";
+                return RedirectToPage("./Update", new { Id = LordeFen.Core.Common.Common.Encode(ItemSubGropuId.ToString()), hdnNavId = this.hdnNavId });
+            }
             try
             {
                 var DeleteResult = await commonUtilityDB.DeleteRecord(SecuritySession.UserProfile.OrgId, ItemSubGropuId, "sIp.tItemSubGroupMaster");
