@@ -204,6 +204,11 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.Location
         {
             DataSet lds;
 
+            if (!AllowEdit)
+            {
+                return new JsonResult("");
+            }
+
             try
             {
                 dynamic jsonObject = JsonConvert.DeserializeObject(Obj.ToString());
