@@ -130,14 +130,14 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.StockIte
             {
                 MasterLists.Add(new SelectListItem { Value = dsMasterDetails.Tables[0].Rows[i]["Value"].ToString(), Text = dsMasterDetails.Tables[0].Rows[i]["Text"].ToString() });
             }
-            ddlItemCategoryList = MasterLists;
+            ddlUOMList = MasterLists;
 
             List<SelectListItem> MaterLists = new List<SelectListItem>();
             for (int i = 0; i < dsMasterDetails.Tables[1].Rows.Count; i++)
             {
                 MaterLists.Add(new SelectListItem { Value = dsMasterDetails.Tables[1].Rows[i]["Value"].ToString(), Text = dsMasterDetails.Tables[1].Rows[i]["Text"].ToString() });
             }
-            ddlUOMList = MaterLists;
+            ddlItemCategoryList = MaterLists;
             string strSql1 = Queries.MaterialManagement.InventoryManagement.sqlGetItemCategoryAOAsync;
             DataSet dsDropDowns = await clConnObj.getDataSetAsync(strSql1, CommandType.Text, new SqlParameter[]{
                 clConnObj.GetSqlParam("@rIsObsolete",SqlDbType.Bit,1, false.ToString()),
@@ -245,7 +245,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.StockIte
             {
                 objSQL.WhereCondition.Add("StockItem.IsBlockForOPD = " + 1 + "");
             }
-            if (Convert.ToInt32(jsonData.ddlSearchByColumnId) > 0)
+            if (!string.IsNullOrEmpty((string)Convert.ToString(jsonData.ddlSearchByColumnId)) && (string)Convert.ToString(jsonData.ddlSearchByColumnId) != "--All--")
             {
                 switch (jsonData.ddlSearchByColumnId.ToString())
                 {
