@@ -331,6 +331,11 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.StockIte
 
         public async Task<IActionResult> OnPost()
         {
+            if (!AllowEdit)
+            {
+                TempData["ErrorMessage"] = "You do not have permission to edit";
+                return RedirectToPage("./Index", new { hdnNavId = hdnNavId });
+            }
             if (!ModelState.IsValid)
             {
                 TempData["ErrorMessage"] = "Please Fill all Required Field";
@@ -455,6 +460,11 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.StockIte
 
         public async Task<IActionResult> OnPostDelete(int StockID)
         {
+            if (!AllowDelete)
+            {
+                TempData["ErrorMessage"] = "You do not have permission to delete";
+                return RedirectToPage("./Index", new { hdnNavId = hdnNavId });
+            }
             try
             {
                 CommonUtilityDB ObjCommonUtilityDB = new CommonUtilityDB(strConnectionString);
