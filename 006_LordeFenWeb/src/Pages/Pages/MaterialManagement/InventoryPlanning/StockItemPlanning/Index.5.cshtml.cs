@@ -67,6 +67,12 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.StockIte
                     return new JsonResult(new { Count = Count, Summary = AllEntities });
                 }
 
+                // An empty end serial leaves the range open at the top.
+                if (toSerialNo == 0)
+                {
+                    toSerialNo = int.MaxValue;
+                }
+
                 foreach (var item in results)
                 {
                     // Both bounds are inclusive. A row passes only if its srno lies between
