@@ -124,10 +124,10 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.StockIte
             ddlMainGroupList = obj;
 
             List<SelectListItem> obj2 = new List<SelectListItem>();
-            // Table 2 is the third result set in the batch.
-            for (int i = 0; i < ds.Tables[2].Rows.Count; i++)
+            // Table 1 is the second result set in the batch.
+            for (int i = 0; i < ds.Tables[1].Rows.Count; i++)
             {
-                obj2.Add(new SelectListItem() { Value = ds.Tables[2].Rows[i]["Value"].ToString(), Text = ds.Tables[2].Rows[i]["Text"].ToString() });
+                obj2.Add(new SelectListItem() { Value = ds.Tables[1].Rows[i]["Value"].ToString(), Text = ds.Tables[1].Rows[i]["Text"].ToString() });
             }
             ddlItemCategoryList = obj2;
 
