@@ -160,6 +160,10 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.StockIte
                         }
                     }
                 }
+                Cache.Remove("InventoryPlanning.ItemTitleAll");
+                cashe.Remove("Ip.StockItemMasterCode");
+                cashe.Remove("InventoryPlanning.ItemTitleAll");
+                Cache.Remove($"Common.ItemTitleAll");
                 if (!string.IsNullOrEmpty(errmsg))
                 {
                     collection.Add("Id", "-1");
@@ -171,10 +175,6 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.StockIte
                     collection.Add("Id", "1");
                     collection.Add("Value", "Save Successfully");
                 }
-                Cache.Remove("InventoryPlanning.ItemTitleAll");
-                cashe.Remove("Ip.StockItemMasterCode");
-                cashe.Remove("InventoryPlanning.ItemTitleAll");
-                Cache.Remove($"Common.ItemTitleAll");
                 if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
                 {
                     await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)MaterialManagementScreenId.InventoryPlanning.StockItemUpdate, "Save", 0, "");
