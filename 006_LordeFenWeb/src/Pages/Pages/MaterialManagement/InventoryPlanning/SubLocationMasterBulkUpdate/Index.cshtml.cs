@@ -195,6 +195,10 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.SubLocat
 
         public async Task<IActionResult> OnPostSaveDatas([FromBody] Object Obj)
         {
+            if (!AllowEdit)
+            {
+                return new JsonResult("");
+            }
             try
             {
                 dynamic json = JsonConvert.DeserializeObject(Obj.ToString());
