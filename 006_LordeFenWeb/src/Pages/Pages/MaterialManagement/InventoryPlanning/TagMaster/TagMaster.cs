@@ -432,6 +432,11 @@ public class UpdateModel : MasterPageModel
                 TempData["ErrorMessage"] = "Please Fill All Required Fields";
                 return RedirectToPage("./Update", new { tagmastertid = LordeFen.Core.Common.Common.Encode(TagMasterId.ToString()), hdnNavId });
             }
+            if (!AllowEdit)
+            {
+                TempData["ErrorMessage"] = "You Do Not Have Permission To Edit";
+                return RedirectToPage("./Index", new { hdnNavId });
+            }
             ItemTag masterEntity = new();
             masterEntity.Id = TagMasterId;
             masterEntity.Code = Code;
@@ -476,8 +481,19 @@ public class UpdateModel : MasterPageModel
     {
         try
         {
+            if (!AllowDelete)
+            {
+                TempData["ErrorMessage"] = "You Do Not Have Permission To Delete";
+                return RedirectToPage("./Index", new { hdnNavId });
+            }
             if (TagMasterId > 0)
             {
+                var ownedRecords = await commonTagMaster.GetTagMasterDetails(new ItemTag { Id = TagMasterId });
+                if (ownedRecords.Count == 0)
+                {
+                    TempData["ErrorMessage"] = "Record Not Found";
+                    return RedirectToPage("./Index", new { hdnNavId });
+                }
                 var isReferencedalready = 0;
                 isReferencedalready =
                     Convert.ToInt32(await commonFunction.IsReferedInTransaction(Convert.ToInt32(TagMasterId), TableEnum.Ip_TagMaster, true));
