@@ -67,7 +67,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.FirstAidInspec
         public long hdnReferenceEmployeeId { get; set; }
 
         [BindProperty]
-        public static String FirstAidInspectionHiddenField { get; set; }
+        public String FirstAidInspectionHiddenField { get; set; }
 
         [BindProperty]
         public string hdnDependentNameText { get; set; }
