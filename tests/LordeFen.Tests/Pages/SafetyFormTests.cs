@@ -43,5 +43,23 @@ namespace LordeFen.Tests.Pages
             Assert.Equal(HttpStatusCode.OK, response.StatusCode);
             Assert.Contains("Future date is not allowed in injury date", await response.Content.ReadAsStringAsync());
         }
+
+        /// <summary>
+        /// The injury form's Update link is checked for an id that Encode made: a list's Edit link (id and hdnNavId) opens
+        /// the form, and an id that no Encode made goes to MyDashboard.
+        /// </summary>
+        [Fact]
+        public async Task Injury_form_opens_from_an_encoded_link_and_refuses_another_id()
+        {
+            var client = new SignedInSessionStore(new LoggedInUser { UserId = 2, OrgId = 1, LocationId = 1, StoreLocationId = 1, SessionId = "S-1" }).Client(factory);
+            const string url = "/Pages/Safety/Incident/InjuryForm/Update?Id=";
+
+            var opened = await client.GetAsync(url + LordeFen.Core.Common.Common.Encode("7") + "&hdnNavId=3");
+            var refused = await client.GetAsync(url + "7!");
+
+            Assert.Equal(HttpStatusCode.OK, opened.StatusCode);
+            Assert.Equal(HttpStatusCode.Redirect, refused.StatusCode);
+            Assert.EndsWith("/main/baseframework/MyDashboard", refused.Headers.Location!.ToString());
+        }
     }
 }
