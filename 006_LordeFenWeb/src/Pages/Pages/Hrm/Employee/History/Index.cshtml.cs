@@ -379,6 +379,11 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.History
                 }
                 if (this.EmployeeFamilyId > 0)
                 {
+                    if (!this.AllowDelete)
+                    {
+                        TempData["ErrorMessage"] = "You do not have permission to delete";
+                        return RedirectToPage("./Index", "", new { empid = LordeFen.Core.Common.Common.Encode(this.hmEmployeeId.ToString()), flag = 1 });
+                    }
                     //master table data delete
                     int intRisult = await this.DBObject.EmployeePreviousEmploymentRemove(this.EmployeeFamilyId, SecuritySession.UserProfile.OrgId);
 
