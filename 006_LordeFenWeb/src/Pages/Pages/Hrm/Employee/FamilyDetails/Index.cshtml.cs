@@ -596,6 +596,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.FamilyDetails
             }
             catch (Exception ex)
             {
+                this.TempData["ErrorMessage"] = "Error In Updating Employee Master Information.";
                 Log.Error(ex, ex.Message);
             }
         }
