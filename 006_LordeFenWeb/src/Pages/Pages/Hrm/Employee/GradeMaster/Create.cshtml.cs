@@ -69,6 +69,11 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.GradeMaster
 
         public async Task<IActionResult> OnPost()
         {
+            if (!AllowCreate)
+            {
+                TempData["ErrorMessage"] = "You do not have permission to create";
+                return Page();
+            }
             if (!ModelState.IsValid)
             {
                 TempData["ErrorMessage"] = "Please Fill all required Fields";
