@@ -81,6 +81,12 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.VerticalMaster
 
         public async Task<IActionResult> OnPost()
         {
+            if (!AllowCreate)
+            {
+                TempData["ErrorMessage"] = "Permission Denied";
+                ddlSectorSearch = await _Common.LoadDropDown();
+                return Page();
+            }
             if (!ModelState.IsValid)
             {
                 TempData["ErrorMessage"] = "Please Fill all the required Fields";
