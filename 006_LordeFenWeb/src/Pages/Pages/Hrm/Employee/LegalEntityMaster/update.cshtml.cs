@@ -130,6 +130,11 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.LegalEntityMaster
 
         public async Task<IActionResult> OnPost()
         {
+            if (!AllowEdit)
+            {
+                TempData["ErrorMessage"] = "You do not have permission to edit";
+                return RedirectToPage("./Update", new { Id = LordeFen.Core.Common.Common.Encode(LegalEntityMasterId.ToString()), hdnNavId });
+            }
             if (!ModelState.IsValid)
             {
                 TempData["ErrorMessage"] = "Fill all required Field";
