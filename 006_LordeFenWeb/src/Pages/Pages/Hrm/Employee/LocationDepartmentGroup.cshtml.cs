@@ -106,6 +106,10 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee
 
         public async Task<IActionResult> OnPostSaveData([FromBody] dynamic formData)
         {
+            if (!AllowCreate)
+            {
+                return new JsonResult("You do not have permission to save");
+            }
             try
             {
                 dynamic objectData = JsonConvert.DeserializeObject(formData.ToString());
