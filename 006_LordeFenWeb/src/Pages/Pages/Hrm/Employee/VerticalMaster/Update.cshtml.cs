@@ -168,6 +168,12 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.VerticalMaster
                     verticalMaster.IsObsolete = IsObsolete;
                     verticalMaster.UpdatedUserId = SecuritySession.UserProfile.UserId;
                     int intResult = 0;
+                    var ownedRecords = await _CommonDB.GetVerticalMasterMasterDetails(SecuritySession.UserProfile.OrgId, VerticalMasterId, "", "", 0);
+                    if (ownedRecords == null || ownedRecords.Count == 0)
+                    {
+                        TempData["ErrorMessage"] = "Record Not Found";
+                        return RedirectToPage("./Index", new { hdnNavId });
+                    }
                     var countresult = 0;
                     countresult = Convert.ToInt32(clConnObj.ExecuteSQLScalar("CheckVerticalMaster", new SqlParameter[] { clConnObj.GetSqlParam("@rId", SqlDbType.Int, VerticalMasterId) }));
                     if (countresult > 0 && IsObsolete == true)
@@ -228,6 +234,12 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.VerticalMaster
                 int intResult = 0;
                 if (VerticalMasterId > 0)
                 {
+                    var ownedRecords = await _CommonDB.GetVerticalMasterMasterDetails(SecuritySession.UserProfile.OrgId, VerticalMasterId, "", "", 0);
+                    if (ownedRecords == null || ownedRecords.Count == 0)
+                    {
+                        TempData["ErrorMessage"] = "Record Not Found";
+                        return RedirectToPage("./Index", new { hdnNavId });
+                    }
                     string countresult;
                     countresult = await clConnObj.ExecuteSQLScalarAsync("CheckVerticalMaster",CommandType.StoredProcedure  
                          ,new SqlParameter[]{ clConnObj.GetSqlParam("@rId", SqlDbType.Int, VerticalMasterId.ToString()) });
