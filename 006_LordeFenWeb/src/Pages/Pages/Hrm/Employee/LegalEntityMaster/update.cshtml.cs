@@ -154,6 +154,12 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.LegalEntityMaster
                     LegalEntity.CreatedUserId = SessionSecurity.UserProfile.UserId;
                     LegalEntity.Emailids = Emailids != null ? Emailids : "";
    
+                    var ownedRecords = await CommonLegalEntityMaster.GetCompanyMasterMasterDetails(SessionSecurity.UserProfile.OrgId, LegalEntityMasterId, "", "");
+                    if (ownedRecords == null || ownedRecords.Count == 0)
+                    {
+                        TempData["ErrorMessage"] = "Record not found";
+                        return RedirectToPage("./Index", new { hdnNavId });
+                    }
                     bool IsReferred = false;
 
                     if (IsObsolete)
@@ -216,6 +222,12 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.LegalEntityMaster
             
             try
             {
+                    var ownedRecords = await CommonLegalEntityMaster.GetCompanyMasterMasterDetails(SessionSecurity.UserProfile.OrgId, LegalEntityMasterId, "", "");
+                    if (ownedRecords == null || ownedRecords.Count == 0)
+                    {
+                        TempData["ErrorMessage"] = "Record not found";
+                        return RedirectToPage("./Index", new { hdnNavId });
+                    }
                     int Intresult = await CommonLegalEntityMaster.DeleteLegalEntityMaster(Convert.ToInt32(LegalEntityMasterId));
                     int result = Convert.ToInt32(Intresult);
                     if (result >= 0)
