@@ -160,6 +160,12 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.WorkLocMaster
                 
                 if (ModelState.IsValid && WorkLocationId > 0)
                 {
+                    var ownedRecords = await _Common.GetWorkLocationMasterDetails(SecuritySession.UserProfile.OrgId, WorkLocationId, "", "");
+                    if (ownedRecords == null || ownedRecords.Count == 0)
+                    {
+                        TempData["ErrorMessage"] = "Record Not Found";
+                        return RedirectToPage("./Index", new { hdnNavId });
+                    }
                     Core.Business.Hrm.EmployeeBE.WorkLocation _workLocation = new Core.Business.Hrm.EmployeeBE.WorkLocation();
                     _workLocation.Id = WorkLocationId;
                     _workLocation.Code = Code;
