@@ -99,6 +99,12 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.ConnectTypeMaster
 
         public async Task<ActionResult> OnPost()
         {
+            if (!AllowCreate)
+            {
+                TempData["ErrorMessage"] = "You do not have permission to create records";
+                HCMainType = await _Common.FillHealthConnectMainType();
+                return Page();
+            }
             try
             {
                 HCMainType = await _Common.FillHealthConnectMainType();
