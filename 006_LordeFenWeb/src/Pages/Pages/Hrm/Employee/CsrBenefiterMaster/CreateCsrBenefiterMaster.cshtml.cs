@@ -168,6 +168,13 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.CsrBenefiterMaster
 
         public async Task<IActionResult> OnPost()
         {
+            if (!AllowCreate)
+            {
+                TempData["ErrorMessage"] = "You do not have permission to create records";
+                ddlSearchOtherType = await _commonCsrBenefiterMaster.LoadOtherTypeDropDownList();
+                ddlSearchGenderType = await _commonCsrBenefiterMaster.LoadGenderDropDownList();
+                return Page();
+            }
             // Runs before model validation. A missing UID therefore shows only this message, even
             // if other fields are also invalid.
             if (UIDNumber == null || UIDNumber.Trim() == "")
