@@ -73,6 +73,12 @@ public class CreateModel : MasterPageModel
 
     public async Task<ActionResult> OnPost()
     {
+        if (!AllowCreate)
+        {
+            TempData["ErrorMessage"] = "You do not have permission to create records";
+            ddlMainType = await _Common.DropDownMainType();
+            return Page();
+        }
         try
         {
             if (!ModelState.IsValid)
