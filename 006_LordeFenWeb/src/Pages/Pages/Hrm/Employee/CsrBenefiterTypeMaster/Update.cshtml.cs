@@ -124,6 +124,15 @@ public class UpdateModel : MasterPageModel
 
     public async Task<ActionResult> OnPost()
     {
+        if (!AllowEdit)
+        {
+            TempData["ErrorMessage"] = "You do not have permission to update this record";
+            return RedirectToPage("./Update", new
+            {
+                csrbenefitertypemasterid = LordeFen.Core.Common.Common.Encode(CrcBenefiterTypeMasterId.ToString()),
+                hdnNavId = hdnNavId,
+            });
+        }
         try
         {
             if (!ModelState.IsValid)
@@ -196,6 +205,15 @@ public class UpdateModel : MasterPageModel
 
     public async Task<IActionResult> OnPostDelete()
     {
+        if (!AllowDelete)
+        {
+            TempData["ErrorMessage"] = "You do not have permission to delete this record";
+            return RedirectToPage("./Update", new
+            {
+                csrbenefitertypemasterid = LordeFen.Core.Common.Common.Encode(CrcBenefiterTypeMasterId.ToString()),
+                hdnNavId = hdnNavId,
+            });
+        }
         LazyCache.IAppCache cache = new LazyCache.CachingService();
         try
         {
