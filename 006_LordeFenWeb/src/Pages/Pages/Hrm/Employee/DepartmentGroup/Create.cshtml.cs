@@ -104,6 +104,12 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.DepartmentGroup
         public async Task<IActionResult> OnPost()
         {
             LazyCache.IAppCache cache = new LazyCache.CachingService();
+            if (!AllowCreate)
+            {
+                ErrorMessage = "You do not have permission to create this record";
+                ddlfunctionName = await commonDepartmentGroupObj.BindDropDownList();
+                return Page();
+            }
             if (!ModelState.IsValid)
             {
                 ErrorMessage = "Please Fill all Required Field";
