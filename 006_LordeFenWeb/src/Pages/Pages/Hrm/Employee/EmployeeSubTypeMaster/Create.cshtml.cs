@@ -104,6 +104,13 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeSubTypeMaster
 
         public async Task<IActionResult> OnPost()
         {
+            if (!AllowCreate)
+            {
+                TempData["ErrorMessage"] = "You do not have permission to create records";
+                ddlEmployeeSubTypeGroup = await _Common.FillEmployeeSubTyprGroupMaster();
+                ddlEmployeeType = await _Common.LoadEmployeeSubgroupId(EmployeeSubTypeId);
+                return Page();
+            }
             // The dropdowns are not posted back, so they must be reloaded before the page
             // re-renders.
             if (!ModelState.IsValid)
