@@ -58,6 +58,11 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeTypeGroupMaster
 
         public async Task<IActionResult> OnPost()
         {
+            if (!AllowCreate)
+            {
+                TempData["ErrorMessage"] = "You do not have permission to create records";
+                return Page();
+            }
             try
             {
                 EmployeeTypeGroupMasterEntities _employeeEntity = new EmployeeTypeGroupMasterEntities();
