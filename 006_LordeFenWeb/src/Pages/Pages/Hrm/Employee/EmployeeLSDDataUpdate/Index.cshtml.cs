@@ -163,6 +163,10 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeLSDDataUpdate
 
         public async Task<JsonResult> OnPostSaveRecord([FromBody] object DataList)
         {
+            if (!AllowEdit)
+            {
+                return new JsonResult(new { status = 0, Message = "You do not have permission to update" });
+            }
             dynamic jsonData = JsonConvert.DeserializeObject(DataList.ToString());
             CommonEmployeeLSDDataUpdate.LSDDataUpdate LSDDataObj = new CommonEmployeeLSDDataUpdate.LSDDataUpdate();
             List<CommonEmployeeLSDDataUpdate.LSDDataUpdate> list = new List<CommonEmployeeLSDDataUpdate.LSDDataUpdate>();
