@@ -63,6 +63,10 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeDataUpdate
                           Message = TempData["ErrorMessage"]
                       });
             }
+            if (!AllowUpdate)
+            {
+                return new JsonResult(new { statusCode = 0, Message = "You do not have permission to update" });
+            }
             string? strmsg = GetXMLData();
             if (strmsg == "")
             {
@@ -357,6 +361,12 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeDataUpdate
             }
             else if (Request.Form["Save"].Count > 0)
             {
+                if (!AllowUpdate)
+                {
+                    TempData["ErrorMessage"] = "You do not have permission to update";
+                    BindDropDownList();
+                    return Page();
+                }
                 try
                 {
                     if (CategoryId <= 0)
