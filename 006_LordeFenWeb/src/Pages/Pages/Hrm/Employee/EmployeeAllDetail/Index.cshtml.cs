@@ -489,6 +489,12 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeAllDetail
         }
         public async Task<ActionResult> OnPost(int? issearchall)
         {
+            if (hfEmployeeId > 0 ? !AllowEdit : !AllowCreate)
+            {
+                TempData["ErrorMessage"] = "You do not have permission to save this record";
+                await LoadDropDown();
+                return Page();
+            }
             try
             {
                 long Result = 0;
