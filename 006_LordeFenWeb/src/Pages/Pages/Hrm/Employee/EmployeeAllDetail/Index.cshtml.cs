@@ -404,7 +404,7 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeAllDetail
                 StorageConnection = configuration["appSettings:StorageConnection"];
                 DocumentPath = configuration["appSettings:DocumentPath"];
                 ApplicationPath = configuration["appSettings:ApplicationPath"];
-                UploadConfiguration = ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration").ToString();
+                UploadConfiguration = ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration")?.ToString();
                 env = _env;
                 _configuration = configuration;
                 GetPermission();
