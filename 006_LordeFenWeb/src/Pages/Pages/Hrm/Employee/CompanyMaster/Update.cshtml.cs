@@ -208,6 +208,12 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.CompanyMaster
             {
                 if (CompanyMasterId > 0)
                 {
+                    var ownedRecords = await companyMaster.GetCompanyMasterMasterDetails(SecuritySession.UserProfile.OrgId, CompanyMasterId, "", "", 0);
+                    if (ownedRecords == null || ownedRecords.Count == 0)
+                    {
+                        TempData["ErrorMessage"] = "Record Not Found";
+                        return RedirectToPage("./Index", new { hdnNavId = hdnNavId });
+                    }
 
                     int res = 0;
                     res = Convert.ToInt32(clConnObj.ExecuteSQLScalar("CheckCompanyMaster",
