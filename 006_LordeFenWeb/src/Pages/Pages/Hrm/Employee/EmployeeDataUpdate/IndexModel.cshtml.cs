@@ -198,7 +198,14 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee.EmployeeDataUpdate
                         return;
 
                     }
-                    ds = ExportToExcelCommon.ReadExcelDataSet(filePath);
+                    try
+                    {
+                        ds = ExportToExcelCommon.ReadExcelDataSet(filePath);
+                    }
+                    finally
+                    {
+                        System.IO.File.Delete(filePath);
+                    }
                     var strErrorText = "";
                     // Validation runs only when the first sheet has at least one row. An empty
                     // sheet leaves the error text empty and processing continues.
