@@ -20,7 +20,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.EmployeeHealthAnalysisHierarchy
                 // below answers.
                 DataSet _Ds = await clConnObj.getDataSetAsync("[sExamination].[pEmployeeHealthIndexGet]", CommandType.StoredProcedure,
                     clConnObj.GetSqlParam("@rMainTypeId", SqlDbType.Int, requestObj.ExaminationMainTypeId.Value),
-                    clConnObj.GetSqlParam("@rOrgId", SqlDbType.BigInt, requestObj.VerticalId.Value),
+                    clConnObj.GetSqlParam("@rOrgId", SqlDbType.BigInt, LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId.ToString()),
                     clConnObj.GetSqlParam("@rSetupGroupId", SqlDbType.Int, requestObj.SetupGroupId.Value)
                 );
 
