@@ -708,7 +708,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.CompareParameterForAlert
                             //滤除特殊字符开头
                             string strDataField = dt.Columns[k].ColumnName;
                             string val = dt.Rows[i][strDataField].ToString();
-                            if (!string.IsNullOrEmpty(val))
+                            if (!string.IsNullOrEmpty(val) && !decimal.TryParse(val, System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands, System.Globalization.CultureInfo.InvariantCulture, out _))
                             {
                                 string val疑似要被刪的特殊字符 = val.Substring(0, 1);
                                 for (int j = 0; j < special起始字符.Length; j++)
@@ -716,7 +716,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.CompareParameterForAlert
                                     if (val疑似要被刪的特殊字符 == special起始字符[j])
                                     {
                                         string val最終 = val;
-                                        val最終 = val最終.Remove(0, 1);
+                                        val最終 = val最終.TrimStart(string.Concat(special起始字符).ToCharArray());
                                         dt.Rows[i][strDataField] = val最終;
                                     }
                                 }
