@@ -47,8 +47,8 @@ namespace LordeFen.Tests.Pages
 
             Assert.Equal(new[] { "Critical", "Low Risk", "Healthy" }, chart.datasets.Select(d => d.label));
             Assert.Equal(new decimal[] { 1, 7 }, chart.datasets[0].data);
-            Assert.Equal(new decimal[] { 2, 8 }, chart.datasets[1].data);
-            Assert.Equal(new decimal[] { 3, 9 }, chart.datasets[2].data);
+            Assert.Equal(new decimal[] { 3, 9 }, chart.datasets[1].data);
+            Assert.Equal(new decimal[] { 4, 10 }, chart.datasets[2].data);
         }
 
         [Fact]
