@@ -64,7 +64,7 @@ namespace LordeFen.Web.Controllers
                     // The cell is read again because the tag step above may already have encoded
                     // it. For example "=1<2" became "=1&lt;2" and now ends as "1&lt;2".
                     string cellvalue = dt.Rows[i][columnname].ToString();
-                    if (!string.IsNullOrEmpty(cellvalue))
+                    if (!string.IsNullOrEmpty(cellvalue) && !double.TryParse(cellvalue, out _))
                     {
                         int ncellvalue = cellvalue.Length;
                         string CellFirstChar = cellvalue.Substring(0, 1);
@@ -73,7 +73,7 @@ namespace LordeFen.Web.Controllers
                             if (CellFirstChar == errStartingChar[k])
                             {
                                 // Only one leading character is removed, so "==x" becomes "=x". A
-                                // lone "-" is kept, while "-5" becomes "5".
+                                // lone "-" and a number such as "-5" are kept.
                                 if ((errStartingChar[k] == "-" && ncellvalue > 1) || errStartingChar[k] != "-")
                                 {
                                     string value = cellvalue;
