@@ -66,10 +66,10 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.ExportToExcel
                             string columnName = ds.Tables[0].Columns[jColumn].ColumnName;
                             string col_ethic = ds.Tables[0].Rows[iRow][columnName].ToString();
 
-                            if (!string.IsNullOrEmpty(col_ethic))
+                            if (!string.IsNullOrEmpty(col_ethic) && !double.TryParse(col_ethic, out _))
                             {
                                 // TrimStart removes every leading symbol from the set, not just
-                                // one. For example, "=+-5" becomes "5" and "-12" becomes "12".
+                                // one. For example, "=+-5" becomes "5"; a number such as "-12" is kept.
                                 string into_eth = col_ethic.TrimStart(ethicArray);
                                 if (into_eth != col_ethic)
                                 {
@@ -185,11 +185,11 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.ExportToExcel
 
 
                     // Runs on the already encoded value, and removes at most one leading symbol.
-                    // "==1" becomes "=1". A lone "-" is kept, while "-5" becomes "5".
+                    // "==1" becomes "=1". A lone "-" and a number such as "-5" are kept.
                     string columnName_eth = dtColumns[j].ColumnName;
                     string col_ethic = dt.Rows[rowcnt][columnName_eth].ToString();
 
-                    if (!string.IsNullOrEmpty(col_ethic))
+                    if (!string.IsNullOrEmpty(col_ethic) && !double.TryParse(col_ethic, out _))
                     {
                         int main_length = col_ethic.Length;
                         string first_char = col_ethic.Substring(0, 1);
@@ -279,7 +279,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.ExportToExcel
                     string columnName_eth = dtColumns[j].ColumnName;
                     string col_ethic = dt.Rows[rowcnt][columnName_eth].ToString();
 
-                    if (!string.IsNullOrEmpty(col_ethic))
+                    if (!string.IsNullOrEmpty(col_ethic) && !double.TryParse(col_ethic, out _))
                     {
                         int main_length = col_ethic.Length;
                         string first_char = col_ethic.Substring(0, 1);
