@@ -383,7 +383,7 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.TestParamet
                                     // A null property added to a row is stored as DBNull, and its
                                     // ToString is empty. Missing values are therefore skipped
                                     // here, and Substring(0, 1) below never sees an empty string.
-                                    if (!string.IsNullOrEmpty(sValue))
+                                    if (!string.IsNullOrEmpty(sValue) && !double.TryParse(sValue, out _))
                                     {
                                         string sFirstLetter = sValue.Substring(0, 1);
                                         for (int k = 0; k < sTestStr.Length; k++)
@@ -525,7 +525,7 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.TestParamet
                                     string sColumnName = columns[j].ColumnName;
                                     string sValue = dtExel.Rows[i][sColumnName].ToString();
 
-                                    if (!string.IsNullOrEmpty(sValue))
+                                    if (!string.IsNullOrEmpty(sValue) && !double.TryParse(sValue, out _))
                                     {
                                         string sFirstLetter = sValue.Substring(0, 1);
                                         for (int k = 0; k < sTestStr.Length; k++)
@@ -696,7 +696,7 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.TestParamet
                                     string sColumnName = columns[j].ColumnName;
                                     string sValue = dtExel.Rows[i][sColumnName].ToString();
 
-                                    if (!string.IsNullOrEmpty(sValue))
+                                    if (!string.IsNullOrEmpty(sValue) && !double.TryParse(sValue, out _))
                                     {
                                         string sFirstLetter = sValue.Substring(0, 1);
                                         for (int k = 0; k < sTestStr.Length; k++)
@@ -849,7 +849,7 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.TestParamet
                                     string sColumnName = columns[j].ColumnName;
                                     string sValue = dtExel.Rows[i][sColumnName].ToString();
 
-                                    if (!string.IsNullOrEmpty(sValue))
+                                    if (!string.IsNullOrEmpty(sValue) && !double.TryParse(sValue, out _))
                                     {
                                         string sFirstLetter = sValue.Substring(0, 1);
                                         for (int k = 0; k < sTestStr.Length; k++)
