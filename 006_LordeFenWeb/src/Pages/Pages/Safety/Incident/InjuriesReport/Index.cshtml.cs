@@ -1023,7 +1023,7 @@ select  CodeDetailId AS Value,
                                         // found. Line breaks are removed, and one leading =, -, @,
                                         // % or | is dropped so the cell is not taken as a formula.
                                         var value = dr[myColumn.ColumnName]?.ToString()?.Replace("\r\n", "") ?? "";
-                                        if (value.Length > 0 && new[] { "=", "-", "@", "%", "|" }.Contains(value.Substring(0, 1)))
+                                        if (value.Length > 0 && !double.TryParse(value, out _) && new[] { "=", "-", "@", "%", "|" }.Contains(value.Substring(0, 1)))
                                             value = value.Substring(1);
                                         drnew[myColumn.ColumnName] = value;
                                     }
@@ -1224,7 +1224,7 @@ select  CodeDetailId AS Value,
                         {
                             var columnName = ds.Tables[0].Columns[col].ColumnName;
                             var CellValue = ds.Tables[0].Rows[row][columnName].ToString();
-                            if (!string.IsNullOrEmpty(CellValue))
+                            if (!string.IsNullOrEmpty(CellValue) && !double.TryParse(CellValue, out _))
                             {
                                 var FirstCharacter = CellValue.Substring(0, 1);
                                 for (int i = 0; i < SpecialCharacters.Length; i++)
