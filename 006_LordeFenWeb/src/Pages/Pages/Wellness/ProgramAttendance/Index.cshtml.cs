@@ -560,7 +560,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.ProgramAttendance
                         {
                             string colName = ds.Tables[0].Columns[j].ColumnName;
                             string value = ds.Tables[0].Rows[i][colName].ToString();
-                            if (!string.IsNullOrEmpty(value))
+                            if (!string.IsNullOrEmpty(value) && !double.TryParse(value, out _))
                             {
                                 var firstChar = value.Substring(0, 1);
                                 for (int t = 0; t < arrChar.Length; t++)
