@@ -299,7 +299,7 @@ namespace LordeFen.Web.Pages.Pages.clinicalinformation.MRO.ExaminationCustomSear
                 strDataSet = strDataSet + sHeader + "\r\n";
                 // A cell starting with one of these characters loses that first character, so the
                 // spreadsheet does not treat the cell as a formula. For example, "=SUM(A1)"
-                // becomes "SUM(A1)" and "-5" becomes "5". Only one character goes, because each
+                // becomes "SUM(A1)"; a number such as "-5" is kept. Only one character goes, because each
                 // match restarts from the original value, so "==x" becomes "=x".
                 string[] specialChars = { "=", "-", "@", "%", "|" };
                 for (int i = 0; i < ds.Tables[0].Rows.Count; i++)
@@ -315,7 +315,7 @@ namespace LordeFen.Web.Pages.Pages.clinicalinformation.MRO.ExaminationCustomSear
                             // changed by the export.
                             string value = ds.Tables[0].Rows[i][clmn].ToString().Replace("\n", " ");
                             ds.Tables[0].Rows[i][clmn] = value;
-                            if (!string.IsNullOrEmpty(value))
+                            if (!string.IsNullOrEmpty(value) && !double.TryParse(value, out _))
                             {
                                 string Checkfirchar = value.Substring(0, 1);
                                 for (int index = 0; index < specialChars.Length; index++)
