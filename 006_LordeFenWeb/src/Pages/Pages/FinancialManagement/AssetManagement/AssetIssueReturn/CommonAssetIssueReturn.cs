@@ -81,7 +81,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetIssu
                                  clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.Bit, isobsolete.ToString()),
                                  clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, SessionHelper.SecuritySession.UserProfile.OrgId.ToString())
                 };
-                IEnumerable<SelectListItem> result = await clConnObj.ExecuteSQLAsync<SelectListItem>(sqlCmd, CommandType.Text, sqlParameter);
+                IEnumerable<SelectListItem> result = await clConnObj.ExecuteSQLAsync<SelectListItem>(sqlCmd, CommandType.StoredProcedure, sqlParameter);
                 results = (List<SelectListItem>)result;
             }
             catch (Exception ex)
