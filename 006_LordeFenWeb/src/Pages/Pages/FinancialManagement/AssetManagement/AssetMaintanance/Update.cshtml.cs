@@ -50,8 +50,8 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetMain
         [BindProperty]
         public string AssetCategory { get; set; }  
         [BindProperty]
-        [DisplayFormat(DataFormatString = "{0:0}", ApplyFormatInEditMode = true)]
-        [RegularExpression("^[0-9]+(\\.[0-9])$", ErrorMessage = "Valid Decimal number")]
+        [DisplayFormat(DataFormatString = "{0:0.00}", ApplyFormatInEditMode = true)]
+        [RegularExpression("^[0-9]+(\\.[0-9]{1,2})?$", ErrorMessage = "Valid Decimal number")]
         public decimal MaintenanceCost { get; set; }
         [BindProperty]
         public string MaintenanceBy { get; set; }
