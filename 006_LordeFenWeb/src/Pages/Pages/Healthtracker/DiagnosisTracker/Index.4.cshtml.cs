@@ -26,16 +26,16 @@ namespace LordeFen.Web.Pages.Pages.HealthTracker.DiagnosisTracker
                 DataSet dsReturn = await clConnObj.getDataSetAsync("[sExamination].[pDiagnosisTrackerEmployeeUpdate]", CommandType.StoredProcedure, clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, SecuritySession.UserProfile.OrgId.ToString()),
                 clConnObj.GetSqlParam("@rMainTypeId", SqlDbType.Int, aData.MainTypeId.ToString()),
                 clConnObj.GetSqlParam("@rSetupGroupId", SqlDbType.Int, aData.SetupGroupId.ToString()),
-                clConnObj.GetSqlParam("@rSetupId", SqlDbType.Int, aData.StoreLocationId.ToString()),
-                clConnObj.GetSqlParam("@rStoreLocationId", SqlDbType.Int, aData.SetupId.ToString()));
+                clConnObj.GetSqlParam("@rSetupId", SqlDbType.Int, aData.SetupId.ToString()),
+                clConnObj.GetSqlParam("@rStoreLocationId", SqlDbType.Int, aData.StoreLocationId.ToString()));
 
                 // This runs only after the first update succeeds. If it throws, the first update
                 // has already run but the caller still gets an empty result.
                 DataSet dsBulkReturn = await clConnObj.getDataSetAsync("[sExamination].[pLSDTrackerEmployeeUpdateBulk]", CommandType.StoredProcedure, clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, SecuritySession.UserProfile.OrgId.ToString()),
                 clConnObj.GetSqlParam("@rMainTypeId", SqlDbType.Int, aData.MainTypeId.ToString()),
                 clConnObj.GetSqlParam("@rSetupGroupId", SqlDbType.Int, aData.SetupGroupId.ToString()),
-                clConnObj.GetSqlParam("@rSetupId", SqlDbType.Int, aData.StoreLocationId.ToString()),
-                clConnObj.GetSqlParam("@rStoreLocationId", SqlDbType.Int, aData.SetupId.ToString()),
+                clConnObj.GetSqlParam("@rSetupId", SqlDbType.Int, aData.SetupId.ToString()),
+                clConnObj.GetSqlParam("@rStoreLocationId", SqlDbType.Int, aData.StoreLocationId.ToString()),
                 clConnObj.GetSqlParam("@rIsAll", SqlDbType.Bit, false.ToString()));
 
                 await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, 20353, "Update Diagnosis", 0, "", 3, 2023);
