@@ -25,8 +25,8 @@ namespace LordeFen.Web.Pages.Pages.HealthTracker.DiagnosisTracker
                     clConnObj.GetSqlParam("@rOrgId", System.Data.SqlDbType.Int, SecuritySession.UserProfile.OrgId.ToString()),
                         clConnObj.GetSqlParam("@rMainTypeId", System.Data.SqlDbType.Int, json.MainTypeId.ToString()),
                         clConnObj.GetSqlParam("@rSetupGroupId", System.Data.SqlDbType.Int, json.SetupGroupId.ToString()),
-                          clConnObj.GetSqlParam("@rSetupId", System.Data.SqlDbType.Int, json.StoreLocationId.ToString()),
-                          clConnObj.GetSqlParam("@rStoreLocationId", System.Data.SqlDbType.Int, json.SetupId.ToString())
+                          clConnObj.GetSqlParam("@rSetupId", System.Data.SqlDbType.Int, json.SetupId.ToString()),
+                          clConnObj.GetSqlParam("@rStoreLocationId", System.Data.SqlDbType.Int, json.StoreLocationId.ToString())
 
                         );
                 // Runs after the save, so a failed audit write still reports failure though the
