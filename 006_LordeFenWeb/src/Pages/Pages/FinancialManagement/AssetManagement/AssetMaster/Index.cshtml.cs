@@ -338,12 +338,12 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetMast
 
                             string datacolumn = ds.Tables[0].Rows[col][column].ToString();
 
-                            if (!string.IsNullOrEmpty(datacolumn))
+                            if (!string.IsNullOrEmpty(datacolumn) && !double.TryParse(datacolumn, out _))
                             {
                                 string ChangedText = datacolumn;
                                 // Leading "=", "-", "@", "%" and "|" are removed repeatedly until
-                                // the first character is none of them, so "=-1+2" exports as "1+2"
-                                // and "-12.5" as "12.5". A value made only of these characters
+                                // the first character is none of them, so "=-1+2" exports as "1+2";
+                                // a number such as "-12.5" is kept. A value made only of these characters
                                 // becomes empty.
                                 while (ChangedText.Length > 0 && Array.IndexOf(forbidden, ChangedText.Substring(0, 1)) >= 0)
                                 {
