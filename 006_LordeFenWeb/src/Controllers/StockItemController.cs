@@ -343,6 +343,7 @@ select isnull(RIGHT ('00000000'+CAST(max(Code)+1  as Varchar) ,8),'20000001') as
                 {
                     IAppCache cache = new CachingService();
                     cache.Remove("Ip.StockItemMasterCode");
+                    cache.Remove("Ip.StockItemMasterCode|" + SecuritySession.UserProfile?.OrgId + "||");
                     cache.Remove("InventoryPlanning.ItemTitleAll");
                     string processType = stockItems.First().Id == 0 ? "Create" : "Update";
                     await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId,

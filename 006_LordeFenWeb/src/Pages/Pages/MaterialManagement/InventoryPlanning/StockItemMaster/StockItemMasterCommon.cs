@@ -240,6 +240,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.StockIte
                 // These keys must match the ones used when the code and title lists were cached,
                 // or stale lists stay in the cache after a save. They are cleared only on success.
                 cashe.Remove("Ip.StockItemMasterCode");
+                cashe.Remove("Ip.StockItemMasterCode|" + SecuritySession.UserProfile.OrgId + "||");
                 cashe.Remove("InventoryPlanning.ItemTitleAll");
                 // The audit detail reads "Code-<code>,Name-<title>" from the first item only.
                 await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)MenuMaster.ItemMaster, "Create", 0, "Code-" + ObjStockItemList[0].Code + ",Name-" + ObjStockItemList[0].Title, (int)ProductModuleMaster.IP, 2023);
@@ -248,6 +249,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.StockIte
             else if (Result > 0)
             {
                 cashe.Remove("Ip.StockItemMasterCode");
+                cashe.Remove("Ip.StockItemMasterCode|" + SecuritySession.UserProfile.OrgId + "||");
                 cashe.Remove("InventoryPlanning.ItemTitleAll");
                 await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)MenuMaster.ItemMaster, "Update", 0, "Code-" + ObjStockItemList[0].Code + ",Name-" + ObjStockItemList[0].Title, (int)ProductModuleMaster.IP, 2023);
                 return new Dictionary<string, string> { { "Id", "1" }, { "Tempvalue", "Updated SuccessFully" } };

@@ -489,6 +489,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.StockIte
                         break;
                     case 1: //1 = delete                                 
                         cashe.Remove("Ip.StockItemMasterCode");
+                        cashe.Remove("Ip.StockItemMasterCode|" + SecuritySession.UserProfile.OrgId + "||");
                         cashe.Remove("InventoryPlanning.ItemTitleAll");
                         await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, Convert.ToInt32(BaseFrameworkBE.MaterialManagementScreenId.InventoryPlanning.StockItemMaster), "Delete", 0, "Id=" + StockID.ToString(), (int)BaseFrameworkBE.AuditActionType.Delete, (int)AuditTableName.sipTstockItemMaster, false, false, null);
                         TempData["Message"] = "Deleted Successfully";

@@ -162,6 +162,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.StockIte
                 }
                 Cache.Remove("InventoryPlanning.ItemTitleAll");
                 cashe.Remove("Ip.StockItemMasterCode");
+                cashe.Remove("Ip.StockItemMasterCode|" + SecuritySession.UserProfile.OrgId + "||");
                 cashe.Remove("InventoryPlanning.ItemTitleAll");
                 Cache.Remove($"Common.ItemTitleAll");
                 if (!string.IsNullOrEmpty(errmsg))
