@@ -128,7 +128,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.GeneralTemplateRep
 
             parameter = new ReportParameter
             {
-                Name = "@rDepartmentId ",
+                Name = "@rDepartmentId",
                 Value = (CaseArchive.Department <= 0) ? 0 : CaseArchive.Department,
                 Type = System.Data.DbType.String
             };
