@@ -82,7 +82,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.TestDetailsReport
             ReportParameters.Add(ServiceHeader);
 
             ServiceHeader = new ReportParameter();
-            ServiceHeader.Name = "@rDepartmentId ";
+            ServiceHeader.Name = "@rDepartmentId";
             ServiceHeader.Value = CaseArchive.Department;
             ServiceHeader.Type = DbType.String;
             ReportParameters.Add(ServiceHeader);
