@@ -108,7 +108,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.VisionReportCriter
             Parameters.Add(Parameter);
 
             Parameter = new ReportParameter();
-            Parameter.Name = "@rDepartmentId ";
+            Parameter.Name = "@rDepartmentId";
             if (Department <= 0)
             {
                 Parameter.Value = 0;
