@@ -134,6 +134,11 @@ namespace LordeFen.Web.Pages.Pages.FrontOffice.AppointmentScheduling.MeetingAcco
         #region Events
         public async Task<ActionResult> OnPost()
         {
+            if (!AllowEdit)
+            {
+                TempData["ErrorMessage"] = "You do not have permission to perform this action";
+                return Page();
+            }
             try
             {
 
