@@ -1,4 +1,5 @@
 using System.Net;
+using System.Runtime.CompilerServices;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Tests.Web;
 using Microsoft.AspNetCore.WebUtilities;
@@ -13,6 +14,9 @@ namespace LordeFen.Tests.Pages
 
         public AppointmentSchedulingSaveTests(WebStartFactory factory) => this.factory = factory;
 
+        /// <summary>One program (and client) per fixture for all the cases below, rather than one per case.</summary>
+        private static readonly ConditionalWeakTable<WebStartFactory, HttpClient> readOnlyClients = new();
+
         /// <summary>
         /// A signed-in user who may open Appointment Setup and Meeting Account Master but holds only the read right there,
         /// posting a save, create, change or delete anyway (with the form's token), is refused before the job reaches
@@ -25,9 +29,9 @@ namespace LordeFen.Tests.Pages
         [InlineData("MeetingAccountMaster/Update?handler=Delete&Id=3&Name=Clinic", "", "AppointmentSchedulingDB.DeleteMeetingAccount")]
         public async Task Save_or_delete_without_the_right_reaches_no_data_class(string page, string fields, string member)
         {
-            var client = SignedInSessionStore.WithReadRightOnly(
+            var client = readOnlyClients.GetValue(factory, f => SignedInSessionStore.WithReadRightOnly(
                 ((int)FrontOfficeScreenId.AppointmentScheduling.AppointmentSetup, (int)TaskId.Appointment.AppointmentSetup),
-                ((int)FrontOfficeScreenId.AppointmentScheduling.MeetingAccountMaster, (int)TaskId.Appointment.MeetingAccountMaster)).Client(factory);
+                ((int)FrontOfficeScreenId.AppointmentScheduling.MeetingAccountMaster, (int)TaskId.Appointment.MeetingAccountMaster)).Client(f));
             var form = SignedInSessionStore.FormFields(await (await client.GetAsync("/Pages/FrontOffice/AppointmentScheduling/MeetingAccountMaster/Create?hdnNavId=1")).Content.ReadAsStringAsync());
             var body = QueryHelpers.ParseQuery(fields).ToDictionary(f => f.Key, f => f.Value.ToString());
             body["__RequestVerificationToken"] = form["__RequestVerificationToken"];

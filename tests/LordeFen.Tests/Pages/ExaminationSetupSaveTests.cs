@@ -1,4 +1,5 @@
 using System.Net;
+using System.Runtime.CompilerServices;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Tests.Web;
 using Microsoft.AspNetCore.WebUtilities;
@@ -14,8 +15,11 @@ namespace LordeFen.Tests.Pages
 
         public ExaminationSetupSaveTests(WebStartFactory factory) => this.factory = factory;
 
+        /// <summary>One program (and client) per fixture for all the cases below, rather than one per case.</summary>
+        private static readonly ConditionalWeakTable<WebStartFactory, HttpClient> readOnlyClients = new(), signedInClients = new();
+
         /// <summary>A user who may open these Examination Setup screens but holds only the read right there.</summary>
-        private HttpClient ReadOnlyClient() => SignedInSessionStore.WithReadRightOnly(
+        private HttpClient ReadOnlyClient() => readOnlyClients.GetValue(factory, f => SignedInSessionStore.WithReadRightOnly(
             ((int)ClinicalInformationScreenId.ExaminationSetup.CSRSetup, (int)TaskId.ExaminationSetup.CSRSetup),
             ((int)ClinicalInformationScreenId.ExaminationSetup.OPDFitnessStatusMaster, (int)TaskId.ExaminationSetup.OPDFitnessStatusMaster),
             ((int)ClinicalInformationScreenId.ExaminationSetup.VisitPurposeMaster, (int)TaskId.ExaminationSetup.VisitPurposeMaster),
@@ -23,7 +27,7 @@ namespace LordeFen.Tests.Pages
             ((int)ClinicalInformationScreenId.ExaminationSetup.DiseaseHabitSetup, (int)TaskId.ExaminationSetup.DiseaseHabitSetup),
             ((int)ClinicalInformationScreenId.ExaminationSetup.CounsellingRemarkMaster, (int)TaskId.ExaminationSetup.CounsellingRemarkMaster),
             ((int)ClinicalInformationScreenId.ExaminationSetup.TestSpecification, (int)TaskId.ExaminationSetup.TestSpecification),
-            ((int)TaskId.ExaminationSetup.SetupGroupStatus, (int)TaskId.ExaminationSetup.SetupGroupStatus)).Client(factory);
+            ((int)TaskId.ExaminationSetup.SetupGroupStatus, (int)TaskId.ExaminationSetup.SetupGroupStatus)).Client(f));
 
         /// <summary>
         /// A signed-in user without the right to create, edit or delete on these screens, posting that form anyway (with
@@ -85,7 +89,7 @@ namespace LordeFen.Tests.Pages
         [InlineData("VisitPurposeMaster/Create", "VisitPurpose", "Error in Saving Data")]
         public async Task Create_that_the_database_does_not_take_shows_the_failure(string page, string record, string message)
         {
-            var client = new SignedInSessionStore(new LoggedInUser { OrgId = 1, UserId = 2, StoreLocationId = 1, LocationId = 1 }).Client(factory);
+            var client = signedInClients.GetValue(factory, f => new SignedInSessionStore(new LoggedInUser { OrgId = 1, UserId = 2, StoreLocationId = 1, LocationId = 1 }).Client(f));
             string url = "/Pages/ExaminationSetup/" + page;
             var form = SignedInSessionStore.FormFields(await (await client.GetAsync(url)).Content.ReadAsStringAsync());
             form[record + ".Code"] = "C1";
