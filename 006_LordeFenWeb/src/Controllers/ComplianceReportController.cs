@@ -785,7 +785,7 @@ namespace LordeFen.Web.Controllers
             oreportParams.Add(reportParams);
 
             reportParams = new ReportParameter();
-            reportParams.Name = "@rDepartmentId ";
+            reportParams.Name = "@rDepartmentId";
             if (Department > 0)
                 reportParams.Value = Department;
             else
