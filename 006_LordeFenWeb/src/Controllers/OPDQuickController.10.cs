@@ -93,7 +93,7 @@ namespace LordeFen.Web.Controllers
             ReportParameterDataList.Add(ReportParameterData);
 
             ReportParameterData = new ReportParameter();
-            ReportParameterData.Name = "@rDepartmentId ";
+            ReportParameterData.Name = "@rDepartmentId";
             ReportParameterData.Value = DepartmentId;
             ReportParameterData.Type = DbType.String;
             ReportParameterDataList.Add(ReportParameterData);
@@ -546,7 +546,7 @@ namespace LordeFen.Web.Controllers
             ReportParameterData.Type = DbType.String;
             ReportParameterDataList.Add(ReportParameterData);
             ReportParameterData = new ReportParameter();
-            ReportParameterData.Name = "@rDepartmentId ";
+            ReportParameterData.Name = "@rDepartmentId";
             ReportParameterData.Value = 0;
             ReportParameterData.Type = DbType.String;
             ReportParameterDataList.Add(ReportParameterData);
