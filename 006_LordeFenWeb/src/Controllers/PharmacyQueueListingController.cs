@@ -1243,7 +1243,7 @@ namespace LordeFen.Web.Controllers
             paraData.Add(para);
 
             para = new ReportParameter();
-            para.Name = "@rDepartmentId ";
+            para.Name = "@rDepartmentId";
             para.Value = examinationMasterData.Tables[0].Rows[0]["OrganizationDepartmentId"];
             para.Type = DbType.String;
             paraData.Add(para);
