@@ -550,7 +550,7 @@ namespace LordeFen.Web.Controllers
             ReportParameterDataList.Add(ReportParameterData);
 
             ReportParameterData = new ReportParameter();
-            ReportParameterData.Name = "@rDepartmentId ";
+            ReportParameterData.Name = "@rDepartmentId";
             ReportParameterData.Value = 0;
             ReportParameterData.Type = DbType.String;
             ReportParameterDataList.Add(ReportParameterData);
