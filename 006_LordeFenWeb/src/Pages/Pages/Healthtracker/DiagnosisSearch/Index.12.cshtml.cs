@@ -29,8 +29,8 @@ namespace LordeFen.Web.Pages.Pages.HealthTracker.DiagnosisSearch
 
             DataSet dt = await clConnObj.getDataSetAsync("[sSupport].[pEmployeeGet]", CommandType.StoredProcedure,
             clConnObj.GetSqlParam("@rCode", SqlDbType.VarChar, data.prefix.Value.Replace("[","").Replace("]","")),
-            clConnObj.GetSqlParam("@rLocationId ", SqlDbType.Int, SecuritySession.UserProfile.StoreLocationId.ToString()),
-            clConnObj.GetSqlParam("@rForCanteen ", SqlDbType.Int, 1.ToString()));
+            clConnObj.GetSqlParam("@rLocationId", SqlDbType.Int, SecuritySession.UserProfile.StoreLocationId.ToString()),
+            clConnObj.GetSqlParam("@rForCanteen", SqlDbType.Int, 1.ToString()));
             // Only the first result table is read; no rows yields an empty array.
             foreach (DataRow row in dt.Tables[0].Rows)
             {
@@ -46,8 +46,8 @@ namespace LordeFen.Web.Pages.Pages.HealthTracker.DiagnosisSearch
             dynamic data = JObject.Parse(str.ToString());
             DataSet dt = await clConnObj.getDataSetAsync("[sSupport].[pEmployeeGet]", CommandType.StoredProcedure,
             clConnObj.GetSqlParam("@rCode", SqlDbType.NVarChar, data["rCode"].Value.Replace(":","").Replace("[","").Replace("]","")),
-            clConnObj.GetSqlParam("@rLocationId ", SqlDbType.Int, SecuritySession.UserProfile.StoreLocationId.ToString()),
-            clConnObj.GetSqlParam("@rForCanteen ", SqlDbType.Int, 1.ToString()));
+            clConnObj.GetSqlParam("@rLocationId", SqlDbType.Int, SecuritySession.UserProfile.StoreLocationId.ToString()),
+            clConnObj.GetSqlParam("@rForCanteen", SqlDbType.Int, 1.ToString()));
 
             var result = new List<string>();
             foreach (DataRow row in dt.Tables[0].Rows)
