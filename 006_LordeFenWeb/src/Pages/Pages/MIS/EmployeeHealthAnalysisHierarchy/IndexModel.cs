@@ -27,7 +27,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.EmployeeHealthAnalysisHierarchy
                 DataSet oDataSet = null;
                  // Obj must be JSON with a string "prefix", sent as @rCode with square brackets
                  // removed.
-                 dynamic oDataParams = JObject.Parse(Obj.ToString()); oDataSet = await this.clConnObj.getDataSetAsync("[sSupport].[pEmployeeGet]", CommandType.StoredProcedure, clConnObj.GetSqlParam("@rCode", SqlDbType.VarChar, oDataParams.prefix.Value.Replace("[","").Replace("]","")), clConnObj.GetSqlParam("@rLocationId ", SqlDbType.Int, SecuritySession.UserProfile.StoreLocationId.ToString()), clConnObj.GetSqlParam("@rForCanteen ", SqlDbType.Int, 1.ToString()));
+                 dynamic oDataParams = JObject.Parse(Obj.ToString()); oDataSet = await this.clConnObj.getDataSetAsync("[sSupport].[pEmployeeGet]", CommandType.StoredProcedure, clConnObj.GetSqlParam("@rCode", SqlDbType.VarChar, oDataParams.prefix.Value.Replace("[","").Replace("]","")), clConnObj.GetSqlParam("@rLocationId", SqlDbType.Int, SecuritySession.UserProfile.StoreLocationId.ToString()), clConnObj.GetSqlParam("@rForCanteen", SqlDbType.Int, 1.ToString()));
                 foreach (DataRow oDR in oDataSet.Tables[0].Rows)
                 {
                     // Colons and square brackets are stripped from the code so each entry splits
