@@ -294,8 +294,8 @@ namespace LordeFen.Web.Pages.Pages.MIS.EmployeeHealthIndexParameter
 
 
              clConnObj.GetSqlParam("@rCode", SqlDbType.VarChar, prefix.Replace("[", "").Replace("]", "")),
-            clConnObj.GetSqlParam("@rLocationId ", SqlDbType.Int, SecuritySession.UserProfile.StoreLocationId.ToString()),
-            clConnObj.GetSqlParam("@rForCanteen ", SqlDbType.Int, (1).ToString())
+            clConnObj.GetSqlParam("@rLocationId", SqlDbType.Int, SecuritySession.UserProfile.StoreLocationId.ToString()),
+            clConnObj.GetSqlParam("@rForCanteen", SqlDbType.Int, (1).ToString())
 
              );
             foreach (DataRow _Row in _ds.Tables[0].Rows)
