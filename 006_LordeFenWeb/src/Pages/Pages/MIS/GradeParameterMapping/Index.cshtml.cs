@@ -220,8 +220,8 @@ namespace LordeFen.Web.Pages.Pages.MIS.GradeParameterMapping
             {
                 empList = await clConnObj.getDataSetAsync("[sSupport].[pEmployeeGet]", System.Data.CommandType.StoredProcedure,
                                                              clConnObj.GetSqlParam("@rCode", System.Data.SqlDbType.VarChar, getObj.prefix.Value.ToString().Replace("[","").Replace("]", "")),
-                                                             clConnObj.GetSqlParam("@rLocationId ", System.Data.SqlDbType.Int, SecuritySession.UserProfile.StoreLocationId.ToString()),
-                                                             clConnObj.GetSqlParam("@rForCanteen ", System.Data.SqlDbType.Int, "1")
+                                                             clConnObj.GetSqlParam("@rLocationId", System.Data.SqlDbType.Int, SecuritySession.UserProfile.StoreLocationId.ToString()),
+                                                             clConnObj.GetSqlParam("@rForCanteen", System.Data.SqlDbType.Int, "1")
                                                          );
                 foreach (DataRow dr in empList.Tables[0].Rows)
                 {
