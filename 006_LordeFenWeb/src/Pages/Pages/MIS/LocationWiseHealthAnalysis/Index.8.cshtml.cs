@@ -25,8 +25,8 @@ namespace LordeFen.Web.Pages.Pages.MIS.LocationWiseHealthAnalysis
                 // Square brackets are stripped from the typed prefix. Matches are limited to the
                 // user's store location and to canteen employees.
                 ds = await clConnObj.getDataSetAsync("[sSupport].[pEmployeeGet]", CommandType.StoredProcedure, clConnObj.GetSqlParam("@rCode", SqlDbType.NVarChar, result.prefix.Value.Replace("[","").Replace("]","")),
-                                                                                                             clConnObj.GetSqlParam("@rLocationId ",SqlDbType.Int, SecuritySession.UserProfile.StoreLocationId.ToString()),
-                                                                                                             clConnObj.GetSqlParam("@rForCanteen ",SqlDbType.Int, "1"));
+                                                                                                             clConnObj.GetSqlParam("@rLocationId",SqlDbType.Int, SecuritySession.UserProfile.StoreLocationId.ToString()),
+                                                                                                             clConnObj.GetSqlParam("@rForCanteen",SqlDbType.Int, "1"));
 
                 foreach (DataRow row in ds.Tables[0].Rows)
                 {
