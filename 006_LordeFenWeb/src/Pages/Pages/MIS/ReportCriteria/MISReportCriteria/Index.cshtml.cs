@@ -454,8 +454,7 @@ namespace LordeFen.Web.Pages.Pages.MIS.ReportCriteria.MISReportCriteria
             paramList.Add(param);
 
             param = new ReportParameter();
-            // The name is sent exactly as written here, including its trailing space.
-            param.Name = "@rDepartmentId ";
+            param.Name = "@rDepartmentId";
             if (this.Department <= 0)
             {
                 param.Value = 0;
