@@ -157,7 +157,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.CaseReportCriteria
                             string value = ds.Tables[0].Rows[i][columnName].ToString();
 
                             // Stops excel errors when opening the file
-                            if (!string.IsNullOrEmpty(value))
+                            if (!string.IsNullOrEmpty(value) && !double.TryParse(value, out _))
                             {
                                 var firstchar = value.Substring(0, 1);
                                 for (int g = 0; g < strArr.Length; g++)
