@@ -22,6 +22,8 @@ namespace LordeFen.Tests.Web
 
         public WebStartFactory()
         {
+            // Each test program watches its files; polling keeps the many programs of a run within the machine's inotify limit.
+            Environment.SetEnvironmentVariable("DOTNET_USE_POLLING_FILE_WATCHER", "true");
             Directory.SetCurrentDirectory(ContentRoot);
         }
 
