@@ -217,7 +217,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.FirstAidInspec
                     Id = Encode.Decode(Id);
                 }
                 HiddenId = Convert.ToInt64(Id);
-                if (HiddenId > 0)
+                if (AllowDelete && HiddenId > 0)
                 {
                     var deleteRecord = await CommonUtilityServiceClient.DeleteRecord(SecuritySession.UserProfile.OrgId, HiddenId, "sProcurement.tFirstAidInspection");
                     Result = deleteRecord;
