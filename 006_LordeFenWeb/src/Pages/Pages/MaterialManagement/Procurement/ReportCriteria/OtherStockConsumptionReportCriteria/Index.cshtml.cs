@@ -275,7 +275,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.ReportCriteria
 
         public async Task<JsonResult> OnGetEmployeeDetails(string EmployeeCode)
         {
-            EmployeeSearch employeeSearchData = await GetEmployeeDetail(EmployeeCode: EmployeeCode.ToString());
+            EmployeeSearch employeeSearchData = await GetEmployeeDetail(EmployeeCode: EmployeeCode ?? "");
 
             return new JsonResult(employeeSearchData);
 
@@ -481,7 +481,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.ReportCriteria
             reportParameterData.Type = DbType.String;
             lstReportParameters.Add(reportParameterData);
 
-            if (!string.IsNullOrEmpty(FromDate) || FromDate != "")
+            if (!string.IsNullOrEmpty(FromDate) && FromDate != "")
             {
                 reportParameterData = new ReportParameter();
                 reportParameterData.Name = "@rFromDate";
@@ -493,7 +493,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.ReportCriteria
                 lstReportParameters.Add(reportParameterData);
             }
 
-            if (!string.IsNullOrEmpty(ToDate) || ToDate != "")
+            if (!string.IsNullOrEmpty(ToDate) && ToDate != "")
             {
                 reportParameterData = new ReportParameter();
                 reportParameterData.Name = "@rToDate";
@@ -764,7 +764,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.ReportCriteria
                 { builder2.Append("<b>Sub Group : </b>" + WebUtility.HtmlEncode(SubGroupName) + "<br>"); }
 
             }
-            if (!string.IsNullOrEmpty(FromDate.ToString()))
+            if (!string.IsNullOrEmpty(FromDate))
             {
                 cnt = cnt + 1;
                 // The heading shows the date string as posted, not the yyyy/MM/dd value sent to
@@ -774,7 +774,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.ReportCriteria
                 else
                 { builder2.Append("<b>From Date : </b>" + WebUtility.HtmlEncode(FromDate) + "<br>"); }
             }
-            if (!string.IsNullOrEmpty(ToDate.ToString()))
+            if (!string.IsNullOrEmpty(ToDate))
             {
                 cnt = cnt + 1;
                 if (cnt % 2 != 0)
