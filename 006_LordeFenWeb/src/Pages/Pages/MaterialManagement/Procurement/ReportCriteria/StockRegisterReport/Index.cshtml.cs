@@ -866,7 +866,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.ReportCriteria
             {
                 if (jdata.MainGroup > 0)
                 {
-                    string Query = @"Select Cast(ReferenceItemDataId as nvarchar(100)) as id,ReferenceItemDataDesc as Text 
+                    string Query = @"Select Cast(ReferenceItemDataId as nvarchar(100)) as Value,ReferenceItemDataDesc as Text 
                                          from [sReferenceItemType].[ifnGetForSubGroupItemName](@rItemMainGroupId)
                                          where IsObsolete= @rIsObsolete and (orgid= @rOrgId  )
                                          order by ReferenceItemDataDesc"; 
