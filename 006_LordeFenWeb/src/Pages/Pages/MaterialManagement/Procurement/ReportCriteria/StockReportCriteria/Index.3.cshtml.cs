@@ -195,14 +195,14 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.ReportCriteria
                 // handled below, gets none from this branch.
                 if (StockReport.Report == 10127 || StockReport.Report == 10129 || StockReport.Report == 20480)
                 {
-                    // FromDate and ToDate are read through dynamic, so a null date is a null
-                    // reference and calling ToString on it throws. The catch then returns the list
-                    // without any date parameters.
-                    if (StockReport.FromDate.ToString() != null)
+                    // FromDate and ToDate are read through dynamic, so a missing date is a null
+                    // reference; it is checked before ToString is called, and a missing or empty
+                    // date falls back to the minimum or maximum date.
+                    if (StockReport.FromDate == null || StockReport.FromDate.ToString() != null)
                     {
                         parameter = new ReportParameter();
                         parameter.Name = "@rFromDate";
-                        if (StockReport.FromDate.ToString() != null)
+                        if (StockReport.FromDate != null && StockReport.FromDate.ToString() != "")
                         {
                             // The date is sent as "yyyy-MM-dd" text while Type says DbType.Date,
                             // so whatever reads the parameter has to accept that string form.
@@ -217,11 +217,11 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.ReportCriteria
                         parameters.Add(parameter);
                     }
 
-                    if (StockReport.ToDate.ToString() != null)
+                    if (StockReport.ToDate == null || StockReport.ToDate.ToString() != null)
                     {
                         parameter = new ReportParameter();
                         parameter.Name = "@rToDate";
-                        if (StockReport.ToDate.ToString() != null)
+                        if (StockReport.ToDate != null && StockReport.ToDate.ToString() != "")
                         {
                             parameter.Value = (Convert.ToDateTime(StockReport.ToDate.Value)).ToString("yyyy-MM-dd");
                         }
@@ -235,7 +235,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.ReportCriteria
                 }
                 else if (StockReport.Report == 10130)
                 {
-                    if (StockReport.FromDate.ToString() != "")
+                    if (StockReport.FromDate != null && StockReport.FromDate.ToString() != "")
                     {
                         parameter = new ReportParameter();
                         parameter.Name = "@rFromDate";
@@ -247,7 +247,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.ReportCriteria
                         parameters.Add(parameter);
                     }
 
-                    if (StockReport.ToDate.ToString() != "")
+                    if (StockReport.ToDate != null && StockReport.ToDate.ToString() != "")
                     {
                         parameter = new ReportParameter();
                         parameter.Name = "@rToDate";
