@@ -25,7 +25,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.ReportCriteria
                     string strQuery = "usp_DirectorateListByMainGroupIdW_R";
                     // Limited to the session user's organisation, with the obsolete flag passed as
                     // false.
-                    var results = await clConnObj.ExecuteSQLAsync<SelectListItem>(strQuery, System.Data.CommandType.Text, clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.Bit, false.ToString()), clConnObj.GetSqlParam("@rItemMainGroupId", SqlDbType.BigInt, json.MainGroup.ToString()), clConnObj.GetSqlParam("@rOrgId", SqlDbType.BigInt, SecuritySession.UserProfile.OrgId.ToString()));
+                    var results = await clConnObj.ExecuteSQLAsync<SelectListItem>(strQuery, System.Data.CommandType.StoredProcedure, clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.Bit, false.ToString()), clConnObj.GetSqlParam("@rItemMainGroupId", SqlDbType.BigInt, json.MainGroup.ToString()), clConnObj.GetSqlParam("@rOrgId", SqlDbType.BigInt, SecuritySession.UserProfile.OrgId.ToString()));
                     return new JsonResult(results);
                 }
                 return new JsonResult("");
