@@ -43,7 +43,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.ReportCriteria
 
                 _parameter = new ReportParameter();
                 _parameter.Name = "@rFilterId";
-                _parameter.Value = (StockTransactionObj.Filter < 0) ? "" : StockTransactionObj.Filter;
+                _parameter.Value = (StockTransactionObj.Filter < 0) ? DBNull.Value : StockTransactionObj.Filter;
                 _parameter.Type = DbType.Int32;
 
                 _parameters.Add(_parameter);
@@ -155,9 +155,9 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.ReportCriteria
             }
             catch (Exception ex)
             {
-                // The error is logged and not rethrown. The caller then gets only the parameters
-                // added before the failure, so the list may be partial.
+                // The error is logged and rethrown, so the caller never gets a partial list.
                 Serilog.Log.Error(ex, ex.Message);
+                throw;
             }
 
             return _parameters;
