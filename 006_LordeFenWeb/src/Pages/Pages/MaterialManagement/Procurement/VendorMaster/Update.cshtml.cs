@@ -111,7 +111,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.VendorMaster
                     Title           = dto.Title;
                     IsObsolete      = dto.IsObsolete;
                     CategoryId      = dto.VendorCategoryId;
-                    CreditLimit     = dto.CreditLimit.Value;
+                    CreditLimit     = dto.CreditLimit ?? 0;
                     CreditTerms     = Convert.ToString(dto.CreditDays);
                     ContactPersonName= dto.ContactPersonName;
                     StreetOne       = dto.StreetOne;
@@ -130,6 +130,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.VendorMaster
             catch (Exception ex)
             {
                 Serilog.Log.Error(ex, ex.Message);
+                throw;
             }
         }
         public async Task<IActionResult> OnGet(string Id)
@@ -151,6 +152,11 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.VendorMaster
         public async Task<IActionResult> OnPost()
         {
             IAppCache _cache = new CachingService();
+            if (!AllowEdit)
+            {
+                TempData["ErrorMessage"] = "You do not have permission to modify this record";
+                return RedirectToPage("./Index", new { hdnNavId });
+            }
             if (!ModelState.IsValid)
             {
                 TempData["ErrorMessage"] = "Please Fill all required Fields";
@@ -227,6 +233,11 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.VendorMaster
         public async Task<IActionResult> OnPostDelete()
         {
             IAppCache _cache = new CachingService();
+            if (!AllowDelete)
+            {
+                TempData["ErrorMessage"] = "You do not have permission to delete this record";
+                return RedirectToPage("./Index", new { hdnNavId });
+            }
             try
             {
                 if(VendorMasterId > 0)
