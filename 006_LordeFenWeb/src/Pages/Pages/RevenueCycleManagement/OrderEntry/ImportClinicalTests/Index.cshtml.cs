@@ -220,6 +220,7 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.ImportClini
             catch (Exception ex)
             {
                 Serilog.Log.Error(ex.ToString());
+                return new JsonResult("") { StatusCode = StatusCodes.Status500InternalServerError };
             }
 
             return new JsonResult("");
