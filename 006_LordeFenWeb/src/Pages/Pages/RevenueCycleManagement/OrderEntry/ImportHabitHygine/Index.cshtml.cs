@@ -117,7 +117,7 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.ImportHabit
         }
         /// <summary>
         /// Imports the submitted list for the signed-in user's organisation. Any failure is logged,
-        /// and the reply is the same empty string as on success.
+        /// and the reply carries a server error status.
         /// </summary>
         public async Task<JsonResult> OnPostImportHabitHygine([FromBody] object str)
         {
@@ -140,7 +140,7 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.ImportHabit
             {
                 Serilog.Log.Error(ex.ToString());
             }
-            return new JsonResult("");
+            return new JsonResult("") { StatusCode = StatusCodes.Status500InternalServerError };
         }
     }
 }
