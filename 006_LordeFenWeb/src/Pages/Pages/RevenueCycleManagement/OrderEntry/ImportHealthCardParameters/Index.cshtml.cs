@@ -161,6 +161,7 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.ImportHealt
             {
 
                 Log.Error(ex.ToString());
+                throw;
             }
             return new JsonResult("");
         }
