@@ -56,7 +56,7 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.TestMaster
             try
             {
                 bool rValue = false;
-                string sqlCommandText = "select Id,Title as [Text] from [HMM].[uServiceSubGroup] (@rRecordId,@rIsObsolete,@rOrgId,@rServiceMainGroupId,NULL) order by OrderIndex";
+                string sqlCommandText = "select Id,Title as [Text] from [HMM].[uServiceSubGroup] (NULL,@rIsObsolete,@rOrgId,@rServiceMainGroupId,NULL) order by OrderIndex";
                 var resultData = await clConnObj.ExecuteSQLAsync<SelectListItem>(sqlCommandText, CommandType.Text, new SqlParameter[] {
                     clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.Bit, rValue.ToString()),
                     clConnObj.GetSqlParam("@rOrgId",SqlDbType.Int,SecuritySession.UserProfile.OrgId.ToString()),
