@@ -159,6 +159,11 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.TestMaster
         public async Task<IActionResult> OnPost()
         {
             IAppCache cache = new CachingService();
+            if (!AllowEdit)
+            {
+                TempData["ErrorMessage"] = "You do not have permission to edit this record";
+                return RedirectToPage("./Index", new { hdnNavId = hdnNavId });
+            }
             if (!ModelState.IsValid)
             {
                 TempData["ErrorMessage"] = "Please Fill all required fields";
