@@ -104,7 +104,7 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.TestMasterU
             {
                 if (Request.Form["Save"].Count > 0)
                 {
-                    if (TestMasterList != null && TestMasterList.Count > 0)
+                    if (AllowEdit && TestMasterList != null && TestMasterList.Count > 0)
                     {
 
 
