@@ -84,7 +84,7 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.TestParamet
         [BindProperty]
         public List<TestParameter> TestMasterList { get; set; }
 
-        public static List<TestParameter> TestParameterListObjectList { get; set; }
+        public List<TestParameter> TestParameterListObjectList { get; set; }
 
         private CommonFunction CommonFunction
         {
@@ -253,6 +253,10 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.TestParamet
         {
             try
             {
+                if (!AllowEdit)
+                {
+                    return new JsonResult("");
+                }
                 dynamic jsonArray = JsonConvert.DeserializeObject(Obj.ToString());
                 TestParameter TestMaster;
 
@@ -300,6 +304,7 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.TestParamet
         {
             try
             {
+                await SearchClick();
                 if (TestParameterListObjectList != null || TestParameterListObjectList.Count > 0)
                 {
                     DataSet ds1 = ConvertDatasetFromList.ToDataSet(TestParameterListObjectList);
