@@ -532,6 +532,10 @@ namespace LordeFen.Web.Pages.Pages.Safety.Hira
                 Log.Error(exe, exe.Message);
                 TempData["ErrorMessage"] = "Error on loading data";
             }
+            if (EmployeeDetails.Tables.Count == 0 || EmployeeDetails.Tables[0].Rows.Count == 0)
+            {
+                return new JsonResult(new { CurDept = string.Empty, CurSec = string.Empty, EmpName = string.Empty });
+            }
             return new JsonResult(new
             {
                 CurDept = EmployeeDetails.Tables[0].Rows[0][0].ToString(),
