@@ -172,6 +172,10 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.AdditionalFieldSetup
         {
             try
             {
+                if (!AllowEdit)
+                {
+                    return new JsonResult(new Dictionary<string, string>() { { "Id", "-11" }, { "Tempvalue", "Error In Saving" } });
+                }
                 dynamic jsonObject = JsonConvert.DeserializeObject(Obj.ToString());
                 var dict = new Dictionary<string, string>();
                 string referredColumn = string.Empty;
@@ -229,11 +233,12 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.AdditionalFieldSetup
                 dynamic jsonObject = JObject.Parse(Obj.ToString());
                 int Id = Convert.ToInt32(jsonObject.DeletedId.Value);
                 string sql = string.Empty;
-                sql = " begin " + SecuritySession.UserProfile.OrgId + " ";
+                sql = " if exists (select 1 from sExamination.tAdditionalFieldSetup WHERE Id = @rId and OrgId = @rOrgId) ";
                 sql += " begin DELETE FROM sExamination.tAdditionalFieldSetup WHERE Id = @rId select 1 as result end";
                 sql += " else begin select -1 as result end";
                 DataSet ds = await clConnObj.getDataSetAsync(sql, CommandType.Text,
-                                        clConnObj.GetSqlParam("@rId", SqlDbType.Int, Id.ToString())
+                                        clConnObj.GetSqlParam("@rId", SqlDbType.Int, Id.ToString()),
+                                        clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, SecuritySession.UserProfile.OrgId.ToString())
                                       );
                 if (LordeFen.Core.Common.Common.CheckDsIsNull(ds))
                 {
