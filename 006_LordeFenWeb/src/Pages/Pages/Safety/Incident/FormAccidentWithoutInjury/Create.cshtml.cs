@@ -118,6 +118,10 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.FormAccidentWithoutInjury
 
         public async Task<IActionResult> OnPost()
         {
+            if (!AllowCreate)
+            {
+                return StatusCode(403);
+            }
             if (!ModelState.IsValid)
             {
                 TempData["ErrorMessage"] = "Please Fill all Required Field";
