@@ -157,6 +157,18 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.FormAccidentWithoutInjury
             try
             {
                 InjId = LordeFen.Core.Common.Common.Decode(InjId);
+                if (!AllowDelete)
+                {
+                    TempData["ErrorMessage"] = "Error on Deletion";
+                    return RedirectToPage("./Update", "", new { InjId = LordeFen.Core.Common.Common.Encode(InjId) });
+                }
+                Core.Business.Safety.IncidentBE.FormAccidentWithoutInjury deleteFilter = new Core.Business.Safety.IncidentBE.FormAccidentWithoutInjury();
+                var ownedRecords = await DataAccessObject.GetFormAccidentWithoutInjuryRecords(Int64.Parse(InjId), deleteFilter.AccidentFromDate, deleteFilter.AccidentToDate, SecuritySession.UserProfile.OrgId, deleteFilter.StoreLocationId);
+                if (ownedRecords == null || ownedRecords.Count < 1)
+                {
+                    TempData["ErrorMessage"] = "Error on Deletion";
+                    return RedirectToPage("./Update", "", new { InjId = LordeFen.Core.Common.Common.Encode(InjId) });
+                }
                 long result = 0;
                 result = await DataAccessObject.DeleteRecord(Int64.Parse(InjId));
 
