@@ -138,6 +138,8 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.IncidentListing
 
         public ActionResult OnPostCreateLog(string incidentid)
         {
+            if (!AllowCreate)
+                return Forbid();
             try
             {
                 var Incident = System.Convert.ToInt64(LordeFen.Core.Common.Common.Decode(incidentid));
@@ -165,6 +167,8 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.IncidentListing
         }
         public ActionResult OnPostCustomCreateLog(string incidentid)
         {
+            if (!AllowCreate)
+                return Forbid();
             try
             {
                 var Incident = System.Convert.ToInt64(LordeFen.Core.Common.Common.Decode(incidentid));
