@@ -465,7 +465,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.IncidentListing
 
                 query += @" select Id,Title from sSafety.tBodyPartMaster where IsObsolete = @rIsObsolete AND OrgId = @rOrgId";
 
-                query += @"select Id,Title + ' - ' + Section as Title from sSafety.tIncidentTypeMaster where IsObsolete = @rIsObsolete AND OrgId = @rOrgId";
+                query += @" select Id,Title + ' - ' + Section as Title from sSafety.tIncidentTypeMaster where IsObsolete = @rIsObsolete AND OrgId = @rOrgId";
 
                 query += @" select Id,Title from sSafety.tLegalPointMaster where IsObsolete = @rIsObsolete AND OrgId = @rOrgId";
 
@@ -572,7 +572,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.IncidentListing
             if (id > 0)
             {
                 string query = @"select isnull(FR.FieldRemark, '') as FieldRemark,isnull(INS.FieldRemark, '') as AccidentFieldResponse, isnull(INS.FieldList, '') as FieldList,isnull(INS.FieldTypeId, 0) as FieldTypeId, Id,FieldOrder,FieldName from sSafety.tAccidentLogStructure INS ";
-                query += @" left join (select AccidentLogId,FieldRemark from sSafety.tAccidentlogFieldResponse where AccidentLogId = " + id + " and Isnull(IsObsolete, 0) = 0) FR on INS.FieldName = FR.FieldName";
+                query += @" left join (select AccidentLogId,FieldName,FieldRemark from sSafety.tAccidentlogFieldResponse where AccidentLogId = " + id + " and Isnull(IsObsolete, 0) = 0) FR on INS.FieldName = FR.FieldName";
                 query += @" Where Isnull(InS.CauseId, 0) = 0 ORDER BY FieldOrder";
                 AccidentList = (await clConnObj.ExecuteSQLAsync<GetSelectList>(query)).ToList();
             }
@@ -587,7 +587,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.IncidentListing
             if (id > 0)
             {
                 string query = @"select isnull(FR.FieldRemark, '') as FieldRemark,isnull(INS.FieldRemark, '') as AccidentFieldResponse, isnull(INS.FieldList, '') as FieldList,isnull(INS.FieldTypeId, 0) as FieldTypeId, Id,FieldOrder,FieldName from sSafety.tAccidentLogStructure INS ";
-                query += @" left join (select AccidentLogId,FieldRemark from sSafety.tAccidentlogFieldResponse where AccidentLogId = " + id + " and Isnull(IsObsolete, 0) = 0) FR on INS.FieldName = FR.FieldName";
+                query += @" left join (select AccidentLogId,FieldName,FieldRemark from sSafety.tAccidentlogFieldResponse where AccidentLogId = " + id + " and Isnull(IsObsolete, 0) = 0) FR on INS.FieldName = FR.FieldName";
                 query += @" Where Isnull(InS.CauseId, 0) = " + causeId + " ORDER BY FieldOrder";
                 AccidentList = (await clConnObj.ExecuteSQLAsync<GetSelectList>(query)).ToList();
             }
@@ -661,6 +661,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.IncidentListing
             {
                 dynamic _data = JObject.Parse(_str.ToString());
 
+                if (!AllowDelete) return new JsonResult(0);
                 long followid = long.Parse(_data.followid.Value.ToString());
 
 
@@ -688,6 +689,11 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.IncidentListing
         {
             try
             {
+                if (!AllowDelete)
+                {
+                    TempData["ErrorMessage"] = "Error on loading data";
+                    return RedirectToPage("./Update", "", new { incidentid = LordeFen.Core.Common.Common.Encode(Id.ToString()) });
+                }
                 long _Id = long.Parse(LordeFen.Core.Common.Common.Decode(incidentid));
 
                 LordeFen.Infrastructure.Framework.UtilityDA.CommonUtilityDB DBObject = new LordeFen.Infrastructure.Framework.UtilityDA.CommonUtilityDB(strConnectionString);
