@@ -553,6 +553,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.IncidentLog
             catch (Exception ex)
             {
                 Log.Error(ex, ex.Message);
+                throw;
             }
             return ID;
         }
@@ -590,6 +591,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.IncidentLog
                     GetAvailableFollowUpDetails(long.Parse(DetailHiddenField));
                 }
                 AvailableFollowUpDataBind();
+                lstFollowup = IncidentLogDataList_Followup ?? lstFollowup;
             }
             catch (Exception ex)
             {
@@ -886,6 +888,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.IncidentLog
             catch (Exception ex)
             {
                 Log.Error(ex, ex.Message);
+                throw;
             }
         }
 
