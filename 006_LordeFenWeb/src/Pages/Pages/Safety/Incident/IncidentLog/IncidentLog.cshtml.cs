@@ -358,8 +358,8 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.IncidentLog
                                   + " FieldGroup, FieldRemark, FieldTypeId, FieldList,"
                                   + " IsFieldMandatory,FieldOrder,"
                                   + " null AccidentFieldResponse, null LabelDateTime,null FieldList,null FieldListId,null FieldListText "
-                                  + " FROM sSafety.tLabelMaster F : @AccidentInjuredCount >= 2"
-                                  + " and OrgId = @OrgId ORDER BY FieldOrder";
+                                  + " FROM sSafety.tLabelMaster F Where Isnull(CauseId, 0) = 0"
+                                  + " ORDER BY FieldOrder";
 
                 var c = new DataSet();
 
