@@ -88,7 +88,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.IncidentLog
             }
 
 
-            data = manager.GetById(int.Parse(TempData["IncidentLogId"].ToString()));
+            data = TempData["IncidentLogId"] == null ? null : manager.GetById(int.Parse(TempData["IncidentLogId"].ToString()));
 
 
 
@@ -231,7 +231,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.IncidentLog
                             {
                                 string extension = Path.GetExtension(file.FileName);
 
-                                var FilePath = System.IO.Path.Combine(uploads, objCreated.Data.ToString() + "_" + DateTime.Now.ToString("(yyyy-MM-dd__hh-mm-ss)") + extension);
+                                var FilePath = System.IO.Path.Combine(uploads, objCreated.Data.ToString() + "_" + DateTime.Now.ToString("(yyyy-MM-dd__hh-mm-ss)") + "_" + Guid.NewGuid().ToString("N") + extension);
                                 using (var fileStream = new FileStream(FilePath, FileMode.Create))
                                 {
                                     file.CopyTo(fileStream);
