@@ -660,6 +660,11 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.IncidentLog
                 await AssignScreenValidation();
                 if (Request.Form["Save"].Count > 0)
                 {
+                    if (!AllowEdit)
+                    {
+                        TempData["ErrorMessage"] = "You do not have permission to edit";
+                        return RedirectToPage("Update", new { Id = LordeFen.Core.Common.Common.Encode(DetailHiddenField) });
+                    }
                     // true for CustomLog False for Accidents
                     bool isCustomLog = Request.Query.ContainsKey("isCustomLog") && bool.TryParse(Request.Query["isCustomLog"], out var result) ? result : false;
                     int? causeId = null;
@@ -937,6 +942,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.IncidentLog
             catch (Exception ex)
             {
                 Log.Error(ex, ex.Message);
+                throw;
             }
             return returnvalue;
         }
@@ -1264,11 +1270,11 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.IncidentLog
                         xmlData.Append("IncidentSetupId = '" + IncidentSetupId.ToString() + "' ");
                         if (FieldTypeId == 1 || FieldTypeId == 2)
                         {
-                            xmlData.Append("AccidentFieldResponse = '" + Convert.ToString(item.FieldListText) + "' ");
+                            xmlData.Append("AccidentFieldResponse = '" + ReplaceSpecialChar(Convert.ToString(item.FieldListText)) + "' ");
                         }
                         else if (FieldTypeId == 6)
                         {
-                            xmlData.Append("AccidentFieldResponse = '" + string.Join(",", item.AccidentFieldResponseArr) + "' ");
+                            xmlData.Append("AccidentFieldResponse = '" + ReplaceSpecialChar(string.Join(",", item.AccidentFieldResponseArr ?? Array.Empty<string>())) + "' ");
                         }
                         else
                         {
@@ -1296,6 +1302,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.IncidentLog
             catch (Exception ex)
             {
                 Log.Error(ex, ex.Message);
+                throw;
             }
         }
 
@@ -1338,6 +1345,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.IncidentLog
             catch (Exception ex)
             {
                 Log.Error(ex, ex.Message);
+                throw;
             }
         }
 
@@ -1362,6 +1370,11 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.IncidentLog
         {
             try
             {
+                if (!AllowDelete)
+                {
+                    TempData["ErrorMessage"] = "You do not have permission to delete";
+                    return RedirectToPage("./Update", new { Id = LordeFen.Core.Common.Common.Encode(DetailHiddenField) });
+                }
                 var returnvalue = 0;
                 if(isCustomLog)
                 {
@@ -1471,7 +1484,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.IncidentLog
 
                 DataSet returndataset = new DataSet();
                 string storedProcedure = "[sExamination].[pRptBloodTestGet]";
-                returndataset = await clConnObj.getDataSetAsync(storedProcedure, CommandType.Text, clConnObj.GetSqlParam("@rReportId", SqlDbType.Int, 4, reportDetailData.Id.ToString()));
+                returndataset = await clConnObj.getDataSetAsync(storedProcedure, CommandType.StoredProcedure, clConnObj.GetSqlParam("@rReportId", SqlDbType.Int, 4, reportDetailData.Id.ToString()));
 
                 short? ReportFormatGroupId = short.Parse(returndataset.Tables[0].Rows[0]["ReportFormatGroupId"].ToString());
 
