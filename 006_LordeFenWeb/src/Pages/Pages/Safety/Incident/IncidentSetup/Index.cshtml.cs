@@ -68,6 +68,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.IncidentSetup
             try
             {
                 this.strConnectionString = getconnectionstring(configuration);
+                this.configuration = configuration;
                 ScreenName = base.SetScreenTitle(SafetyScreenId.Incident.IncidentSetup, strConnectionString);
                 GetPermission();
                 IsIncidentSetupBasedOnVisitPurposeType = Convert.ToBoolean(ConfigurationHelper.GetUserConfigurationValue("OPD.IsIncidentSetupBasedOnVisitPurposeType").ToString());
@@ -172,9 +173,12 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.IncidentSetup
                     {
                         if (int.Parse(ds.Tables[0].Rows[0]["Result"].ToString()) > 0)
                         {
-                            TempData = new Dictionary<string, string>();
-                            TempData.Add("Id", "1");
-                            TempData.Add("Tempvalue", "Save Successfully");
+                            if (!TempData.ContainsKey("Id") || TempData["Id"] != "-11")
+                            {
+                                TempData = new Dictionary<string, string>();
+                                TempData.Add("Id", "1");
+                                TempData.Add("Tempvalue", "Save Successfully");
+                            }
                         }
                         else if (int.Parse(ds.Tables[0].Rows[0]["Result"].ToString()) == -11)
                         {
