@@ -285,7 +285,8 @@ select  CodeDetailId AS Value,
                         order by Sorting) A"
                    , System.Data.CommandType.Text
                    , clConnObj.GetSqlParam("@rIsObsolete", System.Data.SqlDbType.Bit, false.ToString())
-                   , clConnObj.GetSqlParam("@rOrgId", System.Data.SqlDbType.Int, SecuritySession.UserProfile.OrgId.ToString()));
+                   , clConnObj.GetSqlParam("@rOrgId", System.Data.SqlDbType.Int, SecuritySession.UserProfile.OrgId.ToString())
+                   , clConnObj.GetSqlParam("@rStoreLocationId", System.Data.SqlDbType.Int, SecuritySession.UserProfile.StoreLocationId.ToString()));
                 // An empty result gives an empty list. Any query error is logged and also gives an
                 // empty list, so the page still renders.
                 if (result != null && result.Tables[0] != null && result.Tables[0].Rows.Count > 0)
@@ -868,7 +869,8 @@ select  CodeDetailId AS Value,
                 var FormatIDDs = await clConnObj.getDataSetAsync(@"  SELECT ReportFormatGroupId FROM admin.ReportFormatGroup 
                              where rIsObsolete=0 and ReportMasterId=@rReportId", System.Data.CommandType.Text,
                     clConnObj.GetSqlParam("@rReportId", System.Data.SqlDbType.Int, 20561));
-                ReportFormatGroupId = Int16.Parse(FormatIDDs.Tables[0].Rows[0]["ReportFormatGroupId"].ToString());
+                if (FormatIDDs != null && FormatIDDs.Tables.Count > 0 && FormatIDDs.Tables[0].Rows.Count > 0)
+                    ReportFormatGroupId = Int16.Parse(FormatIDDs.Tables[0].Rows[0]["ReportFormatGroupId"].ToString());
                 var ReportFormatGroupMaster = new ReportFormatGroupMaster
                 {
                     LocationId = int.Parse(SecuritySession.UserProfile.LocationId.ToString()),
