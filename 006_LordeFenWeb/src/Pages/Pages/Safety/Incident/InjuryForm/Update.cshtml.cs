@@ -533,7 +533,7 @@ public class UpdateModel : MasterPageModel
                    
                     if (fieldTypeId == 1 || fieldTypeId == 2) //list
                     {
-                        strXml.Append("IncidentFieldResponse = '" + items.FieldListText + "' ");
+                        strXml.Append("IncidentFieldResponse = '" + ReplaceSpecialChar(items.FieldListText) + "' ");
                     }
                     else
                     {
@@ -562,6 +562,7 @@ public class UpdateModel : MasterPageModel
         catch (Exception ex)
         {
             Log.Error(ex, ex.Message);
+            throw;
         }
     }
     private static string ReplaceSpecialChar(string str)
@@ -583,6 +584,11 @@ public class UpdateModel : MasterPageModel
     #region "OnPostDelete"
     public async Task<IActionResult> OnPostDelete()
     {
+        if (!AllowDelete)
+        {
+            return Forbid();
+        }
+
         try
         {
             int ret = 0;
