@@ -1543,7 +1543,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.InjuryListing
                         {
                             { "Id", "1" },
                             { "Tempvalue", GlobalizationManager.GetStringValue(GlobalizationManager.MessageResourceManager, "COM_0101") },
-                            { "varUserId", varUserId.ToString()},
+                            { "varUserId", varUserId ?? string.Empty},
                             { "ReportCode", ReportCode.ToString()}
                         };
                     else
