@@ -475,7 +475,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.InjuryListing
 
             // Map the DataTables to the corresponding models
             var result = MapDataTableToObject<GenbaAllDetails>(dataSet.Tables[1])?.FirstOrDefault();
-            if (dataSet.Tables[0] != null)
+            if (result != null && dataSet.Tables[0] != null)
             {
                 result.genbaDetailsList = MapDataTableToObject<GenbaDetailsList>(dataSet.Tables[0]);
             }
@@ -503,7 +503,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.InjuryListing
             }
 
             RestAdvisedByDoc result = MapDataTableToObject<RestAdvisedByDoc>(dataSet.Tables[0])?.FirstOrDefault();
-            if (dataSet.Tables[0] != null)
+            if (result != null && dataSet.Tables.Count > 1)
             {
                 result.InvestigationDocs = MapDataTableToObject<DoctorDocs>(dataSet.Tables[1])?.ToList();
             }
