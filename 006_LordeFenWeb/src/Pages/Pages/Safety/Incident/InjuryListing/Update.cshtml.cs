@@ -364,7 +364,12 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.InjuryListing
                 {
                     LordeFen.SessionHelper.FrontofficeSession.EmployeeId = EmployeeId;
 
+                    TempData.Remove("ErrorMessage");
                     await CreateOrUpdateInjury();
+                    if (TempData.ContainsKey("ErrorMessage"))
+                    {
+                        return RedirectToPage("Update", new { Id = LordeFen.Core.Common.Common.Encode(DetailHiddenField) });
+                    }
 
                     TempData["Message"] = "Save Successfully";
 
@@ -419,6 +424,10 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.InjuryListing
                 Serilog.Log.Error(e, e.Message);
             }
 
+            if (Result.Tables.Count == 0)
+            {
+                Result.Tables.Add();
+            }
             return new JsonResult(clConnObj.DataTableToJSONArray(Result.Tables[0]));
         }
 
@@ -641,6 +650,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.InjuryListing
             catch (Exception e)
             {
                 Serilog.Log.Error(e, e.Message);
+                TempData["ErrorMessage"] = "Error In Updation";
             }
         }
 
@@ -666,6 +676,11 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.InjuryListing
 
         public async Task<IActionResult> OnPostDelete()
         {
+            if (!AllowDelete)
+            {
+                TempData["ErrorMessage"] = "Error on Deletion";
+                return RedirectToPage("./Update", new { Id = LordeFen.Core.Common.Common.Encode(DetailHiddenField) });
+            }
             try
             {
                 var ReturnValue = 0;
