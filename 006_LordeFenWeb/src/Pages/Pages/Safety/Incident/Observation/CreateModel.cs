@@ -100,6 +100,10 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.Observation
                     filePath = HttpContext.Session.GetString("FilePath");
                     HttpContext.Session.Remove("FilePath");
                 }
+                if (!AllowCreate)
+                {
+                    return new JsonResult(0);
+                }
                 CommonObservation common = new CommonObservation(env, strConnectionString, _configuration, appSettings);
                 await LoadDropDown();
                 IDictionary<string, string> retvalue = await common.CreateObservation(xmlstr, filePath, false);
