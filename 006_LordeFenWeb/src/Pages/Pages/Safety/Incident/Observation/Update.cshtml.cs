@@ -191,6 +191,8 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.Observation
         {
             try
             {
+                if (!AllowDelete)
+                    return new JsonResult(-101);
                 int Result = Convert.ToInt32(await clConnObj.ExecuteSQLScalarAsync("[sSafety].[pActionDetailsDelete]", CommandType.StoredProcedure,
                         clConnObj.GetSqlParam("@rId", SqlDbType.Int, ActionDetailsId),
                         clConnObj.GetSqlParam("@rStoreLocationId", SqlDbType.Int, SecuritySession.UserProfile.StoreLocationId),
