@@ -288,6 +288,14 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.ContainmentActio
             try
             {
                 Int32 Result = 0;
+                await InitialIncidentLog.GetInitialIncidentSafetyPermissions(SecuritySession.UserProfile.UserId, InitialIncidentLogSession.IncidentLog_AccessType,
+                    SecuritySession.UserProfile.EmployeeJobTitleId, SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.StoreLocationId);
+                GetPermission();
+                if ((HdnId == 0 && !AllowCreate) || (HdnId != 0 && !AllowEdit))
+                {
+                    TempData["ErrorMessage"] = "You do not have permission to perform this action";
+                    return RedirectToPage("./Index");
+                }
                 if (Validate())
                 {
                     if (ModelState.IsValid)
@@ -356,6 +364,14 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.ContainmentActio
         {
             try
             {
+                await InitialIncidentLog.GetInitialIncidentSafetyPermissions(SecuritySession.UserProfile.UserId, InitialIncidentLogSession.IncidentLog_AccessType,
+                    SecuritySession.UserProfile.EmployeeJobTitleId, SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.StoreLocationId);
+                GetPermission();
+                if (!AllowDelete)
+                {
+                    TempData["ErrorMessage"] = "You do not have permission to perform this action";
+                    return RedirectToPage("./Index");
+                }
                 Id = LordeFen.Core.Common.Common.Decode(Id);
                 IncidentIdr = LordeFen.Core.Common.Common.Decode(IncidentIdr);
                 if (LordeFen.Core.Common.Common.CheckNullInt(Id) > 0 && LordeFen.Core.Common.Common.CheckNullInt(IncidentIdr) > 0)
