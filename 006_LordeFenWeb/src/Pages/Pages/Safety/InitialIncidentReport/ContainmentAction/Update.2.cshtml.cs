@@ -132,7 +132,8 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.ContainmentActio
             }
 
             // Reached when the model state is invalid or the outcome matched neither branch above.
-            TempData[Message.ErrorMessage] = ModelStateErrors();
+            if (!ModelState.IsValid || TempData.Peek(Message.ErrorMessage) == null)
+                TempData[Message.ErrorMessage] = ModelStateErrors();
             return RedirectToPage(Path.UpdatePath, new
             {
                 id = HdnId,
@@ -191,7 +192,8 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.ContainmentActio
                     });
                 }
             }
-            TempData[Message.ErrorMessage] = ModelStateErrors();
+            if (!ModelState.IsValid || TempData.Peek(Message.ErrorMessage) == null)
+                TempData[Message.ErrorMessage] = ModelStateErrors();
             return RedirectToPage(Path.UpdatePath, new
             {
                 id = HdnId,
