@@ -152,8 +152,12 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.CorrectiveAction
                 int result = 0 ;
                 var CorrectiveActionEntities = new LordeFen.Core.Business.Safety.InitialIncidentReportBE.CorrectiveActionValidation();
                 CorrectiveActionValidationId = Convert.ToInt32(jObject.Id);
+                if (!InitialIncidentLog.CheckIfIncidentLogSessionActive() || (CorrectiveActionValidationId == 0 && !AllowCreate) || (CorrectiveActionValidationId > 0 && !AllowEdit))
+                {
+                    return new JsonResult(result);
+                }
                 CorrectiveActionEntities.Id = CorrectiveActionValidationId;
-                CorrectiveActionEntities.IncidentId = jObject.IncidentId;
+                CorrectiveActionEntities.IncidentId = InitialIncidentLogSession.IncidentLog_Id;
                 CorrectiveActionEntities.Remarks = jObject.Remark ?? "";
                 CorrectiveActionEntities.EmployeeId = jObject.EmployeeId;
                 CorrectiveActionEntities.VarifiedDate = jObject.VerificationDate != "" && jObject.VerificationDate != null ? Convert.ToDateTime(jObject.VerificationDate) : null;
@@ -210,7 +214,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.CorrectiveAction
             try
             {
                 int result = 0;
-                if (Convert.ToInt32(jObject.CorrectiveValidationId) > 0)
+                if (AllowDelete && Convert.ToInt32(jObject.CorrectiveValidationId) > 0)
                 {
                     result = await commonUtilityDB.DeleteRecord(SecuritySession.UserProfile.OrgId, Convert.ToInt64(jObject.CorrectiveValidationId), "sSafety.tIncidentVerificationTeam");
                     if (result == 1)
