@@ -121,7 +121,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.CorrectiveAction
         {
             try
             {
-                if (ValidateforSave())
+                if (AllowEdit && ValidateforSave())
                 {
                     int retval = 0;
                     Core.Business.Safety.InitialIncidentReportBE.CorrectiveActionValidation CorrectiveValidationEntity = new Core.Business.Safety.InitialIncidentReportBE.CorrectiveActionValidation();
@@ -172,7 +172,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.CorrectiveAction
         {
             try
             {
-                if (Convert.ToInt32(CorrectiveActionValidationId) > 0)
+                if (AllowDelete && Convert.ToInt32(CorrectiveActionValidationId) > 0)
                 {
                     int _retVal = 0;
 
