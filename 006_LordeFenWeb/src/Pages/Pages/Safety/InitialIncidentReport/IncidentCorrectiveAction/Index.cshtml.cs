@@ -178,8 +178,12 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.IncidentCorrecti
                 int? val=0;
                 LordeFen.Core.Business.Safety.InitialIncidentReportBE.IncidentCorrectiveAction IncidentEntities = new LordeFen.Core.Business.Safety.InitialIncidentReportBE.IncidentCorrectiveAction();
                 IncidentCorrectiveId = Convert.ToInt32(Data.Id);
+                if (!InitialIncidentLog.CheckIfIncidentLogSessionActive() || (IncidentCorrectiveId == 0 && !AllowCreate) || (IncidentCorrectiveId > 0 && !AllowEdit))
+                {
+                    return new JsonResult(val);
+                }
                 IncidentEntities.Id = IncidentCorrectiveId;
-                IncidentEntities.IncidentId = Convert.ToInt32(Data.IncidentId);
+                IncidentEntities.IncidentId = InitialIncidentLogSession.IncidentLog_Id;
                 IncidentEntities.CorrectionAction = Data.CorrectionAction ?? "";
                 IncidentEntities.EmployeeId = Convert.ToInt64(Data.EmployeeId);
                 IncidentEntities.TargetDate = (Data.TargetDate == "" || Data.TargetDate == null) ? null : Convert.ToDateTime(Data.TargetDate);
@@ -246,7 +250,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.IncidentCorrecti
             try
             {
                 int val = 0;
-                if (deleteid.Id > 0)
+                if (AllowDelete && deleteid.Id > 0)
                 {
                     val = await commonUtilityDB.DeleteRecord(SecuritySession.UserProfile.OrgId, Convert.ToInt64(deleteid.Id), "Safety.tIncidentCorrectiveAction");
                     if (val == 1)
