@@ -9,6 +9,7 @@ using Microsoft.AspNetCore.Mvc.Rendering;
 using Microsoft.AspNetCore.Mvc.RazorPages;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Threading.Tasks;
 using Microsoft.Extensions.Options;
 using LordeFen.Core;
@@ -172,7 +173,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.IncidentCorrecti
                     IncidentcorrectiveEntity.EmployeeId = EmployeeId;
                     if (!string.IsNullOrEmpty(TargetDate))
                     {
-                        IncidentcorrectiveEntity.TargetDate = Convert.ToDateTime(TargetDate);
+                        IncidentcorrectiveEntity.TargetDate = DateTime.TryParseExact(TargetDate, "dd/MM/yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime parsedTargetDate) ? parsedTargetDate : Convert.ToDateTime(TargetDate);
                     }
                     IncidentcorrectiveEntity.StatusId = StatusId;
 
@@ -215,7 +216,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.IncidentCorrecti
         {
             try
             {
-                if (Convert.ToInt32(IncidentCorrectiveId) > 0)
+                if (AllowDelete && Convert.ToInt32(IncidentCorrectiveId) > 0)
                 {
                     int Result = 0;
                     Result = await commonUtilityDB.DeleteRecord(SecuritySession.UserProfile.OrgId, IncidentCorrectiveId, "sSafety.tIncidentCorrectiveAction");
