@@ -437,7 +437,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.IncidentLog
                 result = await commonUtilityDB.DeleteRecord(Convert.ToInt32(SessionHelper.SecuritySession.UserProfile.OrgId), Convert.ToInt64(hdnIncidentId), "sSafety.tIncidentLog");
                 if (result == 1)
                 {
-                    _ = OnGetDeleteDocument((int)hdnIncidentId, 1);
+                    await OnGetDeleteDocument((int)hdnIncidentId, 1);
                    
                     TempData["Message"] = "Deleted Successfully";
                     // Audit log added on delete
@@ -540,6 +540,10 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.IncidentLog
                 }
 
                 LordeFen.Core.Business.Safety.IncidentLogBE.InitialIncidentLog Detail = await CommonInitialIncidentReport.GetIncidentDocument(docId, Convert.ToInt32(folderpath), type);
+                if (!AllowDelete || (Detail != null && Detail.OrgId != SessionHelper.SecuritySession.UserProfile.OrgId))
+                {
+                    return new JsonResult(0);
+                }
                 int result;
                 result = await IncidentLogDB.DeleteIncidentDocument(docId, type);
 
