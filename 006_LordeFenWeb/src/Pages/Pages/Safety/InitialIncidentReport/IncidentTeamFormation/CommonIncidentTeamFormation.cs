@@ -266,7 +266,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.IncidentTeamForm
             try
             {
                 int? OrgId = SecuritySession.UserProfile == null ? cOrgId : SecuritySession.UserProfile!.OrgId;
-                string strsel = "select EmployeeId FROM sSafety.tInitialTeamFormation t WITH (NOLOCK) INNER JOIN sSafety.tInitialTeamFormationDetail d WITH (NOLOCK) ON d.TeamFormationId=t.Id WHERE t.IncidentId = @rId and t.OrgId=@rOrgId and t.IsObsolete=@rIsObsolete and d.IsDeleted=@rIsDeleted";
+                string strsel = "select m.Title FROM sSafety.tInitialTeamFormation t WITH (NOLOCK) INNER JOIN sSafety.tInitialTeamFormationDetail d WITH (NOLOCK) ON d.TeamFormationId=t.Id INNER JOIN sCommon.tOrganizationDepartmentMaster m WITH (NOLOCK) ON m.Id=d.DepartmentId WHERE t.IncidentId = @rId and t.OrgId=@rOrgId and t.IsObsolete=@rIsObsolete and d.IsDeleted=@rIsDeleted";
                 IEnumerable<string> depname = await clConnObj.ExecuteSQLAsync<string>(strsel, CommandType.Text,
                     clConnObj.GetSqlParam("@rId", SqlDbType.Int, IncidentId.ToString()),
                     clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.Bit, false.ToString()),
