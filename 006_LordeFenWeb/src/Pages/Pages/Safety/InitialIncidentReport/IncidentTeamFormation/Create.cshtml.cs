@@ -206,6 +206,11 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.IncidentTeamForm
             {
                 Log.Error(ex, ex.Message);
                 TempData["ErrorMessage"] = "Error on loading data";
+                GetPermission();
+                if (AllowCreate == false)
+                {
+                    return RedirectToPage("/Pages/Safety/InitialIncidentReport/IncidentLog/Index");
+                }
             }
 
             return Page();
