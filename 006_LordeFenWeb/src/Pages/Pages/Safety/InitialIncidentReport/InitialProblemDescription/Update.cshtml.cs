@@ -332,6 +332,10 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.InitialProblemDe
         {
             try
             {
+                if (!AllowDelete)
+                {
+                    return new JsonResult(0);
+                }
                 string strPath = string.Empty;
 
                 string delpath = Environment.WebRootPath;
