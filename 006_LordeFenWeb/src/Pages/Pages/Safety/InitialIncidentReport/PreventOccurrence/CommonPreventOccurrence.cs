@@ -400,8 +400,8 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.PreventOccurrenc
                     {
                         try
                         {
-                            // The team and responsible lists are written only against an existing
-                            // header (Id above zero). A posted HiddenId that is empty skips them.
+                            // The team list is written only against an existing header (Id above
+                            // zero). A posted HiddenId that is empty skips it.
                             if (PreventOccurrence.Id > 0)
                             {
                                 iReturn = await _PreventOccurrenceDB.PreventOccurrenceTeamAdd(PreventOccurrence.Id, PreventOccurrence.lPreventOccurrenceTeamList, OrgId, UserId, StoreLocationId);
@@ -422,10 +422,16 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.PreventOccurrenc
                                 iReturn = await _PreventOccurrenceDB.PreventOccurrenceResponsibleAdd(PreventOccurrence.Id, PreventOccurrence.lPreventOccurrenceResponsibleList, OrgId, UserId, StoreLocationId);
                             }
 
-                            // Form 3 writes the responsibles first and the header afterwards. The
-                            // header write also stores the FeasibleHorizontalDeployment value read
-                            // from index 2.
+                            // For an existing header, form 3 writes the responsibles first and the
+                            // header afterwards. For a new header, the responsibles attach to the
+                            // id returned by the header add. The header write also stores the
+                            // FeasibleHorizontalDeployment value read from index 2.
                             PreventOccurrenceId = await _PreventOccurrenceDB.PreventOccurrenceAdd(PreventOccurrence, OrgId, UserId, StoreLocationId);
+
+                            if (PreventOccurrence.Id == 0 && PreventOccurrenceId > 0)
+                            {
+                                iReturn = await _PreventOccurrenceDB.PreventOccurrenceResponsibleAdd(PreventOccurrenceId, PreventOccurrence.lPreventOccurrenceResponsibleList, OrgId, UserId, StoreLocationId);
+                            }
                         }
                         catch (Exception ex)
                         {
