@@ -97,6 +97,10 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.PreventOccurrenc
         {
             try
             {
+                if (!InitialIncidentLog.CheckIfIncidentLogSessionActive() || !AllowCreate)
+                {
+                    return new JsonResult("");
+                }
                 int HiddenId = await _CommonPreventOccurrence.SaveDetails(formData);
                 if (HiddenId > 0)
                 {
