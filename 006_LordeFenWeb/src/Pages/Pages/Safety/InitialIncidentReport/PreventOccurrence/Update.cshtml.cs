@@ -449,6 +449,11 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.PreventOccurrenc
         {
             try
             {
+                bool lDelete = InitialIncidentLog.GetDesciplinePermission(Disciplines.D8, PermissionType.Delete, InitialIncidentLogSession.IncidentLog_AccessType);
+                if (!lDelete)
+                {
+                    return new JsonResult(0);
+                }
                 string strPath = string.Empty;
                 string strDocStorage;
                 var WebRoot = Environment.WebRootPath;
