@@ -89,6 +89,10 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.RootCauseInvesti
         {
             try
             {
+                if (!AllowCreate)
+                {
+                    return new StatusCodeResult(StatusCodes.Status403Forbidden);
+                }
                 var result = await _CommonRootCauseInvestigation.OnPostSaveDetails(formData);
                 return result;
             }
