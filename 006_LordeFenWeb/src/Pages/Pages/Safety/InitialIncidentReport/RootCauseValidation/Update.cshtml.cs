@@ -304,6 +304,11 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.RootCauseValidat
             {
                 int returnValue = 0;
 
+                if (!AllowDelete)
+                {
+                    return Forbid();
+                }
+
                 id = Core.Common.Common.Decode(id);
                 int? OrgId = SecuritySession.UserProfile.OrgId;
 
