@@ -848,7 +848,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Permit.ApprovePermit
         }
         public async Task<JsonResult> OnGetEmployeeDetails(string EmployeeCode)
         {
-            EmployeeSearch EmployeeDetails = await GetEmployeeDetail(EmployeeCode.ToString());
+            EmployeeSearch EmployeeDetails = await GetEmployeeDetail(EmployeeCode ?? string.Empty);
 
             return new JsonResult(EmployeeDetails);
         }
