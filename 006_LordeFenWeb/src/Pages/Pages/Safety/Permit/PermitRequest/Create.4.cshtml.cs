@@ -116,7 +116,7 @@ WriteAttributeValue("", 67503, Url.Content("~/js/select2.js"), 67503, 31, false)
                 WriteLiteral("\r\n                        permitPages.permitRequestPage($scope);");
                 WriteLiteral("\r\n                    });");
                 WriteLiteral("\r\n                });\r\n            ");
-                WriteLiteral("\r\n        }\r\n    </script>\r\n    <script");
+                WriteLiteral("\r\n        }\r\n    </script>\r\n    <script data-main=\"");
 #nullable restore
 #line 53 "/Pages/Pages/Safety/Permit/PermitRequest/Create.cshtml"
            Write(Url.Content("~/JavaScript/rjs/safety-permissions"));
@@ -272,10 +272,9 @@ WriteAttributeValue("", 67818, Url.Content("~/JavaScript/rjs/require.js"), 67818
                                         {
                                             index++;
                                             var permitSectionId = $"Permit-{index}";
-                                            var permitSectionValue = index;
-                                            // This needs a SelectList item whose PermitSectionId
-                                            // equals the running group counter. First throws
-                                            // InvalidOperationException when there is none.
+                                            var permitSectionValue = permitSection.Key;
+                                            // This takes the first SelectList item whose
+                                            // PermitSectionId equals the current group key.
                                             var section = Model.SelectList.First(ps => ps.PermitSectionId == permitSectionValue);
                                             var checkMark = Model.SelectList.All(ps => ps.PermitSectionId == permitSectionValue && ps.PermitSectionDisplayStatus) ? "modal-checkmark" : "";
 
@@ -396,7 +395,8 @@ WriteAttributeValue("", 6319, section.PermitSectionId, 6319, 11, false);
 #line hidden
 #nullable disable
                 WriteLiteral("\r\n                                                            <li");
-                BeginWriteAttribute("class", " class=\"", 7163, "\"", 7173, 0);
+                BeginWriteAttribute("class", " class=\"", 7163, "\"", 7173, 1);
+                WriteAttributeValue("", 7171, toggle, 7171, 6, false);
                 EndWriteAttribute();
                 WriteLiteral(">\r\n                                                                <div class=\"inputGroup\">\r\n");
 #nullable restore
