@@ -512,7 +512,12 @@ namespace LordeFen.Web.Pages.Pages.Safety.Permit.PermitRequest
                     }
                     if (StatusCode > 0)
                     {
-                        await SavePermitRequestDetail(StatusCode);
+                        int savedCount = await SavePermitRequestDetail(StatusCode);
+                        if (savedCount < PermitSectionList.Count)
+                        {
+                            TempData["ErrorMessage"] = "Error in Creation";
+                            return RedirectToPage("./Create", new { id = LordeFen.Core.Common.Common.Encode(StatusCode.ToString()) });
+                        }
 
                         #region Alert 
 
@@ -616,6 +621,10 @@ namespace LordeFen.Web.Pages.Pages.Safety.Permit.PermitRequest
         }
         public async Task<ActionResult> OnPostDelete(string template, string profile)
         {
+            if (!AllowDelete)
+            {
+                return Forbid();
+            }
             try
             {
                 if (string.IsNullOrEmpty(template) == false)
@@ -877,6 +886,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Permit.PermitRequest
             catch (Exception ex)
             {
                 Log.Error(ex, ex.Message);
+                return new JsonResult("Error") { StatusCode = StatusCodes.Status500InternalServerError };
             }
             ddlDepartment = workerProfileService.BindDepartmentDropDownList();
             return new JsonResult("Success");
