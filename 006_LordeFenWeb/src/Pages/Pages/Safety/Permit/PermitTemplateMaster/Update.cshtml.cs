@@ -79,6 +79,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Permit.PermitTemplateMaster
                 }
                 else
                 {
+                    HttpContext.Session.Remove("ThumbnailPhoto");
                     ImageUrl = "~/images/no_image.png";
                 }
             }
@@ -392,6 +393,10 @@ namespace LordeFen.Web.Pages.Pages.Safety.Permit.PermitTemplateMaster
 
         public async Task<IActionResult> OnPostDeleteTemplateMaster(string TemplateMasterId)
         {
+            if (!AllowDelete)
+            {
+                return StatusCode(StatusCodes.Status403Forbidden);
+            }
             try
             {
                 bool b = await Common.IsReffered(TemplateMasterId);
@@ -601,7 +606,8 @@ namespace LordeFen.Web.Pages.Pages.Safety.Permit.PermitTemplateMaster
                             clConnObj.GetSqlParam("@rPermitTemplateId", System.Data.SqlDbType.Int, templateId.ToString()),
                             clConnObj.GetSqlParam("@rPermitSectionId", System.Data.SqlDbType.Int, sectionId.ToString()),
                             clConnObj.GetSqlParam("@rOrderIndex", System.Data.SqlDbType.Int, orderIndex.ToString()),
-                            clConnObj.GetSqlParam("@rCode", System.Data.SqlDbType.NVarChar, code))).FirstOrDefault();
+                            clConnObj.GetSqlParam("@rCode", System.Data.SqlDbType.NVarChar, code),
+                            clConnObj.GetSqlParam("@rId", System.Data.SqlDbType.Int, id.ToString()))).FirstOrDefault();
                     }
                 }
             }
