@@ -14,6 +14,7 @@ using LordeFen.SessionHelper;
 using LordeFen.Web.Controllers;
 using System.Collections.Generic;
 using System.Data;
+using System.Globalization;
 using System.Linq;
 
 namespace LordeFen.Web.Pages.Pages.Safety.Permit.WorkerProfile
@@ -142,6 +143,10 @@ namespace LordeFen.Web.Pages.Pages.Safety.Permit.WorkerProfile
         #region OnPost Function
         public async Task<IActionResult> OnPost()
         {
+            if (DateTime.TryParseExact(DOB, "dd/MM/yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out var dobDate))
+            {
+                DOB = dobDate.ToString("yyyy-MM-dd");
+            }
             if (Convert.ToDateTime(DOB) > DateTime.Now)
             {
                 TempData["ErrorMessage"] = "Date Of Birth should not be in Future Date.";
