@@ -96,6 +96,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Permit.WorkerProfile
             catch (Exception exp)
             {
                 Serilog.Log.Error(exp, exp.Message);
+                Result = -1;
             }
             return Result;
         }
