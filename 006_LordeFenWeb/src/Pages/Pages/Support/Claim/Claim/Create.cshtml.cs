@@ -124,9 +124,9 @@ namespace LordeFen.Web.Pages.Pages.Support.Claim.Claim
         public string LoadSettings(long EmployeeId)
         {
             var ret = clConnObj.ExecuteSQLScalarAsync("[sExamination].[pLoadPeriodicFreezeDatasByEmpId]", CommandType.Text,
-                                                      clConnObj.GetSqlParam("@rEmpId", SqlDbType.BigInt, EmployeeId.ToString()));
+                                                      clConnObj.GetSqlParam("@rEmpId", SqlDbType.BigInt, EmployeeId.ToString())).GetAwaiter().GetResult();
 
-            return ret.ToString();
+            return Convert.ToString(ret);
 
         }
 
@@ -456,6 +456,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Claim.Claim
             catch (Exception ex)
             {
                 Serilog.Log.Error(ex, ex.Message);
+                TempData["ErrorMessage"] = "Error in Creation";
             }
 
             ddlPolicyNumber = await _Common.BindDropDownListPolicyMaster();
