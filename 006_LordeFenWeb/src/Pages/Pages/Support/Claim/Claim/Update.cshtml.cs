@@ -216,7 +216,10 @@ namespace LordeFen.Web.Pages.Pages.Support.Claim.Claim
                     ddlHospital = await _Common.BindDropDownListClaimHospitalMaster();
                     ddlCareType = await _Common.BindDropDownListClaimCareTypeMaster();
                     ddlAilment = await _Common.BindDropDownListClaimAilmentMaster();
-                    DependentName = _Common.LoadSettings(EmployeeId);
+                    if (EmployeeId > 0)
+                    {
+                        DependentName = _Common.LoadSettings(EmployeeId);
+                    }
                 }
             }
             catch (Exception ex)
@@ -233,6 +236,11 @@ namespace LordeFen.Web.Pages.Pages.Support.Claim.Claim
         {
             try
             {
+                if (!AllowDelete)
+                {
+                    TempData["ErrorMessage"] = "You do not have permission to delete this record";
+                    return RedirectToPage("./Update", "", new { Id = Id, hdnNavId = hdnNavId });
+                }
                 var commondao = new CommonUtilityDB(strConnectionString);
                 int lngReturnValue = 0;
                 lngReturnValue = await commondao.DeleteRecord(SecuritySession.UserProfile.OrgId, Convert.ToInt32(ClaimId), "sSupport.tClaim");
@@ -384,6 +392,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Claim.Claim
                 catch (Exception ex)
                 {
                     Log.Error(ex, ex.Message);
+                    TempData["ErrorMessage"] = "Error on saving data";
                 }
                 ddlPolicyNumber = await _Common.BindDropDownListPolicyMaster();
                 ddlClaimType = await _Common.BindDropDownListClaimTypeMaster();
