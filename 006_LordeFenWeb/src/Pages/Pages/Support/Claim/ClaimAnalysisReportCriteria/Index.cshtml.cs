@@ -230,8 +230,8 @@ namespace LordeFen.Web.Pages.Pages.Support.Claim.ClaimAnalysisReportCriteria
                     parameter = new ReportParameter();
                     parameter.Name = "@rFromDate";
                     // Dates are parsed with the current culture and re-sent as yyyy/MM/dd text.
-                    // Unparseable text throws FormatException, which the catch below logs, so the
-                    // list returned holds only the parameters added before the failure.
+                    // Unparseable text throws FormatException, which the catch below logs and
+                    // rethrows, so no partial list is returned.
                     parameter.Value = Convert.ToDateTime(FromDate).ToString("yyyy/MM/dd");
                     parameter.Type = System.Data.DbType.Date;
                     parameters.Add(parameter);
@@ -260,6 +260,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Claim.ClaimAnalysisReportCriteria
             catch (Exception ex)
             {
                 Log.Error(ex, ex.Message);
+                throw;
             }
             return parameters;
         }
