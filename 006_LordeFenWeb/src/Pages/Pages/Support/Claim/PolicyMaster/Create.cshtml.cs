@@ -54,6 +54,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Claim.PolicyMaster
         [BindProperty]
         public string DeletionPremium { get; set; }
 
+        [BindProperty]
         public bool InActive { get; set; }
 
         [BindProperty]
@@ -112,6 +113,11 @@ namespace LordeFen.Web.Pages.Pages.Support.Claim.PolicyMaster
         }
         public async Task<IActionResult> OnPost()
         {
+            if (!AllowCreate)
+            {
+                TempData["ErrorMessage"] = "You do not have permission to perform this action";
+                return RedirectToPage("./Create", new { hdnNavId = hdnNavId });
+            }
             if (!ModelState.IsValid)
             {
                 TempData["ErrorMessage"] = "Please Fill all Required Field";
