@@ -66,6 +66,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Claim.PolicyMaster
         [Required]
         public DateTime? ToDate { get; set; }
 
+        [BindProperty]
         public bool InActive { get; set; }
 
         [BindProperty]
@@ -238,6 +239,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Claim.PolicyMaster
                     Policydata.Id = Convert.ToInt32(Id);
                 }
                 bool IsReferedRecord = false;
+                IsObsolete = InActive;
                 if (IsObsolete == true)
                 {
                     IsReferedRecord = await IsReferedInTransaction(Convert.ToInt32(Id));
@@ -268,6 +270,9 @@ namespace LordeFen.Web.Pages.Pages.Support.Claim.PolicyMaster
             catch (Exception ex)
             {
                 Serilog.Log.Error(ex, ex.Message);
+                TempData["ErrorMessage"] = "Please enter valid values";
+                ddlPolicyType = await _Common.BindPolicyTypeMaster();
+                return Page();
             }
             return RedirectToPage("./Create", new { hdnNavId = hdnNavId });
         }
