@@ -164,7 +164,11 @@ namespace LordeFen.Web.Pages.Pages.Support.Communication.TicketMaster
 
         public async Task<IActionResult> OnPost()
         {
-            if (ModelState.IsValid)
+            if (!AllowCreate)
+            {
+                TempData["ErrorMessage"] = "Permission denied";
+            }
+            else if (ModelState.IsValid)
             {
                 try
                 {
