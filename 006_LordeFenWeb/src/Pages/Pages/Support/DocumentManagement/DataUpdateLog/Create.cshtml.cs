@@ -162,7 +162,7 @@ namespace LordeFen.Web.Pages.Pages.Support.DocumentManagement.DataUpdateLog
 
             string procedure = "[sSupport].[PupGetList]";
             bool isObs = false;
-            DataSet ds = await clConnObj.getDataSetAsync(procedure, CommandType.Text,
+            DataSet ds = await clConnObj.getDataSetAsync(procedure, CommandType.StoredProcedure,
                clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.Bit, isObs.ToString()),
                clConnObj.GetSqlParam("@rDocTypeId", SqlDbType.Int, did.ToString()),
                clConnObj.GetSqlParam("@rVersionTypeId", SqlDbType.Int, vid.ToString()),
