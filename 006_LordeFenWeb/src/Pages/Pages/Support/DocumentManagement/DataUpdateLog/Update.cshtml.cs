@@ -220,8 +220,13 @@ namespace LordeFen.Web.Pages.Pages.Support.DocumentManagement.DataUpdateLog
                 Title = LordeFen.Core.Common.Common.Decode(Title);
                 Id = LordeFen.Core.Common.Common.Decode(Id);
                 var val = 0;
-                string queryStatement = " Delete From sSupport.tDataUpdateLog where Id = @rId Select 1";
-                val = Convert.ToInt32(await clConnObj.ExecuteSQLScalarAsync(queryStatement, CommandType.Text, clConnObj.GetSqlParam("@rId", SqlDbType.Int, Id)));
+                DataSet dsLog = await clConnObj.getDataSetAsync("[sSupport].[pDataUpdateLogGet]", CommandType.StoredProcedure, clConnObj.GetSqlParam("@rId", SqlDbType.Int, Id),
+                    clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, SecuritySession.UserProfile.OrgId.ToString()));
+                if (AllowDelete && dsLog != null && dsLog.Tables.Count > 0 && dsLog.Tables[0].Rows.Count > 0)
+                {
+                    string queryStatement = " Delete From sSupport.tDataUpdateLog where Id = @rId Select 1";
+                    val = Convert.ToInt32(await clConnObj.ExecuteSQLScalarAsync(queryStatement, CommandType.Text, clConnObj.GetSqlParam("@rId", SqlDbType.Int, Id)));
+                }
                 if (val == 1)
                 {
                     await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (Int32)SupportScreenId.DocumentManagement.DataUpdateLog, "Delete", 0, Title, 3, 2023, false, false);
@@ -349,6 +354,10 @@ namespace LordeFen.Web.Pages.Pages.Support.DocumentManagement.DataUpdateLog
         {
             try
             {
+                if (!AllowDelete)
+                {
+                    return new JsonResult(0);
+                }
                 string strPath = "";
                 UploadConfiguration = ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration").ToString();
                 string a = "";
