@@ -143,7 +143,7 @@ public class IndexModel : MasterPageModel
     }
     public JsonResult OnGetConfiguration()
     {
-        UploadConfiguration = ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration").ToString();
+        UploadConfiguration = ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration")?.ToString();
         String str = string.Empty;
         // A null setting is reported as "Local Drive", which matches the default used in
         // OnGetDocument.
@@ -243,7 +243,7 @@ public class IndexModel : MasterPageModel
         {
             // The stored setting maps to @rConfVal: null or "Local Drive" gives 1, "Different
             // Drive" gives 2, and any other value gives 3.
-            UploadConfiguration = ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration").ToString();
+            UploadConfiguration = ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration")?.ToString();
            
             bool readPermission = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support.DocumentList, PermissionType.Read);
             // Delete permission is always sent as false from this handler.
