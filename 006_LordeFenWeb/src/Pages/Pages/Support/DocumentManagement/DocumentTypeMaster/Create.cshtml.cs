@@ -81,6 +81,10 @@ namespace LordeFen.Web.Pages.Pages.Support.DocumentManagement.DocumentTypeMaster
         }
         public async Task<ActionResult> OnPost()
         {
+            if (!AllowCreate)
+            {
+                return Forbid();
+            }
             try
             {
                 IDictionary<string, string>? TempData = null;
