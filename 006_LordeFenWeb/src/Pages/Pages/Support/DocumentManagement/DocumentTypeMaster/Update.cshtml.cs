@@ -119,6 +119,10 @@ namespace LordeFen.Web.Pages.Pages.Support.DocumentManagement.DocumentTypeMaster
 
         public async Task<ActionResult> OnPost()
         {
+            if (!AllowEdit)
+            {
+                return Forbid();
+            }
             try
             {
                 bool IsReferInDb = false;
@@ -169,6 +173,10 @@ namespace LordeFen.Web.Pages.Pages.Support.DocumentManagement.DocumentTypeMaster
 
         public async Task<IActionResult> OnPostDelete(string Title, string Id)
         {
+            if (!AllowDelete)
+            {
+                return Forbid();
+            }
             try
             {   
                 Title = LordeFen.Core.Common.Common.Decode(Title);
