@@ -99,6 +99,13 @@ namespace LordeFen.Web.Pages.Pages.Support.DocumentManagement.VersionTypeMaster
 
         public async Task<IActionResult> OnPost()
         {
+            GetPermission();
+            if (!AllowCreate)
+            {
+                TempData["ErrorMessage"] = "You do not have permission to create";
+                ddlDocumentType = await _Common.LoadDocumentTypeDropDown();
+                return Page();
+            }
             if (!ModelState.IsValid)
             {
                 TempData["ErrorMessage"] = "Please Fill all Required Field";
