@@ -185,6 +185,12 @@ namespace LordeFen.Web.Pages.Pages.Support.DocumentManagement.VersionTypeMaster
 
         public async Task<IActionResult> OnPost()
         {
+            GetPermission();
+            if (!AllowEdit)
+            {
+                TempData["ErrorMessage"] = "You do not have permission to edit this record";
+                return RedirectToPage("./Update", new { Id = LordeFen.Core.Common.Common.Encode(DocumentTypeId.ToString()), hdnNavId = hdnNavId });
+            }
             if (!ModelState.IsValid)
             {
                 TempData["ErrorMessage"] = "Please Fill all required fields";
@@ -226,6 +232,12 @@ namespace LordeFen.Web.Pages.Pages.Support.DocumentManagement.VersionTypeMaster
         }
         public async Task<IActionResult> OnPostDelete()
         {
+            GetPermission();
+            if (!AllowDelete)
+            {
+                TempData["ErrorMessage"] = "You do not have permission to delete this record";
+                return RedirectToPage("./Update", new { Id = LordeFen.Core.Common.Common.Encode(DocumentTypeId.ToString()), hdnNavId = hdnNavId });
+            }
             if (Convert.ToInt32(DocumentTypeId) > 0)
             {
                 int RetValue = 0;
