@@ -128,7 +128,11 @@ namespace LordeFen.Web.Pages.Pages.Support.DocumentManagement.VersionUpdateLog
                 var container = blobClient.GetContainerReference("lordefencontainer"); //get container
                 container.CreateIfNotExists();    //create if not exists
                 string Orgid = SessionHelper.SecuritySession.UserProfile.OrgId.ToString();
-                string path = AzureStorageProvider.GetAzureFile("Content/" + orgid + "/DocumentManagement/" + Code);
+                if (Code != null && Code.Split('/', '\\').Contains(".."))
+                {
+                    return new JsonResult(0);
+                }
+                string path = AzureStorageProvider.GetAzureFile("Content/" + Orgid + "/DocumentManagement/" + Code);
                 return new JsonResult(path);
             }
             catch (Exception ex)
