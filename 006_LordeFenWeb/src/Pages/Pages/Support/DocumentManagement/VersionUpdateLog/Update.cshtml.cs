@@ -170,7 +170,7 @@ namespace LordeFen.Web.Pages.Pages.Support.DocumentManagement.VersionUpdateLog
                 ddlDocumentType = await _Common.DocumentTypeDropDown();
                 ddlVersionType = await _Common.VersionTypeDropDown(DocumentTypeId);
                 var UploadType = ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration").ToString();
-                if (ValidateForSave())
+                if (AllowEdit && ValidateForSave())
                 {
 
 
@@ -306,6 +306,10 @@ namespace LordeFen.Web.Pages.Pages.Support.DocumentManagement.VersionUpdateLog
         public async Task<ActionResult> OnPostDelete(string Title, string Id)
         {
             var encId = Id;
+            if (!AllowDelete)
+            {
+                return RedirectToPage("./Update", new { Id = encId, hdnNavId = hdnNavId});
+            }
             try
             {
                 Title = LordeFen.Core.Common.Common.Decode(Title);
