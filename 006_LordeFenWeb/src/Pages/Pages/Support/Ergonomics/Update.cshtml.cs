@@ -241,6 +241,10 @@ namespace LordeFen.Web.Pages.Pages.Support.Ergonomics
         }
         public async Task<IActionResult> OnPostErgonomicsEntryAddOrUpdate([FromBody] ErgonomicsEntry ergonomicsEntry)
         {
+            if (!AllowEdit)
+            {
+                return new JsonResult(new { success = false, message = "Permission denied." });
+            }
             if (!ModelState.IsValid)
             {
                 var message = "Please fill all required fields.";
@@ -344,6 +348,10 @@ namespace LordeFen.Web.Pages.Pages.Support.Ergonomics
         #region "Delete Method"
         public async Task<IActionResult> OnPostDelete(string Id)
         {
+            if (!AllowDelete)
+            {
+                return new JsonResult(new { success = false, message = "Permission denied." });
+            }
 
             try
             {
