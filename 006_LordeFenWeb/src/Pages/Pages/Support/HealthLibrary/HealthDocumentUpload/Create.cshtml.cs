@@ -214,6 +214,10 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.HealthDocumentUpload
     {
       try
       {
+        if (!AllowCreate)
+        {
+          return Forbid();
+        }
         int IsUpdate = 0;
         HealthLibraryContentuploadMaster healthLibraryContentuploadMaster = new HealthLibraryContentuploadMaster();
 
