@@ -239,10 +239,11 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.HealthDocumentUpload
               {
                 documentDir += "/";
               }
-              if (!System.IO.File.Exists(documentDir + fileName))
+              if (System.IO.File.Exists(documentDir + fileName))
               {
-                System.IO.File.Copy(filePath1, documentDir + fileName);
+                fileName = Path.GetFileNameWithoutExtension(fileName) + "_" + Guid.NewGuid().ToString("N") + Path.GetExtension(fileName);
               }
+              System.IO.File.Copy(filePath1, documentDir + fileName);
 
               var FileStoredType = ConfigurationVal == "Different Drive" ? 2 : 1;
               var healthDocumentDetails = await DataAccessObject.HealthDocumentDetailsSave(fileName, healthDocumentId, FileStoredType, fileext);
