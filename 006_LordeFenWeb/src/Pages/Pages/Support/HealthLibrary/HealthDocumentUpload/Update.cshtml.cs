@@ -48,7 +48,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.HealthDocumentUpload
                 ScreenName = SetScreenTitle((long)BaseFrameworkBE.SupportScreenId.HealthLibrary.HealthDocumentUpload, strConnectionString);
                 GetPermission();
                 env = _env;
-                UploadType = ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration").ToString(); 
+                UploadType = ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration")?.ToString(); 
                 _config = configuration;
                 StorageConnection = configuration["appSettings:StorageConnection"];
                 DocumentPath = configuration["appSettings:DocumentPath"]; 
@@ -213,13 +213,14 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.HealthDocumentUpload
             {
                 dynamic data = JsonConvert.DeserializeObject(DataList.ToString());
                 Id = Convert.ToInt32(data.Id);
-                await DeleteFile(Id);
+                HealthLibraryContentuploadMaster library = await new HealthLibraryDB(strConnectionString).GetHealthLibraryContent(Id);
                 CommonUtilityDB utilDB = new CommonUtilityDB(strConnectionString);
                 ReturnCode = await utilDB.DeleteRecord(SecuritySession.UserProfile.OrgId, 
                     Id, "sHealth.tHealthLibraryContent");
                 switch (ReturnCode)
                 {
                     case 1:
+                        DeleteLibraryFile(library);
                         await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId,
                         SecuritySession.UserProfile.UserId,
                         SecuritySession.UserProfile.SessionId,
@@ -245,6 +246,10 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.HealthDocumentUpload
         public async Task DeleteFile(int Id)
         {
             HealthLibraryDB DataAcceesObject = new HealthLibraryDB(strConnectionString);
+            DeleteLibraryFile(await DataAcceesObject.GetHealthLibraryContent(Id));
+        }
+        private void DeleteLibraryFile(HealthLibraryContentuploadMaster library)
+        {
             int UploadConfiguration = 1;
             string strPath = "Content/";
             if (UploadType == null || UploadType == "Local Drive")
@@ -262,8 +267,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.HealthDocumentUpload
                 UploadConfiguration = 3;
 
             }
-            HealthLibraryContentuploadMaster library = await DataAcceesObject.GetHealthLibraryContent(Id);
-            var filename = library.DocumentName; string file = "";
+            var filename = System.IO.Path.GetFileName(library.DocumentName); string file = "";
             file = strPath + Convert.ToString(SecuritySession.UserProfile.OrgId) + "/HealthLibraryFiles/" + filename;
             var deleteFile = string.Empty; deleteFile = file;
             if (UploadType != "Azure" && System.IO.File.Exists(file))
@@ -450,7 +454,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.HealthDocumentUpload
         }
         public JsonResult OnGetConfiguration()
         {
-            var result = ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration").ToString();
+            var result = ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration")?.ToString();
             return new JsonResult(result ?? "Local Drive");
         }
 
@@ -460,7 +464,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.HealthDocumentUpload
             {
                 HealthLibraryDB DataAcceesObject = new HealthLibraryDB(strConnectionString);
                 string strPath = "";
-                var UploadConfiguration = (ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration")).ToString(); 
+                var UploadConfiguration = (ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration"))?.ToString(); 
 
                 string ConfigStatus;
                 string path = env.WebRootPath;
