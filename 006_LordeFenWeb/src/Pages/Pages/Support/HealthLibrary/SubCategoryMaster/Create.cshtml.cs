@@ -78,9 +78,16 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.SubCategoryMaster
         public async Task<IActionResult> OnPost()
         {
 
+            if (!AllowCreate)
+            {
+                TempData["ErrorMessage"] = "Permission Denied";
+                await BindddlHealthLibraryCategory();
+                return Page();
+            }
             if (!ModelState.IsValid)
             {
                 TempData["ErrorMessage"] = "Please Fill all Required Field";
+                await BindddlHealthLibraryCategory();
                 return Page();
             }
             try
