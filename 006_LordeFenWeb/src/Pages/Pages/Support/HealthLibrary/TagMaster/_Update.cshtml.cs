@@ -96,6 +96,11 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.TagMaster
             try
             {
                 Id = LordeFen.Core.Common.Common.Decode(Id);
+                if (!AllowDelete)
+                {
+                    TempData["ErrorMessage"] = "Permission Denied";
+                    return RedirectToPage("./Update", "", new { id = (LordeFen.Core.Common.Common.Encode(Id.ToString())) });
+                }
                 LordeFen.Infrastructure.Framework.UtilityDA.CommonUtilityDB objDB = new LordeFen.Infrastructure.Framework.UtilityDA.CommonUtilityDB(strConnectionString);
                 int d = 0;
                 d = await objDB.DeleteRecord(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId, Convert.ToInt32(Id), "sHealth.tHealthLibraryTagMaster");
@@ -128,6 +133,11 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.TagMaster
         public async Task<IActionResult> OnPost()
         {
             Id = LordeFen.Core.Common.Common.Decode(Id);
+            if (!AllowEdit)
+            {
+                TempData["ErrorMessage"] = "Permission Denied";
+                return RedirectToPage("./Update", new { id = (LordeFen.Core.Common.Common.Encode(Id.ToString())) });
+            }
             if (!ModelState.IsValid)
             {
                 TempData["ErrorMessage"] = "Please Fill all Required Field";
