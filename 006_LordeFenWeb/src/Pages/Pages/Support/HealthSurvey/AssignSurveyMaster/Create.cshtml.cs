@@ -178,6 +178,10 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthSurvey.AssignSurveyMaster
         {
             try
             {
+                if (!AllowCreate)
+                {
+                    return new JsonResult(new { issucces = 0, result = 0 });
+                }
                 int Result = await _AssignSurveyMasterDB.SaveOrUpdateAssignSurveyMasterDetail(strAssignSurveyMasterXml, strAssignSurveyDetailXml, ExaminationId);
 
                 if (Result > 0)
@@ -322,6 +326,10 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthSurvey.AssignSurveyMaster
         {
             try
             {
+                if (!AllowCreate)
+                {
+                    return new JsonResult(new { issucces = 0, result = 0 });
+                }
                 int Result = await _AssignSurveyMasterDB.SaveAssignSurveyMaster(strAssignSurveyMasterXml);
 
                 if (Result > 0)
@@ -382,7 +390,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthSurvey.AssignSurveyMaster
 
         public async Task<JsonResult> OnGetEmployeeDetails(string EmployeeCode)
         {
-            var employee = await GetEmployeeDetail(EmployeeCode.ToString());
+            var employee = await GetEmployeeDetail(EmployeeCode ?? string.Empty);
 
             return new JsonResult(employee);
         }
