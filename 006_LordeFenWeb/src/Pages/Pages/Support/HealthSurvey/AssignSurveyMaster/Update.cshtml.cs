@@ -416,7 +416,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthSurvey.AssignSurveyMaster
         }
         public async Task<JsonResult> OnGetEmployeeDetails(string EmployeeCode)
         {
-            EmployeeSearch EmployeeDetail = await GetEmployeeDetail(EmployeeCode.ToString());
+            EmployeeSearch EmployeeDetail = await GetEmployeeDetail(EmployeeCode ?? string.Empty);
             return new JsonResult(EmployeeDetail);
         }
         public async Task<EmployeeSearch> GetEmployeeDetail(string EmployeeCode)
