@@ -242,6 +242,10 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthSurvey.SurveyTemplateMaster
         {
             try
             {
+                if (!AllowCreate && !AllowDelete)
+                {
+                    return new JsonResult(0);
+                }
                 int Result = await SurveyTemplateMasterDBObj.DeleteSurveyParameterDetails(ParameterDetailsId);
                 if (Result > 0)
                 {
