@@ -54,6 +54,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthSurvey.SurveyTemplateMaster
         public int _NavigationId;
         public string? Failed { get; set; }
         public string? NavData { get; set; }
+        [BindProperty(SupportsGet = true)]
         public string? hdnNavId { get; set; }
 
         /*Master Bind Data  Start*/
@@ -89,6 +90,12 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthSurvey.SurveyTemplateMaster
             // message shows once.
             Failed = TempData["Failed"] == null ? null : TempData["Failed"].ToString();
             NavData = await _commonMethods.encryptDecrypt(COMMON_DATA.AddInit, Sections.Question_Bank.GetHashCode().ToString());
+            if (_userSession.UserRolesNavigation == null)
+            {
+                TempData["NotAllowed"] = "You don’t have menu permission to access template update.Please navigate to other menu";
+                Response.Redirect("/Pages/Support/HealthSurvey/SurveyTemplateMaster");
+                return;
+            }
             // Only NavType 1 entries count. Every permission check below filters this one set:
             // form access first, then one flag per function id.
             var alwdNavlst = this._userSession.UserRolesNavigation
