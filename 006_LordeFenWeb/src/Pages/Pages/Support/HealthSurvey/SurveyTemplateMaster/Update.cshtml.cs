@@ -341,6 +341,10 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthSurvey.SurveyTemplateMaster
             try
             {
 
+                if (!AllowDelete)
+                {
+                    return StatusCode(403);
+                }
                 var res = await SurveyTemplateMasterObj.IsReffered(TemplateMasterId);
                 if (res)
                 {
@@ -481,16 +485,16 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthSurvey.SurveyTemplateMaster
             {
                 if (HealthSurveyAnsTypeId != 0)
                 {
-                    string sqlQuery = @"SELECT case when HealthSurveyAnsTypeId in (1,2) then 
+                    string sqlQuery = @"SELECT case when @rHealthSurveyAnsTypeId in (1,2) then 
                         (select sum(Score) from SurveyParameterMaster where HealthSurveyId= @rHealthSurveyId) 
-                        WHEN HealthSurveyAnsTypeId IN (3,4) THEN
+                        WHEN @rHealthSurveyAnsTypeId IN (3,4) THEN
                         isnull((select sum(spd.Score) from SurveyParameterDetails spd Inner join SurveyParameterMaster spm on spd.HealthSurveyParameterMasterId=spm.HealthSurveyParameterMasterId
                         where spm.HealthSurveyId= @rHealthSurveyId AND spd.Score > 0 AND spm.StatusCodeID = 1 AND spd.HealthSurveyParameterMasterId not in 
                         (select max(mx.HealthSurveyParameterMasterId) ParameterId from SurveyParameterDetails mx inner join 
                         (select spm1.HealthSurveyParameterMasterId,spm1.OrderIndex, Count(1) from SurveyParameterDetails spd1 
                         Inner join SurveyParameterMaster spm1 on spd1.HealthSurveyParameterMasterId=spm1.HealthSurveyParameterMasterId
                         where spm1.HealthSurveyId=@rHealthSurveyId AND spm1.StatusCodeID = 1 AND spd1.Score > 0 group by spm1.HealthSurveyParameterMasterId,spm1.OrderIndex) max on mx.healthsurveyparametermasterid=max.healthsurveyparametermasterid)),0) 
-                        When HealthSurveyAnsTypeId = 5 Then (select sum(Score) from SurveyParameterMaster where HealthSurveyId= @rHealthSurveyId) 
+                        When @rHealthSurveyAnsTypeId = 5 Then (select sum(Score) from SurveyParameterMaster where HealthSurveyId= @rHealthSurveyId) 
 						Else 
                         isnull((select sum(mx.MaxScore) MaxScore from 
 					       (SELECT HealthSurveyParameterMasterId, Max(Score) MaxScore FROM SurveyParameterDetails GROUP BY HealthSurveyParameterMasterId)mx 
