@@ -156,7 +156,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AffiliatedHospitalDoctor
                     {
                         TempData["ErrorMessage"] = "Error in Creation";
                     }
-
+                    await LoadAffiliatedHospital();
                 }
                 if (errorCode >= 0)
                 {
