@@ -78,6 +78,11 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AffiliatedServiceMaster
 
         public async Task<ActionResult> OnPost()
         {
+            if (!AllowCreate)
+            {
+                TempData["ErrorMessage"] = "You do not have permission to create";
+                return Page();
+            }
             try
             {
                 ConnectTypeMaster ConnectTypeInfo = new ConnectTypeMaster();
