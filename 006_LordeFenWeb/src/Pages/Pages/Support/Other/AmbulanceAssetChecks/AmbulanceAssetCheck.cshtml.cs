@@ -1,3 +1,4 @@
+using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.RazorPages;
 using Microsoft.Data.SqlClient;
@@ -42,9 +43,9 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AmbulanceAssetChecks
             catch (Exception ex)
             {
                 Serilog.Log.Error(ex, ex.Message);
-                // Failure and success both answer with an empty JSON string, so the caller gets
-                // the same response either way.
-                return new JsonResult("");
+                // Failure answers with an empty JSON string and a server error status, so the
+                // caller can tell it apart from success.
+                return new JsonResult("") { StatusCode = StatusCodes.Status500InternalServerError };
             }
             return new JsonResult("");
         }
