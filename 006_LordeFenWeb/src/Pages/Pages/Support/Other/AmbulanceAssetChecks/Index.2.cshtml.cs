@@ -39,10 +39,10 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AmbulanceAssetChecks
             }
             catch (Exception e)
             {
-                // Parse, database and audit failures all end here, answering with the same empty
-                // result as success.
+                // Parse, database and audit failures all end here, answering with an empty
+                // result and an error status.
                 Log.Error(e, e.Message);
-                return new JsonResult("");
+                return new JsonResult("") { StatusCode = 500 };
             }
         }
 
