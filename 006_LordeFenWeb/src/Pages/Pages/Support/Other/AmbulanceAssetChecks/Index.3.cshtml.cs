@@ -6,6 +6,7 @@ using System.Data;
 using System.Threading.Tasks;
 using LordeFen.Core.Common;
 using LordeFen.Infrastructure.Helper;
+using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using LordeFen.SessionHelper;
 
@@ -35,8 +36,8 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AmbulanceAssetChecks
             catch (Exception ex)
             {
                 Log.Error(ex, ex.Message);
-                // Same result as success, so failure shows only in the log.
-                return new JsonResult("");
+                // Same body as success, but the status code tells the client the save failed.
+                return new JsonResult("") { StatusCode = StatusCodes.Status500InternalServerError };
             }
         }
     }
