@@ -40,8 +40,8 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AmbulanceAssetChecks
             catch (Exception ex)
             {
                 Log.Error(ex, ex.Message);
-                // Failure returns the same empty result as success.
-                return new JsonResult("");
+                // Failure returns an empty result with an error status code.
+                return new JsonResult("") { StatusCode = 500 };
             }
         }
     }
