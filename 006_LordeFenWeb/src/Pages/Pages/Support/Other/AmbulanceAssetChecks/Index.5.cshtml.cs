@@ -88,8 +88,8 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AmbulanceAssetChecks
             catch (Exception ex)
             {
                 Log.Error(ex, ex.Message);
-                // Failure returns the same empty result as success; only the log tells them apart.
-                return new JsonResult("");
+                // Failure returns an error status so the client does not treat it as success.
+                return new JsonResult("") { StatusCode = StatusCodes.Status500InternalServerError };
             }
 
             return new JsonResult("");
