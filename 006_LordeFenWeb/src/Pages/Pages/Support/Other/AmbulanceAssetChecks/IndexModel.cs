@@ -21,6 +21,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AmbulanceAssetChecks
     {
         public async Task<JsonResult> OnPostSaveAmbulanceRemark([FromBody] object _str)
         {
+            bool saved = false;
             try
             {
                 // A property missing from the body yields null, so its .Value throws and the catch
@@ -39,6 +40,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AmbulanceAssetChecks
                    clConnObj.GetSqlParam("@rOrgId", SqlDbType.Int, SecuritySession.UserProfile.OrgId.ToString()),
                    clConnObj.GetSqlParam("@rUpdatedUserId", SqlDbType.BigInt, SecuritySession.UserProfile.UserId.ToString())
                );
+                saved = true;
 
                 // The audit entry is written only after the procedure call returns without
                 // throwing. If the audit call fails, the remark stays saved.
@@ -54,10 +56,14 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AmbulanceAssetChecks
             }
             catch (Exception ex)
             {
-                // Parse, database and audit exceptions are logged and swallowed here.
+                // Parse, database and audit exceptions are logged here; only audit exceptions are swallowed.
                 Log.Error(ex, ex.Message);
+                if (!saved)
+                {
+                    return new JsonResult("") { StatusCode = 500 };
+                }
             }
-            // The same empty result is returned whether or not the save succeeded.
+            // The empty result is returned when the save succeeded.
             return new JsonResult("");
         }
 
