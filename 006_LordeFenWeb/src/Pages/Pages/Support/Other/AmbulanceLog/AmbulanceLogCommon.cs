@@ -106,7 +106,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AmbulanceLog
         {
             var spOtherMaster = @"[GetSupport_Other]";
 
-            var data = (await clConnObj.ExecuteSQLAsync<SelectListItem>(spOtherMaster, CommandType.Text,
+            var data = (await clConnObj.ExecuteSQLAsync<SelectListItem>(spOtherMaster, CommandType.StoredProcedure,
               new SqlParameter[] { clConnObj.GetSqlParam("@rIsObsolete",SqlDbType.Bit,1,false.ToString()),
                               clConnObj.GetSqlParam("@rLocationId",SqlDbType.Int,4,SessionHelper.SecuritySession.UserProfile.LocationId.ToString()),
                               clConnObj.GetSqlParam("@rOrgId",SqlDbType.Int,4,SessionHelper.SecuritySession.UserProfile.OrgId.ToString()),
