@@ -204,6 +204,10 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AmbulanceLog
                             {
                                 HttpContext.Session.SetString("PatientSourceId", PatientNameHiddenField);
                             }
+                            else
+                            {
+                                HttpContext.Session.Remove("PatientSourceId");
+                            }
 
                             ambulanceMaster.CreatedUserId = SessionHelper.SecuritySession.UserProfile.UserId;
                             ambulanceMaster.UpdatedUserId = SessionHelper.SecuritySession.UserProfile.UserId;
