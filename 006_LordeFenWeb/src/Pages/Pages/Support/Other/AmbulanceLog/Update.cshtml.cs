@@ -316,6 +316,10 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AmbulanceLog
                 {
                     HttpContext.Session.SetString("PatientSourceId", PatientNameHiddenField);
                 }
+                else
+                {
+                    HttpContext.Session.Remove("PatientSourceId");
+                }
                 AmbulanceLogListData.CreatedUserId = SecuritySession.UserProfile.UserId;
                 AmbulanceLogListData.UpdatedUserId = SecuritySession.UserProfile.UserId;
                 AmbulanceLogListData.OrgId = SecuritySession.UserProfile.OrgId;
@@ -400,6 +404,13 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AmbulanceLog
                 long status = 0;
                 LordeFen.Core.Business.Support.OtherBE.AmbulanceMaster AmbulanceLogListData = new LordeFen.Core.Business.Support.OtherBE.AmbulanceMaster();
                 AmbulanceLogListData.Id = long.Parse(HiddenId);
+                AmbulanceLogListData.OrgId = SecuritySession.UserProfile.OrgId;
+                AmbulanceLogListData.StoreLocationId = SecuritySession.UserProfile.StoreLocationId;
+                if (!AllowDelete || !(await ambulanceLogDB.GetAmbulanceLogList(AmbulanceLogListData)).Any(e => e.Id == AmbulanceLogListData.Id))
+                {
+                    TempData["ErrorMessage"] = "Error on Deletion";
+                    return RedirectToPage("./Update", "", new { Id = LordeFen.Core.Common.Common.Encode(Id.ToString()), hdnNavId });
+                }
                 long result = await ambulanceLogDB.DeleteAmbulanceLog(AmbulanceLogListData);
                 status = result;
                 if (status == -101)
