@@ -196,6 +196,11 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AmbulanceMaster
             {
                 int result = 0;
                 IdHiddenField = Id;
+                if (!AllowDelete)
+                {
+                    TempData["ErrorMessage"] = "You do not have permission to delete";
+                    return RedirectToPage("./Update", new { Id = LordeFen.Core.Common.Common.Encode(IdHiddenField.ToString()), hdnNavId = hdnNavId });
+                }
                 if (IdHiddenField > 0)
                 {
                     result = await commonUtilityDB.DeleteRecord(SecuritySession.UserProfile.OrgId, IdHiddenField, "sSupport.tAmbulanceMaster");
