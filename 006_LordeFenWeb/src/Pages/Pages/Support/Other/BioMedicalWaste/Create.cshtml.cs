@@ -115,10 +115,13 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.BioMedicalWaste
                 if (ValidateForSave())
                 {
                     long ReturnValue = await SaveBioMedicalWaste();
-                    // SaveBioMedicalWaste logs and swallows its own exceptions, so this audit
-                    // entry is written whenever validation passed, whatever the save outcome.
-                    await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, 9038,
+                    // SaveBioMedicalWaste logs and swallows its own exceptions and returns -1 for
+                    // them, so this audit entry is skipped only in that case.
+                    if (ReturnValue == 0)
+                    {
+                        await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, 9038,
    "Create", 0, "", 3, 2023, false, false);
+                    }
                 }
                 else
                 {
@@ -137,8 +140,8 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.BioMedicalWaste
 
         /// <summary>
         /// Maps the posted strings onto the entity. Null weights and amounts become 0, and empty
-        /// challan or barcode text becomes "". The returned value is always 0; the outcome is
-        /// reported only through TempData.
+        /// challan or barcode text becomes "". The returned value is 0, or -1 when an exception
+        /// was caught; the outcome message is reported through TempData.
         /// </summary>
         public async Task<long> SaveBioMedicalWaste()
         {
@@ -159,7 +162,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.BioMedicalWaste
                 }
 
                 // Throws on a blank or non-numeric vendor value. The catch below then logs it,
-                // nothing is saved and no message is set.
+                // nothing is saved and an error message is set.
                 BioMedicalWasteObj.AgencyId = int.Parse(Vendor);
                 if (!string.IsNullOrEmpty(ChallanNumber))
                 {
@@ -291,6 +294,8 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.BioMedicalWaste
             catch (Exception ex)
             {
                 Serilog.Log.Error(ex, ex.Message);
+                TempData["ErrorMessage"] = "Unable to save the record. Please check the vendor, collection date and entered values.";
+                Result = -1;
             }
 
             return Result;
