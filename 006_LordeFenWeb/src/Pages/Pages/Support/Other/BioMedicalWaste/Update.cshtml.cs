@@ -381,6 +381,9 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.BioMedicalWaste
             }
             catch (Exception ex){
                 Log.Error(ex, ex.Message);
+                TempData["ErrorMessage"] = "Error on saving data";
+                ddlVendor = await _common.BindDropDownList();
+                return Page();
             }
 
             return RedirectToPage("./Create");
@@ -477,6 +480,10 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.BioMedicalWaste
         }
         public async Task<JsonResult> OnGetDocumentDelete(int DELId)
         {
+            if (!AllowDelete)
+            {
+                return new JsonResult(0);
+            }
             try
             {
                 var strPath = string.Empty;
