@@ -172,8 +172,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.BioMedicalWasteDashboard
                 DataSet dataSet = await clConnObj.getDataSetAsync(query, CommandType.Text,
                     clConnObj.GetSqlParam("@rReportId", SqlDbType.Int, 4, id.ToString()));
                 // Reads the first row only. If there is no row or the value is not a short, the
-                // exception is logged below and the caller carries on with whatever fields were
-                // already set.
+                // exception is logged below and passed on to the caller.
                 short reportFormatGroupId = short.Parse(dataSet.Tables[0].Rows[0]["ReportFormatGroupId"].ToString());
                 ReportFormatGroupMaster reportFormatGroupM = new ReportFormatGroupMaster();
                 reportFormatGroupM.LocationId = int.Parse(SecuritySession.UserProfile.LocationId.ToString());
@@ -231,6 +230,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.BioMedicalWasteDashboard
             catch (Exception ex)
             {
                 Log.Error(ex, ex.Message);
+                throw;
             }
         }
 
