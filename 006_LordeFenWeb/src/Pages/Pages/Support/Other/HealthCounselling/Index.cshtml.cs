@@ -109,7 +109,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.HealthCounselling
         public async Task FillConnetNoDropDown()
         {
             string sQuery = "sCommon.pConnectNoGet";
-            IEnumerable<SelectListItem> ddl = await clConnObj.ExecuteSQLAsync<SelectListItem>(sQuery, CommandType.Text,
+            IEnumerable<SelectListItem> ddl = await clConnObj.ExecuteSQLAsync<SelectListItem>(sQuery, CommandType.StoredProcedure,
                   clConnObj.GetSqlParam("@rStoreLocationId", SqlDbType.BigInt, SecuritySession.UserProfile.StoreLocationId.ToString()));
             this.ConnectNo = new List<SelectListItem>((ddl));
         }
