@@ -174,6 +174,10 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.HealthCounselling
         {
             try
             {
+                if (!AllowDelete)
+                {
+                    return new JsonResult(0);
+                }
                 LordeFen.Core.Business.Support.OtherBE.HealthCounselling obj = new LordeFen.Core.Business.Support.OtherBE.HealthCounselling();
                 obj.Id = _connectid;
                 long ReturnCode = 0;
@@ -234,6 +238,10 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.HealthCounselling
         {
             try
             {
+                if (!AllowDelete)
+                {
+                    return new JsonResult(0);
+                }
                 string strPath = string.Empty;
                 string UploadConfigurationValue;
                 var WebRootPath = Environment.WebRootPath;
