@@ -243,6 +243,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.ReportCriteria.VehicleReportCri
             catch (Exception ex)
             {
                 Log.Error(ex, ex.Message);
+                throw;
             }
         }
 
