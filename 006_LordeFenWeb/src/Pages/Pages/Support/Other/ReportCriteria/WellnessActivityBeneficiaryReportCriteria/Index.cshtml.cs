@@ -264,11 +264,11 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.ReportCriteria.WellnessActivity
                 }
                 // Uses a different procedure from the on-screen report and sends no detail flag. A
                 // null bound date turns into an empty string through Nullable.ToString(), which
-                // selects the MinValue or MaxValue bound.
+                // selects the SQL datetime minimum or the MaxValue bound.
                 DataSet ds = await clConnObj.getDataSetAsync("[sSupport].[pWellnessBeneficiaryActivityGet]",
                                     CommandType.StoredProcedure,
                                    clConnObj.GetSqlParam("@rStoreLocationId", SqlDbType.Int, SecuritySession.UserProfile.StoreLocationId.ToString()),
-                                   clConnObj.GetSqlParam("@rFromDate", SqlDbType.DateTime, string.IsNullOrEmpty((FromDate).ToString()) ? DateTime.MinValue.ToShortDateString() : Convert.ToDateTime(FromDate).ToString("yyyy-MM-dd")),
+                                   clConnObj.GetSqlParam("@rFromDate", SqlDbType.DateTime, string.IsNullOrEmpty((FromDate).ToString()) ? System.Data.SqlTypes.SqlDateTime.MinValue.Value.ToString("yyyy-MM-dd") : Convert.ToDateTime(FromDate).ToString("yyyy-MM-dd")),
                                    clConnObj.GetSqlParam("@rToDate", SqlDbType.DateTime, string.IsNullOrEmpty((ToDate).ToString()) ? DateTime.MaxValue.ToShortDateString() : Convert.ToDateTime(ToDate).ToString("yyyy-MM-dd")),
                                    clConnObj.GetSqlParam("@rTitle", SqlDbType.NVarChar,""));
                 // A true result takes the export branch. Any other result is reported as having no
