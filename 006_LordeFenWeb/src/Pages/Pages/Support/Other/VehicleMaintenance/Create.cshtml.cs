@@ -147,7 +147,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.VehicleMaintenance
 
                         foreach (VehicleMaintenance VehicleMaintenance in this.VehicleMaintenanceList)
                         {
-                            if ((this.VehicleMaintenanceAmount > 0))
+                            if ((VehicleMaintenance.Amount > 0))
                             {
                                 string tblName = "VehicleMaintenanceDetail";
                                 sb.Append("<" + tblName + " ");
@@ -224,7 +224,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.VehicleMaintenance
         #region Validation
         public bool Validate()
         {
-            if (ddlVehicleId < 0)
+            if (ddlVehicleId <= 0)
             {
                 TempData["ErrorMessage"] = "Select Vehicle";
                 return false;
