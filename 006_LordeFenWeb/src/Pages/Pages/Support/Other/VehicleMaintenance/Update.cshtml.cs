@@ -322,7 +322,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.VehicleMaintenance
         #region Validation
         public bool Validate()
         {
-            if (ddlVehicleId < 0)
+            if (ddlVehicleId <= 0)
             {
                 TempData["ErrorMessage"] = "Select Vehicle";
                 return false;
