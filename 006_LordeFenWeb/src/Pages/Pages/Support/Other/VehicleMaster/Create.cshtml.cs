@@ -132,6 +132,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.VehicleMaster
                     TempData["ErrorMessage"] = "Error on loading data";
                 }
             }
+            ddlFuelTypeList = await _CommonVehicleMaster.LoadDropDownList();
             return Page();
         }
         private bool ValidateForVehicle()
