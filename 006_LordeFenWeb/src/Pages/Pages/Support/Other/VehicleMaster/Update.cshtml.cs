@@ -133,6 +133,10 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.VehicleMaster
         }
         public async Task<IActionResult> OnPostSave(string Id)
         {
+            if (hiddenID > 0 && !AllowEdit)
+            {
+                return Forbid();
+            }
             #region "App cache Declaration"
             IAppCache cache = new CachingService();
             #endregion
@@ -215,6 +219,10 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.VehicleMaster
         }
         public async System.Threading.Tasks.Task<IActionResult> OnPostDeleteAsync(int Id)
         {
+            if (!AllowDelete)
+            {
+                return Forbid();
+            }
             #region "App cache Declaration"
             IAppCache cache = new CachingService();
             #endregion
