@@ -87,7 +87,10 @@ namespace LordeFen.Web.Pages.Pages.Support.Utility.WellnessActivityBeneficiary
         {
             try
             {
-                await CreateWellnessActivityBeneficiary();
+                if (AllowCreate)
+                    await CreateWellnessActivityBeneficiary();
+                else
+                    TempData["ErrorMessage"] = "You do not have permission to create";
 
             }
             catch (Exception ex)
