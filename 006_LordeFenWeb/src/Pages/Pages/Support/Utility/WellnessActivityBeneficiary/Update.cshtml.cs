@@ -15,6 +15,7 @@ using LordeFen.Infrastructure.Helper;
 using LordeFen.Web.Controllers;
 using Serilog;
 using System.Configuration;
+using System.Globalization;
 using ConfigurationManager = System.Configuration.ConfigurationManager;
 
 namespace LordeFen.Web.Pages.Pages.Support.Utility.WellnessActivityBeneficiary
@@ -125,7 +126,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Utility.WellnessActivityBeneficiary
                 WellnessActivity objWellness = new WellnessActivity();
                 objWellness.Id = int.Parse(Id);
                 objWellness.StoreLocationId = SecuritySession.UserProfile.StoreLocationId;
-                if (objWellness.Id > 0)
+                if (AllowDelete && objWellness.Id > 0)
                 {
                     switch (await WellnessDBObject.DeleteWellnessActivityBeneficiary(objWellness))
                     {
@@ -157,8 +158,8 @@ namespace LordeFen.Web.Pages.Pages.Support.Utility.WellnessActivityBeneficiary
 			objWellness.ActivityDescription = ActivityDescription;
 			objWellness.InitiativeBy = InitiativeBy;
 			objWellness.TragetGroup = TragetGroup;
-            objWellness.FromDate = Convert.ToDateTime(FromDate);
-            objWellness.Todate = Convert.ToDateTime(ToDate);
+            objWellness.FromDate = DateTime.ParseExact(FromDate, "dd/MM/yyyy", CultureInfo.InvariantCulture);
+            objWellness.Todate = DateTime.ParseExact(ToDate, "dd/MM/yyyy", CultureInfo.InvariantCulture);
             objWellness.Duration = Convert.ToDecimal(Duration);
 			objWellness.CreatedUserId = SecuritySession.UserProfile.UserId;
 			objWellness.StoreLocationId = SecuritySession.UserProfile.StoreLocationId;
@@ -314,6 +315,8 @@ namespace LordeFen.Web.Pages.Pages.Support.Utility.WellnessActivityBeneficiary
 			string FileName;
 			try
 			{
+				if (!AllowDelete)
+					return RedirectToPage("./Update", "", new { wellnessactivityid = LordeFen.Core.Common.Common.Encode(WABId.ToString()), hdnNavId });
 				var basePath = Environment.WebRootPath;
 				string FullPath = "";
 				string[] ExtArr = Title.Split('.');
