@@ -164,7 +164,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Vaccination.VaccineTypeMaster
         {
             try
             {
-                if (Convert.ToInt32(hdnVaccineTypeMasterId) > 0)
+                if (AllowDelete && Convert.ToInt32(hdnVaccineTypeMasterId) > 0)
                 {
                     int delFlag = 0;
                     delFlag = await commonUtilityDB.DeleteRecord(Convert.ToInt32(SessionHelper.SecuritySession.UserProfile.OrgId), Convert.ToInt32(hdnVaccineTypeMasterId), "sSupport.tVaccineTypeMaster");
