@@ -90,9 +90,11 @@ public class VaccineTypeMasterCommon
             if (Result > 0)
             {
                 // Doses are saved under the returned id, so a new type's doses get the id it was
-                // just given. This call's result is not checked, so a failed dose save still
-                // reports success.
-                await CreateOrUpdateVaccineTypeMasterDetail(masterEntity.VaccineTypeMasterDetailList!, Result);
+                // just given. A failed dose save (0) is reported as a save error.
+                if (await CreateOrUpdateVaccineTypeMasterDetail(masterEntity.VaccineTypeMasterDetailList!, Result) == 0)
+                {
+                    Result = 0;
+                }
             }
         }
         catch (Exception ex)
