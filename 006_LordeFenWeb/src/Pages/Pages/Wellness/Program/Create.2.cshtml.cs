@@ -157,7 +157,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.Program
             ProgramModel.ProgramRegisterUptoDatetime = ProgramRegisterUptoDatetime;
             // Each comma-separated entry that is not an integer becomes 0 rather than being
             // dropped, so "3,x,7" gives [3, 0, 7], and an empty string gives [0].
-            ProgramModel.Location = CommaLocationId.Split(',').Select(str => int.TryParse(str, out var num) ? num : 0).ToArray();
+            ProgramModel.Location = (CommaLocationId ?? string.Empty).Split(',').Select(str => int.TryParse(str, out var num) ? num : 0).ToArray();
             // Same parsing as locations: "12,,5" gives [12, 0, 5]. A null value throws before the
             // request is sent.
             ProgramModel.Doctor = ProgramDoctorCSV.Split(',').Select(str => int.TryParse(str, out var num) ? num : 0).ToArray();
