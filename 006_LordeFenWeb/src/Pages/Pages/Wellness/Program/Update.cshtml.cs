@@ -236,7 +236,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.Program
                     ProgramSubTypeId = programMasterAllDetail.programMaster.ProgramSubTypeId;
                     if (ProgramSubTypeId > 0)
                     {
-                        BindProgramSubTypeList();
+                        await BindProgramSubTypeList();
                     }
                     ProgramIsRegistrationRequired = programMasterAllDetail.programMaster.IsRegistrationRequired;
                     if (ProgramIsRegistrationRequired == true)
@@ -283,9 +283,9 @@ namespace LordeFen.Web.Pages.Pages.Wellness.Program
         {
             try
             {
-                BindProgramTypeList();
+                await BindProgramTypeList();
                 BindProgramCategoryList();
-                ListMHICategoryIndicator();
+                await ListMHICategoryIndicator();
                 ProgramParameterTypeList = BindProgramParameterTypeList();
                 ddlLocation = commonFunction.GetUserLocations();
                 await BindAssignSurveyId(locationId);
@@ -297,7 +297,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.Program
 
         }
 
-        public async void BindProgramTypeList()
+        public async Task BindProgramTypeList()
         {
 
             try
@@ -317,7 +317,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.Program
             }
         }
 
-        public async void BindProgramSubTypeList()
+        public async Task BindProgramSubTypeList()
         {
 
             try
@@ -352,7 +352,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.Program
             }
         }
 
-        public async void ListMHICategoryIndicator()
+        public async Task ListMHICategoryIndicator()
         {
             try
             {
@@ -430,7 +430,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.Program
             {
                 var encoded = Core.Common.Common.Decode(ProgramMasterId.ToString());         
                 int convertedProgramId = Convert.ToInt32(encoded);
-                if (!String.IsNullOrWhiteSpace(ProgramMasterId) && convertedProgramId > 0)
+                if (AllowDelete && !String.IsNullOrWhiteSpace(ProgramMasterId) && convertedProgramId > 0)
                 {
                     int result = 0;
                     var isProgramMasterUsed = await _programMasterDA.IsProgramMasterUsed(convertedProgramId, (short)SecuritySession.UserProfile.OrgId);
@@ -628,6 +628,10 @@ namespace LordeFen.Web.Pages.Pages.Wellness.Program
         {
             try
             {
+                if (!AllowDelete)
+                {
+                    return new JsonResult(0);
+                }
                 HealthLibraryDB healthLibraryDB = new HealthLibraryDB(_strConnectionString);
                 string strPath = "";
                 string UploadConfiguration = ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration").ToString();
