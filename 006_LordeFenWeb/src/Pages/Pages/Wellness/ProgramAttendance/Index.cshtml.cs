@@ -312,7 +312,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.ProgramAttendance
                             TempData["ErrorMessage"] = validate;
 
                         }
-                        if (Result > 0)
+                        if (Result > 0 && Result != 515)
                         {
                             TempData["Message"] = "Updated Successfully";
                             if (!string.IsNullOrEmpty(SecuritySession.UserProfile.SessionId) || SecuritySession.UserProfile.SessionId != null)
