@@ -128,8 +128,8 @@ namespace LordeFen.Web.Pages.Pages.Wellness.ProgramAttendanceParameter
             }
             return new JsonResult(new
             {
-                result = keyValuePairs["Id"],
-                Tempvalue = keyValuePairs["Tempvalue"]
+                result = keyValuePairs.TryGetValue("Id", out var resultValue) ? resultValue : null,
+                Tempvalue = keyValuePairs.TryGetValue("Tempvalue", out var tempValue) ? tempValue : null
 
             });
         }
@@ -182,6 +182,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.ProgramAttendanceParameter
             {
                 Serilog.Log.Error(err, err.Message);
             }
+            await ProgramMasterList();
             return Page();
 
         }
