@@ -170,14 +170,14 @@ namespace LordeFen.Web.Pages.Pages.Wellness.ProgramSubTypeMaster
             }
 
         }
-        public async void BindProgramTypeList()
+        public void BindProgramTypeList()
         {
             try
             {
                 List<Core.Business.WellnessBE.ProgramBE.ProgramTypeMaster> result = new List<Core.Business.WellnessBE.ProgramBE.ProgramTypeMaster>();
 
                 short orgId = (short)SecuritySession.UserProfile.OrgId;
-                result = await _programTypeMasterDA.ListProgramTypeMaster(orgId, (int)Wellness.ProgramTypeIdentity.Program, "", "");
+                result = _programTypeMasterDA.ListProgramTypeMaster(orgId, (int)Wellness.ProgramTypeIdentity.Program, "", "").GetAwaiter().GetResult();
 
                 programTypeList = result.Select(x => new SelectListItem
                 {
