@@ -117,6 +117,8 @@ namespace LordeFen.Web.Pages.Pages.Wellness.ProgramSubTypeMaster
         }
         public async Task<IActionResult> OnPostDelete(string ProgramSubType)
         {
+            if (!AllowDelete)
+                return RedirectToPage("./index");
             try
             {
                 ProgramSubType = LordeFen.Core.Common.Common.Decode(ProgramSubType);
@@ -160,6 +162,8 @@ namespace LordeFen.Web.Pages.Pages.Wellness.ProgramSubTypeMaster
         }
         public async Task<IActionResult> OnPost()
         {
+            if (!AllowEdit)
+                return RedirectToPage("./index");
             if (!ModelState.IsValid)
             {
                 TempData["ValidationMessage"] = "Please Fill all Required Field";
@@ -224,14 +228,14 @@ namespace LordeFen.Web.Pages.Pages.Wellness.ProgramSubTypeMaster
             }
 
         }
-        public async void BindProgramTypeList()
+        public void BindProgramTypeList()
         {
             try
             {
                 List<Core.Business.WellnessBE.ProgramBE.ProgramTypeMaster> result = new List<Core.Business.WellnessBE.ProgramBE.ProgramTypeMaster>();
 
                 short orgId = (short)SecuritySession.UserProfile.OrgId;
-                result = await _programTypeMasterDA.ListProgramTypeMaster(orgId, (int)Wellness.ProgramTypeIdentity.Program, "", "");
+                result = _programTypeMasterDA.ListProgramTypeMaster(orgId, (int)Wellness.ProgramTypeIdentity.Program, "", "").GetAwaiter().GetResult();
 
                 programTypeList = result.Select(x => new SelectListItem
                 {
