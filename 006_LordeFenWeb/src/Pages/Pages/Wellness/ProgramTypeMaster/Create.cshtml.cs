@@ -76,6 +76,12 @@ namespace LordeFen.Web.Pages.Pages.Wellness.ProgramTypeMaster
         {
             LazyCache.IAppCache cache = new LazyCache.CachingService();
 
+            if (!AllowCreate)
+            {
+                TempData["ErrorMessage"] = "You do not have permission to create";
+                return Page();
+            }
+
             if (!ModelState.IsValid)//Checking the model is valid.
             {
                 TempData["ValidationMessage"] = "Please Fill all Required Field";
