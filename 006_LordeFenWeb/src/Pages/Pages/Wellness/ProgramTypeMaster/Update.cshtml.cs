@@ -98,7 +98,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.ProgramTypeMaster
                         IsObsolete = programTypeMasterBE.IsObsolete;
                     }
                     else
-                        RedirectToPage("./index");
+                        Response.Redirect(Url.Page("./index"));
                 }
 
             }
