@@ -77,6 +77,12 @@ namespace LordeFen.Web.Pages.Pages.Wellness.WellnessSessionSybType
         public async Task<IActionResult> OnPost()
         {
             IAppCache _cache = new CachingService();
+            if (!AllowCreate)
+            {
+                TempData["ErrorMessage"] = "You do not have permission to create";
+                BindSessionTypeList();
+                return Page();
+            }
             if (!ModelState.IsValid)
             {
                 TempData["ValidationMessage"] = "Please Fill all Required Field";
