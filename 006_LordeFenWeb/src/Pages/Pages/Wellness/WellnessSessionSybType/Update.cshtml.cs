@@ -116,6 +116,10 @@ namespace LordeFen.Web.Pages.Pages.Wellness.WellnessSessionSybType
 
         public async Task<IActionResult> OnPostDelete(string WellnessSessionSybType)
         {
+            if (!AllowDelete)
+            {
+                return RedirectToPage("./Index");
+            }
             try
             {
                 WellnessSessionSybType = LordeFen.Core.Common.Common.Decode(WellnessSessionSybType);
