@@ -64,6 +64,11 @@ namespace LordeFen.Web.Pages.Pages.Wellness.WellnessSessionType
         }
         public async Task<IActionResult> OnPost()
         {
+            if (!AllowCreate)
+            {
+                TempData["ErrorMessage"] = "You do not have permission to create";
+                return Page();
+            }
             if (!ModelState.IsValid)
             {
                 TempData["ValidationMessage"] = "Please Fill all Required Field";
