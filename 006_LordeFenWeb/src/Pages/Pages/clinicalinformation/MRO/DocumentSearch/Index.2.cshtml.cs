@@ -97,7 +97,7 @@ namespace LordeFen.Web.Pages.Pages.clinicalinformation.MRO.DocumentSearch
             try
             {
                 dynamic arrcls = JObject.Parse(Obj.ToString());
-                int id = arrcls.id.Value;
+                int id = Convert.ToInt32(arrcls.id.Value);
 
                 var dsEmployee = await ExaminationService.GetAllEmployeeDetailById(id, SecuritySession.UserProfile.OrgId);
 
