@@ -204,7 +204,17 @@ namespace LordeFen.Web.Pages.Pages.clinicalinformation.MRO.DocumentSearch
                 CloudBlobContainer cloudBlobContainer = cloudBlobClient.GetContainerReference("lordefencontainer");
                 cloudBlobContainer.CreateIfNotExists();
                 string OrgId = SecuritySession.UserProfile.OrgId.ToString();
-                CloudBlockBlob blob = cloudBlobContainer.GetBlockBlobReference("Content/" + OrgId + "/" + "HistoryData" + "/" + CODE + "/" + FLAG + "/" + PATH + "/" + FILENAME);
+                string relativePath = CODE + "/" + FLAG + "/" + PATH + "/" + FILENAME;
+                if (Array.Exists(relativePath.Split('/', '\\'), s => s == ".." || s == "."))
+                {
+                    return new JsonResult("");
+                }
+                CloudBlockBlob blob = cloudBlobContainer.GetBlockBlobReference("Content/" + OrgId + "/" + "HistoryData" + "/" + relativePath);
+                string allowedPrefix = cloudBlobContainer.Uri.AbsolutePath.TrimEnd('/') + "/Content/" + OrgId + "/HistoryData/";
+                if (!blob.Uri.AbsolutePath.StartsWith(allowedPrefix, StringComparison.Ordinal))
+                {
+                    return new JsonResult("");
+                }
                 storagePath = blob.Uri.AbsoluteUri;
                 var nameWithoutExtn = Path.GetFileNameWithoutExtension(FILENAME);
                 var extn = Path.GetExtension(FILENAME);
