@@ -226,7 +226,8 @@ namespace LordeFen.Web.Pages.Pages.clinicalinformation.MRO.EmployeeHistory
                         if (!String.IsNullOrEmpty(dr["NormalRange"].ToString()))
                         {
                             lowRange.Add(dr["NormalRange"].ToString().Split('-')[0].ToString());
-                            highRange.Add(dr["NormalRange"].ToString().Split('-')[1].ToString());
+                            string[] rangeParts = dr["NormalRange"].ToString().Split('-');
+                            highRange.Add(rangeParts.Length > 1 ? rangeParts[1].ToString() : string.Empty);
                         }
                     }
                     //Line Data
