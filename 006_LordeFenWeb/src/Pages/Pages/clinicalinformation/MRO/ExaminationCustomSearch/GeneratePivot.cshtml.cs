@@ -74,10 +74,10 @@ namespace LordeFen.Web.Pages.Pages.clinicalinformation.MRO.ExaminationCustomSear
         /// </summary>
         public async Task<JsonResult> OnPostPivotDetail()
         {
-            string PivotData = HttpContext.Session.GetString("PivotFilter");
-            dynamic jsonResult = JObject.Parse(PivotData);
             try
             {
+                string PivotData = HttpContext.Session.GetString("PivotFilter");
+                dynamic jsonResult = JObject.Parse(PivotData);
                 ColumnName= jsonResult.ColumnList.ToString();
                 ColumnIds = jsonResult.ColumnIds.ToString();
                 // A filter sent as an empty string means "no filter" and is passed on as 0. Any
