@@ -314,7 +314,8 @@ namespace LordeFen.Web.Pages.Pages.clinicalinformation.MRO.ExaminationCustomSear
                             // value is written back into the caller's DataSet, which is therefore
                             // changed by the export.
                             string value = ds.Tables[0].Rows[i][clmn].ToString().Replace("\n", " ");
-                            ds.Tables[0].Rows[i][clmn] = value;
+                            if (ds.Tables[0].Rows[i][clmn] != DBNull.Value)
+                                ds.Tables[0].Rows[i][clmn] = value;
                             if (!string.IsNullOrEmpty(value) && !double.TryParse(value, out _))
                             {
                                 string Checkfirchar = value.Substring(0, 1);
