@@ -50,7 +50,7 @@ namespace LordeFen.Web.Pages.Pages.clinicalinformation.MRO.ExaminationCustomSear
                 // ToObject fail and the search falls to the catch.
                 NationalId = (int[])retData.NationalId.ToObject(typeof(int[]));
                 // With no EmployeeId the procedure receives 0 as @rParticipantSourceId.
-                EmpId = retData.EmployeeId != null
+                EmpId = !string.IsNullOrEmpty((string)retData.EmployeeId?.ToString())
                                                         ? Convert.ToInt64(retData.EmployeeId.ToString())
                                                         : 0;
 
