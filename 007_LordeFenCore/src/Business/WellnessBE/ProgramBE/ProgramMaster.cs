@@ -199,10 +199,10 @@ namespace LordeFen.Core.Business.WellnessBE.ProgramBE
         public string Title { get; set; }
         public string Code { get; set; }
         /// <summary>
-        /// Defaults to true, unlike the other masters, so a new subtype counts as obsolete until
-        /// IsObsolete is set to false.
+        /// Defaults to false, like the other masters, so a new subtype counts as active until
+        /// IsObsolete is set to true.
         /// </summary>
-        public bool IsObsolete { get; set; } = true;
+        public bool IsObsolete { get; set; } = false;
         public short OrgId { get; set; }
         public long CreatedUserId { get; set; }
         public DateTime CreatedDateTime { get; set; }
