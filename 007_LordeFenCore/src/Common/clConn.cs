@@ -113,10 +113,10 @@ namespace LordeFen.Core.Common
                     {
                         // The scalar is returned as text through ToString, so numbers come back in
                         // their string form.
-                        strRetVal = Con.ExecuteScalar(ProcedureName, Parameters, null, null, CommandType.StoredProcedure).ToString();
+                        strRetVal = Convert.ToString(Con.ExecuteScalar(ProcedureName, Parameters, null, null, CommandType.StoredProcedure));
                     }
                     else
-                        strRetVal = Con.ExecuteScalar(ProcedureName, null, null, null, null).ToString();
+                        strRetVal = Convert.ToString(Con.ExecuteScalar(ProcedureName, null, null, null, null));
 
                     return strRetVal;
                 }
@@ -149,10 +149,10 @@ namespace LordeFen.Core.Common
 
                     if (sqlParamList != null)
                     {
-                        strRetVal = Con.ExecuteScalar(ProcedureName, Parameters, null, null, CommandType.Text).ToString();
+                        strRetVal = Convert.ToString(Con.ExecuteScalar(ProcedureName, Parameters, null, null, CommandType.Text));
                     }
                     else
-                        strRetVal = Con.ExecuteScalar(ProcedureName, null, null, null, CommandType.Text).ToString();
+                        strRetVal = Convert.ToString(Con.ExecuteScalar(ProcedureName, null, null, null, CommandType.Text));
 
                     return strRetVal;
                 }
@@ -194,7 +194,7 @@ namespace LordeFen.Core.Common
                     if (Con.State == ConnectionState.Closed)
                         Con.Open();
 
-                    return Con.ExecuteScalar(sqlQuery).ToString();
+                    return Convert.ToString(Con.ExecuteScalar(sqlQuery));
 
                 }
             }
@@ -927,7 +927,7 @@ namespace LordeFen.Core.Common
         {
             try
             {
-                using (IDbConnection con = new SqlConnection(strConnectionString.Value.DefaultConnection))
+                IDbConnection con = new SqlConnection(strConnectionString.Value.DefaultConnection);
                 {
 
                     string result = string.Empty;
@@ -940,7 +940,7 @@ namespace LordeFen.Core.Common
                         foreach (SqlParameter sqlParms in sqlParamList)
                             parameters.Add(sqlParms.ParameterName, sqlParms.Value);
 
-                    IDataReader dr = await con.ExecuteReaderAsync(ProcedureName, parameters, null, null, _commandType);
+                    IDataReader dr = await con.ExecuteReaderAsync(new CommandDefinition(ProcedureName, parameters, null, null, _commandType), CommandBehavior.CloseConnection);
 
                     return dr;
                 }
