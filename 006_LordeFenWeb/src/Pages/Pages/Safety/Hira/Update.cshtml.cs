@@ -719,6 +719,10 @@ namespace LordeFen.Web.Pages.Pages.Safety.Hira
 
             }
 
+            if (DataEmployeedetails.Tables.Count == 0 || DataEmployeedetails.Tables[0].Rows.Count == 0)
+            {
+                return new JsonResult(new { EmployeeNames = String.Empty, ActualEmpCode = String.Empty, EmpCodes = String.Empty });
+            }
             return new JsonResult(new { EmployeeNames = DataEmployeedetails.Tables[0].Rows[0][0].ToString(), ActualEmpCode = DataEmployeedetails.Tables[0].Rows[0][1].ToString(), EmpCodes = DataEmployeedetails.Tables[0].Rows[0][2].ToString() });
         }
 
