@@ -1325,7 +1325,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.IncidentLog
                     xmlData.Append("IncidentSetupId = '" + CustomIncidentSetupId.ToString() + "' ");
                     if (FieldTypeId == 1 || FieldTypeId == 2)
                     {
-                        xmlData.Append("IncidentFieldResponse = '" + Convert.ToString(item.FieldListText) + "' ");
+                        xmlData.Append("IncidentFieldResponse = '" + ReplaceSpecialChar(Convert.ToString(item.FieldListText)) + "' ");
                     }
                     else
                     {
