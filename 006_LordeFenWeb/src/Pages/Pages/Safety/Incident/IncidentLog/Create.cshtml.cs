@@ -866,7 +866,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.IncidentLog
                         }
                         else if (tempFieldType == 6)
                         {
-                            xDoc.Append("AccidentFieldResponse = '" + System.Security.SecurityElement.Escape(String.Join(",", field.AccidentFieldResponseArr)) + "' ");
+                            xDoc.Append("AccidentFieldResponse = '" + System.Security.SecurityElement.Escape(String.Join(",", field.AccidentFieldResponseArr ?? Array.Empty<string>())) + "' ");
                         }
                         else
                         {
