@@ -216,6 +216,11 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.Observation
             string encId = id;
             try
             {
+                if (!AllowDelete)
+                {
+                    TempData["ErrorMessage"] = "Error in Deleting Data";
+                    return RedirectToPage("./Update", new { @id = encId });
+                }
                 id = LordeFen.Core.Common.Common.Decode(id);
                 int Result = 0;
                 Result = Convert.ToInt32(await clConnObj.ExecuteSQLScalarAsync("[sSafety].[pObservationMasterDelete]", CommandType.StoredProcedure,
