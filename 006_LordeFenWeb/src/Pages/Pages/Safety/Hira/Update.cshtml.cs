@@ -644,6 +644,11 @@ namespace LordeFen.Web.Pages.Pages.Safety.Hira
         {
             try
             {
+                if (!AllowDelete)
+                {
+                    TempData["ErrorMessage"] = "Error on Deletion";
+                    return RedirectToPage("./Update", new { id = LordeFen.Core.Common.Common.Encode(HiraHazardStatement!.Id.ToString()) });
+                }
                 Int32 result = 0;
                 var strSQL = "update sSafety.tHiraHazardStatement set IsObsolete = 1 WHERE  Id =@rId select 1";
                 String strRecordCount;
