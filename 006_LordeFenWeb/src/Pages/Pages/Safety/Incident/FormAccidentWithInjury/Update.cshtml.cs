@@ -551,6 +551,11 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.FormAccidentWithInjury
         {
             try
             {
+                if (!AllowDelete)
+                {
+                    TempData["ErrorMessage"] = "Error on Deletion";
+                    return RedirectToPage("Create");
+                }
                 long result = 0;
                 if (!string.IsNullOrEmpty(id))
                 {
