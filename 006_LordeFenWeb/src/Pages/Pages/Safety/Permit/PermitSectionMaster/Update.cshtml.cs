@@ -102,6 +102,11 @@ namespace LordeFen.Web.Pages.Pages.Safety.Permit.PermitSectionMaster
         {
             try
             {
+                if (!AllowDelete)
+                {
+                    TempData["ErrorMessage"] = "Error on Deletion";
+                    return RedirectToPage("./Update", "", new { Id = Id, hdnNavId = this.hdnNavId });
+                }
                 Code = LordeFen.Core.Common.Common.Decode(Code);
                 Id = LordeFen.Core.Common.Common.Decode(Id);
                 int returnValue = 0;
