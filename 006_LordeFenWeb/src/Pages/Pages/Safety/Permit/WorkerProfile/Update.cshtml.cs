@@ -193,6 +193,10 @@ namespace LordeFen.Web.Pages.Pages.Safety.Permit.WorkerProfile
         {
             try
             {
+                if (!AllowDelete)
+                {
+                    return new JsonResult(0);
+                }
                 Core.Business.Safety.PermitBE.WorkerProfile workerProfile = new Core.Business.Safety.PermitBE.WorkerProfile();
                 workerProfile.Id = HiddenId;
                 long ReturnRecordId = 0;
