@@ -200,11 +200,11 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.IncidentLog
             EmployeeSearch EmployeeSearchData;
             if (IsOther == "false")
             {
-                EmployeeSearchData = await GetEmployeeDetail(EmployeeCode.ToString(), 0);
+                EmployeeSearchData = await GetEmployeeDetail(EmployeeCode ?? string.Empty, 0);
             }
             else
             {
-                EmployeeSearchData = await GetEmployeeDetail(EmployeeCode.ToString(), 1009);
+                EmployeeSearchData = await GetEmployeeDetail(EmployeeCode ?? string.Empty, 1009);
             }
             FrontofficeSession.EmployeeId = EmployeeSearchData?.EmployeeId ?? FrontofficeSession.EmployeeId;
             return new JsonResult(EmployeeSearchData);
