@@ -533,7 +533,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Permit.PermitTemplateMaster
         #region Get Employee Details By Code
         public async Task<JsonResult> OnGetEmployeeDetails(string EmployeeCode)
         {
-            return new JsonResult(await GetEmployeeDetail(EmployeeCode.ToString()));
+            return new JsonResult(await GetEmployeeDetail(EmployeeCode ?? string.Empty));
         }
         #endregion
 
