@@ -202,7 +202,10 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.AdditionalFieldSetup
                     {
                         if (int.Parse(ds.Tables[0].Rows[0]["Result"].ToString()) > 0)
                         {
-                            dict = new Dictionary<string, string>() { { "Id", "1" }, { "Tempvalue", "Save Successfully" } };
+                            if (!dict.ContainsKey("Id") || dict["Id"] != "-11")
+                            {
+                                dict = new Dictionary<string, string>() { { "Id", "1" }, { "Tempvalue", "Save Successfully" } };
+                            }
                         }
                         else if (int.Parse(ds.Tables[0].Rows[0]["Result"].ToString()) == -11)
                         {
