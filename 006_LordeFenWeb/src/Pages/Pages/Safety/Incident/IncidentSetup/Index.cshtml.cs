@@ -143,6 +143,10 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.IncidentSetup
         {
             try
             {
+                if (!AllowEdit)
+                {
+                    return new JsonResult(new Dictionary<string, string>() { { "Id", "-11" }, { "Tempvalue", "Error In Saving" } });
+                }
                 dynamic jsonResult = JsonConvert.DeserializeObject(Obj.ToString());
                 Dictionary<string, string> TempData = new Dictionary<string, string>();
                 string Msg = string.Empty;
