@@ -61,5 +61,77 @@ namespace LordeFen.Tests.Pages
             Assert.Equal(HttpStatusCode.Redirect, refused.StatusCode);
             Assert.EndsWith("/main/baseframework/MyDashboard", refused.Headers.Location!.ToString());
         }
+
+        /// <summary>
+        /// A user who may open the injury form, incident listing, permit template and observation screens but holds only
+        /// their read right is refused when a delete or create handler is called anyway: its data job is never reached.
+        /// </summary>
+        [Theory]
+        [InlineData("POST", "Incident/InjuryForm/Update?Id={0}&handler=Delete", "UpdateModel.OnPostDelete")]
+        [InlineData("POST", "Incident/IncidentListing/Index?incidentid={0}&handler=CreateLog", "CreateIncidentListAccident")]
+        [InlineData("POST", "Permit/PermitTemplateMaster/Update?TemplateMasterId=3&handler=DeleteTemplateMaster", "DeletePermitTemplateMaster")]
+        [InlineData("GET", "Incident/Observation/Update?ActionDetailsId=3&handler=DeleteActionDetails", "OnGetDeleteActionDetails")]
+        public async Task Delete_or_create_without_the_right_reaches_no_data_job(string method, string page, string member)
+        {
+            var client = SignedInSessionStore.WithReadRightOnly(
+                ((int)SafetyScreenId.Incident.InjuryForm, (int)TaskId.Incident.InjuryForm),
+                ((int)SafetyScreenId.Incident.IncidentListing, (int)TaskId.Incident.IncidentListing),
+                ((int)SafetyScreenId.Permit.PermitTemplateMaster, (int)TaskId.Permit.PermitTemplateMaster),
+                ((int)SafetyScreenId.Incident.Observation, (int)TaskId.Incident.Observation)).Client(factory);
+            string id = Uri.EscapeDataString(LordeFen.Core.Common.Common.Encode("3"));
+            var form = SignedInSessionStore.FormFields(await client.GetStringAsync("/Pages/Safety/Incident/InjuryForm/Update?Id=" + id));
+            var errors = ErrorSink.Capture();
+
+            var request = new HttpRequestMessage(new HttpMethod(method), "/Pages/Safety/" + string.Format(page, id));
+            if (method == "POST")
+                request.Content = new FormUrlEncodedContent(new Dictionary<string, string>
+                {
+                    ["__RequestVerificationToken"] = form["__RequestVerificationToken"],
+                    ["DetailHiddenField"] = "3"
+                });
+            var response = await client.SendAsync(request);
+
+            Assert.NotEqual(HttpStatusCode.BadRequest, response.StatusCode);
+            Assert.False(errors.Reached(member));
+        }
+
+        /// <summary>
+        /// A worker profile posted back with the day-first date of birth that its screen shows passes the date check and
+        /// reaches its save (which, with no database here, fails and logs), rather than failing at the check.
+        /// </summary>
+        [Fact]
+        public async Task Worker_profile_posted_with_its_shown_date_of_birth_reaches_the_save()
+        {
+            var client = new SignedInSessionStore(new LoggedInUser { UserId = 2, OrgId = 1, LocationId = 1, StoreLocationId = 1, SessionId = "S-1" }).Client(factory);
+            var form = SignedInSessionStore.FormFields(await client.GetStringAsync("/Pages/Safety/Incident/InjuryForm/Update"));
+            var errors = ErrorSink.Capture();
+
+            await client.PostAsync("/Pages/Safety/Permit/WorkerProfile/Update", new FormUrlEncodedContent(new Dictionary<string, string>
+            {
+                ["__RequestVerificationToken"] = form["__RequestVerificationToken"],
+                ["HiddenId"] = "4",
+                ["FirstName"] = "Asha",
+                ["LastName"] = "Rao",
+                ["DOB"] = "25/12/1990"
+            }));
+
+            Assert.True(errors.Reached("CreateOrUpdateData"));
+        }
+
+        /// <summary>
+        /// The HIRA and permit-approval employee look-ups called with no employee code answer (an empty employee) instead of
+        /// failing with a server error.
+        /// </summary>
+        [Theory]
+        [InlineData("Hira/Create?handler=EmpMultiCodeChange")]
+        [InlineData("Permit/ApprovePermit/Index?handler=EmployeeDetails")]
+        public async Task Employee_look_up_without_a_code_answers_an_empty_employee(string page)
+        {
+            var client = new SignedInSessionStore(new LoggedInUser { UserId = 2, OrgId = 1, LocationId = 1, StoreLocationId = 1, SessionId = "S-1" }).Client(factory);
+
+            var response = await client.GetAsync("/Pages/Safety/" + page);
+
+            Assert.Equal(HttpStatusCode.OK, response.StatusCode);
+        }
     }
 }
