@@ -366,10 +366,10 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.TestParamet
                             }
 
                             DataColumnCollection columns = dtExel.Columns;
-                            // Any cell whose first character is one of these has that character
-                            // removed before the file is written, so a spreadsheet opening the
-                            // export does not read the value as a formula. Only one character is
-                            // ever stripped: "=SUM(A1)" becomes "SUM(A1)", but "==1" becomes "=1".
+                            // Any cell whose first character is one of these has every leading
+                            // character from the list removed before the file is written, so a
+                            // spreadsheet opening the export does not read the value as a formula:
+                            // "=SUM(A1)" becomes "SUM(A1)", and "==1" becomes "1".
                             // The same list and loop are repeated in all four export handlers, so
                             // a change here has to be made in each of them.
                             string[] sTestStr = { "=", "+", "-", "@", "%", "|" };
@@ -391,7 +391,7 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.TestParamet
                                             if (sFirstLetter == sTestStr[k])
                                             {
                                                 string sTest = sValue;
-                                                sTest = sTest.Remove(0, 1);
+                                                sTest = sTest.TrimStart(string.Concat(sTestStr).ToCharArray());
                                                 dtExel.Rows[i][sColumnName] = sTest;
                                             }
                                         }
@@ -533,7 +533,7 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.TestParamet
                                             if (sFirstLetter == sTestStr[k])
                                             {
                                                 string sTest = sValue;
-                                                sTest = sTest.Remove(0, 1);
+                                                sTest = sTest.TrimStart(string.Concat(sTestStr).ToCharArray());
                                                 dtExel.Rows[i][sColumnName] = sTest;
                                             }
                                         }
@@ -704,7 +704,7 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.TestParamet
                                             if (sFirstLetter == sTestStr[k])
                                             {
                                                 string sTest = sValue;
-                                                sTest = sTest.Remove(0, 1);
+                                                sTest = sTest.TrimStart(string.Concat(sTestStr).ToCharArray());
                                                 dtExel.Rows[i][sColumnName] = sTest;
                                             }
                                         }
@@ -857,7 +857,7 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.TestParamet
                                             if (sFirstLetter == sTestStr[k])
                                             {
                                                 string sTest = sValue;
-                                                sTest = sTest.Remove(0, 1);
+                                                sTest = sTest.TrimStart(string.Concat(sTestStr).ToCharArray());
                                                 dtExel.Rows[i][sColumnName] = sTest;
                                             }
                                         }
