@@ -730,7 +730,8 @@ namespace LordeFen.Web.Pages.Pages.clinicalinformation.MRO.MROSearch
                         {
                             string strName = ds.Tables[0].Columns[lstCol].ColumnName;
                             string strValue = ds.Tables[0].Rows[lstRow][strName].ToString().Replace("\n", " ").Replace("\r", " ");
-                            ds.Tables[0].Rows[lstRow][strName] = strValue;
+                            if (ds.Tables[0].Rows[lstRow][strName] != DBNull.Value)
+                                ds.Tables[0].Rows[lstRow][strName] = strValue;
                             if (!string.IsNullOrEmpty(strValue) && !double.TryParse(strValue, out _))
                             {
                                 string repValue = strValue.Substring(0, 1);
