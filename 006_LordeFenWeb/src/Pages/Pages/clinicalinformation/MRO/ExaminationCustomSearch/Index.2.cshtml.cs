@@ -297,10 +297,9 @@ namespace LordeFen.Web.Pages.Pages.clinicalinformation.MRO.ExaminationCustomSear
                     }
                 }
                 strDataSet = strDataSet + sHeader + "\r\n";
-                // A cell starting with one of these characters loses that first character, so the
-                // spreadsheet does not treat the cell as a formula. For example, "=SUM(A1)"
-                // becomes "SUM(A1)"; a number such as "-5" is kept. Only one character goes, because each
-                // match restarts from the original value, so "==x" becomes "=x".
+                // A cell starting with one of these characters loses every leading character from
+                // the list, so the spreadsheet does not treat the cell as a formula. For example,
+                // "=SUM(A1)" becomes "SUM(A1)" and "==x" becomes "x"; a number such as "-5" is kept.
                 string[] specialChars = { "=", "-", "@", "%", "|" };
                 for (int i = 0; i < ds.Tables[0].Rows.Count; i++)
                 {
@@ -324,7 +323,7 @@ namespace LordeFen.Web.Pages.Pages.clinicalinformation.MRO.ExaminationCustomSear
                                     if (Checkfirchar == specialChars[index])
                                     {
                                         var value1 = value;
-                                        value1 = value1.Remove(0, 1);
+                                        value1 = value1.TrimStart(string.Concat(specialChars).ToCharArray());
                                         ds.Tables[0].Rows[i][clmn] = value1;
                                     }
                                 }
