@@ -740,7 +740,7 @@ namespace LordeFen.Web.Pages.Pages.clinicalinformation.MRO.MROSearch
                                     if (repValue == spclCharArray[i])
                                     {
                                         string testValue = strValue;
-                                        testValue = testValue.Remove(0, 1);
+                                        testValue = testValue.TrimStart(string.Concat(spclCharArray).ToCharArray());
                                         ds.Tables[0].Rows[lstRow][strName] = testValue;
                                     }
                                 }
