@@ -200,12 +200,12 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.ReportCriteria
                                 // only by case. Only "\r\n" pairs are removed; a lone "\n" stays
                                 // in the text.
                                 var cellValue = row[c.ColumnName]?.ToString()?.Replace("\r\n", "") ?? "";
-                                // Only one leading "=", "@", "%" or "|" is dropped, so "=SUM(A1)"
-                                // becomes "SUM(A1)" but "==1" becomes "=1". An empty cell skips
+                                // Every leading "=", "@", "%" or "|" is dropped, so "=SUM(A1)"
+                                // becomes "SUM(A1)" and "==1" becomes "1". An empty cell skips
                                 // the check.
                                 if (cellValue.Length > 0 && new[] { "=", "@", "%", "|" }.Contains(cellValue.Substring(0, 1)))
                                 {
-                                    cellValue = cellValue.Substring(1);
+                                    cellValue = cellValue.TrimStart('=', '@', '%', '|');
                                 }
                                 rowDt1[c.ColumnName] = cellValue;
                             }
@@ -324,7 +324,7 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.ReportCriteria
                                 var cellValue = row[c.ColumnName]?.ToString()?.Replace("\r\n", "") ?? "";
                                 if (cellValue.Length > 0 && new[] { "=", "@", "%", "|" }.Contains(cellValue.Substring(0, 1)))
                                 {
-                                    cellValue = cellValue.Substring(1);
+                                    cellValue = cellValue.TrimStart('=', '@', '%', '|');
                                 }
                                 rowDt1[c.ColumnName] = cellValue;
                             }
