@@ -115,6 +115,11 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.VendorCategory
 
         public async Task<IActionResult> OnPost()
         {
+            if (!AllowEdit)
+            {
+                TempData["ErrorMessage"] = "You do not have permission to modify this record";
+                return RedirectToPage("./Index", new { hdnNavId });
+            }
             if (!ModelState.IsValid)
             {
                 TempData["ErrorMessage"] = "Please Fill all required Fields";
@@ -170,6 +175,11 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.VendorCategory
 
         public async Task<IActionResult> OnPostDelete()
         {
+            if (!AllowDelete)
+            {
+                TempData["ErrorMessage"] = "You do not have permission to delete this record";
+                return RedirectToPage("./Index", new { hdnNavId });
+            }
             try
             {
                 if (VendorCategoryId > 0 )
