@@ -87,6 +87,8 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.ListValueTy
 
         public async Task<IActionResult> OnPostSave([FromBody] object formData)
         {
+            if (!AllowEdit)
+                return BadRequest("You do not have permission to modify this record");
             try
             {
                 dynamic data = JsonConvert.DeserializeObject(formData.ToString());
@@ -156,6 +158,11 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.ListValueTy
 
         public async Task<IActionResult> OnPostDelete()
         {
+            if (!AllowDelete)
+            {
+                this.TempData["ErrorMessage"] = "You do not have permission to delete this record";
+                return RedirectToPage("./Update", new { id = LordeFen.Core.Common.Common.Encode(this.ListValueTypeMasterId.ToString()), hdnNavId });
+            }
             try
             {
                 if (this.ListValueTypeMasterId > 0)
@@ -187,6 +194,8 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.ListValueTy
 
         public async Task<IActionResult> OnPostDeleteListValueMaster([FromBody] object formData)
         {
+            if (!AllowDelete)
+                return BadRequest("You do not have permission to delete this record");
             try
             {
                 dynamic data = JsonConvert.DeserializeObject(formData.ToString());
