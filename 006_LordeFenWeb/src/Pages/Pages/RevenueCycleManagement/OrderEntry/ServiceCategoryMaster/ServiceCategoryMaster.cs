@@ -338,6 +338,11 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.ServiceCate
         }
         public async Task<IActionResult> OnPost()
         {
+            if (!AllowEdit)
+            {
+                TempData["ErrorMessage"] = "You do not have permission to modify this record";
+                return RedirectToPage("./Index", new { hdnNavId = this.hdnNavId });
+            }
             if (ModelState.IsValid == false)
             {
                 TempData["ErrorMessage"] = "Please Fill All Required Fields";
@@ -419,6 +424,11 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.ServiceCate
         }
         public async Task<ActionResult> OnPostDelete()
         {
+            if (!AllowDelete)
+            {
+                TempData["ErrorMessage"] = "You do not have permission to delete this record";
+                return RedirectToPage("./Index", new { hdnNavId = this.hdnNavId });
+            }
             try
             {
                 if (serviceCategoryMasterId > 0)
