@@ -324,6 +324,11 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.TestParamet
 
         public async Task<IActionResult> OnPost()
         {
+            if (!AllowEdit)
+            {
+                TempData["ErrorMessage"] = "You do not have permission to modify this record";
+                return RedirectToPage("./Index", new { hdnNavId = hdnNavId });
+            }
             try
             {
                 TestParameter testParameterData = GetTestParameterData();
@@ -524,6 +529,11 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.TestParamet
         /// <returns></returns>
         public async Task<IActionResult> OnPostDelete(string Code, string Title)
         {
+            if (!AllowDelete)
+            {
+                TempData["ErrorMessage"] = "You do not have permission to delete this record";
+                return RedirectToPage("./Index", new { hdnNavId = hdnNavId });
+            }
             try
             {
                 Title = LordeFen.Core.Common.Common.Decode(Title.ToString());
