@@ -192,6 +192,11 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.FirstAidInspec
         public async Task<IActionResult> OnPostSaveDatas([FromBody] object Obj)
         {
             Dictionary<string, string> dictionary = new Dictionary<string, string>();
+            if (!AllowEdit)
+            {
+                TempData["ErrorMessage"] = "You do not have permission to modify this record";
+                return new JsonResult(dictionary);
+            }
             try
             {
                 dynamic JsonObj = JsonConvert.DeserializeObject(Obj.ToString());
@@ -287,6 +292,8 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.Procurement.FirstAidInspec
         #region  OnPostDeleteDocs
         public async Task<IActionResult> OnPostDeleteDocs(string id)
         {
+            if (!AllowDelete)
+                return new JsonResult("");
             await _FirstAidInspectionCommon.deleteDocs(Convert.ToInt32(id));
             return new JsonResult("Deleted");
         }
