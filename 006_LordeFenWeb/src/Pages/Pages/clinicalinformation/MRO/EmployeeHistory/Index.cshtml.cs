@@ -254,7 +254,7 @@ namespace LordeFen.Web.Pages.Pages.clinicalinformation.MRO.EmployeeHistory
         }
         public async Task<JsonResult> OnGetEmployeeDetails(string EmployeeCode)
         {
-            var data = await GetEmployeeDetail(EmployeeCode.ToString());
+            var data = await GetEmployeeDetail(EmployeeCode ?? "");
             return new JsonResult(data);
         }
         public async Task<LordeFen.Core.Application.SearchBE.EmployeeSearch> GetEmployeeDetail(string EmployeeCode)
