@@ -87,7 +87,7 @@ namespace LordeFen.Web.Pages.Pages.clinicalinformation.MRO.ExaminationCustomSear
                 // Multi-select filters arrive as JSON arrays and are turned into int arrays. A
                 // value that cannot convert throws into the catch below.
                 NationalId = (int[])jsonResult.NationalId.ToObject(typeof(int[]));
-                EmpId = Convert.ToInt64(jsonResult.EmployeeId.ToString());
+                EmpId = jsonResult.EmployeeId != "" ? Convert.ToInt64(jsonResult.EmployeeId.ToString()) : 0;
                 EmpCode = jsonResult.EmployeeCode.ToString();
                 EmpFName = jsonResult.EmployeeName.ToString();
                 EmpCodeLike = jsonResult.CodeLike.ToString();
