@@ -128,6 +128,8 @@ namespace LordeFen.Web.Pages.Pages.Wellness.ProgramTypeMaster
         }
         public async Task<IActionResult> OnPostDelete(string ProgramTypeMaster)
         {
+            if (!AllowDelete)
+                return RedirectToPage("./index");
 
 
             try
@@ -184,6 +186,8 @@ namespace LordeFen.Web.Pages.Pages.Wellness.ProgramTypeMaster
 
         public async Task<IActionResult> OnPost()
         {
+            if (!AllowEdit)
+                return RedirectToPage("./index");
 
             if (!ModelState.IsValid)//Checking the model is valid.
             {
