@@ -124,6 +124,10 @@ namespace LordeFen.Web.Pages.Pages.Wellness.WellnessSessionType
         }
         public async Task<IActionResult> OnPostDelete(string WellnessSessionType)
         {
+            if (!AllowDelete)
+            {
+                return RedirectToPage("./Index");
+            }
             try
             {
                 WellnessSessionType = LordeFen.Core.Common.Common.Decode(WellnessSessionType);
@@ -182,6 +186,10 @@ namespace LordeFen.Web.Pages.Pages.Wellness.WellnessSessionType
 
         public async Task<IActionResult> OnPost()
         {
+            if (!AllowEdit)
+            {
+                return RedirectToPage("./Index");
+            }
             if (!ModelState.IsValid)
             {
                 TempData["ValidationMessage"] = "Please Fill all Required Field";
