@@ -173,6 +173,10 @@ namespace LordeFen.Web.Pages.Pages.Wellness.WellnessSessionSybType
 
         public async Task<IActionResult> OnPost()
         {
+            if (!AllowEdit)
+            {
+                return RedirectToPage("./Index");
+            }
             if (!ModelState.IsValid)
             {
                 TempData["ValidationMessage"] = "Please Fill all Required Field";
