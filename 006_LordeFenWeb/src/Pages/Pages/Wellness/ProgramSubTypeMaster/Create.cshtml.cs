@@ -79,6 +79,12 @@ namespace LordeFen.Web.Pages.Pages.Wellness.ProgramSubTypeMaster
         public async Task<IActionResult> OnPost()
         {
             IAppCache cache = new CachingService();
+            if (!AllowCreate)
+            {
+                TempData["ErrorMessage"] = "You do not have permission to create";
+                BindDropDownList();
+                return Page();
+            }
             if (!ModelState.IsValid)
             {
                 TempData["ValidationMessage"] = "Please Fill all Required Field";
