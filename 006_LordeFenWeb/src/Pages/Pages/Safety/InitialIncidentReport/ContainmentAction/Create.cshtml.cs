@@ -142,7 +142,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.ContainmentActio
         {
             try
             {
-                if (!InitialIncidentLog.CheckIfIncidentLogSessionActive())
+                if (!InitialIncidentLog.CheckIfIncidentLogSessionActive() || !AllowCreate)
                     return RedirectToPage("/Pages/Safety/InitialIncidentReport/IncidentLog/Index");
 
                 IncidentId = InitialIncidentLogSession.IncidentLog_Id;
