@@ -117,7 +117,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.CorrectiveAction
 
             try
             {
-                if (!InitialIncidentLog.CheckIfIncidentLogSessionActive())
+                if (!InitialIncidentLog.CheckIfIncidentLogSessionActive() || !AllowCreate)
                 {
                     return RedirectToPage("/Pages/Safety/InitialIncidentReport/IncidentLog/Index");
                 }
