@@ -114,7 +114,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.IncidentCorrecti
             int? OrgId = SecuritySession.UserProfile.OrgId;
             try
             {
-                if (!InitialIncidentLog.CheckIfIncidentLogSessionActive())
+                if (!InitialIncidentLog.CheckIfIncidentLogSessionActive() || !AllowCreate)
                 {
                     return RedirectToPage("/Pages/Safety/InitialIncidentReport/IncidentLog/Index");
                 }
