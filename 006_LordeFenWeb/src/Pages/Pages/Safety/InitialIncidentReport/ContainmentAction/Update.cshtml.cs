@@ -168,7 +168,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.ContainmentActio
             {
                 int Result = 0;
                 IncidentId = InitialIncidentLogSession.IncidentLog_Id;
-                if (Validate())
+                if (AllowEdit && Validate())
                 {
                     if (ModelState.IsValid)
                     {
@@ -273,7 +273,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.ContainmentActio
                 IncidentIdr = LordeFen.Core.Common.Common.Decode(IncidentIdr);
                 IncidentId = InitialIncidentLogSession.IncidentLog_Id;
 
-                if (LordeFen.Core.Common.Common.CheckNullInt(Id) > 0 && LordeFen.Core.Common.Common.CheckNullInt(IncidentIdr) > 0)
+                if (AllowDelete && LordeFen.Core.Common.Common.CheckNullInt(Id) > 0 && LordeFen.Core.Common.Common.CheckNullInt(IncidentIdr) > 0)
                 {
                     var OrgId = (int?)SecuritySession.UserProfile.OrgId;
                     var ContainmentActionItem = new ContainmentAction();
