@@ -164,7 +164,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.IncidentCorrecti
         {
             try
             {
-                if (ValidateforSave())
+                if (AllowEdit && ValidateforSave())
                 {
                     int Result = 0;
                     var IncidentcorrectiveEntity = new LordeFen.Core.Business.Safety.InitialIncidentReportBE.IncidentCorrectiveAction();
