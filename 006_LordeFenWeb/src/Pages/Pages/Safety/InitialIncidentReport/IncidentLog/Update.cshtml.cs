@@ -245,7 +245,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.IncidentLog
             {
                 try
                 {
-                    if (ModelState.IsValid)
+                    if (AllowEdit && ModelState.IsValid)
                     {
                         int? OrgId = SessionHelper.SecuritySession.UserProfile.OrgId;
                         int? StoreLocationId = SessionHelper.SecuritySession.UserProfile.StoreLocationId;
@@ -339,6 +339,10 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.IncidentLog
         {
             try
             {
+                if (!AllowEdit)
+                {
+                    return RedirectToPage("Update", new { id = LordeFen.Core.Common.Common.Encode(hdnIncidentId.ToString()) });
+                }
                 IncidentVictimDetails.Id = hdnIncidentInjuredPeopleId;
 
                 IncidentVictimDetails.IncidentId = hdnIncidentId;
@@ -433,6 +437,10 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.IncidentLog
         {
             try
             {
+                if (!AllowDelete)
+                {
+                    return RedirectToPage("./Update", new { id = LordeFen.Core.Common.Common.Encode(hdnIncidentId.ToString()) });
+                }
                 int result = 0;
                 result = await commonUtilityDB.DeleteRecord(Convert.ToInt32(SessionHelper.SecuritySession.UserProfile.OrgId), Convert.ToInt64(hdnIncidentId), "sSafety.tIncidentLog");
                 if (result == 1)
@@ -474,6 +482,10 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.IncidentLog
         {
             try
             {
+                if (!AllowDelete)
+                {
+                    return RedirectToPage("./Update", new { id = LordeFen.Core.Common.Common.Encode(hdnIncidentId.ToString())});
+                }
                 int result = 0;
                 result = await commonUtilityDB.DeleteRecord(Convert.ToInt32(SessionHelper.SecuritySession.UserProfile.OrgId), Convert.ToInt64(hdnIncidentInjuredPeopleId), "sSafety.tIncidentVictims");
                 if (result == 1)
