@@ -124,7 +124,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.IncidentLog
         {
             try
             {
-                if (ModelState.IsValid)
+                if (AllowCreate && ModelState.IsValid)
                 {
                     int? OrgId = SecuritySession.UserProfile.OrgId;
                     int? StoreLocationId = SecuritySession.UserProfile.StoreLocationId;
@@ -193,7 +193,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.IncidentLog
             {
                 Log.Error(ex, ex.Message);
             }
-            // Every path that does not redirect ends here: invalid model state, a duplicate
+            // Every path that does not redirect ends here: no create right, invalid model state, a duplicate
             // number, a non-positive Id or a caught exception. The lists lack [BindProperty] and
             // are empty after a POST, so they must be reloaded before the page is shown again.
             await BindDropdownList();
