@@ -244,6 +244,11 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.IncidentTeamForm
         {
             try
             {
+                GetPermission();
+                if (!AllowEdit)
+                {
+                    return new JsonResult("");
+                }
                 List<List<Dictionary<string, object>>> dataArray = null;
                 try
                 {
@@ -313,7 +318,8 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.IncidentTeamForm
             {
                 Id = LordeFen.Core.Common.Common.Decode(Id);
                 IncidentIdr = LordeFen.Core.Common.Common.Decode(IncidentIdr);
-                if (LordeFen.Core.Common.Common.CheckNullInt(Id) > 0 && LordeFen.Core.Common.Common.CheckNullInt(IncidentIdr) > 0)
+                GetPermission();
+                if (AllowDelete && LordeFen.Core.Common.Common.CheckNullInt(Id) > 0 && LordeFen.Core.Common.Common.CheckNullInt(IncidentIdr) > 0)
                 {
                     HdnId = Convert.ToInt32(Id);
                     IncidentId = Convert.ToInt32(IncidentIdr);
