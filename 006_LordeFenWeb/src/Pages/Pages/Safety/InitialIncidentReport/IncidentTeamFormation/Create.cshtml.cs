@@ -233,6 +233,11 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.IncidentTeamForm
         {
             try
             {
+                GetPermission();
+                if (!AllowCreate)
+                {
+                    return new JsonResult("");
+                }
                 long OutInitialLogId = await _CommonIncidentTeamFormation.OnPostSaveDetails(formData);
                 return new JsonResult(new { Id = LordeFen.Core.Common.Common.Encode(InitialIncidentLogSession.IncidentLog_Id.ToString()), accessType = LordeFen.Core.Common.Common.Encode(InitialIncidentLogSession.IncidentLog_AccessType.ToString()) });
             }
