@@ -133,6 +133,10 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.InitialProblemDe
 
             try
             {
+                if (!AllowEdit)
+                {
+                    return RedirectToPage("./Update", new { Id = LordeFen.Core.Common.Common.Encode(InitialProblemDescription.Id.ToString()) });
+                }
                 Dictionary<string, string> dictionary = new();
                 int? orgId = SessionHelper.SecuritySession.UserProfile.OrgId;
                 long? userid = SessionHelper.SecuritySession.UserProfile.UserId;
@@ -163,7 +167,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.InitialProblemDe
             try
             {
 
-                if (Id > 0)
+                if (AllowDelete && Id > 0)
                 {
                     int r = 0;
                     r = await commonUtilitDa.DeleteRecord(Convert.ToInt32(SessionHelper.SecuritySession.UserProfile.OrgId), Convert.ToInt32(Id), "sSafety.tIncidentProblemDescription");
