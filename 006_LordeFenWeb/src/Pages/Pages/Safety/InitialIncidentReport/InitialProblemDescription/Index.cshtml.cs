@@ -206,6 +206,10 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.InitialProblemDe
         {
             try
             {
+                if ((HiddenId == 0 && !AllowCreate) || (HiddenId != 0 && !AllowEdit))
+                {
+                    return RedirectToPage("./Index", new { Id = LordeFen.Core.Common.Common.Encode(IncidentId.ToString()) });
+                }
                 long Recordcount = 0;
                 InitialProblemDescription problemDescription = new InitialProblemDescription()
                 {
@@ -322,6 +326,10 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.InitialProblemDe
         {
             try
             {
+                if (!AllowDelete)
+                {
+                    return new JsonResult(0);
+                }
                 String strPath = String.Empty;
                 string UploadType;
                 var environment = Environment.WebRootPath;
