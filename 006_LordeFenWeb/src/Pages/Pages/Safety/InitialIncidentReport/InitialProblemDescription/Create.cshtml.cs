@@ -130,6 +130,10 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.InitialProblemDe
         {
             try
             {
+                if (!AllowCreate)
+                {
+                    return RedirectToPage("./Create");
+                }
                 InitialProblemDescription InitialProblemDescription = new InitialProblemDescription
                 {
                     IncidentTime = IncidentTime ?? "",
