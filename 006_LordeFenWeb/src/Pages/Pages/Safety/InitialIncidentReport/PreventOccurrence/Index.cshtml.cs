@@ -371,6 +371,10 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.PreventOccurrenc
                     HiddenId = item.HiddenId;
                     DocumentFormId = item.FormIDForSave;
                 }
+                if ((HiddenId == 0 && !AllowCreate) || (HiddenId > 0 && !AllowEdit))
+                {
+                    return new JsonResult("");
+                }
                 if (DocumentFormId != 4) { result = await _commonPreventOccurrence.SaveDetails(formData); }
                 else
                 {
@@ -434,6 +438,10 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.PreventOccurrenc
         {
             try
             {
+                if (!AllowDelete)
+                {
+                    return new JsonResult(0);
+                }
                 string strPath = string.Empty;
                 string strUploadConfig = "";
                 string strRootPath = Environment.WebRootPath;
@@ -558,7 +566,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.PreventOccurrenc
                     return RedirectToPage("/Pages/Safety/InitialIncidentReport/IncidentLog/Index");
                 }
                 IncidentId = LordeFen.SessionHelper.InitialIncidentLogSession.IncidentLog_Id;
-                if (LordeFen.Core.Common.Common.CheckNullInt(data.HiddenId) > 0 && LordeFen.Core.Common.Common.CheckNullInt(IncidentId) > 0)
+                if (AllowDelete && LordeFen.Core.Common.Common.CheckNullInt(data.HiddenId) > 0 && LordeFen.Core.Common.Common.CheckNullInt(IncidentId) > 0)
                 {
                     HiddenId = data.HiddenId;
                     int? OrgId = LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId;
