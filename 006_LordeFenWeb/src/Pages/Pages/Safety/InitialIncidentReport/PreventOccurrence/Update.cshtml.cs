@@ -347,6 +347,10 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.PreventOccurrenc
         {
             try
             {
+                if (!AllowEdit)
+                {
+                    return new JsonResult("");
+                }
                 int result = await _CommonPreventOccurrence.SaveDetails(formData);
                 return new JsonResult(result);
             }
@@ -368,7 +372,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.PreventOccurrenc
                     return RedirectToPage("/Pages/Safety/InitialIncidentReport/IncidentLog/Index");
                 }
                 IncidentId = InitialIncidentLogSession.IncidentLog_Id;
-                if (LordeFen.Core.Common.Common.CheckNullInt(Id) > 0 && LordeFen.Core.Common.Common.CheckNullInt(IncidentId) > 0)
+                if (AllowDelete && LordeFen.Core.Common.Common.CheckNullInt(Id) > 0 && LordeFen.Core.Common.Common.CheckNullInt(IncidentId) > 0)
                 {
                     HiddenId = Convert.ToInt32(Id);
                     CommonIncidentTeamFormation _common = new CommonIncidentTeamFormation(strConnectionString);
