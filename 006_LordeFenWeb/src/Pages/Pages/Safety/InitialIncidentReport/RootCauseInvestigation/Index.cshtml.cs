@@ -158,6 +158,12 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.RootCauseInvesti
         {
             try
             {
+                GetPermission();
+                if ((HdnId == 0 && !AllowCreate) || (HdnId != 0 && !AllowEdit))
+                {
+                    TempData["ErrorMessage"] = "You do not have permission to perform this action";
+                    return RedirectToPage("./Index");
+                }
                 if (ValidateforSave())
                 {
                     Core.Business.Safety.InitialIncidentReportBE.RootCauseInvestigation RootCauseInvestigation = new Core.Business.Safety.InitialIncidentReportBE.RootCauseInvestigation();
@@ -215,6 +221,12 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.RootCauseInvesti
         {
             try
             {
+                GetPermission();
+                if (!AllowDelete)
+                {
+                    TempData["ErrorMessage"] = "You do not have permission to perform this action";
+                    return RedirectToPage("./Index");
+                }
                 Id = LordeFen.Core.Common.Common.Decode(Id);
                 IncidentIdr = LordeFen.Core.Common.Common.Decode(IncidentIdr);
                 if (LordeFen.Core.Common.Common.CheckNullInt(Id) > 0 && LordeFen.Core.Common.Common.CheckNullInt(IncidentIdr) > 0)
