@@ -100,7 +100,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.RootCauseInvesti
         {
             try
             {
-                if (ValidateforSave())
+                if (AllowEdit && ValidateforSave())
                 {
                     Core.Business.Safety.InitialIncidentReportBE.RootCauseInvestigation RootCauseInvestigation = new Core.Business.Safety.InitialIncidentReportBE.RootCauseInvestigation();
                     List<Core.Business.Safety.InitialIncidentReportBE.RootCauseInvestigation> RootCauseInvestigations = new List<Core.Business.Safety.InitialIncidentReportBE.RootCauseInvestigation>();
@@ -164,7 +164,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.RootCauseInvesti
             {
                 Id = LordeFen.Core.Common.Common.Decode(Id);
                 IncidentIdr = LordeFen.Core.Common.Common.Decode(IncidentIdr);
-                if (LordeFen.Core.Common.Common.CheckNullInt(Id) > 0 && LordeFen.Core.Common.Common.CheckNullInt(IncidentIdr) > 0)
+                if (AllowDelete && LordeFen.Core.Common.Common.CheckNullInt(Id) > 0 && LordeFen.Core.Common.Common.CheckNullInt(IncidentIdr) > 0)
                 {
                     HdnId = Convert.ToInt32(Id);
                     int? OrgId = SecuritySession.UserProfile.OrgId;
