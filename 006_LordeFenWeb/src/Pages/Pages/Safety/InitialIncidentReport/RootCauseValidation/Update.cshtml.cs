@@ -200,6 +200,10 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.RootCauseValidat
         {
             try
             {
+                if ((hdnRootCauseValidationId == 0 && !AllowCreate) || (hdnRootCauseValidationId != 0 && !AllowEdit))
+                {
+                    return Forbid();
+                }
                
                 
                
@@ -266,6 +270,10 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.RootCauseValidat
         {
             try
             {
+                if (!AllowEdit)
+                {
+                    return Forbid();
+                }
                 IncidentId = InitialIncidentLogSession.IncidentLog_Id;
 
                 if (Core.Common.Common.CheckNullInt(IncidentId) > 0)
@@ -344,7 +352,11 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.RootCauseValidat
             {
                 int returnValue = 0;
 
-               
+                if (!AllowDelete)
+                {
+                    return Forbid();
+                }
+
                 int? OrgId = SecuritySession.UserProfile.OrgId;
                 int? StoreLocationId = SecuritySession.UserProfile.StoreLocationId;
 
