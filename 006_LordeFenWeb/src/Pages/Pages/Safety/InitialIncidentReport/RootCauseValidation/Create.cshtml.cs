@@ -88,6 +88,11 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.RootCauseValidat
             IncidentId = InitialIncidentLogSession.IncidentLog_Id;
             try
             {
+                if (!AllowCreate)
+                {
+                    TempData["ErrorMessage"] = "You do not have permission to perform this action";
+                    goto performLoad;
+                }
                 var nullHowCheckcedDetails = RootCauseValidationResults.AsEnumerable().Where(e => e.Result == true).ToList();
                 if (nullHowCheckcedDetails.Count < 1 )
                 {
