@@ -251,6 +251,10 @@ namespace LordeFen.Web.Pages.Pages.Wellness.Program
         {
             try
             {
+                if (!AllowCreate)
+                {
+                    return Forbid();
+                }
                 if (programMasterEntry != null && programMasterEntry.programLocations != null && programMasterEntry.programLocations.Count > 0 && programMasterEntry.programCoaches != null && programMasterEntry.programCoaches.Count > 0)
                 {
                     ProgramMaster BE_ProgramMaster = new ProgramMaster();
