@@ -92,7 +92,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.ProgramSubTypeMaster
                         IsObsolete = result.IsObsolete;
                     }
                     else
-                        RedirectToPage("./index");
+                        Response.Redirect(Url.Page("./index"));
 
                 }
             }
