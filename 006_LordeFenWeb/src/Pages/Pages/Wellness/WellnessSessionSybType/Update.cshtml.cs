@@ -94,7 +94,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.WellnessSessionSybType
                     }
                     else
                     {
-                        RedirectToPage("./Index");
+                        Response.Redirect(Url.Page("./Index"));
                     }
                 }
             }
