@@ -95,7 +95,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.WellnessSessionType
                     }
                     else
                     {
-                        RedirectToPage("./Index");
+                        Response.Redirect(Url.Page("./Index"));
                     }
                 }
 
