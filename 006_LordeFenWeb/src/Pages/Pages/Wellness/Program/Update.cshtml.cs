@@ -269,7 +269,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.Program
                 }
                 else
                 {
-                    RedirectToPage("./index");
+                    Response.Redirect(Url.Page("./index"));
                 }
 
             }
