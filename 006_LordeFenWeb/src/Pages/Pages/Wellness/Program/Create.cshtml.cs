@@ -109,11 +109,11 @@ namespace LordeFen.Web.Pages.Pages.Wellness.Program
         [BindProperty]
         public string ProgramDoctorCSV { get; set; }
 
-        public void OnGet()
+        public async Task OnGet()
         {
             try
             {
-                BindDropDownList();
+                await BindDropDownList();
                 ddlLocation = commonFunction.GetUserLocations();
             }
             catch (Exception ex)
@@ -132,13 +132,13 @@ namespace LordeFen.Web.Pages.Pages.Wellness.Program
                 Log.Error(ex, ex.Message);
             }
         }
-        public void BindDropDownList()
+        public async Task BindDropDownList()
         {
             try
             {
-                BindProgramTypeList();
+                await BindProgramTypeList();
                 BindProgramCategoryList();
-                ListMHICategoryIndicator();
+                await ListMHICategoryIndicator();
             }
             catch (Exception ex)
             {
@@ -149,7 +149,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.Program
         #region  ProgramMaster
         [BindProperty]
         public List<SelectListItem> programTypeList { get; set; } = [];
-        public async void BindProgramTypeList()
+        public async Task BindProgramTypeList()
         {
             try
             {
@@ -190,7 +190,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.Program
         public List<SelectListItem> mHICategoryIndicatorList { get; set; } = [];
         [BindProperty]
         public List<SelectListItem> SurveyList { get; set; } = [];
-        public async void ListMHICategoryIndicator()
+        public async Task ListMHICategoryIndicator()
         {
             try
             {
