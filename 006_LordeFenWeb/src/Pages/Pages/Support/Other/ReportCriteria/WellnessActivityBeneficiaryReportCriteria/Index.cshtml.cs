@@ -187,8 +187,8 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.ReportCriteria.WellnessActivity
             lstParameter.Add(reportParameter);
 
             // A given date is parsed with Convert.ToDateTime and sent as a "yyyy/MM/dd" string, so
-            // any time of day is dropped. An empty date becomes DateTime.MinValue, leaving the
-            // range open at the start.
+            // any time of day is dropped. An empty date becomes the SQL datetime minimum, leaving
+            // the range open at the start.
             reportParameter = new ReportParameter();
             reportParameter.Name = "@rFromDate";
             if (!string.IsNullOrEmpty(FromDate))
@@ -197,7 +197,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.ReportCriteria.WellnessActivity
             }
             else
             {
-                reportParameter.Value = DateTime.MinValue;
+                reportParameter.Value = System.Data.SqlTypes.SqlDateTime.MinValue.Value;
             }
             reportParameter.Type = DbType.DateTime;
             lstParameter.Add(reportParameter);
