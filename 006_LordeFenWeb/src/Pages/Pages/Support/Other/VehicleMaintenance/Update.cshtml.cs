@@ -207,7 +207,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.VehicleMaintenance
 
                         foreach (VehicleMaintenance VehicleMaintenance in this.VehicleMaintenanceList)
                         {
-                            if ((this.VehicleMaintenanceAmount > 0))
+                            if ((VehicleMaintenance.Amount > 0))
                             {
                                 string tblName = "VehicleMaintenanceDetail";
                                 sb.Append("<" + tblName + " ");
