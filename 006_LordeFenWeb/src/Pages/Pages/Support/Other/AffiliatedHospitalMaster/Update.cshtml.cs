@@ -151,6 +151,11 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AffiliatedHospitalMaster
         }
         public async Task<IActionResult> OnPost(string Id)
         {
+            if (!AllowEdit)
+            {
+                TempData["ErrorMessage"] = "You do not have permission to update";
+                return Page();
+            }
             try
             {
                 Int64 retValue = await ModifyAffiliatedHospital(Id);
@@ -170,6 +175,11 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AffiliatedHospitalMaster
         }
         public async Task<IActionResult> OnPostDelete(string Id)
         {
+            if (!AllowDelete)
+            {
+                TempData["ErrorMessage"] = "You do not have permission to delete";
+                return Page();
+            }
             try
             {
                 Id = LordeFen.Core.Common.Common.Decode(Id);
