@@ -100,6 +100,11 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AffiliatedServiceMaster
         }
         public async Task<IActionResult> OnPost(string Id)
         {
+            if (!AllowEdit)
+            {
+                TempData["ErrorMessage"] = "You do not have permission to update";
+                return Page();
+            }
             try
             {
                 var errorCode = await ModifyAffiliatedHospital(Id);
@@ -115,6 +120,11 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AffiliatedServiceMaster
 
         public async Task<IActionResult> OnPostDelete(string Id)
         {
+            if (!AllowDelete)
+            {
+                TempData["ErrorMessage"] = "You do not have permission to delete";
+                return Page();
+            }
             try
             {
                 Id = LordeFen.Core.Common.Common.Decode(Id);
