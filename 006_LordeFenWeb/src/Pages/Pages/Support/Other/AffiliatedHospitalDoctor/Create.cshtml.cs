@@ -109,6 +109,11 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AffiliatedHospitalDoctor
 
         public async Task<ActionResult> OnPost()
         {
+            if (!AllowCreate)
+            {
+                TempData["ErrorMessage"] = "You do not have permission to create";
+                return Page();
+            }
             try
             {
                 if (DoctorContactNo == null)
