@@ -134,6 +134,11 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AffiliatedHospitalDoctor
         }
         public async Task<IActionResult> OnPost(string Id)
         {
+            if (!AllowEdit)
+            {
+                TempData["ErrorMessage"] = "You do not have permission to update";
+                return Page();
+            }
             try
             {
                 long retStatus = await ModifyAffiliatedHospital(Id);
@@ -150,6 +155,11 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AffiliatedHospitalDoctor
         }
         public async Task<IActionResult> OnPostDelete(string Id)
         {
+            if (!AllowDelete)
+            {
+                TempData["ErrorMessage"] = "You do not have permission to delete";
+                return Page();
+            }
             try
             {
                 Id = LordeFen.Core.Common.Common.Decode(Id);
