@@ -119,7 +119,11 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AmbulanceLog
         {
             try
             {
-                if (!ModelState.IsValid)
+                if (!AllowCreate)
+                {
+                    TempData["ErrorMessage"] = "You do not have permission to create";
+                }
+                else if (!ModelState.IsValid)
                 {
                     TempData["ErrorMessage"] = "Please Fill all Required Field";
                 }
