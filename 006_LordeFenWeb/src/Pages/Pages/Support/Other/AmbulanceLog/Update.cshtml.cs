@@ -235,6 +235,11 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AmbulanceLog
                     TempData["ErrorMessage"] = "Please Fill all Required Field";
                     goto function;
                 }
+                if (!AllowEdit)
+                {
+                    TempData["ErrorMessage"] = "You do not have permission to update";
+                    goto function;
+                }
                 if (DateTime.Compare(DateTime.Now, Convert.ToDateTime(LogDate)) < 0)
                 {
                     TempData["ErrorMessage"] = "Log Date Cannot be Greater Than Today";
