@@ -81,6 +81,11 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AmbulanceMaster
                     TempData["ErrorMessage"] = "Please Fill all Required Field";
                     return Page();
                 }
+                if (!AllowCreate)
+                {
+                    TempData["ErrorMessage"] = "You do not have permission to create";
+                    return Page();
+                }
                 return await CreateAmbulance();
 
             }
