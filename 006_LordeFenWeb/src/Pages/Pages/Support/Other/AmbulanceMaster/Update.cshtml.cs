@@ -111,6 +111,11 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.AmbulanceMaster
                     TempData["ErrorMessage"] = "Please Fill all Required Field";
                     return Page();
                 }
+                if (!AllowEdit)
+                {
+                    TempData["ErrorMessage"] = "You do not have permission to update";
+                    return Page();
+                }
                 return await CreateOrUpdateAmbulance();
             }
             catch (Exception ex)
