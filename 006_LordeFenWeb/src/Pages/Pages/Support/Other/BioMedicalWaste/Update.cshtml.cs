@@ -209,6 +209,11 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.BioMedicalWaste
         }
         public async Task<IActionResult> OnpostDelete(string Id)
         {
+            if (!AllowDelete)
+            {
+                TempData["ErrorMessage"] = "You do not have permission to delete";
+                return Page();
+            }
             try
             {
                 Id = LordeFen.Core.Common.Common.Decode(Id);
@@ -244,6 +249,11 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.BioMedicalWaste
         }
         public async Task<IActionResult> OnPost(string Id)
         {
+            if (!AllowEdit)
+            {
+                TempData["ErrorMessage"] = "You do not have permission to update";
+                return Page();
+            }
             
             Id = LordeFen.Core.Common.Common.Decode(Id);
             List<LordeFen.Core.Business.Support.OtherBE.BioMedicalWaste> BioMedicalWastedataObjectList = new List<LordeFen.Core.Business.Support.OtherBE.BioMedicalWaste>();
