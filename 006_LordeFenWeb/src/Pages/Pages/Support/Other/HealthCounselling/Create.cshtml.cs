@@ -160,6 +160,10 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.HealthCounselling
 
         public async Task<ActionResult> OnPostSaveDetails([FromBody] object str)
         {
+            if (!AllowCreate)
+            {
+                return new JsonResult(0);
+            }
             try
             {
                 await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)BaseFrameworkBE.SupportScreenId.Other.HealthCounselling, "Creasste", 0, "", 3, 2023, false, false, null);
