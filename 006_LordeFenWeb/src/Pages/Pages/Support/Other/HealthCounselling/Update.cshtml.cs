@@ -158,6 +158,10 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.HealthCounselling
         }
         public async Task<ActionResult> OnPostSaveDetails([FromBody] object str)
         {
+            if (!AllowEdit)
+            {
+                return new JsonResult(0);
+            }
             try
             {
                 IDictionary<string, string> obj = null;
