@@ -112,7 +112,11 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.VehicleMaintenance
         {
             try
             {
-                if (Validate())
+                if (!AllowCreate)
+                {
+                    TempData["ErrorMessage"] = "You do not have permission to create";
+                }
+                else if (Validate())
                 {
                     if (ModelState.IsValid)
                     {
