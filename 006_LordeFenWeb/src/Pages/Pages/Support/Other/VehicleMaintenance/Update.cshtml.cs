@@ -170,6 +170,11 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.VehicleMaintenance
 
         public async Task<IActionResult> OnPostSave(string Id)
         {
+            if (hdnDetailHiddenField > 0 && !AllowEdit)
+            {
+                TempData["ErrorMessage"] = "You do not have permission to update";
+                return RedirectToPage("./Update", "", new { Id = LordeFen.Core.Common.Common.Encode(hdnDetailHiddenField.ToString()), hdnNavId = hdnNavId });
+            }
             try
             {
                 if (Validate())
@@ -273,6 +278,11 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.VehicleMaintenance
 
         public async Task<IActionResult> OnPostDeleteAsync(int Id)
         {
+            if (!AllowDelete)
+            {
+                TempData["ErrorMessage"] = "You do not have permission to delete";
+                return RedirectToPage("./Update", "", new { Id = LordeFen.Core.Common.Common.Encode(Id.ToString()), hdnNavId = hdnNavId });
+            }
             try
             {
                 DeleteHelper deleteHelper = new DeleteHelper(strConnectionString);
