@@ -87,6 +87,10 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.VehicleMaster
         }
         public async Task<IActionResult> OnPost()
         {
+            if (!AllowCreate)
+            {
+                return Forbid();
+            }
             #region "App cache Declaration"
             IAppCache cache = new CachingService();
             #endregion
