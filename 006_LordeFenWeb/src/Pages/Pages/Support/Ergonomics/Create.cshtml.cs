@@ -229,6 +229,10 @@ namespace LordeFen.Web.Pages.Pages.Support.Ergonomics
 
         public async Task<IActionResult> OnPostErgonomicsEntryAddOrUpdate([FromBody]ErgonomicsEntry ergonomicsEntry)
         {
+            if (!AllowCreate)
+            {
+                return new JsonResult(new { success = false, Message = "Permission denied." });
+            }
 
             if (!ModelState.IsValid)
             {
