@@ -141,8 +141,8 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.CaseReportCriteria
                 }
                 headerRow = headerRow + "</tr>";
                 htmlTable = htmlTable + headerRow;
-                // Only one leading character is removed, even when it repeats. For example, "==1"
-                // becomes "=1" and "@x" becomes "x".
+                // Every leading character of the list is removed, even when it repeats. For example,
+                // "==1" becomes "1" and "@x" becomes "x".
                 string[] strArr = { "=", "-", "@", "%", "|" };
 
                 for (int i = 0; i < ds.Tables[0].Rows.Count; i++)
@@ -166,7 +166,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.CaseReportCriteria
                                     {
 
                                         string str = value;
-                                        str = str.Remove(0, 1);
+                                        str = str.TrimStart(string.Concat(strArr).ToCharArray());
                                         ds.Tables[0].Rows[i][columnName] = str;
                                     }
 
