@@ -1022,11 +1022,11 @@ select  CodeDetailId AS Value,
                                         // Values are copied as strings and read by the upper-cased
                                         // name. DataTable name lookup falls back to a
                                         // case-insensitive match, so the source column is still
-                                        // found. Line breaks are removed, and one leading =, -, @,
-                                        // % or | is dropped so the cell is not taken as a formula.
+                                        // found. Line breaks are removed, and the leading =, -, @,
+                                        // % and | are dropped so the cell is not taken as a formula.
                                         var value = dr[myColumn.ColumnName]?.ToString()?.Replace("\r\n", "") ?? "";
                                         if (value.Length > 0 && !double.TryParse(value, out _) && new[] { "=", "-", "@", "%", "|" }.Contains(value.Substring(0, 1)))
-                                            value = value.Substring(1);
+                                            value = value.TrimStart('=', '-', '@', '%', '|');
                                         drnew[myColumn.ColumnName] = value;
                                     }
                                     newTable.Rows.Add(drnew);
@@ -1234,7 +1234,7 @@ select  CodeDetailId AS Value,
                                     if (FirstCharacter == SpecialCharacters[i])
                                     {
                                         var cellvalue = CellValue;
-                                        cellvalue = cellvalue.Remove(0, 1);
+                                        cellvalue = cellvalue.TrimStart(string.Concat(SpecialCharacters).ToCharArray());
                                         // This writes the stripped value back into the caller's
                                         // DataSet, so the input is changed in place. The cell
                                         // below reads the row again after this write, which is why
