@@ -568,7 +568,7 @@ namespace LordeFen.Web.Pages.Pages.Wellness.ProgramAttendance
                                     if (firstChar == arrChar[t])
                                     {
                                         string editValue = value;
-                                        editValue = editValue.Remove(0, 1);
+                                        editValue = editValue.TrimStart(string.Concat(arrChar).ToCharArray());
                                         ds.Tables[0].Rows[i][colName] = editValue;
 
                                     }
