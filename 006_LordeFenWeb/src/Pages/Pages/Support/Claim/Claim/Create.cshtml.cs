@@ -123,7 +123,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Claim.Claim
         }
         public string LoadSettings(long EmployeeId)
         {
-            var ret = clConnObj.ExecuteSQLScalarAsync("[sExamination].[pLoadPeriodicFreezeDatasByEmpId]", CommandType.Text,
+            var ret = clConnObj.ExecuteSQLScalarAsync("[sExamination].[pLoadPeriodicFreezeDatasByEmpId]", CommandType.StoredProcedure,
                                                       clConnObj.GetSqlParam("@rEmpId", SqlDbType.BigInt, EmployeeId.ToString())).GetAwaiter().GetResult();
 
             return Convert.ToString(ret);
