@@ -340,7 +340,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Claim.Claim
 
         public async Task<JsonResult> OnGetEmployeeDetails(string EmployeeCode)
         {
-            EmployeeSearch _EmployeeSearch = await _Common.GetEmployeeDetail(EmployeeCode.ToString());
+            EmployeeSearch _EmployeeSearch = await _Common.GetEmployeeDetail(EmployeeCode ?? string.Empty);
             return new JsonResult(_EmployeeSearch);
         }
 
