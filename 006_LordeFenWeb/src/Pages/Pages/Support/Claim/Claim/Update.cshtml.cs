@@ -155,7 +155,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Claim.Claim
         public async Task<JsonResult> OnGetEmployeeDetails(string EmployeeCode)
         {
             EmployeeSearch employeeSearchResult;
-            var result = await _Common.GetEmployeeDetail(EmployeeCode.ToString());
+            var result = await _Common.GetEmployeeDetail(EmployeeCode ?? string.Empty);
             employeeSearchResult = result;
             return new JsonResult(employeeSearchResult);
         }
