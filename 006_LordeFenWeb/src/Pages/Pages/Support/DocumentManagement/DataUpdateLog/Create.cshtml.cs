@@ -143,7 +143,7 @@ namespace LordeFen.Web.Pages.Pages.Support.DocumentManagement.DataUpdateLog
         /// </summary>
         public async Task<JsonResult> OnGetTemplate(int did, int vid)
         {
-            string UploadType = ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration").ToString();
+            string UploadType = ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration")?.ToString();
             int TypeId = 1;
             if (UploadType == "Local Drive" || UploadType == null)
             {
