@@ -301,7 +301,7 @@ namespace LordeFen.Web.Pages.Pages.Support.DocumentManagement.DataUpdateLog
             string strData = "";
             try
             {
-                UploadConfiguration = ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration").ToString();
+                UploadConfiguration = ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration")?.ToString();
                 var readpermission = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support.DataUpdateLog, PermissionType.Read);
                 var deletepermission = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support.DataUpdateLog, PermissionType.Delete);
                 string a;
@@ -337,7 +337,7 @@ namespace LordeFen.Web.Pages.Pages.Support.DocumentManagement.DataUpdateLog
 
         public JsonResult OnGetConfiguration()
         {
-            UploadConfiguration = ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration").ToString();
+            UploadConfiguration = ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration")?.ToString();
             string a = string.Empty;
             if (UploadConfiguration == null)
             {
@@ -359,7 +359,7 @@ namespace LordeFen.Web.Pages.Pages.Support.DocumentManagement.DataUpdateLog
                     return new JsonResult(0);
                 }
                 string strPath = "";
-                UploadConfiguration = ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration").ToString();
+                UploadConfiguration = ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration")?.ToString();
                 string a = "";
                 
                 String rootPath = this.Environment.WebRootPath;
