@@ -144,7 +144,7 @@ namespace LordeFen.Web.Pages.Pages.Support.DocumentManagement.VersionUpdateLog
         }
         public async Task GetAvailableList()
         {
-            var type = ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration").ToString();
+            var type = ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration")?.ToString();
             int typeId = 1;
             if (type == "Local Drive" || type == null)
             {
