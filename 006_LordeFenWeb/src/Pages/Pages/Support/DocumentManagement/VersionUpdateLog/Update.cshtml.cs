@@ -80,7 +80,7 @@ namespace LordeFen.Web.Pages.Pages.Support.DocumentManagement.VersionUpdateLog
                 Environment = _env;
                 DocumentPath = configuration["appSettings:DocumentPath"];
                 StorageConnection = configuration["appSettings:StorageConnection"];
-                UploadType = ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration").ToString();
+                UploadType = ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration")?.ToString();
                 GetPermission();
             }
             catch (Exception ex)
@@ -169,7 +169,7 @@ namespace LordeFen.Web.Pages.Pages.Support.DocumentManagement.VersionUpdateLog
             {
                 ddlDocumentType = await _Common.DocumentTypeDropDown();
                 ddlVersionType = await _Common.VersionTypeDropDown(DocumentTypeId);
-                var UploadType = ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration").ToString();
+                var UploadType = ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration")?.ToString();
                 if (AllowEdit && ValidateForSave())
                 {
 
