@@ -172,7 +172,7 @@ namespace LordeFen.Web.Pages.Pages.Support.DocumentManagement.VersionUpdateLog
                 // "a/b/report.pdf" is stored as "report.pdf" and the stored path stays under the
                 // organisation's DocumentManagement folder.
                 FileName = Path.GetFileName(FileName);
-                var ConfigurationVal = LordeFen.Infrastructure.Helper.ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration").ToString();
+                var ConfigurationVal = LordeFen.Infrastructure.Helper.ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration")?.ToString();
                 // The configured storage decides both the stored path and @rType. "Local Drive" or
                 // null gives 1 with an app-relative "~/Content/" path, "Different Drive" gives 2
                 // under DocumentPath, and "Azure" gives 3 with a blob name that has no "~/". For
@@ -328,7 +328,7 @@ namespace LordeFen.Web.Pages.Pages.Support.DocumentManagement.VersionUpdateLog
                         // searched.
                         string[] fileArray = Directory.GetFiles(FilePath);
 
-                        var ConfigurationVal = LordeFen.Infrastructure.Helper.ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration").ToString();
+                        var ConfigurationVal = LordeFen.Infrastructure.Helper.ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration")?.ToString();
                         try
                         {
                             string destFile = "";
@@ -686,7 +686,7 @@ namespace LordeFen.Web.Pages.Pages.Support.DocumentManagement.VersionUpdateLog
                 // its lists when validation or saving fails.
                 ddlDocumentType = await _Common.DocumentTypeDropDown();
                 ddlVersionType = await _Common.VersionTypeDropDown(DocumentTypeId);
-                var ConfigurationVal = LordeFen.Infrastructure.Helper.ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration").ToString();
+                var ConfigurationVal = LordeFen.Infrastructure.Helper.ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration")?.ToString();
                 if (ValidateForSave())
                 {
                     string? filename = "";
