@@ -39,7 +39,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.HealthDocumentUpload
         _httpContextAccessor = httpContextAccessor;
         strConnectionString = getconnectionstring(configuration);
         ScreenName = SetScreenTitle(SupportScreenId.HealthLibrary.HealthDocumentUpload, strConnectionString);
-        UploadType = ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration").ToString();
+        UploadType = ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration")?.ToString();
         GetPermission();
         env = _env;
         _configuration = configuration;
