@@ -199,7 +199,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.HealthDocumentUpload
       if (filePath != "")
       {
         var filePaths = Directory.GetFiles(filePath);
-        string ConfigurationVal = ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration").ToString();
+        string ConfigurationVal = ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration")?.ToString();
         try
         {
           HealthLibraryDB DataAccessObject = new HealthLibraryDB(strConnectionString);
