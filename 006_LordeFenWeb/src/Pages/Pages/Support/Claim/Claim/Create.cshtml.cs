@@ -346,6 +346,11 @@ namespace LordeFen.Web.Pages.Pages.Support.Claim.Claim
 
         public async Task<IActionResult> OnPost()
         {
+            if (!AllowCreate)
+            {
+                TempData["ErrorMessage"] = "You do not have permission to create";
+                return RedirectToPage("./create", new { hdnNavId = hdnNavId });
+            }
             try
             {
                 LordeFen.Core.Business.Support.ClaimBE.Claim Claimdata = new LordeFen.Core.Business.Support.ClaimBE.Claim();
