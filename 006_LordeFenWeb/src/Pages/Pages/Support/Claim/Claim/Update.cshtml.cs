@@ -275,6 +275,11 @@ namespace LordeFen.Web.Pages.Pages.Support.Claim.Claim
 
         public async Task<IActionResult> OnPost()
         {
+            if (!AllowEdit)
+            {
+                TempData["ErrorMessage"] = "You do not have permission to edit this record";
+                return RedirectToPage("./Update", "", new { Id = LordeFen.Core.Common.Common.Encode(ClaimId.ToString()), hdnNavId = hdnNavId });
+            }
             if (!ModelState.IsValid)
             {
                 TempData["ErrorMessage"] = "Please fill all required field";
