@@ -156,6 +156,11 @@ namespace LordeFen.Web.Pages.Pages.Support.Claim.PolicyMaster
             {
                 Id = LordeFen.Core.Common.Common.Decode(Id);
                 
+                if (!AllowDelete)
+                {
+                    TempData["ErrorMessage"] = "You do not have permission to delete this record";
+                    return RedirectToPage("./Update", "", new { Id = LordeFen.Core.Common.Common.Encode(Id.ToString()), hdnNavId = hdnNavId });
+                }
                 CommonUtilityDB commonUtilityDB = new CommonUtilityDB(strConnectionString);
                 int result = 0;
                 result = await commonUtilityDB.DeleteRecord(SecuritySession.UserProfile.OrgId, Convert.ToInt32(Id), "sSupport.tPolicyMaster");
