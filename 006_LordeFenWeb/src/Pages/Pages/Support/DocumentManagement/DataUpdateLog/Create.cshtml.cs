@@ -188,7 +188,7 @@ namespace LordeFen.Web.Pages.Pages.Support.DocumentManagement.DataUpdateLog
                 // This runs before validation, so every save attempt is audited, including
                 // rejected ones.
                 await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)SupportScreenId.DocumentManagement.DataUpdateLog, "Create", 0, "", 3, 2023, false, false, null);
-                if (ValidateForSave())
+                if (AllowCreate && ValidateForSave())
                 {
                    
                     // ValidateForSave has already read this session value. It is removed here so
@@ -228,7 +228,8 @@ namespace LordeFen.Web.Pages.Pages.Support.DocumentManagement.DataUpdateLog
             {
                 Log.Error(ex, ex.Message);
             }
-            // Reached after a validation failure, a "2" result, a null result or an exception.
+            // Reached without the create right, after a validation failure, a "2" result, a null
+            // result or an exception.
             return Page();
         }
         /// <summary>
