@@ -174,7 +174,7 @@ namespace LordeFen.Web.Pages.Pages.Support.DocumentManagement.DataUpdateLog
                 _Role = await _Common.BindDropDownListRole();
                 _UserList = await _Common.BindDropDownListUserList();
                 String filename = "";
-                if (ValidateForSave())
+                if (AllowEdit && ValidateForSave())
                 {
                     if (HttpContext.Session.GetString("FilePath") != null)
                     {
