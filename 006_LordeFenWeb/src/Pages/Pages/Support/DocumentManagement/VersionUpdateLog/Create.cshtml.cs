@@ -687,7 +687,7 @@ namespace LordeFen.Web.Pages.Pages.Support.DocumentManagement.VersionUpdateLog
                 ddlDocumentType = await _Common.DocumentTypeDropDown();
                 ddlVersionType = await _Common.VersionTypeDropDown(DocumentTypeId);
                 var ConfigurationVal = LordeFen.Infrastructure.Helper.ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration")?.ToString();
-                if (ValidateForSave())
+                if (AllowCreate && ValidateForSave())
                 {
                     string? filename = "";
                     // A file name held in session takes priority over the posted Filename. It is
@@ -727,8 +727,8 @@ namespace LordeFen.Web.Pages.Pages.Support.DocumentManagement.VersionUpdateLog
             {
                 Serilog.Log.Error(ex, ex.Message);
             }
-            // Validation and save failures fall through to here and re-render with the
-            // ErrorMessage set in TempData.
+            // Without the create right nothing is saved; that, validation and save failures fall
+            // through to here and re-render with the ErrorMessage set in TempData.
             return Page();
         }
 
