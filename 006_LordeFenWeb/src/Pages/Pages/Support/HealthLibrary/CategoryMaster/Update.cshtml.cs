@@ -99,6 +99,11 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.CategoryMaster
             try
             {
                 Id = LordeFen.Core.Common.Common.Decode(Id);
+                if (!AllowDelete)
+                {
+                    TempData["ErrorMessage"] = "Permission Denied";
+                    return RedirectToPage("./Update", "", new { id = LordeFen.Core.Common.Common.Encode(Id.ToString()) });
+                }
                 LordeFen.Infrastructure.Framework.UtilityDA.CommonUtilityDB comDB = new CommonUtilityDB(strConnectionString);
                 int result = 0;
                 result = await comDB.DeleteRecord(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId, Convert.ToInt32(Id), "sHealth.tHealthLibraryCategoryMaster");
@@ -139,6 +144,11 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.CategoryMaster
         public async Task<IActionResult> OnPost()
         {
             Id = LordeFen.Core.Common.Common.Decode(Id);
+            if (!AllowEdit)
+            {
+                TempData["ErrorMessage"] = "Permission Denied";
+                return RedirectToPage("./Update", new { id = LordeFen.Core.Common.Common.Encode(Id.ToString()) });
+            }
             if (!ModelState.IsValid)
             {
                 TempData["ErrorMessage"] = "Please Fill all Required Field";
