@@ -112,6 +112,11 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.SubCategoryMaster
             try
             {
                 Id = LordeFen.Core.Common.Common.Decode(Id);
+                if (!AllowDelete)
+                {
+                    TempData["ErrorMessage"] = "Permission Denied";
+                    return RedirectToPage("./Update", "", new { Id = LordeFen.Core.Common.Common.Encode(Id.ToString()) });
+                }
                 CommonUtilityDB _commonUtilityDB = new CommonUtilityDB(strConnectionString);
                 int result = 0;
                 result = await _commonUtilityDB.DeleteRecord(SecuritySession.UserProfile.OrgId, Convert.ToInt32(Id), "sHealth.tHealthLibrarySubCategoryMaster");
@@ -145,6 +150,11 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.SubCategoryMaster
         public async Task<IActionResult> OnPost()
         {
             Id = LordeFen.Core.Common.Common.Decode(Id);
+            if (!AllowEdit)
+            {
+                TempData["ErrorMessage"] = "Permission Denied";
+                return RedirectToPage("./Update", new { Id = LordeFen.Core.Common.Common.Encode(Id.ToString()) });
+            }
             if (!ModelState.IsValid)
             {
                 TempData["ErrorMessage"] = "Please Fill all Required Field";
