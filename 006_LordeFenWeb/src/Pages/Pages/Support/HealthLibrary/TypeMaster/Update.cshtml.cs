@@ -109,6 +109,11 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.TypeMaster
             try
             {
                 Id = LordeFen.Core.Common.Common.Decode(Id);
+                if (!AllowDelete)
+                {
+                    TempData["ErrorMessage"] = "Permission Denied";
+                    return RedirectToPage("./Update", "", new { id = LordeFen.Core.Common.Common.Encode(Id.ToString()) });
+                }
                 int MethodResult = 0;
                 CommonUtilityDB commonUtilityDB = new CommonUtilityDB(strConnectionString);
                 MethodResult = await commonUtilityDB.DeleteRecord(SecuritySession.UserProfile.OrgId, Convert.ToInt32(Id), "sHealth.tHealthLibraryTypeMaster");
@@ -137,6 +142,11 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.TypeMaster
         public async Task<IActionResult> OnPost()
         {
             Id = LordeFen.Core.Common.Common.Decode(Id);
+            if (!AllowEdit)
+            {
+                TempData["ErrorMessage"] = "Permission Denied";
+                return RedirectToPage("./Update", new { id = LordeFen.Core.Common.Common.Encode(Id.ToString()) });
+            }
             if (!ModelState.IsValid)
             {
                 TempData["ErrorMessage"] = "Please Fill all Required Field";
