@@ -67,6 +67,11 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.TagMaster
         }
         public async Task<IActionResult> OnPost()
         {
+            if (!AllowCreate)
+            {
+                TempData["ErrorMessage"] = "You do not have permission to create";
+                return Page();
+            }
             if (!ModelState.IsValid)
             {
                 TempData["ErrorMessage"] = "Please Fill all Required Field";
