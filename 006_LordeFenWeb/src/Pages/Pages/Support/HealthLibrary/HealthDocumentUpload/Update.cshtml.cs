@@ -209,6 +209,10 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.HealthDocumentUpload
         {
             int Id = 0; 
             int ReturnCode = 0;
+            if (!AllowDelete)
+            {
+                return new JsonResult(ReturnCode);
+            }
             try
             {
                 dynamic data = JsonConvert.DeserializeObject(DataList.ToString());
@@ -284,6 +288,11 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.HealthDocumentUpload
 
         public async Task<IActionResult> OnPost()
         {
+            if (!AllowEdit)
+            {
+                TempData["ErrorMessage"] = "Permission Denied";
+                return RedirectToPage("./Update", "", new { id = LordeFen.Core.Common.Common.Encode(ContentMasterId.ToString()) });
+            }
             await BindDropDownList();
  
             try
@@ -460,6 +469,10 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.HealthDocumentUpload
 
         public async Task<JsonResult> OnGetDeleteDocument(int docId)
         {
+            if (!AllowDelete)
+            {
+                return new JsonResult(0);
+            }
             try
             {
                 HealthLibraryDB DataAcceesObject = new HealthLibraryDB(strConnectionString);
