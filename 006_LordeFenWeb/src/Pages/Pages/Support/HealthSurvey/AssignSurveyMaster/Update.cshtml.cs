@@ -238,6 +238,10 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthSurvey.AssignSurveyMaster
         {
             try
             {
+                if (!AllowEdit)
+                {
+                    return new JsonResult(0);
+                }
                 int Result = await _AssignSurveyMasterDB.SaveOrUpdateAssignSurveyMasterDetail(strAssignSurveyMasterXml, strAssignSurveyDetailXml, 0);
                 if (Result > 0)
                 {
@@ -264,6 +268,10 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthSurvey.AssignSurveyMaster
         {
             try
             {
+                if (!AllowEdit)
+                {
+                    return new JsonResult(0);
+                }
                 int Result = await _AssignSurveyMasterDB.SaveOrUpdateAssignSurveyDetail(AssignSurveyId, strAssignSurveyDetailXml);
                 if (Result > 0)
                 {
@@ -375,6 +383,10 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthSurvey.AssignSurveyMaster
         {
             try
             {
+                if (!AllowDelete)
+                {
+                    return new JsonResult(0);
+                }
                 int ReturnCode = await _AssignSurveyMasterDB.DeleteAssignSurveyMaster(Convert.ToInt32(AssignSurveyId));
                 switch (ReturnCode)
                 {
@@ -401,6 +413,10 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthSurvey.AssignSurveyMaster
         {
             try
             {
+                if (!AllowDelete)
+                {
+                    return new JsonResult(0);
+                }
                 long Result = await _AssignSurveyMasterDB.DeleteAssignSurveyDetail(AssignSurveyId, EmployeeId);
                 if (Result > 0 && !String.IsNullOrEmpty(SecuritySession.UserProfile.SessionId))
                 {
