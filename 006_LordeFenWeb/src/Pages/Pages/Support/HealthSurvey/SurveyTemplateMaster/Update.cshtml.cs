@@ -221,6 +221,10 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthSurvey.SurveyTemplateMaster
         }
         public async Task<IActionResult> OnPostSaveTemplateMaster(LordeFen.Core.Business.Support.HealthSurveyBE.SurveyTemplateMaster surveyTemplateMaster)
         {
+            if (!AllowEdit)
+            {
+                return StatusCode(403);
+            }
             int Result = 0;
             try
             {
@@ -247,6 +251,10 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthSurvey.SurveyTemplateMaster
         }
         public async Task<IActionResult> OnPostSaveParameterDetails(SurveyParameterDetailsXml SurveyParameterDetailsXmlObj)
         {
+            if (!AllowEdit)
+            {
+                return StatusCode(403);
+            }
             int Result = 0;
             try
             {
@@ -266,6 +274,10 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthSurvey.SurveyTemplateMaster
         }
         public async Task<IActionResult> OnPostSaveSetupIndicatorList(string strXmlSetupIndicator)
         {
+            if (!AllowEdit)
+            {
+                return StatusCode(403);
+            }
             int Result = 0;
             try
             {
@@ -285,6 +297,10 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthSurvey.SurveyTemplateMaster
         }
         public async Task<IActionResult> OnPostSaveDescriptionAndGuidelines(int HealthSurveyId, string Description, string strXmlGuidelines)
         {
+            if (!AllowEdit)
+            {
+                return StatusCode(403);
+            }
             int Result = 0;
             try
             {
@@ -304,6 +320,10 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthSurvey.SurveyTemplateMaster
         }
         public async Task<IActionResult> OnPostHealthSurveyTemplateMasterCopy(int FromSurveyTemplateId, int ToSurveyTemplateId, string strParameterMasterIdList, string strReportSetupIdList)
         {
+            if (!AllowEdit)
+            {
+                return StatusCode(403);
+            }
             try
             {
                 DataSet ds = await SurveyTemplateMasterDBObj.GetHealthSurveyTemplateMasterCopy(FromSurveyTemplateId, ToSurveyTemplateId, strParameterMasterIdList, strReportSetupIdList);
@@ -324,6 +344,10 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthSurvey.SurveyTemplateMaster
         }
         public async Task<IActionResult> OnPostUpdateOrderIndex(SurveyParameterDetailsXml SurveyParameterDetailsXmlObj)
         {
+            if (!AllowEdit)
+            {
+                return StatusCode(403);
+            }
             int Result = 0;
             try
             {
@@ -373,6 +397,10 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthSurvey.SurveyTemplateMaster
         }
         public async Task<IActionResult> OnPostDeleteParameterMaster(int SurveyTemplateId, int ParameterMasterId, short HealthSurveyAnsTypeId)
         {
+            if (!AllowDelete)
+            {
+                return StatusCode(403);
+            }
             try
             {
 
@@ -400,6 +428,10 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthSurvey.SurveyTemplateMaster
         }
         public async Task<IActionResult> OnGetDeleteParameterDetails(string TemplateMasterId, int ParameterDetailsId)
         {
+            if (!AllowDelete)
+            {
+                return StatusCode(403);
+            }
             try
             {
                 var res = await SurveyTemplateMasterObj.IsReffered(TemplateMasterId);
@@ -426,6 +458,10 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthSurvey.SurveyTemplateMaster
         }
         public async Task<IActionResult> OnPostDeleteDescriptionAndGuidelines(int SurveyTemplateId)
         {
+            if (!AllowDelete)
+            {
+                return StatusCode(403);
+            }
             try
             {
                 var res = await SurveyTemplateMasterObj.IsReffered(Convert.ToString(SurveyTemplateId));
@@ -454,6 +490,10 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthSurvey.SurveyTemplateMaster
         }
         public async Task<IActionResult> OnGetDeleteGuidelines(string TemplateMasterId, int GuidelineId)
         {
+            if (!AllowDelete)
+            {
+                return StatusCode(403);
+            }
             try
             {
                 var res = await SurveyTemplateMasterObj.IsReffered(TemplateMasterId);
@@ -544,6 +584,10 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthSurvey.SurveyTemplateMaster
         }
         public async Task<IActionResult> OnPostSaveReportSetupDetails(ParticipateQuestionSection model)
         {
+            if (!AllowEdit)
+            {
+                return StatusCode(403);
+            }
             long returnValue = 0;
             try
             {
@@ -584,6 +628,10 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthSurvey.SurveyTemplateMaster
         }
         public async Task<IActionResult> OnPostDeleteReportsetup(ParticipateQuestionSection model)
         {
+            if (!AllowDelete)
+            {
+                return StatusCode(403);
+            }
             long returnValue = 0;
             try
             {
@@ -695,6 +743,10 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthSurvey.SurveyTemplateMaster
         }
         public async Task<IActionResult> OnPostUpdateShortName(SurveyParameterDetailsXml SurveyParameterDetailsXmlObj)
         {
+            if (!AllowEdit)
+            {
+                return StatusCode(403);
+            }
             int Result = 0;
             try
             {
@@ -771,6 +823,10 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthSurvey.SurveyTemplateMaster
         }
         public async Task<IActionResult> OnPostSaveProgramMappingList(string strXmlSetupIndicator)
         {
+            if (!AllowEdit)
+            {
+                return StatusCode(403);
+            }
             int Result = 0;
             try
             {
