@@ -144,6 +144,10 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthSurvey.SurveyTemplateMaster
         }
         public async Task<IActionResult> OnPostSaveTemplateMaster(LordeFen.Core.Business.Support.HealthSurveyBE.SurveyTemplateMaster surveyTemplateMaster)
         {
+            if (!AllowCreate)
+            {
+                return StatusCode(403);
+            }
             int Result = 0;
             try
             {
@@ -176,6 +180,10 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthSurvey.SurveyTemplateMaster
 
         public async Task<IActionResult> OnPostSaveParameterDetails(SurveyParameterDetailsXml SurveyParameterDetailsXmlObj)
         {
+            if (!AllowCreate)
+            {
+                return StatusCode(403);
+            }
             int Result = 0;
             try
             {
@@ -205,6 +213,10 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthSurvey.SurveyTemplateMaster
 
         public async Task<IActionResult> OnPostHealthSurveyTemplateMasterCopy(int FromSurveyTemplateId, int ToSurveyTemplateId, string strParameterMasterIdList)
         {
+            if (!AllowCreate)
+            {
+                return StatusCode(403);
+            }
             try
             {
                 DataSet result = await SurveyTemplateMasterDBObj.GetHealthSurveyTemplateMasterCopy(FromSurveyTemplateId, ToSurveyTemplateId, strParameterMasterIdList, "");
