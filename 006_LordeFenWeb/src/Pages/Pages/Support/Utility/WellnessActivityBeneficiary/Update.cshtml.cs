@@ -105,7 +105,10 @@ namespace LordeFen.Web.Pages.Pages.Support.Utility.WellnessActivityBeneficiary
             wellnessactivityid = LordeFen.Core.Common.Common.Decode(wellnessactivityid);
 			try
             {   
-					await CreateWellnessActivityBeneficiary();
+					if (AllowEdit)
+						await CreateWellnessActivityBeneficiary();
+					else
+						TempData["ErrorMessage"] = "You do not have permission to edit";
 			}
 			catch (Exception ex)
 			{
