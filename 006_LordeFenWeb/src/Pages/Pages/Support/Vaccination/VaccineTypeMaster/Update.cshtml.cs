@@ -127,6 +127,10 @@ namespace LordeFen.Web.Pages.Pages.Support.Vaccination.VaccineTypeMaster
 
         public async Task<IActionResult> OnPostSaveOrUpdate([FromBody] object DataList)
         {
+            if (!AllowEdit)
+            {
+                return Forbid();
+            }
             VaccineTypeMaster masterEntity = new VaccineTypeMaster();
             try
             {
@@ -204,6 +208,10 @@ namespace LordeFen.Web.Pages.Pages.Support.Vaccination.VaccineTypeMaster
 
         public async Task<IActionResult> OnPostDeleteRow([FromBody] object DataList)
         {
+            if (!AllowDelete)
+            {
+                return Forbid();
+            }
             VaccineTypeMasterDetailList vaccineTypeMasteDetail = new VaccineTypeMasterDetailList();
             int ResultCode = 0;
             try
