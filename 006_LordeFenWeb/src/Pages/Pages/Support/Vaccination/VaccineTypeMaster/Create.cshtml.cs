@@ -102,6 +102,10 @@ namespace LordeFen.Web.Pages.Pages.Support.Vaccination.VaccineTypeMaster
         }
         public async Task<IActionResult> OnPostSaveOrUpdate([FromBody] object DataList)
         {
+            if (!AllowCreate)
+            {
+                return Forbid();
+            }
             VaccineTypeMasterBE objVaccineTypeMaster = new VaccineTypeMasterBE();
 
             try
