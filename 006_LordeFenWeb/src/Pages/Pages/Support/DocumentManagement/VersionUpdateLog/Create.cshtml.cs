@@ -410,13 +410,14 @@ namespace LordeFen.Web.Pages.Pages.Support.DocumentManagement.VersionUpdateLog
                                         destFile = destFile + "/";
                                     }
 
-                                    // An existing file with the same name is not overwritten. The
-                                    // document row below is still added and points at that
-                                    // existing file.
-                                    if (!System.IO.File.Exists(destFile + fileName))
+                                    // An existing file with the same name is not overwritten: the
+                                    // new file is copied under that name with a unique suffix, and
+                                    // the document row below points at the copy.
+                                    if (System.IO.File.Exists(destFile + fileName))
                                     {
-                                        System.IO.File.Copy(tempfilePath, destFile + fileName);
+                                        fileName = Path.GetFileNameWithoutExtension(fileName) + "_" + Guid.NewGuid().ToString("N") + Path.GetExtension(fileName);
                                     }
+                                    System.IO.File.Copy(tempfilePath, destFile + fileName);
                                     // The stored path is built separately with single separators,
                                     // e.g. "~/Content/12/DocumentManagement/45/3/file.pdf" for
                                     // local storage.
