@@ -436,6 +436,10 @@ namespace LordeFen.Web.Pages.Pages.Support.DocumentManagement.DataUpdateLog
                 blobContainer.CreateIfNotExists();
 
                 string orgId = SecuritySession.UserProfile.OrgId.ToString();
+                if ((Code + "/" + LetterTitle + "/" + Title).Split('/', '\\').Contains(".."))
+                {
+                    return new JsonResult(0);
+                }
                 var BlobURL = AzureStorageProvider.GetAzureFile("Content/" + orgId + "/DocumentManagement/" + Code + "/" + LetterTitle + "/" + Title);
                 return new JsonResult(BlobURL);
             }
@@ -456,6 +460,10 @@ namespace LordeFen.Web.Pages.Pages.Support.DocumentManagement.DataUpdateLog
                 blobContainer.CreateIfNotExists();
 
                 string orgId = SecuritySession.UserProfile.OrgId.ToString();
+                if (Code != null && Code.Split('/', '\\').Contains(".."))
+                {
+                    return new JsonResult(0);
+                }
                 var BlobURL = AzureStorageProvider.GetAzureFile("Content/" + orgId + "/DocumentManagement/" + Code);
                 return new JsonResult(BlobURL);
             }
