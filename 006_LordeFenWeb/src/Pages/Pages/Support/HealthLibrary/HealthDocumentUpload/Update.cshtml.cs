@@ -450,6 +450,10 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.HealthDocumentUpload
                 CloudBlobContainer container = cloudBlobClient.GetContainerReference("lordefencontainer");
                 container.CreateIfNotExists();
                 string ID = SecuritySession.UserProfile.OrgId.ToString();
+                if (Title != null && Title.Split('/', '\\').Contains(".."))
+                {
+                    return new JsonResult(0);
+                }
                 var AzureFile = container.GetBlockBlobReference("Content/" + ID + "/HealthLibraryFiles" + "/" + Title);
                 string ViewDocumentURL = AzureFile.Uri.AbsoluteUri;
                 return new JsonResult(ViewDocumentURL);
