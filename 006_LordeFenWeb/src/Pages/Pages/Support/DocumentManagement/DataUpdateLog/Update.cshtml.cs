@@ -182,7 +182,7 @@ namespace LordeFen.Web.Pages.Pages.Support.DocumentManagement.DataUpdateLog
                         HttpContext.Session.Remove("FilePath");
                     }
                     IDictionary<string, string> ret = null;
-                    IDictionary<string, string> retVal = await _Common.CreateDataUpdateLog(Title, Remark, VersionLogId, DocumentTypeId, VersionTypeId, VersionLogDate, filename, IsObsolete,DocumentWise,Role,User);
+                    IDictionary<string, string> retVal = await _Common.CreateDataUpdateLog(Title, Remark, VersionLogId, DocumentTypeId, VersionTypeId, DateTime.ParseExact(VersionLogDate, "dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture).ToString("yyyy-MM-dd"), filename, IsObsolete,DocumentWise,Role,User);
                     if (retVal != null)
                     {                        
                         ret = retVal;
