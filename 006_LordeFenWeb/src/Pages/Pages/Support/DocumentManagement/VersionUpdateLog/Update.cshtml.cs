@@ -221,7 +221,7 @@ namespace LordeFen.Web.Pages.Pages.Support.DocumentManagement.VersionUpdateLog
                     }
                     IDictionary<string, string> param = null;
                     param = await _Common.CreateVersionUpdateLog(Title, Remark, VersionLogId, DocumentTypeId,
-                                            VersionTypeId, VersionLogDate, myfilename, IsObsolete);
+                                            VersionTypeId, VersionLogDate == null ? null : DateTime.ParseExact(VersionLogDate, "dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture).ToString("yyyy-MM-dd"), myfilename, IsObsolete);
                     if (param != null)
                     {
                         if (param["Id"].ToString() == "1")
