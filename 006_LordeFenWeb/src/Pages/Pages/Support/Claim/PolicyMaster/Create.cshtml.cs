@@ -187,6 +187,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Claim.PolicyMaster
             catch (Exception ex)
             {
                 Serilog.Log.Error(ex, ex.Message);
+                TempData["ErrorMessage"] = "Please enter valid values";
             }
             return RedirectToPage("./Create", new { hdnNavId = hdnNavId });
         }
