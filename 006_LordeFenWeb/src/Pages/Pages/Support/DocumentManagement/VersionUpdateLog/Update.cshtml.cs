@@ -243,9 +243,8 @@ namespace LordeFen.Web.Pages.Pages.Support.DocumentManagement.VersionUpdateLog
             return RedirectToPage("./Update", new { Id = LordeFen.Core.Common.Common.Encode(VersionLogId.ToString()), hdnNavId = hdnNavId });
         }
 
-        public async Task DeleteFile(int Id)
+        public void DeleteFile(DataSet ds)
         {
-            var ds = await GetVersionData(Id);
             var type = UploadType;
             string Path = "";
             if (type == null)
@@ -315,12 +314,18 @@ namespace LordeFen.Web.Pages.Pages.Support.DocumentManagement.VersionUpdateLog
                 Title = LordeFen.Core.Common.Common.Decode(Title);
                 Id = LordeFen.Core.Common.Common.Decode(Id);
                 var result = 0;
-                await DeleteFile(Convert.ToInt32(Id));
-                result = Convert.ToInt32(await clConnObj.ExecuteSQLScalarAsync("[sSupport].[pVersionUpdateLogDelete]",
-                CommandType.StoredProcedure, clConnObj.GetSqlParam("@rId", SqlDbType.Int, Id.ToString())));
+                // The log is read (for this organisation) before it is deleted; its file goes only
+                // once the delete has succeeded.
+                var versionData = await GetVersionData(Convert.ToInt32(Id));
+                if (versionData.Tables[0].Rows.Count > 0)
+                {
+                    result = Convert.ToInt32(await clConnObj.ExecuteSQLScalarAsync("[sSupport].[pVersionUpdateLogDelete]",
+                    CommandType.StoredProcedure, clConnObj.GetSqlParam("@rId", SqlDbType.Int, Id.ToString())));
+                }
                 //execute proc
                 if (result == 1)
                 {
+                    DeleteFile(versionData);
                     await AuditHelper.CreateAuditActivityLog(LordeFen.SessionHelper.SecuritySession.UserProfile.OrgId, LordeFen.SessionHelper.SecuritySession.UserProfile.UserId,
                                   LordeFen.SessionHelper.SecuritySession.UserProfile.SessionId, 20553, "Delete", 0L, Title,
                                   3, 2023, false, false, null);
