@@ -1,4 +1,6 @@
+using System.Net;
 using LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.SessionHelper;
 using LordeFen.Tests.Web;
 using Xunit;
 
@@ -35,6 +37,59 @@ namespace LordeFen.Tests.Pages
 
             Assert.True(errors.Reached("Support.Other.BioMedicalWaste.IndexModel.GetReportDetail"),
                 string.Join(" | ", errors.Events.Select(e => e.Exception?.StackTrace ?? e.MessageTemplate.Text)));
+        }
+
+        /// <summary>
+        /// A signed-in user who may open these Support screens but holds only the read right there, posting a
+        /// delete, save or create anyway (with a form's token), is refused before the job reaches its data class.
+        /// </summary>
+        [Theory]
+        [InlineData("Claim/Claim/Update?handler=Delete&hdnNavId=1", "7", "CommonUtilityDB.DeleteRecord")]
+        [InlineData("DocumentManagement/DocumentTypeMaster/Update?handler=Delete&hdnNavId=1", "7", "CommonUtilityDB.DeleteRecord")]
+        [InlineData("HealthLibrary/TagMaster/Update?hdnNavId=1", "7", "HealthLibraryDB.CommonCreateOrUpdate")]
+        [InlineData("HealthLibrary/CategoryMaster/Create?hdnNavId=1", null, "HealthLibraryDB.CommonCreateOrUpdate")]
+        public async Task Delete_save_or_create_without_the_right_reaches_no_data_class(string url, string? id, string member)
+        {
+            var client = SignedInSessionStore.WithReadRightOnly(
+                ((int)SupportScreenId.Other.Claim, (int)TaskId.Support.Claim),
+                ((int)SupportScreenId.DocumentManagement.DocumentTypeMaster, (int)TaskId.Support.DocumentTypeMaster),
+                ((int)SupportScreenId.HealthLibrary.TagMaster, (int)TaskId.HealthLibrary.TagMaster),
+                ((int)SupportScreenId.HealthLibrary.CategoryMaster, (int)TaskId.HealthLibrary.CategoryMaster)).Client(factory);
+            var form = SignedInSessionStore.FormFields(await (await client.GetAsync("/Pages/Support/HealthLibrary/CategoryMaster/Create?hdnNavId=1")).Content.ReadAsStringAsync());
+            var errors = ErrorSink.Capture();
+
+            await client.PostAsync("/Pages/Support/" + url, new FormUrlEncodedContent(new Dictionary<string, string>
+            {
+                ["__RequestVerificationToken"] = form["__RequestVerificationToken"],
+                ["Id"] = id == null ? "0" : LordeFen.Core.Common.Common.Encode(id),
+                ["ClaimId"] = "7",
+                ["Title"] = LordeFen.Core.Common.Common.Encode("Policy"),
+                ["Code"] = "T1",
+                ["Description"] = "Diet",
+                ["MasterCode"] = "C1",
+                ["MasterDescription"] = "Nutrition"
+            }));
+
+            Assert.False(errors.Reached(member));
+        }
+
+        /// <summary>
+        /// With the organisation's upload setting not set (other settings loaded), the document screens' Configuration
+        /// look-up answers its default, "Local Drive", instead of failing.
+        /// </summary>
+        [Theory]
+        [InlineData("DocumentManagement/DocumentList/Index")]
+        [InlineData("DocumentManagement/DataUpdateLog/Update")]
+        [InlineData("HealthLibrary/HealthDocumentUpload/Update")]
+        public async Task Configuration_without_the_upload_setting_answers_local_drive(string page)
+        {
+            var store = new SignedInSessionStore(new LoggedInUser { OrgId = 1, UserId = 2, StoreLocationId = 1, LocationId = 1 });
+            store.Session.SetObject("Configuration_ConfigurationItemList", new Dictionary<string, string> { ["Common.IsActiveHIPPACompliance"] = "false" });
+
+            var response = await store.Client(factory).GetAsync("/Pages/Support/" + page + "?handler=Configuration");
+
+            Assert.Equal(HttpStatusCode.OK, response.StatusCode);
+            Assert.Equal("\"Local Drive\"", await response.Content.ReadAsStringAsync());
         }
     }
 }
