@@ -1,3 +1,4 @@
+using System.Collections.Concurrent;
 using System.Net;
 using System.Text;
 using System.Text.RegularExpressions;
@@ -49,10 +50,32 @@ namespace LordeFen.Tests.Web
 
         public ISession Create(string sessionKey, TimeSpan idleTimeout, TimeSpan ioTimeout, Func<bool> tryEstablishSession, bool isNewSessionKey) => Session;
 
-        /// <summary>A client of the program whose requests all run in this signed-in session.</summary>
-        public HttpClient Client(WebStartFactory factory, bool followRedirects = false) =>
-            factory.WithWebHostBuilder(b => b.ConfigureTestServices(s => s.AddSingleton<ISessionStore>(this)))
-                .CreateClient(new WebApplicationFactoryClientOptions { AllowAutoRedirect = followRedirects });
+        private const string StoreHeader = "X-Test-Session-Store";
+        private static readonly ConcurrentDictionary<string, SignedInSessionStore> Stores = new();
+        private readonly string id = Guid.NewGuid().ToString("N");
+
+        /// <summary>
+        /// A client of the program whose requests all run in this signed-in session. The clients of one factory share one
+        /// program, which finds each request's session by the header the client sends.
+        /// </summary>
+        public HttpClient Client(WebStartFactory factory, bool followRedirects = false)
+        {
+            Stores[id] = this;
+            var client = factory.SignedIn.CreateClient(new WebApplicationFactoryClientOptions { AllowAutoRedirect = followRedirects });
+            client.DefaultRequestHeaders.Add(StoreHeader, id);
+            return client;
+        }
+
+        /// <summary>The session store of the signed-in program: a request runs in the session of the client that sent it.</summary>
+        internal sealed class ByClient : ISessionStore
+        {
+            private readonly IHttpContextAccessor accessor;
+
+            public ByClient(IHttpContextAccessor accessor) => this.accessor = accessor;
+
+            public ISession Create(string sessionKey, TimeSpan idleTimeout, TimeSpan ioTimeout, Func<bool> tryEstablishSession, bool isNewSessionKey) =>
+                Stores[accessor.HttpContext!.Request.Headers[StoreHeader].ToString()].Session;
+        }
 
         /// <summary>
         /// A caller of the API as the signed-in user 2 of organisation 1 (role 2, its login token and the headers the screens send),

@@ -8,6 +8,9 @@ using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.SessionHelper;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Mvc.Testing;
+using Microsoft.AspNetCore.Session;
+using Microsoft.AspNetCore.TestHost;
+using Microsoft.Extensions.DependencyInjection;
 using Xunit;
 
 namespace LordeFen.Tests.Web
@@ -34,6 +37,12 @@ namespace LordeFen.Tests.Web
                 dir = dir.Parent;
             return Path.Combine(dir!.FullName, "006_LordeFenWeb", "src");
         }
+
+        private WebApplicationFactory<LordeFen.Web.Startup>? signedIn;
+
+        /// <summary>The program that the signed-in clients of this factory share (see <see cref="SignedInSessionStore.Client"/>).</summary>
+        internal WebApplicationFactory<LordeFen.Web.Startup> SignedIn =>
+            signedIn ??= WithWebHostBuilder(b => b.ConfigureTestServices(s => s.AddSingleton<ISessionStore, SignedInSessionStore.ByClient>()));
 
         protected override void ConfigureWebHost(IWebHostBuilder builder)
         {
