@@ -80,6 +80,17 @@ namespace LordeFen.Tests.Pages
             Assert.False(errors.Reached(member));
         }
 
+        /// <summary>The bio-medical waste entry offers its Save button to a user with the create right.</summary>
+        [Fact]
+        public async Task Bio_medical_waste_entry_offers_save_with_the_create_right()
+        {
+            var client = new SignedInSessionStore(new LoggedInUser { OrgId = 1, UserId = 2, StoreLocationId = 1, LocationId = 1 }).Client(factory);
+
+            var html = await (await client.GetAsync("/Pages/Support/Other/BioMedicalWaste/Create")).Content.ReadAsStringAsync();
+
+            Assert.Contains(">Save</button>", html);
+        }
+
         /// <summary>
         /// A save or delete of the ambulance asset checks that fails (here at SQL Server, which does not run) answers
         /// with an error status, so the screen shows that it failed instead of the empty answer of a success.

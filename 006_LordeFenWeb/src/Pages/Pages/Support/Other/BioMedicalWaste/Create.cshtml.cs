@@ -77,9 +77,11 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.BioMedicalWaste
             try
             {
                 // Replaces the injected connection string with one read from configuration. A
-                // failure here or in the title lookup is only logged, leaving ScreenName unset.
+                // failure here or in the title lookup is only logged, leaving ScreenName unset
+                // and the create right refused.
                 strConnectionString = getconnectionstring(configuration);
                 ScreenName = SetScreenTitle(SupportScreenId.Other.BioMedicalWaste, strConnectionString);
+                AllowCreate = SecurityHelper.IsTaskPermissionAllowed(TaskId.Support.BioMedicalWaste, PermissionType.Create);
             }
             catch (Exception ex)
             {
@@ -110,6 +112,10 @@ namespace LordeFen.Web.Pages.Pages.Support.Other.BioMedicalWaste
         /// </summary>
         public async Task<IActionResult> OnPost()
         {
+            if (!AllowCreate)
+            {
+                return Forbid();
+            }
             try
             {
                 if (ValidateForSave())
