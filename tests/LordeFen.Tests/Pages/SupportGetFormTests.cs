@@ -48,13 +48,15 @@ namespace LordeFen.Tests.Pages
         [InlineData("DocumentManagement/DocumentTypeMaster/Update?handler=Delete&hdnNavId=1", "7", "CommonUtilityDB.DeleteRecord")]
         [InlineData("HealthLibrary/TagMaster/Update?hdnNavId=1", "7", "HealthLibraryDB.CommonCreateOrUpdate")]
         [InlineData("HealthLibrary/CategoryMaster/Create?hdnNavId=1", null, "HealthLibraryDB.CommonCreateOrUpdate")]
+        [InlineData("Claim/PolicyMaster/Update?hdnNavId=1", "7", "CreateOrUpdatePolicyMaster")]
         public async Task Delete_save_or_create_without_the_right_reaches_no_data_class(string url, string? id, string member)
         {
             var client = SignedInSessionStore.WithReadRightOnly(
                 ((int)SupportScreenId.Other.Claim, (int)TaskId.Support.Claim),
                 ((int)SupportScreenId.DocumentManagement.DocumentTypeMaster, (int)TaskId.Support.DocumentTypeMaster),
                 ((int)SupportScreenId.HealthLibrary.TagMaster, (int)TaskId.HealthLibrary.TagMaster),
-                ((int)SupportScreenId.HealthLibrary.CategoryMaster, (int)TaskId.HealthLibrary.CategoryMaster)).Client(factory);
+                ((int)SupportScreenId.HealthLibrary.CategoryMaster, (int)TaskId.HealthLibrary.CategoryMaster),
+                ((int)SupportScreenId.Other.PolicyMaster, (int)TaskId.Support.PolicyMaster)).Client(factory);
             var form = SignedInSessionStore.FormFields(await (await client.GetAsync("/Pages/Support/HealthLibrary/CategoryMaster/Create?hdnNavId=1")).Content.ReadAsStringAsync());
             var errors = ErrorSink.Capture();
 
@@ -67,7 +69,15 @@ namespace LordeFen.Tests.Pages
                 ["Code"] = "T1",
                 ["Description"] = "Diet",
                 ["MasterCode"] = "C1",
-                ["MasterDescription"] = "Nutrition"
+                ["MasterDescription"] = "Nutrition",
+                ["PolicyNumber"] = "P1",
+                ["CompanyName"] = "Company",
+                ["InsuranceCompanyName"] = "Insurer",
+                ["PolicyType"] = "1",
+                ["NoOfLifeCovered"] = "10",
+                ["OriginalPremium"] = "100",
+                ["FromDate"] = "2026-01-01",
+                ["ToDate"] = "2026-12-31"
             }));
 
             Assert.False(errors.Reached(member));

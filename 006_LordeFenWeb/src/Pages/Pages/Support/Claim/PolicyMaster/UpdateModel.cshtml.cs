@@ -96,7 +96,7 @@ namespace LordeFen.Web.Pages.Pages.Support.Claim.PolicyMaster
             try
             {
                 AllowCreate = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.Support.PolicyMaster, BaseFrameworkBE.PermissionType.Create);
-                AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.Support.PolicyMaster, BaseFrameworkBE.PermissionType.Read);
+                AllowEdit = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.Support.PolicyMaster, BaseFrameworkBE.PermissionType.Update);
                 AllowDelete = SecurityHelper.IsTaskPermissionAllowed((int)BaseFrameworkBE.TaskId.Support.PolicyMaster, BaseFrameworkBE.PermissionType.Delete);
             }
             catch (Exception ex)
@@ -192,6 +192,11 @@ namespace LordeFen.Web.Pages.Pages.Support.Claim.PolicyMaster
         public async Task<IActionResult> OnPost(string Id)
         {
             Id = LordeFen.Core.Common.Common.Decode(Id);
+            if (!AllowEdit)
+            {
+                TempData["ErrorMessage"] = "You do not have permission to update this record";
+                return RedirectToPage("./Update", "", new { Id = LordeFen.Core.Common.Common.Encode(Id.ToString()), hdnNavId = hdnNavId });
+            }
             if (!ModelState.IsValid)
             {
                 TempData["ErrorMessage"] = "Please Fill all Required Field";
