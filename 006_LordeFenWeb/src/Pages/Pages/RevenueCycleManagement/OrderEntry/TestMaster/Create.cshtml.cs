@@ -35,7 +35,7 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.TestMaster
         {
             try
             {
-                string sqlCommandText = "select Id,Title as [Text] from [HMM].[uDropDown](NULL,'ServiceMainGroup',DEFAULT,@rOrgId) order by OrderIndex";
+                string sqlCommandText = "select Id as Value,Title as [Text] from [HMM].[uDropDown](NULL,'ServiceMainGroup',DEFAULT,@rOrgId) order by OrderIndex";
                 bool rValue = false;
                 var resultData = await clConnObj.ExecuteSQLAsync<SelectListItem>(sqlCommandText, CommandType.Text, new SqlParameter[] {
                 clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.Bit, rValue.ToString()),
@@ -56,7 +56,7 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.TestMaster
             try
             {
                 bool rValue = false;
-                string sqlCommandText = "select Id,Title as [Text] from [HMM].[uServiceSubGroup] (NULL,@rIsObsolete,@rOrgId,@rServiceMainGroupId,NULL) order by OrderIndex";
+                string sqlCommandText = "select Id as Value,Title as [Text] from [HMM].[uServiceSubGroup] (NULL,@rIsObsolete,@rOrgId,@rServiceMainGroupId,NULL) order by OrderIndex";
                 var resultData = await clConnObj.ExecuteSQLAsync<SelectListItem>(sqlCommandText, CommandType.Text, new SqlParameter[] {
                     clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.Bit, rValue.ToString()),
                     clConnObj.GetSqlParam("@rOrgId",SqlDbType.Int,SecuritySession.UserProfile.OrgId.ToString()),
