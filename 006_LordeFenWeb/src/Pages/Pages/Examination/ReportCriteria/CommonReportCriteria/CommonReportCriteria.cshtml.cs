@@ -315,7 +315,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.CommonReportCriter
              int orgid = Obj["orgId"];
             var storeLocationId = Obj["storeLocationId"];
             string sqlCmdDepartment = mr.atsv.s;
-            var sqlQueryforDepartment = "select Id,Title as Text from sExamination.vExtSetupMaster where  " + $"{sqlCmdDepartment}";
+            var sqlQueryforDepartment = "select Id as Value,Title as Text from sExamination.vExtSetupMaster where  " + $"{sqlCmdDepartment}";
 
             Log.Information("From Controller idS inside Master", departmentid);
 
@@ -341,7 +341,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.CommonReportCriter
             var mastertypeid = Obj["mastertypeId"];
 
             string sqlCmdDepartment = mr.ajqa.s;
-            var sqlQueryforDepartment = "select Id,Title as Text from sExamination.vExtSetupMaster where " + $"{sqlCmdDepartment}";
+            var sqlQueryforDepartment = "select Id as Value,Title as Text from sExamination.vExtSetupMaster where " + $"{sqlCmdDepartment}";
 
 
             // et stays 0, so @et is always bound as 0 whatever mastertypeId the request carries.
