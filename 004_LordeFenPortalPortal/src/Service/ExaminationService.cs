@@ -132,7 +132,7 @@ namespace LordeFen.Portal.Portal.Service
                             // change.
                             _VisitPurposeListOut.VisitPurposeId = int.Parse(row.ItemArray[2].ToString());
                             _VisitPurposeListOut.VisitPurpose = row.ItemArray[3].ToString();
-                            _VisitPurposeListOut.TotalCount = int.Parse(row.ItemArray[4].ToString().ToString());
+                            _VisitPurposeListOut.TotalCount = int.Parse(row.ItemArray[4].ToString());
                             listVisitPurpose.Add(_VisitPurposeListOut);
                         }
                         _InjuryReferCountListObj.VisitPurposeList = listVisitPurpose;

@@ -301,7 +301,7 @@ namespace LordeFen.Portal.Portal.Service
                                 // count. Changing the column order in the procedure changes these
                                 // values without any error.
                                 sublist.EmployeeType = sub.ItemArray[2].ToString();
-                                sublist.TotalCount = int.Parse(sub.ItemArray[3].ToString().ToString());
+                                sublist.TotalCount = int.Parse(sub.ItemArray[3].ToString());
                                 List.Add(sublist);
                             }
                             MISOPDEmployeeTypeObj.EmployeeTypeList = List;
@@ -422,7 +422,7 @@ namespace LordeFen.Portal.Portal.Service
                                 // This procedure puts the purpose at column 3 and the count at
                                 // column 4.
                                 sublist.VisitPurpose = sub.ItemArray[3].ToString();
-                                sublist.TotalCount = int.Parse(sub.ItemArray[4].ToString().ToString());
+                                sublist.TotalCount = int.Parse(sub.ItemArray[4].ToString());
                                 List.Add(sublist);
                             }
                             MISOPDVisitPurposeObj.VisitPurposeOPDList = List;
@@ -1146,7 +1146,7 @@ namespace LordeFen.Portal.Portal.Service
                                 sublistObj = new DiseaseSystemeListOut();
 
                                 sublistObj.DiseaseSystem = sub.ItemArray[2].ToString();
-                                sublistObj.TotalCount = int.Parse(sub.ItemArray[3].ToString().ToString());
+                                sublistObj.TotalCount = int.Parse(sub.ItemArray[3].ToString());
                                 sublist.Add(sublistObj);
                             }
                             MISOPDDiseaseSystemObj.DiseaseSystemList = sublist;

@@ -60,7 +60,7 @@ namespace LordeFen.Web.Controllers
                 using (StreamReader sr = new StreamReader(Request.Body))
                 {
                     string body = await sr.ReadToEndAsync();
-                    vaccinationEntities = JsonConvert.DeserializeObject<VaccinationEntity>((string)body.ToString());
+                    vaccinationEntities = JsonConvert.DeserializeObject<VaccinationEntity>(body);
                 }
                 masterList = await _vaccinationService.GetVaccinationMasterList(vaccinationEntities);
                 commonDataOutObj.StatusCode = masterList.Count > 0 ? 1 : 0;
@@ -88,7 +88,7 @@ namespace LordeFen.Web.Controllers
                 using (StreamReader sr = new StreamReader(Request.Body))
                 {
                     string body = await sr.ReadToEndAsync();
-                    vaccinationEntities = JsonConvert.DeserializeObject<VaccinationEntity>((string)body.ToString());
+                    vaccinationEntities = JsonConvert.DeserializeObject<VaccinationEntity>(body);
                 }
                 masterList = await _vaccinationService.GetVaccineTypeMasterList(vaccinationEntities);
                 commonDataOutObj.StatusCode = masterList.Count > 0 ? 1 : 0;
@@ -115,7 +115,7 @@ namespace LordeFen.Web.Controllers
                 using (StreamReader sr = new StreamReader(Request.Body))
                 {
                     string body = await sr.ReadToEndAsync();
-                    EmployeeVaccineIn = JsonConvert.DeserializeObject<GetEmployeeVaccineIn>((string)body.ToString());
+                    EmployeeVaccineIn = JsonConvert.DeserializeObject<GetEmployeeVaccineIn>(body);
                 }
                 List<EmployeeVaccineOut> result = await _vaccinationService.EmployeeVaccineGet(EmployeeVaccineIn);
                 if (result != null && result.Count > 0)
@@ -244,7 +244,7 @@ namespace LordeFen.Web.Controllers
                 using (StreamReader sr = new StreamReader(Request.Body))
                 {
                     string body = await sr.ReadToEndAsync();
-                    EmployeeVaccineIn = JsonConvert.DeserializeObject<EmployeeVaccineIn>((string)body.ToString());
+                    EmployeeVaccineIn = JsonConvert.DeserializeObject<EmployeeVaccineIn>(body);
                 }
 
                 Tuple<bool,string> objTuple = null;
@@ -357,7 +357,7 @@ namespace LordeFen.Web.Controllers
                 using (StreamReader sr = new StreamReader(Request.Body))
                 {
                     string body = await sr.ReadToEndAsync();
-                    vaccinationEntities = JsonConvert.DeserializeObject<MyVaccineIn>((string)body.ToString());
+                    vaccinationEntities = JsonConvert.DeserializeObject<MyVaccineIn>(body);
                 }
                 if (vaccinationEntities.FromDate == Convert.ToDateTime("01/01/0001 12:00:00 AM"))
                 {

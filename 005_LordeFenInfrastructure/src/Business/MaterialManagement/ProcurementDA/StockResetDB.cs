@@ -828,7 +828,7 @@ namespace LordeFen.Infrastructure.Business.MaterialManagement.ProcurementDA
                             DataSet DS1 = await clConnObj.getDataSetAsync(selectqry, CommandType.Text,
                           new SqlParameter[] {
                          clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.Bit, false.ToString() ),
-                         clConnObj.GetSqlParam("@rStockItemId", SqlDbType.BigInt, dt.Rows[i]["StockItemId"].ToString().ToString()),
+                         clConnObj.GetSqlParam("@rStockItemId", SqlDbType.BigInt, dt.Rows[i]["StockItemId"].ToString()),
                          clConnObj.GetSqlParam("@rStoreLocationId", SqlDbType.BigInt, SH.SecuritySession.UserProfile.StoreLocationId.ToString()),
                          clConnObj.GetSqlParam("@rNumber", SqlDbType.VarChar, dtExcelData.Tables[0].Rows[i]["BatchNo"].ToString()),
 

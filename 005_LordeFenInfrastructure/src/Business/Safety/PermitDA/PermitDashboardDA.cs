@@ -111,7 +111,7 @@ namespace LordeFen.Infrastructure.Business.Safety.PermitDA
             }
             catch (Exception ex)
             {
-                Serilog.Log.Error(ex.ToString(), (string)ex.Message.ToString());
+                Serilog.Log.Error(ex.ToString(), ex.Message);
             }
             return permitSummaryOut;
         }

@@ -172,7 +172,7 @@ namespace LordeFen.Web.Pages.Pages.Canteen.CheckingParameterItemMaster
                 {
                     TempData["Message"] = (string)"Deleted Successfully";
                     await AuditHelper.CreateAuditActivityLog(SessionHelper.SecuritySession.UserProfile.OrgId, SessionHelper.SecuritySession.UserProfile.UserId, SessionHelper.SecuritySession.UserProfile.SessionId,
-                        (int)CanteenScreenId.Master.CheckingParameterItemMaster, "Delete", 0, "Id-" + (string)HiddenId.ToString(),
+                        (int)CanteenScreenId.Master.CheckingParameterItemMaster, "Delete", 0, "Id-" + HiddenId.ToString(),
                         (int)ModuleId.Canteen, 2023);
                     return RedirectToPage("./Create", new { hdnNavId = hdnNavId });
                 }

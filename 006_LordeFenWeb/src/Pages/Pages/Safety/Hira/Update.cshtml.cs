@@ -603,7 +603,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.Hira
                 {
                     int orgid = SecuritySession.UserProfile.OrgId;
                     String filename = result.FileName.ToString();
-                    String DataLogId = result.HiraHazardId.ToString().ToString();
+                    String DataLogId = result.HiraHazardId.ToString();
                     String CreatedUserId = result.CreatedUserId.ToString();
                     string ext = filename.Split('.')[1];
                     String path = "";

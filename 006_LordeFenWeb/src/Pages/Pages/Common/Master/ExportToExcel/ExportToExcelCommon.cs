@@ -260,7 +260,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.ExportToExcel
                         // only for the text "true" in any case; anything else becomes false.
                         if (dt.Rows[rowcnt][columnName].GetType().Name == "Boolean")
                         {
-                            if (sb.ToString() != null && sb.ToString().ToString().ToLower() == "true")
+                            if (sb.ToString() != null && sb.ToString().ToLower() == "true")
                             {
                                 dt.Rows[rowcnt][columnName] = true;
                             }

@@ -18,7 +18,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ExportClinicalRepo
 
             // Parsing sits outside the try, so malformed JSON propagates instead of returning an
             // empty result.
-            d = Newtonsoft.Json.Linq.JObject.Parse((string)Obj.ToString());
+            d = Newtonsoft.Json.Linq.JObject.Parse(Obj.ToString());
 
             try
             {

@@ -111,7 +111,7 @@ namespace LordeFen.Web.Pages.Pages.FinancialManagement.AssetManagement.AssetMast
             Boolean IsObsolete = false;
             // This uses the same query as LoadStatus and differs only in the status type id.
             string Query = @"" + mr.auwc.s + @"";
-            var CheckList = await clConnObj.ExecuteSQLAsync<SelectListItem>(Query, CommandType.Text, new SqlParameter[] { clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.Int, IsObsolete.ToString().ToString()), clConnObj.GetSqlParam("@rStatusTypeId", SqlDbType.Int, (109).ToString()) });
+            var CheckList = await clConnObj.ExecuteSQLAsync<SelectListItem>(Query, CommandType.Text, new SqlParameter[] { clConnObj.GetSqlParam("@rIsObsolete", SqlDbType.Int, IsObsolete.ToString()), clConnObj.GetSqlParam("@rStatusTypeId", SqlDbType.Int, (109).ToString()) });
             return CheckList.ToList();
         }
         /// <summary>

@@ -189,7 +189,7 @@ namespace LordeFen.Web.Pages.Pages.FrontOffice.ConsultantWorkBench.DoctorMaster
             try
             {
                 obj.Add("LocationName", (string)SecuritySession.UserProfile.StoreLocationName);
-                obj.Add("LocationId", (string)SecuritySession.UserProfile.StoreLocationId.ToString());
+                obj.Add("LocationId", SecuritySession.UserProfile.StoreLocationId.ToString());
                 dynamic dataarraylist = Newtonsoft.Json.JsonConvert.DeserializeObject(DataList.ToString());
                 Result = await _Common.removeStoreLocation(Convert.ToInt32(dataarraylist.StoreLocationId), 0);
                 obj.Add("Result", Result);

@@ -148,7 +148,7 @@ namespace LordeFen.Web.Pages.Pages.Safety.InitialIncidentReport.IncidentLog
                                 if (HttpContext.Session.GetString("FilePath") != null)
                                 {
                                     FilePath = HttpContext.Session.GetString("FilePath");
-                                    var returnDictionary = await CommonInitialIncidentReport.UploadFile(FilePath, (int)Convert.ToInt32(resultDictionary["Id"].ToString()), OrgId.Value, UserId.Value, false);
+                                    var returnDictionary = await CommonInitialIncidentReport.UploadFile(FilePath, Convert.ToInt32(resultDictionary["Id"].ToString()), OrgId.Value, UserId.Value, false);
 
                                     // Clearing the session path means a later save in the same
                                     // session cannot attach the same file again.
