@@ -1,6 +1,0 @@
-namespace LordeFen.Infrastructure.Business.Support.ClaimIntimationDA
-{
-    public partial class HospitalzationSearchDB
-    {
-    }
-}
