@@ -320,7 +320,7 @@ namespace LordeFen.Web.Controllers
         #endregion
 
 
-        #region EC-651
+        #region Other Sub Group
         [HttpPost]
         public async Task<CommonDataOut> BindOtherSubGroupMasterByEmpId()
         {
