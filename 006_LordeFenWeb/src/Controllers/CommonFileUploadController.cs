@@ -13,6 +13,7 @@ using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Hosting;
 using Microsoft.AspNetCore.Hosting;
 using LordeFen.Core;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 using Microsoft.AspNetCore.Http;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -79,127 +80,127 @@ namespace LordeFen.Web.Controllers
                 {
                     if (Common.ValidateExcel(filename))
                     {
-                        if (SecuritySession.UserProfile.CurrentScreenId == 20377)
+                        if (SecuritySession.UserProfile.CurrentScreenId == (int)ClinicalInformationScreenId.Examination.GeneralExaminationUpdate)
                         {
                             validFile = true;
                             filename = "GeneralExaminationUpdate_" + String.Format("{0:MMddyyyyhhmmssfffffftt}", DateTime.Now) + "." + Extension.ToString();
                         }
-                        else if (SecuritySession.UserProfile.CurrentScreenId == 9043)
+                        else if (SecuritySession.UserProfile.CurrentScreenId == (int)ClinicalInformationScreenId.Examination.TestUpdate)
                         {
                             validFile = true;
                             filename = "TestUpdate_" + String.Format("{0:MMddyyyyhhmmssfffffftt}", DateTime.Now) + "." + Extension.ToString();
                         }
-                        else if (SecuritySession.UserProfile.CurrentScreenId == 9001)
+                        else if (SecuritySession.UserProfile.CurrentScreenId == (int)BaseframeworkScreenId.Utilities.ImportEmployee)
                         {
                             validFile = true;
                             filename = "ImportEmployee_" + String.Format("{0:MMddyyyyhhmmssfffffftt}", DateTime.Now) + "." + Extension.ToString();
                         }
-                        else if (SecuritySession.UserProfile.CurrentScreenId == 20512)
+                        else if (SecuritySession.UserProfile.CurrentScreenId == (int)BaseframeworkScreenId.Utilities.ImportEmployeementHistory)
                         {
                             validFile = true;
                             filename = "EmployeeHistory_" + String.Format("{0:MMddyyyyhhmmssfffffftt}", DateTime.Now) + "." + Extension.ToString();
                         }
-                        else if (SecuritySession.UserProfile.CurrentScreenId == 20456)
+                        else if (SecuritySession.UserProfile.CurrentScreenId == (int)BaseframeworkScreenId.Utilities.ImportEmployeeDynamic)
                         {
                             validFile = true;
                             filename = "ImportEmployeeDynamic_" + String.Format("{0:MMddyyyyhhmmssfffffftt}", DateTime.Now) + "." + Extension.ToString();
                         }
-                        else if (SecuritySession.UserProfile.CurrentScreenId == 20295)
+                        else if (SecuritySession.UserProfile.CurrentScreenId == (int)BaseframeworkScreenId.Utilities.ImportDependent)
                         {
                             validFile = true;
                             filename = "ImportDependent_" + String.Format("{0:MMddyyyyhhmmssfffffftt}", DateTime.Now) + "." + Extension.ToString();
                         }
-                        else if (SecuritySession.UserProfile.CurrentScreenId == 20688)
+                        else if (SecuritySession.UserProfile.CurrentScreenId == (int)BaseframeworkScreenId.Utilities.ImportBulkEmployee)
                         {
                             validFile = true;
                             filename = "ImportBulkEmployee_" + String.Format("{0:MMddyyyyhhmmssfffffftt}", DateTime.Now) + "." + Extension.ToString();
                         }
-                        else if (SecuritySession.UserProfile.CurrentScreenId == 20509)
+                        else if (SecuritySession.UserProfile.CurrentScreenId == (int)BaseframeworkScreenId.Utilities.ImportAllLocationContract)
                         {
                             validFile = true;
                             filename = "ImportAllContractEmployees_" + String.Format("{0:MMddyyyyhhmmssfffffftt}", DateTime.Now) + "." + Extension.ToString();
                         }
-                        else if (SecuritySession.UserProfile.CurrentScreenId == 9040)
+                        else if (SecuritySession.UserProfile.CurrentScreenId == (int)BaseframeworkScreenId.Utilities.ImportStockItem)
                         {
                             validFile = true;
                             filename = "ImportStockItem_" + String.Format("{0:MMddyyyyhhmmssfffffftt}", DateTime.Now) + "." + Extension.ToString();
                         }
-                        else if (SecuritySession.UserProfile.CurrentScreenId == 20516)
+                        else if (SecuritySession.UserProfile.CurrentScreenId == (int)BaseframeworkScreenId.Utilities.ImportStockItemAndInward)
                         {
                             validFile = true;
                             filename = "ImportNew_StockItem_Import_" + String.Format("{0:MMddyyyyhhmmssfffffftt}", DateTime.Now) + "." + Extension.ToString();
                         }
-                        else if (SecuritySession.UserProfile.CurrentScreenId == 20374)
+                        else if (SecuritySession.UserProfile.CurrentScreenId == (int)BaseframeworkScreenId.Utilities.ImportStockItemResticate)
                         {
                             validFile = true;
                             filename = "ImportStockItemRestrictive_" + String.Format("{0:MMddyyyyhhmmssfffffftt}", DateTime.Now) + "." + Extension.ToString();
                         }
-                        else if (SecuritySession.UserProfile.CurrentScreenId == 20236)
+                        else if (SecuritySession.UserProfile.CurrentScreenId == (int)BaseframeworkScreenId.Utilities.ImportTestUpdate)
                         {
                             validFile = true;
                             filename = "ImportTestUpdateExaminationAll_" + String.Format("{0:MMddyyyyhhmmssfffffftt}", DateTime.Now) + "." + Extension.ToString();
                         }
-                        else if (SecuritySession.UserProfile.CurrentScreenId == 20320)
+                        else if (SecuritySession.UserProfile.CurrentScreenId == (int)BaseframeworkScreenId.Utilities.ImportLocation)
                         {
                             validFile = true;
                             filename = "ImportLocation_" + String.Format("{0:MMddyyyyhhmmssfffffftt}", DateTime.Now) + "." + Extension.ToString();
                         }
-                        else if (SecuritySession.UserProfile.CurrentScreenId == 20335)
+                        else if (SecuritySession.UserProfile.CurrentScreenId == (int)BaseframeworkScreenId.Utilities.ImportUsers)
                         {
                             validFile = true;
                             filename = "ImportUsers_" + String.Format("{0:MMddyyyyhhmmssfffffftt}", DateTime.Now) + "." + Extension.ToString();
                         }
-                        else if (SecuritySession.UserProfile.CurrentScreenId == 20352)
+                        else if (SecuritySession.UserProfile.CurrentScreenId == (int)BaseframeworkScreenId.Utilities.ImportAsset)
                         {
                             validFile = true;
                             filename = "ImportAssets_" + String.Format("{0:MMddyyyyhhmmssfffffftt}", DateTime.Now) + "." + Extension.ToString();
                         }
-                        else if (SecuritySession.UserProfile.CurrentScreenId == 20337)
+                        else if (SecuritySession.UserProfile.CurrentScreenId == (int)BaseframeworkScreenId.Utilities.ImportFirstAid)
                         {
                             validFile = true;
                             filename = "ImportFirstAid_" + String.Format("{0:MMddyyyyhhmmssfffffftt}", DateTime.Now) + "." + Extension.ToString();
                         }
-                        else if (SecuritySession.UserProfile.CurrentScreenId == 20240)
+                        else if (SecuritySession.UserProfile.CurrentScreenId == (int)BaseframeworkScreenId.Configuration.ImportMaster)
                         {
                             validFile = true;
                             filename = "ImportMasterData_" + String.Format("{0:MMddyyyyhhmmssfffffftt}", DateTime.Now) + "." + Extension.ToString();
                         }
-                        else if (SecuritySession.UserProfile.CurrentScreenId == 9084)
+                        else if (SecuritySession.UserProfile.CurrentScreenId == (int)HRScreenId.EmployeeManagement.EmployeeDataUpdate)
                         {
                             validFile = true;
                             filename = "EmployeeDataUpdate_" + String.Format("{0:MMddyyyyhhmmssfffffftt}", DateTime.Now) + "." + Extension.ToString();
                         }
-                        else if (SecuritySession.UserProfile.CurrentScreenId == 20383)
+                        else if (SecuritySession.UserProfile.CurrentScreenId == (int)ClinicalInformationScreenId.Examination.VitalBulkUpdate)
                         {
                             validFile = true;
                             filename = "VitalBulkUpdate_" + String.Format("{0:MMddyyyyhhmmssfffffftt}", DateTime.Now) + "." + Extension.ToString();
                         }
-                        else if (SecuritySession.UserProfile.CurrentScreenId == 9033)
+                        else if (SecuritySession.UserProfile.CurrentScreenId == (int)ClinicalInformationScreenId.Examination.PeriodicFreeze)
                         {
                             validFile = true;
                             filename = "PeriodicFreeze_" + String.Format("{0:MMddyyyyhhmmssfffffftt}", DateTime.Now) + "." + Extension.ToString();
                         }
-                        else if (SecuritySession.UserProfile.CurrentScreenId == 9063)
+                        else if (SecuritySession.UserProfile.CurrentScreenId == (int)ClinicalInformationScreenId.Examination.PulmonaryUpdate)
                         {
                             validFile = true;
                             filename = "PulmonaryUpdate_" + String.Format("{0:MMddyyyyhhmmssfffffftt}", DateTime.Now) + "." + Extension.ToString();
                         }
-                        else if (SecuritySession.UserProfile.CurrentScreenId == 9064)
+                        else if (SecuritySession.UserProfile.CurrentScreenId == (int)ClinicalInformationScreenId.Examination.AudiometryUpdate)
                         {
                             validFile = true;
                             filename = "AudiometryUpdate_" + String.Format("{0:MMddyyyyhhmmssfffffftt}", DateTime.Now) + "." + Extension.ToString();
                         }
-                        else if (SecuritySession.UserProfile.CurrentScreenId == 20415)
+                        else if (SecuritySession.UserProfile.CurrentScreenId == (int)BaseframeworkScreenId.Utilities.ImportCanteen)
                         {
                             validFile = true;
                             filename = "ImportCenteen_" + String.Format("{0:MMddyyyyhhmmssfffffftt}", DateTime.Now) + "." + Extension.ToString();
                         }
-                        else if (SecuritySession.UserProfile.CurrentScreenId == 20418)
+                        else if (SecuritySession.UserProfile.CurrentScreenId == (int)BaseframeworkScreenId.Utilities.ImportPantry)
                         {
                             validFile = true;
                             filename = "ImportPantry_" + String.Format("{0:MMddyyyyhhmmssfffffftt}", DateTime.Now) + "." + Extension.ToString();
                         }
-                        else if (SecuritySession.UserProfile.CurrentScreenId == 9027)
+                        else if (SecuritySession.UserProfile.CurrentScreenId == (int)ClinicalInformationScreenId.Examination.DiagnosisUpdate)
                         {
                             validFile = true;
                             filename = "DiagnosisUpdate_" + String.Format("{0:MMddyyyyhhmmssfffffftt}", DateTime.Now) + "." + Extension.ToString();
@@ -209,22 +210,22 @@ namespace LordeFen.Web.Controllers
                             validFile = true;
                             filename = "SendMobileNotification_" + String.Format("{0:MMddyyyyhhmmssfffffftt}", DateTime.Now) + "." + Extension.ToString();
                         }
-                        else if (SecuritySession.UserProfile.CurrentScreenId == 20490)
+                        else if (SecuritySession.UserProfile.CurrentScreenId == (int)BaseframeworkScreenId.Utilities.ImportHospital)
                         {
                             validFile = true;
                             filename = "ImportHospital_" + String.Format("{0:MMddyyyyhhmmssfffffftt}", DateTime.Now) + "." + Extension.ToString();
                         }
-                        else if (SecuritySession.UserProfile.CurrentScreenId == 20498)
+                        else if (SecuritySession.UserProfile.CurrentScreenId == (int)HRScreenId.EmployeeManagement.ImportPreJOIN)
                         {
                             validFile = true;
                             filename = "ImportPreJOIN_" + String.Format("{0:MMddyyyyhhmmssfffffftt}", DateTime.Now) + "." + Extension.ToString();
                         }
-                        else if (SecuritySession.UserProfile.CurrentScreenId == 20470)
+                        else if (SecuritySession.UserProfile.CurrentScreenId == (int)BaseframeworkScreenId.Utilities.ImportStockItemDynamic)
                         {
                             validFile = true;
                             filename = "ImportStockItemDynamic_" + String.Format("{0:MMddyyyyhhmmssfffffftt}", DateTime.Now) + "." + Extension.ToString();
                         }
-                        else if (SecuritySession.UserProfile.CurrentScreenId == 20273 || SecuritySession.UserProfile.CurrentScreenId == 20423)
+                        else if (SecuritySession.UserProfile.CurrentScreenId == (int)MaterialManagementScreenId.Procurement.StockInward_New || SecuritySession.UserProfile.CurrentScreenId == (int)MaterialManagementScreenId.Procurement.StockInward_New_With_copy)
                         {
                             validFile = true;
                             strPath = strPath + "/TempStockInword_New";
@@ -237,7 +238,7 @@ namespace LordeFen.Web.Controllers
                                 strPath = strPath + "/";
                             filename = "StockInward_" + String.Format("{0:MMddyyyyhhmmssfffffftt}", DateTime.Now) + "." + Extension.ToString();
                         }
-                        else if (SecuritySession.UserProfile.CurrentScreenId == 272)
+                        else if (SecuritySession.UserProfile.CurrentScreenId == (int)MaterialManagementScreenId.Procurement.StockInwardBulk)
                         {
                             validFile = true;
                             strPath = strPath + "/TempStockInword";
@@ -250,7 +251,7 @@ namespace LordeFen.Web.Controllers
                                 strPath = strPath + "/";
                             filename = "StockInwardBulk_" + String.Format("{0:MMddyyyyhhmmssfffffftt}", DateTime.Now) + "." + Extension.ToString();
                         }
-                        else if (SecuritySession.UserProfile.CurrentScreenId == 20313)
+                        else if (SecuritySession.UserProfile.CurrentScreenId == (int)MaterialManagementScreenId.Procurement.StockIssue_New)
                         {
                             validFile = true;
                             strPath = strPath + "/TempStockIssue_New";
@@ -263,7 +264,7 @@ namespace LordeFen.Web.Controllers
                                 strPath = strPath + "/";
                             filename = "StockIssueNew_" + String.Format("{0:MMddyyyyhhmmssfffffftt}", DateTime.Now) + "." + Extension.ToString();
                         }
-                        else if (SecuritySession.UserProfile.CurrentScreenId == 20438)
+                        else if (SecuritySession.UserProfile.CurrentScreenId == (int)MaterialManagementScreenId.Procurement.UpdateWac)
                         {
                             validFile = true;
                             strPath = strPath + "/TempStockIssue_New";
@@ -276,7 +277,7 @@ namespace LordeFen.Web.Controllers
                                 strPath = strPath + "/";
                             filename = "WacUpdate_" + String.Format("{0:MMddyyyyhhmmssfffffftt}", DateTime.Now) + "." + Extension.ToString();
                         }
-                        else if (SecuritySession.UserProfile.CurrentScreenId == 20315)
+                        else if (SecuritySession.UserProfile.CurrentScreenId == (int)MaterialManagementScreenId.Procurement.StockTransfer_New)
                         {
                             validFile = true;
                             strPath = strPath + "/TempStockTranfer_New";
@@ -289,7 +290,7 @@ namespace LordeFen.Web.Controllers
                                 strPath = strPath + "/";
                             filename = "StockTranferNew_" + String.Format("{0:MMddyyyyhhmmssfffffftt}", DateTime.Now) + "." + Extension.ToString();
                         }
-                        else if (SecuritySession.UserProfile.CurrentScreenId == 206)
+                        else if (SecuritySession.UserProfile.CurrentScreenId == (int)MaterialManagementScreenId.Procurement.StockAdjustment)
                         {
                             validFile = true;
                             strPath = strPath + "/TempStockAdjustment";
@@ -306,7 +307,7 @@ namespace LordeFen.Web.Controllers
                     }
                     if (Common.ValidateExtension(filename))
                     {
-                        if (SecuritySession.UserProfile.CurrentScreenId == 20553)
+                        if (SecuritySession.UserProfile.CurrentScreenId == (int)SupportScreenId.DocumentManagement.VersionUpdateLog)
                         {
                             validFile = true;
                             strPath = strPath + "/DocumentManagement";
@@ -319,12 +320,12 @@ namespace LordeFen.Web.Controllers
                                 strPath = strPath + "/";
                             filename = "" + String.Format("{0:MMddyyyyhhmmssfffffftt}", DateTime.Now) + "." + Extension.ToString();
                         }
-                        else if (SecuritySession.UserProfile.CurrentScreenId == 9088)
+                        else if (SecuritySession.UserProfile.CurrentScreenId == (int)SupportScreenId.Other.HealthCounselling)
                         {
                             validFile = true;
                             filename = "HealthCounselling_" + String.Format("{0:MMddyyyyhhmmssfffffftt}", DateTime.Now) + "." + Extension.ToString();
                         }
-                        else if (SecuritySession.UserProfile.CurrentScreenId == 20554) // Document Management
+                        else if (SecuritySession.UserProfile.CurrentScreenId == (int)SupportScreenId.DocumentManagement.DataUpdateLog) // Document Management
                         {
                             validFile = true;
                             var len = context.Request.Form.Files.Count;
@@ -374,7 +375,7 @@ namespace LordeFen.Web.Controllers
                                 }
                             }
                         }
-                        else if (SecuritySession.UserProfile.CurrentScreenId == 20205)
+                        else if (SecuritySession.UserProfile.CurrentScreenId == (int)HRScreenId.EmployeeManagement.UploadEmployeePhoto)
                         {
                             validFile = true;
                             if (context.Session.GetString("UploadFor") == "TempEmployeePhotos")
@@ -544,7 +545,7 @@ namespace LordeFen.Web.Controllers
                     if (validFile)
                     {
 
-                        if (SecuritySession.UserProfile.CurrentScreenId != 20205 && context.Session.GetString("UploadFor") == null && SecuritySession.UserProfile.CurrentScreenId != 20554)
+                        if (SecuritySession.UserProfile.CurrentScreenId != (int)HRScreenId.EmployeeManagement.UploadEmployeePhoto && context.Session.GetString("UploadFor") == null && SecuritySession.UserProfile.CurrentScreenId != (int)SupportScreenId.DocumentManagement.DataUpdateLog)
                         {
                             string fileExtension = System.IO.Path.GetExtension(filename).ToLower();
                             filename = "Examinationphoto_" + String.Format("{0:MMddyyyyhhmmssfffffftt}", DateTime.Now) + fileExtension.ToString();
@@ -554,7 +555,7 @@ namespace LordeFen.Web.Controllers
                                 await postedFile.CopyToAsync(stream);
                             }
                         }
-                        else if (SecuritySession.UserProfile.CurrentScreenId == 20554)      // Document Management
+                        else if (SecuritySession.UserProfile.CurrentScreenId == (int)SupportScreenId.DocumentManagement.DataUpdateLog)      // Document Management
                         {
                             var len = context.Request.Form.Files.Count;
 
@@ -576,7 +577,7 @@ namespace LordeFen.Web.Controllers
 
                             context.Session.SetString("FilePath", strPath);
                         }
-                        else if (SecuritySession.UserProfile.CurrentScreenId == 20205)
+                        else if (SecuritySession.UserProfile.CurrentScreenId == (int)HRScreenId.EmployeeManagement.UploadEmployeePhoto)
                         {
                             var len = context.Request.Form.Files.Count;
                             for (int i = 0; i < len; i++)
@@ -737,7 +738,7 @@ namespace LordeFen.Web.Controllers
                         var UserType = int.Parse(type.Split(',')[0]);
                         var UserScreenId = int.Parse(type.Split(',')[1]);
 
-                        if (UserScreenId == 9009)
+                        if (UserScreenId == (int)ClinicalInformationScreenId.Examination.ServiceResult)
                         {
                             if (context.Session.GetString("UploadFor") == "EmployeeDocs")
                             {
@@ -848,71 +849,71 @@ namespace LordeFen.Web.Controllers
                                 tempPath = "/Content/" + UserType + "/XRay";
                             }
                         }
-                        else if (UserScreenId == 9001)
+                        else if (UserScreenId == (int)BaseframeworkScreenId.Utilities.ImportEmployee)
                         {
                             tempPath = "/Content/" + UserType;
                         }
-                        else if (UserScreenId == 20295)
+                        else if (UserScreenId == (int)BaseframeworkScreenId.Utilities.ImportDependent)
                         {
                             tempPath = "/Content/" + UserType;
                         }
-                        else if (UserScreenId == 20335)
+                        else if (UserScreenId == (int)BaseframeworkScreenId.Utilities.ImportUsers)
                         {
                             tempPath = "/Content/" + UserType;
                         }
-                        else if (UserScreenId == 20352)
+                        else if (UserScreenId == (int)BaseframeworkScreenId.Utilities.ImportAsset)
                         {
                             tempPath = "/Content/" + UserType;
                         }
-                        else if (UserScreenId == 20220)
+                        else if (UserScreenId == (int)ComponentsScreenId.Alert.SendAlertOthers)
                         {
                             tempPath = "/Content/" + UserType;
                         }
-                        else if (UserScreenId == 20337)
+                        else if (UserScreenId == (int)BaseframeworkScreenId.Utilities.ImportFirstAid)
                         {
                             tempPath = "/Content/" + UserType;
                         }
-                        else if (UserScreenId == 9033)
+                        else if (UserScreenId == (int)ClinicalInformationScreenId.Examination.PeriodicFreeze)
                         {
                             tempPath = "/Content/" + UserType;
                         }
-                        else if (UserScreenId == 9010)
+                        else if (UserScreenId == (int)BaseframeworkScreenId.Utilities.ImportExamination)
                         {
                             tempPath = "/Content/" + UserType;
                         }
-                        else if (UserScreenId == 9040)
+                        else if (UserScreenId == (int)BaseframeworkScreenId.Utilities.ImportStockItem)
                         {
                             tempPath = "/Content/" + UserType;
                         }
-                        else if (UserScreenId == 20516)
+                        else if (UserScreenId == (int)BaseframeworkScreenId.Utilities.ImportStockItemAndInward)
                         {
                             tempPath = "/Content/" + UserType;
                         }
-                        else if (UserScreenId == 20374)
+                        else if (UserScreenId == (int)BaseframeworkScreenId.Utilities.ImportStockItemResticate)
                         {
                             tempPath = "/Content/" + UserType;
                         }
-                        else if (UserScreenId == 20236)
+                        else if (UserScreenId == (int)BaseframeworkScreenId.Utilities.ImportTestUpdate)
                         {
                             tempPath = "/Content/" + UserType;
                         }
-                        else if (UserScreenId == 9084)
+                        else if (UserScreenId == (int)HRScreenId.EmployeeManagement.EmployeeDataUpdate)
                         {
                             tempPath = "/Content/" + UserType + "/TempEmployeeDataUpdate";
                         }
-                        else if (UserScreenId == 20086)
+                        else if (UserScreenId == (int)CommunicationScreenId.Communication.Circular)
                         {
                             tempPath = "/Content/" + UserType + "/Circular";
                         }
-                        else if (UserScreenId == 20234)
+                        else if (UserScreenId == (int)BaseframeworkScreenId.Security.UploadOrganizationPhoto)
                         {
                             tempPath = "/Content/" + UserType + "/Other";
                         }
-                        else if (UserScreenId == 20379)
+                        else if (UserScreenId == (int)BaseframeworkScreenId.Utilities.ImportExaminationAll)
                         {
                             tempPath = "/Content/" + UserType;
                         }
-                        else if (UserScreenId == 20205)
+                        else if (UserScreenId == (int)HRScreenId.EmployeeManagement.UploadEmployeePhoto)
                         {
                             if (context.Session.GetString("UploadFor") == "TempEmployeePhotos")
                             {
@@ -923,27 +924,27 @@ namespace LordeFen.Web.Controllers
                                 tempPath = "/Content/" + UserType + "/TempEmployeeSign";
                             }
                         }
-                        else if (UserScreenId == 20240)
+                        else if (UserScreenId == (int)BaseframeworkScreenId.Configuration.ImportMaster)
                         {
                             tempPath = "/Content/" + UserType + "/ImportData";
                         }
-                        else if (UserScreenId == 272)
+                        else if (UserScreenId == (int)MaterialManagementScreenId.Procurement.StockInwardBulk)
                         {
                             tempPath = "/Content/" + UserType + "/TempStockInword/";
                         }
-                        else if (UserScreenId == 20273)
+                        else if (UserScreenId == (int)MaterialManagementScreenId.Procurement.StockInward_New)
                         {
                             tempPath = "/Content/" + UserType + "/TempStockInword_New/";
                         }
-                        else if (UserScreenId == 20313)
+                        else if (UserScreenId == (int)MaterialManagementScreenId.Procurement.StockIssue_New)
                         {
                             tempPath = "/Content/" + UserType + "/TempStockInssue_New/";
                         }
-                        else if (UserScreenId == 20320)
+                        else if (UserScreenId == (int)BaseframeworkScreenId.Utilities.ImportLocation)
                         {
                             tempPath = "/Content/" + UserType;
                         }
-                        else if (UserScreenId == 206)
+                        else if (UserScreenId == (int)MaterialManagementScreenId.Procurement.StockAdjustment)
                         {
                             tempPath = "/Content/" + UserType + "/TempStockAdjustment/";
                         }
@@ -954,20 +955,20 @@ namespace LordeFen.Web.Controllers
                         string Extension = System.IO.Path.GetExtension(filename);
                         string renamefile = string.Empty;
                         decimal fileSize = postedFile.Length / (1024 * 1024);
-                        if (UserScreenId == 9009 || (UserScreenId == 9001 && Extension.ToLower() == ".xls")
-                            || (UserScreenId == 20335 && Extension.ToLower() == ".xls") || (UserScreenId == 20352 && Extension.ToLower() == ".xls")
-                            || (UserScreenId == 20295 && Extension.ToLower() == ".xls") || (UserScreenId == 20337 && Extension.ToLower() == ".xls")
-                            || (UserScreenId == 9010 && Extension.ToLower() == ".xls") || (UserScreenId == 9040 && Extension.ToLower() == ".xls")
-                            || (UserScreenId == 20516 && Extension.ToLower() == ".xls") || (UserScreenId == 20374 && Extension.ToLower() == ".xls")
-                            || UserScreenId == 20236 || (UserScreenId == 20240 && Extension.ToLower() == ".xls")
-                            || (UserScreenId == 9033 && Extension.ToLower() == ".xls") || (UserScreenId == 20220 && (Extension.ToLower() == ".xls" || Extension.ToLower() == ".xlsx"))
-                            || UserScreenId == 20086 || UserScreenId == 20234
-                            || (UserScreenId == 20205 && (Extension.ToLower() == ".png" || Extension.ToLower() == ".jpg"))
-                            || (UserScreenId == 9084 && (Extension.ToLower() == ".xls" || Extension.ToLower() == ".xlsx"))
-                            || (UserScreenId == 272 && Extension.ToLower() == ".xls") || (UserScreenId == 20273 && Extension.ToLower() == ".xls")
-                            || (UserScreenId == 20313 && Extension.ToLower() == ".xls") || UserScreenId == 20320
-                            || (UserScreenId == 206 && Extension.ToLower() == ".xls")
-                            || (UserScreenId == 20379 && (Extension.ToLower() == ".xls" || Extension.ToLower() == ".xlsx"))
+                        if (UserScreenId == (int)ClinicalInformationScreenId.Examination.ServiceResult || (UserScreenId == (int)BaseframeworkScreenId.Utilities.ImportEmployee && Extension.ToLower() == ".xls")
+                            || (UserScreenId == (int)BaseframeworkScreenId.Utilities.ImportUsers && Extension.ToLower() == ".xls") || (UserScreenId == (int)BaseframeworkScreenId.Utilities.ImportAsset && Extension.ToLower() == ".xls")
+                            || (UserScreenId == (int)BaseframeworkScreenId.Utilities.ImportDependent && Extension.ToLower() == ".xls") || (UserScreenId == (int)BaseframeworkScreenId.Utilities.ImportFirstAid && Extension.ToLower() == ".xls")
+                            || (UserScreenId == (int)BaseframeworkScreenId.Utilities.ImportExamination && Extension.ToLower() == ".xls") || (UserScreenId == (int)BaseframeworkScreenId.Utilities.ImportStockItem && Extension.ToLower() == ".xls")
+                            || (UserScreenId == (int)BaseframeworkScreenId.Utilities.ImportStockItemAndInward && Extension.ToLower() == ".xls") || (UserScreenId == (int)BaseframeworkScreenId.Utilities.ImportStockItemResticate && Extension.ToLower() == ".xls")
+                            || UserScreenId == (int)BaseframeworkScreenId.Utilities.ImportTestUpdate || (UserScreenId == (int)BaseframeworkScreenId.Configuration.ImportMaster && Extension.ToLower() == ".xls")
+                            || (UserScreenId == (int)ClinicalInformationScreenId.Examination.PeriodicFreeze && Extension.ToLower() == ".xls") || (UserScreenId == (int)ComponentsScreenId.Alert.SendAlertOthers && (Extension.ToLower() == ".xls" || Extension.ToLower() == ".xlsx"))
+                            || UserScreenId == (int)CommunicationScreenId.Communication.Circular || UserScreenId == (int)BaseframeworkScreenId.Security.UploadOrganizationPhoto
+                            || (UserScreenId == (int)HRScreenId.EmployeeManagement.UploadEmployeePhoto && (Extension.ToLower() == ".png" || Extension.ToLower() == ".jpg"))
+                            || (UserScreenId == (int)HRScreenId.EmployeeManagement.EmployeeDataUpdate && (Extension.ToLower() == ".xls" || Extension.ToLower() == ".xlsx"))
+                            || (UserScreenId == (int)MaterialManagementScreenId.Procurement.StockInwardBulk && Extension.ToLower() == ".xls") || (UserScreenId == (int)MaterialManagementScreenId.Procurement.StockInward_New && Extension.ToLower() == ".xls")
+                            || (UserScreenId == (int)MaterialManagementScreenId.Procurement.StockIssue_New && Extension.ToLower() == ".xls") || UserScreenId == (int)BaseframeworkScreenId.Utilities.ImportLocation
+                            || (UserScreenId == (int)MaterialManagementScreenId.Procurement.StockAdjustment && Extension.ToLower() == ".xls")
+                            || (UserScreenId == (int)BaseframeworkScreenId.Utilities.ImportExaminationAll && (Extension.ToLower() == ".xls" || Extension.ToLower() == ".xlsx"))
                             )
                         {
                             if (!Directory.Exists(myPath))
@@ -1006,7 +1007,7 @@ namespace LordeFen.Web.Controllers
                                 }
                                 else
                                 {
-                                    if (UserScreenId == 20205)
+                                    if (UserScreenId == (int)HRScreenId.EmployeeManagement.UploadEmployeePhoto)
                                     {
                                         string FileName = System.IO.Path.GetFileNameWithoutExtension(filename);
 
@@ -1031,53 +1032,53 @@ namespace LordeFen.Web.Controllers
                                     context.Session.SetString("ImagePath", tempPath + "/" + renamefile);
                                 }
                             }
-                            else if (UserScreenId == 9001 || UserScreenId == 20335 || UserScreenId == 20352 || UserScreenId == 20295 || UserScreenId == 20337
-                                || UserScreenId == 9010 || UserScreenId == 9040 || UserScreenId == 20516 || UserScreenId == 20374 || UserScreenId == 20236
-                                || UserScreenId == 20220 || UserScreenId == 9084 || UserScreenId == 20240 || UserScreenId == 272 || UserScreenId == 20273
-                                || UserScreenId == 20313 || UserScreenId == 20320 || UserScreenId == 206 || UserScreenId == 20379)
+                            else if (UserScreenId == (int)BaseframeworkScreenId.Utilities.ImportEmployee || UserScreenId == (int)BaseframeworkScreenId.Utilities.ImportUsers || UserScreenId == (int)BaseframeworkScreenId.Utilities.ImportAsset || UserScreenId == (int)BaseframeworkScreenId.Utilities.ImportDependent || UserScreenId == (int)BaseframeworkScreenId.Utilities.ImportFirstAid
+                                || UserScreenId == (int)BaseframeworkScreenId.Utilities.ImportExamination || UserScreenId == (int)BaseframeworkScreenId.Utilities.ImportStockItem || UserScreenId == (int)BaseframeworkScreenId.Utilities.ImportStockItemAndInward || UserScreenId == (int)BaseframeworkScreenId.Utilities.ImportStockItemResticate || UserScreenId == (int)BaseframeworkScreenId.Utilities.ImportTestUpdate
+                                || UserScreenId == (int)ComponentsScreenId.Alert.SendAlertOthers || UserScreenId == (int)HRScreenId.EmployeeManagement.EmployeeDataUpdate || UserScreenId == (int)BaseframeworkScreenId.Configuration.ImportMaster || UserScreenId == (int)MaterialManagementScreenId.Procurement.StockInwardBulk || UserScreenId == (int)MaterialManagementScreenId.Procurement.StockInward_New
+                                || UserScreenId == (int)MaterialManagementScreenId.Procurement.StockIssue_New || UserScreenId == (int)BaseframeworkScreenId.Utilities.ImportLocation || UserScreenId == (int)MaterialManagementScreenId.Procurement.StockAdjustment || UserScreenId == (int)BaseframeworkScreenId.Utilities.ImportExaminationAll)
                             {
 
-                                if (UserScreenId == 9001)
+                                if (UserScreenId == (int)BaseframeworkScreenId.Utilities.ImportEmployee)
                                 {
                                     renamefile = "Import_Employees" + Extension;
                                 }
-                                if (UserScreenId == 20295)
+                                if (UserScreenId == (int)BaseframeworkScreenId.Utilities.ImportDependent)
                                 {
                                     renamefile = "Import_Dependent_Template" + Extension;
                                 }
-                                if (UserScreenId == 20335)
+                                if (UserScreenId == (int)BaseframeworkScreenId.Utilities.ImportUsers)
                                 {
                                     renamefile = "User" + Extension;
                                 }
-                                if (UserScreenId == 20352)
+                                if (UserScreenId == (int)BaseframeworkScreenId.Utilities.ImportAsset)
                                 {
                                     renamefile = "Assetimport" + Extension;
                                 }
-                                if (UserScreenId == 20337)
+                                if (UserScreenId == (int)BaseframeworkScreenId.Utilities.ImportFirstAid)
                                 {
                                     renamefile = "ImportFirstAidMaster" + Extension;
                                 }
-                                else if (UserScreenId == 9010)
+                                else if (UserScreenId == (int)BaseframeworkScreenId.Utilities.ImportExamination)
                                 {
                                     renamefile = "ImportAudiometryData.xls";
                                 }
-                                else if (UserScreenId == 9040)
+                                else if (UserScreenId == (int)BaseframeworkScreenId.Utilities.ImportStockItem)
                                 {
                                     renamefile = "StockItems" + Extension;
                                 }
-                                else if (UserScreenId == 20516)
+                                else if (UserScreenId == (int)BaseframeworkScreenId.Utilities.ImportStockItemAndInward)
                                 {
                                     renamefile = "New_StockItem_Import" + Extension;
                                 }
-                                else if (UserScreenId == 20374)
+                                else if (UserScreenId == (int)BaseframeworkScreenId.Utilities.ImportStockItemResticate)
                                 {
                                     renamefile = "StockItemsForResticate" + Extension;
                                 }
-                                else if (UserScreenId == 9084)
+                                else if (UserScreenId == (int)HRScreenId.EmployeeManagement.EmployeeDataUpdate)
                                 {
                                     renamefile = "EmployeeDataUpdate_Import_Template.xls";
                                 }
-                                else if (UserScreenId == 20236)
+                                else if (UserScreenId == (int)BaseframeworkScreenId.Utilities.ImportTestUpdate)
                                 {
                                     if (System.IO.File.Exists(myPath + "/" + "TestUpdate" + Extension))
                                     {
@@ -1085,35 +1086,35 @@ namespace LordeFen.Web.Controllers
                                     }
                                     renamefile = "TestUpdate" + Extension;
                                 }
-                                else if (UserScreenId == 20220)
+                                else if (UserScreenId == (int)ComponentsScreenId.Alert.SendAlertOthers)
                                 {
                                     renamefile = "Send_Alert_Template.xls";
                                 }
-                                else if (UserScreenId == 20240)
+                                else if (UserScreenId == (int)BaseframeworkScreenId.Configuration.ImportMaster)
                                 {
                                     renamefile = "Master_data.xls";
                                 }
-                                else if (UserScreenId == 272)
+                                else if (UserScreenId == (int)MaterialManagementScreenId.Procurement.StockInwardBulk)
                                 {
                                     renamefile = "StockInword.xls";
                                 }
-                                else if (UserScreenId == 20273)
+                                else if (UserScreenId == (int)MaterialManagementScreenId.Procurement.StockInward_New)
                                 {
                                     renamefile = "StockInword_New.xls";
                                 }
-                                else if (UserScreenId == 20313)
+                                else if (UserScreenId == (int)MaterialManagementScreenId.Procurement.StockIssue_New)
                                 {
                                     renamefile = "StockIssue_New.xls";
                                 }
-                                if (UserScreenId == 20320)
+                                if (UserScreenId == (int)BaseframeworkScreenId.Utilities.ImportLocation)
                                 {
                                     renamefile = "Location" + Extension;
                                 }
-                                else if (UserScreenId == 206)
+                                else if (UserScreenId == (int)MaterialManagementScreenId.Procurement.StockAdjustment)
                                 {
                                     renamefile = "StockAdjustment.xls";
                                 }
-                                else if (UserScreenId == 20379)
+                                else if (UserScreenId == (int)BaseframeworkScreenId.Utilities.ImportExaminationAll)
                                 {
                                     renamefile = "ImportExamination_" + String.Format("{0:MMddyyyyhhmmssfffffftt}", DateTime.Now) + Path.GetExtension(postedFile.FileName);
                                 }
@@ -1143,7 +1144,7 @@ namespace LordeFen.Web.Controllers
                     }
                     else if (SecuritySession.UserProfile != null)
                     {
-                        if (SecuritySession.UserProfile.CurrentScreenId == 9009)
+                        if (SecuritySession.UserProfile.CurrentScreenId == (int)ClinicalInformationScreenId.Examination.ServiceResult)
                         {
                             if (context.Session.GetString("UploadFor") == "EmployeeDocs")
                             {
@@ -1254,91 +1255,91 @@ namespace LordeFen.Web.Controllers
                                 tempPath = "/Content/" + SecuritySession.UserProfile.OrgId.ToString() + "/XRay";
                             }
                         }
-                        else if (SecuritySession.UserProfile.CurrentScreenId == 9001)
+                        else if (SecuritySession.UserProfile.CurrentScreenId == (int)BaseframeworkScreenId.Utilities.ImportEmployee)
                         {
                             tempPath = "/Content/" + SecuritySession.UserProfile.OrgId.ToString();
                         }
-                        else if (SecuritySession.UserProfile.CurrentScreenId == 20335)
+                        else if (SecuritySession.UserProfile.CurrentScreenId == (int)BaseframeworkScreenId.Utilities.ImportUsers)
                         {
                             tempPath = "/Content/" + SecuritySession.UserProfile.OrgId.ToString();
                         }
-                        else if (SecuritySession.UserProfile.CurrentScreenId == 20352)
+                        else if (SecuritySession.UserProfile.CurrentScreenId == (int)BaseframeworkScreenId.Utilities.ImportAsset)
                         {
                             tempPath = "/Content/" + SecuritySession.UserProfile.OrgId.ToString();
                         }
-                        else if (SecuritySession.UserProfile.CurrentScreenId == 20337)
+                        else if (SecuritySession.UserProfile.CurrentScreenId == (int)BaseframeworkScreenId.Utilities.ImportFirstAid)
                         {
                             tempPath = "/Content/" + SecuritySession.UserProfile.OrgId.ToString();
                         }
-                        else if (SecuritySession.UserProfile.CurrentScreenId == 20295)
+                        else if (SecuritySession.UserProfile.CurrentScreenId == (int)BaseframeworkScreenId.Utilities.ImportDependent)
                         {
                             tempPath = "/Content/" + SecuritySession.UserProfile.OrgId.ToString();
                         }
-                        else if (SecuritySession.UserProfile.CurrentScreenId == 9033)
+                        else if (SecuritySession.UserProfile.CurrentScreenId == (int)ClinicalInformationScreenId.Examination.PeriodicFreeze)
                         {
                             tempPath = "/Content/" + SecuritySession.UserProfile.OrgId.ToString();
                         }
-                        else if (SecuritySession.UserProfile.CurrentScreenId == 9010)
+                        else if (SecuritySession.UserProfile.CurrentScreenId == (int)BaseframeworkScreenId.Utilities.ImportExamination)
                         {
                             tempPath = "/Content/" + SecuritySession.UserProfile.OrgId.ToString();
                         }
-                        else if (SecuritySession.UserProfile.CurrentScreenId == 9040)
+                        else if (SecuritySession.UserProfile.CurrentScreenId == (int)BaseframeworkScreenId.Utilities.ImportStockItem)
                         {
                             tempPath = "/Content/" + SecuritySession.UserProfile.OrgId.ToString();
                         }
-                        else if (SecuritySession.UserProfile.CurrentScreenId == 20516)
+                        else if (SecuritySession.UserProfile.CurrentScreenId == (int)BaseframeworkScreenId.Utilities.ImportStockItemAndInward)
                         {
                             tempPath = "/Content/" + SecuritySession.UserProfile.OrgId.ToString();
                         }
-                        else if (SecuritySession.UserProfile.CurrentScreenId == 20374)
+                        else if (SecuritySession.UserProfile.CurrentScreenId == (int)BaseframeworkScreenId.Utilities.ImportStockItemResticate)
                         {
                             tempPath = "/Content/" + SecuritySession.UserProfile.OrgId.ToString();
                         }
-                        else if (SecuritySession.UserProfile.CurrentScreenId == 20236)
+                        else if (SecuritySession.UserProfile.CurrentScreenId == (int)BaseframeworkScreenId.Utilities.ImportTestUpdate)
                         {
                             tempPath = "/Content/" + SecuritySession.UserProfile.OrgId.ToString();
                         }
-                        else if (SecuritySession.UserProfile.CurrentScreenId == 9084)
+                        else if (SecuritySession.UserProfile.CurrentScreenId == (int)HRScreenId.EmployeeManagement.EmployeeDataUpdate)
                         {
                             tempPath = "/Content/" + SecuritySession.UserProfile.OrgId.ToString() + "/TempEmployeeDataUpdate";
                         }
-                        else if (SecuritySession.UserProfile.CurrentScreenId == 20377)
+                        else if (SecuritySession.UserProfile.CurrentScreenId == (int)ClinicalInformationScreenId.Examination.GeneralExaminationUpdate)
                         {
                             tempPath = "/Content/" + SecuritySession.UserProfile.OrgId.ToString();
                         }
-                        else if (SecuritySession.UserProfile.CurrentScreenId == 20383)
+                        else if (SecuritySession.UserProfile.CurrentScreenId == (int)ClinicalInformationScreenId.Examination.VitalBulkUpdate)
                         {
                             tempPath = "/Content/" + SecuritySession.UserProfile.OrgId.ToString();
                         }
-                        else if (SecuritySession.UserProfile.CurrentScreenId == 9088)
+                        else if (SecuritySession.UserProfile.CurrentScreenId == (int)SupportScreenId.Other.HealthCounselling)
                         {
                             tempPath = "/Content/" + SecuritySession.UserProfile.OrgId.ToString();
                         }
-                        else if (SecuritySession.UserProfile.CurrentScreenId == 9043)
+                        else if (SecuritySession.UserProfile.CurrentScreenId == (int)ClinicalInformationScreenId.Examination.TestUpdate)
                         {
                             tempPath = "/Content/" + SecuritySession.UserProfile.OrgId.ToString();
                         }
-                        else if (SecuritySession.UserProfile.CurrentScreenId == 9063)
+                        else if (SecuritySession.UserProfile.CurrentScreenId == (int)ClinicalInformationScreenId.Examination.PulmonaryUpdate)
                         {
                             tempPath = "/Content/" + SecuritySession.UserProfile.OrgId.ToString();
                         }
-                        else if (SecuritySession.UserProfile.CurrentScreenId == 9064)
+                        else if (SecuritySession.UserProfile.CurrentScreenId == (int)ClinicalInformationScreenId.Examination.AudiometryUpdate)
                         {
                             tempPath = "/Content/" + SecuritySession.UserProfile.OrgId.ToString();
                         }
-                        else if (SecuritySession.UserProfile.CurrentScreenId == 20220)
+                        else if (SecuritySession.UserProfile.CurrentScreenId == (int)ComponentsScreenId.Alert.SendAlertOthers)
                         {
                             tempPath = "/Content/" + SecuritySession.UserProfile.OrgId.ToString();
                         }
-                        else if (SecuritySession.UserProfile.CurrentScreenId == 20086)
+                        else if (SecuritySession.UserProfile.CurrentScreenId == (int)CommunicationScreenId.Communication.Circular)
                         {
                             tempPath = "/Content/" + SecuritySession.UserProfile.OrgId.ToString() + "/Circular";
                         }
-                        else if (SecuritySession.UserProfile.CurrentScreenId == 20234)
+                        else if (SecuritySession.UserProfile.CurrentScreenId == (int)BaseframeworkScreenId.Security.UploadOrganizationPhoto)
                         {
                             tempPath = "/ContentTemplates/Brand/login";
                         }
-                        else if (SecuritySession.UserProfile.CurrentScreenId == 20205)
+                        else if (SecuritySession.UserProfile.CurrentScreenId == (int)HRScreenId.EmployeeManagement.UploadEmployeePhoto)
                         {
                             if (context.Session.GetString("UploadFor") == "TempEmployeePhotos")
                             {
@@ -1349,39 +1350,39 @@ namespace LordeFen.Web.Controllers
                                 tempPath = "/Content/" + SecuritySession.UserProfile.OrgId.ToString() + "/TempEmployeeSign";
                             }
                         }
-                        else if (SecuritySession.UserProfile.CurrentScreenId == 20240)
+                        else if (SecuritySession.UserProfile.CurrentScreenId == (int)BaseframeworkScreenId.Configuration.ImportMaster)
                         {
                             tempPath = "/Content/" + SecuritySession.UserProfile.OrgId.ToString() + "/ImportData";
                         }
-                        else if (SecuritySession.UserProfile.CurrentScreenId == 272)
+                        else if (SecuritySession.UserProfile.CurrentScreenId == (int)MaterialManagementScreenId.Procurement.StockInwardBulk)
                         {
                             tempPath = "/Content/" + SecuritySession.UserProfile.OrgId.ToString() + "/TempStockInword/";
                         }
-                        else if (SecuritySession.UserProfile.CurrentScreenId == 20273)
+                        else if (SecuritySession.UserProfile.CurrentScreenId == (int)MaterialManagementScreenId.Procurement.StockInward_New)
                         {
                             tempPath = "/Content/" + SecuritySession.UserProfile.OrgId.ToString() + "/TempStockInword_New/";
                         }
-                        else if (SecuritySession.UserProfile.CurrentScreenId == 20313)
+                        else if (SecuritySession.UserProfile.CurrentScreenId == (int)MaterialManagementScreenId.Procurement.StockIssue_New)
                         {
                             tempPath = "/Content/" + SecuritySession.UserProfile.OrgId.ToString() + "/TempStockIssue_New/";
                         }
-                        else if (SecuritySession.UserProfile.CurrentScreenId == 20320)
+                        else if (SecuritySession.UserProfile.CurrentScreenId == (int)BaseframeworkScreenId.Utilities.ImportLocation)
                         {
                             tempPath = "/Content/" + SecuritySession.UserProfile.OrgId.ToString();
                         }
-                        else if (SecuritySession.UserProfile.CurrentScreenId == 20379)
+                        else if (SecuritySession.UserProfile.CurrentScreenId == (int)BaseframeworkScreenId.Utilities.ImportExaminationAll)
                         {
                             tempPath = "/Content/" + SecuritySession.UserProfile.OrgId.ToString();
                         }
-                        else if (SecuritySession.UserProfile.CurrentScreenId == 206)
+                        else if (SecuritySession.UserProfile.CurrentScreenId == (int)MaterialManagementScreenId.Procurement.StockAdjustment)
                         {
                             tempPath = "/Content/" + SecuritySession.UserProfile.OrgId.ToString() + "/TempStockAdjustment/";
                         }
-                        else if (SecuritySession.UserProfile.CurrentScreenId == 20700)
+                        else if (SecuritySession.UserProfile.CurrentScreenId == (int)ClinicalInformationScreenId.Examination.OCRReader)
                         {
                             tempPath = "/Content/" + SecuritySession.UserProfile.OrgId.ToString();
                         }
-                        else if (SecuritySession.UserProfile.CurrentScreenId == 20741)
+                        else if (SecuritySession.UserProfile.CurrentScreenId == (int)ClinicalInformationScreenId.Examination.OCRNew)
                         {
                             tempPath = "/Content/" + SecuritySession.UserProfile.OrgId.ToString();
                         }
@@ -1392,32 +1393,32 @@ namespace LordeFen.Web.Controllers
                         string Extension = System.IO.Path.GetExtension(renamefile);
                         string filename = string.Empty;
                         decimal fileSize = postedFile.Length / (1024 * 1024);
-                        if (SecuritySession.UserProfile.CurrentScreenId == 9009 || (SecuritySession.UserProfile.CurrentScreenId == 9001 && Extension.ToLower() == ".xls")
-                            || (SecuritySession.UserProfile.CurrentScreenId == 20295 && Extension.ToLower() == ".xls") || (SecuritySession.UserProfile.CurrentScreenId == 20335 && Extension.ToLower() == ".xls")
-                            || (SecuritySession.UserProfile.CurrentScreenId == 20352 && Extension.ToLower() == ".xls") || (SecuritySession.UserProfile.CurrentScreenId == 20337 && Extension.ToLower() == ".xls")
-                            || (SecuritySession.UserProfile.CurrentScreenId == 20320 && Extension.ToLower() == ".xls") || (SecuritySession.UserProfile.CurrentScreenId == 9010 && Extension.ToLower() == ".xls")
-                            || (SecuritySession.UserProfile.CurrentScreenId == 9040 && Extension.ToLower() == ".xls") || (SecuritySession.UserProfile.CurrentScreenId == 20516 && Extension.ToLower() == ".xls")
-                            || (SecuritySession.UserProfile.CurrentScreenId == 20374 && Extension.ToLower() == ".xls") || (SecuritySession.UserProfile.CurrentScreenId == 20236 && Extension.ToLower() == ".xls")
-                            || (SecuritySession.UserProfile.CurrentScreenId == 20240 && Extension.ToLower() == ".xls")
-                            || (SecuritySession.UserProfile.CurrentScreenId == 9033 && Extension.ToLower() == ".xls") || (SecuritySession.UserProfile.CurrentScreenId == 20220 && (Extension.ToLower() == ".xls" || Extension.ToLower() == ".xlsx"))
-                            || SecuritySession.UserProfile.CurrentScreenId == 20086 || SecuritySession.UserProfile.CurrentScreenId == 20234
-                            || (SecuritySession.UserProfile.CurrentScreenId == 20205 && (Extension.ToLower() == ".png" || Extension.ToLower() == ".jpg"))
-                            || (SecuritySession.UserProfile.CurrentScreenId == 9084 && (Extension.ToLower() == ".xls" || Extension.ToLower() == ".xlsx")) //Employee Dynamic Update
-                             || (SecuritySession.UserProfile.CurrentScreenId == 20377 && (Extension.ToLower() == ".xls" || Extension.ToLower() == ".xlsx"))
-                             || (SecuritySession.UserProfile.CurrentScreenId == 9043 && (Extension.ToLower() == ".xls" || Extension.ToLower() == ".xlsx"))
-                             || (SecuritySession.UserProfile.CurrentScreenId == 20383 && (Extension.ToLower() == ".xls" || Extension.ToLower() == ".xlsx"))
+                        if (SecuritySession.UserProfile.CurrentScreenId == (int)ClinicalInformationScreenId.Examination.ServiceResult || (SecuritySession.UserProfile.CurrentScreenId == (int)BaseframeworkScreenId.Utilities.ImportEmployee && Extension.ToLower() == ".xls")
+                            || (SecuritySession.UserProfile.CurrentScreenId == (int)BaseframeworkScreenId.Utilities.ImportDependent && Extension.ToLower() == ".xls") || (SecuritySession.UserProfile.CurrentScreenId == (int)BaseframeworkScreenId.Utilities.ImportUsers && Extension.ToLower() == ".xls")
+                            || (SecuritySession.UserProfile.CurrentScreenId == (int)BaseframeworkScreenId.Utilities.ImportAsset && Extension.ToLower() == ".xls") || (SecuritySession.UserProfile.CurrentScreenId == (int)BaseframeworkScreenId.Utilities.ImportFirstAid && Extension.ToLower() == ".xls")
+                            || (SecuritySession.UserProfile.CurrentScreenId == (int)BaseframeworkScreenId.Utilities.ImportLocation && Extension.ToLower() == ".xls") || (SecuritySession.UserProfile.CurrentScreenId == (int)BaseframeworkScreenId.Utilities.ImportExamination && Extension.ToLower() == ".xls")
+                            || (SecuritySession.UserProfile.CurrentScreenId == (int)BaseframeworkScreenId.Utilities.ImportStockItem && Extension.ToLower() == ".xls") || (SecuritySession.UserProfile.CurrentScreenId == (int)BaseframeworkScreenId.Utilities.ImportStockItemAndInward && Extension.ToLower() == ".xls")
+                            || (SecuritySession.UserProfile.CurrentScreenId == (int)BaseframeworkScreenId.Utilities.ImportStockItemResticate && Extension.ToLower() == ".xls") || (SecuritySession.UserProfile.CurrentScreenId == (int)BaseframeworkScreenId.Utilities.ImportTestUpdate && Extension.ToLower() == ".xls")
+                            || (SecuritySession.UserProfile.CurrentScreenId == (int)BaseframeworkScreenId.Configuration.ImportMaster && Extension.ToLower() == ".xls")
+                            || (SecuritySession.UserProfile.CurrentScreenId == (int)ClinicalInformationScreenId.Examination.PeriodicFreeze && Extension.ToLower() == ".xls") || (SecuritySession.UserProfile.CurrentScreenId == (int)ComponentsScreenId.Alert.SendAlertOthers && (Extension.ToLower() == ".xls" || Extension.ToLower() == ".xlsx"))
+                            || SecuritySession.UserProfile.CurrentScreenId == (int)CommunicationScreenId.Communication.Circular || SecuritySession.UserProfile.CurrentScreenId == (int)BaseframeworkScreenId.Security.UploadOrganizationPhoto
+                            || (SecuritySession.UserProfile.CurrentScreenId == (int)HRScreenId.EmployeeManagement.UploadEmployeePhoto && (Extension.ToLower() == ".png" || Extension.ToLower() == ".jpg"))
+                            || (SecuritySession.UserProfile.CurrentScreenId == (int)HRScreenId.EmployeeManagement.EmployeeDataUpdate && (Extension.ToLower() == ".xls" || Extension.ToLower() == ".xlsx")) //Employee Dynamic Update
+                             || (SecuritySession.UserProfile.CurrentScreenId == (int)ClinicalInformationScreenId.Examination.GeneralExaminationUpdate && (Extension.ToLower() == ".xls" || Extension.ToLower() == ".xlsx"))
+                             || (SecuritySession.UserProfile.CurrentScreenId == (int)ClinicalInformationScreenId.Examination.TestUpdate && (Extension.ToLower() == ".xls" || Extension.ToLower() == ".xlsx"))
+                             || (SecuritySession.UserProfile.CurrentScreenId == (int)ClinicalInformationScreenId.Examination.VitalBulkUpdate && (Extension.ToLower() == ".xls" || Extension.ToLower() == ".xlsx"))
                              //Health Connect, Pulmo ,Audio Import
-                             || (SecuritySession.UserProfile.CurrentScreenId == 9088 && (Extension.ToLower() == ".xls" || Extension.ToLower() == ".xlsx"))
-                             || (SecuritySession.UserProfile.CurrentScreenId == 9063 && (Extension.ToLower() == ".xls" || Extension.ToLower() == ".xlsx"))
-                             || (SecuritySession.UserProfile.CurrentScreenId == 9064 && (Extension.ToLower() == ".xls" || Extension.ToLower() == ".xlsx"))
+                             || (SecuritySession.UserProfile.CurrentScreenId == (int)SupportScreenId.Other.HealthCounselling && (Extension.ToLower() == ".xls" || Extension.ToLower() == ".xlsx"))
+                             || (SecuritySession.UserProfile.CurrentScreenId == (int)ClinicalInformationScreenId.Examination.PulmonaryUpdate && (Extension.ToLower() == ".xls" || Extension.ToLower() == ".xlsx"))
+                             || (SecuritySession.UserProfile.CurrentScreenId == (int)ClinicalInformationScreenId.Examination.AudiometryUpdate && (Extension.ToLower() == ".xls" || Extension.ToLower() == ".xlsx"))
 
                                //Stock Inword, Stock Issue and Stock Adjustment
-                               || (SecuritySession.UserProfile.CurrentScreenId == 272 && Extension.ToLower() == ".xls") || (SecuritySession.UserProfile.CurrentScreenId == 20273 && Extension.ToLower() == ".xls")
-                            || (SecuritySession.UserProfile.CurrentScreenId == 20295 && Extension.ToLower() == ".xls") || (SecuritySession.UserProfile.CurrentScreenId == 20313 && Extension.ToLower() == ".xls")
-                            || (SecuritySession.UserProfile.CurrentScreenId == 206 && Extension.ToLower() == ".xls")
-                            || (SecuritySession.UserProfile.CurrentScreenId == 20379 && (Extension.ToLower() == ".xls" || Extension.ToLower() == ".xlsx"))
-                            || (SecuritySession.UserProfile.CurrentScreenId == 20700 && (Extension.ToLower() == ".xls" || Extension.ToLower() == ".xlsx"))
-                            || (SecuritySession.UserProfile.CurrentScreenId == 20741 && (Extension.ToLower() == ".xls" || Extension.ToLower() == ".xlsx"))
+                               || (SecuritySession.UserProfile.CurrentScreenId == (int)MaterialManagementScreenId.Procurement.StockInwardBulk && Extension.ToLower() == ".xls") || (SecuritySession.UserProfile.CurrentScreenId == (int)MaterialManagementScreenId.Procurement.StockInward_New && Extension.ToLower() == ".xls")
+                            || (SecuritySession.UserProfile.CurrentScreenId == (int)BaseframeworkScreenId.Utilities.ImportDependent && Extension.ToLower() == ".xls") || (SecuritySession.UserProfile.CurrentScreenId == (int)MaterialManagementScreenId.Procurement.StockIssue_New && Extension.ToLower() == ".xls")
+                            || (SecuritySession.UserProfile.CurrentScreenId == (int)MaterialManagementScreenId.Procurement.StockAdjustment && Extension.ToLower() == ".xls")
+                            || (SecuritySession.UserProfile.CurrentScreenId == (int)BaseframeworkScreenId.Utilities.ImportExaminationAll && (Extension.ToLower() == ".xls" || Extension.ToLower() == ".xlsx"))
+                            || (SecuritySession.UserProfile.CurrentScreenId == (int)ClinicalInformationScreenId.Examination.OCRReader && (Extension.ToLower() == ".xls" || Extension.ToLower() == ".xlsx"))
+                            || (SecuritySession.UserProfile.CurrentScreenId == (int)ClinicalInformationScreenId.Examination.OCRNew && (Extension.ToLower() == ".xls" || Extension.ToLower() == ".xlsx"))
                             )
                         {
                             if (!Directory.Exists(myPath))
@@ -1456,7 +1457,7 @@ namespace LordeFen.Web.Controllers
                                 }
                                 else
                                 {
-                                    if (SecuritySession.UserProfile.CurrentScreenId == 20205)
+                                    if (SecuritySession.UserProfile.CurrentScreenId == (int)HRScreenId.EmployeeManagement.UploadEmployeePhoto)
                                     {
                                         string FileName = System.IO.Path.GetFileNameWithoutExtension(renamefile);
 
@@ -1477,58 +1478,58 @@ namespace LordeFen.Web.Controllers
                                     context.Session.SetString("ImagePath", tempPath + "/" + filename);
                                 }
                             }
-                            else if (SecuritySession.UserProfile.CurrentScreenId == 9001 || SecuritySession.UserProfile.CurrentScreenId == 20295 || SecuritySession.UserProfile.CurrentScreenId == 9010
-                                || SecuritySession.UserProfile.CurrentScreenId == 20337 || SecuritySession.UserProfile.CurrentScreenId == 20352 || SecuritySession.UserProfile.CurrentScreenId == 20335
-                                || SecuritySession.UserProfile.CurrentScreenId == 9040 || SecuritySession.UserProfile.CurrentScreenId == 20516 || SecuritySession.UserProfile.CurrentScreenId == 20374
-                                || SecuritySession.UserProfile.CurrentScreenId == 20236 || SecuritySession.UserProfile.CurrentScreenId == 20220 || SecuritySession.UserProfile.CurrentScreenId == 9084
-                                || SecuritySession.UserProfile.CurrentScreenId == 20377 || SecuritySession.UserProfile.CurrentScreenId == 9043 || SecuritySession.UserProfile.CurrentScreenId == 20383
-                                || SecuritySession.UserProfile.CurrentScreenId == 9088 || SecuritySession.UserProfile.CurrentScreenId == 9063 || SecuritySession.UserProfile.CurrentScreenId == 9064
-                                || SecuritySession.UserProfile.CurrentScreenId == 20240 || SecuritySession.UserProfile.CurrentScreenId == 272 || SecuritySession.UserProfile.CurrentScreenId == 20273
-                                || SecuritySession.UserProfile.CurrentScreenId == 20313 || SecuritySession.UserProfile.CurrentScreenId == 20320 || SecuritySession.UserProfile.CurrentScreenId == 206
-                                || SecuritySession.UserProfile.CurrentScreenId == 20379 || SecuritySession.UserProfile.CurrentScreenId == 20700 || SecuritySession.UserProfile.CurrentScreenId == 20741)
+                            else if (SecuritySession.UserProfile.CurrentScreenId == (int)BaseframeworkScreenId.Utilities.ImportEmployee || SecuritySession.UserProfile.CurrentScreenId == (int)BaseframeworkScreenId.Utilities.ImportDependent || SecuritySession.UserProfile.CurrentScreenId == (int)BaseframeworkScreenId.Utilities.ImportExamination
+                                || SecuritySession.UserProfile.CurrentScreenId == (int)BaseframeworkScreenId.Utilities.ImportFirstAid || SecuritySession.UserProfile.CurrentScreenId == (int)BaseframeworkScreenId.Utilities.ImportAsset || SecuritySession.UserProfile.CurrentScreenId == (int)BaseframeworkScreenId.Utilities.ImportUsers
+                                || SecuritySession.UserProfile.CurrentScreenId == (int)BaseframeworkScreenId.Utilities.ImportStockItem || SecuritySession.UserProfile.CurrentScreenId == (int)BaseframeworkScreenId.Utilities.ImportStockItemAndInward || SecuritySession.UserProfile.CurrentScreenId == (int)BaseframeworkScreenId.Utilities.ImportStockItemResticate
+                                || SecuritySession.UserProfile.CurrentScreenId == (int)BaseframeworkScreenId.Utilities.ImportTestUpdate || SecuritySession.UserProfile.CurrentScreenId == (int)ComponentsScreenId.Alert.SendAlertOthers || SecuritySession.UserProfile.CurrentScreenId == (int)HRScreenId.EmployeeManagement.EmployeeDataUpdate
+                                || SecuritySession.UserProfile.CurrentScreenId == (int)ClinicalInformationScreenId.Examination.GeneralExaminationUpdate || SecuritySession.UserProfile.CurrentScreenId == (int)ClinicalInformationScreenId.Examination.TestUpdate || SecuritySession.UserProfile.CurrentScreenId == (int)ClinicalInformationScreenId.Examination.VitalBulkUpdate
+                                || SecuritySession.UserProfile.CurrentScreenId == (int)SupportScreenId.Other.HealthCounselling || SecuritySession.UserProfile.CurrentScreenId == (int)ClinicalInformationScreenId.Examination.PulmonaryUpdate || SecuritySession.UserProfile.CurrentScreenId == (int)ClinicalInformationScreenId.Examination.AudiometryUpdate
+                                || SecuritySession.UserProfile.CurrentScreenId == (int)BaseframeworkScreenId.Configuration.ImportMaster || SecuritySession.UserProfile.CurrentScreenId == (int)MaterialManagementScreenId.Procurement.StockInwardBulk || SecuritySession.UserProfile.CurrentScreenId == (int)MaterialManagementScreenId.Procurement.StockInward_New
+                                || SecuritySession.UserProfile.CurrentScreenId == (int)MaterialManagementScreenId.Procurement.StockIssue_New || SecuritySession.UserProfile.CurrentScreenId == (int)BaseframeworkScreenId.Utilities.ImportLocation || SecuritySession.UserProfile.CurrentScreenId == (int)MaterialManagementScreenId.Procurement.StockAdjustment
+                                || SecuritySession.UserProfile.CurrentScreenId == (int)BaseframeworkScreenId.Utilities.ImportExaminationAll || SecuritySession.UserProfile.CurrentScreenId == (int)ClinicalInformationScreenId.Examination.OCRReader || SecuritySession.UserProfile.CurrentScreenId == (int)ClinicalInformationScreenId.Examination.OCRNew)
                             {
 
-                                if (SecuritySession.UserProfile.CurrentScreenId == 9001)
+                                if (SecuritySession.UserProfile.CurrentScreenId == (int)BaseframeworkScreenId.Utilities.ImportEmployee)
                                 {
                                     filename = "Import_Employees" + Extension;
                                 }
-                                if (SecuritySession.UserProfile.CurrentScreenId == 20335)
+                                if (SecuritySession.UserProfile.CurrentScreenId == (int)BaseframeworkScreenId.Utilities.ImportUsers)
                                 {
                                     filename = "User" + Extension;
                                 }
-                                if (SecuritySession.UserProfile.CurrentScreenId == 20352)
+                                if (SecuritySession.UserProfile.CurrentScreenId == (int)BaseframeworkScreenId.Utilities.ImportAsset)
                                 {
                                     filename = "Assetimport" + Extension;
                                 }
-                                if (SecuritySession.UserProfile.CurrentScreenId == 20337)
+                                if (SecuritySession.UserProfile.CurrentScreenId == (int)BaseframeworkScreenId.Utilities.ImportFirstAid)
                                 {
                                     filename = "ImportFirstAidMaster" + Extension;
                                 }
-                                if (SecuritySession.UserProfile.CurrentScreenId == 20295)
+                                if (SecuritySession.UserProfile.CurrentScreenId == (int)BaseframeworkScreenId.Utilities.ImportDependent)
                                 {
                                     filename = "Import_Dependent_Template" + Extension;
                                 }
-                                else if (SecuritySession.UserProfile.CurrentScreenId == 9010)
+                                else if (SecuritySession.UserProfile.CurrentScreenId == (int)BaseframeworkScreenId.Utilities.ImportExamination)
                                 {
                                     filename = "ImportAudiometryData.xls";
                                 }
-                                else if (SecuritySession.UserProfile.CurrentScreenId == 9040)
+                                else if (SecuritySession.UserProfile.CurrentScreenId == (int)BaseframeworkScreenId.Utilities.ImportStockItem)
                                 {
                                     filename = "StockItems" + Extension;
                                 }
-                                else if (SecuritySession.UserProfile.CurrentScreenId == 20516)
+                                else if (SecuritySession.UserProfile.CurrentScreenId == (int)BaseframeworkScreenId.Utilities.ImportStockItemAndInward)
                                 {
                                     filename = "New_StockItem_Import" + Extension;
                                 }
-                                else if (SecuritySession.UserProfile.CurrentScreenId == 20374)
+                                else if (SecuritySession.UserProfile.CurrentScreenId == (int)BaseframeworkScreenId.Utilities.ImportStockItemResticate)
                                 {
                                     filename = "StockItemsForResticate" + Extension;
                                 }
-                                else if (SecuritySession.UserProfile.CurrentScreenId == 9084)
+                                else if (SecuritySession.UserProfile.CurrentScreenId == (int)HRScreenId.EmployeeManagement.EmployeeDataUpdate)
                                 {
                                     filename = "EmployeeDataUpdate_Import_Template.xls";
                                 }
-                                else if (SecuritySession.UserProfile.CurrentScreenId == 20377)
+                                else if (SecuritySession.UserProfile.CurrentScreenId == (int)ClinicalInformationScreenId.Examination.GeneralExaminationUpdate)
                                 {
                                     if (System.IO.File.Exists(myPath + "/" + "GeneralTemplate.xls"))
                                     {
@@ -1536,7 +1537,7 @@ namespace LordeFen.Web.Controllers
                                     }
                                     filename = "GeneralTemplate.xls";
                                 }
-                                else if (SecuritySession.UserProfile.CurrentScreenId == 20383)
+                                else if (SecuritySession.UserProfile.CurrentScreenId == (int)ClinicalInformationScreenId.Examination.VitalBulkUpdate)
                                 {
                                     if (System.IO.File.Exists(myPath + "/" + "VitalUpdate.xls"))
                                     {
@@ -1544,7 +1545,7 @@ namespace LordeFen.Web.Controllers
                                     }
                                     filename = "VitalUpdate.xls";
                                 }
-                                else if (SecuritySession.UserProfile.CurrentScreenId == 9088)
+                                else if (SecuritySession.UserProfile.CurrentScreenId == (int)SupportScreenId.Other.HealthCounselling)
                                 {
                                     if (System.IO.File.Exists(myPath + "/" + "HealthConnect.xls"))
                                     {
@@ -1552,7 +1553,7 @@ namespace LordeFen.Web.Controllers
                                     }
                                     filename = "HealthConnect.xls";
                                 }
-                                else if (SecuritySession.UserProfile.CurrentScreenId == 9043)
+                                else if (SecuritySession.UserProfile.CurrentScreenId == (int)ClinicalInformationScreenId.Examination.TestUpdate)
                                 {
                                     if (System.IO.File.Exists(myPath + "/" + "TestUpdate.xls"))
                                     {
@@ -1560,7 +1561,7 @@ namespace LordeFen.Web.Controllers
                                     }
                                     filename = "TestUpdate.xls";
                                 }
-                                else if (SecuritySession.UserProfile.CurrentScreenId == 9063)
+                                else if (SecuritySession.UserProfile.CurrentScreenId == (int)ClinicalInformationScreenId.Examination.PulmonaryUpdate)
                                 {
                                     if (System.IO.File.Exists(myPath + "/" + "PulmonaryUpdate.xls"))
                                     {
@@ -1568,7 +1569,7 @@ namespace LordeFen.Web.Controllers
                                     }
                                     filename = "PulmonaryUpdate.xls";
                                 }
-                                else if (SecuritySession.UserProfile.CurrentScreenId == 9064)
+                                else if (SecuritySession.UserProfile.CurrentScreenId == (int)ClinicalInformationScreenId.Examination.AudiometryUpdate)
                                 {
                                     if (System.IO.File.Exists(myPath + "/" + "AudiometryUpdate.xls"))
                                     {
@@ -1576,7 +1577,7 @@ namespace LordeFen.Web.Controllers
                                     }
                                     filename = "AudiometryUpdate.xls";
                                 }
-                                else if (SecuritySession.UserProfile.CurrentScreenId == 20236)
+                                else if (SecuritySession.UserProfile.CurrentScreenId == (int)BaseframeworkScreenId.Utilities.ImportTestUpdate)
                                 {
                                     if (System.IO.File.Exists(myPath + "/" + "TestUpdate" + Extension))
                                     {
@@ -1584,43 +1585,43 @@ namespace LordeFen.Web.Controllers
                                     }
                                     filename = "TestUpdate" + Extension;
                                 }
-                                else if (SecuritySession.UserProfile.CurrentScreenId == 20220)
+                                else if (SecuritySession.UserProfile.CurrentScreenId == (int)ComponentsScreenId.Alert.SendAlertOthers)
                                 {
                                     filename = "Send_Alert_Template.xls";
                                 }
-                                else if (SecuritySession.UserProfile.CurrentScreenId == 20240)
+                                else if (SecuritySession.UserProfile.CurrentScreenId == (int)BaseframeworkScreenId.Configuration.ImportMaster)
                                 {
                                     filename = "Master_data.xls";
                                 }
-                                else if (SecuritySession.UserProfile.CurrentScreenId == 272)
+                                else if (SecuritySession.UserProfile.CurrentScreenId == (int)MaterialManagementScreenId.Procurement.StockInwardBulk)
                                 {
                                     filename = "StockInword.xls";
                                 }
-                                else if (SecuritySession.UserProfile.CurrentScreenId == 20273)
+                                else if (SecuritySession.UserProfile.CurrentScreenId == (int)MaterialManagementScreenId.Procurement.StockInward_New)
                                 {
                                     filename = "StockInward_New.xls";
                                 }
-                                else if (SecuritySession.UserProfile.CurrentScreenId == 20313)
+                                else if (SecuritySession.UserProfile.CurrentScreenId == (int)MaterialManagementScreenId.Procurement.StockIssue_New)
                                 {
                                     filename = "StockIssue_New.xls";
                                 }
-                                else if (SecuritySession.UserProfile.CurrentScreenId == 20320)
+                                else if (SecuritySession.UserProfile.CurrentScreenId == (int)BaseframeworkScreenId.Utilities.ImportLocation)
                                 {
                                     filename = "Location" + Extension;
                                 }
-                                else if (SecuritySession.UserProfile.CurrentScreenId == 206)
+                                else if (SecuritySession.UserProfile.CurrentScreenId == (int)MaterialManagementScreenId.Procurement.StockAdjustment)
                                 {
                                     filename = "StockAdjustment.xls";
                                 }
-                                else if (SecuritySession.UserProfile.CurrentScreenId == 20379)
+                                else if (SecuritySession.UserProfile.CurrentScreenId == (int)BaseframeworkScreenId.Utilities.ImportExaminationAll)
                                 {
                                     filename = "ImportExamination_" + String.Format("{0:MMddyyyyhhmmssfffffftt}", DateTime.Now) + Path.GetExtension(postedFile.FileName);
                                 }
-                                else if (SecuritySession.UserProfile.CurrentScreenId == 20700)
+                                else if (SecuritySession.UserProfile.CurrentScreenId == (int)ClinicalInformationScreenId.Examination.OCRReader)
                                 {
                                     filename = "ImportOCR_" + String.Format("{0:MMddyyyyhhmmssfffffftt}", DateTime.Now) + Path.GetExtension(postedFile.FileName);
                                 }
-                                else if (SecuritySession.UserProfile.CurrentScreenId == 20741)
+                                else if (SecuritySession.UserProfile.CurrentScreenId == (int)ClinicalInformationScreenId.Examination.OCRNew)
                                 {
                                     filename = "ImportOCR_" + String.Format("{0:MMddyyyyhhmmssfffffftt}", DateTime.Now) + Path.GetExtension(postedFile.FileName);
                                 }
@@ -1643,7 +1644,7 @@ namespace LordeFen.Web.Controllers
                                 context.Session.SetString("ImagePath", tempPath + "/" + renamefile);
                             }
                         }
-                        else if (SecuritySession.UserProfile.CurrentScreenId == 20205)
+                        else if (SecuritySession.UserProfile.CurrentScreenId == (int)HRScreenId.EmployeeManagement.UploadEmployeePhoto)
                         {
                             TempData["ErrorMessage"] = "Please Select Proper Formate Photo.";
                         }
