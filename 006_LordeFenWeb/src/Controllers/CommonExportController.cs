@@ -1,6 +1,7 @@
 using Microsoft.AspNetCore.Mvc;
 using LordeFen.Core.Business.ClinicalInformationBE;
 using LordeFen.Core.Common;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Core.Framework.UtilityBE;
 using LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA;
 using System.Data;
@@ -69,7 +70,7 @@ namespace LordeFen.Web.Controllers
 
                 CommonObj.Id = AuditId;
                 DataSet data;
-                if (CurrentScreenId == 20453) //Employeewise Reports
+                if (CurrentScreenId == (int)ClinicalInformationScreenId.Examination.ExportReports) //Employeewise Reports
                 {
                     data = await DataAccessObjectExam.GetEmployeewiseAllTestValue(ExaminationSearchObject);
                 }
@@ -106,11 +107,11 @@ namespace LordeFen.Web.Controllers
                     directory = directory + "/" + CurrentScreenId + "/";
                 }
 
-                if (CurrentScreenId == 20440)
+                if (CurrentScreenId == (int)ClinicalInformationScreenId.Examination.PeriodicFreezeAllList)
                 {
                     fileName = "FreezePeriodicAllList-" + DateTime.Now.ToString("dd_MM_yyyy_hh_mm_ss") + ".xlsx";
                 }
-                else if (CurrentScreenId == 20453)
+                else if (CurrentScreenId == (int)ClinicalInformationScreenId.Examination.ExportReports)
                 {
                     fileName = "ExportReports-" + DateTime.Now.ToString("dd_MM_yyyy_hh_mm_ss") + ".xlsx";
                 }
@@ -168,7 +169,7 @@ namespace LordeFen.Web.Controllers
                 if (CommonObj.StatusId == 598)
                 {
                     var EventId = 53; // All Screening
-                    if (CurrentScreenId == 20440) //Periodic Freeze All List
+                    if (CurrentScreenId == (int)ClinicalInformationScreenId.Examination.PeriodicFreezeAllList) //Periodic Freeze All List
                     {
                         EventId = 90;
                     }
@@ -255,11 +256,11 @@ namespace LordeFen.Web.Controllers
         private async Task<DataSet> GetDataToExport(Examination ExaminationSearchObject, int CurrentScreenId, int OrgId, string EventName)
         {
             DataSet ds = new DataSet();
-            if (CurrentScreenId == 20393)
+            if (CurrentScreenId == (int)MISScreenId.MIS.ExaminationAll)
             {
                 ds = await ExaminationService().SearchAllExaminationDatasList(ExaminationSearchObject);
             }
-            else if (CurrentScreenId == 20427)
+            else if (CurrentScreenId == (int)ClinicalInformationScreenId.Examination.ExportExaminationAllData)
             {
                 if (EventName == "Export Calterio")
                 {
@@ -278,7 +279,7 @@ namespace LordeFen.Web.Controllers
                     ds = await ExaminationService().GetExaminationAllData(ExaminationSearchObject);
                 }
             }
-            else if (CurrentScreenId == 20440) //Freeze Periodic
+            else if (CurrentScreenId == (int)ClinicalInformationScreenId.Examination.PeriodicFreezeAllList) //Freeze Periodic
             {
                 ds = await ExaminationService().GetPeriodicExaminationFreezeAllDataset(ExaminationSearchObject);
             }
@@ -377,7 +378,7 @@ namespace LordeFen.Web.Controllers
                     };
                 }
 
-                var EventId = CurrentScreenId == 1063 ? 90 : 106; // Diagnosis
+                var EventId = CurrentScreenId == (int)ClinicalInformationScreenId.Examination.Diagnosis ? 90 : 106; // Diagnosis
                 var mailSql = sel.SelectEmailSMSConfigSubject;
                 var mailDs = await clConnObj.getDataSetAsync(mailSql, CommandType.Text,
                     clConnObj.GetSqlParam("@Id", SqlDbType.Int, EventId));
@@ -554,7 +555,7 @@ namespace LordeFen.Web.Controllers
                     };
                 }
 
-                var EventId = CurrentScreenId == 1063 ? 90 : 107;
+                var EventId = CurrentScreenId == (int)ClinicalInformationScreenId.Examination.Diagnosis ? 90 : 107;
                 var mailSql = sel.SelectEmailSMSConfigSubject;
                 var mailDs = await clConnObj.getDataSetAsync(mailSql, CommandType.Text,
                     clConnObj.GetSqlParam("@Id", SqlDbType.Int, EventId));
