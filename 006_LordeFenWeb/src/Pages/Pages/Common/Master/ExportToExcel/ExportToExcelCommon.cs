@@ -2,6 +2,7 @@ using ExcelDataReader;
 using Microsoft.Extensions.Options;
 using LordeFen.Core;
 using LordeFen.Core.Common;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
 using System;
@@ -441,11 +442,11 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.ExportToExcel
                         // These two screens read a fixed sheet, where the "$" suffix is how OleDb
                         // names a worksheet. All other screens read whichever table the provider
                         // lists first.
-                        if (SecuritySession.UserProfile.CurrentScreenId == 9040)
+                        if (SecuritySession.UserProfile.CurrentScreenId == (int)BaseframeworkScreenId.Utilities.ImportStockItem)
                         {
                             sheetName = "StockItems$";
                         }
-                        else if (SecuritySession.UserProfile.CurrentScreenId == 20516)
+                        else if (SecuritySession.UserProfile.CurrentScreenId == (int)BaseframeworkScreenId.Utilities.ImportStockItemAndInward)
                         {
                             sheetName = "StockItemsInward$";
                         }
