@@ -95,7 +95,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ExaminationImports
             // here and the page cannot be created.
             ImportExaminationMAXLimit = int.Parse(ConfigurationHelper.GetUserConfigurationValue("Examination.ImportExaminationMAXLimit"));
             _configuration = configuration;
-            ScreenId = 20379;
+            ScreenId = (int)BaseframeworkScreenId.Utilities.ImportExaminationAll;
             // Retrieve the dynamic document paths from configuration
             UploadConfiguration = ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration").ToString();
             StorageConnection = configuration["appSettings:StorageConnection"];
