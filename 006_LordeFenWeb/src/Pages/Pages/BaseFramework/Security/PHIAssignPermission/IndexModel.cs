@@ -158,7 +158,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security.PHIAssignPermission
                     _Id = 1;
                     PHIPermissionModuleId = 1;
                     PHIPermissionResourceId = 5;
-                    PHIPermissionTaskId = 20594;
+                    PHIPermissionTaskId = (int)TaskId.Security.HIPPACompliancePHIPermission;
 
                     ModuleId = 1;
                     ResourceTypeId = 5;
