@@ -8,6 +8,7 @@ using LordeFen.Core.Business.ClinicalInformationBE.OccupationalBE;
 using Examination = LordeFen.Core.Business.ClinicalInformationBE.OccupationalBE.Examination;
 using LordeFen.Core.Business.FrontOfficeBE;
 using LordeFen.Core.Common;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -284,7 +285,7 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
             {
                 string SelectedId;
                 SelectedId = ControllHelper.GetStringFromCheckBoxList(ColumnSelectionCheckBoxList);
-                int ScreenId = 9063;
+                int ScreenId = (int)ClinicalInformationScreenId.Examination.PulmonaryUpdate;
                 DataSet ds;
                  ds = await clConnObj.getDataSetAsync("[sCommon].[pSetDefaultTracker_NEW]", CommandType.StoredProcedure, new SqlParameter[]{
                           clConnObj.GetSqlParam("@rColumns", SqlDbType.VarChar,-1,SelectedId),
