@@ -41,10 +41,10 @@ namespace LordeFen.Web.Pages.Pages.clinicalinformation.MRO.DocumentSearch
                 }
 
                 int orgId = SecuritySession.UserProfile.OrgId;
-                string entity_name = Convert.ToString(ds.Tables[0].Rows[0]["Title"].ToString());
-                string entity_id = Convert.ToString(ds.Tables[0].Rows[0]["setupid"].ToString());
-                string entity_code = Convert.ToString(ds.Tables[0].Rows[0]["Code"].ToString());
-                string file_name = Convert.ToString(ds.Tables[0].Rows[0]["name"].ToString());
+                string entity_name = ds.Tables[0].Rows[0]["Title"].ToString();
+                string entity_id = ds.Tables[0].Rows[0]["setupid"].ToString();
+                string entity_code = ds.Tables[0].Rows[0]["Code"].ToString();
+                string file_name = ds.Tables[0].Rows[0]["name"].ToString();
 
                 string fileWithPath = "/Content/";
                 if (UploadConfiguration == null || UploadConfiguration == "Local Drive")
