@@ -170,7 +170,7 @@ namespace LordeFen.Web.Pages.Pages.Canteen.CheckingParameterItemMaster
                 result = await commonUtilityDB.DeleteRecord(Convert.ToInt32(SessionHelper.SecuritySession.UserProfile.OrgId), (long)HiddenId, "sCanteen.tCheckingParameterItemMaster");
                 if (result == 1)
                 {
-                    TempData["Message"] = (string)"Deleted Successfully";
+                    TempData["Message"] = "Deleted Successfully";
                     await AuditHelper.CreateAuditActivityLog(SessionHelper.SecuritySession.UserProfile.OrgId, SessionHelper.SecuritySession.UserProfile.UserId, SessionHelper.SecuritySession.UserProfile.SessionId,
                         (int)CanteenScreenId.Master.CheckingParameterItemMaster, "Delete", 0, "Id-" + HiddenId.ToString(),
                         (int)ModuleId.Canteen, 2023);
@@ -178,11 +178,11 @@ namespace LordeFen.Web.Pages.Pages.Canteen.CheckingParameterItemMaster
                 }
                 else if (result == 0)
                 {
-                    TempData["ErrorMessage"] = (string)"Error on Deletion";
+                    TempData["ErrorMessage"] = "Error on Deletion";
                 }
                 else if (result == -101)
                 {
-                    TempData["ErrorMessage"] = (string)"Record referred can not be deleted";
+                    TempData["ErrorMessage"] = "Record referred can not be deleted";
                 }
             }
             catch (Exception ex)

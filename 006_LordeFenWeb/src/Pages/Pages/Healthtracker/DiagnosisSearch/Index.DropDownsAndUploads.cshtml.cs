@@ -36,7 +36,7 @@ namespace LordeFen.Web.Pages.Pages.HealthTracker.DiagnosisSearch
         {
             dynamic obj = JObject.Parse(str.ToString());
             int intRoundGroupId = Convert.ToInt32(obj.SetupGroupId.Value.ToString());
-            StoreLocationId = Convert.ToInt32(Convert.ToInt32(obj.StoreLocationId.Value));
+            StoreLocationId = Convert.ToInt32(obj.StoreLocationId.Value);
             StoreLocationId = StoreLocationId == 0 ? SecuritySession.UserProfile.StoreLocationId : StoreLocationId;
             SqlParameter[] objSqlParam = new SqlParameter[]{
                 clConnObj.GetSqlParam("@rSetupGroupId", SqlDbType.Int, intRoundGroupId.ToString()),
@@ -102,7 +102,7 @@ namespace LordeFen.Web.Pages.Pages.HealthTracker.DiagnosisSearch
             dynamic obj = JObject.Parse(str.ToString());
             int EmployeeSubType = Convert.ToInt32(obj.Sector.Value);
             int SetupGroupId = Convert.ToInt32(obj.SetupGroupId.Value);
-            StoreLocationId = Convert.ToInt32(Convert.ToInt32(obj.StoreLocationId.Value));
+            StoreLocationId = Convert.ToInt32(obj.StoreLocationId.Value);
             StoreLocationId = StoreLocationId == 0 ? SecuritySession.UserProfile.StoreLocationId : StoreLocationId;
 
             SqlParameter[] objSqlParam = new SqlParameter[]{

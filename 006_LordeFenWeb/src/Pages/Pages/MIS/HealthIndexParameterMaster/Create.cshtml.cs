@@ -304,8 +304,8 @@ namespace LordeFen.Web.Pages.Pages.MIS.HealthIndexParameterMaster
                     ListEntity.ToValue = item["ToValue"];
                     ListEntity.Points = item["Points"];
                     ListEntity.DiagnosisRemark = item["DiagnosisRemark"];
-                    ListEntity.HealthIndexParameterDetailId = Convert.ToInt32(Convert.ToInt32(item["DetailDatasId"]));
-                    ListEntity.HealthIndexParameterId = Convert.ToInt32(Convert.ToInt32(item["ParameterId"]));
+                    ListEntity.HealthIndexParameterDetailId = Convert.ToInt32(item["DetailDatasId"]);
+                    ListEntity.HealthIndexParameterId = Convert.ToInt32(item["ParameterId"]);
                     lstEntity.Add(ListEntity);
                 }
                 keyValuePairs = await _Common.SaveOrUpdate(Id, Entity, lstEntity);

@@ -50,7 +50,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.CommonReportCriter
                 LordeFen.Core.Application.MasterBE.SetupMaster setupObj = new LordeFen.Core.Application.MasterBE.SetupMaster();
                 setupObj.OrgId = SecuritySession.UserProfile.OrgId;
                 setupObj.StoreLocationId = Convert.ToInt32(storeLocationId);
-                setupObj.MainTypeId = Convert.ToInt32(Convert.ToInt32(etype)); 
+                setupObj.MainTypeId = Convert.ToInt32(etype); 
                 roundGrouplist = await GetSetupMasterList(setupObj);
             }
             return new JsonResult(roundGrouplist);
@@ -380,7 +380,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.CommonReportCriter
                 LordeFen.Core.Application.MasterBE.SetupMaster setupObj = new LordeFen.Core.Application.MasterBE.SetupMaster();
                 setupObj.OrgId = SecuritySession.UserProfile.OrgId;
                 setupObj.StoreLocationId = Convert.ToInt32(sLocationId);
-                setupObj.MainTypeId = Convert.ToInt32(Convert.ToInt32(etype));
+                setupObj.MainTypeId = Convert.ToInt32(etype);
                 roundlist = await GetSetupMasterList(setupObj);
             }
 

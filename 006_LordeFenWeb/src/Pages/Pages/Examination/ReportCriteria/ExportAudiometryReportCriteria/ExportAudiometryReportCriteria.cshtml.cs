@@ -302,7 +302,7 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.ExportAudiometryRe
                         StoreLocationId = Convert.ToInt32(storeLocationId),
 
 
-                        MainTypeId = Convert.ToInt32(Convert.ToInt32(data.ExaminationType.ToString())),
+                        MainTypeId = Convert.ToInt32(data.ExaminationType.ToString()),
                     };
 
                     result = await GetSetupMasterList(setupMaster);

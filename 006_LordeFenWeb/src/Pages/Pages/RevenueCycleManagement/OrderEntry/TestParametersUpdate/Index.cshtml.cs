@@ -407,8 +407,8 @@ namespace LordeFen.Web.Pages.Pages.RevenueCycleManagement.OrderEntry.TestParamet
             try
             {
                 dynamic jsonObj = Newtonsoft.Json.Linq.JObject.Parse(Obj.ToString());
-                int flag = Convert.ToInt32(Convert.ToInt32(jsonObj.flag.Value));
-                int BIntId = Convert.ToInt32(Convert.ToInt32(jsonObj.ParamterId.Value));
+                int flag = Convert.ToInt32(jsonObj.flag.Value);
+                int BIntId = Convert.ToInt32(jsonObj.ParamterId.Value);
 
                 var dsVitalsView = testMasterDB.BindParameterDetails(flag, BIntId);
                 return new JsonResult(clConnObj.DataTableToJSONArray(dsVitalsView.Tables[0], false));
