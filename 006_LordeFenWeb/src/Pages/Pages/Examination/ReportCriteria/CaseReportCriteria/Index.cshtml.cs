@@ -185,12 +185,12 @@ namespace LordeFen.Web.Pages.Pages.Examination.ReportCriteria.CaseReportCriteria
 
         [BindProperty] public List<SelectListItem> FilterID { get; set; }
 
-        #region added for NOWNM-1565
+        #region Drug cost and detail options
         [BindProperty] public bool WithDrugCost { get; set; }
         [BindProperty] public bool WithDetail { get; set; }
-        #endregion  NOWNM-1565
+        #endregion
 
-        #region added for NOWB-708
+        #region Item filter
         [BindProperty] public string ItemCode { get; set; }
         [BindProperty] public string ItemName { get; set; }
         public string MandatoryTextSpan { get; set; }
