@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
@@ -149,9 +150,15 @@ namespace LordeFen.Web.Controllers
                 {
 
                     string sSql = clConnObj.getSQLFromTable(str.GetValue("contextKey").ToString());
+                    var sqlParams = new List<SqlParameter> { clConnObj.GetSqlParam("@rSearchText", SqlDbType.NVarChar, "%" + str.GetValue("text").ToString() + "%") };
 
+                    // Each filter of the condition is a column and its value: the column goes in quoted, the value as a parameter.
                     if (GetSearchCondition(str.GetValue("contextKey").ToString()) != "")
-                        sSql += " AND " + GetSearchCondition(str.GetValue("contextKey").ToString());
+                        foreach (string sFilter in Regex.Split(GetSearchCondition(str.GetValue("contextKey").ToString()), " AND ", RegexOptions.IgnoreCase))
+                        {
+                            sSql += " AND [" + sFilter.Split('=')[0].Trim().Replace("]", "]]") + "] = @rFilter" + sqlParams.Count;
+                            sqlParams.Add(clConnObj.GetSqlParam("@rFilter" + sqlParams.Count, SqlDbType.NVarChar, sFilter.Substring(sFilter.IndexOf('=') + 1).Trim().Trim('\'')));
+                        }
 
                     string sObsoleteCondition = "";
                     if (ObsoletedId != "" && ExcludingIds != "")
@@ -163,7 +170,7 @@ namespace LordeFen.Web.Controllers
 
                     sSql = sSql + " AND (" + clConnObj.getSearchQuery(str.GetValue("contextKey").ToString(), str.GetValue("text").ToString(), "") + ") " + sObsoleteCondition;
 
-                    return await clConnObj.getDataSetAsync(sSql, CommandType.Text, clConnObj.GetSqlParam("@rSearchText", SqlDbType.NVarChar, "%" + str.GetValue("text").ToString() + "%"));
+                    return await clConnObj.getDataSetAsync(sSql, CommandType.Text, sqlParams.ToArray());
                 });
                 var dv = new DataView(ds.Tables[0]);
                 return new JsonResult(clConnObj.DataTableToJSONArray(dv.ToTable(), false));

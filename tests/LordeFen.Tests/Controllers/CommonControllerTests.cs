@@ -8,8 +8,8 @@ namespace LordeFen.Tests.Controllers
     public class CommonControllerTests
     {
         /// <summary>
-        /// The search appends " AND " and the condition to its query, so the filters of a context key are joined
-        /// with AND and the condition starts with the first of them, as one given after '#' does.
+        /// The search splits the condition at " AND " and appends each filter to its query, so the filters of a context
+        /// key are joined with AND and the condition starts with the first of them, as one given after '#' does.
         /// </summary>
         [Fact]
         public void The_filters_of_a_context_key_make_a_condition_the_search_can_append()
