@@ -243,6 +243,9 @@ namespace LordeFen.Web.Controllers
                     ObsoletedId = ObsoletedId.Replace(":", "");
                     ExcludingIds = ExcludingIds.Replace("ExcludingIds", "");
                     ExcludingIds = ExcludingIds.Replace(":", "");
+                    // Both are id lists that GetNames adds to its query text, so only their ids are kept.
+                    ObsoletedId = string.Join(",", ObsoletedId.Split(',').Where(id => long.TryParse(id, out _)));
+                    ExcludingIds = string.Join(",", ExcludingIds.Split(',').Where(id => long.TryParse(id, out _)));
                 }
             }
             catch (Exception ex)
