@@ -217,8 +217,8 @@ namespace LordeFen.Web.Controllers
 
 
                 var unSafeBodyData = JsonConvert.DeserializeObject<Dictionary<string, string>>(safeReadBody);
-                string ProviderAppointmentId = unSafeBodyData["ProviderAppointmentId"];
-                string FileName = unSafeBodyData["FileName"];
+                string ProviderAppointmentId = Path.GetFileName(unSafeBodyData["ProviderAppointmentId"]);
+                string FileName = Path.GetFileName(unSafeBodyData["FileName"]);
                 string _OrgID = SecuritySession.UserProfile.OrgId.ToString();
                 encodedImage = AzureStorageProvider.GetAzureFile("Content/" + _OrgID + "/ProviderAppointmentDocuments/" + ProviderAppointmentId + "/" + FileName + "");
 
@@ -249,8 +249,8 @@ namespace LordeFen.Web.Controllers
                 }
 
                 var unSafeBodyData = JsonConvert.DeserializeObject<Dictionary<string, string>>(safeReadBody);
-                string ProviderAppointmentId = unSafeBodyData["ProviderAppointmentId"];
-                string FileName = unSafeBodyData["FileName"];
+                string ProviderAppointmentId = Path.GetFileName(unSafeBodyData["ProviderAppointmentId"]);
+                string FileName = Path.GetFileName(unSafeBodyData["FileName"]);
                 string ConcatenatedName = unSafeBodyData["ConcatenatedName"];
                 string _OrgID = SecuritySession.UserProfile.OrgId.ToString();
                 CloudStorageAccount cloudStorageAccount = CloudStorageAccount.Parse(StorageConnection);

@@ -129,9 +129,9 @@ namespace LordeFen.Web.Controllers
                     string body = await sr.ReadToEndAsync();
                     request = JsonConvert.DeserializeObject<Dictionary<string, string>>(body);
                 }
-                var OrgId = request["OrgId"];
-                var providerAppointmentId = request["ProviderAppointmentId"];
-                var documentName = request["FileName"];
+                var OrgId = Path.GetFileName(request["OrgId"]);
+                var providerAppointmentId = Path.GetFileName(request["ProviderAppointmentId"]);
+                var documentName = Path.GetFileName(request["FileName"]);
 
                 data = AzureStorageProvider.GetAzureFile("Content/" + OrgId + "/ProviderAppointmentDocuments/" + providerAppointmentId + "/" + documentName);
                 return new CommonDataOut()

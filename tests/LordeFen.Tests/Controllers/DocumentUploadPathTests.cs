@@ -1,4 +1,6 @@
 using System.Net;
+using System.Net.Sockets;
+using System.Text;
 using ClosedXML.Excel;
 using LordeFen.Core;
 using LordeFen.Core.Common;
@@ -212,6 +214,70 @@ namespace LordeFen.Tests.Controllers
             var response = await client.SendAsync(request);
 
             Assert.Equal(HttpStatusCode.InternalServerError, response.StatusCode);
+        }
+
+        /// <summary>
+        /// A storage service on a local port that answers every request 201 (as it answers a new container) and counts them;
+        /// while it runs, <see cref="LordeFen.Web.Startup.StorageConnection"/> names it (the development account's public key). The
+        /// programs start first, as their Startup sets that connection.
+        /// </summary>
+        private sealed class LocalBlobService : IDisposable
+        {
+            private readonly TcpListener listener = new(IPAddress.Loopback, 0);
+            private readonly string connection;
+            public int Requests;
+
+            public LocalBlobService(WebStartFactory factory)
+            {
+                _ = (factory.Services, factory.SignedIn.Services);
+                connection = LordeFen.Web.Startup.StorageConnection;
+                listener.Start();
+                LordeFen.Web.Startup.StorageConnection = "DefaultEndpointsProtocol=http;AccountName=devstoreaccount1;AccountKey=Eby8vdM02xNOcqFlqUwJPLlmEtlCDXJ1OUzFT50uSRZ6IFsuFq2UVErCz4I6tq/K1SZFPTOtr/KBHBeksoGMGw==;BlobEndpoint=http://127.0.0.1:"
+                    + ((IPEndPoint)listener.LocalEndpoint).Port + "/devstoreaccount1;";
+                _ = Task.Run(async () =>
+                {
+                    try
+                    {
+                        while (true)
+                        {
+                            using var client = await listener.AcceptTcpClientAsync();
+                            Interlocked.Increment(ref Requests);
+                            var stream = client.GetStream();
+                            await stream.ReadAsync(new byte[8192]);
+                            await stream.WriteAsync("HTTP/1.1 201 Created\r\nContent-Length: 0\r\nConnection: close\r\n\r\n"u8.ToArray());
+                        }
+                    }
+                    catch (Exception) { }
+                });
+            }
+
+            public string Address => "http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port + "/";
+
+            public void Dispose()
+            {
+                listener.Stop();
+                LordeFen.Web.Startup.StorageConnection = connection;
+            }
+        }
+
+        /// <summary>Posts <paramref name="json"/>, encrypted as the API takes it, to <paramref name="url"/> and hands back the answer's StatusCode and decrypted Data.</summary>
+        private async Task<(object StatusCode, string Data)> PostedApi(string url, string json)
+        {
+            var (client, request) = ApiRequest(url, new StringContent(JsonConvert.SerializeObject(Common.EncryptAPIData_unicode(json)), Encoding.UTF8, "application/json"));
+            var body = new Dictionary<string, object>(JsonConvert.DeserializeObject<Dictionary<string, object>>(await (await client.SendAsync(request)).Content.ReadAsStringAsync()), StringComparer.OrdinalIgnoreCase);
+            return (body["StatusCode"], body["Data"] is string data ? JsonConvert.DeserializeObject<string>(Common.DecryptAPIString_unicode(data)) : null);
+        }
+
+        [Theory]
+        [InlineData("/api/v1.0/MedicalTeamReview/OnGetAzureFile")]
+        [InlineData("/api/v1.0/ProviderAppointment/OnGetAzureFile")]
+        public async Task A_provider_appointment_document_link_stays_in_the_appointments_folder_of_the_org(string url)
+        {
+            using var blobs = new LocalBlobService(factory);
+
+            var (_, link) = await PostedApi(url, "{\"OrgId\":\"1\",\"ProviderAppointmentId\":\"7\",\"FileName\":\"../../8/report.pdf\"}");
+
+            Assert.Equal("/devstoreaccount1/lordefencontainer/Content/1/ProviderAppointmentDocuments/7/report.pdf", new Uri(link).AbsolutePath);
         }
     }
 }
