@@ -174,6 +174,13 @@ namespace LordeFen.Web.Controllers
                 byte[] fileData = null;
                 if (configType != "1")
                 {
+                    // Only a document's own address is fetched, as DocumentShow gives it: under ApplicationPath (different drive) or in the storage container (Azure).
+                    string documentUrl = new Uri(url).AbsoluteUri, applicationPath = configuration["appSettings:ApplicationPath"];
+                    if (!(!string.IsNullOrEmpty(applicationPath) && documentUrl.StartsWith(applicationPath, StringComparison.OrdinalIgnoreCase))
+                        && !documentUrl.StartsWith(Microsoft.Azure.Storage.CloudStorageAccount.Parse(Startup.StorageConnection).CreateCloudBlobClient().GetContainerReference("lordefencontainer").Uri.AbsoluteUri + "/", StringComparison.OrdinalIgnoreCase))
+                    {
+                        throw new UnauthorizedAccessException("The document must come from the document store.");
+                    }
                     using (var httpClientHandler = new HttpClientHandler())
                     {
                         System.Net.ServicePointManager.SecurityProtocol = System.Net.SecurityProtocolType.Tls | System.Net.SecurityProtocolType.Tls11 | System.Net.SecurityProtocolType.Tls12;

@@ -279,5 +279,20 @@ namespace LordeFen.Tests.Controllers
 
             Assert.Equal("/devstoreaccount1/lordefencontainer/Content/1/ProviderAppointmentDocuments/7/report.pdf", new Uri(link).AbsolutePath);
         }
+
+        [Fact]
+        public async Task A_pdf_page_count_fetches_no_address_outside_the_document_store()
+        {
+            // The second service is the one StorageConnection names; its container's documents are fetched, another address is not.
+            using var other = new LocalBlobService(factory);
+            using var blobs = new LocalBlobService(factory);
+
+            var (status, _) = await PostedApi("/api/v1.0/ProviderAppointment/CheckPdfPages", "{\"configType\":\"2\",\"url\":\"" + other.Address + "report.pdf\"}");
+            await PostedApi("/api/v1.0/ProviderAppointment/CheckPdfPages", "{\"configType\":\"3\",\"url\":\"" + blobs.Address + "devstoreaccount1/lordefencontainer/report.pdf\"}");
+
+            Assert.Equal(-1L, status);
+            Assert.Equal(0, other.Requests);
+            Assert.Equal(1, blobs.Requests);
+        }
     }
 }
