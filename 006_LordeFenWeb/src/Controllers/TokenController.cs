@@ -1,11 +1,13 @@
 using Asp.Versioning;
 using Microsoft.AspNetCore.Antiforgery;
+using Microsoft.AspNetCore.Authentication.JwtBearer;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Options;
+using Microsoft.IdentityModel.Tokens;
 using Newtonsoft.Json;
 using LordeFen.Core.Common;
 using LordeFen.Portal.Portal.Entity;
@@ -49,12 +51,14 @@ namespace LordeFen.Web.Controllers
         private readonly ITokenAuthenticationService _authService;
         public IOptions<TokenManagement> _tokenManagement;
         private readonly IConfiguration configuration;
+        private readonly TokenValidationParameters tokenValidationParameters;
 
-        public TokenController(ITokenAuthenticationService authService, IOptions<TokenManagement> tokenManagement, IConfiguration iConfig)
+        public TokenController(ITokenAuthenticationService authService, IOptions<TokenManagement> tokenManagement, IConfiguration iConfig, IOptionsMonitor<JwtBearerOptions> jwtBearerOptions)
         {
             _authService = authService;
             _tokenManagement = tokenManagement;
             this.configuration = iConfig;
+            tokenValidationParameters = jwtBearerOptions.Get(JwtBearerDefaults.AuthenticationScheme).TokenValidationParameters;
         }
 
         [AllowAnonymous]
@@ -155,7 +159,7 @@ namespace LordeFen.Web.Controllers
                 string cookiesValue = Request.Cookies["UserDetailToken"];
 
                 TokenGeneration tokenGeneration = new TokenGeneration(_tokenManagement);
-                var result = ParseJwtToJson(cookiesValue.ToString());
+                var result = ParseJwtToJson(cookiesValue.ToString(), tokenValidationParameters);
                 var tokenData = JsonConvert.DeserializeObject<TokenData>(result);
 
                 string refreshedToken = tokenGeneration.GetLoginToken(tokenData.UserId, tokenData.UserName, tokenData.StoreLocationId, tokenData.OrgId, Core.Common.Common.DecryptAPIString_unicode(tokenData.RoleId));
@@ -177,7 +181,7 @@ namespace LordeFen.Web.Controllers
             }
         }
 
-        public static string ParseJwtToJson(string jwtToken)
+        public static string ParseJwtToJson(string jwtToken, TokenValidationParameters validationParameters)
         {
             // Check if the token is null or empty
             if (string.IsNullOrEmpty(jwtToken))
@@ -193,7 +197,9 @@ namespace LordeFen.Web.Controllers
                 throw new ArgumentException("Invalid JWT token", nameof(jwtToken));
             }
 
-            var jwtSecurityToken = handler.ReadJwtToken(jwtToken);
+            // The signature, issuer and lifetime are checked as the API's bearer check does
+            handler.ValidateToken(jwtToken, validationParameters, out SecurityToken validatedToken);
+            var jwtSecurityToken = (JwtSecurityToken)validatedToken;
             var claims = jwtSecurityToken.Claims.ToList();
 
             var claimsDictionary = claims.ToDictionary(claim => claim.Type, claim => claim.Value);
