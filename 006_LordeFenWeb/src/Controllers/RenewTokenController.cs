@@ -9,10 +9,12 @@ using System;
 using System.IdentityModel.Tokens.Jwt;
 using System.Linq;
 using System.Security.Claims;
+using Microsoft.AspNetCore.Authentication.JwtBearer;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Options;
+using Microsoft.IdentityModel.Tokens;
 
 
 namespace LordeFen.Web.Controllers
@@ -25,14 +27,16 @@ namespace LordeFen.Web.Controllers
         CommonFunction commonFunction;
         public IOptions<TokenManagement> _tokenManagement;
         private readonly IConfiguration configuration;
+        private readonly TokenValidationParameters tokenValidationParameters;
         public RenewTokenController(IOptions<ConnectionStrings> strConnectionString,
             IHttpContextAccessor httpContextAccessor, IConfiguration configuration,
-            IOptions<TokenManagement> tokenManagement) : base(strConnectionString, httpContextAccessor, configuration)
+            IOptions<TokenManagement> tokenManagement, IOptionsMonitor<JwtBearerOptions> jwtBearerOptions) : base(strConnectionString, httpContextAccessor, configuration)
         {
             clConnObj = new clConn(_strConnectionString);
             commonFunction = new CommonFunction(_strConnectionString, _configuration, _httpContextAccessor);
             this.configuration = configuration;
             _tokenManagement = tokenManagement;
+            tokenValidationParameters = jwtBearerOptions.Get(JwtBearerDefaults.AuthenticationScheme).TokenValidationParameters;
         }
 
 
@@ -42,7 +46,7 @@ namespace LordeFen.Web.Controllers
             try
             {
                 TokenGeneration tokenGeneration = new TokenGeneration(_tokenManagement);
-                string objToken = (ParseJwtToJson(json.token.Value.ToString()));
+                string objToken = (ParseJwtToJson(json.token.Value.ToString(), tokenValidationParameters));
                 var tokendata = JsonConvert.DeserializeObject<TokenData>(objToken);
 
                 var token_ = tokenGeneration.GetLoginToken(tokendata.UserId, tokendata.UserName, tokendata.StoreLocationId, tokendata.OrgId, Common.DecryptAPIString_unicode(tokendata.RoleId));
@@ -64,7 +68,7 @@ namespace LordeFen.Web.Controllers
             }
         }
 
-        public static string ParseJwtToJson(string jwtToken)
+        public static string ParseJwtToJson(string jwtToken, TokenValidationParameters validationParameters)
         {
             if (string.IsNullOrEmpty(jwtToken))
             {
@@ -77,7 +81,9 @@ namespace LordeFen.Web.Controllers
                 throw new ArgumentException("Invalid JWT token", nameof(jwtToken));
             }
 
-            var token = tokenHandler.ReadJwtToken(jwtToken);
+            // The signature, issuer and lifetime are checked as the API's bearer check does
+            tokenHandler.ValidateToken(jwtToken, validationParameters, out SecurityToken validatedToken);
+            var token = (JwtSecurityToken)validatedToken;
 
             // Convert claims to a dictionary
             var claimsList = token.Claims.ToList();

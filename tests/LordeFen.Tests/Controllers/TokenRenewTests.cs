@@ -1,4 +1,5 @@
 using System.Net;
+using System.Text;
 using System.Security.Cryptography;
 using LordeFen.Portal.Portal.Entity;
 using LordeFen.Tests.Web;
@@ -40,5 +41,17 @@ namespace LordeFen.Tests.Controllers
             Assert.Equal(status, response.StatusCode);
         }
 
+        [Theory]
+        [InlineData(false, true)]
+        [InlineData(true, false)]
+        public async Task The_web_renew_answers_a_new_token_only_for_one_that_the_program_signed(bool ownKey, bool renewed)
+        {
+            var body = new StringContent("{\"token\":\"" + LoginToken(ownKey) + "\"}", Encoding.UTF8, "application/json");
+
+            var response = await factory.CreateClient().PostAsync("/RenewToken/Renew", body);
+
+            Assert.Equal(HttpStatusCode.OK, response.StatusCode);
+            Assert.Equal(renewed, (await response.Content.ReadAsStringAsync()).Contains("\"token\""));
+        }
     }
 }
