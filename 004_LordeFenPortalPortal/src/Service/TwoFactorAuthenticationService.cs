@@ -232,7 +232,7 @@ namespace LordeFen.Portal.Portal.Service
                     {
                         string strQry = "select TempPasswordCode from sSecurity.tuser U WITH (NOLOCK) where U.OTPExpiryDate > getdate() and U.id =" + twoFactorObj.UserId.ToString();
                         var result = clOnnObj.ExecuteSQLScalarQuery(strQry);
-                        if (result != twoFactorObj.InputCode)
+                        if (result == "" || result != twoFactorObj.InputCode)
                         {
 
                             CommonDataOutObj.StatusMessage = "Authorization Failed,OTP Is incorrect";
