@@ -60,5 +60,29 @@ namespace LordeFen.Tests.Pages
 
             Assert.Equal(HttpStatusCode.InternalServerError, response.StatusCode);
         }
+
+        /// <summary>
+        /// Import Examination's template delete, called by a user who may open the screen but holds only its read
+        /// right, deletes nothing: the template's delete procedure is never reached.
+        /// </summary>
+        [Fact]
+        public async Task Examination_template_delete_without_the_right_reaches_no_delete()
+        {
+            var store = SignedInSessionStore.WithReadRightOnly(((int)BaseframeworkScreenId.Utilities.ImportExaminationAll, (int)TaskId.Utilities.ImportExaminationAll));
+            store.Session.SetObject("Configuration_ConfigurationItemList", new Dictionary<string, string>
+            {
+                ["Utility.UploadConfiguration"] = "Local Drive", ["Examination.ImportExaminationMAXLimit"] = "500",
+                ["Examination.IsAudiometryResultRemarkManualUpdate"] = "false", ["Examination.IsManuallyUpdatePulmonaryResult"] = "false",
+                ["Examination.IsRenalParameterAutoCalculate"] = "false"
+            });
+            var client = store.Client(factory);
+            await client.GetAsync("/Pages/BaseFramework/Utilities/ExaminationImports/Index");
+            var errors = ErrorSink.Capture();
+
+            var response = await client.GetAsync("/Pages/BaseFramework/Utilities/ExaminationImports/Index?handler=DocumentDelete&DELId=3");
+
+            Assert.Equal(HttpStatusCode.OK, response.StatusCode);
+            Assert.False(errors.Reached("OnGetDocumentDelete"));
+        }
     }
 }

@@ -169,6 +169,10 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Utilities.ExaminationImports
         {
             try
             {
+                if (!SecurityHelper.IsTaskPermissionAllowed(TaskId.Utilities.ImportExaminationAll, PermissionType.Delete))
+                {
+                    return new JsonResult(0);
+                }
                 string strPath = string.Empty;
                 string Flag;
                 String WebRootPath = Env.WebRootPath;
