@@ -39,5 +39,23 @@ namespace LordeFen.Tests.Pages
             Assert.Contains("role=\"alert\">Error On Creation</span>", result);
             Assert.True(errors.Reached("DepartmentGroupDB.CreateDepartmentGroup"));
         }
+
+        /// <summary>
+        /// Employee Document Search's Delete Document, pressed by a user who may open the screen but holds only its read
+        /// right, deletes nothing: the document's delete procedure is never reached.
+        /// </summary>
+        [Fact]
+        public async Task Employee_document_delete_without_the_right_reaches_no_delete()
+        {
+            var client = SignedInSessionStore.WithReadRightOnly(((int)HRScreenId.EmployeeManagement.EmployeeDocumentSearch, (int)TaskId.EmployeeManagement.EmployeeDocumentSearch)).Client(factory);
+            const string url = "/Pages/Hrm/Employee/EmployeeDocumentSearch";
+            var page = new ScriptCall(await (await client.GetAsync(url)).Content.ReadAsStringAsync());
+            var errors = ErrorSink.Capture();
+
+            var response = await page.Post(client, url, "GetdeleteDocs", page.Fill("id", "3").Body());
+
+            Assert.Equal(HttpStatusCode.OK, response.StatusCode);
+            Assert.False(errors.Reached("OnPostGetdeleteDocs"));
+        }
     }
 }

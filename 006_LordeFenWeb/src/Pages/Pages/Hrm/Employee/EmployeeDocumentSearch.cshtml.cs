@@ -171,6 +171,10 @@ namespace LordeFen.Web.Pages.Pages.Hrm.Employee
         {
             try
             {
+                if (!LordeFen.Infrastructure.Helper.SecurityHelper.IsTaskPermissionAllowed(Core.Framework.BaseFrameworkBE.TaskId.EmployeeManagement.EmployeeDocumentSearch, Core.Framework.BaseFrameworkBE.PermissionType.Delete))
+                {
+                    return new Microsoft.AspNetCore.Mvc.JsonResult("");
+                }
                 dynamic dynamicObj = Newtonsoft.Json.Linq.JObject.Parse(Obj.ToString());
 
                 var sDropDownValue1 = dynamicObj.id.ToString();
