@@ -71,6 +71,7 @@ namespace LordeFen.Tests.Pages
         [InlineData("POST", "Incident/IncidentListing/Index?incidentid={0}&handler=CreateLog", "CreateIncidentListAccident")]
         [InlineData("POST", "Permit/PermitTemplateMaster/Update?TemplateMasterId=3&handler=DeleteTemplateMaster", "DeletePermitTemplateMaster")]
         [InlineData("GET", "Incident/Observation/Update?ActionDetailsId=3&handler=DeleteActionDetails", "OnGetDeleteActionDetails")]
+        [InlineData("GET", "Incident/Observation/Update?DELId=3&handler=DocumentDelete", "OnGetDocumentDelete")]
         public async Task Delete_or_create_without_the_right_reaches_no_data_job(string method, string page, string member)
         {
             var client = SignedInSessionStore.WithReadRightOnly(

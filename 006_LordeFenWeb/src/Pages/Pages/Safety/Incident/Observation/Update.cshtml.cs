@@ -311,6 +311,8 @@ namespace LordeFen.Web.Pages.Pages.Safety.Incident.Observation
         {
             try
             {
+                if (!AllowDelete)
+                    return new JsonResult(0);
                 string strPath = "";
                 UploadConfiguration = ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration").ToString();
                 string flag = "";
