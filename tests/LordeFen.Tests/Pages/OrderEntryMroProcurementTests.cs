@@ -2,6 +2,7 @@ using System.Data;
 using System.Net;
 using System.Text;
 using LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.SessionHelper;
 using LordeFen.Tests.Web;
 using Newtonsoft.Json.Linq;
 using Xunit;
@@ -151,6 +152,31 @@ namespace LordeFen.Tests.Pages
             string text = Encoding.Unicode.GetString(export(ds));
 
             Assert.Equal("Remark\tAge\t\r\n1\t\t\r\n", text);
+        }
+
+        /// <summary>
+        /// Document Search's row Delete and its delete action, sent by a user who may open the screen but lacks its
+        /// delete-document right, delete nothing: neither reaches its delete procedure.
+        /// </summary>
+        [Fact]
+        public async Task Document_search_delete_without_the_right_reaches_no_delete()
+        {
+            var store = SignedInSessionStore.WithReadRightOnly(((int)ClinicalInformationScreenId.MRO.DocumentSearch, (int)TaskId.MRO.DocumentSearch));
+            store.Session.SetObject("Configuration_ConfigurationItemList", new Dictionary<string, string> { ["Utility.UploadConfiguration"] = "Local Drive" });
+            var client = store.Client(factory);
+            const string url = "/Pages/clinicalinformation/MRO/DocumentSearch/Index";
+            var page = new ScriptCall(await (await client.GetAsync(url)).Content.ReadAsStringAsync());
+            var errors = ErrorSink.Capture();
+
+            var row = await page.Post(client, url, "DocsDelete", JToken.Parse("{\"DocumentId\":3,\"RelativeId\":4,\"Path\":\"a.pdf\"}"));
+            var action = await client.PostAsync(url + "?handler=Action", new FormUrlEncodedContent(new Dictionary<string, string>
+            {
+                ["Obj"] = "{\"id\":3}", ["__RequestVerificationToken"] = page.Token
+            }));
+
+            Assert.Equal(HttpStatusCode.OK, row.StatusCode);
+            Assert.Equal(HttpStatusCode.OK, action.StatusCode);
+            Assert.False(errors.Reached("OnPostDocsDelete") || errors.Reached("OnPostAction"));
         }
     }
 }

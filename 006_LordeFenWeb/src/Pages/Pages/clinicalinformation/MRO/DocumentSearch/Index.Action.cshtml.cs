@@ -5,6 +5,7 @@ using Microsoft.Extensions.Configuration;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using LordeFen.Core.Common;
+using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Helper;
 using LordeFen.SessionHelper;
 using LordeFen.Web.Controllers;
@@ -21,6 +22,10 @@ namespace LordeFen.Web.Pages.Pages.clinicalinformation.MRO.DocumentSearch
             dynamic json = JObject.Parse(Obj.ToString());
             try
             {
+                if (!SecurityHelper.IsTaskPermissionAllowed(TaskId.MRO.DocumentSearch, PermissionType.DeleteDocument))
+                {
+                    return new JsonResult("");
+                }
                 DataSet ds;
 
                 if (UploadConfiguration == null)

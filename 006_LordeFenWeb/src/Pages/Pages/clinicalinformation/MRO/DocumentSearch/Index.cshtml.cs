@@ -267,6 +267,10 @@ namespace LordeFen.Web.Pages.Pages.clinicalinformation.MRO.DocumentSearch
         {
             try
             {
+                if (!SecurityHelper.IsTaskPermissionAllowed(TaskId.MRO.DocumentSearch, PermissionType.DeleteDocument))
+                {
+                    return new JsonResult("");
+                }
                 dynamic OBJ = JObject.Parse(Obj.ToString());
                 dynamic DocId = OBJ.DocumentId;
                 dynamic RelativeId = OBJ.RelativeId;
