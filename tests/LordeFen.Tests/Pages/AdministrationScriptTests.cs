@@ -1,4 +1,6 @@
+using System.Net;
 using LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.SessionHelper;
 using LordeFen.Tests.Web;
 using Xunit;
 
@@ -51,6 +53,24 @@ namespace LordeFen.Tests.Pages
             var response = await page.Post(client, url, handler, page.BodyFor(handler, page.Body()));
 
             Assert.NotEqual(success, await response.Content.ReadAsStringAsync());
+        }
+
+        /// <summary>
+        /// User Privacy Center's Detail, asked by a participant for a request that the participant's own list does not
+        /// hold (no database answers that list here), shows nothing: the request's details are never looked up.
+        /// </summary>
+        [Fact]
+        public async Task Privacy_request_detail_outside_the_participants_own_list_is_not_looked_up()
+        {
+            var store = new SignedInSessionStore(new LoggedInUser { OrgId = 1, UserId = 2, UserSourceId = 7, UserSourceTypeId = 1, StoreLocationId = 1, LocationId = 1 });
+            store.Session.SetObject("Configuration_ConfigurationItemList", new Dictionary<string, string> { ["Security.IsEnableAuditLog"] = "false" });
+            var client = store.Client(factory);
+            var errors = ErrorSink.Capture();
+
+            var response = await client.GetAsync("/Pages/Administration/UserPrivacyCenter/Index?handler=GetPrivacyRequestDetailById&Id=9&privacyRequestType=0");
+
+            Assert.Equal(HttpStatusCode.OK, response.StatusCode);
+            Assert.False(errors.Reached("PrivacyRequestManagementDA.GetPrivacyRequestDetail"));
         }
     }
 }

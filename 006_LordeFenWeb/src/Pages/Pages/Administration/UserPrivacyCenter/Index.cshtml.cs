@@ -259,13 +259,28 @@ namespace LordeFen.Web.Pages.Pages.Administration.UserPrivacyCenter
             return new JsonResult(new { ResponseData = Response });
         }
 
-        public async Task<ActionResult> OnGetGetPrivacyRequestDetailById(int Id)
+        public async Task<ActionResult> OnGetGetPrivacyRequestDetailById(int Id, short privacyRequestType)
         {
             string PrivacyRequestDetail = string.Empty;
             string PrivacyRequestLog = string.Empty;
             try
             {
                 await AuditHelper.CreateAuditActivityLog(SecuritySession.UserProfile.OrgId, SecuritySession.UserProfile.UserId, SecuritySession.UserProfile.SessionId, (int)TaskId.Administration.PrivacyCenterUser, AuditActions.View.ToString(), 0, "View privacy center request", 3, 2023);
+
+                // Only a request that the signed-in participant's own list holds (as OnGetListPrivacyRequest
+                // asks for it, of any status) is shown.
+                PrivacyRequestSearch privacyRequestSearch = new PrivacyRequestSearch();
+                privacyRequestSearch.RequestId = string.Empty;
+                privacyRequestSearch.UserTypeId = (short)PrivacyLogUserType.Participant;
+                privacyRequestSearch.PrivacyRequestType = privacyRequestType;
+                privacyRequestSearch.RequestStatusId = (short)PrivacyRequestStatus.All;
+                privacyRequestSearch.ParticipantSourceId = SecuritySession.UserProfile.UserSourceId;
+                privacyRequestSearch.ParticipantSourceTypeId = (short)SecuritySession.UserProfile.UserSourceTypeId;
+                DataSet ownRequests = await _PrivacyRequestManagementDA.ListPrivacyRequest(privacyRequestSearch);
+                if (ownRequests.Tables.Count == 0 || !ownRequests.Tables[0].AsEnumerable().Any(row => Convert.ToInt32(row["Id"]) == Id))
+                {
+                    return new JsonResult(new { PrivacyRequestDetail = PrivacyRequestDetail, PrivacyRequestLog = PrivacyRequestLog });
+                }
 
                 DataSet PrivacyRequestManagement = await _PrivacyRequestManagementDA.GetPrivacyRequestDetail(Id, (short)SecuritySession.UserProfile.OrgId);
                 if (PrivacyRequestManagement != null && PrivacyRequestManagement.Tables.Count > 0)
