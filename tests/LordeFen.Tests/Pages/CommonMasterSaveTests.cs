@@ -88,5 +88,23 @@ namespace LordeFen.Tests.Pages
             Assert.Equal(HttpStatusCode.OK, response.StatusCode);
             Assert.Contains("Save Failed", await response.Content.ReadAsStringAsync());
         }
+
+        /// <summary>
+        /// Entity Color's bulk colour import, opened as a plain link (GET) or posted with the form's token by a user who
+        /// may open the screen but lacks its create right, writes nothing: the import never reaches its data class.
+        /// </summary>
+        [Fact]
+        public async Task Entity_color_bulk_import_by_a_link_or_without_the_right_writes_nothing()
+        {
+            var client = SignedInSessionStore.WithReadRightOnly((CommonScreenId.EntityColor, TaskId.EntityColor)).Client(factory);
+            const string url = "/Pages/Common/Master/EntryColor/Create?handler=XMLString&entitytype=1&xmlstring=%3CColors%20EntityColor%3D%27fff%27%20%2F%3E";
+            var form = SignedInSessionStore.FormFields(await client.GetStringAsync("/Pages/Common/Master/EntryColor/Index"));
+            var errors = ErrorSink.Capture();
+
+            await client.GetAsync(url);
+            await client.PostAsync(url, new FormUrlEncodedContent(new Dictionary<string, string> { ["__RequestVerificationToken"] = form["__RequestVerificationToken"] }));
+
+            Assert.False(errors.Reached("ImportBulkColor"));
+        }
     }
 }

@@ -360,10 +360,15 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.EntryColor
             }
         }
 
-        public async Task<JsonResult> OnGetXMLString(string xmlstring, long entitytype)
+        public async Task<JsonResult> OnPostXMLString(string xmlstring, long entitytype)
         {
             try
-            {   // prefix '#' to be entered 
+            {
+                if (!AllowCreate)
+                {
+                    return new JsonResult(0);
+                }
+                // prefix '#' to be entered 
                 xmlstring = xmlstring.Replace("EntityColor='", "EntityColor='#");
 
                 if (xmlstring != null)
