@@ -40,7 +40,7 @@ namespace LordeFen.Portal.Portal.Entity
             try
             {
                 var Authorized = true;
-                var _AuthenticationKey = AuthenticationKey;
+                var _AuthenticationKey = (string)context.HttpContext.Request.Headers["AuthenticationKey"];
                 if (_AuthenticationKey == null)
                 {
                     Common.errorlog("1: Header not Found");

@@ -35,6 +35,7 @@ namespace LordeFen.Tests.Controllers
             {
                 Content = new StringContent(JsonConvert.SerializeObject(Common.EncryptAPIData_unicode("{}")), Encoding.UTF8, "application/json")
             };
+            request.Headers.Add("AuthenticationKey", "YOUR_AUTHENTICATION_KEY");
             request.Headers.Add("OrgId", "1");
             request.Headers.Add("RoleId", Common.EncryptAPIData_unicode(accessTypeId));
             request.Headers.Add("Authorization", "Bearer " + token);

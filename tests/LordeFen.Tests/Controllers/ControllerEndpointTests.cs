@@ -86,6 +86,7 @@ namespace LordeFen.Tests.Controllers
         {
             var client = factory.CreateClient();
             var request = new HttpRequestMessage(HttpMethod.Post, "/api/v1.0/EmployeeSearchView/BindEmployeeDetails") { Content = EncryptedBody("{}") };
+            request.Headers.Add("AuthenticationKey", "YOUR_AUTHENTICATION_KEY");
             request.Headers.Add("OrgId", "1");
 
             var response = await client.SendAsync(request);
@@ -103,6 +104,7 @@ namespace LordeFen.Tests.Controllers
             {
                 Content = EncryptedBody("{\"EmployeeCode\":\"E1\",\"FirstName\":\"A\",\"LastName\":\"B\",\"EmployeeLocationId\":\"1\"}")
             };
+            request.Headers.Add("AuthenticationKey", "YOUR_AUTHENTICATION_KEY");
             request.Headers.Add("OrgId", "1");
             request.Headers.Add("Authorization", "Bearer " + token);
             var errors = ErrorSink.Capture();

@@ -85,7 +85,7 @@ namespace LordeFen.Tests.Controllers
                     Content = new MultipartFormDataContent { { new StringContent(id), "_IdVal" }, { new StringContent("2"), "q" },
                         { new ByteArrayContent("%PDF-1.4 note"u8.ToArray()), "file", "note.pdf" } }
                 };
-                foreach (var (name, value) in new[] { ("OrgId", "1"), ("UserId", "2"), ("StoreLocationId", "1"), ("Authorization", "Bearer " + token) })
+                foreach (var (name, value) in new[] { ("AuthenticationKey", "YOUR_AUTHENTICATION_KEY"), ("OrgId", "1"), ("UserId", "2"), ("StoreLocationId", "1"), ("Authorization", "Bearer " + token) })
                     request.Headers.Add(name, value);
                 Assert.Equal(HttpStatusCode.OK, (await client.SendAsync(request)).StatusCode);
             });
@@ -102,7 +102,7 @@ namespace LordeFen.Tests.Controllers
             string token = new TokenGeneration(factory.Services.GetRequiredService<IOptions<LordeFen.Portal.Portal.Entity.TokenManagement>>())
                 .GetLoginToken("2", "admin", "1", "1", accessTypeId);
             var request = new HttpRequestMessage(HttpMethod.Post, url) { Content = content };
-            foreach (var (name, value) in new[] { ("OrgId", "1"), ("UserId", "2"), ("StoreLocationId", "1"),
+            foreach (var (name, value) in new[] { ("AuthenticationKey", "YOUR_AUTHENTICATION_KEY"), ("OrgId", "1"), ("UserId", "2"), ("StoreLocationId", "1"),
                 ("RoleId", Common.EncryptAPIData_unicode(accessTypeId)), ("Authorization", "Bearer " + token) })
                 request.Headers.Add(name, value);
             return (new SignedInSessionStore(new LoggedInUser { OrgId = 1, LocationId = 1, UserId = 2, StoreLocationId = 1 }).Client(factory), request);

@@ -57,7 +57,7 @@ namespace LordeFen.Tests.Controllers
             {
                 Content = new MultipartFormDataContent { { new ByteArrayContent(workbook.ToArray()), "file", name } }
             };
-            foreach (var (header, value) in new[] { ("OrgId", "1"), ("UserId", "2"), ("StoreLocationId", "1"), ("LocationId", "1"),
+            foreach (var (header, value) in new[] { ("AuthenticationKey", "YOUR_AUTHENTICATION_KEY"), ("OrgId", "1"), ("UserId", "2"), ("StoreLocationId", "1"), ("LocationId", "1"),
                 ("RoleId", Common.EncryptAPIData_unicode(role)), ("Authorization", "Bearer " + token) })
                 request.Headers.Add(header, value);
             try

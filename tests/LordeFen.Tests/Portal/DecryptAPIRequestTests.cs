@@ -13,11 +13,12 @@ namespace LordeFen.Tests.Portal
 {
     public class DecryptAPIRequestTests
     {
-        private static AuthorizationFilterContext Context(string body, string orgId = "9", string roleId = null)
+        private static AuthorizationFilterContext Context(string body, string orgId = "9", string roleId = null, string key = "YOUR_AUTHENTICATION_KEY")
         {
             var http = new DefaultHttpContext();
             http.Request.ContentType = "application/json";
             http.Request.Body = new MemoryStream(Encoding.UTF8.GetBytes(body));
+            if (key != null) http.Request.Headers["AuthenticationKey"] = key;
             if (orgId != null) http.Request.Headers["OrgId"] = orgId;
             if (roleId != null) http.Request.Headers["RoleId"] = roleId;
             return new AuthorizationFilterContext(new ActionContext(http, new RouteData(), new ActionDescriptor()), new List<IFilterMetadata>());
@@ -72,6 +73,22 @@ namespace LordeFen.Tests.Portal
 
             var result = Assert.IsType<DecryptAPIRequest.CustomUnauthorizedResult>(context.Result);
             Assert.Equal(httpStatus, result.StatusCode);
+            var error = Assert.IsType<DecryptAPIRequest.CustomError>(result.Value);
+            Assert.Equal(code, error.StatusCode);
+            Assert.Equal(message, error.StatusMessage);
+        }
+
+        [Theory]
+        [InlineData(null, 22, "Header not Found")]
+        [InlineData("another key", 11, "Header not valid")]
+        public void A_request_without_the_authentication_key_is_refused(string key, int code, string message)
+        {
+            var context = Context("", key: key);
+
+            new DecryptAPIRequest().OnAuthorization(context);
+
+            var result = Assert.IsType<DecryptAPIRequest.CustomUnauthorizedResult>(context.Result);
+            Assert.Equal(401, result.StatusCode);
             var error = Assert.IsType<DecryptAPIRequest.CustomError>(result.Value);
             Assert.Equal(code, error.StatusCode);
             Assert.Equal(message, error.StatusMessage);

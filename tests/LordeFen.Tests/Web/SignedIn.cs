@@ -95,7 +95,7 @@ namespace LordeFen.Tests.Web
                 {
                     Content = new StringContent(JsonConvert.SerializeObject(Common.EncryptAPIData_unicode(json)), Encoding.UTF8, "application/json")
                 };
-                foreach (var (name, value) in new[] { ("OrgId", "1"), ("UserId", "2"), ("StoreLocationId", "1"), ("LocationId", "1"),
+                foreach (var (name, value) in new[] { ("AuthenticationKey", "YOUR_AUTHENTICATION_KEY"), ("OrgId", "1"), ("UserId", "2"), ("StoreLocationId", "1"), ("LocationId", "1"),
                     ("RoleId", Common.EncryptAPIData_unicode(role)), ("Authorization", "Bearer " + token) })
                     request.Headers.Add(name, value);
                 var response = await client.SendAsync(request);
