@@ -97,7 +97,7 @@ namespace LordeFen.Web.Controllers
             var OrgId = _context.HttpContext.Request.Headers["OrgId"].ToString();
             var UserSourceId = _context.HttpContext.Request.Headers["UserSourceId"].ToString();
             var StoreLocationId = _context.HttpContext.Request.Headers["StoreLocationId"].ToString();
-            var UserId = _context.HttpContext.Request.Headers["UserId"].ToString();
+            var UserId = _context.HttpContext.User.FindFirst("UserId")?.Value;
             var UserSourceTypeId = _context.HttpContext.Request.Headers["UserSourceTypeId"].ToString();
             var LocationId = _context.HttpContext.Request.Headers["LocationId"].ToString();
             var CurrentScreenId = _context.HttpContext.Request.Headers["CurrentScreenId"].ToString();

@@ -1,5 +1,10 @@
+using System.Reflection;
+using System.Security.Claims;
 using LordeFen.Core.Common;
 using LordeFen.Tests.Web;
+using LordeFen.Web.Controllers;
+using Microsoft.AspNetCore.Http;
+using Microsoft.Extensions.Configuration;
 using Xunit;
 
 namespace LordeFen.Tests.Controllers
@@ -32,6 +37,21 @@ namespace LordeFen.Tests.Controllers
             Assert.True(errors.Reached("StockAlertDA.GetSublocationWiseOPDListDashboard"));
             Assert.True(errors.Reached("AppointmentSchedulingDB.GetMissedAppointmentDetails"));
             Assert.DoesNotContain(errors.Events, e => e.Exception is NullReferenceException || e.Exception is KeyNotFoundException);
+        }
+
+        [Fact]
+        public void The_user_is_that_of_the_token_whatever_the_headers_name()
+        {
+            var http = new DefaultHttpContext { User = new ClaimsPrincipal(new ClaimsIdentity(new[] { new Claim("OrgId", "1"), new Claim("UserId", "2") }, "Bearer")) };
+            foreach (var (name, value) in new[] { ("OrgId", "1"), ("UserId", "7"), ("UserSourceId", "1"), ("StoreLocationId", "1"),
+                ("UserSourceTypeId", "1"), ("LocationId", "1"), ("CurrentScreenId", "1") })
+                http.Request.Headers[name] = value;
+            var context = new HttpContextAccessor { HttpContext = http };
+
+            var controller = new MyDashboardController(null, new ConfigurationBuilder().Build(), null, context, context, null);
+
+            object Field(string name) => typeof(MyDashboardController).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(controller);
+            Assert.Equal(2L, Field("_userId"));
         }
     }
 }
