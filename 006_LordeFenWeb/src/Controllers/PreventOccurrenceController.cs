@@ -423,8 +423,9 @@ namespace LordeFen.Web.Controllers
                 }
 
                 cOrgId = Convert.ToInt32(_context.HttpContext.Request.Headers["OrgId"].ToString());
-                ReadPermission = Convert.ToBoolean(_context.HttpContext.Request.Headers["ReadPermission"].ToString());
-                DeletePermission = Convert.ToBoolean(_context.HttpContext.Request.Headers["DeletePermission"].ToString());
+                // A signed-in user has the rights that the Prevent Occurrence screen gives the documents; the app without a session sends its own.
+                ReadPermission = SessionHelper.SecuritySession.UserProfile != null ? new InitialIncidentLogDB(strConnectionString).GetDesciplinePermission(InitialIncidentLogEnums.Disciplines.D8, Core.Framework.BaseFrameworkBE.PermissionType.Read, SessionHelper.InitialIncidentLogSession.IncidentLog_AccessType) : Convert.ToBoolean(_context.HttpContext.Request.Headers["ReadPermission"].ToString());
+                DeletePermission = SessionHelper.SecuritySession.UserProfile != null ? new InitialIncidentLogDB(strConnectionString).GetDesciplinePermission(InitialIncidentLogEnums.Disciplines.D8, Core.Framework.BaseFrameworkBE.PermissionType.Delete, SessionHelper.InitialIncidentLogSession.IncidentLog_AccessType) : Convert.ToBoolean(_context.HttpContext.Request.Headers["DeletePermission"].ToString());
 
                 string AttachmentResult = string.Empty;
                 if (PreventOccurrence != null)

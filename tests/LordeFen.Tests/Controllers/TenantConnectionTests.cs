@@ -1,5 +1,6 @@
 using System.Reflection;
 using LordeFen.Core;
+using LordeFen.Core.Business.Safety.InitialIncidentReportBE;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.SessionHelper;
 using LordeFen.Tests.Web;
@@ -62,6 +63,30 @@ namespace LordeFen.Tests.Controllers
 
             SecuritySession.UserProfile = new LoggedInUser { OrgId = 1 };
             Assert.Equal(1, OrgOfDatabase(Make(controller, context)));
+        }
+
+        /// <summary>A signed-in user may see but not delete Prevent Occurrence's documents, whatever the permission headers say.</summary>
+        [Fact]
+        public async Task A_signed_in_user_gets_the_document_rights_of_the_screen_not_of_the_headers()
+        {
+            var context = new HttpContextAccessor { HttpContext = new DefaultHttpContext { Session = new MemorySession() } };
+            foreach (var (name, value) in new[] { ("OrgId", "1"), ("ReadPermission", "true"), ("DeletePermission", "true") })
+                context.HttpContext.Request.Headers[name] = value;
+            context.HttpContext.Request.Body = new MemoryStream(System.Text.Encoding.UTF8.GetBytes("{\"Id\":3}"));
+            new SecuritySession(context);
+            SecuritySession.UserProfile = new LoggedInUser { OrgId = 1, UserId = 5 };
+            InitialIncidentLogSession.IncidentLog_AccessType = (int)InvestigatorType.LeadInvestigator;
+            InitialIncidentLogSession.InitialIncidentSafetyPermission = new InitialIncidentSafetyPermission { Read = true };
+            var controller = new PreventOccurrenceController(null, null, context, Configuration, Options.Create(new AppSettings()))
+            {
+                ControllerContext = new Microsoft.AspNetCore.Mvc.ControllerContext { HttpContext = context.HttpContext }
+            };
+
+            await controller.GetPreventOccurrenceDocuments();
+
+            bool Right(string name) => (bool)typeof(PreventOccurrenceController).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(controller);
+            Assert.True(Right("ReadPermission"));
+            Assert.False(Right("DeletePermission"));
         }
     }
 }
