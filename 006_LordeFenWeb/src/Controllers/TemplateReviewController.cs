@@ -586,6 +586,13 @@ namespace LordeFen.Web.Controllers
                 DataSet dtExcelData;
                 if (configType != "1") // File Type
                 {
+                    // Only a template's own address is fetched, as OnGetAzureFile or DocumentShow gives it: under ApplicationPath (different drive) or in the storage container (Azure).
+                    string documentUrl = new Uri(fileUrl).AbsoluteUri, applicationPath = _Configuration["appSettings:ApplicationPath"];
+                    if (!(!string.IsNullOrEmpty(applicationPath) && documentUrl.StartsWith(applicationPath, StringComparison.OrdinalIgnoreCase))
+                        && !documentUrl.StartsWith(CloudStorageAccount.Parse(Startup.StorageConnection).CreateCloudBlobClient().GetContainerReference("lordefencontainer").Uri.AbsoluteUri + "/", StringComparison.OrdinalIgnoreCase))
+                    {
+                        throw new UnauthorizedAccessException("The file must come from the document store.");
+                    }
                     using (HttpClient httpClient = new())
                     {
                         var response = await httpClient.GetAsync(fileUrl);
@@ -741,6 +748,13 @@ namespace LordeFen.Web.Controllers
                 DataSet dtExcelData;
                 if (configType != "1")
                 {
+                    // Only a template's own address is fetched, as OnGetAzureFile or DocumentShow gives it: under ApplicationPath (different drive) or in the storage container (Azure).
+                    string documentUrl = new Uri(fileUrl).AbsoluteUri, applicationPath = _Configuration["appSettings:ApplicationPath"];
+                    if (!(!string.IsNullOrEmpty(applicationPath) && documentUrl.StartsWith(applicationPath, StringComparison.OrdinalIgnoreCase))
+                        && !documentUrl.StartsWith(CloudStorageAccount.Parse(Startup.StorageConnection).CreateCloudBlobClient().GetContainerReference("lordefencontainer").Uri.AbsoluteUri + "/", StringComparison.OrdinalIgnoreCase))
+                    {
+                        throw new UnauthorizedAccessException("The file must come from the document store.");
+                    }
                     using (HttpClient httpClient = new())
                     {
                         var response = await httpClient.GetAsync(fileUrl);

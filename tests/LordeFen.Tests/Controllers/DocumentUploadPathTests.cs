@@ -294,5 +294,33 @@ namespace LordeFen.Tests.Controllers
             Assert.Equal(0, other.Requests);
             Assert.Equal(1, blobs.Requests);
         }
+
+        [Fact]
+        public async Task A_template_import_or_indicator_fetches_no_address_outside_the_document_store()
+        {
+            // As for a pdf's pages: the second service is the one StorageConnection names, and a template is fetched only from its container.
+            using var other = new LocalBlobService(factory);
+            using var blobs = new LocalBlobService(factory);
+            string content = Path.Combine(WebStartFactory.ContentRoot, "wwwroot", "Content");
+            string[] made = new[] { content, Path.Combine(content, "TestExaminationTemplate"), Path.Combine(content, "ExaminationTemplateForIndicator") }.Where(d => !Directory.Exists(d)).ToArray();
+            try
+            {
+                foreach (string url in new[] { "/api/v1.0/TemplateReview/ValidateImportExaminationDetails", "/api/v1.0/TemplateReview/CalculateHealthIndicator" })
+                {
+                    string fields = "{\"Id\":\"1\",\"fileName\":\"template.xlsx\",\"validateType\":\"Validate\",\"examinationTypeId\":\"1\",";
+                    var (status, _) = await PostedApi(url, fields + "\"configType\":\"2\",\"fileUrl\":\"" + other.Address + "template.xlsx\"}");
+                    await PostedApi(url, fields + "\"configType\":\"3\",\"fileUrl\":\"" + blobs.Address + "devstoreaccount1/lordefencontainer/template.xlsx\"}");
+                    Assert.Equal(0L, status);
+                }
+
+                Assert.Equal(0, other.Requests);
+                Assert.Equal(2, blobs.Requests);
+            }
+            finally
+            {
+                foreach (string folder in made)
+                    if (Directory.Exists(folder)) Directory.Delete(folder, true);
+            }
+        }
     }
 }
