@@ -362,13 +362,12 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.EntryColor
 
         public async Task<JsonResult> OnPostXMLString(string xmlstring, long entitytype)
         {
-            try
+            if (!AllowCreate)
             {
-                if (!AllowCreate)
-                {
-                    return new JsonResult(0);
-                }
-                // prefix '#' to be entered 
+                return new JsonResult(0);
+            }
+            try
+            {   // prefix '#' to be entered 
                 xmlstring = xmlstring.Replace("EntityColor='", "EntityColor='#");
 
                 if (xmlstring != null)
