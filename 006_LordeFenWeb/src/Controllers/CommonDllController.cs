@@ -444,8 +444,8 @@ namespace LordeFen.Web.Controllers
             List<CommonIDTitle<int, string>> List = new List<CommonIDTitle<int, string>>();
             try
             {
-                cOrgId = Convert.ToInt32(context.HttpContext.Request.Headers["OrgId"].ToString());
-                cUserId = Convert.ToInt64(context.HttpContext.Request.Headers["UserId"].ToString());
+                cOrgId = Convert.ToInt32(context.HttpContext.User.FindFirst("OrgId")?.Value);
+                cUserId = Convert.ToInt64(context.HttpContext.User.FindFirst("UserId")?.Value);
                 List = await _commonFunctionObj.LoadMobAllLocationDropDownLists(cUserId, cOrgId);
                 return new CommonDataOut { Data = Common.EncryptAPIData_unicode(JsonConvert.SerializeObject(List)), StatusCode = 1, StatusMessage = "Success" };
             }

@@ -1,4 +1,6 @@
 using System.Reflection;
+using System.Security.Claims;
+using System.Text;
 using LordeFen.Core;
 using LordeFen.Core.Business.Safety.InitialIncidentReportBE;
 using LordeFen.Core.Framework.BaseFrameworkBE;
@@ -87,6 +89,42 @@ namespace LordeFen.Tests.Controllers
             bool Right(string name) => (bool)typeof(PreventOccurrenceController).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(controller);
             Assert.True(Right("ReadPermission"));
             Assert.False(Right("DeletePermission"));
+        }
+
+        /// <summary>
+        /// A caller without a session (the mobile app) signed in by its token as user 2 of organisation 1, sending the given
+        /// headers and body; the controller's own context is that request.
+        /// </summary>
+        private static HttpContextAccessor TokenCaller(string body, params (string Name, string Value)[] headers)
+        {
+            var http = new DefaultHttpContext
+            {
+                Session = new MemorySession(),
+                User = new ClaimsPrincipal(new ClaimsIdentity(new[] { new Claim("OrgId", "1"), new Claim("UserId", "2") }, "Bearer"))
+            };
+            foreach (var (name, value) in headers)
+                http.Request.Headers[name] = value;
+            http.Request.Body = new MemoryStream(Encoding.UTF8.GetBytes(body));
+            var context = new HttpContextAccessor { HttpContext = http };
+            new SecuritySession(context);
+            return context;
+        }
+
+        private static T WithContext<T>(T controller, IHttpContextAccessor context) where T : Microsoft.AspNetCore.Mvc.ControllerBase
+        {
+            controller.ControllerContext = new Microsoft.AspNetCore.Mvc.ControllerContext { HttpContext = context.HttpContext };
+            return controller;
+        }
+        /// <summary>The mobile location list is asked for the user and organisation of the token, whatever the UserId and OrgId headers name.</summary>
+        [Fact]
+        public async Task The_mobile_location_list_is_that_of_the_token_user()
+        {
+            var controller = (CommonDllController)Make("CommonDll", TokenCaller("", ("OrgId", "2"), ("UserId", "7")));
+
+            await controller.MobLoadAllLocationDropDownLists();
+
+            Assert.Equal(2L, controller.cUserId);
+            Assert.Equal(1, controller.cOrgId);
         }
     }
 }
