@@ -467,7 +467,7 @@ namespace LordeFen.Web.Controllers
                     var body = await reader.ReadToEndAsync();
                     PreventOccurrence = Newtonsoft.Json.JsonConvert.DeserializeObject<PreventOccurrence>(body.ToString());
                 }                
-                cUserId = Convert.ToInt64(_context.HttpContext.Request.Headers["UserId"].ToString());
+                cUserId = Convert.ToInt64(_context.HttpContext.User.FindFirst("UserId")?.Value);
                 cOrgId = Convert.ToInt32(_context.HttpContext.Request.Headers["OrgId"].ToString());
                 cStoreLocationId = Convert.ToInt32(_context.HttpContext.Request.Headers["StoreLocationId"].ToString());
 
@@ -525,7 +525,7 @@ namespace LordeFen.Web.Controllers
                     var body = await reader.ReadToEndAsync();
                     PreventOccurrence = Newtonsoft.Json.JsonConvert.DeserializeObject<PreventOccurrence>(body.ToString());
                 }
-                cUserId = Convert.ToInt64(_context.HttpContext.Request.Headers["UserId"].ToString());
+                cUserId = Convert.ToInt64(_context.HttpContext.User.FindFirst("UserId")?.Value);
                 cOrgId = Convert.ToInt32(_context.HttpContext.Request.Headers["OrgId"].ToString());
                 cStoreLocationId = Convert.ToInt32(_context.HttpContext.Request.Headers["StoreLocationId"].ToString());
                 if (PreventOccurrence != null && PreventOccurrence.lPreventiveMeasuresList != null && PreventOccurrence.lPreventiveMeasuresList.Count > 0)
@@ -571,7 +571,7 @@ namespace LordeFen.Web.Controllers
                     var body = await reader.ReadToEndAsync();
                     PreventOccurrence = Newtonsoft.Json.JsonConvert.DeserializeObject<PreventOccurrence>(body.ToString());
                 }
-                cUserId = Convert.ToInt64(_context.HttpContext.Request.Headers["UserId"].ToString());
+                cUserId = Convert.ToInt64(_context.HttpContext.User.FindFirst("UserId")?.Value);
                 cOrgId = Convert.ToInt32(_context.HttpContext.Request.Headers["OrgId"].ToString());
                 cStoreLocationId = Convert.ToInt32(_context.HttpContext.Request.Headers["StoreLocationId"].ToString());
 
@@ -617,7 +617,7 @@ namespace LordeFen.Web.Controllers
                     var body = await reader.ReadToEndAsync();
                     PreventOccurrence = Newtonsoft.Json.JsonConvert.DeserializeObject<PreventOccurrence>(body.ToString());
                 }
-                cUserId = Convert.ToInt64(_context.HttpContext.Request.Headers["UserId"].ToString());
+                cUserId = Convert.ToInt64(_context.HttpContext.User.FindFirst("UserId")?.Value);
                 cOrgId = Convert.ToInt32(_context.HttpContext.Request.Headers["OrgId"].ToString());
                 cStoreLocationId = Convert.ToInt32(_context.HttpContext.Request.Headers["StoreLocationId"].ToString());
 

@@ -126,5 +126,16 @@ namespace LordeFen.Tests.Controllers
             Assert.Equal(2L, controller.cUserId);
             Assert.Equal(1, controller.cOrgId);
         }
+        /// <summary>The app's prevent occurrence is saved under the user of the token, whatever the UserId header names.</summary>
+        [Fact]
+        public async Task A_prevent_occurrence_is_saved_under_the_token_user()
+        {
+            var context = TokenCaller("{\"Id\":0,\"IncidentId\":5}", ("OrgId", "1"), ("UserId", "7"), ("StoreLocationId", "1"));
+            var controller = WithContext(new PreventOccurrenceController(null, null, context, Configuration, Options.Create(new AppSettings())), context);
+
+            await controller.SaveOrUpdatePreventOccurrence();
+
+            Assert.Equal(2L, typeof(PreventOccurrenceController).GetField("cUserId", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(controller));
+        }
     }
 }
