@@ -88,7 +88,7 @@ namespace LordeFen.Web.Controllers
 
         #region Location Dropdown List (for filter dropdown) for Stock Physical location
         /// <summary>
-        /// UserId, OrgId and LocationId are read from the request body
+        /// UserId and OrgId are those of the bearer token, LocationId is read from the request body
         /// </summary>
         /// <returns></returns>
         [HttpPost]
@@ -102,8 +102,8 @@ namespace LordeFen.Web.Controllers
                     body = await reader.ReadToEndAsync();
                 }
                 Dictionary<string, string> values = JsonConvert.DeserializeObject<Dictionary<string, string>>(body.ToString());
-                long userId = Convert.ToInt64(values["UserId"]);
-                int orgId = Convert.ToInt32(values["OrgId"]);
+                long userId = Convert.ToInt64(User.FindFirst("UserId")?.Value);
+                int orgId = Convert.ToInt32(User.FindFirst("OrgId")?.Value);
                 int LocationId = Convert.ToInt32(values["LocationId"]);
                 List<SelectListItem> savedValues = await _commonFunctionObj.LoadDropDownsLocationMaster(userId, orgId, LocationId);
                 return new CommonDataOut
@@ -193,7 +193,7 @@ namespace LordeFen.Web.Controllers
         #endregion #region Value Dropdown List (for filter dropdown) for Privilege Health
         #region Load Employee Report Dropdown List
         /// <summary>
-        /// userId is read from the request body
+        /// userId is that of the bearer token
         /// </summary>
         /// <returns></returns>
         [HttpPost]
@@ -211,7 +211,7 @@ namespace LordeFen.Web.Controllers
 
                 if (values != null && values.Count > 0)
                 {                    
-                    var userId = values["userId"] ?? "0";
+                    var userId = User.FindFirst("UserId")?.Value ?? "0";
                     list = SecurityServiceClient.GetReportDropDownData(Convert.ToInt64(userId), 38);
                     List<SelectListItem> reatItemsList = list.ConvertAll(reportDetail =>
                     {

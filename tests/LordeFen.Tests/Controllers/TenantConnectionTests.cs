@@ -137,5 +137,17 @@ namespace LordeFen.Tests.Controllers
 
             Assert.Equal(2L, typeof(PreventOccurrenceController).GetField("cUserId", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(controller));
         }
+        /// <summary>The privilege health location list takes its user and organisation from the token: a body naming only the location reaches the lookup.</summary>
+        [Fact]
+        public async Task The_privilege_health_location_list_needs_no_user_in_the_body()
+        {
+            var context = TokenCaller("{\"LocationId\":\"1\"}", ("OrgId", "1"));
+            var controller = WithContext(new PrivilegeHealthServiceController(Configuration, context), context);
+            var errors = ErrorSink.Capture();
+
+            await controller.LoadLocationDropDownList();
+
+            Assert.True(errors.Reached("CommonFunction.LoadDropDownsLocationMaster"));
+        }
     }
 }
