@@ -148,7 +148,7 @@ namespace LordeFen.Web.Controllers
                     RootCauseInvestigation = JsonConvert.DeserializeObject<RootCauseInvestigation>(body.ToString());
                 }
                 List<RootCauseInvestigation> lstRootCauseInvestigation = new List<RootCauseInvestigation>();
-                UserId = Convert.ToInt64(_context.HttpContext.Request.Headers["UserId"].ToString());
+                UserId = Convert.ToInt64(_context.HttpContext.User.FindFirst("UserId")?.Value);
                 orgId = strConnectionString.Value.OrgId;
                 lstRootCauseInvestigation.Add(RootCauseInvestigation);
                 re = (long)await _RootCauseInvestigationDB.RootCauseInvestigationAdd(lstRootCauseInvestigation, orgId, UserId);

@@ -149,5 +149,17 @@ namespace LordeFen.Tests.Controllers
 
             Assert.True(errors.Reached("CommonFunction.LoadDropDownsLocationMaster"));
         }
+        /// <summary>The app's root cause investigation is saved under the user of the token: a save without a UserId header reaches its data class.</summary>
+        [Fact]
+        public async Task A_root_cause_investigation_is_saved_without_a_user_header()
+        {
+            var context = TokenCaller("{\"Id\":0,\"IncidentId\":5,\"ProbableCause\":\"Wet floor\"}", ("OrgId", "1"));
+            var controller = WithContext(new RootCauseInvestigationController(null, context, Configuration), context);
+            var errors = ErrorSink.Capture();
+
+            await controller.SaveOrUpdateRootCauseInvestigation();
+
+            Assert.True(errors.Reached("RootCauseInvestigationDB.RootCauseInvestigationAdd"));
+        }
     }
 }
