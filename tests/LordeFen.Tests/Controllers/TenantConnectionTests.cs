@@ -161,5 +161,20 @@ namespace LordeFen.Tests.Controllers
 
             Assert.True(errors.Reached("RootCauseInvestigationDB.RootCauseInvestigationAdd"));
         }
+        /// <summary>An MHI score import takes its user and organisation from the token: a form without them goes on to look for its file.</summary>
+        [Fact]
+        public async Task An_mhi_score_import_needs_no_user_in_the_form()
+        {
+            var context = TokenCaller("", ("OrgId", "1"));
+            context.HttpContext.Request.Form = new FormCollection(new Dictionary<string, Microsoft.Extensions.Primitives.StringValues>
+            {
+                ["InsertType"] = "1", ["LocationId"] = "1", ["LastUpdateType"] = "1", ["RoundGroupId"] = "1"
+            });
+            var controller = WithContext(new LordeFen.Web.Controllers.Wellness.MHIScoreController(Options.Create(new ConnectionStrings()), null, context, context, Configuration, Options.Create(new AppSettings())), context);
+
+            var result = await controller.UploadFile();
+
+            Assert.Equal("Couldm't find file, Please try again", result.StatusMessage);
+        }
     }
 }

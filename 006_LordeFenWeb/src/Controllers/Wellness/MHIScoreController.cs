@@ -600,10 +600,10 @@ namespace LordeFen.Web.Controllers.Wellness
             try
             {
                 short intOrgId = 0;
-                if (!string.IsNullOrWhiteSpace((string)Request.Form["OrgId"])) { intOrgId = Convert.ToInt16((string)Request.Form["OrgId"]); }
+                if (!string.IsNullOrWhiteSpace(User.FindFirst("OrgId")?.Value)) { intOrgId = Convert.ToInt16(User.FindFirst("OrgId")?.Value); }
 
                 long intUID = 0;
-                if (!string.IsNullOrWhiteSpace((string)Request.Form["UserId"])) { intUID = Convert.ToInt64((string)Request.Form["UserId"]); }
+                if (!string.IsNullOrWhiteSpace(User.FindFirst("UserId")?.Value)) { intUID = Convert.ToInt64(User.FindFirst("UserId")?.Value); }
 
                 short intInsertType = 0;
                 if (!string.IsNullOrWhiteSpace((string)Request.Form["InsertType"])) { intInsertType = Convert.ToInt16((string)Request.Form["InsertType"]); }
@@ -729,10 +729,10 @@ namespace LordeFen.Web.Controllers.Wellness
             try
             {
                 short intOrgId = 0;
-                if (!string.IsNullOrWhiteSpace((string)Request.Form["OrgId"])) { intOrgId = Convert.ToInt16((string)Request.Form["OrgId"]); }
+                if (!string.IsNullOrWhiteSpace(User.FindFirst("OrgId")?.Value)) { intOrgId = Convert.ToInt16(User.FindFirst("OrgId")?.Value); }
 
                 long intUID = 0;
-                if (!string.IsNullOrWhiteSpace((string)Request.Form["UserId"])) { intUID = Convert.ToInt64((string)Request.Form["UserId"]); }
+                if (!string.IsNullOrWhiteSpace(User.FindFirst("UserId")?.Value)) { intUID = Convert.ToInt64(User.FindFirst("UserId")?.Value); }
 
                 short intInsertType = 0;
                 if (!string.IsNullOrWhiteSpace((string)Request.Form["InsertType"])) { intInsertType = Convert.ToInt16((string)Request.Form["InsertType"]); }
@@ -856,10 +856,10 @@ namespace LordeFen.Web.Controllers.Wellness
             try
             {
                 short intOrgId = 0;
-                if (!string.IsNullOrWhiteSpace((string)Request.Form["OrgId"])) { intOrgId = Convert.ToInt16((string)Request.Form["OrgId"]); }
+                if (!string.IsNullOrWhiteSpace(User.FindFirst("OrgId")?.Value)) { intOrgId = Convert.ToInt16(User.FindFirst("OrgId")?.Value); }
 
                 long intUID = 0;
-                if (!string.IsNullOrWhiteSpace((string)Request.Form["UserId"])) { intUID = Convert.ToInt64((string)Request.Form["UserId"]); }
+                if (!string.IsNullOrWhiteSpace(User.FindFirst("UserId")?.Value)) { intUID = Convert.ToInt64(User.FindFirst("UserId")?.Value); }
 
                 short intInsertType = 0;
                 if (!string.IsNullOrWhiteSpace((string)Request.Form["InsertType"])) { intInsertType = Convert.ToInt16((string)Request.Form["InsertType"]); }
