@@ -733,9 +733,9 @@ namespace LordeFen.Web.Controllers
 
                 if (Common.ValidateDefaultExtension(postedFile.FileName))
                 {
-                    if (type != "")
+                    if (type != "" && SecuritySession.UserProfile != null)
                     {
-                        var UserType = int.Parse(type.Split(',')[0]);
+                        var UserType = SecuritySession.UserProfile.OrgId;
                         var UserScreenId = int.Parse(type.Split(',')[1]);
 
                         if (UserScreenId == (int)ClinicalInformationScreenId.Examination.ServiceResult)

@@ -322,5 +322,34 @@ namespace LordeFen.Tests.Controllers
                     if (Directory.Exists(folder)) Directory.Delete(folder, true);
             }
         }
+
+        [Fact]
+        public async Task A_file_sent_for_import_with_an_org_in_the_query_lands_in_the_content_folder_of_the_signed_in_org()
+        {
+            string content = Path.Combine(WebStartFactory.ContentRoot, "wwwroot", "Content");
+            string[] made = new[] { content, Path.Combine(content, "1"), Path.Combine(content, "2") }.Where(d => !Directory.Exists(d)).ToArray();
+            string[] files = { Path.Combine(content, "1", "Location.xls"), Path.Combine(content, "2", "Location.xls") };
+            string[] left = files.Where(File.Exists).ToArray();
+            // The org folders are there already, as on a running site (making one asks for Windows' access rules).
+            foreach (string folder in made)
+                Directory.CreateDirectory(folder);
+            var client = new SignedInSessionStore(new LoggedInUser { OrgId = 1, LocationId = 1, UserId = 1 }).Client(factory);
+            try
+            {
+                // The query names an organisation and the screen (Import Location, 20320), as the upload's query does.
+                var form = new MultipartFormDataContent { { new ByteArrayContent("Location"u8.ToArray()), "file", "Location.xls" } };
+                var response = await client.PostAsync("/CommonFileUpload/UploadProcessRequest?ASPSESSID=2,20320", form);
+
+                Assert.Equal("/Content/1/Location.xls", await response.Content.ReadAsStringAsync());
+                Assert.False(File.Exists(files[1]));
+            }
+            finally
+            {
+                foreach (string file in files.Except(left))
+                    if (File.Exists(file)) File.Delete(file);
+                foreach (string folder in made.Reverse())
+                    if (Directory.Exists(folder)) Directory.Delete(folder, true);
+            }
+        }
     }
 }
