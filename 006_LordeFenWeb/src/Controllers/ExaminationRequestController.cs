@@ -478,6 +478,15 @@ namespace LordeFen.Web.Controllers
                         _IdVal = Convert.ToInt64(Request.Form["IdVal"].ToString());
                     }
                 }
+                if (file.Exists(f => !Common.ValidateDefaultExtension(f.FileName)))
+                {
+                    return new CommonDataOut
+                    {
+                        Data = Common.EncryptAPIData_unicode(JsonConvert.SerializeObject(false)),
+                        StatusCode = 0,
+                        StatusMessage = "Invalid file extension, Please try again"
+                    };
+                }
                 string UploadConfiguration = ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration").ToString();
                 int FileCount = file.Count;
                 for (int i = 0; i < file.Count; i++)

@@ -351,5 +351,27 @@ namespace LordeFen.Tests.Controllers
                     if (Directory.Exists(folder)) Directory.Delete(folder, true);
             }
         }
+
+        [Fact]
+        public async Task An_examination_request_document_of_a_type_outside_the_upload_list_is_not_stored()
+        {
+            string id = (900000000 + Environment.ProcessId).ToString();
+            string orgFolder = Path.Combine(WebStartFactory.ContentRoot, "wwwroot", "Content", "1");
+            string folder = Path.Combine(orgFolder, "ExaminationRequestDocuments", id);
+            string made = new[] { Path.GetDirectoryName(orgFolder), orgFolder, Path.GetDirectoryName(folder), folder }.FirstOrDefault(d => !Directory.Exists(d)) ?? folder;
+            var (client, request) = ApiRequest("/api/v1.0/ExaminationRequest/UploadFile", new MultipartFormDataContent {
+                { new StringContent(id), "IdVal" }, { new ByteArrayContent("<p>notes</p>"u8.ToArray()), "file", "notes.html" } });
+            try
+            {
+                await client.SendAsync(request);
+
+                Assert.False(Directory.Exists(folder) && Directory.GetFiles(folder).Length > 0);
+            }
+            finally
+            {
+                if (Directory.Exists(made))
+                    Directory.Delete(made, true);
+            }
+        }
     }
 }
