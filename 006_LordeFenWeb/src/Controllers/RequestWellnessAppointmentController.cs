@@ -231,11 +231,11 @@ namespace LordeFen.Web.Controllers
                     {
                         TempFolder = Convert.ToString(Request.Form["tempFolder"]);
                         q = Convert.ToInt32(Request.Form["q"]);
-                        OrgId = Convert.ToInt16(Request.Form["orgId"]);
+                        OrgId = Convert.ToInt16((string)Request.Headers["OrgId"]);
                         AppointmentId = Convert.ToInt64(Request.Form["AppointmentId"]);
                         createUserId = Convert.ToInt64(Request.Form["createUserId"]);
 
-                        _context.HttpContext.Request.Headers["OrgId"] = Request.Form["orgId"];
+                        _context.HttpContext.Request.Headers["OrgId"] = OrgId.ToString();
                     }
                 }
 
@@ -321,6 +321,8 @@ namespace LordeFen.Web.Controllers
         {
             if (formFile != null)
                 appointmentDocument.TempFolderName = formFile.FileName;
+            if (formFile != null && !Common.ValidateDefaultExtension(formFile.FileName))
+                return new Dictionary<string, string> { { "Id", "-3" }, { "Tempvalue", "Invalid File" } };
 
             if (!string.IsNullOrWhiteSpace(appointmentDocument.TempFolderName))
             {

@@ -373,5 +373,38 @@ namespace LordeFen.Tests.Controllers
                     Directory.Delete(made, true);
             }
         }
+
+        [Fact]
+        public async Task A_wellness_appointment_document_is_stored_only_when_its_type_is_allowed_and_only_in_the_requests_org()
+        {
+            string id = (900000000 + Environment.ProcessId).ToString();
+            string content = Path.Combine(WebStartFactory.ContentRoot, "wwwroot", "Content");
+            Func<string, string> folder = org => Path.Combine(content, org, "WellnessAppointmentDocuments", id);
+            // The first folder of each org's path that this run makes, to take away afterwards.
+            string[] made = new[] { "1", "2" }.Select(org => new[] { content, Path.Combine(content, org), Path.GetDirectoryName(folder(org)), folder(org) }
+                .FirstOrDefault(d => !Directory.Exists(d)) ?? folder(org)).ToArray();
+            Func<string, string, Task> post = async (org, name) =>
+            {
+                // The request's headers name org 1 (its role is org 1's); the form names the org given here.
+                var (client, request) = ApiRequest("/api/v1.0/RequestWellnessAppointment/UploadFiles", new MultipartFormDataContent {
+                    { new StringContent("0"), "q" }, { new StringContent(org), "orgId" }, { new StringContent(id), "AppointmentId" }, { new StringContent("2"), "createUserId" },
+                    { new ByteArrayContent("%PDF-1.4 referral"u8.ToArray()), "file", name } });
+                await client.SendAsync(request);
+            };
+            try
+            {
+                await post("1", "referral.html");
+                await post("2", "referral.pdf");
+
+                Assert.False(File.Exists(Path.Combine(folder("1"), "referral.html")));
+                Assert.True(File.Exists(Path.Combine(folder("1"), "referral.pdf")));
+                Assert.False(Directory.Exists(folder("2")));
+            }
+            finally
+            {
+                foreach (string dir in made)
+                    if (Directory.Exists(dir)) Directory.Delete(dir, true);
+            }
+        }
     }
 }
