@@ -451,7 +451,7 @@ namespace LordeFen.Web.Controllers
                             var httpRequest = httpContextAccessor.HttpContext;
                             var files = httpRequest.Request.Form.Files[0];
 
-                            var filename = files.FileName;
+                            var filename = Path.GetFileName(files.FileName);
                             var exten = Path.GetExtension(filename);
 
                             string uploadFiles = "";
@@ -479,7 +479,7 @@ namespace LordeFen.Web.Controllers
                                 uploadFiles = uploadFiles + "/";
                             }
 
-                            uploadFiles = uploadFiles + httpRequest.Request.Form["Name"].ToString();
+                            uploadFiles = uploadFiles + Path.GetFileName(httpRequest.Request.Form["Name"].ToString());
                             if (!Directory.Exists(uploadFiles))
                             {
                                 Directory.CreateDirectory(uploadFiles);
@@ -2032,7 +2032,7 @@ namespace LordeFen.Web.Controllers
                             var httpRequest = httpContextAccessor.HttpContext;
                             var files = httpRequest.Request.Form.Files[0];
 
-                            var filename = files.FileName;
+                            var filename = Path.GetFileName(files.FileName);
                             var exten = Path.GetExtension(filename);
 
                             string uploadFiles = "";
@@ -2060,7 +2060,7 @@ namespace LordeFen.Web.Controllers
                                 uploadFiles = uploadFiles + "/";
                             }
 
-                            uploadFiles = uploadFiles + httpRequest.Request.Form["Name"].ToString();
+                            uploadFiles = uploadFiles + Path.GetFileName(httpRequest.Request.Form["Name"].ToString());
                             if (!Directory.Exists(uploadFiles))
                             {
                                 Directory.CreateDirectory(uploadFiles);

@@ -406,5 +406,30 @@ namespace LordeFen.Tests.Controllers
                     if (Directory.Exists(dir)) Directory.Delete(dir, true);
             }
         }
+
+        [Fact]
+        public async Task A_body_part_image_lands_in_the_BodyPart_folder_of_the_org()
+        {
+            string org = Path.Combine(WebStartFactory.ContentRoot, "wwwroot", "Content", "1");
+            string name = "Knee" + Environment.ProcessId;
+            string inside = Path.Combine(org, "BodyPart", name), outside = Path.Combine(org, name);
+            string made = new[] { Path.GetDirectoryName(org), org, Path.Combine(org, "BodyPart"), inside }.FirstOrDefault(d => !Directory.Exists(d)) ?? inside;
+            var client = new SignedInSessionStore(new LoggedInUser { OrgId = 1, LocationId = 1, UserId = 1 }).Client(factory);
+            try
+            {
+                // The body part's name goes as the form's Name, with a parent folder segment before it.
+                var form = new MultipartFormDataContent { { new StringContent("../" + name), "Name" }, { new ByteArrayContent("GIF89a"u8.ToArray()), "file", "knee.gif" } };
+                // The image is written, then its row goes to SQL Server, which does not answer here.
+                await client.PostAsync("/CommonDocumentUpload/UploadDocument?_IdVal=0&q=13", form);
+
+                Assert.True(File.Exists(Path.Combine(inside, "knee.gif")));
+                Assert.False(Directory.Exists(outside));
+            }
+            finally
+            {
+                foreach (string dir in new[] { made, outside })
+                    if (Directory.Exists(dir)) Directory.Delete(dir, true);
+            }
+        }
     }
 }
