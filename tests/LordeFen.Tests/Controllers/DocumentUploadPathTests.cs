@@ -431,5 +431,30 @@ namespace LordeFen.Tests.Controllers
                     if (Directory.Exists(dir)) Directory.Delete(dir, true);
             }
         }
+
+        [Fact]
+        public async Task A_wellness_session_document_of_a_type_outside_the_upload_list_is_refused_and_not_stored()
+        {
+            string id = "t" + Environment.ProcessId;
+            string orgFolder = Path.Combine(WebStartFactory.ContentRoot, "wwwroot", "Content", "1");
+            string folder = Path.Combine(orgFolder, "WellnessConsultationDocuments", id);
+            string made = new[] { Path.GetDirectoryName(orgFolder), orgFolder, Path.GetDirectoryName(folder), folder }.FirstOrDefault(d => !Directory.Exists(d)) ?? folder;
+            // A session not yet saved (SessionId 0) keeps its documents in a temporary folder.
+            var (client, request) = ApiRequest("/api/v1.0/WellnessSession/WellnessSessionUploadDocument", new MultipartFormDataContent {
+                { new StringContent("1"), "orgId" }, { new StringContent("0"), "SessionId" }, { new StringContent(id), "tempFolder" }, { new StringContent("2"), "createUserId" },
+                { new ByteArrayContent("<p>notes</p>"u8.ToArray()), "file", "notes.html" } });
+            try
+            {
+                var body = JsonConvert.DeserializeObject<Dictionary<string, object>>(await (await client.SendAsync(request)).Content.ReadAsStringAsync());
+
+                Assert.Equal(0L, new Dictionary<string, object>(body, StringComparer.OrdinalIgnoreCase)["StatusCode"]);
+                Assert.False(Directory.Exists(folder) && Directory.GetFiles(folder).Length > 0);
+            }
+            finally
+            {
+                if (Directory.Exists(made))
+                    Directory.Delete(made, true);
+            }
+        }
     }
 }

@@ -244,6 +244,10 @@ namespace LordeFen.Web.Controllers.Wellness
                 }
 
                 var file = Request.Form.Files[0];
+                if (!Common.ValidateDefaultExtension(file.FileName))
+                {
+                    return new CommonDataOut { StatusCode = 0, StatusMessage = "Invalid file extension, Please try again" };
+                }
                 string tempFolder = Convert.ToString(Request.Form["tempFolder"]);
                 int orgId = Convert.ToInt32(Request.Form["orgId"]);
                 long sessionId = Convert.ToInt64(Request.Form["SessionId"]);
