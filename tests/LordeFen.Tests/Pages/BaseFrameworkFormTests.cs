@@ -144,6 +144,44 @@ namespace LordeFen.Tests.Pages
         }
 
         /// <summary>
+        /// Copy To System of Upload Files To Azure copies a document only into a folder under the document folders:
+        /// a destination elsewhere on the server gets nothing.
+        /// </summary>
+        [Fact]
+        public async Task Copy_to_system_into_a_folder_outside_the_document_folders_copies_nothing()
+        {
+            var client = new SignedInSessionStore(new LoggedInUser { UserId = 2, OrgId = 1, LocationId = 1, StoreLocationId = 1 }).Client(factory);
+            const string url = "/Pages/BaseFramework/Security/FileTransferToAzureUpdate";
+            string token = new ScriptCall(await (await client.GetAsync(url)).Content.ReadAsStringAsync()).Token;
+            string folder = "Transfer" + Environment.ProcessId, content = Path.Combine(WebStartFactory.ContentRoot, "wwwroot", "Content");
+            string destination = Path.Combine(Path.GetTempPath(), folder);
+            string made = new[] { content, Path.Combine(content, "1"), Path.Combine(content, "1", folder) }.First(d => !Directory.Exists(d));
+            Directory.CreateDirectory(Path.Combine(content, "1", folder));
+            File.WriteAllText(Path.Combine(content, "1", folder, "report.pdf"), "%PDF-1.4");
+            try
+            {
+                var request = new HttpRequestMessage(HttpMethod.Post, url + "?handler=CopyToSystem")
+                {
+                    Content = new StringContent(Newtonsoft.Json.JsonConvert.SerializeObject(new { InputFiles = new[] { new
+                    {
+                        inputPath = destination, path = "wwwroot/Content/1/" + folder, pathwithfilename = "wwwroot/Content/1/" + folder + "/report.pdf", size = 8
+                    } } }), System.Text.Encoding.UTF8, "application/json")
+                };
+                request.Headers.Add("RequestVerificationToken", token);
+
+                var response = await client.SendAsync(request);
+
+                Assert.Equal(HttpStatusCode.OK, response.StatusCode);
+                Assert.False(File.Exists(Path.Combine(destination, "report.pdf")));
+            }
+            finally
+            {
+                Directory.Delete(made, true);
+                if (Directory.Exists(destination)) Directory.Delete(destination, true);
+            }
+        }
+
+        /// <summary>
         /// A change log whose save fails (no SQL Server here) is not reported as created: the
         /// screen stays open with the failure.
         /// </summary>

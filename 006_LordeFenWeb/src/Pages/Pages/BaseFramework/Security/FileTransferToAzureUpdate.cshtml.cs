@@ -1430,7 +1430,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
                     string fileName = System.IO.Path.GetFileName(filePathWithFileName); // Extract the file name
                     long fileSize = file.size;
                     string destinationFolder = Path.Combine(InputPath, fileName);
-                    if (!IsUnderDocuments(filePathWithFileName))
+                    if (!IsUnderDocuments(filePathWithFileName) || !IsUnderDocuments(destinationFolder))
                     {
                         return new JsonResult(new { success = false, message = "File '" + fileName + "' is outside the document folder." });
                     }
