@@ -129,7 +129,7 @@ namespace LordeFen.Web.Controllers
                     string body = await sr.ReadToEndAsync();
                     request = JsonConvert.DeserializeObject<Dictionary<string, string>>(body);
                 }
-                var OrgId = Path.GetFileName(request["OrgId"]);
+                var OrgId = Path.GetFileName(Request.Headers["OrgId"].ToString());
                 var providerAppointmentId = Path.GetFileName(request["ProviderAppointmentId"]);
                 var documentName = Path.GetFileName(request["FileName"]);
 

@@ -281,6 +281,17 @@ namespace LordeFen.Tests.Controllers
         }
 
         [Fact]
+        public async Task A_provider_appointment_document_link_is_in_the_org_the_request_is_signed_for()
+        {
+            using var blobs = new LocalBlobService(factory);
+
+            // The OrgId header (1) is the one the token's role is checked for; the body names another organisation.
+            var (_, link) = await PostedApi("/api/v1.0/ProviderAppointment/OnGetAzureFile", "{\"OrgId\":\"2\",\"ProviderAppointmentId\":\"7\",\"FileName\":\"report.pdf\"}");
+
+            Assert.Equal("/devstoreaccount1/lordefencontainer/Content/1/ProviderAppointmentDocuments/7/report.pdf", new Uri(link).AbsolutePath);
+        }
+
+        [Fact]
         public async Task A_pdf_page_count_fetches_no_address_outside_the_document_store()
         {
             // The second service is the one StorageConnection names; its container's documents are fetched, another address is not.
