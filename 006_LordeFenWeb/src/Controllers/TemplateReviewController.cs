@@ -505,9 +505,9 @@ namespace LordeFen.Web.Controllers
                     requestBody = await sr.ReadToEndAsync();
                 }
                 var request = JsonConvert.DeserializeObject<Dictionary<string,string>>(requestBody);
-                string Id = request["Id"];
-                string RoundGroupId= request["RoundGroupId"];
-                string Filename = request["FileName"];
+                string Id = Path.GetFileName(request["Id"]);
+                string RoundGroupId= Path.GetFileName(request["RoundGroupId"]);
+                string Filename = Path.GetFileName(request["FileName"]);
                 string orgId = SecuritySession.UserProfile.OrgId.ToString();
                 url = AzureStorageProvider.GetAzureFile($"Content/" + orgId + "/AppoinmentExaminationTemplate/" + RoundGroupId + "/"+ Id +"/"+ Filename + "");
                 return new CommonDataOut

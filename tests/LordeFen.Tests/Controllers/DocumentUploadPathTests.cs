@@ -292,6 +292,16 @@ namespace LordeFen.Tests.Controllers
         }
 
         [Fact]
+        public async Task A_round_template_link_stays_in_the_rounds_folder_of_the_org()
+        {
+            using var blobs = new LocalBlobService(factory);
+
+            var (_, link) = await PostedApi("/api/v1.0/TemplateReview/OnGetAzureFile", "{\"Id\":\"7\",\"RoundGroupId\":\"3\",\"FileName\":\"../../8/template.xlsx\"}");
+
+            Assert.Equal("/devstoreaccount1/lordefencontainer/Content/1/AppoinmentExaminationTemplate/3/7/template.xlsx", new Uri(link).AbsolutePath);
+        }
+
+        [Fact]
         public async Task A_pdf_page_count_fetches_no_address_outside_the_document_store()
         {
             // The second service is the one StorageConnection names; its container's documents are fetched, another address is not.
