@@ -65,7 +65,7 @@ namespace LordeFen.Web.Hubs
                 }
         }
 
-        public async Task SendNotification(string ToUserId, string message)
+        internal async Task SendNotification(string ToUserId, string message)
         {
                 var toUserIdValue = long.TryParse(ToUserId, out var parsedToUserId) ? parsedToUserId : 0;
                 string strGetConnection = @"if exists(Select ConnectionId from SSecurity.tSignalrConnection WITH (NOLOCK) where UserId  =" + toUserIdValue + " ) begin Select ConnectionId from SSecurity.tSignalrConnection WITH (NOLOCK) where UserId  =" + toUserIdValue + " end else begin select '' end ";

@@ -1,5 +1,6 @@
 using System.Net;
 using System.Net.Http.Headers;
+using System.Net.WebSockets;
 using System.Text;
 using System.Text.RegularExpressions;
 using LordeFen.Core;
@@ -161,6 +162,28 @@ namespace LordeFen.Tests.Web
 
             Assert.Equal(HttpStatusCode.Redirect, response.StatusCode);
             Assert.Equal("http://localhost/Pages/Baseframework/Security/Login", response.Headers.Location!.ToString());
+        }
+
+        /// <summary>
+        /// A client of the chat hub (/chatHub, over a WebSocket) that invokes SendNotification, which the program's export
+        /// jobs call to push a message as "Admin", is told the hub has no such method: the hub runs nothing for it.
+        /// </summary>
+        [Fact]
+        public async Task Chat_hub_client_cannot_send_a_notification_as_the_administrator()
+        {
+            factory.CreateClient();
+            using var socket = await factory.Server.CreateWebSocketClient().ConnectAsync(new Uri(factory.Server.BaseAddress, "chatHub"), CancellationToken.None);
+            foreach (string message in new[] { "{\"protocol\":\"json\",\"version\":1}", "{\"type\":1,\"invocationId\":\"1\",\"target\":\"SendNotification\",\"arguments\":[\"5\",\"Your latest export is available\"]}" })
+                await socket.SendAsync(Encoding.UTF8.GetBytes(message + "\u001e"), WebSocketMessageType.Text, true, CancellationToken.None);
+
+            string received = "";
+            var buffer = new byte[4096];
+            using var timeout = new CancellationTokenSource(TimeSpan.FromSeconds(60));
+            while (!received.Contains("\"type\":3") && !received.Contains("\"type\":7"))
+                received += Encoding.UTF8.GetString(buffer, 0, (await socket.ReceiveAsync(buffer, timeout.Token)).Count);
+
+            Assert.Contains("\"invocationId\":\"1\"", received);
+            Assert.Contains("Method does not exist", received);
         }
 
         /// <summary>
