@@ -67,6 +67,28 @@ namespace LordeFen.Tests.Pages
         }
 
         /// <summary>
+        /// A document's Delete, which the script posts as a form with the form's token, reaches the document's delete
+        /// for a user with the delete right; a plain GET of that handler (a link followed from another site) does not.
+        /// </summary>
+        [Fact]
+        public async Task Document_delete_is_a_post_with_the_token_and_a_get_deletes_nothing()
+        {
+            var store = new SignedInSessionStore(new LoggedInUser { OrgId = 1, UserId = 2, StoreLocationId = 1, LocationId = 1 });
+            store.Session.SetObject("Configuration_ConfigurationItemList", new Dictionary<string, string> { ["Utility.UploadConfiguration"] = "Local Drive" });
+            var client = store.Client(factory);
+            const string url = "/Pages/BI/Document/Index?auditId=1&number=A1";
+            var form = SignedInSessionStore.FormFields(await (await client.GetAsync("/Pages/BI/Audit/Update?auditid=1&number=A1")).Content.ReadAsStringAsync());
+
+            var errors = ErrorSink.Capture();
+            await client.GetAsync(url + "&handler=DeleteDocument&docId=7");
+            Assert.False(errors.Reached("AuditDA.DeleteAuditDocument"));
+
+            errors = ErrorSink.Capture();
+            await client.PostAsync(url + "&handler=DeleteDocument", new MultipartFormDataContent { { new StringContent("7"), "docId" }, { new StringContent(form["__RequestVerificationToken"]), "__RequestVerificationToken" } });
+            Assert.True(errors.Reached("AuditDA.DeleteAuditDocument"));
+        }
+
+        /// <summary>
         /// The audit's update reads its start and end dates as the screen shows them, day first, so an audit from the
         /// 13th to the 25th goes on to the audit's save.
         /// </summary>

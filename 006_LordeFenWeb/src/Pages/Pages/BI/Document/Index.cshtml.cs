@@ -477,7 +477,7 @@ namespace LordeFen.Web.Pages.Pages.BI.Document
             return new JsonResult(new { rows = result });
         }
 
-        public async Task<JsonResult> OnGetDeleteDocument(Int32 docId)
+        public async Task<JsonResult> OnPostDeleteDocument(Int32 docId)
         {
             if (!AllowDelete)
             {
