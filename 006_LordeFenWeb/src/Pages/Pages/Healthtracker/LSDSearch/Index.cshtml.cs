@@ -286,7 +286,8 @@ namespace LordeFen.Web.Pages.Pages.HealthTracker.LSDSearch
                        clConnObj.GetSqlParam("@rToDate", SqlDbType.VarChar, str.toDate.Value),
                         clConnObj.GetSqlParam("@rTargetGroupId", SqlDbType.Int, str.TargetGroupId.Value),
                           clConnObj.GetSqlParam("@rUserId", SqlDbType.BigInt, SecuritySession.UserProfile.UserId.ToString()),
-                          clConnObj.GetSqlParam("@rSqlColdition", SqlDbType.VarChar, str.SqlColdition.Value));
+                          // The screen builds no condition of its own: no text from the request is run as SQL.
+                          clConnObj.GetSqlParam("@rSqlColdition", SqlDbType.VarChar, ""));
                 return new JsonResult(clConnObj.DataTableToJSONArray(dataSet.Tables[0], false));
             }
             catch (Exception EX)
