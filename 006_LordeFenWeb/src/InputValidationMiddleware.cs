@@ -6,6 +6,7 @@ using Newtonsoft.Json.Linq;
 using LordeFen.Core.Common;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -214,9 +215,10 @@ namespace LordeFen.Web
                     }
 
                     // Only the first non-space character counts, so "  =SUM(A1)" is rejected and
-                    // "a=b" is accepted.
+                    // "a=b" is accepted. A minus passes only before a plain number, as in "-12.5".
                     string trimmed = value.TrimStart();
-                    if (trimmed.Length > 0 && FormulaTriggerChars.Contains(trimmed[0]))
+                    if (trimmed.Length > 0 && FormulaTriggerChars.Contains(trimmed[0])
+                        && !(trimmed[0] == '-' && decimal.TryParse(trimmed, NumberStyles.Number, CultureInfo.InvariantCulture, out _)))
                     {
                         return "Formula characters are not allowed";
                     }
@@ -352,7 +354,7 @@ namespace LordeFen.Web
             new Regex(@"<[a-zA-Z!/][^>]*>", RegexOptions.Compiled);
 
         // Leading characters that trigger formula execution in spreadsheet software.
-        private static readonly char[] FormulaTriggerChars = new[] { '=', '+', '@', '%', '\t', '\r' };
+        private static readonly char[] FormulaTriggerChars = new[] { '=', '+', '-', '@', '%', '\t', '\r' };
 
         // Elements that can execute code or pull in remote resources.
         private static readonly HashSet<string> DangerousXmlTags = new HashSet<string>(

@@ -111,6 +111,7 @@ namespace LordeFen.Tests.Web
         [Theory]
         [InlineData("{\"Name\":\"text <b>bold</b>\"}", "HTML Tag are not allowed")]
         [InlineData("{\"Name\":\"=SUM(A1:A9)\"}", "Formula characters are not allowed")]
+        [InlineData("{\"Name\":\"-SUM(A1:A9)\"}", "Formula characters are not allowed")]
         [InlineData("{\"Name\":\"[\\\"<b>bold</b>\\\",\\\"text <i>it</i>\\\"]\"}", "HTML Tag are not allowed")]
         [InlineData("{\"Name\":\"plain text\"}", null)]
         public async Task Input_validation_refuses_tags_and_formulas_in_json(string json, string reason)
