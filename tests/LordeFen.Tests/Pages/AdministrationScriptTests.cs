@@ -72,5 +72,28 @@ namespace LordeFen.Tests.Pages
             Assert.Equal(HttpStatusCode.OK, response.StatusCode);
             Assert.False(errors.Reached("PrivacyRequestManagementDA.GetPrivacyRequestDetail"));
         }
+
+        /// <summary>
+        /// User Privacy Center's Submit posts the new request with the form's antiforgery token, so it reaches the save;
+        /// a plain link (a GET of the same handler) saves nothing.
+        /// </summary>
+        [Fact]
+        public async Task Privacy_request_is_saved_by_the_screens_post_and_not_by_a_get()
+        {
+            var client = new SignedInSessionStore(new LoggedInUser { OrgId = 1, UserId = 2, UserSourceId = 7, UserSourceTypeId = 1, StoreLocationId = 1, LocationId = 1 }).Client(factory);
+            const string url = "/Pages/Administration/UserPrivacyCenter/Index";
+            var page = new ScriptCall(await (await client.GetAsync(url)).Content.ReadAsStringAsync());
+            var errors = ErrorSink.Capture();
+
+            await client.GetAsync(url + "?handler=SavePrivacyCenterRequest&type=1&DataRequestType=1&requestDescription=Correct+my+date+of+birth");
+            bool savedByGet = errors.Reached("PrivacyRequestManagementDA.AddOrUpdatePrivacyRequestManagement");
+            page.Fill("type", "1").Fill("DataRequestType", "1");
+            var body = page.Body();
+            body["requestDescription"] = "Correct my date of birth";
+            await page.Send(client, url, "SavePrivacyCenterRequest", body);
+
+            Assert.False(savedByGet);
+            Assert.True(errors.Reached("PrivacyRequestManagementDA.AddOrUpdatePrivacyRequestManagement"));
+        }
     }
 }

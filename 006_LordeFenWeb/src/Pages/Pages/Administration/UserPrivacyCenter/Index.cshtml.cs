@@ -71,7 +71,7 @@ namespace LordeFen.Web.Pages.Pages.Administration.UserPrivacyCenter
             }
         }
 
-        public async Task<ActionResult> OnGetSavePrivacyCenterRequest(short type, string requestDescription, int Id = 0, short DataRequestType = 0)
+        public async Task<ActionResult> OnPostSavePrivacyCenterRequest(short type, string requestDescription, int Id = 0, short DataRequestType = 0)
         {
             int result = 0;
             int requestLogResult = 0;
