@@ -391,12 +391,27 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
         }
 
 
-        public JsonResult OnPostSendAlert(string Code, string Email, string Mobile, string RedirectUrl, string UserName, long UserId, int? OrgId)
+        public JsonResult OnPostSendAlert(string Code, string Email, string Mobile, string RedirectUrl, string UserName, long UserId, int? OrgId, string CaptchaCode = null, string Captchaimg = null)
         {
             try
             {
                 Helper ConfigurationHelper = new Helper(strConnectionString);
                 string HighRiskAlertType = ConfigurationHelper.GetUserConfigurationValueDirect(int.Parse(OrgId.ToString()), Convert.ToInt64(0), "Security.SetLoginOTPAlertType", 0).ToString();
+
+                // The captcha and the lockout of OnPostForgotPassword hold here too: each alert takes a captcha of its own.
+                if (Convert.ToBoolean(ConfigurationHelper.GetUserConfigurationValueDirect(int.Parse(OrgId.ToString()), Convert.ToInt64(0), "Security.IsCaptchaValidation", 0)))
+                {
+                    string captchaId = null;
+                    try { captchaId = string.IsNullOrWhiteSpace(Captchaimg) ? null : LordeFen.Core.Common.Common.Decode(Captchaimg); } catch (Exception ex) { Serilog.Log.Error(ex, "Invalid CAPTCHA reference ID."); }
+                    string storedCaptcha = string.IsNullOrWhiteSpace(captchaId) ? null : HttpContext.Session.GetString("CaptchaCode_" + captchaId);
+                    if (string.IsNullOrWhiteSpace(CaptchaCode) || string.IsNullOrWhiteSpace(storedCaptcha) || !string.Equals(CaptchaCode.Trim(), storedCaptcha, StringComparison.Ordinal))
+                        return new JsonResult(new { status = 0, message = "Enter valid captcha code." });
+                    HttpContext.Session.Remove("CaptchaCode_" + captchaId);
+                }
+                string attemptRes = clConnObj.ExecuteSQLScalarAsync(mr.avee.s, CommandType.Text,
+                    clConnObj.GetSqlParam("@rUserName", SqlDbType.NVarChar, UserName?.Trim())).GetAwaiter().GetResult();
+                if (int.TryParse(attemptRes, out int lockAttempt) && lockAttempt > 0)
+                    return new JsonResult(new { status = 0, message = "Too many failed attempts. Please try again later." });
 
                 // Resolve user, contact details and code from the database
                 DataSet ds = commonFunction.ValidateUser(UserName, Mobile, Email, OrgId.ToString()).GetAwaiter().GetResult();
