@@ -144,14 +144,15 @@ namespace LordeFen.Tests.Pages
         }
 
         /// <summary>
-        /// Copy To System of Upload Files To Azure copies a document only into a folder under the document folders:
+        /// Copy To System of both Upload Files To Azure screens copies a document only into a folder under the document folders:
         /// a destination elsewhere on the server gets nothing.
         /// </summary>
-        [Fact]
-        public async Task Copy_to_system_into_a_folder_outside_the_document_folders_copies_nothing()
+        [Theory]
+        [InlineData("/Pages/BaseFramework/Security/FileTransferToAzureUpdate")]
+        [InlineData("/Pages/BaseFramework/Security/FileTransferToAzure")]
+        public async Task Copy_to_system_into_a_folder_outside_the_document_folders_copies_nothing(string url)
         {
             var client = new SignedInSessionStore(new LoggedInUser { UserId = 2, OrgId = 1, LocationId = 1, StoreLocationId = 1 }).Client(factory);
-            const string url = "/Pages/BaseFramework/Security/FileTransferToAzureUpdate";
             string token = new ScriptCall(await (await client.GetAsync(url)).Content.ReadAsStringAsync()).Token;
             string folder = "Transfer" + Environment.ProcessId, content = Path.Combine(WebStartFactory.ContentRoot, "wwwroot", "Content");
             string destination = Path.Combine(Path.GetTempPath(), folder);

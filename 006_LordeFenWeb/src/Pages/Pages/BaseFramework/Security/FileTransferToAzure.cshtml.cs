@@ -386,7 +386,7 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
                     // Determine the destination path in the system
                     string fileName = Path.GetFileName(filePathWithFileName);
                     string destinationPath = Path.Combine(inputPath, fileName);
-                    if (!IsUnderContent(filePath))
+                    if (!IsUnderContent(filePath) || !IsUnderContent(destinationPath))
                     {
                         return new JsonResult(new { success = false, message = "Error uploading files to System." });
                     }
