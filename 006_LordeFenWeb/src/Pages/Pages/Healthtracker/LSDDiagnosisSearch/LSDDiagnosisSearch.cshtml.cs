@@ -36,7 +36,8 @@ namespace LordeFen.Web.Pages.Pages.HealthTracker.LSDDiagnosisSearch
                   clConnObj.GetSqlParam("@rEmployeeFname", System.Data.SqlDbType.VarChar, _jsonStr.Value.empFirstName),
                   clConnObj.GetSqlParam("@rTargetGroupId", System.Data.SqlDbType.Int, _jsonStr.Value.TargetGroupId),
                   clConnObj.GetSqlParam("@rUserId", System.Data.SqlDbType.BigInt, SecuritySession.UserProfile.UserId.ToString()),
-                  clConnObj.GetSqlParam("@rSqlColdition", System.Data.SqlDbType.VarChar, _jsonStr.Value.SqlColdition));
+                  // The screen builds no condition of its own: no text from the request is run as SQL.
+                  clConnObj.GetSqlParam("@rSqlColdition", System.Data.SqlDbType.VarChar, ""));
                 return new JsonResult(clConnObj.DataTableToJSONArray(dtLSDDiagnosisSearch.Tables[0], false));
             }
             catch (Exception ex) { Log.Error(ex, ex.Message); return new JsonResult(""); }
