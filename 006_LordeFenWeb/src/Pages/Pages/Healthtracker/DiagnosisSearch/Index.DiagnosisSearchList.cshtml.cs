@@ -35,7 +35,8 @@ public partial class IndexModel : MasterPageModel
                 clConnObj.GetSqlParam("@rEmployeeCode", SqlDbType.VarChar, jsonString.EmployeeCode.Value),
                 clConnObj.GetSqlParam("@rEmployeeLname", SqlDbType.VarChar, jsonString.empLastName.Value),
                 clConnObj.GetSqlParam("@rEmployeeFname", SqlDbType.VarChar, jsonString.empFirstName.Value),
-                clConnObj.GetSqlParam("@rSqlColdition", SqlDbType.VarChar, jsonString.SqlColdition.Value),
+                // The screen builds no condition of its own: no text from the request is run as SQL.
+                clConnObj.GetSqlParam("@rSqlColdition", SqlDbType.VarChar, ""),
                 clConnObj.GetSqlParam("@rDepartmentId", SqlDbType.Int, jsonString.DepartmentId.Value),
                 clConnObj.GetSqlParam("@rTargetGroupId", SqlDbType.Int, jsonString.TargetGroupId.Value),
             #endregion

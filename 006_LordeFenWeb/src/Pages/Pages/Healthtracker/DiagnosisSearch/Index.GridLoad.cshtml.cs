@@ -43,7 +43,8 @@ namespace LordeFen.Web.Pages.Pages.HealthTracker.DiagnosisSearch
                     clConnObj.GetSqlParam("@rEmployeeCode", System.Data.SqlDbType.NVarChar, param.EmployeeCode.Value),
                     clConnObj.GetSqlParam("@rEmployeeLname", System.Data.SqlDbType.NVarChar, param.empLastName.Value),
                     clConnObj.GetSqlParam("@rEmployeeFname", System.Data.SqlDbType.NVarChar, param.empFirstName.Value),
-                    clConnObj.GetSqlParam("@rSqlColdition", System.Data.SqlDbType.NVarChar, param.SqlColdition.Value),
+                    // The screen builds no condition of its own: no text from the request is run as SQL.
+                    clConnObj.GetSqlParam("@rSqlColdition", System.Data.SqlDbType.NVarChar, ""),
                     clConnObj.GetSqlParam("@rDepartmentId", System.Data.SqlDbType.Int, param.DepartmentId.Value),
                     clConnObj.GetSqlParam("@rTargetGroupId", System.Data.SqlDbType.Int, param.TargetGroupId.Value),
                     clConnObj.GetSqlParam("@rUserId", System.Data.SqlDbType.BigInt, SecuritySession.UserProfile.UserId.ToString()),

@@ -34,7 +34,8 @@ namespace LordeFen.Web.Pages.Pages.HealthTracker.DiagnosisSearch
                 clConnObj.GetSqlParam("@rFunctionId", SqlDbType.Int, jData.FunctionId.Value),
                 clConnObj.GetSqlParam("@rDepartmentGroupId", SqlDbType.Int, jData.DepartmentGroupId.Value),
                 clConnObj.GetSqlParam("@rEmployeeIds", SqlDbType.NVarChar, jData.EmployeeIds.Value),
-                clConnObj.GetSqlParam("@rSqlColdition", SqlDbType.NVarChar, jData.SqlColdition.Value),
+                // The screen builds no condition of its own: no text from the request is run as SQL.
+                clConnObj.GetSqlParam("@rSqlColdition", SqlDbType.NVarChar, ""),
                 clConnObj.GetSqlParam("@rUserId", SqlDbType.BigInt, SecuritySession.UserProfile.UserId.ToString()),
                 clConnObj.GetSqlParam("@rDepartmentId", SqlDbType.Int, jData.DepartmentId.Value),
                 clConnObj.GetSqlParam("@rTargetGroupId", SqlDbType.Int, jData.TargetGroupId.Value.ToString())

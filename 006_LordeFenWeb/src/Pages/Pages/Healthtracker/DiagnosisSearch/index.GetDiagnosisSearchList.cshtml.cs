@@ -43,7 +43,8 @@ namespace LordeFen.Web.Pages.Pages.HealthTracker.DiagnosisSearch
                     clConnObj.GetSqlParam("@rEmployeeCode", SqlDbType.VarChar, final_query.EmployeeCode.Value),
                     clConnObj.GetSqlParam("@rEmployeeLname", SqlDbType.VarChar, final_query.empLastName.Value),
                     clConnObj.GetSqlParam("@rEmployeeFname", SqlDbType.VarChar, final_query.empFirstName.Value),
-                    clConnObj.GetSqlParam("@rSqlColdition", SqlDbType.VarChar, final_query.SqlColdition.Value),
+                    // The screen builds no condition of its own: no text from the request is run as SQL.
+                    clConnObj.GetSqlParam("@rSqlColdition", SqlDbType.VarChar, ""),
                     clConnObj.GetSqlParam("@rDepartmentId", SqlDbType.Int, final_query.DepartmentId.Value),
                     clConnObj.GetSqlParam("@rTargetGroupId", SqlDbType.Int, final_query.TargetGroupId.Value),
                     clConnObj.GetSqlParam("@rUserId", SqlDbType.BigInt, SecuritySession.UserProfile.UserId.ToString()),
