@@ -17,7 +17,8 @@ namespace LordeFen.Tests.Pages
             ((int)MaterialManagementScreenId.InventoryPlanning.StockItemMaster, (int)TaskId.InventoryManagement.StockItemMaster),
             ((int)MaterialManagementScreenId.InventoryPlanning.TagMaster, (int)TaskId.InventoryManagement.TagMaster),
             ((int)MaterialManagementScreenId.InventoryPlanning.LocationBulkUpdate, (int)TaskId.InventoryManagement.LocationBulkUpdate),
-            ((int)MaterialManagementScreenId.InventoryPlanning.SubLocationBulkUpdate, (int)TaskId.InventoryManagement.SubLocationBulkUpdate)).Client(factory);
+            ((int)MaterialManagementScreenId.InventoryPlanning.SubLocationBulkUpdate, (int)TaskId.InventoryManagement.SubLocationBulkUpdate),
+            ((int)MaterialManagementScreenId.InventoryPlanning.StockItemDetailUpdate, (int)TaskId.InventoryManagement.StockItemDetailUpdate)).Client(factory);
 
         /// <summary>
         /// A signed-in user who may open these stock screens but lacks the right to create or delete there, posting
@@ -48,20 +49,22 @@ namespace LordeFen.Tests.Pages
         }
 
         /// <summary>
-        /// The location and sub location bulk updates' Save, posted by a user without the right to edit there, writes
-        /// no row: the job stops before its update procedure.
+        /// The location and sub location bulk updates' Save and the stock item detail update's Update, posted by a user
+        /// without the right to edit there, write no row: the job stops before its update procedure.
         /// </summary>
         [Theory]
-        [InlineData("LocationMasterBulkUpdate", "LocationMasterBulkUpdate.IndexModel.OnPostSaveDatas")]
-        [InlineData("SubLocationMasterBulkUpdate", "SubLocationMasterBulkUpdate.IndexModel.OnPostSaveDatas")]
-        public async Task Bulk_update_save_without_the_right_writes_nothing(string screen, string member)
+        [InlineData("LocationMasterBulkUpdate", "SaveDatas", "LocationMasterBulkUpdate.IndexModel.OnPostSaveDatas")]
+        [InlineData("SubLocationMasterBulkUpdate", "SaveDatas", "SubLocationMasterBulkUpdate.IndexModel.OnPostSaveDatas")]
+        [InlineData("StockItemDetailUpdate", "SaveGridData", "StockItemDetailUpdate.IndexModel.OnPostSaveGridData")]
+        public async Task Bulk_update_save_without_the_right_writes_nothing(string screen, string handler, string member)
         {
             var client = ReadOnlyClient();
             string url = "/Pages/MaterialManagement/InventoryPlanning/" + screen + "/Index";
-            var page = new ScriptCall(await (await client.GetAsync(url)).Content.ReadAsStringAsync());
+            // The token is the session's; the stock item detail update's own page reads its lists from SQL as it opens.
+            var page = new ScriptCall(await (await client.GetAsync("/Pages/MaterialManagement/InventoryPlanning/LocationMasterBulkUpdate/Index")).Content.ReadAsStringAsync());
             var errors = ErrorSink.Capture();
 
-            await page.Post(client, url, "SaveDatas", JArray.Parse("[{\"Id\":\"7\",\"IsActiveHealth\":\"true\",\"IsObsolete\":\"false\"}]"));
+            await page.Post(client, url, handler, JArray.Parse("[{\"Id\":\"7\",\"IsActiveHealth\":\"true\",\"IsObsolete\":\"false\"}]"));
 
             Assert.False(errors.Reached(member));
         }

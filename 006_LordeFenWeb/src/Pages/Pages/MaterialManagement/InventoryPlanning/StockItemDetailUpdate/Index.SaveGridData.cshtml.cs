@@ -16,11 +16,15 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.StockIte
 
         /// <summary>
         /// Saves the posted grid rows and answers with a JSON string: "Success", "Please select
-        /// atleast one record" or "Error". Org and user ids come from the session, never from the
-        /// posted rows.
+        /// atleast one record" or "Error", and "" to a user without the screen's edit right. Org and
+        /// user ids come from the session, never from the posted rows.
         /// </summary>
         public async Task<IActionResult> OnPostSaveGridData([FromBody] object Obj)
         {                       
+                if (!AllowEdit)
+                {
+                    return new JsonResult("");
+                }
                 try
                 {
                     DataSet ds = await clConnObj.getDataSetAsync("select id,Title from sIp.tStockItemMaster where OrgId = @rOrgId and LocationId=@rLocationId",

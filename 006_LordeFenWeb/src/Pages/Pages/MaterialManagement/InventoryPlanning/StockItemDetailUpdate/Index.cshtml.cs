@@ -287,6 +287,10 @@ namespace LordeFen.Web.Pages.Pages.MaterialManagement.InventoryPlanning.StockIte
         }
         public async Task<IActionResult> OnPostSaveDatas([FromBody] object Obj)
         {
+            if (!AllowEdit)
+            {
+                return new JsonResult("");
+            }
             try
             {
             dynamic jsonData = JObject.Parse(Obj.ToString()!);
