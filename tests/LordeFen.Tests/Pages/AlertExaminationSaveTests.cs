@@ -61,5 +61,29 @@ namespace LordeFen.Tests.Pages
             Assert.NotEqual(HttpStatusCode.BadRequest, response.StatusCode);
             Assert.False(errors.Reached("AddOrUpdateLLMConfig"));
         }
+
+        /// <summary>
+        /// General Template Parameter's Update Not Default, posted by a user who may open the screen but has no right to
+        /// edit there, sets no parameter: the job stops before its procedure.
+        /// </summary>
+        [Fact]
+        public async Task General_template_parameter_not_default_without_the_right_updates_nothing()
+        {
+            var client = SignedInSessionStore.WithReadRightOnly(((int)ClinicalInformationScreenId.Examination.GeneralTemplateParameter, (int)TaskId.Examination.GeneralTemplateParameter)).Client(factory);
+            const string url = "/Pages/Examination/GeneralTemplateParameter/Index?hdnNavId=1";
+            var form = SignedInSessionStore.FormFields(await (await client.GetAsync(url)).Content.ReadAsStringAsync());
+            var errors = ErrorSink.Capture();
+
+            var response = await client.PostAsync(url + "&handler=UpdateNotDefault", new FormUrlEncodedContent(new Dictionary<string, string>
+            {
+                ["__RequestVerificationToken"] = form["__RequestVerificationToken"],
+                ["GeneralTemplateId"] = "3",
+                ["_listParameterRange[0].Id"] = "7",
+                ["_listParameterRange[0].IsNotDefault"] = "true"
+            }));
+
+            Assert.NotEqual(HttpStatusCode.BadRequest, response.StatusCode);
+            Assert.False(errors.Reached("OnPostUpdateNotDefault"));
+        }
     }
 }

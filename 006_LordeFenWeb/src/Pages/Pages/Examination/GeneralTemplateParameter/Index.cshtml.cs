@@ -314,6 +314,11 @@ namespace LordeFen.Web.Pages.Pages.Examination.GeneralTemplateParameter
         }
         public async Task<IActionResult> OnPostUpdateOrderIndex()
         {
+            if (!SecurityHelper.IsTaskPermissionAllowed(TaskId.Examination.GeneralTemplateParameter, PermissionType.Update))
+            {
+                TempData["ErrorMessage"] = "You do not have permission to update";
+                return RedirectToPage("./Index");
+            }
             try
             {
                 string rStr = string.Empty;
@@ -351,6 +356,11 @@ namespace LordeFen.Web.Pages.Pages.Examination.GeneralTemplateParameter
 
         public async Task<IActionResult> OnPostUpdateNotDefault()
         {
+            if (!SecurityHelper.IsTaskPermissionAllowed(TaskId.Examination.GeneralTemplateParameter, PermissionType.Update))
+            {
+                TempData["ErrorMessage"] = "You do not have permission to update";
+                return RedirectToPage("./Index");
+            }
             try
             {
                 string rStr = string.Empty;
