@@ -19,7 +19,7 @@ namespace LordeFen.Web.Pages.Pages.HealthTracker.DiagnosisTracker
     public partial class IndexModel : MasterPageModel
     {
         #region Update Diagnosis Metabolic Syndrome
-        public async Task<JsonResult> OnGetUpdateDiagnosisMetabolicSyndrome(object obj)
+        public async Task<JsonResult> OnPostUpdateDiagnosisMetabolicSyndromeAsync(object obj)
         {
             try
             {
