@@ -285,11 +285,12 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
         public async Task<List<GeneralTemplateParameterList>> GetGeneralTemplateParameterListTypeListGet(int GeneralTemplateId, int GeneraltemplateParameterId, int OrgId)
         {
             var GeneralTemplateParameterSetupList = new List<GeneralTemplateParameterList>();
-            string _Menu = "sExamination.pGeneralTemplateParameterListGet";
+            string _Menu = "sExamination.pGeneralTemplateParameterListTypeListGet";
             try
             {
                 var result = await clConnObj.ExecuteSQLAsync<GeneralTemplateParameterList>(_Menu, CommandType.StoredProcedure,
                     clConnObj.GetSqlParam("@rGeneralTemplateParameterId", System.Data.SqlDbType.Int, GeneraltemplateParameterId.ToString()),
+                    clConnObj.GetSqlParam("@rGeneralTemplateId", System.Data.SqlDbType.Int, GeneralTemplateId.ToString()),
                     clConnObj.GetSqlParam("@rOrgId", System.Data.SqlDbType.Int, OrgId.ToString()));
                 GeneralTemplateParameterSetupList = result.ToList();
             }
