@@ -471,7 +471,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.HealthDocumentUpload
             return new JsonResult(result ?? "Local Drive");
         }
 
-        public async Task<JsonResult> OnGetDeleteDocument(int docId)
+        public async Task<JsonResult> OnPostDeleteDocument(int docId)
         {
             if (!AllowDelete)
             {
