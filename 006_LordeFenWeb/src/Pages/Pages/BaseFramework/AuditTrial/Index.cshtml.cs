@@ -327,6 +327,10 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.AuditTrial
                 }
 
                 ActivityMaster documentresult = await commonAuditLogMaster.GetAuidtLogHistoryDocument(docId, Convert.ToInt32(AzureConfiguration));
+                if (documentresult != null && documentresult.OrgId != SecuritySession.UserProfile.OrgId)
+                {
+                    return new JsonResult(0);
+                }
                 int result;
                 result = await commonAuditLogMaster.DeleteAuditLogHistoryDocument(docId, type);
 
