@@ -101,5 +101,20 @@ namespace LordeFen.Tests.Pages
             Assert.Equal(HttpStatusCode.OK, response.StatusCode);
             Assert.Equal("\"Local Drive\"", await response.Content.ReadAsStringAsync());
         }
+
+        /// <summary>
+        /// A user who holds the read right on Health Document Upload alone opens its look-ups: the screen sets its own
+        /// task, so the read check is that of this screen and the Configuration look-up answers.
+        /// </summary>
+        [Fact]
+        public async Task Health_document_upload_is_opened_with_its_own_read_right()
+        {
+            var store = SignedInSessionStore.WithReadRightOnly(((int)SupportScreenId.HealthLibrary.HealthDocumentUpload, (int)TaskId.HealthLibrary.HealthDocumentUpload));
+            store.Session.SetObject("Configuration_ConfigurationItemList", new Dictionary<string, string> { ["Utility.UploadConfiguration"] = "Local Drive" });
+
+            var response = await store.Client(factory).GetAsync("/Pages/Support/HealthLibrary/HealthDocumentUpload/Update?handler=Configuration");
+
+            Assert.Equal(HttpStatusCode.OK, response.StatusCode);
+        }
     }
 }

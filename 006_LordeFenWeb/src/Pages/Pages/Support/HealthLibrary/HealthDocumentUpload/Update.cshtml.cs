@@ -45,7 +45,7 @@ namespace LordeFen.Web.Pages.Pages.Support.HealthLibrary.HealthDocumentUpload
             try
             {
                 strConnectionString = getconnectionstring(configuration);
-                ScreenName = SetScreenTitle((long)BaseFrameworkBE.SupportScreenId.HealthLibrary.HealthDocumentUpload, strConnectionString);
+                ScreenName = SetScreenTitle((int)BaseFrameworkBE.SupportScreenId.HealthLibrary.HealthDocumentUpload, strConnectionString);
                 GetPermission();
                 env = _env;
                 UploadType = ConfigurationHelper.GetUserConfigurationValue("Utility.UploadConfiguration")?.ToString(); 
