@@ -47,6 +47,23 @@ namespace LordeFen.Tests.Pages
         }
 
         /// <summary>
+        /// Clinic Master's "Doctor Details" gives a clinic's doctors only for a clinic of the user's organisation: a
+        /// clinic that the organisation's clinic list does not hold (here none, as no SQL Server answers) gets no details.
+        /// </summary>
+        [Fact]
+        public async Task Clinic_doctor_details_of_a_clinic_not_of_the_users_organisation_are_not_read()
+        {
+            var client = new SignedInSessionStore(new LoggedInUser { OrgId = 1, UserId = 2, StoreLocationId = 1, LocationId = 1 }).Client(factory);
+            const string url = "/Pages/Common/Master/ClinicMaster/Update";
+            var page = new ScriptCall(await client.GetStringAsync(url + "?id=" + Common.Encode("7"))).Fill("ClinicMaster.Id", "7");
+            var errors = ErrorSink.Capture();
+
+            await page.Send(client, url, "DetailDoctorById", page.BodyFor("DetailDoctorById", page.Body()));
+
+            Assert.False(errors.Reached("GetAllClinicsDetails"));
+        }
+
+        /// <summary>
         /// The employee search export writes every row: an empty cell of a number column stays empty and a negative
         /// amount keeps its sign.
         /// </summary>

@@ -94,6 +94,7 @@ namespace LordeFen.Web.Pages.Pages.Common.Master.ClinicMaster
             var orgId = requestObject["requestData"]?["ID"]?.ToString();
             try
             {
+                if (await commonClinic.GetClinicMaster(new LordeFen.Core.Application.MasterBE.ClinicMaster { Id = Convert.ToInt32(orgId), OrgId = SecuritySession.UserProfile.OrgId }) == null) return new JsonResult(null);
                 var data=await commonClinic.GetClinicDetailById(orgId) ;
                 return new JsonResult(data);
                  
