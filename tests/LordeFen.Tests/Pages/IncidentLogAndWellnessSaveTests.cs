@@ -46,6 +46,7 @@ namespace LordeFen.Tests.Pages
         [InlineData("POST", "Wellness/WellnessSessionSybType/Create?hdnNavId=1", "WellnessSessionSybTypeDA.AddOrUpdateWellnessSessionSybType")]
         [InlineData("POST", "Wellness/WellnessSessionSybType/Update?handler=Delete&hdnNavId=1", "WellnessSessionSybTypeDA.IsWellnessSessionSybTypeUsed")]
         [InlineData("POST", "Wellness/WellnessSessionType/Create?hdnNavId=1", "WellnessSessionTypeDA.AddOrUpdateWellnessSessionType")]
+        [InlineData("POST", "Wellness/Program/Update?handler=DeleteProgramParameter&hdnNavId=1", "ProgramMasterDA.Scalar")]
         [InlineData("POST", "Safety/InitialIncidentReport/ContainmentAction/Index?handler=Delete", "ContainmentActionDB.ContainmentActionDelete")]
         [InlineData("POST", "Safety/InitialIncidentReport/CorrectiveActionValidation/Update?handler=Delete", "CommonUtilityDB.DeleteRecord")]
         [InlineData("POST", "Safety/InitialIncidentReport/IncidentCorrectiveAction/Update?handler=Delete", "CommonUtilityDB.DeleteRecord")]

@@ -475,6 +475,10 @@ namespace LordeFen.Web.Pages.Pages.Wellness.Program
         {
             try
             {
+                if (!AllowDelete)
+                {
+                    return new JsonResult(new { success = -2 });
+                }
                 int result = await _programMasterDA.DeleteProgramParameter(id);
                 if (result > 0)/*success*/
                 {
