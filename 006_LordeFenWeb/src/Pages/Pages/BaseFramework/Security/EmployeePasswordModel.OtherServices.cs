@@ -78,9 +78,9 @@ namespace LordeFen.Web.Pages.Pages.BaseFramework.Security
                         InsertData = InsertData.ToString().Trim();
                         EmployeePassword _EmployeePassword = new EmployeePassword();
 
-                        var IsAdd = InsertData.ToString().Contains(nameof(_EmployeePassword.EmployeePasswordID)) == false;
-
                         _EmployeePassword = JsonSerializer.Deserialize<EmployeePassword>(InsertData.ToString());
+
+                        var IsAdd = _EmployeePassword.EmployeePasswordID.HasValue == false;
                         
                         if (IsAdd && ModifyPermission == false) return Unauthorized();
                         else if (IsAdd == false && SidebarPermission == false) return Unauthorized();
