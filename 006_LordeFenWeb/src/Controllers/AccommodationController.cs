@@ -623,6 +623,7 @@ namespace LordeFen.Web.Controllers
         }
         private async Task DeletePhysicalFile(AccommodationRequestDocument accommodationRequestDocument)
         {
+            accommodationRequestDocument.OrgId = Convert.ToInt32((string)Request.Headers["OrgId"]);
             if (accommodationRequestDocument.ConfigurationTypeId == 3)
             {
                 CloudStorageAccount storageAccount = CloudStorageAccount.Parse(StorageConnection);

@@ -477,5 +477,39 @@ namespace LordeFen.Tests.Controllers
                     Directory.Delete(made, true);
             }
         }
+
+        /// <summary>
+        /// A temporary document's delete names an organisation (2) in its body; the file taken away is the one in the folder of
+        /// the organisation that the request's token stands for (1), and the other organisation's file of that name stays.
+        /// </summary>
+        [Theory]
+        [InlineData("/api/v1.0/Accommodation/AccommodationRequestTempFileDelete", "AccommodationDocuments", "{{\"OrgId\":2,\"FolderName\":\"{0}\",\"FileName\":\"note.pdf\"}}")]
+        public async Task A_temporary_document_is_deleted_only_from_the_folder_of_the_requests_org(string url, string folder, string body)
+        {
+            string id = "t" + Environment.ProcessId;
+            string content = Path.Combine(WebStartFactory.ContentRoot, "wwwroot", "Content");
+            Func<string, string> file = org => Path.Combine(content, org, folder, id, "note.pdf");
+            // The first folder of each org's path that this run makes, to take away afterwards.
+            string[] made = new[] { "1", "2" }.Select(org => new[] { content, Path.Combine(content, org), Path.Combine(content, org, folder), Path.GetDirectoryName(file(org)) }
+                .FirstOrDefault(d => !Directory.Exists(d)) ?? Path.GetDirectoryName(file(org))).ToArray();
+            try
+            {
+                foreach (string org in new[] { "1", "2" })
+                {
+                    Directory.CreateDirectory(Path.GetDirectoryName(file(org)));
+                    File.WriteAllText(file(org), "%PDF-1.4 note");
+                }
+
+                await PostedApi(url, string.Format(body, id));
+
+                Assert.False(File.Exists(file("1")));
+                Assert.True(File.Exists(file("2")));
+            }
+            finally
+            {
+                foreach (string dir in made)
+                    if (Directory.Exists(dir)) Directory.Delete(dir, true);
+            }
+        }
     }
 }
