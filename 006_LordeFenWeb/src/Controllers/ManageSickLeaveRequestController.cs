@@ -735,6 +735,7 @@ namespace LordeFen.Web.Controllers
         {
             try
             {
+                sickLeaveRequestdocument.OrgId = cOrgId;
                 var sickLeaveDocumentsRoot = System.IO.Path.Combine(this.env.WebRootPath, "Content", sickLeaveRequestdocument.OrgId.ToString(), "SickLeaveDocuments");
                 if (sickLeaveRequestdocument.ConfigurationTypeId == 3)
                 {
