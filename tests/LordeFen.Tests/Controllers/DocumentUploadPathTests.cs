@@ -485,6 +485,7 @@ namespace LordeFen.Tests.Controllers
         [Theory]
         [InlineData("/api/v1.0/Accommodation/AccommodationRequestTempFileDelete", "AccommodationDocuments", "{{\"OrgId\":2,\"FolderName\":\"{0}\",\"FileName\":\"note.pdf\"}}")]
         [InlineData("/api/v1.0/ManageSickLeaveRequest/SickLeaveTempFileDelete", "SickLeaveDocuments", "{{\"OrgId\":2,\"FolderName\":\"{0}\",\"FileName\":\"note.pdf\"}}")]
+        [InlineData("/api/v1.0/WellnessSession/WellnessSessionDocumentDelete", "WellnessConsultationDocuments", "{{\"WellnessSessionActivityId\":0,\"OrgId\":2,\"SessionTempFolderName\":\"{0}\",\"FileName\":\"note.pdf\"}}")]
         public async Task A_temporary_document_is_deleted_only_from_the_folder_of_the_requests_org(string url, string folder, string body)
         {
             string id = "t" + Environment.ProcessId;

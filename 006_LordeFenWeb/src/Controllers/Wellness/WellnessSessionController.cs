@@ -466,6 +466,7 @@ namespace LordeFen.Web.Controllers.Wellness
 
         private void DeleteWellnessSessionPhysicalFile(WellnessSessionDocument document)
         {
+            document.OrgId = Convert.ToInt32(User.FindFirst("OrgId")?.Value);
             string safeFileName = Path.GetFileName(string.IsNullOrEmpty(document.FilePath) ? document.FileName : document.FilePath);
             string folderName = document.WellnessSessionActivityId > 0 ? document.WellnessSessionActivityId.ToString() : document.SessionTempFolderName;
             string localRootPath = Path.Combine(_webHostEnvironment.WebRootPath, "Content", document.OrgId.ToString(), "WellnessConsultationDocuments");
