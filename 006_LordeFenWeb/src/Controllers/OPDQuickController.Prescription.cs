@@ -364,7 +364,7 @@ namespace LordeFen.Web.Controllers
                 {
                     query = "select count(*) from ssecurity.tuser where id = @ruserId and Sourceid = @rEmployeeId";
                     result = clConnObj.pQueryScalarSQL(query,
-                       clConnObj.GetSqlParam("@ruserId", SqlDbType.NVarChar, !string.IsNullOrEmpty(form["UserId"]) ? form["UserId"].ToString() : "0"), clConnObj.GetSqlParam("@rEmployeeId", SqlDbType.NVarChar, !string.IsNullOrEmpty(form["EmployeeId"]) ? form["EmployeeId"].ToString() : "0"));
+                       clConnObj.GetSqlParam("@ruserId", SqlDbType.NVarChar, !string.IsNullOrEmpty(User.FindFirst("UserId")?.Value) ? User.FindFirst("UserId").Value : "0"), clConnObj.GetSqlParam("@rEmployeeId", SqlDbType.NVarChar, !string.IsNullOrEmpty(form["EmployeeId"]) ? form["EmployeeId"].ToString() : "0"));
                     if (string.IsNullOrEmpty(result.Trim()) || result.ToString() == "0")
                     {
                         commonDataOutObj.StatusCode = 403;
@@ -383,7 +383,7 @@ namespace LordeFen.Web.Controllers
                     if (DocumentInObj.FileListIn != null && DocumentInObj.FileListIn.Count > 0)
                     {
                         _context.HttpContext.Request.Headers["OrgId"] = !string.IsNullOrEmpty(form["OrgId"]) ? form["OrgId"].ToString() : "0";
-                        _context.HttpContext.Request.Headers["UserId"] = !string.IsNullOrEmpty(form["UserId"]) ? form["UserId"].ToString() : "0";
+                        _context.HttpContext.Request.Headers["UserId"] = !string.IsNullOrEmpty(User.FindFirst("UserId")?.Value) ? User.FindFirst("UserId").Value : "0";
                         _context.HttpContext.Request.Headers["LocationId"] = !string.IsNullOrEmpty(form["LocationId"]) ? form["LocationId"].ToString() : "0";
                         _context.HttpContext.Request.Headers["StoreLocationId"] = !string.IsNullOrEmpty(form["StoreLocationId"]) ? form["StoreLocationId"].ToString() : "0";
                         SecurityCommonFunctionsDB securityCommonFunctionsDBObj = new SecurityCommonFunctionsDB(strConnectionString, _context);
