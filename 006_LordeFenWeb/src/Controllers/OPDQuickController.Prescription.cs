@@ -382,7 +382,7 @@ namespace LordeFen.Web.Controllers
                     DocumentInObj.FileListIn = new List<IFormFile>() { null };
                     if (DocumentInObj.FileListIn != null && DocumentInObj.FileListIn.Count > 0)
                     {
-                        _context.HttpContext.Request.Headers["OrgId"] = !string.IsNullOrEmpty(form["OrgId"]) ? form["OrgId"].ToString() : "0";
+                        _context.HttpContext.Request.Headers["OrgId"] = cOrgId.ToString();
                         _context.HttpContext.Request.Headers["UserId"] = !string.IsNullOrEmpty(User.FindFirst("UserId")?.Value) ? User.FindFirst("UserId").Value : "0";
                         _context.HttpContext.Request.Headers["LocationId"] = !string.IsNullOrEmpty(form["LocationId"]) ? form["LocationId"].ToString() : "0";
                         _context.HttpContext.Request.Headers["StoreLocationId"] = !string.IsNullOrEmpty(form["StoreLocationId"]) ? form["StoreLocationId"].ToString() : "0";
