@@ -379,7 +379,7 @@ namespace LordeFen.Web.Controllers
 
                     DocumentInObj.Title = form["Title"];
 
-                    DocumentInObj.FileListIn = new List<IFormFile>() { null };
+                    DocumentInObj.FileListIn = new List<IFormFile>(form.Files);
                     if (DocumentInObj.FileListIn != null && DocumentInObj.FileListIn.Count > 0)
                     {
                         _context.HttpContext.Request.Headers["OrgId"] = cOrgId.ToString();
