@@ -251,7 +251,7 @@ namespace LordeFen.Web.Controllers
                 var unSafeBodyData = JsonConvert.DeserializeObject<Dictionary<string, string>>(safeReadBody);
                 string ProviderAppointmentId = Path.GetFileName(unSafeBodyData["ProviderAppointmentId"]);
                 string FileName = Path.GetFileName(unSafeBodyData["FileName"]);
-                string ConcatenatedName = unSafeBodyData["ConcatenatedName"];
+                string ConcatenatedName = Path.GetFileName(unSafeBodyData["ConcatenatedName"]);
                 string _OrgID = SecuritySession.UserProfile.OrgId.ToString();
                 CloudStorageAccount cloudStorageAccount = CloudStorageAccount.Parse(StorageConnection);
                 CloudBlobClient cloudBlobClient = cloudStorageAccount.CreateCloudBlobClient();
@@ -265,7 +265,7 @@ namespace LordeFen.Web.Controllers
                     string tempFilePath = Path.GetTempFileName();
                     string fileName = ConcatenatedName + ".pdf";
                     string tempDirectory = Path.GetFullPath(Path.GetDirectoryName(tempFilePath));
-                    string filePath = Path.GetFullPath(Path.Combine(tempDirectory, fileName));
+                    string filePath = Path.GetFullPath(tempFilePath);
                     if (!filePath.StartsWith(tempDirectory + Path.DirectorySeparatorChar, StringComparison.Ordinal))
                     {
                         throw new UnauthorizedAccessException("The document name must stay within the temporary folder.");
@@ -274,7 +274,7 @@ namespace LordeFen.Web.Controllers
                     {
                         memoryStream.WriteTo(fileStream);
                     }
-                    CloudBlockBlob newBlob = blobContainer.GetBlockBlobReference("RenamedDocuments/" + fileName);
+                    CloudBlockBlob newBlob = blobContainer.GetBlockBlobReference("RenamedDocuments/" + _OrgID + "/" + SecuritySession.UserProfile.UserId + "/" + fileName);
                     using (var fileStream = new FileStream(filePath, FileMode.Open, FileAccess.Read))
                     {
                         await newBlob.UploadFromStreamAsync(fileStream);

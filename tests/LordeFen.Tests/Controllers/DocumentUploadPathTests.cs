@@ -217,7 +217,8 @@ namespace LordeFen.Tests.Controllers
         }
 
         /// <summary>
-        /// A storage service on a local port that answers every request 201 (as it answers a new container) and counts them;
+        /// A storage service on a local port that answers a read 200 (an empty blob) and every other request 201 (as it answers a new
+        /// container or blob) and counts them;
         /// while it runs, <see cref="LordeFen.Web.Startup.StorageConnection"/> names it (the development account's public key). The
         /// programs start first, as their Startup sets that connection.
         /// </summary>
@@ -243,8 +244,11 @@ namespace LordeFen.Tests.Controllers
                             using var client = await listener.AcceptTcpClientAsync();
                             Interlocked.Increment(ref Requests);
                             var stream = client.GetStream();
-                            await stream.ReadAsync(new byte[8192]);
-                            await stream.WriteAsync("HTTP/1.1 201 Created\r\nContent-Length: 0\r\nConnection: close\r\n\r\n"u8.ToArray());
+                            var head = new byte[8192];
+                            await stream.ReadAsync(head);
+                            await stream.WriteAsync(Encoding.ASCII.GetString(head, 0, 4) == "GET "
+                                ? "HTTP/1.1 200 OK\r\nContent-Length: 0\r\nx-ms-blob-type: BlockBlob\r\nConnection: close\r\n\r\n"u8.ToArray()
+                                : "HTTP/1.1 201 Created\r\nContent-Length: 0\r\nConnection: close\r\n\r\n"u8.ToArray());
                         }
                     }
                     catch (Exception) { }
@@ -278,6 +282,26 @@ namespace LordeFen.Tests.Controllers
             var (_, link) = await PostedApi(url, "{\"OrgId\":\"1\",\"ProviderAppointmentId\":\"7\",\"FileName\":\"../../8/report.pdf\"}");
 
             Assert.Equal("/devstoreaccount1/lordefencontainer/Content/1/ProviderAppointmentDocuments/7/report.pdf", new Uri(link).AbsolutePath);
+        }
+
+        [Fact]
+        public async Task A_renamed_provider_appointment_document_is_copied_to_a_blob_of_the_users_org_and_user()
+        {
+            using var blobs = new LocalBlobService(factory);
+            // The review's controller reads its storage connection from the setting, which here names the local service.
+            var configuration = factory.SignedIn.Services.GetRequiredService<Microsoft.Extensions.Configuration.IConfiguration>();
+            string setting = configuration["appSettings:StorageConnection"];
+            configuration["appSettings:StorageConnection"] = LordeFen.Web.Startup.StorageConnection;
+            try
+            {
+                var (_, link) = await PostedApi("/api/v1.0/MedicalTeamReview/OnGetAzureFileRenamedDoc", "{\"ProviderAppointmentId\":\"7\",\"FileName\":\"report.pdf\",\"ConcatenatedName\":\"summary\"}");
+
+                Assert.Equal("/devstoreaccount1/lordefencontainer/RenamedDocuments/1/2/summary.pdf", new Uri(link).AbsolutePath);
+            }
+            finally
+            {
+                configuration["appSettings:StorageConnection"] = setting;
+            }
         }
 
         [Fact]
