@@ -335,8 +335,8 @@ namespace LordeFen.Core.Common
         }
 
         /// <summary>
-        /// Column names and cell values are concatenated into the markup as they are, with no HTML
-        /// encoding. DBNull cells become empty cells.
+        /// Column names and cell values are HTML-encoded into the markup, so text such as "&lt;b&gt;"
+        /// shows as literal characters. DBNull cells become empty cells.
         /// </summary>
         public string ConvertDataTableToHTML(DataTable dt)
         {
@@ -344,14 +344,14 @@ namespace LordeFen.Core.Common
             //add header row
             html += "<tr>";
             for (int i = 0; i < dt.Columns.Count; i++)
-                html += "<th>" + dt.Columns[i].ColumnName + "</th>";
+                html += "<th>" + System.Net.WebUtility.HtmlEncode(dt.Columns[i].ColumnName) + "</th>";
             html += "</tr>";
             //add rows
             for (int i = 0; i < dt.Rows.Count; i++)
             {
                 html += "<tr>";
                 for (int j = 0; j < dt.Columns.Count; j++)
-                    html += "<td>" + dt.Rows[i][j].ToString() + "</td>";
+                    html += "<td>" + System.Net.WebUtility.HtmlEncode(dt.Rows[i][j].ToString()) + "</td>";
                 html += "</tr>";
             }
             html += "</table></div>";

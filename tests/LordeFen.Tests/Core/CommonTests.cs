@@ -112,6 +112,17 @@ namespace LordeFen.Tests.Core
         }
 
         [Fact]
+        public void A_table_is_rendered_with_its_header_and_cell_text_encoded()
+        {
+            DataTable dt = new DataTable();
+            dt.Columns.Add("R&D");
+            dt.Rows.Add("<5 years");
+            string html = new clConn(null).ConvertDataTableToHTML(dt);
+            Assert.Contains("<th>R&amp;D</th>", html);
+            Assert.Contains("<td>&lt;5 years</td>", html);
+        }
+
+        [Fact]
         public void Password_hashes_depend_on_the_configured_key()
         {
             IConfiguration keyed = new ConfigurationBuilder().AddInMemoryCollection(new Dictionary<string, string> { ["AppSettings:HashKey"] = "k" }).Build();
