@@ -635,7 +635,7 @@ namespace LordeFen.Report.Pages
                         }
                         else
                         {
-                            smtpClient.Connect(SMTPServer, SMTPPort, MailKit.Security.SecureSocketOptions.None);
+                            smtpClient.Connect(SMTPServer, SMTPPort, MailKit.Security.SecureSocketOptions.Auto);
                         }
 
                         // Authenticate using provided credentials
@@ -1066,7 +1066,7 @@ namespace LordeFen.Report.Pages
                         }
                         else
                         {
-                            smtpClient.Connect(SMTPServer, SMTPPort, MailKit.Security.SecureSocketOptions.None);
+                            smtpClient.Connect(SMTPServer, SMTPPort, MailKit.Security.SecureSocketOptions.Auto);
                         }
 
                         // Authenticate using provided credentials
