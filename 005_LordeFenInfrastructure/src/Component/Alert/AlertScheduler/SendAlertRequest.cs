@@ -925,7 +925,7 @@ namespace LordeFen.Infrastructure.Component.Alert.AlertScheduler
         /// </summary>
         public async Task<StatusInfo> UpdateHistory()
         {
-            string strUrl = "http://sms-gateway.example/dr/dr.aspx?UserID=[LoginUser]&userpass=[LoginPassword]";
+            string strUrl = "https://sms-gateway.example/dr/dr.aspx?UserID=[LoginUser]&userpass=[LoginPassword]";
             StatusInfo StatusInfoData = new StatusInfo();
 
             try
