@@ -292,7 +292,7 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA
                         clConnObj.GetSqlParam("@rIsEarache", SqlDbType.Bit, ear.IsEarache.ToString()),
                         clConnObj.GetSqlParam("@rIsWax", SqlDbType.Bit, ear.IsWax.ToString()),
                         clConnObj.GetSqlParam("@rIsOtitisExterna", SqlDbType.Bit, ear.IsOtitisExterna.ToString()),
-                        clConnObj.GetSqlParam("@rIsConstipationPresent", SqlDbType.Bit, ear.IsFurunculosis.ToString()),
+                        clConnObj.GetSqlParam("@rIsFurunculosis", SqlDbType.Bit, ear.IsFurunculosis.ToString()),
                         clConnObj.GetSqlParam("@rIsOtitisMedia", SqlDbType.Bit, ear.IsOtitisMedia.ToString()),
                         clConnObj.GetSqlParam("@rIsCSOM", SqlDbType.Bit, ear.IsCSOM.ToString()),
                         clConnObj.GetSqlParam("@rIsNeoplasia", SqlDbType.Bit, ear.IsNeoplasia.ToString()),
