@@ -5,6 +5,7 @@ using Dapper;
 using LordeFen.Core;
 using LordeFen.Core.Business.ClinicalInformationBE;
 using LordeFen.Infrastructure.Business.ClinicalInformation.ExaminationDA;
+using LordeFen.Infrastructure.Business.ClinicalInformation.MRODA;
 using LordeFen.Tests.Web;
 using Microsoft.Extensions.Options;
 using Xunit;
@@ -33,6 +34,7 @@ namespace LordeFen.Tests.Infrastructure
             await Db.CreateChiefComplaits(new ChiefComplaints(), new List<ChiefComplaints>());
             await Db.CreateComplaint(new Complaint());
             await new ExaminationCommonDB(Conn).SaveAudiometry(new Auditory { LeftAcOshaResult = "", RightAcOshaResult = "" });
+            await new DeathCertificateDB(Conn).InsertDeathCertificate(new DeathCertificate());
 
             Assert.NotEmpty(errors.Events);
             Assert.DoesNotContain(errors.Events, e => e.Exception is NullReferenceException);

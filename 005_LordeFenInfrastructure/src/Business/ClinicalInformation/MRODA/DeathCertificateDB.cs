@@ -58,7 +58,7 @@ namespace LordeFen.Infrastructure.Business.ClinicalInformation.MRODA
                                     clConnObj.GetSqlParam("@rRegistrationId", SqlDbType.Int, DeathCertificateData.RegistrationId.ToString()),
                                     clConnObj.GetSqlParam("@rDeathDate", SqlDbType.DateTime, DeathCertificateData.DeathDate.ToString()),
                                     clConnObj.GetSqlParam("@rDeathTime", SqlDbType.Time, DeathCertificateData.DeathTime.ToString()),
-                                    clConnObj.GetSqlParam("@rRemarks", SqlDbType.NVarChar, DeathCertificateData.Remarks.ToString()),
+                                    clConnObj.GetSqlParam("@rRemarks", SqlDbType.NVarChar, DeathCertificateData.Remarks),
                                     clConnObj.GetSqlParam("@rReprintNumber", SqlDbType.Int,0.ToString()),
                                     clConnObj.GetSqlParam("@rCreatedUserId", SqlDbType.BigInt,DeathCertificateData.CreatedUserId.ToString())
                                 });
