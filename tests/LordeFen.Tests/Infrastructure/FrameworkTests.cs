@@ -5,7 +5,9 @@ using System.Linq;
 using System.Reflection;
 using System.Threading.Tasks;
 using LordeFen.Core;
+using LordeFen.Core.Business.Hrm.EmployeeBE;
 using LordeFen.Core.Framework.BaseFrameworkBE;
+using LordeFen.Infrastructure.Business.Hrm.EmployeeDA;
 using LordeFen.Infrastructure.Framework.BaseFrameworkDA.Security;
 using LordeFen.Infrastructure.Framework.BaseFrameworkDA.Utilities;
 using LordeFen.Infrastructure.Framework.UtilityDA;
@@ -38,6 +40,17 @@ namespace LordeFen.Tests.Infrastructure
             var errors = ErrorSink.Capture();
 
             await Assert.ThrowsAnyAsync<Exception>(() => new CommonUtilityDB(Conn).ProviderAppointmentLog(1, 2, 3, null));
+
+            Assert.NotEmpty(errors.Events);
+            Assert.DoesNotContain(errors.Events, e => e.Exception is NullReferenceException);
+        }
+
+        [Fact]
+        public async Task An_imported_employee_without_an_optional_field_gets_as_far_as_the_database()
+        {
+            var errors = ErrorSink.Capture();
+
+            await new ImportEmployeeDB(Conn).ImportEmployeesAddForDynamic(new List<ImportEmployees> { new ImportEmployees { EmpCode = "E1", FirstName = "Asha" } });
 
             Assert.NotEmpty(errors.Events);
             Assert.DoesNotContain(errors.Events, e => e.Exception is NullReferenceException);
