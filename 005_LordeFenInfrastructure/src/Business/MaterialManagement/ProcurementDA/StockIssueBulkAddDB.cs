@@ -266,8 +266,8 @@ namespace LordeFen.Infrastructure.Business.MaterialManagement.ProcurementDA
                                     objC.GetSqlParam("@rOrgId", SqlDbType.BigInt, SecuritySession.UserProfile.OrgId.ToString()),
                           objC.GetSqlParam("@rNumber", SqlDbType.VarChar, item.BatchListId >0 ? item.BatchListText:""),
                             });
-                            // If no batch row matches, the availability check is skipped here and
-                            // left to the stored procedure's own codes.
+                            // If no batch row matches, the save stops with the same message the
+                            // stored procedure gives for a batch missing from this location.
                             if (batchdataSet != null && batchdataSet.Tables.Count > 0 && batchdataSet.Tables[0].Rows.Count > 0)
                             {
                                 double avail = double.Parse(batchdataSet.Tables[0].Rows[0]["AvailableQuantity"].ToString());
@@ -276,6 +276,10 @@ namespace LordeFen.Infrastructure.Business.MaterialManagement.ProcurementDA
                                 {
                                     return new Tuple<int, string, object>(0, "Issue Quantity is more than available quantity(" + avail.ToString() + ")  in " + item.StockItemCode + "  for selected Batch ", false);
                                 }
+                            }
+                            else
+                            {
+                                return new Tuple<int, string, object>(0, "Batch not exists in this Location for item " + item.StockItemCode, false);
                             }
 
 
@@ -299,9 +303,7 @@ namespace LordeFen.Infrastructure.Business.MaterialManagement.ProcurementDA
                             {
                                 StrXmlDoc.Append("ItemBatch = '" + "" + "' ");
                             }
-                            // This reads the row from the batch lookup with no check that a row
-                            // came back. If the lookup found nothing, indexing throws, the catch
-                            // logs it, and the caller gets the generic retry result.
+                            // The batch lookup above returned at least one row, so Rows[0] is there.
                             StrXmlDoc.Append("StockBatchId = '" + int.Parse(batchdataSet.Tables[0].Rows[0]["Id"].ToString()) + "' ");
                             StrXmlDoc.Append("/>\r\n");
                         }
