@@ -78,11 +78,10 @@ namespace LordeFen.Infrastructure.Business.RevenueCycleManagement.OrderEntryDA
             int Result = 0;
             try
             {
-                // The @rId value is taken from OrgId, not Id, so the row the procedure updates
-                // depends on what the caller put in OrgId.
+                // @rId is the service item's own Id, the row the procedure updates.
                 Result = Convert.ToInt32(clConnObj.ExecuteSQLScalar(_UpdateServiceItem,
                                                                                     new SqlParameter[] {
-                                                                                                           clConnObj.GetSqlParam("@rId", SqlDbType.Int, serviceItemObject.OrgId.ToString()),
+                                                                                                           clConnObj.GetSqlParam("@rId", SqlDbType.Int, serviceItemObject.Id.ToString()),
                                                                                                            clConnObj.GetSqlParam("@rCode", SqlDbType.VarChar, serviceItemObject.Code.ToString()),
                                                                                                            clConnObj.GetSqlParam("@rTitle", SqlDbType.VarChar, serviceItemObject.Name.ToString()),
                                                                                                            clConnObj.GetSqlParam("@rServiceItemTypeId", SqlDbType.Int, serviceItemObject.ServiceItemTypeId.ToString()),
