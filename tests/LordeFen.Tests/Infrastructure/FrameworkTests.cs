@@ -8,6 +8,7 @@ using LordeFen.Core;
 using LordeFen.Core.Business.Hrm.EmployeeBE;
 using LordeFen.Core.Framework.BaseFrameworkBE;
 using LordeFen.Infrastructure.Business.Hrm.EmployeeDA;
+using LordeFen.Core.Framework.UtilityBE;
 using LordeFen.Infrastructure.Framework.BaseFrameworkDA.Security;
 using LordeFen.Infrastructure.Framework.BaseFrameworkDA.Utilities;
 using LordeFen.Infrastructure.Framework.UtilityDA;
@@ -43,6 +44,17 @@ namespace LordeFen.Tests.Infrastructure
 
             Assert.NotEmpty(errors.Events);
             Assert.DoesNotContain(errors.Events, e => e.Exception is NullReferenceException);
+        }
+
+        /// <summary>Retiring a value entry asks whether it is still referenced before the modify procedure can retire it.</summary>
+        [Fact]
+        public async Task Retiring_a_value_entry_checks_its_references_before_it_is_modified()
+        {
+            var errors = ErrorSink.Capture();
+
+            await new CommonMasterDB(Conn).UpdateMasterDataWithValue(new CommonMaster { MenuID = (int)CommonMasterActiveInActive.ParameterList, MasterID = 4, TableTitle = "sExamination.tParameter", IsObsolete = true });
+
+            Assert.True(errors.Reached("CommonMasterDB.ObsoleteItemDataCheck"));
         }
 
         [Fact]

@@ -351,7 +351,12 @@ namespace LordeFen.Infrastructure.Framework.UtilityDA
                     IsObsolete = 0;
                 }
 
-                var resultData = await clOnnObj.ExecuteSQLScalarAsync(_CommonMasterDataWithValueModify, CommandType.StoredProcedure,
+                // The relation check runs first, as in UpdateMasterData. A result of -401 skips the
+                // modify procedure, so a referenced entry is not retired.
+                Result = ObsoleteItemDataCheck(CommonMasterObject.IsObsolete, CommonMasterObject.MasterID, CommonMasterObject.TableTitle, CommonMasterObject.MenuID,CommonMasterObject.OrgId);
+                if (Result != -401)
+                {
+                    var resultData = await clOnnObj.ExecuteSQLScalarAsync(_CommonMasterDataWithValueModify, CommandType.StoredProcedure,
                 clOnnObj.GetSqlParam("@rTableName", SqlDbType.NVarChar, CommonMasterObject.TableTitle),
                 clOnnObj.GetSqlParam("@rDescriptionField", SqlDbType.NVarChar, CommonMasterObject.RemarkField),
                 clOnnObj.GetSqlParam("@rDescription", SqlDbType.NVarChar, CommonMasterObject.MasterDescription),
@@ -362,11 +367,6 @@ namespace LordeFen.Infrastructure.Framework.UtilityDA
                 clOnnObj.GetSqlParam("@rIsObsolete", SqlDbType.Int, IsObsolete.ToString()),
                 clOnnObj.GetSqlParam("@rUpdatedUserID", SqlDbType.BigInt, CommonMasterObject.UserId.ToString())
                 );
-                // Here the sentinel is computed after the modify call has already run. -401 only
-                // replaces the returned value.
-                Result = ObsoleteItemDataCheck(CommonMasterObject.IsObsolete, CommonMasterObject.MasterID, CommonMasterObject.TableTitle, CommonMasterObject.MenuID,CommonMasterObject.OrgId);
-                if (Result != -401)
-                {
                     Result = Convert.ToInt32(resultData);
                 }
             }
