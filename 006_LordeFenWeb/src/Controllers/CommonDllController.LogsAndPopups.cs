@@ -56,7 +56,7 @@ namespace LordeFen.Web.Controllers
                     {
                         var dependentId = patientRegister.DependentId;
                         string Query = db.appointment.GetDependentDescription + dependentId.ToString();
-                        CommonIDTitle = (await clConnObj.ExecuteSQLAsync<CommonIDTitle<long, string>>(Query)).ToList();
+                        CommonIDTitle.AddRange(await clConnObj.ExecuteSQLAsync<CommonIDTitle<long, string>>(Query));
                     }
                 }
 
