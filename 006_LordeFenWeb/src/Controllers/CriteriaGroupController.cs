@@ -306,11 +306,16 @@ namespace LordeFen.Web.Controllers
                         DataSet statusResponse = await _criteriaGroupDB.CriteriaGroupDetailListAdd(Resultdata.Id, item);
                         if (Common.CheckDsIsNull(statusResponse))
                         {
-                            // A negative Result stops the loop. The group and any earlier details
-                            // stay saved, and the cache is not cleared. A non-numeric Result
-                            // throws in int.Parse.
+                            // A negative Result stops the loop. A group created by this call is
+                            // deleted again; an updated group and any earlier details stay saved, so
+                            // the cache is cleared. A non-numeric Result throws in int.Parse.
                             if (int.Parse(statusResponse.Tables[0].Rows[0]["Result"].ToString()) < 0)
                             {
+                                if (criteriaGroup.Id == 0)
+                                {
+                                    await _criteriaGroupDB.DeleteCriteriaGroup((int)Resultdata.Id, SecuritySession.UserProfile.OrgId);
+                                }
+                                Cache.Remove(SecuritySession.UserProfile.OrgId + "_CriteriaGroupDropDownNg");
                                 return new CommonDataOut { StatusCode = 0, StatusMessage = "Error on saving!!!" };
                             }
                         }
