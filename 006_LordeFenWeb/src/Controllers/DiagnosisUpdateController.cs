@@ -166,8 +166,6 @@ namespace LordeFen.Web.Controllers
                 long lngResult = 0;
                 DiagnosisDB DiagnosisServiceClient = new DiagnosisDB(strConnectionString);
                 ExaminationDiagnosis m_objDiagnosis = new ExaminationDiagnosis();
-                m_objDiagnosis.OrgId = SecuritySession.UserProfile.OrgId;
-                m_objDiagnosis.UserId = SecuritySession.UserProfile.UserId;
                 string json;
 
                 using (var sr = new StreamReader(Request.Body))
@@ -176,6 +174,8 @@ namespace LordeFen.Web.Controllers
                     json = strData;
                     m_objDiagnosis = JsonConvert.DeserializeObject<ExaminationDiagnosis>(json);
                 }
+                m_objDiagnosis.OrgId = SecuritySession.UserProfile.OrgId;
+                m_objDiagnosis.UserId = SecuritySession.UserProfile.UserId;
                 var objList = await DiagnosisServiceClient.CreateDiagnosisResult(m_objDiagnosis);
                 lngResult = objList;
 
