@@ -463,10 +463,9 @@ namespace LordeFen.Web.Controllers
                 }
                 Result = await employeeDetailsDB.UpdateEmployeeDetailsQuery(employeeDetailsObject);
 
-                await CreateOrUpdateFamilyDetails(Result, employeeDetailsObject.EmployeeFamilyDetailsDataList);
-
                 if (Result > 0)
                 {
+                    await CreateOrUpdateFamilyDetails(Result, employeeDetailsObject.EmployeeFamilyDetailsDataList);
                     employeeDetailsObject.EmployeeId = Result;
                     Code = employeeDetailsObject.Code;
                 }

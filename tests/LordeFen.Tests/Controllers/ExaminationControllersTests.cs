@@ -43,6 +43,11 @@ namespace LordeFen.Tests.Controllers
             // A template result that the database did not save is not reported as saved.
             var saved = await post("GeneralExaminationUpdate/LoadSaveGeneralTemplateResult", "{\"strXML\":\"<Examinations />\"}");
             Assert.Equal(0L, saved["StatusCode"]);
+
+            // An employee update that the database did not make writes no family details.
+            var employee = await post("Examination/UpdateEmployeeData", "{\"EmployeeId\":5,\"EmployeeFamilyDetailsDataList\":[{\"Name\":\"A\",\"DateOfBirth\":\"2000-01-01\"}]}");
+            Assert.Equal(0L, employee["StatusCode"]);
+            Assert.False(errors.Reached("EmployeeDetailsDB.CreateEmployeeFamilyDetails"));
         }
 
         [Fact]
