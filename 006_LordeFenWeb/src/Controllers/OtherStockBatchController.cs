@@ -331,10 +331,9 @@ namespace LordeFen.Web.Controllers
                     if (item.IssueReturn)
                     {
                         objResult = await _otherStockBatchDB.IssueReturn(SecuritySession.UserProfile.StoreLocationId, item.StockItemId, (int)item.OtherLocationSourceTypeId,item.OtherLocationSourceId,item.BatchName, item.Quantity.ToString() );    
-    
+                        listtuples.Add(objResult);
                     
                     }
-                    listtuples.Add(objResult);
                 }
  
 

@@ -118,6 +118,18 @@ namespace LordeFen.Tests.Controllers
             Assert.True(errors.Reached("EmployeeSearchViewDB.BindEmployeeDetails"));
         }
 
+        /// <summary>A bulk issue return answers once for each item marked for return, and not for the others.</summary>
+        [Fact]
+        public async Task A_bulk_issue_return_answers_only_for_the_items_marked_for_return()
+        {
+            var post = SignedInSessionStore.Api(factory, new Dictionary<string, string>());
+
+            var reply = await post("OtherStockBatch/IssueReturnBulkClicked", "[{\"StockItemId\":7,\"BatchName\":\"B1\",\"Quantity\":1,\"IssueReturn\":true},{\"StockItemId\":8,\"IssueReturn\":false}]");
+
+            Assert.Equal(1L, reply["StatusCode"]);
+            Assert.Single(JsonConvert.DeserializeObject<List<object>>(Common.DecryptAPIString_unicode((string)reply["Data"])));
+        }
+
         private static StringContent EncryptedBody(string json) =>
             new StringContent(JsonConvert.SerializeObject(Common.EncryptAPIData_unicode(json)), Encoding.UTF8, "application/json");
     }
