@@ -204,10 +204,10 @@ namespace LordeFen.Web.Controllers
                 {
                     ParameterData = await SR.ReadToEndAsync();
                     DictionaryObj = JsonConvert.DeserializeObject<Dictionary<string, dynamic>>(ParameterData);
-                    // Each list is deserialized separately from the same body text, so the two
-                    // lists hold distinct objects and changing one leaves the other as it was.
-                    DiseasePrescriptionList = JsonConvert.DeserializeObject<List<DiseasePrescription>>(ParameterData);
-                    DiseasePrescription = JsonConvert.DeserializeObject<List<DiseasePrescription>>(ParameterData);
+                    // The body is an object: the header rows sit under "DiseasePrescription" and
+                    // the detail rows under "DiseasePrescriptionDetailList".
+                    DiseasePrescriptionList = JsonConvert.DeserializeObject<List<DiseasePrescription>>(DictionaryObj["DiseasePrescriptionDetailList"].ToString());
+                    DiseasePrescription = JsonConvert.DeserializeObject<List<DiseasePrescription>>(DictionaryObj["DiseasePrescription"].ToString());
                 }
                 // IsSelectable comes from the same body as the lists. A missing key throws
                 // KeyNotFoundException into the catch.
@@ -246,7 +246,7 @@ namespace LordeFen.Web.Controllers
 
                 using (var SR = new System.IO.StreamReader(this.Request.Body)) { ParameterData = await SR.ReadToEndAsync(); }
                 Dictionary<string, dynamic> DictionaryObj = JsonConvert.DeserializeObject<Dictionary<string, dynamic>>(ParameterData);
-                List<DiseasePrescription> DiseasePrescriptionList = JsonConvert.DeserializeObject<List<DiseasePrescription>>(ParameterData);
+                List<DiseasePrescription> DiseasePrescriptionList = JsonConvert.DeserializeObject<List<DiseasePrescription>>(DictionaryObj["DiseasePrescriptionList"].ToString());
                 // A missing "DiseasePrescriptionId" key throws KeyNotFoundException, and the
                 // request ends in the catch before the data client is called.
                 long DiseasePrescriptionId = Convert.ToInt64(DictionaryObj["DiseasePrescriptionId"]);
@@ -322,7 +322,7 @@ namespace LordeFen.Web.Controllers
 
                 using (var SR = new System.IO.StreamReader(this.Request.Body)) { ParameterData = await SR.ReadToEndAsync(); }
                 Dictionary<string, dynamic> DictionaryObj = JsonConvert.DeserializeObject<Dictionary<string, dynamic>>(ParameterData);
-                List<DiseaseTest> DiseaseTest = JsonConvert.DeserializeObject<List<DiseaseTest>>(ParameterData);
+                List<DiseaseTest> DiseaseTest = JsonConvert.DeserializeObject<List<DiseaseTest>>(DictionaryObj["DiseaseTestList"].ToString());
                 // A missing "DiseaseTestId" key throws KeyNotFoundException, and the request ends
                 // in the catch before the data client is called.
                 long DiseaseTestId = Convert.ToInt64(DictionaryObj["DiseaseTestId"]);

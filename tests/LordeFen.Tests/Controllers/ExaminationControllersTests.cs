@@ -50,6 +50,20 @@ namespace LordeFen.Tests.Controllers
             Assert.False(errors.Reached("EmployeeDetailsDB.CreateEmployeeFamilyDetails"));
         }
 
+        [Theory]
+        [InlineData("Examination/CreateDiseasePrescriptionData", "{\"DiseasePrescription\":[{}],\"DiseasePrescriptionDetailList\":[],\"IsSelectable\":1}", "ExaminationDB.CreateDiseasePrescriptionData")]
+        [InlineData("Examination/CreatePrescriptionDetaile", "{\"DiseasePrescriptionList\":[{}],\"DiseasePrescriptionId\":3}", "ExaminationDB.CreatePrescriptionDetaile")]
+        [InlineData("Examination/CreateDiseaseTestDetaile", "{\"DiseaseTestList\":[{}],\"DiseaseTestId\":3}", "ExaminationDB.CreateDiseaseTestDetaile")]
+        public async Task A_body_with_its_list_under_a_key_next_to_its_other_values_reaches_the_store(string path, string body, string member)
+        {
+            var post = SignedInSessionStore.Api(factory, new Dictionary<string, string>());
+            var errors = ErrorSink.Capture();
+
+            await post(path, body);
+
+            Assert.True(errors.Reached(member));
+        }
+
         [Fact]
         public void Test_result_markup_gets_spaces_between_attributes_without_changing_their_values()
         {
