@@ -586,7 +586,7 @@ namespace LordeFen.Web.Controllers
                 {
                     string body = await sr.ReadToEndAsync();
                     jsonObj = JsonConvert.DeserializeObject<Dictionary<string, object>>(body);
-                    examinations = JsonConvert.DeserializeObject<List<Examination>>(body);
+                    examinations = JsonConvert.DeserializeObject<List<Examination>>(jsonObj["ExaminationListObject"].ToString());
                 }
                 examination = new Examination();
                 examination.OrgId = Convert.ToInt32(jsonObj["OrgId"]);
