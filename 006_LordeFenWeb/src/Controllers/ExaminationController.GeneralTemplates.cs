@@ -129,8 +129,8 @@ namespace LordeFen.Web.Controllers
                 using (StreamReader sr = new StreamReader(Request.Body))
                 {
                     string data = await sr.ReadToEndAsync();
-                    inputData = JsonConvert.DeserializeObject<List<GeneralTemplateParameter.GeneralTemplateParameterRange>>(data);
                     var parameters = JsonConvert.DeserializeObject<Dictionary<string, dynamic>>(data);
+                    inputData = JsonConvert.DeserializeObject<List<GeneralTemplateParameter.GeneralTemplateParameterRange>>(parameters["GeneralTemplateParameterRangeList"].ToString());
 
                     int generalTemplateParameterId = Convert.ToInt32(parameters["GeneralTemplateParameterId"]);
                     result = await ExaminationDbClient.CreateGeneralTemplateParameterRangeAdd(inputData, generalTemplateParameterId);
@@ -244,7 +244,7 @@ namespace LordeFen.Web.Controllers
                 {
                     string data = await sr.ReadToEndAsync();
                     var parameters = JsonConvert.DeserializeObject<Dictionary<string, dynamic>>(data);
-                    inputData = JsonConvert.DeserializeObject<List<GeneralTemplateParameter.GeneralTemplateParameterList>>(data);
+                    inputData = JsonConvert.DeserializeObject<List<GeneralTemplateParameter.GeneralTemplateParameterList>>(parameters["GeneralTemplateParameterListTypeList"].ToString());
                     int generalTemplateParameterId = Convert.ToInt32(parameters["GeneralTemplateParameterId"]);
                     result = await ExaminationDbClient.CreateGeneralTemplateParameterListTypeListAdd(inputData, generalTemplateParameterId);
                 }

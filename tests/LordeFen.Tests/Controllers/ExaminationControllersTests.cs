@@ -55,6 +55,8 @@ namespace LordeFen.Tests.Controllers
         [InlineData("Examination/CreatePrescriptionDetaile", "{\"DiseasePrescriptionList\":[{}],\"DiseasePrescriptionId\":3}", "ExaminationDB.CreatePrescriptionDetaile")]
         [InlineData("Examination/CreateDiseaseTestDetaile", "{\"DiseaseTestList\":[{}],\"DiseaseTestId\":3}", "ExaminationDB.CreateDiseaseTestDetaile")]
         [InlineData("Examination/EmployeeAnalysisNotGet", "{\"OrgId\":1,\"DepartmentId\":0,\"SetupId\":1,\"ParticipantName\":\"\",\"ParticipantCode\":\"\",\"LocationId\":1,\"IsFreez\":false,\"ExaminationListObject\":[]}", "ExaminationDB.EmployeeAnalysisNotGet")]
+        [InlineData("Examination/CreateGeneralTemplateParameterRangeAdd", "{\"GeneralTemplateParameterRangeList\":[{}],\"GeneralTemplateParameterId\":3}", "ExaminationDB.CreateGeneralTemplateParameterRangeAdd")]
+        [InlineData("Examination/CreateGeneralTemplateParameterListTypeListAdd", "{\"GeneralTemplateParameterListTypeList\":[{}],\"GeneralTemplateParameterId\":3}", "ExaminationDB.CreateGeneralTemplateParameterListTypeListAdd")]
         public async Task A_body_with_its_list_under_a_key_next_to_its_other_values_reaches_the_store(string path, string body, string member)
         {
             var post = SignedInSessionStore.Api(factory, new Dictionary<string, string>());
