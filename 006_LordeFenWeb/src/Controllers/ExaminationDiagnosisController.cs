@@ -196,8 +196,9 @@ namespace LordeFen.Web.Controllers
                     var jsonObj = await sr.ReadToEndAsync();
                     #region
                     string Temp = jsonObj;
-                    TestAcBcWeightage = JsonConvert.DeserializeObject<decimal>(Temp.ToString());
-                    ResultList = JsonConvert.DeserializeObject<string>(Temp.ToString());
+                    var parameters = JsonConvert.DeserializeObject<Dictionary<string, object>>(Temp.ToString());
+                    TestAcBcWeightage = Convert.ToDecimal(parameters["AcBcValue"]);
+                    ResultList = Convert.ToString(parameters["confValue"]);
                     #endregion
                 }
 

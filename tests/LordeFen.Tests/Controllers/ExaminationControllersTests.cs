@@ -40,6 +40,10 @@ namespace LordeFen.Tests.Controllers
             var configuration = await post("ExaminationVitalAll/GetConfiguration", "{}");
             Assert.Equal("\"Local Drive\"", Common.DecryptAPIString_unicode((string)configuration["Data"]));
 
+            // A hearing value of 60 on the divide-by-3 setting is graded band 2 (60 / 3 = 20).
+            var band = await post("ExaminationDiagnosis/CalculateAcBcResult", "{\"AcBcValue\":60,\"confValue\":\"3\"}");
+            Assert.Equal("2", Common.DecryptAPIString_unicode((string)band["Data"]));
+
             // A template result that the database did not save is not reported as saved.
             var saved = await post("GeneralExaminationUpdate/LoadSaveGeneralTemplateResult", "{\"strXML\":\"<Examinations />\"}");
             Assert.Equal(0L, saved["StatusCode"]);
