@@ -449,13 +449,13 @@ namespace LordeFen.Web.Controllers
                 var jsondata = json;
 
                 // The same JSON text is bound to three types because the body stream can be read
-                // only once. OPDQuick, Examination and the prescription list all depend on the
-                // shape of this one payload.
+                // only once. OPDQuick and Examination read the body object itself, and the
+                // prescription list is read from its "prescriptions" key.
                 OPDQuick _OPDQuick = JsonConvert.DeserializeObject<OPDQuick>(jsondata);
 
                 Examination _Examination = JsonConvert.DeserializeObject<Examination>(jsondata);
 
-                List<Prescription> lstPrescription = JsonConvert.DeserializeObject<List<Prescription>>(jsondata);
+                List<Prescription> lstPrescription = JsonConvert.DeserializeObject<List<Prescription>>(JsonConvert.DeserializeObject<Dictionary<string, object>>(jsondata)["prescriptions"].ToString());
 
                 // The tuple from the data layer is returned whole and encrypted. StatusCode 1 only
                 // means the call did not throw, not that the issue succeeded.

@@ -20,7 +20,8 @@ namespace LordeFen.Tests.Controllers
         [Fact]
         public async Task Examination_posts_reach_their_data_access_and_report_what_it_answered()
         {
-            var post = SignedInSessionStore.Api(factory, new Dictionary<string, string> { ["Utility.UploadConfiguration"] = "Local Drive" });
+            var post = SignedInSessionStore.Api(factory, new Dictionary<string, string> { ["Utility.UploadConfiguration"] = "Local Drive",
+                ["Examination.IsAutoDispense"] = "False", ["OPD.IsEnableDispenseInPrescription"] = "False" });
             var errors = ErrorSink.Capture();
 
             // A department-head list for several employees reads the user id from its own field.
@@ -43,6 +44,10 @@ namespace LordeFen.Tests.Controllers
             // A hearing value of 60 on the divide-by-3 setting is graded band 2 (60 / 3 = 20).
             var band = await post("ExaminationDiagnosis/CalculateAcBcResult", "{\"AcBcValue\":60,\"confValue\":\"3\"}");
             Assert.Equal("2", Common.DecryptAPIString_unicode((string)band["Data"]));
+
+            // A direct issue with a doctor but no medicine asks for a medicine.
+            var issue = await post("OPDQuick/DirectIssueClicked", "{\"DoctorDropDownID\":4,\"ParticipantSourceId\":7,\"prescriptions\":[]}");
+            Assert.Contains("Select Medicine", Common.DecryptAPIString_unicode((string)issue["Data"]));
 
             // A template result that the database did not save is not reported as saved.
             var saved = await post("GeneralExaminationUpdate/LoadSaveGeneralTemplateResult", "{\"strXML\":\"<Examinations />\"}");
